@@ -1,0 +1,14 @@
+namespace VALNEVIK.Huxley.UI.Controllers.Cards
+{
+	using VALNEVIK.Huxley.API.Entities;
+	using VALNEVIK.Huxley.API.Services.Entities;
+	using VALNEVIK.Huxley.UI.Controllers.Base;
+	using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+
+	/// <summary>
+	/// Adds no behaviour; relies wholly on the base entity controller for customers.
+	/// </summary>
+	public class CardPaymentDetailsCustomerController : BaseControllerEntity<ICardService, ICard, ICustomer, UICustomerList, UICustomer>
+	{
+	}
+}

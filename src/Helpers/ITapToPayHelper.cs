@@ -1,0 +1,15 @@
+namespace VALNEVIK.Huxley.UI.Controllers.Helpers
+{
+    /// <summary>
+    /// Tap to pay onboarding prompts and links.
+    /// </summary>
+    public interface ITapToPayHelper
+    {
+        bool ShouldShowTapToPayOnboardingNotification();
+
+        void ShowTapToPayOnboardingNotification();
+        string GetTapToPayHelpLink();
+
+        void RedirectToTapToPayOnboarding(string trackingSource);
+    }
+}

@@ -1,0 +1,6 @@
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Controllers.Helpers
+{
+
+}

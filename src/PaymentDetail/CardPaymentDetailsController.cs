@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.UI.Controllers.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.PaymentDetail;
+
+namespace VALNEVIK.Huxley.UI.Controllers.PaymentDetail
+{
+    /// <summary>
+    /// Edits card payment details of a card through the card service; all behaviour comes from the
+    /// generic base.
+    /// </summary>
+    public class CardPaymentDetailsController : BaseControllerEntity<IIntCardService, API.Entities.ICard, API.ValueObjects.ICardPaymentDetails, UICardPaymentDetailsList, UICardPaymentDetails>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.UI.Controllers.ProductMessage
+{
+    public class BaseResponse
+    {
+        public string ErrorMessage { get; set; }
+    }
+}

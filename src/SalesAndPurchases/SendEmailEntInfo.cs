@@ -1,0 +1,68 @@
+namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
+{
+	using System.Collections.Generic;
+	using System.Net.Mail;
+	using VALNEVIK.Huxley.API.ApplicationServices.CustomEmailContent;
+	using VALNEVIK.Huxley.API.ApplicationServices.Email;
+	using VALNEVIK.Huxley.API.ApplicationServices.Email.EmailChecker;
+	using VALNEVIK.Huxley.API.Core;
+	using VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales;
+	using VALNEVIK.Huxley.API.DataModel.Email;
+	using VALNEVIK.Huxley.API.DataModel.Framework;
+	using VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales;
+	using VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales;
+	using VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases;
+	using VALNEVIK.Huxley.API.Entities.Email;
+	using VALNEVIK.Huxley.API.Security;
+	using VALNEVIK.Huxley.ApplicationServices.CustomEmailContent;
+	using VALNEVIK.Huxley.ApplicationServices.Email;
+	using VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder;
+	using VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker;
+	using VALNEVIK.Huxley.BusinessLayer;
+	using VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener;
+	using VALNEVIK.Huxley.Common.Utility.Diagnostics;
+	using VALNEVIK.Huxley.Framework;
+	using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+	using VALNEVIK.Huxley.RF.API.Core.ConcreteFactories;
+	using VALNEVIK.Huxley.RF.API.Core.ViewModels;
+	using VALNEVIK.Huxley.RF.API.FormTemplates;
+	using VALNEVIK.Huxley.RF.API.FormTemplates.Elements;
+	using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices;
+	using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes;
+	using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders;
+	using VALNEVIK.Huxley.RF.Framework;
+	using VALNEVIK.Huxley.RF.Framework.Resources;
+	using VALNEVIK.Huxley.UI.API.Base;
+	using VALNEVIK.Huxley.UI.Controllers.Base;
+	using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers;
+	using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
+	using VALNEVIK.Huxley.UI.Model.Facades.Email;
+	using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+	using VALNEVIK.Huxley.UI.Model.Factories;
+	using VALNEVIK.Huxley.UI.Resources.Sales;
+	using VALNEVIK.Huxley.VersionIndependent.Utilities;
+
+	/// <summary>
+	/// Details of one email request for a sales or purchase form, filled in by the caller and read
+	/// as plain fields with no checks.
+	/// </summary>
+	public class SendEmailEntInfo
+	{
+		/// <summary>
+		/// Form category; PdfFileNameHelper.Generate uses it to choose the file name prefix.
+		/// </summary>
+		public FormCategories FormCategory;
+		public FormSubCategories FormSubCategory;
+		/// <summary>
+		/// Printing parameters for the form; Generate throws ArgumentNullException when this is
+		/// null and falls back to a short prefix when no matching parameter type is present.
+		/// </summary>
+		public IEnumerable<FormPrintingParams> FormPrintingParams;
+		public int CardId;
+		public string FormName;
+		/// <summary>
+		/// Record id appended to the PDF file name; Generate rejects null or empty values.
+		/// </summary>
+		public string EventId;
+	}
+}
