@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.API.Configuration
+{
+    public enum ComplianceRegion
+    {
+        AU,
+        NZ
+    }
+}

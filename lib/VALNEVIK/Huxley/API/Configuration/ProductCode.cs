@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.API.Configuration
+{
+    public enum ProductCode
+    {
+        None,
+        Basics,
+        Standard,
+        Plus,
+        Premier,
+        Enterprise
+    }
+}

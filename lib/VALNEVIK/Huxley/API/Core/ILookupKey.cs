@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.API.Core
+{
+    /// <summary>A light lookup row of a record, known by the record's id.</summary>
+    public interface ILookupKey
+    {
+        int Id { get; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>
+    /// What a screen is opened on: the entity type, its id, the edit mode and the screen's own
+    /// parameters, read back by position.
+    /// </summary>
+    public class EntityInfo
+    {
+        public static EntityInfo Empty => new EntityInfo();
+
+        public EntityInfo() : this(null, null, EditMode.None) { }
+
+        public EntityInfo(EditMode mode) : this(null, null, mode) { }
+
+        public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.None, parameters) { }
+
+        public EntityInfo(Type entityType, object id, EditMode mode, params object[] parameters)
+        {
+            EntityType = entityType;
+            Id = id;
+            Mode = mode;
+            Parameters = parameters ?? new object[0];
+        }
+
+        public Type EntityType { get; set; }
+        public object Id { get; set; }
+        public EditMode Mode { get; set; }
+        public object[] Parameters { get; set; }
+
+        public object GetParameter(int index)
+        {
+            return Parameters != null && index >= 0 && index < Parameters.Length ? Parameters[index] : null;
+        }
+
+        /// <summary>The parameter at index when it is a T, else the default given.</summary>
+        public T GetParameter<T>(int index, T defaultValue = default(T))
+        {
+            return GetParameter(index) is T value ? value : defaultValue;
+        }
+
+        public Type GetParameterType(int index)
+        {
+            return GetParameter(index)?.GetType();
+        }
+
+        public T GetBusinessObject<T>(int index) where T : class
+        {
+            return GetParameter(index) as T;
+        }
+    }
+}

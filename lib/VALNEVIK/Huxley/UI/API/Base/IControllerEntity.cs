@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    public interface IControllerEntity<TUIEntList, TUIEnt> : IControllerBusinessObject<TUIEntList, TUIEnt>
+    {
+    }
+}

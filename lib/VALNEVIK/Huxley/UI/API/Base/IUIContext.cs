@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.UI.API.Enums;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>
+    /// A user's session with one open company file: its settings and preferences, its services,
+    /// cached lookups and the presenter that opens its screens.
+    /// </summary>
+    public interface IUIContext : IServiceCreator
+    {
+        IUIProductProfile ProductProfile { get; }
+        ICompanyFileStore SessionStore { get; }
+        IUICompanySettings CompanySettings { get; }
+        IUICompanyPreferences CompanyPreferences { get; }
+        IUIUserPreferences UserPreferences { get; }
+        IUICompanySendEmailProfile CompanySendEmailProfile { get; }
+        IUIViewPresenter Presenter { get; }
+        IUIObjectValidation Validation { get; }
+        TrackPropertyChangeState TrackPropertyChangeState { get; }
+        bool IsReadOnly { get; }
+        bool IsOnlineFile { get; }
+        string VersionDescription { get; }
+        void SuspendTrackingPropertyChanges();
+        void RestoreTrackingPropertyChanges();
+        bool VerifyReadOnlyStatus();
+        bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
+        bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+    }
+}

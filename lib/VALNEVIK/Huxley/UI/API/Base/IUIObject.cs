@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    public interface IUIObject : IUIContextInjector, IUIValidatable, IUIPropertyChanged, INotifyPropertyChanged
+    {
+        IUIContext Context { get; }
+        void SetValidator(IValidator validator);
+        void Cleanup();
+        bool HasCleanupFired { get; }
+        bool IsDirty { get; }
+        void ResetIsDirty();
+        bool CanPerformSave { get; }
+        object GetBusinessObject();
+    }
+
+    /// <summary>A UI model over one business object.</summary>
+    public interface IUIObject<T> : IUIObject
+    {
+        T BusinessObject { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    public interface IUIProcessValidationMessageArgs
+    {
+        IEnumerable<IUIValidationResult> ValidationMessages { get; }
+        bool Proceed { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>
+    /// A validation message for one property of a UI object. Made with no message, it is the blank
+    /// result that clears an earlier message of that property.
+    /// </summary>
+    public class UIValidationResult : IUIValidationResult
+    {
+        public UIValidationResult(IUIValidatable uiObject, string propertyName)
+            : this(uiObject, propertyName, Severity.Valid, string.Empty, 0)
+        {
+        }
+
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, string message, int code = 0)
+        {
+            UIObject = uiObject;
+            PropertyName = propertyName ?? string.Empty;
+            Severity = severity;
+            Message = message ?? string.Empty;
+            Code = code;
+        }
+
+        public IUIValidatable UIObject { get; }
+        public string PropertyName { get; }
+        public Severity Severity { get; }
+        public string Message { get; }
+        public int Code { get; }
+
+        public override string ToString() => Message;
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    public delegate void ValidationStatusChangedHandler(IUIValidationResult result, bool secondaryChange);
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum ObjectValidationState
+    {
+        Idle,
+        InProgress,
+        ValidationFailure,
+        Complete
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum UIExceptionCode
+    {
+        Unknown = 0,
+        UIContextIsNull,
+        UIPresenterIsNull,
+        SaveCancelledByUserOnWarning,
+        DeleteServiceNotFound,
+        DeleteCancelledByUser,
+        SecondarySaveFailed,
+        RecordDeleted
+    }
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Base
+{
+    public static class ModelUtils
+    {
+        /// <summary>
+        /// Turns a service's results into UI results. A result whose target is a UI model keeps
+        /// it; any other is laid on the context's open record, and counts as a conversion issue.
+        /// </summary>
+        public static IEnumerable<IUIValidationResult> ConvertIResultToUIResult(IEnumerable<IValidationResult> allResults, IUIContext context, out bool conversionIssue)
+        {
+            conversionIssue = false;
+            var converted = new List<IUIValidationResult>();
+            foreach (var result in allResults ?? Enumerable.Empty<IValidationResult>())
+            {
+                var target = result.Target as IUIValidatable;
+                if (target == null)
+                {
+                    conversionIssue = true;
+                    target = UnboundTarget.Instance;
+                }
+                converted.Add(new UIValidationResult(target, result.PropertyName, result.Severity, result.Message, result.Code));
+            }
+            return converted;
+        }
+
+        /// <summary>Stands for the object of a result that names no UI model.</summary>
+        private sealed class UnboundTarget : IUIValidatable
+        {
+            public static readonly UnboundTarget Instance = new UnboundTarget();
+
+            public IEnumerable<IUIValidationResult> ValidationResults() => Enumerable.Empty<IUIValidationResult>();
+
+            public IEnumerable<IUIValidationResult> ValidationResults(IEnumerable<string> propertyNames, bool includeLocal) => Enumerable.Empty<IUIValidationResult>();
+        }
+    }
+}

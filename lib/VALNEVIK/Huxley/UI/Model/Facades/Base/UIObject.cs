@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Base
+{
+    /// <summary>
+    /// The UI model over one business object. A property set through OnPropertyChanged marks the
+    /// model dirty and tells the controller, which validates the change through the validator.
+    /// </summary>
+    public class UIObject<T> : IUIObject<T>, IUIValidatableLocal where T : class
+    {
+        private IValidator _validator;
+
+        public UIObject()
+        {
+        }
+
+        public UIObject(T businessObject)
+        {
+            BusinessObject = businessObject;
+        }
+
+        public T BusinessObject { get; protected set; }
+
+        public IUIContext Context { get; private set; }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public event EventHandler<UIPropertyChangedEventArgs> UIPropertyChanged;
+
+        public bool SuppressUIPropertyChanged { get; set; }
+
+        public bool HasCleanupFired { get; private set; }
+
+        public bool IsDirty { get; protected set; }
+
+        public virtual bool CanPerformSave => BusinessObject != null;
+
+        public virtual void SetContext(IUIContext context)
+        {
+            Context = context;
+        }
+
+        public void SetValidator(IValidator validator)
+        {
+            _validator = validator;
+        }
+
+        public object GetBusinessObject()
+        {
+            return BusinessObject;
+        }
+
+        public void ResetIsDirty()
+        {
+            IsDirty = false;
+        }
+
+        public virtual void Cleanup()
+        {
+            HasCleanupFired = true;
+            PropertyChanged = null;
+            UIPropertyChanged = null;
+        }
+
+        /// <summary>
+        /// Raises the change of a property: bound views hear it at once, and unless changes are
+        /// suppressed the model turns dirty and the controller hears it too.
+        /// </summary>
+        protected void OnPropertyChanged(string propertyName, bool secondaryChange = false)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            if (SuppressUIPropertyChanged)
+            {
+                return;
+            }
+
+            IsDirty = true;
+            UIPropertyChanged?.Invoke(this, new UIPropertyChangedEventArgs(this, propertyName, secondaryChange));
+        }
+
+        public IEnumerable<IUIValidationResult> ValidationResults()
+        {
+            return ValidationResults(Enumerable.Empty<string>(), true);
+        }
+
+        /// <summary>
+        /// The validator's results for the named properties (all when none are named), turned into
+        /// UI results, then this model's own local results for the same properties.
+        /// </summary>
+        public IEnumerable<IUIValidationResult> ValidationResults(IEnumerable<string> propertyNames, bool includeLocal)
+        {
+            var names = (propertyNames ?? Enumerable.Empty<string>()).Where(n => !string.IsNullOrEmpty(n)).ToList();
+            var results = new List<IUIValidationResult>();
+
+            if (_validator != null && BusinessObject != null)
+            {
+                results.AddRange(_validator.Validate(BusinessObject, names)
+                    .Select(r => (IUIValidationResult)new UIValidationResult(this, r.PropertyName, r.Severity, r.Message, r.Code)));
+            }
+
+            if (includeLocal)
+            {
+                results.AddRange(ValidationResultsLocal().Where(r => names.Count == 0 || names.Contains(r.PropertyName)));
+            }
+
+            return results;
+        }
+
+        /// <summary>Rules the model checks itself, beside the service's.</summary>
+        public virtual IEnumerable<IUIValidationResult> ValidationResultsLocal()
+        {
+            return Enumerable.Empty<IUIValidationResult>();
+        }
+    }
+}
