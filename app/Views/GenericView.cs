@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// The one view of every screen: the controller's record in a property grid bound to it, or
+    /// its list in a grid, and a button for each thing the controller offers, found by reflection.
+    /// </summary>
+    public class GenericView : Form
+    {
+        private readonly BeginNotificationRefreshMethod _refreshMethod;
+        private readonly DataGridView _grid;
+        private readonly PropertyGrid _propertyGrid;
+
+        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod)
+        {
+            ViewType = viewType;
+            Controller = controller;
+            _refreshMethod = refreshMethod;
+            Text = Regex.Replace(viewType.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " ");
+            Width = 640;
+            Height = 480;
+            StartPosition = FormStartPosition.CenterParent;
+
+            DataRecord = ReadProperty("DataRecord") as IUIObject;
+            var list = DataRecord == null ? (ReadProperty("DataList") ?? ReadProperty("DataView")) as IList : null;
+            if (list != null)
+            {
+                _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+                Controls.Add(_grid);
+            }
+            else
+            {
+                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = (object)DataRecord ?? controller, HelpVisible = false };
+                Controls.Add(_propertyGrid);
+            }
+
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+            AddButton(buttons, "Close", Close);
+            var type = controller.GetType();
+            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Record", () => Perform(Save));
+            }
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Delete", () => Perform(Delete));
+            }
+            foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && m.Name != "Dispose")
+                .OrderByDescending(m => m.Name))
+            {
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
+            }
+            Controls.Add(buttons);
+        }
+
+        public UIViewType ViewType { get; }
+
+        public IController Controller { get; }
+
+        public IUIObject DataRecord { get; }
+
+        /// <summary>False once the presenter asked screens to close without asking to save.</summary>
+        public bool ConfirmOnClose { get; set; } = true;
+
+        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly;
+
+        private static string SplitWords(string name)
+        {
+            return Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+        }
+
+        private object ReadProperty(string name)
+        {
+            var property = Controller.GetType().GetProperties().FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(Controller);
+        }
+
+        private static void AddButton(FlowLayoutPanel panel, string text, Action action)
+        {
+            var button = new Button { Text = text, AutoSize = true };
+            button.Click += (sender, e) => action();
+            panel.Controls.Add(button);
+        }
+
+        private void Perform(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                if (!Controller.HandlePerformActionException(error))
+                {
+                    MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
+        }
+
+        private bool InvokeSave()
+        {
+            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
+            if (result != null && !result.SaveSuccess)
+            {
+                return false;
+            }
+            _refreshMethod?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        private void Save()
+        {
+            if (InvokeSave())
+            {
+                ConfirmOnClose = false;
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+        }
+
+        private void Delete()
+        {
+            var item = DataRecord ?? _grid?.CurrentRow?.DataBoundItem as IUIObject;
+            if (item == null || MessageBox.Show(this, "Delete this record?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            Controller.GetType().GetMethod("DeleteItem", new[] { typeof(IUIObject) }).Invoke(Controller, new object[] { item });
+            _refreshMethod?.Invoke(this, EventArgs.Empty);
+            if (DataRecord != null)
+            {
+                ConfirmOnClose = false;
+                Close();
+            }
+            else
+            {
+                RefreshData();
+            }
+        }
+
+        private void RefreshData()
+        {
+            _propertyGrid?.Refresh();
+            (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
+            _grid?.Refresh();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
+            {
+                var answer = MessageBox.Show(this, "Save the changes to this record?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                if (answer == DialogResult.Cancel)
+                {
+                    e.Cancel = true;
+                }
+                else if (answer == DialogResult.Yes)
+                {
+                    e.Cancel = true;
+                    Perform(() => e.Cancel = !InvokeSave());
+                }
+            }
+            base.OnFormClosing(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Controller.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
