@@ -1,0 +1,146 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace VALNEVIK.Huxley.Services.Core
+{
+    /// <summary>
+    /// One company file: a JSON file on disk holding a table of records for each record type.
+    /// Tables are read when first asked for and the whole file is written by Save.
+    /// </summary>
+    public class CompanyFileDatabase
+    {
+        private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            TypeNameHandling = TypeNameHandling.Auto,
+            NullValueHandling = NullValueHandling.Ignore
+        });
+
+        private readonly JObject _stored;
+        private readonly Dictionary<Type, IList> _tables = new Dictionary<Type, IList>();
+        private readonly object _lock = new object();
+
+        private CompanyFileDatabase(string path, JObject stored)
+        {
+            FilePath = path;
+            _stored = stored;
+        }
+
+        public string FilePath { get; }
+
+        public string FileName => Path.GetFileNameWithoutExtension(FilePath);
+
+        /// <summary>Makes a new, empty company file; a file of that name must not exist yet.</summary>
+        public static CompanyFileDatabase Create(string path)
+        {
+            if (File.Exists(path))
+            {
+                throw new IOException($"A company file named {Path.GetFileName(path)} exists already.");
+            }
+
+            var directory = Path.GetDirectoryName(Path.GetFullPath(path));
+            Directory.CreateDirectory(directory);
+            var database = new CompanyFileDatabase(path, new JObject());
+            database.Save();
+            return database;
+        }
+
+        public static CompanyFileDatabase Open(string path)
+        {
+            if (!File.Exists(path))
+            {
+                throw new FileNotFoundException($"The company file {path} cannot be found.", path);
+            }
+
+            return new CompanyFileDatabase(path, JObject.Parse(File.ReadAllText(path)));
+        }
+
+        /// <summary>The records of one type, loaded from the file on first use.</summary>
+        public IList<T> Table<T>() where T : class
+        {
+            lock (_lock)
+            {
+                if (!_tables.TryGetValue(typeof(T), out var table))
+                {
+                    var stored = _stored[typeof(T).FullName] as JArray;
+                    table = stored == null ? new List<T>() : stored.ToObject<List<T>>(Serializer);
+                    _tables[typeof(T)] = table;
+                }
+                return (IList<T>)table;
+            }
+        }
+
+        /// <summary>The single settings record of a type, made on first use.</summary>
+        public T Single<T>() where T : class, new()
+        {
+            var table = Table<T>();
+            if (table.Count == 0)
+            {
+                table.Add(new T());
+            }
+            return table[0];
+        }
+
+        /// <summary>The next free id of a record type: one more than the highest stored.</summary>
+        public int NextId<T>() where T : class
+        {
+            var ids = Table<T>().OfType<API.Core.IBusinessObject>().Select(r => r.Id).ToList();
+            return ids.Count == 0 ? 1 : ids.Max() + 1;
+        }
+
+        /// <summary>Finds a record of any loaded or stored table that is a T and has the id.</summary>
+        public T FindById<T>(int id) where T : class
+        {
+            foreach (var type in RecordTypes().Where(t => typeof(T).IsAssignableFrom(t)))
+            {
+                var table = (IList)GetType().GetMethod(nameof(Table)).MakeGenericMethod(type).Invoke(this, null);
+                var found = table.OfType<API.Core.IBusinessObject>().FirstOrDefault(r => r.Id == id);
+                if (found != null)
+                {
+                    return found as T;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>A detached copy of a record, so edits reach the file only when saved.</summary>
+        public T Copy<T>(T record) where T : class
+        {
+            if (record == null)
+            {
+                return null;
+            }
+            var copy = JToken.FromObject(record, Serializer).ToObject(record.GetType(), Serializer);
+            return (T)copy;
+        }
+
+        public void Save()
+        {
+            lock (_lock)
+            {
+                foreach (var table in _tables)
+                {
+                    _stored[table.Key.FullName] = JArray.FromObject(table.Value, Serializer);
+                }
+
+                var temp = FilePath + ".tmp";
+                File.WriteAllText(temp, _stored.ToString(Formatting.Indented));
+                if (File.Exists(FilePath))
+                {
+                    File.Delete(FilePath);
+                }
+                File.Move(temp, FilePath);
+            }
+        }
+
+        private IEnumerable<Type> RecordTypes()
+        {
+            var stored = _stored.Properties().Select(p => typeof(CompanyFileDatabase).Assembly.GetType(p.Name)).Where(t => t != null);
+            return _tables.Keys.Concat(stored).Distinct().ToList();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>
+    /// The company file's settings and preferences, stored as its one settings record.
+    /// </summary>
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile
+    {
+        public string CompanyName { get; set; }
+        public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
+        public ProductCode ProductCode { get; set; } = ProductCode.Premier;
+        public string CurrencyCode { get; set; } = "AUD";
+        public bool UseMultiCurrency2 { get; set; }
+        public bool ChangeableTransactions { get; set; } = true;
+
+        ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
+
+        private class CurrencyFormat : ICurrencyFormat
+        {
+            public CurrencyFormat(string code)
+            {
+                CurrencyCode = code;
+            }
+
+            public string CurrencyCode { get; }
+        }
+    }
+}

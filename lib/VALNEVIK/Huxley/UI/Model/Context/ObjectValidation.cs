@@ -1,0 +1,28 @@
+using System;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The state of the validation of a session; screens wait while it is in progress.</summary>
+    public class ObjectValidation : IUIObjectValidation
+    {
+        private ObjectValidationState _status = ObjectValidationState.Idle;
+
+        public ObjectValidationState ValidationStatus
+        {
+            get { return _status; }
+            set
+            {
+                if (_status == value)
+                {
+                    return;
+                }
+                _status = value;
+                OnValidationStatusChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler OnValidationStatusChanged;
+    }
+}

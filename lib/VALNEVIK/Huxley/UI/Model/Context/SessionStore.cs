@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>Values kept for the length of a company file session, by key.</summary>
+    public class SessionStore : ICompanyFileStore
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        protected bool TryGet<T>(object key, out T value)
+        {
+            if (_values.TryGetValue(key.ToString(), out var stored) && stored is T typed)
+            {
+                value = typed;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+
+        protected void Set(object key, object value)
+        {
+            _values[key.ToString()] = value;
+        }
+
+        public void ClearKey(object key)
+        {
+            _values.Remove(key.ToString());
+        }
+    }
+}
