@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Services.Core;
@@ -16,9 +15,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// </summary>
     public class UIContext : IUIContext
     {
-        private static readonly Type[] ServiceTypes = typeof(UIContext).Assembly.GetTypes()
+        private static readonly Lazy<Type[]> ServiceTypes = new Lazy<Type[]>(() => AppDomain.CurrentDomain.GetAssemblies()
+            .Where(a => !a.IsDynamic && (a == typeof(UIContext).Assembly || a.GetReferencedAssemblies().Any(r => r.FullName == typeof(UIContext).Assembly.FullName)))
+            .SelectMany(a => a.GetTypes())
             .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
-            .ToArray();
+            .ToArray());
 
         private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
         private int _trackingSuspended;
@@ -91,7 +92,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             if (!_services.TryGetValue(typeof(T), out var service))
             {
-                var type = ServiceTypes.FirstOrDefault(typeof(T).IsAssignableFrom);
+                var type = ServiceTypes.Value.FirstOrDefault(typeof(T).IsAssignableFrom);
                 service = type == null ? null : Activator.CreateInstance(type, Database);
                 _services[typeof(T)] = service;
             }
