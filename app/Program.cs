@@ -1,0 +1,26 @@
+using System;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
+
+namespace VALNEVIK.Huxley.App
+{
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            var mainWindow = new MainWindow();
+            var presenter = new UIViewPresenter(mainWindow, (p, viewType) => new UIContext(p.ActiveCompanyFile as CompanyFileDatabase, p));
+            mainWindow.Presenter = presenter;
+            if (args.Length > 0)
+            {
+                mainWindow.Shown += (s, e) => mainWindow.Open(args[0]);
+            }
+            Application.Run(mainWindow);
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// The main MDI window: opens, creates and closes company files, and opens each screen of the
+    /// open company file as a child window.
+    /// </summary>
+    public class MainWindow : Form
+    {
+        private const string ProductTitle = "Huxley";
+        private const string FileFilter = "Company files (*.hux)|*.hux|All files (*.*)|*.*";
+
+        private readonly ToolStripMenuItem _closeItem;
+        private readonly ToolStripMenuItem _screensMenu;
+
+        public MainWindow()
+        {
+            Text = ProductTitle;
+            IsMdiContainer = true;
+            Width = 1024;
+            Height = 768;
+            StartPosition = FormStartPosition.CenterScreen;
+
+            var menu = new MenuStrip();
+            var fileMenu = new ToolStripMenuItem("&File");
+            fileMenu.DropDownItems.Add("&New Company File...", null, (s, e) => NewCompanyFile());
+            fileMenu.DropDownItems.Add("&Open Company File...", null, (s, e) => OpenCompanyFile());
+            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => Presenter.ShowUIViewDialog(UIViewType.LibraryBrowser));
+            _closeItem = new ToolStripMenuItem("&Close Company File", null, (s, e) => CloseCompanyFile());
+            fileMenu.DropDownItems.Add(_closeItem);
+            fileMenu.DropDownItems.Add(new ToolStripSeparator());
+            fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
+            _screensMenu = new ToolStripMenuItem("&Screens");
+            foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => v != UIViewType.Welcome && v != UIViewType.LibraryBrowser && v != UIViewType.NewCompanyFile).OrderBy(v => v.ToString()))
+            {
+                _screensMenu.DropDownItems.Add(viewType.ToString(), null, (s, e) => Presenter.ShowUIView(viewType, EntityInfo.Empty));
+            }
+            var windowMenu = new ToolStripMenuItem("&Window");
+            menu.Items.AddRange(new ToolStripItem[] { fileMenu, _screensMenu, windowMenu });
+            menu.MdiWindowListItem = windowMenu;
+            MainMenuStrip = menu;
+            Controls.Add(menu);
+            UpdateCompanyFileState();
+        }
+
+        public UIViewPresenter Presenter { get; set; }
+
+        private CompanyFileDatabase CompanyFile => Presenter?.ActiveCompanyFile as CompanyFileDatabase;
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Presenter.ActiveCompanyFileChanged += (s, args) => UpdateCompanyFileState();
+            if (UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
+            {
+                Presenter.ShowUIView(UIViewType.Welcome, EntityInfo.Empty);
+            }
+        }
+
+        private void UpdateCompanyFileState()
+        {
+            _closeItem.Enabled = _screensMenu.Enabled = CompanyFile != null;
+            Text = CompanyFile == null ? ProductTitle : ProductTitle + " - " + CompanyFile.FileName;
+        }
+
+        /// <summary>The new company file assistant answers the settings of the file it created, which is then opened.</summary>
+        private void NewCompanyFile()
+        {
+            if (!CloseCompanyFile())
+            {
+                return;
+            }
+            var created = Presenter.ShowUIViewDialog(UIViewType.NewCompanyFile, new EntityInfo(EditMode.New));
+            var path = created?.GetType().GetProperty("CompanyFilePath")?.GetValue(created) as string;
+            if (path != null)
+            {
+                Open(path);
+            }
+        }
+
+        private void OpenCompanyFile()
+        {
+            using (var dialog = new OpenFileDialog { Filter = FileFilter, Title = "Open Company File" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK && CloseCompanyFile())
+                {
+                    Open(dialog.FileName);
+                }
+            }
+        }
+
+        public void Open(string path)
+        {
+            try
+            {
+                Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(path));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            Presenter.ShowUIView(UIViewType.CommandCentre, EntityInfo.Empty);
+        }
+
+        /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>
+        private bool CloseCompanyFile()
+        {
+            if (!Presenter.CloseAllFormsExcept().Result)
+            {
+                return false;
+            }
+            Presenter.SetActiveCompanyFile(null);
+            return true;
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            e.Cancel = !CloseCompanyFile();
+            base.OnFormClosing(e);
+        }
+    }
+}
