@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.App
             Application.SetCompatibleTextRenderingDefault(false);
             var mainWindow = new MainWindow();
             var presenter = new UIViewPresenter(mainWindow, (p, viewType) => new UIContext(p.ActiveCompanyFile as CompanyFileDatabase, p));
+            presenter.SetApplication(new UIApplication());
             mainWindow.Presenter = presenter;
             if (args.Length > 0)
             {

@@ -95,6 +95,13 @@ namespace VALNEVIK.Huxley.App
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public IUIApplication Application { get; private set; }
+
+        public void SetApplication(IUIApplication application)
+        {
+            Application = application;
+        }
+
         public IUIContext GetNewContext(UIViewType viewType)
         {
             return _contextFactory(this, viewType);
@@ -107,7 +114,7 @@ namespace VALNEVIK.Huxley.App
 
         public void ShowUIView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod)
         {
-            var view = CreateView(viewType, entityInfo, refreshMethod, null);
+            var view = CreateView(viewType, entityInfo, refreshMethod, null, false);
             if (view == null)
             {
                 return;
@@ -133,17 +140,17 @@ namespace VALNEVIK.Huxley.App
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, IUIContext context)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, null, context), null);
+            return ShowDialog(CreateView(viewType, entityInfo, null, context, true), null);
         }
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, refreshMethod, null), owner as IWin32Window);
+            return ShowDialog(CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
         }
 
         /// <summary>
-        /// A dialog answers the controller's record when the user confirmed it, otherwise how the
-        /// dialog was closed.
+        /// A dialog answers the controller's record, or the list item chosen, when the user
+        /// confirmed it, otherwise how the dialog was closed.
         /// </summary>
         private object ShowDialog(GenericView view, IWin32Window owner)
         {
@@ -154,11 +161,11 @@ namespace VALNEVIK.Huxley.App
             using (view)
             {
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK && view.DataRecord != null ? view.DataRecord : result;
+                return result == DialogResult.OK ? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
             }
         }
 
-        private GenericView CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context)
+        private GenericView CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
         {
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
@@ -180,7 +187,7 @@ namespace VALNEVIK.Huxley.App
                 controller.Dispose();
                 return null;
             }
-            var view = new GenericView(viewType, controller, refreshMethod);
+            var view = new GenericView(viewType, controller, refreshMethod, isDialog);
             _views.Add(view);
             view.FormClosed += (sender, e) => _views.Remove(view);
             return view;

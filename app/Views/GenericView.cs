@@ -5,7 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -19,7 +22,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly DataGridView _grid;
         private readonly PropertyGrid _propertyGrid;
 
-        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod)
+        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog)
         {
             ViewType = viewType;
             Controller = controller;
@@ -30,11 +33,15 @@ namespace VALNEVIK.Huxley.App.Views
             StartPosition = FormStartPosition.CenterParent;
 
             DataRecord = ReadProperty("DataRecord") as IUIObject;
-            var list = DataRecord == null ? (ReadProperty("DataList") ?? ReadProperty("DataView")) as IList : null;
+            var list = DataRecord == null ? (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList : null;
             if (list != null)
             {
                 _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
                 Controls.Add(_grid);
+                if (isDialog)
+                {
+                    _grid.CellDoubleClick += (sender, e) => ChooseItem();
+                }
             }
             else
             {
@@ -44,6 +51,10 @@ namespace VALNEVIK.Huxley.App.Views
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
             AddButton(buttons, "Close", Close);
+            if (isDialog && _grid != null)
+            {
+                AddButton(buttons, "OK", ChooseItem);
+            }
             var type = controller.GetType();
             if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly)
             {
@@ -68,6 +79,9 @@ namespace VALNEVIK.Huxley.App.Views
 
         public IUIObject DataRecord { get; }
 
+        /// <summary>The list item the user is on.</summary>
+        public object SelectedItem => _grid?.CurrentRow?.DataBoundItem;
+
         /// <summary>False once the presenter asked screens to close without asking to save.</summary>
         public bool ConfirmOnClose { get; set; } = true;
 
@@ -82,6 +96,21 @@ namespace VALNEVIK.Huxley.App.Views
         {
             var property = Controller.GetType().GetProperties().FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
             return property?.GetValue(Controller);
+        }
+
+        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen.</summary>
+        private object FirstListProperty()
+        {
+            var property = Controller.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(Controller);
+        }
+
+        private void ChooseItem()
+        {
+            if (SelectedItem != null)
+            {
+                DialogResult = DialogResult.OK;
+            }
         }
 
         private static void AddButton(FlowLayoutPanel panel, string text, Action action)
@@ -103,6 +132,12 @@ namespace VALNEVIK.Huxley.App.Views
                 if (!Controller.HandlePerformActionException(error))
                 {
                     MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                var isValidation = error is HuxleyValidationException || error is HuxleyUIValidationException;
+                if (!isValidation && Controller.Context is UIContext context && context.RaiseDecoratorFaulting(error).ForceCloseFormOnAbort)
+                {
+                    ConfirmOnClose = false;
+                    Close();
                 }
             }
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -56,9 +57,13 @@ namespace VALNEVIK.Huxley.App.Views
         {
             base.OnShown(e);
             Presenter.ActiveCompanyFileChanged += (s, args) => UpdateCompanyFileState();
-            if (UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
+            if (CompanyFile == null && UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
             {
-                Presenter.ShowUIView(UIViewType.Welcome, EntityInfo.Empty);
+                var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application)) as CompanyFileInformation;
+                if (chosen != null)
+                {
+                    Open(chosen.CompanyFileName);
+                }
             }
         }
 
@@ -98,7 +103,9 @@ namespace VALNEVIK.Huxley.App.Views
         {
             try
             {
-                Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(path));
+                var database = CompanyFileDatabase.Open(path);
+                Presenter.SetActiveCompanyFile(database);
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.FileName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
             {

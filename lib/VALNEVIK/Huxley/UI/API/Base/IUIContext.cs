@@ -31,5 +31,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        T CreateCollabService<T>() where T : class;
+        bool LoggedIntoCloud { get; set; }
+        event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
     }
 }

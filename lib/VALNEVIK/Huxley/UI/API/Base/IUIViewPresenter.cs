@@ -37,5 +37,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void InvokeForceCompanyLogout(string localCopyFileName = null);
         void RefreshActiveCompanyFile();
         void EndWorkingScreen();
+        void SetApplication(IUIApplication application);
     }
 }

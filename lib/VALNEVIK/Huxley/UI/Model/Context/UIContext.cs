@@ -99,6 +99,30 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
+        public bool LoggedIntoCloud { get; set; }
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+
+        /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
+        public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
+        {
+            var args = new DecoratorFaultingArgs(exception);
+            OnDecoratorFaulting?.Invoke(this, args);
+            return args.FaultArgs;
+        }
+
+        /// <summary>The client of an online service: the program's class implementing it, one per session.</summary>
+        public T CreateCollabService<T>() where T : class
+        {
+            if (!_services.TryGetValue(typeof(T), out var service))
+            {
+                var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+                service = type == null ? null : Activator.CreateInstance(type);
+                _services[typeof(T)] = service;
+            }
+            return service as T;
+        }
+
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey
         {
             value = Database.FindById<T>(id);
