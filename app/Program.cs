@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
-using VALNEVIK.Huxley.Services.Core;
-using VALNEVIK.Huxley.UI.Model.Context;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -14,7 +12,7 @@ namespace VALNEVIK.Huxley.App
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             var mainWindow = new MainWindow();
-            var presenter = new UIViewPresenter(mainWindow, (p, viewType) => new UIContext(p.ActiveCompanyFile as CompanyFileDatabase, p));
+            var presenter = new UIViewPresenter(mainWindow, UIContextFactory.Create);
             presenter.SetApplication(new UIApplication());
             mainWindow.Presenter = presenter;
             if (args.Length > 0)

@@ -1,5 +1,6 @@
 // Stands in for the online company file service (the server that lists a signed-in user's online
-// company files). No online service can be reached here, so it lists none.
+// company files, and answers whether a serial number is entitled to online files). No online
+// service can be reached here: it lists no files and no serial number is entitled.
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
@@ -12,6 +13,11 @@ namespace VALNEVIK.Huxley.Stubs
         public IEnumerable<CloudFileDisplayInfo> ListCompanyFiles()
         {
             return Enumerable.Empty<CloudFileDisplayInfo>();
+        }
+
+        public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
+        {
+            return false;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Utilities;
@@ -73,18 +74,26 @@ namespace VALNEVIK.Huxley.App.Views
             Text = CompanyFile == null ? ProductTitle : ProductTitle + " - " + CompanyFile.FileName;
         }
 
-        /// <summary>The new company file assistant answers the settings of the file it created, which is then opened.</summary>
+        /// <summary>The new company file assistant answers the settings of the new file, which is then made and opened.</summary>
         private void NewCompanyFile()
         {
             if (!CloseCompanyFile())
             {
                 return;
             }
-            var created = Presenter.ShowUIViewDialog(UIViewType.NewCompanyFile, new EntityInfo(EditMode.New));
-            var path = created?.GetType().GetProperty("CompanyFilePath")?.GetValue(created) as string;
-            if (path != null)
+            var settings = (Presenter.ShowUIViewDialog(UIViewType.NewCompanyFile, new EntityInfo(EditMode.New)) as IUIObject)?.GetBusinessObject() as INewCompanyFileSettings;
+            if (settings == null)
             {
-                Open(path);
+                return;
+            }
+            try
+            {
+                var context = Presenter.GetNewContext(UIViewType.NewCompanyFile);
+                Open(context.CreateService<INewCompanyFileServiceHelper>().CreateCompanyFile(settings));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

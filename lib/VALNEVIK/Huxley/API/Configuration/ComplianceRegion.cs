@@ -8,6 +8,9 @@ namespace VALNEVIK.Huxley.API.Configuration
     public enum ComplianceRegion
     {
         AU,
-        NZ
+        NZ,
+        Unknown,
+        Australia = AU,
+        NewZealand = NZ,
     }
 }

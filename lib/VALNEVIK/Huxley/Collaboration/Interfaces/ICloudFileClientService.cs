@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
     public interface ICloudFileClientService
     {
         IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
+        bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
     }
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.UI.API.Enums;
 
 namespace VALNEVIK.Huxley.UI.API.Base
@@ -33,6 +34,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
         T CreateCollabService<T>() where T : class;
         bool LoggedIntoCloud { get; set; }
+        ILibraryService CreateLibraryService(string server, int port);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
     }
 }

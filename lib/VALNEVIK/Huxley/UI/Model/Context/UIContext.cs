@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -100,6 +101,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public bool LoggedIntoCloud { get; set; }
+
+        public ILibraryService CreateLibraryService(string server, int port)
+        {
+            return new Stubs.LibraryService(server, port);
+        }
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 

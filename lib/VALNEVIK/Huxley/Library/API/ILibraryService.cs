@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.Library.API
+{
+    /// <summary>A library server that holds company files for the computers of a network.</summary>
+    public interface ILibraryService
+    {
+        bool FileExists(string fileName);
+    }
+}

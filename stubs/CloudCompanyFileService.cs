@@ -1,0 +1,24 @@
+// Stands in for the online service that makes online company files. It cannot be reached here,
+// so making an online file fails with that message.
+using System;
+using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
+using VALNEVIK.Huxley.Collaboration.Interfaces;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.VersionIndependent.Utilities;
+
+namespace VALNEVIK.Huxley.Stubs
+{
+    public class CloudCompanyFileService : ICloudCompanyFileService
+    {
+        public CloudCompanyFileService(CompanyFileDatabase database)
+        {
+        }
+
+        public event PercentCompleteEventHandler PercentComplete;
+
+        public INewCompanyFileSettings CreateDatabase(INewCompanyFileSettings settings, NewCompanyFileSettingsHelperProxy helper)
+        {
+            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made.");
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stands in for a network library server (a server that holds company files for the computers of
+// a network). No library server can be reached here.
+using System.IO;
+using VALNEVIK.Huxley.Library.API;
+
+namespace VALNEVIK.Huxley.Stubs
+{
+    public class LibraryService : ILibraryService
+    {
+        private readonly string _server;
+        private readonly int _port;
+
+        public LibraryService(string server, int port)
+        {
+            _server = server;
+            _port = port;
+        }
+
+        public bool FileExists(string fileName)
+        {
+            throw new IOException($"The library server {_server}:{_port} cannot be reached.");
+        }
+    }
+}
