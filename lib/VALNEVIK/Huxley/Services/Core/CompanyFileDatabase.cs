@@ -107,6 +107,14 @@ namespace VALNEVIK.Huxley.Services.Core
             return null;
         }
 
+        /// <summary>Every record of the loaded or stored tables that is a T.</summary>
+        public List<T> FindAll<T>() where T : class
+        {
+            return RecordTypes().Where(t => typeof(T).IsAssignableFrom(t))
+                .SelectMany(t => ((IList)GetType().GetMethod(nameof(Table)).MakeGenericMethod(t).Invoke(this, null)).OfType<T>())
+                .ToList();
+        }
+
         /// <summary>A detached copy of a record, so edits reach the file only when saved.</summary>
         public T Copy<T>(T record) where T : class
         {

@@ -6,5 +6,5 @@ using System.Linq;
 namespace VALNEVIK.Huxley.UI.API.Base
 {
     /// <summary>Called by a screen after it saved, so the screen that opened it can refresh.</summary>
-    public delegate void BeginNotificationRefreshMethod(object sender, EventArgs e);
+    public delegate void BeginNotificationRefreshMethod(UINotificationArgs args);
 }

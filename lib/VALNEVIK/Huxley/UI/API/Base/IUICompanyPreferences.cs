@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -9,5 +10,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
+        bool UseDailyAgeing { get; }
+        int DaysInFirstAgePeriod { get; }
+        int DaysInSecondAgePeriod { get; }
+        int DaysInThirdAgePeriod { get; }
+        PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
     }
 }

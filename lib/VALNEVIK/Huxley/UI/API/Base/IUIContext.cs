@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
 
 namespace VALNEVIK.Huxley.UI.API.Base
@@ -31,5 +32,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+        bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
+        bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
+        void RefreshLookupDataCache<T>() where T : class;
     }
 }

@@ -16,11 +16,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ResetIsDirty();
         bool CanPerformSave { get; }
         object GetBusinessObject();
+        int? GetIdentity();
     }
 
     /// <summary>A UI model over one business object.</summary>
     public interface IUIObject<T> : IUIObject
     {
         T BusinessObject { get; }
+        void InjectBusinessObject(T businessObject);
     }
 }

@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
 {
     public interface IUIUserPreferences
     {
+        bool SearchAccountsByName { get; }
+        bool SearchCustomersById { get; }
     }
 }

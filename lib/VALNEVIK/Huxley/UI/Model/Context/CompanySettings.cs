@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -14,6 +15,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
+        public bool UseDailyAgeing { get; set; }
+        public int DaysInFirstAgePeriod { get; set; } = 30;
+        public int DaysInSecondAgePeriod { get; set; } = 60;
+        public int DaysInThirdAgePeriod { get; set; } = 90;
+        public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; set; } = PreferencesIdentifyMonthlyAgeingPeriodsBy.Month;
+        public bool SearchAccountsByName { get; set; }
+        public bool SearchCustomersById { get; set; }
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
 

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -108,6 +110,34 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             value = Database.Copy(Database.FindById<T>(id));
             return value != null;
+        }
+
+        public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+
+        /// <summary>
+        /// Lookup rows are read from the company file on each call, so they are never stale; false
+        /// when the file keeps no record of that kind.
+        /// </summary>
+        public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class
+        {
+            var rows = Database.FindAll<T>();
+            data = rows.Select(r => Database.Copy(r)).ToList();
+            return rows.Count > 0;
+        }
+
+        public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class
+        {
+            return TryGetLookupData(out data);
+        }
+
+        /// <summary>Tells the open lookups that the set of records read as T has changed.</summary>
+        public void RefreshLookupDataCache<T>() where T : class
+        {
+            var name = typeof(T).Name;
+            name = name.StartsWith("I") ? name.Substring(1) : name;
+            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
+            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
         }
     }
 }

@@ -55,6 +55,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             return BusinessObject;
         }
 
+        /// <summary>The id of the record or lookup row behind the model, if it has one.</summary>
+        public int? GetIdentity()
+        {
+            return (BusinessObject as VALNEVIK.Huxley.API.Core.IBusinessObject)?.Id ?? (BusinessObject as VALNEVIK.Huxley.Presentation.API.PresentationEntities.ILookupKey)?.Id;
+        }
+
+        /// <summary>Puts a fresh copy of the business object behind the model and tells bound views.</summary>
+        public virtual void InjectBusinessObject(T businessObject)
+        {
+            BusinessObject = businessObject;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+        }
+
         public void ResetIsDirty()
         {
             IsDirty = false;

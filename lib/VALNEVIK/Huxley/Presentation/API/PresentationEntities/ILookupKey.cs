@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-namespace VALNEVIK.Huxley.API.Core
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>A light lookup row of a record, known by the record's id.</summary>
     public interface ILookupKey

@@ -1,0 +1,38 @@
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum CardSearchType
+    {
+        ALL,
+        All,
+        None,
+        NoSearch,
+        Customer,
+        Customers,
+        Supplier,
+        Suppliers,
+        Employee,
+        Employees,
+        Personal,
+        PayRollActiveEmployees,
+        ExcludingEmployees,
+        WithSameType,
+        CustomersAndSuppliers,
+        CstEmployee,
+        CstPersonal,
+        TaxAgency,
+        Salesperson,
+        OtherContact,
+        CardId,
+        CardSearchTypeCustomer,
+        Email,
+        EmployeePayrollId,
+        InvoiceNumber,
+        Number,
+        Inventory,
+        InventoryAndLedger,
+        Ledger,
+        Job,
+        Location,
+        Project,
+    }
+}

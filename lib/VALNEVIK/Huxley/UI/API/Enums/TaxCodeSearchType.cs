@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum TaxCodeSearchType
+    {
+        None,
+        Sales,
+        Purchases,
+        Income,
+        Expense,
+    }
+}
