@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A currency the company trades in.</summary>
+    public interface ICurrency : IAggregateRoot
+    {
+        string Code { get; set; }
+        bool IsVisible { get; set; }
+    }
+}

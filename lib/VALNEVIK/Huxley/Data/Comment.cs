@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class Comment : IComment, ICommentLookup
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class TaxCode : ITaxCode, ITaxCodeLookup
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Code { get; set; }
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    /// <summary>A currency row for lookups; Id 0 stands for no currency.</summary>
+    public interface ICurrencyLookup : ILookupKey
+    {
+        string Code { get; }
+        bool IsVisible { get; }
+    }
+}

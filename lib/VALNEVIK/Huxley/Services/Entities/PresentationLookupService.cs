@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Reads the light lookup rows of the company file: every stored record that is a row of the
+    /// asked lookup kind, as a detached copy.
+    /// </summary>
+    public class PresentationLookupService : IPresentationLookupService
+    {
+        private static readonly Dictionary<SetType, Type> LookupTypes = new Dictionary<SetType, Type>
+        {
+            { SetType.Comment, typeof(ICommentLookup) },
+            { SetType.Currency, typeof(ICurrencyLookup) },
+            { SetType.EmploymentClassification, typeof(IEmploymentClassificationLookup) },
+            { SetType.PaymentMethod, typeof(IPaymentMethodLookup) },
+            { SetType.PriceLevel, typeof(IPriceLevelLookup) },
+            { SetType.ReferralSource, typeof(IReferralSourceLookup) },
+            { SetType.ShippingMethod, typeof(IShippingMethodLookup) },
+            { SetType.TaxCode, typeof(ITaxCodeLookup) },
+            { SetType.User, typeof(IUserLookup) },
+        };
+
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationLookupService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<ILookupKey> GetAllLookups(SetType setType)
+        {
+            Type type;
+            if (!LookupTypes.TryGetValue(setType, out type))
+            {
+                return Enumerable.Empty<ILookupKey>();
+            }
+            return All<ILookupKey>().Where(type.IsInstanceOfType).ToList();
+        }
+
+        public ICommentLookup GetCommentLookupById(int id) => ById<ICommentLookup>(id);
+
+        public ICurrencyLookup GetCurrencyLookupById(int id) => ById<ICurrencyLookup>(id);
+
+        public IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id) => ById<IEmploymentClassificationLookup>(id);
+
+        public IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups() => All<IEmploymentClassificationLookup>();
+
+        public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
+
+        public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();
+
+        public IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups() => All<IPriceLevelLookup>();
+
+        /// <summary>An unsaved price level row with Id and Index 0: the base selling price.</summary>
+        public IPriceLevelLookup GetNewPriceLevelLookup() => new PriceLevel();
+
+        public IReferralSourceLookup GetReferralSourceLookupById(int id) => ById<IReferralSourceLookup>(id);
+
+        public IEnumerable<IReferralSourceLookup> GetAllReferralSourceLookups() => All<IReferralSourceLookup>();
+
+        public IShippingMethodLookup GetShippingMethodLookupById(int id) => ById<IShippingMethodLookup>(id);
+
+        public IEnumerable<IShippingMethodLookup> GetAllShippingMethodLookups() => All<IShippingMethodLookup>();
+
+        public ITaxCodeLookup GetTaxCodeLookupById(int id) => ById<ITaxCodeLookup>(id);
+
+        public IEnumerable<IUserLookup> GetAllUserLookups() => All<IUserLookup>();
+
+        private List<T> All<T>() where T : class
+        {
+            return _database.FindAll<T>().Select(r => _database.Copy(r)).ToList();
+        }
+
+        private T ById<T>(int id) where T : class
+        {
+            return _database.Copy(_database.FindById<T>(id));
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Stores tax code records in the company file.</summary>
+    public class TaxCodeService : StoreService<ITaxCode, TaxCode>, ITaxCodeService
+    {
+        public TaxCodeService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ITaxCode item)
+        {
+            if (string.IsNullOrWhiteSpace(item.Code))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(item.Code), "The tax code is required.");
+            }
+            else if (Records.Any(r => r.Id != item.Id && string.Equals(r.Code, item.Code, StringComparison.CurrentCultureIgnoreCase)))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(item.Code), "This tax code is used already.");
+            }
+        }
+    }
+}
