@@ -5,7 +5,6 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Presentation.API;
-using VALNEVIK.Huxley.Presentation.API.ControlServices;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Currency;
 

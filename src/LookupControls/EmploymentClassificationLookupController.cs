@@ -4,7 +4,6 @@ using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
-using VALNEVIK.Huxley.API.Services.PayrollAU.Core;
 using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;

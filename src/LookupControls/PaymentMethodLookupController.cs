@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 	/// Lookup controller for payment methods, sorted by description and able to report the maximum
 	/// description length from the cached validation rules.
 	/// </summary>
-	public class PaymentMethodLookupController : BaseLookupController<IPresentationLookupService, IPaymentMethodLookup, UIPaymentMethodLookup, IPaymentMethod, API.Services.Entities.IPaymentMethodService>
+	public class PaymentMethodLookupController : BaseLookupController<IPresentationLookupService, IPaymentMethodLookup, UIPaymentMethodLookup, IPaymentMethod, Huxley.API.Services.Entities.IPaymentMethodService>
 	{
 		/// <summary>
 		/// Overridden to check the cache first.
@@ -54,7 +54,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         {
           // With no cached rules, a throwaway view model is built only so that it can produce its
           // rule set; it is never saved.
-          var service = Context.CreateService<API.Services.Entities.IPaymentMethodService>(false);
+          var service = Context.CreateService<Huxley.API.Services.Entities.IPaymentMethodService>(false);
           var item = service.GetNewItem();
           var tempModelItem = (UIObject)this.ConstructUIModel<IPaymentMethod, UIPaymentMethod>(item);
           // The context and validator must be set before GetObjectRules, since the rules come from

@@ -4,7 +4,6 @@ using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API;
-using VALNEVIK.Huxley.Presentation.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -18,7 +17,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 	/// Lookup controller for price levels, which always lists a synthetic base level ahead of the
 	/// stored ones.
 	/// </summary>
-	public class PriceLevelLookupController : BaseLookupController<IPresentationLookupService, IPriceLevelLookup, UIPriceLevelLookup, IPriceLevel, API.Services.Entities.IPriceLevelService>
+	public class PriceLevelLookupController : BaseLookupController<IPresentationLookupService, IPriceLevelLookup, UIPriceLevelLookup, IPriceLevel, Huxley.API.Services.Entities.IPriceLevelService>
 	{
 		/// <summary>
 		/// Overridden to check the cache first.

@@ -17,7 +17,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 	/// Lookup controller for referral sources, with quick add and a static helper that builds a UI
 	/// model from an ID.
 	/// </summary>
-	public class ReferralSourceLookupController : BaseLookupController<IPresentationLookupService, IReferralSourceLookup, UIReferralSourceLookup, IReferralSource, API.Services.Entities.IReferralSourceService>
+	public class ReferralSourceLookupController : BaseLookupController<IPresentationLookupService, IReferralSourceLookup, UIReferralSourceLookup, IReferralSource, Huxley.API.Services.Entities.IReferralSourceService>
 	{
 		/// <summary>
 		/// Overridden to check the cache first.

@@ -7,10 +7,7 @@ using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.UI.API.UICritters;
-using VALNEVIK.Huxley.UI.Common.Facades;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
-using VALNEVIK.Huxley.UI.Model.Facades.Company;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Resources;
 
@@ -20,7 +17,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 	/// Lookup controller for shipping methods, sorted by description and able to quick-add a new
 	/// method.
 	/// </summary>
-	public class ShippingMethodLookupController : BaseLookupController<IPresentationLookupService, IShippingMethodLookup, UIShippingMethodLookup, IShippingMethod, API.Services.Entities.IShippingMethodService>
+	public class ShippingMethodLookupController : BaseLookupController<IPresentationLookupService, IShippingMethodLookup, UIShippingMethodLookup, IShippingMethod, Huxley.API.Services.Entities.IShippingMethodService>
 	{
 		/// <summary>
 		/// Overridden to check the cache first.

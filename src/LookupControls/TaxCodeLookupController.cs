@@ -5,7 +5,6 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API;
-using VALNEVIK.Huxley.Presentation.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -19,7 +18,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 	/// Lookup controller for tax codes, filtered by sales or purchases and sorted to match how the
 	/// combo box shows its values.
 	/// </summary>
-	public class TaxCodeLookupController : BaseLookupController<IPresentationLookupService, ITaxCodeLookup, UITaxCodeLookup, ITaxCode, API.Services.Entities.ITaxCodeService>
+	public class TaxCodeLookupController : BaseLookupController<IPresentationLookupService, ITaxCodeLookup, UITaxCodeLookup, ITaxCode, Huxley.API.Services.Entities.ITaxCodeService>
 	{
     private EntityComboBoxValueDisplayStyle _valueDisplayStyle;
     public EntityComboBoxValueDisplayStyle ValueDisplayStyle
