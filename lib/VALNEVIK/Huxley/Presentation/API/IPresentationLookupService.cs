@@ -20,6 +20,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IReferralSourceLookup> GetAllReferralSourceLookups();
         IShippingMethodLookup GetShippingMethodLookupById(int id);
         IEnumerable<IShippingMethodLookup> GetAllShippingMethodLookups();
+        ISuperannuationFundLookup GetSuperannuationFundLookupById(int id);
+        IEnumerable<ISuperannuationFundLookup> GetAllSuperannuationFundLookups();
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
     }

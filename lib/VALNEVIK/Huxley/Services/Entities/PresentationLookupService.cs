@@ -70,6 +70,10 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IShippingMethodLookup> GetAllShippingMethodLookups() => All<IShippingMethodLookup>();
 
+        public ISuperannuationFundLookup GetSuperannuationFundLookupById(int id) => ById<ISuperannuationFundLookup>(id);
+
+        public IEnumerable<ISuperannuationFundLookup> GetAllSuperannuationFundLookups() => All<ISuperannuationFundLookup>();
+
         public ITaxCodeLookup GetTaxCodeLookupById(int id) => ById<ITaxCodeLookup>(id);
 
         public IEnumerable<IUserLookup> GetAllUserLookups() => All<IUserLookup>();

@@ -68,6 +68,20 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
         }
 
+        /// <summary>A UI model of the same context over a related business object; null for none.</summary>
+        protected TUIObject BuildUIObject<TBusinessObject, TUIObject>(TBusinessObject businessObject)
+            where TBusinessObject : class
+            where TUIObject : UIObject<TBusinessObject>
+        {
+            if (businessObject == null)
+            {
+                return null;
+            }
+            var model = (TUIObject)Activator.CreateInstance(typeof(TUIObject), businessObject);
+            model.SetContext(Context);
+            return model;
+        }
+
         public void ResetIsDirty()
         {
             IsDirty = false;

@@ -1,0 +1,14 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public enum CardType
+    {
+        Customer,
+        Supplier,
+        Vendor = Supplier,
+        Employee,
+        Personal,
+        Any,
+        Unknown = -1,
+        Undefined = -2
+    }
+}

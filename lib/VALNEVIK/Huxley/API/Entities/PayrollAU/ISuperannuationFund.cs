@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    /// <summary>A superannuation fund that employees pay into.</summary>
+    public interface ISuperannuationFund : IAggregateRoot
+    {
+        string Description { get; set; }
+        string SuperProductId { get; set; }
+        string ContactPhoneNumber { get; set; }
+        string Website { get; set; }
+        string EmployerMembershipNumber { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class SuperannuationFund : ISuperannuationFund, ISuperannuationFundLookup
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Description { get; set; }
+        public string SuperProductId { get; set; }
+        public string ContactPhoneNumber { get; set; }
+        public string Website { get; set; }
+        public string EmployerMembershipNumber { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Resources;
+
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public static class LocalisationUtils
+    {
+        /// <summary>The text of the Languages string of that name; the name itself when there is none.</summary>
+        public static string GetLocalisedText(string key, IUIProductProfile productProfile)
+        {
+            var property = typeof(Languages).GetProperty(key);
+            return property == null ? key : (string)property.GetValue(null);
+        }
+
+        /// <summary>The text of an enum value: the Languages string named Type_Value, else the value's name.</summary>
+        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile)
+        {
+            var text = GetLocalisedText(value.GetType().Name + "_" + value, productProfile);
+            return text == value.GetType().Name + "_" + value ? value.ToString() : text;
+        }
+    }
+}
