@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Configuration
     public enum ComplianceRegion
     {
         AU,
-        NZ
+        NZ,
+        Australia = AU,
+        NewZealand = NZ
     }
 }
