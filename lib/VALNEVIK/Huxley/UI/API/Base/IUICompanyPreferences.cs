@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
         bool UseDailyAgeing { get; }
+        bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }
         int DaysInSecondAgePeriod { get; }
         int DaysInThirdAgePeriod { get; }

@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TrackPropertyChangeState TrackPropertyChangeState { get; }
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
+        bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
         void RestoreTrackingPropertyChanges();

@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseMultiCurrency2 { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
+        public bool UseOnlineBackupRestore { get; set; }
         public int DaysInFirstAgePeriod { get; set; } = 30;
         public int DaysInSecondAgePeriod { get; set; } = 60;
         public int DaysInThirdAgePeriod { get; set; } = 90;

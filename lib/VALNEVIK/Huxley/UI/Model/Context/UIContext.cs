@@ -58,6 +58,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public bool IsOnlineFile => false;
 
+        public bool IsLocalFile => !IsOnlineFile;
+
         public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();
 
         public TrackPropertyChangeState TrackPropertyChangeState =>
