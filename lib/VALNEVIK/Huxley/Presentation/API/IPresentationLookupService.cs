@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         ICurrencyLookup GetCurrencyLookupById(int id);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
+        IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
         IPaymentMethodLookup GetPaymentMethodLookupById(int id);
         IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups();
         IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups();

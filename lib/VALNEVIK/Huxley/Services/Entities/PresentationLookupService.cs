@@ -53,6 +53,9 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups() => All<IEmploymentClassificationLookup>();
 
+        /// <summary>Every stored sale that is an invoice row: sales records carry their invoice lookup.</summary>
+        public IEnumerable<IInvoiceLookup> GetAllInvoiceLookups() => All<IInvoiceLookup>();
+
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 
         public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();
