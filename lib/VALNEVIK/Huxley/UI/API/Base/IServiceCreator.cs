@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         T CreateService<T>() where T : class, IServiceBase;
         T CreateService<T>(bool forUpdate) where T : class, IServiceBase;
+        T CreateCollabService<T>() where T : class;
     }
 }

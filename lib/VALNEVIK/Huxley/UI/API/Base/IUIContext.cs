@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -31,5 +34,14 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        IUICompanyFileLicence CompanyLicence { get; }
+        ICompany Company { get; }
+        IUser CurrentUser { get; }
+        ICloudContext CloudContext { get; }
+        bool LoggedIntoCloud { get; set; }
+        string GetVersionedCurrentUserDocumentsPath(bool create);
+        string GetVersionedAllUsersDocumentsPath(bool create);
+        ComplianceRegion ComplianceRegion { get; }
+        Version Version { get; }
     }
 }

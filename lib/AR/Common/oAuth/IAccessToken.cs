@@ -1,0 +1,7 @@
+namespace AR.Common.oAuth
+{
+    public interface IAccessToken
+    {
+        string SessionToken { get; }
+    }
+}

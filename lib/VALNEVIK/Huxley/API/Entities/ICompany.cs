@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The business the company file keeps the books of.</summary>
+    public interface ICompany
+    {
+        string CompanyName { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface ICustomer : ICard
+    {
+        IPaymentDetails PaymentDetails { get; }
+    }
+}

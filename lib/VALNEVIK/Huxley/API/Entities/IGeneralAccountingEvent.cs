@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface IGeneralAccountingEvent : IBusinessEventBase
+    {
+    }
+}

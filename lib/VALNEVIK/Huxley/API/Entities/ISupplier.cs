@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface ISupplier : ICard
+    {
+        IPaymentDetails PaymentDetails { get; }
+        IPaymentDetails RefundDetails { get; }
+    }
+}

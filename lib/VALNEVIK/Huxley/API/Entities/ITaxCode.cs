@@ -1,0 +1,8 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface ITaxCode : IAggregateRoot
+    {
+    }
+}

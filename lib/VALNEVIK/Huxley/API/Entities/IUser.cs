@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A user of the company file.</summary>
+    public interface IUser : IAggregateRoot
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A named text setting kept for one user.</summary>
+    public interface IUserPropertyString : IBusinessObject
+    {
+        string Value { get; set; }
+    }
+}

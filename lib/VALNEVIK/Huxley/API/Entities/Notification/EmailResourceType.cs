@@ -1,0 +1,14 @@
+namespace VALNEVIK.Huxley.API.Entities.Notification
+{
+    /// <summary>The kind of document an email sends.</summary>
+    public enum EmailResourceType
+    {
+        None,
+        Invoice,
+        Quote,
+        PurchaseOrder,
+        Statement,
+        Payslip,
+        Remittance_Advice
+    }
+}

@@ -1,0 +1,8 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    public interface IEmployeePaymentEvent : IBusinessEventBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>The reports the report framework runs.</summary>
+    public enum ReportTypes
+    {
+        None,
+        InventoryDetail
+    }
+}

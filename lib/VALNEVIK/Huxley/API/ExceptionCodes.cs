@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API
+{
+    /// <summary>The known causes of an application exception.</summary>
+    public enum ExceptionCodes
+    {
+        Unknown,
+        DailyUpkeepRequired
+    }
+}

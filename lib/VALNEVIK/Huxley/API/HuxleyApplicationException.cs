@@ -1,0 +1,14 @@
+using System;
+
+namespace VALNEVIK.Huxley.API
+{
+    public class HuxleyApplicationException : Exception
+    {
+        public HuxleyApplicationException(ExceptionCodes code) : base(code.ToString())
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.API.Services.Core
+{
+    /// <summary>Named settings kept per user in the company file.</summary>
+    public interface IUserPropertyService : IServiceBase
+    {
+        IBusinessObject GetPropertyByName(string name);
+        IUserPropertyString GetNewUserPropertyString(string name, int userId, string value);
+        IUserPropertyInt GetNewUserPropertyInt(string name, int userId, int value);
+        void InsertProperty(IBusinessObject property);
+        void UpdateProperty(IBusinessObject property);
+    }
+}

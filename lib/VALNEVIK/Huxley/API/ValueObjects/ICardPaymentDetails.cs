@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.API.ValueObjects
+{
+    /// <summary>Payment details for a payment by card.</summary>
+    public interface ICardPaymentDetails : IPaymentDetails
+    {
+        string CardName { get; set; }
+        string CardNumber { get; set; }
+        string Notes { get; set; }
+        int PaymentMethodId { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.ValueObjects
+{
+    /// <summary>How a card pays or is paid.</summary>
+    public interface IPaymentDetails
+    {
+        IBankingDetails BankDetails { get; }
+    }
+}

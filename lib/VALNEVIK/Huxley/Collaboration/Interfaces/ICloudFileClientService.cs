@@ -1,0 +1,14 @@
+using System;
+using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
+
+namespace VALNEVIK.Huxley.Collaboration.Interfaces
+{
+    /// <summary>The online service that keeps company files in the cloud and knows their users.</summary>
+    public interface ICloudFileClientService
+    {
+        /// <summary>The signed-in user and whether each of the given company files is available to them, or null.</summary>
+        ValnevikUser GetLoggedOnUser(Guid[] companyFileIds);
+        bool IsClientVersionSupported(string clientVersion);
+        string GetSerialNumberForCompanyFile(Guid companyFileId);
+    }
+}

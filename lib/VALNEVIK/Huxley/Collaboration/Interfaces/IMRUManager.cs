@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.Collaboration.Interfaces
+{
+    /// <summary>The company files the user opened most recently.</summary>
+    public interface IMRUManager
+    {
+        IEnumerable<CompanyFileInformation> GetList();
+    }
+}

@@ -1,0 +1,17 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    /// <summary>The kind of transaction a recurring template creates.</summary>
+    public enum TemplateType
+    {
+        SpendMoneyAccountTransaction,
+        ReceiveMoneyAccountTransaction,
+        JournalTransactionTransaction,
+        TransferMoneyTransaction,
+        SaleInvoiceSubTransaction,
+        SaleOrderSubTransaction,
+        SaleQuoteSubTransaction,
+        PurchaseBillSubTransaction,
+        PurchaseOrderSubTransaction,
+        PurchaseQuoteSubTransaction
+    }
+}

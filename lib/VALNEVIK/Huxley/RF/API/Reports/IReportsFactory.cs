@@ -1,0 +1,12 @@
+using System;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.RF.API.Core.ViewModels;
+
+namespace VALNEVIK.Huxley.RF.API.Reports
+{
+    /// <summary>Runs reports and shows them to the user.</summary>
+    public interface IReportsFactory : IDisposable
+    {
+        void RunReport(ReportTypes reportType, RFDataParameterCollection parameters);
+    }
+}

@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    /// <summary>The kind of document the sales screen opens on.</summary>
+    public enum EnterSalesFormType
+    {
+        SaleInvoice,
+        SaleOrder,
+        SaleQuote
+    }
+}

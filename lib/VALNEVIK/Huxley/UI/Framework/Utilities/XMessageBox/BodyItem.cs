@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox
+{
+    /// <summary>A paragraph of a dialog's text.</summary>
+    public class BodyItem
+    {
+        public string Paragraph { get; set; }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>
+    /// A context for one screen or process that wraps the session context: everything not its own
+    /// is the wrapped context's.
+    /// </summary>
+    public abstract class UIChildContext : IUIContext
+    {
+        protected UIChildContext(IUIContext parentContext)
+        {
+            ParentContext = parentContext is UIChildContext child ? child.ParentContext : parentContext;
+        }
+
+        public IUIContext ParentContext { get; }
+
+        public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public ICompanyFileStore SessionStore => ParentContext.SessionStore;
+        public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
+        public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
+        public IUIUserPreferences UserPreferences => ParentContext.UserPreferences;
+        public IUICompanySendEmailProfile CompanySendEmailProfile => ParentContext.CompanySendEmailProfile;
+        public IUIViewPresenter Presenter => ParentContext.Presenter;
+        public IUIObjectValidation Validation => ParentContext.Validation;
+        public TrackPropertyChangeState TrackPropertyChangeState => ParentContext.TrackPropertyChangeState;
+        public bool IsReadOnly => ParentContext.IsReadOnly;
+        public bool IsOnlineFile => ParentContext.IsOnlineFile;
+        public string VersionDescription => ParentContext.VersionDescription;
+        public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
+        public ICompany Company => ParentContext.Company;
+        public IUser CurrentUser => ParentContext.CurrentUser;
+        public ICloudContext CloudContext => ParentContext.CloudContext;
+
+        public bool LoggedIntoCloud
+        {
+            get { return ParentContext.LoggedIntoCloud; }
+            set { ParentContext.LoggedIntoCloud = value; }
+        }
+
+        public void SuspendTrackingPropertyChanges() => ParentContext.SuspendTrackingPropertyChanges();
+        public void RestoreTrackingPropertyChanges() => ParentContext.RestoreTrackingPropertyChanges();
+        public bool VerifyReadOnlyStatus() => ParentContext.VerifyReadOnlyStatus();
+        public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey => ParentContext.TryGetLookupObject(id, out value);
+        public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
+        public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
+        public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
+        public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
+        public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
+        public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
+        public ComplianceRegion ComplianceRegion => ParentContext.ComplianceRegion;
+        public Version Version => ParentContext.Version;
+    }
+}

@@ -1,0 +1,16 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    public class UIPurchaseEvent : UIEntity<IPurchaseEvent>
+    {
+        public UIPurchaseEvent()
+        {
+        }
+
+        public UIPurchaseEvent(IPurchaseEvent businessObject) : base(businessObject)
+        {
+        }
+    }
+}

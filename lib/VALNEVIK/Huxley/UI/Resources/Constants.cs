@@ -1,0 +1,13 @@
+namespace VALNEVIK.Huxley.UI.Resources
+{
+    /// <summary>Fixed values the screens use: fault paths and markers of the online sign-in, and help links.</summary>
+    public static class Constants
+    {
+        public const string CloudSignIn_AccountLocked = "accountlocked";
+        public const string CloudSignIn_AccountStatus_XPath = "//AccountStatus";
+        public const string CloudSignIn_Attribute_Locked = "Locked";
+        public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
+        public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
+        public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
+    }
+}

@@ -1,0 +1,34 @@
+namespace VALNEVIK.Huxley.UI.Resources
+{
+    /// <summary>The program's English text.</summary>
+    public static class Languages
+    {
+        public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
+        public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
+        public static string CloudSignIn_LoginError_Title => "Unable to sign in";
+        public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
+        public static string Cloud_InternetError_UnableToConnect_MoreInformationLink => "More information";
+        public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
+        public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
+        public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string GetTheLatestVersion_Button_Label => "Get the latest version";
+        public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
+        public static string MessageBoxAlert_Cancel => "Cancel";
+        public static string MessageBoxAlert_Close => "Close";
+        public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
+        public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string SpendMoney_AutoStatementText => "Payment";
+        public static string UnableToConnect => "Unable to connect";
+        public static string UpdateAccountRight_Title => "Update the program";
+        public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
+        public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
+        public static string UserSwitchDialog_Message => "Another copy of the program is signed in as a different user. Signing in here signs that user out. Continue?";
+        public static string UserSwitchDialog_No => "No";
+        public static string UserSwitchDialog_Title => "Switch user";
+        public static string UserSwitchDialog_Yes => "Yes";
+        public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
+    }
+}

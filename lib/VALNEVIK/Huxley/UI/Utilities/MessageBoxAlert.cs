@@ -1,0 +1,94 @@
+using System;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.Utilities.Win32;
+
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    /// <summary>
+    /// Alerts shown in a WinForms message box. A link action is offered as a Yes/No question
+    /// under the message: Yes runs it.
+    /// </summary>
+    public class MessageBoxAlert : IMessageBoxAlert
+    {
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+            string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null)
+        {
+            var caption = title ?? Application.ProductName;
+            if (linkAction != null)
+            {
+                var answer = MessageBox.Show(message + Environment.NewLine + Environment.NewLine + "Open the " + (linkText ?? "link") + "?",
+                    caption, MessageBoxButtons.YesNo, GetIcon(type));
+                if (answer == DialogResult.Yes)
+                {
+                    linkAction();
+                }
+                return answer;
+            }
+            return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
+        }
+
+        public static DialogResult ShowError(string message)
+        {
+            return Show(MessageBoxAlertType.Error, message);
+        }
+
+        /// <summary>As Show with a link action, the link opening the given web address.</summary>
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl)
+        {
+            return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, linkX, linkY,
+                () => Win32Wrapper.LaunchWebBrowser(linkUrl));
+        }
+
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, Action linkAction)
+        {
+            return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, linkX, linkY, linkAction);
+        }
+
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl)
+        {
+            return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, linkX, linkY, linkUrl);
+        }
+
+        public DialogResult ShowErrorMessage(string message)
+        {
+            return ShowError(message);
+        }
+
+        private static MessageBoxButtons GetButtons(MessageBoxAlertButtons buttons)
+        {
+            switch (buttons)
+            {
+                case MessageBoxAlertButtons.OKCancel:
+                    return MessageBoxButtons.OKCancel;
+                case MessageBoxAlertButtons.YesNo:
+                    return MessageBoxButtons.YesNo;
+                case MessageBoxAlertButtons.YesNoCancel:
+                    return MessageBoxButtons.YesNoCancel;
+                case MessageBoxAlertButtons.RetryCancel:
+                    return MessageBoxButtons.RetryCancel;
+                default:
+                    return MessageBoxButtons.OK;
+            }
+        }
+
+        private static MessageBoxIcon GetIcon(MessageBoxAlertType type)
+        {
+            switch (type)
+            {
+                case MessageBoxAlertType.Warning:
+                    return MessageBoxIcon.Warning;
+                case MessageBoxAlertType.Error:
+                    return MessageBoxIcon.Error;
+                case MessageBoxAlertType.Question:
+                    return MessageBoxIcon.Question;
+                case MessageBoxAlertType.Information:
+                    return MessageBoxIcon.Information;
+                default:
+                    return MessageBoxIcon.None;
+            }
+        }
+    }
+}

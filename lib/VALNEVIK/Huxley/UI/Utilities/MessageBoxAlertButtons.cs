@@ -1,0 +1,13 @@
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public enum MessageBoxAlertButtons
+    {
+        OK,
+        OKCancel,
+        OkCancel = OKCancel,
+        YesNo,
+        YesNoCancel,
+        RetryCancel,
+        Close
+    }
+}

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace VALNEVIK.Huxley.Utilities.FileSystem
+{
+    public class FileSystem : IFileSystem
+    {
+        public bool DirectoryExists(string path)
+        {
+            return Directory.Exists(path);
+        }
+    }
+}

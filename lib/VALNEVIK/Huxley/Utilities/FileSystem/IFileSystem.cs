@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.Utilities.FileSystem
+{
+    /// <summary>The file system, so tests can pass their own.</summary>
+    public interface IFileSystem
+    {
+        bool DirectoryExists(string path);
+    }
+}

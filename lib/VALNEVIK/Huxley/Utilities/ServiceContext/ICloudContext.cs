@@ -1,0 +1,16 @@
+using System;
+
+namespace VALNEVIK.Huxley.Utilities.ServiceContext
+{
+    /// <summary>The signed-in state of the online services.</summary>
+    public interface ICloudContext
+    {
+        string LoggedInMyUsername { get; set; }
+        string MyUsername { get; set; }
+        string MyPassword { get; set; }
+        Guid MyUserId { get; set; }
+        Guid[] MissingCompanyFiles { get; set; }
+        Guid[] UnavailableCompanyFiles { get; set; }
+        void CloudSignOut();
+    }
+}

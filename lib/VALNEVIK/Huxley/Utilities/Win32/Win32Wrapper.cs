@@ -1,0 +1,14 @@
+using System.Diagnostics;
+
+namespace VALNEVIK.Huxley.Utilities.Win32
+{
+    public static class Win32Wrapper
+    {
+        public static void LaunchWebBrowser(string url)
+        {
+            using (Process.Start(new ProcessStartInfo(url) { UseShellExecute = true }))
+            {
+            }
+        }
+    }
+}

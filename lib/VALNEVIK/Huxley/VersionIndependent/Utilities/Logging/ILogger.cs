@@ -1,0 +1,12 @@
+using System;
+
+namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
+{
+    public interface ILogger
+    {
+        void Information(string message, params object[] args);
+        void Warning(string message, params object[] args);
+        void Error(string message);
+        void ErrorException(string message, Exception exception);
+    }
+}

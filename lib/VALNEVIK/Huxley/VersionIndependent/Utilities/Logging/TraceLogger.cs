@@ -1,0 +1,29 @@
+using System;
+using System.Diagnostics;
+
+namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
+{
+    /// <summary>Writes log lines, with their level and logger name, to the trace listeners.</summary>
+    public class TraceLogger : ILogger
+    {
+        private readonly string _name;
+
+        public TraceLogger(string name)
+        {
+            _name = name;
+        }
+
+        public void Information(string message, params object[] args) => Write("INFO", args.Length == 0 ? message : string.Format(message, args));
+
+        public void Warning(string message, params object[] args) => Write("WARN", args.Length == 0 ? message : string.Format(message, args));
+
+        public void Error(string message) => Write("ERROR", message);
+
+        public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
+
+        private void Write(string level, string message)
+        {
+            Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {_name}: {message}");
+        }
+    }
+}
