@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
@@ -97,6 +101,43 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 _services[typeof(T)] = service;
             }
             return service as T;
+        }
+
+        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+
+        public ICompany Company => Settings;
+
+        /// <summary>The user signed in to the company file; set by the sign-in.</summary>
+        public IUser CurrentUser { get; set; }
+
+        public ICloudContext CloudContext { get; } = new CloudContext();
+
+        public bool LoggedIntoCloud { get; set; }
+
+        public ComplianceRegion ComplianceRegion => Settings.ComplianceRegion;
+
+        public Version Version => typeof(UIContext).Assembly.GetName().Version;
+
+        public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
+
+        public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        /// <summary>The program's folder for this version under the given documents folder.</summary>
+        private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
+        {
+            var path = Path.Combine(Environment.GetFolderPath(documents), "Huxley", Version.ToString(2));
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
+        /// <summary>A client of the online service of that interface, or null when the program has none.</summary>
+        public T CreateCollabService<T>() where T : class
+        {
+            var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+            return type == null ? null : Activator.CreateInstance(type) as T;
         }
 
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey

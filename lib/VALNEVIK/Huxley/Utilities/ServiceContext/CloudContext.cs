@@ -1,0 +1,25 @@
+using System;
+
+namespace VALNEVIK.Huxley.Utilities.ServiceContext
+{
+    /// <summary>The session's state with the online services; signing out clears it.</summary>
+    public class CloudContext : ICloudContext
+    {
+        public string LoggedInMyUsername { get; set; }
+        public string MyUsername { get; set; }
+        public string MyPassword { get; set; }
+        public Guid MyUserId { get; set; }
+        public Guid[] MissingCompanyFiles { get; set; }
+        public Guid[] UnavailableCompanyFiles { get; set; }
+
+        public void CloudSignOut()
+        {
+            LoggedInMyUsername = null;
+            MyUsername = null;
+            MyPassword = null;
+            MyUserId = Guid.Empty;
+            MissingCompanyFiles = null;
+            UnavailableCompanyFiles = null;
+        }
+    }
+}
