@@ -17,7 +17,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     {
         protected UIChildContext(IUIContext parentContext)
         {
-            ParentContext = parentContext is UIChildContext child ? child.ParentContext : parentContext;
+            ParentContext = parentContext;
         }
 
         public IUIContext ParentContext { get; }
