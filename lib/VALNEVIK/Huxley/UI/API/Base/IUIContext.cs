@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.API.Enums;
 
@@ -31,5 +32,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        void ClearCache(params SetType[] setTypes);
+        void RefreshCache(params SetType[] setTypes);
+        void RefreshLookupDataCache<T>();
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -20,7 +21,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
             .ToArray();
 
-        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        private readonly Dictionary<Type, object> _services;
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -29,6 +30,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Presenter = presenter;
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
+            _services = new Dictionary<Type, object>();
+        }
+
+        /// <summary>A screen's own context over the same session: same file, services and store.</summary>
+        protected UIContext(IUIContext session)
+        {
+            var inner = (UIContext)session;
+            Database = inner.Database;
+            Presenter = inner.Presenter;
+            SessionStore = inner.SessionStore;
+            Validation = inner.Validation;
+            IsReadOnly = inner.IsReadOnly;
+            _services = inner._services;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -102,6 +116,25 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             value = Database.FindById<T>(id);
             return value != null;
+        }
+
+        /// <summary>Drops what the session keeps of those sets, so they are read again from the file.</summary>
+        public void ClearCache(params SetType[] setTypes)
+        {
+            foreach (var setType in setTypes)
+            {
+                ((SessionStore)SessionStore).ClearKey(setType);
+            }
+        }
+
+        public void RefreshCache(params SetType[] setTypes)
+        {
+            ClearCache(setTypes);
+        }
+
+        public void RefreshLookupDataCache<T>()
+        {
+            ((SessionStore)SessionStore).ClearKey(typeof(T));
         }
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject

@@ -1,0 +1,17 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class Location : ILocation, ILocationSummary
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Identifier { get; set; }
+        public string Name { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public bool CannotSell { get; set; }
+        string ILocationSummary.LocationId => Identifier;
+        bool ILocationSummary.IsActive => IsVisible;
+    }
+}
