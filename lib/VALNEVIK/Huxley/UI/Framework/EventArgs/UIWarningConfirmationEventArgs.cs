@@ -7,7 +7,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 namespace VALNEVIK.Huxley.UI.Framework.EventArgs
 {
     /// <summary>Warnings put to the user; Proceed says whether the user agreed.</summary>
-    public class UIWarningConfirmationEventArgs : System.EventArgs
+    public class UIWarningConfirmationEventArgs : System.EventArgs, IUIWarningConfirmationEventArgs
     {
         public UIWarningConfirmationEventArgs(IEnumerable<IUIValidationResult> warnings)
         {

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class CategoryService : StoreService<ICategory, Category>, ICategoryService
+    {
+        public CategoryService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ICategory item)
+        {
+            if (string.IsNullOrWhiteSpace(item.Identifier))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICategory.Identifier), "A category ID is required.");
+            }
+            else if (Records.Any(r => r.Id != item.Id && r.Identifier == item.Identifier))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICategory.Identifier), "This category ID is already used.");
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public enum MessageBoxAlertButtons
+    {
+        OK,
+        YesNo,
+    }
+}
