@@ -47,12 +47,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.TaxCodes
             return this.TaxCodeService;
         }
 
-        private API.Services.Entities.ITaxCodeService TaxCodeService
+        private Huxley.API.Services.Entities.ITaxCodeService TaxCodeService
         {
             get
             {
                 // A new service instance is made on each access.
-                return Context.CreateService<API.Services.Entities.ITaxCodeService>();
+                return Context.CreateService<Huxley.API.Services.Entities.ITaxCodeService>();
             }
         }
     }

@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface ITaxCode : IAggregateRoot
+    {
+        string Code { get; set; }
+        string Description { get; set; }
+        decimal Rate { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class TaxCode : ITaxCode, ITaxCodeSummary
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Code { get; set; }
+        public string Description { get; set; }
+        public decimal Rate { get; set; }
+    }
+}

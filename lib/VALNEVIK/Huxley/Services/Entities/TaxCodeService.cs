@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class TaxCodeService : StoreService<ITaxCode, TaxCode>, ITaxCodeService
+    {
+        public TaxCodeService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ITaxCode item)
+        {
+            if (string.IsNullOrWhiteSpace(item.Code))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "A tax code is required.");
+            }
+            else if (Records.Any(r => r.Id != item.Id && r.Code == item.Code))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "This tax code is already used.");
+            }
+            if (item.Rate < 0 || item.Rate > 100)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Rate), "The rate must be between 0 and 100 percent.");
+            }
+        }
+    }
+}
