@@ -1,0 +1,3 @@
+namespace Huxley.Utilities.Localisation
+{
+}

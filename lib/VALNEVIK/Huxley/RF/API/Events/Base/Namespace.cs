@@ -1,0 +1,3 @@
+namespace VALNEVIK.Huxley.RF.API.Events.Base
+{
+}
