@@ -4,5 +4,8 @@ namespace VALNEVIK.Huxley.API.Entities
 {
     public interface ITaxCode : IAggregateRoot
     {
+        string Code { get; set; }
+        string Description { get; set; }
+        decimal Rate { get; set; }
     }
 }

@@ -5,15 +5,21 @@ namespace VALNEVIK.Huxley.UI.Resources
     {
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
-        public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
-        public static string CloudSignIn_LoginError_Title => "Unable to sign in";
-        public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
+        public static string CategoryDetail_DefaultName => "New Category";
         public static string Cloud_InternetError_UnableToConnect_MoreInformationLink => "More information";
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
+        public static string CloudSignIn_LoginError_Title => "Unable to sign in";
+        public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
+        public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
+        public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
+        public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string JobDetail_DefaultJobName => "New Job";
+        public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";

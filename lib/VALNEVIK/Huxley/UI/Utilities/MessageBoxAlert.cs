@@ -27,6 +27,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
+        public static DialogResult Show(string text, string caption, MessageBoxAlertButtons buttons)
+        {
+            return MessageBox.Show(text, caption, GetButtons(buttons));
+        }
+
         public static DialogResult ShowError(string message)
         {
             return Show(MessageBoxAlertType.Error, message);

@@ -5,6 +5,7 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
@@ -43,5 +44,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         string GetVersionedAllUsersDocumentsPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }
+        void ClearCache(params SetType[] setTypes);
+        void RefreshCache(params SetType[] setTypes);
+        void RefreshLookupDataCache<T>();
     }
 }

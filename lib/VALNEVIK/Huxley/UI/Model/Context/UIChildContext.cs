@@ -2,6 +2,7 @@ using System;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -57,5 +58,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
         public ComplianceRegion ComplianceRegion => ParentContext.ComplianceRegion;
         public Version Version => ParentContext.Version;
+        public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
+        public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
+        public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
     }
 }
