@@ -3,11 +3,12 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class TaxCode : ITaxCode, ITaxCodeLookup
+    public class TaxCode : ITaxCode, ITaxCodeSummary, ITaxCodeLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public string Code { get; set; }
         public string Description { get; set; }
+        public decimal Rate { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         string Code { get; set; }
         string Description { get; set; }
+        decimal Rate { get; set; }
     }
 }

@@ -25,5 +25,6 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<ISuperannuationFundLookup> GetAllSuperannuationFundLookups();
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
+        IAccountLookup GetAccountLookupById(int id);
     }
 }

@@ -45,6 +45,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             return All<ILookupKey>().Where(type.IsInstanceOfType).ToList();
         }
 
+        public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
+
         public ICommentLookup GetCommentLookupById(int id) => ById<ICommentLookup>(id);
 
         public ICurrencyLookup GetCurrencyLookupById(int id) => ById<ICurrencyLookup>(id);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -9,7 +8,6 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Stores tax code records in the company file.</summary>
     public class TaxCodeService : StoreService<ITaxCode, TaxCode>, ITaxCodeService
     {
         public TaxCodeService(CompanyFileDatabase database) : base(database)
@@ -20,11 +18,15 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (string.IsNullOrWhiteSpace(item.Code))
             {
-                yield return new ValidationResult(Severity.Error, nameof(item.Code), "The tax code is required.");
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "A tax code is required.");
             }
-            else if (Records.Any(r => r.Id != item.Id && string.Equals(r.Code, item.Code, StringComparison.CurrentCultureIgnoreCase)))
+            else if (Records.Any(r => r.Id != item.Id && r.Code == item.Code))
             {
-                yield return new ValidationResult(Severity.Error, nameof(item.Code), "This tax code is used already.");
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "This tax code is already used.");
+            }
+            if (item.Rate < 0 || item.Rate > 100)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Rate), "The rate must be between 0 and 100 percent.");
             }
         }
     }

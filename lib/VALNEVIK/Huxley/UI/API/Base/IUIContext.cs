@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -36,6 +40,17 @@ namespace VALNEVIK.Huxley.UI.API.Base
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
-        void RefreshLookupDataCache<T>() where T : class;
+        IUICompanyFileLicence CompanyLicence { get; }
+        ICompany Company { get; }
+        IUser CurrentUser { get; }
+        ICloudContext CloudContext { get; }
+        bool LoggedIntoCloud { get; set; }
+        string GetVersionedCurrentUserDocumentsPath(bool create);
+        string GetVersionedAllUsersDocumentsPath(bool create);
+        ComplianceRegion ComplianceRegion { get; }
+        Version Version { get; }
+        void ClearCache(params SetType[] setTypes);
+        void RefreshCache(params SetType[] setTypes);
+        void RefreshLookupDataCache<T>();
     }
 }

@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
@@ -23,7 +27,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
             .ToArray());
 
-        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        private readonly Dictionary<Type, object> _services;
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -32,6 +36,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Presenter = presenter;
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
+            _services = new Dictionary<Type, object>();
+        }
+
+        /// <summary>A screen's own context over the same session: same file, services and store.</summary>
+        protected UIContext(IUIContext session)
+        {
+            var inner = (UIContext)session;
+            Database = inner.Database;
+            Presenter = inner.Presenter;
+            SessionStore = inner.SessionStore;
+            Validation = inner.Validation;
+            IsReadOnly = inner.IsReadOnly;
+            _services = inner._services;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -103,10 +120,74 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
+        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+
+        public ICompany Company => Settings;
+
+        /// <summary>The user signed in to the company file; set by the sign-in.</summary>
+        public IUser CurrentUser { get; set; }
+
+        public ICloudContext CloudContext { get; } = new CloudContext();
+
+        public bool LoggedIntoCloud { get; set; }
+
+        public ComplianceRegion ComplianceRegion => Settings.ComplianceRegion;
+
+        public Version Version => typeof(UIContext).Assembly.GetName().Version;
+
+        public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
+
+        public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        /// <summary>The program's folder for this version under the given documents folder.</summary>
+        private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
+        {
+            var path = Path.Combine(Environment.GetFolderPath(documents), "Huxley", Version.ToString(2));
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
+        /// <summary>A client of the online service of that interface, or null when the program has none.</summary>
+        public T CreateCollabService<T>() where T : class
+        {
+            var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+            return type == null ? null : Activator.CreateInstance(type) as T;
+        }
+
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey
         {
             value = Database.FindById<T>(id);
             return value != null;
+        }
+
+        /// <summary>Drops what the session keeps of those sets, so they are read again from the file.</summary>
+        public void ClearCache(params SetType[] setTypes)
+        {
+            foreach (var setType in setTypes)
+            {
+                ((SessionStore)SessionStore).ClearKey(setType);
+            }
+        }
+
+        /// <summary>Clears the sets and tells the open lookups that they have changed.</summary>
+        public void RefreshCache(params SetType[] setTypes)
+        {
+            ClearCache(setTypes);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(setTypes));
+        }
+
+        /// <summary>Clears the rows read as T and tells the open lookups which set they belong to.</summary>
+        public void RefreshLookupDataCache<T>()
+        {
+            ((SessionStore)SessionStore).ClearKey(typeof(T));
+            var name = typeof(T).Name;
+            name = name.StartsWith("I") ? name.Substring(1) : name;
+            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
+            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
         }
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
@@ -133,14 +214,5 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
-        /// <summary>Tells the open lookups that the set of records read as T has changed.</summary>
-        public void RefreshLookupDataCache<T>() where T : class
-        {
-            var name = typeof(T).Name;
-            name = name.StartsWith("I") ? name.Substring(1) : name;
-            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
-            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
-            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
-        }
     }
 }
