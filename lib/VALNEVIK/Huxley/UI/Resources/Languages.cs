@@ -17,6 +17,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
+        public static string EmailFail_Caption => "E-mail not sent";
+        public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
+        public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
+        public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string JobDetail_DefaultJobName => "New Job";

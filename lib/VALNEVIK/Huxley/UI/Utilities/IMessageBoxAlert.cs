@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl);
         DialogResult ShowErrorMessage(string message);
+        DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type);
     }
 }

@@ -57,6 +57,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, linkX, linkY, linkUrl);
         }
 
+        DialogResult IMessageBoxAlert.Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type)
+        {
+            return Show(type, message, caption, buttons);
+        }
+
         public DialogResult ShowErrorMessage(string message)
         {
             return ShowError(message);
