@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
 {
     public interface IUIUserPreferences
     {
+        bool SearchCustomersById { get; }
     }
 }

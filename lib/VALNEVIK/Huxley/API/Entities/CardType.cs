@@ -1,0 +1,15 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The kind of contact a card records. Vendor is the same kind as Supplier.</summary>
+    public enum CardType
+    {
+        Customer,
+        Supplier,
+        Vendor = Supplier,
+        Employee,
+        Personal,
+        Any,
+        Unknown = -1,
+        Undefined = -2
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A contact card: a customer, supplier, employee or personal contact.</summary>
+    public interface ICard : IAggregateRoot
+    {
+        CardType Type { get; set; }
+        string CardID { get; set; }
+        string Name { get; set; }
+        string Name2 { get; set; }
+        string CompanyName { get; set; }
+        bool IsIndividual { get; set; }
+        bool IsVisible { get; set; }
+        string Identifiers { get; set; }
+        DateTime? LastContactedDate { get; set; }
+        DateTime? RecontactDate { get; set; }
+        int? CustomList1Id { get; set; }
+        int? CustomList2Id { get; set; }
+        int? CustomList3Id { get; set; }
+        IDictionary<int, IAddress> Addresses { get; set; }
+    }
+}

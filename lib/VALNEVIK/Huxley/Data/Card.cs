@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class Card : ICard
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public CardType Type { get; set; }
+        public string CardID { get; set; }
+        public string Name { get; set; }
+        public string Name2 { get; set; }
+        public string CompanyName { get; set; }
+        public bool IsIndividual { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public string Identifiers { get; set; }
+        public DateTime? LastContactedDate { get; set; }
+        public DateTime? RecontactDate { get; set; }
+        public int? CustomList1Id { get; set; }
+        public int? CustomList2Id { get; set; }
+        public int? CustomList3Id { get; set; }
+        public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class CardService : StoreService<ICard, Card>, ICardService
+    {
+        public CardService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
+            string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
+        {
+            return GetAllItems().Where(c =>
+                (cardType == CardType.Any || cardType == CardType.Undefined || c.Type == cardType) &&
+                (lastContactBefore == null || (c.LastContactedDate != null && c.LastContactedDate < lastContactBefore)) &&
+                (recontactOnOrBefore == null || (c.RecontactDate != null && c.RecontactDate <= recontactOnOrBefore)) &&
+                (string.IsNullOrEmpty(identifiers) || identifiers.All(i => (c.Identifiers ?? string.Empty).Contains(i))) &&
+                InPostcodeRange(c, postcodeFrom, postcodeTo) &&
+                (customListValue1Id == null || c.CustomList1Id == customListValue1Id) &&
+                (customListValue2Id == null || c.CustomList2Id == customListValue2Id) &&
+                (customListValue3Id == null || c.CustomList3Id == customListValue3Id)).ToList();
+        }
+
+        public bool ItemExists(int id)
+        {
+            return Records.Any(r => r.Id == id);
+        }
+
+        public IAddress GetNewAddress()
+        {
+            return new Address();
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ICard item)
+        {
+            if (string.IsNullOrWhiteSpace(item.Name) && string.IsNullOrWhiteSpace(item.CompanyName))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICard.Name), "A card needs a name.");
+            }
+            if (!string.IsNullOrEmpty(item.CardID) && Records.Any(r => r.Id != item.Id && r.CardID == item.CardID))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICard.CardID), "Another card has this card ID.");
+            }
+        }
+
+        private static bool InPostcodeRange(ICard card, string from, string to)
+        {
+            if (string.IsNullOrEmpty(from) && string.IsNullOrEmpty(to))
+            {
+                return true;
+            }
+            IAddress address;
+            var postcode = card.Addresses != null && card.Addresses.TryGetValue(1, out address) ? address?.PostalCode ?? string.Empty : string.Empty;
+            return (string.IsNullOrEmpty(from) || string.CompareOrdinal(postcode, from) >= 0) &&
+                (string.IsNullOrEmpty(to) || string.CompareOrdinal(postcode, to) <= 0);
+        }
+    }
+}
