@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities.TimeBilling
+{
+    public interface IActivity : IAggregateRoot
+    {
+        string Identifier { get; set; }
+        string Name { get; set; }
+        ActivityUnit UnitType { get; set; }
+        decimal Rate { get; set; }
+        bool IsChargeable { get; set; }
+        bool IsVisible { get; set; }
+    }
+}

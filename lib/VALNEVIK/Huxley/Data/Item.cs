@@ -1,0 +1,19 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class Item : IItem
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string ItemNumber { get; set; }
+        public string ItemName { get; set; }
+        public string Description { get; set; }
+        public bool IsInactive { get; set; }
+        public bool IsSold { get; set; }
+        public bool IsBought { get; set; }
+        public bool IsInventory { get; set; }
+        public int? PrimarySupplierId { get; set; }
+        public string SupplierItemNumber { get; set; }
+    }
+}

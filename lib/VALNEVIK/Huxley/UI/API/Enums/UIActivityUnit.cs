@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum UIActivityUnit
+    {
+        Undefined,
+        Duration,
+        Quantity
+    }
+}
