@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
         IUICompanyPreferences CompanyPreferences { get; }

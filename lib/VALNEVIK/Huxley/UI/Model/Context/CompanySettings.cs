@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.UI.API.Base;
 
@@ -6,7 +7,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, VALNEVIK.Huxley.API.Entities.IAccountingProperties
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -15,6 +16,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseMultiCurrency2 { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool SearchCustomersById { get; set; }
+        public int LastFiscalMonth { get; set; } = 6;
+        public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
+        public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
 

@@ -43,6 +43,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIProductProfile ProductProfile => Settings;
 
+        public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
+
         public IUICompanySettings CompanySettings => Settings;
 
         public IUICompanyPreferences CompanyPreferences => Settings;
