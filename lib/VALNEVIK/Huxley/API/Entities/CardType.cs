@@ -7,6 +7,9 @@ namespace VALNEVIK.Huxley.API.Entities
         Supplier,
         Vendor = Supplier,
         Employee,
-        Personal
+        Personal,
+        Any,
+        Unknown = -1,
+        Undefined = -2
     }
 }

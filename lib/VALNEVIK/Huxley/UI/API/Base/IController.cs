@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -15,5 +16,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUIContext Context { get; }
         Func<Exception, bool> DefaultExceptionHandler { get; set; }
         bool HandlePerformActionException(Exception exception);
+    IUIProductProfile ProductProfile { get; }
+    ProductCode ProductCode { get; }
     }
 }
