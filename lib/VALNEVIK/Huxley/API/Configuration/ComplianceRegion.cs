@@ -8,8 +8,8 @@ namespace VALNEVIK.Huxley.API.Configuration
     public enum ComplianceRegion
     {
         AU,
-        NZ,
         Australia = AU,
-        NewZealand = NZ
+        NZ,
+        NewZealand = NZ,
     }
 }

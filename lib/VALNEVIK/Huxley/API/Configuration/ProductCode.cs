@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Standard,
         Plus,
         Premier,
-        Enterprise
+        Enterprise,
+        AccRight2010,
+        Area,
     }
 }

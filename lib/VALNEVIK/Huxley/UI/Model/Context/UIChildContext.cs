@@ -60,6 +60,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
         public ComplianceRegion ComplianceRegion => ParentContext.ComplianceRegion;
         public Version Version => ParentContext.Version;
+        public IAccountingProperties AccountingProperties => ParentContext.AccountingProperties;
         public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
