@@ -134,7 +134,12 @@ namespace VALNEVIK.Huxley.App.Views
                     MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 var isValidation = error is HuxleyValidationException || error is HuxleyUIValidationException;
-                if (!isValidation && Controller.Context is UIContext context && context.RaiseDecoratorFaulting(error).ForceCloseFormOnAbort)
+                var context = Controller.Context;
+                while (context is UIChildContext child)
+                {
+                    context = child.ParentContext;
+                }
+                if (!isValidation && context is UIContext session && session.RaiseDecoratorFaulting(error).ForceCloseFormOnAbort)
                 {
                     ConfirmOnClose = false;
                     Close();
@@ -149,7 +154,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
-            _refreshMethod?.Invoke(this, EventArgs.Empty);
+            _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             return true;
         }
 
@@ -171,7 +176,7 @@ namespace VALNEVIK.Huxley.App.Views
                 return;
             }
             Controller.GetType().GetMethod("DeleteItem", new[] { typeof(IUIObject) }).Invoke(Controller, new object[] { item });
-            _refreshMethod?.Invoke(this, EventArgs.Empty);
+            _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             if (DataRecord != null)
             {
                 ConfirmOnClose = false;

@@ -8,9 +8,9 @@ namespace VALNEVIK.Huxley.API.Configuration
     public enum ComplianceRegion
     {
         AU,
+        Australia = AU,
         NZ,
         Unknown,
-        Australia = AU,
         NewZealand = NZ,
     }
 }

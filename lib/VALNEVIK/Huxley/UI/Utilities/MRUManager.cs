@@ -1,58 +1,53 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
+using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Utilities
 {
-    /// <summary>The user's recently opened company files, kept in a JSON file in the user's application data.</summary>
+    /// <summary>The user's recently opened company files, newest first, kept in a JSON file in the user's application data.</summary>
     public class MRUManager : IMRUManager
     {
         private const int MaximumFiles = 10;
-        private static MRUManager _instance;
-        private readonly string _path;
-        private readonly List<CompanyFileInformation> _files;
+        private static readonly MRUManager _instance = new MRUManager();
 
-        public MRUManager(string path)
-        {
-            _path = path;
-            _files = File.Exists(path) ? JsonConvert.DeserializeObject<List<CompanyFileInformation>>(File.ReadAllText(path)) ?? new List<CompanyFileInformation>() : new List<CompanyFileInformation>();
-        }
+        public static MRUManager GetInstance() => _instance;
 
-        public static MRUManager GetInstance()
-        {
-            return _instance ?? (_instance = new MRUManager(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Huxley", "RecentFiles.json")));
-        }
+        public static string ListPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Huxley", "RecentFiles.json");
 
-        public IList<CompanyFileInformation> GetList()
+        public IEnumerable<CompanyFileInformation> GetList()
         {
-            return _files.ToList();
+            return File.Exists(ListPath)
+                ? JsonConvert.DeserializeObject<List<CompanyFileInformation>>(File.ReadAllText(ListPath))
+                : new List<CompanyFileInformation>();
         }
 
         /// <summary>Puts the file first, replacing an older entry of the same name.</summary>
         public void Add(CompanyFileInformation file)
         {
-            _files.RemoveAll(f => string.Equals(f.CompanyFileName, file.CompanyFileName, StringComparison.OrdinalIgnoreCase));
-            _files.Insert(0, file);
-            if (_files.Count > MaximumFiles)
+            var files = new List<CompanyFileInformation>(GetList());
+            files.RemoveAll(f => string.Equals(f.CompanyFileName, file.CompanyFileName, StringComparison.OrdinalIgnoreCase));
+            files.Insert(0, file);
+            if (files.Count > MaximumFiles)
             {
-                _files.RemoveRange(MaximumFiles, _files.Count - MaximumFiles);
+                files.RemoveRange(MaximumFiles, files.Count - MaximumFiles);
             }
-            Save();
+            Save(files);
         }
 
         public void Remove(CompanyFileInformation file)
         {
-            _files.RemoveAll(f => f.CompanyFileName == file.CompanyFileName);
-            Save();
+            var files = new List<CompanyFileInformation>(GetList());
+            files.RemoveAll(f => f.CompanyFileName == file.CompanyFileName);
+            Save(files);
         }
 
-        private void Save()
+        private static void Save(List<CompanyFileInformation> files)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(_path));
-            File.WriteAllText(_path, JsonConvert.SerializeObject(_files, Formatting.Indented));
+            Directory.CreateDirectory(Path.GetDirectoryName(ListPath));
+            File.WriteAllText(ListPath, JsonConvert.SerializeObject(files, Formatting.Indented));
         }
     }
 }

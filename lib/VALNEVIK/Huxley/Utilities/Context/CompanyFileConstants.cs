@@ -9,13 +9,13 @@ namespace VALNEVIK.Huxley.Utilities.Context
     /// </summary>
     public static class CompanyFileConstants
     {
-        public const string CloudPrefix = "CLOUD:";
+        public const string CloudFilePrefix = "CLOUD:";
         public const string NetworkPrefix = "NETWORK:";
         public const string LocalLibraryPrefix = "LIBRARY:";
 
         public static bool IsCloudFile(string companyFileName)
         {
-            return companyFileName != null && companyFileName.StartsWith(CloudPrefix, StringComparison.OrdinalIgnoreCase);
+            return companyFileName != null && companyFileName.StartsWith(CloudFilePrefix, StringComparison.OrdinalIgnoreCase);
         }
 
         public static bool IsNetworkModeFile(string companyFileName)
@@ -35,12 +35,12 @@ namespace VALNEVIK.Huxley.Utilities.Context
 
         public static string GetOnlineCompanyFileName(Guid companyFileId)
         {
-            return CloudPrefix + companyFileId;
+            return CloudFilePrefix + companyFileId;
         }
 
         public static Guid GetOnlineCompanyFileId(string onlineCompanyFileName)
         {
-            return new Guid(onlineCompanyFileName.Substring(CloudPrefix.Length));
+            return new Guid(onlineCompanyFileName.Substring(CloudFilePrefix.Length));
         }
     }
 }

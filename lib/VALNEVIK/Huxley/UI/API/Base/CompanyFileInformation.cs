@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using VALNEVIK.Huxley.Utilities.Context;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -17,6 +18,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public string LastUserId { get; set; }
 
         public string LastSession { get; set; }
+
+        public Guid? GetCloudFileId()
+        {
+            return CompanyFileConstants.IsCloudFile(CompanyFileName)
+                ? Guid.Parse(CompanyFileName.Substring(CompanyFileConstants.CloudFilePrefix.Length))
+                : (Guid?)null;
+        }
 
         /// <summary>The display name (else the file's name), shortened with an ellipsis if asked, escaped for RTF if asked.</summary>
         public string GetCompanyFileNameForDisplay(bool truncate, bool formatRTF)

@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Library.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
@@ -16,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
         IUICompanyPreferences CompanyPreferences { get; }
@@ -26,15 +32,29 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TrackPropertyChangeState TrackPropertyChangeState { get; }
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
+        bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
         void RestoreTrackingPropertyChanges();
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
-        T CreateCollabService<T>() where T : class;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+        event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+        bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
+        bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
+        IUICompanyFileLicence CompanyLicence { get; }
+        ICompany Company { get; }
+        IUser CurrentUser { get; }
+        ICloudContext CloudContext { get; }
+        string GetVersionedCurrentUserDocumentsPath(bool create);
+        string GetVersionedAllUsersDocumentsPath(bool create);
+        ComplianceRegion ComplianceRegion { get; }
+        Version Version { get; }
+        void ClearCache(params SetType[] setTypes);
+        void RefreshCache(params SetType[] setTypes);
+        void RefreshLookupDataCache<T>();
     }
 }

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DeleteServiceNotFound,
         DeleteCancelledByUser,
         SecondarySaveFailed,
-        RecordDeleted
+        RecordDeleted,
+        FailureToRetrieveSelectedData,
     }
 }

@@ -1,4 +1,7 @@
+using System;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -6,7 +9,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -14,6 +17,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
+        public bool UseDailyAgeing { get; set; }
+        public bool UseOnlineBackupRestore { get; set; }
+        public int DaysInFirstAgePeriod { get; set; } = 30;
+        public int DaysInSecondAgePeriod { get; set; } = 60;
+        public int DaysInThirdAgePeriod { get; set; } = 90;
+        public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; set; } = PreferencesIdentifyMonthlyAgeingPeriodsBy.Month;
+        public bool SearchAccountsByName { get; set; }
+        public bool SearchCustomersById { get; set; }
+        public int LastFiscalMonth { get; set; } = 6;
+        public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
+        public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
 

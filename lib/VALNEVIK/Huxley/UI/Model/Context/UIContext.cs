@@ -1,12 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Library.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
@@ -22,7 +28,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
             .ToArray());
 
-        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        private readonly Dictionary<Type, object> _services;
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -31,6 +37,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Presenter = presenter;
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
+            _services = new Dictionary<Type, object>();
+        }
+
+        /// <summary>A screen's own context over the same session: same file, services and store.</summary>
+        protected UIContext(IUIContext session)
+        {
+            var inner = (UIContext)session;
+            Database = inner.Database;
+            Presenter = inner.Presenter;
+            SessionStore = inner.SessionStore;
+            Validation = inner.Validation;
+            IsReadOnly = inner.IsReadOnly;
+            _services = inner._services;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -45,6 +64,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIProductProfile ProductProfile => Settings;
 
+        public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
+
         public IUICompanySettings CompanySettings => Settings;
 
         public IUICompanyPreferences CompanyPreferences => Settings;
@@ -56,6 +77,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsReadOnly { get; set; }
 
         public bool IsOnlineFile => false;
+
+        public bool IsLocalFile => !IsOnlineFile;
 
         public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();
 
@@ -100,8 +123,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
-        public bool LoggedIntoCloud { get; set; }
-
         public ILibraryService CreateLibraryService(string server, int port)
         {
             return new Stubs.LibraryService(server, port);
@@ -117,16 +138,41 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        /// <summary>The client of an online service: the program's class implementing it, one per session.</summary>
+        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+
+        public ICompany Company => Settings;
+
+        /// <summary>The user signed in to the company file; set by the sign-in.</summary>
+        public IUser CurrentUser { get; set; }
+
+        public ICloudContext CloudContext { get; } = new CloudContext();
+
+        public bool LoggedIntoCloud { get; set; }
+
+        public ComplianceRegion ComplianceRegion => Settings.ComplianceRegion;
+
+        public Version Version => typeof(UIContext).Assembly.GetName().Version;
+
+        public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
+
+        public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        /// <summary>The program's folder for this version under the given documents folder.</summary>
+        private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
+        {
+            var path = Path.Combine(Environment.GetFolderPath(documents), "Huxley", Version.ToString(2));
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
+        /// <summary>A client of the online service of that interface, or null when the program has none.</summary>
         public T CreateCollabService<T>() where T : class
         {
-            if (!_services.TryGetValue(typeof(T), out var service))
-            {
-                var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
-                service = type == null ? null : Activator.CreateInstance(type);
-                _services[typeof(T)] = service;
-            }
-            return service as T;
+            var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+            return type == null ? null : Activator.CreateInstance(type) as T;
         }
 
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey
@@ -135,10 +181,56 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return value != null;
         }
 
+        /// <summary>Drops what the session keeps of those sets, so they are read again from the file.</summary>
+        public void ClearCache(params SetType[] setTypes)
+        {
+            foreach (var setType in setTypes)
+            {
+                ((SessionStore)SessionStore).ClearKey(setType);
+            }
+        }
+
+        /// <summary>Clears the sets and tells the open lookups that they have changed.</summary>
+        public void RefreshCache(params SetType[] setTypes)
+        {
+            ClearCache(setTypes);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(setTypes));
+        }
+
+        /// <summary>Clears the rows read as T and tells the open lookups which set they belong to.</summary>
+        public void RefreshLookupDataCache<T>()
+        {
+            ((SessionStore)SessionStore).ClearKey(typeof(T));
+            var name = typeof(T).Name;
+            name = name.StartsWith("I") ? name.Substring(1) : name;
+            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
+            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
+        }
+
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
             return value != null;
         }
+
+        public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+
+        /// <summary>
+        /// Lookup rows are read from the company file on each call, so they are never stale; false
+        /// when the file keeps no record of that kind.
+        /// </summary>
+        public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class
+        {
+            var rows = Database.FindAll<T>();
+            data = rows.Select(r => Database.Copy(r)).ToList();
+            return rows.Count > 0;
+        }
+
+        public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class
+        {
+            return TryGetLookupData(out data);
+        }
+
     }
 }
