@@ -22,12 +22,19 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
+            { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.CardList, "Cards.CardListController" },
+            { UIViewType.CategoryList, "Category.CategoryListController" },
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
+            { UIViewType.ItemList, "InventoryItems.ItemListController" },
+            { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
+            { UIViewType.Location, "Locations.LocationController" },
+            { UIViewType.LocationList, "Locations.LocationListController" },
             { UIViewType.ManagePayments, "Payroll.ARLive.ManagePaymentsController" },
             { UIViewType.NewCompanyFile, "EasySetupAssistants.NewCompanyFileController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
@@ -35,6 +42,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
+            { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
@@ -42,6 +50,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SaleInvoice, "Sales.SaleInvoiceController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
+            { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.ToDoList, "ToDoList.ToDoListController" },
             { UIViewType.TransactionJournal, "CashTransactions.TransactionJournalController" },
             { UIViewType.TransferMoney, "Accounts.TransferMoneyController" },
@@ -174,20 +183,22 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
+            GenericView view;
             try
             {
                 controller.InitializeController(context ?? GetNewContext(viewType), entityInfo ?? EntityInfo.Empty);
+                view = new GenericView(viewType, controller, refreshMethod, isDialog);
             }
             catch (Exception ex)
             {
-                if (!controller.HandlePerformActionException(ex))
+                var error = ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                if (!controller.HandlePerformActionException(error))
                 {
-                    MessageBox.Show(_mainWindow, ex.Message, _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(_mainWindow, error.Message, _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 controller.Dispose();
                 return null;
             }
-            var view = new GenericView(viewType, controller, refreshMethod, isDialog);
             _views.Add(view);
             view.FormClosed += (sender, e) => _views.Remove(view);
             return view;

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -32,20 +33,35 @@ namespace VALNEVIK.Huxley.App.Views
             Height = 480;
             StartPosition = FormStartPosition.CenterParent;
 
-            DataRecord = ReadProperty("DataRecord") as IUIObject;
-            var list = DataRecord == null ? (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList : null;
+            var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
+            var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;
+            var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (list != null)
             {
                 _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+                var itemType = ListBindingHelper.GetListItemType(list);
+                _grid.DataBindingComplete += (sender, e) =>
+                {
+                    foreach (DataGridViewColumn column in _grid.Columns)
+                    {
+                        var property = itemType.GetProperty(column.DataPropertyName);
+                        column.Visible = property == null || IsModelProperty(property);
+                    }
+                };
                 Controls.Add(_grid);
                 if (isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => ChooseItem();
                 }
             }
+            else if (DataRecord != null)
+            {
+                Controls.Add(CreateFields(DataRecord));
+            }
             else
             {
-                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = (object)DataRecord ?? controller, HelpVisible = false };
+                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
             }
 
@@ -64,11 +80,26 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
-            foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && m.Name != "Dispose")
-                .OrderByDescending(m => m.Name))
+            var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
+            }
+            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).OrderByDescending(m => m.GetParameters().Length).ToList();
+            foreach (var method in itemMethods.Where(m => m.Name != itemMethods[0].Name))
+            {
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
+            }
+            if (itemMethods.Any())
+            {
+                var open = itemMethods.First();
+                AddButton(buttons, "Open", () => Perform(() => InvokeWithItem(open, SelectedItem)));
+                AddButton(buttons, "New", () => Perform(() => InvokeWithItem(open, null)));
+                if (!isDialog)
+                {
+                    _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
+                }
             }
             Controls.Add(buttons);
         }
@@ -87,6 +118,53 @@ namespace VALNEVIK.Huxley.App.Views
 
         private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly;
 
+        /// <summary>A property of the screen's own model, not of the model base classes (context, dirty state and the like).</summary>
+        private static bool IsModelProperty(PropertyInfo property)
+        {
+            return property.DeclaringType.Namespace != typeof(UIObject<>).Namespace;
+        }
+
+        /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
+        private Control CreateFields(IUIObject record)
+        {
+            var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p)))
+            {
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                Control field;
+                string boundProperty;
+                if (type == typeof(bool))
+                {
+                    field = new CheckBox();
+                    boundProperty = "Checked";
+                }
+                else if (type.IsEnum)
+                {
+                    field = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DataSource = Enum.GetValues(type) };
+                    boundProperty = "SelectedItem";
+                }
+                else if (type == typeof(DateTime))
+                {
+                    field = new DateTimePicker { Format = DateTimePickerFormat.Short };
+                    boundProperty = "Value";
+                }
+                else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
+                {
+                    field = new TextBox { Width = 300 };
+                    boundProperty = "Text";
+                }
+                else
+                {
+                    continue;
+                }
+                field.Enabled = property.CanWrite && property.GetSetMethod() != null && !IsReadOnly;
+                field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
+                panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(field);
+            }
+            return panel;
+        }
+
         private static string SplitWords(string name)
         {
             return Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
@@ -103,6 +181,21 @@ namespace VALNEVIK.Huxley.App.Views
         {
             var property = Controller.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
             return property?.GetValue(Controller);
+        }
+
+        /// <summary>A controller method that acts on one item of its list, such as opening it, and may take the refresh to call after.</summary>
+        private static bool TakesItem(MethodInfo method, Type itemType)
+        {
+            var parameters = method.GetParameters();
+            return parameters.Length >= 1 && parameters.Length <= 2 && parameters[0].ParameterType.IsAssignableFrom(itemType)
+                && (parameters.Length == 1 || parameters[1].ParameterType == typeof(BeginNotificationRefreshMethod));
+        }
+
+        private void InvokeWithItem(MethodInfo method, object item)
+        {
+            BeginNotificationRefreshMethod refresh = args => { Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true }); RefreshData(); };
+            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : new[] { item, refresh });
+            RefreshData();
         }
 
         private void ChooseItem()
@@ -191,6 +284,13 @@ namespace VALNEVIK.Huxley.App.Views
         private void RefreshData()
         {
             _propertyGrid?.Refresh();
+            foreach (Control field in Controls.OfType<TableLayoutPanel>().SelectMany(p => p.Controls.Cast<Control>()))
+            {
+                foreach (Binding binding in field.DataBindings)
+                {
+                    binding.ReadValue();
+                }
+            }
             (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
         }

@@ -56,8 +56,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         protected override void OnShown(EventArgs e)
         {
-            base.OnShown(e);
             Presenter.ActiveCompanyFileChanged += (s, args) => UpdateCompanyFileState();
+            base.OnShown(e);
             if (CompanyFile == null && UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
             {
                 var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application)) as CompanyFileInformation;

@@ -15,5 +15,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
         LibraryBrowser,
         NewCompanyFile,
         DatabaseSelection,
+        ActivityList,
+        CardList,
+        CategoryList,
+        ItemList,
+        JobList,
+        Location,
+        LocationList,
+        TaxCodeList,
     }
 }
