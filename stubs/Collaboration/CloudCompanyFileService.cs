@@ -2,6 +2,7 @@
 // so making an online file fails with that message.
 using System;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
+using VALNEVIK.Huxley.BusinessLayer.Framework.Core;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.VersionIndependent.Utilities;

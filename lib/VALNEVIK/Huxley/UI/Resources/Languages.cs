@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string UnableToConnect => "Unable to connect";

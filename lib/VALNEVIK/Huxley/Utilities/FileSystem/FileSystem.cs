@@ -8,5 +8,10 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         {
             return Directory.Exists(path);
         }
+
+        public bool Exist(string path)
+        {
+            return File.Exists(path);
+        }
     }
 }

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
     public interface IFileSystem
     {
         bool DirectoryExists(string path);
+        bool Exist(string path);
     }
 }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         public Guid MyUserId { get; set; }
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
+        public string HuxleyVersion => typeof(CloudContext).Assembly.GetName().Version.ToString();
 
         public void CloudSignOut()
         {

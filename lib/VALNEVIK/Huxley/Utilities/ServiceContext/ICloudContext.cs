@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         Guid MyUserId { get; set; }
         Guid[] MissingCompanyFiles { get; set; }
         Guid[] UnavailableCompanyFiles { get; set; }
+        string HuxleyVersion { get; }
         void CloudSignOut();
     }
 }

@@ -41,6 +41,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
+        IUIConfig Config { get; }
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;

@@ -17,6 +17,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         {
         }
 
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, IValidationResult result)
+            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
+        {
+        }
+
         public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, string message, int code = 0)
         {
             UIObject = uiObject;

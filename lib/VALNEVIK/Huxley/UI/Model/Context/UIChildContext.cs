@@ -69,6 +69,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
+        public IUIConfig Config => ParentContext.Config;
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
         {

@@ -123,6 +123,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
+        public IUIConfig Config { get; } = new UIConfig();
+
         public ILibraryService CreateLibraryService(string server, int port)
         {
             return new Stubs.LibraryService(server, port);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 
-namespace VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService
+namespace VALNEVIK.Huxley.BusinessLayer.Framework.Core
 {
     /// <summary>What the online service may ask of this program while it makes an online file: the account lists.</summary>
     public class NewCompanyFileSettingsHelperProxy

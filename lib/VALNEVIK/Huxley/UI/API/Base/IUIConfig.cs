@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>The program's settings from its configuration file.</summary>
+    public interface IUIConfig
+    {
+        bool IsTelemetryEnabled { get; }
+    }
+}

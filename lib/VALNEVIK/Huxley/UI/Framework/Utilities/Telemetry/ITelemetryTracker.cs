@@ -1,0 +1,13 @@
+using VALNEVIK.Hubble.SDK.Models;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics;
+
+namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
+{
+    /// <summary>Records the telemetry events of screens.</summary>
+    public interface ITelemetryTracker
+    {
+        TrackableMetricsCollection CreateCollection(IUIContext context);
+        void Send(Trackable trackable);
+    }
+}

@@ -1,0 +1,35 @@
+using VALNEVIK.Hubble.SDK.Models;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics;
+
+namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
+{
+    /// <summary>Tags events with the program's version and the file's region, and records them only when telemetry is on.</summary>
+    public class TelemetryTracker : ITelemetryTracker
+    {
+        private readonly string _huxleyVersion;
+        private readonly bool _isTelemetryEnabled;
+
+        public TelemetryTracker(string huxleyVersion, bool isTelemetryEnabled)
+        {
+            _huxleyVersion = huxleyVersion;
+            _isTelemetryEnabled = isTelemetryEnabled;
+        }
+
+        public TrackableMetricsCollection CreateCollection(IUIContext context)
+        {
+            var collection = new TrackableMetricsCollection();
+            collection.Observations["HuxleyVersion"] = _huxleyVersion;
+            collection.Observations["ComplianceRegion"] = context.ComplianceRegion.ToString();
+            return collection;
+        }
+
+        public void Send(Trackable trackable)
+        {
+            if (_isTelemetryEnabled)
+            {
+                TelemetrySink.Track(trackable);
+            }
+        }
+    }
+}
