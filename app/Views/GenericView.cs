@@ -30,7 +30,7 @@ namespace VALNEVIK.Huxley.App.Views
             _refreshMethod = refreshMethod;
             Text = Regex.Replace(viewType.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " ");
             Width = 640;
-            Height = 480;
+            Height = 560;
             StartPosition = FormStartPosition.CenterParent;
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
@@ -86,14 +86,14 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
             }
-            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).OrderByDescending(m => m.GetParameters().Length).ToList();
-            foreach (var method in itemMethods.Where(m => m.Name != itemMethods[0].Name))
+            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).ToList();
+            var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length == 2);
+            foreach (var method in itemMethods.Where(m => m.Name != open?.Name))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
             }
-            if (itemMethods.Any())
+            if (open != null)
             {
-                var open = itemMethods.First();
                 AddButton(buttons, "Open", () => Perform(() => InvokeWithItem(open, SelectedItem)));
                 AddButton(buttons, "New", () => Perform(() => InvokeWithItem(open, null)));
                 if (!isDialog)
@@ -162,7 +162,9 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
             }
-            return panel;
+            var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+            scroller.Controls.Add(panel);
+            return scroller;
         }
 
         private static string SplitWords(string name)
@@ -183,7 +185,7 @@ namespace VALNEVIK.Huxley.App.Views
             return property?.GetValue(Controller);
         }
 
-        /// <summary>A controller method that acts on one item of its list, such as opening it, and may take the refresh to call after.</summary>
+        /// <summary>A controller method that acts on one item of its list; one that also takes the refresh to call after opens the item's screen.</summary>
         private static bool TakesItem(MethodInfo method, Type itemType)
         {
             var parameters = method.GetParameters();
@@ -284,7 +286,7 @@ namespace VALNEVIK.Huxley.App.Views
         private void RefreshData()
         {
             _propertyGrid?.Refresh();
-            foreach (Control field in Controls.OfType<TableLayoutPanel>().SelectMany(p => p.Controls.Cast<Control>()))
+            foreach (Control field in Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<TableLayoutPanel>()).SelectMany(p => p.Controls.Cast<Control>()))
             {
                 foreach (Binding binding in field.DataBindings)
                 {

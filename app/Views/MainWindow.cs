@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -114,7 +115,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 var database = CompanyFileDatabase.Open(path);
                 Presenter.SetActiveCompanyFile(database);
-                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.FileName, LastOpened = DateTime.Now });
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
             {
