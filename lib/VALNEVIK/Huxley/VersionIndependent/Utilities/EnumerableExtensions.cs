@@ -6,14 +6,6 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities
 {
     public static class EnumerableExtensions
     {
-        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
-        {
-            foreach (var item in items)
-            {
-                action(item);
-            }
-        }
-
         /// <summary>A list of the items; a null sequence gives an empty list.</summary>
         public static List<T> ToListWithCheck<T>(this IEnumerable<T> items)
         {
