@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
 
@@ -30,12 +31,16 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TrackPropertyChangeState TrackPropertyChangeState { get; }
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
+        bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
         void RestoreTrackingPropertyChanges();
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+        bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
+        bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
         IUICompanyFileLicence CompanyLicence { get; }
         ICompany Company { get; }
         IUser CurrentUser { get; }

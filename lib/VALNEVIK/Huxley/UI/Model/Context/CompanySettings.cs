@@ -1,5 +1,6 @@
 using System;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 
@@ -16,6 +17,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
+        public bool UseDailyAgeing { get; set; }
+        public bool UseOnlineBackupRestore { get; set; }
+        public int DaysInFirstAgePeriod { get; set; } = 30;
+        public int DaysInSecondAgePeriod { get; set; } = 60;
+        public int DaysInThirdAgePeriod { get; set; } = 90;
+        public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; set; } = PreferencesIdentifyMonthlyAgeingPeriodsBy.Month;
+        public bool SearchAccountsByName { get; set; }
         public bool SearchCustomersById { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;

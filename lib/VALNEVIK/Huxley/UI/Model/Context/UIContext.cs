@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -75,6 +76,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsReadOnly { get; set; }
 
         public bool IsOnlineFile => false;
+
+        public bool IsLocalFile => !IsOnlineFile;
 
         public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();
 
@@ -171,14 +174,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
+        /// <summary>Clears the sets and tells the open lookups that they have changed.</summary>
         public void RefreshCache(params SetType[] setTypes)
         {
             ClearCache(setTypes);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(setTypes));
         }
 
+        /// <summary>Clears the rows read as T and tells the open lookups which set they belong to.</summary>
         public void RefreshLookupDataCache<T>()
         {
             ((SessionStore)SessionStore).ClearKey(typeof(T));
+            var name = typeof(T).Name;
+            name = name.StartsWith("I") ? name.Substring(1) : name;
+            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
+            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
         }
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
@@ -186,5 +197,24 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             value = Database.Copy(Database.FindById<T>(id));
             return value != null;
         }
+
+        public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+
+        /// <summary>
+        /// Lookup rows are read from the company file on each call, so they are never stale; false
+        /// when the file keeps no record of that kind.
+        /// </summary>
+        public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class
+        {
+            var rows = Database.FindAll<T>();
+            data = rows.Select(r => Database.Copy(r)).ToList();
+            return rows.Count > 0;
+        }
+
+        public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class
+        {
+            return TryGetLookupData(out data);
+        }
+
     }
 }
