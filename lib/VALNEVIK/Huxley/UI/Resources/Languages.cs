@@ -5,6 +5,10 @@ namespace VALNEVIK.Huxley.UI.Resources
     {
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSincePODate => "Number of days since purchase date";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
         public static string CategoryDetail_DefaultName => "New Category";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";

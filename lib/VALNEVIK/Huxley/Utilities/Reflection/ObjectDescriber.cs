@@ -1,0 +1,19 @@
+using System;
+using System.Linq.Expressions;
+
+namespace VALNEVIK.Huxley.Utilities.Reflection
+{
+    public static class ObjectDescriber
+    {
+        /// <summary>The name of the member an expression such as () => Record.Name reads.</summary>
+        public static string GetName<T>(Expression<Func<T>> expression)
+        {
+            var body = expression.Body;
+            if (body is UnaryExpression)
+            {
+                body = ((UnaryExpression)body).Operand;
+            }
+            return ((MemberExpression)body).Member.Name;
+        }
+    }
+}
