@@ -27,6 +27,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string ItemRegisterSearchBy_AllItems => "All Items";
+        public static string ItemRegisterSearchBy_SingleItem => "Single Item";
         public static string JobDetail_DefaultJobName => "New Job";
         public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanySettings
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
+        DateTime? PurgeDate { get; }
     }
 }
