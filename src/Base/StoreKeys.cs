@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
+        TimeBilling_IncomeAccountId,
+        TimeBilling_SoldTaxCodeId,
     }
 }

@@ -12,5 +12,8 @@ namespace VALNEVIK.Huxley.Data
         public decimal Rate { get; set; }
         public bool IsChargeable { get; set; } = true;
         public bool IsVisible { get; set; } = true;
+        public int? IncomeAccountId { get; set; }
+        public int? SoldTaxCodeId { get; set; }
+        public string UnitDescription { get; set; }
     }
 }

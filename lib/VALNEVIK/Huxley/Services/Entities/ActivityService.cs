@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class ActivityService : StoreService<IActivity, Activity>, IActivityService
+    public class ActivityService : StoreService<IActivity, Activity>, IIntActivityService
     {
         public ActivityService(CompanyFileDatabase database) : base(database)
         {

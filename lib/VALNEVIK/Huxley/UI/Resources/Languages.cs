@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
@@ -25,6 +26,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string ItemRegisterSearchBy_AllItems => "All Items";

@@ -10,5 +10,8 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling
         decimal Rate { get; set; }
         bool IsChargeable { get; set; }
         bool IsVisible { get; set; }
+        int? IncomeAccountId { get; set; }
+        int? SoldTaxCodeId { get; set; }
+        string UnitDescription { get; set; }
     }
 }

@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
     }
 }

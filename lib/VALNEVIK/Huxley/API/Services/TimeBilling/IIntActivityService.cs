@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.API.Services.TimeBilling
+{
+    public interface IIntActivityService : IActivityService
+    {
+    }
+}
