@@ -1,0 +1,16 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
+{
+    public class UICustomer : UIEntity<ICustomer>
+    {
+        public UICustomer()
+        {
+        }
+
+        public UICustomer(ICustomer customer) : base(customer)
+        {
+        }
+    }
+}
