@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     /// <summary>The names under which screens keep values in the session store.</summary>
     public enum StoreKeys
     {
+        ContactLogListFromDate,
+        ContactLogListToDate,
         ItemRegister_FromDate,
         ItemRegister_Item,
         ItemRegister_SearchBy,

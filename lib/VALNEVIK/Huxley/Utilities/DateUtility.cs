@@ -6,7 +6,7 @@ namespace VALNEVIK.Huxley.Utilities
     public static class DateUtility
     {
         /// <summary>The last moment of the date's day.</summary>
-        public static DateTime GetEndOfDay(DateTime date)
+        public static DateTime GetEndOfDay(this DateTime date)
         {
             return date.Date.AddDays(1).AddTicks(-1);
         }

@@ -17,5 +17,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         RecordDeleted,
         FailureToRetrieveSelectedData,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
     }
 }

@@ -1,11 +1,9 @@
-using System;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.API.Services.TimeBilling;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.Utilities.Eventing;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
@@ -13,10 +11,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// The session of an activity screen: holds the activity with its current and previous year
     /// registers, and saves them together.
     /// </summary>
-    public class ActivityDetailContext : UIContext, IActivityDetailContext
+    public class ActivityDetailContext : ContainerProcessContext<IActivityDetailContainer>, IActivityDetailContext
     {
-        private IActivityDetailContainer _container;
-
         public ActivityDetailContext(CompanyFileDatabase database, IUIViewPresenter presenter) : base(database, presenter)
         {
         }
@@ -25,53 +21,23 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
         }
 
-        public event Action<IUISetContainerContextsArgs> SetContainerContents;
-        public event Action<NotificationArgs> ProcessContainerSuccess;
-        public event Action<IUIProcessValidationMessageArgs> ProcessValidationMessages;
-
         /// <summary>The stored activity with its registers of the two years; null when no such activity is stored.</summary>
         public IActivityDetailContainer GetContainerObject(int activityId, int currentYearIndex, int previousYearIndex)
         {
             var activity = CreateService<IIntActivityService>().GetItemById(activityId);
-            _container = activity == null ? null : CreateContainer(activity, currentYearIndex, previousYearIndex);
-            return _container;
+            Container = activity == null ? null : CreateContainer(activity, currentYearIndex, previousYearIndex);
+            return Container;
         }
 
         public IActivityDetailContainer GetNewContainerObject(int currentYearIndex, int previousYearIndex)
         {
-            _container = CreateContainer(CreateService<IIntActivityService>().GetNewItem(), currentYearIndex, previousYearIndex);
-            return _container;
+            Container = CreateContainer(CreateService<IIntActivityService>().GetNewItem(), currentYearIndex, previousYearIndex);
+            return Container;
         }
 
-        public IActivityDetailContainer GetContainerObject()
+        /// <summary>Saves the activity, then its registers under its id. An hourly activity's unit is named from the container.</summary>
+        protected override object SaveContainer(IActivityDetailContainer container)
         {
-            return _container;
-        }
-
-        public void ResetContainer()
-        {
-            _container = null;
-        }
-
-        /// <summary>
-        /// Asks the screens to fill the container, lets them answer its validation messages, then
-        /// saves the activity and its registers. An hourly activity's unit is named from the container.
-        /// </summary>
-        public SaveResult ProcessContainerObject()
-        {
-            var container = _container;
-            var args = new SetContainerContentsArgs(container);
-            SetContainerContents?.Invoke(args);
-            if (args.ValidationResults.Any())
-            {
-                var messages = new ProcessValidationMessageArgs(args.ValidationResults);
-                ProcessValidationMessages?.Invoke(messages);
-                if (!messages.Proceed)
-                {
-                    return new SaveResult { SaveSuccess = false };
-                }
-            }
-
             var activity = container.Activity;
             if (activity.UnitType == ActivityUnit.Hour)
             {
@@ -99,8 +65,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
 
             container.Activity = saved;
-            ProcessContainerSuccess?.Invoke(new NotificationArgs(true));
-            return new SaveResult { SavedObject = saved };
+            return saved;
         }
 
         private IActivityDetailContainer CreateContainer(IActivity activity, int currentYearIndex, int previousYearIndex)

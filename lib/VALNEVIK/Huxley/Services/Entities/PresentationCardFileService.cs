@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Reads the light rows of the card file screens.</summary>
+    public class PresentationCardFileService : IPresentationCardFileService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationCardFileService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId)
+        {
+            return _database.Table<ContactLog>().Where(l => l.CardId == cardId).Select(l => (IContactLogSummary)_database.Copy(l)).ToList();
+        }
+    }
+}
