@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     /// <summary>The names under which screens keep values in the session store.</summary>
     public enum StoreKeys
     {
+        Activity_LogSummary_FromDate,
+        Activity_LogSummary_ToDate,
         ContactLogListFromDate,
         ContactLogListToDate,
         ItemRegister_FromDate,
