@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -67,6 +68,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
+        public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
+        {
+            add { ParentContext.OnDecoratorFaulting += value; }
+            remove { ParentContext.OnDecoratorFaulting -= value; }
+        }
 
         public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent
         {

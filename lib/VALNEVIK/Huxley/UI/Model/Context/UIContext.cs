@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -120,6 +121,21 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 _services[typeof(T)] = service;
             }
             return service as T;
+        }
+
+        public ILibraryService CreateLibraryService(string server, int port)
+        {
+            return new Stubs.LibraryService(server, port);
+        }
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+
+        /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
+        public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
+        {
+            var args = new DecoratorFaultingArgs(exception);
+            OnDecoratorFaulting?.Invoke(this, args);
+            return args.FaultArgs;
         }
 
         public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
