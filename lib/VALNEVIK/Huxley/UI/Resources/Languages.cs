@@ -3,8 +3,13 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
+        public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSincePODate => "Number of days since purchase date";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
         public static string CategoryDetail_DefaultName => "New Category";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
@@ -21,8 +26,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string ItemRegisterSearchBy_AllItems => "All Items";
+        public static string ItemRegisterSearchBy_SingleItem => "Single Item";
         public static string JobDetail_DefaultJobName => "New Job";
         public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
