@@ -1,0 +1,27 @@
+namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
+{
+    /// <summary>The fixed values telemetry events carry.</summary>
+    public static class TrackableMetricValue
+    {
+        public enum TransactionAction
+        {
+            SaveTransaction
+        }
+
+        public enum CommandCentrePage
+        {
+            HomePage,
+            Purchases,
+            CardsAndActivities
+        }
+
+        public enum CommandCentreTile
+        {
+            BankAccountsTile,
+            OverdueBillsTile,
+            OverdueInvoicesTile,
+            InTrayInboxTile,
+            UnallocatedTransactionsTile
+        }
+    }
+}
