@@ -22,7 +22,9 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
+            { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.Card, "Cards.CardDetailController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CategoryList, "Category.CategoryListController" },
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
