@@ -270,7 +270,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
 		{
 			// Go straight to the working directory of BASLink as reqiured to find the shared libraries and object files it requires
 			var basLinkExecutableFolder = Path.Combine(
-				Path.GetDirectoryName(Application.ExecutablePath) ?? string.Empty, BASLinkFolder);
+				Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) ?? string.Empty, BASLinkFolder);
 
 			// Both paths are quoted so spaces in folder names do not split the arguments.
 			var baslinkExecutable = string.Format("\"{0}\" \"{1}\"", basFilePath, basLinkFolder);

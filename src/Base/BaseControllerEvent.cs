@@ -93,7 +93,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
 				if (InReversalMode && !_shownLoadReversal)
 				{
 					ReverseTransactionProgress.ShowReverseTransactionPleaseWait();
-					Application.DoEvents();
+					System.Windows.Forms.Application.DoEvents();
 				}
                 var rt = base.GetDataObject();
                 // In reversal mode the stored record is loaded first and the service builds its
@@ -110,7 +110,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
 				{
 					_shownLoadReversal = true;
 				    ReverseTransactionProgress.HideReverseTransactionPleaseWait();
-				    Application.DoEvents();
+				    System.Windows.Forms.Application.DoEvents();
 				}
 			}
 		}

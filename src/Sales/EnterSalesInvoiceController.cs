@@ -1006,7 +1006,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                     if (InReversalMode)
                     {
                         ReverseTransactionProgress.ShowReverseTransactionPleaseWait();
-                        Application.DoEvents();
+                        System.Windows.Forms.Application.DoEvents();
                     }
 
                     container = Context.GetSaleEventContainerById((int)EntInfo.Id, InReversalMode);
@@ -1016,7 +1016,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                     if (InReversalMode)
                     {
                         ReverseTransactionProgress.HideReverseTransactionPleaseWait();
-                        Application.DoEvents();
+                        System.Windows.Forms.Application.DoEvents();
                     }
                 }
             }
