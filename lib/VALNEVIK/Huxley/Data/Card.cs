@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard
+    public class Card : ICard, ICardLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -22,6 +23,8 @@ namespace VALNEVIK.Huxley.Data
         public int? CustomList1Id { get; set; }
         public int? CustomList2Id { get; set; }
         public int? CustomList3Id { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public string Identifier => CardID;
         public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
     }
 }

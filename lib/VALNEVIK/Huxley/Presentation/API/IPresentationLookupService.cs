@@ -26,5 +26,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        ICardLookup GetCardLookupById(int id);
+        IEnumerable<ICardLookup> GetAllCardLookups();
+        IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
@@ -17,6 +18,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         private static readonly Dictionary<SetType, Type> LookupTypes = new Dictionary<SetType, Type>
         {
+            { SetType.Card, typeof(ICardLookup) },
             { SetType.Comment, typeof(ICommentLookup) },
             { SetType.Currency, typeof(ICurrencyLookup) },
             { SetType.EmploymentClassification, typeof(IEmploymentClassificationLookup) },
@@ -46,6 +48,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
+
+        public ICardLookup GetCardLookupById(int id) => ById<ICardLookup>(id);
+
+        public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
+
+        public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();
 
         public ICommentLookup GetCommentLookupById(int id) => ById<ICommentLookup>(id);
 

@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>How a document is delivered or what was last done with it.</summary>
+    public enum DocumentAction
+    {
+        None,
+        Print,
+        Email,
+    }
+}
