@@ -1,8 +1,9 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Item : IItem
+    public class Item : IItem, IItemLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -13,6 +14,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsSold { get; set; }
         public bool IsBought { get; set; }
         public bool IsInventory { get; set; }
+        public bool IsPurchased => IsBought;
+        public bool IsInventoried => IsInventory;
         public int? PrimarySupplierId { get; set; }
         public string SupplierItemNumber { get; set; }
     }

@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
+        IItemLookup GetItemLookupById(int id);
+        IEnumerable<IItemLookup> GetAllItemLookups();
         IPaymentMethodLookup GetPaymentMethodLookupById(int id);
         IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups();
         IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups();

@@ -66,6 +66,10 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>Every stored sale that is an invoice row: sales records carry their invoice lookup.</summary>
         public IEnumerable<IInvoiceLookup> GetAllInvoiceLookups() => All<IInvoiceLookup>();
 
+        public IItemLookup GetItemLookupById(int id) => ById<IItemLookup>(id);
+
+        public IEnumerable<IItemLookup> GetAllItemLookups() => All<IItemLookup>();
+
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 
         public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();

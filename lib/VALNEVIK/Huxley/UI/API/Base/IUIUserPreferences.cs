@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool SearchAccountsByName { get; }
         bool SearchCustomersById { get; }
+        bool SearchItemsByName { get; }
     }
 }

@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; set; } = PreferencesIdentifyMonthlyAgeingPeriodsBy.Month;
         public bool SearchAccountsByName { get; set; }
         public bool SearchCustomersById { get; set; }
+        public bool SearchItemsByName { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);

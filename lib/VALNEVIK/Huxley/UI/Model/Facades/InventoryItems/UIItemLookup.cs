@@ -1,0 +1,18 @@
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
+{
+    public class UIItemLookup : UIObject<IItemLookup>
+    {
+        public UIItemLookup()
+        {
+        }
+
+        public UIItemLookup(IItemLookup lookup) : base(lookup)
+        {
+        }
+
+        public bool IsInactive => BusinessObject.IsInactive;
+    }
+}
