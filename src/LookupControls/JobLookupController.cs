@@ -9,22 +9,20 @@ using Languages = VALNEVIK.Huxley.UI.Resources.Languages;
 using UIEnums = VALNEVIK.Huxley.UI.API.Enums;
 using ServiceCreator = VALNEVIK.Huxley.UI.API.Base.IServiceCreator;
 
-using Model = VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using UIModel = VALNEVIK.Huxley.UI.Model.Facades.Jobs;
-using UIEntityModel = VALNEVIK.Huxley.UI.Model.Facades.Base.UIEntity;
 
 using BSEntity = VALNEVIK.Huxley.API.Entities;
 using BSService = VALNEVIK.Huxley.API.Services.Entities;
 using BSBORule = VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Core;
 
-using API = VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 
-using Result = VALNEVIK.Huxley.PresentationDomain.PresentationEntities.Lookups;
 
 namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
+  using Model = VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+  using API = VALNEVIK.Huxley.Presentation.API;
   /// <summary>
   /// Supplies job entries for a drop-down. The list depends on the job type filter, the active-only
   /// flag and the display style, and changing any of them through the setters below reloads the
@@ -195,7 +193,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         return new UIModel.UIJob(newJob);
         
       }
-      catch (HuxleyValidationException ex)
+      catch (Huxley.API.HuxleyValidationException ex)
       {
         // Validation failures are reported through the base handler, and the method returns null.
         // Any other exception still propagates.

@@ -9,21 +9,19 @@ using Languages = VALNEVIK.Huxley.UI.Resources.Languages;
 using UIEnums = VALNEVIK.Huxley.UI.API.Enums;
 using ServiceCreator = VALNEVIK.Huxley.UI.API.Base.IServiceCreator;
 
-using Model = VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using UIModel = VALNEVIK.Huxley.UI.Model.Facades.Locations;
-using UIEntityModel = VALNEVIK.Huxley.UI.Model.Facades.Base.UIEntity;
 
 using BSEntity = VALNEVIK.Huxley.API.Entities;
 using BSService = VALNEVIK.Huxley.API.Services.Entities;
 using BSBORule = VALNEVIK.Huxley.API.Core.Validation;
 
-using API = VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 
-using Result = VALNEVIK.Huxley.PresentationDomain.PresentationEntities.Lookups;
 
 namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
+  using Model = VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+  using API = VALNEVIK.Huxley.Presentation.API;
   /// <summary>
   /// Supplies location entries for a drop-down. When an item id is set, each location is listed
   /// with that item's stock on hand. Otherwise the list type selects all locations or only

@@ -15,6 +15,10 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
         IItemLookup GetItemLookupById(int id);
         IEnumerable<IItemLookup> GetAllItemLookups();
+        IJobLookup GetJobLookupById(int id);
+        IEnumerable<IJobLookup> GetAllJobLookups();
+        IEnumerable<IJobLookup> GetDetailJobLookups();
+        IEnumerable<IJobLookup> GetHeaderJobLookups();
         IPaymentMethodLookup GetPaymentMethodLookupById(int id);
         IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups();
         IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups();

@@ -70,6 +70,14 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IItemLookup> GetAllItemLookups() => All<IItemLookup>();
 
+        public IJobLookup GetJobLookupById(int id) => ById<IJobLookup>(id);
+
+        public IEnumerable<IJobLookup> GetAllJobLookups() => All<IJobLookup>();
+
+        public IEnumerable<IJobLookup> GetDetailJobLookups() => All<IJobLookup>().Where(j => !j.IsHeader).ToList();
+
+        public IEnumerable<IJobLookup> GetHeaderJobLookups() => All<IJobLookup>().Where(j => j.IsHeader).ToList();
+
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 
         public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();
