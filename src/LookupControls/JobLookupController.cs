@@ -18,6 +18,7 @@ using VALNEVIK.Huxley.API.Core;
 
 using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 
+using Result = VALNEVIK.Huxley.PresentationDomain.PresentationEntities.Lookups;
 
 namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {

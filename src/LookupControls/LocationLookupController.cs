@@ -17,6 +17,7 @@ using BSBORule = VALNEVIK.Huxley.API.Core.Validation;
 
 using VALNEVIK.Huxley.ApplicationServices.EasyAdd;
 
+using Result = VALNEVIK.Huxley.PresentationDomain.PresentationEntities.Lookups;
 
 namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
@@ -172,7 +173,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         newLocation = easyAddLocationService.Insert(newLocation);
         return new UIModel.UILocation(newLocation);
       }
-      catch (HuxleyValidationException ex)
+      catch (Huxley.API.HuxleyValidationException ex)
       {
         HandleValidationException(ex);
       }

@@ -16,6 +16,12 @@ namespace VALNEVIK.Huxley.Presentation.API
         IItemLookup GetItemLookupById(int id);
         IEnumerable<IItemLookup> GetAllItemLookups();
         IJobLookup GetJobLookupById(int id);
+        ILocationLookup GetLocationLookupById(int id);
+        IEnumerable<ILocationLookup> GetAllLocationLookups();
+        IEnumerable<ILocationLookup> GetShipAndSellLocationLookups();
+        IEnumerable<ILocationDetailLookup> GetAllLocationDetailLookups();
+        IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation();
+        IEnumerable<ILookupKey> GetAllItemLookupKeys();
         IEnumerable<IJobLookup> GetAllJobLookups();
         IEnumerable<IJobLookup> GetDetailJobLookups();
         IEnumerable<IJobLookup> GetHeaderJobLookups();

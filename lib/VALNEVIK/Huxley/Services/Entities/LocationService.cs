@@ -14,6 +14,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        protected override void OnSaving(Location record)
+        {
+            record.ChangeCtr++;
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ILocation item)
         {
             if (string.IsNullOrWhiteSpace(item.Identifier))

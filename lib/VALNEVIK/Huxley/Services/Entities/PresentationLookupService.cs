@@ -78,6 +78,18 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJobLookup> GetHeaderJobLookups() => All<IJobLookup>().Where(j => j.IsHeader).ToList();
 
+        public IEnumerable<ILookupKey> GetAllItemLookupKeys() => All<IItemLookup>();
+
+        public ILocationLookup GetLocationLookupById(int id) => ById<ILocationLookup>(id);
+
+        public IEnumerable<ILocationLookup> GetAllLocationLookups() => All<ILocationLookup>();
+
+        public IEnumerable<ILocationLookup> GetShipAndSellLocationLookups() => All<ILocationLookup>().Where(l => l.CanSell).ToList();
+
+        public IEnumerable<ILocationDetailLookup> GetAllLocationDetailLookups() => All<ILocationDetailLookup>();
+
+        public IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation() => _database.Table<ItemLocation>().Select(r => _database.Copy(r)).ToList();
+
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 
         public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface ILocationService : IBusinessObjectService<ILocation>, IDeletingService
+    public interface ILocationService : IBusinessObjectService<ILocation>, IDeletingService, IValidator
     {
     }
 }

@@ -53,5 +53,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void RefreshLookupDataCache<T>();
+        IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
+        void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }
 }

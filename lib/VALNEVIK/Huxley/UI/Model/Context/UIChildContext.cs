@@ -64,6 +64,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);

@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .ToArray());
 
         private readonly Dictionary<Type, object> _services;
+        private readonly Dictionary<Type, List<IUIBusinessRuleDescriptor>> _objectRules = new Dictionary<Type, List<IUIBusinessRuleDescriptor>>();
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -190,6 +191,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
             var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
             OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
+        }
+
+        /// <summary>The business rules kept for a UI model type; none until a container's rules are set.</summary>
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType)
+        {
+            return _objectRules.TryGetValue(objectType, out var rules) ? rules : Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules)
+        {
+            _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject

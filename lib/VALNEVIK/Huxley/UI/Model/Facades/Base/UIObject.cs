@@ -61,6 +61,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             return (BusinessObject as VALNEVIK.Huxley.API.Core.IBusinessObject)?.Id ?? (BusinessObject as VALNEVIK.Huxley.Presentation.API.PresentationEntities.ILookupKey)?.Id;
         }
 
+        /// <summary>The business rules the context keeps for this model's type.</summary>
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules()
+        {
+            return Context?.GetObjectRules(GetType()) ?? Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
         /// <summary>Puts a fresh copy of the business object behind the model and tells bound views.</summary>
         public virtual void InjectBusinessObject(T businessObject)
         {

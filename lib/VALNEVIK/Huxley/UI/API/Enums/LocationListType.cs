@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.API.Enums
+{
+    public enum LocationListType
+    {
+        All,
+        ShippingAndSellingOnly,
+    }
+}
