@@ -134,7 +134,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 				activity = activityService.Insert(activity);
 				return new UIActivity(activity);
 			}
-			catch (HuxleyValidationException ex)
+			catch (Huxley.API.HuxleyValidationException ex)
 			{
 				// On validation failure the handler deals with the error and null is returned
 				// instead of an activity.

@@ -1,8 +1,9 @@
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Activity : IActivity
+    public class Activity : IActivity, IActivityLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -12,5 +13,9 @@ namespace VALNEVIK.Huxley.Data
         public decimal Rate { get; set; }
         public bool IsChargeable { get; set; } = true;
         public bool IsVisible { get; set; } = true;
+        public ActivityUnit ActivityUnitType => UnitType;
+        bool IActivityLookup.IsActive => IsVisible;
+        bool IActivityLookup.Chargeable => IsChargeable;
+        ActivityUnit IActivityLookup.IsHourly => UnitType;
     }
 }

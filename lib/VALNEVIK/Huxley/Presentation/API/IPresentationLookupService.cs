@@ -38,6 +38,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        IActivityLookup GetActivityLookupById(int id);
+        IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);
         IEnumerable<ICardLookup> GetAllCardLookups();
         IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();

@@ -14,6 +14,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        public IActivity GetActivityByIdentifier(string identifier)
+        {
+            return Database.Copy(Records.FirstOrDefault(r => r.Identifier == identifier));
+        }
+
         protected override IEnumerable<IValidationResult> Validate(IActivity item)
         {
             if (string.IsNullOrWhiteSpace(item.Identifier))

@@ -49,6 +49,10 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
 
+        public IActivityLookup GetActivityLookupById(int id) => ById<IActivityLookup>(id);
+
+        public IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly) => All<IActivityLookup>().Where(a => !activeOnly || a.IsActive).ToList();
+
         public ICardLookup GetCardLookupById(int id) => ById<ICardLookup>(id);
 
         public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling
         Duration,
         Quantity,
         Hour = Duration,
-        NonHour = Quantity
+        NonHour = Quantity,
+        Hours = Duration,
+        Hourly = Duration
     }
 }

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling
         string Identifier { get; set; }
         string Name { get; set; }
         ActivityUnit UnitType { get; set; }
+        ActivityUnit ActivityUnitType { get; }
         decimal Rate { get; set; }
         bool IsChargeable { get; set; }
         bool IsVisible { get; set; }

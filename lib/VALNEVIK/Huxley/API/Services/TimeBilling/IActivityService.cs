@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling
 {
     public interface IActivityService : IBusinessObjectService<IActivity>, IDeletingService, IValidator
     {
+        IActivity GetActivityByIdentifier(string identifier);
     }
 }

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
     /// The UI model over one business object. A property set through OnPropertyChanged marks the
     /// model dirty and tells the controller, which validates the change through the validator.
     /// </summary>
-    public class UIObject<T> : IUIObject<T>, IUIValidatableLocal where T : class
+    public class UIObject<T> : UIObject, IUIObject<T>, IUIValidatableLocal where T : class
     {
         private IValidator _validator;
 
@@ -40,12 +40,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
 
         public virtual bool CanPerformSave => BusinessObject != null;
 
-        public virtual void SetContext(IUIContext context)
+        public override void SetContext(IUIContext context)
         {
             Context = context;
         }
 
-        public void SetValidator(IValidator validator)
+        public override void SetValidator(IValidator validator)
         {
             _validator = validator;
         }
@@ -62,7 +62,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         }
 
         /// <summary>The business rules the context keeps for this model's type.</summary>
-        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules()
+        public override IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules()
         {
             return Context?.GetObjectRules(GetType()) ?? Enumerable.Empty<IUIBusinessRuleDescriptor>();
         }
@@ -149,5 +149,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         {
             return Enumerable.Empty<IUIValidationResult>();
         }
+    }
+
+    /// <summary>A UI model whose business object type is not known where it is used.</summary>
+    public abstract class UIObject
+    {
+        public abstract void SetContext(IUIContext context);
+
+        public abstract void SetValidator(IValidator validator);
+
+        public abstract IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules();
     }
 }
