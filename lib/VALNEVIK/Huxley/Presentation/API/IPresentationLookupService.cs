@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -10,6 +11,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<ILookupKey> GetAllLookups(SetType setType);
         ICommentLookup GetCommentLookupById(int id);
         ICurrencyLookup GetCurrencyLookupById(int id);
+        ICustomListValueLookup GetCustomListValueLookupById(int id);
+        IEnumerable<ICustomListValueLookup> GetCustomListValueLookupsByTypeIndex(CustomListType listType, int index);
+        int GetCustomListId(CustomListType listType, int index);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();

@@ -63,6 +63,15 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public ICurrencyLookup GetCurrencyLookupById(int id) => ById<ICurrencyLookup>(id);
 
+        public ICustomListValueLookup GetCustomListValueLookupById(int id) => ById<ICustomListValueLookup>(id);
+
+        public IEnumerable<ICustomListValueLookup> GetCustomListValueLookupsByTypeIndex(CustomListType listType, int index) =>
+            All<ICustomListValueLookup>().Where(v => v.ListType == (int)listType && v.ListIndex == index).ToList();
+
+        /// <summary>The id of the custom list of that type and index; 0 when the file has none.</summary>
+        public int GetCustomListId(CustomListType listType, int index) =>
+            _database.Table<CustomList>().FirstOrDefault(l => l.Type == listType && l.Index == index)?.Id ?? 0;
+
         public IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id) => ById<IEmploymentClassificationLookup>(id);
 
         public IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups() => All<IEmploymentClassificationLookup>();

@@ -1,0 +1,17 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>What a custom list classifies: cards of a kind, or items.</summary>
+    public enum CustomListType
+    {
+        None,
+        Customer,
+        Supplier,
+        Employee,
+        Personal,
+        Item,
+        CustomerCustomList = Customer,
+        SupplierCustomList = Supplier,
+        EmployeeCustomList = Employee,
+        PersonalCustomList = Personal,
+    }
+}
