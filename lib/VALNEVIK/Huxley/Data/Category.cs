@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Category : ICategory, ICategorySummary
+    public class Category : ICategory, ICategorySummary, ICategoryLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

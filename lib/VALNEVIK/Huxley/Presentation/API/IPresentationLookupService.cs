@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationLookupService : IServiceBase
     {
         IEnumerable<ILookupKey> GetAllLookups(SetType setType);
+        IEnumerable<ILookupKey> GetAllLookups(SetType setType, int? id);
+        ICategoryLookup GetCategoryLookupById(int id);
         ICommentLookup GetCommentLookupById(int id);
         ICurrencyLookup GetCurrencyLookupById(int id);
         ICustomListValueLookup GetCustomListValueLookupById(int id);

@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static readonly Dictionary<SetType, Type> LookupTypes = new Dictionary<SetType, Type>
         {
             { SetType.Card, typeof(ICardLookup) },
+            { SetType.Category, typeof(ICategoryLookup) },
             { SetType.Comment, typeof(ICommentLookup) },
             { SetType.Currency, typeof(ICurrencyLookup) },
             { SetType.EmploymentClassification, typeof(IEmploymentClassificationLookup) },
@@ -47,6 +48,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return All<ILookupKey>().Where(type.IsInstanceOfType).ToList();
         }
 
+        /// <summary>The rows of a lookup kind, or only the row of the given id.</summary>
+        public IEnumerable<ILookupKey> GetAllLookups(SetType setType, int? id)
+        {
+            return GetAllLookups(setType).Where(l => id == null || l.Id == id).ToList();
+        }
+
         public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
 
         public IActivityLookup GetActivityLookupById(int id) => ById<IActivityLookup>(id);
@@ -58,6 +65,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
 
         public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();
+
+        public ICategoryLookup GetCategoryLookupById(int id) => ById<ICategoryLookup>(id);
 
         public ICommentLookup GetCommentLookupById(int id) => ById<ICommentLookup>(id);
 
