@@ -12,9 +12,12 @@ namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
+namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
@@ -26,5 +29,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.Utilities.Collection { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }

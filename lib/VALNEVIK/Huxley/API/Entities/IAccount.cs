@@ -5,5 +5,16 @@ namespace VALNEVIK.Huxley.API.Entities
     /// <summary>A ledger account.</summary>
     public interface IAccount : IAggregateRoot
     {
+        AccountType AccountType { get; set; }
+        string AccountNumber { get; set; }
+        string Identifier { get; }
+        string Name { get; set; }
+        SubAccountType SubType { get; set; }
+        bool IsHeader { get; set; }
+        int Level { get; set; }
+        bool IsVisible { get; set; }
+        int? TaxCodeId { get; set; }
+        decimal OpeningBalance { get; set; }
+        decimal CurrentBalance { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -5,5 +6,9 @@ namespace VALNEVIK.Huxley.API.Services.Entities
 {
     public interface IAccountService : IBusinessObjectService<IAccount>, IValidator
     {
+        bool IsAccountExists(int accountId);
+        IEnumerable<IAccount> GetAccountsByAccountType(AccountType accountType);
+        void IncrementLevel(int accountId);
+        void DecrementLevel(int accountId);
     }
 }

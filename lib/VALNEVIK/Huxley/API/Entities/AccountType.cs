@@ -1,0 +1,17 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The classification of an account; the value is the first digit of its number.</summary>
+    public enum AccountType
+    {
+        AllAccounts = -1,
+        Undefined = 0,
+        Asset = 1,
+        Liability = 2,
+        Equity = 3,
+        Revenue = 4,
+        CostOfSales = 5,
+        Expense = 6,
+        OtherIncome = 8,
+        OtherExpense = 9
+    }
+}

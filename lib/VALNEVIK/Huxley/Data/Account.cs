@@ -1,0 +1,25 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class Account : IAccount, IAccountsSummary
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public AccountType AccountType { get; set; }
+        public string AccountNumber { get; set; }
+        public string Identifier => (int)AccountType + "-" + AccountNumber;
+        public string Name { get; set; }
+        public SubAccountType SubType { get; set; }
+        public bool IsHeader { get; set; }
+        public int Level { get; set; } = 2;
+        public bool IsVisible { get; set; } = true;
+        public int? TaxCodeId { get; set; }
+        public decimal OpeningBalance { get; set; }
+        public decimal CurrentBalance { get; set; }
+        public bool IsForeignCurrency { get; set; }
+        AccountType IAccountsSummary.AcctType => AccountType;
+        bool IAccountsSummary.IsHeaderAccount => IsHeader;
+    }
+}

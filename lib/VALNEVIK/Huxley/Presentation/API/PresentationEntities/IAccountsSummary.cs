@@ -1,0 +1,17 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    public interface IAccountsSummary
+    {
+        int Id { get; }
+        string Identifier { get; }
+        string Name { get; }
+        AccountType AcctType { get; }
+        int Level { get; }
+        bool IsHeaderAccount { get; }
+        bool IsForeignCurrency { get; }
+        bool IsVisible { get; }
+        decimal CurrentBalance { get; }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Deletes accounts that hold no balance.</summary>
+    public class AccountContainerService : IAccountContainerService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public AccountContainerService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public void DeleteItem(int id)
+        {
+            IEnumerable<IValidationResult> warnings;
+            DeleteItem(id, out warnings);
+        }
+
+        public bool DeleteItem(int id, out IEnumerable<IValidationResult> warnings)
+        {
+            warnings = new List<IValidationResult>();
+            var accounts = _database.Table<Account>();
+            var account = accounts.FirstOrDefault(a => a.Id == id);
+            if (account == null)
+            {
+                return false;
+            }
+            var errors = new List<IValidationResult>();
+            if (account.CurrentBalance != 0)
+            {
+                errors.Add(new ValidationResult(Severity.Error, nameof(Account.CurrentBalance), "An account with a balance cannot be deleted."));
+            }
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
+            }
+            accounts.Remove(account);
+            _database.Save();
+            return true;
+        }
+    }
+}
