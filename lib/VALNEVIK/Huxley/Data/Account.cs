@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
@@ -19,6 +20,10 @@ namespace VALNEVIK.Huxley.Data
         public decimal OpeningBalance { get; set; }
         public decimal CurrentBalance { get; set; }
         public bool IsForeignCurrency { get; set; }
+        public bool CreateBankFile { get; set; }
+        public string BankAccountNumber { get; set; }
+        public string ABAAccountNumber { get; set; }
+        public ProfitSplitStatus ProfitSplitStatus { get; set; }
         AccountType IAccountsSummary.AcctType => AccountType;
         bool IAccountsSummary.IsHeaderAccount => IsHeader;
     }

@@ -16,5 +16,8 @@ namespace VALNEVIK.Huxley.API.Entities
         int? TaxCodeId { get; set; }
         decimal OpeningBalance { get; set; }
         decimal CurrentBalance { get; set; }
+        bool CreateBankFile { get; set; }
+        string BankAccountNumber { get; set; }
+        string ABAAccountNumber { get; set; }
     }
 }

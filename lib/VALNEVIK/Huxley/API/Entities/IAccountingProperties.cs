@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int CurrentFiscalYear { get; }
         int LastFiscalMonth { get; }
+        int NumberPeriods { get; }
         DateTime StartOfFinancialYear { get; }
     }
 }

@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string AccountDetailLinkedAccount_None => "None";
+        public static string AccountDetail_DefaultAccountName => "New Account";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string CategoryDetail_DefaultName => "New Category";
@@ -26,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";

@@ -4,5 +4,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyFileLicence
     {
         bool IsTutorialFile { get; }
+        System.Guid? DataFileGuid { get; }
+        string SerialNumber { get; }
     }
 }

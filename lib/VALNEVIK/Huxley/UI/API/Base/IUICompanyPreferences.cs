@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
+        bool UseAccountantLinkCode { get; }
     }
 }

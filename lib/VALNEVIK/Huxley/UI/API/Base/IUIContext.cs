@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }

@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        ObjectToRetrieveNotFound,
     }
 }

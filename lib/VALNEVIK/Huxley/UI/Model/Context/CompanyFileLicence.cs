@@ -9,5 +9,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     public class CompanyFileLicence : IUICompanyFileLicence
     {
         public bool IsTutorialFile => false;
+
+        /// <summary>Only an activated file is registered under an id and a serial number; no file here is activated.</summary>
+        public System.Guid? DataFileGuid => null;
+
+        public string SerialNumber => null;
     }
 }

@@ -15,9 +15,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
+        public bool UseAccountantLinkCode { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool SearchCustomersById { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
+        public int NumberPeriods { get; set; } = 12;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 

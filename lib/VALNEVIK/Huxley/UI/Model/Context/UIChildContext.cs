@@ -24,6 +24,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;

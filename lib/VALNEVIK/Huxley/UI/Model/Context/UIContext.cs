@@ -62,6 +62,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIProductProfile ProductProfile => Settings;
 
+        /// <summary>The linked accounts of the company file.</summary>
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
+
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 
         public IUICompanySettings CompanySettings => Settings;

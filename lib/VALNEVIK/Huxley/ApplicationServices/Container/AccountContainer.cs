@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container
+{
+    public class AccountContainer : IAccountContainer
+    {
+        public IAccount Account { get; set; }
+        public ProfitSplitStatus ProfitSplitStatus { get; set; }
+    }
+}

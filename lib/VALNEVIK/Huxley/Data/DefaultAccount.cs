@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class DefaultAccount : IUIDefaultAccount
+    {
+        public DefaultAccountSettingType SettingType { get; set; }
+        public int AccountId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    public interface IAccountContext : IUIContext
+    {
+        IAccountContainer GetContainerObject(int accountId);
+        IAccountContainer GetContainerObject();
+        IAccountContainer GetNewContainerObject();
+    }
+}

@@ -1,0 +1,33 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
+{
+    /// <summary>The bank account behind a ledger account: its number, or its number for bank files.</summary>
+    public class UIAccountBank : UIObject<IAccount>
+    {
+        public UIAccountBank(IAccount account) : base(account)
+        {
+        }
+
+        public string AccountNumber
+        {
+            get { return BusinessObject.BankAccountNumber; }
+            set
+            {
+                BusinessObject.BankAccountNumber = value;
+                OnPropertyChanged(nameof(AccountNumber));
+            }
+        }
+
+        public string ABAAccountNumber
+        {
+            get { return BusinessObject.ABAAccountNumber; }
+            set
+            {
+                BusinessObject.ABAAccountNumber = value;
+                OnPropertyChanged(nameof(ABAAccountNumber));
+            }
+        }
+    }
+}
