@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class TaxCode : ITaxCode, ITaxCodeSummary
+    public class TaxCode : ITaxCode, ITaxCodeSummary, ITaxCodeLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

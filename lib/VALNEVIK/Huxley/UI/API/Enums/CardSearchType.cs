@@ -27,6 +27,11 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Ledger,
         Inventory,
         InventoryAndLedger,
-        NoSearch
+        NoSearch,
+        PayRollActiveEmployees,
+        ExcludingEmployees,
+        WithSameType,
+        CardSearchTypeCustomer,
+        ALL = All,
     }
 }

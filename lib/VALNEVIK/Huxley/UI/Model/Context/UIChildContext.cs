@@ -4,6 +4,8 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
@@ -63,5 +65,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
+        public bool IsLocalFile => ParentContext.IsLocalFile;
+        public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
+        public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
+
+        public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent
+        {
+            add { ParentContext.OnCacheRefreshEvent += value; }
+            remove { ParentContext.OnCacheRefreshEvent -= value; }
+        }
     }
 }

@@ -55,6 +55,33 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             return BusinessObject;
         }
 
+        /// <summary>The id of the record or lookup row behind the model, if it has one.</summary>
+        public int? GetIdentity()
+        {
+            return (BusinessObject as VALNEVIK.Huxley.API.Core.IBusinessObject)?.Id ?? (BusinessObject as VALNEVIK.Huxley.Presentation.API.PresentationEntities.ILookupKey)?.Id;
+        }
+
+        /// <summary>Puts a fresh copy of the business object behind the model and tells bound views.</summary>
+        public virtual void InjectBusinessObject(T businessObject)
+        {
+            BusinessObject = businessObject;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+        }
+
+        /// <summary>A UI model of the same context over a related business object; null for none.</summary>
+        protected TUIObject BuildUIObject<TBusinessObject, TUIObject>(TBusinessObject businessObject)
+            where TBusinessObject : class
+            where TUIObject : UIObject<TBusinessObject>
+        {
+            if (businessObject == null)
+            {
+                return null;
+            }
+            var model = (TUIObject)Activator.CreateInstance(typeof(TUIObject), businessObject);
+            model.SetContext(Context);
+            return model;
+        }
+
         public void ResetIsDirty()
         {
             IsDirty = false;
