@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.TaxCodes
 {
+    using API = VALNEVIK.Huxley.API;
     /// <summary>
     /// Create and edit screen for one tax code; new records are pre-filled with the type and
     /// accounts last stored in the session.
@@ -36,7 +37,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.TaxCodes
             // An id whose container or tax code comes back empty means the code was removed since
             // the screen opened.
             if (taxCodeContainer == null || taxCodeContainer.TaxCode == null)
-                throw new Framework.Exception.HuxleyUIException ( API.Enums.UIExceptionCode.TaxCodeNoLongerExist ) ;
+                throw new Framework.Exception.HuxleyUIException ( UI.API.Enums.UIExceptionCode.TaxCodeNoLongerExist ) ;
 
             return taxCodeContainer.TaxCode;
         }

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard
+    public class Card : ICard, ICardSummary
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -3,14 +3,17 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Job : IJob, IJobSummary
+    public class Job : IIntJob, IJobSummary, IJobLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public string Identifier { get; set; }
         public string Name { get; set; }
         public bool IsVisible { get; set; } = true;
+        public bool IsHeader { get; set; }
         public int? ParentJobId { get; set; }
+        public int? CustomerCardId { get; set; }
         bool IJobSummary.IsActive => IsVisible;
+        bool IJobLookup.IsActive => IsVisible;
     }
 }

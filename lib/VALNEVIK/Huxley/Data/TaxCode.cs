@@ -10,5 +10,9 @@ namespace VALNEVIK.Huxley.Data
         public string Code { get; set; }
         public string Description { get; set; }
         public decimal Rate { get; set; }
+        public TaxCodeType CodeType { get; set; }
+        public int? LinkedCardId { get; set; }
+        public int? CollectedAccountId { get; set; }
+        public int? PaidAccountId { get; set; }
     }
 }

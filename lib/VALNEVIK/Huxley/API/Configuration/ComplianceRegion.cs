@@ -10,6 +10,9 @@ namespace VALNEVIK.Huxley.API.Configuration
         AU,
         Australia = AU,
         NZ,
+        CA,
+        MX,
+        US,
         NewZealand = NZ,
     }
 }

@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Entities
         string Identifier { get; set; }
         string Name { get; set; }
         bool IsVisible { get; set; }
+        bool IsHeader { get; set; }
         int? ParentJobId { get; set; }
+        int? CustomerCardId { get; set; }
     }
 }

@@ -7,5 +7,9 @@ namespace VALNEVIK.Huxley.API.Entities
         string Code { get; set; }
         string Description { get; set; }
         decimal Rate { get; set; }
+        TaxCodeType CodeType { get; set; }
+        int? LinkedCardId { get; set; }
+        int? CollectedAccountId { get; set; }
+        int? PaidAccountId { get; set; }
     }
 }

@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        /// <summary>The jobs that transactions can be assigned to: every job that is not a header.</summary>
+        public IEnumerable<IJob> GetDetailJobs()
+        {
+            return Records.Where(r => !r.IsHeader).Select(Database.Copy).ToList();
+        }
+
         protected override IEnumerable<IValidationResult> Validate(IJob item)
         {
             if (string.IsNullOrWhiteSpace(item.Identifier))
@@ -24,9 +30,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(IJob.Identifier), "This job number is already used.");
             }
-            if (item.ParentJobId.HasValue && (item.ParentJobId == item.Id || Records.All(r => r.Id != item.ParentJobId)))
+            if (item.ParentJobId.HasValue && (item.ParentJobId == item.Id || !Records.Any(r => r.Id == item.ParentJobId && r.IsHeader)))
             {
                 yield return new ValidationResult(Severity.Error, nameof(IJob.ParentJobId), "The header job does not exist.");
+            }
+            if (item.CustomerCardId.HasValue && Database.Table<Card>().All(c => c.Id != item.CustomerCardId))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IJob.CustomerCardId), "The customer card does not exist.");
             }
         }
 

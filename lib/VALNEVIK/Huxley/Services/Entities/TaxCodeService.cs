@@ -28,6 +28,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Rate), "The rate must be between 0 and 100 percent.");
             }
+            var accounts = Database.Table<Account>();
+            if (item.CollectedAccountId.HasValue && accounts.All(a => a.Id != item.CollectedAccountId))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.CollectedAccountId), "The account for tax collected does not exist.");
+            }
+            if (item.PaidAccountId.HasValue && accounts.All(a => a.Id != item.PaidAccountId))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.PaidAccountId), "The account for tax paid does not exist.");
+            }
         }
     }
 }

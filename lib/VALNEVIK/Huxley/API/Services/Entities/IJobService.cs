@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -5,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
 {
     public interface IJobService : IBusinessObjectService<IJob>, IDeletingService
     {
+        IEnumerable<IJob> GetDetailJobs();
     }
 }

@@ -8,5 +8,15 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>Values a company file session keeps between screens.</summary>
     public interface ICompanyFileStore
     {
+        T Get<T>(object key, T defaultValue);
+        DateTime GetDateTime(object key, DateTime defaultValue);
+        int GetInt(object key, int defaultValue);
+        void SetDateTime(object key, DateTime value);
+        void SetInt(object key, int value);
+        void SetObject(object key, object value);
+        object GetObject(object key);
+        int? GetInt(object key);
+        DateTime? GetDateTime(object key);
+        void ClearKey(object key);
     }
 }

@@ -17,5 +17,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         RecordDeleted,
         FailureToRetrieveSelectedData,
         ObjectToRetrieveNotFound,
+        OutOfDate,
+        TaxCodeNoLongerExist,
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.UI.API.Base;
 
@@ -23,6 +24,28 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             _values[key.ToString()] = value;
         }
+
+        public T Get<T>(object key, T defaultValue)
+        {
+            T value;
+            return TryGet(key, out value) ? value : defaultValue;
+        }
+
+        public DateTime GetDateTime(object key, DateTime defaultValue) => Get(key, defaultValue);
+
+        public int GetInt(object key, int defaultValue) => Get(key, defaultValue);
+
+        public void SetDateTime(object key, DateTime value) => Set(key, value);
+
+        public void SetInt(object key, int value) => Set(key, value);
+
+        public void SetObject(object key, object value) => Set(key, value);
+
+        public object GetObject(object key) => Get<object>(key, null);
+
+        public int? GetInt(object key) => Get<int?>(key, null);
+
+        public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);
 
         public void ClearKey(object key)
         {

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A job as stored in the company file.</summary>
+    public interface IIntJob : IJob
+    {
+    }
+}
