@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard, ICardLookup
+    public class Card : ICard, ICardSummary, ICardLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

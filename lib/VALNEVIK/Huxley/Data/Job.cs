@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Job : IJob, IJobSummary, IJobLookup
+    public class Job : IIntJob, IJobSummary, IJobLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.Data
         public bool IsVisible { get; set; } = true;
         public bool IsHeader { get; set; }
         public int? ParentJobId { get; set; }
+        public int? CustomerCardId { get; set; }
         bool IJobSummary.IsActive => IsVisible;
         bool IJobLookup.IsActive => IsVisible;
     }

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsVisible { get; set; }
         bool IsHeader { get; set; }
         int? ParentJobId { get; set; }
+        int? CustomerCardId { get; set; }
     }
 }

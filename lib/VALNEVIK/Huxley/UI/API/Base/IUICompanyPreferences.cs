@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
+        bool UseAccountantLinkCode { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -17,5 +17,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         RecordDeleted,
         FailureToRetrieveSelectedData,
         InternalError,
+        ObjectToRetrieveNotFound,
+        OutOfDate,
+        TaxCodeNoLongerExist,
     }
 }
