@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,
         TaxCodeFacade_LastUsedPayedAccountId,
+        TimeBilling_IncomeAccountId,
+        TimeBilling_SoldTaxCodeId,
     }
 }

@@ -17,5 +17,8 @@ namespace VALNEVIK.Huxley.Data
         bool IActivityLookup.IsActive => IsVisible;
         bool IActivityLookup.Chargeable => IsChargeable;
         ActivityUnit IActivityLookup.IsHourly => UnitType;
+        public int? IncomeAccountId { get; set; }
+        public int? SoldTaxCodeId { get; set; }
+        public string UnitDescription { get; set; }
     }
 }

@@ -20,5 +20,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
     }
 }
