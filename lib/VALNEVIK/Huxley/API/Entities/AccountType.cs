@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         AllAccounts = -1,
         Undefined = 0,
+        Unknown = Undefined,
         Asset = 1,
         Liability = 2,
         Equity = 3,

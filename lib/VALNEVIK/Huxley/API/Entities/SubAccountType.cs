@@ -18,6 +18,17 @@ namespace VALNEVIK.Huxley.API.Entities
         CostOfSales,
         Expense,
         OtherIncome,
-        OtherExpense
+        OtherExpense,
+        ExpDirect,
+        ExpIndirect,
+        ExpChargedLabour,
+        ExpNonChargeableLabour,
+        ExchangeGainOrLossSale,
+        ExchangeGainOrLossPurchase,
+        SaleExchangeRateVariance,
+        PurchaseExchangeRateVariance,
+        IncLiability,
+        ExpLiability,
+        OthLiability,
     }
 }

@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
         IActivityLookup GetActivityLookupById(int id);
         IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);

@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static readonly Dictionary<SetType, Type> LookupTypes = new Dictionary<SetType, Type>
         {
             { SetType.Card, typeof(ICardLookup) },
+            { SetType.Account, typeof(IAccountLookup) },
             { SetType.Category, typeof(ICategoryLookup) },
             { SetType.Comment, typeof(ICommentLookup) },
             { SetType.Currency, typeof(ICurrencyLookup) },
@@ -55,6 +56,9 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
+
+        public IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes) =>
+            All<IAccountLookup>().Where(a => !a.IsHeader && subAccountTypes.Contains(a.SubType)).ToList();
 
         public IActivityLookup GetActivityLookupById(int id) => ById<IActivityLookup>(id);
 

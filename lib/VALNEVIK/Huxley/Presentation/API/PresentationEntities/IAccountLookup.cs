@@ -1,9 +1,13 @@
-using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>A light lookup row of a ledger account.</summary>
     public interface IAccountLookup : ILookupKey
     {
+        AccountType AccountType { get; }
+        SubAccountType SubType { get; }
+        bool IsHeader { get; }
+        bool IsInactiveAccount { get; }
     }
 }

@@ -1,4 +1,6 @@
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
@@ -11,6 +13,23 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public UIAccountLookup(IAccountLookup businessObject) : base(businessObject)
         {
+        }
+
+        public AccountType AccountType => BusinessObject.AccountType;
+
+        public bool IsInactiveAccount => BusinessObject.IsInactiveAccount;
+
+        /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
+        public IUIEntity GetUIEntityFromLookup()
+        {
+            IAccount account;
+            if (Context == null || !Context.TryGetReferenceObject(BusinessObject.Id, out account))
+            {
+                return null;
+            }
+            var model = new UIAccount(account);
+            model.SetContext(Context);
+            return model;
         }
     }
 }
