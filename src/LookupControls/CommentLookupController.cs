@@ -2,15 +2,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
     using System;
     using System.Collections.Generic;
-    using API.Entities;
-    using API.Services.Entities;
+    using Huxley.API.Entities;
+    using Huxley.API.Services.Entities;
     using ApplicationServices.EasyAdd;
-    using UI.Base;
-    using UI.Facades.SalesConfiguration;
     using Model.Facades.SalesAndPurchases;
     using Presentation.API;
     using Presentation.API.PresentationEntities;
-    using Services.API;
     using System.Linq;
 
     /// <summary>
@@ -36,7 +33,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
             if (!Context.TryGetLookupData(out result))
             {
-                result = ObjectService.GetAllLookups(Enums.SetType.Comment).OfType<ICommentLookup>();
+                result = ObjectService.GetAllLookups(Huxley.API.Enums.SetType.Comment).OfType<ICommentLookup>();
             }
 
             // Sorting is skipped for a null list or one with a single entry; a null result is
@@ -76,7 +73,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
                 return new UIComment(newComment);
             }
-            catch (API.HuxleyValidationException validationException)
+            catch (Huxley.API.HuxleyValidationException validationException)
             {
                 // Validation failures are handed to the base handler and the method returns null;
                 // any other exception propagates to the caller.
