@@ -1,9 +1,10 @@
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Activity : IActivity, IActivityLookup
+    public class Activity : IActivity, IActivityLookup, IItemActivityLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -17,6 +18,9 @@ namespace VALNEVIK.Huxley.Data
         bool IActivityLookup.IsActive => IsVisible;
         bool IActivityLookup.Chargeable => IsChargeable;
         ActivityUnit IActivityLookup.IsHourly => UnitType;
+        bool IItemActivityLookup.IsActive => IsVisible;
+        bool IItemActivityLookup.Chargeable => IsChargeable;
+        TimeBillingSaleType IItemActivityLookup.TimeBillingType => TimeBillingSaleType.Activity;
         public int? IncomeAccountId { get; set; }
         public int? SoldTaxCodeId { get; set; }
         public string UnitDescription { get; set; }

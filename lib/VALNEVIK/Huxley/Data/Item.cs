@@ -1,9 +1,10 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Item : IItem, IItemLookup
+    public class Item : IItem, IItemLookup, IItemActivityLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -18,5 +19,9 @@ namespace VALNEVIK.Huxley.Data
         public bool IsInventoried => IsInventory;
         public int? PrimarySupplierId { get; set; }
         public string SupplierItemNumber { get; set; }
+        string IItemActivityLookup.Identifier => ItemNumber;
+        bool IItemActivityLookup.IsActive => !IsInactive;
+        bool IItemActivityLookup.Chargeable => IsSold;
+        TimeBillingSaleType IItemActivityLookup.TimeBillingType => TimeBillingSaleType.Item;
     }
 }

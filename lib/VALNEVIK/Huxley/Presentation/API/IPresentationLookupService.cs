@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
         IItemLookup GetItemLookupById(int id);
         IEnumerable<IItemLookup> GetAllItemLookups();
+        IEnumerable<IItemActivityLookup> GetItemActivityLookups();
+        IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id);
         IJobLookup GetJobLookupById(int id);
         ILocationLookup GetLocationLookupById(int id);
         IEnumerable<ILocationLookup> GetAllLocationLookups();

@@ -96,6 +96,11 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IItemLookup> GetAllItemLookups() => All<IItemLookup>();
 
+        /// <summary>Every stored activity and item, as rows of the time billing sale lookup.</summary>
+        public IEnumerable<IItemActivityLookup> GetItemActivityLookups() => All<IItemActivityLookup>();
+
+        public IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id) => _database.Copy(_database.FindById<Activity>(id));
+
         public IJobLookup GetJobLookupById(int id) => ById<IJobLookup>(id);
 
         public IEnumerable<IJobLookup> GetAllJobLookups() => All<IJobLookup>();

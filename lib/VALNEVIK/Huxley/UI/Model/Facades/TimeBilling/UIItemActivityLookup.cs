@@ -1,0 +1,18 @@
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
+{
+    public class UIItemActivityLookup : UIObject<IItemActivityLookup>
+    {
+        public UIItemActivityLookup()
+        {
+        }
+
+        public UIItemActivityLookup(IItemActivityLookup lookup) : base(lookup)
+        {
+        }
+
+        public bool IsActive => BusinessObject.IsActive;
+    }
+}
