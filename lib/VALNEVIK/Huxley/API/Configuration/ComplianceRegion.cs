@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         CA,
         MX,
         US,
+        Unknown,
         NewZealand = NZ,
     }
 }

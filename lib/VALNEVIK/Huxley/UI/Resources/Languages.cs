@@ -52,5 +52,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
+        public static string Welcome_LastOpened => "Last opened";
+        public static string Welcome_MyComputer => "My computer";
+        public static string Welcome_MyLibrary => "My library";
+        public static string Welcome_OpenReadOnlyCopy => "Open a read-only copy";
+        public static string Welcome_OpenSelectedCompanyFile => "Open the selected company file";
+        public static string Welcome_ProductName => "Huxley {0}";
     }
 }

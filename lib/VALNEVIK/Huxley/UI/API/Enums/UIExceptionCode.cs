@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         OutOfDate,
         TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
     }
 }

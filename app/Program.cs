@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App.Views;
+
+namespace VALNEVIK.Huxley.App
+{
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            var mainWindow = new MainWindow();
+            var presenter = new UIViewPresenter(mainWindow, UIContextFactory.Create);
+            presenter.SetApplication(new UIApplication());
+            mainWindow.Presenter = presenter;
+            if (args.Length > 0)
+            {
+                mainWindow.Shown += (s, e) => mainWindow.Open(args[0]);
+            }
+            Application.Run(mainWindow);
+        }
+    }
+}

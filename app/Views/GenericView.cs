@@ -1,0 +1,325 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// The one view of every screen: the controller's record in a property grid bound to it, or
+    /// its list in a grid, and a button for each thing the controller offers, found by reflection.
+    /// </summary>
+    public class GenericView : Form
+    {
+        private readonly BeginNotificationRefreshMethod _refreshMethod;
+        private readonly DataGridView _grid;
+        private readonly PropertyGrid _propertyGrid;
+
+        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog)
+        {
+            ViewType = viewType;
+            Controller = controller;
+            _refreshMethod = refreshMethod;
+            Text = Regex.Replace(viewType.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " ");
+            Width = 640;
+            Height = 480;
+            StartPosition = FormStartPosition.CenterParent;
+
+            var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
+            var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;
+            var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
+            if (list != null)
+            {
+                _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+                var itemType = ListBindingHelper.GetListItemType(list);
+                _grid.DataBindingComplete += (sender, e) =>
+                {
+                    foreach (DataGridViewColumn column in _grid.Columns)
+                    {
+                        var property = itemType.GetProperty(column.DataPropertyName);
+                        column.Visible = property == null || IsModelProperty(property);
+                    }
+                };
+                Controls.Add(_grid);
+                if (isDialog)
+                {
+                    _grid.CellDoubleClick += (sender, e) => ChooseItem();
+                }
+            }
+            else if (DataRecord != null)
+            {
+                Controls.Add(CreateFields(DataRecord));
+            }
+            else
+            {
+                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
+                Controls.Add(_propertyGrid);
+            }
+
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
+            AddButton(buttons, "Close", Close);
+            if (isDialog && _grid != null)
+            {
+                AddButton(buttons, "OK", ChooseItem);
+            }
+            var type = controller.GetType();
+            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Record", () => Perform(Save));
+            }
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Delete", () => Perform(Delete));
+            }
+            var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
+            {
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
+            }
+            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).OrderByDescending(m => m.GetParameters().Length).ToList();
+            foreach (var method in itemMethods.Where(m => m.Name != itemMethods[0].Name))
+            {
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
+            }
+            if (itemMethods.Any())
+            {
+                var open = itemMethods.First();
+                AddButton(buttons, "Open", () => Perform(() => InvokeWithItem(open, SelectedItem)));
+                AddButton(buttons, "New", () => Perform(() => InvokeWithItem(open, null)));
+                if (!isDialog)
+                {
+                    _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
+                }
+            }
+            Controls.Add(buttons);
+        }
+
+        public UIViewType ViewType { get; }
+
+        public IController Controller { get; }
+
+        public IUIObject DataRecord { get; }
+
+        /// <summary>The list item the user is on.</summary>
+        public object SelectedItem => _grid?.CurrentRow?.DataBoundItem;
+
+        /// <summary>False once the presenter asked screens to close without asking to save.</summary>
+        public bool ConfirmOnClose { get; set; } = true;
+
+        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly;
+
+        /// <summary>A property of the screen's own model, not of the model base classes (context, dirty state and the like).</summary>
+        private static bool IsModelProperty(PropertyInfo property)
+        {
+            return property.DeclaringType.Namespace != typeof(UIObject<>).Namespace;
+        }
+
+        /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
+        private Control CreateFields(IUIObject record)
+        {
+            var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p)))
+            {
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                Control field;
+                string boundProperty;
+                if (type == typeof(bool))
+                {
+                    field = new CheckBox();
+                    boundProperty = "Checked";
+                }
+                else if (type.IsEnum)
+                {
+                    field = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DataSource = Enum.GetValues(type) };
+                    boundProperty = "SelectedItem";
+                }
+                else if (type == typeof(DateTime))
+                {
+                    field = new DateTimePicker { Format = DateTimePickerFormat.Short };
+                    boundProperty = "Value";
+                }
+                else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
+                {
+                    field = new TextBox { Width = 300 };
+                    boundProperty = "Text";
+                }
+                else
+                {
+                    continue;
+                }
+                field.Enabled = property.CanWrite && property.GetSetMethod() != null && !IsReadOnly;
+                field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
+                panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(field);
+            }
+            return panel;
+        }
+
+        private static string SplitWords(string name)
+        {
+            return Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+        }
+
+        private object ReadProperty(string name)
+        {
+            var property = Controller.GetType().GetProperties().FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(Controller);
+        }
+
+        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen.</summary>
+        private object FirstListProperty()
+        {
+            var property = Controller.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(Controller);
+        }
+
+        /// <summary>A controller method that acts on one item of its list, such as opening it, and may take the refresh to call after.</summary>
+        private static bool TakesItem(MethodInfo method, Type itemType)
+        {
+            var parameters = method.GetParameters();
+            return parameters.Length >= 1 && parameters.Length <= 2 && parameters[0].ParameterType.IsAssignableFrom(itemType)
+                && (parameters.Length == 1 || parameters[1].ParameterType == typeof(BeginNotificationRefreshMethod));
+        }
+
+        private void InvokeWithItem(MethodInfo method, object item)
+        {
+            BeginNotificationRefreshMethod refresh = args => { Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true }); RefreshData(); };
+            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : new[] { item, refresh });
+            RefreshData();
+        }
+
+        private void ChooseItem()
+        {
+            if (SelectedItem != null)
+            {
+                DialogResult = DialogResult.OK;
+            }
+        }
+
+        private static void AddButton(FlowLayoutPanel panel, string text, Action action)
+        {
+            var button = new Button { Text = text, AutoSize = true };
+            button.Click += (sender, e) => action();
+            panel.Controls.Add(button);
+        }
+
+        private void Perform(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                if (!Controller.HandlePerformActionException(error))
+                {
+                    MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                var isValidation = error is HuxleyValidationException || error is HuxleyUIValidationException;
+                var context = Controller.Context;
+                while (context is UIChildContext child)
+                {
+                    context = child.ParentContext;
+                }
+                if (!isValidation && context is UIContext session && session.RaiseDecoratorFaulting(error).ForceCloseFormOnAbort)
+                {
+                    ConfirmOnClose = false;
+                    Close();
+                }
+            }
+        }
+
+        private bool InvokeSave()
+        {
+            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
+            if (result != null && !result.SaveSuccess)
+            {
+                return false;
+            }
+            _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
+            return true;
+        }
+
+        private void Save()
+        {
+            if (InvokeSave())
+            {
+                ConfirmOnClose = false;
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+        }
+
+        private void Delete()
+        {
+            var item = DataRecord ?? _grid?.CurrentRow?.DataBoundItem as IUIObject;
+            if (item == null || MessageBox.Show(this, "Delete this record?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            Controller.GetType().GetMethod("DeleteItem", new[] { typeof(IUIObject) }).Invoke(Controller, new object[] { item });
+            _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
+            if (DataRecord != null)
+            {
+                ConfirmOnClose = false;
+                Close();
+            }
+            else
+            {
+                RefreshData();
+            }
+        }
+
+        private void RefreshData()
+        {
+            _propertyGrid?.Refresh();
+            foreach (Control field in Controls.OfType<TableLayoutPanel>().SelectMany(p => p.Controls.Cast<Control>()))
+            {
+                foreach (Binding binding in field.DataBindings)
+                {
+                    binding.ReadValue();
+                }
+            }
+            (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
+            _grid?.Refresh();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
+            {
+                var answer = MessageBox.Show(this, "Save the changes to this record?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                if (answer == DialogResult.Cancel)
+                {
+                    e.Cancel = true;
+                }
+                else if (answer == DialogResult.Yes)
+                {
+                    e.Cancel = true;
+                    Perform(() => e.Cancel = !InvokeSave());
+                }
+            }
+            base.OnFormClosing(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Controller.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
