@@ -2,25 +2,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
     using System.Collections.Generic;
     using API;
-    using API.Core.Fundamentals;
-    using API.Entities;
-    using API.FX;
-    using API.Services.Entities;
+    using Huxley.API.Entities;
     using ApplicationServices.EasyAdd;
-    using UI.API.Business;
-    using UI.API.Objects;
-    using UI.Base;
-    using UI.Facades.Invoice;
-    using UI.Facades.SalesConfiguration;
-    using UI.Facades.Persistables;
-    using global::Huxley.UtilityPackages.Linq;
-    using Localisation;
     using Model.Facades.SalesAndPurchases;
-    using Model.Facades.Validators.Basic;
     using Model.Interfaces;
     using Presentation.API;
     using Presentation.API.PresentationEntities;
-    using Services.API;
     using System.Linq;
 
     /// <summary>

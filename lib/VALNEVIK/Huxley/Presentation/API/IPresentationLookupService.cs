@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
+        IEnumerable<IBillLookup> GetAllBillLookups();
         IItemLookup GetItemLookupById(int id);
         IEnumerable<IItemLookup> GetAllItemLookups();
         IEnumerable<IItemActivityLookup> GetItemActivityLookups();

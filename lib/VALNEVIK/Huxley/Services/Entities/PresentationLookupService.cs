@@ -121,6 +121,9 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation() => _database.Table<ItemLocation>().Select(r => _database.Copy(r)).ToList();
 
+        /// <summary>Every stored purchase that is a bill row: bill records carry their bill lookup.</summary>
+        public IEnumerable<IBillLookup> GetAllBillLookups() => All<IBillLookup>();
+
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 
         public IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups() => All<IPaymentMethodLookup>();
