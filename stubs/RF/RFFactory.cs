@@ -1,5 +1,6 @@
 // Stand-in for the report framework (report design and rendering engine), which can't be had here.
 // It shows the report's name and the parameters it was asked to run with in a plain window.
+using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.API.Reports;
 
 namespace VALNEVIK.Huxley.RF.Framework
@@ -9,6 +10,11 @@ namespace VALNEVIK.Huxley.RF.Framework
         public static IReportsFactory GetReportsFactory()
         {
             return new ReportWindowFactory();
+        }
+
+        public static IFormsFactory GetFormsFactory()
+        {
+            return new PlainFormsFactory();
         }
     }
 }

@@ -28,6 +28,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
+        public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
+        public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -40,6 +43,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string OKButtonText => "OK";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string SpendMoney_AutoStatementText => "Payment";
