@@ -11,6 +11,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
+        TaxCodeFacade_LastUsedCodeType,
+        TaxCodeFacade_LastUsedCollectedAccountId,
+        TaxCodeFacade_LastUsedLinkedCardId,
+        TaxCodeFacade_LastUsedPayedAccountId,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
     }

@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
@@ -57,5 +58,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void RefreshLookupDataCache<T>();
+        IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
+        void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }
 }
