@@ -60,5 +60,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void RefreshLookupDataCache<T>();
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
+        IUIOnlineRegistration OnlineRegistration { get; }
+        bool FeatureIsEnabled(Features feature, bool showWarning = true);
+        bool FeatureIsEnabledForCompany(Features feature);
     }
 }

@@ -68,6 +68,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
         public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
+        public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
+        public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);

@@ -225,6 +225,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
 
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        /// <summary>A feature is on when the configuration file's appSettings say "Feature.Name" = true; a missing setting is off.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true) =>
+            bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["Feature." + feature], out var enabled) && enabled;
+
+        public bool FeatureIsEnabledForCompany(Features feature) => FeatureIsEnabled(feature, false);
+
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
