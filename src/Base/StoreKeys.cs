@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
+        LastUsedRecordJournaTaxInclusive,
+        LastUsedRecordJournalDateOccurred,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 {
-    public class DocumentHelper
+    public partial class DocumentHelper
     {
         public static string ConvertFileSizeToKb(string fileSizeInBytes)
         {

@@ -3,6 +3,8 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -28,10 +30,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DateUtility = VALNEVIK.Huxley.Utilities.DateUtility;
-using DynamicProxy = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType;
+using VALNEVIK.ARLive.Dynamic;
 
 namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
 {
+    using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
     public class RecordJournalController : BaseControllerEvent<IGeneralAccountingService, IGeneralAccountingEvent, UIGeneralAccountingEventList, UIGeneralAccountingEvent>, IReceiveInTrayNotification, IDoInTrayUnlink
     {
         private static readonly VersionIndependent.Utilities.Logging.ILogger Logger = VersionIndependent.Utilities.Logging.LogManager.GetCurrentClassLogger();
@@ -190,7 +193,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
             _inTrayContainer = GetLinkedDocumentConveyingContainer();
             // When nothing is linked, InTrayDocument stays null and no background load starts.
             if (_inTrayContainer?.LinkedDocument == null) return;
-            var documentToLink = DynamicProxy<IDocument>.NewInstance();
+            var documentToLink = ARLiveDynamicType<IDocument>.NewInstance();
             documentToLink.DocumentId = _inTrayContainer.LinkedDocument.DocumentId.ToString();
             // The spinner is shown until the background task finishes.
             InTrayDocument = new UIDocument(documentToLink) { SourceImage = Resources.Resources.Spinner_WhiteBackground };
@@ -854,7 +857,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
             if (document == null)
                 return null;
 
-            var docToLink = DynamicProxy<ILinkedDocument>.NewInstance();
+            var docToLink = ARLiveDynamicType<ILinkedDocument>.NewInstance();
             // An unsaved journal links with id zero. If the business object has no lifecycle UID,
             // a new one is generated and also stored on the record.
             docToLink.BusinessEventId = DataRecord?.Id ?? 0;
@@ -878,7 +881,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
 
         private static IConveyLinkedDocumentsContainer NewLinkedDocumentsContainer()
         {
-            var container = DynamicProxy<IConveyLinkedDocumentsContainer>.NewInstance();
+            var container = ARLiveDynamicType<IConveyLinkedDocumentsContainer>.NewInstance();
             container.LinkedDocuments = Array.Empty<IDocument>();
 
             return container;

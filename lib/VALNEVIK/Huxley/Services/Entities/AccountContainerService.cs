@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Deletes accounts that hold no balance.</summary>
+    /// <summary>Deletes accounts that hold no balance and that nothing has been posted to.</summary>
     public class AccountContainerService : IAccountContainerService
     {
         private readonly CompanyFileDatabase _database;
@@ -37,6 +37,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (account.CurrentBalance != 0)
             {
                 errors.Add(new ValidationResult(Severity.Error, nameof(Account.CurrentBalance), "An account with a balance cannot be deleted."));
+            }
+            if (_database.Table<GeneralJournal>().Any(j => j.Lines.Any(l => l.AccountId == id)))
+            {
+                errors.Add(new ValidationResult(Severity.Error, nameof(Account.Id), "An account that journals have been posted to cannot be deleted."));
             }
             if (errors.Any())
             {

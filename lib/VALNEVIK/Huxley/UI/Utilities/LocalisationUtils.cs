@@ -11,5 +11,10 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var property = typeof(Languages).GetProperty(key);
             return property == null ? key : (string)property.GetValue(null);
         }
+
+        public static string GetFormattedDateShort(System.DateTime date, System.Globalization.CultureInfo culture)
+        {
+            return date.ToString("d", culture);
+        }
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
     /// <summary>The session's state with the online services; signing out clears it.</summary>
     public class CloudContext : ICloudContext
     {
+        public string HuxleyVersion => typeof(CloudContext).Assembly.GetName().Version.ToString();
         public string LoggedInMyUsername { get; set; }
         public string MyUsername { get; set; }
         public string MyPassword { get; set; }

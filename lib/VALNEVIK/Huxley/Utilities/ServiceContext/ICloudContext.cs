@@ -3,7 +3,7 @@ using System;
 namespace VALNEVIK.Huxley.Utilities.ServiceContext
 {
     /// <summary>The signed-in state of the online services.</summary>
-    public interface ICloudContext
+    public interface ICloudContext : IServiceContext
     {
         string LoggedInMyUsername { get; set; }
         string MyUsername { get; set; }

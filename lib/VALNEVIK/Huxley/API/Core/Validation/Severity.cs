@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         Valid = 0,
         Info = 1,
         Warning = 2,
-        Error = 3
+        Error = 3,
+        Undefined = -1
     }
 }

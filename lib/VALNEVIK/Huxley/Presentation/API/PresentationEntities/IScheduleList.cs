@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public interface IScheduleList
     {
         TemplateType TemplateType { get; }
+        int ActionId { get; }
     }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SpendMoneyAccountTransaction,
         ReceiveMoneyAccountTransaction,
         JournalTransactionTransaction,
+        GeneralJournal,
         TransferMoneyTransaction,
         SaleInvoiceSubTransaction,
         SaleOrderSubTransaction,

@@ -11,6 +11,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }
+        bool LockPeriods { get; }
+        System.DateTime? LockDate { get; }
+        bool TrackCategories { get; }
+        bool WarnTransactionNoJobAssigned { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -20,6 +20,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IUIConfig Config { get; }
+        System.Globalization.CultureInfo Culture { get; }
         IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }

@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         Severity Severity { get; }
         string Message { get; }
         int Code { get; }
+        VALNEVIK.Huxley.UI.API.Enums.UIValidationCode PrimaryCode { get; }
+        int SecondaryCode { get; }
     }
 }

@@ -32,6 +32,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public string Message { get; }
         public int Code { get; }
 
+        /// <summary>The area of the program the result comes from; its code is the secondary code.</summary>
+        public VALNEVIK.Huxley.UI.API.Enums.UIValidationCode PrimaryCode { get; set; }
+
+        public int SecondaryCode => Code;
+
         public override string ToString() => Message;
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum RecordJournalActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        RecordNow,
+        EditRecurring
     }
 }

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         RecordDeleted,
         FailureToRetrieveSelectedData,
         ObjectToRetrieveNotFound,
+        DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
     }

@@ -17,6 +17,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool UseAccountantLinkCode { get; set; }
+        public bool LockPeriods { get; set; }
+        public DateTime? LockDate { get; set; }
+        public bool TrackCategories { get; set; }
+        public bool WarnTransactionNoJobAssigned { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }

@@ -63,6 +63,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIProductProfile ProductProfile => Settings;
 
+        public IUIConfig Config { get; } = new UIConfig();
+
+        /// <summary>The culture of the company's region, for its dates and amounts.</summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
+
         /// <summary>The linked accounts of the company file.</summary>
         public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
 

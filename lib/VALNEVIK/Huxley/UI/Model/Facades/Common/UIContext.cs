@@ -6,5 +6,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
     public static class UIContext
     {
         public static EventPublisher EventPublisher { get; } = new EventPublisher();
+
+        /// <summary>Raised when documents of the in tray are added, removed or unlinked, for the open screens that show them.</summary>
+        public static event System.Action<VALNEVIK.Huxley.API.Enums.InTrayNotificationType, InTray.InTrayNotification> InTrayNotificationFired;
+
+        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
+        {
+            InTrayNotificationFired?.Invoke(type, notification);
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.BankFeeds
+{
+    /// <summary>A line of a statement that a bank feed delivered.</summary>
+    public interface IBankFeedStatementLine
+    {
+    }
+}

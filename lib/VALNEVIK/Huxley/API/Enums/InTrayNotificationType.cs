@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    public enum InTrayNotificationType
+    {
+        DocumentAdded,
+        DocumentRemoved,
+        AllDocumentsUnlinked
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.EventTemplates
+{
+    public interface IGeneralAccountingEventTemplateService : IServiceBase
+    {
+        IGeneralAccountingEventTemplate GetTemplate(int actionId);
+        IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent);
+        IEnumerable<IValidationResult> Validate(IGeneralAccountingEventTemplate template);
+        void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent);
+    }
+}

@@ -1,0 +1,8 @@
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API
+{
+    public interface IRecordJournalContainerService : IServiceBase, IDeletingService
+    {
+    }
+}

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// The rules of journal lines and their posting: every line goes to a stored detail account,
+    /// and the debits equal the credits. A debit raises the balance of an asset or expense account
+    /// and lowers the others; a credit does the reverse.
+    /// </summary>
+    public static class JournalRules
+    {
+        public static IEnumerable<IValidationResult> Check(CompanyFileDatabase database, IList<IGeneralAccountingEventLine> lines)
+        {
+            var accounts = database.Table<Account>();
+            if (lines == null || lines.Count(l => l.Amount != 0) < 2)
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "A journal needs at least two lines with amounts.");
+                yield break;
+            }
+            foreach (var line in lines)
+            {
+                var account = accounts.FirstOrDefault(a => a.Id == line.AccountId);
+                if (account == null || account.IsHeader)
+                {
+                    yield return new ValidationResult(Severity.Error, "Lines", "Each line needs a detail account.");
+                }
+                if (line.Amount < 0)
+                {
+                    yield return new ValidationResult(Severity.Error, "Lines", "Line amounts cannot be negative.");
+                }
+            }
+            var debits = lines.Where(l => !l.IsCredit).Sum(l => l.Amount);
+            var credits = lines.Where(l => l.IsCredit).Sum(l => l.Amount);
+            if (debits != credits)
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", string.Format("The journal is out of balance: debits total {0:N2} and credits total {1:N2}.", debits, credits));
+            }
+        }
+
+        /// <summary>Plain stored lines made from any lines.</summary>
+        public static IList<IGeneralAccountingEventLine> Copy(IEnumerable<IGeneralAccountingEventLine> lines, bool reverse = false)
+        {
+            return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo }).ToList();
+        }
+
+        /// <summary>Adds the lines to the balances of their accounts, or takes them off when sign is -1.</summary>
+        public static void Post(CompanyFileDatabase database, IEnumerable<IGeneralAccountingEventLine> lines, int sign)
+        {
+            var accounts = database.Table<Account>();
+            foreach (var line in lines)
+            {
+                var account = accounts.First(a => a.Id == line.AccountId);
+                var raises = IsDebitAccount(account.AccountType) != line.IsCredit;
+                account.CurrentBalance += sign * (raises ? line.Amount : -line.Amount);
+            }
+        }
+
+        private static bool IsDebitAccount(AccountType type)
+        {
+            return type == AccountType.Asset || type == AccountType.CostOfSales || type == AccountType.Expense || type == AccountType.OtherExpense;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.EventTemplates;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.Entities;
+
+namespace VALNEVIK.Huxley.Services.EventTemplates
+{
+    /// <summary>Recurring general journals kept in the company file under their action ids.</summary>
+    public class GeneralAccountingEventTemplateService : IGeneralAccountingEventTemplateService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public GeneralAccountingEventTemplateService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IGeneralAccountingEventTemplate GetTemplate(int actionId)
+        {
+            return _database.Copy(_database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId));
+        }
+
+        public IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent)
+        {
+            return new GeneralJournalTemplate
+            {
+                Memo = generalAccountingEvent.Memo,
+                IsTaxInclusive = generalAccountingEvent.IsTaxInclusive,
+                Lines = JournalRules.Copy(generalAccountingEvent.Lines)
+            };
+        }
+
+        public IEnumerable<IValidationResult> Validate(IGeneralAccountingEventTemplate template)
+        {
+            return JournalRules.Check(_database, template.Lines).ToList();
+        }
+
+        /// <summary>Gives the template of that action id the journal's memo, tax setting and lines.</summary>
+        public void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent)
+        {
+            var template = _database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId);
+            if (template == null)
+            {
+                return;
+            }
+            var results = Validate(CreateTemplateFromEvent(generalAccountingEvent)).ToList();
+            if (results.Any(r => r.Severity == Severity.Error))
+            {
+                throw new HuxleyValidationException(results);
+            }
+            template.Memo = generalAccountingEvent.Memo;
+            template.IsTaxInclusive = generalAccountingEvent.IsTaxInclusive;
+            template.Lines = JournalRules.Copy(generalAccountingEvent.Lines);
+            _database.Save();
+        }
+    }
+}

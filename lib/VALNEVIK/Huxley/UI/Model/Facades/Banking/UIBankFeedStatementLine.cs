@@ -1,0 +1,17 @@
+using VALNEVIK.Huxley.API.BankFeeds;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
+{
+    /// <summary>A line of a bank feed statement.</summary>
+    public class UIBankFeedStatementLine : UIObject<IBankFeedStatementLine>
+    {
+        public UIBankFeedStatementLine()
+        {
+        }
+
+        public UIBankFeedStatementLine(IBankFeedStatementLine line) : base(line)
+        {
+        }
+    }
+}

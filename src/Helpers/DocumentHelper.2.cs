@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Enums;
+
+namespace VALNEVIK.Huxley.UI.Controllers.Helpers
+{
+    public partial class DocumentHelper
+    {
+        /// <summary>Whether the document's state is one of the reasons it cannot be attached.</summary>
+        public static bool IsInvalidDocumentState(NewDocumentState state)
+        {
+            return state == NewDocumentState.EmptyFile || state == NewDocumentState.FileExceedsMaxSize ||
+                   state == NewDocumentState.InvalidFileType || state == NewDocumentState.UnrecognisedFormat;
+        }
+    }
+}
