@@ -9,5 +9,12 @@ namespace VALNEVIK.Huxley.Data
         public bool IsNew => Id == 0;
         public string Code { get; set; }
         public bool IsVisible { get; set; }
+        public decimal ManualExchangeRate { get; set; } = 1;
+
+        bool ICurrency.IsActive
+        {
+            get { return IsVisible; }
+            set { IsVisible = value; }
+        }
     }
 }

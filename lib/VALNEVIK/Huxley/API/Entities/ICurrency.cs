@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         string Code { get; set; }
         bool IsVisible { get; set; }
+        bool IsActive { get; set; }
+        decimal ManualExchangeRate { get; set; }
     }
 }

@@ -26,6 +26,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(item.Code), "This currency code is used already.");
             }
+            if (item.ManualExchangeRate <= 0)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(item.ManualExchangeRate), "The exchange rate must be more than zero.");
+            }
         }
     }
 }

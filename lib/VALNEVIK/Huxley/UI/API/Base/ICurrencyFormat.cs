@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface ICurrencyFormat
     {
         string CurrencyCode { get; }
+        string CurrencyName { get; }
     }
 }

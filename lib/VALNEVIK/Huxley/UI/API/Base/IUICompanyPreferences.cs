@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool UseMultiCurrency2 { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }
+        bool UseLiveCurrencyRates { get; }
         bool LockPeriods { get; }
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }

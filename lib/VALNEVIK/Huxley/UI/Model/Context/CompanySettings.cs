@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
@@ -17,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool UseAccountantLinkCode { get; set; }
+        public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
@@ -45,6 +47,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
 
             public string CurrencyCode { get; }
+
+            /// <summary>The English name of the currency of that ISO code, or the code when it is not known.</summary>
+            public string CurrencyName => System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)
+                .Select(c => new System.Globalization.RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ISOCurrencySymbol == CurrencyCode)?.CurrencyEnglishName ?? CurrencyCode;
         }
     }
 }
