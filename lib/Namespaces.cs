@@ -1,5 +1,6 @@
 // Namespaces that first-commit files import but whose types are not written yet. Each line can go
 // once a type of that namespace exists.
+namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }

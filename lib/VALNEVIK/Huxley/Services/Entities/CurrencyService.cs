@@ -10,7 +10,7 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Stores currency records in the company file.</summary>
-    public class CurrencyService : StoreService<ICurrency, Currency>, ICurrencyService
+    public class CurrencyService : StoreService<ICurrency, Currency>, ICurrencyService, IIntCurrencyService
     {
         public CurrencyService(CompanyFileDatabase database) : base(database)
         {

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanySettings
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
+        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
     }
 }

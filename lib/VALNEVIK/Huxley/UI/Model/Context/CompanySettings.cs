@@ -10,7 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, ICompanySettings
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -38,6 +38,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
+
+        ICompanySettings IUICompanySettings.BusinessObject => this;
 
         private class CurrencyFormat : ICurrencyFormat
         {
