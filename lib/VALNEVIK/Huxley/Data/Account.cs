@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Account : IAccount, IAccountsSummary
+    public class Account : IAccount, IAccountsSummary, IAccountLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -34,6 +34,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
+        public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UnableToConnect => "Unable to connect";

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         string Code { get; }
         bool IsVisible { get; }
+        decimal ManualExchangeRate { get; }
     }
 }

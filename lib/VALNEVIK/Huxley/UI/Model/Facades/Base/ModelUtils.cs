@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Base
@@ -11,6 +14,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         /// Turns a service's results into UI results. A result whose target is a UI model keeps
         /// it; any other is laid on the context's open record, and counts as a conversion issue.
         /// </summary>
+        /// <summary>The currency row of that code, or null when the file has none.</summary>
+        public static ICurrencyLookup GetCurrencyLookupByCode(IUIContext context, string code)
+        {
+            return context.CreateService<IPresentationLookupService>(false).GetAllLookups(SetType.Currency).OfType<ICurrencyLookup>().FirstOrDefault(c => c.Code == code);
+        }
+
         public static IEnumerable<IUIValidationResult> ConvertIResultToUIResult(IEnumerable<IValidationResult> allResults, IUIContext context, out bool conversionIssue)
         {
             conversionIssue = false;

@@ -33,6 +33,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Currency
             }
         }
 
+        public decimal ExchangeRate
+        {
+            get { return ManualExchangeRate; }
+            set { ManualExchangeRate = value; }
+        }
+
         /// <summary>Units of this currency to one unit of the local currency.</summary>
         public decimal ManualExchangeRate
         {
