@@ -3,6 +3,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     /// <summary>The names under which screens keep values in the session store.</summary>
     public enum StoreKeys
     {
+        Activity_LogSummary_FromDate,
+        Activity_LogSummary_ToDate,
+        ContactLogListFromDate,
+        ContactLogListToDate,
         ItemRegister_FromDate,
         ItemRegister_Item,
         ItemRegister_SearchBy,
@@ -13,5 +17,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,
         TaxCodeFacade_LastUsedPayedAccountId,
+        TimeBilling_IncomeAccountId,
+        TimeBilling_SoldTaxCodeId,
     }
 }

@@ -26,5 +26,6 @@ namespace VALNEVIK.Huxley.Data
         public ProfitSplitStatus ProfitSplitStatus { get; set; }
         AccountType IAccountsSummary.AcctType => AccountType;
         bool IAccountsSummary.IsHeaderAccount => IsHeader;
+        bool IAccountLookup.IsInactiveAccount => !IsVisible;
     }
 }

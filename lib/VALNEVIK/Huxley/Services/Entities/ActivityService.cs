@@ -8,10 +8,15 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class ActivityService : StoreService<IActivity, Activity>, IActivityService
+    public class ActivityService : StoreService<IActivity, Activity>, IIntActivityService
     {
         public ActivityService(CompanyFileDatabase database) : base(database)
         {
+        }
+
+        public IActivity GetActivityByIdentifier(string identifier)
+        {
+            return Database.Copy(Records.FirstOrDefault(r => r.Identifier == identifier));
         }
 
         protected override IEnumerable<IValidationResult> Validate(IActivity item)

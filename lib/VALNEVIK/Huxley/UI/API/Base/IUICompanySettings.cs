@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
         VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
+        DateTime? PurgeDate { get; }
     }
 }

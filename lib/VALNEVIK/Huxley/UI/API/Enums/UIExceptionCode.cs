@@ -16,9 +16,12 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
     }
 }
