@@ -5,13 +5,13 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
     /// <summary>The session's state with the online services; signing out clears it.</summary>
     public class CloudContext : ICloudContext
     {
+        public string HuxleyVersion => typeof(CloudContext).Assembly.GetName().Version.ToString();
         public string LoggedInMyUsername { get; set; }
         public string MyUsername { get; set; }
         public string MyPassword { get; set; }
         public Guid MyUserId { get; set; }
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
-        public string HuxleyVersion => typeof(CloudContext).Assembly.GetName().Version.ToString();
 
         public void CloudSignOut()
         {

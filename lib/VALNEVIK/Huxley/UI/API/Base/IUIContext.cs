@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IUIConfig Config { get; }
+        System.Globalization.CultureInfo Culture { get; }
         IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
@@ -42,7 +44,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
-        IUIConfig Config { get; }
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         FailureToRetrieveSelectedData,
         InternalError,
         ObjectToRetrieveNotFound,
+        DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
@@ -9,7 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, ICompanySettings
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -17,6 +18,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool UseAccountantLinkCode { get; set; }
+        public bool UseLiveCurrencyRates { get; set; }
+        public bool LockPeriods { get; set; }
+        public DateTime? LockDate { get; set; }
+        public bool TrackCategories { get; set; }
+        public bool WarnTransactionNoJobAssigned { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -35,6 +41,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
 
+        ICompanySettings IUICompanySettings.BusinessObject => this;
+
         private class CurrencyFormat : ICurrencyFormat
         {
             public CurrencyFormat(string code)
@@ -43,6 +51,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
 
             public string CurrencyCode { get; }
+
+            /// <summary>The English name of the currency of that ISO code, or the code when it is not known.</summary>
+            public string CurrencyName => System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)
+                .Select(c => new System.Globalization.RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ISOCurrencySymbol == CurrencyCode)?.CurrencyEnglishName ?? CurrencyCode;
         }
     }
 }

@@ -27,6 +27,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public IUIConfig Config => ParentContext.Config;
+        public System.Globalization.CultureInfo Culture => ParentContext.Culture;
         public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
@@ -72,7 +74,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
-        public IUIConfig Config => ParentContext.Config;
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
         {
