@@ -4,6 +4,12 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
-        DailyUpkeepRequired
+        DailyUpkeepRequired,
+        LoginOrPasswordIncorrect,
+        NOT_CURRENT_PASSWORD,
+        SERVICE_ACCESS_DENIED,
+        USER_INACTIVE,
+        USERNAME_OR_PASSWORD_INVALID,
+        UserNotKnown
     }
 }

@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace VALNEVIK.Huxley.Utilities
 {
     /// <summary>Opens web addresses in the user's default browser.</summary>
-    public class BrowserUtility : IDisposable
+    public class BrowserUtility : IBrowserUtility, IDisposable
     {
         private Process _process;
 

@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string ItemRegisterSearchBy_AllItems => "All Items";
@@ -40,10 +41,17 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
+        public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
+        public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";
+        public static string UAC_AlertUnableToInviteUserYesButtonText_App => "Open online settings";
+        public static string UAC_PromptUponUserModificationOnlineChangesRequiredMessage => "The changes to {0} must also be made online. Open the online user settings now?";
+        public static string UAC_PromptUponUserModificationOnlineChangesRequiredTitle => "Online changes required";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
+        public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";
         public static string UserSwitchDialog_Message => "Another copy of the program is signed in as a different user. Signing in here signs that user out. Continue?";
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";

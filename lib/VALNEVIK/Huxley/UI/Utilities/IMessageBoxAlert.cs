@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
             string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null);
         DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl);
+        DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string helpTopic, string okText, string cancelText, IWin32Window owner, object options);
         DialogResult ShowErrorMessage(string message);
         DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type);
     }

@@ -62,6 +62,13 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return Show(type, message, caption, buttons);
         }
 
+        /// <summary>A plain message box over the owner window; the standard buttons keep their own text.</summary>
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string helpTopic, string okText, string cancelText, IWin32Window owner, object options)
+        {
+            return MessageBox.Show(owner, message, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
+        }
+
         public DialogResult ShowErrorMessage(string message)
         {
             return ShowError(message);

@@ -53,5 +53,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void RefreshLookupDataCache<T>();
+        bool IsNzComplianceRegion { get; }
+        bool FeatureIsEnabled(Features feature, bool showWarning = true);
+        bool FeatureIsEnabledForCompany(Features feature);
     }
 }

@@ -65,6 +65,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
         public bool IsLocalFile => ParentContext.IsLocalFile;
+        public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
+        public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
 

@@ -216,5 +216,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }

@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.API.Core.Validation
+{
+    /// <summary>Codes of validation results that screens answer with their own message.</summary>
+    public static class ValidationCodes
+    {
+        public static class CommonRules
+        {
+            public const int StringRequiredNotWhitespace = 2001;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A named setting kept for one user.</summary>
+    public interface IUserProperty : IBusinessObject
+    {
+    }
+}

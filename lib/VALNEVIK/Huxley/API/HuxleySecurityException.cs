@@ -1,0 +1,15 @@
+using System;
+
+namespace VALNEVIK.Huxley.API
+{
+    /// <summary>Raised when a sign-in or an access to the company file is refused.</summary>
+    public class HuxleySecurityException : Exception
+    {
+        public HuxleySecurityException(ExceptionCodes exceptionCode) : base(exceptionCode.ToString())
+        {
+            ExceptionCode = exceptionCode;
+        }
+
+        public ExceptionCodes ExceptionCode { get; }
+    }
+}

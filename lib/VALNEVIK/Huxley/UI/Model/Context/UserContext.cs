@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The user list screen's context.</summary>
+    public class UserContext : UIContext
+    {
+        public UserContext(IUIContext session) : base(session)
+        {
+        }
+    }
+}
