@@ -1,6 +1,8 @@
 // Stand-in for the online company file service, which can't be reached here. Nobody is signed in
-// to it, it lists no company files and it knows no serial numbers.
+// to it, it lists no company files, it knows no serial numbers and entitles none to online files.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 
@@ -21,6 +23,16 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         public string GetSerialNumberForCompanyFile(Guid companyFileId)
         {
             return null;
+        }
+
+        public IEnumerable<CloudFileDisplayInfo> ListCompanyFiles()
+        {
+            return Enumerable.Empty<CloudFileDisplayInfo>();
+        }
+
+        public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
+        {
+            return false;
         }
     }
 }

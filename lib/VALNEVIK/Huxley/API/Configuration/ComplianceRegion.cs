@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         AU,
         Australia = AU,
         NZ,
+        Unknown,
         NewZealand = NZ,
     }
 }
