@@ -1,5 +1,4 @@
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.API.Entities.Company;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.API
     {
         Unknown,
         DailyUpkeepRequired,
+        LicenceActivationFailedLokenFileCanNotBeRead,
+        LicenceActivationRefused,
         LoginOrPasswordIncorrect,
         NOT_CURRENT_PASSWORD,
         SERVICE_ACCESS_DENIED,

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>Fixed values the screens use: fault paths and markers of the online sign-in, and help links.</summary>
     public static class Constants
     {
+        public const string ActivationConfirmationWizard_ByPhone_LicenceFileExtension = ".lok";
         public const string CloudSignIn_AccountLocked = "accountlocked";
         public const string CloudSignIn_AccountStatus_XPath = "//AccountStatus";
         public const string CloudSignIn_Attribute_Locked = "Locked";

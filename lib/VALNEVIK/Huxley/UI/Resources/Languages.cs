@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
+        public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";

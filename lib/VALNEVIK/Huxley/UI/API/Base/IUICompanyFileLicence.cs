@@ -4,5 +4,15 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyFileLicence
     {
         bool IsTutorialFile { get; }
+        System.Guid? DataFileGuid { get; }
+        string SerialNumber { get; }
+        bool IsActivated { get; }
+        bool IsCompanyFileJustMigrated { get; }
+        bool IsSampleFile { get; }
+        System.TimeSpan TimeRemaining { get; }
+        int MaxConcurrentUsers { get; }
+        VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus ReadOnlyStatus { get; }
+        bool UserSelectedReadOnly { get; }
+        bool CheckedInOutReadOnly { get; }
     }
 }

@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInSecondAgePeriod { get; }
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
+        bool ConfirmOnline { get; set; }
     }
 }

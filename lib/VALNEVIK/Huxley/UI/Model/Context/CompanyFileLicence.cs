@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -8,6 +9,37 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// </summary>
     public class CompanyFileLicence : IUICompanyFileLicence
     {
+        private readonly CompanySettings _settings;
+
+        public CompanyFileLicence(CompanySettings settings = null)
+        {
+            _settings = settings;
+        }
+
         public bool IsTutorialFile => false;
+        /// <summary>Only an activated file is registered under an id and a serial number; no file here is activated.</summary>
+        public System.Guid? DataFileGuid => null;
+        public string SerialNumber => null;
+
+        /// <summary>Only the activation server can activate a file, and it refuses every file; nothing stored changes that.</summary>
+        public bool IsActivated => false;
+
+        public bool IsCompanyFileJustMigrated => false;
+
+        public bool IsSampleFile => false;
+
+        /// <summary>The trial is granted by the activation server too, so an unactivated file has none left.</summary>
+        public System.TimeSpan TimeRemaining => System.TimeSpan.Zero;
+
+        /// <summary>Extra workstations come with an activated licence; an unactivated file has one.</summary>
+        public int MaxConcurrentUsers => 1;
+
+        /// <summary>A user may choose to keep the file read-only; that choice only ever restricts.</summary>
+        public bool UserSelectedReadOnly => _settings != null && _settings.UserSelectedReadOnly;
+
+        public ReadOnlyStatus ReadOnlyStatus => UserSelectedReadOnly ? ReadOnlyStatus.MadeReadOnly : ReadOnlyStatus.None;
+
+        /// <summary>Files are never checked out to another computer here.</summary>
+        public bool CheckedInOutReadOnly => false;
     }
 }

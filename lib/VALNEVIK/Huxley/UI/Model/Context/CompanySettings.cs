@@ -9,7 +9,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -28,6 +28,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int LastFiscalMonth { get; set; } = 6;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public string SerialNumber { get; set; }
+        public bool UserSelectedReadOnly { get; set; }
+        public bool ConfirmOnline { get; set; }
+        public bool WarnDuplicateInvoice { get; set; }
+        public bool UseTimesheets { get; set; }
+        public bool IsOnlineEmail { get; set; }
+        public int? DefaultSendEmailProfileId { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

@@ -138,7 +138,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
         public ICompany Company => Settings;
 

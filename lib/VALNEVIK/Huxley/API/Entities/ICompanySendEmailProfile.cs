@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The sender details the company's e-mails go out with.</summary>
+    public interface ICompanySendEmailProfile : IBusinessObject
+    {
+        string FromName { get; set; }
+        string ReplyToEmail { get; set; }
+        string CctoEmail { get; set; }
+        int ChangeCtr { get; set; }
+    }
+}

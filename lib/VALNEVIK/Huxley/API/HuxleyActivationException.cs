@@ -1,0 +1,16 @@
+using System;
+
+namespace VALNEVIK.Huxley.API
+{
+    /// <summary>Raised when activating or confirming a company file fails.</summary>
+    public class HuxleyActivationException : Exception
+    {
+        public HuxleyActivationException(ExceptionCodes exceptionCode, Exception innerException = null)
+            : base(exceptionCode.ToString(), innerException)
+        {
+            ExceptionCode = exceptionCode;
+        }
+
+        public ExceptionCodes ExceptionCode { get; }
+    }
+}
