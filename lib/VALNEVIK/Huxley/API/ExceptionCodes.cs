@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.API
         SERVICE_ACCESS_DENIED,
         USER_INACTIVE,
         USERNAME_OR_PASSWORD_INVALID,
-        UserNotKnown
+        UserNotKnown,
+        UnrecognizedDefaultAccountType
     }
 }

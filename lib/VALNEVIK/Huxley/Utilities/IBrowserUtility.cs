@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.Utilities
 {
-    /// <summary>Opens web addresses; tests can pass their own.</summary>
+    /// <summary>Opens web addresses in the user's default browser.</summary>
     public interface IBrowserUtility
     {
         void LaunchWebBrowser(string url);

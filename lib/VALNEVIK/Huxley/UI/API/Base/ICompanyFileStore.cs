@@ -14,5 +14,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetDateTime(object key, DateTime value);
         void SetInt(object key, int value);
         void SetObject(object key, object value);
+        object GetObject(object key);
+        int? GetInt(object key);
+        DateTime? GetDateTime(object key);
+        void ClearKey(object key);
     }
 }

@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
@@ -59,5 +60,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsNzComplianceRegion { get; }
         bool FeatureIsEnabled(Features feature, bool showWarning = true);
         bool FeatureIsEnabledForCompany(Features feature);
+        IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
+        void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }
 }

@@ -16,6 +16,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        InternalError,
+        ObjectToRetrieveNotFound,
+        OutOfDate,
+        TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
     }

@@ -41,6 +41,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public void SetObject(object key, object value) => Set(key, value);
 
+        public object GetObject(object key) => Get<object>(key, null);
+
+        public int? GetInt(object key) => Get<int?>(key, null);
+
+        public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);
+
         public void ClearKey(object key)
         {
             _values.Remove(key.ToString());
