@@ -930,7 +930,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
         {
             // Any result other than the default HasEntitlementResult value counts as having
             // access.
-            var hasEntitlement = (this.Context.CurrentUser.HasEntitlement(SystemEntitlementId.SeeHistoryRecords)) != default(HasEntitlementResult);
+            var hasEntitlement = (this.Context.CurrentUser.HasEntitlement(SystemEntitlementId.SeeHistoryRecords)) != default(HasEntitlement);
             return hasEntitlement;
         }
 

@@ -148,7 +148,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
         public ICompany Company => Settings;
 
@@ -253,5 +253,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }
