@@ -5,6 +5,14 @@ namespace VALNEVIK.Huxley.API
     {
         Unknown,
         DailyUpkeepRequired,
+        LicenceActivationFailedLokenFileCanNotBeRead,
+        LicenceActivationRefused,
+        LoginOrPasswordIncorrect,
+        NOT_CURRENT_PASSWORD,
+        SERVICE_ACCESS_DENIED,
+        USER_INACTIVE,
+        USERNAME_OR_PASSWORD_INVALID,
+        UserNotKnown,
         UnrecognizedDefaultAccountType
     }
 }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanySettings
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
+        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
         DateTime? PurgeDate { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
@@ -9,7 +10,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
+    public class CompanySettings :
+        IUIProductProfile,
+        IUICompanySettings,
+        IUICompanyPreferences,
+        IUIUserPreferences,
+        IUICompanySendEmailProfile,
+        ICompany,
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties,
+        ICompanySettings,
+        IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -17,6 +27,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool UseAccountantLinkCode { get; set; }
+        public bool UseLiveCurrencyRates { get; set; }
+        public bool LockPeriods { get; set; }
+        public DateTime? LockDate { get; set; }
+        public bool TrackCategories { get; set; }
+        public bool WarnTransactionNoJobAssigned { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -31,9 +46,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int NumberPeriods { get; set; } = 12;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public string SerialNumber { get; set; }
+        public bool UserSelectedReadOnly { get; set; }
+        public bool ConfirmOnline { get; set; }
+        public bool WarnDuplicateInvoice { get; set; }
+        public bool UseTimesheets { get; set; }
+        public bool IsOnlineEmail { get; set; }
+        public int? DefaultSendEmailProfileId { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
+
+        ICompanySettings IUICompanySettings.BusinessObject => this;
 
         private class CurrencyFormat : ICurrencyFormat
         {
@@ -43,6 +68,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
 
             public string CurrencyCode { get; }
+
+            /// <summary>The English name of the currency of that ISO code, or the code when it is not known.</summary>
+            public string CurrencyName => System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)
+                .Select(c => new System.Globalization.RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ISOCurrencySymbol == CurrencyCode)?.CurrencyEnglishName ?? CurrencyCode;
         }
     }
 }

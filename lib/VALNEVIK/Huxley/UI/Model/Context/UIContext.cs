@@ -65,6 +65,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIProductProfile ProductProfile => Settings;
 
+        public IUIConfig Config { get; } = new UIConfig();
+
+        /// <summary>The culture of the company's region, for its dates and amounts.</summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
+
         /// <summary>The linked accounts of the company file.</summary>
         public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
 
@@ -127,7 +132,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
-        public IUIConfig Config { get; } = new UIConfig();
 
         public ILibraryService CreateLibraryService(string server, int port)
         {
@@ -144,7 +148,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
         public ICompany Company => Settings;
 
@@ -227,11 +231,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
 
-        /// <summary>A feature is on when the configuration file's appSettings say "Feature.Name" = true; a missing setting is off.</summary>
-        public bool FeatureIsEnabled(Features feature, bool showWarning = true) =>
-            bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["Feature." + feature], out var enabled) && enabled;
-
-        public bool FeatureIsEnabledForCompany(Features feature) => FeatureIsEnabled(feature, false);
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
@@ -257,5 +256,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Hubble.SDK.Models;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics;
@@ -9,5 +10,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     {
         TrackableMetricsCollection CreateCollection(IUIContext context);
         void Send(Trackable trackable);
+        void Track(Trackable trackable);
+        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Hubble.SDK.Models;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics;
@@ -30,6 +31,17 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             {
                 TelemetrySink.Track(trackable);
             }
+        }
+
+        public void Track(Trackable trackable)
+        {
+            trackable.Observations["HUXLEY_VERSION"] = _huxleyVersion;
+            Send(trackable);
+        }
+
+        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
+        {
+            Track(new Trackable("Transaction", action.ToString(), properties));
         }
     }
 }
