@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
+namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }

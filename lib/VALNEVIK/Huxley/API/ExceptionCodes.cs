@@ -13,6 +13,19 @@ namespace VALNEVIK.Huxley.API
         USER_INACTIVE,
         USERNAME_OR_PASSWORD_INVALID,
         UserNotKnown,
-        UnrecognizedDefaultAccountType
+        UnrecognizedDefaultAccountType,
+        UnalbeToLoadDataFromMpwoeredServices,
+        NoResponseFromMpoweredServicesResponse,
+        SerialNumberDoesNotExistInMPS,
+        CollaborationAccountExpired,
+        ProductCountryMismatch,
+        ProductCodeMismatch,
+        ProductRegionMismatch,
+        TransportException,
+        SerialNumberNotRegistered,
+        InvalidToken,
+        VersionMismatch,
+        ChangeSerialNumberSynFile,
+        ChangeSerialNumberPaySuper,
     }
 }

@@ -12,5 +12,8 @@ namespace VALNEVIK.Huxley.API
         }
 
         public ExceptionCodes ExceptionCode { get; }
+
+        /// <summary>Values the refusal names, such as the region a serial number belongs to.</summary>
+        public object[] ExceptionCodeParameters { get; set; } = new object[0];
     }
 }

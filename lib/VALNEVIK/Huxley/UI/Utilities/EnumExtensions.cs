@@ -16,5 +16,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var text = typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name);
             return text != null ? (string)text.GetValue(null) : value.ToString();
         }
+
+        /// <summary>The enum value's text in a named form (such as "FullName"): the Languages text "Type_Value_Form", else its plain display text.</summary>
+        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile, string format)
+        {
+            var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + format);
+            return text != null ? (string)text.GetValue(null) : value.GetLocalisedText(productProfile);
+        }
     }
 }
