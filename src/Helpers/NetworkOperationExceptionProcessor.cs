@@ -123,7 +123,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             if (e == null) return false;
             var huxleyException = e as HuxleyApplicationException;
             if (huxleyException == null) return false;
-            return (huxleyException.ExceptionCode == ExceptionCode.ProductVersionMismatch);
+            return (huxleyException.ExceptionCode == ExceptionCodes.ProductVersionMismatch);
         }
 
         public static bool ProcessServerLocatorException(Exception e, IMessageBoxAlert messageBox)
@@ -136,10 +136,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             // checks can run.
             switch (huxleyException.ExceptionCode)
             {
-                case ExceptionCode.ConnectionInformationNotAvailable:
-                case ExceptionCode.NoConnectionMethodAvailable:
-                case ExceptionCode.NoConnectionInformationAvailable:
-                case ExceptionCode.NoConnectionMethodForCompany:
+                case ExceptionCodes.ConnectionInformationNotAvailable:
+                case ExceptionCodes.NoConnectionMethodAvailable:
+                case ExceptionCodes.NoConnectionInformationAvailable:
+                case ExceptionCodes.NoConnectionMethodForCompany:
                     messageBox.Show(MessageBoxAlertType.Warning, huxleyException.ExceptionCode.GetLocalisedText(), Languages.UnableToConnectTitle, MessageBoxAlertButtons.OK, null, Languages.MessageBoxAlert_Close);
                     return true;
                 default:

@@ -27,5 +27,10 @@ namespace VALNEVIK.Huxley.API
         VersionMismatch,
         ChangeSerialNumberSynFile,
         ChangeSerialNumberPaySuper,
+        ProductVersionMismatch,
+        ConnectionInformationNotAvailable,
+        NoConnectionMethodAvailable,
+        NoConnectionInformationAvailable,
+        NoConnectionMethodForCompany,
     }
 }

@@ -63,7 +63,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
         public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
+        public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
+        public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
+        public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
+        public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string ItemRegisterSearchBy_AllItems => "All Items";
@@ -75,6 +80,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NetworkMode_DiskFull => "There is not enough space on the disk to save the company file.";
+        public static string NetworkMode_LogonFailure => "You could not be signed in to the network folder. {0}";
+        public static string NetworkMode_TimeoutError => "The company file took too long to answer. Try again.";
         public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string OKButtonText => "OK";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
@@ -89,6 +97,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UAC_PromptUponUserModificationOnlineChangesRequiredMessage => "The changes to {0} must also be made online. Open the online user settings now?";
         public static string UAC_PromptUponUserModificationOnlineChangesRequiredTitle => "Online changes required";
         public static string UnableToConnect => "Unable to connect";
+        public static string UnableToConnectTitle => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";

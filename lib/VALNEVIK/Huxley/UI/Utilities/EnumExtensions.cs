@@ -23,5 +23,10 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + format);
             return text != null ? (string)text.GetValue(null) : value.GetLocalisedText(productProfile);
         }
+
+        public static string GetLocalisedText(this Enum value)
+        {
+            return value.GetLocalisedText(null);
+        }
     }
 }
