@@ -4,6 +4,5 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ICompany
     {
         string CompanyName { get; }
-        string ABN { get; }
     }
 }
