@@ -68,7 +68,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         private IOnlineInvoiceCopyLink GetOnlineInvoiceCopyLink(EmailBodyInformation emailBodyInfo)
         {
             var popeyeService = this.PopeyeService ??
-                _context.CreateService<IPopeyeService>(createOutOfSequence: false);
+                _context.CreateService<IPopeyeService>(false);
 
             var parameters = new PopeyeAPIOnlineInvoiceCopyLinkInfo() { InvoiceNumber = emailBodyInfo.InvoiceNumber };
             // An explicit form name takes priority; without one the form is chosen by default form

@@ -1,5 +1,5 @@
 // Stand-in for the online payments registration service, which can't be reached here: it knows
-// no company file, so every file reads as not registered, with no tap-to-pay application and no
+// no company file, so no file has a registration, with no tap-to-pay application and no
 // online payment method set as the merchant default.
 using VALNEVIK.Huxley.API.Enums.OnlinePayments;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     public class OnlineRegistration : IUIOnlineRegistration
     {
-        public OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus => OnlinePaymentsRegistrationStatus.NotRegistered;
+        public OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus => OnlinePaymentsRegistrationStatus.None;
 
         public T2pApplicationStatusType T2pApplicationStatus => T2pApplicationStatusType.None;
 

@@ -1,12 +1,20 @@
 // Stand-in for the forms framework (form designer and form templates), which can't be had here.
-// It holds one plain template for each kind of form, named after that kind.
+// It holds one plain template for each kind of form, named after that kind, and prints a form as
+// a one-page PDF that names the template and the records printed.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 
 namespace VALNEVIK.Huxley.RF.Framework
 {
     public class PlainFormsFactory : IFormsFactory
     {
+        public event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
+
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory)
         {
             var name = "Plain " + (subCategory == FormSubCategories.None ? category.ToString() : subCategory.ToString());
@@ -18,6 +26,35 @@ namespace VALNEVIK.Huxley.RF.Framework
                     TemplateInfo = new FormTemplateInfo { FormTemplateDisplayName = name, Category = category, SubCategory = subCategory }
                 }
             };
+        }
+
+        public void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName)
+        {
+            var lines = new[] { formTemplateDefinition.FormTemplateName }
+                .Concat(printingParams.Select(p => "Record " + p.RecordId + (p.Uid == Guid.Empty ? "" : " (" + p.Uid + ")")));
+            var text = string.Join(" ", lines.Select((l, i) => (i == 0 ? "72 770 Td" : "0 -18 Td") + " (" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj"));
+            var content = "BT /F1 12 Tf " + text + " ET";
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+                "<< /Length " + Encoding.ASCII.GetByteCount(content) + " >>\nstream\n" + content + "\nendstream"
+            };
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Length; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+            }
+            var xref = pdf.Length;
+            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
+            offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
+            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            File.WriteAllBytes(fileName, Encoding.ASCII.GetBytes(pdf.ToString()));
+            PdfGenerated?.Invoke(this, new PdfGeneratedEventArgs(true));
         }
     }
 }

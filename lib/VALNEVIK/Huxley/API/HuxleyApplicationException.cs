@@ -9,6 +9,11 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        public HuxleyApplicationException(ExceptionCodes code, string message) : base(message)
+        {
+            Code = code;
+        }
+
         public ExceptionCodes Code { get; }
 
         public ExceptionCodes ExceptionCode => Code;

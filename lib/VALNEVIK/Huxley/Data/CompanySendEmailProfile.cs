@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Data
         public string FromName { get; set; }
         public string ReplyToEmail { get; set; }
         public string CctoEmail { get; set; }
+        public ContentDelivery SendEmailOption { get; set; }
         public int ChangeCtr { get; set; }
     }
 }

@@ -11,5 +11,17 @@ namespace VALNEVIK.Huxley.Utilities
             }
             return value.Substring(value.LastIndexOf(delimiter) + 1);
         }
+
+        /// <summary>Whether the text is null, empty or only white space.</summary>
+        public static bool IsBlank(this string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
+        /// <summary>The enum value of that name, or the given default when the text names none.</summary>
+        public static T ToEnumValue<T>(this string value, T defaultValue) where T : struct
+        {
+            return System.Enum.TryParse(value, out T result) ? result : defaultValue;
+        }
     }
 }

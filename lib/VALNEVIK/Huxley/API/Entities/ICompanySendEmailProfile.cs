@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
         string FromName { get; set; }
         string ReplyToEmail { get; set; }
         string CctoEmail { get; set; }
+        ContentDelivery SendEmailOption { get; set; }
         int ChangeCtr { get; set; }
     }
 }

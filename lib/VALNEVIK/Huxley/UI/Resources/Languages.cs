@@ -88,6 +88,16 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string Rate => "&Rate:";
+        public static string SMSContent_ExampleShortUrl => "https://pay.example/i/AbCdEfGh12";
+        public static string SMSContent_InvoiceLinkMessage => " View and pay it here: {0}";
+        public static string SMSContent_NoFromName => "Here's your invoice for {0}.";
+        public static string SMSContent_OverduePartPayment_NoFromName => "Your part payment of {0} is overdue.";
+        public static string SMSContent_OverduePartPayment_WithFromName => "Your part payment of {0} to {1} is overdue.";
+        public static string SMSContent_PartPayment_NoFromName => "A part payment of {0} is due.";
+        public static string SMSContent_PartPayment_WithFromName => "A part payment of {0} is due to {1}.";
+        public static string SMSContent_ShortPublicUrlPlaceholder => "[InvoiceLink]";
+        public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
+        public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";

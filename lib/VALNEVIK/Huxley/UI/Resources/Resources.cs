@@ -26,5 +26,10 @@ namespace VALNEVIK.Huxley.UI.Resources
                 return _spinnerWhiteBackground;
             }
         }
+
+        /// <summary>The top of an invoice e-mail: the company's name and buttons to view and pay the invoice online.</summary>
+        public static string InvoiceEmailTemplate =>
+            "<p><b>*|company_name|*</b></p>" +
+            "<p><a href=\"*|pay_url|*\">*|pay_now_button_text|*</a> &nbsp; <a href=\"*|view_url|*\">View invoice details</a></p>";
     }
 }

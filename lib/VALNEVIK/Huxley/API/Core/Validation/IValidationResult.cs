@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         string Message { get; }
         string PropertyName { get; }
         object Target { get; }
+        object BusinessObject { get; }
     }
 }

@@ -21,5 +21,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         public string Message { get; }
         public string PropertyName { get; }
         public object Target { get; }
+
+        public object BusinessObject => Target;
     }
 }

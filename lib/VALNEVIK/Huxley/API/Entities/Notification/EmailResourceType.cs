@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseOrder,
         Statement,
         Payslip,
-        Remittance_Advice
+        Remittance_Advice,
+        Document,
+        HTMLInvoiceTemplate,
     }
 }

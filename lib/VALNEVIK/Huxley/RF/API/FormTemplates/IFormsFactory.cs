@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 
 namespace VALNEVIK.Huxley.RF.API.FormTemplates
 {
@@ -6,5 +8,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public interface IFormsFactory
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
+        event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
+        void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
     }
 }

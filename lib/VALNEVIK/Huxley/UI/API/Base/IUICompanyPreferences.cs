@@ -23,5 +23,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
         bool ConfirmOnline { get; set; }
+        bool IsOnlineEmail { get; }
     }
 }

@@ -65,5 +65,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
         IUIOnlineRegistration OnlineRegistration { get; }
+        IUIConnection Connection { get; }
     }
 }

@@ -39,6 +39,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
+            VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
@@ -230,6 +231,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
 
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject

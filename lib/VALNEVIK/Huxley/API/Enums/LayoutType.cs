@@ -1,0 +1,39 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>The layout of a sale or purchase, or of the form it is printed on.</summary>
+    public enum LayoutType
+    {
+        None,
+        NotSet,
+        NotApplicable,
+        Unknown,
+        Custom,
+        DataPro,
+        Hybrid,
+        Item,
+        ItemInvoice,
+        Items,
+        ItemsInvoice,
+        Misc,
+        Miscellaneous,
+        Payment,
+        ProductInvoice,
+        ProductSales,
+        Professional,
+        ProfessionalInvoice,
+        Purchases,
+        Separated,
+        Service,
+        ServiceAndItemInvoice,
+        ServiceInvoice,
+        ServiceSales,
+        Simple,
+        Some,
+        Spend,
+        Standard,
+        StockAdjustment,
+        TimeBilling,
+        Timebilling,
+        Timesheet
+    }
+}

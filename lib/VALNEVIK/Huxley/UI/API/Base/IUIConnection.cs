@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>How the open company file is reached.</summary>
+    public interface IUIConnection
+    {
+        bool IsCloudConnection { get; }
+    }
+}
