@@ -788,7 +788,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         private bool IsValidEmailAddressOfCompanyInfo()
         {
             // This assumes the context also implements IServiceCreator; otherwise the cast throws.
-            var service = ((IServiceCreator)_context).CreateService<ICompanyService>(asTransaction: false);
+            var service = ((IServiceCreator)_context).CreateService<ICompanyService>(false);
             var company = service.GetCompany();
 
             return !string.IsNullOrEmpty(company?.Email) &&

@@ -98,6 +98,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSContent_ShortPublicUrlPlaceholder => "[InvoiceLink]";
         public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
         public static string SMSDefaultFromName => "Invoice";
+        public static string SendEmail_ContactEmailInComplete_Content => "Your company's contact e-mail address is missing or not valid, so customers can't reply about online payments. Add an e-mail address to your company information, or send anyway.";
+        public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
+        public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
+        public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";

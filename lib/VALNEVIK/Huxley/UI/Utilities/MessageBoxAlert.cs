@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Utilities.Win32;
 
@@ -30,6 +31,26 @@ namespace VALNEVIK.Huxley.UI.Utilities
         public static DialogResult Show(string text, string caption, MessageBoxAlertButtons buttons)
         {
             return MessageBox.Show(text, caption, GetButtons(buttons));
+        }
+
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, IWin32Window owner)
+        {
+            return MessageBox.Show(owner, message, title ?? Application.ProductName, MessageBoxButtons.OK, GetIcon(type));
+        }
+
+        /// <summary>
+        /// A message box whose buttons stand for the given texts: the texts that are not empty are
+        /// listed under the message against the standard buttons they stand for, in order.
+        /// </summary>
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string helpTopic, IWin32Window owner, object options, bool showButtonTexts, bool topMost)
+        {
+            var results = buttons == MessageBoxAlertButtons.YesNoCancel || buttons == MessageBoxAlertButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+                : new[] { DialogResult.OK, DialogResult.Cancel };
+            var texts = new[] { button1Text, button2Text, button3Text }.Where(t => !string.IsNullOrEmpty(t)).Select(t => t.Replace("&", string.Empty));
+            var legend = string.Join(Environment.NewLine, texts.Zip(results, (text, result) => result + ": " + text));
+            var shown = showButtonTexts && legend.Length > 0 ? message + Environment.NewLine + Environment.NewLine + legend : message;
+            return MessageBox.Show(owner, shown, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
         }
 
         public static DialogResult ShowError(string message)

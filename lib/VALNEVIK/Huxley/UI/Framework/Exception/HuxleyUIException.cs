@@ -9,6 +9,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Exception
     /// <summary>An error of the UI layer, known by its code.</summary>
     public class HuxleyUIException : System.Exception
     {
+        public HuxleyUIException()
+            : this(UIExceptionCode.Unknown)
+        {
+        }
+
         public HuxleyUIException(UIExceptionCode code)
             : this(code, code.ToString())
         {
