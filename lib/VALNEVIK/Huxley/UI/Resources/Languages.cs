@@ -85,6 +85,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NetworkMode_TimeoutError => "The company file took too long to answer. Try again.";
         public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string OKButtonText => "OK";
+        public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
+        public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string Rate => "&Rate:";

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
     {
         None,
         OK,
+        Ok = OK,
         OKCancel,
         OkCancel = OKCancel,
         OKCancelHelp,
