@@ -321,7 +321,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
             // The result is returned to the caller unchanged, and no redirect happens here. The
             // caller decides what Get started does.
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                 title: messageBoxTitle,
                 body: messageBoxBodyItems,
                 buttons: buttons,
@@ -365,7 +365,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
                 }
             };
 
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -512,7 +512,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -558,7 +558,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -609,7 +609,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                     title: title,
                     body: bodyItems,
                     buttons: buttons,
@@ -658,7 +658,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.QestionWarning;
 
-            var result = XMessageBox.XMessageBox.ShowDialog(
+            var result = XMessageBox.ShowDialog(
                     title: title,
                     body: bodyItems,
                     buttons: buttons,

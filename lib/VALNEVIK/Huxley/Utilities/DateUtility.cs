@@ -25,5 +25,11 @@ namespace VALNEVIK.Huxley.Utilities
         {
             return DateTime.Today;
         }
+
+        /// <summary>The time now, as the online services reckon dates.</summary>
+        public static DateTime NowForServices()
+        {
+            return DateTime.Now;
+        }
     }
 }

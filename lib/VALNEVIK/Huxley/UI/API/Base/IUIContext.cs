@@ -66,5 +66,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
         IUIOnlineRegistration OnlineRegistration { get; }
         IUIConnection Connection { get; }
+        VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
     }
 }

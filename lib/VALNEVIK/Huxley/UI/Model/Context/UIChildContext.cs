@@ -72,6 +72,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public IUIConnection Connection => ParentContext.Connection;
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);

@@ -234,6 +234,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
 
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new InvoiceControls();
+
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {

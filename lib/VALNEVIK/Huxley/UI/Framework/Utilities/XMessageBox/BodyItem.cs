@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox
     public class BodyItem
     {
         public string Paragraph { get; set; }
+        public System.Collections.Generic.List<LinkItem> Links { get; set; }
     }
 }
