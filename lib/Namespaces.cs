@@ -49,3 +49,7 @@ namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }
+namespace VALNEVIK.Huxley.API.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
+namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }

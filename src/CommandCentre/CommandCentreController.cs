@@ -13,9 +13,11 @@ using VALNEVIK.Huxley.API.Services.BankFeeds;
 using VALNEVIK.Huxley.API.Services.Flare;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.API.Framework.Utilities.Telemetry.Extensions;
 using VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral;
 using VALNEVIK.Huxley.UI.Controllers.Authorisation;
@@ -32,7 +34,6 @@ using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
-using IToken = VALNEVIK.Huxley.UI.Controllers.Authorisation.IToken;
 using static VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.BankFeedsNavigationUtility;
 using Task = System.Threading.Tasks.Task;
 // ReSharper disable VirtualMemberCallInConstructor
@@ -853,10 +854,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.CommandCentre
         /// With the default HasEntitlementNone, this returns true for any access level other than
         /// none. Otherwise the access level must match exactly.
         /// </summary>
-        public bool HasPermission(SystemEntitlementId entitlementId, HasEntitlement accessLevel = HasEntitlement.HasEntitlementNone)
+        public bool HasPermission(SystemEntitlementId entitlementId, HasEntitlement accessLevel = HasEntitlement.No)
         {
             // HasEntitlementNone is compared with the opposite test from every other access level.
-            return accessLevel == HasEntitlement.HasEntitlementNone
+            return accessLevel == HasEntitlement.No
                 ? Context.CurrentUser.HasEntitlement(entitlementId) != accessLevel
                 : Context.CurrentUser.HasEntitlement(entitlementId) == accessLevel;
         }

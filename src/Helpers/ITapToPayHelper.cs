@@ -7,7 +7,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
     {
         bool ShouldShowTapToPayOnboardingNotification();
 
-        void ShowTapToPayOnboardingNotification();
         string GetTapToPayHelpLink();
 
         void RedirectToTapToPayOnboarding(string trackingSource);

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using System.Windows.Forms;
+using XMessageBox = VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities.MerchantConfig;
 using VALNEVIK.Huxley.Utilities.ConfigManager;

@@ -27,5 +27,6 @@ namespace VALNEVIK.Huxley.Data
         AccountType IAccountsSummary.AcctType => AccountType;
         bool IAccountsSummary.IsHeaderAccount => IsHeader;
         bool IAccountLookup.IsInactiveAccount => !IsVisible;
+        bool IAccountLookup.IsPostable => !IsHeader;
     }
 }

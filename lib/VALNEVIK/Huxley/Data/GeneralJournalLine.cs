@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.Data
         public decimal Amount { get; set; }
         public bool IsCredit { get; set; }
         public string Memo { get; set; }
+        public bool IsReconciled { get; set; }
     }
 }

@@ -21,6 +21,17 @@ namespace VALNEVIK.Huxley.Utilities
             return DateTime.Now;
         }
 
+        public static DateTime NowForServices()
+        {
+            return DateTime.Now;
+        }
+
+        /// <summary>The last moment of the date's day, so a filter up to the date takes in the whole day.</summary>
+        public static DateTime? SetTimeForDateToFilter(this DateTime? date)
+        {
+            return date?.GetEndOfDay();
+        }
+
         public static DateTime TodayForClient()
         {
             return DateTime.Today;

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum ReportTypes
     {
         None,
-        InventoryDetail
+        InventoryDetail,
+        AccountReconciliationRequest
     }
 }

@@ -48,6 +48,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
         IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
+        IEnumerable<IAccountLookup> GetDetailAccountLookups();
         IActivityLookup GetActivityLookupById(int id);
         IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);

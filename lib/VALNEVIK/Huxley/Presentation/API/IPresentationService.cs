@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -12,5 +13,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals);
         bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId);
         BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId);
+        IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
+        IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
     }
 }

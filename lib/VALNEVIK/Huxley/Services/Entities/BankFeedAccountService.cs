@@ -21,5 +21,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return _database.Table<BankFeedAccount>().Select(_database.Copy).ToList();
         }
+
+        /// <summary>Bank feeds are set up once an account of the file is registered for a feed.</summary>
+        public bool IsBankFeedsSetup()
+        {
+            return _database.Table<BankFeedAccount>().Any();
+        }
     }
 }

@@ -60,6 +60,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes) =>
             All<IAccountLookup>().Where(a => !a.IsHeader && subAccountTypes.Contains(a.SubType)).ToList();
 
+        public IEnumerable<IAccountLookup> GetDetailAccountLookups() => All<IAccountLookup>().Where(a => !a.IsHeader).ToList();
+
         public IActivityLookup GetActivityLookupById(int id) => ById<IActivityLookup>(id);
 
         public IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly) => All<IActivityLookup>().Where(a => !activeOnly || a.IsActive).ToList();

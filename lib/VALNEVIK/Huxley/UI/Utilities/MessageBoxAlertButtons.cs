@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
     public enum MessageBoxAlertButtons
     {
         OK,
+        Ok = OK,
         OKCancel,
         OkCancel = OKCancel,
         YesNo,

@@ -9,7 +9,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         public string LoggedInMyUsername { get; set; }
         public string MyUsername { get; set; }
         public string MyPassword { get; set; }
-        public Guid MyUserId { get; set; }
+        public Guid? MyUserId { get; set; }
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
 

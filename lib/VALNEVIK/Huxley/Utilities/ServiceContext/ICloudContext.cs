@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         string LoggedInMyUsername { get; set; }
         string MyUsername { get; set; }
         string MyPassword { get; set; }
-        Guid MyUserId { get; set; }
+        Guid? MyUserId { get; set; }
         Guid[] MissingCompanyFiles { get; set; }
         Guid[] UnavailableCompanyFiles { get; set; }
         string HuxleyVersion { get; }

@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.Services.BankFeeds
     public interface IBankFeedAccountService : IServiceBase
     {
         IEnumerable<IBankFeedAccount> GetBankFeedAccounts();
+        bool IsBankFeedsSetup();
     }
 }

@@ -9,5 +9,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SubAccountType SubType { get; }
         bool IsHeader { get; }
         bool IsInactiveAccount { get; }
+        bool IsPostable { get; }
+        bool IsVisible { get; }
+        string Identifier { get; }
     }
 }

@@ -62,6 +62,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsNzComplianceRegion { get; }
         bool FeatureIsEnabled(Features feature, bool showWarning = true);
         bool FeatureIsEnabledForCompany(Features feature);
+        IUIOnlineRegistration OnlineRegistration { get; }
+        VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
+        IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; }
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }

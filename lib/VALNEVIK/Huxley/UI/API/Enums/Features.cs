@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum Features
     {
         EmailReceipts,
+        FeatureTapToPayOnAndroid,
         NzSystemAdministratorEntitlements,
         ReconCompliance
     }

@@ -74,6 +74,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
         public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
+        public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings => ParentContext.HuxleyConfigurationSettings;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);

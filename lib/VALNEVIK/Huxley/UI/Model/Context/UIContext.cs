@@ -152,6 +152,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public ICompany Company => Settings;
 
+        public IUIOnlineRegistration OnlineRegistration { get; } = new Stubs.OnlinePaymentsRegistration();
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
+
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
 

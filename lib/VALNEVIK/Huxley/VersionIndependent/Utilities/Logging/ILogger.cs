@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void Warning(string message, params object[] args);
         void Error(string message);
         void ErrorException(string message, Exception exception);
+        void ErrorException(Exception exception);
+        void LogException(LogLevel level, string message, Exception exception);
     }
 }

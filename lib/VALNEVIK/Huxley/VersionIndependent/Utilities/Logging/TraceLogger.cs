@@ -21,6 +21,10 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 
         public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
 
+        public void ErrorException(Exception exception) => Write("ERROR", exception.ToString());
+
+        public void LogException(LogLevel level, string message, Exception exception) => Write(level.ToString().ToUpperInvariant(), message + Environment.NewLine + exception);
+
         private void Write(string level, string message)
         {
             Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {_name}: {message}");

@@ -10,6 +10,9 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     {
         TrackableMetricsCollection CreateCollection(IUIContext context);
         void Send(Trackable trackable);
+        void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action);
+        void TrackSecureInvoicing(SecureInvoicingTrackableModel model);
+        void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
         void Track(Trackable trackable);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }

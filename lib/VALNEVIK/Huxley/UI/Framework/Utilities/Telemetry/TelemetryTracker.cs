@@ -33,6 +33,34 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             }
         }
 
+        public void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action)
+        {
+            Send(new Trackable("LendingHub", action.ToString(), Observations()));
+        }
+
+        public void TrackSecureInvoicing(SecureInvoicingTrackableModel model)
+        {
+            var observations = Observations();
+            observations["EmailMethod"] = model.EmailMethod?.ToString();
+            observations["ActionStatus"] = model.ActionStatus?.ToString();
+            observations["GracePeriodEndDate"] = model.GracePeriodEndDate?.ToString("o");
+            observations["InvoiceId"] = model.InvoiceId?.ToString();
+            observations["FeatureId"] = model.FeatureId;
+            Send(new Trackable("SecureInvoicing", model.FeatureReference, observations));
+        }
+
+        public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
+        {
+            var observations = Observations();
+            observations["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o");
+            Send(new Trackable("SecureInvoicingDoNotAskAgain", window, observations));
+        }
+
+        private System.Collections.Generic.Dictionary<string, string> Observations()
+        {
+            return new System.Collections.Generic.Dictionary<string, string> { { "HuxleyVersion", _huxleyVersion } };
+        }
+
         public void Track(Trackable trackable)
         {
             trackable.Observations["HUXLEY_VERSION"] = _huxleyVersion;

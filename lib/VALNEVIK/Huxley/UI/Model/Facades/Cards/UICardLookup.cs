@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
+        public int Id => BusinessObject.Id;
+
         public bool IsVisible => BusinessObject.IsVisible;
     }
 }

@@ -23,5 +23,10 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             InTrayInboxTile,
             UnallocatedTransactionsTile
         }
+
+        public enum LendingHubAction
+        {
+            Open
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Services.Flare
+{
+    public interface IEmployeeBenefitsBackfillResult
+    {
+        int EmployeesBackfilled { get; }
+    }
+}

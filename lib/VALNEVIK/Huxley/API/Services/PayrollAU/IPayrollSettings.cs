@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+
+namespace VALNEVIK.Huxley.API.Services.PayrollAU
+{
+    /// <summary>The company file's payroll settings.</summary>
+    public interface IPayrollSettings : IBusinessObject
+    {
+        SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>A transaction that came in on an account's bank feed, allocated once matched to a business event of the file.</summary>
+    public class BankFeedTransaction : IBusinessObject
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public int AccountId { get; set; }
+        public DateTime Date { get; set; }
+        public string Description { get; set; }
+        public decimal Amount { get; set; }
+        public int? BusinessEventId { get; set; }
+        public bool IsAllocated => BusinessEventId.HasValue;
+    }
+}

@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class PayrollSettings : IPayrollSettings
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>The addresses and switches of the program's configuration.</summary>
+    public interface IHuxleyConfigurationSettings
+    {
+        string ValnevikReportUrl { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Configuration;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The settings of the program's configuration file (appSettings); a missing one is empty.</summary>
+    public class HuxleyConfigurationSettings : IHuxleyConfigurationSettings
+    {
+        public string ValnevikReportUrl => ConfigurationManager.AppSettings["ValnevikReportUrl"];
+    }
+}
