@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.App
             {
                 case UIViewType.NewCompanyFile:
                     return new NewCompanyFileContext(database, presenter);
+                case UIViewType.CommandCentre:
+                    return new CommandCenterContext(new UIContext(database, presenter));
                 default:
                     return new UIContext(database, presenter);
             }

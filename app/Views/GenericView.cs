@@ -59,6 +59,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(CreateFields(DataRecord));
             }
+            else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
+            {
+                Controls.Add(new CommandCentrePanel(commandCentre));
+            }
             else
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };

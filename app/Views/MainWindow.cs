@@ -3,9 +3,13 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -122,7 +126,7 @@ namespace VALNEVIK.Huxley.App.Views
                 MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            Presenter.ShowUIView(UIViewType.CommandCentre, EntityInfo.Empty);
+            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
         }
 
         /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>

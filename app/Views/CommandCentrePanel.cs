@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// The Command Centre: a tab for each area of the books with a button for each of its screens,
+    /// opened through the presenter, and the tiles the controller counts.
+    /// </summary>
+    public class CommandCentrePanel : Panel
+    {
+        private static readonly (CommandCentreTabType Tab, string[] Screens)[] Areas =
+        {
+            (CommandCentreTabType.Accounts, new[] { "AccountList", "RecordJournal", "TransactionJournal", "TaxCodeList", "JobList", "CategoryList", "CurrencyList" }),
+            (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail" }),
+            (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ReceivableAnalysis", "ToDoList" }),
+            (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
+            (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
+            (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "LeaveTrackingInfo", "PayrollCategoryList" }),
+            (CommandCentreTabType.Inventory, new[] { "ItemList", "LocationList", "InventoryAdjustment", "BuildAssemblies", "ItemRegister" }),
+            (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
+        };
+
+        private readonly CommandCentreController _controller;
+
+        public CommandCentrePanel(CommandCentreController controller)
+        {
+            _controller = controller;
+            Dock = DockStyle.Fill;
+            var tabs = new TabControl { Dock = DockStyle.Fill };
+            foreach (var area in Areas)
+            {
+                var page = new TabPage(SplitWords(area.Tab.ToString())) { Tag = area.Tab };
+                var buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, Padding = new Padding(12) };
+                foreach (var name in area.Screens)
+                {
+                    if (Enum.TryParse(name, out UIViewType viewType))
+                    {
+                        var button = new Button { Text = SplitWords(name), Width = 160, Height = 48, Name = name, Enabled = UIViewPresenter.GetControllerType(viewType) != null };
+                        button.Click += (s, e) => _controller.Context.Presenter.ShowUIView(viewType, EntityInfo.Empty);
+                        buttons.Controls.Add(button);
+                    }
+                }
+                page.Controls.Add(buttons);
+                tabs.TabPages.Add(page);
+            }
+            var tabType = controller.EntInfo?.GetParameter<CommandCentreTabType>(0) ?? CommandCentreTabType.Unknown;
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().FirstOrDefault(p => Equals(p.Tag, tabType)) ?? tabs.TabPages[0];
+            var tiles = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(8) };
+            AddTile(tiles, "Overdue invoices", controller.GetNumberOfOverdueInvoices);
+            AddTile(tiles, "Overdue bills", controller.GetOverdueBills);
+            AddTile(tiles, "In Tray documents", controller.GetInTrayDocumentCount);
+            Controls.Add(tabs);
+            Controls.Add(tiles);
+        }
+
+        /// <summary>A tile shows its count once loaded; nothing to count shows as none.</summary>
+        private void AddTile(FlowLayoutPanel tiles, string caption, Func<Task<object>> load)
+        {
+            var label = new Label { AutoSize = true, Margin = new Padding(8), Text = caption + ": ..." };
+            tiles.Controls.Add(label);
+            load().ContinueWith(t =>
+            {
+                var text = caption + ": " + (t.IsFaulted ? "unavailable" : t.Result?.ToString() ?? "none");
+                if (!label.IsDisposed)
+                {
+                    label.BeginInvoke((Action)(() => label.Text = text));
+                }
+            });
+        }
+
+        private static string SplitWords(string name)
+        {
+            return Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+        }
+    }
+}
