@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService
         IEnumerable<XElement> GetAccountTypeList(IProductProfile productProfile);
         int GetBuildYourOwnAccountType(IProductProfile productProfile);
         int GetAccountantImportAccountType(IProductProfile productProfile);
+        IEnumerable<VALNEVIK.Huxley.API.Entities.IAccount> GetAccountsList(INewCompanyFileSettings settings);
         bool IsDatabaseNameReservedWord(string name);
         IEnumerable<IValidationResult> Validate(INewCompanyFileSettings settings);
         IEnumerable<IValidationResult> Validate(INewCompanyFileSettings settings, string propertyName);
