@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -19,6 +22,26 @@ namespace VALNEVIK.Huxley.App
                 default:
                     return new UIContext(database, presenter);
             }
+        }
+
+        /// <summary>
+        /// A screen whose controller reads its context as a screen context of its own (a "Context"
+        /// property of a narrower type) gets that context, made over the session; others the session.
+        /// </summary>
+        public static IUIContext ForController(IUIContext session, Type controllerType)
+        {
+            for (var type = controllerType; type != null; type = type.BaseType)
+            {
+                var property = type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(p => p.Name == "Context");
+                var wanted = property?.PropertyType;
+                if (wanted == null || wanted == typeof(IUIContext) || !typeof(IUIContext).IsAssignableFrom(wanted) || wanted.IsInstanceOfType(session))
+                {
+                    continue;
+                }
+                var contextType = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && wanted.IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(IUIContext) }) != null);
+                return contextType == null ? session : (IUIContext)Activator.CreateInstance(contextType, session);
+            }
+            return session;
         }
     }
 }

@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.App
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
+            { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
             { UIViewType.Card, "Cards.CardDetailController" },
             { UIViewType.CardList, "Cards.CardListController" },
@@ -30,6 +31,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
+            { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
@@ -188,7 +190,7 @@ namespace VALNEVIK.Huxley.App
             GenericView view;
             try
             {
-                controller.InitializeController(context ?? GetNewContext(viewType), entityInfo ?? EntityInfo.Empty);
+                controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
                 view = new GenericView(viewType, controller, refreshMethod, isDialog);
             }
             catch (Exception ex)

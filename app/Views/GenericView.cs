@@ -35,6 +35,16 @@ namespace VALNEVIK.Huxley.App.Views
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;
+            var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
+            foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
+            {
+                var all = Enum.GetValues(filter.PropertyType).Cast<object>().FirstOrDefault(v => v.ToString().StartsWith("All"));
+                if (all != null)
+                {
+                    filter.SetValue(controller, all);
+                }
+            }
             var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (list != null)
@@ -67,6 +77,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
+            }
+
+            if (list != null && filters.Any())
+            {
+                Controls.Add(CreateFilters(filters));
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
@@ -169,6 +184,27 @@ namespace VALNEVIK.Huxley.App.Views
             var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
             scroller.Controls.Add(panel);
             return scroller;
+        }
+
+        /// <summary>A choice for each filter the list controller offers (an enum property); a change reloads the list.</summary>
+        private Control CreateFilters(IEnumerable<PropertyInfo> filters)
+        {
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            foreach (var filter in filters)
+            {
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
+                choice.BindingContext = new BindingContext();
+                choice.SelectedItem = filter.GetValue(Controller);
+                choice.SelectedIndexChanged += (sender, e) => Perform(() =>
+                {
+                    filter.SetValue(Controller, choice.SelectedItem);
+                    Controller.GetType().GetMethod("ResetData", Type.EmptyTypes)?.Invoke(Controller, null);
+                    RefreshData();
+                });
+                panel.Controls.Add(new Label { Text = SplitWords(filter.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(choice);
+            }
+            return panel;
         }
 
         private static string SplitWords(string name)

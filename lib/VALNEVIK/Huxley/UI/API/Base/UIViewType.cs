@@ -23,5 +23,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         Location,
         LocationList,
         TaxCodeList,
+        AccountList,
+        CurrencyList,
     }
 }
