@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus { get; }
         T2pApplicationStatusType T2pApplicationStatus { get; }
+        bool OipMerchantDefault { get; }
+        bool OipBpayMerchantDefault { get; }
     }
 }
