@@ -76,3 +76,7 @@ namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }
+namespace VALNEVIK.Huxley.API.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
+namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using System.Windows.Forms;
+using XMessageBox = VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities.MerchantConfig;
 using VALNEVIK.Huxley.Utilities.ConfigManager;
@@ -321,7 +322,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
             // The result is returned to the caller unchanged, and no redirect happens here. The
             // caller decides what Get started does.
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                 title: messageBoxTitle,
                 body: messageBoxBodyItems,
                 buttons: buttons,
@@ -365,7 +366,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
                 }
             };
 
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -512,7 +513,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -558,7 +559,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                 title: title,
                 body: bodyItems,
                 buttons: buttons,
@@ -609,7 +610,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.Information;
 
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                     title: title,
                     body: bodyItems,
                     buttons: buttons,
@@ -658,7 +659,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             });
             var messageBoxImage = MessageBoxImage.QestionWarning;
 
-            var result = XMessageBox.ShowDialog(
+            var result = XMessageBox.XMessageBox.ShowDialog(
                     title: title,
                     body: bodyItems,
                     buttons: buttons,

@@ -1,18 +1,17 @@
-// Stand-in for the merchant configuration of the online payments service, which can't be reached
-// here. As a billing service with no paid plan on record, it lets no invoice be shared by e-mail
-// or link, gives no grace period and leaves invoicing to the company's service preference.
+// Stands in for the online invoicing service's merchant settings of the company file. With no
+// service, invoices are neither shared online nor in a grace period.
 using System;
 using VALNEVIK.Huxley.API.Entities.MerchantConfig;
 
-namespace VALNEVIK.Huxley.UI.Model.Context
+namespace VALNEVIK.Huxley.Stubs
 {
     public class InvoiceControls : IInvoiceControls
     {
-        public bool ShareEmail => false;
-
-        public bool ShareLink => false;
-
         public DateTime? GracePeriodEndDate => null;
+
+        public bool? ShareEmail => null;
+
+        public bool? ShareLink => null;
 
         public ControlFlow ControlFlow => ControlFlow.ServicePreference;
     }

@@ -21,15 +21,20 @@ namespace VALNEVIK.Huxley.Utilities
             return DateTime.Now;
         }
 
-        public static DateTime TodayForClient()
-        {
-            return DateTime.Today;
-        }
-
-        /// <summary>The time now, as the online services reckon dates.</summary>
         public static DateTime NowForServices()
         {
             return DateTime.Now;
+        }
+
+        /// <summary>The last moment of the date's day, so a filter up to the date takes in the whole day.</summary>
+        public static DateTime? SetTimeForDateToFilter(this DateTime? date)
+        {
+            return date?.GetEndOfDay();
+        }
+
+        public static DateTime TodayForClient()
+        {
+            return DateTime.Today;
         }
     }
 }

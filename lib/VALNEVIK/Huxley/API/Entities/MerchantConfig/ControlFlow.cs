@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
 {
-    /// <summary>How invoices go online: as the company's service preference says, or instantly.</summary>
+    /// <summary>Whether invoices go online at once or as the company's preference says.</summary>
     public enum ControlFlow
     {
         ServicePreference,

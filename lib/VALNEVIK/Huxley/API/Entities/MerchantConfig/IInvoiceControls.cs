@@ -2,12 +2,12 @@ using System;
 
 namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
 {
-    /// <summary>What the company's online invoicing plan lets it do with invoices, and until when.</summary>
+    /// <summary>How invoices of the company file may be shared and paid online.</summary>
     public interface IInvoiceControls
     {
-        bool ShareEmail { get; }
-        bool ShareLink { get; }
         DateTime? GracePeriodEndDate { get; }
+        bool? ShareEmail { get; }
+        bool? ShareLink { get; }
         ControlFlow ControlFlow { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
 {
-    /// <summary>Where a company's tap-to-pay application stands; None when none was made.</summary>
+    /// <summary>Where the company stands with its tap to pay application.</summary>
     public enum T2pApplicationStatusType
     {
         None

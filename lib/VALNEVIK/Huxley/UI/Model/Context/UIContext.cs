@@ -153,6 +153,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public ICompany Company => Settings;
 
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
+
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
 
@@ -233,8 +238,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
-
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new InvoiceControls();
 
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject

@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox
 {
-    /// <summary>A link under a paragraph of a message: it runs its action, or else opens its web address.</summary>
+    /// <summary>A link under a paragraph: runs its action, or else opens its address.</summary>
     public class LinkItem
     {
         public string LinkText { get; set; }

@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
 {
-    /// <summary>The telemetry event of a secure invoicing step.</summary>
+    /// <summary>The details of a secure invoicing step sent as telemetry.</summary>
     public class SecureInvoicingTrackableModel
     {
         public string FeatureReference { get; set; }
