@@ -13,5 +13,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_ToDate,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
+        TaxCodeFacade_LastUsedCodeType,
+        TaxCodeFacade_LastUsedCollectedAccountId,
+        TaxCodeFacade_LastUsedLinkedCardId,
+        TaxCodeFacade_LastUsedPayedAccountId,
     }
 }
