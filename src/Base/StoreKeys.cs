@@ -17,5 +17,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,
         TaxCodeFacade_LastUsedPayedAccountId,
+        LastUsedAccountId,
     }
 }

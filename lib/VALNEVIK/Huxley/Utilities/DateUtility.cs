@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Utilities
             return date.Date.AddDays(1).AddTicks(-1);
         }
 
-        public static DateTime GetFirstDayOfThisMonth(DateTime date)
+        public static DateTime GetFirstDayOfThisMonth(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
         }
@@ -21,9 +21,6 @@ namespace VALNEVIK.Huxley.Utilities
             return DateTime.Now;
         }
 
-        public static DateTime TodayForClient()
-        {
-            return DateTime.Today;
-        }
+        public static Func<DateTime> TodayForClient = () => DateTime.Today;
     }
 }

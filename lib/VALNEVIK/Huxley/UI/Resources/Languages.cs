@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string AccountDetail_DefaultAccountName => "New Account";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
+        public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";

@@ -95,7 +95,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
             }
         }
 
-        public decimal CurrentBalance => BusinessObject.CurrentBalance;
+        public decimal? CurrentBalance => BusinessObject.CurrentBalance;
 
         /// <summary>The account's tax code, read from the file on first use when the account has one.</summary>
         public UITaxCode LinkedTaxCode
