@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
@@ -39,6 +40,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        bool LoggedIntoCloud { get; set; }
+        ILibraryService CreateLibraryService(string server, int port);
+        event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
@@ -46,7 +50,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }
-        bool LoggedIntoCloud { get; set; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
