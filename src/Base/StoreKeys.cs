@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_ToDate,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
+        LastUsedRecordJournaTaxInclusive,
+        LastUsedRecordJournalDateOccurred,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,

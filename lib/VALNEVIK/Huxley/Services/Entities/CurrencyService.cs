@@ -10,7 +10,7 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Stores currency records in the company file.</summary>
-    public class CurrencyService : StoreService<ICurrency, Currency>, ICurrencyService
+    public class CurrencyService : StoreService<ICurrency, Currency>, ICurrencyService, IIntCurrencyService
     {
         public CurrencyService(CompanyFileDatabase database) : base(database)
         {
@@ -25,6 +25,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             else if (Records.Any(r => r.Id != item.Id && string.Equals(r.Code, item.Code, StringComparison.CurrentCultureIgnoreCase)))
             {
                 yield return new ValidationResult(Severity.Error, nameof(item.Code), "This currency code is used already.");
+            }
+            if (item.ManualExchangeRate <= 0)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(item.ManualExchangeRate), "The exchange rate must be more than zero.");
             }
         }
     }

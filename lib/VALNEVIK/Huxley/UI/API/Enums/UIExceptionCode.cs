@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
         ObjectToRetrieveNotFound,
+        DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
     }
