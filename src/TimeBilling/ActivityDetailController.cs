@@ -11,7 +11,6 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Controllers.Registers;
-using VALNEVIK.Huxley.UI.Controllers.Resources;
 using VALNEVIK.Huxley.UI.Controllers.Utils.Accounts;
 using VALNEVIK.Huxley.UI.Controllers.Utils.TaxCode;
 using VALNEVIK.Huxley.UI.Framework.Exception;
@@ -192,7 +191,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.TimeBilling
 		public bool UserHasAccessToHistoryTab()
 		{
             bool userHasCorrectEntitlement =
-				Context.CurrentUser.HasEntitlement(SystemEntitlementId.ManageTimeBilling);
+				Context.CurrentUser.HasEntitlement(SystemEntitlementId.ManageTimeBilling) != HasEntitlement.No;
 			return userHasCorrectEntitlement;
 		}
 
