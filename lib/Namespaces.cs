@@ -2,6 +2,7 @@
 // once a type of that namespace exists.
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
+namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.Library.API { }
@@ -9,10 +10,12 @@ namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.Services { }
+namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
+namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
@@ -24,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
+namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Params { }

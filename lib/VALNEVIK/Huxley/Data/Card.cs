@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard
+    public class Card : ICard, ICustomer, ISupplier, IEmployee
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -23,5 +23,10 @@ namespace VALNEVIK.Huxley.Data
         public int? CustomList2Id { get; set; }
         public int? CustomList3Id { get; set; }
         public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
+        public IPaymentDetails PaymentDetails { get; set; } = new CardPaymentDetails();
+        public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();
+        public ICustomerSellingDetails SellingDetails { get; set; } = new CustomerSellingDetails();
+        public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
+        public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
     }
 }

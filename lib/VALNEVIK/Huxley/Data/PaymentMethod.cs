@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.Data
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public string Description { get; set; }
+        public PaymentType MethodType { get; set; }
     }
 }

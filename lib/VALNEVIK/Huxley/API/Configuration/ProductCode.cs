@@ -15,5 +15,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Enterprise,
         AccRight2010,
         Area,
+        Payroll,
+        PayrollEssentials,
+        PayrollPlus,
     }
 }

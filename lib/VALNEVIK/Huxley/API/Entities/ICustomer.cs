@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ICustomer : ICard
     {
         IPaymentDetails PaymentDetails { get; }
+        ICustomerSellingDetails SellingDetails { get; }
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IPaymentMethod : IAggregateRoot
     {
         string Description { get; set; }
+        PaymentType MethodType { get; set; }
     }
 }

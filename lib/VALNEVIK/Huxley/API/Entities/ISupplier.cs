@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         IPaymentDetails PaymentDetails { get; }
         IPaymentDetails RefundDetails { get; }
+        ISupplierBuyingDetails BuyingDetails { get; }
     }
 }

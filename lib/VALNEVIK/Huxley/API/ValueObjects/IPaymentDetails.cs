@@ -4,5 +4,7 @@ namespace VALNEVIK.Huxley.API.ValueObjects
     public interface IPaymentDetails
     {
         IBankingDetails BankDetails { get; }
+        string Email { get; set; }
+        VALNEVIK.Huxley.API.Enums.DocumentAction RemittanceMethod { get; set; }
     }
 }

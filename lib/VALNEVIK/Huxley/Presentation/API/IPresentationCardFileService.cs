@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationCardFileService : IServiceBase
     {
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
+        decimal GetCustomerCurrentlyPastDue(int cardId);
+        decimal GetSupplierCurrentlyPastDue(int cardId);
     }
 }

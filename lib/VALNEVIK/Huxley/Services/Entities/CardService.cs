@@ -40,6 +40,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new Address();
         }
 
+        public ICustomer GetNewCustomer()
+        {
+            return new Card { Type = CardType.Customer };
+        }
+
+        public ISupplier GetNewSupplier()
+        {
+            return new Card { Type = CardType.Supplier };
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ICard item)
         {
             if (string.IsNullOrWhiteSpace(item.Name) && string.IsNullOrWhiteSpace(item.CompanyName))

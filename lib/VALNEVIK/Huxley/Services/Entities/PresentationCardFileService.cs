@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using System.Linq;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
@@ -20,6 +22,22 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId)
         {
             return _database.Table<ContactLog>().Where(l => l.CardId == cardId).Select(l => (IContactLogSummary)_database.Copy(l)).ToList();
+        }
+
+        public decimal GetCustomerCurrentlyPastDue(int cardId)
+        {
+            return PastDue(cardId);
+        }
+
+        public decimal GetSupplierCurrentlyPastDue(int cardId)
+        {
+            return PastDue(cardId);
+        }
+
+        /// <summary>What is still owed on the card's sales or purchases whose due date has passed.</summary>
+        private decimal PastDue(int cardId)
+        {
+            return _database.FindAll<IAgedTransactionItem>().Where(t => t.CardId == cardId && t.DueDate.Date < DateTime.Today).Sum(t => t.BalanceDue);
         }
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     public static class Languages
     {
         public static string ActivityDetail_DefaultName => "New Activity";
+        public static string AllocationType_Amount => "Amount";
+        public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
@@ -29,6 +31,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string InvoiceLayoutType_Careful => "Time Billing";
+        public static string InvoiceLayoutType_Item => "Item";
+        public static string InvoiceLayoutType_Miscellaneous => "Miscellaneous";
+        public static string InvoiceLayoutType_Professional => "Professional";
+        public static string InvoiceLayoutType_Service => "Service";
         public static string ItemRegisterSearchBy_AllItems => "All Items";
         public static string ItemRegisterSearchBy_SingleItem => "Single Item";
         public static string JobDetail_DefaultJobName => "New Job";
@@ -38,8 +45,35 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NumberOfAllocationAccounts_Many => "Many accounts";
+        public static string NumberOfAllocationAccounts_One => "One account";
+        public static string NumberOfAllocationAccounts_Percentage => "Percentage";
+        public static string PayMethod_Cash => "Cash";
+        public static string PayMethod_Cheque => "Cheque";
+        public static string PayMethod_DebitTransfer => "Electronic";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string PurchaseLayoutType_Column => "Item";
+        public static string PurchaseLayoutType_ItemForKit => "Professional";
+        public static string PurchaseLayoutType_NoLayout => "No Default";
+        public static string PurchaseLayoutType_Service => "Service";
+        public static string PurchaseLayoutType_Transaction => "Miscellaneous";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
+        public static string TermsPaymentType_NetX => "In a given number of days";
+        public static string TermsPaymentType_None => "C.O.D.";
+        public static string TermsPaymentType_PostExpiryDate => "In a given number of days";
+        public static string TermsPaymentType_PreExpiryDate => "Prepaid";
+        public static string TermsPaymentType_PreviousMonthXth => "On a day of the month";
+        public static string TermsPaymentType_RelativeDay => "On a day of the month";
+        public static string TermsPaymentType_RelativeMonth => "Day of month after end of month";
+        public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
+        public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
+        public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string UIDocumentAction_Email => "To be emailed";
+        public static string UIDocumentAction_None => "Already printed or sent";
+        public static string UIDocumentAction_NotSet => "Not set";
+        public static string UIDocumentAction_Print => "To be printed";
+        public static string UIDocumentAction_Show => "Display";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";

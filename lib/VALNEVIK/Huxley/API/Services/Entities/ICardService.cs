@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
             string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         bool ItemExists(int id);
         IAddress GetNewAddress();
+        ICustomer GetNewCustomer();
+        ISupplier GetNewSupplier();
     }
 }

@@ -3,6 +3,14 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     /// <summary>The kinds of printed form; a user's chosen form is kept under the kind's name.</summary>
     public enum FormSubCategories
     {
-        None
+        None,
+        Undefined,
+        Items,
+        Labour,
+        Contractor,
+        Professional,
+        ItemForKit,
+        Service,
+        Item
     }
 }

@@ -16,5 +16,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInSecondAgePeriod { get; }
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
+        int DefaultCustomerTaxStatusTaxCodeId { get; }
+        int DefaultCustomerFreightTaxCodeId { get; }
+        int DefaultSupplierTaxStatusTaxCodeId { get; }
+        int DefaultSupplierFreightTaxCodeId { get; }
     }
 }

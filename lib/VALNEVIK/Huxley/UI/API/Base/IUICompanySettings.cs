@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
         DateTime? PurgeDate { get; }
+        int DefaultSaleLayout { get; }
+        int DefaultPurchaseLayout { get; }
     }
 }

@@ -28,6 +28,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int LastFiscalMonth { get; set; } = 6;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public int DefaultSaleLayout { get; set; } = -1;
+        public int DefaultPurchaseLayout { get; set; } = 1;
+        public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        public int DefaultCustomerFreightTaxCodeId { get; set; }
+        public int DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        public int DefaultSupplierFreightTaxCodeId { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

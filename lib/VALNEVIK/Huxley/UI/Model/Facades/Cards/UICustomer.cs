@@ -12,5 +12,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public UICustomer(ICustomer customer) : base(customer)
         {
         }
+
+        private UICustomerSellingDetails _sellingDetails;
+
+        public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>(BusinessObject?.SellingDetails));
     }
 }

@@ -22,5 +22,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
                 OnPropertyChanged(nameof(Description));
             }
         }
+
+        public PaymentType MethodType
+        {
+            get { return BusinessObject.MethodType; }
+            set { BusinessObject.MethodType = value; OnPropertyChanged(nameof(MethodType)); }
+        }
     }
 }

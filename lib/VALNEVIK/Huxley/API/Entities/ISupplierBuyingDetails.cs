@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The buying terms kept on a supplier card.</summary>
+    public interface ISupplierBuyingDetails : IDomainObject
+    {
+        DocumentAction PurchaseDelivery { get; set; }
+        PurchaseLayoutType PurchaseLayout { get; set; }
+        int? TaxCodeId { get; set; }
+        int? FreightTaxCodeId { get; set; }
+    }
+}

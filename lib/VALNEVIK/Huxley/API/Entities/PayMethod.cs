@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>How an employee is paid.</summary>
+    public enum PayMethod
+    {
+        Cheque,
+        Cash,
+        DebitTransfer
+    }
+}

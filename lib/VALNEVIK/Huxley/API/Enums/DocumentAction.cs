@@ -1,0 +1,12 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>How a document is delivered or what was last done with it.</summary>
+    public enum DocumentAction
+    {
+        None,
+        Print,
+        Email,
+        NotSet,
+        Show
+    }
+}

@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class SupplierBuyingDetails : ISupplierBuyingDetails
+    {
+        public DocumentAction PurchaseDelivery { get; set; }
+        public PurchaseLayoutType PurchaseLayout { get; set; }
+        public int? TaxCodeId { get; set; }
+        public int? FreightTaxCodeId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The session of a card screen.</summary>
+    public class CardContext : UIChildContext, ICardContext
+    {
+        public CardContext(IUIContext session) : base(session)
+        {
+        }
+    }
+}

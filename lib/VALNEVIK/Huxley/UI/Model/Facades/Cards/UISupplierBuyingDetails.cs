@@ -1,0 +1,42 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
+{
+    public class UISupplierBuyingDetails : UIObject<ISupplierBuyingDetails>
+    {
+        public UISupplierBuyingDetails()
+        {
+        }
+
+        public UISupplierBuyingDetails(ISupplierBuyingDetails buyingDetails) : base(buyingDetails)
+        {
+        }
+
+        public int? TaxCodeId
+        {
+            get { return BusinessObject.TaxCodeId; }
+            set { BusinessObject.TaxCodeId = value; OnPropertyChanged(nameof(TaxCodeId)); }
+        }
+
+        public int? FreightTaxCodeId
+        {
+            get { return BusinessObject.FreightTaxCodeId; }
+            set { BusinessObject.FreightTaxCodeId = value; OnPropertyChanged(nameof(FreightTaxCodeId)); }
+        }
+
+        public PurchaseLayoutType PurchaseLayout
+        {
+            get { return BusinessObject.PurchaseLayout; }
+            set { BusinessObject.PurchaseLayout = value; OnPropertyChanged(nameof(PurchaseLayout)); }
+        }
+
+        public UIDocumentAction PurchaseDelivery
+        {
+            get { return (UIDocumentAction)BusinessObject.PurchaseDelivery; }
+            set { BusinessObject.PurchaseDelivery = (DocumentAction)value; OnPropertyChanged(nameof(PurchaseDelivery)); }
+        }
+    }
+}
