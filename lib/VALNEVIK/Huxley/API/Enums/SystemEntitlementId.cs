@@ -3,6 +3,16 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum SystemEntitlementId
     {
         None,
-        SeeHistoryRecords
+        SeeHistoryRecords,
+        AccessCustomerCardsEvenIfRestricted,
+        AccessEmployeeCardsEvenIfRestricted,
+        AccessPersonalCardsEvenIfRestricted,
+        AccessSupplierCardsEvenIfRestricted,
+        AllCardMaintenance,
+        AllCardsAccess,
+        AllChangeCardFile,
+        CardFileActions,
+        ManageTimeBilling,
+        ShowItemHistoryTab
     }
 }

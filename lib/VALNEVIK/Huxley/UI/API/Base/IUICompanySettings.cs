@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICurrencyFormat LocalCurrencyFormat { get; }
         DateTime? PurgeDate { get; }
         VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
+        int DefaultSaleLayout { get; }
+        int DefaultPurchaseLayout { get; }
     }
 }
