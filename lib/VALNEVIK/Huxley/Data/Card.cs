@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard, ICardSummary, ICustomer, ISupplier, IEmployee
+    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -23,6 +23,8 @@ namespace VALNEVIK.Huxley.Data
         public int? CustomList1Id { get; set; }
         public int? CustomList2Id { get; set; }
         public int? CustomList3Id { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public string Identifier => CardID;
         public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
         public IPaymentDetails PaymentDetails { get; set; } = new CardPaymentDetails();
         public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();

@@ -1,5 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums
 {
+    /// <summary>Whether a user holds an entitlement.</summary>
     public enum HasEntitlement
     {
         No = 0,

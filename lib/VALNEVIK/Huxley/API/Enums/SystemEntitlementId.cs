@@ -1,5 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums
 {
+    /// <summary>The things a role can allow its users to do.</summary>
     public enum SystemEntitlementId
     {
         None,
@@ -13,6 +14,23 @@ namespace VALNEVIK.Huxley.API.Enums
         AllChangeCardFile,
         CardFileActions,
         ManageTimeBilling,
+        COMSTMT,
+        CUSTTRAN,
+        CanAccessPayroll,
+        CanAccessPurchases,
+        CanAccessTimeBilling,
+        CanRestoreBackupToCloud,
+        CanViewAndCreateExpenseClaims,
+        CanViewSales,
+        CreateInvoice,
+        CreateQuote,
+        DisbursementsReport,
+        ENQBANKTRAN,
+        ManageFeedsAndRules,
+        OnlineBanking,
+        ProApproversApproveExpenseClaims,
+        ProApproversApproveTimesheets,
+        SUPPTRAN,
         ShowItemHistoryTab
     }
 }

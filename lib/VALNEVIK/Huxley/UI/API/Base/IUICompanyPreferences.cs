@@ -26,5 +26,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DefaultCustomerFreightTaxCodeId { get; }
         int DefaultSupplierTaxStatusTaxCodeId { get; }
         int DefaultSupplierFreightTaxCodeId { get; }
+        bool ConfirmOnline { get; set; }
     }
 }

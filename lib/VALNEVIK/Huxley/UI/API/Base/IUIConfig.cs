@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.UI.API.Base
 {
-    /// <summary>The program's own settings.</summary>
+    /// <summary>The program's settings from its configuration file.</summary>
     public interface IUIConfig
     {
         bool IsTelemetryEnabled { get; }

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         FailureToRetrieveSelectedData,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
+        InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,

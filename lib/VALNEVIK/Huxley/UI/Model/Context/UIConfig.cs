@@ -1,11 +1,11 @@
+using System.Configuration;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.Utilities.Context;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
-    /// <summary>The program's settings, read from its application settings.</summary>
+    /// <summary>The settings of the program's configuration file (appSettings); a missing setting is off.</summary>
     public class UIConfig : IUIConfig
     {
-        public bool IsTelemetryEnabled => bool.TryParse(ConfigurationHelper.GetAppSettingStatic("TelemetryEnabled", "false"), out var enabled) && enabled;
+        public bool IsTelemetryEnabled => bool.TryParse(ConfigurationManager.AppSettings["IsTelemetryEnabled"], out var enabled) && enabled;
     }
 }

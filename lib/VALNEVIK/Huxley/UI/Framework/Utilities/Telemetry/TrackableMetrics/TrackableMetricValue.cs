@@ -7,5 +7,21 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
         {
             SaveTransaction
         }
+
+        public enum CommandCentrePage
+        {
+            HomePage,
+            Purchases,
+            CardsAndActivities
+        }
+
+        public enum CommandCentreTile
+        {
+            BankAccountsTile,
+            OverdueBillsTile,
+            OverdueInvoicesTile,
+            InTrayInboxTile,
+            UnallocatedTransactionsTile
+        }
     }
 }
