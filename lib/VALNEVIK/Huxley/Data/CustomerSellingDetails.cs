@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.Data
         public int? FreightTaxCodeId { get; set; }
         public decimal CreditLimit { get; set; }
         public bool IsOnHold { get; set; }
+        public string Memo { get; set; }
+        public int? IncomeAccountId { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Data
         public PurchaseLayoutType PurchaseLayout { get; set; }
         public int? TaxCodeId { get; set; }
         public int? FreightTaxCodeId { get; set; }
+        public string Memo { get; set; }
     }
 }

@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int? FreightTaxCodeId { get; set; }
         decimal CreditLimit { get; set; }
         bool IsOnHold { get; set; }
+        string Memo { get; set; }
+        int? IncomeAccountId { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.API.Entities
         PurchaseLayoutType PurchaseLayout { get; set; }
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
+        string Memo { get; set; }
     }
 }

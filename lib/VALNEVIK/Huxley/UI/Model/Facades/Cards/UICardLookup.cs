@@ -1,3 +1,5 @@
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -14,5 +16,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         }
 
         public bool IsVisible => BusinessObject.IsVisible;
+
+        public CardType Type => BusinessObject.Type;
+
+        public string Name => BusinessObject.Name;
+
+        public string Name2 => BusinessObject.Name2;
+
+        public bool IsIndividual => BusinessObject.IsIndividual;
+
+        /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
+        public string CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : BusinessObject.CompanyName ?? Name;
     }
 }

@@ -2,6 +2,8 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -49,6 +51,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             get { return (UIDocumentAction)BusinessObject.InvoiceDelivery; }
             set { BusinessObject.InvoiceDelivery = (DocumentAction)value; OnPropertyChanged(nameof(InvoiceDelivery)); }
+        }
+
+        /// <summary>The account a receipt from the customer goes to by default; null when none is set.</summary>
+        public UIAccountLookup IncomeAccount
+        {
+            get
+            {
+                IAccountLookup lookup;
+                return BusinessObject.IncomeAccountId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.IncomeAccountId.Value, out lookup) ? BuildUIObject<IAccountLookup, UIAccountLookup>(lookup) : null;
+            }
         }
     }
 }
