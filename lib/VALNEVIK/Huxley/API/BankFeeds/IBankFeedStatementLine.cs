@@ -1,7 +1,12 @@
+using System;
+
 namespace VALNEVIK.Huxley.API.BankFeeds
 {
     /// <summary>A line of a statement that a bank feed delivered.</summary>
     public interface IBankFeedStatementLine
     {
+        DateTime Date { get; }
+        decimal? Deposit { get; }
+        string Description { get; }
     }
 }

@@ -6,6 +6,5 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string CardName { get; set; }
         string CardNumber { get; set; }
         string Notes { get; set; }
-        int PaymentMethodId { get; set; }
     }
 }

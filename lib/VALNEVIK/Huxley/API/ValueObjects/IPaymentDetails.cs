@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         IBankingDetails BankDetails { get; }
         string Email { get; set; }
         VALNEVIK.Huxley.API.Enums.DocumentAction RemittanceMethod { get; set; }
+        int PaymentMethodId { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIForeignCurrencyTransaction
     {
         int? ForeignCurrencyId { get; }
+        void SetCurrency(int? currencyId, string currencyCode, decimal exchangeRate);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -13,5 +14,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public UIBankFeedStatementLine(IBankFeedStatementLine line) : base(line)
         {
         }
+
+        public DateTime Date => BusinessObject.Date;
+
+        public decimal? Deposit => BusinessObject.Deposit;
+
+        public string DescriptionDisplay => BusinessObject.Description;
     }
 }

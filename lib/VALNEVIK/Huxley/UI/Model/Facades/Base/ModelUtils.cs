@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         /// Turns a service's results into UI results. A result whose target is a UI model keeps
         /// it; any other is laid on the context's open record, and counts as a conversion issue.
         /// </summary>
+        /// <summary>Puts the transaction in the given currency at the given exchange rate.</summary>
+        public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int currencyId, string currencyCode, decimal exchangeRate)
+        {
+            transaction.SetCurrency(currencyId, currencyCode, exchangeRate);
+        }
+
         /// <summary>The currency row of that code, or null when the file has none.</summary>
         public static ICurrencyLookup GetCurrencyLookupByCode(IUIContext context, string code)
         {

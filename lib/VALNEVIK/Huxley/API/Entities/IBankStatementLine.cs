@@ -1,0 +1,13 @@
+using System;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A line of an imported bank statement.</summary>
+    public interface IBankStatementLine
+    {
+        DateTime Date { get; }
+        decimal? Deposit { get; }
+        string Description { get; }
+        string Reference { get; }
+    }
+}
