@@ -20,5 +20,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedLinkedCardId,
         TaxCodeFacade_LastUsedPayedAccountId,
         LastUsedAccountId,
+        ReceiveMoneyForeignCurrency,
+        ReceiveMoneyOccured,
+        ReceiveMoneyPayment,
+        ReceiveMoneyReceiptStatus,
+        ReceiveMoneyTaxInclusive,
+        ReceiveMoneyUseUndepositedFundsGroup,
+        ReceivePaymentAccount,
     }
 }

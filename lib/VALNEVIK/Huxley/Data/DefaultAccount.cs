@@ -6,6 +6,6 @@ namespace VALNEVIK.Huxley.Data
     public class DefaultAccount : IUIDefaultAccount
     {
         public DefaultAccountSettingType SettingType { get; set; }
-        public int AccountId { get; set; }
+        public int? AccountId { get; set; }
     }
 }

@@ -26,6 +26,8 @@ namespace VALNEVIK.Huxley.API.Core
         SidePay,
         PayrollTax,
         SuperannuationExpense,
-        RetainedEarnings
+        RetainedEarnings,
+        Electronic,
+        UndepositedFunds
     }
 }

@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int? TaxCodeId { get; set; }
         decimal OpeningBalance { get; set; }
         decimal CurrentBalance { get; set; }
+        bool IsForeignCurrency { get; }
         bool CreateBankFile { get; set; }
         string BankAccountNumber { get; set; }
         string ABAAccountNumber { get; set; }

@@ -30,5 +30,7 @@ namespace VALNEVIK.Huxley.API.Entities
         IncLiability,
         ExpLiability,
         OthLiability,
+        RegisteredAccount,
+        UndepositedFundsAccount,
     }
 }

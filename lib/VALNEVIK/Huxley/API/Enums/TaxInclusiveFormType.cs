@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.API.Enums
     /// <summary>The kinds of transaction form that remember their own tax inclusive setting.</summary>
     public enum TaxInclusiveFormType
     {
-        Cash
+        Cash,
+        ReceiveMoney
     }
 }

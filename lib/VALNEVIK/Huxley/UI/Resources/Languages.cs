@@ -71,6 +71,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PurchaseLayoutType_Service => "Service";
         public static string PurchaseLayoutType_Transaction => "Miscellaneous";
         public static string Rate => "&Rate:";
+        public static string RecordJournal_Tax_AU => "GST";
+        public static string RecordJournal_Tax_NZ => "GST";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SaleQuoteSubTransaction,
         PurchaseBillSubTransaction,
         PurchaseOrderSubTransaction,
-        PurchaseQuoteSubTransaction
+        PurchaseQuoteSubTransaction,
+        ReceiveMoney
     }
 }

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface ICompanyFileStore
     {
         T Get<T>(object key, T defaultValue);
+        T Get<T>(object key);
         DateTime GetDateTime(object key, DateTime defaultValue);
         int GetInt(object key, int defaultValue);
         void SetDateTime(object key, DateTime value);
@@ -16,6 +17,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetObject(object key, object value);
         object GetObject(object key);
         int? GetInt(object key);
+        bool? GetBoolean(object key);
+        void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
     }

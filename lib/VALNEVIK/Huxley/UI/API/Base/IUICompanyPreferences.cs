@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
         bool WarnTransactionNoJobAssigned { get; }
+        bool GroupUndepositedFunds { get; }
+        PreferencesUseCategoryTrackingAction RequireCategory { get; }
+        bool UseMultiCurrency { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -6,6 +6,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIDefaultAccount
     {
         DefaultAccountSettingType SettingType { get; }
-        int AccountId { get; }
+        int? AccountId { get; }
     }
 }

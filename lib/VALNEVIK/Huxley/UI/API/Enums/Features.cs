@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         EmailReceipts,
         NzSystemAdministratorEntitlements,
-        ReconCompliance
+        ReconCompliance,
+        AllowForIRIS
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum ReceiveMoneyActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        ScheduledTransaction,
+        Actions
     }
 }

@@ -23,5 +23,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
+        DataNotFoundError,
     }
 }

@@ -32,6 +32,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
+        public bool GroupUndepositedFunds { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }

@@ -31,6 +31,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGet(key, out value) ? value : defaultValue;
         }
 
+        public T Get<T>(object key) => Get(key, default(T));
+
         public DateTime GetDateTime(object key, DateTime defaultValue) => Get(key, defaultValue);
 
         public int GetInt(object key, int defaultValue) => Get(key, defaultValue);
@@ -44,6 +46,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public object GetObject(object key) => Get<object>(key, null);
 
         public int? GetInt(object key) => Get<int?>(key, null);
+
+        public bool? GetBoolean(object key) => Get<bool?>(key, null);
+
+        public void SetBoolean(object key, bool value) => Set(key, value);
 
         public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);
 

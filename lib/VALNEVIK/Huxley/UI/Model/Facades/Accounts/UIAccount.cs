@@ -97,6 +97,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public decimal? CurrentBalance => BusinessObject.CurrentBalance;
 
+        public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
+
         /// <summary>The account's tax code, read from the file on first use when the account has one.</summary>
         public UITaxCode LinkedTaxCode
         {

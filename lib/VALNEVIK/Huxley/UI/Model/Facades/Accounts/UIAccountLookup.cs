@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public bool IsInactiveAccount => BusinessObject.IsInactiveAccount;
 
+        public SubAccountType SubType => BusinessObject.SubType;
+
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
         public IUIEntity GetUIEntityFromLookup()
         {
