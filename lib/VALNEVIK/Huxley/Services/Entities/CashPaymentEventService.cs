@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Spend money: a payment is numbered CP000001 and on when saved without a number, must have
+    /// its lines add up to the amount paid, and posts a credit of that amount to the account it
+    /// was paid from and debits to its line accounts (tax to each tax code's paid account); a
+    /// change or a deletion takes the old posting off first.
+    /// </summary>
+    public class CashPaymentEventService : StoreService<ICashPaymentEvent, CashPayment>, IIntCashPaymentEventService
+    {
+        private const string Prefix = "CP";
+        private CashPayment _replaced;
+
+        public CashPaymentEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override ICashPaymentEvent GetNewItem()
+        {
+            return new CashPayment { DateOccurred = DateTime.Today, UID = Guid.NewGuid(), IsTaxInclusive = true };
+        }
+
+        public ICashPaymentEventLineBase GetNewLine()
+        {
+            return new CashPaymentLine();
+        }
+
+        public string GetNextEventId()
+        {
+            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+        }
+
+        public override ICashPaymentEvent InsertItem(ICashPaymentEvent item, out IEnumerable<IValidationResult> results)
+        {
+            if (string.IsNullOrWhiteSpace(item.EventId))
+            {
+                item.EventId = GetNextEventId();
+            }
+            item.UID = item.UID ?? Guid.NewGuid();
+            return base.InsertItem(item, out results);
+        }
+
+        public override ICashPaymentEvent UpdateItem(ICashPaymentEvent item, out IEnumerable<IValidationResult> results)
+        {
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(ICashPaymentEvent businessEvent)
+        {
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo);
+        }
+
+        /// <summary>A new, unsaved payment that undoes the given one: the amount paid and every line amount negated.</summary>
+        public ICashPaymentEvent GetReversal(ICashPaymentEvent businessEvent)
+        {
+            return new CashPayment
+            {
+                DateOccurred = DateTime.Today,
+                Memo = businessEvent.Memo,
+                AccountId = businessEvent.AccountId,
+                CardId = businessEvent.CardId,
+                CategoryId = businessEvent.CategoryId,
+                IsTaxInclusive = businessEvent.IsTaxInclusive,
+                PaidAmount = -businessEvent.PaidAmount,
+                PaidAmountForeign = -businessEvent.PaidAmountForeign,
+                ForeignCurrencyId = businessEvent.ForeignCurrencyId,
+                CurrencyExchangeRate = businessEvent.CurrencyExchangeRate,
+                RemittanceStatus = businessEvent.RemittanceStatus,
+                StatementText = businessEvent.StatementText,
+                Address = businessEvent.Address,
+                UID = Guid.NewGuid(),
+                Lines = businessEvent.Lines.OfType<ICashPaymentEventLine>().Select(l => (ICashPaymentEventLineBase)new CashPaymentLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = -l.Amount }).ToList()
+            };
+        }
+
+        public bool IsFinanciallyEditable(ICashPaymentEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ICashPaymentEvent item)
+        {
+            return CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Lines(item), item.IsTaxInclusive, item.PaidAmount, Records.Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))).ToList();
+        }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(ICashPaymentEvent item)
+        {
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICashPaymentEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
+            }
+        }
+
+        protected override void OnSaving(CashPayment record)
+        {
+            if (_replaced != null)
+            {
+                JournalRules.Post(Database, Postings(_replaced), -1);
+            }
+            JournalRules.Post(Database, Postings(record), 1);
+        }
+
+        protected override void OnDeleting(CashPayment record)
+        {
+            JournalRules.Post(Database, Postings(record), -1);
+        }
+
+        /// <summary>The amount paid credited to the paying account; each line debited to its account, its tax to the tax code's paid account.</summary>
+        private IList<IGeneralAccountingEventLine> Postings(ICashPaymentEvent payment)
+        {
+            var postings = new List<IGeneralAccountingEventLine>();
+            if (payment.AccountId.HasValue)
+            {
+                postings.Add(new GeneralJournalLine { AccountId = payment.AccountId.Value, Amount = payment.PaidAmount, IsCredit = true, Memo = payment.Memo });
+            }
+            postings.AddRange(CashEventRules.LinePostings(Database, Lines(payment), payment.IsTaxInclusive, false));
+            return postings;
+        }
+
+        private static IEnumerable<CashEventLine> Lines(ICashPaymentEvent payment)
+        {
+            return payment.Lines.OfType<ICashPaymentEventLine>().Select(l => new CashEventLine(l.AccountId, l.TaxCodeId, l.Amount, l.Memo));
+        }
+    }
+}
