@@ -12,5 +12,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void Send(Trackable trackable);
         void Track(Trackable trackable);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
+        void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action);
     }
 }

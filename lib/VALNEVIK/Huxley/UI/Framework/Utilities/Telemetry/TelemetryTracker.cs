@@ -39,6 +39,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(trackable);
         }
 
+        public void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action)
+        {
+            Track(new Trackable("LendingHub", action.ToString(), null));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));

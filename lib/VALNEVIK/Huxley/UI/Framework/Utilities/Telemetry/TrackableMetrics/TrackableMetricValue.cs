@@ -8,6 +8,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             SaveTransaction
         }
 
+        public enum LendingHubAction
+        {
+            OpenLoansAndFinance
+        }
+
         public enum CommandCentrePage
         {
             HomePage,
