@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard, ICardSummary, ICardLookup
+    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -26,5 +26,10 @@ namespace VALNEVIK.Huxley.Data
         public int? ForeignCurrencyId { get; set; }
         public string Identifier => CardID;
         public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
+        public IPaymentDetails PaymentDetails { get; set; } = new CardPaymentDetails();
+        public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();
+        public ICustomerSellingDetails SellingDetails { get; set; } = new CustomerSellingDetails();
+        public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
+        public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
     }
 }

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Utilities
             return date.Date.AddDays(1).AddTicks(-1);
         }
 
-        public static DateTime GetFirstDayOfThisMonth(DateTime date)
+        public static DateTime GetFirstDayOfThisMonth(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
         }
@@ -32,9 +32,6 @@ namespace VALNEVIK.Huxley.Utilities
             return date?.GetEndOfDay();
         }
 
-        public static DateTime TodayForClient()
-        {
-            return DateTime.Today;
-        }
+        public static Func<DateTime> TodayForClient = () => DateTime.Today;
     }
 }

@@ -33,6 +33,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
+        public bool GroupUndepositedFunds { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -47,6 +50,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int NumberPeriods { get; set; } = 12;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public int DefaultSaleLayout { get; set; } = -1;
+        public int DefaultPurchaseLayout { get; set; } = 1;
+        public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        public int DefaultCustomerFreightTaxCodeId { get; set; }
+        public int DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        public int DefaultSupplierFreightTaxCodeId { get; set; }
         public string SerialNumber { get; set; }
         public bool UserSelectedReadOnly { get; set; }
         public bool ConfirmOnline { get; set; }
