@@ -6,9 +6,11 @@ namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
+namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
+namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
@@ -29,6 +31,7 @@ namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
+namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
@@ -45,6 +48,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Document { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
+namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
@@ -63,6 +67,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
+namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }

@@ -16,12 +16,13 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
         InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
-        UI_EXCEPTION_OBJECT_NOT_FOUND,
-        CardIdInvalid,
+        DataNotFoundError,
     }
 }
