@@ -100,8 +100,6 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NumberOfAllocationAccounts_Percentage => "Percentage";
         public static string OKButtonText => "OK";
         public static string PartPayment_OnlinePaymentsRequiredDialog_AboutOnlinePayments_LinkText => "About online payments";
-        public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
-        public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
@@ -143,6 +141,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SecureInvoicingMessageBox_Submission_Expired_Content_Paragraph_1 => "The time to finish your online payments application has ended.";
         public static string SecureInvoicingMessageBox_Submission_Expired_Content_Paragraph_2 => "Contact us from your account to finish it.";
         public static string SecureInvoicingMessageBox_UpgradeNow => "Upgrade now";
+        public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
+        public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string SMSContent_ExampleShortUrl => "https://pay.example/i/AbCdEfGh12";
         public static string SMSContent_InvoiceLinkMessage => " View and pay it here: {0}";
         public static string SMSContent_NoFromName => "Here's your invoice for {0}.";

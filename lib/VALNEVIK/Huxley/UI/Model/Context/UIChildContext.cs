@@ -72,11 +72,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public IUIConnection Connection => ParentContext.Connection;
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
         public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
         public IHuxleyConfigurationSettings HuxleyConfigurationSettings => ParentContext.HuxleyConfigurationSettings;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
