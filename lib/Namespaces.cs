@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
 namespace VALNEVIK.Huxley.Extensions { }
+namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Reprint { }

@@ -11,7 +11,6 @@ using VALNEVIK.Huxley.IdentityModel;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
-using RescheduleCommand = VALNEVIK.Huxley.API.RescheduleCommand;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 {

@@ -43,6 +43,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of this company file cannot be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change serial number";
+        public static string CheckedInOutCompanyFile_OfflineFileReadOnly_Title => "Company file is read-only";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
         public static string CloudSignIn_LoginError_Title => "Unable to sign in";
         public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
@@ -75,6 +76,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
+        public static string FileLockedMessage => "The company file is being used by someone else at the moment. Try again in a little while.";
+        public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InvoiceLayoutType_Careful => "Time Billing";
@@ -99,6 +102,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NumberOfAllocationAccounts_One => "One account";
         public static string NumberOfAllocationAccounts_Percentage => "Percentage";
         public static string OKButtonText => "OK";
+        public static string OnDecoratorFault_ForceCompanyFileClose => "You can no longer reach this company file, so it will be closed. Open it again later.";
+        public static string OnDecoratorFault_ForceCompanyFileClose_Title => "Company file closed";
+        public static string OnDecoratorFault_ReadOnly_ErrorMessage => "The company file is read-only, so your changes can't be saved.";
+        public static string OnDecoratorFault_UserSessionTimeout => "You were signed out of the company file because it wasn't used for a while. Open it again to continue.";
+        public static string OnDecoratorFault_UserSessionTimeout_Title => "Signed out";
+        public static string OnDecoratorFault_VersionException => "This company file needs version {0}.{1} of the program. The company file will be closed.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_AboutOnlinePayments_LinkText => "About online payments";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";

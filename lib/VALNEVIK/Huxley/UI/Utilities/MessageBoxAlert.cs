@@ -90,6 +90,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(owner, message, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
         }
 
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         public DialogResult ShowErrorMessage(string message)
         {
             return ShowError(message);
