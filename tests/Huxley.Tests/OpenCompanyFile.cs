@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace Huxley.Tests
+{
+    /// <summary>
+    /// A company file made in a folder of its own and opened in the program's main window, whose
+    /// presenter opens screens as the program does.
+    /// </summary>
+    public sealed class OpenCompanyFile : IDisposable
+    {
+        public OpenCompanyFile()
+        {
+            Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "huxley-" + Guid.NewGuid().ToString("N"));
+            Path = System.IO.Path.Combine(Folder, "Company.hux");
+            Window = new MainWindow();
+            Presenter = new UIViewPresenter(Window, UIContextFactory.Create);
+            Window.Presenter = Presenter;
+            Presenter.SetApplication(new UIApplication());
+            Presenter.SetActiveCompanyFile(CompanyFileDatabase.Create(Path));
+        }
+
+        public string Folder { get; }
+        public string Path { get; }
+        public MainWindow Window { get; }
+        public UIViewPresenter Presenter { get; }
+
+        /// <summary>A new session over the open file, as a screen of that type gets.</summary>
+        public IUIContext Context(UIViewType viewType = UIViewType.CSMDIParent) => Presenter.GetNewContext(viewType);
+
+        /// <summary>Opens the screen through the presenter and answers its controller.</summary>
+        public T Open<T>(UIViewType viewType, EntityInfo entityInfo = null) where T : class, IController
+        {
+            Presenter.ShowUIView(viewType, entityInfo ?? EntityInfo.Empty);
+            return (Presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller as T;
+        }
+
+        /// <summary>Closes every screen and the file, then opens the file again from disk.</summary>
+        public void Reopen()
+        {
+            Presenter.HideConfirmationMessageOnOpenWindows();
+            Presenter.CloseAllFormsExcept();
+            Presenter.SetActiveCompanyFile(null);
+            Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(Path));
+        }
+
+        public void Dispose()
+        {
+            Presenter.HideConfirmationMessageOnOpenWindows();
+            Presenter.CloseAllFormsExcept();
+            Presenter.SetActiveCompanyFile(null);
+            Window.Dispose();
+            Directory.Delete(Folder, true);
+        }
+    }
+}
