@@ -51,5 +51,6 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
         DataSessionIsInReadOnlyMode,
+        OnboardingServiceUnavailable,
     }
 }
