@@ -6,5 +6,11 @@ namespace VALNEVIK.Huxley.App
     public class UIApplication : IUIApplication
     {
         public string VersionDescription => typeof(UIApplication).Assembly.GetName().Version.ToString();
+
+        /// <summary>A service that needs no open company file, such as the checks made before opening one.</summary>
+        public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
+        {
+            return new UI.Model.Context.UIContext(null, null).CreateService<T>();
+        }
     }
 }

@@ -53,3 +53,14 @@ namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
+namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
+namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
+namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
+namespace VALNEVIK.Huxley.Utilities.Server { }
+namespace VALNEVIK.Huxley.Utilities.IdamHelpers { }
+namespace VALNEVIK.Huxley.Utilities.Idam { }
+namespace Huxley.Core.Services.Idam.V3_0_0 { }
+namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
+namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
+namespace VALNEVIK.Huxley.Core.Core { }
+namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }

@@ -20,7 +20,7 @@ using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Collaboration;
 using VALNEVIK.Huxley.UI.Model.Facades.Library;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
-using VALNEVIK.Huxley.UI.Resources.Languages;
+using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities.Configuration;
 using VALNEVIK.Huxley.Utilities.Server;

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Framework.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Library;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.VersionIndependent.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Library
 {

@@ -16,9 +16,18 @@ namespace VALNEVIK.Huxley.Stubs
             _port = port;
         }
 
-        public bool FileExists(string fileName)
-        {
-            throw new IOException($"The library server {_server}:{_port} cannot be reached.");
-        }
+        public bool FileExists(string fileName) => throw Unreachable();
+
+        public bool DirectoryExists(string path) => throw Unreachable();
+
+        public string GetLibraryContent(bool foldersOnly) => throw Unreachable();
+
+        public string GetServerRootpath() => throw Unreachable();
+
+        public void MoveImportedCompanyFile(string sourceFileName, string folderName) => throw Unreachable();
+
+        public bool CompanyFileExistsInCache(string path) => throw Unreachable();
+
+        private IOException Unreachable() => new IOException($"The library server {_server}:{_port} cannot be reached.");
     }
 }

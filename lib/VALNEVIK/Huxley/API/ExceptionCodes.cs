@@ -13,6 +13,13 @@ namespace VALNEVIK.Huxley.API
         USER_INACTIVE,
         USERNAME_OR_PASSWORD_INVALID,
         UserNotKnown,
-        UnrecognizedDefaultAccountType
+        UnrecognizedDefaultAccountType,
+        ItemNotFound,
+        MismatchConnectionVersion,
+        ProductVersionMismatch,
+        ConnectionInformationNotAvailable,
+        NoConnectionMethodAvailable,
+        NoConnectionInformationAvailable,
+        NoConnectionMethodForCompany
     }
 }

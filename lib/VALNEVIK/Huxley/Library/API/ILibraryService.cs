@@ -4,5 +4,10 @@ namespace VALNEVIK.Huxley.Library.API
     public interface ILibraryService
     {
         bool FileExists(string fileName);
+        bool DirectoryExists(string path);
+        string GetLibraryContent(bool foldersOnly);
+        string GetServerRootpath();
+        void MoveImportedCompanyFile(string sourceFileName, string folderName);
+        bool CompanyFileExistsInCache(string path);
     }
 }

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string CloudSignIn_Attribute_Locked = "Locked";
         public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
+        public const string HuxleyServer_Name_Local = "localhost";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
     }

@@ -16,5 +16,10 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var text = typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name);
             return text != null ? (string)text.GetValue(null) : value.ToString();
         }
+
+        public static string GetLocalisedText(this Enum value)
+        {
+            return GetLocalisedText(value, null);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 
 namespace VALNEVIK.Huxley.Utilities.FileSystem
@@ -12,6 +13,45 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         public bool Exist(string path)
         {
             return File.Exists(path);
+        }
+
+        public IEnumerable<string> EnumerateFiles(string path, string searchPattern)
+        {
+            return Directory.EnumerateFiles(path, searchPattern);
+        }
+
+        public IEnumerable<string> EnumerateDirectories(string path)
+        {
+            return Directory.EnumerateDirectories(path);
+        }
+
+        public IFileInfo GetFileInfo(string path)
+        {
+            return new FileEntryInfo(new FileInfo(path));
+        }
+
+        public IDirectoryInfo GetDirectoryInfo(string path)
+        {
+            return new FileEntryInfo(new DirectoryInfo(path));
+        }
+
+        public void CopyFile(string sourceFileName, string destFileName, bool overwrite)
+        {
+            File.Copy(sourceFileName, destFileName, overwrite);
+        }
+
+        private class FileEntryInfo : IFileInfo, IDirectoryInfo
+        {
+            private readonly FileSystemInfo _info;
+
+            public FileEntryInfo(FileSystemInfo info)
+            {
+                _info = info;
+            }
+
+            public string Name => _info.Name;
+
+            public FileAttributes Attributes => _info.Attributes;
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace VALNEVIK.Huxley.Utilities.FileSystem
 {
     /// <summary>The file system, so tests can pass their own.</summary>
@@ -5,5 +7,10 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
     {
         bool DirectoryExists(string path);
         bool Exist(string path);
+        IEnumerable<string> EnumerateFiles(string path, string searchPattern);
+        IEnumerable<string> EnumerateDirectories(string path);
+        IFileInfo GetFileInfo(string path);
+        IDirectoryInfo GetDirectoryInfo(string path);
+        void CopyFile(string sourceFileName, string destFileName, bool overwrite);
     }
 }

@@ -4,5 +4,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public class DecoratorFaultArgs
     {
         public bool ForceCloseFormOnAbort { get; set; } = true;
+
+        public System.Exception Exception { get; set; }
+
+        public DecoratorFaultContinuationAction ContinuationAction { get; set; }
     }
 }

@@ -8,10 +8,14 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public DecoratorFaultingArgs(Exception exception)
         {
             Exception = exception;
+            FaultArgs = new DecoratorFaultArgs { Exception = exception };
         }
 
         public Exception Exception { get; }
 
-        public DecoratorFaultArgs FaultArgs { get; } = new DecoratorFaultArgs();
+        public DecoratorFaultArgs FaultArgs { get; }
+
+        /// <summary>Set by a listener that handled the failure itself.</summary>
+        public bool Cancel { get; set; }
     }
 }

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IHuxleyConfigurationSettings
     {
         string ValnevikReportUrl { get; }
+        bool SqlExpressAllowed { get; }
     }
 }

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIApplication
     {
         string VersionDescription { get; }
+        T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }

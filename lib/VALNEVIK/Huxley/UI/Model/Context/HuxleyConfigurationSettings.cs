@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     public class HuxleyConfigurationSettings : IHuxleyConfigurationSettings
     {
         public string ValnevikReportUrl => ConfigurationManager.AppSettings["ValnevikReportUrl"];
+
+        public bool SqlExpressAllowed => bool.TryParse(ConfigurationManager.AppSettings["SqlExpressAllowed"], out var allowed) && allowed;
     }
 }

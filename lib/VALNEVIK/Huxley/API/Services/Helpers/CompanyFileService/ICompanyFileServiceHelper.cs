@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Helpers.CompanyFileService
+{
+    public interface ICompanyFileServiceHelper : IServiceBase
+    {
+        bool IsUpgradeToSQLCE4Required(string companyFilePath);
+    }
+}

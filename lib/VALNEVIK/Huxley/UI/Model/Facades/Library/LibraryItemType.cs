@@ -1,0 +1,12 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.Library
+{
+    public enum LibraryItemType
+    {
+        Root,
+        OpenFolderReference,
+        MyNetwork,
+        Folder,
+        File,
+        CompanyFile
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.Library
+{
+    public enum UILibraryBrowserResultOnlineAction
+    {
+        Open
+    }
+}

@@ -1,0 +1,10 @@
+using System.IO;
+
+namespace VALNEVIK.Huxley.Utilities.FileSystem
+{
+    public interface IFileInfo
+    {
+        string Name { get; }
+        FileAttributes Attributes { get; }
+    }
+}

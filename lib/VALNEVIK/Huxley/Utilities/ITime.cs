@@ -1,0 +1,10 @@
+using System;
+
+namespace VALNEVIK.Huxley.Utilities
+{
+    public interface ITime
+    {
+        DateTime NowForServices { get; }
+        void Sleep(TimeSpan time);
+    }
+}
