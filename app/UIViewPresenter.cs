@@ -174,7 +174,7 @@ namespace VALNEVIK.Huxley.App
             using (view)
             {
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
             }
         }
 

@@ -73,6 +73,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(new CommandCentrePanel(commandCentre));
             }
+            else if (controller is UI.Controllers.Library.LibraryBrowserController libraryBrowser)
+            {
+                Controls.Add(new LibraryBrowserPanel(libraryBrowser));
+            }
             else
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
@@ -131,6 +135,9 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>The list item the user is on.</summary>
         public object SelectedItem => _grid?.CurrentRow?.DataBoundItem;
+
+        /// <summary>What a dialog answers when its screen chose something itself.</summary>
+        public object Result { get; set; }
 
         /// <summary>False once the presenter asked screens to close without asking to save.</summary>
         public bool ConfirmOnClose { get; set; } = true;

@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -20,7 +21,7 @@ namespace VALNEVIK.Huxley.App.Views
     public class MainWindow : Form
     {
         private const string ProductTitle = "Huxley";
-        private const string FileFilter = "Company files (*.hux)|*.hux|All files (*.*)|*.*";
+        private const string FileFilter = "Company files (*.myox)|*.myox|All files (*.*)|*.*";
 
         private readonly ToolStripMenuItem _closeItem;
         private readonly ToolStripMenuItem _screensMenu;
@@ -37,7 +38,7 @@ namespace VALNEVIK.Huxley.App.Views
             var fileMenu = new ToolStripMenuItem("&File");
             fileMenu.DropDownItems.Add("&New Company File...", null, (s, e) => NewCompanyFile());
             fileMenu.DropDownItems.Add("&Open Company File...", null, (s, e) => OpenCompanyFile());
-            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => Presenter.ShowUIViewDialog(UIViewType.LibraryBrowser));
+            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => OpenFromLibrary());
             _closeItem = new ToolStripMenuItem("&Close Company File", null, (s, e) => CloseCompanyFile());
             fileMenu.DropDownItems.Add(_closeItem);
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
@@ -110,6 +111,16 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     Open(dialog.FileName);
                 }
+            }
+        }
+
+        /// <summary>The library browser, opened to choose a company file, answers its name.</summary>
+        private void OpenFromLibrary()
+        {
+            var fileName = Presenter.ShowUIViewDialog(UIViewType.LibraryBrowser, new EntityInfo(null, null, LibraryBrowserActionParameter.OpenFile)) as string;
+            if (fileName != null && CloseCompanyFile())
+            {
+                Open(fileName);
             }
         }
 

@@ -6,7 +6,7 @@ namespace VALNEVIK.Huxley.Data
 {
     public class NewCompanyFileSettings : INewCompanyFileSettings
     {
-        public const string FileExtension = ".hux";
+        public const string FileExtension = ".myox";
 
         public string CompanyName { get; set; }
         public string DatabaseName { get; set; }
