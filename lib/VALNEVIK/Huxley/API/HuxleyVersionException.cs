@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.API
 {
-    /// <summary>A company file or server of a version this program cannot work with.</summary>
+    /// <summary>Raised when a company file or server belongs to a different version of the program.</summary>
     public class HuxleyVersionException : Exception
     {
         public HuxleyVersionException(string message) : base(message)

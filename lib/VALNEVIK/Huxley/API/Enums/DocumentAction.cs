@@ -6,5 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums
         None,
         Print,
         Email,
+        NotSet,
+        Show
     }
 }

@@ -16,12 +16,20 @@ namespace VALNEVIK.Huxley.UI.API.Base
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
         bool WarnTransactionNoJobAssigned { get; }
+        bool GroupUndepositedFunds { get; }
+        PreferencesUseCategoryTrackingAction RequireCategory { get; }
+        bool UseMultiCurrency { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }
         int DaysInSecondAgePeriod { get; }
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
+        int DefaultCustomerTaxStatusTaxCodeId { get; }
+        int DefaultCustomerFreightTaxCodeId { get; }
+        int DefaultSupplierTaxStatusTaxCodeId { get; }
+        int DefaultSupplierFreightTaxCodeId { get; }
         bool ConfirmOnline { get; set; }
+        bool IsOnlineEmail { get; }
     }
 }

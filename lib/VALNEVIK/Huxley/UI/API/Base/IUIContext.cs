@@ -67,5 +67,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; }
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
+        IUIConnection Connection { get; }
     }
 }

@@ -1,11 +1,27 @@
 namespace VALNEVIK.Huxley.UI.API.Enums
 {
-    /// <summary>Parts of the program that are switched on by the program's settings.</summary>
+    /// <summary>Features that are switched on or off by the program's settings.</summary>
     public enum Features
     {
+        AR_9835_AnnouncementFeatureToggle,
+        ARLPayrollFinalPayLSL,
+        AccountingBackup,
+        AllowForIRIS,
+        ArlPayrollFinalPayLSLMigration,
+        CommandCentreToDoList,
         EmailReceipts,
         FeatureTapToPayOnAndroid,
+        IntregratedElectronicPayment,
+        LoadCardInTray,
+        MerchantFees,
         NzSystemAdministratorEntitlements,
-        ReconCompliance
+        OIPEnabledWorkflow,
+        OnlinePayments,
+        PayrollFunctionality,
+        RbaSurchargeRemoval,
+        ReconCompliance,
+        ReplaceOutlookInvoiceEmailLinkWithTemplate,
+        TaxAndSuperAmendments,
+        VALNEVIKUpdatedTransactionalEmail,
     }
 }

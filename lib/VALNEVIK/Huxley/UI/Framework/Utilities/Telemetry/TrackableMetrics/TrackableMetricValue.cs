@@ -8,6 +8,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             SaveTransaction
         }
 
+        public enum LendingHubAction
+        {
+            OpenLoansAndFinance
+        }
+
         public enum CommandCentrePage
         {
             HomePage,
@@ -22,11 +27,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             OverdueInvoicesTile,
             InTrayInboxTile,
             UnallocatedTransactionsTile
-        }
-
-        public enum LendingHubAction
-        {
-            Open
         }
     }
 }
