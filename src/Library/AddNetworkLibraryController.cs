@@ -120,7 +120,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                 {
                     _versionMismatch = true;
                 }
-                reason = _versionMismatch ? NetworkOperationExceptionProcessor.FailedConnectionReason.VersionMismatchConnection : NetworkOperationExceptionProcessor.FailedConnectionReason.GeneralConnection;
+                reason = _versionMismatch ? NetworkOperationExceptionProcessor.FailedConnectionReason.VersionMismatch : NetworkOperationExceptionProcessor.FailedConnectionReason.NoEndpoint;
             }
 
             // Resets the flag so a later test does not inherit this result.
