@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_ToDate,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
+        LastUsedRecordJournaTaxInclusive,
+        LastUsedRecordJournalDateOccurred,
+        TaxCodeFacade_LastUsedCodeType,
+        TaxCodeFacade_LastUsedCollectedAccountId,
+        TaxCodeFacade_LastUsedLinkedCardId,
+        TaxCodeFacade_LastUsedPayedAccountId,
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     public static class Languages
     {
         public static string ActivityDetail_DefaultName => "New Activity";
+        public static string AccountDetailLinkedAccount_None => "None";
+        public static string AccountDetail_DefaultAccountName => "New Account";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
@@ -39,7 +41,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";

@@ -18,5 +18,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         FailureToRetrieveSelectedData,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
+        ObjectToRetrieveNotFound,
+        DataRecordNotFound,
+        OutOfDate,
+        TaxCodeNoLongerExist,
     }
 }

@@ -26,6 +26,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public IUIConfig Config => ParentContext.Config;
+        public System.Globalization.CultureInfo Culture => ParentContext.Culture;
+        public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
