@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using VALNEVIK.Huxley.UI.Controllers.Utils.BusinessEvents;
+using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {
@@ -171,7 +172,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                     if (selectedType == SaleRegisterType.Sales && _listType != SalesRegisterTypes.Returns)
                     {
                         // End of day, so that sales on the last day of the range still count.
-                        return this.BusinessEventJournalExist(_notificationContext.RecordId, _filter.FromDate, _filter.ToDate.GetEndOfDay());
+                        return this.BusinessEventJournalExist(_notificationContext.RecordId, _filter.FromDate, _filter.ToDate.GetEndOfDay(), null);
                     }
                 }
             }

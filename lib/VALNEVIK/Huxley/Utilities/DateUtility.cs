@@ -8,7 +8,12 @@ namespace VALNEVIK.Huxley.Utilities
         /// <summary>The last moment of the date's day.</summary>
         public static DateTime GetEndOfDay(this DateTime date)
         {
-            return date.Date.AddDays(1).AddTicks(-1);
+            return date.Date == DateTime.MaxValue.Date ? DateTime.MaxValue : date.Date.AddDays(1).AddTicks(-1);
+        }
+
+        public static DateTime? GetEndOfDay(this DateTime? date)
+        {
+            return date?.GetEndOfDay();
         }
 
         public static DateTime GetFirstDayOfThisMonth(DateTime date)

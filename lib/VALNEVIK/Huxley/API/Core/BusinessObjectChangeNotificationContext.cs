@@ -15,5 +15,7 @@ namespace VALNEVIK.Huxley.API.Core
 
         public Type NotifiedType { get; }
         public int Id { get; }
+        public int RecordId => Id;
+        public EntityChangeAction ChangeAction { get; set; }
     }
 }

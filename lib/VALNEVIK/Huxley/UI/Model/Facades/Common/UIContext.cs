@@ -14,5 +14,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
             InTrayNotificationFired?.Invoke(type, notification);
         }
+
+        /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
+        public static event System.EventHandler AttachmentNotification;
+
+        public static void FireAttachmentNotification() => AttachmentNotification?.Invoke(null, System.EventArgs.Empty);
     }
 }

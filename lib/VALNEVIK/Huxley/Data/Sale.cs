@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>
+    /// What a quote, an order and an invoice have alike: the customer, number, dates, lines and
+    /// totals. Totals are worked out from the lines when the sale is stored.
+    /// </summary>
+    public abstract class Sale
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string EventId { get; set; }
+        public Guid Uid { get; set; }
+        public int? CardId { get; set; }
+        public string InvoiceNumber { get; set; }
+        public string CustomerPO { get; set; }
+        public DateTime DateOccurred { get; set; }
+        public DateTime DueDate { get; set; }
+        public string Memo { get; set; }
+        public bool IsTaxInclusive { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public int? CreatedByScreen { get; set; }
+        public List<SaleLine> Lines { get; set; } = new List<SaleLine>();
+        public decimal Subtotal { get; set; }
+        public decimal TaxTotal { get; set; }
+        public decimal TotalAmount { get; set; }
+        public decimal AmountPaid { get; set; }
+        public decimal BalanceDue => TotalAmount - AmountPaid;
+    }
+}

@@ -1,0 +1,19 @@
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>
+    /// A line of a quote, order or invoice: an item sold (quantity times unit price) or a service
+    /// or other amount, credited to an income account, with its tax code.
+    /// </summary>
+    public class SaleLine
+    {
+        public string Description { get; set; }
+        public int? ItemId { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal UnitPrice { get; set; }
+        public decimal Amount { get; set; }
+        public int? AccountId { get; set; }
+        public int? TaxCodeId { get; set; }
+        public decimal TaxAmount { get; set; }
+        public int? JobId { get; set; }
+    }
+}

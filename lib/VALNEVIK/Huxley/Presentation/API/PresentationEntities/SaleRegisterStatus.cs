@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    public enum SaleRegisterStatus
+    {
+        OpenInvoice,
+        ClosedInvoice,
+        Order,
+        Quote
+    }
+}

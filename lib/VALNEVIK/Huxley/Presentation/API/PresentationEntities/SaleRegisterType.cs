@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    public enum SaleRegisterType
+    {
+        Sales,
+        Order,
+        Quote
+    }
+}

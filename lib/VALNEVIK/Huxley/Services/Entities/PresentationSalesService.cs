@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Sales register rows: the stored invoices, orders and quotes of one customer or of all,
+    /// newest first, with the customer's name.
+    /// </summary>
+    public class PresentationSalesService : IPresentationSalesService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationSalesService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<ISaleRegisterSummary> GetAllSaleRegisterSummary(int? cardId, DateTime? fromDate, DateTime toDate)
+        {
+            return Rows(cardId).Where(r => (fromDate == null || r.Date >= fromDate.Value) && r.Date <= toDate).ToList();
+        }
+
+        /// <summary>Returns (invoices with a negative total) not yet settled, whatever their date.</summary>
+        public IEnumerable<ISaleRegisterSummary> GetSaleReturnsSummary(int? cardId)
+        {
+            return Rows(cardId).Where(r => r.SaleType == "Invoice" && r.Amount < 0 && r.BalanceDue != 0).ToList();
+        }
+
+        private IEnumerable<ISaleRegisterSummary> Rows(int? cardId)
+        {
+            var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
+            var rows = _database.Table<SaleEvent>().Select(s => Row(s, "Invoice", s.IsOpen ? SaleRegisterStatus.OpenInvoice : SaleRegisterStatus.ClosedInvoice, names))
+                .Concat(_database.Table<SaleOrder>().Select(s => Row(s, "Order", SaleRegisterStatus.Order, names)))
+                .Concat(_database.Table<SaleQuote>().Select(s => Row(s, "Quote", SaleRegisterStatus.Quote, names)));
+            return rows.Where(r => cardId == null || r.CardId == cardId).OrderByDescending(r => r.Date).ThenByDescending(r => r.InvoiceNumber);
+        }
+
+        private static ISaleRegisterSummary Row(Sale sale, string saleType, SaleRegisterStatus status, IDictionary<int, string> names)
+        {
+            string name;
+            return new SaleRegisterSummary
+            {
+                Id = sale.Id,
+                Uid = sale.Uid,
+                SaleType = saleType,
+                Status = status,
+                CreatedByScreen = sale.CreatedByScreen,
+                ForeignCurrencyId = sale.ForeignCurrencyId,
+                InvoiceNumber = sale.InvoiceNumber,
+                Date = sale.DateOccurred,
+                CardId = sale.CardId,
+                CustomerName = sale.CardId != null && names.TryGetValue(sale.CardId.Value, out name) ? name : null,
+                CustomerPO = sale.CustomerPO,
+                Amount = sale.TotalAmount,
+                BalanceDue = status == SaleRegisterStatus.OpenInvoice || status == SaleRegisterStatus.ClosedInvoice ? sale.BalanceDue : 0,
+                Memo = sale.Memo
+            };
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Numbers, totals and checks that quotes, orders and invoices share. An item line's amount
+    /// is its quantity times its unit price; each line's tax comes from its tax code's rate, taken
+    /// out of the amount when the sale is tax inclusive and added to it otherwise.
+    /// </summary>
+    public static class SaleRules
+    {
+        public static string NextNumber(IEnumerable<Sale> sales)
+        {
+            var numbers = sales.Select(s => s.InvoiceNumber ?? string.Empty)
+                .Where(n => n.Length > 0 && n.All(char.IsDigit))
+                .Select(long.Parse);
+            return (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D8");
+        }
+
+        public static void Prepare(CompanyFileDatabase database, Sale sale, IEnumerable<Sale> stored)
+        {
+            if (string.IsNullOrWhiteSpace(sale.InvoiceNumber))
+            {
+                sale.InvoiceNumber = NextNumber(stored);
+            }
+            if (sale.Uid == Guid.Empty)
+            {
+                sale.Uid = Guid.NewGuid();
+            }
+            if (sale.DueDate == default(DateTime))
+            {
+                sale.DueDate = sale.DateOccurred;
+            }
+            var taxCodes = database.Table<TaxCode>();
+            sale.Lines = sale.Lines ?? new List<SaleLine>();
+            foreach (var line in sale.Lines)
+            {
+                if (line.Quantity != 0 && line.UnitPrice != 0)
+                {
+                    line.Amount = Math.Round(line.Quantity * line.UnitPrice, 2);
+                }
+                var rate = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.Rate ?? 0;
+                line.TaxAmount = Math.Round(sale.IsTaxInclusive ? line.Amount * rate / (100 + rate) : line.Amount * rate / 100, 2);
+            }
+            sale.TaxTotal = sale.Lines.Sum(l => l.TaxAmount);
+            sale.Subtotal = sale.Lines.Sum(l => l.Amount);
+            sale.TotalAmount = sale.IsTaxInclusive ? sale.Subtotal : sale.Subtotal + sale.TaxTotal;
+        }
+
+        public static IEnumerable<IValidationResult> Check(CompanyFileDatabase database, Sale sale, IEnumerable<Sale> stored)
+        {
+            if (database.Table<Card>().FirstOrDefault(c => c.Id == sale.CardId && c.Type == CardType.Customer) == null)
+            {
+                yield return new ValidationResult(Severity.Error, "CardId", "Choose a customer.");
+            }
+            if (sale.DateOccurred == default(DateTime))
+            {
+                yield return new ValidationResult(Severity.Error, "DateOccurred", "Enter the date of the sale.");
+            }
+            if (sale.Lines == null || !sale.Lines.Any(l => l.Amount != 0))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
+            }
+            if (stored.Any(s => s.Id != sale.Id && s.InvoiceNumber == sale.InvoiceNumber))
+            {
+                yield return new ValidationResult(Severity.Warning, "InvoiceNumber", "This number is already used.");
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    public class UISaleRegister : UIObject<ISaleRegisterSummary>, IUISalesRegister
+    {
+        private bool _hasAttachedDocuments;
+
+        public UISaleRegister()
+        {
+        }
+
+        public UISaleRegister(ISaleRegisterSummary summary) : base(summary)
+        {
+        }
+
+        public int Id => BusinessObject.Id;
+
+        public string SaleType => BusinessObject.SaleType;
+
+        public string InvoiceNumber => BusinessObject.InvoiceNumber;
+
+        public DateTime Date => BusinessObject.Date;
+
+        public string CustomerName => BusinessObject.CustomerName;
+
+        public string CustomerPO => BusinessObject.CustomerPO;
+
+        public decimal Amount => BusinessObject.Amount;
+
+        public decimal BalanceDue => BusinessObject.BalanceDue;
+
+        public SaleRegisterStatus Status => BusinessObject.Status;
+
+        public int? ForeignCurrencyId => BusinessObject.ForeignCurrencyId;
+
+        public string Memo => BusinessObject.Memo;
+
+        public bool HasAttachedDocuments
+        {
+            get { return _hasAttachedDocuments; }
+            set { _hasAttachedDocuments = value; OnPropertyChanged(nameof(HasAttachedDocuments)); }
+        }
+    }
+}
