@@ -11,13 +11,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
-        TimeBilling_IncomeAccountId,
-        TimeBilling_SoldTaxCodeId,
         LastUsedRecordJournaTaxInclusive,
         LastUsedRecordJournalDateOccurred,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,
         TaxCodeFacade_LastUsedPayedAccountId,
+        TimeBilling_IncomeAccountId,
+        TimeBilling_SoldTaxCodeId,
     }
 }

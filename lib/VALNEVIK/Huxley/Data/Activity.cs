@@ -1,8 +1,10 @@
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.API.Enum.Common;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Activity : IActivity
+    public class Activity : IActivity, IActivityLookup, IItemActivityLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -12,6 +14,13 @@ namespace VALNEVIK.Huxley.Data
         public decimal Rate { get; set; }
         public bool IsChargeable { get; set; } = true;
         public bool IsVisible { get; set; } = true;
+        public ActivityUnit ActivityUnitType => UnitType;
+        bool IActivityLookup.IsActive => IsVisible;
+        bool IActivityLookup.Chargeable => IsChargeable;
+        ActivityUnit IActivityLookup.IsHourly => UnitType;
+        bool IItemActivityLookup.IsActive => IsVisible;
+        bool IItemActivityLookup.Chargeable => IsChargeable;
+        TimeBillingSaleType IItemActivityLookup.TimeBillingType => TimeBillingSaleType.Activity;
         public int? IncomeAccountId { get; set; }
         public int? SoldTaxCodeId { get; set; }
         public string UnitDescription { get; set; }

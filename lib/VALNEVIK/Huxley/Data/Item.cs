@@ -1,8 +1,10 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enum.Common;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Item : IItem
+    public class Item : IItem, IItemLookup, IItemActivityLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -13,7 +15,13 @@ namespace VALNEVIK.Huxley.Data
         public bool IsSold { get; set; }
         public bool IsBought { get; set; }
         public bool IsInventory { get; set; }
+        public bool IsPurchased => IsBought;
+        public bool IsInventoried => IsInventory;
         public int? PrimarySupplierId { get; set; }
         public string SupplierItemNumber { get; set; }
+        string IItemActivityLookup.Identifier => ItemNumber;
+        bool IItemActivityLookup.IsActive => !IsInactive;
+        bool IItemActivityLookup.Chargeable => IsSold;
+        TimeBillingSaleType IItemActivityLookup.TimeBillingType => TimeBillingSaleType.Item;
     }
 }

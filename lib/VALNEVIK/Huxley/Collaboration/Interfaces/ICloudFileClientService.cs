@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 
 namespace VALNEVIK.Huxley.Collaboration.Interfaces
@@ -10,5 +11,7 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         ValnevikUser GetLoggedOnUser(Guid[] companyFileIds);
         bool IsClientVersionSupported(string clientVersion);
         string GetSerialNumberForCompanyFile(Guid companyFileId);
+        IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
+        bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
     }
 }

@@ -3,9 +3,9 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
-        public static string ActivityDetail_DefaultName => "New Activity";
         public static string AccountDetailLinkedAccount_None => "None";
         public static string AccountDetail_DefaultAccountName => "New Account";
+        public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
@@ -28,6 +28,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
+        public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
+        public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -40,8 +43,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
+        public static string OKButtonText => "OK";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
+        public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UnableToConnect => "Unable to connect";
@@ -53,5 +59,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
+        public static string Welcome_LastOpened => "Last opened";
+        public static string Welcome_MyComputer => "My computer";
+        public static string Welcome_MyLibrary => "My library";
+        public static string Welcome_OpenReadOnlyCopy => "Open a read-only copy";
+        public static string Welcome_OpenSelectedCompanyFile => "Open the selected company file";
+        public static string Welcome_ProductName => "Huxley {0}";
     }
 }

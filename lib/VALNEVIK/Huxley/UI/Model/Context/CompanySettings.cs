@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
@@ -9,7 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties
+    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, ICompanySettings
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -17,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
         public bool UseAccountantLinkCode { get; set; }
+        public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
@@ -30,6 +32,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; set; } = PreferencesIdentifyMonthlyAgeingPeriodsBy.Month;
         public bool SearchAccountsByName { get; set; }
         public bool SearchCustomersById { get; set; }
+        public bool SearchItemsByName { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
@@ -37,6 +40,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
+
+        ICompanySettings IUICompanySettings.BusinessObject => this;
 
         private class CurrencyFormat : ICurrencyFormat
         {
@@ -46,6 +51,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
 
             public string CurrencyCode { get; }
+
+            /// <summary>The English name of the currency of that ISO code, or the code when it is not known.</summary>
+            public string CurrencyName => System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)
+                .Select(c => new System.Globalization.RegionInfo(c.Name))
+                .FirstOrDefault(r => r.ISOCurrencySymbol == CurrencyCode)?.CurrencyEnglishName ?? CurrencyCode;
         }
     }
 }
