@@ -59,6 +59,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void RefreshLookupDataCache<T>();
+        bool IsNzComplianceRegion { get; }
+        bool FeatureIsEnabled(Features feature, bool showWarning = true);
+        bool FeatureIsEnabledForCompany(Features feature);
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }
