@@ -50,5 +50,6 @@ namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
+namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities.MerchantConfig;
 using VALNEVIK.Huxley.Utilities.ConfigManager;
 using DialogResult = System.Windows.Forms.DialogResult;
+using XMessageBox = VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 {

@@ -99,7 +99,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.BusinessEvents
 		/// ManageTransferAccountTransactionPurge is handled separately as a primary line type and
 		/// is not checked here.
 		/// </summary>
-		public static Boolean IsPurgeTransaction(WindowID screenId)
+		public static Boolean IsPurgeTransaction(this WindowID screenId)
 		{
 			return screenId == WindowID.SaleInvoicePurge
 				|| screenId == WindowID.PurchaseBillPurge

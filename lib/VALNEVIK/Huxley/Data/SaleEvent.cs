@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Data
     public class SaleEvent : Sale, ISaleEvent, IAgedTransactionItem, IInvoiceLookup
     {
         public bool IsHistorical { get; set; }
+        public bool CanApplySurcharge { get; set; } = true;
         public bool IsOpen => BalanceDue != 0;
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;

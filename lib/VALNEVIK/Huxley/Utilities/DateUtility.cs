@@ -21,6 +21,11 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(date.Year, date.Month, 1);
         }
 
+        public static DateTime NowForServices()
+        {
+            return DateTime.Now;
+        }
+
         public static DateTime NowForClient()
         {
             return DateTime.Now;

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.API.Configuration
     {
         AU,
         Australia = AU,
+        Australasia = AU,
         NZ,
         CA,
         MX,

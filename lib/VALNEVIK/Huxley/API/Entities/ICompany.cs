@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ICompany
     {
         string CompanyName { get; }
+        string ABN { get; }
     }
 }

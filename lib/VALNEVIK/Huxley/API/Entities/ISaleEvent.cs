@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime DateOccurred { get; }
         bool IsOpen { get; }
         bool IsHistorical { get; }
+        bool CanApplySurcharge { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IIntSaleEventService : ISaleEventService
+    public interface IIntSaleEventService : ISaleEventService, VALNEVIK.Huxley.API.Services.Core.IDeletingService
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface IIntSaleQuoteService : ISaleQuoteService
+    public interface IIntSaleQuoteService : ISaleQuoteService, VALNEVIK.Huxley.API.Services.Core.IDeletingService
     {
     }
 }

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         EmailReceipts,
         NzSystemAdministratorEntitlements,
+        OnlinePayments,
+        RbaSurchargeRemoval,
         ReconCompliance
     }
 }

@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
+        public string ABN { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";

@@ -42,6 +42,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;

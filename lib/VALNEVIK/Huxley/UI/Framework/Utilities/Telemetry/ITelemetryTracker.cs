@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void Send(Trackable trackable);
         void Track(Trackable trackable);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
+        void TrackSecureInvoicing(SecureInvoicingTrackableModel model);
+        void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
     }
 }

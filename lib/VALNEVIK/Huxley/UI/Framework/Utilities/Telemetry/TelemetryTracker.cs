@@ -43,5 +43,22 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         {
             Track(new Trackable("Transaction", action.ToString(), properties));
         }
+
+        public void TrackSecureInvoicing(SecureInvoicingTrackableModel model)
+        {
+            Track(new Trackable("SecureInvoicing", model.FeatureReference, new Dictionary<string, string>
+            {
+                ["EmailMethod"] = model.EmailMethod?.ToString(),
+                ["InvoiceId"] = model.InvoiceId?.ToString(),
+                ["ActionStatus"] = model.ActionStatus?.ToString(),
+                ["GracePeriodEndDate"] = model.GracePeriodEndDate?.ToString("o"),
+                ["FeatureId"] = model.FeatureId
+            }));
+        }
+
+        public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
+        {
+            Track(new Trackable("SecureInvoicingDoNotAskAgain", window, new Dictionary<string, string> { ["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o") }));
+        }
     }
 }
