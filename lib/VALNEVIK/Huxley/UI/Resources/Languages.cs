@@ -48,6 +48,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string OKButtonText => "OK";
+        public static string PartPayment_DeleteScheduleDialog_Body => "The payment schedule of this invoice will be deleted.";
+        public static string PartPayment_DeleteScheduleDialog_Delete_Button => "Delete";
+        public static string PartPayment_DeleteScheduleDialog_Title => "Delete payment schedule?";
         public static string PartPayment_OnlinePaymentsRequiredDialog_AboutOnlinePayments_LinkText => "About online invoice payments";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to let customers pay invoices in parts online.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
