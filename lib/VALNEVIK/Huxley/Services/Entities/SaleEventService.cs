@@ -53,6 +53,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        public IInvoicePaymentSchedule GetNewPaymentSchedule()
+        {
+            return new InvoicePaymentSchedule { ScheduleStatus = InvoicePaymentScheduleStatus.Open };
+        }
+
         public IEnumerable<IJournalTransaction> PreviewEvent(ISaleEvent businessEvent)
         {
             var sale = (SaleEvent)Database.Copy(businessEvent);

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
 {
     public interface ISaleEventService : IEventService<ISaleEvent>
     {
+        IInvoicePaymentSchedule GetNewPaymentSchedule();
     }
 }
