@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         No,
         NotRegistered,
         Enabled,
+        Payable,
         Registered,
         Subscriber,
         PendingAfterGrace

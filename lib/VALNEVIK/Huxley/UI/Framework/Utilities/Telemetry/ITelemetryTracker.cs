@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void Track(Trackable trackable);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
         void TrackSecureInvoicing(SecureInvoicingTrackableModel model);
+        void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model);
         void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
     }
 }

@@ -56,6 +56,17 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             }));
         }
 
+        public void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model)
+        {
+            Track(new Trackable("PartialPaymentFakeDoor", action.ToString(), new Dictionary<string, string>
+            {
+                ["MerchantHasOp"] = model.MerchantHasOp.ToString(),
+                ["PartPaymentOptionIndex"] = model.PartPaymentOptionIndex?.ToString(),
+                ["PartPaymentOptionContent"] = model.PartPaymentOptionContent,
+                ["CommentsText"] = model.CommentsText
+            }));
+        }
+
         public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
         {
             Track(new Trackable("SecureInvoicingDoNotAskAgain", window, new Dictionary<string, string> { ["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o") }));
