@@ -6,5 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
     public interface IOnlineRegistration
     {
         OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus { get; }
+        bool OipMerchantDefault { get; }
+        bool OipBpayMerchantDefault { get; }
+        CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
     }
 }

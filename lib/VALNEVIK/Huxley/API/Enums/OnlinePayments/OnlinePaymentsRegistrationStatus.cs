@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         Enabled,
         Payable,
         Registered,
+        Deactivated,
         Subscriber,
         PendingAfterGrace
     }

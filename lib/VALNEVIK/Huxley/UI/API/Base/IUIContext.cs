@@ -51,6 +51,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileLicence CompanyLicence { get; }
         VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
         VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration { get; }
+        VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }

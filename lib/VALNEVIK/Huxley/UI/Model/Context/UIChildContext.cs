@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => ParentContext.CustomerPaymentSurchargingRegistrationStatus;
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;

@@ -151,6 +151,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new VALNEVIK.Huxley.OnlinePayments.OnlinePaymentsRegistration();
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration => (VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration)InvoiceControls;
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
 
         public ICompany Company => Settings;
 
