@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
+        public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string ItemRegisterSearchBy_AllItems => "All Items";
