@@ -1,15 +1,37 @@
 namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
 {
-    /// <summary>How far the company file has come in signing up for online invoice payments.</summary>
+    /// <summary>Where a company file stands with the online payments service.</summary>
     public enum OnlinePaymentsRegistrationStatus
     {
+        None,
         No,
         NotRegistered,
-        Enabled,
-        Payable,
+        NotUsed,
+        NotSupported,
+        NotEnabled,
+        RegistrationInProgress,
         Registered,
-        Deactivated,
+        RegistrationComplete,
+        SignedUp,
+        Pending,
+        PendingAfterGrace,
+        SetupInProgress,
+        ProcessorSetupRequired,
+        OrganisationSubmitted,
+        OrganisationVerified,
+        OrganisationFailed,
+        Failed,
+        Enabled,
+        Activated,
+        Active,
         Subscriber,
-        PendingAfterGrace
+        Payable,
+        SurchargeOnly,
+        Restricted,
+        Disabling,
+        Inactive,
+        Deactivated,
+        Expired,
+        TerminateImmediate
     }
 }

@@ -50,7 +50,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
         IUICompanyFileLicence CompanyLicence { get; }
         VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
-        VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration { get; }
         VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
         ICompany Company { get; }
         IUser CurrentUser { get; }
@@ -67,5 +66,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool FeatureIsEnabledForCompany(Features feature);
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
+        IUIOnlineRegistration OnlineRegistration { get; }
+        IUIConnection Connection { get; }
     }
 }

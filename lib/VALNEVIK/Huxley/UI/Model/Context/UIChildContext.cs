@@ -43,7 +43,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => ParentContext.CustomerPaymentSurchargingRegistrationStatus;
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
@@ -73,6 +72,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
         public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
+        public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
+        public IUIConnection Connection => ParentContext.Connection;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);

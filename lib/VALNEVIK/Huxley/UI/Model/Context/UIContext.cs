@@ -39,6 +39,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
+            VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
@@ -149,9 +150,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new VALNEVIK.Huxley.OnlinePayments.OnlinePaymentsRegistration();
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration OnlineRegistration => (VALNEVIK.Huxley.API.Entities.MerchantConfig.IOnlineRegistration)InvoiceControls;
-        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
+        private readonly VALNEVIK.Huxley.OnlinePayments.MerchantConfiguration _merchantConfiguration = new VALNEVIK.Huxley.OnlinePayments.MerchantConfiguration();
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => _merchantConfiguration;
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => _merchantConfiguration.CustomerPaymentSurchargingRegistrationStatus;
 
         public ICompany Company => Settings;
 
@@ -231,6 +232,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
+
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {

@@ -1,10 +1,10 @@
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
 {
-    /// <summary>How a tracked action ended.</summary>
+    /// <summary>What became of an attempt to send a document, as telemetry reports it.</summary>
     public enum ActionStatus
     {
+        UsedNative,
         Successful,
-        Failed,
-        UsedNative
+        Failed
     }
 }
