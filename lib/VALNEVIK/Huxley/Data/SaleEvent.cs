@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -10,6 +11,7 @@ namespace VALNEVIK.Huxley.Data
     {
         public bool IsHistorical { get; set; }
         public bool CanApplySurcharge { get; set; } = true;
+        public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;

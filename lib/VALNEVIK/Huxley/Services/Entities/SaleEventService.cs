@@ -16,8 +16,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// Invoices. Saving one numbers it, works out its totals and posts it: the total is debited to
     /// the linked receivables account, each line's amount before tax is credited to its income
     /// account and the tax to its tax code's collected account. The sale is added to the
-    /// customer's monthly register and items sold leave stock at their average cost. A change or a
-    /// deletion takes the old posting off first.
+    /// customer's monthly register and items sold leave stock at their average cost. The lines
+    /// posted are kept on the invoice, so a change or a deletion takes exactly them off first.
     /// </summary>
     public class SaleEventService : StoreService<ISaleEvent, SaleEvent>, IIntSaleEventService
     {
@@ -154,9 +154,9 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsReceivable)?.AccountId;
         }
 
-        private List<IGeneralAccountingEventLine> JournalLines(SaleEvent sale)
+        private List<GeneralJournalLine> JournalLines(SaleEvent sale)
         {
-            var lines = new List<IGeneralAccountingEventLine>();
+            var lines = new List<GeneralJournalLine>();
             var receivables = ReceivablesAccountId();
             if (receivables != null)
             {
@@ -176,7 +176,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             return lines;
         }
 
-        private static IGeneralAccountingEventLine Line(int accountId, decimal amount, bool isCredit, string memo)
+        private static GeneralJournalLine Line(int accountId, decimal amount, bool isCredit, string memo)
         {
             // A negative amount (a return) posts the other way.
             return new GeneralJournalLine { AccountId = accountId, Amount = Math.Abs(amount), IsCredit = amount < 0 ? !isCredit : isCredit, Memo = memo };
@@ -188,7 +188,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 return;
             }
-            JournalRules.Post(Database, JournalLines(sale), sign);
+            if (sign > 0)
+            {
+                sale.PostedLines = JournalLines(sale);
+            }
+            JournalRules.Post(Database, sale.PostedLines, sign);
             if (sale.CardId != null)
             {
                 var registers = Database.Table<CardRegister>();
