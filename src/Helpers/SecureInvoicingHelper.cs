@@ -9,11 +9,11 @@ using VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using System.Windows.Forms;
+using XMessageBox = VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities.MerchantConfig;
 using VALNEVIK.Huxley.Utilities.ConfigManager;
 using DialogResult = System.Windows.Forms.DialogResult;
-using XMessageBox = VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 {

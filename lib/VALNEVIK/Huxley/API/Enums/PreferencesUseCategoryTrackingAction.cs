@@ -1,9 +1,15 @@
 namespace VALNEVIK.Huxley.API.Enums
 {
-    /// <summary>What happens when a transaction is saved without a category while categories are tracked.</summary>
+    /// <summary>Whether transactions must name a category: not at all, with a warning, or before they can be recorded.</summary>
     public enum PreferencesUseCategoryTrackingAction
     {
+        Off,
         Warn,
-        Require
+        Warning = Warn,
+        Required,
+        Require = Required,
+        YesRequired = Required,
+        TransFinal = Required,
+        NotAllowSavingTransactionsWithoutCategoryTracking = Required
     }
 }

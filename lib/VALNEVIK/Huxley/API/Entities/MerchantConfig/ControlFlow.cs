@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
 {
-    /// <summary>How the online payments service wants invoices handled: as the business prefers, or online at once.</summary>
+    /// <summary>Whether invoices go online at once or as the company's preference says.</summary>
     public enum ControlFlow
     {
         ServicePreference,

@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
 {
-    /// <summary>What the online payments service allows for sharing invoices, and until when.</summary>
+    /// <summary>How invoices of the company file may be shared and paid online.</summary>
     public interface IInvoiceControls
     {
         DateTime? GracePeriodEndDate { get; }

@@ -49,8 +49,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
         IUICompanyFileLicence CompanyLicence { get; }
-        VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
-        VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }
@@ -64,9 +62,12 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsNzComplianceRegion { get; }
         bool FeatureIsEnabled(Features feature, bool showWarning = true);
         bool FeatureIsEnabledForCompany(Features feature);
+        IUIOnlineRegistration OnlineRegistration { get; }
+        VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
+        VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
+        IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; }
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
-        IUIOnlineRegistration OnlineRegistration { get; }
         IUIConnection Connection { get; }
     }
 }

@@ -22,6 +22,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         PayrollFunctionality,
         ReplaceOutlookInvoiceEmailLinkWithTemplate,
         TaxAndSuperAmendments,
-        VALNEVIKUpdatedTransactionalEmail
+        VALNEVIKUpdatedTransactionalEmail,
     }
 }

@@ -42,8 +42,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
-        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => ParentContext.CustomerPaymentSurchargingRegistrationStatus;
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;
@@ -78,6 +76,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
         public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => ParentContext.CustomerPaymentSurchargingRegistrationStatus;
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings => ParentContext.HuxleyConfigurationSettings;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);

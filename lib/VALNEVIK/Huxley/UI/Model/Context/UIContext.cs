@@ -150,11 +150,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
-        private readonly VALNEVIK.Huxley.OnlinePayments.MerchantConfiguration _merchantConfiguration = new VALNEVIK.Huxley.OnlinePayments.MerchantConfiguration();
-        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => _merchantConfiguration;
-        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => _merchantConfiguration.CustomerPaymentSurchargingRegistrationStatus;
 
         public ICompany Company => Settings;
+
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
 
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
@@ -234,6 +236,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
 

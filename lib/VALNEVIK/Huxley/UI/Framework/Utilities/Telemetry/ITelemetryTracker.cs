@@ -10,10 +10,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     {
         TrackableMetricsCollection CreateCollection(IUIContext context);
         void Send(Trackable trackable);
-        void Track(Trackable trackable);
-        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
+        void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action);
         void TrackSecureInvoicing(SecureInvoicingTrackableModel model);
         void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model);
         void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
+        void Track(Trackable trackable);
+        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

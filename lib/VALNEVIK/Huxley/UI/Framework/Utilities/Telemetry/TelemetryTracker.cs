@@ -33,27 +33,20 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             }
         }
 
-        public void Track(Trackable trackable)
+        public void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action)
         {
-            trackable.Observations["HUXLEY_VERSION"] = _huxleyVersion;
-            Send(trackable);
-        }
-
-        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
-        {
-            Track(new Trackable("Transaction", action.ToString(), properties));
+            Send(new Trackable("LendingHub", action.ToString(), Observations()));
         }
 
         public void TrackSecureInvoicing(SecureInvoicingTrackableModel model)
         {
-            Track(new Trackable("SecureInvoicing", model.FeatureReference, new Dictionary<string, string>
-            {
-                ["EmailMethod"] = model.EmailMethod?.ToString(),
-                ["InvoiceId"] = model.InvoiceId?.ToString(),
-                ["ActionStatus"] = model.ActionStatus?.ToString(),
-                ["GracePeriodEndDate"] = model.GracePeriodEndDate?.ToString("o"),
-                ["FeatureId"] = model.FeatureId
-            }));
+            var observations = Observations();
+            observations["EmailMethod"] = model.EmailMethod?.ToString();
+            observations["ActionStatus"] = model.ActionStatus?.ToString();
+            observations["GracePeriodEndDate"] = model.GracePeriodEndDate?.ToString("o");
+            observations["InvoiceId"] = model.InvoiceId?.ToString();
+            observations["FeatureId"] = model.FeatureId;
+            Send(new Trackable("SecureInvoicing", model.FeatureReference, observations));
         }
 
         public void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model)
@@ -69,7 +62,25 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
 
         public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
         {
-            Track(new Trackable("SecureInvoicingDoNotAskAgain", window, new Dictionary<string, string> { ["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o") }));
+            var observations = Observations();
+            observations["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o");
+            Send(new Trackable("SecureInvoicingDoNotAskAgain", window, observations));
+        }
+
+        private System.Collections.Generic.Dictionary<string, string> Observations()
+        {
+            return new System.Collections.Generic.Dictionary<string, string> { { "HuxleyVersion", _huxleyVersion } };
+        }
+
+        public void Track(Trackable trackable)
+        {
+            trackable.Observations["HUXLEY_VERSION"] = _huxleyVersion;
+            Send(trackable);
+        }
+
+        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
+        {
+            Track(new Trackable("Transaction", action.ToString(), properties));
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox
 {
-    /// <summary>A link under a dialog's paragraph; clicking it runs its action.</summary>
+    /// <summary>A link under a paragraph: runs its action, or else opens its address.</summary>
     public class LinkItem
     {
         public string LinkText { get; set; }

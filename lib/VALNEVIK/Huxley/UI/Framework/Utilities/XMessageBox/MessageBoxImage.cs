@@ -1,12 +1,13 @@
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox
 {
-    /// <summary>The picture a dialog shows beside its text.</summary>
+    /// <summary>The picture a message shows.</summary>
     public enum MessageBoxImage
     {
-        None,
         Information,
         Question,
         QestionWarning,
-        Warning
+        Warning,
+        SecureInvoicingNonExpired,
+        TapToPayOnboarding
     }
 }
