@@ -64,6 +64,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool FeatureIsEnabledForCompany(Features feature);
         IUIOnlineRegistration OnlineRegistration { get; }
         VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; }
+        VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
         IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; }
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);

@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T2pApplicationStatusType T2pApplicationStatus { get; }
         bool OipMerchantDefault { get; }
         bool OipBpayMerchantDefault { get; }
+        CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus { get; }
     }
 }
