@@ -80,7 +80,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.FindTransactions
 		/// </summary>
 		private bool UserHasAccess(SystemEntitlementId entitlement)
 		{
-			return Context.CurrentUser.HasEntitlement(entitlement) != default(EntitlementLevel);
+			return Context.CurrentUser.HasEntitlement(entitlement) != HasEntitlement.No;
         }
   }
 }

@@ -66,7 +66,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.FindTransactions
             }
             catch (HuxleyDataException exception)
             {
-                if (exception.ExceptionCode == HuxleyApplicationException.ExceptionCodes.RecordNotFound)
+                if (exception.ExceptionCode == ExceptionCodes.RecordNotFound)
                     return decimal.Zero;
                 // A bare throw keeps the original stack trace.
                 throw;

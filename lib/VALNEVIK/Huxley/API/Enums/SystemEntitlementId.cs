@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.API.Enums
         AllChangeCardFile,
         CardFileActions,
         ManageTimeBilling,
-        ShowItemHistoryTab
+        ShowItemHistoryTab,
+        COMSTMT,
+        CUSTTRAN,
+        ENQBANKTRAN,
+        SUPPTRAN
     }
 }

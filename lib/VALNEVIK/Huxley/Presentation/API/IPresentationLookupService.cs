@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -26,5 +27,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        IAgedTransactionItem GetInvoiceBySaleEventId(int saleEventId);
+        IAgedTransactionItem GetInvoiceBySaleOrderId(int saleOrderId);
+        decimal GetPurchaseEventBalanceDue(int purchaseEventId);
+        decimal GetPurchaseOrderBalanceDue(int purchaseOrderId);
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -82,6 +85,24 @@ namespace VALNEVIK.Huxley.Services.Entities
         public ITaxCodeLookup GetTaxCodeLookupById(int id) => ById<ITaxCodeLookup>(id);
 
         public IEnumerable<IUserLookup> GetAllUserLookups() => All<IUserLookup>();
+
+        public IAgedTransactionItem GetInvoiceBySaleEventId(int saleEventId) => _database.Copy(_database.FindById<ISaleEvent>(saleEventId) as IAgedTransactionItem);
+
+        public IAgedTransactionItem GetInvoiceBySaleOrderId(int saleOrderId) => _database.Copy(_database.FindById<ISaleOrder>(saleOrderId) as IAgedTransactionItem);
+
+        public decimal GetPurchaseEventBalanceDue(int purchaseEventId) => BalanceDue<IPurchaseEvent>(purchaseEventId);
+
+        public decimal GetPurchaseOrderBalanceDue(int purchaseOrderId) => BalanceDue<IPurchaseOrder>(purchaseOrderId);
+
+        private decimal BalanceDue<T>(int id) where T : class
+        {
+            var owing = _database.FindById<T>(id) as IAgedTransactionItem;
+            if (owing == null)
+            {
+                throw new HuxleyDataException(ExceptionCodes.RecordNotFound);
+            }
+            return owing.BalanceDue;
+        }
 
         private List<T> All<T>() where T : class
         {

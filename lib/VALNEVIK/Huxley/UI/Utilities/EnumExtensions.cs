@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Resources;
 
@@ -15,6 +17,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var name = value.GetType().Name + "_" + value;
             var text = typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name);
             return text != null ? (string)text.GetValue(null) : value.ToString();
+        }
+
+        /// <summary>Each value of the enum type with its display text, in declaration order.</summary>
+        public static List<KeyValuePair<Enum, string>> GetEnumLocalisedTextList(this Type enumType, IUIProductProfile productProfile = null)
+        {
+            return Enum.GetValues(enumType).Cast<Enum>().Select(v => new KeyValuePair<Enum, string>(v, v.GetLocalisedText(productProfile))).ToList();
         }
     }
 }

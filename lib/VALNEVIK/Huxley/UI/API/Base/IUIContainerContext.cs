@@ -9,4 +9,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         void ResetContainer();
     }
+
+    public interface IUIContainerContext<T> : IUIContainerContext
+    {
+        T GetContainerObject();
+    }
 }

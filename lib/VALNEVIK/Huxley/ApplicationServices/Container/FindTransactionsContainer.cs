@@ -1,0 +1,8 @@
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container
+{
+    public class FindTransactionsContainer : IFindTransactionsContainer
+    {
+    }
+}

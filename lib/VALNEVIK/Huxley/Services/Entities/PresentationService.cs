@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Read-only queries over the stored business events and their posted journal lines.</summary>
+    public class PresentationService : IPresentationService
+    {
+        private readonly CompanyFileDatabase _database;
+        private readonly PresentationFindTransactionService _find;
+
+        public PresentationService(CompanyFileDatabase database)
+        {
+            _database = database;
+            _find = new PresentationFindTransactionService(database);
+        }
+
+        /// <summary>The stored event's kind (the entity interface it is) and main line, or null when it is gone.</summary>
+        public IBaseBusinessEventSummary GetBaseBusinessEventSummaryById(int businessEventId)
+        {
+            var businessEvent = _database.FindById<IBusinessEventBase>(businessEventId);
+            if (businessEvent == null)
+            {
+                return null;
+            }
+            var kinds = businessEvent.GetType().GetInterfaces().Where(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase)).ToList();
+            return new BaseBusinessEventSummary
+            {
+                Id = businessEventId,
+                BusinessDomainType = kinds.FirstOrDefault(k => !kinds.Any(o => o != k && k.IsAssignableFrom(o))) ?? typeof(IBusinessEventBase),
+                PrimaryLineType = businessEvent is ISaleEvent ? PrimaryBusinessEventLineTypes.SaleInvoice : businessEvent is IPurchaseEvent ? PrimaryBusinessEventLineTypes.PurchaseBill : PrimaryBusinessEventLineTypes.None
+            };
+        }
+
+        public bool BankDepositOriginalEventIsNull(int businessEventId)
+        {
+            return _database.FindById<IBusinessEventBase>(businessEventId) == null;
+        }
+
+        public bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals)
+        {
+            return EventLines(businessEventId).Any(l => l.Date >= dateFrom && l.Date <= dateTo
+                                                        && (accountId == null || l.AccountId == accountId)
+                                                        && (sourceJournals == null || sourceJournals.Length == 0 || sourceJournals.Contains(l.SourceJournal)));
+        }
+
+        public bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId)
+        {
+            return EventLines(businessEventId).Any(l => l.IsReconciled);
+        }
+
+        public BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId)
+        {
+            return EventLines(businessEventId).Any(l => l.IsBankFeedMatch) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => accountId == null || l.AccountId == accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByCategory(int? categoryId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.CategoryId == categoryId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByItem(int? itemId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.ItemId == itemId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByJob(int? jobId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.JobId == jobId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByPayrollCategory(int? payrollCategoryId, int? employeeId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.PayrollCategoryId == payrollCategoryId && (employeeId == null || l.CardId == employeeId), fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments(false, l => _database.FindById<IPurchaseEvent>(l.AppliedToEventId.Value) != null, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillNum(int? billId, int? orderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments(false, l => l.AppliedToEventId == billId || l.AppliedToEventId == orderId, null, null, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments(true, l => _database.FindById<ISaleEvent>(l.AppliedToEventId.Value) != null, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments(true, l => l.AppliedToEventId == invoiceId || l.AppliedToEventId == saleOrderId, null, null, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+        }
+
+        private IEnumerable<JournalTransaction> EventLines(int businessEventId)
+        {
+            return _database.Table<JournalTransaction>().Where(l => l.BusinessEventId == businessEventId);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.FindTransactions
+{
+    public enum InvoiceSearchTypes
+    {
+        Number,
+        Date
+    }
+}
