@@ -18,7 +18,6 @@ using VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.UI.Utilities.StateManagement;
 using VALNEVIK.Huxley.Utilities.ExpressiveExpressionBuilder;
-using Environment = VALNEVIK.Huxley.UI.Model.Enums.Environment;
 
 namespace VALNEVIK.Huxley.UI.Controllers.RecurringTransactions
 {

@@ -13,6 +13,13 @@ namespace VALNEVIK.Huxley.Presentation.API
         bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals);
         bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId);
         BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId);
+        IEnumerable<IScheduleList> GetRecurringCashPayments();
+        IEnumerable<IScheduleList> GetRecurringCashReceipts();
+        IEnumerable<IScheduleList> GetRecurringGeneralAccounting();
+        IEnumerable<IScheduleList> GetRecurringPurchases();
+        IEnumerable<IScheduleList> GetRecurringSales();
+        IEnumerable<IScheduleList> GetRecurringTransactions();
+        IEnumerable<IScheduleList> GetRecurringTransferMoney();
         IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionDebitCredit> FindTransactionsByCategory(int? categoryId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionDebitCredit> FindTransactionsByItem(int? itemId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);

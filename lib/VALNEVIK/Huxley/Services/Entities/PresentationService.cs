@@ -14,11 +14,13 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         private readonly CompanyFileDatabase _database;
         private readonly PresentationFindTransactionService _find;
+        private readonly ScheduleService _schedules;
 
         public PresentationService(CompanyFileDatabase database)
         {
             _database = database;
             _find = new PresentationFindTransactionService(database);
+            _schedules = new ScheduleService(database);
         }
 
         /// <summary>The stored event's kind (the entity interface it is) and main line, or null when it is gone.</summary>
@@ -59,6 +61,20 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return EventLines(businessEventId).Any(l => l.IsBankFeedMatch) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
         }
+
+        public IEnumerable<IScheduleList> GetRecurringCashPayments() => _schedules.GetScheduleList(TemplateType.SpendMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringCashReceipts() => _schedules.GetScheduleList(TemplateType.ReceiveMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringGeneralAccounting() => _schedules.GetScheduleList(TemplateType.JournalTransactionTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringPurchases() => _schedules.GetScheduleList(TemplateType.PurchaseBillSubTransaction, TemplateType.PurchaseOrderSubTransaction, TemplateType.PurchaseQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringSales() => _schedules.GetScheduleList(TemplateType.SaleInvoiceSubTransaction, TemplateType.SaleOrderSubTransaction, TemplateType.SaleQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringTransactions() => _schedules.GetScheduleList();
+
+        public IEnumerable<IScheduleList> GetRecurringTransferMoney() => _schedules.GetScheduleList(TemplateType.TransferMoneyTransaction);
 
         public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {

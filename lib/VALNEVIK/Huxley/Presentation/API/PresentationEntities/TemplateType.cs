@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SaleQuoteSubTransaction,
         PurchaseBillSubTransaction,
         PurchaseOrderSubTransaction,
-        PurchaseQuoteSubTransaction
+        PurchaseQuoteSubTransaction,
+        SpendMoney = SpendMoneyAccountTransaction,
+        ReceiveMoney = ReceiveMoneyAccountTransaction,
+        MakeGeneralJournalEntry = JournalTransactionTransaction,
+        TransferMoney = TransferMoneyTransaction
     }
 }

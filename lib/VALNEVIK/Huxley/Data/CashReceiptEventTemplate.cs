@@ -1,0 +1,8 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class CashReceiptEventTemplate : EventTemplate, ICashReceiptEventTemplate
+    {
+    }
+}

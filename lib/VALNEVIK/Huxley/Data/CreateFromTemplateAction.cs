@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class CreateFromTemplateAction : ICreateFromTemplateAction
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public int ScheduleId { get; set; }
+        public int TemplateId { get; set; }
+        public TemplateType TemplateType { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.RecurringTransaction;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class CreateFromTemplateActionService : StoreService<ICreateFromTemplateAction, CreateFromTemplateAction>, ICreateFromTemplateActionService
+    {
+        public CreateFromTemplateActionService(CompanyFileDatabase database) : base(database)
+        {
+        }
+    }
+}

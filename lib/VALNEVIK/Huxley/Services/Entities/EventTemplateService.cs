@@ -1,0 +1,28 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Stores recurring templates of one kind and makes new, unsaved transactions from them.</summary>
+    public abstract class EventTemplateService<TTemplate, TRecord, TEvent> : StoreService<TTemplate, TRecord>
+        where TTemplate : class, IBusinessObject
+        where TRecord : EventTemplate, TTemplate, new()
+        where TEvent : class, IBusinessObject
+    {
+        protected EventTemplateService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        /// <summary>A copy of the template's transaction with no id, so saving it records a new one.</summary>
+        public TEvent CreateEventFromTemplate(TTemplate template)
+        {
+            var created = Database.Copy(((TRecord)template).Event) as TEvent;
+            if (created != null)
+            {
+                created.Id = 0;
+            }
+            return created;
+        }
+    }
+}
