@@ -5,6 +5,15 @@ namespace VALNEVIK.Huxley.API
     {
         Unknown,
         DailyUpkeepRequired,
-        RecordNotFound
+        RecordNotFound,
+        LicenceActivationFailedLokenFileCanNotBeRead,
+        LicenceActivationRefused,
+        LoginOrPasswordIncorrect,
+        NOT_CURRENT_PASSWORD,
+        SERVICE_ACCESS_DENIED,
+        USER_INACTIVE,
+        USERNAME_OR_PASSWORD_INVALID,
+        UserNotKnown,
+        UnrecognizedDefaultAccountType
     }
 }

@@ -1,12 +1,15 @@
+using System;
+
 namespace VALNEVIK.Huxley.API
 {
-    /// <summary>A failure reading or writing the company file's data, such as a record not found.</summary>
-    public class HuxleyDataException : HuxleyApplicationException
+    /// <summary>Raised when stored data refuses a change.</summary>
+    public class HuxleyDataException : Exception
     {
-        public HuxleyDataException(ExceptionCodes code) : base(code)
+        public HuxleyDataException(ExceptionCodes exceptionCode) : base(exceptionCode.ToString())
         {
+            ExceptionCode = exceptionCode;
         }
 
-        public ExceptionCodes ExceptionCode => Code;
+        public ExceptionCodes ExceptionCode { get; }
     }
 }

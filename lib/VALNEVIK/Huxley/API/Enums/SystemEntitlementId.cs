@@ -1,5 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums
 {
+    /// <summary>The things a role can allow its users to do.</summary>
     public enum SystemEntitlementId
     {
         None,
@@ -10,12 +11,26 @@ namespace VALNEVIK.Huxley.API.Enums
         AllCardMaintenance,
         AllCardsAccess,
         AllChangeCardFile,
-        CardFileActions,
-        ManageTimeBilling,
-        ShowItemHistoryTab,
         COMSTMT,
         CUSTTRAN,
+        CanAccessPayroll,
+        CanAccessPurchases,
+        CanAccessTimeBilling,
+        CanRestoreBackupToCloud,
+        CanViewAndCreateExpenseClaims,
+        CanViewSales,
+        CardFileActions,
+        CreateInvoice,
+        CreateQuote,
+        DisbursementsReport,
         ENQBANKTRAN,
-        SUPPTRAN
+        ManageFeedsAndRules,
+        ManageTimeBilling,
+        OnlineBanking,
+        ProApproversApproveExpenseClaims,
+        ProApproversApproveTimesheets,
+        SUPPTRAN,
+        SeeHistoryRecords,
+        ShowItemHistoryTab
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -9,11 +10,31 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationLookupService : IServiceBase
     {
         IEnumerable<ILookupKey> GetAllLookups(SetType setType);
+        IEnumerable<ILookupKey> GetAllLookups(SetType setType, int? id);
+        ICategoryLookup GetCategoryLookupById(int id);
         ICommentLookup GetCommentLookupById(int id);
         ICurrencyLookup GetCurrencyLookupById(int id);
+        ICustomListValueLookup GetCustomListValueLookupById(int id);
+        IEnumerable<ICustomListValueLookup> GetCustomListValueLookupsByTypeIndex(CustomListType listType, int index);
+        int GetCustomListId(CustomListType listType, int index);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
+        IEnumerable<IBillLookup> GetAllBillLookups();
+        IItemLookup GetItemLookupById(int id);
+        IEnumerable<IItemLookup> GetAllItemLookups();
+        IEnumerable<IItemActivityLookup> GetItemActivityLookups();
+        IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id);
+        IJobLookup GetJobLookupById(int id);
+        ILocationLookup GetLocationLookupById(int id);
+        IEnumerable<ILocationLookup> GetAllLocationLookups();
+        IEnumerable<ILocationLookup> GetShipAndSellLocationLookups();
+        IEnumerable<ILocationDetailLookup> GetAllLocationDetailLookups();
+        IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation();
+        IEnumerable<ILookupKey> GetAllItemLookupKeys();
+        IEnumerable<IJobLookup> GetAllJobLookups();
+        IEnumerable<IJobLookup> GetDetailJobLookups();
+        IEnumerable<IJobLookup> GetHeaderJobLookups();
         IPaymentMethodLookup GetPaymentMethodLookupById(int id);
         IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups();
         IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups();
@@ -31,5 +52,11 @@ namespace VALNEVIK.Huxley.Presentation.API
         IAgedTransactionItem GetInvoiceBySaleOrderId(int saleOrderId);
         decimal GetPurchaseEventBalanceDue(int purchaseEventId);
         decimal GetPurchaseOrderBalanceDue(int purchaseOrderId);
+        IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
+        IActivityLookup GetActivityLookupById(int id);
+        IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
+        ICardLookup GetCardLookupById(int id);
+        IEnumerable<ICardLookup> GetAllCardLookups();
+        IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
     }
 }

@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             { TemplateType.SpendMoneyAccountTransaction, typeof(CashPaymentEventTemplate) },
             { TemplateType.ReceiveMoneyAccountTransaction, typeof(CashReceiptEventTemplate) },
-            { TemplateType.JournalTransactionTransaction, typeof(GeneralAccountingEventTemplate) },
+            { TemplateType.JournalTransactionTransaction, typeof(GeneralJournalTemplate) },
             { TemplateType.TransferMoneyTransaction, typeof(TransferMoneyEventTemplate) },
             { TemplateType.SaleInvoiceSubTransaction, typeof(SaleEventTemplate) },
             { TemplateType.SaleOrderSubTransaction, typeof(SaleOrderTemplate) },
@@ -68,9 +68,9 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The stored template an action records.</summary>
-        internal EventTemplate GetTemplate(ICreateFromTemplateAction action)
+        internal IBusinessObject GetTemplate(ICreateFromTemplateAction action)
         {
-            return TemplateTable(action.TemplateType).OfType<EventTemplate>().FirstOrDefault(t => t.Id == action.TemplateId);
+            return TemplateTable(action.TemplateType).OfType<IBusinessObject>().FirstOrDefault(t => t.Id == action.TemplateId);
         }
 
         internal void DeleteSchedule(int scheduleId)

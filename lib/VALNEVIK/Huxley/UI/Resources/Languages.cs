@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string AccountDetailLinkedAccount_None => "None";
+        public static string AccountDetail_DefaultAccountName => "New Account";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
@@ -19,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
+        public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
@@ -26,7 +30,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
+        public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
+        public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string ItemRegisterSearchBy_AllItems => "All Items";
@@ -38,12 +46,24 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
+        public static string OKButtonText => "OK";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
+        public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
+        public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
+        public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
+        public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";
+        public static string UAC_AlertUnableToInviteUserYesButtonText_App => "Open online settings";
+        public static string UAC_PromptUponUserModificationOnlineChangesRequiredMessage => "The changes to {0} must also be made online. Open the online user settings now?";
+        public static string UAC_PromptUponUserModificationOnlineChangesRequiredTitle => "Online changes required";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
+        public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";
         public static string UserSwitchDialog_Message => "Another copy of the program is signed in as a different user. Signing in here signs that user out. Continue?";
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";

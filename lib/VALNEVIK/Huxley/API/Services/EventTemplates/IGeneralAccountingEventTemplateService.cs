@@ -1,10 +1,15 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.EventTemplates
 {
-    public interface IGeneralAccountingEventTemplateService : IBusinessObjectService<IGeneralAccountingEventTemplate>
+    public interface IGeneralAccountingEventTemplateService : IServiceBase
     {
-        IGeneralAccountingEvent CreateEventFromTemplate(IGeneralAccountingEventTemplate template);
+        IGeneralAccountingEventTemplate GetTemplate(int actionId);
+        IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent);
+        IEnumerable<IValidationResult> Validate(IGeneralAccountingEventTemplate template);
+        void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent);
     }
 }

@@ -21,6 +21,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContext : IServiceCreator
     {
         IUIProductProfile ProductProfile { get; }
+        IUIConfig Config { get; }
+        System.Globalization.CultureInfo Culture { get; }
+        IEnumerable<IUIDefaultAccount> DefaultAccounts { get; }
         VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
@@ -56,5 +59,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void RefreshLookupDataCache<T>();
+        bool IsNzComplianceRegion { get; }
+        bool FeatureIsEnabled(Features feature, bool showWarning = true);
+        bool FeatureIsEnabledForCompany(Features feature);
+        IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
+        void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
     }
 }

@@ -17,6 +17,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         {
         }
 
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, IValidationResult result)
+            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
+        {
+        }
+
         public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, string message, int code = 0)
         {
             UIObject = uiObject;
@@ -31,6 +36,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public Severity Severity { get; }
         public string Message { get; }
         public int Code { get; }
+
+        /// <summary>The area of the program the result comes from; its code is the secondary code.</summary>
+        public VALNEVIK.Huxley.UI.API.Enums.UIValidationCode PrimaryCode { get; set; }
+
+        public int SecondaryCode => Code;
 
         public override string ToString() => Message;
     }

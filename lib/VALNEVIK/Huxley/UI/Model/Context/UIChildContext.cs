@@ -27,6 +27,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public IUIConfig Config => ParentContext.Config;
+        public System.Globalization.CultureInfo Culture => ParentContext.Culture;
+        public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
@@ -65,7 +68,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public bool IsLocalFile => ParentContext.IsLocalFile;
+        public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
+        public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);

@@ -29,6 +29,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .ToArray());
 
         private readonly Dictionary<Type, object> _services;
+        private readonly Dictionary<Type, List<IUIBusinessRuleDescriptor>> _objectRules = new Dictionary<Type, List<IUIBusinessRuleDescriptor>>();
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -63,6 +64,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public CompanySettings Settings => Database.Single<CompanySettings>();
 
         public IUIProductProfile ProductProfile => Settings;
+
+        public IUIConfig Config { get; } = new UIConfig();
+
+        /// <summary>The culture of the company's region, for its dates and amounts.</summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
+
+        /// <summary>The linked accounts of the company file.</summary>
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
 
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 
@@ -123,6 +132,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
+
         public ILibraryService CreateLibraryService(string server, int port)
         {
             return new Stubs.LibraryService(server, port);
@@ -138,7 +148,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
         public ICompany Company => Settings;
 
@@ -208,6 +218,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
         }
 
+        /// <summary>The business rules kept for a UI model type; none until a container's rules are set.</summary>
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType)
+        {
+            return _objectRules.TryGetValue(objectType, out var rules) ? rules : Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules)
+        {
+            _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
+        }
+
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
@@ -232,5 +253,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }

@@ -1,8 +1,0 @@
-using VALNEVIK.Huxley.API.Entities;
-
-namespace VALNEVIK.Huxley.Data
-{
-    public class GeneralAccountingEventTemplate : EventTemplate, IGeneralAccountingEventTemplate
-    {
-    }
-}
