@@ -1,18 +1,12 @@
 using System;
-using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    /// <summary>
-    /// A journal line posted by a business event. A line that charges or pays a sale or purchase
-    /// names it in AppliedToEventId (the sale or purchase's own receivable or payable line too).
-    /// </summary>
-    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit, IBusinessObject
+    /// <summary>A journal line a business event posts, with what the event says about it.</summary>
+    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit
     {
-        public int Id { get; set; }
-        public bool IsNew => Id == 0;
         public int BusinessEventId { get; set; }
         public Guid BusinessEventUid { get; set; }
         public SourceJournalType SourceJournal { get; set; }
@@ -25,7 +19,6 @@ namespace VALNEVIK.Huxley.Data
         public int? ItemId { get; set; }
         public int? CategoryId { get; set; }
         public int? PayrollCategoryId { get; set; }
-        public int? AppliedToEventId { get; set; }
         public string Memo { get; set; }
         public string Payee { get; set; }
         public decimal Debit { get; set; }

@@ -1,6 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
+using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -9,9 +13,16 @@ using VALNEVIK.Huxley.UI.Model.Context;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Searches the posted journal lines of the company file.</summary>
+    /// <summary>
+    /// Searches the journal lines the stored business events post: each kind of event is read
+    /// through its event service, whose preview gives the lines it posts.
+    /// </summary>
     public class PresentationFindTransactionService : IPresentationFindTransactionService
     {
+        private static readonly Lazy<List<Type>> EventServiceTypes = new Lazy<List<Type>>(() => typeof(PresentationFindTransactionService).Assembly.GetTypes()
+            .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null && EventInterface(t) != null)
+            .ToList());
+
         private readonly CompanyFileDatabase _database;
 
         public PresentationFindTransactionService(CompanyFileDatabase database)
@@ -32,7 +43,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         internal IEnumerable<JournalTransaction> Lines(Func<JournalTransaction, bool> match, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
             var startOfYear = _database.Single<CompanySettings>().StartOfFinancialYear;
-            return _database.Table<JournalTransaction>()
+            return PostedLines()
                 .Where(l => match(l)
                             && (fromDate == null || l.Date >= fromDate) && (toDate == null || l.Date <= toDate)
                             && (journalType == null || journalType == SourceJournalType.Undefined || l.SourceJournal == journalType)
@@ -42,30 +53,110 @@ namespace VALNEVIK.Huxley.Services.Entities
                             && (toAmount == null || Math.Max(l.Debit, l.Credit) <= toAmount)
                             && (string.IsNullOrEmpty(memoPayee) || Contains(l.Memo, memoPayee) || Contains(l.Payee, memoPayee))
                             && InPeriod13Option(l, period13Option, startOfYear))
-                .OrderBy(l => l.Date).ThenBy(l => l.Id)
-                .Select(_database.Copy)
+                .OrderBy(l => l.Date).ThenBy(l => l.BusinessEventId)
                 .ToList();
         }
 
         /// <summary>
-        /// The lines of the match that charge or pay a sale (or purchase): a sale's charge is its
-        /// receivable debit, a purchase's its payable credit.
+        /// Each stored sale (or purchase) of the match as a row: charged its amount, paid what no
+        /// longer stands owing.
         /// </summary>
-        internal IEnumerable<IFindTransactionChargesPayments> ChargesPayments(bool isSale, Func<JournalTransaction, bool> match, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        internal IEnumerable<IFindTransactionChargesPayments> ChargesPayments<TEvent>(Func<IAgedTransactionItem, bool> match, DateTime? fromDate, DateTime? toDate, string fromId, string toId, decimal? fromAmount, decimal? toAmount) where TEvent : class
         {
-            return Lines(l => l.AppliedToEventId != null && match(l), fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option)
-                .Select(l => (IFindTransactionChargesPayments)new FindTransactionChargesPayments
+            return _database.FindAll<TEvent>().OfType<IAgedTransactionItem>()
+                .Where(t => match(t)
+                            && (fromDate == null || t.Date >= fromDate) && (toDate == null || t.Date <= toDate)
+                            && (string.IsNullOrEmpty(fromId) || string.Compare(t.Number, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
+                            && (string.IsNullOrEmpty(toId) || string.Compare(t.Number, toId, StringComparison.OrdinalIgnoreCase) <= 0)
+                            && (fromAmount == null || t.Amount >= fromAmount) && (toAmount == null || t.Amount <= toAmount))
+                .OrderBy(t => t.Date)
+                .Select(t => (IFindTransactionChargesPayments)new FindTransactionChargesPayments
                 {
-                    BusinessEventId = l.BusinessEventId,
-                    Src = l.Src,
-                    IdNumber = l.IdNumber,
-                    Date = l.Date,
-                    Memo = l.Memo,
-                    Charge = isSale ? l.Debit : l.Credit,
-                    Payment = isSale ? l.Credit : l.Debit,
-                    IsVoid = l.IsVoid
+                    BusinessEventId = t.RecordId,
+                    Src = typeof(ISaleEvent).IsAssignableFrom(typeof(TEvent)) || typeof(ISaleOrder).IsAssignableFrom(typeof(TEvent)) ? "SJ" : "PJ",
+                    IdNumber = t.Number,
+                    Date = t.Date,
+                    Charge = t.Amount,
+                    Payment = t.Amount - t.BalanceDue
                 })
                 .ToList();
+        }
+
+        /// <summary>The lines every stored business event posts.</summary>
+        internal List<JournalTransaction> PostedLines()
+        {
+            var lines = new List<JournalTransaction>();
+            foreach (var serviceType in EventServiceTypes.Value)
+            {
+                var entity = EventInterface(serviceType);
+                var service = Activator.CreateInstance(serviceType, _database);
+                var events = (IEnumerable)typeof(IBusinessObjectService<>).MakeGenericType(entity).GetMethod("GetAllItems").Invoke(service, null);
+                var preview = typeof(IEventService<>).MakeGenericType(entity).GetMethod("PreviewEvent");
+                foreach (IBusinessEventBase businessEvent in events)
+                {
+                    foreach (IJournalTransaction line in (IEnumerable)preview.Invoke(service, new object[] { businessEvent }))
+                    {
+                        lines.Add(new JournalTransaction
+                        {
+                            BusinessEventId = businessEvent.Id,
+                            BusinessEventUid = Value<Guid?>(businessEvent, "UID") ?? Guid.Empty,
+                            SourceJournal = JournalOf(businessEvent),
+                            Src = SrcOf(businessEvent),
+                            IdNumber = businessEvent.EventId,
+                            Date = line.Date,
+                            AccountId = line.AccountId,
+                            CardId = Value<int?>(businessEvent, "CardId"),
+                            JobId = Value<int?>(businessEvent, "JobId"),
+                            ItemId = Value<int?>(businessEvent, "ItemId"),
+                            CategoryId = Value<int?>(businessEvent, "CategoryId"),
+                            PayrollCategoryId = Value<int?>(businessEvent, "PayrollCategoryId"),
+                            Memo = line.Memo,
+                            Payee = Value<string>(businessEvent, "Payee"),
+                            Debit = line.Debit,
+                            Credit = line.Credit,
+                            IsVoid = Value<bool?>(businessEvent, "IsVoid") ?? false,
+                            IsPeriod13 = Value<bool?>(businessEvent, "IsPeriod13") ?? false,
+                            IsReconciled = Value<bool?>(businessEvent, "IsReconciled") ?? false,
+                            IsBankFeedMatch = Value<bool?>(businessEvent, "IsBankFeedMatch") ?? false
+                        });
+                    }
+                }
+            }
+            return lines;
+        }
+
+        private static Type EventInterface(Type serviceType)
+        {
+            return serviceType.GetInterfaces()
+                .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEventService<>))
+                .Select(i => i.GetGenericArguments()[0])
+                .FirstOrDefault(t => typeof(IBusinessEventBase).IsAssignableFrom(t));
+        }
+
+        /// <summary>A property of the event's own record, when its kind has one of that name and type.</summary>
+        private static T Value<T>(object record, string name)
+        {
+            var value = record.GetType().GetProperty(name)?.GetValue(record);
+            return value is T ? (T)value : default(T);
+        }
+
+        private static SourceJournalType JournalOf(IBusinessEventBase businessEvent)
+        {
+            if (businessEvent is IGeneralAccountingEvent) return SourceJournalType.GeneralJournal;
+            if (businessEvent is ICashPaymentEvent) return SourceJournalType.Spend;
+            if (businessEvent is ICashReceiptEvent) return SourceJournalType.Receipt;
+            if (businessEvent is IReceivePaymentEvent) return SourceJournalType.CustomerReceipt;
+            if (businessEvent is IPayBillEvent) return SourceJournalType.SupplierPayment;
+            return SourceJournalType.Undefined;
+        }
+
+        private static string SrcOf(IBusinessEventBase businessEvent)
+        {
+            if (businessEvent is ISaleEvent) return "SJ";
+            if (businessEvent is IPurchaseEvent) return "PJ";
+            if (businessEvent is ICashPaymentEvent || businessEvent is IPayBillEvent) return "CD";
+            if (businessEvent is ICashReceiptEvent || businessEvent is IReceivePaymentEvent) return "CR";
+            return "GJ";
         }
 
         private static bool Contains(string text, string part)

@@ -103,27 +103,31 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
-            return _find.ChargesPayments(false, l => _database.FindById<IPurchaseEvent>(l.AppliedToEventId.Value) != null, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+            return _find.ChargesPayments<IPurchaseEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
         }
 
         public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillNum(int? billId, int? orderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
-            return _find.ChargesPayments(false, l => l.AppliedToEventId == billId || l.AppliedToEventId == orderId, null, null, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+            return billId != null
+                ? _find.ChargesPayments<IPurchaseEvent>(t => t.RecordId == billId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<IPurchaseOrder>(t => t.RecordId == orderId, null, null, fromId, toId, fromAmount, toAmount);
         }
 
         public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
-            return _find.ChargesPayments(true, l => _database.FindById<ISaleEvent>(l.AppliedToEventId.Value) != null, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+            return _find.ChargesPayments<ISaleEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
         }
 
         public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
-            return _find.ChargesPayments(true, l => l.AppliedToEventId == invoiceId || l.AppliedToEventId == saleOrderId, null, null, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option);
+            return invoiceId != null
+                ? _find.ChargesPayments<ISaleEvent>(t => t.RecordId == invoiceId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<ISaleOrder>(t => t.RecordId == saleOrderId, null, null, fromId, toId, fromAmount, toAmount);
         }
 
         private IEnumerable<JournalTransaction> EventLines(int businessEventId)
         {
-            return _database.Table<JournalTransaction>().Where(l => l.BusinessEventId == businessEventId);
+            return _find.PostedLines().Where(l => l.BusinessEventId == businessEventId);
         }
     }
 }
