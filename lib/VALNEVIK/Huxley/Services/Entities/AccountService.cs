@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -46,6 +47,16 @@ namespace VALNEVIK.Huxley.Services.Entities
                 account.Level--;
                 UpdateItem(account);
             }
+        }
+
+        /// <summary>The account's balance as the date begins: its opening balance and the lines posted to it before.</summary>
+        public decimal GetBeginningBalance(int accountId, DateTime dateFrom)
+        {
+            var account = Records.First(a => a.Id == accountId);
+            var isDebitAccount = JournalRules.IsDebitAccount(account.AccountType);
+            return account.OpeningBalance + new PresentationFindTransactionService(Database).PostedLines()
+                .Where(l => l.AccountId == accountId && l.Date < dateFrom)
+                .Sum(l => isDebitAccount ? l.Debit - l.Credit : l.Credit - l.Debit);
         }
 
         protected override IEnumerable<IValidationResult> Validate(IAccount item)

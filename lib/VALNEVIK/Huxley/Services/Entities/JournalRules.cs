@@ -60,7 +60,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        private static bool IsDebitAccount(AccountType type)
+        internal static bool IsDebitAccount(AccountType type)
         {
             return type == AccountType.Asset || type == AccountType.CostOfSales || type == AccountType.Expense || type == AccountType.OtherExpense;
         }

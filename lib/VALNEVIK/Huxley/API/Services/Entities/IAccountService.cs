@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -10,5 +11,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         IEnumerable<IAccount> GetAccountsByAccountType(AccountType accountType);
         void IncrementLevel(int accountId);
         void DecrementLevel(int accountId);
+        decimal GetBeginningBalance(int accountId, DateTime dateFrom);
     }
 }
