@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API.Services.RecurringTransaction;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.EventTemplates;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
@@ -71,6 +72,24 @@ namespace VALNEVIK.Huxley.Services.Entities
         internal IBusinessObject GetTemplate(ICreateFromTemplateAction action)
         {
             return TemplateTable(action.TemplateType).OfType<IBusinessObject>().FirstOrDefault(t => t.Id == action.TemplateId);
+        }
+
+        /// <summary>A new, unsaved transaction made from the template the schedule's action records.</summary>
+        internal IBusinessObject CreateEvent(int scheduleId)
+        {
+            var action = Database.Table<CreateFromTemplateAction>().First(a => a.ScheduleId == scheduleId);
+            var template = GetTemplate(action);
+            var journal = template as IGeneralAccountingEventTemplate;
+            if (journal != null)
+            {
+                return new GeneralAccountingEventTemplateService(Database).CreateEventFromTemplate(journal);
+            }
+            var created = template == null ? null : Database.Copy(((EventTemplate)template).Event) as IBusinessObject;
+            if (created != null)
+            {
+                created.Id = 0;
+            }
+            return created;
         }
 
         internal void DeleteSchedule(int scheduleId)

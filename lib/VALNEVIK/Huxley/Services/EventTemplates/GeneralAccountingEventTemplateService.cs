@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.Services.Entities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.Services.EventTemplates
 {
@@ -57,6 +58,22 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             template.IsTaxInclusive = generalAccountingEvent.IsTaxInclusive;
             template.Lines = JournalRules.Copy(generalAccountingEvent.Lines);
             _database.Save();
+        }
+
+        public IGeneralAccountingEventTemplate GetItemById(int id) => GetTemplate(id);
+
+        /// <summary>A new, unsaved journal dated today with the template's memo, tax setting and lines.</summary>
+        public IGeneralAccountingEvent CreateEventFromTemplate(IGeneralAccountingEventTemplate template)
+        {
+            return new GeneralJournal
+            {
+                DateOccurred = DateUtility.TodayForClient(),
+                Memo = template.Memo,
+                IsTaxInclusive = template.IsTaxInclusive,
+                EventId = template.UseCustomNumber ? template.CustomNumber : null,
+                UID = System.Guid.NewGuid(),
+                Lines = JournalRules.Copy(template.Lines)
+            };
         }
     }
 }

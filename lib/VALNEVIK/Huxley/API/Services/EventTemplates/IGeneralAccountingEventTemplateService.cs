@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.API.Services.EventTemplates
         IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent);
         IEnumerable<IValidationResult> Validate(IGeneralAccountingEventTemplate template);
         void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent);
+        IGeneralAccountingEventTemplate GetItemById(int id);
+        IGeneralAccountingEvent CreateEventFromTemplate(IGeneralAccountingEventTemplate template);
     }
 }

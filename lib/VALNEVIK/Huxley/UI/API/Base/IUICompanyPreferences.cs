@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool LockPeriods { get; }
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
+        PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool WarnTransactionNoJobAssigned { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }

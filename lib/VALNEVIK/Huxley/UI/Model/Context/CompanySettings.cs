@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API
+{
+    /// <summary>What is due, read when the to-do list opens, and the recurring transactions ticked to record.</summary>
+    public interface IToDoListContainer : IObjectContainer
+    {
+        IEnumerable<IOpenSaleList> OpenSales { get; }
+        IEnumerable<IScheduleList> RecurringTransactions { get; }
+        IList<int> RecurringTransactionScheduleIds { get; set; }
+        DateTime RecurringTransactionDate { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container
+{
+    public class ToDoListContainer : IToDoListContainer
+    {
+        public IEnumerable<IOpenSaleList> OpenSales { get; set; }
+        public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
+        public IList<int> RecurringTransactionScheduleIds { get; set; } = new List<int>();
+        public DateTime RecurringTransactionDate { get; set; }
+    }
+}
