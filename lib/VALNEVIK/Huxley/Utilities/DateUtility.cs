@@ -16,6 +16,12 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(date.Year, date.Month, 1);
         }
 
+        /// <summary>The first day of the financial year that ends in the given year's last month.</summary>
+        public static DateTime GetStartOfFinancialYear(int financialYear, int lastMonth)
+        {
+            return new DateTime(lastMonth == 12 ? financialYear : financialYear - 1, lastMonth % 12 + 1, 1);
+        }
+
         public static DateTime NowForClient()
         {
             return DateTime.Now;

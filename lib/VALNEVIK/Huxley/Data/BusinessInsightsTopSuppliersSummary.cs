@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class BusinessInsightsTopSuppliersSummary : IBusinessInsightsTopSuppliersSummary
+    {
+        public int CardId { get; set; }
+        public string CardName { get; set; }
+        public decimal Amount { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Presentation.API
+{
+    /// <summary>Figures for the business insights screens, worked out from the stored accounts, sales and purchases.</summary>
+    public interface IPresentationBusinessInsightsService : IServiceBase
+    {
+        IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
+        IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods);
+        IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods);
+        IEnumerable<IBusinessInsightsCustomersOwingSummary> GetCustomersOwing(DateTime today);
+        decimal GetCustomerOwedAmountTotal();
+        IEnumerable<IBusinessInsightsSuppliersOwedSummary> GetSuppliersOwed(DateTime today);
+        decimal GetSuppliersOwedAmountTotal();
+        IEnumerable<IBusinessInsightsCustomerSalesHistorySummary> GetCustomerSalesHistory(DateTime startDate);
+        IEnumerable<IBusinessInsightsSupplierPurchaseHistorySummary> GetSupplierPurchaseHistory(DateTime startDate);
+        IEnumerable<IBusinessInsightsAgedReceivableSummary> GetAgedReceivables(ReceivablesAgingMethod method, string oweLabel, string overdueLabel, DateTime today);
+        IEnumerable<IBusinessInsightsAgedReceivableSummary> GetAgedReceivables(ReceivablesAgingMethod method, bool useDailyAgeing, int daysInFirstAgePeriod, int daysInSecondAgePeriod, int daysInThirdAgePeriod, PreferencesIdentifyMonthlyAgeingPeriodsBy identifyAgeBy, DateTime today);
+        IEnumerable<IBusinessInsightsAgedReceivableByCustomerSummary> GetAgedReceivablesByCustomer(ReceivablesAgingMethod method, DateTime today);
+        IEnumerable<IBusinessInsightsAgedPayableSummary> GetAgedPayables(PayablesAgingMethod method, string oweLabel, string overdueLabel, DateTime today);
+        IEnumerable<IBusinessInsightsAgedPayableSummary> GetAgedPayables(PayablesAgingMethod method, bool useDailyAgeing, int daysInFirstAgePeriod, int daysInSecondAgePeriod, int daysInThirdAgePeriod, PreferencesIdentifyMonthlyAgeingPeriodsBy identifyAgeBy, DateTime today);
+        IEnumerable<IBusinessInsightsAgedPayableBySupplierSummary> GetAgedPayablesBySupplier(PayablesAgingMethod method, DateTime today);
+        IEnumerable<IBusinessInsightsCumulativePLCollection> GetIncomeExpensesGraph(DateTime startDate);
+        IEnumerable<IBusinessInsightsCumulativePLCollection> GetCumulativeIncomeExpensesProfitGraph(DateTime startDate);
+        IEnumerable<IBusinessInsightsCurrentMonthProfitabilityCollection> GetCurrentMonthProfitabilityGraph(DateTime currentDate);
+        IEnumerable<IBusinessInsightsTopSpendingCollection> GetTopSpendingGraph(DateTime startDate, bool includesCostOfSales);
+    }
+}

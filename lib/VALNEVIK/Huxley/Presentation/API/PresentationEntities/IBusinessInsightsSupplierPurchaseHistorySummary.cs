@@ -1,0 +1,11 @@
+using System;
+
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    /// <summary>Purchases of one month.</summary>
+    public interface IBusinessInsightsSupplierPurchaseHistorySummary
+    {
+        DateTime Month { get; }
+        decimal Amount { get; }
+    }
+}

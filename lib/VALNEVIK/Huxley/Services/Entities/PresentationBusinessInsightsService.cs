@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Business insights worked out from the company file: account balances, the stored sales and
+    /// purchases with what is still owing on them, and the lines posted to income and expense
+    /// accounts. No budgets are kept in the file, so budget figures are empty.
+    /// </summary>
+    public class PresentationBusinessInsightsService : IPresentationBusinessInsightsService
+    {
+        private const int TopCount = 10;
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationBusinessInsightsService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition()
+        {
+            return _database.Table<Account>()
+                .Where(a => !a.IsHeader && (a.SubType == SubAccountType.Bank || a.SubType == SubAccountType.CreditCard))
+                .Select(a => (IBusinessInsightsCashPositionSummary)new BusinessInsightsCashPositionSummary { AccountId = a.Id, AccountDescription = a.Name, SubType = a.SubType, Balance = a.CurrentBalance })
+                .ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods)
+        {
+            return Top(Sales(), startDate, numberPeriods).Select(c => (IBusinessInsightsTopCustomersSummary)new BusinessInsightsTopCustomersSummary { CardId = c.Key, CardName = CardName(c.Key), Amount = c.Value }).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods)
+        {
+            return Top(Purchases(), startDate, numberPeriods).Select(c => (IBusinessInsightsTopSuppliersSummary)new BusinessInsightsTopSuppliersSummary { CardId = c.Key, CardName = CardName(c.Key), Amount = c.Value }).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsCustomersOwingSummary> GetCustomersOwing(DateTime today)
+        {
+            return Owing(Sales(), today).Select(c => (IBusinessInsightsCustomersOwingSummary)new BusinessInsightsCustomersOwingSummary { CardId = c.Item1, CardName = CardName(c.Item1), Amount = c.Item2, Overdue = c.Item3 }).ToList();
+        }
+
+        public decimal GetCustomerOwedAmountTotal() => Sales().Sum(s => s.BalanceDue);
+
+        public IEnumerable<IBusinessInsightsSuppliersOwedSummary> GetSuppliersOwed(DateTime today)
+        {
+            return Owing(Purchases(), today).Select(c => (IBusinessInsightsSuppliersOwedSummary)new BusinessInsightsSuppliersOwedSummary { CardId = c.Item1, CardName = CardName(c.Item1), Amount = c.Item2, Overdue = c.Item3 }).ToList();
+        }
+
+        public decimal GetSuppliersOwedAmountTotal() => Purchases().Sum(p => p.BalanceDue);
+
+        public IEnumerable<IBusinessInsightsCustomerSalesHistorySummary> GetCustomerSalesHistory(DateTime startDate)
+        {
+            return Monthly(Sales(), startDate).Select(m => (IBusinessInsightsCustomerSalesHistorySummary)new BusinessInsightsCustomerSalesHistorySummary { Month = m.Key, Amount = m.Value }).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsSupplierPurchaseHistorySummary> GetSupplierPurchaseHistory(DateTime startDate)
+        {
+            return Monthly(Purchases(), startDate).Select(m => (IBusinessInsightsSupplierPurchaseHistorySummary)new BusinessInsightsSupplierPurchaseHistorySummary { Month = m.Key, Amount = m.Value }).ToList();
+        }
+
+        /// <summary>Two rows: all that customers owe, and the part of it past its due date.</summary>
+        public IEnumerable<IBusinessInsightsAgedReceivableSummary> GetAgedReceivables(ReceivablesAgingMethod method, string oweLabel, string overdueLabel, DateTime today)
+        {
+            var sales = Sales();
+            return new List<IBusinessInsightsAgedReceivableSummary>
+            {
+                new BusinessInsightsAgedReceivableSummary { Description = oweLabel, Period = oweLabel, Amount = sales.Sum(s => s.BalanceDue) },
+                new BusinessInsightsAgedReceivableSummary { Description = overdueLabel, Period = overdueLabel, Amount = sales.Where(s => s.DueDate.Date < today.Date).Sum(s => s.BalanceDue) }
+            };
+        }
+
+        public IEnumerable<IBusinessInsightsAgedReceivableSummary> GetAgedReceivables(ReceivablesAgingMethod method, bool useDailyAgeing, int daysInFirstAgePeriod, int daysInSecondAgePeriod, int daysInThirdAgePeriod, PreferencesIdentifyMonthlyAgeingPeriodsBy identifyAgeBy, DateTime today)
+        {
+            return Aged(Sales(), method == ReceivablesAgingMethod.PastDue, useDailyAgeing, daysInFirstAgePeriod, daysInSecondAgePeriod, daysInThirdAgePeriod, identifyAgeBy, today)
+                .Select(p => (IBusinessInsightsAgedReceivableSummary)new BusinessInsightsAgedReceivableSummary { Description = p.Key, Period = p.Key, Amount = p.Value }).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsAgedReceivableByCustomerSummary> GetAgedReceivablesByCustomer(ReceivablesAgingMethod method, DateTime today)
+        {
+            return Owing(Sales(), today).Select(c => (IBusinessInsightsAgedReceivableByCustomerSummary)new BusinessInsightsAgedReceivableByCustomerSummary { CustomerDataRecordId = c.Item1, CustomerName = CardName(c.Item1), Amount = c.Item2, Overdue = c.Item3 }).ToList();
+        }
+
+        /// <summary>Two rows: all that is owed to suppliers, and the part of it past its due date.</summary>
+        public IEnumerable<IBusinessInsightsAgedPayableSummary> GetAgedPayables(PayablesAgingMethod method, string oweLabel, string overdueLabel, DateTime today)
+        {
+            var purchases = Purchases();
+            return new List<IBusinessInsightsAgedPayableSummary>
+            {
+                new BusinessInsightsAgedPayableSummary { Description = oweLabel, Period = oweLabel, Amount = purchases.Sum(p => p.BalanceDue) },
+                new BusinessInsightsAgedPayableSummary { Description = overdueLabel, Period = overdueLabel, Amount = purchases.Where(p => p.DueDate.Date < today.Date).Sum(p => p.BalanceDue) }
+            };
+        }
+
+        public IEnumerable<IBusinessInsightsAgedPayableSummary> GetAgedPayables(PayablesAgingMethod method, bool useDailyAgeing, int daysInFirstAgePeriod, int daysInSecondAgePeriod, int daysInThirdAgePeriod, PreferencesIdentifyMonthlyAgeingPeriodsBy identifyAgeBy, DateTime today)
+        {
+            return Aged(Purchases(), method == PayablesAgingMethod.PastDue, useDailyAgeing, daysInFirstAgePeriod, daysInSecondAgePeriod, daysInThirdAgePeriod, identifyAgeBy, today)
+                .Select(p => (IBusinessInsightsAgedPayableSummary)new BusinessInsightsAgedPayableSummary { Description = p.Key, Period = p.Key, Amount = p.Value }).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsAgedPayableBySupplierSummary> GetAgedPayablesBySupplier(PayablesAgingMethod method, DateTime today)
+        {
+            return Owing(Purchases(), today).Select(c => (IBusinessInsightsAgedPayableBySupplierSummary)new BusinessInsightsAgedPayableBySupplierSummary { SupplierDataRecordId = c.Item1, SupplierName = CardName(c.Item1), Amount = c.Item2, Overdue = c.Item3 }).ToList();
+        }
+
+        /// <summary>Income, expenses and profit of each month of the financial year.</summary>
+        public IEnumerable<IBusinessInsightsCumulativePLCollection> GetIncomeExpensesGraph(DateTime startDate)
+        {
+            return new[] { ProfitAndLoss(startDate, false) };
+        }
+
+        /// <summary>Income, expenses and profit of the financial year to the end of each month.</summary>
+        public IEnumerable<IBusinessInsightsCumulativePLCollection> GetCumulativeIncomeExpensesProfitGraph(DateTime startDate)
+        {
+            return new[] { ProfitAndLoss(startDate, true) };
+        }
+
+        public IEnumerable<IBusinessInsightsCurrentMonthProfitabilityCollection> GetCurrentMonthProfitabilityGraph(DateTime currentDate)
+        {
+            var start = new DateTime(currentDate.Year, currentDate.Month, 1);
+            var lines = IncomeExpenseLines(start, start.AddMonths(1));
+            var income = lines.Where(l => l.Item1).Sum(l => l.Item3);
+            var expenses = lines.Where(l => !l.Item1).Sum(l => l.Item3);
+            return new[]
+            {
+                new BusinessInsightsCurrentMonthProfitabilityCollection
+                {
+                    Actual = new List<IBusinessInsightsCurrentMonthProfitabilitySummary>
+                    {
+                        new BusinessInsightsCurrentMonthProfitabilitySummary { Description = "Income", Amount = income },
+                        new BusinessInsightsCurrentMonthProfitabilitySummary { Description = "Expenses", Amount = expenses },
+                        new BusinessInsightsCurrentMonthProfitabilitySummary { Description = "Profit", Amount = income - expenses }
+                    }
+                }
+            };
+        }
+
+        /// <summary>The expense accounts (and cost of sales ones when asked) most spent on in the financial year.</summary>
+        public IEnumerable<IBusinessInsightsTopSpendingCollection> GetTopSpendingGraph(DateTime startDate, bool includesCostOfSales)
+        {
+            var accounts = _database.Table<Account>().ToDictionary(a => a.Id);
+            var spending = IncomeExpenseLines(startDate, startDate.AddYears(1))
+                .Where(l => !l.Item1 && (includesCostOfSales || accounts[l.Item2].AccountType != AccountType.CostOfSales))
+                .GroupBy(l => l.Item2)
+                .Select(g => (IBusinessInsightsTopSpendingSummary)new BusinessInsightsTopSpendingSummary { AccountId = g.Key, AccountName = accounts[g.Key].Name, Amount = g.Sum(l => l.Item3) })
+                .Where(s => s.Amount > 0)
+                .OrderByDescending(s => s.Amount)
+                .Take(TopCount)
+                .ToList();
+            return new[] { new BusinessInsightsTopSpendingCollection { Actual = spending } };
+        }
+
+        private List<IAgedTransactionItem> Sales() => _database.FindAll<ISaleEvent>().OfType<IAgedTransactionItem>().ToList();
+
+        private List<IAgedTransactionItem> Purchases() => _database.FindAll<IPurchaseEvent>().OfType<IAgedTransactionItem>().ToList();
+
+        private string CardName(int cardId) => _database.Table<Card>().FirstOrDefault(c => c.Id == cardId)?.Name;
+
+        private static IEnumerable<KeyValuePair<int, decimal>> Top(IEnumerable<IAgedTransactionItem> transactions, DateTime startDate, int numberPeriods)
+        {
+            var end = startDate.AddMonths(numberPeriods);
+            return transactions.Where(t => t.Date >= startDate && t.Date < end)
+                .GroupBy(t => t.CardId)
+                .Select(g => new KeyValuePair<int, decimal>(g.Key, g.Sum(t => t.Amount)))
+                .OrderByDescending(c => c.Value)
+                .Take(TopCount);
+        }
+
+        /// <summary>Each card with money owing: the balance and the part past its due date, largest first.</summary>
+        private static IEnumerable<Tuple<int, decimal, decimal>> Owing(IEnumerable<IAgedTransactionItem> transactions, DateTime today)
+        {
+            return transactions.Where(t => t.BalanceDue != 0)
+                .GroupBy(t => t.CardId)
+                .Select(g => Tuple.Create(g.Key, g.Sum(t => t.BalanceDue), g.Where(t => t.DueDate.Date < today.Date).Sum(t => t.BalanceDue)))
+                .OrderByDescending(c => c.Item2);
+        }
+
+        private static IEnumerable<KeyValuePair<DateTime, decimal>> Monthly(IEnumerable<IAgedTransactionItem> transactions, DateTime startDate)
+        {
+            var list = transactions.ToList();
+            return Enumerable.Range(0, 12).Select(i => startDate.AddMonths(i))
+                .Select(m => new KeyValuePair<DateTime, decimal>(m, list.Where(t => t.Date >= m && t.Date < m.AddMonths(1)).Sum(t => t.Amount)));
+        }
+
+        /// <summary>
+        /// What is owing in each of four ageing periods. By terms the first period is what is not yet
+        /// due and the rest count from the due date; otherwise all count from the transaction date.
+        /// </summary>
+        private static IEnumerable<KeyValuePair<string, decimal>> Aged(IEnumerable<IAgedTransactionItem> transactions, bool byTerms, bool daily, int first, int second, int third, PreferencesIdentifyMonthlyAgeingPeriodsBy identifyAgeBy, DateTime today)
+        {
+            var labels = byTerms
+                ? (daily ? new[] { "Not due", "1-" + first + " days", (first + 1) + "-" + second + " days", "Over " + second + " days" } : new[] { "Not due", "1 month", "2 months", "3+ months" })
+                : (daily ? new[] { "0-" + first + " days", (first + 1) + "-" + second + " days", (second + 1) + "-" + third + " days", "Over " + third + " days" } : new[] { "Current", "1 month", "2 months", "3+ months" });
+            var totals = new decimal[4];
+            foreach (var t in transactions.Where(t => t.BalanceDue != 0))
+            {
+                var from = (byTerms ? t.DueDate : t.Date).Date;
+                int period;
+                if (byTerms && from >= today.Date)
+                {
+                    period = 0;
+                }
+                else if (daily)
+                {
+                    var days = (today.Date - from).Days;
+                    period = byTerms ? (days <= first ? 1 : days <= second ? 2 : 3) : (days <= first ? 0 : days <= second ? 1 : days <= third ? 2 : 3);
+                }
+                else
+                {
+                    var months = identifyAgeBy == PreferencesIdentifyMonthlyAgeingPeriodsBy.Month
+                        ? (today.Year * 12 + today.Month) - (from.Year * 12 + from.Month)
+                        : Enumerable.Range(1, 3).Count(m => from.AddMonths(m) <= today);
+                    period = Math.Min(Math.Max(months, byTerms ? 1 : 0), 3);
+                }
+                totals[period] += t.BalanceDue;
+            }
+            return labels.Select((label, i) => new KeyValuePair<string, decimal>(label, totals[i]));
+        }
+
+        /// <summary>
+        /// The lines posted to income and expense accounts in the range: whether income, the account,
+        /// and the amount (credits raise income, debits raise expenses).
+        /// </summary>
+        private List<Tuple<bool, int, decimal, DateTime>> IncomeExpenseLines(DateTime from, DateTime to)
+        {
+            var accounts = _database.Table<Account>().ToDictionary(a => a.Id, a => a.AccountType);
+            return new PresentationFindTransactionService(_database).PostedLines()
+                .Where(l => l.Date >= from && l.Date < to && accounts.ContainsKey(l.AccountId))
+                .Select(l => new { Line = l, Type = accounts[l.AccountId] })
+                .Where(x => IsIncome(x.Type) || IsExpense(x.Type))
+                .Select(x => Tuple.Create(IsIncome(x.Type), x.Line.AccountId, IsIncome(x.Type) ? x.Line.Credit - x.Line.Debit : x.Line.Debit - x.Line.Credit, x.Line.Date))
+                .ToList();
+        }
+
+        private BusinessInsightsCumulativePLCollection ProfitAndLoss(DateTime startDate, bool cumulative)
+        {
+            var lines = IncomeExpenseLines(startDate, startDate.AddYears(1));
+            var months = Enumerable.Range(0, 12).Select(i => startDate.AddMonths(i)).ToList();
+            Func<bool, DateTime, decimal> total = (income, month) => lines
+                .Where(l => l.Item1 == income && l.Item4 < month.AddMonths(1) && (cumulative || l.Item4 >= month))
+                .Sum(l => l.Item3);
+            return new BusinessInsightsCumulativePLCollection
+            {
+                Income = months.Select(m => (IBusinessInsightsCumulativePLSummary)new BusinessInsightsCumulativePLSummary { Month = m, Amount = total(true, m) }).ToList(),
+                Expenses = months.Select(m => (IBusinessInsightsCumulativePLSummary)new BusinessInsightsCumulativePLSummary { Month = m, Amount = total(false, m) }).ToList(),
+                Profit = months.Select(m => (IBusinessInsightsCumulativePLSummary)new BusinessInsightsCumulativePLSummary { Month = m, Amount = total(true, m) - total(false, m) }).ToList()
+            };
+        }
+
+        private static bool IsIncome(AccountType type) => type == AccountType.Revenue || type == AccountType.OtherIncome;
+
+        private static bool IsExpense(AccountType type) => type == AccountType.CostOfSales || type == AccountType.Expense || type == AccountType.OtherExpense;
+    }
+}

@@ -1,0 +1,22 @@
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
+{
+    public class UIBusinessInsightsAgedReceivableSummary : UIObject<IBusinessInsightsAgedReceivableSummary>, IBusinessInsightsAgedReceivableSummary
+    {
+        public UIBusinessInsightsAgedReceivableSummary()
+        {
+        }
+
+        public UIBusinessInsightsAgedReceivableSummary(IBusinessInsightsAgedReceivableSummary summary) : base(summary)
+        {
+        }
+
+        public string Description => BusinessObject.Description;
+
+        public string Period => BusinessObject.Period;
+
+        public decimal Amount => BusinessObject.Amount;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
+{
+    public class UIBusinessInsightsCustomerSalesHistorySummary : UIObject<IBusinessInsightsCustomerSalesHistorySummary>
+    {
+        public UIBusinessInsightsCustomerSalesHistorySummary()
+        {
+        }
+
+        public UIBusinessInsightsCustomerSalesHistorySummary(IBusinessInsightsCustomerSalesHistorySummary summary) : base(summary)
+        {
+        }
+
+        public DateTime Month => BusinessObject.Month;
+
+        public decimal Amount => BusinessObject.Amount;
+    }
+}
