@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.Data
         public int ScheduleId { get; set; }
         public int TemplateId { get; set; }
         public TemplateType TemplateType { get; set; }
+        public bool UseCustomNumber { get; set; }
+        public string CustomNumber { get; set; }
     }
 }

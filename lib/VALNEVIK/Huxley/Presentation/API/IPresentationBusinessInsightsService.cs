@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Presentation.API
     /// <summary>Figures for the business insights screens, worked out from the stored accounts, sales and purchases.</summary>
     public interface IPresentationBusinessInsightsService : IServiceBase
     {
+        Dictionary<int, int> GetUnallocatedTransactionCounts(DateTime dateFrom, DateTime dateTo, List<int> accountIds);
         IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
         IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods);

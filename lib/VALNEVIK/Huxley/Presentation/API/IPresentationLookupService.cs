@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         decimal GetPurchaseEventBalanceDue(int purchaseEventId);
         decimal GetPurchaseOrderBalanceDue(int purchaseOrderId);
         IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
+        IEnumerable<IAccountLookup> GetDetailAccountLookups();
         IActivityLookup GetActivityLookupById(int id);
         IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);

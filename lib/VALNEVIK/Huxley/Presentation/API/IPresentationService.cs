@@ -29,5 +29,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillNum(int? billId, int? orderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
+        IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
+        IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
     }
 }

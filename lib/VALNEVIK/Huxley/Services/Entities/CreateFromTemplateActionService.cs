@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
+    /// <summary>The recurring transactions kept in the company file.</summary>
     public class CreateFromTemplateActionService : StoreService<ICreateFromTemplateAction, CreateFromTemplateAction>, ICreateFromTemplateActionService
     {
         public CreateFromTemplateActionService(CompanyFileDatabase database) : base(database)

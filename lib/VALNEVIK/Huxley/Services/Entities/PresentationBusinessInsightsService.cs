@@ -26,6 +26,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        /// <summary>By account, the bank feed transactions dated in the range that are not yet allocated.</summary>
+        public Dictionary<int, int> GetUnallocatedTransactionCounts(DateTime dateFrom, DateTime dateTo, List<int> accountIds)
+        {
+            return _database.Table<BankFeedTransaction>()
+                .Where(t => !t.IsAllocated && accountIds.Contains(t.AccountId) && t.Date >= dateFrom && t.Date <= dateTo)
+                .GroupBy(t => t.AccountId)
+                .ToDictionary(g => g.Key, g => g.Count());
+        }
+
         public IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition()
         {
             return _database.Table<Account>()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -9,7 +10,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Read-only queries over the stored business events and their posted journal lines.</summary>
+    /// <summary>Read-only rows and checks over the business events (journals, sales, purchases) kept in the company file.</summary>
     public class PresentationService : IPresentationService
     {
         private readonly CompanyFileDatabase _database;
@@ -23,43 +24,62 @@ namespace VALNEVIK.Huxley.Services.Entities
             _schedules = new ScheduleService(database);
         }
 
-        /// <summary>The stored event's kind (the entity interface it is) and main line, or null when it is gone.</summary>
+        private IBusinessEventBase FindEvent(int businessEventId)
+        {
+            return _database.FindAll<IBusinessEventBase>().FirstOrDefault(e => e.Id == businessEventId);
+        }
+
+        /// <summary>The event's domain type is the entity interface its record was stored as.</summary>
         public IBaseBusinessEventSummary GetBaseBusinessEventSummaryById(int businessEventId)
         {
-            var businessEvent = _database.FindById<IBusinessEventBase>(businessEventId);
+            var businessEvent = FindEvent(businessEventId);
             if (businessEvent == null)
             {
                 return null;
             }
-            var kinds = businessEvent.GetType().GetInterfaces().Where(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase)).ToList();
             return new BaseBusinessEventSummary
             {
-                Id = businessEventId,
-                BusinessDomainType = kinds.FirstOrDefault(k => !kinds.Any(o => o != k && k.IsAssignableFrom(o))) ?? typeof(IBusinessEventBase),
-                PrimaryLineType = businessEvent is ISaleEvent ? PrimaryBusinessEventLineTypes.SaleInvoice : businessEvent is IPurchaseEvent ? PrimaryBusinessEventLineTypes.PurchaseBill : PrimaryBusinessEventLineTypes.None
+                Id = businessEvent.Id,
+                BusinessDomainType = businessEvent.GetType().GetInterfaces().First(i => i != typeof(IBusinessEventBase) && typeof(IBusinessEventBase).IsAssignableFrom(i)),
+                PrimaryLineType = businessEvent is IAgedTransactionItem item ? (IsCustomer(item.CardId) ? PrimaryBusinessEventLineTypes.SaleInvoice : PrimaryBusinessEventLineTypes.PurchaseBill) : PrimaryBusinessEventLineTypes.None
             };
         }
 
+        /// <summary>True unless the event is a stored bank deposit.</summary>
         public bool BankDepositOriginalEventIsNull(int businessEventId)
         {
-            return _database.FindById<IBusinessEventBase>(businessEventId) == null;
+            return GetBaseBusinessEventSummaryById(businessEventId)?.PrimaryLineType != PrimaryBusinessEventLineTypes.BankDeposit;
         }
 
+        /// <summary>Whether the event posted journal lines dated in the range (to the account, when given) in one of the journals (any, when none given).</summary>
         public bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals)
         {
-            return EventLines(businessEventId).Any(l => l.Date >= dateFrom && l.Date <= dateTo
-                                                        && (accountId == null || l.AccountId == accountId)
-                                                        && (sourceJournals == null || sourceJournals.Length == 0 || sourceJournals.Contains(l.SourceJournal)));
+            var journal = FindEvent(businessEventId) as IGeneralAccountingEvent;
+            return journal != null
+                && (sourceJournals == null || sourceJournals.Length == 0 || sourceJournals.Contains(SourceJournalType.GeneralJournal))
+                && journal.DateOccurred >= dateFrom && journal.DateOccurred <= dateTo
+                && journal.Lines.Any(l => accountId == null || l.AccountId == accountId);
         }
 
         public bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId)
         {
-            return EventLines(businessEventId).Any(l => l.IsReconciled);
+            return (FindEvent(businessEventId) as IGeneralAccountingEvent)?.Lines.OfType<GeneralJournalLine>().Any(l => l.IsReconciled) == true;
         }
 
+        /// <summary>Approved when a bank feed transaction has been allocated to the event.</summary>
         public BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId)
         {
-            return EventLines(businessEventId).Any(l => l.IsBankFeedMatch) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
+            return _database.Table<BankFeedTransaction>().Any(t => t.BusinessEventId == businessEventId) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
+        }
+
+        public IEnumerable<IOpenEventSummary> GetOpenSaleEvents()
+        {
+            return OpenEvents(true);
+        }
+
+        public IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents()
+        {
+            return OpenEvents(false);
         }
 
         public IEnumerable<IScheduleList> GetRecurringCashPayments() => _schedules.GetScheduleList(TemplateType.SpendMoneyAccountTransaction);
@@ -125,9 +145,19 @@ namespace VALNEVIK.Huxley.Services.Entities
                 : _find.ChargesPayments<ISaleOrder>(t => t.RecordId == saleOrderId, null, null, fromId, toId, fromAmount, toAmount);
         }
 
-        private IEnumerable<JournalTransaction> EventLines(int businessEventId)
+        /// <summary>Sales are the open transactions of customers, purchases those of other cards; the whole balance is overdue once the due date has passed.</summary>
+        private IEnumerable<IOpenEventSummary> OpenEvents(bool sales)
         {
-            return _find.PostedLines().Where(l => l.BusinessEventId == businessEventId);
+            var today = DateTime.Today;
+            return _database.FindAll<IAgedTransactionItem>()
+                .Where(t => t.BalanceDue != 0 && IsCustomer(t.CardId) == sales)
+                .Select(t => new OpenEventSummary { Id = t.RecordId, CardId = t.CardId, DueDate = t.DueDate, BalanceDue = t.BalanceDue, Overdue = t.DueDate.Date < today ? t.BalanceDue : 0 })
+                .ToList();
+        }
+
+        private bool IsCustomer(int cardId)
+        {
+            return _database.FindById<Card>(cardId)?.Type == CardType.Customer;
         }
     }
 }

@@ -21,8 +21,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         private static readonly Dictionary<TemplateType, Type> TemplateRecordTypes = new Dictionary<TemplateType, Type>
         {
-            { TemplateType.SpendMoneyAccountTransaction, typeof(CashPaymentEventTemplate) },
-            { TemplateType.ReceiveMoneyAccountTransaction, typeof(CashReceiptEventTemplate) },
+            { TemplateType.SpendMoneyAccountTransaction, typeof(CashPaymentTemplate) },
+            { TemplateType.ReceiveMoneyAccountTransaction, typeof(CashReceiptTemplate) },
             { TemplateType.JournalTransactionTransaction, typeof(GeneralJournalTemplate) },
             { TemplateType.TransferMoneyTransaction, typeof(TransferMoneyEventTemplate) },
             { TemplateType.SaleInvoiceSubTransaction, typeof(SaleEventTemplate) },
@@ -79,10 +79,17 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var action = Database.Table<CreateFromTemplateAction>().First(a => a.ScheduleId == scheduleId);
             var template = GetTemplate(action);
-            var journal = template as IGeneralAccountingEventTemplate;
-            if (journal != null)
+            if (template is IGeneralAccountingEventTemplate journal)
             {
                 return new GeneralAccountingEventTemplateService(Database).CreateEventFromTemplate(journal);
+            }
+            if (template is ICashPaymentEventTemplate payment)
+            {
+                return new CashPaymentEventTemplateService(Database).CreateEventFromTemplate(payment);
+            }
+            if (template is ICashReceiptEventTemplate receipt)
+            {
+                return new CashReceiptEventTemplateService(Database).CreateEventFromTemplate(receipt);
             }
             var created = template == null ? null : Database.Copy(((EventTemplate)template).Event) as IBusinessObject;
             if (created != null)

@@ -24,5 +24,17 @@ namespace VALNEVIK.Huxley.UI.Utilities
         {
             return Enum.GetValues(enumType).Cast<Enum>().Select(v => new KeyValuePair<Enum, string>(v, v.GetLocalisedText(productProfile))).ToList();
         }
+
+        /// <summary>The enum value's text in a named form (such as "FullName"): the Languages text "Type_Value_Form", else its plain display text.</summary>
+        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile, string format)
+        {
+            var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + format);
+            return text != null ? (string)text.GetValue(null) : value.GetLocalisedText(productProfile);
+        }
+
+        public static string GetLocalisedText(this Enum value)
+        {
+            return value.GetLocalisedText(null);
+        }
     }
 }

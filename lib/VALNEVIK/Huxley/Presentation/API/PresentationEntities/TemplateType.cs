@@ -1,12 +1,11 @@
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
-    /// <summary>The kind of transaction a recurring template creates.</summary>
+    /// <summary>The kind of transaction a recurring template creates; the screens name some kinds two ways.</summary>
     public enum TemplateType
     {
         SpendMoneyAccountTransaction,
         ReceiveMoneyAccountTransaction,
         JournalTransactionTransaction,
-        GeneralJournal,
         TransferMoneyTransaction,
         SaleInvoiceSubTransaction,
         SaleOrderSubTransaction,
@@ -16,6 +15,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         PurchaseQuoteSubTransaction,
         SpendMoney = SpendMoneyAccountTransaction,
         ReceiveMoney = ReceiveMoneyAccountTransaction,
+        GeneralJournal = JournalTransactionTransaction,
         MakeGeneralJournalEntry = JournalTransactionTransaction,
         TransferMoney = TransferMoneyTransaction
     }
