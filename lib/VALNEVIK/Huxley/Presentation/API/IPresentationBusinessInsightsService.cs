@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
         IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods);
+        IEnumerable<IBusinessInsightsTopSellingItemsSummary> GetTopSellingItems(DateTime startDate, SellingItemsDisplayOptions displayOptions, bool includesInactiveItems);
         IEnumerable<IBusinessInsightsCustomersOwingSummary> GetCustomersOwing(DateTime today);
         decimal GetCustomerOwedAmountTotal();
         IEnumerable<IBusinessInsightsSuppliersOwedSummary> GetSuppliersOwed(DateTime today);

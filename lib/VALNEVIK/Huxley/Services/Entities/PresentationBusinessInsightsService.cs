@@ -53,6 +53,27 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Top(Purchases(), startDate, numberPeriods).Select(c => (IBusinessInsightsTopSuppliersSummary)new BusinessInsightsTopSuppliersSummary { CardId = c.Key, CardName = CardName(c.Key), Amount = c.Value }).ToList();
         }
 
+        /// <summary>The items most sold in the financial year by the item registers, ranked as asked.</summary>
+        public IEnumerable<IBusinessInsightsTopSellingItemsSummary> GetTopSellingItems(DateTime startDate, SellingItemsDisplayOptions displayOptions, bool includesInactiveItems)
+        {
+            var end = startDate.AddYears(1);
+            var items = _database.Table<Item>().Where(i => includesInactiveItems || !i.IsInactive).ToDictionary(i => i.Id, i => i.ItemName);
+            return _database.Table<ItemRegister>()
+                .Where(r => items.ContainsKey(r.ItemId) && new DateTime(r.Year, r.Month, 1) >= startDate && new DateTime(r.Year, r.Month, 1) < end)
+                .GroupBy(r => r.ItemId)
+                .Select(g => (IBusinessInsightsTopSellingItemsSummary)new BusinessInsightsTopSellingItemsSummary
+                {
+                    ItemId = g.Key,
+                    ItemName = items[g.Key],
+                    Amount = displayOptions == SellingItemsDisplayOptions.Units ? g.Sum(r => r.SoldUnits)
+                        : displayOptions == SellingItemsDisplayOptions.Profit ? g.Sum(r => r.SoldAmount - r.CostOfSales) : g.Sum(r => r.SoldAmount)
+                })
+                .Where(s => s.Amount > 0)
+                .OrderByDescending(s => s.Amount)
+                .Take(TopCount)
+                .ToList();
+        }
+
         public IEnumerable<IBusinessInsightsCustomersOwingSummary> GetCustomersOwing(DateTime today)
         {
             return Owing(Sales(), today).Select(c => (IBusinessInsightsCustomersOwingSummary)new BusinessInsightsCustomersOwingSummary { CardId = c.Item1, CardName = CardName(c.Item1), Amount = c.Item2, Overdue = c.Item3 }).ToList();
