@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API
     {
         Unknown,
         DailyUpkeepRequired,
+        RecordNotFound,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,
         LoginOrPasswordIncorrect,

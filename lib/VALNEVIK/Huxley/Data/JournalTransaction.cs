@@ -1,14 +1,31 @@
 using System;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class JournalTransaction : IJournalTransaction
+    /// <summary>A journal line a business event posts, with what the event says about it.</summary>
+    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit
     {
-        public int AccountId { get; set; }
+        public int BusinessEventId { get; set; }
+        public Guid BusinessEventUid { get; set; }
+        public SourceJournalType SourceJournal { get; set; }
+        public string Src { get; set; }
+        public string IdNumber { get; set; }
         public DateTime Date { get; set; }
+        public int AccountId { get; set; }
+        public int? CardId { get; set; }
+        public int? JobId { get; set; }
+        public int? ItemId { get; set; }
+        public int? CategoryId { get; set; }
+        public int? PayrollCategoryId { get; set; }
         public string Memo { get; set; }
+        public string Payee { get; set; }
         public decimal Debit { get; set; }
         public decimal Credit { get; set; }
+        public bool IsVoid { get; set; }
+        public bool IsPeriod13 { get; set; }
+        public bool IsReconciled { get; set; }
+        public bool IsBankFeedMatch { get; set; }
     }
 }
