@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API
     {
         Unknown,
         DailyUpkeepRequired,
+        RecordNotFound,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,
         LoginOrPasswordIncorrect,
@@ -14,6 +15,8 @@ namespace VALNEVIK.Huxley.API
         USERNAME_OR_PASSWORD_INVALID,
         UserNotKnown,
         UnrecognizedDefaultAccountType,
+        ItemNotFound,
+        MismatchConnectionVersion,
         UnalbeToLoadDataFromMpwoeredServices,
         NoResponseFromMpoweredServicesResponse,
         SerialNumberDoesNotExistInMPS,

@@ -14,10 +14,14 @@ namespace VALNEVIK.Huxley.Services.Entities
     public class PresentationService : IPresentationService
     {
         private readonly CompanyFileDatabase _database;
+        private readonly PresentationFindTransactionService _find;
+        private readonly ScheduleService _schedules;
 
         public PresentationService(CompanyFileDatabase database)
         {
             _database = database;
+            _find = new PresentationFindTransactionService(database);
+            _schedules = new ScheduleService(database);
         }
 
         private IBusinessEventBase FindEvent(int businessEventId)
@@ -76,6 +80,69 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents()
         {
             return OpenEvents(false);
+        }
+
+        public IEnumerable<IScheduleList> GetRecurringCashPayments() => _schedules.GetScheduleList(TemplateType.SpendMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringCashReceipts() => _schedules.GetScheduleList(TemplateType.ReceiveMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringGeneralAccounting() => _schedules.GetScheduleList(TemplateType.JournalTransactionTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringPurchases() => _schedules.GetScheduleList(TemplateType.PurchaseBillSubTransaction, TemplateType.PurchaseOrderSubTransaction, TemplateType.PurchaseQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringSales() => _schedules.GetScheduleList(TemplateType.SaleInvoiceSubTransaction, TemplateType.SaleOrderSubTransaction, TemplateType.SaleQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringTransactions() => _schedules.GetScheduleList();
+
+        public IEnumerable<IScheduleList> GetRecurringTransferMoney() => _schedules.GetScheduleList(TemplateType.TransferMoneyTransaction);
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => accountId == null || l.AccountId == accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByCategory(int? categoryId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.CategoryId == categoryId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByItem(int? itemId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.ItemId == itemId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByJob(int? jobId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.JobId == jobId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByPayrollCategory(int? payrollCategoryId, int? employeeId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.PayrollCategoryId == payrollCategoryId && (employeeId == null || l.CardId == employeeId), fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments<IPurchaseEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillNum(int? billId, int? orderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return billId != null
+                ? _find.ChargesPayments<IPurchaseEvent>(t => t.RecordId == billId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<IPurchaseOrder>(t => t.RecordId == orderId, null, null, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments<ISaleEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return invoiceId != null
+                ? _find.ChargesPayments<ISaleEvent>(t => t.RecordId == invoiceId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<ISaleOrder>(t => t.RecordId == saleOrderId, null, null, fromId, toId, fromAmount, toAmount);
         }
 
         /// <summary>Sales are the open transactions of customers, purchases those of other cards; the whole balance is overdue once the due date has passed.</summary>
