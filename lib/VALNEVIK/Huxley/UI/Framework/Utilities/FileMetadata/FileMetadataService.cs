@@ -11,11 +11,9 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.FileMetadata
     /// </summary>
     public class FileMetadataService : IFileMetadataService
     {
-        private readonly bool _writeAccess;
-
+        /// <summary>Reading only, whatever access is asked for: nothing here writes the file.</summary>
         public FileMetadataService(bool writeAccess)
         {
-            _writeAccess = writeAccess;
         }
 
         public IDictionary<string, string> GetFileMetaData(string companyFilePath)
