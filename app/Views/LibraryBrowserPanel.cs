@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.Controllers.Library;
+using VALNEVIK.Huxley.UI.Framework.Utilities.FileMetadata;
 using VALNEVIK.Huxley.UI.Model.Facades.Library;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -43,7 +44,20 @@ namespace VALNEVIK.Huxley.App.Views
             _items.Items.Clear();
             foreach (var item in _controller.Model.LibraryItems.Where(i => i.Type == LibraryItemType.File && i.Name != ".."))
             {
-                _items.Items.Add(new ListViewItem(new[] { item.Name, item.CompanyName, item.ParentPath }) { Tag = item });
+                _items.Items.Add(new ListViewItem(new[] { item.Name, item.CompanyName ?? CompanyName(item), item.ParentPath }) { Tag = item });
+            }
+        }
+
+        /// <summary>The company's name as a file on this computer records it; none for a file that cannot be read.</summary>
+        private static string CompanyName(UILibraryItem item)
+        {
+            try
+            {
+                return item.IsOnlineFile ? null : new FileMetadataService(false).GetFileMetaData(item.Path)["CompanyName"];
+            }
+            catch (Exception)
+            {
+                return null;
             }
         }
 

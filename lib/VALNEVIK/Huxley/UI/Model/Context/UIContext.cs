@@ -39,7 +39,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
-            VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+            if (database != null)
+            {
+                VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+            }
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
