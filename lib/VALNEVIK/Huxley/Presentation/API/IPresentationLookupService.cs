@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -47,6 +48,10 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        IAgedTransactionItem GetInvoiceBySaleEventId(int saleEventId);
+        IAgedTransactionItem GetInvoiceBySaleOrderId(int saleOrderId);
+        decimal GetPurchaseEventBalanceDue(int purchaseEventId);
+        decimal GetPurchaseOrderBalanceDue(int purchaseOrderId);
         IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
         IEnumerable<IAccountLookup> GetDetailAccountLookups();
         IActivityLookup GetActivityLookupById(int id);

@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
+        CreateEventFromTemplateError,
         DataNotFoundError,
     }
 }

@@ -240,6 +240,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
 
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
+
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
 
 

@@ -49,6 +49,17 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("SecureInvoicing", model.FeatureReference, observations));
         }
 
+        public void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model)
+        {
+            Track(new Trackable("PartialPaymentFakeDoor", action.ToString(), new Dictionary<string, string>
+            {
+                ["MerchantHasOp"] = model.MerchantHasOp.ToString(),
+                ["PartPaymentOptionIndex"] = model.PartPaymentOptionIndex?.ToString(),
+                ["PartPaymentOptionContent"] = model.PartPaymentOptionContent,
+                ["CommentsText"] = model.CommentsText
+            }));
+        }
+
         public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
         {
             var observations = Observations();
