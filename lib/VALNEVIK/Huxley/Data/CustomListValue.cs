@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.Data
         public int ListType { get; set; }
         public int ListIndex { get; set; }
         int ICustomListValueLookup.CustomListID => CustomListId;
+
+        string ICustomListValue.Value
+        {
+            get { return Name; }
+            set { Name = value; }
+        }
     }
 }

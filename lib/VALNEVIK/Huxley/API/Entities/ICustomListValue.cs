@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int CustomListId { get; set; }
         string Name { get; set; }
+        string Value { get; set; }
     }
 }

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.ApplicationServices.Container;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>
+    /// The custom list values screen's context. It keeps one container until it is reset; the
+    /// custom lists are read once, the values again whenever they are gone through, so saved
+    /// values show on the next reload.
+    /// </summary>
+    public class CustomListsValueContext : UIContext, IUIContainerContext
+    {
+        private ICustomListValueContainer _container;
+
+        public CustomListsValueContext(IUIContext context) : base(context)
+        {
+        }
+
+        public ICustomListValueContainer GetContainerObject()
+        {
+            return _container ?? (_container = new CustomListValueContainer
+            {
+                CustomList = Database.Table<Data.CustomList>().Select(Database.Copy).ToList(),
+                CustomListValue = StoredValues()
+            });
+        }
+
+        private IEnumerable<ICustomListValue> StoredValues()
+        {
+            foreach (var value in CreateService<ICustomListValueService>(false).GetAllItems())
+            {
+                yield return value;
+            }
+        }
+
+        public void ResetContainer()
+        {
+            _container = null;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.CustomLists
+{
+    public class UICustomList : UIEntity<ICustomList>
+    {
+        public UICustomList()
+        {
+        }
+
+        public UICustomList(ICustomList list) : base(list)
+        {
+        }
+
+        public CustomListType Type => BusinessObject.Type;
+
+        public string Name
+        {
+            get { return BusinessObject.Name; }
+            set { BusinessObject.Name = value; OnPropertyChanged(nameof(Name)); }
+        }
+    }
+}
