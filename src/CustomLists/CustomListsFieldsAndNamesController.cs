@@ -79,7 +79,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.CustomLists
         /// </summary>
         public bool SaveAll()
         {
-            SaveChanges();
+            SaveChanges(null);
             return true;
 
         }

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    public class UIBusinessRuleDescriptor : IUIBusinessRuleDescriptor
+    {
+        public UIBusinessRuleDescriptor(Type objectType, string propertyName, string ruleTag, IEnumerable<KeyValuePair<string, string>> parameters)
+        {
+            ObjectType = objectType;
+            PropertyName = propertyName;
+            RuleTag = ruleTag;
+            Parameters = parameters;
+        }
+
+        public Type ObjectType { get; }
+        public string PropertyName { get; }
+        public string RuleTag { get; }
+        public IEnumerable<KeyValuePair<string, string>> Parameters { get; }
+    }
+}
