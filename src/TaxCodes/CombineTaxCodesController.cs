@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Controllers.TaxCodes
 {
+    using API = VALNEVIK.Huxley.API;
     /// <summary>
     /// Screen controller that merges one tax code into another; the merge runs as the save of an
     /// ITaxCodePair.

@@ -26,6 +26,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
             Code = code;
         }
 
+        /// <summary>Another result moved onto a property of a UI object.</summary>
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, IUIValidationResult result)
+            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
+        {
+            PrimaryCode = result.PrimaryCode;
+        }
+
         public IUIValidatable UIObject { get; }
         public string PropertyName { get; }
         public Severity Severity { get; }

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class AccountPair : IAccountPair
+    {
+        public IAccount PrimaryAccount { get; set; }
+        public IAccount SecondaryAccount { get; set; }
+    }
+}

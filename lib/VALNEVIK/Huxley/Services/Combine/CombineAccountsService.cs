@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Combine;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Combine
+{
+    /// <summary>
+    /// Merges a secondary account into a primary one of the same type: the secondary's balances,
+    /// journal lines, tax code and linked account uses and bank feed go to the primary, and the
+    /// secondary is deleted.
+    /// </summary>
+    public class CombineAccountsService : ICombineAccountsService
+    {
+        public const int SameAccountCode = 4824;
+
+        private readonly CompanyFileDatabase _database;
+
+        public CombineAccountsService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IAccountPair GetNewAccountPair()
+        {
+            return new AccountPair();
+        }
+
+        public IAccountPair CombineAccounts(IAccountPair accountPair)
+        {
+            var errors = Check(accountPair).ToList();
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
+            }
+            var accounts = _database.Table<Account>();
+            var primary = accounts.First(a => a.Id == accountPair.PrimaryAccount.Id);
+            var secondary = accounts.First(a => a.Id == accountPair.SecondaryAccount.Id);
+            primary.OpeningBalance += secondary.OpeningBalance;
+            primary.CurrentBalance += secondary.CurrentBalance;
+            foreach (var line in _database.Table<GeneralJournal>().SelectMany(j => j.Lines).Concat(_database.Table<GeneralJournalTemplate>().SelectMany(t => t.Lines)).Where(l => l.AccountId == secondary.Id))
+            {
+                line.AccountId = primary.Id;
+            }
+            foreach (var taxCode in _database.Table<TaxCode>())
+            {
+                taxCode.CollectedAccountId = taxCode.CollectedAccountId == secondary.Id ? primary.Id : taxCode.CollectedAccountId;
+                taxCode.PaidAccountId = taxCode.PaidAccountId == secondary.Id ? primary.Id : taxCode.PaidAccountId;
+            }
+            foreach (var link in _database.Table<DefaultAccount>().Where(d => d.AccountId == secondary.Id))
+            {
+                link.AccountId = primary.Id;
+            }
+            foreach (var feed in _database.Table<BankFeedAccount>().Where(f => f.AccountId == secondary.Id))
+            {
+                feed.AccountId = primary.Id;
+            }
+            accounts.Remove(secondary);
+            _database.Save();
+            return new AccountPair { PrimaryAccount = _database.Copy(primary) };
+        }
+
+        public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
+        {
+            var pair = businessObject as IAccountPair;
+            var names = (propertyNames ?? Enumerable.Empty<string>()).ToList();
+            return pair == null ? Enumerable.Empty<IValidationResult>() : Check(pair).Where(r => names.Count == 0 || names.Contains(r.PropertyName)).ToList();
+        }
+
+        private IEnumerable<IValidationResult> Check(IAccountPair pair)
+        {
+            var accounts = _database.Table<Account>();
+            var primary = accounts.FirstOrDefault(a => a.Id == pair.PrimaryAccount?.Id);
+            var secondary = accounts.FirstOrDefault(a => a.Id == pair.SecondaryAccount?.Id);
+            if (primary == null)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IAccountPair.PrimaryAccount), "Choose the account to keep.");
+            }
+            if (secondary == null)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IAccountPair.SecondaryAccount), "Choose the account to combine into it.");
+            }
+            if (primary == null || secondary == null)
+            {
+                yield break;
+            }
+            if (primary.Id == secondary.Id)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IAccountPair.PrimaryAccount), "An account cannot be combined with itself.", SameAccountCode);
+            }
+            if (primary.IsHeader || secondary.IsHeader)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IAccountPair.SecondaryAccount), "Header accounts cannot be combined.");
+            }
+            if (primary.AccountType != secondary.AccountType)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IAccountPair.SecondaryAccount), "Only accounts of the same type can be combined.");
+            }
+        }
+    }
+}
