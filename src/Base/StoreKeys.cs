@@ -19,5 +19,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedPayedAccountId,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
+        TransferMoneyAccountFrom,
+        TransferMoneyAccountTo,
+        TransferMoneyDateTime,
     }
 }

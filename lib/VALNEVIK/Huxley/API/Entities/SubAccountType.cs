@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         Undefined,
         Bank,
+        BankAccount = Bank,
         AccountsReceivable,
         OtherCurrentAsset,
         FixedAsset,

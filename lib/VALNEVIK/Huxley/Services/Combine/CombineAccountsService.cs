@@ -46,6 +46,16 @@ namespace VALNEVIK.Huxley.Services.Combine
             {
                 line.AccountId = primary.Id;
             }
+            foreach (var transfer in _database.Table<TransferMoney>())
+            {
+                transfer.AccountFromId = transfer.AccountFromId == secondary.Id ? primary.Id : transfer.AccountFromId;
+                transfer.AccountToId = transfer.AccountToId == secondary.Id ? primary.Id : transfer.AccountToId;
+            }
+            foreach (var template in _database.Table<TransferMoneyTemplate>())
+            {
+                template.AccountFromId = template.AccountFromId == secondary.Id ? primary.Id : template.AccountFromId;
+                template.AccountToId = template.AccountToId == secondary.Id ? primary.Id : template.AccountToId;
+            }
             foreach (var taxCode in _database.Table<TaxCode>())
             {
                 taxCode.CollectedAccountId = taxCode.CollectedAccountId == secondary.Id ? primary.Id : taxCode.CollectedAccountId;

@@ -38,9 +38,9 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 errors.Add(new ValidationResult(Severity.Error, nameof(Account.CurrentBalance), "An account with a balance cannot be deleted."));
             }
-            if (_database.Table<GeneralJournal>().Any(j => j.Lines.Any(l => l.AccountId == id)))
+            if (_database.Table<GeneralJournal>().Any(j => j.Lines.Any(l => l.AccountId == id)) || _database.Table<TransferMoney>().Any(t => t.AccountFromId == id || t.AccountToId == id))
             {
-                errors.Add(new ValidationResult(Severity.Error, nameof(Account.Id), "An account that journals have been posted to cannot be deleted."));
+                errors.Add(new ValidationResult(Severity.Error, nameof(Account.Id), "An account that transactions have been posted to cannot be deleted."));
             }
             if (errors.Any())
             {

@@ -31,10 +31,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            var numbers = Records.Select(r => r.EventId ?? string.Empty)
-                .Where(e => e.StartsWith(Prefix) && e.Skip(Prefix.Length).All(char.IsDigit) && e.Length > Prefix.Length)
-                .Select(e => int.Parse(e.Substring(Prefix.Length)));
-            return Prefix + (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D6");
+            return EventNumbers.Next(Records.Select(r => r.EventId), Prefix);
         }
 
         public override IGeneralAccountingEvent InsertItem(IGeneralAccountingEvent item, out IEnumerable<IValidationResult> results)

@@ -49,6 +49,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
+        public static string TransferMoney_EmptyMemoText => "Transfer Money";
         public static string UnableToConnect => "Unable to connect";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";

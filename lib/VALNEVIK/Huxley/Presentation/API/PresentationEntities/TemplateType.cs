@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         JournalTransactionTransaction,
         GeneralJournal,
         TransferMoneyTransaction,
+        TransferMoneyEvent,
         SaleInvoiceSubTransaction,
         SaleOrderSubTransaction,
         SaleQuoteSubTransaction,

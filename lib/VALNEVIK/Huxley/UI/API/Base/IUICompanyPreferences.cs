@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyPreferences
     {
         bool UseMultiCurrency2 { get; }
+        bool UseMultiCurrency { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }
         bool UseLiveCurrencyRates { get; }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum TransferMoneyActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        Recurring,
+        Edit
     }
 }

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool UseAccountantLinkCode { get; set; }
         public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }

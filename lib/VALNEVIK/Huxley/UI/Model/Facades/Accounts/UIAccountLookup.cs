@@ -19,6 +19,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public bool IsInactiveAccount => BusinessObject.IsInactiveAccount;
 
+        public int Id => BusinessObject.Id;
+
+        public SubAccountType SubType => BusinessObject.SubType;
+
+        public bool IsHeader => BusinessObject.IsHeader;
+
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
         public IUIEntity GetUIEntityFromLookup()
         {

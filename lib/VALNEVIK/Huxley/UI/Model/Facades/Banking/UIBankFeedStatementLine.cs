@@ -13,5 +13,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public UIBankFeedStatementLine(IBankFeedStatementLine line) : base(line)
         {
         }
+
+        public System.DateTime Date => BusinessObject.Date;
+        public string DescriptionDisplay => BusinessObject.Description;
+        public decimal? Withdrawal => BusinessObject.Withdrawal;
+        public decimal? Deposit => BusinessObject.Deposit;
     }
 }
