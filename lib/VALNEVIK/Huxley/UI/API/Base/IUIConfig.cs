@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIConfig
     {
         bool IsTelemetryEnabled { get; }
+        string NZGstOnlineUrl { get; }
     }
 }

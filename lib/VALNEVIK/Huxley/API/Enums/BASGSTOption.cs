@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    public enum BASGSTOption
+    {
+        GSTPlusCreditAdjust,
+        InstalmentBasePaymentOption
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    public enum BASGSTReportinFreq
+    {
+        None,
+        Monthly,
+        Quarterly
+    }
+}

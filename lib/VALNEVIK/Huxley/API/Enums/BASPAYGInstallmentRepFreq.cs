@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    public enum BASPAYGInstallmentRepFreq
+    {
+        Quarterly,
+        QuarterlyWithholding,
+        Annual,
+        AnnuallyAfterLodgment
+    }
+}
