@@ -8,6 +8,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string BASLink_FormSelection_KD0_14200 => "Choose whether to prepare the annual GST information report or the fourth quarter activity statement.";
+        public static string BASLink_FormSelection_KD0_14201 => "Choose whether to prepare the annual GST return or the fourth quarter activity statement.";
+        public static string BASLink_FormSelection_KD0_14203 => "Choose whether to prepare the annual GST return or the final instalment return.";
+        public static string BASLink_FormSelection_KD3_14202 => "Choose whether to prepare the annual instalment activity statement or the final instalment return.";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
