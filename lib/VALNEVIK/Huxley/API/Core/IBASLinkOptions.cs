@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.API.Core
         BASAccountingBasis PAYGInstalmentAccountingBasis { get; set; }
         BASPAYGInstalmentOption PAYGInstalmentOption { get; set; }
         BASPAYGWithholdingFreq PAYGWithholdingFreq { get; set; }
+        bool IsSimplifiedAccountingMethod { get; set; }
+        bool HasFBTObligations { get; set; }
     }
 }

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum BASGSTOption
     {
         GSTPlusCreditAdjust,
-        InstalmentBasePaymentOption
+        InstalmentBasePaymentOption,
+        InstalmentBasePaymentOption2
     }
 }

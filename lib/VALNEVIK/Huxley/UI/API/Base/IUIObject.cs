@@ -16,13 +16,14 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ResetIsDirty();
         bool CanPerformSave { get; }
         object GetBusinessObject();
+        object BusinessObject { get; }
         int? GetIdentity();
     }
 
     /// <summary>A UI model over one business object.</summary>
     public interface IUIObject<T> : IUIObject
     {
-        T BusinessObject { get; }
+        new T BusinessObject { get; }
         void InjectBusinessObject(T businessObject);
     }
 }

@@ -33,6 +33,12 @@ namespace VALNEVIK.Huxley.UI.API.Base
             PrimaryCode = result.PrimaryCode;
         }
 
+        /// <summary>A service's result laid on a property of a UI object.</summary>
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, VALNEVIK.Huxley.API.Core.Validation.IValidationResult result)
+            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
+        {
+        }
+
         public IUIValidatable UIObject { get; }
         public string PropertyName { get; }
         public Severity Severity { get; }

@@ -26,6 +26,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
 
         public T BusinessObject { get; protected set; }
 
+        object IUIObject.BusinessObject => BusinessObject;
+
         public IUIContext Context { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
