@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.Extensions { }

@@ -16,6 +16,17 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(date.Year, date.Month, 1);
         }
 
+        /// <summary>The last day of that month.</summary>
+        public static DateTime GetMonthEndDay(int year, int month)
+        {
+            return new DateTime(year, month, DateTime.DaysInMonth(year, month));
+        }
+
+        public static DateTime GetLastDayOfThisMonth(this DateTime date)
+        {
+            return GetMonthEndDay(date.Year, date.Month);
+        }
+
         public static DateTime NowForClient()
         {
             return DateTime.Now;

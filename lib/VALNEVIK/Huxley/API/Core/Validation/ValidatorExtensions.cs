@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Services.Core;
 
-namespace VALNEVIK.Huxley.API.Services.Core
+namespace VALNEVIK.Huxley.API.Core.Validation
 {
     public static class ValidatorExtensions
     {

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    public enum NZGSTAccountingBasis
+    {
+        Invoice,
+        Payments,
+        Hybrid
+    }
+}
