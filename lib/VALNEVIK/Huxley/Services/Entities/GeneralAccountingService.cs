@@ -41,22 +41,46 @@ namespace VALNEVIK.Huxley.Services.Entities
                 item.EventId = GetNextEventId();
             }
             item.UID = item.UID ?? Guid.NewGuid();
-            item.Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>());
-            return base.InsertItem(item, out results);
+            var plain = Plain(item);
+            var saved = base.InsertItem(plain, out results);
+            var journal = item as GeneralJournal;
+            if (journal != null)
+            {
+                journal.Id = plain.Id;
+            }
+            return saved;
         }
 
         public override IGeneralAccountingEvent UpdateItem(IGeneralAccountingEvent item, out IEnumerable<IValidationResult> results)
         {
-            item.Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>());
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {
-                return base.UpdateItem(item, out results);
+                return base.UpdateItem(Plain(item), out results);
             }
             finally
             {
                 _replaced = null;
             }
+        }
+
+        /// <summary>A stored journal made from any journal, its lines plain stored lines; the journal given is left as it is.</summary>
+        private static GeneralJournal Plain(IGeneralAccountingEvent item)
+        {
+            return new GeneralJournal
+            {
+                Id = item.Id,
+                EventId = item.EventId,
+                DateOccurred = item.DateOccurred,
+                Memo = item.Memo,
+                IsTaxInclusive = item.IsTaxInclusive,
+                IsSale = item.IsSale,
+                IsPurchase = item.IsPurchase,
+                IsMigratedForeign = item.IsMigratedForeign,
+                UID = item.UID,
+                LifecycleUID = item.LifecycleUID,
+                Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>())
+            };
         }
 
         public IEnumerable<IJournalTransaction> PreviewEvent(IGeneralAccountingEvent businessEvent)
