@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.API.Entities
         int CurrentFiscalYear { get; }
         int LastFiscalMonth { get; }
         int NumberPeriods { get; }
+        DateTime ConvertDate { get; }
+        DateTime? LastRolloverDate { get; }
         DateTime StartOfFinancialYear { get; }
     }
 }

@@ -11,8 +11,8 @@ namespace VALNEVIK.Huxley.Services.Combine
 {
     /// <summary>
     /// Merges a secondary account into a primary one of the same type: the secondary's balances,
-    /// journal lines, tax code and linked account uses and bank feed go to the primary, and the
-    /// secondary is deleted.
+    /// monthly registers, journal lines, transfers, tax code and linked account uses and bank feed
+    /// go to the primary, and the secondary is deleted.
     /// </summary>
     public class CombineAccountsService : ICombineAccountsService
     {
@@ -55,6 +55,19 @@ namespace VALNEVIK.Huxley.Services.Combine
             {
                 template.AccountFromId = template.AccountFromId == secondary.Id ? primary.Id : template.AccountFromId;
                 template.AccountToId = template.AccountToId == secondary.Id ? primary.Id : template.AccountToId;
+            }
+            var registers = _database.Table<AccountRegister>();
+            foreach (var register in registers.Where(r => r.AccountId == secondary.Id).ToList())
+            {
+                var kept = registers.FirstOrDefault(r => r.AccountId == primary.Id && r.Year == register.Year && r.Month == register.Month);
+                if (kept == null)
+                {
+                    register.AccountId = primary.Id;
+                    continue;
+                }
+                kept.Activity += register.Activity;
+                kept.Adjustment += register.Adjustment;
+                registers.Remove(register);
             }
             foreach (var taxCode in _database.Table<TaxCode>())
             {

@@ -47,6 +47,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 throw new HuxleyValidationException(errors);
             }
             accounts.Remove(account);
+            foreach (var register in _database.Table<AccountRegister>().Where(r => r.AccountId == id).ToList())
+            {
+                _database.Table<AccountRegister>().Remove(register);
+            }
             _database.Save();
             return true;
         }

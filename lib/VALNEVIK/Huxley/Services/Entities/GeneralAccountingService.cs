@@ -149,14 +149,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, _replaced.Lines, -1);
+                JournalRules.Post(Database, _replaced.Lines, -1, _replaced.DateOccurred);
             }
-            JournalRules.Post(Database, record.Lines, 1);
+            JournalRules.Post(Database, record.Lines, 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(GeneralJournal record)
         {
-            JournalRules.Post(Database, record.Lines, -1);
+            JournalRules.Post(Database, record.Lines, -1, record.DateOccurred);
         }
     }
 }

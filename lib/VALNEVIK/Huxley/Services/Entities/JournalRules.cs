@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -48,15 +49,27 @@ namespace VALNEVIK.Huxley.Services.Entities
             return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo }).ToList();
         }
 
-        /// <summary>Adds the lines to the balances of their accounts, or takes them off when sign is -1.</summary>
-        public static void Post(CompanyFileDatabase database, IEnumerable<IGeneralAccountingEventLine> lines, int sign)
+        /// <summary>
+        /// Adds the lines to the balances of their accounts and to the accounts' registers of the
+        /// month, or takes them off when sign is -1.
+        /// </summary>
+        public static void Post(CompanyFileDatabase database, IEnumerable<IGeneralAccountingEventLine> lines, int sign, DateTime date)
         {
             var accounts = database.Table<Account>();
+            var registers = database.Table<AccountRegister>();
             foreach (var line in lines)
             {
                 var account = accounts.First(a => a.Id == line.AccountId);
                 var raises = IsDebitAccount(account.AccountType) != line.IsCredit;
-                account.CurrentBalance += sign * (raises ? line.Amount : -line.Amount);
+                var amount = sign * (raises ? line.Amount : -line.Amount);
+                account.CurrentBalance += amount;
+                var register = registers.FirstOrDefault(r => r.AccountId == account.Id && r.Year == date.Year && r.Month == date.Month);
+                if (register == null)
+                {
+                    register = new AccountRegister { Id = database.NextId<AccountRegister>(), AccountId = account.Id, Year = date.Year, Month = date.Month };
+                    registers.Add(register);
+                }
+                register.Activity += amount;
             }
         }
 

@@ -142,14 +142,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, Lines(_replaced), -1);
+                JournalRules.Post(Database, Lines(_replaced), -1, _replaced.TransferDate.Value);
             }
-            JournalRules.Post(Database, Lines(record), 1);
+            JournalRules.Post(Database, Lines(record), 1, record.TransferDate.Value);
         }
 
         protected override void OnDeleting(TransferMoney record)
         {
-            JournalRules.Post(Database, Lines(record), -1);
+            JournalRules.Post(Database, Lines(record), -1, record.TransferDate.Value);
         }
 
         private static IList<IGeneralAccountingEventLine> Lines(ITransferMoneyEvent transfer)

@@ -36,6 +36,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool SearchItemsByName { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
+
+        /// <summary>The first day whose transactions are entered in the file; activity before it is history.</summary>
+        public DateTime ConvertDate { get; set; } = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+
+        /// <summary>When the file last started a new financial year; null until it has.</summary>
+        public DateTime? LastRolloverDate { get; set; }
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);

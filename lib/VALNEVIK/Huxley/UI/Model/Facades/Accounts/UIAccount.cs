@@ -97,6 +97,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public decimal CurrentBalance => BusinessObject.CurrentBalance;
 
+        /// <summary>Asset, liability and equity accounts, whose balances carry on from year to year.</summary>
+        public bool IsBalanceSheetAccount => AccountType == AccountType.Asset || AccountType == AccountType.Liability || AccountType == AccountType.Equity;
+
+        /// <summary>Income, cost of sales and expense accounts, whose balances start again each year.</summary>
+        public bool IsProfitAndLossAccount => AccountType >= AccountType.Revenue;
+
         /// <summary>The account's tax code, read from the file on first use when the account has one.</summary>
         public UITaxCode LinkedTaxCode
         {

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public class RegisterAmount
+    {
+        public decimal? Value { get; set; }
+    }
+}
