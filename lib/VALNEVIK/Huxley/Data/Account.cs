@@ -24,6 +24,10 @@ namespace VALNEVIK.Huxley.Data
         public string BankAccountNumber { get; set; }
         public string ABAAccountNumber { get; set; }
         public ProfitSplitStatus ProfitSplitStatus { get; set; }
+
+        /// <summary>The header account above this one in the list; worked out by the list that shows it, not stored.</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public int ParentId { get; set; }
         AccountType IAccountsSummary.AcctType => AccountType;
         bool IAccountsSummary.IsHeaderAccount => IsHeader;
         bool IAccountLookup.IsInactiveAccount => !IsVisible;

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         string Name { get; }
         AccountType AcctType { get; }
         int Level { get; }
+        int ParentId { get; }
         bool IsHeaderAccount { get; }
         bool IsForeignCurrency { get; }
         bool IsVisible { get; }

@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
+        BT225,
         SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,

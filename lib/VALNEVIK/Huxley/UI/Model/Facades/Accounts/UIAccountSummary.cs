@@ -17,6 +17,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         public int Id => BusinessObject.Id;
         public string Identifier => BusinessObject.Identifier;
         public string AccountName => BusinessObject.Name;
+        /// <summary>The account number as it is shown before the account name.</summary>
+        public string AccountNumberAndName => BusinessObject.Identifier;
         public AccountType AcctType => BusinessObject.AcctType;
         public int Level => BusinessObject.Level;
         public bool IsHeaderAccount => BusinessObject.IsHeaderAccount;
