@@ -22,12 +22,16 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
+            { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
+            { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.Card, "Cards.CardDetailController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CategoryList, "Category.CategoryListController" },
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
+            { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
@@ -170,7 +174,7 @@ namespace VALNEVIK.Huxley.App
             using (view)
             {
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
             }
         }
 
@@ -186,7 +190,7 @@ namespace VALNEVIK.Huxley.App
             GenericView view;
             try
             {
-                controller.InitializeController(context ?? GetNewContext(viewType), entityInfo ?? EntityInfo.Empty);
+                controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
                 view = new GenericView(viewType, controller, refreshMethod, isDialog);
             }
             catch (Exception ex)

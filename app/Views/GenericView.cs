@@ -30,11 +30,21 @@ namespace VALNEVIK.Huxley.App.Views
             _refreshMethod = refreshMethod;
             Text = Regex.Replace(viewType.ToString().Replace('_', ' '), "(?<=[a-z])(?=[A-Z])", " ");
             Width = 640;
-            Height = 480;
+            Height = 560;
             StartPosition = FormStartPosition.CenterParent;
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;
+            var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
+            foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
+            {
+                var all = Enum.GetValues(filter.PropertyType).Cast<object>().FirstOrDefault(v => v.ToString().StartsWith("All"));
+                if (all != null)
+                {
+                    filter.SetValue(controller, all);
+                }
+            }
             var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (list != null)
@@ -59,10 +69,23 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(CreateFields(DataRecord));
             }
+            else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
+            {
+                Controls.Add(new CommandCentrePanel(commandCentre));
+            }
+            else if (controller is UI.Controllers.Library.LibraryBrowserController libraryBrowser)
+            {
+                Controls.Add(new LibraryBrowserPanel(libraryBrowser));
+            }
             else
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
+            }
+
+            if (list != null && filters.Any())
+            {
+                Controls.Add(CreateFilters(filters));
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
@@ -86,14 +109,14 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
             }
-            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).OrderByDescending(m => m.GetParameters().Length).ToList();
-            foreach (var method in itemMethods.Where(m => m.Name != itemMethods[0].Name))
+            var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).ToList();
+            var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length == 2);
+            foreach (var method in itemMethods.Where(m => m.Name != open?.Name))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
             }
-            if (itemMethods.Any())
+            if (open != null)
             {
-                var open = itemMethods.First();
                 AddButton(buttons, "Open", () => Perform(() => InvokeWithItem(open, SelectedItem)));
                 AddButton(buttons, "New", () => Perform(() => InvokeWithItem(open, null)));
                 if (!isDialog)
@@ -112,6 +135,9 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>The list item the user is on.</summary>
         public object SelectedItem => _grid?.CurrentRow?.DataBoundItem;
+
+        /// <summary>What a dialog answers when its screen chose something itself.</summary>
+        public object Result { get; set; }
 
         /// <summary>False once the presenter asked screens to close without asking to save.</summary>
         public bool ConfirmOnClose { get; set; } = true;
@@ -162,6 +188,29 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
             }
+            var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+            scroller.Controls.Add(panel);
+            return scroller;
+        }
+
+        /// <summary>A choice for each filter the list controller offers (an enum property); a change reloads the list.</summary>
+        private Control CreateFilters(IEnumerable<PropertyInfo> filters)
+        {
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            foreach (var filter in filters)
+            {
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
+                choice.BindingContext = new BindingContext();
+                choice.SelectedItem = filter.GetValue(Controller);
+                choice.SelectedIndexChanged += (sender, e) => Perform(() =>
+                {
+                    filter.SetValue(Controller, choice.SelectedItem);
+                    Controller.GetType().GetMethod("ResetData", Type.EmptyTypes)?.Invoke(Controller, null);
+                    RefreshData();
+                });
+                panel.Controls.Add(new Label { Text = SplitWords(filter.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(choice);
+            }
             return panel;
         }
 
@@ -183,7 +232,7 @@ namespace VALNEVIK.Huxley.App.Views
             return property?.GetValue(Controller);
         }
 
-        /// <summary>A controller method that acts on one item of its list, such as opening it, and may take the refresh to call after.</summary>
+        /// <summary>A controller method that acts on one item of its list; one that also takes the refresh to call after opens the item's screen.</summary>
         private static bool TakesItem(MethodInfo method, Type itemType)
         {
             var parameters = method.GetParameters();
@@ -284,7 +333,7 @@ namespace VALNEVIK.Huxley.App.Views
         private void RefreshData()
         {
             _propertyGrid?.Refresh();
-            foreach (Control field in Controls.OfType<TableLayoutPanel>().SelectMany(p => p.Controls.Cast<Control>()))
+            foreach (Control field in Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<TableLayoutPanel>()).SelectMany(p => p.Controls.Cast<Control>()))
             {
                 foreach (Binding binding in field.DataBindings)
                 {

@@ -3,8 +3,14 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -15,7 +21,7 @@ namespace VALNEVIK.Huxley.App.Views
     public class MainWindow : Form
     {
         private const string ProductTitle = "Huxley";
-        private const string FileFilter = "Company files (*.hux)|*.hux|All files (*.*)|*.*";
+        private const string FileFilter = "Company files (*.myox)|*.myox|All files (*.*)|*.*";
 
         private readonly ToolStripMenuItem _closeItem;
         private readonly ToolStripMenuItem _screensMenu;
@@ -32,7 +38,7 @@ namespace VALNEVIK.Huxley.App.Views
             var fileMenu = new ToolStripMenuItem("&File");
             fileMenu.DropDownItems.Add("&New Company File...", null, (s, e) => NewCompanyFile());
             fileMenu.DropDownItems.Add("&Open Company File...", null, (s, e) => OpenCompanyFile());
-            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => Presenter.ShowUIViewDialog(UIViewType.LibraryBrowser));
+            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => OpenFromLibrary());
             _closeItem = new ToolStripMenuItem("&Close Company File", null, (s, e) => CloseCompanyFile());
             fileMenu.DropDownItems.Add(_closeItem);
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
@@ -108,20 +114,30 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>The library browser, opened to choose a company file, answers its name.</summary>
+        private void OpenFromLibrary()
+        {
+            var fileName = Presenter.ShowUIViewDialog(UIViewType.LibraryBrowser, new EntityInfo(null, null, LibraryBrowserActionParameter.OpenFile)) as string;
+            if (fileName != null && CloseCompanyFile())
+            {
+                Open(fileName);
+            }
+        }
+
         public void Open(string path)
         {
             try
             {
                 var database = CompanyFileDatabase.Open(path);
                 Presenter.SetActiveCompanyFile(database);
-                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.FileName, LastOpened = DateTime.Now });
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
             {
                 MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            Presenter.ShowUIView(UIViewType.CommandCentre, EntityInfo.Empty);
+            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
         }
 
         /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>

@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.Data
         public string Memo { get; set; }
         public int? AccountFromId { get; set; }
         public int? AccountToId { get; set; }
+
+        DateTime ITransferMoneyEvent.DateOccurred
+        {
+            get { return TransferDate ?? default(DateTime); }
+            set { TransferDate = value; }
+        }
     }
 }

@@ -1,11 +1,13 @@
+using System;
+
 namespace VALNEVIK.Huxley.API.BankFeeds
 {
     /// <summary>A line of a statement that a bank feed delivered.</summary>
     public interface IBankFeedStatementLine
     {
-        System.DateTime Date { get; }
+        DateTime Date { get; }
+        decimal? Deposit { get; }
         string Description { get; }
         decimal? Withdrawal { get; }
-        decimal? Deposit { get; }
     }
 }

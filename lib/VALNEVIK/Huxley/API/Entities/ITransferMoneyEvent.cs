@@ -1,5 +1,4 @@
 using System;
-using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -7,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ITransferMoneyEvent : IBusinessEventBase
     {
         new string EventId { get; set; }
+        DateTime DateOccurred { get; set; }
         DateTime? TransferDate { get; set; }
         decimal Amount { get; set; }
         string Memo { get; set; }

@@ -31,5 +31,7 @@ namespace VALNEVIK.Huxley.API.Entities
         IncLiability,
         ExpLiability,
         OthLiability,
+        RegisteredAccount,
+        UndepositedFundsAccount,
     }
 }

@@ -51,7 +51,7 @@ namespace VALNEVIK.Huxley.Services.Combine
                 transfer.AccountFromId = transfer.AccountFromId == secondary.Id ? primary.Id : transfer.AccountFromId;
                 transfer.AccountToId = transfer.AccountToId == secondary.Id ? primary.Id : transfer.AccountToId;
             }
-            foreach (var template in _database.Table<TransferMoneyTemplate>())
+            foreach (var template in _database.Table<TransferMoneyEventTemplate>().Select(t => t.Event).OfType<TransferMoney>())
             {
                 template.AccountFromId = template.AccountFromId == secondary.Id ? primary.Id : template.AccountFromId;
                 template.AccountToId = template.AccountToId == secondary.Id ? primary.Id : template.AccountToId;

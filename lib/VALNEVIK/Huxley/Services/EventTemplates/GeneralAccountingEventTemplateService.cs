@@ -7,10 +7,11 @@ using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.Services.Entities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.Services.EventTemplates
 {
-    /// <summary>Recurring general journals kept in the company file under their action ids.</summary>
+    /// <summary>Recurring general journals kept in the company file; a schedule's action names its template.</summary>
     public class GeneralAccountingEventTemplateService : IGeneralAccountingEventTemplateService
     {
         private readonly CompanyFileDatabase _database;
@@ -20,9 +21,10 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             _database = database;
         }
 
+        /// <summary>The template the recurring action of that id records, or null when there is none.</summary>
         public IGeneralAccountingEventTemplate GetTemplate(int actionId)
         {
-            return _database.Copy(_database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId));
+            return _database.Copy(Template(actionId));
         }
 
         public IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent)
@@ -43,7 +45,7 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
         /// <summary>Gives the template of that action id the journal's memo, tax setting and lines.</summary>
         public void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent)
         {
-            var template = _database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId);
+            var template = Template(actionId);
             if (template == null)
             {
                 return;
@@ -57,6 +59,28 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             template.IsTaxInclusive = generalAccountingEvent.IsTaxInclusive;
             template.Lines = JournalRules.Copy(generalAccountingEvent.Lines);
             _database.Save();
+        }
+
+        public IGeneralAccountingEventTemplate GetItemById(int id) => _database.Copy(_database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == id));
+
+        private GeneralJournalTemplate Template(int actionId)
+        {
+            var action = _database.Table<CreateFromTemplateAction>().FirstOrDefault(a => a.Id == actionId);
+            return action == null ? null : _database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == action.TemplateId);
+        }
+
+        /// <summary>A new, unsaved journal dated today with the template's memo, tax setting and lines.</summary>
+        public IGeneralAccountingEvent CreateEventFromTemplate(IGeneralAccountingEventTemplate template)
+        {
+            return new GeneralJournal
+            {
+                DateOccurred = DateUtility.TodayForClient(),
+                Memo = template.Memo,
+                IsTaxInclusive = template.IsTaxInclusive,
+                EventId = template.UseCustomNumber ? template.CustomNumber : null,
+                UID = System.Guid.NewGuid(),
+                Lines = JournalRules.Copy(template.Lines)
+            };
         }
     }
 }

@@ -3,11 +3,18 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>Fixed values the screens use: fault paths and markers of the online sign-in, and help links.</summary>
     public static class Constants
     {
+        public const string ActivationConfirmationWizard_ByPhone_LicenceFileExtension = ".lok";
         public const string CloudSignIn_AccountLocked = "accountlocked";
         public const string CloudSignIn_AccountStatus_XPath = "//AccountStatus";
         public const string CloudSignIn_Attribute_Locked = "Locked";
         public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
+        public const string HuxleyServer_Name_Local = "localhost";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
+        public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
+        public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
+        public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
+        public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
+        public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Utilities.Win32;
 
@@ -32,6 +33,26 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(text, caption, GetButtons(buttons));
         }
 
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, IWin32Window owner)
+        {
+            return MessageBox.Show(owner, message, title ?? Application.ProductName, MessageBoxButtons.OK, GetIcon(type));
+        }
+
+        /// <summary>
+        /// A message box whose buttons stand for the given texts: the texts that are not empty are
+        /// listed under the message against the standard buttons they stand for, in order.
+        /// </summary>
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string helpTopic, IWin32Window owner, object options, bool showButtonTexts, bool topMost)
+        {
+            var results = buttons == MessageBoxAlertButtons.YesNoCancel || buttons == MessageBoxAlertButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+                : new[] { DialogResult.OK, DialogResult.Cancel };
+            var texts = new[] { button1Text, button2Text, button3Text }.Where(t => !string.IsNullOrEmpty(t)).Select(t => t.Replace("&", string.Empty));
+            var legend = string.Join(Environment.NewLine, texts.Zip(results, (text, result) => result + ": " + text));
+            var shown = showButtonTexts && legend.Length > 0 ? message + Environment.NewLine + Environment.NewLine + legend : message;
+            return MessageBox.Show(owner, shown, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
+        }
+
         public static DialogResult ShowError(string message)
         {
             return Show(MessageBoxAlertType.Error, message);
@@ -60,6 +81,13 @@ namespace VALNEVIK.Huxley.UI.Utilities
         DialogResult IMessageBoxAlert.Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type)
         {
             return Show(type, message, caption, buttons);
+        }
+
+        /// <summary>A plain message box over the owner window; the standard buttons keep their own text.</summary>
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string helpTopic, string okText, string cancelText, IWin32Window owner, object options)
+        {
+            return MessageBox.Show(owner, message, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
         }
 
         public DialogResult ShowErrorMessage(string message)

@@ -2,9 +2,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
 {
     public enum MessageBoxAlertButtons
     {
+        None,
         OK,
+        Ok = OK,
         OKCancel,
         OkCancel = OKCancel,
+        OKCancelHelp,
         YesNo,
         YesNoCancel,
         RetryCancel,

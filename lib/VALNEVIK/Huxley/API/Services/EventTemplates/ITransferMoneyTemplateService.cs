@@ -5,8 +5,9 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.EventTemplates
 {
-    public interface ITransferMoneyTemplateService : IServiceBase
+    public interface ITransferMoneyTemplateService : IBusinessObjectService<ITransferMoneyEventTemplate>
     {
+        ITransferMoneyEvent CreateEventFromTemplate(ITransferMoneyEventTemplate template);
         ITransferMoneyEventTemplate GetTemplate(int actionId);
         ITransferMoneyEventTemplate CreateTemplateFromEvent(ITransferMoneyEvent transferMoneyEvent);
         IEnumerable<IValidationResult> Validate(ITransferMoneyEventTemplate template);

@@ -8,7 +8,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanySettings
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
-        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
         DateTime? PurgeDate { get; }
+        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
+        int DefaultSaleLayout { get; }
+        int DefaultPurchaseLayout { get; }
     }
 }

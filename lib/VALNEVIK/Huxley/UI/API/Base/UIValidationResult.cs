@@ -17,6 +17,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         {
         }
 
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, IValidationResult result)
+            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
+        {
+        }
+
         public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, string message, int code = 0)
         {
             UIObject = uiObject;
@@ -31,12 +36,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
             : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
         {
             PrimaryCode = result.PrimaryCode;
-        }
-
-        /// <summary>A service's result laid on a property of a UI object.</summary>
-        public UIValidationResult(IUIValidatable uiObject, string propertyName, VALNEVIK.Huxley.API.Core.Validation.IValidationResult result)
-            : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
-        {
         }
 
         public IUIValidatable UIObject { get; }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
         InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
@@ -23,7 +25,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BT225,
         SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
-        UI_EXCEPTION_OBJECT_NOT_FOUND,
-        CardIdInvalid,
+        CreateEventFromTemplateError,
+        DataNotFoundError,
     }
 }

@@ -10,9 +10,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, ICompanySettings
+    public class CompanySettings :
+        IUIProductProfile,
+        IUICompanySettings,
+        IUICompanyPreferences,
+        IUIUserPreferences,
+        IUICompanySendEmailProfile,
+        ICompany,
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties,
+        ICompanySettings,
+        IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
+        public string ABN { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
@@ -24,6 +34,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
+        public bool GroupUndepositedFunds { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -44,6 +56,20 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LastRolloverDate { get; set; }
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public int DefaultSaleLayout { get; set; } = -1;
+        public int DefaultPurchaseLayout { get; set; } = 1;
+        public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        public int DefaultCustomerFreightTaxCodeId { get; set; }
+        public int DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        public int DefaultSupplierFreightTaxCodeId { get; set; }
+        public string SerialNumber { get; set; }
+        public bool UserSelectedReadOnly { get; set; }
+        public bool ConfirmOnline { get; set; }
+        public bool WarnDuplicateInvoice { get; set; }
+        public bool UseTimesheets { get; set; }
+        public bool IsOnlineEmail { get; set; }
+        public int? DefaultSendEmailProfileId { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

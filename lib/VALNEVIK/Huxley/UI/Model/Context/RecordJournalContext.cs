@@ -60,12 +60,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             journal.Memo = template.Memo;
             journal.IsTaxInclusive = template.IsTaxInclusive;
             journal.Lines = JournalRules.Copy(template.Lines);
+            var action = Database.Table<CreateFromTemplateAction>().First(a => a.Id == actionId);
             return new RecordJournalContainer
             {
                 GeneralAccountingEvent = journal,
                 NextEventId = Journals.GetNextEventId(),
-                UseCustomNumber = template.UseCustomNumber,
-                CustomNumber = template.CustomNumber,
+                UseCustomNumber = action.UseCustomNumber,
+                CustomNumber = action.CustomNumber,
                 UpdateTemplateOnSave = template.UpdateTemplateOnSave,
                 ActionId = actionId
             };

@@ -58,17 +58,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 return null;
             }
-            var transfer = Transfers.GetNewItem();
-            transfer.Amount = template.Amount;
-            transfer.Memo = template.Memo;
-            transfer.AccountFromId = template.AccountFromId;
-            transfer.AccountToId = template.AccountToId;
+            var transfer = Templates.CreateEventFromTemplate(template);
+            transfer.EventId = null;
+            transfer.TransferDate = DateTime.Today;
+            var action = Database.Table<Data.CreateFromTemplateAction>().First(a => a.Id == actionId);
             return new TransferMoneyEventContainer
             {
                 TransferMoneyEvent = transfer,
                 NextEventId = Transfers.GetNextEventId(),
-                UseCustomNumber = template.UseCustomNumber,
-                CustomNumber = template.CustomNumber,
+                UseCustomNumber = action.UseCustomNumber,
+                CustomNumber = action.CustomNumber,
                 ActionId = actionId
             };
         }

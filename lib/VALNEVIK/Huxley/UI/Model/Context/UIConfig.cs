@@ -1,14 +1,14 @@
+using System.Configuration;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.Utilities.Context;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
-    /// <summary>The program's settings, read from its application settings.</summary>
+    /// <summary>The settings of the program's configuration file (appSettings); a missing setting is off.</summary>
     public class UIConfig : IUIConfig
     {
         /// <summary>The address of the online GST return, to which the company file's id is added.</summary>
-        public string NZGstOnlineUrl => ConfigurationHelper.GetAppSettingStatic("NZGstOnlineUrl", "https://gst-return.example/file/");
+        public string NZGstOnlineUrl => ConfigurationManager.AppSettings["NZGstOnlineUrl"] ?? "https://gst-return.example/file/";
 
-        public bool IsTelemetryEnabled => bool.TryParse(ConfigurationHelper.GetAppSettingStatic("TelemetryEnabled", "false"), out var enabled) && enabled;
+        public bool IsTelemetryEnabled => bool.TryParse(ConfigurationManager.AppSettings["IsTelemetryEnabled"], out var enabled) && enabled;
     }
 }

@@ -39,6 +39,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
+            VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
@@ -132,6 +133,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return service as T;
         }
 
+
         public ILibraryService CreateLibraryService(string server, int port)
         {
             return new Stubs.LibraryService(server, port);
@@ -147,9 +149,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return args.FaultArgs;
         }
 
-        public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
         public ICompany Company => Settings;
+
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
 
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
@@ -228,6 +235,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
 
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
+
+        public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
+
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
@@ -252,5 +266,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return TryGetLookupData(out data);
         }
 
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }

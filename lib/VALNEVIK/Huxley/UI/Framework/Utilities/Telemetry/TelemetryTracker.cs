@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using VALNEVIK.Hubble.SDK.Models;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics;
 
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
 {
-    /// <summary>Passes telemetry events, marked with the program's version, to the sink when telemetry is on.</summary>
+    /// <summary>Tags events with the program's version and the file's region, and records them only when telemetry is on.</summary>
     public class TelemetryTracker : ITelemetryTracker
     {
         private readonly string _huxleyVersion;
@@ -16,14 +17,65 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             _isTelemetryEnabled = isTelemetryEnabled;
         }
 
+        public TrackableMetricsCollection CreateCollection(IUIContext context)
+        {
+            var collection = new TrackableMetricsCollection();
+            collection.Observations["HuxleyVersion"] = _huxleyVersion;
+            collection.Observations["ComplianceRegion"] = context.ComplianceRegion.ToString();
+            return collection;
+        }
+
+        public void Send(Trackable trackable)
+        {
+            if (_isTelemetryEnabled)
+            {
+                TelemetrySink.Track(trackable);
+            }
+        }
+
+        public void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action)
+        {
+            Send(new Trackable("LendingHub", action.ToString(), Observations()));
+        }
+
+        public void TrackSecureInvoicing(SecureInvoicingTrackableModel model)
+        {
+            var observations = Observations();
+            observations["EmailMethod"] = model.EmailMethod?.ToString();
+            observations["ActionStatus"] = model.ActionStatus?.ToString();
+            observations["GracePeriodEndDate"] = model.GracePeriodEndDate?.ToString("o");
+            observations["InvoiceId"] = model.InvoiceId?.ToString();
+            observations["FeatureId"] = model.FeatureId;
+            Send(new Trackable("SecureInvoicing", model.FeatureReference, observations));
+        }
+
+        public void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model)
+        {
+            Track(new Trackable("PartialPaymentFakeDoor", action.ToString(), new Dictionary<string, string>
+            {
+                ["MerchantHasOp"] = model.MerchantHasOp.ToString(),
+                ["PartPaymentOptionIndex"] = model.PartPaymentOptionIndex?.ToString(),
+                ["PartPaymentOptionContent"] = model.PartPaymentOptionContent,
+                ["CommentsText"] = model.CommentsText
+            }));
+        }
+
+        public void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window)
+        {
+            var observations = Observations();
+            observations["GracePeriodEndDate"] = gracePeriodEndDate?.ToString("o");
+            Send(new Trackable("SecureInvoicingDoNotAskAgain", window, observations));
+        }
+
+        private System.Collections.Generic.Dictionary<string, string> Observations()
+        {
+            return new System.Collections.Generic.Dictionary<string, string> { { "HuxleyVersion", _huxleyVersion } };
+        }
+
         public void Track(Trackable trackable)
         {
-            if (!_isTelemetryEnabled)
-            {
-                return;
-            }
             trackable.Observations["HUXLEY_VERSION"] = _huxleyVersion;
-            TelemetrySink.Track(trackable);
+            Send(trackable);
         }
 
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)

@@ -95,7 +95,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
             }
         }
 
-        public decimal CurrentBalance => BusinessObject.CurrentBalance;
+        public decimal? CurrentBalance => BusinessObject.CurrentBalance;
+
+        public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
 
         /// <summary>Asset, liability and equity accounts, whose balances carry on from year to year.</summary>
         public bool IsBalanceSheetAccount => AccountType == AccountType.Asset || AccountType == AccountType.Liability || AccountType == AccountType.Equity;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -5,5 +6,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 {
     public class UIAccountList : UIEntityList<UIAccount, IAccount>
     {
+        public UIAccountList() { }
+
+        public UIAccountList(IEnumerable<IAccount> accounts) : base(accounts) { }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -14,9 +15,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         {
         }
 
-        public System.DateTime Date => BusinessObject.Date;
-        public string DescriptionDisplay => BusinessObject.Description;
-        public decimal? Withdrawal => BusinessObject.Withdrawal;
+        public DateTime Date => BusinessObject.Date;
+
         public decimal? Deposit => BusinessObject.Deposit;
+
+        public string DescriptionDisplay => BusinessObject.Description;
+
+        public decimal? Withdrawal => BusinessObject.Withdrawal;
     }
 }

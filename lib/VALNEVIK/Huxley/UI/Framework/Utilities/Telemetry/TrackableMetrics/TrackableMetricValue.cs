@@ -7,5 +7,26 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
         {
             SaveTransaction
         }
+
+        public enum LendingHubAction
+        {
+            OpenLoansAndFinance
+        }
+
+        public enum CommandCentrePage
+        {
+            HomePage,
+            Purchases,
+            CardsAndActivities
+        }
+
+        public enum CommandCentreTile
+        {
+            BankAccountsTile,
+            OverdueBillsTile,
+            OverdueInvoicesTile,
+            InTrayInboxTile,
+            UnallocatedTransactionsTile
+        }
     }
 }

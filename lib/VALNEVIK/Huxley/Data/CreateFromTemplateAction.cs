@@ -1,0 +1,16 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class CreateFromTemplateAction : ICreateFromTemplateAction
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public int ScheduleId { get; set; }
+        public int TemplateId { get; set; }
+        public TemplateType TemplateType { get; set; }
+        public bool UseCustomNumber { get; set; }
+        public string CustomNumber { get; set; }
+    }
+}

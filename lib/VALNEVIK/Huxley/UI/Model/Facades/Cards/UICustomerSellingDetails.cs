@@ -1,0 +1,66 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
+{
+    public class UICustomerSellingDetails : UIObject<ICustomerSellingDetails>
+    {
+        public UICustomerSellingDetails()
+        {
+        }
+
+        public UICustomerSellingDetails(ICustomerSellingDetails sellingDetails) : base(sellingDetails)
+        {
+        }
+
+        public decimal CreditLimit
+        {
+            get { return BusinessObject.CreditLimit; }
+            set { BusinessObject.CreditLimit = value; OnPropertyChanged(nameof(CreditLimit)); }
+        }
+
+        public bool IsOnHold
+        {
+            get { return BusinessObject.IsOnHold; }
+            set { BusinessObject.IsOnHold = value; OnPropertyChanged(nameof(IsOnHold)); }
+        }
+
+        public int? TaxCodeId
+        {
+            get { return BusinessObject.TaxCodeId; }
+            set { BusinessObject.TaxCodeId = value; OnPropertyChanged(nameof(TaxCodeId)); }
+        }
+
+        public int? FreightTaxCodeId
+        {
+            get { return BusinessObject.FreightTaxCodeId; }
+            set { BusinessObject.FreightTaxCodeId = value; OnPropertyChanged(nameof(FreightTaxCodeId)); }
+        }
+
+        public InvoiceLayoutType InvoiceLayout
+        {
+            get { return BusinessObject.InvoiceLayout; }
+            set { BusinessObject.InvoiceLayout = value; OnPropertyChanged(nameof(InvoiceLayout)); }
+        }
+
+        public UIDocumentAction InvoiceDelivery
+        {
+            get { return (UIDocumentAction)BusinessObject.InvoiceDelivery; }
+            set { BusinessObject.InvoiceDelivery = (DocumentAction)value; OnPropertyChanged(nameof(InvoiceDelivery)); }
+        }
+
+        /// <summary>The account a receipt from the customer goes to by default; null when none is set.</summary>
+        public UIAccountLookup IncomeAccount
+        {
+            get
+            {
+                IAccountLookup lookup;
+                return BusinessObject.IncomeAccountId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.IncomeAccountId.Value, out lookup) ? BuildUIObject<IAccountLookup, UIAccountLookup>(lookup) : null;
+            }
+        }
+    }
+}
