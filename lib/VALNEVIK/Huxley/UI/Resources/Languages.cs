@@ -30,6 +30,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string BASLink_FormSelection_KD0_14200 => "Choose whether to prepare the annual GST information report or the fourth quarter activity statement.";
+        public static string BASLink_FormSelection_KD0_14201 => "Choose whether to prepare the annual GST return or the fourth quarter activity statement.";
+        public static string BASLink_FormSelection_KD0_14203 => "Choose whether to prepare the annual GST return or the final instalment return.";
+        public static string BASLink_FormSelection_KD3_14202 => "Choose whether to prepare the annual instalment activity statement or the final instalment return.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
@@ -195,6 +199,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
+        public static string TransferMoney_EmptyMemoText => "Transfer Money";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
         public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
         public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";

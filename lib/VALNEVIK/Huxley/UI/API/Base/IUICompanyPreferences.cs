@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyPreferences
     {
         bool UseMultiCurrency2 { get; }
+        bool UseMultiCurrency { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }
         bool UseLiveCurrencyRates { get; }
@@ -18,7 +19,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool WarnTransactionNoJobAssigned { get; }
         bool GroupUndepositedFunds { get; }
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
-        bool UseMultiCurrency { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

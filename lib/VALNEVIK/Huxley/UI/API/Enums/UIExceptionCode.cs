@@ -22,6 +22,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
+        BT225,
+        SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
         CreateEventFromTemplateError,
         DataNotFoundError,

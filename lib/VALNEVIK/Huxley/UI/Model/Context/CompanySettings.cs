@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool UseAccountantLinkCode { get; set; }
         public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
@@ -35,7 +36,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
-        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -48,6 +48,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool SearchItemsByName { get; set; }
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
+
+        /// <summary>The first day whose transactions are entered in the file; activity before it is history.</summary>
+        public DateTime ConvertDate { get; set; } = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+
+        /// <summary>When the file last started a new financial year; null until it has.</summary>
+        public DateTime? LastRolloverDate { get; set; }
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;
