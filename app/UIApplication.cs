@@ -10,7 +10,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>A service that needs no open company file, such as the checks made before opening one.</summary>
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
         {
-            return new UI.Model.Context.UIContext(null, null).CreateService<T>();
+            return new UI.Model.Facades.Common.UIContext(null, null).CreateService<T>();
         }
     }
 }

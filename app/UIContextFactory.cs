@@ -4,6 +4,7 @@ using System.Reflection;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.App
 {

@@ -10,6 +10,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.App.Views
 {

@@ -25,7 +25,6 @@ using VALNEVIK.Huxley.UI.Utilities.EnumText;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Budgets
 {
-    using UIContext = VALNEVIK.Huxley.UI.Model.Context.UIContext;
     /// <summary>
     /// This is the  AccountBudgetController
     /// </summary>

@@ -39,7 +39,6 @@ using Huxley.Library.API.Security;
 using Huxley.Library.API.Services.Entities;
 using Huxley.Presentation.API.DomainServices;
 using Huxley.Utilities;
-using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
 
 namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
 {

@@ -34,7 +34,6 @@ using VALNEVIK.ARLive.Dynamic;
 
 namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
 {
-    using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
     public class RecordJournalController : BaseControllerEvent<IGeneralAccountingService, IGeneralAccountingEvent, UIGeneralAccountingEventList, UIGeneralAccountingEvent>, IReceiveInTrayNotification, IDoInTrayUnlink
     {
         private static readonly VersionIndependent.Utilities.Logging.ILogger Logger = VersionIndependent.Utilities.Logging.LogManager.GetCurrentClassLogger();

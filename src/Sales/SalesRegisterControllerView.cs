@@ -17,7 +17,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using VALNEVIK.Huxley.UI.Controllers.Utils.BusinessEvents;
-using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {

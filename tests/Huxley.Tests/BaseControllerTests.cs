@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using Xunit;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using ValidationResult = VALNEVIK.Huxley.API.Core.Validation.ValidationResult;
 
 namespace Huxley.Tests

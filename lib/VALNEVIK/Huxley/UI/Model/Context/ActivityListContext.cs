@@ -3,6 +3,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {

@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.Utilities.Eventing;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {

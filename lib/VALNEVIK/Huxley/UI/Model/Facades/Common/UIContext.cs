@@ -1,11 +1,29 @@
-using VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.Utilities.ServiceContext;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 {
-    /// <summary>What the whole program shares, whichever company file is open.</summary>
-    public static class UIContext
+    /// <summary>
+    /// A user's session with one open company file. Services are the classes of this program that
+    /// implement the asked interface over the company file; one of each is kept per session.
+    /// </summary>
+    public class UIContext : IUIContext
     {
-        public static EventPublisher EventPublisher { get; } = new EventPublisher();
+        public static VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher.EventPublisher EventPublisher { get; } = new VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher.EventPublisher();
 
         /// <summary>Raised when documents of the in tray are added, removed or unlinked, for the open screens that show them.</summary>
         public static event System.Action<VALNEVIK.Huxley.API.Enums.InTrayNotificationType, InTray.InTrayNotification> InTrayNotificationFired;
@@ -19,5 +37,266 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public static event System.EventHandler AttachmentNotification;
 
         public static void FireAttachmentNotification() => AttachmentNotification?.Invoke(null, System.EventArgs.Empty);
+
+        private static readonly Lazy<Type[]> ServiceTypes = new Lazy<Type[]>(() => AppDomain.CurrentDomain.GetAssemblies()
+            .Where(a => !a.IsDynamic && (a == typeof(UIContext).Assembly || a.GetReferencedAssemblies().Any(r => r.FullName == typeof(UIContext).Assembly.FullName)))
+            .SelectMany(a => a.GetTypes())
+            .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
+            .ToArray());
+
+        private readonly Dictionary<Type, object> _services;
+        private readonly Dictionary<Type, List<IUIBusinessRuleDescriptor>> _objectRules = new Dictionary<Type, List<IUIBusinessRuleDescriptor>>();
+        private int _trackingSuspended;
+
+        public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
+        {
+            Database = database;
+            Presenter = presenter;
+            SessionStore = new SessionStore();
+            Validation = new ObjectValidation();
+            _services = new Dictionary<Type, object>();
+            if (database != null)
+            {
+                VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+            }
+        }
+
+        /// <summary>A screen's own context over the same session: same file, services and store.</summary>
+        protected UIContext(IUIContext session)
+        {
+            var inner = (UIContext)session;
+            Database = inner.Database;
+            Presenter = inner.Presenter;
+            SessionStore = inner.SessionStore;
+            Validation = inner.Validation;
+            IsReadOnly = inner.IsReadOnly;
+            _services = inner._services;
+        }
+
+        public CompanyFileDatabase Database { get; }
+
+        public IUIViewPresenter Presenter { get; }
+
+        public ICompanyFileStore SessionStore { get; }
+
+        public IUIObjectValidation Validation { get; }
+
+        public CompanySettings Settings => Database.Single<CompanySettings>();
+
+        public IUIProductProfile ProductProfile => Settings;
+
+        public IUIConfig Config { get; } = new UIConfig();
+
+        /// <summary>The culture of the company's region, for its dates and amounts.</summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
+
+        /// <summary>The linked accounts of the company file.</summary>
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
+
+        public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
+
+        public IUICompanySettings CompanySettings => Settings;
+
+        public IUICompanyPreferences CompanyPreferences => Settings;
+
+        public IUIUserPreferences UserPreferences => Settings;
+
+        public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;
+
+        public bool IsReadOnly { get; set; }
+
+        public bool IsOnlineFile => false;
+
+        public bool IsLocalFile => !IsOnlineFile;
+
+        public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();
+
+        public TrackPropertyChangeState TrackPropertyChangeState =>
+            _trackingSuspended > 0 ? TrackPropertyChangeState.Suspended : TrackPropertyChangeState.Enabled;
+
+        public void SuspendTrackingPropertyChanges()
+        {
+            _trackingSuspended++;
+        }
+
+        public void RestoreTrackingPropertyChanges()
+        {
+            if (_trackingSuspended > 0)
+            {
+                _trackingSuspended--;
+            }
+        }
+
+        public bool VerifyReadOnlyStatus()
+        {
+            return IsReadOnly;
+        }
+
+        public T CreateService<T>() where T : class, IServiceBase
+        {
+            return CreateService<T>(true);
+        }
+
+        /// <summary>
+        /// The session's service of that interface, or null when the program has none. Reading
+        /// and writing services are the same here.
+        /// </summary>
+        public T CreateService<T>(bool forUpdate) where T : class, IServiceBase
+        {
+            if (!_services.TryGetValue(typeof(T), out var service))
+            {
+                var type = ServiceTypes.Value.FirstOrDefault(typeof(T).IsAssignableFrom);
+                service = type == null ? null : Activator.CreateInstance(type, Database);
+                _services[typeof(T)] = service;
+            }
+            return service as T;
+        }
+
+
+        public ILibraryService CreateLibraryService(string server, int port)
+        {
+            return new Stubs.LibraryService(server, port);
+        }
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+
+        /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
+        public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
+        {
+            var args = new DecoratorFaultingArgs(exception);
+            OnDecoratorFaulting?.Invoke(this, args);
+            return args.FaultArgs;
+        }
+
+        public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
+
+        public ICompany Company => Settings;
+
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
+
+        /// <summary>The user signed in to the company file; set by the sign-in.</summary>
+        public IUser CurrentUser { get; set; }
+
+        public ICloudContext CloudContext { get; } = new CloudContext();
+
+        public bool LoggedIntoCloud { get; set; }
+
+        public ComplianceRegion ComplianceRegion => Settings.ComplianceRegion;
+
+        public Version Version => typeof(UIContext).Assembly.GetName().Version;
+
+        public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
+
+        public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        /// <summary>The program's folder for this version under the given documents folder.</summary>
+        private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
+        {
+            var path = Path.Combine(Environment.GetFolderPath(documents), "Huxley", Version.ToString(2));
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
+        /// <summary>A client of the online service of that interface, or null when the program has none.</summary>
+        public T CreateCollabService<T>() where T : class
+        {
+            var type = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+            return type == null ? null : Activator.CreateInstance(type) as T;
+        }
+
+        public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey
+        {
+            value = Database.FindById<T>(id);
+            return value != null;
+        }
+
+        /// <summary>Drops what the session keeps of those sets, so they are read again from the file.</summary>
+        public void ClearCache(params SetType[] setTypes)
+        {
+            foreach (var setType in setTypes)
+            {
+                ((SessionStore)SessionStore).ClearKey(setType);
+            }
+        }
+
+        /// <summary>Clears the sets and tells the open lookups that they have changed.</summary>
+        public void RefreshCache(params SetType[] setTypes)
+        {
+            ClearCache(setTypes);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(setTypes));
+        }
+
+        /// <summary>Clears the rows read as T and tells the open lookups which set they belong to.</summary>
+        public void RefreshLookupDataCache<T>()
+        {
+            ((SessionStore)SessionStore).ClearKey(typeof(T));
+            var name = typeof(T).Name;
+            name = name.StartsWith("I") ? name.Substring(1) : name;
+            name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
+            var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
+            OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
+        }
+
+        /// <summary>The business rules kept for a UI model type; none until a container's rules are set.</summary>
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType)
+        {
+            return _objectRules.TryGetValue(objectType, out var rules) ? rules : Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules)
+        {
+            _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
+        }
+
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
+
+        public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
+
+        public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
+        {
+            value = Database.Copy(Database.FindById<T>(id));
+            return value != null;
+        }
+
+        public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
+
+        /// <summary>
+        /// Lookup rows are read from the company file on each call, so they are never stale; false
+        /// when the file keeps no record of that kind.
+        /// </summary>
+        public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class
+        {
+            var rows = Database.FindAll<T>();
+            data = rows.Select(r => Database.Copy(r)).ToList();
+            return rows.Count > 0;
+        }
+
+        public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class
+        {
+            return TryGetLookupData(out data);
+        }
+
+        public bool IsNzComplianceRegion => ComplianceRegion == ComplianceRegion.NZ;
+
+        /// <summary>A feature is on when the program's setting "Feature.Name" says true.</summary>
+        public bool FeatureIsEnabled(Features feature, bool showWarning = true)
+        {
+            bool enabled;
+            return bool.TryParse(VALNEVIK.Huxley.Utilities.Context.ConfigurationHelper.GetAppSettingStatic("Feature." + feature, null), out enabled) && enabled;
+        }
+
+        public bool FeatureIsEnabledForCompany(Features feature)
+        {
+            return FeatureIsEnabled(feature, false);
+        }
     }
 }
