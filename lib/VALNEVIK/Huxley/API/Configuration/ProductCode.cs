@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Enterprise,
         AccRight2010,
         Area,
+        Cloud,
     }
 }

@@ -18,5 +18,35 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
         bool ConfirmOnline { get; set; }
+        bool IncludeInvoiceNumberInEmail { get; set; }
+        bool IncludeInvoiceOrderNumberInEmail { get; set; }
+        bool IncludeInvoiceQuoteNumberInEmail { get; set; }
+        bool IncludePurchaseNumberInEmail { get; set; }
+        bool IncludePurchaseOrderNumberInEmail { get; set; }
+        bool IncludePurchaseQuoteNumberInEmail { get; set; }
+        string DefaultSaleInvoiceEmailSubject { get; set; }
+        string DefaultSaleInvoiceEmailBody { get; set; }
+        string DefaultSaleOrderEmailSubject { get; set; }
+        string DefaultSaleOrderEmailBody { get; set; }
+        string DefaultSaleQuoteEmailSubject { get; set; }
+        string DefaultSaleQuoteEmailBody { get; set; }
+        string DefaultPurchaseInvoiceEmailSubject { get; set; }
+        string DefaultPurchaseInvoiceEmailBody { get; set; }
+        string DefaultPurchaseOrderEmailSubject { get; set; }
+        string DefaultPurchaseOrderEmailBody { get; set; }
+        string DefaultPurchaseQuoteEmailSubject { get; set; }
+        string DefaultPurchaseQuoteEmailBody { get; set; }
+        string DefaultStatementEmailSubject { get; set; }
+        string DefaultStatementEmailBody { get; set; }
+        string DefaultReceiptEmailSubject { get; set; }
+        string DefaultReceiptEmailBody { get; set; }
+        string DefaultRemitEmailSubject { get; set; }
+        string DefaultRemitEmailBody { get; set; }
+        string DefaultPaySlipEmailSubject { get; set; }
+        string DefaultPaySlipEmailBody { get; set; }
+        string DefaultNewPaySummaryEmailSubject { get; set; }
+        string DefaultNewPaySummaryEmailBody { get; set; }
+        string DefaultAmendmentPaySummaryEmailSubject { get; set; }
+        string DefaultAmendmentPaySummaryEmailBody { get; set; }
     }
 }

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ComplianceRegion ComplianceRegion { get; }
         ProductCode ProductCode { get; }
+        bool HasPayroll { get; }
     }
 }

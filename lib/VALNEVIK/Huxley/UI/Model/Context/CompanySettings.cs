@@ -39,6 +39,37 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
         public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
+        public bool IncludeInvoiceNumberInEmail { get; set; }
+        public bool IncludeInvoiceOrderNumberInEmail { get; set; }
+        public bool IncludeInvoiceQuoteNumberInEmail { get; set; }
+        public bool IncludePurchaseNumberInEmail { get; set; }
+        public bool IncludePurchaseOrderNumberInEmail { get; set; }
+        public bool IncludePurchaseQuoteNumberInEmail { get; set; }
+        public string DefaultSaleInvoiceEmailSubject { get; set; }
+        public string DefaultSaleInvoiceEmailBody { get; set; }
+        public string DefaultSaleOrderEmailSubject { get; set; }
+        public string DefaultSaleOrderEmailBody { get; set; }
+        public string DefaultSaleQuoteEmailSubject { get; set; }
+        public string DefaultSaleQuoteEmailBody { get; set; }
+        public string DefaultPurchaseInvoiceEmailSubject { get; set; }
+        public string DefaultPurchaseInvoiceEmailBody { get; set; }
+        public string DefaultPurchaseOrderEmailSubject { get; set; }
+        public string DefaultPurchaseOrderEmailBody { get; set; }
+        public string DefaultPurchaseQuoteEmailSubject { get; set; }
+        public string DefaultPurchaseQuoteEmailBody { get; set; }
+        public string DefaultStatementEmailSubject { get; set; }
+        public string DefaultStatementEmailBody { get; set; }
+        public string DefaultReceiptEmailSubject { get; set; }
+        public string DefaultReceiptEmailBody { get; set; }
+        public string DefaultRemitEmailSubject { get; set; }
+        public string DefaultRemitEmailBody { get; set; }
+        public string DefaultPaySlipEmailSubject { get; set; }
+        public string DefaultPaySlipEmailBody { get; set; }
+        public string DefaultNewPaySummaryEmailSubject { get; set; }
+        public string DefaultNewPaySummaryEmailBody { get; set; }
+        public string DefaultAmendmentPaySummaryEmailSubject { get; set; }
+        public string DefaultAmendmentPaySummaryEmailBody { get; set; }
+        public bool HasPayroll => ProductCode.IncludesPayroll();
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

@@ -15,5 +15,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public ComplianceRegion ComplianceRegion => _productProfile.ComplianceRegion;
 
         public ProductCode ProductCode => _productProfile.ProductCode;
+
+        public bool HasPayroll => ProductCode.IncludesPayroll();
     }
 }

@@ -1,0 +1,459 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Common
+{
+    /// <summary>The company's preferences on the preferences screens.</summary>
+    public class UICompanyPreferences : UIObject<IIntCompanyPreferences>, IUICompanyPreferences
+    {
+        public UICompanyPreferences()
+        {
+        }
+
+        public UICompanyPreferences(IIntCompanyPreferences preferences) : base(preferences)
+        {
+        }
+
+        public bool UseMultiCurrency2
+        {
+            get { return BusinessObject.UseMultiCurrency2; }
+            set
+            {
+                BusinessObject.UseMultiCurrency2 = value;
+                OnPropertyChanged(nameof(UseMultiCurrency2));
+            }
+        }
+
+        public bool ChangeableTransactions
+        {
+            get { return BusinessObject.ChangeableTransactions; }
+            set
+            {
+                BusinessObject.ChangeableTransactions = value;
+                OnPropertyChanged(nameof(ChangeableTransactions));
+            }
+        }
+
+        public bool UseAccountantLinkCode
+        {
+            get { return BusinessObject.UseAccountantLinkCode; }
+            set
+            {
+                BusinessObject.UseAccountantLinkCode = value;
+                OnPropertyChanged(nameof(UseAccountantLinkCode));
+            }
+        }
+
+        public bool UseDailyAgeing
+        {
+            get { return BusinessObject.UseDailyAgeing; }
+            set
+            {
+                BusinessObject.UseDailyAgeing = value;
+                OnPropertyChanged(nameof(UseDailyAgeing));
+            }
+        }
+
+        public bool UseOnlineBackupRestore
+        {
+            get { return BusinessObject.UseOnlineBackupRestore; }
+            set
+            {
+                BusinessObject.UseOnlineBackupRestore = value;
+                OnPropertyChanged(nameof(UseOnlineBackupRestore));
+            }
+        }
+
+        public int DaysInFirstAgePeriod
+        {
+            get { return BusinessObject.DaysInFirstAgePeriod; }
+            set
+            {
+                BusinessObject.DaysInFirstAgePeriod = value;
+                OnPropertyChanged(nameof(DaysInFirstAgePeriod));
+            }
+        }
+
+        public int DaysInSecondAgePeriod
+        {
+            get { return BusinessObject.DaysInSecondAgePeriod; }
+            set
+            {
+                BusinessObject.DaysInSecondAgePeriod = value;
+                OnPropertyChanged(nameof(DaysInSecondAgePeriod));
+            }
+        }
+
+        public int DaysInThirdAgePeriod
+        {
+            get { return BusinessObject.DaysInThirdAgePeriod; }
+            set
+            {
+                BusinessObject.DaysInThirdAgePeriod = value;
+                OnPropertyChanged(nameof(DaysInThirdAgePeriod));
+            }
+        }
+
+        public PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber
+        {
+            get { return BusinessObject.IdentifyAgeByMonthNumber; }
+            set
+            {
+                BusinessObject.IdentifyAgeByMonthNumber = value;
+                OnPropertyChanged(nameof(IdentifyAgeByMonthNumber));
+            }
+        }
+
+        public bool ConfirmOnline
+        {
+            get { return BusinessObject.ConfirmOnline; }
+            set
+            {
+                BusinessObject.ConfirmOnline = value;
+                OnPropertyChanged(nameof(ConfirmOnline));
+            }
+        }
+
+        public bool WarnDuplicateInvoice
+        {
+            get { return BusinessObject.WarnDuplicateInvoice; }
+            set
+            {
+                BusinessObject.WarnDuplicateInvoice = value;
+                OnPropertyChanged(nameof(WarnDuplicateInvoice));
+            }
+        }
+
+        public bool UseTimesheets
+        {
+            get { return BusinessObject.UseTimesheets; }
+            set
+            {
+                BusinessObject.UseTimesheets = value;
+                OnPropertyChanged(nameof(UseTimesheets));
+            }
+        }
+
+        public bool IsOnlineEmail
+        {
+            get { return BusinessObject.IsOnlineEmail; }
+            set
+            {
+                BusinessObject.IsOnlineEmail = value;
+                OnPropertyChanged(nameof(IsOnlineEmail));
+            }
+        }
+
+        public int? DefaultSendEmailProfileId
+        {
+            get { return BusinessObject.DefaultSendEmailProfileId; }
+            set
+            {
+                BusinessObject.DefaultSendEmailProfileId = value;
+                OnPropertyChanged(nameof(DefaultSendEmailProfileId));
+            }
+        }
+
+        public bool IncludeInvoiceNumberInEmail
+        {
+            get { return BusinessObject.IncludeInvoiceNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludeInvoiceNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludeInvoiceNumberInEmail));
+            }
+        }
+
+        public bool IncludeInvoiceOrderNumberInEmail
+        {
+            get { return BusinessObject.IncludeInvoiceOrderNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludeInvoiceOrderNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludeInvoiceOrderNumberInEmail));
+            }
+        }
+
+        public bool IncludeInvoiceQuoteNumberInEmail
+        {
+            get { return BusinessObject.IncludeInvoiceQuoteNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludeInvoiceQuoteNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludeInvoiceQuoteNumberInEmail));
+            }
+        }
+
+        public bool IncludePurchaseNumberInEmail
+        {
+            get { return BusinessObject.IncludePurchaseNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludePurchaseNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludePurchaseNumberInEmail));
+            }
+        }
+
+        public bool IncludePurchaseOrderNumberInEmail
+        {
+            get { return BusinessObject.IncludePurchaseOrderNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludePurchaseOrderNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludePurchaseOrderNumberInEmail));
+            }
+        }
+
+        public bool IncludePurchaseQuoteNumberInEmail
+        {
+            get { return BusinessObject.IncludePurchaseQuoteNumberInEmail; }
+            set
+            {
+                BusinessObject.IncludePurchaseQuoteNumberInEmail = value;
+                OnPropertyChanged(nameof(IncludePurchaseQuoteNumberInEmail));
+            }
+        }
+
+        public string DefaultSaleInvoiceEmailSubject
+        {
+            get { return BusinessObject.DefaultSaleInvoiceEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultSaleInvoiceEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultSaleInvoiceEmailSubject));
+            }
+        }
+
+        public string DefaultSaleInvoiceEmailBody
+        {
+            get { return BusinessObject.DefaultSaleInvoiceEmailBody; }
+            set
+            {
+                BusinessObject.DefaultSaleInvoiceEmailBody = value;
+                OnPropertyChanged(nameof(DefaultSaleInvoiceEmailBody));
+            }
+        }
+
+        public string DefaultSaleOrderEmailSubject
+        {
+            get { return BusinessObject.DefaultSaleOrderEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultSaleOrderEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultSaleOrderEmailSubject));
+            }
+        }
+
+        public string DefaultSaleOrderEmailBody
+        {
+            get { return BusinessObject.DefaultSaleOrderEmailBody; }
+            set
+            {
+                BusinessObject.DefaultSaleOrderEmailBody = value;
+                OnPropertyChanged(nameof(DefaultSaleOrderEmailBody));
+            }
+        }
+
+        public string DefaultSaleQuoteEmailSubject
+        {
+            get { return BusinessObject.DefaultSaleQuoteEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultSaleQuoteEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultSaleQuoteEmailSubject));
+            }
+        }
+
+        public string DefaultSaleQuoteEmailBody
+        {
+            get { return BusinessObject.DefaultSaleQuoteEmailBody; }
+            set
+            {
+                BusinessObject.DefaultSaleQuoteEmailBody = value;
+                OnPropertyChanged(nameof(DefaultSaleQuoteEmailBody));
+            }
+        }
+
+        public string DefaultPurchaseInvoiceEmailSubject
+        {
+            get { return BusinessObject.DefaultPurchaseInvoiceEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultPurchaseInvoiceEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultPurchaseInvoiceEmailSubject));
+            }
+        }
+
+        public string DefaultPurchaseInvoiceEmailBody
+        {
+            get { return BusinessObject.DefaultPurchaseInvoiceEmailBody; }
+            set
+            {
+                BusinessObject.DefaultPurchaseInvoiceEmailBody = value;
+                OnPropertyChanged(nameof(DefaultPurchaseInvoiceEmailBody));
+            }
+        }
+
+        public string DefaultPurchaseOrderEmailSubject
+        {
+            get { return BusinessObject.DefaultPurchaseOrderEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultPurchaseOrderEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultPurchaseOrderEmailSubject));
+            }
+        }
+
+        public string DefaultPurchaseOrderEmailBody
+        {
+            get { return BusinessObject.DefaultPurchaseOrderEmailBody; }
+            set
+            {
+                BusinessObject.DefaultPurchaseOrderEmailBody = value;
+                OnPropertyChanged(nameof(DefaultPurchaseOrderEmailBody));
+            }
+        }
+
+        public string DefaultPurchaseQuoteEmailSubject
+        {
+            get { return BusinessObject.DefaultPurchaseQuoteEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultPurchaseQuoteEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultPurchaseQuoteEmailSubject));
+            }
+        }
+
+        public string DefaultPurchaseQuoteEmailBody
+        {
+            get { return BusinessObject.DefaultPurchaseQuoteEmailBody; }
+            set
+            {
+                BusinessObject.DefaultPurchaseQuoteEmailBody = value;
+                OnPropertyChanged(nameof(DefaultPurchaseQuoteEmailBody));
+            }
+        }
+
+        public string DefaultStatementEmailSubject
+        {
+            get { return BusinessObject.DefaultStatementEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultStatementEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultStatementEmailSubject));
+            }
+        }
+
+        public string DefaultStatementEmailBody
+        {
+            get { return BusinessObject.DefaultStatementEmailBody; }
+            set
+            {
+                BusinessObject.DefaultStatementEmailBody = value;
+                OnPropertyChanged(nameof(DefaultStatementEmailBody));
+            }
+        }
+
+        public string DefaultReceiptEmailSubject
+        {
+            get { return BusinessObject.DefaultReceiptEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultReceiptEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultReceiptEmailSubject));
+            }
+        }
+
+        public string DefaultReceiptEmailBody
+        {
+            get { return BusinessObject.DefaultReceiptEmailBody; }
+            set
+            {
+                BusinessObject.DefaultReceiptEmailBody = value;
+                OnPropertyChanged(nameof(DefaultReceiptEmailBody));
+            }
+        }
+
+        public string DefaultRemitEmailSubject
+        {
+            get { return BusinessObject.DefaultRemitEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultRemitEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultRemitEmailSubject));
+            }
+        }
+
+        public string DefaultRemitEmailBody
+        {
+            get { return BusinessObject.DefaultRemitEmailBody; }
+            set
+            {
+                BusinessObject.DefaultRemitEmailBody = value;
+                OnPropertyChanged(nameof(DefaultRemitEmailBody));
+            }
+        }
+
+        public string DefaultPaySlipEmailSubject
+        {
+            get { return BusinessObject.DefaultPaySlipEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultPaySlipEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultPaySlipEmailSubject));
+            }
+        }
+
+        public string DefaultPaySlipEmailBody
+        {
+            get { return BusinessObject.DefaultPaySlipEmailBody; }
+            set
+            {
+                BusinessObject.DefaultPaySlipEmailBody = value;
+                OnPropertyChanged(nameof(DefaultPaySlipEmailBody));
+            }
+        }
+
+        public string DefaultNewPaySummaryEmailSubject
+        {
+            get { return BusinessObject.DefaultNewPaySummaryEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultNewPaySummaryEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultNewPaySummaryEmailSubject));
+            }
+        }
+
+        public string DefaultNewPaySummaryEmailBody
+        {
+            get { return BusinessObject.DefaultNewPaySummaryEmailBody; }
+            set
+            {
+                BusinessObject.DefaultNewPaySummaryEmailBody = value;
+                OnPropertyChanged(nameof(DefaultNewPaySummaryEmailBody));
+            }
+        }
+
+        public string DefaultAmendmentPaySummaryEmailSubject
+        {
+            get { return BusinessObject.DefaultAmendmentPaySummaryEmailSubject; }
+            set
+            {
+                BusinessObject.DefaultAmendmentPaySummaryEmailSubject = value;
+                OnPropertyChanged(nameof(DefaultAmendmentPaySummaryEmailSubject));
+            }
+        }
+
+        public string DefaultAmendmentPaySummaryEmailBody
+        {
+            get { return BusinessObject.DefaultAmendmentPaySummaryEmailBody; }
+            set
+            {
+                BusinessObject.DefaultAmendmentPaySummaryEmailBody = value;
+                OnPropertyChanged(nameof(DefaultAmendmentPaySummaryEmailBody));
+            }
+        }
+    }
+}
