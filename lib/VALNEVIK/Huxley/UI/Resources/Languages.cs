@@ -46,10 +46,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string OKButtonText => "OK";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
+        public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
         public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
         public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";
