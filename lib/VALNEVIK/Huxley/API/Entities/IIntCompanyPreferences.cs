@@ -44,6 +44,11 @@ namespace VALNEVIK.Huxley.API.Entities
         string DefaultNewPaySummaryEmailBody { get; set; }
         string DefaultAmendmentPaySummaryEmailSubject { get; set; }
         string DefaultAmendmentPaySummaryEmailBody { get; set; }
+        System.DateTime? LockDate { get; set; }
+        bool LockPeriods { get; set; }
+        bool TrackCategories { get; set; }
+        bool UseLiveCurrencyRates { get; set; }
+        bool WarnTransactionNoJobAssigned { get; set; }
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }

@@ -455,5 +455,55 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 OnPropertyChanged(nameof(DefaultAmendmentPaySummaryEmailBody));
             }
         }
+
+        public System.DateTime? LockDate
+        {
+            get { return BusinessObject.LockDate; }
+            set
+            {
+                BusinessObject.LockDate = value;
+                OnPropertyChanged(nameof(LockDate));
+            }
+        }
+
+        public bool LockPeriods
+        {
+            get { return BusinessObject.LockPeriods; }
+            set
+            {
+                BusinessObject.LockPeriods = value;
+                OnPropertyChanged(nameof(LockPeriods));
+            }
+        }
+
+        public bool TrackCategories
+        {
+            get { return BusinessObject.TrackCategories; }
+            set
+            {
+                BusinessObject.TrackCategories = value;
+                OnPropertyChanged(nameof(TrackCategories));
+            }
+        }
+
+        public bool UseLiveCurrencyRates
+        {
+            get { return BusinessObject.UseLiveCurrencyRates; }
+            set
+            {
+                BusinessObject.UseLiveCurrencyRates = value;
+                OnPropertyChanged(nameof(UseLiveCurrencyRates));
+            }
+        }
+
+        public bool WarnTransactionNoJobAssigned
+        {
+            get { return BusinessObject.WarnTransactionNoJobAssigned; }
+            set
+            {
+                BusinessObject.WarnTransactionNoJobAssigned = value;
+                OnPropertyChanged(nameof(WarnTransactionNoJobAssigned));
+            }
+        }
     }
 }
