@@ -9,8 +9,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
     using VALNEVIK.Huxley.API.Entities;
     using VALNEVIK.Huxley.API.Enums;
     using VALNEVIK.Huxley.API.Services.Core;
+    using VALNEVIK.Huxley.Framework.Annotations;
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.API.Enums;
+    using VALNEVIK.Huxley.UI.Context;
     using VALNEVIK.Huxley.UI.Controllers.Base;
     using VALNEVIK.Huxley.UI.Model.Facades.Common;
 

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using AccountRight.Common;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Services.Entities;
