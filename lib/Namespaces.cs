@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
+namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
@@ -34,6 +35,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
+namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
@@ -44,11 +46,12 @@ namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
+namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Params { }
+namespace VALNEVIK.Huxley.UI.Resources.Images { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }

@@ -34,5 +34,11 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         {
             return false;
         }
+
+        /// <summary>It keeps no company files, so there is none to rename.</summary>
+        public void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName)
+        {
+            throw new InvalidOperationException("The online service has no company file " + companyFileId + ".");
+        }
     }
 }

@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         string GetSerialNumberForCompanyFile(Guid companyFileId);
         IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
         bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
+        void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
     }
 }

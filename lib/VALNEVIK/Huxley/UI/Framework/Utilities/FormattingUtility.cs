@@ -1,3 +1,4 @@
+using System.Linq;
 using VALNEVIK.Huxley.Utilities.Context;
 
 namespace VALNEVIK.Huxley.UI.Framework.Utilities
@@ -14,6 +15,12 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
             var rest = companyFileName.Substring(CompanyFileConstants.NetworkPrefix.Length);
             var end = rest.IndexOf(':');
             return end < 0 ? rest : rest.Substring(0, end);
+        }
+
+        /// <summary>A serial number as stored: digits only, so spaces and dashes typed in don't count as a change.</summary>
+        public static string NormaliseSerialNumber(string serialNumber)
+        {
+            return new string((serialNumber ?? string.Empty).Where(char.IsDigit).ToArray());
         }
     }
 }

@@ -21,7 +21,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         ICompanySettings,
         IIntCompanyPreferences
     {
+        public int Id { get; set; } = 1;
+        public bool IsNew => false;
         public string CompanyName { get; set; }
+        public string Address { get; set; }
+        public string ABN { get; set; }
+        public string Phone { get; set; }
+        public string Fax { get; set; }
+        public string Email { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
