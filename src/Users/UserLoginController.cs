@@ -17,6 +17,7 @@ using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.IdentityModel;
 using VALNEVIK.Huxley.ServiceModel.TokenCache;
 using VALNEVIK.Huxley.Utilities.Context;
+using VALNEVIK.Huxley.UI.Framework.Utilities;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using System.Diagnostics;

@@ -21,5 +21,10 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         {
             throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made.");
         }
+
+        public void UpgradeDatabase(Guid companyFileId, string userName, string password, int majorVersion, int minorVersion)
+        {
+            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be upgraded.");
+        }
     }
 }

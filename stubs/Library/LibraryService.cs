@@ -20,5 +20,10 @@ namespace VALNEVIK.Huxley.Stubs
         {
             throw new IOException($"The library server {_server}:{_port} cannot be reached.");
         }
+
+        public void UpgradeCompanyFile(string fileName, string userName, string password)
+        {
+            throw new IOException($"The library server {_server}:{_port} cannot be reached.");
+        }
     }
 }

@@ -4,6 +4,10 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
+        AccessDenied,
+        CantOpenFileInUse,
+        CompanyFileLockedByVersionMismatch,
+        UserIsLocked,
         DailyUpkeepRequired,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,

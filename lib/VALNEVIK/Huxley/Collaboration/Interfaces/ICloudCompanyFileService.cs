@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
     public interface ICloudCompanyFileService : IServiceBase
     {
         event PercentCompleteEventHandler PercentComplete;
+        void UpgradeDatabase(System.Guid companyFileId, string userName, string password, int majorVersion, int minorVersion);
         INewCompanyFileSettings CreateDatabase(INewCompanyFileSettings settings, NewCompanyFileSettingsHelperProxy helper);
     }
 }

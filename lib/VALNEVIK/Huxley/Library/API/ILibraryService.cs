@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.Library.API
     public interface ILibraryService
     {
         bool FileExists(string fileName);
+        void UpgradeCompanyFile(string fileName, string userName, string password);
     }
 }

@@ -13,5 +13,10 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         {
             return File.Exists(path);
         }
+
+        public bool IsPathRooted(string path)
+        {
+            return Path.IsPathRooted(path);
+        }
     }
 }

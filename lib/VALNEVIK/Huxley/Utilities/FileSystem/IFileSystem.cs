@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
     {
         bool DirectoryExists(string path);
         bool Exist(string path);
+        bool IsPathRooted(string path);
     }
 }

@@ -22,5 +22,26 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
         {
             return new string((serialNumber ?? string.Empty).Where(char.IsDigit).ToArray());
         }
+
+        /// <summary>
+        /// The server, port and path of a network library file's name
+        /// ("NETWORK:server:port:path"); null, 0 and null for any other name.
+        /// </summary>
+        public static void TokeniseServerNetworkPath(string companyFileName, out string serverName, out int portNumber, out string filePath)
+        {
+            serverName = null;
+            portNumber = 0;
+            filePath = null;
+            if (!CompanyFileConstants.IsNetworkModeFile(companyFileName))
+            {
+                return;
+            }
+            var parts = companyFileName.Substring(CompanyFileConstants.NetworkPrefix.Length).Split(new[] { ':' }, 3);
+            if (parts.Length == 3 && int.TryParse(parts[1], out portNumber))
+            {
+                serverName = parts[0];
+                filePath = parts[2];
+            }
+        }
     }
 }

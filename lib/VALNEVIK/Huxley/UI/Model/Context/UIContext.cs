@@ -50,6 +50,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = inner.SessionStore;
             Validation = inner.Validation;
             IsReadOnly = inner.IsReadOnly;
+            CurrentUser = inner.CurrentUser;
             _services = inner._services;
         }
 

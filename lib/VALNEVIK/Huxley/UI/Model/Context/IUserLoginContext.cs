@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The sign-in screen's context: signs a user in to the company file.</summary>
+    public interface IUserLoginContext : IUIContext
+    {
+        void Login(string userName, string password);
+        void LoginAndLinkMydot(string userName, string password, string myUsername);
+        bool LoginAsMydotUsername(string myUsername);
+        string CreateNewUserForMydot(string userName, string password, string myUsername);
+        void ClearCompanyFile();
+    }
+}

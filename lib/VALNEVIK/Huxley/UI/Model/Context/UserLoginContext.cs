@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    public class UserLoginContext : UIContext, IUserLoginContext
+    {
+        public UserLoginContext(IUIContext session) : base(session)
+        {
+        }
+
+        private IUserService UserService => CreateService<IUserService>();
+
+        /// <summary>The user signs in when the password matches the stored hash; refused otherwise.</summary>
+        public void Login(string userName, string password)
+        {
+            CurrentUser = UserService.Login(userName, password);
+        }
+
+        /// <summary>Signs in, then links the user to the online identity signed in on this computer.</summary>
+        public void LoginAndLinkMydot(string userName, string password, string myUsername)
+        {
+            Login(userName, password);
+            if (string.IsNullOrEmpty(myUsername))
+            {
+                throw new HuxleySecurityException(ExceptionCodes.AccessDenied);
+            }
+            CurrentUser.DecodedMydotIdentity = myUsername;
+            UserService.UpdateUser(CurrentUser, false);
+        }
+
+        /// <summary>Signs in the active user linked to an online identity that the online sign-in has confirmed.</summary>
+        public bool LoginAsMydotUsername(string myUsername)
+        {
+            var user = UserService.GetAllUsers().FirstOrDefault(u => u.IsActive && !string.IsNullOrEmpty(myUsername)
+                && string.Equals(u.DecodedMydotIdentity, myUsername, StringComparison.OrdinalIgnoreCase));
+            CurrentUser = user ?? CurrentUser;
+            return user != null;
+        }
+
+        /// <summary>Makes a user linked to the online identity and gives its id.</summary>
+        public string CreateNewUserForMydot(string userName, string password, string myUsername)
+        {
+            return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
+        }
+
+        /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>
+        public void ClearCompanyFile()
+        {
+            CurrentUser = null;
+        }
+    }
+}
