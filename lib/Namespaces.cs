@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
+namespace VALNEVIK.Huxley.IAPI.Container { }
 namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }

@@ -19,5 +19,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TaxCodeFacade_LastUsedPayedAccountId,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
+        TimesheetWeekDateFrom,
+        TimesheetWeekDateTo,
     }
 }

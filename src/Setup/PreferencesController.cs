@@ -498,7 +498,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
 			// Payment schedules require an online file, an active online payments registration and
 			// the BrightSydney region.
 			return IsOnlineFile && Context.OnlineRegistration.OnlinePaymentsRegistrationStatus == OnlinePaymentsRegistrationStatus.Active &&
-				   ComplianceRegion == ComplianceRegion.BrightSydney;
+				   ComplianceRegion == ComplianceRegion.AU;
 		}
 
 		public bool ShouldEnableInvoicingButton()
@@ -508,7 +508,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
 
 		public string GetInvoicingHeaderText()
 		{
-			if (ComplianceRegion != ComplianceRegion.BrightSydney)
+			if (ComplianceRegion != ComplianceRegion.AU)
 			{
 				return Languages.Online_Invoice_Payments_Title;
 			}
@@ -532,7 +532,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
 		{
 			if (Context.OnlineRegistration.OnlinePaymentsRegistrationStatus == OnlinePaymentsRegistrationStatus.NotRegistered)
 			{
-				if (ComplianceRegion == ComplianceRegion.BrightSydney)
+				if (ComplianceRegion == ComplianceRegion.AU)
 			{
 					return Languages.Preferences_OnlinePaymentsUnregistered_AU_Text;
 				}

@@ -5,7 +5,6 @@ namespace VALNEVIK.Huxley.Data
     public class CompanySendEmailProfile : ICompanySendEmailProfile
     {
         public int Id { get; set; }
-        public bool IsNew => Id == 0;
         public string FromName { get; set; }
         public string ReplyToEmail { get; set; }
         public string CctoEmail { get; set; }

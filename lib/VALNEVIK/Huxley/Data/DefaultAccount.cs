@@ -3,9 +3,15 @@ using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class DefaultAccount : IUIDefaultAccount
+    public class DefaultAccount : IUIDefaultAccount, API.Entities.IDefaultAccountSetting
     {
         public DefaultAccountSettingType SettingType { get; set; }
         public int AccountId { get; set; }
+
+        int? API.Entities.IDefaultAccountSetting.AccountId
+        {
+            get { return AccountId == 0 ? (int?)null : AccountId; }
+            set { AccountId = value ?? 0; }
+        }
     }
 }

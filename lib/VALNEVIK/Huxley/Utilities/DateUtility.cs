@@ -25,5 +25,17 @@ namespace VALNEVIK.Huxley.Utilities
         {
             return DateTime.Today;
         }
+
+        /// <summary>The first day of the week holding the date, for weeks starting on the given day.</summary>
+        public static DateTime GetStartOfWeek(DateTime date, DayOfWeek weekStarts)
+        {
+            return date.Date.AddDays(-(((int)date.DayOfWeek - (int)weekStarts + 7) % 7));
+        }
+
+        /// <summary>The last day of the week that starts on the given date.</summary>
+        public static DateTime GetEndOfWeek(DateTime startOfWeek)
+        {
+            return startOfWeek.Date.AddDays(6);
+        }
     }
 }

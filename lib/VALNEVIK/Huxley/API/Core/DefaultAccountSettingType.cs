@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.API.Core
         SidePay,
         PayrollTax,
         SuperannuationExpense,
-        RetainedEarnings
+        RetainedEarnings,
+        CurrencyGainLoss
     }
 }

@@ -1,10 +1,9 @@
-using VALNEVIK.Huxley.API.Core;
-
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>The sender details the company's e-mails go out with.</summary>
-    public interface ICompanySendEmailProfile : IBusinessObject
+    public interface ICompanySendEmailProfile
     {
+        int Id { get; set; }
         string FromName { get; set; }
         string ReplyToEmail { get; set; }
         string CctoEmail { get; set; }

@@ -49,6 +49,19 @@ namespace VALNEVIK.Huxley.API.Entities
         bool TrackCategories { get; set; }
         bool UseLiveCurrencyRates { get; set; }
         bool WarnTransactionNoJobAssigned { get; set; }
+        bool UseOfflineBackupRestore { get; set; }
+        System.DayOfWeek UseTimesheetsWeekStarts { get; set; }
+        ICreditTerms CustomerCreditTerms { get; set; }
+        ICreditTerms SupplierCreditTerms { get; set; }
+        int? DefaultCustomerPriceLevelId { get; set; }
+        int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        bool CustomerUseCardTaxCode { get; set; }
+        int? DefaultCustomerFreightTaxCodeId { get; set; }
+        decimal DefaultCreditLimitCustomer { get; set; }
+        int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        bool VendorUseCardTaxCode { get; set; }
+        int? DefaultSupplierFreightTaxCodeId { get; set; }
+        decimal DefaultCreditLimitSupplier { get; set; }
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }

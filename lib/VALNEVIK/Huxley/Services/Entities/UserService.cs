@@ -154,6 +154,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             return GetUser(userName);
         }
 
+        /// <summary>Whether the password is the administrator's own, checked against its stored hash.</summary>
+        public bool IsPasswordSameAsAdmin(string adminUserName, string password)
+        {
+            var admin = Find(adminUserName);
+            return admin != null && PasswordMatches(admin, password);
+        }
+
         protected override IEnumerable<IValidationResult> Validate(IUser item)
         {
             var name = item.UserName?.Trim() ?? string.Empty;

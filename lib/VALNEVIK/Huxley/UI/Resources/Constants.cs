@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
+        public const string User_Administrator = "Administrator";
     }
 }

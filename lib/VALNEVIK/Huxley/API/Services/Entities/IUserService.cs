@@ -19,5 +19,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         void ResetPassword(string userName, string password);
         void ChangePassword(string userName, string oldPassword, string newPassword);
         IUser Login(string userName, string password);
+        bool IsPasswordSameAsAdmin(string adminUserName, string password);
     }
 }

@@ -23,6 +23,19 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
         bool ConfirmOnline { get; set; }
+        int? DefaultCustomerPriceLevelId { get; set; }
+        int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        bool CustomerUseCardTaxCode { get; set; }
+        int? DefaultCustomerFreightTaxCodeId { get; set; }
+        decimal DefaultCreditLimitCustomer { get; set; }
+        int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        bool VendorUseCardTaxCode { get; set; }
+        int? DefaultSupplierFreightTaxCodeId { get; set; }
+        decimal DefaultCreditLimitSupplier { get; set; }
+        bool UseOfflineBackupRestore { get; }
+        bool UseTimesheets { get; }
+        System.DayOfWeek UseTimesheetsWeekStarts { get; }
+        bool IsOnlineEmail { get; }
         bool IncludeInvoiceNumberInEmail { get; set; }
         bool IncludeInvoiceOrderNumberInEmail { get; set; }
         bool IncludeInvoiceQuoteNumberInEmail { get; set; }

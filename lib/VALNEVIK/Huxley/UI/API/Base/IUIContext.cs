@@ -64,5 +64,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool FeatureIsEnabledForCompany(Features feature);
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
+        IUIOnlineRegistration OnlineRegistration { get; }
     }
 }

@@ -19,7 +19,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         ICompany,
         VALNEVIK.Huxley.API.Entities.IAccountingProperties,
         ICompanySettings,
-        IIntCompanyPreferences
+        IIntCompanyPreferences,
+        IUserPreferences
     {
         public int Id { get; set; } = 1;
         public bool IsNew => false;
@@ -60,7 +61,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseTimesheets { get; set; }
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
-        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; } = new Data.CompanySendEmailProfile();
         public bool IncludeInvoiceNumberInEmail { get; set; }
         public bool IncludeInvoiceOrderNumberInEmail { get; set; }
         public bool IncludeInvoiceQuoteNumberInEmail { get; set; }
@@ -91,6 +92,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string DefaultNewPaySummaryEmailBody { get; set; }
         public string DefaultAmendmentPaySummaryEmailSubject { get; set; }
         public string DefaultAmendmentPaySummaryEmailBody { get; set; }
+        public bool UseOfflineBackupRestore { get; set; }
+        public System.DayOfWeek UseTimesheetsWeekStarts { get; set; }
+        public ICreditTerms CustomerCreditTerms { get; set; } = new Data.CreditTerms();
+        public ICreditTerms SupplierCreditTerms { get; set; } = new Data.CreditTerms();
+        public int? DefaultCustomerPriceLevelId { get; set; }
+        public int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        public bool CustomerUseCardTaxCode { get; set; }
+        public int? DefaultCustomerFreightTaxCodeId { get; set; }
+        public decimal DefaultCreditLimitCustomer { get; set; }
+        public int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        public bool VendorUseCardTaxCode { get; set; }
+        public int? DefaultSupplierFreightTaxCodeId { get; set; }
+        public decimal DefaultCreditLimitSupplier { get; set; }
         public bool HasPayroll => ProductCode.IncludesPayroll();
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 

@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
         public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
+        public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);

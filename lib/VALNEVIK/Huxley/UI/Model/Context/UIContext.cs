@@ -20,7 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// A user's session with one open company file. Services are the classes of this program that
     /// implement the asked interface over the company file; one of each is kept per session.
     /// </summary>
-    public class UIContext : IUIContext
+    public class UIContext : IUIContext, IUIObjectCache
     {
         private static readonly Lazy<Type[]> ServiceTypes = new Lazy<Type[]>(() => AppDomain.CurrentDomain.GetAssemblies()
             .Where(a => !a.IsDynamic && (a == typeof(UIContext).Assembly || a.GetReferencedAssemblies().Any(r => r.FullName == typeof(UIContext).Assembly.FullName)))
@@ -230,6 +230,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
 
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
@@ -266,6 +269,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool FeatureIsEnabledForCompany(Features feature)
         {
             return FeatureIsEnabled(feature, false);
+        }
+
+        /// <summary>The session reads its sets from the open file, so storing them is writing the file.</summary>
+        public void SaveCacheToStorage()
+        {
+            Database.Save();
         }
     }
 }

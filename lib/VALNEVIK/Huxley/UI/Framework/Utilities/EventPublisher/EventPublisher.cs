@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher
     /// Passes events between parts of the program: subscribers of a type get every published event
     /// of that type, including events of types that implement it.
     /// </summary>
-    public class EventPublisher
+    public class EventPublisher : IEventPublisher
     {
         private readonly Subject<object> _events = new Subject<object>();
 

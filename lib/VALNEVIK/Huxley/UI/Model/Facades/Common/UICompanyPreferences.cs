@@ -505,5 +505,138 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 OnPropertyChanged(nameof(WarnTransactionNoJobAssigned));
             }
         }
+
+        public bool UseOfflineBackupRestore
+        {
+            get { return BusinessObject.UseOfflineBackupRestore; }
+            set
+            {
+                BusinessObject.UseOfflineBackupRestore = value;
+                OnPropertyChanged(nameof(UseOfflineBackupRestore));
+            }
+        }
+
+        public System.DayOfWeek UseTimesheetsWeekStarts
+        {
+            get { return BusinessObject.UseTimesheetsWeekStarts; }
+            set
+            {
+                BusinessObject.UseTimesheetsWeekStarts = value;
+                IsUseTimesheetsWeekStartsDirty = true;
+                OnPropertyChanged(nameof(UseTimesheetsWeekStarts));
+            }
+        }
+
+        public bool IsUseTimesheetsWeekStartsDirty { get; private set; }
+
+        public ICreditTerms CustomerCreditTerms
+        {
+            get { return BusinessObject.CustomerCreditTerms; }
+            set
+            {
+                BusinessObject.CustomerCreditTerms = value;
+                OnPropertyChanged(nameof(CustomerCreditTerms));
+            }
+        }
+
+        public ICreditTerms SupplierCreditTerms
+        {
+            get { return BusinessObject.SupplierCreditTerms; }
+            set
+            {
+                BusinessObject.SupplierCreditTerms = value;
+                OnPropertyChanged(nameof(SupplierCreditTerms));
+            }
+        }
+
+        public int? DefaultCustomerPriceLevelId
+        {
+            get { return BusinessObject.DefaultCustomerPriceLevelId; }
+            set
+            {
+                BusinessObject.DefaultCustomerPriceLevelId = value;
+                OnPropertyChanged(nameof(DefaultCustomerPriceLevelId));
+            }
+        }
+
+        public int? DefaultCustomerTaxStatusTaxCodeId
+        {
+            get { return BusinessObject.DefaultCustomerTaxStatusTaxCodeId; }
+            set
+            {
+                BusinessObject.DefaultCustomerTaxStatusTaxCodeId = value;
+                OnPropertyChanged(nameof(DefaultCustomerTaxStatusTaxCodeId));
+            }
+        }
+
+        public bool CustomerUseCardTaxCode
+        {
+            get { return BusinessObject.CustomerUseCardTaxCode; }
+            set
+            {
+                BusinessObject.CustomerUseCardTaxCode = value;
+                OnPropertyChanged(nameof(CustomerUseCardTaxCode));
+            }
+        }
+
+        public int? DefaultCustomerFreightTaxCodeId
+        {
+            get { return BusinessObject.DefaultCustomerFreightTaxCodeId; }
+            set
+            {
+                BusinessObject.DefaultCustomerFreightTaxCodeId = value;
+                OnPropertyChanged(nameof(DefaultCustomerFreightTaxCodeId));
+            }
+        }
+
+        public decimal DefaultCreditLimitCustomer
+        {
+            get { return BusinessObject.DefaultCreditLimitCustomer; }
+            set
+            {
+                BusinessObject.DefaultCreditLimitCustomer = value;
+                OnPropertyChanged(nameof(DefaultCreditLimitCustomer));
+            }
+        }
+
+        public int? DefaultSupplierTaxStatusTaxCodeId
+        {
+            get { return BusinessObject.DefaultSupplierTaxStatusTaxCodeId; }
+            set
+            {
+                BusinessObject.DefaultSupplierTaxStatusTaxCodeId = value;
+                OnPropertyChanged(nameof(DefaultSupplierTaxStatusTaxCodeId));
+            }
+        }
+
+        public bool VendorUseCardTaxCode
+        {
+            get { return BusinessObject.VendorUseCardTaxCode; }
+            set
+            {
+                BusinessObject.VendorUseCardTaxCode = value;
+                OnPropertyChanged(nameof(VendorUseCardTaxCode));
+            }
+        }
+
+        public int? DefaultSupplierFreightTaxCodeId
+        {
+            get { return BusinessObject.DefaultSupplierFreightTaxCodeId; }
+            set
+            {
+                BusinessObject.DefaultSupplierFreightTaxCodeId = value;
+                OnPropertyChanged(nameof(DefaultSupplierFreightTaxCodeId));
+            }
+        }
+
+        public decimal DefaultCreditLimitSupplier
+        {
+            get { return BusinessObject.DefaultCreditLimitSupplier; }
+            set
+            {
+                BusinessObject.DefaultCreditLimitSupplier = value;
+                OnPropertyChanged(nameof(DefaultCreditLimitSupplier));
+            }
+        }
     }
 }

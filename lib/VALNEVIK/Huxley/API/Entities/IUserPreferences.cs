@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>How lists and lookups search, as the user prefers.</summary>
+    public interface IUserPreferences
+    {
+        bool SearchAccountsByName { get; set; }
+        bool SearchCustomersById { get; set; }
+        bool SearchItemsByName { get; set; }
+    }
+}

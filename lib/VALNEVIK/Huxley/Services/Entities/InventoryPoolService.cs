@@ -1,0 +1,29 @@
+using System.Linq;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class InventoryPoolService : IInventoryPoolService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public InventoryPoolService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public bool HasOpenInventoryPool(InventoryPoolType poolType)
+        {
+            return _database.Table<InventoryPool>().Any(p => p.PoolType == poolType && p.IsOpen);
+        }
+
+        /// <summary>Whether any item's posted movements leave less than nothing on hand.</summary>
+        public bool HasNegativeInventory()
+        {
+            return _database.Table<ItemMovement>().GroupBy(m => m.ItemId).Any(g => g.Sum(m => m.Quantity) < 0);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Users
+{
+    /// <summary>The user's search preferences on the preferences screen.</summary>
+    public class UIUserPreferences : UIObject<IUserPreferences>, IUIUserPreferences
+    {
+        public UIUserPreferences()
+        {
+        }
+
+        public UIUserPreferences(IUserPreferences preferences) : base(preferences)
+        {
+        }
+
+        public bool SearchAccountsByName
+        {
+            get { return BusinessObject.SearchAccountsByName; }
+            set
+            {
+                BusinessObject.SearchAccountsByName = value;
+                OnPropertyChanged(nameof(SearchAccountsByName));
+            }
+        }
+
+        public bool SearchCustomersById
+        {
+            get { return BusinessObject.SearchCustomersById; }
+            set
+            {
+                BusinessObject.SearchCustomersById = value;
+                OnPropertyChanged(nameof(SearchCustomersById));
+            }
+        }
+
+        public bool SearchItemsByName
+        {
+            get { return BusinessObject.SearchItemsByName; }
+            set
+            {
+                BusinessObject.SearchItemsByName = value;
+                OnPropertyChanged(nameof(SearchItemsByName));
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the online payments registration service, which can't be reached here: it knows
+// no company file, so every file reads as not registered, with no tap-to-pay application and no
+// online payment method set as the merchant default.
+using VALNEVIK.Huxley.API.Enums.OnlinePayments;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    public class OnlineRegistration : IUIOnlineRegistration
+    {
+        public OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus => OnlinePaymentsRegistrationStatus.NotRegistered;
+
+        public T2pApplicationStatusType T2pApplicationStatus => T2pApplicationStatusType.None;
+
+        public bool OipMerchantDefault => false;
+
+        public bool OipBpayMerchantDefault => false;
+    }
+}
