@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
+namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
 namespace VALNEVIK.Huxley.IAPI.Container { }
@@ -45,14 +46,17 @@ namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
+namespace VALNEVIK.Huxley.UI.Framework.Setup { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Params { }
+namespace VALNEVIK.Huxley.UI.Resources.Display { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }

@@ -18,9 +18,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
             // include payroll.
             get
             {
-                return this.ProductProfile.ComplianceRegion == ComplianceRegion.australia
-                          && (this.ProductCode == ProductCode.accountrightplus
-                             || this.ProductCode == ProductCode.accountrightlive);
+                return this.ProductProfile.ComplianceRegion == ComplianceRegion.AU
+                          && (this.ProductCode == ProductCode.Plus
+                             || this.ProductCode == ProductCode.Premier);
             }
         }
 
@@ -32,9 +32,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
             // Purchase assistants show for the three listed editions, whatever the region.
             get
             {
-                return this.ProductCode == ProductCode.accountrightplus
-                           || this.ProductCode == ProductCode.accountrightlive
-                           || this.ProductCode == ProductCode.accountright;
+                return this.ProductCode == ProductCode.Plus
+                           || this.ProductCode == ProductCode.Premier
+                           || this.ProductCode == ProductCode.Standard;
             }
         }
 

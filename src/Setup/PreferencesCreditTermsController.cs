@@ -16,7 +16,7 @@ using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.BasicTypes;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Resources;
-using VALNEVIK.Huxley.UI.Resources.Constants;
+using static VALNEVIK.Huxley.UI.Resources.Constants;
 using VALNEVIK.Huxley.UI.Resources.Display;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 

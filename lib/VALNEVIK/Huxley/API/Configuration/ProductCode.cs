@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccRight2010,
         Area,
         Cloud,
+        AccountRightCA,
     }
 }

@@ -12,5 +12,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
         public const string User_Administrator = "Administrator";
+
+        /// <summary>Names under which forms find controller members.</summary>
+        public static class FormActionMethodNames
+        {
+            public const string IsPriceLevelApplicable = "IsPriceLevelApplicable";
+        }
     }
 }
