@@ -130,6 +130,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 service = type == null ? null : Activator.CreateInstance(type, Database);
                 _services[typeof(T)] = service;
             }
+            if (service is Services.Entities.UserPropertyService userProperties)
+            {
+                userProperties.UserId = CurrentUser?.Id ?? 0;
+            }
             return service as T;
         }
 
