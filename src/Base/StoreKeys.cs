@@ -3,8 +3,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     /// <summary>The names under which screens keep values in the session store.</summary>
     public enum StoreKeys
     {
+        ActivationwizardData,
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
+        ConfirmationwizardData,
         ContactLogListFromDate,
         ContactLogListToDate,
         ItemRegister_FromDate,
@@ -13,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_ToDate,
         LastUsedRecordJournaTaxInclusive,
         LastUsedRecordJournalDateOccurred,
+        SessionLastLicenceFolder,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,

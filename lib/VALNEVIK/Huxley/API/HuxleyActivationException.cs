@@ -11,6 +11,15 @@ namespace VALNEVIK.Huxley.API
             ExceptionCode = exceptionCode;
         }
 
+        public HuxleyActivationException(ExceptionCodes exceptionCode, params object[] exceptionCodeParameters)
+            : this(exceptionCode)
+        {
+            ExceptionCodeParameters = exceptionCodeParameters;
+        }
+
+        /// <summary>Values the message about the failure names, such as the region a serial number belongs to.</summary>
+        public object[] ExceptionCodeParameters { get; } = new object[0];
+
         public ExceptionCodes ExceptionCode { get; }
     }
 }

@@ -11,5 +11,16 @@ namespace VALNEVIK.Huxley.Utilities
             }
             return value.Substring(value.LastIndexOf(delimiter) + 1);
         }
+
+        /// <summary>The text with the delimiter put between every group of the given length, e.g. "ABCDEFG" by 3 gives "ABC-DEF-G".</summary>
+        public static string InsertDelimiter(string value, string delimiter, int groupLength)
+        {
+            var groups = new System.Collections.Generic.List<string>();
+            for (var i = 0; i < (value ?? string.Empty).Length; i += groupLength)
+            {
+                groups.Add(value.Substring(i, System.Math.Min(groupLength, value.Length - i)));
+            }
+            return string.Join(delimiter, groups);
+        }
     }
 }

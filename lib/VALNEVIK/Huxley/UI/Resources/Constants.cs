@@ -10,7 +10,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
+        public const string HelpFile_ActivationConfirmationError = "https://help.valnevik.com/activation-errors";
+        public const string HelpFile_ActivationConfirmationFAQ = "https://help.valnevik.com/activation-faq";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
+        public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
+        public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
         public const string User_Administrator = "Administrator";
 
         /// <summary>Names under which forms find controller members.</summary>

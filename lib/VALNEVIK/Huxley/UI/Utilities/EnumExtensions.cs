@@ -16,5 +16,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var text = typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name);
             return text != null ? (string)text.GetValue(null) : value.ToString();
         }
+
+        /// <summary>The Languages text "Type_Value_Variant" (such as a region's full name), else the value's usual text.</summary>
+        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile, string variant)
+        {
+            var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + variant);
+            return text != null ? (string)text.GetValue(null) : value.GetLocalisedText(productProfile);
+        }
     }
 }

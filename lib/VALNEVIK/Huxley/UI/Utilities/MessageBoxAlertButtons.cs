@@ -2,9 +2,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
 {
     public enum MessageBoxAlertButtons
     {
+        None,
         OK,
         OKCancel,
         OkCancel = OKCancel,
+        OKCancelHelp,
         YesNo,
         YesNoCancel,
         RetryCancel,

@@ -18,5 +18,10 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         {
             return Path.IsPathRooted(path);
         }
+
+        public string ReadAllText(string path)
+        {
+            return File.ReadAllText(path);
+        }
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         bool DirectoryExists(string path);
         bool Exist(string path);
         bool IsPathRooted(string path);
+        string ReadAllText(string path);
     }
 }

@@ -15,6 +15,9 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
         void Activate(string serialNumber);
         void ActivateWithLoken(string serialNumber, string loken);
         void MakeFileReadOnly();
+        void Confirm();
+        void Confirm(ProductCode productCode);
+        void ConfirmWithLoken(string loken);
         string GetFingerPrint();
     }
 }

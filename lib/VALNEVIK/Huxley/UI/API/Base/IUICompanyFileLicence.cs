@@ -14,5 +14,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus ReadOnlyStatus { get; }
         bool UserSelectedReadOnly { get; }
         bool CheckedInOutReadOnly { get; }
+        string DataFileId { get; }
+        string ConfirmationCode { get; }
     }
 }

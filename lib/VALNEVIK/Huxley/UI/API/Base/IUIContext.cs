@@ -49,6 +49,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;
         IUICompanyFileLicence CompanyLicence { get; }
+        IUICompanyFileLicence License { get; }
+        string GetCurrentUserDocumentsPath(bool create);
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }

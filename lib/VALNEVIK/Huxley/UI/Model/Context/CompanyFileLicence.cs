@@ -41,5 +41,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>Files are never checked out to another computer here.</summary>
         public bool CheckedInOutReadOnly => false;
+
+        /// <summary>Ids and codes are given by the activation server to the files it activates; none here.</summary>
+        public string DataFileId => null;
+
+        public string ConfirmationCode => null;
     }
 }

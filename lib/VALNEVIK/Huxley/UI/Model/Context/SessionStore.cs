@@ -43,6 +43,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public object GetObject(object key) => Get<object>(key, null);
 
+        public string GetString(object key, string defaultValue) => Get(key, defaultValue);
+
+        public void SetString(object key, string value) => Set(key, value);
+
         public int? GetInt(object key) => Get<int?>(key, null);
 
         public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);

@@ -42,6 +42,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
+        public IUICompanyFileLicence License => ParentContext.License;
+        public string GetCurrentUserDocumentsPath(bool create) => ParentContext.GetCurrentUserDocumentsPath(create);
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;

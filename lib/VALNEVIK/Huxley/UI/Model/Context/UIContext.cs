@@ -155,6 +155,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
 
+        public IUICompanyFileLicence License => CompanyLicence;
+
+        /// <summary>The user's documents folder.</summary>
+        public string GetCurrentUserDocumentsPath(bool create)
+        {
+            var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
         public ICompany Company => Settings;
 
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>

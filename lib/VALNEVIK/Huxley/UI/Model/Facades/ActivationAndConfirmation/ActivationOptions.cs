@@ -1,0 +1,12 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
+{
+    /// <summary>Ways to activate a company file.</summary>
+    public enum ActivationOptions
+    {
+        Online,
+        Phone,
+        PinCode,
+        LoadLicenceFile,
+        Lok
+    }
+}

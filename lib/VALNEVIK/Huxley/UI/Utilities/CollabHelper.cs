@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.Utilities;
+
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public static class CollabHelper
+    {
+        public static void LaunchWebsite(string url)
+        {
+            new BrowserUtility().LaunchWebBrowser(url);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public static class EnumHelperExtensionMethods
+    {
+        /// <summary>Every value of the enum with its number and display text, for a list to choose from.</summary>
+        public static IEnumerable<KeyValueTriplet<Enum, T, string>> GetEnumExtendedBindingList<T>(Type enumType)
+        {
+            return Enum.GetValues(enumType).Cast<Enum>()
+                .Select(v => new KeyValueTriplet<Enum, T, string>(v, (T)Convert.ChangeType(v, typeof(T)), v.GetLocalisedText(null)))
+                .ToList();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace VALNEVIK.Huxley.Utilities.Async
+{
+    public interface IAsyncCallFactory
+    {
+        IAsyncCall<VoidType> Create(Action action);
+    }
+}
