@@ -23,5 +23,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
+        FailCreateService,
+        NoFrameworkContext,
+        CantLoadSessionSettings,
     }
 }
