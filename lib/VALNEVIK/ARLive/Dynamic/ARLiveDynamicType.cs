@@ -26,9 +26,11 @@ namespace VALNEVIK.ARLive.Dynamic
             type.AddInterfaceImplementation(typeof(T));
             var getSet = MethodAttributes.Public | MethodAttributes.Virtual | MethodAttributes.Final | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.NewSlot;
 
+            var named = new System.Collections.Generic.HashSet<string>();
             foreach (var property in new[] { typeof(T) }.Concat(typeof(T).GetInterfaces()).SelectMany(i => i.GetProperties()))
             {
                 var field = type.DefineField("_" + property.DeclaringType.Name + property.Name, property.PropertyType, FieldAttributes.Private);
+                var publicProperty = named.Add(property.Name) ? type.DefineProperty(property.Name, PropertyAttributes.None, property.PropertyType, Type.EmptyTypes) : null;
                 if (property.GetMethod != null)
                 {
                     var getter = type.DefineMethod(property.DeclaringType.Name + ".get_" + property.Name, getSet, property.PropertyType, Type.EmptyTypes);
@@ -37,6 +39,7 @@ namespace VALNEVIK.ARLive.Dynamic
                     il.Emit(OpCodes.Ldfld, field);
                     il.Emit(OpCodes.Ret);
                     type.DefineMethodOverride(getter, property.GetMethod);
+                    publicProperty?.SetGetMethod(getter);
                 }
                 if (property.SetMethod != null)
                 {
@@ -47,6 +50,7 @@ namespace VALNEVIK.ARLive.Dynamic
                     il.Emit(OpCodes.Stfld, field);
                     il.Emit(OpCodes.Ret);
                     type.DefineMethodOverride(setter, property.SetMethod);
+                    publicProperty?.SetSetMethod(setter);
                 }
             }
             return type.CreateType();
