@@ -17,9 +17,9 @@ namespace VALNEVIK.Huxley.API
             ExceptionCodeParameters = exceptionCodeParameters;
         }
 
-        /// <summary>Values the message about the failure names, such as the region a serial number belongs to.</summary>
-        public object[] ExceptionCodeParameters { get; } = new object[0];
-
         public ExceptionCodes ExceptionCode { get; }
+
+        /// <summary>Values the refusal names, such as the region a serial number belongs to.</summary>
+        public object[] ExceptionCodeParameters { get; set; } = new object[0];
     }
 }

@@ -1,9 +1,11 @@
+using System;
+
 namespace VALNEVIK.Huxley.API
 {
-    /// <summary>A failure of the online licence and payment services.</summary>
+    /// <summary>Raised when the online payroll and super services fail or cannot be reached.</summary>
     public class HuxleyMPoweredServicesException : HuxleyApplicationException
     {
-        public HuxleyMPoweredServicesException(ExceptionCodes code) : base(code)
+        public HuxleyMPoweredServicesException(ExceptionCodes exceptionCode) : base(exceptionCode)
         {
         }
 

@@ -17,11 +17,16 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return text != null ? (string)text.GetValue(null) : value.ToString();
         }
 
-        /// <summary>The Languages text "Type_Value_Variant" (such as a region's full name), else the value's usual text.</summary>
-        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile, string variant)
+        /// <summary>The enum value's text in a named form (such as "FullName"): the Languages text "Type_Value_Form", else its plain display text.</summary>
+        public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile, string format)
         {
-            var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + variant);
+            var text = typeof(Languages).GetProperty(value.GetType().Name + "_" + value + "_" + format);
             return text != null ? (string)text.GetValue(null) : value.GetLocalisedText(productProfile);
+        }
+
+        public static string GetLocalisedText(this Enum value)
+        {
+            return value.GetLocalisedText(null);
         }
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
 {
-    /// <summary>Where a company file stands with the online payments service.</summary>
+    /// <summary>Where the company file stands with online invoice payments.</summary>
     public enum OnlinePaymentsRegistrationStatus
     {
         None,
@@ -9,29 +9,29 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         NotUsed,
         NotSupported,
         NotEnabled,
-        RegistrationInProgress,
-        Registered,
-        RegistrationComplete,
-        SignedUp,
-        Pending,
-        PendingAfterGrace,
-        SetupInProgress,
-        ProcessorSetupRequired,
-        OrganisationSubmitted,
-        OrganisationVerified,
-        OrganisationFailed,
-        Failed,
-        Enabled,
         Activated,
         Active,
-        Subscriber,
-        Payable,
-        SurchargeOnly,
-        Restricted,
-        Disabling,
-        Inactive,
         Deactivated,
+        Disabling,
+        Enabled,
         Expired,
+        Failed,
+        Inactive,
+        OrganisationFailed,
+        OrganisationSubmitted,
+        OrganisationVerified,
+        Payable,
+        Pending,
+        PendingAfterGrace,
+        ProcessorSetupRequired,
+        Registered,
+        RegistrationComplete,
+        RegistrationInProgress,
+        Restricted,
+        SetupInProgress,
+        SignedUp,
+        Subscriber,
+        SurchargeOnly,
         TerminateImmediate
     }
 }

@@ -2,7 +2,7 @@ using VALNEVIK.Huxley.API.Enums.OnlinePayments;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
-    /// <summary>The open company file's registration with the online payments service.</summary>
+    /// <summary>The company file's registration with online payments.</summary>
     public interface IUIOnlineRegistration
     {
         OnlinePaymentsRegistrationStatus OnlinePaymentsRegistrationStatus { get; }
