@@ -10,5 +10,12 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICurrencyFormat LocalCurrencyFormat { get; }
         VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
         DateTime? PurgeDate { get; }
+        bool IsSundayBusinessDay { get; }
+        bool IsMondayBusinessDay { get; }
+        bool IsTuesdayBusinessDay { get; }
+        bool IsWednesdayBusinessDay { get; }
+        bool IsThursdayBusinessDay { get; }
+        bool IsFridayBusinessDay { get; }
+        bool IsSaturdayBusinessDay { get; }
     }
 }

@@ -105,6 +105,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool VendorUseCardTaxCode { get; set; }
         public int? DefaultSupplierFreightTaxCodeId { get; set; }
         public decimal DefaultCreditLimitSupplier { get; set; }
+        /// <summary>Whether each day of the week, Sunday first, is a usual business day.</summary>
+        public bool[] BusinessDays { get; set; } = { false, true, true, true, true, true, false };
+        public bool IsSundayBusinessDay => BusinessDays[(int)DayOfWeek.Sunday];
+        public bool IsMondayBusinessDay => BusinessDays[(int)DayOfWeek.Monday];
+        public bool IsTuesdayBusinessDay => BusinessDays[(int)DayOfWeek.Tuesday];
+        public bool IsWednesdayBusinessDay => BusinessDays[(int)DayOfWeek.Wednesday];
+        public bool IsThursdayBusinessDay => BusinessDays[(int)DayOfWeek.Thursday];
+        public bool IsFridayBusinessDay => BusinessDays[(int)DayOfWeek.Friday];
+        public bool IsSaturdayBusinessDay => BusinessDays[(int)DayOfWeek.Saturday];
         public bool HasPayroll => ProductCode.IncludesPayroll();
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
