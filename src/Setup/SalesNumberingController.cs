@@ -40,7 +40,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
             };
 
             // These products get no Sales Order sequence.
-            if (Context.ProductCode == API.Configuration.ProductCode.AccountBooks || Context.ProductCode == API.Configuration.ProductCode.AccountRight)
+            if (Context.ProductCode == Huxley.API.Configuration.ProductCode.AccountBooks || Context.ProductCode == Huxley.API.Configuration.ProductCode.AccountRight)
             {
                 sequenceNameMap.Remove(IdentifierSequenceEventType.SalesOrder);
             }
@@ -65,7 +65,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
             base.OnAfterInitializedController();
         }
 
-        protected override void SetContainerWithObjectsToProcess(API.Core.IObjectContainer container, List<IUIValidationResult> results)
+        protected override void SetContainerWithObjectsToProcess(Huxley.API.Core.IObjectContainer container, List<IUIValidationResult> results)
         {
             base.SetContainerWithObjectsToProcess(container, results);
 

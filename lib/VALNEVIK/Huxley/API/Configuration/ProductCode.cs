@@ -17,5 +17,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Area,
         Cloud,
         AccountRightCA,
+        AccountBooks,
+        AccountRight,
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
@@ -114,6 +115,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsThursdayBusinessDay => BusinessDays[(int)DayOfWeek.Thursday];
         public bool IsFridayBusinessDay => BusinessDays[(int)DayOfWeek.Friday];
         public bool IsSaturdayBusinessDay => BusinessDays[(int)DayOfWeek.Saturday];
+        public bool UseSeparateSalesNumbering { get; set; }
+        [Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
+        public List<ApplicationServices.Container.SalesSequence> SalesSequences { get; set; } = new List<ApplicationServices.Container.SalesSequence>
+        {
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesInvoice, DisplayID = "00000001" },
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesOrder, DisplayID = "00000001" },
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesQuote, DisplayID = "00000001" }
+        };
         public bool HasPayroll => ProductCode.IncludesPayroll();
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
