@@ -10,9 +10,11 @@ namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
+namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
@@ -38,6 +40,7 @@ namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
+namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
@@ -57,6 +60,7 @@ namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
+namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
@@ -77,6 +81,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Setup { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
+namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }

@@ -6,12 +6,6 @@ namespace VALNEVIK.Huxley.Data
     public class DefaultAccount : IUIDefaultAccount, API.Entities.IDefaultAccountSetting
     {
         public DefaultAccountSettingType SettingType { get; set; }
-        public int AccountId { get; set; }
-
-        int? API.Entities.IDefaultAccountSetting.AccountId
-        {
-            get { return AccountId == 0 ? (int?)null : AccountId; }
-            set { AccountId = value ?? 0; }
-        }
+        public int? AccountId { get; set; }
     }
 }

@@ -19,5 +19,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccountRightCA,
         AccountBooks,
         AccountRight,
+        Payroll,
+        PayrollEssentials,
+        PayrollPlus,
     }
 }

@@ -27,6 +27,8 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollTax,
         SuperannuationExpense,
         RetainedEarnings,
-        CurrencyGainLoss
+        CurrencyGainLoss,
+        Electronic,
+        UndepositedFunds,
     }
 }

@@ -54,14 +54,16 @@ namespace VALNEVIK.Huxley.API.Entities
         ICreditTerms CustomerCreditTerms { get; set; }
         ICreditTerms SupplierCreditTerms { get; set; }
         int? DefaultCustomerPriceLevelId { get; set; }
-        int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        int DefaultCustomerTaxStatusTaxCodeId { get; set; }
         bool CustomerUseCardTaxCode { get; set; }
-        int? DefaultCustomerFreightTaxCodeId { get; set; }
+        int DefaultCustomerFreightTaxCodeId { get; set; }
         decimal DefaultCreditLimitCustomer { get; set; }
-        int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        int DefaultSupplierTaxStatusTaxCodeId { get; set; }
         bool VendorUseCardTaxCode { get; set; }
-        int? DefaultSupplierFreightTaxCodeId { get; set; }
+        int DefaultSupplierFreightTaxCodeId { get; set; }
         decimal DefaultCreditLimitSupplier { get; set; }
+        bool GroupUndepositedFunds { get; set; }
+        VALNEVIK.Huxley.API.Enums.PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }

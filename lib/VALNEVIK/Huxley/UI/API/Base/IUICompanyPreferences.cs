@@ -16,21 +16,24 @@ namespace VALNEVIK.Huxley.UI.API.Base
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
         bool WarnTransactionNoJobAssigned { get; }
+        bool GroupUndepositedFunds { get; }
+        PreferencesUseCategoryTrackingAction RequireCategory { get; }
+        bool UseMultiCurrency { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }
         int DaysInSecondAgePeriod { get; }
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
+        int DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        int DefaultCustomerFreightTaxCodeId { get; set; }
+        int DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        int DefaultSupplierFreightTaxCodeId { get; set; }
         bool ConfirmOnline { get; set; }
         int? DefaultCustomerPriceLevelId { get; set; }
-        int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
         bool CustomerUseCardTaxCode { get; set; }
-        int? DefaultCustomerFreightTaxCodeId { get; set; }
         decimal DefaultCreditLimitCustomer { get; set; }
-        int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
         bool VendorUseCardTaxCode { get; set; }
-        int? DefaultSupplierFreightTaxCodeId { get; set; }
         decimal DefaultCreditLimitSupplier { get; set; }
         bool UseOfflineBackupRestore { get; }
         bool UseTimesheets { get; }

@@ -8,7 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanySettings
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
-        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
         DateTime? PurgeDate { get; }
         bool IsSundayBusinessDay { get; }
         bool IsMondayBusinessDay { get; }
@@ -17,5 +16,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsThursdayBusinessDay { get; }
         bool IsFridayBusinessDay { get; }
         bool IsSaturdayBusinessDay { get; }
+        VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
+        int DefaultSaleLayout { get; }
+        int DefaultPurchaseLayout { get; }
     }
 }

@@ -22,6 +22,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ReconCompliance,
         ReplaceOutlookInvoiceEmailLinkWithTemplate,
         TaxAndSuperAmendments,
-        VALNEVIKUpdatedTransactionalEmail
+        VALNEVIKUpdatedTransactionalEmail,
     }
 }

@@ -16,15 +16,16 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SecondarySaveFailed,
         RecordDeleted,
         FailureToRetrieveSelectedData,
+        UI_EXCEPTION_OBJECT_NOT_FOUND,
+        CardIdInvalid,
         InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
         TaxCodeNoLongerExist,
-        UI_EXCEPTION_OBJECT_NOT_FOUND,
-        CardIdInvalid,
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,
+        DataNotFoundError,
     }
 }

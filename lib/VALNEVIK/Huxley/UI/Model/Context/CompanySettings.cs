@@ -41,6 +41,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
+        public bool GroupUndepositedFunds { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
@@ -55,6 +58,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int NumberPeriods { get; set; } = 12;
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
+        public int DefaultSaleLayout { get; set; } = -1;
+        public int DefaultPurchaseLayout { get; set; } = 1;
+        public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
+        public int DefaultCustomerFreightTaxCodeId { get; set; }
+        public int DefaultSupplierTaxStatusTaxCodeId { get; set; }
+        public int DefaultSupplierFreightTaxCodeId { get; set; }
         public string SerialNumber { get; set; }
         public bool UserSelectedReadOnly { get; set; }
         public bool ConfirmOnline { get; set; }
@@ -98,13 +107,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ICreditTerms CustomerCreditTerms { get; set; } = new Data.CreditTerms();
         public ICreditTerms SupplierCreditTerms { get; set; } = new Data.CreditTerms();
         public int? DefaultCustomerPriceLevelId { get; set; }
-        public int? DefaultCustomerTaxStatusTaxCodeId { get; set; }
         public bool CustomerUseCardTaxCode { get; set; }
-        public int? DefaultCustomerFreightTaxCodeId { get; set; }
         public decimal DefaultCreditLimitCustomer { get; set; }
-        public int? DefaultSupplierTaxStatusTaxCodeId { get; set; }
         public bool VendorUseCardTaxCode { get; set; }
-        public int? DefaultSupplierFreightTaxCodeId { get; set; }
         public decimal DefaultCreditLimitSupplier { get; set; }
         /// <summary>Whether each day of the week, Sunday first, is a usual business day.</summary>
         public bool[] BusinessDays { get; set; } = { false, true, true, true, true, true, false };

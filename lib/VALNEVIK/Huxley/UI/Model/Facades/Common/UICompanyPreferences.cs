@@ -559,7 +559,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
-        public int? DefaultCustomerTaxStatusTaxCodeId
+        public int DefaultCustomerTaxStatusTaxCodeId
         {
             get { return BusinessObject.DefaultCustomerTaxStatusTaxCodeId; }
             set
@@ -579,7 +579,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
-        public int? DefaultCustomerFreightTaxCodeId
+        public int DefaultCustomerFreightTaxCodeId
         {
             get { return BusinessObject.DefaultCustomerFreightTaxCodeId; }
             set
@@ -599,7 +599,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
-        public int? DefaultSupplierTaxStatusTaxCodeId
+        public int DefaultSupplierTaxStatusTaxCodeId
         {
             get { return BusinessObject.DefaultSupplierTaxStatusTaxCodeId; }
             set
@@ -619,7 +619,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
-        public int? DefaultSupplierFreightTaxCodeId
+        public int DefaultSupplierFreightTaxCodeId
         {
             get { return BusinessObject.DefaultSupplierFreightTaxCodeId; }
             set
@@ -638,5 +638,27 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 OnPropertyChanged(nameof(DefaultCreditLimitSupplier));
             }
         }
+
+        public bool GroupUndepositedFunds
+        {
+            get { return BusinessObject.GroupUndepositedFunds; }
+            set
+            {
+                BusinessObject.GroupUndepositedFunds = value;
+                OnPropertyChanged(nameof(GroupUndepositedFunds));
+            }
+        }
+
+        public VALNEVIK.Huxley.API.Enums.PreferencesUseCategoryTrackingAction RequireCategory
+        {
+            get { return BusinessObject.RequireCategory; }
+            set
+            {
+                BusinessObject.RequireCategory = value;
+                OnPropertyChanged(nameof(RequireCategory));
+            }
+        }
+
+        public bool UseMultiCurrency => UseMultiCurrency2;
     }
 }
