@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
@@ -39,6 +43,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
             {
                 BusinessObject.ReturnStatus = value;
                 OnPropertyChanged(nameof(ReturnStatus));
+            }
+        }
+
+        /// <summary>A serial number has 12 digits.</summary>
+        public override IEnumerable<IUIValidationResult> ValidationResultsLocal()
+        {
+            var serial = SerialNumber ?? string.Empty;
+            if (serial.Length != 12 || !serial.All(char.IsDigit))
+            {
+                yield return new UIValidationResult(this, nameof(SerialNumber), Severity.Error, "A serial number has 12 digits.", 0);
             }
         }
     }
