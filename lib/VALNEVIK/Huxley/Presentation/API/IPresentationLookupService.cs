@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         int GetCustomListId(CustomListType listType, int index);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
+        IEnumerable<ICardLookup> GetAllEmployeeLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
         IEnumerable<IBillLookup> GetAllBillLookups();
         IItemLookup GetItemLookupById(int id);

@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
     /// <summary>The card service used inside the program's own screens.</summary>
-    public interface IIntCardService : IBusinessObjectService<ICard>, IValidator
+    public interface IIntCardService : IBusinessObjectService<ICard>, IValidator, IDeletingService
     {
     }
 }

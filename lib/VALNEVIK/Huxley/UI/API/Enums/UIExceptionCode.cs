@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,
+        DeletionCancelled,
         DataNotFoundError,
     }
 }
