@@ -8,12 +8,23 @@ namespace VALNEVIK.Huxley.Utilities
         /// <summary>The last moment of the date's day.</summary>
         public static DateTime GetEndOfDay(this DateTime date)
         {
-            return date.Date.AddDays(1).AddTicks(-1);
+            return date.Date == DateTime.MaxValue.Date ? DateTime.MaxValue : date.Date.AddDays(1).AddTicks(-1);
+        }
+
+        public static DateTime? GetEndOfDay(this DateTime? date)
+        {
+            return date?.GetEndOfDay();
         }
 
         public static DateTime GetFirstDayOfThisMonth(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
+        }
+
+        /// <summary>The first day of the financial year that ends in the given year's last month.</summary>
+        public static DateTime GetStartOfFinancialYear(int financialYear, int lastMonth)
+        {
+            return new DateTime(lastMonth == 12 ? financialYear : financialYear - 1, lastMonth % 12 + 1, 1);
         }
 
         public static DateTime NowForClient()

@@ -5,5 +5,10 @@ namespace VALNEVIK.Huxley.Library.API
     {
         bool FileExists(string fileName);
         void UpgradeCompanyFile(string fileName, string userName, string password);
+        bool DirectoryExists(string path);
+        string GetLibraryContent(bool foldersOnly);
+        string GetServerRootpath();
+        void MoveImportedCompanyFile(string sourceFileName, string folderName);
+        bool CompanyFileExistsInCache(string path);
     }
 }

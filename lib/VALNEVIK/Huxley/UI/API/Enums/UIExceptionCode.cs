@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoFrameworkContext,
         CantLoadSessionSettings,
         DeletionCancelled,
+        CreateEventFromTemplateError,
         DataNotFoundError,
     }
 }

@@ -2,9 +2,9 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Helpers.CompanyFileService
 {
-    /// <summary>Work on a company file as a whole.</summary>
     public interface ICompanyFileServiceHelper : IServiceBase
     {
+        bool IsUpgradeToSQLCE4Required(string companyFilePath);
         void UpgradeCompanyFile(string companyFilePath, string userName, string password);
     }
 }
