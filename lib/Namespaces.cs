@@ -1,14 +1,17 @@
 // Namespaces that first-commit files import but whose types are not written yet. Each line can go
 // once a type of that namespace exists.
+namespace AccountRight.Common { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
+namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
+namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
@@ -21,6 +24,7 @@ namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
+namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Contracts { }
@@ -31,7 +35,10 @@ namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework.Diagnostics { }
+namespace VALNEVIK.Huxley.Framework.Annotations { }
 namespace VALNEVIK.Huxley.IAPI { }
+namespace VALNEVIK.Huxley.IAPI.Container { }
+namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Reprint { }
@@ -58,6 +65,7 @@ namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.UI.API.Validation { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Base { }
 namespace VALNEVIK.Huxley.UI.Common { }
@@ -68,6 +76,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Business.Invoice { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Document { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
+namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
@@ -83,6 +92,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
+namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
@@ -95,6 +105,7 @@ namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.UIServices.Entities { }
+namespace VALNEVIK.Huxley.UI.Framework.Setup { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
@@ -108,8 +119,9 @@ namespace VALNEVIK.Huxley.UI.Model.Converters.Entities { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Entities.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
+namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
@@ -119,6 +131,8 @@ namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
+namespace VALNEVIK.Huxley.UI.Resources.Display { }
+namespace VALNEVIK.Huxley.UI.Resources.Images { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }

@@ -28,6 +28,8 @@ namespace VALNEVIK.Huxley.Stubs
 
         public bool CompanyFileExistsInCache(string path) => throw Unreachable();
 
+        public void UpgradeCompanyFile(string fileName, string userName, string password) => throw Unreachable();
+
         private IOException Unreachable() => new IOException($"The library server {_server}:{_port} cannot be reached.");
     }
 }

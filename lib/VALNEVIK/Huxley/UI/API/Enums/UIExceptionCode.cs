@@ -25,6 +25,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BT225,
         SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
+        FailCreateService,
+        NoFrameworkContext,
+        CantLoadSessionSettings,
+        DeletionCancelled,
         CreateEventFromTemplateError,
         DataNotFoundError,
     }

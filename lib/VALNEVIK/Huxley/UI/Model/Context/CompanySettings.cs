@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
@@ -19,10 +20,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         ICompany,
         VALNEVIK.Huxley.API.Entities.IAccountingProperties,
         ICompanySettings,
-        IIntCompanyPreferences
+        IIntCompanyPreferences,
+        IUserPreferences
     {
+        public int Id { get; set; } = 1;
+        public bool IsNew => false;
         public string CompanyName { get; set; }
+        public string Address { get; set; }
         public string ABN { get; set; }
+        public string Phone { get; set; }
+        public string Fax { get; set; }
+        public string Email { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
@@ -69,7 +77,64 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseTimesheets { get; set; }
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
-        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; } = new Data.CompanySendEmailProfile();
+        public bool IncludeInvoiceNumberInEmail { get; set; }
+        public bool IncludeInvoiceOrderNumberInEmail { get; set; }
+        public bool IncludeInvoiceQuoteNumberInEmail { get; set; }
+        public bool IncludePurchaseNumberInEmail { get; set; }
+        public bool IncludePurchaseOrderNumberInEmail { get; set; }
+        public bool IncludePurchaseQuoteNumberInEmail { get; set; }
+        public string DefaultSaleInvoiceEmailSubject { get; set; }
+        public string DefaultSaleInvoiceEmailBody { get; set; }
+        public string DefaultSaleOrderEmailSubject { get; set; }
+        public string DefaultSaleOrderEmailBody { get; set; }
+        public string DefaultSaleQuoteEmailSubject { get; set; }
+        public string DefaultSaleQuoteEmailBody { get; set; }
+        public string DefaultPurchaseInvoiceEmailSubject { get; set; }
+        public string DefaultPurchaseInvoiceEmailBody { get; set; }
+        public string DefaultPurchaseOrderEmailSubject { get; set; }
+        public string DefaultPurchaseOrderEmailBody { get; set; }
+        public string DefaultPurchaseQuoteEmailSubject { get; set; }
+        public string DefaultPurchaseQuoteEmailBody { get; set; }
+        public string DefaultStatementEmailSubject { get; set; }
+        public string DefaultStatementEmailBody { get; set; }
+        public string DefaultReceiptEmailSubject { get; set; }
+        public string DefaultReceiptEmailBody { get; set; }
+        public string DefaultRemitEmailSubject { get; set; }
+        public string DefaultRemitEmailBody { get; set; }
+        public string DefaultPaySlipEmailSubject { get; set; }
+        public string DefaultPaySlipEmailBody { get; set; }
+        public string DefaultNewPaySummaryEmailSubject { get; set; }
+        public string DefaultNewPaySummaryEmailBody { get; set; }
+        public string DefaultAmendmentPaySummaryEmailSubject { get; set; }
+        public string DefaultAmendmentPaySummaryEmailBody { get; set; }
+        public bool UseOfflineBackupRestore { get; set; }
+        public System.DayOfWeek UseTimesheetsWeekStarts { get; set; }
+        public ICreditTerms CustomerCreditTerms { get; set; } = new Data.CreditTerms();
+        public ICreditTerms SupplierCreditTerms { get; set; } = new Data.CreditTerms();
+        public int? DefaultCustomerPriceLevelId { get; set; }
+        public bool CustomerUseCardTaxCode { get; set; }
+        public decimal DefaultCreditLimitCustomer { get; set; }
+        public bool VendorUseCardTaxCode { get; set; }
+        public decimal DefaultCreditLimitSupplier { get; set; }
+        /// <summary>Whether each day of the week, Sunday first, is a usual business day.</summary>
+        public bool[] BusinessDays { get; set; } = { false, true, true, true, true, true, false };
+        public bool IsSundayBusinessDay => BusinessDays[(int)DayOfWeek.Sunday];
+        public bool IsMondayBusinessDay => BusinessDays[(int)DayOfWeek.Monday];
+        public bool IsTuesdayBusinessDay => BusinessDays[(int)DayOfWeek.Tuesday];
+        public bool IsWednesdayBusinessDay => BusinessDays[(int)DayOfWeek.Wednesday];
+        public bool IsThursdayBusinessDay => BusinessDays[(int)DayOfWeek.Thursday];
+        public bool IsFridayBusinessDay => BusinessDays[(int)DayOfWeek.Friday];
+        public bool IsSaturdayBusinessDay => BusinessDays[(int)DayOfWeek.Saturday];
+        public bool UseSeparateSalesNumbering { get; set; }
+        [Newtonsoft.Json.JsonProperty(ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace)]
+        public List<ApplicationServices.Container.SalesSequence> SalesSequences { get; set; } = new List<ApplicationServices.Container.SalesSequence>
+        {
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesInvoice, DisplayID = "00000001" },
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesOrder, DisplayID = "00000001" },
+            new ApplicationServices.Container.SalesSequence { Type = IdentifierSequenceEventType.SalesQuote, DisplayID = "00000001" }
+        };
+        public bool HasPayroll => ProductCode.IncludesPayroll();
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
     /// A user's session with one open company file. Services are the classes of this program that
     /// implement the asked interface over the company file; one of each is kept per session.
     /// </summary>
-    public class UIContext : IUIContext
+    public class UIContext : IUIContext, IUIObjectCache
     {
         public static VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher.EventPublisher EventPublisher { get; } = new VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher.EventPublisher();
 
@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             SessionStore = inner.SessionStore;
             Validation = inner.Validation;
             IsReadOnly = inner.IsReadOnly;
+            CurrentUser = inner.CurrentUser;
             _services = inner._services;
         }
 
@@ -149,6 +150,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 service = type == null ? null : Activator.CreateInstance(type, Database);
                 _services[typeof(T)] = service;
             }
+            if (service is Services.Entities.UserPropertyService userProperties)
+            {
+                userProperties.UserId = CurrentUser?.Id ?? 0;
+            }
             return service as T;
         }
 
@@ -169,6 +174,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         }
 
         public IUICompanyFileLicence CompanyLicence => new CompanyFileLicence(Settings);
+
+        public IUICompanyFileLicence License => CompanyLicence;
+
+        /// <summary>The user's documents folder.</summary>
+        public string GetCurrentUserDocumentsPath(bool create)
+        {
+            var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
 
         public ICompany Company => Settings;
 
@@ -297,6 +315,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public bool FeatureIsEnabledForCompany(Features feature)
         {
             return FeatureIsEnabled(feature, false);
+        }
+
+        /// <summary>The session reads its sets from the open file, so storing them is writing the file.</summary>
+        public void SaveCacheToStorage()
+        {
+            Database.Save();
         }
     }
 }
