@@ -48,6 +48,11 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
+            if (DataRecord != null)
+            {
+                // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
+                controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
+            }
             if (list != null)
             {
                 _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
