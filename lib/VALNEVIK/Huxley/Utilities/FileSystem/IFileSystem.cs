@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
     {
         bool DirectoryExists(string path);
         bool Exist(string path);
+        bool IsPathRooted(string path);
+        string ReadAllText(string path);
         IEnumerable<string> EnumerateFiles(string path, string searchPattern);
         IEnumerable<string> EnumerateDirectories(string path);
         IFileInfo GetFileInfo(string path);
