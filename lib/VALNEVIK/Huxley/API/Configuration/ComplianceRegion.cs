@@ -16,5 +16,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         US,
         Unknown,
         NewZealand = NZ,
+        Au = AU,
+        Nz = NZ,
     }
 }

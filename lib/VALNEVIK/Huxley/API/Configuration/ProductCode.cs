@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccountRightCA,
         AccountBooks,
         AccountRight,
+        AccountRightPlus,
+        AccountRightPremier,
         Payroll,
         PayrollEssentials,
         PayrollPlus,

@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static System.Globalization.CultureInfo Culture { get; set; }
+        public static System.Resources.ResourceManager ResourceManager { get; } = new LanguagesResourceManager();
         public static string AccountDetail_DefaultAccountName => "New Account";
         public static string AccountDetailLinkedAccount_None => "None";
         public static string Activation_Confirmation_Invalid_Loken => "The licence file is not valid for this company file.";
@@ -51,9 +53,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
         public static string CloudSignIn_LoginError_Title => "Unable to sign in";
         public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
+        public static string Cloud_InternetError_CreateFile => "The company file could not be made online because there is no internet connection. Check your connection and try again.";
         public static string Cloud_InternetError_UnableToConnect_MoreInformationLink => "More information";
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
+        public static string Cloud_TimeoutError => "The online service took too long to answer. Try again later.";
+        public static string Cloud_TimeoutError_Title => "Taking too long";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
         public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
         public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
@@ -85,6 +90,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
         public static string FileLockedMessage => "The company file is being used by someone else at the moment. Try again in a little while.";
+        public static string FileUpload_ChangeSerialNumber => "Change serial number";
+        public static string FileUpload_InsufficientEntitlements_SubscriptionNotActive_Title_Offline => "Subscription needed";
+        public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Offline => "The serial number {0} isn't linked to your account, so this company file can't be uploaded.";
+        public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_TellMeMore_Link => "https://help.valnevik.com/upload-serial-number";
+        public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_TellMeMore_Offline => "Tell me more";
+        public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Title => "Serial number not linked to your account";
+        public static string FileUpload_NotAdministratorOrHasBankFeeds => " Only an administrator of a file without bank feeds can change its serial number.";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -111,12 +123,29 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_Refresh => "Refresh";
+        public static string MessageBoxAlert_Subscribe => "Subscribe";
+        public static string MessageBoxAlert_SubscribeNow => "Subscribe now";
+        public static string MessageBoxAlert_Update => "Update";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NetworkMode_DiskFull => "There is not enough space on the disk to save the company file.";
         public static string NetworkMode_LogonFailure => "You could not be signed in to the network folder. {0}";
         public static string NetworkMode_TimeoutError => "The company file took too long to answer. Try again.";
+        public static string NewCompanyFileWizard_ActivationFailedErrorMessage => "The company file was made online but could not be activated.";
+        public static string NewCompanyFileWizard_CloudFile_TimeoutError => "Making the company file online is taking longer than expected. Check your library later to see whether it was made.";
+        public static string NewCompanyFileWizard_CreateCurrentlyUnderway => "A company file is already being made or uploaded online. Wait for it to finish, then try again.";
+        public static string NewCompanyFileWizard_DataCenterOffline => "The online service is offline for maintenance. Try again later.";
+        public static string NewCompanyFileWizard_DataCenterOffline_Title => "Online service offline";
+        public static string NewCompanyFileWizard_DuplicateDisplayName => "An online company file of this name exists already. Choose another name.";
+        public static string NewCompanyFileWizard_InsufficientEntitlements_Offline => "Your subscription has no company files left to make online.";
+        public static string NewCompanyFileWizard_InvalidSerialNumberForComplianceRegion => "The serial number is for another country.";
+        public static string NewCompanyFileWizard_InvalidSerialNumber_Offline => "The serial number isn't valid for making online company files.";
+        public static string NewCompanyFileWizard_InvalidSerialNumber_Title => "Serial number not valid";
         public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
+        public static string NewCompanyFileWizard_SubscriptionSuspended => "Your subscription is suspended. Update your payment details to continue.";
+        public static string NewCompanyFileWizard_SubscriptionSuspended_Title => "Subscription suspended";
+        public static string NewCompanyFileWizard_UserNotSubscriptionAdmin_Offline => "Only the administrator of the subscription can make online company files with this serial number.";
+        public static string NewCompanyFileWizard_UserNotSubscriptionAdmin_Offline_Title => "Not the subscription administrator";
         public static string NumberOfAllocationAccounts_Many => "Many accounts";
         public static string NumberOfAllocationAccounts_One => "One account";
         public static string NumberOfAllocationAccounts_Percentage => "Percentage";
@@ -211,6 +240,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
         public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string SubscriptionRequired_Title => "Subscription needed";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
         public static string TermsPaymentType_None => "C.O.D.";
@@ -237,6 +267,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UIDocumentAction_Show => "Display";
         public static string UnableToConnect => "Unable to connect";
         public static string UnableToConnectTitle => "Unable to connect";
+        public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
@@ -245,6 +276,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
+        public static string ValnevikSupportWebpageUrl_AU => "https://help.valnevik.com/au/contact";
+        public static string ValnevikSupportWebpageUrl_NZ => "https://help.valnevik.com/nz/contact";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
         public static string Welcome_LastOpened => "Last opened";
         public static string Welcome_MyComputer => "My computer";

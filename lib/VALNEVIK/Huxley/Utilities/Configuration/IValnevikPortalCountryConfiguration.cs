@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
         string GracePeriodUrl { get; }
         string PostGracePeriodUrl { get; }
         string ExpiredUrl { get; }
+        string SuspendedUrl { get; }
     }
 }

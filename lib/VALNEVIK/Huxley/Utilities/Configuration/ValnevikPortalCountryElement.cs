@@ -19,5 +19,8 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
 
         [ConfigurationProperty("expiredUrl")]
         public string ExpiredUrl => (string)this["expiredUrl"];
+
+        [ConfigurationProperty("suspendedUrl")]
+        public string SuspendedUrl => (string)this["suspendedUrl"];
     }
 }

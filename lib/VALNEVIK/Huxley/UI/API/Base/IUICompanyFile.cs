@@ -3,5 +3,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>A company file as the screens know it.</summary>
     public interface IUICompanyFile
     {
+        IUIProductProfile ProductProfile { get; }
+        bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
+        T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }
