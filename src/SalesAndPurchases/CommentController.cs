@@ -15,14 +15,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
     /// Controller for editing a single comment; the record is looked up by the entity id, and a
     /// null id means a new comment.
     /// </summary>
-    public class CommentController : BaseControllerRootEntity<ICommentService, API.Entities.IComment, UICommentList, UIComment>
+    public class CommentController : BaseControllerRootEntity<ICommentService, Huxley.API.Entities.IComment, UICommentList, UIComment>
     {
         public new CommentContext Context
         {
             get { return (CommentContext)base.Context; }
         }
 
-        public override API.Entities.IComment GetDataObject()
+        public override Huxley.API.Entities.IComment GetDataObject()
         {
             // No id means nothing stored yet, so there is no data object to load.
             if (EntInfo.Id == null)
@@ -35,7 +35,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
             return container.Comment;
         }
 
-        protected override void SetContainerWithObjectsToProcess(API.Core.IObjectContainer container,
+        protected override void SetContainerWithObjectsToProcess(Huxley.API.Core.IObjectContainer container,
             List<IUIValidationResult> results)
         {
             base.SetContainerWithObjectsToProcess(container, results);

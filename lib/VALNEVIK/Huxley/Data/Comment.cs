@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Comment : IComment, ICommentLookup
+    public class Comment : IComment, ICommentSummary, ICommentLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

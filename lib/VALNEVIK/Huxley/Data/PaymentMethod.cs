@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class PaymentMethod : IPaymentMethod, IPaymentMethodLookup
+    public class PaymentMethod : IPaymentMethod, IPaymentMethodSummary, IPaymentMethodLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

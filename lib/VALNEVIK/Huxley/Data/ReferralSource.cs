@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class ReferralSource : IReferralSource, IReferralSourceLookup
+    public class ReferralSource : IReferralSource, IReferralSourceSummary, IReferralSourceLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class ShippingMethod : IShippingMethod, IShippingMethodLookup
+    public class ShippingMethod : IShippingMethod, IShippingMethodSummary, IShippingMethodLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

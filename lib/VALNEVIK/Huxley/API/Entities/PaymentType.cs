@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Entities
         Cheque,
         Credit,
         Debit,
-        Other
+        Other,
+        CreditCard,
+        DirectTransfer
     }
 }

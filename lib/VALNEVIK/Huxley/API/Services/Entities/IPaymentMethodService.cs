@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface IPaymentMethodService : IBusinessObjectService<IPaymentMethod>, IValidator
+    public interface IPaymentMethodService : IBusinessObjectService<IPaymentMethod>, IDeletingService, IValidator
     {
     }
 }

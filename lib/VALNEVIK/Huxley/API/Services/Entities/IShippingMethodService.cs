@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface IShippingMethodService : IBusinessObjectService<IShippingMethod>
+    public interface IShippingMethodService : IBusinessObjectService<IShippingMethod>, IDeletingService
     {
     }
 }

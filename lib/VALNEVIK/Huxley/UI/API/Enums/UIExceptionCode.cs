@@ -31,5 +31,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DeletionCancelled,
         CreateEventFromTemplateError,
         DataNotFoundError,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
     }
 }
