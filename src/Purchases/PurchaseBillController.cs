@@ -21,10 +21,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
     using VALNEVIK.Huxley.UI.Model;
     using VALNEVIK.Huxley.UI.Model.Base;
     using VALNEVIK.Huxley.UI.Model.Context;
-    using VALNEVIK.Huxley.UI.Model.Enums;
+    using VALNEVIK.Huxley.API.Core.Validation;
     using VALNEVIK.Huxley.UI.Model.Facades.Events;
     using VALNEVIK.Huxley.UI.Model.Interfaces;
-    using VALNEVIK.Huxley.UI.Model.Mapping;
     using VALNEVIK.Huxley.UI.Utilities;
 
     /// <summary>
@@ -282,7 +281,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
         #region Helper Methods
 
-        public ValidationCodes DeleteItem(IUIPurchaseRegister item)
+        public int DeleteItem(IUIPurchaseRegister item)
         {
             try
             {

@@ -191,7 +191,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
             // The end date is widened to the end of its day, so a record dated on the last day
             // still counts. The same widening is used for the summary fetch.
-            return this.BusinessEventJournalExist(_notificationContext.RecordId, _filter.FromDate, _filter.ToDate.GetEndOfDay());
+            return this.BusinessEventJournalExist(_notificationContext.RecordId, _filter.FromDate, _filter.ToDate.GetEndOfDay(), null);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Error,
         Question,
         Message,
-        IconError = Error
+        IconError = Error,
+        Info = Information
     }
 }

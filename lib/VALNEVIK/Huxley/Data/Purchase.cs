@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>
+    /// What a quote, an order and a bill have alike: the supplier, numbers, dates, lines and
+    /// totals. Totals are worked out from the lines when the purchase is stored.
+    /// </summary>
+    public abstract class Purchase
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string EventId { get; set; }
+        public Guid Uid { get; set; }
+        public int? CardId { get; set; }
+        public string PurchaseNumber { get; set; }
+        public string SupplierInvoiceNumber { get; set; }
+        public DateTime DateOccurred { get; set; }
+        public DateTime DueDate { get; set; }
+        public string Memo { get; set; }
+        public bool IsTaxInclusive { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public int? CreatedByScreen { get; set; }
+        public List<PurchaseLine> Lines { get; set; } = new List<PurchaseLine>();
+        public decimal Subtotal { get; set; }
+        public decimal TaxTotal { get; set; }
+        public decimal TotalAmount { get; set; }
+        public decimal AmountPaid { get; set; }
+        public decimal BalanceDue => TotalAmount - AmountPaid;
+    }
+}

@@ -1,0 +1,19 @@
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>
+    /// A line of a quote, order or bill: an item bought (quantity times unit price) or another
+    /// amount, debited to an expense or inventory account, with its tax code.
+    /// </summary>
+    public class PurchaseLine
+    {
+        public string Description { get; set; }
+        public int? ItemId { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal UnitPrice { get; set; }
+        public decimal Amount { get; set; }
+        public int? AccountId { get; set; }
+        public int? TaxCodeId { get; set; }
+        public decimal TaxAmount { get; set; }
+        public int? JobId { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Presentation.API
+{
+    /// <summary>The purchases register rows read from the company file.</summary>
+    public interface IPresentationPurchasesService : IServiceBase
+    {
+        IEnumerable<IPurchaseRegisterSummary> GetAllPurchaseRegisterSummary(int? cardId, DateTime? fromDate, DateTime toDate);
+        IEnumerable<IPurchaseRegisterSummary> GetPurchaseReturnsSummary(int? cardId);
+        IEnumerable<IPurchaseRegisterSummary> GetPurchaseOrderAndQuoteSummary(int cardId, DateTime? fromDate, DateTime? toDate);
+    }
+}

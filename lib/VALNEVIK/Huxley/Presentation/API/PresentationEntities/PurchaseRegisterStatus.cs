@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    public enum PurchaseRegisterStatus
+    {
+        Open,
+        Closed
+    }
+}

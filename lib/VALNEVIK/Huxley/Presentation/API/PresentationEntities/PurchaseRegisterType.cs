@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
+{
+    public enum PurchaseRegisterType
+    {
+        Bill,
+        Order,
+        Quote,
+        Receipt
+    }
+}

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Bills. Saving one numbers it, works out its totals and posts it: the total is credited to
+    /// the linked payables account, each line's amount before tax is debited to its expense or
+    /// inventory account and the tax to its tax code's paid account. The purchase is added to the
+    /// supplier's monthly register and items bought come into stock at their cost. The lines
+    /// posted are kept on the bill, so a change or a deletion takes exactly them off first.
+    /// </summary>
+    public class PurchaseEventService : StoreService<IPurchaseEvent, PurchaseEvent>, IIntPurchaseEventService
+    {
+        private PurchaseEvent _replaced;
+
+        public PurchaseEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IPurchaseEvent GetNewItem()
+        {
+            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public override IPurchaseEvent InsertItem(IPurchaseEvent item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseEvent)item, Records);
+            ((PurchaseEvent)item).EventId = ((PurchaseEvent)item).PurchaseNumber;
+            return base.InsertItem(item, out results);
+        }
+
+        public override IPurchaseEvent UpdateItem(IPurchaseEvent item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseEvent)item, Records);
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(IPurchaseEvent businessEvent)
+        {
+            var purchase = (PurchaseEvent)Database.Copy(businessEvent);
+            PurchaseRules.Prepare(Database, purchase, Records);
+            return JournalLines(purchase).Select(l => new JournalTransaction
+            {
+                AccountId = l.AccountId,
+                Date = purchase.DateOccurred,
+                Memo = l.Memo,
+                Debit = l.IsCredit ? 0 : l.Amount,
+                Credit = l.IsCredit ? l.Amount : 0
+            }).ToList();
+        }
+
+        /// <summary>A debit of the same lines dated today, not yet saved.</summary>
+        public IPurchaseEvent GetReversal(IPurchaseEvent businessEvent)
+        {
+            var reversal = (PurchaseEvent)Database.Copy(businessEvent);
+            reversal.Id = 0;
+            reversal.Uid = Guid.NewGuid();
+            reversal.PurchaseNumber = null;
+            reversal.EventId = null;
+            reversal.AmountPaid = 0;
+            reversal.DateOccurred = DateTime.Today;
+            reversal.DueDate = DateTime.Today;
+            reversal.Memo = "Reversal: " + businessEvent.EventId;
+            foreach (var line in reversal.Lines)
+            {
+                line.Quantity = -line.Quantity;
+                line.Amount = -line.Amount;
+            }
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(IPurchaseEvent businessEvent)
+        {
+            var settings = Database.Single<CompanySettings>();
+            return !(settings.LockPeriods && settings.LockDate.HasValue && ((PurchaseEvent)businessEvent).DateOccurred.Date < settings.LockDate.Value.Date);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IPurchaseEvent item)
+        {
+            var purchase = (PurchaseEvent)item;
+            foreach (var result in PurchaseRules.Check(Database, purchase, Records))
+            {
+                yield return result;
+            }
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, "DateOccurred", "The date falls in a locked period.");
+            }
+            if (PayablesAccountId() == null)
+            {
+                yield return new ValidationResult(Severity.Error, "CardId", "Link an accounts payable account first.");
+            }
+            if (purchase.Lines != null && purchase.Lines.Any(l => l.Amount != 0 && !Database.Table<Account>().Any(a => a.Id == l.AccountId && !a.IsHeader)))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "Each line needs an expense or inventory account.");
+            }
+            if (purchase.Lines != null && purchase.Lines.Any(l => l.TaxAmount != 0 && Database.Table<TaxCode>().FirstOrDefault(t => t.Id == l.TaxCodeId)?.PaidAccountId == null))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "A tax code used has no account for tax paid.");
+            }
+        }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(IPurchaseEvent item)
+        {
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, "DateOccurred", "A purchase in a locked period cannot be deleted.");
+            }
+            if (((PurchaseEvent)item).AmountPaid != 0)
+            {
+                yield return new ValidationResult(Severity.Error, "AmountPaid", "A purchase with payments applied cannot be deleted.", ValidationCodes.PurchaseEventUsed);
+            }
+        }
+
+        protected override void OnSaving(PurchaseEvent record)
+        {
+            if (_replaced != null)
+            {
+                Post(_replaced, -1);
+            }
+            Post(record, 1);
+        }
+
+        protected override void OnDeleting(PurchaseEvent record)
+        {
+            Post(record, -1);
+        }
+
+        private int? PayablesAccountId()
+        {
+            return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsPayable)?.AccountId;
+        }
+
+        private List<GeneralJournalLine> JournalLines(PurchaseEvent purchase)
+        {
+            var lines = new List<GeneralJournalLine>();
+            var payables = PayablesAccountId();
+            if (payables != null)
+            {
+                lines.Add(Line(payables.Value, purchase.TotalAmount, true, purchase.Memo));
+            }
+            var taxCodes = Database.Table<TaxCode>();
+            foreach (var line in purchase.Lines.Where(l => l.Amount != 0 && l.AccountId != null))
+            {
+                var net = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
+                lines.Add(Line(line.AccountId.Value, net, false, line.Description ?? purchase.Memo));
+                var paid = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.PaidAccountId;
+                if (line.TaxAmount != 0 && paid != null)
+                {
+                    lines.Add(Line(paid.Value, line.TaxAmount, false, purchase.Memo));
+                }
+            }
+            return lines;
+        }
+
+        private static GeneralJournalLine Line(int accountId, decimal amount, bool isCredit, string memo)
+        {
+            // A negative amount (a debit from the supplier) posts the other way.
+            return new GeneralJournalLine { AccountId = accountId, Amount = Math.Abs(amount), IsCredit = amount < 0 ? !isCredit : isCredit, Memo = memo };
+        }
+
+        private void Post(PurchaseEvent purchase, int sign)
+        {
+            if (purchase.IsHistorical)
+            {
+                return;
+            }
+            if (sign > 0)
+            {
+                purchase.PostedLines = JournalLines(purchase);
+            }
+            JournalRules.Post(Database, purchase.PostedLines, sign, purchase.DateOccurred);
+            if (purchase.CardId != null)
+            {
+                var registers = Database.Table<CardRegister>();
+                var month = (MonthsOfYear)purchase.DateOccurred.Month;
+                var register = registers.FirstOrDefault(r => r.CardId == purchase.CardId && r.Year == purchase.DateOccurred.Year && r.Month == month);
+                if (register == null)
+                {
+                    register = new CardRegister { Id = Database.NextId<CardRegister>(), CardId = purchase.CardId.Value, Year = purchase.DateOccurred.Year, Month = month };
+                    registers.Add(register);
+                }
+                register.Amount += sign * purchase.TotalAmount;
+            }
+            var movements = Database.Table<ItemMovement>();
+            if (sign < 0)
+            {
+                foreach (var movement in movements.Where(m => m.Reference == "PURCHASE " + purchase.PurchaseNumber).ToList())
+                {
+                    movements.Remove(movement);
+                }
+                return;
+            }
+            foreach (var line in purchase.Lines.Where(l => l.ItemId != null && l.Quantity != 0))
+            {
+                movements.Add(new ItemMovement
+                {
+                    Id = movements.Count == 0 ? 1 : movements.Max(m => m.Id) + 1,
+                    ItemId = line.ItemId.Value,
+                    Date = purchase.DateOccurred,
+                    Reference = "PURCHASE " + purchase.PurchaseNumber,
+                    Memo = line.Description ?? purchase.Memo,
+                    Quantity = (double)line.Quantity,
+                    Amount = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Purchase orders: numbered and totalled when saved; they post nothing until received as a bill.</summary>
+    public class PurchaseOrderService : StoreService<IPurchaseOrder, PurchaseOrder>, IIntPurchaseOrderService
+    {
+        public PurchaseOrderService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IPurchaseOrder GetNewItem()
+        {
+            return new PurchaseOrder { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public override IPurchaseOrder InsertItem(IPurchaseOrder item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseOrder)item, Records);
+            ((PurchaseOrder)item).EventId = ((PurchaseOrder)item).PurchaseNumber;
+            return base.InsertItem(item, out results);
+        }
+
+        public override IPurchaseOrder UpdateItem(IPurchaseOrder item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseOrder)item, Records);
+            return base.UpdateItem(item, out results);
+        }
+
+        /// <summary>An order is of the item layout when any of its lines is an item bought.</summary>
+        public bool IsPurchaseOrderItemLayout(int id)
+        {
+            return Records.FirstOrDefault(r => r.Id == id)?.Lines.Any(l => l.ItemId != null) ?? false;
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IPurchaseOrder item)
+        {
+            return PurchaseRules.Check(Database, (PurchaseOrder)item, Records);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Purchase quotes: numbered and totalled when saved; they post nothing.</summary>
+    public class PurchaseQuoteService : StoreService<IPurchaseQuote, PurchaseQuote>, IIntPurchaseQuoteService
+    {
+        public PurchaseQuoteService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IPurchaseQuote GetNewItem()
+        {
+            return new PurchaseQuote { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public override IPurchaseQuote InsertItem(IPurchaseQuote item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseQuote)item, Records);
+            ((PurchaseQuote)item).EventId = ((PurchaseQuote)item).PurchaseNumber;
+            return base.InsertItem(item, out results);
+        }
+
+        public override IPurchaseQuote UpdateItem(IPurchaseQuote item, out IEnumerable<IValidationResult> results)
+        {
+            PurchaseRules.Prepare(Database, (PurchaseQuote)item, Records);
+            return base.UpdateItem(item, out results);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IPurchaseQuote item)
+        {
+            return PurchaseRules.Check(Database, (PurchaseQuote)item, Records);
+        }
+    }
+}

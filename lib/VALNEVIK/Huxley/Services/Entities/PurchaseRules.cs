@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Numbers, totals and checks that purchase quotes, orders and bills share. An item line's
+    /// amount is its quantity times its unit price; each line's tax comes from its tax code's rate,
+    /// taken out of the amount when the purchase is tax inclusive and added to it otherwise.
+    /// </summary>
+    public static class PurchaseRules
+    {
+        public static string NextNumber(IEnumerable<Purchase> purchases)
+        {
+            var numbers = purchases.Select(p => p.PurchaseNumber ?? string.Empty)
+                .Where(n => n.Length > 0 && n.All(char.IsDigit))
+                .Select(long.Parse);
+            return (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D8");
+        }
+
+        public static void Prepare(CompanyFileDatabase database, Purchase purchase, IEnumerable<Purchase> stored)
+        {
+            if (string.IsNullOrWhiteSpace(purchase.PurchaseNumber))
+            {
+                purchase.PurchaseNumber = NextNumber(stored);
+            }
+            if (purchase.Uid == Guid.Empty)
+            {
+                purchase.Uid = Guid.NewGuid();
+            }
+            if (purchase.DueDate == default(DateTime))
+            {
+                purchase.DueDate = purchase.DateOccurred;
+            }
+            var taxCodes = database.Table<TaxCode>();
+            purchase.Lines = purchase.Lines ?? new List<PurchaseLine>();
+            foreach (var line in purchase.Lines)
+            {
+                if (line.Quantity != 0 && line.UnitPrice != 0)
+                {
+                    line.Amount = Math.Round(line.Quantity * line.UnitPrice, 2);
+                }
+                var rate = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.Rate ?? 0;
+                line.TaxAmount = Math.Round(purchase.IsTaxInclusive ? line.Amount * rate / (100 + rate) : line.Amount * rate / 100, 2);
+            }
+            purchase.TaxTotal = purchase.Lines.Sum(l => l.TaxAmount);
+            purchase.Subtotal = purchase.Lines.Sum(l => l.Amount);
+            purchase.TotalAmount = purchase.IsTaxInclusive ? purchase.Subtotal : purchase.Subtotal + purchase.TaxTotal;
+        }
+
+        public static IEnumerable<IValidationResult> Check(CompanyFileDatabase database, Purchase purchase, IEnumerable<Purchase> stored)
+        {
+            if (database.Table<Card>().FirstOrDefault(c => c.Id == purchase.CardId && c.Type == CardType.Supplier) == null)
+            {
+                yield return new ValidationResult(Severity.Error, "CardId", "Choose a supplier.");
+            }
+            if (purchase.DateOccurred == default(DateTime))
+            {
+                yield return new ValidationResult(Severity.Error, "DateOccurred", "Enter the date of the purchase.");
+            }
+            if (purchase.Lines == null || !purchase.Lines.Any(l => l.Amount != 0))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
+            }
+            if (stored.Any(p => p.Id != purchase.Id && p.PurchaseNumber == purchase.PurchaseNumber))
+            {
+                yield return new ValidationResult(Severity.Warning, "PurchaseNumber", "This number is already used.");
+            }
+        }
+    }
+}
