@@ -30,5 +30,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IBusinessInsightsCumulativePLCollection> GetCumulativeIncomeExpensesProfitGraph(DateTime startDate);
         IEnumerable<IBusinessInsightsCurrentMonthProfitabilityCollection> GetCurrentMonthProfitabilityGraph(DateTime currentDate);
         IEnumerable<IBusinessInsightsTopSpendingCollection> GetTopSpendingGraph(DateTime startDate, bool includesCostOfSales);
+        IEnumerable<IBusinessInsightsCumulativeSalesForecastCollection> GetSalesForecast(DateTime fromDate);
+        IEnumerable<IBusinessInsightsCumulativeSalesVSBudgetCollection> GetSalesVSBudget(DateTime fromDate);
+        IEnumerable<IBusinessInsightsPendingSalesSummary> GetPendingSales(PendingSalesDisplayOptions displayOptions, string orderLabel, string quoteLabel);
     }
 }

@@ -189,6 +189,51 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new[] { new BusinessInsightsTopSpendingCollection { Actual = spending } };
         }
 
+        /// <summary>
+        /// What open invoices (by due date, overdue ones this month) and open orders (by date) will
+        /// bring in over the next twelve months, cumulated month by month.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesForecastCollection> GetSalesForecast(DateTime fromDate)
+        {
+            var orders = _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>().Where(o => o.BalanceDue != 0).ToList();
+            var invoices = Sales().Where(s => s.BalanceDue != 0).ToList();
+            return new[]
+            {
+                new BusinessInsightsCumulativeSalesForecastCollection
+                {
+                    Order = Cumulative(fromDate, 12, end => orders.Where(o => o.Date < end).Sum(o => o.BalanceDue)),
+                    Invoice = Cumulative(fromDate, 12, end => invoices.Where(i => i.DueDate < end).Sum(i => i.BalanceDue))
+                }
+            };
+        }
+
+        /// <summary>Sales of the twelve months to the end of this one, cumulated month by month; no budgets are kept.</summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesVSBudgetCollection> GetSalesVSBudget(DateTime fromDate)
+        {
+            var start = fromDate.AddMonths(-11);
+            var sales = Sales().Where(s => s.Date >= start).ToList();
+            return new[] { new BusinessInsightsCumulativeSalesVSBudgetCollection { Actual = Cumulative(start, 12, end => sales.Where(s => s.Date < end).Sum(s => s.Amount)) } };
+        }
+
+        /// <summary>Open sale orders and quotes: their total, or how many there are.</summary>
+        public IEnumerable<IBusinessInsightsPendingSalesSummary> GetPendingSales(PendingSalesDisplayOptions displayOptions, string orderLabel, string quoteLabel)
+        {
+            var orders = _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>().ToList();
+            var quotes = _database.FindAll<ISaleQuote>().OfType<IAgedTransactionItem>().ToList();
+            return new List<IBusinessInsightsPendingSalesSummary>
+            {
+                new BusinessInsightsPendingSalesSummary { Description = orderLabel, Amount = displayOptions == PendingSalesDisplayOptions.Count ? orders.Count : orders.Sum(o => o.Amount) },
+                new BusinessInsightsPendingSalesSummary { Description = quoteLabel, Amount = displayOptions == PendingSalesDisplayOptions.Count ? quotes.Count : quotes.Sum(q => q.Amount) }
+            };
+        }
+
+        private static List<IBusinessInsightsCumulativeSalesSummary> Cumulative(DateTime start, int months, Func<DateTime, decimal> totalBefore)
+        {
+            return Enumerable.Range(0, months).Select(i => start.AddMonths(i))
+                .Select(m => (IBusinessInsightsCumulativeSalesSummary)new BusinessInsightsCumulativeSalesSummary { Month = m, Amount = totalBefore(m.AddMonths(1)) })
+                .ToList();
+        }
+
         private List<IAgedTransactionItem> Sales() => _database.FindAll<ISaleEvent>().OfType<IAgedTransactionItem>().ToList();
 
         private List<IAgedTransactionItem> Purchases() => _database.FindAll<IPurchaseEvent>().OfType<IAgedTransactionItem>().ToList();
