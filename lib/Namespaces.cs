@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.RF.API.Services { }

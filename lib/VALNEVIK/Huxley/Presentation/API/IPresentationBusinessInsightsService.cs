@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -11,6 +12,12 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         Dictionary<int, int> GetUnallocatedTransactionCounts(DateTime dateFrom, DateTime dateTo, List<int> accountIds);
         IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
+        IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType);
+        decimal GetTotalAccountBalanceByType(AccountType accountType);
+        IEnumerable<IBusinessInsightsAccountGraphByTypeSummary> GetAccountGraphByType(AccountType accountType);
+        IEnumerable<IBusinessInsightsBankAccountCreditCardSummary> GetBankAccountCreditCard();
+        decimal GetTotalAccountBalanceBySubType(SubAccountType subAccountType);
+        IEnumerable<IBusinessInsightsItemProfitMarginSummary> GetItemProfitMargin(DateTime startDate);
         IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSellingItemsSummary> GetTopSellingItems(DateTime startDate, SellingItemsDisplayOptions displayOptions, bool includesInactiveItems);

@@ -43,6 +43,46 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
+        public IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType)
+        {
+            return DetailAccounts(accountType)
+                .Select(a => (IBusinessInsightsAccountsByTypeSummary)new BusinessInsightsAccountsByTypeSummary { AccountId = a.Id, AccountNumber = a.Identifier, AccountName = a.Name, Balance = a.CurrentBalance })
+                .ToList();
+        }
+
+        public decimal GetTotalAccountBalanceByType(AccountType accountType) => DetailAccounts(accountType).Sum(a => a.CurrentBalance);
+
+        public IEnumerable<IBusinessInsightsAccountGraphByTypeSummary> GetAccountGraphByType(AccountType accountType)
+        {
+            return DetailAccounts(accountType).GroupBy(a => a.SubType)
+                .Select(g => (IBusinessInsightsAccountGraphByTypeSummary)new BusinessInsightsAccountGraphByTypeSummary { Type = g.Key, Balance = g.Sum(a => a.CurrentBalance) })
+                .ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsBankAccountCreditCardSummary> GetBankAccountCreditCard()
+        {
+            return GetCashPosition().Select(c => (IBusinessInsightsBankAccountCreditCardSummary)new BusinessInsightsBankAccountCreditCardSummary { AccountId = c.AccountId, AccountName = c.AccountDescription, SubType = c.SubType, Balance = c.Balance }).ToList();
+        }
+
+        public decimal GetTotalAccountBalanceBySubType(SubAccountType subAccountType)
+        {
+            return _database.Table<Account>().Where(a => !a.IsHeader && a.SubType == subAccountType).Sum(a => a.CurrentBalance);
+        }
+
+        /// <summary>Each item sold since the date, by the item registers, with its profit as a percentage of its sales.</summary>
+        public IEnumerable<IBusinessInsightsItemProfitMarginSummary> GetItemProfitMargin(DateTime startDate)
+        {
+            var items = _database.Table<Item>().ToDictionary(i => i.Id, i => i.ItemName);
+            return _database.Table<ItemRegister>()
+                .Where(r => items.ContainsKey(r.ItemId) && new DateTime(r.Year, r.Month, 1) >= startDate)
+                .GroupBy(r => r.ItemId)
+                .Select(g => new { Id = g.Key, Sales = g.Sum(r => r.SoldAmount), Cost = g.Sum(r => r.CostOfSales) })
+                .Where(i => i.Sales != 0)
+                .Select(i => (IBusinessInsightsItemProfitMarginSummary)new BusinessInsightsItemProfitMarginSummary { ItemId = i.Id, ItemName = items[i.Id], Sales = i.Sales, CostOfSales = i.Cost, ProfitMargin = Math.Round((i.Sales - i.Cost) / i.Sales * 100, 2) })
+                .OrderByDescending(i => i.ProfitMargin)
+                .ToList();
+        }
+
         public IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods)
         {
             return Top(Sales(), startDate, numberPeriods).Select(c => (IBusinessInsightsTopCustomersSummary)new BusinessInsightsTopCustomersSummary { CardId = c.Key, CardName = CardName(c.Key), Amount = c.Value }).ToList();
@@ -232,6 +272,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Enumerable.Range(0, months).Select(i => start.AddMonths(i))
                 .Select(m => (IBusinessInsightsCumulativeSalesSummary)new BusinessInsightsCumulativeSalesSummary { Month = m, Amount = totalBefore(m.AddMonths(1)) })
                 .ToList();
+        }
+
+        private IEnumerable<Account> DetailAccounts(AccountType accountType)
+        {
+            return _database.Table<Account>().Where(a => !a.IsHeader && (accountType == AccountType.AllAccounts || a.AccountType == accountType));
         }
 
         private List<IAgedTransactionItem> Sales() => _database.FindAll<ISaleEvent>().OfType<IAgedTransactionItem>().ToList();
