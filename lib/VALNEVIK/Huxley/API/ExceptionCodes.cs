@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.API
         USERNAME_OR_PASSWORD_INVALID,
         UserNotKnown,
         UnrecognizedDefaultAccountType,
+        ItemNotFound,
+        MismatchConnectionVersion,
         UnalbeToLoadDataFromMpwoeredServices,
         NoResponseFromMpoweredServicesResponse,
         SerialNumberDoesNotExistInMPS,
