@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     {
         IEnumerable<IOpenSaleList> OpenSales { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
+        IEnumerable<IContactAlertList> ContactAlerts { get; }
+        IList<int> ContactLogIdsToRemove { get; set; }
         IList<int> RecurringTransactionScheduleIds { get; set; }
         DateTime RecurringTransactionDate { get; set; }
     }

@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
@@ -21,7 +22,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
     /// The session of the to-do list: what is due is read from the file each time the container is
-    /// asked for; saving records the recurring transactions ticked on the date chosen.
+    /// asked for; saving records the recurring transactions ticked on the date chosen, or removes
+    /// the ticked contact alerts.
     /// </summary>
     public class ToDoListContext : ContainerProcessContext<IToDoListContainer>
     {
@@ -39,7 +41,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IEnumerable<int> ProcessedRecurringTransScheduleIds { get; private set; } = new List<int>();
 
-        /// <summary>Sales past their due date with money owing, and recurring transactions due by today.</summary>
+        public IEnumerable<int> RemovedContactLogIds { get; private set; } = new List<int>();
+
+        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions due by today.</summary>
         public new IToDoListContainer GetContainerObject()
         {
             var today = DateUtility.TodayForClient();
@@ -61,6 +65,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                         BalanceDue = s.BalanceDue
                     })
                     .ToList(),
+                ContactAlerts = Database.Table<ContactLog>()
+                    .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)
+                    .OrderBy(l => l.RecontactDate)
+                    .Select(l => (IContactAlertList)new ContactAlertList
+                    {
+                        Id = l.Id,
+                        CardId = l.CardId,
+                        CardName = cards.ContainsKey(l.CardId) ? cards[l.CardId] : null,
+                        ContactDate = l.ContactDate,
+                        RecontactDate = l.RecontactDate.Value,
+                        Notes = l.Notes
+                    })
+                    .ToList(),
                 RecurringTransactions = new ScheduleService(Database).GetScheduleList(TransactionTemplateTypes)
                     .Where(s => s.NextDueDate.Date <= today)
                     .OrderBy(s => s.NextDueDate)
@@ -80,6 +97,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     recorded.Add(scheduleId);
                 }
                 ProcessedRecurringTransScheduleIds = recorded;
+            }
+            if (ToDoContainerType == ToDoContainerType.ContactLog)
+            {
+                var logs = CreateService<IContactLogService>();
+                foreach (var logId in container.ContactLogIdsToRemove)
+                {
+                    var log = logs.GetItemById(logId);
+                    log.RecontactDate = null;
+                    logs.UpdateItem(log);
+                }
+                RemovedContactLogIds = container.ContactLogIdsToRemove.ToList();
             }
             return container;
         }
