@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Entities
         int LastFiscalMonth { get; }
         int NumberPeriods { get; }
         DateTime StartOfFinancialYear { get; }
+        DateTime ConvertDate { get; }
     }
 }

@@ -267,6 +267,72 @@ namespace VALNEVIK.Huxley.Services.Entities
             };
         }
 
+        /// <summary>Sales month by month, from the conversion month (or a year back) to this month.</summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetMonthlySales(DateTime convertDate, DateTime fromDate)
+        {
+            var start = new DateTime(Math.Max(fromDate.AddMonths(-11).Ticks, new DateTime(convertDate.Year, convertDate.Month, 1).Ticks));
+            var sales = Sales();
+            return new[] { new BusinessInsightsCumulativeSalesActivitiesCollection { Invoice = PerMonth(start, fromDate, sales, t => t.Amount) } };
+        }
+
+        /// <summary>
+        /// Quotes, orders, invoices and credit notes (sales of negative amount) of the twelve months
+        /// to this one: their totals or their number, of all or only of those still open.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetSalesActivities(SalesActivitiesDisplayOptions displayOptions, bool showOpenSalesOnly, DateTime fromDate)
+        {
+            var start = fromDate.AddMonths(-11);
+            Func<IAgedTransactionItem, decimal> value = t => displayOptions == SalesActivitiesDisplayOptions.Count ? 1 : Math.Abs(t.Amount);
+            var sales = Sales().Where(s => !showOpenSalesOnly || s.BalanceDue != 0).ToList();
+            return new[]
+            {
+                new BusinessInsightsCumulativeSalesActivitiesCollection
+                {
+                    Quote = PerMonth(start, fromDate, _database.FindAll<ISaleQuote>().OfType<IAgedTransactionItem>(), value),
+                    Order = PerMonth(start, fromDate, _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>(), value),
+                    Invoice = PerMonth(start, fromDate, sales.Where(s => s.Amount >= 0), value),
+                    CreditNote = PerMonth(start, fromDate, sales.Where(s => s.Amount < 0), value)
+                }
+            };
+        }
+
+        /// <summary>
+        /// The account's balance today, then the open sales (money in) and purchases (money out)
+        /// falling due within the days to look ahead, overdue ones today.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashFlowWorksheetSummary> GetWorksheet(int accountId, int daysToLookAhead, DateTime fromDate)
+        {
+            var account = _database.Table<Account>().FirstOrDefault(a => a.Id == accountId);
+            var until = fromDate.Date.AddDays(daysToLookAhead);
+            var rows = new List<IBusinessInsightsCashFlowWorksheetSummary>
+            {
+                new BusinessInsightsCashFlowWorksheetSummary { DueDate = fromDate.Date, Description = account?.Name, CashAvailable = account?.CurrentBalance ?? 0 }
+            };
+            Func<IAgedTransactionItem, bool, IBusinessInsightsCashFlowWorksheetSummary> row = (t, moneyIn) => new BusinessInsightsCashFlowWorksheetSummary
+            {
+                DueDate = t.DueDate.Date < fromDate.Date ? fromDate.Date : t.DueDate.Date,
+                Description = t.Number,
+                CardName = CardName(t.CardId),
+                MoneyIn = moneyIn ? t.BalanceDue : (decimal?)null,
+                MoneyOut = moneyIn ? (decimal?)null : t.BalanceDue
+            };
+            rows.AddRange(Sales().Where(t => t.BalanceDue != 0 && t.DueDate.Date <= until).Select(t => row(t, true)));
+            rows.AddRange(Purchases().Where(t => t.BalanceDue != 0 && t.DueDate.Date <= until).Select(t => row(t, false)));
+            return rows;
+        }
+
+        private static List<IBusinessInsightsCumulativeSalesSummary> PerMonth(DateTime start, DateTime end, IEnumerable<IAgedTransactionItem> transactions, Func<IAgedTransactionItem, decimal> value)
+        {
+            var list = transactions.ToList();
+            var months = new List<IBusinessInsightsCumulativeSalesSummary>();
+            for (var month = new DateTime(start.Year, start.Month, 1); month <= end; month = month.AddMonths(1))
+            {
+                var next = month.AddMonths(1);
+                months.Add(new BusinessInsightsCumulativeSalesSummary { Month = month, Amount = list.Where(t => t.Date >= month && t.Date < next).Sum(value) });
+            }
+            return months;
+        }
+
         private static List<IBusinessInsightsCumulativeSalesSummary> Cumulative(DateTime start, int months, Func<DateTime, decimal> totalBefore)
         {
             return Enumerable.Range(0, months).Select(i => start.AddMonths(i))

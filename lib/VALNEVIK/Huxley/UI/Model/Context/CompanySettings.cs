@@ -64,6 +64,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
         public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
+        public DateTime ConvertDate { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);

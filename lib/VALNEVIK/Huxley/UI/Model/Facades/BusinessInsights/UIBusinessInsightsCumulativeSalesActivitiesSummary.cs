@@ -1,0 +1,21 @@
+using System;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessInsights
+{
+    public class UIBusinessInsightsCumulativeSalesActivitiesSummary : UIObject<IBusinessInsightsCumulativeSalesSummary>
+    {
+        public UIBusinessInsightsCumulativeSalesActivitiesSummary()
+        {
+        }
+
+        public UIBusinessInsightsCumulativeSalesActivitiesSummary(IBusinessInsightsCumulativeSalesSummary summary) : base(summary)
+        {
+        }
+
+        public DateTime Month => BusinessObject.Month;
+
+        public decimal Amount => BusinessObject.Amount;
+    }
+}
