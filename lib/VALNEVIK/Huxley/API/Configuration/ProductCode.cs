@@ -18,5 +18,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Payroll,
         PayrollEssentials,
         PayrollPlus,
+        ARLiveEssentials,
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Resources
     public static class Constants
     {
         public const string ActivationConfirmationWizard_ByPhone_LicenceFileExtension = ".lok";
+        public const string BusinessInsight_UserSetting_Constant = "BusinessInsightsCustomise";
         public const string CloudSignIn_AccountLocked = "accountlocked";
         public const string CloudSignIn_AccountStatus_XPath = "//AccountStatus";
         public const string CloudSignIn_Attribute_Locked = "Locked";
