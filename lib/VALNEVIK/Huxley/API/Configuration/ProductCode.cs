@@ -19,5 +19,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollEssentials,
         PayrollPlus,
         ARLiveEssentials,
+        AO,
+        AOP,
     }
 }

@@ -43,6 +43,54 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
+        /// <summary>
+        /// Month by month from the first day to the last: recurring receipts and sales and the open
+        /// invoices falling due (overdue ones in the first month) coming in, recurring payments and
+        /// purchases and the open bills falling due going out, and the cash left from today's bank
+        /// and credit card balances. No pay runs are kept in the file, so no payroll is estimated.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashPositionEstimateSummary> GetCashPositionEstimate(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay)
+        {
+            var months = new List<DateTime>();
+            for (var month = firstDay; month < lastDay; month = month.AddMonths(1))
+            {
+                months.Add(month);
+            }
+            var schedules = new ScheduleService(_database);
+            var incomeKinds = new[] { TemplateType.ReceiveMoneyAccountTransaction, TemplateType.SaleInvoiceSubTransaction };
+            var expenseKinds = new[] { TemplateType.SpendMoneyAccountTransaction, TemplateType.PurchaseBillSubTransaction };
+            Func<IEnumerable<IAgedTransactionItem>, DateTime, decimal> due = (open, month) => open
+                .Where(t => t.BalanceDue != 0 && t.DueDate < month.AddMonths(1) && (t.DueDate >= month || month == firstDay))
+                .Sum(t => t.BalanceDue);
+            Func<Func<DateTime, decimal>, List<IBusinessInsightsCashPositionEstimateSummary>> byMonth = amount => months
+                .Select(m => (IBusinessInsightsCashPositionEstimateSummary)new BusinessInsightsCashPositionEstimateSummary { Month = m, Amount = amount(m) })
+                .ToList();
+            var recurringIncome = byMonth(m => schedules.DueAmount(incomeKinds, m, m.AddMonths(1)));
+            var invoices = byMonth(m => due(Sales(), m));
+            var recurringExpenses = byMonth(m => schedules.DueAmount(expenseKinds, m, m.AddMonths(1)));
+            var bills = byMonth(m => due(Purchases(), m));
+            var cash = GetTotalAccountBalanceBySubType(SubAccountType.Bank) - GetTotalAccountBalanceBySubType(SubAccountType.CreditCard);
+            var netCash = new List<IBusinessInsightsCashPositionEstimateSummary>();
+            for (var i = 0; i < months.Count; i++)
+            {
+                cash += recurringIncome[i].Amount + invoices[i].Amount - recurringExpenses[i].Amount - bills[i].Amount;
+                netCash.Add(new BusinessInsightsCashPositionEstimateSummary { Month = months[i], Amount = cash });
+            }
+            return new[]
+            {
+                new BusinessInsightsCashPositionEstimateSummary
+                {
+                    Month = firstDay,
+                    Amount = cash,
+                    RecurringIncome = recurringIncome,
+                    OutstandingInvoiceDue = invoices,
+                    RecurringExpenses = recurringExpenses,
+                    OutstandingBillsDue = bills,
+                    NetCash = netCash
+                }
+            };
+        }
+
         public IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType)
         {
             return DetailAccounts(accountType)

@@ -5,6 +5,7 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.RecurringTransaction;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -66,6 +67,41 @@ namespace VALNEVIK.Huxley.Services.Entities
                 })
                 .Where(r => templateTypes.Length == 0 || templateTypes.Contains(r.TemplateType))
                 .ToList();
+        }
+
+        /// <summary>What the schedules of the kinds will record in the date range, each time they fall due in it.</summary>
+        internal decimal DueAmount(TemplateType[] templateTypes, DateTime from, DateTime to)
+        {
+            var total = 0m;
+            foreach (var row in GetScheduleList(templateTypes))
+            {
+                var schedule = Records.First(s => s.Id == row.Id);
+                var amount = TemplateAmount(GetTemplate(Database.Table<CreateFromTemplateAction>().First(a => a.Id == row.ActionId)));
+                var times = schedule.RemainingTimes ?? int.MaxValue;
+                for (var date = schedule.NextDueDate; date < to && times > 0 && !(schedule.EndDate < date); date = NextDate(date, schedule.Frequency), times--)
+                {
+                    if (date >= from)
+                    {
+                        total += amount;
+                    }
+                }
+            }
+            return total;
+        }
+
+        private static decimal TemplateAmount(IBusinessObject template)
+        {
+            switch (template)
+            {
+                case CashPaymentTemplate payment:
+                    return payment.PaidAmount;
+                case CashReceiptTemplate receipt:
+                    return receipt.ReceivedAmount;
+                case EventTemplate stored:
+                    return (stored.Event as IAgedTransactionItem)?.Amount ?? 0;
+                default:
+                    return 0;
+            }
         }
 
         /// <summary>The stored template an action records.</summary>
