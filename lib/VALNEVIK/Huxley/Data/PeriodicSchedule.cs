@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class PeriodicSchedule : IPeriodicSchedule
+    public class PeriodicSchedule : ISubPeriodicSchedule
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.Data
         public DateTime? LastPosted { get; set; }
         public int? RemainingTimes { get; set; }
         public DateTime? EndDate { get; set; }
+        public bool IsAutomaticallyRecorded { get; set; }
+        public DateTime? RemindOn { get; set; }
     }
 }

@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime? LastPosted { get; set; }
         int? RemainingTimes { get; set; }
         DateTime? EndDate { get; set; }
+        bool IsAutomaticallyRecorded { get; set; }
+        DateTime? RemindOn { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals);
         bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId);
         BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId);
+        IEnumerable<IScheduleList> GetDueReminders(DateTime today, int userId);
         IEnumerable<IScheduleList> GetRecurringCashPayments();
         IEnumerable<IScheduleList> GetRecurringCashReceipts();
         IEnumerable<IScheduleList> GetRecurringGeneralAccounting();

@@ -82,6 +82,9 @@ namespace VALNEVIK.Huxley.Services.Entities
             return OpenEvents(false);
         }
 
+        /// <summary>The recurring transactions that remind rather than record, whose reminder has come; they are the company's, not a user's.</summary>
+        public IEnumerable<IScheduleList> GetDueReminders(DateTime today, int userId) => _schedules.GetDueReminders(today);
+
         public IEnumerable<IScheduleList> GetRecurringCashPayments() => _schedules.GetScheduleList(TemplateType.SpendMoneyAccountTransaction);
 
         public IEnumerable<IScheduleList> GetRecurringCashReceipts() => _schedules.GetScheduleList(TemplateType.ReceiveMoneyAccountTransaction);

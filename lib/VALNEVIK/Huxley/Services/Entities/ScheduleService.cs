@@ -2,9 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.RecurringTransaction;
 using VALNEVIK.Huxley.Data;
@@ -16,10 +19,15 @@ namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
     /// Recurring schedules: each has one action naming its template, of the record type its template
-    /// type gives. Lists them, deletes them with their action and template, and moves one on when recorded.
+    /// type gives. Lists them, records their transactions through the service of each kind, moves
+    /// them on when recorded or skipped, and deletes them with their action and template.
     /// </summary>
-    public class ScheduleService : StoreService<IPeriodicSchedule, PeriodicSchedule>, IScheduleService
+    public class ScheduleService : StoreService<IPeriodicSchedule, PeriodicSchedule>, IScheduleService, IPeriodicScheduleService
     {
+        private static readonly Lazy<Type[]> ServiceTypes = new Lazy<Type[]>(() => typeof(ScheduleService).Assembly.GetTypes()
+            .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
+            .ToArray());
+
         private static readonly Dictionary<TemplateType, Type> TemplateRecordTypes = new Dictionary<TemplateType, Type>
         {
             { TemplateType.SpendMoneyAccountTransaction, typeof(CashPaymentTemplate) },
@@ -58,7 +66,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 {
                     Id = s.Id,
                     Name = s.Name,
-                    Type = ScheduleType.PeriodicSchedule,
+                    Type = s.IsAutomaticallyRecorded ? ScheduleType.PeriodicSchedule : ScheduleType.SubPeriodicSchedule,
                     ActionId = a.Id,
                     TemplateType = a.TemplateType,
                     Frequency = s.Frequency,
@@ -67,6 +75,78 @@ namespace VALNEVIK.Huxley.Services.Entities
                 })
                 .Where(r => templateTypes.Length == 0 || templateTypes.Contains(r.TemplateType))
                 .ToList();
+        }
+
+        /// <summary>Records the schedule's transaction on the date, unless recording it raises warnings, which are given back.</summary>
+        public IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate, out IEnumerable<IValidationResult> validationResults)
+        {
+            return Record(scheduleId, transactionDate, true, out validationResults);
+        }
+
+        public IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate)
+        {
+            IEnumerable<IValidationResult> validationResults;
+            return Record(scheduleId, transactionDate, false, out validationResults);
+        }
+
+        /// <summary>Skips the period now due: the next due date moves one period on and any put-off reminder goes.</summary>
+        public void Reschedule(IPeriodicSchedule schedule)
+        {
+            var stored = Records.First(s => s.Id == schedule.Id);
+            stored.NextDueDate = NextDate(stored.NextDueDate, stored.Frequency);
+            stored.RemindOn = null;
+            Database.Save();
+        }
+
+        /// <summary>Reminds of the schedule again on the date, leaving its due date as it is.</summary>
+        internal void RemindOn(int scheduleId, DateTime remindOn)
+        {
+            Records.First(s => s.Id == scheduleId).RemindOn = remindOn;
+            Database.Save();
+        }
+
+        /// <summary>The schedules that remind the user and whose reminder (or due date) has come.</summary>
+        internal List<IScheduleList> GetDueReminders(DateTime today)
+        {
+            var reminding = Records.Where(s => !s.IsAutomaticallyRecorded && (s.RemindOn ?? s.NextDueDate).Date <= today.Date).Select(s => s.Id).ToList();
+            return GetScheduleList().Where(r => reminding.Contains(r.Id)).ToList();
+        }
+
+        /// <summary>
+        /// Makes the schedule's transaction from its template, dated as asked, and saves it through
+        /// the service of its kind, so it is numbered, checked and posted like one entered by hand;
+        /// then moves the schedule on. Warnings stop it only when asked.
+        /// </summary>
+        internal IEventCreatedFromTemplate Record(int scheduleId, DateTime date, bool stopOnWarnings, out IEnumerable<IValidationResult> validationResults)
+        {
+            var businessEvent = CreateEvent(scheduleId);
+            var kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
+            var serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
+            var serviceClass = serviceType == null ? null : ServiceTypes.Value.FirstOrDefault(serviceType.IsAssignableFrom);
+            if (serviceClass == null)
+            {
+                validationResults = new[] { new ValidationResult(Severity.Error, "TemplateId", "This recurring transaction cannot be recorded here.") };
+                return null;
+            }
+            var service = Activator.CreateInstance(serviceClass, Database);
+            businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, date);
+            validationResults = (service as IValidator)?.Validate(businessEvent, null).ToList() ?? new List<IValidationResult>();
+            if (stopOnWarnings && validationResults.Any(r => r.Severity == Severity.Warning))
+            {
+                return null;
+            }
+            IBusinessObject saved;
+            try
+            {
+                saved = (IBusinessObject)serviceType.GetMethod("InsertItem", new[] { kind }).Invoke(service, new object[] { businessEvent });
+            }
+            catch (TargetInvocationException exception)
+            {
+                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
+                throw;
+            }
+            ScheduleRecorded(scheduleId, date);
+            return new EventCreatedFromTemplate { ScheduleId = scheduleId, EventId = saved.Id };
         }
 
         /// <summary>What the schedules of the kinds will record in the date range, each time they fall due in it.</summary>
@@ -164,6 +244,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var schedule = Records.First(s => s.Id == scheduleId);
             schedule.LastPosted = date;
+            schedule.RemindOn = null;
             schedule.NextDueDate = NextDate(schedule.NextDueDate > date ? schedule.NextDueDate : date, schedule.Frequency);
             if (schedule.RemainingTimes.HasValue)
             {

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -5,5 +8,7 @@ namespace VALNEVIK.Huxley.API.Services.RecurringTransaction
 {
     public interface IScheduleService : IBusinessObjectService<IPeriodicSchedule>
     {
+        IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate, out IEnumerable<IValidationResult> validationResults);
+        IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate);
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -14,8 +11,6 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.UI.API.Enums;
-using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -90,10 +85,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             if (ToDoContainerType == ToDoContainerType.Transaction)
             {
+                var schedules = new ScheduleService(Database);
                 var recorded = new List<int>();
                 foreach (var scheduleId in container.RecurringTransactionScheduleIds)
                 {
-                    Record(scheduleId, container.RecurringTransactionDate);
+                    schedules.PerformScheduleAction(scheduleId, container.RecurringTransactionDate);
                     recorded.Add(scheduleId);
                 }
                 ProcessedRecurringTransScheduleIds = recorded;
@@ -110,33 +106,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 RemovedContactLogIds = container.ContactLogIdsToRemove.ToList();
             }
             return container;
-        }
-
-        /// <summary>
-        /// Records the schedule's transaction on the date through the service of its kind, then
-        /// moves the schedule on.
-        /// </summary>
-        private void Record(int scheduleId, DateTime date)
-        {
-            var schedules = new ScheduleService(Database);
-            var businessEvent = schedules.CreateEvent(scheduleId);
-            var kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
-            var serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
-            var service = serviceType == null ? null : typeof(UIContext).GetMethods().First(m => m.Name == nameof(CreateService) && m.GetParameters().Length == 0).MakeGenericMethod(serviceType).Invoke(this, null);
-            if (service == null)
-            {
-                throw new HuxleyUIException(UIExceptionCode.CreateEventFromTemplateError);
-            }
-            businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, date);
-            try
-            {
-                serviceType.GetMethod("InsertItem", new[] { kind }).Invoke(service, new object[] { businessEvent });
-            }
-            catch (TargetInvocationException exception)
-            {
-                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
-            }
-            schedules.ScheduleRecorded(scheduleId, date);
         }
     }
 }

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.RecurringTransaction
+{
+    public interface IPeriodicScheduleService : IBusinessObjectService<IPeriodicSchedule>
+    {
+        IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate, out IEnumerable<IValidationResult> validationResults);
+        IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate);
+        void Reschedule(IPeriodicSchedule schedule);
+    }
+}
