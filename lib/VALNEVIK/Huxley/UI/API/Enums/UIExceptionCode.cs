@@ -22,7 +22,13 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
+        BT225,
+        SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
+        FailCreateService,
+        NoFrameworkContext,
+        CantLoadSessionSettings,
+        DeletionCancelled,
         CreateEventFromTemplateError,
         DataNotFoundError,
     }

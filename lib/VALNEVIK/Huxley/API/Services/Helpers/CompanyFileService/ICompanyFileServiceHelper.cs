@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.Helpers.CompanyFileService
     public interface ICompanyFileServiceHelper : IServiceBase
     {
         bool IsUpgradeToSQLCE4Required(string companyFilePath);
+        void UpgradeCompanyFile(string companyFilePath, string userName, string password);
     }
 }
