@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
+        public bool? SaveChanges { get; set; }
+        public bool IsCollected { get; set; }
         public string Memo { get; set; }
         public int? AccountId { get; set; }
         public int? CardId { get; set; }

@@ -3,7 +3,10 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class CreateFromTemplateAction : ICreateFromTemplateAction
+    public class CreateFromTemplateAction : ICreateFromTemplateAction,
+        ICreateGeneralAccountingEventFromTemplateAction, IPromptUserToCreateGeneralAccountingEventFromTemplateAction,
+        ICreateCashPaymentEventFromTemplateAction, IPromptUserToCreateCashPaymentEventFromTemplateAction,
+        ICreateCashReceiptEventFromTemplateAction, IPromptUserToCreateCashReceiptEventFromTemplateAction
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

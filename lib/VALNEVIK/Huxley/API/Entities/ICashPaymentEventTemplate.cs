@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A recurring payment: what each payment made from it starts with.</summary>
-    public interface ICashPaymentEventTemplate : IAggregateRoot
+    public interface ICashPaymentEventTemplate : IBusinessEventTemplate
     {
         string Memo { get; set; }
         int? AccountId { get; set; }

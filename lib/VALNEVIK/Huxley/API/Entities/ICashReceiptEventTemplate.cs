@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A recurring receipt: what each receipt made from it starts with.</summary>
-    public interface ICashReceiptEventTemplate : IAggregateRoot
+    public interface ICashReceiptEventTemplate : IBusinessEventTemplate
     {
         string Memo { get; set; }
         int? AccountId { get; set; }

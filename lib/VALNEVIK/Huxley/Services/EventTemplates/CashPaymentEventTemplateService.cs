@@ -93,5 +93,17 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
         {
             return lines.OfType<ICashPaymentEventLine>().Select(l => (ICashPaymentEventLineBase)new CashPaymentLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = l.Amount }).ToList();
         }
+
+        public IEnumerable<ICashPaymentEventTemplate> GetAllItems() => TemplateStore.All<CashPaymentTemplate>(_database);
+
+        public ICashPaymentEventTemplate GetNewItem() => new CashPaymentTemplate();
+
+        public ICashPaymentEventTemplate InsertItem(ICashPaymentEventTemplate item) => TemplateStore.Insert(_database, (CashPaymentTemplate)item, Validate(item));
+
+        public ICashPaymentEventTemplate InsertItem(ICashPaymentEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (CashPaymentTemplate)item, results = Validate(item).ToList());
+
+        public ICashPaymentEventTemplate UpdateItem(ICashPaymentEventTemplate item) => TemplateStore.Update(_database, (CashPaymentTemplate)item, Validate(item));
+
+        public ICashPaymentEventTemplate UpdateItem(ICashPaymentEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Update(_database, (CashPaymentTemplate)item, results = Validate(item).ToList());
     }
 }

@@ -93,5 +93,17 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
         {
             return lines.OfType<ICashReceiptEventLine>().Select(l => (ICashReceiptEventLineBase)new CashReceiptLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = l.Amount }).ToList();
         }
+
+        public IEnumerable<ICashReceiptEventTemplate> GetAllItems() => TemplateStore.All<CashReceiptTemplate>(_database);
+
+        public ICashReceiptEventTemplate GetNewItem() => new CashReceiptTemplate();
+
+        public ICashReceiptEventTemplate InsertItem(ICashReceiptEventTemplate item) => TemplateStore.Insert(_database, (CashReceiptTemplate)item, Validate(item));
+
+        public ICashReceiptEventTemplate InsertItem(ICashReceiptEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (CashReceiptTemplate)item, results = Validate(item).ToList());
+
+        public ICashReceiptEventTemplate UpdateItem(ICashReceiptEventTemplate item) => TemplateStore.Update(_database, (CashReceiptTemplate)item, Validate(item));
+
+        public ICashReceiptEventTemplate UpdateItem(ICashReceiptEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Update(_database, (CashReceiptTemplate)item, results = Validate(item).ToList());
     }
 }

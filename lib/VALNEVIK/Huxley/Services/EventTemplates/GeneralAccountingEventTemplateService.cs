@@ -82,5 +82,17 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
                 Lines = JournalRules.Copy(template.Lines)
             };
         }
+
+        public IEnumerable<IGeneralAccountingEventTemplate> GetAllItems() => TemplateStore.All<GeneralJournalTemplate>(_database);
+
+        public IGeneralAccountingEventTemplate GetNewItem() => new GeneralJournalTemplate();
+
+        public IGeneralAccountingEventTemplate InsertItem(IGeneralAccountingEventTemplate item) => TemplateStore.Insert(_database, (GeneralJournalTemplate)item, Validate(item));
+
+        public IGeneralAccountingEventTemplate InsertItem(IGeneralAccountingEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (GeneralJournalTemplate)item, results = Validate(item).ToList());
+
+        public IGeneralAccountingEventTemplate UpdateItem(IGeneralAccountingEventTemplate item) => TemplateStore.Update(_database, (GeneralJournalTemplate)item, Validate(item));
+
+        public IGeneralAccountingEventTemplate UpdateItem(IGeneralAccountingEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Update(_database, (GeneralJournalTemplate)item, results = Validate(item).ToList());
     }
 }

@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.EventTemplates
 {
-    public interface ICashPaymentEventTemplateService : IServiceBase
+    public interface ICashPaymentEventTemplateService : IEventTemplateService<ICashPaymentEventTemplate, ICashPaymentEvent>
     {
         ICashPaymentEventTemplate GetItemById(int id);
         ICashPaymentEventTemplate CreateTemplateFromEvent(ICashPaymentEvent cashPaymentEvent);

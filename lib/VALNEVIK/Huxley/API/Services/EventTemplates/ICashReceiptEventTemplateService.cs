@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.EventTemplates
 {
-    public interface ICashReceiptEventTemplateService : IServiceBase
+    public interface ICashReceiptEventTemplateService : IEventTemplateService<ICashReceiptEventTemplate, ICashReceiptEvent>
     {
         ICashReceiptEventTemplate GetItemById(int id);
         ICashReceiptEventTemplate CreateTemplateFromEvent(ICashReceiptEvent cashReceiptEvent);

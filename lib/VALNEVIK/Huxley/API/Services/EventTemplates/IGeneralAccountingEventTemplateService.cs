@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.EventTemplates
 {
-    public interface IGeneralAccountingEventTemplateService : IServiceBase
+    public interface IGeneralAccountingEventTemplateService : IEventTemplateService<IGeneralAccountingEventTemplate, IGeneralAccountingEvent>
     {
         IGeneralAccountingEventTemplate GetTemplate(int actionId);
         IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent);
