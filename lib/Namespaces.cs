@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
@@ -34,8 +35,8 @@ namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
-namespace VALNEVIK.Huxley.Framework.Diagnostics { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
+namespace VALNEVIK.Huxley.Framework.Diagnostics { }
 namespace VALNEVIK.Huxley.IAPI { }
 namespace VALNEVIK.Huxley.IAPI.Container { }
 namespace VALNEVIK.Huxley.IdentityModel { }
@@ -105,8 +106,8 @@ namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
-namespace VALNEVIK.Huxley.UI.Framework.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
+namespace VALNEVIK.Huxley.UI.Framework.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
@@ -131,9 +132,9 @@ namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Print { }
-namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
+namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }

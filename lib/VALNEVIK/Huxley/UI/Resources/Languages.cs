@@ -83,6 +83,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
+        public static string GeneralJournal__EventId_Label => "Journal no.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InvoiceLayoutType_Careful => "Time Billing";
@@ -152,6 +153,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RbaSurchargeAwareness_MessageContent_Legacy => "Surcharges on card payments are changing.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent => "Card surcharges can no longer be passed on to customers who pay online.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent_Legacy => "Surcharge options for card payments are changing.";
+        public static string ReceiveMoney_EventId_Label => "ID no.";
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
@@ -202,6 +204,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
         public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string SpendMoney_EventId_Label => "Cheque no.";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
         public static string TermsPaymentType_None => "C.O.D.";

@@ -5,15 +5,20 @@ using System.Linq;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
-    public interface IControllerBusinessObject<TUIEntList, TUIEnt> : IControllerObjects<TUIEntList, TUIEnt>
+    /// <summary>A controller of one record, whatever its type.</summary>
+    public interface IControllerBusinessObject
     {
-        TUIEnt DataRecord { get; }
         bool IsDataRecordLoaded { get; }
         IUIObject GetDataRecord();
+        ValidationState Validate(IUIValidatable entity);
+    }
+
+    public interface IControllerBusinessObject<TUIEntList, TUIEnt> : IControllerObjects<TUIEntList, TUIEnt>, IControllerBusinessObject
+    {
+        TUIEnt DataRecord { get; }
         void InvokeInjectDataRecord(IUIObject dataRecord);
         SaveResult SaveChanges(IEnumerable<IUIObject> entitiesToSave);
         void DeleteItem(IUIObject entityToDelete);
-        ValidationState Validate(IUIValidatable entity);
         ValidationState ValidateDataRecord();
         event ValidationStatusChangedHandler ValidationStatusChanged;
         event ActionValidationResultHandler ActionValidationResult;

@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CantLoadSessionSettings,
         DeletionCancelled,
         CreateEventFromTemplateError,
+        ScheduleNotFound,
         DataNotFoundError,
     }
 }
