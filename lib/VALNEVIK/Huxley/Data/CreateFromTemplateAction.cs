@@ -6,7 +6,14 @@ namespace VALNEVIK.Huxley.Data
     public class CreateFromTemplateAction : ICreateFromTemplateAction,
         ICreateGeneralAccountingEventFromTemplateAction, IPromptUserToCreateGeneralAccountingEventFromTemplateAction,
         ICreateCashPaymentEventFromTemplateAction, IPromptUserToCreateCashPaymentEventFromTemplateAction,
-        ICreateCashReceiptEventFromTemplateAction, IPromptUserToCreateCashReceiptEventFromTemplateAction
+        ICreateCashReceiptEventFromTemplateAction, IPromptUserToCreateCashReceiptEventFromTemplateAction,
+        ICreateSaleEventFromTemplateAction, IPromptUserToCreateSaleEventFromTemplateAction,
+        ICreatePurchaseEventFromTemplateAction, IPromptUserToCreatePurchaseEventFromTemplateAction,
+        ICreateSaleOrderFromTemplateAction, IPromptUserToCreateSaleOrderFromTemplateAction,
+        ICreateSaleQuoteFromTemplateAction, IPromptUserToCreateSaleQuoteFromTemplateAction,
+        ICreatePurchaseOrderFromTemplateAction, IPromptUserToCreatePurchaseOrderFromTemplateAction,
+        ICreatePurchaseQuoteFromTemplateAction, IPromptUserToCreatePurchaseQuoteFromTemplateAction,
+        ICreateTransferMoneyFromTemplateAction, IPromptUserToCreateTransferMoneyFromTemplateAction
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

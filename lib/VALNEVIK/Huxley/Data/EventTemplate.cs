@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
+        public bool? SaveChanges { get; set; }
+        public bool IsCollected { get; set; }
         public object Event { get; set; }
     }
 }

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved purchase bill that a recurring schedule records again.</summary>
-    public interface IPurchaseEventTemplate : IAggregateRoot
+    public interface IPurchaseEventTemplate : IBusinessEventTemplate
     {
     }
 }

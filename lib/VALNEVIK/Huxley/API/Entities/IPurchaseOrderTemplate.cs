@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved purchase order that a recurring schedule records again.</summary>
-    public interface IPurchaseOrderTemplate : IAggregateRoot
+    public interface IPurchaseOrderTemplate : IBusinessEventTemplate
     {
     }
 }

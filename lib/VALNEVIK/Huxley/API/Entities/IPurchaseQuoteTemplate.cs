@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved purchase quote that a recurring schedule records again.</summary>
-    public interface IPurchaseQuoteTemplate : IAggregateRoot
+    public interface IPurchaseQuoteTemplate : IBusinessEventTemplate
     {
     }
 }

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved sale invoice that a recurring schedule records again.</summary>
-    public interface ISaleEventTemplate : IAggregateRoot
+    public interface ISaleEventTemplate : IBusinessEventTemplate
     {
     }
 }

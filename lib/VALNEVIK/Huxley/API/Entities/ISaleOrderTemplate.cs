@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved sale order that a recurring schedule records again.</summary>
-    public interface ISaleOrderTemplate : IAggregateRoot
+    public interface ISaleOrderTemplate : IBusinessEventTemplate
     {
     }
 }

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved sale quote that a recurring schedule records again.</summary>
-    public interface ISaleQuoteTemplate : IAggregateRoot
+    public interface ISaleQuoteTemplate : IBusinessEventTemplate
     {
     }
 }

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A saved transfer money that a recurring schedule records again.</summary>
-    public interface ITransferMoneyEventTemplate : IAggregateRoot
+    public interface ITransferMoneyEventTemplate : IBusinessEventTemplate
     {
     }
 }

@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        /// <summary>A template keeping a copy of the transaction.</summary>
+        public TTemplate CreateTemplateFromEvent(TEvent businessEvent)
+        {
+            return new TRecord { Event = Database.Copy(businessEvent) };
+        }
+
         /// <summary>A copy of the template's transaction with no id, so saving it records a new one.</summary>
         public TEvent CreateEventFromTemplate(TTemplate template)
         {

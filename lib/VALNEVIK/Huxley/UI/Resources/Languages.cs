@@ -75,6 +75,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
+        public static string EnterPurchases_EventId_Label => "Purchase no.";
+        public static string EnterSales_EventId_Label => "Invoice no.";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
@@ -218,6 +220,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";
+        public static string TransferMoney_EventId_Label => "ID no.";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
         public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
         public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";

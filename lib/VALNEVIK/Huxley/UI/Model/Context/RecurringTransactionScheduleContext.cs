@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
@@ -28,6 +29,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             { typeof(IGeneralAccountingEvent), Tuple.Create(TemplateType.JournalTransactionTransaction, typeof(IGeneralAccountingEventTemplateService), typeof(RecurringTransactionScheduleContainer<IGeneralAccountingEvent, IGeneralAccountingEventTemplate, ICreateGeneralAccountingEventFromTemplateAction, IPromptUserToCreateGeneralAccountingEventFromTemplateAction>)) },
             { typeof(ICashPaymentEvent), Tuple.Create(TemplateType.SpendMoneyAccountTransaction, typeof(ICashPaymentEventTemplateService), typeof(RecurringTransactionScheduleContainer<ICashPaymentEvent, ICashPaymentEventTemplate, ICreateCashPaymentEventFromTemplateAction, IPromptUserToCreateCashPaymentEventFromTemplateAction>)) },
             { typeof(ICashReceiptEvent), Tuple.Create(TemplateType.ReceiveMoneyAccountTransaction, typeof(ICashReceiptEventTemplateService), typeof(RecurringTransactionScheduleContainer<ICashReceiptEvent, ICashReceiptEventTemplate, ICreateCashReceiptEventFromTemplateAction, IPromptUserToCreateCashReceiptEventFromTemplateAction>)) },
+            { typeof(ISaleEvent), Tuple.Create(TemplateType.SaleInvoiceSubTransaction, typeof(ISaleEventTemplateService), typeof(RecurringTransactionScheduleContainer<ISaleEvent, ISaleEventTemplate, ICreateSaleEventFromTemplateAction, IPromptUserToCreateSaleEventFromTemplateAction>)) },
+            { typeof(IPurchaseEvent), Tuple.Create(TemplateType.PurchaseBillSubTransaction, typeof(IPurchaseEventTemplateService), typeof(RecurringTransactionScheduleContainer<IPurchaseEvent, IPurchaseEventTemplate, ICreatePurchaseEventFromTemplateAction, IPromptUserToCreatePurchaseEventFromTemplateAction>)) },
+            { typeof(ISaleOrder), Tuple.Create(TemplateType.SaleOrderSubTransaction, typeof(ISaleOrderTemplateService), typeof(RecurringTransactionScheduleContainer<ISaleOrder, ISaleOrderTemplate, ICreateSaleOrderFromTemplateAction, IPromptUserToCreateSaleOrderFromTemplateAction>)) },
+            { typeof(ISaleQuote), Tuple.Create(TemplateType.SaleQuoteSubTransaction, typeof(ISaleQuoteTemplateService), typeof(RecurringTransactionScheduleContainer<ISaleQuote, ISaleQuoteTemplate, ICreateSaleQuoteFromTemplateAction, IPromptUserToCreateSaleQuoteFromTemplateAction>)) },
+            { typeof(IPurchaseOrder), Tuple.Create(TemplateType.PurchaseOrderSubTransaction, typeof(IPurchaseOrderTemplateService), typeof(RecurringTransactionScheduleContainer<IPurchaseOrder, IPurchaseOrderTemplate, ICreatePurchaseOrderFromTemplateAction, IPromptUserToCreatePurchaseOrderFromTemplateAction>)) },
+            { typeof(IPurchaseQuote), Tuple.Create(TemplateType.PurchaseQuoteSubTransaction, typeof(IPurchaseQuoteTemplateService), typeof(RecurringTransactionScheduleContainer<IPurchaseQuote, IPurchaseQuoteTemplate, ICreatePurchaseQuoteFromTemplateAction, IPromptUserToCreatePurchaseQuoteFromTemplateAction>)) },
+            { typeof(ITransferMoneyEvent), Tuple.Create(TemplateType.TransferMoneyTransaction, typeof(ITransferMoneyTemplateService), typeof(RecurringTransactionScheduleContainer<ITransferMoneyEvent, ITransferMoneyEventTemplate, ICreateTransferMoneyFromTemplateAction, IPromptUserToCreateTransferMoneyFromTemplateAction>)) },
         };
 
         public RecurringTransactionScheduleContext(IUIContext session) : base(session)

@@ -1,0 +1,24 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.RecurringTransaction;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Recurring transaction actions, kept with those of every kind.</summary>
+    public class PromptUserToCreatePurchaseOrderFromTemplateActionService : StoreService<IPromptUserToCreatePurchaseOrderFromTemplateAction, CreateFromTemplateAction>, IPromptUserToCreatePurchaseOrderFromTemplateActionService
+    {
+        public PromptUserToCreatePurchaseOrderFromTemplateActionService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        /// <summary>An unsaved copy of the action, for another schedule.</summary>
+        public IPromptUserToCreatePurchaseOrderFromTemplateAction GetNewItem(IPromptUserToCreatePurchaseOrderFromTemplateAction template)
+        {
+            var copy = Database.Copy((CreateFromTemplateAction)template);
+            copy.Id = 0;
+            copy.ScheduleId = 0;
+            return copy;
+        }
+    }
+}

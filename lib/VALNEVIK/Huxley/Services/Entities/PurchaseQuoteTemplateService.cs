@@ -1,0 +1,15 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.Services.EventTemplates;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class PurchaseQuoteTemplateService : EventTemplateService<IPurchaseQuoteTemplate, PurchaseQuoteTemplate, IPurchaseQuote>, IPurchaseQuoteTemplateService
+    {
+        public PurchaseQuoteTemplateService(CompanyFileDatabase database) : base(database)
+        {
+        }
+    }
+}

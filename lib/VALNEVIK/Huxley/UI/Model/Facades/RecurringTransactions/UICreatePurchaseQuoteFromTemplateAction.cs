@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.RecurringTransaction;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions
+{
+    public class UICreatePurchaseQuoteFromTemplateAction : UICreateEventFromTemplateAction<ICreatePurchaseQuoteFromTemplateAction, ICreatePurchaseQuoteFromTemplateActionService>
+    {
+    }
+}
