@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
+namespace VALNEVIK.Huxley.Resources.RuleDescriptors { }
 namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
@@ -87,6 +88,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
 namespace VALNEVIK.Huxley.UI.Controllers.CrudHelper { }
 namespace VALNEVIK.Huxley.UI.Controllers.Decorators { }
@@ -105,7 +107,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
-namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
 namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }

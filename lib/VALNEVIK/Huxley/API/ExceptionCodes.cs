@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.API
         UserIsLocked,
         DailyUpkeepRequired,
         RecordNotFound,
+        ArgumentNotYetSupported,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,
         LoginOrPasswordIncorrect,

@@ -4,9 +4,8 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>When a recurring transaction falls due and how often it has been recorded.</summary>
-    public interface IPeriodicSchedule : IAggregateRoot
+    public interface IPeriodicSchedule : IAggregateRoot, ISchedule
     {
-        string Name { get; set; }
         ScheduleFrequency Frequency { get; set; }
         DateTime NextDueDate { get; set; }
         DateTime? LastPosted { get; set; }

@@ -14,6 +14,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        /// <summary>An unsaved copy of the template, for another recurring transaction.</summary>
+        public TTemplate GetNewItem(TTemplate template)
+        {
+            var copy = Database.Copy((TRecord)template);
+            copy.Id = 0;
+            return copy;
+        }
+
         /// <summary>A template keeping a copy of the transaction.</summary>
         public TTemplate CreateTemplateFromEvent(TEvent businessEvent)
         {

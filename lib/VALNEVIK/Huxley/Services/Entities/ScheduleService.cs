@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
@@ -46,11 +47,17 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        internal const int NameMaxLength = 30;
+
         protected override IEnumerable<IValidationResult> Validate(IPeriodicSchedule item)
         {
             if (string.IsNullOrWhiteSpace(item.Name))
             {
                 yield return new ValidationResult(Severity.Error, nameof(item.Name), "Enter a name for the recurring transaction.");
+            }
+            else if (item.Name.Length > NameMaxLength)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(item.Name), "The name can be at most " + NameMaxLength + " characters.");
             }
             else if (Records.Any(r => r.Id != item.Id && string.Equals(r.Name, item.Name, StringComparison.OrdinalIgnoreCase)))
             {
@@ -87,6 +94,59 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             IEnumerable<IValidationResult> validationResults;
             return Record(scheduleId, transactionDate, false, out validationResults);
+        }
+
+        /// <summary>An unsaved copy of the schedule, for another recurring transaction.</summary>
+        public IPeriodicSchedule GetNewItem(IPeriodicSchedule template)
+        {
+            var copy = Database.Copy((PeriodicSchedule)template);
+            copy.Id = 0;
+            copy.LastPosted = null;
+            copy.RemindOn = null;
+            return copy;
+        }
+
+        /// <summary>The rules of a schedule's fields that screens show: the name's greatest length.</summary>
+        public IEnumerable<IBusinessRuleDescriptor> GetValidationRules(Type objectType)
+        {
+            return new[]
+            {
+                new BusinessRuleDescriptor
+                {
+                    ObjectType = objectType,
+                    PropertyName = nameof(ISchedule.Name),
+                    RuleTag = "CommonBusinessRules.StringMaxLength",
+                    Parameters = new[] { new KeyValuePair<string, string>("MaxLength", NameMaxLength.ToString()) }
+                }
+            };
+        }
+
+        /// <summary>
+        /// Stores a copy of a recurring transaction: its action, its template (under the action's id
+        /// when that is free) and its schedule, checked first so nothing is left half stored.
+        /// </summary>
+        internal int SaveCopy(IBusinessObject template, CreateFromTemplateAction action, PeriodicSchedule schedule)
+        {
+            var errors = Validate(schedule).Where(r => r.Severity == Severity.Error).ToList();
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
+            }
+            action.Id = 0;
+            action.ScheduleId = 0;
+            action = (CreateFromTemplateAction)new CreateFromTemplateActionService(Database).InsertItem(action);
+            var templates = (IList)typeof(CompanyFileDatabase).GetMethod(nameof(CompanyFileDatabase.Table)).MakeGenericMethod(template.GetType()).Invoke(Database, null);
+            var ids = templates.OfType<IBusinessObject>().Select(t => t.Id).ToList();
+            template.Id = ids.Contains(action.Id) ? ids.DefaultIfEmpty(0).Max() + 1 : action.Id;
+            templates.Add(Database.Copy(template));
+            schedule.Id = 0;
+            var saved = InsertItem(schedule);
+            var stored = Records.First(r => r.Id == saved.Id);
+            var storedAction = Database.Table<CreateFromTemplateAction>().First(a => a.Id == action.Id);
+            storedAction.ScheduleId = stored.Id;
+            storedAction.TemplateId = template.Id;
+            Database.Save();
+            return stored.Id;
         }
 
         /// <summary>Skips the period now due: the next due date moves one period on and any put-off reminder goes.</summary>

@@ -28,6 +28,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _schedules.PerformScheduleAction(scheduleId, transactionDate);
         }
 
+        public ISubPeriodicSchedule GetNewItem(ISubPeriodicSchedule template)
+        {
+            return (ISubPeriodicSchedule)_schedules.GetNewItem(template);
+        }
+
+        public IEnumerable<IBusinessRuleDescriptor> GetValidationRules(Type objectType)
+        {
+            return _schedules.GetValidationRules(objectType);
+        }
+
         public void Reschedule(ISubPeriodicSchedule schedule)
         {
             _schedules.Reschedule(schedule);

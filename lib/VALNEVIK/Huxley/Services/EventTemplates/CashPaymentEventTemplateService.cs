@@ -98,6 +98,8 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
 
         public ICashPaymentEventTemplate GetNewItem() => new CashPaymentTemplate();
 
+        public ICashPaymentEventTemplate GetNewItem(ICashPaymentEventTemplate template) => TemplateStore.Duplicate(_database, (CashPaymentTemplate)template);
+
         public ICashPaymentEventTemplate InsertItem(ICashPaymentEventTemplate item) => TemplateStore.Insert(_database, (CashPaymentTemplate)item, Validate(item));
 
         public ICashPaymentEventTemplate InsertItem(ICashPaymentEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (CashPaymentTemplate)item, results = Validate(item).ToList());

@@ -98,6 +98,8 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
 
         public ICashReceiptEventTemplate GetNewItem() => new CashReceiptTemplate();
 
+        public ICashReceiptEventTemplate GetNewItem(ICashReceiptEventTemplate template) => TemplateStore.Duplicate(_database, (CashReceiptTemplate)template);
+
         public ICashReceiptEventTemplate InsertItem(ICashReceiptEventTemplate item) => TemplateStore.Insert(_database, (CashReceiptTemplate)item, Validate(item));
 
         public ICashReceiptEventTemplate InsertItem(ICashReceiptEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (CashReceiptTemplate)item, results = Validate(item).ToList());

@@ -87,6 +87,8 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
 
         public IGeneralAccountingEventTemplate GetNewItem() => new GeneralJournalTemplate();
 
+        public IGeneralAccountingEventTemplate GetNewItem(IGeneralAccountingEventTemplate template) => TemplateStore.Duplicate(_database, (GeneralJournalTemplate)template);
+
         public IGeneralAccountingEventTemplate InsertItem(IGeneralAccountingEventTemplate item) => TemplateStore.Insert(_database, (GeneralJournalTemplate)item, Validate(item));
 
         public IGeneralAccountingEventTemplate InsertItem(IGeneralAccountingEventTemplate item, out IEnumerable<IValidationResult> results) => TemplateStore.Insert(_database, (GeneralJournalTemplate)item, results = Validate(item).ToList());

@@ -30,6 +30,13 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             return database.Copy(template);
         }
 
+        public static T Duplicate<T>(CompanyFileDatabase database, T template) where T : class, IBusinessObject
+        {
+            var copy = database.Copy(template);
+            copy.Id = 0;
+            return copy;
+        }
+
         public static T Update<T>(CompanyFileDatabase database, T template, IEnumerable<IValidationResult> results) where T : class, IBusinessObject
         {
             Check(results);

@@ -6,9 +6,18 @@ namespace VALNEVIK.Huxley.Utilities.Reflection
     public static class ObjectDescriber
     {
         /// <summary>The name of the member an expression such as () => Record.Name reads.</summary>
+        public static string GetName<T, TResult>(Expression<Func<T, TResult>> expression)
+        {
+            return MemberName(expression.Body);
+        }
+
         public static string GetName<T>(Expression<Func<T>> expression)
         {
-            var body = expression.Body;
+            return MemberName(expression.Body);
+        }
+
+        private static string MemberName(Expression body)
+        {
             if (body is UnaryExpression)
             {
                 body = ((UnaryExpression)body).Operand;

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.EventTemplates
     public interface IEventTemplateService<TTemplate, TEvent> : IBusinessObjectService<TTemplate> where TTemplate : class
     {
         TTemplate CreateTemplateFromEvent(TEvent businessEvent);
+        TTemplate GetNewItem(TTemplate template);
     }
 }

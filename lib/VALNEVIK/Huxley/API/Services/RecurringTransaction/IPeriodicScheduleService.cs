@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.API.Services.RecurringTransaction
         IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate, out IEnumerable<IValidationResult> validationResults);
         IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate);
         void Reschedule(IPeriodicSchedule schedule);
+        IPeriodicSchedule GetNewItem(IPeriodicSchedule template);
+        IEnumerable<IBusinessRuleDescriptor> GetValidationRules(Type objectType);
     }
 }

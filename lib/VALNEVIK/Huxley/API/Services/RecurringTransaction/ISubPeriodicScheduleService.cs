@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Services.RecurringTransaction
         IEventCreatedFromTemplate PerformScheduleAction(int scheduleId, DateTime transactionDate);
         void Reschedule(ISubPeriodicSchedule schedule);
         void Reschedule(ISubPeriodicSchedule schedule, DateTime remindOn);
+        ISubPeriodicSchedule GetNewItem(ISubPeriodicSchedule template);
+        IEnumerable<IBusinessRuleDescriptor> GetValidationRules(Type objectType);
     }
 }

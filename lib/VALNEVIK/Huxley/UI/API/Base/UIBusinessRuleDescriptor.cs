@@ -13,6 +13,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
             Parameters = parameters;
         }
 
+        public UIBusinessRuleDescriptor(Type objectType, string propertyName, VALNEVIK.Huxley.API.Core.Validation.IBusinessRuleDescriptor rule)
+            : this(objectType, propertyName, rule.RuleTag, rule.Parameters)
+        {
+        }
+
         public Type ObjectType { get; }
         public string PropertyName { get; }
         public string RuleTag { get; }

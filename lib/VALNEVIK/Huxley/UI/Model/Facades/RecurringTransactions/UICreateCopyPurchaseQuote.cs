@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions
+{
+    public class UICreateCopyPurchaseQuote : UICreateCopyBase, IUICreateCopyWithCard
+    {
+    }
+}

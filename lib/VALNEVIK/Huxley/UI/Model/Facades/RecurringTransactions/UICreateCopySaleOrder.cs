@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions
+{
+    public class UICreateCopySaleOrder : UICreateCopyBase, IUICreateCopyWithCard
+    {
+    }
+}
