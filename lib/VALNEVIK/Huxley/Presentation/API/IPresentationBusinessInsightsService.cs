@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         Dictionary<int, int> GetUnallocatedTransactionCounts(DateTime dateFrom, DateTime dateTo, List<int> accountIds);
         IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
+        IEnumerable<IBusinessInsightsCashPositionEstimateDetailSummary> GetCashPositionEstimateDetail(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay);
         IEnumerable<IBusinessInsightsCashPositionEstimateSummary> GetCashPositionEstimate(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay);
         IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType);
         decimal GetTotalAccountBalanceByType(AccountType accountType);

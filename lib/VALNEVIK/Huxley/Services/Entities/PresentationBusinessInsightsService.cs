@@ -91,6 +91,49 @@ namespace VALNEVIK.Huxley.Services.Entities
             };
         }
 
+        /// <summary>
+        /// The transactions behind the cash position estimate, month by month: open invoices and
+        /// bills by due date (overdue ones in the first month), and recurring transactions each time
+        /// they fall due.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashPositionEstimateDetailSummary> GetCashPositionEstimateDetail(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay)
+        {
+            var rows = new List<IBusinessInsightsCashPositionEstimateDetailSummary>();
+            Action<IEnumerable<IAgedTransactionItem>, string, bool> open = (transactions, category, moneyIn) => rows.AddRange(transactions
+                .Where(t => t.BalanceDue != 0 && t.DueDate < lastDay)
+                .Select(t => (IBusinessInsightsCashPositionEstimateDetailSummary)new BusinessInsightsCashPositionEstimateDetailSummary
+                {
+                    Month = t.DueDate < firstDay ? firstDay : new DateTime(t.DueDate.Year, t.DueDate.Month, 1),
+                    Category = category,
+                    Description = t.Number,
+                    CardName = CardName(t.CardId),
+                    DueDate = t.DueDate,
+                    MoneyIn = moneyIn ? t.BalanceDue : 0,
+                    MoneyOut = moneyIn ? 0 : t.BalanceDue
+                }));
+            open(Sales(), "OutstandingInvoiceDue", true);
+            open(Purchases(), "OutstandingBillsDue", false);
+            var schedules = new ScheduleService(_database);
+            foreach (var due in schedules.DueDates(firstDay, lastDay))
+            {
+                var moneyIn = due.Item2 == TemplateType.ReceiveMoneyAccountTransaction || due.Item2 == TemplateType.SaleInvoiceSubTransaction;
+                if (!moneyIn && due.Item2 != TemplateType.SpendMoneyAccountTransaction && due.Item2 != TemplateType.PurchaseBillSubTransaction)
+                {
+                    continue;
+                }
+                rows.Add(new BusinessInsightsCashPositionEstimateDetailSummary
+                {
+                    Month = new DateTime(due.Item3.Year, due.Item3.Month, 1),
+                    Category = moneyIn ? "RecurringIncome" : "RecurringExpenses",
+                    Description = due.Item1,
+                    DueDate = due.Item3,
+                    MoneyIn = moneyIn ? due.Item4 : 0,
+                    MoneyOut = moneyIn ? 0 : due.Item4
+                });
+            }
+            return rows.OrderBy(r => r.DueDate).ToList();
+        }
+
         public IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType)
         {
             return DetailAccounts(accountType)

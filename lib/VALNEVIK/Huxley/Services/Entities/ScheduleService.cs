@@ -212,8 +212,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>What the schedules of the kinds will record in the date range, each time they fall due in it.</summary>
         internal decimal DueAmount(TemplateType[] templateTypes, DateTime from, DateTime to)
         {
-            var total = 0m;
-            foreach (var row in GetScheduleList(templateTypes))
+            return DueDates(from, to).Where(d => templateTypes.Contains(d.Item2)).Sum(d => d.Item4);
+        }
+
+        /// <summary>Each time a schedule falls due in the date range: its name, kind, date and the amount its template records.</summary>
+        internal List<Tuple<string, TemplateType, DateTime, decimal>> DueDates(DateTime from, DateTime to)
+        {
+            var dates = new List<Tuple<string, TemplateType, DateTime, decimal>>();
+            foreach (var row in GetScheduleList())
             {
                 var schedule = Records.First(s => s.Id == row.Id);
                 var amount = TemplateAmount(GetTemplate(Database.Table<CreateFromTemplateAction>().First(a => a.Id == row.ActionId)));
@@ -222,11 +228,11 @@ namespace VALNEVIK.Huxley.Services.Entities
                 {
                     if (date >= from)
                     {
-                        total += amount;
+                        dates.Add(Tuple.Create(schedule.Name, row.TemplateType, date, amount));
                     }
                 }
             }
-            return total;
+            return dates;
         }
 
         private static decimal TemplateAmount(IBusinessObject template)
