@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -11,6 +12,14 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         Dictionary<int, int> GetUnallocatedTransactionCounts(DateTime dateFrom, DateTime dateTo, List<int> accountIds);
         IEnumerable<IBusinessInsightsCashPositionSummary> GetCashPosition();
+        IEnumerable<IBusinessInsightsCashPositionEstimateDetailSummary> GetCashPositionEstimateDetail(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay);
+        IEnumerable<IBusinessInsightsCashPositionEstimateSummary> GetCashPositionEstimate(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay);
+        IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType);
+        decimal GetTotalAccountBalanceByType(AccountType accountType);
+        IEnumerable<IBusinessInsightsAccountGraphByTypeSummary> GetAccountGraphByType(AccountType accountType);
+        IEnumerable<IBusinessInsightsBankAccountCreditCardSummary> GetBankAccountCreditCard();
+        decimal GetTotalAccountBalanceBySubType(SubAccountType subAccountType);
+        IEnumerable<IBusinessInsightsItemProfitMarginSummary> GetItemProfitMargin(DateTime startDate);
         IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSuppliersSummary> GetTopSuppliers(DateTime startDate, int numberPeriods);
         IEnumerable<IBusinessInsightsTopSellingItemsSummary> GetTopSellingItems(DateTime startDate, SellingItemsDisplayOptions displayOptions, bool includesInactiveItems);
@@ -30,5 +39,11 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IBusinessInsightsCumulativePLCollection> GetCumulativeIncomeExpensesProfitGraph(DateTime startDate);
         IEnumerable<IBusinessInsightsCurrentMonthProfitabilityCollection> GetCurrentMonthProfitabilityGraph(DateTime currentDate);
         IEnumerable<IBusinessInsightsTopSpendingCollection> GetTopSpendingGraph(DateTime startDate, bool includesCostOfSales);
+        IEnumerable<IBusinessInsightsCumulativeSalesForecastCollection> GetSalesForecast(DateTime fromDate);
+        IEnumerable<IBusinessInsightsCumulativeSalesVSBudgetCollection> GetSalesVSBudget(DateTime fromDate);
+        IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetMonthlySales(DateTime convertDate, DateTime fromDate);
+        IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetSalesActivities(SalesActivitiesDisplayOptions displayOptions, bool showOpenSalesOnly, DateTime fromDate);
+        IEnumerable<IBusinessInsightsCashFlowWorksheetSummary> GetWorksheet(int accountId, int daysToLookAhead, DateTime fromDate);
+        IEnumerable<IBusinessInsightsPendingSalesSummary> GetPendingSales(PendingSalesDisplayOptions displayOptions, string orderLabel, string quoteLabel);
     }
 }
