@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
@@ -141,6 +142,11 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         protected override void OnDeleting(PurchaseEvent record)
         {
+            var errors = ValidateDelete(record).Where(r => r.Severity == Severity.Error).ToList();
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
+            }
             Post(record, -1);
         }
 

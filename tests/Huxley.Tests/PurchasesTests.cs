@@ -1,0 +1,217 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class PurchasesTests
+    {
+        private const int Payables = 1, Expense = 2, GstPaid = 3, Inventory = 4, Gst = 1, Supplier = 1, Widget = 1;
+
+        /// <summary>A payables account linked as such, expense and inventory accounts, a 10% tax code, a supplier and an item.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Payables, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
+            database.Table<Account>().Add(new Account { Id = GstPaid, AccountType = AccountType.Liability, AccountNumber = "2330", Name = "GST Paid" });
+            database.Table<Account>().Add(new Account { Id = Inventory, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Payables });
+            database.Table<TaxCode>().Add(new TaxCode { Id = Gst, Code = "GST", Rate = 10, PaidAccountId = GstPaid });
+            database.Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget" });
+            database.Save();
+            return database;
+        }
+
+        private static PurchaseEvent Bill(IUIContext session, decimal amount)
+        {
+            var bill = (PurchaseEvent)session.CreateService<IIntPurchaseEventService>().GetNewItem();
+            bill.CardId = Supplier;
+            bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = amount, AccountId = Expense, TaxCodeId = Gst });
+            return bill;
+        }
+
+        private static T OpenScreen<T>(OpenCompanyFile file, IUIContext context = null, EntityInfo entityInfo = null) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(context ?? UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
+            return controller;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void A_recorded_bill_posts_to_payables_and_shows_in_the_purchases_register_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                var bill = Bill(session, 100m);
+                bill.Lines.Add(new PurchaseLine { ItemId = Widget, Quantity = 4, UnitPrice = 5m, AccountId = Inventory, TaxCodeId = Gst });
+                session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(132m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+                Assert.Equal(100m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+                Assert.Equal(20m, database.Table<Account>().Single(a => a.Id == Inventory).CurrentBalance);
+                Assert.Equal(-12m, database.Table<Account>().Single(a => a.Id == GstPaid).CurrentBalance);
+                Assert.Equal(132m, database.Table<CardRegister>().Single(r => r.CardId == Supplier).Amount);
+                var movement = database.Table<ItemMovement>().Single();
+                Assert.Equal(4d, movement.Quantity);
+                Assert.Equal(20m, movement.Amount);
+
+                using (var register = OpenScreen<PurchaseBillController>(file, new PurchaseRegisterContext(file.Context())))
+                {
+                    register.ListType = PurchaseRegisterTypes.Bills;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    var rows = register.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    var row = (UIPurchaseRegister)rows[0];
+                    Assert.Equal("Dockside Supplies", row.SupplierName);
+                    Assert.Equal(132m, row.Amount);
+                    Assert.Equal(132m, row.BalanceDue);
+                    Assert.Equal("Bill", row.PurchaseType);
+                    Assert.Equal("00000001", row.PurchaseNumber);
+                }
+            }
+        }
+
+        [Fact]
+        public void The_register_lists_only_the_chosen_kind_and_a_bill_with_payments_is_not_deleted()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 50m), out _);
+                var order = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
+                order.CardId = Supplier;
+                order.Lines.Add(new PurchaseLine { Amount = 80m, AccountId = Expense });
+                session.CreateService<IIntPurchaseOrderService>().InsertItem(order, out _);
+                Assert.Equal(55m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+
+                using (var register = OpenScreen<PurchaseBillController>(file, new PurchaseRegisterContext(file.Context())))
+                {
+                    register.ListType = PurchaseRegisterTypes.Orders;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    var rows = register.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    Assert.Equal(80m, ((UIPurchaseRegister)Assert.Single(rows)).Amount);
+
+                    register.ListType = PurchaseRegisterTypes.BillsPaid;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    register.InvokeUIRefresh();
+                    WaitFor(() => rows.Count == 0);
+                    Assert.Empty(rows);
+
+                    register.ListType = PurchaseRegisterTypes.Bills;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    register.InvokeUIRefresh();
+                    WaitFor(() => rows.Count > 0);
+                    var row = (UIPurchaseRegister)Assert.Single(rows);
+                    database.Table<PurchaseEvent>().Single().AmountPaid = 10m;
+                    Assert.Equal(ValidationCodes.FormattingFail, register.DeleteItem(row));
+                    Assert.Single(database.Table<PurchaseEvent>());
+
+                    database.Table<PurchaseEvent>().Single().AmountPaid = 0m;
+                    Assert.Equal(ValidationCodes.FormattingFail, register.DeleteItem(row));
+                    Assert.Empty(database.Table<PurchaseEvent>());
+                    Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_bill_is_refused_without_a_supplier_lines_or_a_linked_payables_account()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var service = file.Context().CreateService<IIntPurchaseEventService>();
+
+                var noSupplier = Bill(file.Context(), 100m);
+                noSupplier.CardId = null;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(noSupplier, out _));
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(Bill(file.Context(), 0m), out _));
+
+                database.Table<DefaultAccount>().Clear();
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(Bill(file.Context(), 100m), out _));
+                Assert.Empty(database.Table<PurchaseEvent>());
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void A_payment_method_entered_is_listed_after_reopening_and_a_duplicate_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                using (var method = OpenScreen<PaymentMethodController>(file, entityInfo: new EntityInfo(null, null, EditMode.New, new object[] { "Bank cheque" })))
+                {
+                    method.InvokeInjectDataRecord(method.DataRecord);
+                    Assert.Equal("Bank cheque", method.DataRecord.Description);
+                    method.DataRecord.MethodType = PaymentType.Cheque;
+                    method.SaveChanges(new[] { method.DataRecord });
+                }
+                using (var shipping = OpenScreen<ShippingMethodController>(file, entityInfo: new EntityInfo(null, null, EditMode.New)))
+                {
+                    shipping.DataRecord.Description = "Courier";
+                    shipping.SaveChanges(new[] { shipping.DataRecord });
+                }
+
+                file.Reopen();
+
+                using (var list = OpenScreen<PaymentMethodListController>(file))
+                {
+                    var rows = list.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    var row = (UIPaymentMethodSummary)Assert.Single(rows);
+                    Assert.Equal("Bank cheque", row.Description);
+                    Assert.Equal(PaymentType.Cheque, row.MethodType);
+                }
+                using (var list = OpenScreen<ShippingMethodListController>(file))
+                {
+                    var rows = list.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    Assert.Equal("Courier", ((UIShippingMethodSummary)Assert.Single(rows)).Description);
+                }
+                using (var duplicate = OpenScreen<PaymentMethodController>(file, entityInfo: new EntityInfo(null, null, EditMode.New)))
+                {
+                    duplicate.DataRecord.Description = "bank cheque";
+                    Assert.ThrowsAny<Exception>(() => duplicate.SaveChanges(new[] { duplicate.DataRecord }));
+                }
+                Assert.Single(file.Context().CreateService<IPaymentMethodService>().GetAllItems());
+            }
+        }
+    }
+}
