@@ -1,4 +1,3 @@
-using VALNEVIK.Huxley.VersionIndependent.Utilities.SQL;
 
 namespace VALNEVIK.Huxley.UI.Controllers.OnlinePayments
 {

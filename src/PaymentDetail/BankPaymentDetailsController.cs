@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.PaymentDetail
     /// Edits bank payment details of a card through the card service; all behaviour comes from the
     /// generic base.
     /// </summary>
-    public class BankPaymentDetailsController : BaseControllerEntity<IIntCardService, API.Entities.ICard, API.ValueObjects.IBankPaymentDetails, UIBankPaymentDetailList, UIBankPaymentDetail>
+    public class BankPaymentDetailsController : BaseControllerEntity<IIntCardService, Huxley.API.Entities.ICard, Huxley.API.ValueObjects.IBankPaymentDetails, UIBankPaymentDetailList, UIBankPaymentDetail>
     {
     }
 }

@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.PaymentDetail
     /// Edits card payment details of a card through the card service; all behaviour comes from the
     /// generic base.
     /// </summary>
-    public class CardPaymentDetailsController : BaseControllerEntity<IIntCardService, API.Entities.ICard, API.ValueObjects.ICardPaymentDetails, UICardPaymentDetailsList, UICardPaymentDetails>
+    public class CardPaymentDetailsController : BaseControllerEntity<IIntCardService, Huxley.API.Entities.ICard, Huxley.API.ValueObjects.ICardPaymentDetails, UICardPaymentDetailsList, UICardPaymentDetails>
     {
     }
 }

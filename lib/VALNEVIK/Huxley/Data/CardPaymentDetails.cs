@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class CardPaymentDetails : ICardPaymentDetails
+    public class CardPaymentDetails : ICardPaymentDetails, IBankPaymentDetails
     {
         public IBankingDetails BankDetails { get; set; }
         public string Email { get; set; }
