@@ -60,5 +60,6 @@ namespace VALNEVIK.Huxley.API
         OutlookNotFound,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        InvoiceFinanceServiceUnavailable,
     }
 }
