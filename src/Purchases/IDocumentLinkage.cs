@@ -1,6 +1,5 @@
 using System;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.Utilities.Platform;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 {

@@ -9,7 +9,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
     using VALNEVIK.Huxley.UI.Model;
     using VALNEVIK.Huxley.UI.Model.Facades.Category;
     using VALNEVIK.Huxley.UI.Model.Interfaces;
-    using VALNEVIK.Huxley.UI.Model.Mapping;
     using VALNEVIK.Huxley.UI.Utilities;
 
     /// <summary>

@@ -9,7 +9,6 @@ using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Reimburse;
 using VALNEVIK.Huxley.UI.Utilities;
 
-using Huxley.Application.Localisation;
 
 #endregion
 

@@ -18,6 +18,9 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         ReceiveMoney = ReceiveMoneyAccountTransaction,
         GeneralJournal = JournalTransactionTransaction,
         MakeGeneralJournalEntry = JournalTransactionTransaction,
-        TransferMoney = TransferMoneyTransaction
+        TransferMoney = TransferMoneyTransaction,
+        PurchaseInvoice = PurchaseBillSubTransaction,
+        PurchaseOrder = PurchaseOrderSubTransaction,
+        PurchaseQuote = PurchaseQuoteSubTransaction
     }
 }

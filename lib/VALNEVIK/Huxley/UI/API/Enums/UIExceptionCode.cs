@@ -35,5 +35,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataObjectNotFound,
         NoObjectFoundInTheSystem,
         ServiceException,
+        ItemDoesNotExist,
     }
 }

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.Reimburse
+{
+    public enum CalculationMethod
+    {
+        Amount,
+        Percent
+    }
+}
