@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.Data
     public class PurchaseEvent : Purchase, IPurchaseEvent, IAgedTransactionItem, IBillLookup
     {
         public bool IsHistorical { get; set; }
+        public bool TaxablePaymentsReporting { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
         int IAgedTransactionItem.RecordId => Id;
