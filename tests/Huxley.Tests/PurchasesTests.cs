@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Compliance;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Accounting;
@@ -13,11 +14,15 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Common.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.Reimburse;
 using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.Purchases;
+using VALNEVIK.Huxley.UI.Model.Facades.Reimburse;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using Xunit;
 
@@ -211,6 +216,64 @@ namespace Huxley.Tests
                     Assert.ThrowsAny<Exception>(() => duplicate.SaveChanges(new[] { duplicate.DataRecord }));
                 }
                 Assert.Single(file.Context().CreateService<IPaymentMethodService>().GetAllItems());
+            }
+        }
+
+        [Fact]
+        public void Payments_to_suppliers_of_the_year_are_reviewed_and_the_changed_ticks_are_kept()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                var inYear = Bill(session, 100m);
+                inYear.DateOccurred = new DateTime(2020, 3, 1);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(inYear, out _);
+                var lastYear = Bill(session, 40m);
+                lastYear.DateOccurred = new DateTime(2019, 6, 30);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(lastYear, out _);
+                database.Table<CashPayment>().Add(new CashPayment { Id = 1, EventId = "CHQ1", CardId = Supplier, DateOccurred = new DateTime(2019, 7, 1), PaidAmount = 30m, TaxablePaymentsReporting = true });
+                database.Save();
+
+                using (var review = OpenScreen<ReviewReportableTransactionsController>(file, entityInfo: new EntityInfo(null, null, EditMode.Edit, new object[] { 2020 })))
+                {
+                    Assert.Equal(2, review.DataList.Count);
+                    Assert.Equal(new[] { true, false }, review.DataList.Select(r => r.Checked));
+                    review.DataList[1].Checked = true;
+                    review.DataList[0].Checked = false;
+                    review.SaveChanges(review.DataList);
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.False(database.Table<CashPayment>().Single().TaxablePaymentsReporting);
+                Assert.Equal(new[] { true, false }, database.Table<PurchaseEvent>().OrderBy(p => p.Id).Select(p => p.TaxablePaymentsReporting));
+
+                using (var review = OpenScreen<ReviewReportableTransactionsController>(file, entityInfo: new EntityInfo(null, null, EditMode.Edit, new object[] { 2020 })))
+                {
+                    review.ReportableTransactionsFilter.Option = ReportableTransactionOptions.Reportable;
+                    var reported = Assert.Single(review.DataList);
+                    Assert.Equal(ReportableTransactionType.Bill, reported.TransactionType);
+                    Assert.Equal(110m, reported.Amount);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_new_markup_takes_the_settings_passed_to_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var previous = new UIMarkup { CalculationMethod = CalculationMethod.Percent, Percent = 15m, PriceEndIn = 0.95m, RoundingDirection = RoundingDirection.Up };
+                using (var markup = OpenScreen<MarkupController>(file, entityInfo: new EntityInfo(null, null, EditMode.New, new object[] { true, previous })))
+                {
+                    markup.InvokeInjectDataRecord(markup.DataRecord);
+                    Assert.True(markup.SelectedItemsParam);
+                    Assert.Equal(15m, markup.DataRecord.Percent);
+                    Assert.Equal(0.95m, markup.DataRecord.PriceEndIn);
+                    Assert.Equal(RoundingDirection.Up, markup.DataRecord.RoundingDirection);
+                    Assert.Equal(3, markup.GetRoundingDirectionList().Count);
+                }
             }
         }
     }
