@@ -39,6 +39,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedAccountId,
         LastUsedRecordJournalDateOccurred,
         LastUsedRecordJournaTaxInclusive,
+        NewHistoricalPurchase_LastUsedDateOccured,
+        NewHistoricalSale_LastUsedDateOccured,
         ReceiveMoneyForeignCurrency,
         ReceiveMoneyOccured,
         ReceiveMoneyPayment,

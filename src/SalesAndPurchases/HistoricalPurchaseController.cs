@@ -2,7 +2,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
 {
     using System;
     using System.Collections.Generic;
-    using API.SalesAndPurchases;
     using Base;
     using VALNEVIK.Huxley.API.Core;
     using VALNEVIK.Huxley.API.Entities;

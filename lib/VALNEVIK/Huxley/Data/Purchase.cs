@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -22,6 +23,10 @@ namespace VALNEVIK.Huxley.Data
         public bool IsTaxInclusive { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public int? CreatedByScreen { get; set; }
+        public int? AccountId { get; set; }
+        public int? TaxCodeId { get; set; }
+        public int? CategoryId { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
         public List<PurchaseLine> Lines { get; set; } = new List<PurchaseLine>();
         public decimal Subtotal { get; set; }
         public decimal TaxTotal { get; set; }

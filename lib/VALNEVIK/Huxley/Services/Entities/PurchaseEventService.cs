@@ -105,7 +105,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "DateOccurred", "The date falls in a locked period.");
             }
-            if (PayablesAccountId() == null)
+            if (PayablesAccountId() == null && !purchase.IsHistorical)
             {
                 yield return new ValidationResult(Severity.Error, "CardId", "Link an accounts payable account first.");
             }

@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
@@ -37,8 +38,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 purchase.DueDate = purchase.DateOccurred;
             }
-            var taxCodes = database.Table<TaxCode>();
             purchase.Lines = purchase.Lines ?? new List<PurchaseLine>();
+            if (IsHistorical(purchase))
+            {
+                return;
+            }
+            var taxCodes = database.Table<TaxCode>();
             foreach (var line in purchase.Lines)
             {
                 if (line.Quantity != 0 && line.UnitPrice != 0)
@@ -53,6 +58,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             purchase.TotalAmount = purchase.IsTaxInclusive ? purchase.Subtotal : purchase.Subtotal + purchase.TaxTotal;
         }
 
+        /// <summary>A historical bill (owed before the conversion date) has its total entered, not worked out from lines.</summary>
+        private static bool IsHistorical(Purchase purchase)
+        {
+            return (purchase as PurchaseEvent)?.IsHistorical == true;
+        }
+
         public static IEnumerable<IValidationResult> Check(CompanyFileDatabase database, Purchase purchase, IEnumerable<Purchase> stored)
         {
             if (database.Table<Card>().FirstOrDefault(c => c.Id == purchase.CardId && c.Type == CardType.Supplier) == null)
@@ -63,7 +74,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "DateOccurred", "Enter the date of the purchase.");
             }
-            if (purchase.Lines == null || !purchase.Lines.Any(l => l.Amount != 0))
+            if (IsHistorical(purchase))
+            {
+                if (purchase.TotalAmount == 0)
+                {
+                    yield return new ValidationResult(Severity.Error, "TotalAmount", "Enter the amount of the purchase.");
+                }
+                if (purchase.DateOccurred.Date >= database.Single<CompanySettings>().ConvertDate.Date)
+                {
+                    yield return new ValidationResult(Severity.Error, "DateOccurred", "A historical purchase is dated before the conversion date.");
+                }
+            }
+            else if (purchase.Lines == null || !purchase.Lines.Any(l => l.Amount != 0))
             {
                 yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
             }

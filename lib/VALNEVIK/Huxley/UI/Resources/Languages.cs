@@ -186,6 +186,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PurchaseLayoutType_NoLayout => "No Default";
         public static string PurchaseLayoutType_Service => "Service";
         public static string PurchaseLayoutType_Transaction => "Miscellaneous";
+        public static string Purchase_ReversalMemoText => "Reversal of purchase {0}";
         public static string Rate => "&Rate:";
         public static string RbaSurchargeAwareness_InlineLinkText => "Learn about surcharge changes";
         public static string RbaSurchargeAwareness_InlineLinkText_Legacy => "Learn more";
