@@ -18,6 +18,7 @@ using VALNEVIK.Huxley.UI.Common.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Reimburse;
 using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Context.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -274,6 +275,48 @@ namespace Huxley.Tests
                     Assert.Equal(RoundingDirection.Up, markup.DataRecord.RoundingDirection);
                     Assert.Equal(3, markup.GetRoundingDirectionList().Count);
                 }
+            }
+        }
+
+        [Fact]
+        public void A_historical_purchase_is_owed_to_the_supplier_without_posting_and_must_predate_the_conversion()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var convertDate = database.Single<CompanySettings>().ConvertDate;
+                database.Table<Card>().Single().BuyingDetails.CreditTerms.NumberOfDaysForBalanceDue = 14;
+                using (var historical = OpenScreen<HistoricalPurchaseController>(file, entityInfo: new EntityInfo(null, null, EditMode.New, new object[] { Supplier })))
+                {
+                    historical.InvokeInjectDataRecord(historical.DataRecord);
+                    Assert.Equal(convertDate.AddDays(-1), historical.DataRecord.DateOccurred);
+                    Assert.Equal(14, historical.DataRecord.CreditTerms.NumberOfDaysForBalanceDue);
+                    historical.DataRecord.TotalAmount = 250m;
+                    historical.DataRecord.SupplierInvoiceNumber = "INV-9";
+                    historical.SaveChanges(new[] { historical.DataRecord });
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var bill = database.Table<PurchaseEvent>().Single();
+                Assert.True(bill.IsHistorical);
+                Assert.Equal(250m, bill.BalanceDue);
+                Assert.All(database.Table<Account>(), a => Assert.Equal(0m, a.CurrentBalance));
+                using (var register = OpenScreen<PurchaseBillController>(file, new PurchaseRegisterContext(file.Context())))
+                {
+                    register.ListType = PurchaseRegisterTypes.Bills;
+                    register.SetSearchFilter(new PurchaseRegisterFilter { FromDate = convertDate.AddMonths(-1), ToDate = convertDate });
+                    var rows = register.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    Assert.Equal(250m, ((UIPurchaseRegister)Assert.Single(rows)).BalanceDue);
+                }
+
+                var late = (PurchaseEvent)file.Context().CreateService<IIntPurchaseEventService>().GetNewItem();
+                late.IsHistorical = true;
+                late.CardId = Supplier;
+                late.TotalAmount = 10m;
+                late.DateOccurred = convertDate;
+                Assert.Throws<HuxleyValidationException>(() => file.Context().CreateService<IIntPurchaseEventService>().InsertItem(late, out _));
             }
         }
     }
