@@ -79,7 +79,7 @@ namespace VALNEVIK.Huxley.App
 
         public event EventHandler ActiveCompanyFileChanged;
 
-        public object ActiveCompanyFile => _activeCompanyFile;
+        public IUICompanyFile ActiveCompanyFile => _activeCompanyFile as IUICompanyFile;
 
         public bool IsForcedCompanyLogout { get; private set; }
 

@@ -2,6 +2,7 @@
 // request: no serial number, licence file or company file is ever activated, confirmed or moved
 // to another serial number through it.
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Configuration;
 
 namespace VALNEVIK.Huxley.Services.Licensing
 {
@@ -13,6 +14,11 @@ namespace VALNEVIK.Huxley.Services.Licensing
         }
 
         public static void ActivateWithLoken(string serialNumber, string fingerPrint, string loken)
+        {
+            throw new HuxleyActivationException(ExceptionCodes.LicenceActivationRefused);
+        }
+
+        public static void Confirm(string serialNumber, string fingerPrint, ProductCode productCode)
         {
             throw new HuxleyActivationException(ExceptionCodes.LicenceActivationRefused);
         }

@@ -53,5 +53,8 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        EntitlementProcessingException,
+        TokenProvisionFailed,
+        TokenRevokedOffline,
     }
 }

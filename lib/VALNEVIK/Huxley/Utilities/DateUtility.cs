@@ -27,6 +27,12 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(lastMonth == 12 ? financialYear : financialYear - 1, lastMonth % 12 + 1, 1);
         }
 
+        /// <summary>A span of the given number of days before now, for time that has run out.</summary>
+        public static TimeSpan GetNegativeTimeSpan(int days)
+        {
+            return TimeSpan.FromDays(-days);
+        }
+
         public static DateTime NowForClient()
         {
             return DateTime.Now;

@@ -71,6 +71,12 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
             LicenceServer.ActivateWithLoken(serialNumber, GetFingerPrint(), loken);
         }
 
+        /// <summary>Confirming an activated file is the activation server's; a file it never activated can't be confirmed.</summary>
+        public void Confirm()
+        {
+            LicenceServer.Confirm(Settings.SerialNumber, GetFingerPrint(), Settings.ProductCode);
+        }
+
         public void MakeFileReadOnly()
         {
             Settings.UserSelectedReadOnly = true;

@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase
+    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
@@ -33,6 +33,11 @@ namespace VALNEVIK.Huxley.Services.Core
         public string FilePath { get; }
 
         public string FileName => Path.GetFileNameWithoutExtension(FilePath);
+
+        /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
+        public bool IsOnlineFile => false;
+
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
         /// <summary>Makes a new, empty company file; a file of that name must not exist yet.</summary>
         public static CompanyFileDatabase Create(string path)

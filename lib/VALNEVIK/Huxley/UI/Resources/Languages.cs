@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_ActivationConnectionFailed_Title => "Unable to connect";
         public static string ActivationWizard_Button_TellMeMore => "Tell me more";
         public static string ActivationWizard_DefaultActivationError => "The company file could not be activated.";
+        public static string ActivationWizard_MarkAsReadOnlyFailed => "The company file could not be made read-only: ";
         public static string ActivationWizard_NoEntitlementsAvailable => "There are no licences left on your subscription to activate this company file.";
         public static string ActivationWizard_NoEntitlementsAvailable_Title => "No licences available";
         public static string ActivationWizard_ProductCodeMismatch => "This serial number is for a different product.";
@@ -43,6 +44,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of this company file cannot be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change serial number";
+        public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
+        public static string CheckedInOutCompanyFile_OfflineFileReadOnly_Title => "Read-only company file";
+        public static string CheckedInOutCompanyFile_OnlineFileCheckedOut => "This online company file is checked out to another computer, so it opens read-only.";
+        public static string CheckedInOutCompanyFile_OnlineFileCheckedOut_Title => "Company file checked out";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
         public static string CloudSignIn_LoginError_Title => "Unable to sign in";
         public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
@@ -50,6 +55,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string CompanyFileActivationChecker_ActivateLaterMessage => "You have {0} days left to activate this company file.";
+        public static string CompanyFileActivationChecker_FileExpired_And_TransactionLimitReached_IsTutorial => "This tutorial file has expired and has reached its transaction limit. It opens read-only.";
+        public static string CompanyFileActivationChecker_FileExpired_IsTutorial => "This tutorial file has expired. It opens read-only.";
+        public static string CompanyFileActivationChecker_SampeFileExpired => "The {1} file {0} has expired. It opens read-only.";
+        public static string CompanyFileActivationChecker_TransactionLimitReached => "This company file has reached its transaction limit.";
+        public static string CompanyFileActivationChecker_TransactionLimitReached_IsTutorial => "This tutorial file has reached its transaction limit. It opens read-only.";
+        public static string CompanyFileActivationChecker_this_file_is_readonly => "This file is read-only";
         public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
         public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
         public static string ComplianceRegion_AU_FullName => "Australia";
@@ -96,6 +108,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineCompanyFileCantBeOpenedTitle => "Can't open the company file";
         public static string LibraryBrowser_OnlineFileIsInMaintenance => "This company file is being maintained.";
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
+        public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
+        public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
         public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
         void Activate(string serialNumber);
         void ActivateWithLoken(string serialNumber, string loken);
         void MakeFileReadOnly();
+        void Confirm();
         string GetFingerPrint();
     }
 }

@@ -3,5 +3,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>A company file as the screens know it.</summary>
     public interface IUICompanyFile
     {
+        bool IsOnlineFile { get; }
+        IUICompanyFileLicence Licence { get; }
     }
 }

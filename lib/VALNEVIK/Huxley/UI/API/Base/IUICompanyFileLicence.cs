@@ -14,5 +14,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus ReadOnlyStatus { get; }
         bool UserSelectedReadOnly { get; }
         bool CheckedInOutReadOnly { get; }
+        bool HasExceededTransactionsLimit { get; }
+        bool RegistrationIsInactive { get; }
+        bool CanBeConfirmed { get; }
+        System.TimeSpan ActualTimeRemaining { get; }
     }
 }

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>Opens screens: each view type finds its controller, which is initialised and shown.</summary>
     public interface IUIViewPresenter
     {
-        object ActiveCompanyFile { get; }
+        IUICompanyFile ActiveCompanyFile { get; }
         void ShowUIView(UIViewType viewType, EntityInfo entityInfo);
         void ShowUIView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod);
         object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo);

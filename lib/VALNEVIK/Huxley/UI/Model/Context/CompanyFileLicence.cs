@@ -41,5 +41,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>Files are never checked out to another computer here.</summary>
         public bool CheckedInOutReadOnly => false;
+
+        /// <summary>Transaction limits belong to sample and tutorial files, and the program makes neither.</summary>
+        public bool HasExceededTransactionsLimit => false;
+
+        /// <summary>A registration is made by the activation server when it activates a file, so an unactivated file has none that could lapse.</summary>
+        public bool RegistrationIsInactive => false;
+
+        /// <summary>Only an activated file can be confirmed.</summary>
+        public bool CanBeConfirmed => IsActivated;
+
+        public System.TimeSpan ActualTimeRemaining => TimeRemaining;
     }
 }

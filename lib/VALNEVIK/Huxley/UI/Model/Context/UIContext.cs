@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
 

@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
+{
+    /// <summary>Where the confirmation wizard was opened from, and whether it may be put off.</summary>
+    public enum ConfirmLaterOptions
+    {
+        CompanyFileOpenCommand,
+        HelpMenu,
+        ConfirmLaterOnly,
+        ConfirmOnly
+    }
+}
