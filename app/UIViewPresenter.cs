@@ -32,6 +32,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
+            { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
@@ -61,6 +63,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
+        };
+
+        /// <summary>What a dialog answers when it is closed without a choice, where that is not a dialog result.</summary>
+        private static readonly Dictionary<UIViewType, object> CancelAnswers = new Dictionary<UIViewType, object>
+        {
+            { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
         private readonly Form _mainWindow;
@@ -153,28 +162,30 @@ namespace VALNEVIK.Huxley.App
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, IUIContext context)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, null, context, true), null);
+            return ShowDialog(viewType, CreateView(viewType, entityInfo, null, context, true), null);
         }
 
-        public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
+        public virtual object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
+            return ShowDialog(viewType, CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
         }
 
         /// <summary>
         /// A dialog answers the controller's record, or the list item chosen, when the user
         /// confirmed it, otherwise how the dialog was closed.
         /// </summary>
-        private object ShowDialog(GenericView view, IWin32Window owner)
+        private object ShowDialog(UIViewType viewType, GenericView view, IWin32Window owner)
         {
+            CancelAnswers.TryGetValue(viewType, out object cancel);
             if (view == null)
             {
-                return DialogResult.Cancel;
+                return cancel ?? DialogResult.Cancel;
             }
             using (view)
             {
+                view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : cancel ?? result;
             }
         }
 
@@ -313,7 +324,14 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Wait cursor and message in the main window's title, with the form disabled if asked, until disposed.</summary>
         private class WaitAnimation : IDisposable
         {
-            private readonly Form _mainWindow;
+            /// <summary>What a dialog answers when it is closed without a choice, where that is not a dialog result.</summary>
+        private static readonly Dictionary<UIViewType, object> CancelAnswers = new Dictionary<UIViewType, object>
+        {
+            { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+        };
+
+        private readonly Form _mainWindow;
             private readonly Form _disabledForm;
             private readonly string _title;
 

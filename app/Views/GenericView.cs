@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -124,7 +125,36 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
                 }
             }
+            if (viewType == UIViewType.FileApplication_ActivationWizard && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
+            {
+                AddActivationAnswers(buttons, later);
+            }
             Controls.Add(buttons);
+        }
+
+        /// <summary>
+        /// The activation wizard answers how it was left: activated, put off, or, once no time is
+        /// left, the file made read-only; closed otherwise, it answers Cancel.
+        /// </summary>
+        private void AddActivationAnswers(FlowLayoutPanel buttons, ActivateLaterOptions later)
+        {
+            if (later == ActivateLaterOptions.ReadOnlyOnly)
+            {
+                AddButton(buttons, "Open Read-Only", () => Perform(() => { Controller.GetType().GetMethod("MarkAsReadOnly").Invoke(Controller, null); Answer(ActivationOptions.ActivateLater); }));
+            }
+            else if (later == ActivateLaterOptions.ActivateLaterOnly)
+            {
+                AddButton(buttons, "Activate Later", () => Answer(ActivationOptions.ActivateLater));
+            }
+            Controller.GetType().GetEvent("ActivationCompleted")?.AddEventHandler(Controller, new EventHandler((sender, e) =>
+                BeginInvoke(new Action(() => Answer(DataRecord.GetType().GetProperty("ActivationOption").GetValue(DataRecord))))));
+        }
+
+        private void Answer(object result)
+        {
+            Result = result;
+            ConfirmOnClose = false;
+            DialogResult = DialogResult.OK;
         }
 
         public UIViewType ViewType { get; }

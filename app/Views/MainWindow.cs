@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Services.CompanyFile;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -23,6 +25,7 @@ namespace VALNEVIK.Huxley.App.Views
         private const string ProductTitle = "Huxley";
         private const string FileFilter = "Company files (*.myox)|*.myox|All files (*.*)|*.*";
 
+        private readonly CompanyFileActivationCheckerFactory _activationCheckerFactory = (licence, presenter, alert, name, service, preferences) => new CompanyFileActivationChecker(licence, presenter, alert, name, service, preferences);
         private readonly ToolStripMenuItem _closeItem;
         private readonly ToolStripMenuItem _screensMenu;
 
@@ -130,6 +133,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 var database = CompanyFileDatabase.Open(path);
                 Presenter.SetActiveCompanyFile(database);
+                if (!CheckCompanyFileActivation(database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName))
+                {
+                    Presenter.SetActiveCompanyFile(null);
+                    return;
+                }
                 MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
@@ -138,6 +146,22 @@ namespace VALNEVIK.Huxley.App.Views
                 return;
             }
             Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
+        }
+
+        /// <summary>
+        /// Runs the licence checks on the file just opened; false when it is not to be used. The
+        /// main context is made again afterwards, so it reads the licence as the check left it.
+        /// </summary>
+        private bool CheckCompanyFileActivation(string companyFileDisplayName)
+        {
+            var context = Presenter.GetNewContext(UIViewType.CSMDIParent);
+            var activationChecker = _activationCheckerFactory(Presenter.ActiveCompanyFile.Licence, Presenter, new MessageBoxAlert(), companyFileDisplayName, context.CreateService<ILicenceService>(false), context.CompanyPreferences);
+            if (!activationChecker.Check())
+            {
+                return false;
+            }
+            Presenter.RefreshActiveCompanyFile();
+            return true;
         }
 
         /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>
