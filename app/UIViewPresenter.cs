@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -87,6 +88,9 @@ namespace VALNEVIK.Huxley.App
         }
 
         public event EventHandler ActiveCompanyFileChanged;
+
+        /// <summary>Where the main window and the screens tell and ask the user things.</summary>
+        public IMessageBoxAlert MessageBoxAlert { get; set; } = new MessageBoxAlert();
 
         public IUICompanyFile ActiveCompanyFile => _activeCompanyFile as IUICompanyFile;
 
@@ -194,7 +198,7 @@ namespace VALNEVIK.Huxley.App
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
             {
-                MessageBox.Show(_mainWindow, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBoxAlert.Show(MessageBoxAlertType.Information, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text);
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
@@ -202,14 +206,14 @@ namespace VALNEVIK.Huxley.App
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
-                view = new GenericView(viewType, controller, refreshMethod, isDialog);
+                view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
             }
             catch (Exception ex)
             {
                 var error = ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
                 if (!controller.HandlePerformActionException(error))
                 {
-                    MessageBox.Show(_mainWindow, error.Message, _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBoxAlert.Show(MessageBoxAlertType.Error, error.Message, _mainWindow.Text);
                 }
                 controller.Dispose();
                 return null;

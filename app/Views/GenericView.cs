@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -23,9 +24,11 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly BeginNotificationRefreshMethod _refreshMethod;
         private readonly DataGridView _grid;
         private readonly PropertyGrid _propertyGrid;
+        private readonly IMessageBoxAlert _alert;
 
-        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog)
+        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
+            _alert = alert;
             ViewType = viewType;
             Controller = controller;
             _refreshMethod = refreshMethod;
@@ -303,7 +306,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
                 if (!Controller.HandlePerformActionException(error))
                 {
-                    MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    _alert.Show(MessageBoxAlertType.Error, error.Message, Text);
                 }
                 var isValidation = error is HuxleyValidationException || error is HuxleyUIValidationException;
                 var context = Controller.Context;
@@ -343,7 +346,7 @@ namespace VALNEVIK.Huxley.App.Views
         private void Delete()
         {
             var item = DataRecord ?? _grid?.CurrentRow?.DataBoundItem as IUIObject;
-            if (item == null || MessageBox.Show(this, "Delete this record?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            if (item == null || _alert.Show(MessageBoxAlertType.Question, "Delete this record?", Text, MessageBoxAlertButtons.YesNo) != DialogResult.Yes)
             {
                 return;
             }
@@ -378,7 +381,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
             {
-                var answer = MessageBox.Show(this, "Save the changes to this record?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
                 {
                     e.Cancel = true;

@@ -102,7 +102,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Error, ex.Message, ProductTitle);
             }
         }
 
@@ -142,7 +142,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             catch (Exception ex)
             {
-                MessageBox.Show(this, ex.Message, ProductTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Error, ex.Message, ProductTitle);
                 return;
             }
             Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
@@ -155,7 +155,7 @@ namespace VALNEVIK.Huxley.App.Views
         private bool CheckCompanyFileActivation(string companyFileDisplayName)
         {
             var context = Presenter.GetNewContext(UIViewType.CSMDIParent);
-            var activationChecker = _activationCheckerFactory(Presenter.ActiveCompanyFile.Licence, Presenter, new MessageBoxAlert(), companyFileDisplayName, context.CreateService<ILicenceService>(false), context.CompanyPreferences);
+            var activationChecker = _activationCheckerFactory(Presenter.ActiveCompanyFile.Licence, Presenter, Presenter.MessageBoxAlert, companyFileDisplayName, context.CreateService<ILicenceService>(false), context.CompanyPreferences);
             if (!activationChecker.Check())
             {
                 return false;
@@ -165,7 +165,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>
-        private bool CloseCompanyFile()
+        public bool CloseCompanyFile()
         {
             if (!Presenter.CloseAllFormsExcept().Result)
             {
