@@ -77,6 +77,16 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
             LicenceServer.Confirm(Settings.SerialNumber, GetFingerPrint(), Settings.ProductCode);
         }
 
+        public void Confirm(ProductCode productCode)
+        {
+            LicenceServer.Confirm(Settings.SerialNumber, GetFingerPrint(), productCode);
+        }
+
+        public void ConfirmWithLoken(string loken)
+        {
+            LicenceServer.ActivateWithLoken(Settings.SerialNumber, GetFingerPrint(), loken);
+        }
+
         public void MakeFileReadOnly()
         {
             Settings.UserSelectedReadOnly = true;

@@ -26,5 +26,16 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return true;
             }
         }
+
+        /// <summary>
+        /// Only a user of the file may upgrade it; the file is then written again in this version's
+        /// form.
+        /// </summary>
+        public void UpgradeCompanyFile(string companyFilePath, string userName, string password)
+        {
+            var database = CompanyFileDatabase.Open(companyFilePath);
+            new UserService(database).Login(userName, password);
+            database.Save();
+        }
     }
 }

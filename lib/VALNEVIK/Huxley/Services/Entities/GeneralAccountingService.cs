@@ -31,10 +31,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            var numbers = Records.Select(r => r.EventId ?? string.Empty)
-                .Where(e => e.StartsWith(Prefix) && e.Skip(Prefix.Length).All(char.IsDigit) && e.Length > Prefix.Length)
-                .Select(e => int.Parse(e.Substring(Prefix.Length)));
-            return Prefix + (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D6");
+            return EventNumbers.Next(Records.Select(r => r.EventId), Prefix);
         }
 
         public override IGeneralAccountingEvent InsertItem(IGeneralAccountingEvent item, out IEnumerable<IValidationResult> results)
@@ -44,22 +41,46 @@ namespace VALNEVIK.Huxley.Services.Entities
                 item.EventId = GetNextEventId();
             }
             item.UID = item.UID ?? Guid.NewGuid();
-            item.Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>());
-            return base.InsertItem(item, out results);
+            var plain = Plain(item);
+            var saved = base.InsertItem(plain, out results);
+            var journal = item as GeneralJournal;
+            if (journal != null)
+            {
+                journal.Id = plain.Id;
+            }
+            return saved;
         }
 
         public override IGeneralAccountingEvent UpdateItem(IGeneralAccountingEvent item, out IEnumerable<IValidationResult> results)
         {
-            item.Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>());
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {
-                return base.UpdateItem(item, out results);
+                return base.UpdateItem(Plain(item), out results);
             }
             finally
             {
                 _replaced = null;
             }
+        }
+
+        /// <summary>A stored journal made from any journal, its lines plain stored lines; the journal given is left as it is.</summary>
+        private static GeneralJournal Plain(IGeneralAccountingEvent item)
+        {
+            return new GeneralJournal
+            {
+                Id = item.Id,
+                EventId = item.EventId,
+                DateOccurred = item.DateOccurred,
+                Memo = item.Memo,
+                IsTaxInclusive = item.IsTaxInclusive,
+                IsSale = item.IsSale,
+                IsPurchase = item.IsPurchase,
+                IsMigratedForeign = item.IsMigratedForeign,
+                UID = item.UID,
+                LifecycleUID = item.LifecycleUID,
+                Lines = JournalRules.Copy(item.Lines ?? new List<IGeneralAccountingEventLine>())
+            };
         }
 
         public IEnumerable<IJournalTransaction> PreviewEvent(IGeneralAccountingEvent businessEvent)
@@ -128,14 +149,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, _replaced.Lines, -1);
+                JournalRules.Post(Database, _replaced.Lines, -1, _replaced.DateOccurred);
             }
-            JournalRules.Post(Database, record.Lines, 1);
+            JournalRules.Post(Database, record.Lines, 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(GeneralJournal record)
         {
-            JournalRules.Post(Database, record.Lines, -1);
+            JournalRules.Post(Database, record.Lines, -1, record.DateOccurred);
         }
     }
 }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
         void ActivateWithLoken(string serialNumber, string loken);
         void MakeFileReadOnly();
         void Confirm();
+        void Confirm(ProductCode productCode);
+        void ConfirmWithLoken(string loken);
         string GetFingerPrint();
     }
 }

@@ -21,5 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
+        string GetString(object key, string defaultValue);
+        void SetString(object key, string value);
     }
 }

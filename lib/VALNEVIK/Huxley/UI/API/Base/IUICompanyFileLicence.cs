@@ -18,5 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool RegistrationIsInactive { get; }
         bool CanBeConfirmed { get; }
         System.TimeSpan ActualTimeRemaining { get; }
+        string DataFileId { get; }
+        string ConfirmationCode { get; }
     }
 }

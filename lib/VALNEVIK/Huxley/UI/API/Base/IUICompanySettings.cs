@@ -9,6 +9,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
         DateTime? PurgeDate { get; }
+        bool IsSundayBusinessDay { get; }
+        bool IsMondayBusinessDay { get; }
+        bool IsTuesdayBusinessDay { get; }
+        bool IsWednesdayBusinessDay { get; }
+        bool IsThursdayBusinessDay { get; }
+        bool IsFridayBusinessDay { get; }
+        bool IsSaturdayBusinessDay { get; }
         VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
         int DefaultSaleLayout { get; }
         int DefaultPurchaseLayout { get; }

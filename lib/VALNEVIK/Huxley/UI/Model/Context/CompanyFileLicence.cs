@@ -52,5 +52,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool CanBeConfirmed => IsActivated;
 
         public System.TimeSpan ActualTimeRemaining => TimeRemaining;
+
+        /// <summary>Ids and codes are given by the activation server to the files it activates; none here.</summary>
+        public string DataFileId => null;
+
+        public string ConfirmationCode => null;
     }
 }

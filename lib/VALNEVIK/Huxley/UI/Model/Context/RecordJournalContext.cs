@@ -12,6 +12,7 @@ using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.Utilities.Eventing;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
@@ -60,12 +61,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             journal.Memo = template.Memo;
             journal.IsTaxInclusive = template.IsTaxInclusive;
             journal.Lines = JournalRules.Copy(template.Lines);
+            var action = Database.Table<CreateFromTemplateAction>().First(a => a.Id == actionId);
             return new RecordJournalContainer
             {
                 GeneralAccountingEvent = journal,
                 NextEventId = Journals.GetNextEventId(),
-                UseCustomNumber = template.UseCustomNumber,
-                CustomNumber = template.CustomNumber,
+                UseCustomNumber = action.UseCustomNumber,
+                CustomNumber = action.CustomNumber,
                 UpdateTemplateOnSave = template.UpdateTemplateOnSave,
                 ActionId = actionId
             };
