@@ -33,9 +33,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
+            { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
-            { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
@@ -328,14 +328,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Wait cursor and message in the main window's title, with the form disabled if asked, until disposed.</summary>
         private class WaitAnimation : IDisposable
         {
-            /// <summary>What a dialog answers when it is closed without a choice, where that is not a dialog result.</summary>
-        private static readonly Dictionary<UIViewType, object> CancelAnswers = new Dictionary<UIViewType, object>
-        {
-            { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
-            { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
-        };
-
-        private readonly Form _mainWindow;
+            private readonly Form _mainWindow;
             private readonly Form _disabledForm;
             private readonly string _title;
 

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
@@ -50,7 +51,7 @@ namespace VALNEVIK.Huxley.App.Views
                     filter.SetValue(controller, all);
                 }
             }
-            var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            var list = showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (DataRecord != null)
             {
@@ -134,9 +135,9 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
                 }
             }
-            if (viewType == UIViewType.FileApplication_ActivationWizard && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
+            if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
             {
-                AddActivationAnswers(buttons, later);
+                AddActivationAnswers(buttons, activation, later);
             }
             Controls.Add(buttons);
         }
@@ -145,18 +146,22 @@ namespace VALNEVIK.Huxley.App.Views
         /// The activation wizard answers how it was left: activated, put off, or, once no time is
         /// left, the file made read-only; closed otherwise, it answers Cancel.
         /// </summary>
-        private void AddActivationAnswers(FlowLayoutPanel buttons, ActivateLaterOptions later)
+        private void AddActivationAnswers(FlowLayoutPanel buttons, ActivationController activation, ActivateLaterOptions later)
         {
             if (later == ActivateLaterOptions.ReadOnlyOnly)
             {
-                AddButton(buttons, "Open Read-Only", () => Perform(() => { Controller.GetType().GetMethod("MarkAsReadOnly").Invoke(Controller, null); Answer(ActivationOptions.ActivateLater); }));
+                AddButton(buttons, "Open Read-Only", () => Perform(() => { activation.MarkAsReadOnly(); Answer(ActivationOptions.ActivateLater); }));
             }
             else if (later == ActivateLaterOptions.ActivateLaterOnly)
             {
                 AddButton(buttons, "Activate Later", () => Answer(ActivationOptions.ActivateLater));
             }
-            Controller.GetType().GetEvent("ActivationCompleted")?.AddEventHandler(Controller, new EventHandler((sender, e) =>
-                BeginInvoke(new Action(() => Answer(DataRecord.GetType().GetProperty("ActivationOption").GetValue(DataRecord))))));
+            activation.ActivationCompleted += (sender, e) => Answer(activation.DataRecord.ActivationOption);
+            activation.ActivationFailed += (sender, e) =>
+            {
+                _alert.Show(MessageBoxAlertType.Error, activation.GetErrorMessageInfo(e.Exception).ErrorMessage ?? e.Exception.Message, Text);
+                e.Handled = true;
+            };
         }
 
         private void Answer(object result)

@@ -41,11 +41,19 @@ namespace Huxley.Tests
             public AnsweringPresenter Presenter { get; }
             public RecordingAlert Alerts { get; } = new RecordingAlert();
 
-            /// <summary>The activation wizard's read-only choice: the file is made read-only and the wizard left.</summary>
+            /// <summary>The activation wizard, opened as the presenter opens it, left by its read-only choice.</summary>
             public object OpenReadOnly(UIViewType viewType, EntityInfo entityInfo)
             {
-                Presenter.GetNewContext(UIViewType.CSMDIParent).CreateService<ILicenceService>().MakeFileReadOnly();
-                return ActivationOptions.ActivateLater;
+                Presenter.ShowUIView(viewType, entityInfo);
+                var wizard = (GenericView)Presenter.GetOpenFormOfType(viewType);
+                Buttons(wizard).Single(b => b.Text == "Open Read-Only").PerformClick();
+                wizard.Close();
+                return wizard.Result;
+            }
+
+            private static IEnumerable<Button> Buttons(Control control)
+            {
+                return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
             }
 
             public void Dispose()
@@ -165,6 +173,7 @@ namespace Huxley.Tests
                     Assert.True(program.Presenter.MainContext.IsReadOnly);
 
                     program.Presenter.Dialogs.Clear();
+                    program.Presenter.Answer = (viewType, entityInfo) => null;
                     Assert.True(program.Window.CloseCompanyFile());
                     program.Window.Open(path);
                     Assert.Equal(UIViewType.FileApplication_ReadOnlyLicensingSummary, program.Presenter.Dialogs.Single().ViewType);
