@@ -148,6 +148,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private void AddActivationAnswers(FlowLayoutPanel buttons, ActivationController activation, ActivateLaterOptions later)
         {
+            ConfirmOnClose = false;
             if (later == ActivateLaterOptions.ReadOnlyOnly)
             {
                 AddButton(buttons, "Open Read-Only", () => Perform(() => { activation.MarkAsReadOnly(); Answer(ActivationOptions.ActivateLater); }));

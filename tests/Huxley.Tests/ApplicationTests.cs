@@ -51,6 +51,21 @@ namespace Huxley.Tests
                 return wizard.Result;
             }
 
+            /// <summary>The activation wizard, opened as the presenter opens it: activating is tried, then the wizard closed.</summary>
+            public object TryToActivate(UIViewType viewType, EntityInfo entityInfo)
+            {
+                Presenter.ShowUIView(viewType, entityInfo);
+                var wizard = (GenericView)Presenter.GetOpenFormOfType(viewType);
+                Buttons(wizard).Single(b => b.Text == "Activate Async").PerformClick();
+                var waited = Stopwatch.StartNew();
+                while (Alerts.Messages.Count == 0 && waited.Elapsed < TimeSpan.FromSeconds(10))
+                {
+                    Application.DoEvents();
+                }
+                wizard.Close();
+                return wizard.Result;
+            }
+
             private static IEnumerable<Button> Buttons(Control control)
             {
                 return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
@@ -158,8 +173,9 @@ namespace Huxley.Tests
             {
                 using (var program = new Program())
                 {
-                    program.Presenter.Answer = (viewType, entityInfo) => ActivationOptions.Cancel;
+                    program.Presenter.Answer = program.TryToActivate;
                     program.Window.Open(path);
+                    Assert.StartsWith("The company file could not be activated.", program.Alerts.Messages.Single());
                     var wizard = program.Presenter.Dialogs.Single();
                     Assert.Equal(UIViewType.FileApplication_ActivationWizard, wizard.ViewType);
                     Assert.Equal(ActivateLaterOptions.ReadOnlyOnly, wizard.EntityInfo.Parameters[0]);
@@ -178,7 +194,7 @@ namespace Huxley.Tests
                     program.Window.Open(path);
                     Assert.Equal(UIViewType.FileApplication_ReadOnlyLicensingSummary, program.Presenter.Dialogs.Single().ViewType);
                     Assert.True(program.Presenter.MainContext.IsReadOnly);
-                    Assert.Empty(program.Alerts.Messages);
+                    Assert.Single(program.Alerts.Messages);
                 }
             }
             finally
