@@ -111,6 +111,8 @@ namespace Huxley.Tests
 
             public DialogResult ShowErrorMessage(string message) => Record(message);
 
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
+
             public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
 
             private DialogResult Record(string message)

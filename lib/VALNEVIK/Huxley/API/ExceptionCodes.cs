@@ -60,5 +60,7 @@ namespace VALNEVIK.Huxley.API
         EntitlementProcessingException,
         TokenProvisionFailed,
         TokenRevokedOffline,
+        DataSessionIsInReadOnlyMode,
+        OnboardingServiceUnavailable,
     }
 }

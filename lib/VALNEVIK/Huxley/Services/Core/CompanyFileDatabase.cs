@@ -39,6 +39,21 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
+        public VALNEVIK.Huxley.UI.API.Base.IUIProductProfile ProductProfile => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+
+        /// <summary>The user signed in to this file; none until someone signs in.</summary>
+        public VALNEVIK.Huxley.API.Entities.IUser CurrentUser { get; set; }
+
+        public bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role)
+        {
+            return CurrentUser != null && Table<VALNEVIK.Huxley.Data.Role>().Any(r => r.SystemRoleId == role && CurrentUser.RoleIds.Contains(r.Id));
+        }
+
+        public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
+        {
+            return new VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext(this, null).CreateService<T>();
+        }
+
         /// <summary>Makes a new, empty company file; a file of that name must not exist yet.</summary>
         public static CompanyFileDatabase Create(string path)
         {

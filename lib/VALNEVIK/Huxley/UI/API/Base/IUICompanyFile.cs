@@ -5,5 +5,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool IsOnlineFile { get; }
         IUICompanyFileLicence Licence { get; }
+        IUIProductProfile ProductProfile { get; }
+        bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
+        T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }
