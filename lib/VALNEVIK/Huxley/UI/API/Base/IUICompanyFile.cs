@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>A company file as the screens know it.</summary>
     public interface IUICompanyFile
     {
+        bool IsOnlineFile { get; }
+        IUICompanyFileLicence Licence { get; }
         IUIProductProfile ProductProfile { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;

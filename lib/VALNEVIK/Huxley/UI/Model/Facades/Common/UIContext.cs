@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
 
