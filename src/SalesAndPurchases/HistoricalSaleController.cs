@@ -2,6 +2,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
 {
     using System;
     using System.Collections.Generic;
+    using Base;
     using VALNEVIK.Huxley.API.Core;
     using VALNEVIK.Huxley.API.Enums;
     using VALNEVIK.Huxley.ApplicationServices.Container.API;
@@ -11,7 +12,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.Model.Context;
     using VALNEVIK.Huxley.UI.Resources;
-    using UIHelpers = UI.Utilities.UIHelpers;
 
     /// <summary>
     /// The controller for Historical Sales
@@ -81,7 +81,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
         {
             // Passing false to CreateService has a meaning not shown here; the card returned by
             // GetItemById is cast to ICustomer and would fail on a card of another type.
-            VALNEVIK.Huxley.API.Services.Entities.ICardService bo = Context.CreateService<API.Services.Entities.ICardService>(false);
+            VALNEVIK.Huxley.API.Services.Entities.ICardService bo = Context.CreateService<Huxley.API.Services.Entities.ICardService>(false);
             VALNEVIK.Huxley.UI.Model.Facades.Cards.UICustomer uic = this.ConstructUIModel<ICustomer, VALNEVIK.Huxley.UI.Model.Facades.Cards.UICustomer>((ICustomer)bo.GetItemById(cardId));
             // The UI model must be set up before it is returned, or it is left without its
             // context.
@@ -250,7 +250,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
                 // otherwise the company's default customer tax status code is loaded by its id.
                 DataRecord.TaxCode = card.SellingDetails.UseCustomerTaxCode 
                     ? card.SellingDetails.TaxCode
-                    : this.ConstructUIModel<API.Services.Entities.ITaxCodeService, ITaxCode, Model.Facades.TaxCodes.UITaxCode>(CompanyPreferences.DefaultCustomerTaxStatusTaxCodeId);
+                    : this.ConstructUIModel<Huxley.API.Services.Entities.ITaxCodeService, ITaxCode, Model.Facades.TaxCodes.UITaxCode>(CompanyPreferences.DefaultCustomerTaxStatusTaxCodeId);
                 
 				// Each credit term field is copied into the record's existing terms object rather
 				// than replacing that object.

@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.Data
         public bool IsOnHold { get; set; }
         public string Memo { get; set; }
         public int? IncomeAccountId { get; set; }
+        public bool UseCustomerTaxCode { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

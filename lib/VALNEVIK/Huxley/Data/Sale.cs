@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -22,6 +23,9 @@ namespace VALNEVIK.Huxley.Data
         public bool IsTaxInclusive { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public int? CreatedByScreen { get; set; }
+        public int? TaxCodeId { get; set; }
+        public int? AccountId { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
         public List<SaleLine> Lines { get; set; } = new List<SaleLine>();
         public decimal Subtotal { get; set; }
         public decimal TaxTotal { get; set; }

@@ -14,5 +14,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsOnHold { get; set; }
         string Memo { get; set; }
         int? IncomeAccountId { get; set; }
+        bool UseCustomerTaxCode { get; set; }
+        ICreditTerms CreditTerms { get; }
     }
 }

@@ -64,6 +64,7 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal DefaultCreditLimitSupplier { get; set; }
         bool GroupUndepositedFunds { get; set; }
         VALNEVIK.Huxley.API.Enums.PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }

@@ -109,7 +109,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(ISaleEvent.DateOccurred), "The date falls in a locked period.");
             }
-            if (ReceivablesAccountId() == null)
+            if (ReceivablesAccountId() == null && !sale.IsHistorical)
             {
                 yield return new ValidationResult(Severity.Error, "CardId", "Link an accounts receivable account first.");
             }

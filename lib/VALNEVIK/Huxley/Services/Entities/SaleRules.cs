@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
@@ -37,8 +38,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 sale.DueDate = sale.DateOccurred;
             }
-            var taxCodes = database.Table<TaxCode>();
             sale.Lines = sale.Lines ?? new List<SaleLine>();
+            if ((sale as SaleEvent)?.IsHistorical == true)
+            {
+                return;
+            }
+            var taxCodes = database.Table<TaxCode>();
             foreach (var line in sale.Lines)
             {
                 if (line.Quantity != 0 && line.UnitPrice != 0)
@@ -63,7 +68,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "DateOccurred", "Enter the date of the sale.");
             }
-            if (sale.Lines == null || !sale.Lines.Any(l => l.Amount != 0))
+            if ((sale as SaleEvent)?.IsHistorical == true)
+            {
+                if (sale.TotalAmount == 0)
+                {
+                    yield return new ValidationResult(Severity.Error, "TotalAmount", "Enter the amount of the sale.");
+                }
+                if (sale.DateOccurred.Date >= database.Single<CompanySettings>().ConvertDate.Date)
+                {
+                    yield return new ValidationResult(Severity.Error, "DateOccurred", "A historical sale is dated before the conversion date.");
+                }
+            }
+            else if (sale.Lines == null || !sale.Lines.Any(l => l.Amount != 0))
             {
                 yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
             }

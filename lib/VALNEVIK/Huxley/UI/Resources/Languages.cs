@@ -211,6 +211,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string Sale_ReversalMemoText => "Reversal of sale {0}";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";

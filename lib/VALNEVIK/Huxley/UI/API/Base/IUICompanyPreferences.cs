@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool WarnTransactionNoJobAssigned { get; }
         bool GroupUndepositedFunds { get; }
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
+        VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }

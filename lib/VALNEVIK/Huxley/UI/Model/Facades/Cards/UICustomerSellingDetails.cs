@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -62,5 +63,22 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
                 return BusinessObject.IncomeAccountId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.IncomeAccountId.Value, out lookup) ? BuildUIObject<IAccountLookup, UIAccountLookup>(lookup) : null;
             }
         }
+
+        public bool UseCustomerTaxCode
+        {
+            get { return BusinessObject.UseCustomerTaxCode; }
+            set { BusinessObject.UseCustomerTaxCode = value; OnPropertyChanged(nameof(UseCustomerTaxCode)); }
+        }
+
+        public UITaxCodeLookup TaxCode
+        {
+            get
+            {
+                ITaxCodeLookup lookup;
+                return TaxCodeId.HasValue && Context != null && Context.TryGetLookupObject(TaxCodeId.Value, out lookup) ? BuildUIObject<ITaxCodeLookup, UITaxCodeLookup>(lookup) : null;
+            }
+        }
+
+        public UICreditTerms CreditTerms => BuildUIObject<ICreditTerms, UICreditTerms>(BusinessObject.CreditTerms);
     }
 }

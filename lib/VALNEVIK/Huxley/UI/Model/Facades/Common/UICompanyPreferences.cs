@@ -659,6 +659,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        public VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType
+        {
+            get { return BusinessObject.LimitCreditType; }
+            set
+            {
+                BusinessObject.LimitCreditType = value;
+                OnPropertyChanged(nameof(LimitCreditType));
+            }
+        }
+
         public bool UseMultiCurrency => UseMultiCurrency2;
     }
 }
