@@ -21,6 +21,7 @@ using Xunit;
 
 namespace Huxley.Tests
 {
+    [Collection("Company file")]
     public class ApplicationTests
     {
         /// <summary>The main window with a presenter whose dialogs the test answers, and alerts it records.</summary>

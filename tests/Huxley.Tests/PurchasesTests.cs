@@ -319,5 +319,36 @@ namespace Huxley.Tests
                 Assert.Throws<HuxleyValidationException>(() => file.Context().CreateService<IIntPurchaseEventService>().InsertItem(late, out _));
             }
         }
+
+        [Fact]
+        public void A_historical_sale_is_owed_by_the_customer_without_posting()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Save();
+                using (var historical = OpenScreen<HistoricalSaleController>(file, entityInfo: new EntityInfo(null, null, EditMode.New, new object[] { 2 })))
+                {
+                    historical.InvokeInjectDataRecord(historical.DataRecord);
+                    Assert.Equal("Pre-conversion sale", historical.DataRecord.Memo);
+                    historical.DataRecord.TotalAmount = 80m;
+                    historical.SaveChanges(new[] { historical.DataRecord });
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var invoice = database.Table<SaleEvent>().Single();
+                Assert.True(invoice.IsHistorical);
+                Assert.Equal(80m, invoice.BalanceDue);
+                Assert.Equal(2, invoice.CardId);
+                Assert.Empty(database.Table<CardRegister>());
+                using (var reopened = OpenScreen<HistoricalSaleController>(file, entityInfo: new EntityInfo(null, invoice.Id, EditMode.Edit)))
+                {
+                    reopened.InvokeInjectDataRecord(reopened.DataRecord);
+                    Assert.Equal("Harbour Cafe", reopened.DataRecord.Card.CardName);
+                }
+            }
+        }
     }
 }
