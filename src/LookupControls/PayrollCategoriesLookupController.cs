@@ -2,20 +2,20 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 {
     using System;
     using System.Collections.Generic;
-    using API.Core;
-    using API.Entities.PayrollAU;
-    using API.Services.Entities;
-    using API.Services.Payroll;
+    using Huxley.API.Core;
+    using Huxley.API.Entities.PayrollAU;
+    using Huxley.API.Services.Entities;
+    using Huxley.API.Services.Payroll;
     using UI.API.Lists;
     using UI.API.Enums;
     using UI.Base;
     using Model.Facades.Payroll;
     using Presentation.API;
     using Presentation.API.PresentationEntities;
-    using Services.API;
+    using Enums = Huxley.API.Enums;
     using System.Linq;
-    using API.Enums.Payroll;
-    using API.Services.Core;
+    using Huxley.API.Enums.Payroll;
+    using Huxley.API.Services.Core;
 
     public class PayrollCategoryLookupFilter
     {
@@ -286,7 +286,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
         private bool IsHourlyWagePayrollCategory(IPayrollCategoriesLookup payrollCategoriesLookup)
         {
-            return payrollCategoriesLookup.Type == PayrollCategoryType.Wages &&
+            return payrollCategoriesLookup.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Wages &&
                 payrollCategoriesLookup.WageType == WagePayrollCategoryType.Hourly;
         }
 
@@ -301,32 +301,32 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
                 switch (searchType)
                 {
                     case PayrollCategorySearchType.Wages_SuperDed_Group:
-                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == PayrollCategoryType.Wages
-                                                              || pc.Type == PayrollCategoryType.Superannuation
-                                                              || pc.Type == PayrollCategoryType.Deduction
-                                                              || pc.Type == PayrollCategoryType.AccountingTotal)).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Wages
+                                                              || pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Superannuation
+                                                              || pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Deduction
+                                                              || pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.AccountingTotal)).ToList();
                         return true;
                     case PayrollCategorySearchType.Salary_Hourly_AccountingTotal:
                         // Wages of any wage type, salary or hourly, plus accounting totals.
                         lookup = payrollCategoryLookups.Where(pc => new[]
                         {
-                            PayrollCategoryType.Wages,
-                            PayrollCategoryType.AccountingTotal
+                            Huxley.API.Entities.PayrollAU.PayrollCategoryType.Wages,
+                            Huxley.API.Entities.PayrollAU.PayrollCategoryType.AccountingTotal
                         }
                             .Contains(pc.Type)).ToList();
                         return true;
                     case PayrollCategorySearchType.Hourly_AccountingTotal:
                         // Hourly-only lists use HourlyAccountingTotal here, not AccountingTotal.
-                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == PayrollCategoryType.Wages && pc.WageType == VALNEVIK.Huxley.API.Enums.Payroll.WagePayrollCategoryType.Hourly) || pc.Type == PayrollCategoryType.HourlyAccountingTotal).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Wages && pc.WageType == VALNEVIK.Huxley.API.Enums.Payroll.WagePayrollCategoryType.Hourly) || pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.HourlyAccountingTotal).ToList();
                         return true;
                     case PayrollCategorySearchType.HourlyWagesOnly:
-                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == PayrollCategoryType.Wages && pc.WageType == VALNEVIK.Huxley.API.Enums.Payroll.WagePayrollCategoryType.Hourly)).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => (pc.Type == Huxley.API.Entities.PayrollAU.PayrollCategoryType.Wages && pc.WageType == VALNEVIK.Huxley.API.Enums.Payroll.WagePayrollCategoryType.Hourly)).ToList();
                         return true;
                     case PayrollCategorySearchType.Deduction:
-                        lookup = payrollCategoryLookups.Where(pc => new[] { PayrollCategoryType.Deduction }.Contains(pc.Type)).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => new[] { Huxley.API.Entities.PayrollAU.PayrollCategoryType.Deduction }.Contains(pc.Type)).ToList();
                         return true;
                     case PayrollCategorySearchType.Expense:
-                        lookup = payrollCategoryLookups.Where(pc => new[] { PayrollCategoryType.Expense }.Contains(pc.Type)).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => new[] { Huxley.API.Entities.PayrollAU.PayrollCategoryType.Expense }.Contains(pc.Type)).ToList();
                         return true;
                     case PayrollCategorySearchType.Super:
                         // Super uses the IsSuper extension rather than one fixed type, so it can
@@ -334,7 +334,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
                         lookup = payrollCategoryLookups.Where(pc => pc.Type.IsSuper()).ToList();
                         return true;
                     case PayrollCategorySearchType.Tax:
-                        lookup = payrollCategoryLookups.Where(pc => new[] { PayrollCategoryType.TaxDependent }.Contains(pc.Type)).ToList();
+                        lookup = payrollCategoryLookups.Where(pc => new[] { Huxley.API.Entities.PayrollAU.PayrollCategoryType.TaxDependent }.Contains(pc.Type)).ToList();
                         return true;
                     case PayrollCategorySearchType.AllExceptGroups:
                         lookup = payrollCategoryLookups.Where(pc => IsStandardOrAccountingTotalTypePayrollCategory(pc)).ToList();
@@ -357,5 +357,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
             return service.GetItemById(id) as IPayrollCategory;
         }
+
+        private static bool IsStandardOrAccountingTotalTypePayrollCategory(IPayrollCategoriesLookup pc) => pc.Type != Huxley.API.Entities.PayrollAU.PayrollCategoryType.HourlyAccountingTotal;
     }
 }

@@ -60,5 +60,17 @@ namespace VALNEVIK.Huxley.Presentation.API
         ICardLookup GetCardLookupById(int id);
         IEnumerable<ICardLookup> GetAllCardLookups();
         IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesExceptGroupsLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetWagesSuperDeductionAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlySalaryWagesAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookup();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookupByEmployeeCard(int cardId);
+        IEnumerable<IPayrollCategoriesLookup> GetDeductionPayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetExpensePayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetSuperannuationPayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetTaxPayrollCategoryLookups();
+        ITaxTableLookup GetTaxTableLookupById(int id);
     }
 }

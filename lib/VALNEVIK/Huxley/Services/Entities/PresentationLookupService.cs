@@ -3,11 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.PresentationDomain.PresentationEntities.Lookups;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
@@ -172,6 +175,47 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
             return owing.BalanceDue;
         }
+
+        public IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesLookups() => PayrollCategories(c => true);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesExceptGroupsLookups() => PayrollCategories(c => c.Type != PayrollCategoryType.HourlyAccountingTotal);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetWagesSuperDeductionAndGroupsPayrollCategoriesLookups() =>
+            PayrollCategories(c => c.Type == PayrollCategoryType.Wages || c.Type == PayrollCategoryType.Superannuation || c.Type == PayrollCategoryType.Deduction || c.Type == PayrollCategoryType.AccountingTotal);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetHourlySalaryWagesAndGroupsPayrollCategoriesLookups() =>
+            PayrollCategories(c => c.Type == PayrollCategoryType.Wages || c.Type == PayrollCategoryType.AccountingTotal);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesAndGroupsPayrollCategoriesLookups() =>
+            PayrollCategories(c => IsHourlyWages(c) || c.Type == PayrollCategoryType.HourlyAccountingTotal);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookup() => PayrollCategories(IsHourlyWages);
+
+        /// <summary>The hourly wages categories in the employee's payroll details.</summary>
+        public IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookupByEmployeeCard(int cardId)
+        {
+            var ids = _database.Table<EmployeePayrollDetails>().Where(d => d.EmployeeId == cardId).SelectMany(d => d.PayrollCategoryIds).ToList();
+            return PayrollCategories(c => IsHourlyWages(c) && ids.Contains(c.Id));
+        }
+
+        public IEnumerable<IPayrollCategoriesLookup> GetDeductionPayrollCategoryLookups() => PayrollCategories(c => c.Type == PayrollCategoryType.Deduction);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetExpensePayrollCategoryLookups() => PayrollCategories(c => c.Type == PayrollCategoryType.Expense);
+
+        public IEnumerable<IPayrollCategoriesLookup> GetSuperannuationPayrollCategoryLookups() => PayrollCategories(c => c.Type.IsSuper());
+
+        public IEnumerable<IPayrollCategoriesLookup> GetTaxPayrollCategoryLookups() => PayrollCategories(c => c.Type == PayrollCategoryType.Tax);
+
+        public ITaxTableLookup GetTaxTableLookupById(int id)
+        {
+            var table = _database.Table<TaxTable>().FirstOrDefault(t => t.Id == id);
+            return table == null ? null : new TaxTableLookup { Id = table.Id, Description = table.Description, ChangeCtr = table.ChangeCtr };
+        }
+
+        private static bool IsHourlyWages(PayrollCategory category) => category.Type == PayrollCategoryType.Wages && category.WageType == WagePayrollCategoryType.Hourly;
+
+        private List<IPayrollCategoriesLookup> PayrollCategories(Func<PayrollCategory, bool> kind) =>
+            _database.Table<PayrollCategory>().Where(kind).Select(c => (IPayrollCategoriesLookup)_database.Copy(c)).ToList();
 
         private List<T> All<T>() where T : class
         {

@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TrackPropertyChangeState TrackPropertyChangeState { get; }
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
+        bool IsStpPhase2 { get; }
         bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();

@@ -108,6 +108,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public bool IsOnlineFile => false;
 
+        /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
+        public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
+
         public bool IsLocalFile => !IsOnlineFile;
 
         public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    /// <summary>Superannuation taken from pay after tax.</summary>
+    public interface ISuperannuationDeductionAfterTaxPayrollCategory : ISuperannuationDeductionPayrollCategory
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    /// <summary>A superannuation contribution.</summary>
+    public interface ISuperannuationPayrollCategory : IPayrollCategory
+    {
+    }
+}

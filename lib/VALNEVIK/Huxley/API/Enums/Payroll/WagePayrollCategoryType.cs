@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Enums.Payroll
+{
+    public enum WagePayrollCategoryType
+    {
+        Salary,
+        Hourly,
+    }
+}

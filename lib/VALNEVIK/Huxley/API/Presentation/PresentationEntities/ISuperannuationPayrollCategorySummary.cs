@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+
+namespace VALNEVIK.Huxley.API.Presentation.PresentationEntities
+{
+    /// <summary>A row of the superannuation payroll category list.</summary>
+    public interface ISuperannuationPayrollCategorySummary
+    {
+        int Id { get; }
+        string Description { get; }
+        PayrollCategoryType Type { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Presentation.API
+{
+    /// <summary>The rows of the payroll category lists, one list for each kind.</summary>
+    public interface IPresentationPayrollService : IServiceBase
+    {
+        IEnumerable<IWagesPayrollCategorySummary> GetWagesPayrollCategorySummary();
+        IEnumerable<IDeductionPayrollCategorySummary> GetDeductionPayrollCategorySummary();
+        IEnumerable<IExpensePayrollCategorySummary> GetExpensePayrollCategorySummary();
+        IEnumerable<IEntitlementsPayrollCategorySummary> GetEntitlementsPayrollCategorySummary();
+        IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary();
+        IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary();
+    }
+}

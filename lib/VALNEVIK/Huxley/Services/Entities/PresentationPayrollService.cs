@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Reads the payroll category lists from the stored categories, by name.</summary>
+    public class PresentationPayrollService : IPresentationPayrollService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationPayrollService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<IWagesPayrollCategorySummary> GetWagesPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Wages);
+
+        public IEnumerable<IDeductionPayrollCategorySummary> GetDeductionPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Deduction);
+
+        public IEnumerable<IExpensePayrollCategorySummary> GetExpensePayrollCategorySummary() => Of(t => t == PayrollCategoryType.Expense);
+
+        public IEnumerable<IEntitlementsPayrollCategorySummary> GetEntitlementsPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Entitlements);
+
+        public IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary() => Of(t => t.IsSuper());
+
+        public IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Tax);
+
+        private List<PayrollCategory> Of(Func<PayrollCategoryType, bool> kind)
+        {
+            return _database.Table<PayrollCategory>().Where(c => kind(c.Type)).OrderBy(c => c.Name).Select(_database.Copy).ToList();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class TaxPayrollCategoryService : PayrollCategoryStoreService<ITaxPayrollCategory, PayrollCategory>, IIntTaxPayrollCategoryService
+    {
+        public TaxPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.Tax)
+        {
+        }
+    }
+}
