@@ -81,6 +81,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
+        public static string EnterPurchases_EventId_Label => "Purchase no.";
+        public static string EnterSales_EventId_Label => "Invoice no.";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
@@ -97,6 +99,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_TellMeMore_Offline => "Tell me more";
         public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Title => "Serial number not linked to your account";
         public static string FileUpload_NotAdministratorOrHasBankFeeds => " Only an administrator of a file without bank feeds can change its serial number.";
+        public static string GeneralJournal__EventId_Label => "Journal no.";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -190,8 +193,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RbaSurchargeAwareness_MessageContent_Legacy => "Surcharges on card payments are changing.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent => "Card surcharges can no longer be passed on to customers who pay online.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent_Legacy => "Surcharge options for card payments are changing.";
+        public static string ReceiveMoney_EventId_Label => "ID no.";
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
+        public static string RecurringTransactionCreateCopyAddition => "copy";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";
@@ -240,6 +245,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
         public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string SpendMoney_EventId_Label => "Cheque no.";
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
@@ -254,6 +260,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";
+        public static string TransferMoney_EventId_Label => "ID no.";
         public static string UAC_AlertUnableToInviteUserMessage_App => "Users of an online file are invited online. Open the online user settings now?";
         public static string UAC_AlertUnableToInviteUserNoButtonText => "Not now";
         public static string UAC_AlertUnableToInviteUserTitle => "Unable to invite user";
