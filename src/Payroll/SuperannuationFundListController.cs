@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.NotificationService;
 using VALNEVIK.Huxley.UI.Controllers.Base;
-using VALNEVIK.Huxley.UI.Controllers.UIModel;
+using VALNEVIK.Huxley.UI.Model;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Context.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class EmploymentClassification : IEmploymentClassification, IEmploymentClassificationLookup
+    public class EmploymentClassification : IEmploymentClassification, IEmploymentClassificationLookup, IEmploymentClassificationSummary
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class SuperannuationFund : ISuperannuationFund, ISuperannuationFundLookup
+    public class SuperannuationFund : ISuperannuationFund, ISuperannuationFundLookup, ISuperannuationFundSummary
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

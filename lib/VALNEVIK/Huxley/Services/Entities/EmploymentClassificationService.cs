@@ -10,7 +10,7 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Stores employment classification records in the company file.</summary>
-    public class EmploymentClassificationService : StoreService<IEmploymentClassification, EmploymentClassification>, IEmploymentClassificationService
+    public class EmploymentClassificationService : StoreService<IEmploymentClassification, EmploymentClassification>, IEmploymentClassificationService, IIntEmploymentClassificationService
     {
         public EmploymentClassificationService(CompanyFileDatabase database) : base(database)
         {

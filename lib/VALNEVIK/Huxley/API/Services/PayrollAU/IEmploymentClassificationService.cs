@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
-    public interface IEmploymentClassificationService : IBusinessObjectService<IEmploymentClassification>
+    public interface IEmploymentClassificationService : IBusinessObjectService<IEmploymentClassification>, IDeletingService
     {
     }
 }

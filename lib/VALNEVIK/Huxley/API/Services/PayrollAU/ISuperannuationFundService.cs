@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
-    public interface ISuperannuationFundService : IBusinessObjectService<ISuperannuationFund>, IValidator
+    public interface ISuperannuationFundService : IBusinessObjectService<ISuperannuationFund>, IValidator, IDeletingService
     {
     }
 }
