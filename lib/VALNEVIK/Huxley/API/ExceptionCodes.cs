@@ -63,5 +63,6 @@ namespace VALNEVIK.Huxley.API
         TokenRevokedOffline,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        InvoiceFinanceServiceUnavailable,
     }
 }
