@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.App
                     return new NewCompanyFileContext(database, presenter);
                 case UIViewType.CommandCentre:
                     return new CommandCenterContext(new UIContext(database, presenter));
+                case UIViewType.ToDoList: return new ToDoListContext(new UIContext(database, presenter));
                 default:
                     return new UIContext(database, presenter);
             }

@@ -25,5 +25,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TaxCodeList,
         AccountList,
         CurrencyList,
+        RecurringTransactions,
+        BusinessInsights,
     }
 }
