@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
+        InTrayLinkedDocumentCannotBeDeleted,
         ChangeSerialNumberPaySuper,
         ChangeSerialNumberSynFile,
         CollaborationAccountExpired,

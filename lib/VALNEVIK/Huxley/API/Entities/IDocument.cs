@@ -8,8 +8,15 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IDocument
     {
         string DocumentId { get; set; }
+        string FileName { get; set; }
+        string Name { get; set; }
+        string Status { get; set; }
+        DateTime ReceivedOn { get; set; }
+        IInTrayDocumentData InTrayData { get; set; }
         IList<AttachmentRelationship> Relationships { get; set; }
-        Uri ThumbnailUri { get; set; }
+        string ThumbnailUri { get; set; }
         Image SourceImage { get; set; }
+        string Channel { get; set; }
+        IInTrayDocumentData OcrData { get; set; }
     }
 }

@@ -2,6 +2,9 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayNotificationType
     {
+        LinkedToNewTransaction,
+        NewDocument,
+        FlushCache,
         DocumentAdded,
         DocumentRemoved,
         AllDocumentsUnlinked

@@ -7,6 +7,15 @@ namespace VALNEVIK.Huxley.API.Enums
         EmptyFile,
         FileExceedsMaxSize,
         InvalidFileType,
-        UnrecognisedFormat
+        UnrecognisedFormat,
+        Uploading,
+        Waiting = Uploading,
+        Complete,
+        Closing,
+        Error,
+        ErrorRetry,
+        Empty = EmptyFile,
+        TooLarge = FileExceedsMaxSize,
+        DocumentType = InvalidFileType
     }
 }

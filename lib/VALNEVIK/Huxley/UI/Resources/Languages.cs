@@ -34,6 +34,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
+        public static string BaseUIViewForm_ButtonTextClose => "Close";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
         public static string BASLink_FormSelection_KD0_14200 => "Choose whether to prepare the annual GST information report or the fourth quarter activity statement.";
@@ -230,6 +231,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
         public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
+        public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";
+        public static string SmartBills_MetadataError_Title => "In Tray";
+        public static string SmartBills_TrinityDeleteError_Message => "This document is linked to a transaction, so it cannot be deleted.";
+        public static string SmartBills_TrinityDeleteError_Title => "Document not deleted";
+        public static string SmartBills_UpdateError_Message => "New documents could not be brought into the In Tray; the ones already there are shown.";
+        public static string SmartBills_UpdateError_Title => "In Tray";
         public static string SmartEmail_Caption_Checked => "Send e-mails online";
         public static string SmartEmail_Caption_Unchecked => "Send e-mails from my e-mail program";
         public static string SmartEmail_Message_Checked => "Invoices and other forms will be sent from the program's online e-mail service, with your details as the sender.";

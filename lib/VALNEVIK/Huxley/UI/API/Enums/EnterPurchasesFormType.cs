@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         PurchaseBill,
         PurchaseOrder,
-        PurchaseQuote
+        PurchaseQuote,
+        Bill = PurchaseBill
     }
 }

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
     public class UIDocument : UIObject<IDocument>
     {
         private Image _sourceImage;
+        private Image _displayThumbnailImage;
 
         public UIDocument()
         {
@@ -20,6 +21,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
 
         public string DocumentId => BusinessObject.DocumentId;
 
+        /// <summary>The document's id as an attachment of a transaction.</summary>
+        public string AttachmentId => BusinessObject.DocumentId;
+
+        public IInTrayDocumentData OcrData => BusinessObject.OcrData;
+
         /// <summary>The picture shown for the document, such as its thumbnail.</summary>
         public Image SourceImage
         {
@@ -28,6 +34,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
             {
                 _sourceImage = value;
                 OnPropertyChanged(nameof(SourceImage));
+            }
+        }
+
+        public string Name => BusinessObject.Name ?? BusinessObject.FileName;
+
+        /// <summary>The thumbnail as drawn in the list, with the busy cogs over it while text is being read.</summary>
+        public Image DisplayThumbnailImage
+        {
+            get { return _displayThumbnailImage ?? SourceImage; }
+            set
+            {
+                _displayThumbnailImage = value;
+                OnPropertyChanged(nameof(DisplayThumbnailImage));
             }
         }
     }

@@ -1,0 +1,3 @@
+namespace VALNEVIK.Huxley.Utilities.S3.Paths
+{
+}
