@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Huxley.Tests
 {
+    [Collection("Company file")]
     public class CompanyFileTests
     {
         [Fact]

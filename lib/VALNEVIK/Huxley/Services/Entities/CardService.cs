@@ -10,7 +10,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class CardService : StoreService<ICard, Card>, ICardService
+    public class CardService : StoreService<ICard, Card>, ICardService, IIntCardService
     {
         public CardService(CompanyFileDatabase database) : base(database)
         {
