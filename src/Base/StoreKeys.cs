@@ -27,5 +27,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ReceiveMoneyTaxInclusive,
         ReceiveMoneyUseUndepositedFundsGroup,
         ReceivePaymentAccount,
+        PrintEmailStatementsFilter,
+        PrintStatementsFilter,
+        PrintStatementsType,
     }
 }

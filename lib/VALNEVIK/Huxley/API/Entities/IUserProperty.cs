@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Entities
     /// <summary>A named setting kept for one user.</summary>
     public interface IUserProperty : IBusinessObject
     {
+        string Name { get; }
     }
 }

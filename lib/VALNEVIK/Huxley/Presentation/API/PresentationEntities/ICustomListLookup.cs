@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         int ListType { get; }
         int ListIndex { get; }
+        string Name { get; }
     }
 }

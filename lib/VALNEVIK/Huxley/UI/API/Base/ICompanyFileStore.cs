@@ -21,5 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
+        T GetUpdatedIUIObject<T>(object key, T uiObject);
+        void SetIUIObjectViaListOfProperties(object uiObject, object key);
     }
 }

@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class UserPropertyInt : IUserProperty, IUserPropertyInt
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string Name { get; set; }
+        public int UserId { get; set; }
+        public int Value { get; set; }
+    }
+}
