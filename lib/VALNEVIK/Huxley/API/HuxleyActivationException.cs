@@ -11,6 +11,12 @@ namespace VALNEVIK.Huxley.API
             ExceptionCode = exceptionCode;
         }
 
+        public HuxleyActivationException(ExceptionCodes exceptionCode, params object[] exceptionCodeParameters)
+            : this(exceptionCode)
+        {
+            ExceptionCodeParameters = exceptionCodeParameters;
+        }
+
         public ExceptionCodes ExceptionCode { get; }
 
         /// <summary>Values the refusal names, such as the region a serial number belongs to.</summary>

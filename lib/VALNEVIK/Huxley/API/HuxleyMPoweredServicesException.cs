@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.API
         public HuxleyMPoweredServicesException(ExceptionCodes exceptionCode) : base(exceptionCode)
         {
         }
+
+        public ExceptionCodes ExceptionCode => Code;
     }
 }

@@ -6,8 +6,8 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
-        public string Name { get; set; }
         public int UserId { get; set; }
+        public string Name { get; set; }
         public int Value { get; set; }
     }
 }

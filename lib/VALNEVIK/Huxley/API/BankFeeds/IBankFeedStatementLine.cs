@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         DateTime Date { get; }
         decimal? Deposit { get; }
         string Description { get; }
+        decimal? Withdrawal { get; }
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.Library.API
     public interface ILibraryService
     {
         bool FileExists(string fileName);
+        void UpgradeCompanyFile(string fileName, string userName, string password);
         bool DirectoryExists(string path);
         string GetLibraryContent(bool foldersOnly);
         string GetServerRootpath();

@@ -114,14 +114,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, Postings(_replaced), -1);
+                JournalRules.Post(Database, Postings(_replaced), -1, _replaced.DateOccurred);
             }
-            JournalRules.Post(Database, Postings(record), 1);
+            JournalRules.Post(Database, Postings(record), 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(CashPayment record)
         {
-            JournalRules.Post(Database, Postings(record), -1);
+            JournalRules.Post(Database, Postings(record), -1, record.DateOccurred);
         }
 
         /// <summary>The amount paid credited to the paying account; each line debited to its account, its tax to the tax code's paid account.</summary>

@@ -8,9 +8,13 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Named text and number settings kept in the company file (such as the form last chosen for a kind of form).</summary>
+    /// <summary>
+    /// Named settings of the signed-in user. A yes/no setting the user has never answered reads as
+    /// an unsaved one with no value.
+    /// </summary>
     public class UserPropertyService : IUserPropertyService
     {
+        private static readonly string[] YesNoSettings = { "PromptAssignUserRoles" };
         private readonly CompanyFileDatabase _database;
 
         public UserPropertyService(CompanyFileDatabase database)
@@ -18,9 +22,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        /// <summary>The signed-in user; the session sets it.</summary>
+        public int UserId { get; set; }
+
         public IBusinessObject GetPropertyByName(string name)
         {
-            return _database.Table<UserPropertyString>().Cast<IUserProperty>().Concat(_database.Table<UserPropertyInt>()).FirstOrDefault(p => p.Name == name);
+            return Find<UserPropertyBool>(name) ?? Find<UserPropertyInt>(name) ?? (IBusinessObject)Find<UserPropertyString>(name)
+                ?? (YesNoSettings.Contains(name) ? new UserPropertyBool { UserId = UserId, Name = name } : null);
         }
 
         public IUserPropertyString GetNewUserPropertyString(string name, int userId, string value)
@@ -35,33 +43,36 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public void InsertProperty(IBusinessObject property)
         {
-            if (property is UserPropertyString text)
-            {
-                text.Id = _database.NextId<UserPropertyString>();
-                _database.Table<UserPropertyString>().Add(text);
-            }
-            else if (property is UserPropertyInt number)
-            {
-                number.Id = _database.NextId<UserPropertyInt>();
-                _database.Table<UserPropertyInt>().Add(number);
-            }
-            _database.Save();
+            Store((dynamic)property);
         }
 
         public void UpdateProperty(IBusinessObject property)
         {
-            Replace(_database.Table<UserPropertyString>(), property as UserPropertyString);
-            Replace(_database.Table<UserPropertyInt>(), property as UserPropertyInt);
-            _database.Save();
+            Store((dynamic)property);
         }
 
-        private static void Replace<T>(IList<T> table, T record) where T : class, IBusinessObject
+        private T Find<T>(string name) where T : class
         {
-            var index = record == null ? -1 : table.ToList().FindIndex(r => r.Id == record.Id);
-            if (index >= 0)
+            var row = _database.Table<T>().FirstOrDefault(p => ((dynamic)p).UserId == UserId && ((dynamic)p).Name == name);
+            return _database.Copy(row);
+        }
+
+        /// <summary>Writes the setting over the stored one of the same id, or adds it under a new id.</summary>
+        private void Store<T>(T property) where T : class, IBusinessObject
+        {
+            var table = _database.Table<T>();
+            var copy = _database.Copy(property);
+            var index = property.IsNew ? -1 : table.ToList().FindIndex(p => p.Id == property.Id);
+            if (index < 0)
             {
-                table[index] = record;
+                ((dynamic)copy).Id = _database.NextId<T>();
+                table.Add(copy);
             }
+            else
+            {
+                table[index] = copy;
+            }
+            _database.Save();
         }
     }
 }
