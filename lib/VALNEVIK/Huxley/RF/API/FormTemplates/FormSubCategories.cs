@@ -11,6 +11,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Professional,
         ItemForKit,
         Service,
-        Item
+        Item,
+        PrintOverDueStatements,
+        PrintBriefStatements,
+        StatementReportLayout,
+        CustomerStatementReportLayout
     }
 }
