@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
@@ -14,6 +15,11 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.App;
 using Xunit;
 
 namespace Huxley.Tests
@@ -139,6 +145,76 @@ namespace Huxley.Tests
                 service.InsertItem(Invoice(file.Context(), 200m, DateTime.Today), out _);
                 Assert.Equal(220m, database.Table<Account>().Single(a => a.Id == Receivables).CurrentBalance);
                 Assert.Equal(20m, database.Table<Account>().Single(a => a.Id == GstCollected).CurrentBalance);
+            }
+        }
+    
+        private static T OpenScreen<T>(OpenCompanyFile file, EntityInfo entityInfo = null) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
+            return controller;
+        }
+
+        [Fact]
+        public void Statements_list_the_customers_owing_and_print_the_ticked_ones()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", Name = "Quay Bakery" });
+                var session = file.Context();
+                var pastDue = Invoice(session, 100m, DateTime.Today.AddDays(-40));
+                pastDue.DueDate = DateTime.Today.AddDays(-10);
+                session.CreateService<ISaleEventService>().InsertItem(pastDue, out _);
+                var current = Invoice(session, 50m, DateTime.Today);
+                current.CardId = 2;
+                current.DueDate = DateTime.Today.AddDays(30);
+                session.CreateService<ISaleEventService>().InsertItem(current, out _);
+                file.Reopen();
+
+                using (var statements = OpenScreen<PrintStatementsPrintingController>(file))
+                {
+                    Assert.Equal(StatementTypeFilter.Brief, statements.PrintStatementsFilter.StatementType);
+                    statements.PrintStatementsFilter.SelectedFormforCheque = new UIFormTemplateDefinition(new FormTemplateDefinition { FormTemplateName = "Plain statement" });
+                    Assert.Equal(new[] { "Harbour Cafe", "Quay Bakery" }, statements.DataList.Select(s => s.Payee));
+                    Assert.Equal(110m, statements.DataList.First().BalanceDue);
+
+                    statements.PrintStatementsFilter.StatementType = StatementTypeFilter.OverDue;
+                    var overdue = Assert.Single(statements.DataList);
+                    Assert.Equal(110m, overdue.Overdue);
+
+                    overdue.Checked = true;
+                    statements.isTabActivated = true;
+                    statements.SaveChanges(statements.DataList);
+                }
+
+                var printed = Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf");
+                Assert.Contains("Record " + Customer, File.ReadAllText(Assert.Single(printed)));
+            }
+        }
+
+        [Fact]
+        public void The_statement_layout_chosen_is_kept_and_custom_lists_are_named()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<CustomList>().Add(new CustomList { Id = 1, Type = CustomListType.Customer, Index = 0, Name = "Region" });
+                database.Save();
+                var filter = new UIPrintStatementsFilter { StatementType = StatementTypeFilter.CusomerStatement };
+                using (var layout = OpenScreen<PrintStatementsAdvancedFiltersController>(file, new EntityInfo(null, null, EditMode.Edit, new object[] { filter })))
+                {
+                    Assert.Equal("Region:", layout.GetCustomText(1));
+                    Assert.Equal(string.Empty, layout.GetCustomText(2));
+
+                    Assert.Equal(FormSubCategories.CustomerStatementReportLayout, layout.ResetFormTemplateType(null));
+                    Assert.Equal("Plain CustomerStatementReportLayout", filter.SelectedFormforCheque.FormTemplateName);
+                    layout.SaveChanges(new[] { filter });
+                }
+
+                file.Reopen();
+                var kept = (IUserPropertyString)file.Context().CreateService<IUserPropertyService>().GetPropertyByName("CustomerStatementReportLayout");
+                Assert.Equal("Plain CustomerStatementReportLayout", kept.Value);
             }
         }
     }

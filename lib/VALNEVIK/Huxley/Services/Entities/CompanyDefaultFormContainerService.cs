@@ -2,12 +2,21 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.RF.Framework.Forms;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
     public class CompanyDefaultFormContainerService : ICompanyDefaultFormContainerService
     {
+        private static readonly CompanyDefaultFormType[] NotKeptInSession =
+        {
+            CompanyDefaultFormType.BriefStatement,
+            CompanyDefaultFormType.OverDueStatement,
+            CompanyDefaultFormType.Sales_CustomerStatementLayout,
+            CompanyDefaultFormType.Sales_StatementLayout
+        };
+
         private readonly CompanyFileDatabase _database;
 
         public CompanyDefaultFormContainerService(CompanyFileDatabase database)
@@ -17,7 +26,9 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName;
+            // Kinds the session keeps no last used form for (statements) fall back to the company's default form.
+            return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
+                ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }
 
         public void SetStoredLastUsedFormsValue(CompanyDefaultFormType formType, string formName)

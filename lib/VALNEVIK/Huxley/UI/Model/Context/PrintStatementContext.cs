@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public PrintStatementContext(IUIContext session) : base(session)
         {
+            Container = NewContainer();
         }
 
         public IPrintStatementContainer GetPrintEmailStatement(IStatementSummaryFilter printFilter, IStatementSummaryFilter emailFilter)
@@ -36,18 +37,23 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             _formTemplateName = printFilter.FormTemplateName;
             // The screens list the container answered; the one saved starts with nothing to print.
-            Container = new PrintStatementContainer
-            {
-                CurrentPrintStatementType = SessionStore.GetInt(StoreKeys.PrintStatementsType, (int)StatementTypeFilter.Brief),
-                CustomList = Database.Table<CustomList>().Where(l => l.Type == CustomListType.Customer).ToList(),
-                CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList()
-            };
+            Container = NewContainer();
             return new PrintStatementContainer
             {
                 CurrentPrintStatementType = Container.CurrentPrintStatementType,
                 CustomList = Container.CustomList,
                 CurrentUserPropertyList = Container.CurrentUserPropertyList,
                 PrintStatementList = printFilter.StatementType == null ? new List<IPrintStatementsSummary>() : Statements(printFilter).ToList()
+            };
+        }
+
+        private PrintStatementContainer NewContainer()
+        {
+            return new PrintStatementContainer
+            {
+                CurrentPrintStatementType = SessionStore.GetInt(StoreKeys.PrintStatementsType, (int)StatementTypeFilter.Brief),
+                CustomList = Database.Table<CustomList>().Where(l => l.Type == CustomListType.Customer).ToList(),
+                CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList()
             };
         }
 
