@@ -28,6 +28,7 @@ using VALNEVIK.Huxley.API.Entities.Notification;
 using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.Utilities;
+using FormTemplates = VALNEVIK.Huxley.RF.API.FormTemplates;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {
@@ -396,7 +397,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             {
                 if (string.IsNullOrEmpty(uiPrintStatementSummaryEmail.GridEmailAddress) && uiPrintStatementSummaryEmail.Checked)
                 {
-                    IUIValidationResult invalidResult = new Framework.BusinessRules.UIValidationResult((IUIValidatable)uiPrintStatementSummaryEmail, "GridEmailAddress", Severity.Error,
+                    IUIValidationResult invalidResult = new UIValidationResult((IUIValidatable)uiPrintStatementSummaryEmail, "GridEmailAddress", Severity.Error,
                         UIValidationCode.Required, null,
                         UIViewType.PrintStatementsFormView);
 
@@ -656,7 +657,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             {
                 // When the email dialog is already open, the user is told and the method returns
                 // true. Any other application error is rethrown.
-                if (ex.ExceptionCode == ExceptionCode.SSEEmailOpen)
+                if (ex.ExceptionCode == ExceptionCodes.SSEEmailOpen)
                 {
                     MessageBoxAlert.Show(MessageBoxAlertType.Exclamation,
                         VALNEVIK.Huxley.UI.Resources.Languages.EmailOutlook_DialogOpen,

@@ -59,5 +59,6 @@ namespace VALNEVIK.Huxley.API
         OutlookNotFound,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        SSEEmailOpen,
     }
 }

@@ -12,5 +12,13 @@ namespace VALNEVIK.Huxley.Utilities
                 action(item);
             }
         }
+
+        public static void AddRange<T>(this ICollection<T> items, IEnumerable<T> added)
+        {
+            foreach (var item in added)
+            {
+                items.Add(item);
+            }
+        }
     }
 }

@@ -72,6 +72,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
+        public static string EmailAddressNames_Address1 => "Address 1";
+        public static string EmailAddressNames_Address2 => "Address 2";
+        public static string EmailAddressNames_Address3 => "Address 3";
+        public static string EmailAddressNames_Address4 => "Address 4";
+        public static string EmailAddressNames_Address5 => "Address 5";
+        public static string EmailOutlook_DialogOpen => "A message window of your e-mail program is still open. Close it, then try again.";
+        public static string EmailOutlook_DialogOpen_Title => "E-mail program busy";
         public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
         public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
         public static string Email_DefaultForm_NotFound_Title => "Form not found";
@@ -204,6 +211,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SalesCommandCentre_T2pOnboardingMessageBox_LinkText => "Learn about tap to pay";
         public static string SalesCommandCentre_T2pOnboardingMessageBox_Setup_Button => "Set up";
         public static string SalesCommandCentre_T2pOnboardingMessageBox_Title => "Tap to pay is available";
+        public static string SalesPurchasesEmailView_ErrorSendingEmail => "{0} of {1} e-mails could not be sent.";
         public static string SalesRegister_SecureInvoicingBanner_Expired_Text => "Invoices now need secure online invoicing. Upgrade to keep sending invoices.";
         public static string SalesRegister_SecureInvoicingBanner_NonExpired_Text => "Upgrade to secure online invoicing within {0} to keep sending invoices.";
         public static string SecureInvoicingMessageBox_CancelButtonText => "Cancel";
@@ -240,6 +248,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSContent_WithFromName => "Here's your invoice from {0} for {1}.";
         public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string StatementTypeFilter_Brief => "Brief statements";
+        public static string StatementTypeFilter_CusomerStatement => "Customer statement";
+        public static string StatementTypeFilter_Customers => "Customers";
+        public static string StatementTypeFilter_None => "Statement";
+        public static string StatementTypeFilter_OverDue => "Overdue statements";
+        public static string StatementTypeFilter_Suppliers => "Suppliers";
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
@@ -265,6 +279,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UIDocumentAction_NotSet => "Not set";
         public static string UIDocumentAction_Print => "To be printed";
         public static string UIDocumentAction_Show => "Display";
+        public static string UIValidationCode_Required => "This field is required.";
         public static string UnableToConnect => "Unable to connect";
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToUpload_Title => "Unable to upload";

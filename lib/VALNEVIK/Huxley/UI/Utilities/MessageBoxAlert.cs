@@ -123,6 +123,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
             {
                 case MessageBoxAlertType.Warning:
                     return MessageBoxIcon.Warning;
+                case MessageBoxAlertType.Exclamation:
+                    return MessageBoxIcon.Exclamation;
                 case MessageBoxAlertType.Error:
                     return MessageBoxIcon.Error;
                 case MessageBoxAlertType.Question:

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Error,
         Question,
         Message,
+        Exclamation,
         IconError = Error
     }
 }

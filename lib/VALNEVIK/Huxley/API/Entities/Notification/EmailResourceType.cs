@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Quote,
         PurchaseOrder,
         Statement,
+        Statements = Statement,
         Payslip,
         Remittance_Advice,
         Document,

@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         PrintOverDueStatements,
         PrintBriefStatements,
         StatementReportLayout,
-        CustomerStatementReportLayout
+        CustomerStatementReportLayout,
+        Statement,
+        SupplierStatement
     }
 }

@@ -31,6 +31,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
             Code = code;
         }
 
+        /// <summary>A result of a screen's own check, its message taken from the code when none is given.</summary>
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, VALNEVIK.Huxley.UI.API.Enums.UIValidationCode code, string message, UIViewType viewType)
+            : this(uiObject, propertyName, severity, message ?? VALNEVIK.Huxley.UI.Utilities.EnumExtensions.GetLocalisedText(code), 0)
+        {
+            PrimaryCode = code;
+        }
+
         /// <summary>Another result moved onto a property of a UI object.</summary>
         public UIValidationResult(IUIValidatable uiObject, string propertyName, IUIValidationResult result)
             : this(uiObject, propertyName, result.Severity, result.Message, result.Code)

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum UIValidationCode
     {
         None,
-        BankingError
+        BankingError,
+        Required
     }
 }

@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     public interface IPrintStatementContext : IUIContext, IUIContainerProcessContext
     {
         IPrintStatementContainer GetPrintEmailStatement(IStatementSummaryFilter printFilter, IStatementSummaryFilter emailFilter);
+        bool UpdateEmailAddressOnCard(string emailAddress, int emailNumber, int cardId);
     }
 }

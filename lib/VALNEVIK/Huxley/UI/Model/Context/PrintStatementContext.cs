@@ -35,15 +35,21 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 SessionStore.SetInt(StoreKeys.PrintStatementsType, (int)printFilter.StatementType.Value);
             }
+            if (emailFilter?.StatementType != null)
+            {
+                SessionStore.SetInt(StoreKeys.PrintEmailStatementsType, (int)emailFilter.StatementType.Value);
+            }
             _formTemplateName = printFilter.FormTemplateName;
             // The screens list the container answered; the one saved starts with nothing to print.
             Container = NewContainer();
             return new PrintStatementContainer
             {
                 CurrentPrintStatementType = Container.CurrentPrintStatementType,
+                CurrentEmailStatementType = Container.CurrentEmailStatementType,
                 CustomList = Container.CustomList,
                 CurrentUserPropertyList = Container.CurrentUserPropertyList,
-                PrintStatementList = printFilter.StatementType == null ? new List<IPrintStatementsSummary>() : Statements(printFilter).ToList()
+                PrintStatementList = printFilter.StatementType == null ? new List<IPrintStatementsSummary>() : Statements(printFilter).ToList(),
+                EmailStatementList = emailFilter?.StatementType != StatementTypeFilter.Customers ? new List<IPrintStatementsEmailSummary>() : EmailStatements(emailFilter).ToList()
             };
         }
 
@@ -52,6 +58,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return new PrintStatementContainer
             {
                 CurrentPrintStatementType = SessionStore.GetInt(StoreKeys.PrintStatementsType, (int)StatementTypeFilter.Brief),
+                CurrentEmailStatementType = SessionStore.GetInt(StoreKeys.PrintEmailStatementsType, (int)StatementTypeFilter.Customers),
                 CustomList = Database.Table<CustomList>().Where(l => l.Type == CustomListType.Customer).ToList(),
                 CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList()
             };
@@ -78,6 +85,47 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
+        /// <summary>Customers owing at the statement date, with their addresses and the text last e-mailed to them.</summary>
+        private IEnumerable<IPrintStatementsEmailSummary> EmailStatements(IStatementSummaryFilter filter)
+        {
+            var texts = Database.Table<CardStatementEmail>();
+            foreach (var statement in Statements(new StatementSummaryFilter { StatementType = StatementTypeFilter.Brief, CardId = filter.CardId, ToDate = filter.ToDate }))
+            {
+                var card = Database.Table<Card>().First(c => c.Id == statement.Id);
+                var text = texts.FirstOrDefault(t => t.CardId == card.Id);
+                Func<int, string> email = location => card.Addresses.TryGetValue(location, out var address) ? address?.Email : null;
+                yield return new PrintStatementsEmailSummary
+                {
+                    Id = card.Id,
+                    Payee = card.Name,
+                    BalanceDue = statement.BalanceDue,
+                    EmailSubject = text?.Subject,
+                    EmailBody = text?.Body,
+                    EmailAddress1 = email(1),
+                    EmailAddress2 = email(2),
+                    EmailAddress3 = email(3),
+                    EmailAddress4 = email(4),
+                    EmailAddress5 = email(5)
+                };
+            }
+        }
+
+        public bool UpdateEmailAddressOnCard(string emailAddress, int emailNumber, int cardId)
+        {
+            var card = Database.Table<Card>().FirstOrDefault(c => c.Id == cardId);
+            if (card == null || emailNumber < 1 || emailNumber > 5)
+            {
+                return false;
+            }
+            if (!card.Addresses.TryGetValue(emailNumber, out var address) || address == null)
+            {
+                card.Addresses[emailNumber] = address = new Address();
+            }
+            address.Email = emailAddress;
+            Database.Save();
+            return true;
+        }
+
         protected override object SaveContainer(IPrintStatementContainer container)
         {
             if (container.CurrentUserPropertyName != null)
@@ -92,6 +140,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 property.Value = container.CurrentUserPropertyValue;
                 Database.Save();
             }
+            var texts = Database.Table<CardStatementEmail>();
+            foreach (var sent in container.EmailStatementList)
+            {
+                var text = texts.FirstOrDefault(t => t.CardId == sent.Id);
+                if (text == null)
+                {
+                    texts.Add(text = new CardStatementEmail { Id = Database.NextId<CardStatementEmail>(), CardId = sent.Id });
+                }
+                text.Subject = sent.EmailSubject;
+                text.Body = sent.EmailBody;
+            }
+            container.EmailStatementList.Clear();
+            Database.Save();
             var printed = container.PrintStatementList.ToList();
             if (printed.Any())
             {

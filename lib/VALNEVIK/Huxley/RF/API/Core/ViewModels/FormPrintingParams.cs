@@ -2,7 +2,7 @@ using System;
 
 namespace VALNEVIK.Huxley.RF.API.Core.ViewModels
 {
-    /// <summary>Which record a form is printed for.</summary>
+    /// <summary>Which record a form is printed for, and how many copies.</summary>
     public class FormPrintingParams
     {
         public FormPrintingParams()
@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.RF.API.Core.ViewModels
 
         public int RecordId { get; set; }
         public Guid Uid { get; set; }
+        public int NoOfCopies { get; set; } = 1;
     }
 }

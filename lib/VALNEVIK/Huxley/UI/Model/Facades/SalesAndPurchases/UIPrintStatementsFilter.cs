@@ -53,6 +53,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
             set { _selectedFormforCheque = value; OnPropertyChanged(nameof(SelectedFormforCheque)); }
         }
 
+        public string DateQueryFormat => "yyyy-MM-dd";
+
+        public bool OnlyIncludeInvoicesToStatementDate { get; set; }
+
+        public bool AddFinanceCharges { get; set; }
+
+        public bool ShowItemisedPaymentDetails { get; set; }
+
         /// <summary>While set, the filter asks only for the kind last used, not for statements.</summary>
         public bool IsBlankType { get; set; }
 
