@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using Xunit;
 
 namespace Huxley.Tests
@@ -215,6 +216,46 @@ namespace Huxley.Tests
                 file.Reopen();
                 var kept = (IUserPropertyString)file.Context().CreateService<IUserPropertyService>().GetPropertyByName("CustomerStatementReportLayout");
                 Assert.Equal("Plain CustomerStatementReportLayout", kept.Value);
+            }
+        }
+    
+        [Fact]
+        public void Statements_e_mailed_go_to_the_outbox_and_their_text_is_offered_again()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                var session = file.Context();
+                session.CreateService<ISaleEventService>().InsertItem(Invoice(session, 80m, DateTime.Today), out _);
+                file.Reopen();
+
+                using (var statements = OpenScreen<PrintStatementsEmailController>(file))
+                {
+                    Assert.Equal(StatementTypeFilter.Customers, statements.PrintStatementsFilter.StatementType);
+                    statements.SetDefaultFormForType();
+                    statements.SetPrintStatementsFilter();
+                    WaitFor(() => statements.DataList != null && statements.DataList.Any());
+                    var row = Assert.Single(statements.DataList);
+                    Assert.Equal("accounts@harbourcafe.example", row.GridEmailAddress);
+
+                    row.Checked = true;
+                    row.Subject = "Your statement";
+                    row.Message = "Please find your statement attached.";
+                    statements.isTabActivated = true;
+                    Assert.True(statements.SendEmails(new NotificationHelper(statements.Context)));
+                }
+
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+                Assert.Contains("Your statement", sent);
+
+                file.Reopen();
+                using (var statements = OpenScreen<PrintStatementsEmailController>(file))
+                {
+                    WaitFor(() => statements.DataList != null && statements.DataList.Any());
+                    Assert.Equal("Your statement", Assert.Single(statements.DataList).Subject);
+                }
             }
         }
     }
