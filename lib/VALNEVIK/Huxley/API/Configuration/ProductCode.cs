@@ -24,5 +24,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Payroll,
         PayrollEssentials,
         PayrollPlus,
+        ARLiveEssentials,
+        AO,
+        AOP,
     }
 }
