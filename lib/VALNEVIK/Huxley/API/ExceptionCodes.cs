@@ -65,5 +65,6 @@ namespace VALNEVIK.Huxley.API
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
         InvoiceFinanceServiceUnavailable,
+        SSEEmailOpen,
     }
 }
