@@ -5,6 +5,8 @@ using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Huxley.Tests
 {
     /// <summary>
