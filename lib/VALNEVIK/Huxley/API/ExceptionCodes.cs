@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
+        InTrayLinkedDocumentCannotBeDeleted,
         ChangeSerialNumberPaySuper,
         ChangeSerialNumberSynFile,
         CollaborationAccountExpired,
@@ -64,5 +65,6 @@ namespace VALNEVIK.Huxley.API
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
         InvoiceFinanceServiceUnavailable,
+        SSEEmailOpen,
     }
 }
