@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_UnknownSerialNumber_Title => "Unknown serial number";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string AllocationType_Amount => "Amount";
+        public static string Application_Provider => "Huxley";
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
