@@ -350,5 +350,40 @@ namespace Huxley.Tests
                 }
             }
         }
+
+        [Fact]
+        public void The_taxable_payments_report_totals_the_reported_payments_of_each_supplier_for_the_year()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Single<CompanySettings>().CompanyName = "Quayside Builders";
+                database.Table<Card>().Single().Abn = "12 345 678 901";
+                var session = file.Context();
+                foreach (var amount in new[] { 100m, 50m })
+                {
+                    var bill = Bill(session, amount);
+                    bill.DateOccurred = new DateTime(2020, 3, 1);
+                    bill.TaxablePaymentsReporting = true;
+                    session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+                }
+                var unreported = Bill(session, 70m);
+                unreported.DateOccurred = new DateTime(2020, 3, 1);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(unreported, out _);
+
+                using (var report = OpenScreen<PrintTaxablePaymentController>(file, entityInfo: new EntityInfo(null, null, EditMode.New)))
+                {
+                    report.SetDefaultCompanyInformation();
+                    report.SetFinancialYear(2020);
+                    var lines = report.GenerateATOFileContent().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.Contains("\"Quayside Builders\"", lines[0]);
+                    Assert.Equal("\"PAYEE\",\"12 345 678 901\",\"Dockside Supplies\",\"\",\"165.00\",\"15.00\"", lines[1]);
+                    Assert.Equal("\"TOTAL\",\"1\"", lines[2]);
+
+                    report.SetFinancialYear(2021);
+                    Assert.Equal("\"TOTAL\",\"0\"", report.GenerateATOFileContent().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)[1]);
+                }
+            }
+        }
     }
 }
