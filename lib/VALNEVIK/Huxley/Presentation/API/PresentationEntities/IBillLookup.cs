@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         string BillNumber { get; }
         string SupplierInvoice { get; }
+        decimal BalanceDue { get; }
     }
 }

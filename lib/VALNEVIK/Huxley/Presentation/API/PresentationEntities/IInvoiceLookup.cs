@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         string InvoiceNumber { get; }
         string CustomerPO { get; }
+        decimal BalanceDue { get; }
     }
 }

@@ -14,5 +14,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         }
 
         public string BillNumber => BusinessObject.BillNumber;
+        public decimal BalanceDue => BusinessObject.BalanceDue;
     }
 }

@@ -16,5 +16,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         public string InvoiceNumber => BusinessObject.InvoiceNumber;
 
         public string CustomerPO => BusinessObject.CustomerPO;
+
+        public decimal BalanceDue => BusinessObject.BalanceDue;
     }
 }
