@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Common.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Reimburse;
@@ -382,6 +383,27 @@ namespace Huxley.Tests
 
                     report.SetFinancialYear(2021);
                     Assert.Equal("\"TOTAL\",\"0\"", report.GenerateATOFileContent().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)[1]);
+                }
+            }
+        }
+
+        [Fact]
+        public void The_open_items_search_lists_the_bills_with_a_balance_due()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 100m), out _);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 20m), out _);
+                database.Table<PurchaseEvent>().Last().AmountPaid = 22m;
+                database.Save();
+
+                using (var search = OpenScreen<AdvanceSearchListController>(file, entityInfo: new EntityInfo(null, null, EditMode.Readonly, new object[] { CardSearchType.Supplier })))
+                {
+                    var bill = (UIBillLookup)Assert.Single(search.GetItemList());
+                    Assert.Equal("00000001", bill.BillNumber);
+                    Assert.Equal(110m, bill.BalanceDue);
                 }
             }
         }

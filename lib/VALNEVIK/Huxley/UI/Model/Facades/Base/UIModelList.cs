@@ -61,7 +61,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             {
                 item.Cleanup();
             }
-            ClearItems();
         }
 
         public void InvokeListChanged()
