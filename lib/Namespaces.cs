@@ -55,6 +55,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }

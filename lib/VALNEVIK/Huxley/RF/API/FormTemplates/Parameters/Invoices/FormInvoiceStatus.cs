@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
     {
         Invoice,
         Order,
-        Quote
+        Quote,
+        InvoiceOrder = Order
     }
 }
