@@ -21,6 +21,13 @@ using Xunit;
 
 namespace Huxley.Tests
 {
+    /// <summary>These tests show the main window, so they run alone: windows shown on two threads at once crash the Mono X11 driver.</summary>
+    [CollectionDefinition(nameof(ApplicationTests), DisableParallelization = true)]
+    public class ShownWindowsCollection
+    {
+    }
+
+    [Collection(nameof(ApplicationTests))]
     public class ApplicationTests
     {
         /// <summary>The main window with a presenter whose dialogs the test answers, and alerts it records.</summary>
