@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Services.CompanyFile;
 using VALNEVIK.Huxley.API.Services.Entities;
@@ -33,8 +34,12 @@ namespace Huxley.Tests
         /// <summary>The main window with a presenter whose dialogs the test answers, and alerts it records.</summary>
         private sealed class Program : IDisposable
         {
+            private readonly SynchronizationContext _testContext = SynchronizationContext.Current;
+
+            /// <summary>Work the screens start in the background reports back through the window's message loop, as in the program.</summary>
             public Program()
             {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 Window = new MainWindow();
                 Presenter = new AnsweringPresenter(Window);
                 Presenter.SetApplication(new UIApplication());
@@ -83,6 +88,7 @@ namespace Huxley.Tests
                 Presenter.HideConfirmationMessageOnOpenWindows();
                 Window.CloseCompanyFile();
                 Window.Dispose();
+                SynchronizationContext.SetSynchronizationContext(_testContext);
             }
         }
 
