@@ -2,7 +2,7 @@ using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class UserPropertyInt : IUserPropertyInt
+    public class UserPropertyInt : IUserProperty, IUserPropertyInt
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -11,6 +11,12 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Professional,
         ItemForKit,
         Service,
-        Item
+        Item,
+        PrintOverDueStatements,
+        PrintBriefStatements,
+        StatementReportLayout,
+        CustomerStatementReportLayout,
+        Statement,
+        SupplierStatement
     }
 }
