@@ -407,5 +407,32 @@ namespace Huxley.Tests
                 }
             }
         }
+
+        [Fact]
+        public void A_new_bill_offers_the_suppliers_open_quotes_and_orders_to_start_from()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "S2", Name = "Harbour Timber" });
+                var session = file.Context();
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 10m), out _);
+                var quote = (PurchaseQuote)session.CreateService<IIntPurchaseQuoteService>().GetNewItem();
+                quote.CardId = Supplier;
+                quote.Lines.Add(new PurchaseLine { Amount = 30m, AccountId = Expense });
+                session.CreateService<IIntPurchaseQuoteService>().InsertItem(quote, out _);
+                var otherOrder = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
+                otherOrder.CardId = 2;
+                otherOrder.Lines.Add(new PurchaseLine { Amount = 40m, AccountId = Expense });
+                session.CreateService<IIntPurchaseOrderService>().InsertItem(otherOrder, out _);
+
+                using (var existing = OpenScreen<EnterPurchasesExistingQuoteOrderController>(file, entityInfo: new EntityInfo(null, null, EditMode.Readonly, new object[] { Supplier })))
+                {
+                    var offered = Assert.Single(existing.GetQuotesAndOrdersForSupplierById());
+                    Assert.Equal("Quote", offered.PurchaseType);
+                    Assert.Equal(30m, ((UIPurchaseRegister)offered).Amount);
+                }
+            }
+        }
     }
 }
