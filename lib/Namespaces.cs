@@ -2,9 +2,15 @@
 // once a type of that namespace exists.
 namespace AccountRight.Common { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.Media { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.Reporting { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
+namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
+namespace VALNEVIK.Huxley.API.DataModel.Framework { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
@@ -29,8 +35,12 @@ namespace VALNEVIK.Huxley.API.Services.Tasks { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
+namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
+namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
+namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
 namespace VALNEVIK.Huxley.Core.Core { }
@@ -38,6 +48,7 @@ namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
+namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
 namespace VALNEVIK.Huxley.Framework.Diagnostics { }
 namespace VALNEVIK.Huxley.IAPI { }
@@ -50,11 +61,13 @@ namespace VALNEVIK.Huxley.LiveServices.Services { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
+namespace VALNEVIK.Huxley.MsOffice.Integration { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
@@ -99,6 +112,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facade { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
+namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
@@ -107,6 +121,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Factories { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
@@ -123,6 +138,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
@@ -133,6 +149,7 @@ namespace VALNEVIK.Huxley.UI.Model.Entities.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
@@ -144,7 +161,9 @@ namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
+namespace VALNEVIK.Huxley.UI.Resources.Finance { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
+namespace VALNEVIK.Huxley.UI.Resources.Sales { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
