@@ -154,6 +154,15 @@ namespace Huxley.Tests
                     Assert.Equal(ValidationCodes.FormattingFail, register.DeleteItem(row));
                     Assert.Empty(database.Table<PurchaseEvent>());
                     Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+
+                    var debit = Bill(session, -30m);
+                    debit.DateOccurred = DateTime.Today.AddYears(-1);
+                    session.CreateService<IIntPurchaseEventService>().InsertItem(debit, out _);
+                    register.ListType = PurchaseRegisterTypes.Refunds;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    register.InvokeUIRefresh();
+                    WaitFor(() => rows.Count > 0 && ((UIPurchaseRegister)rows[0]).Amount < 0);
+                    Assert.Equal(-33m, ((UIPurchaseRegister)Assert.Single(rows)).BalanceDue);
                 }
             }
         }
