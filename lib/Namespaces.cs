@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
+namespace VALNEVIK.Huxley.API.Reporting.Printing { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
@@ -83,6 +84,7 @@ namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
+namespace VALNEVIK.Huxley.UI.API.Print { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
@@ -114,6 +116,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Facade { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
+namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
@@ -154,6 +157,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }

@@ -258,7 +258,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
                 SetFormTemplate();
         }
 
-        protected override void SetContainerWithObjectsToProcess(Core.IObjectContainer container, List<API.Base.IUIValidationResult> results)
+        protected override void SetContainerWithObjectsToProcess(Huxley.API.Core.IObjectContainer container, List<API.Base.IUIValidationResult> results)
         {
             // Printing from the email form builds its container elsewhere, so nothing is added
             // here.

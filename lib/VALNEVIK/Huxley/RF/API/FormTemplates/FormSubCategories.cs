@@ -17,6 +17,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         StatementReportLayout,
         CustomerStatementReportLayout,
         Statement,
-        SupplierStatement
+        SupplierStatement,
+        OrderBehind,
+        OrderToBeBilled,
+        OrderToBeDelivered
     }
 }

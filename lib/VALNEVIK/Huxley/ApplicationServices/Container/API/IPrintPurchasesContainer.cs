@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API
+{
+    public interface IPrintPurchasesContainer : IObjectContainer
+    {
+        PurchaseType CurrentPrintPurchaseType { get; }
+        IList<IPrintPurchasesSummary> PrintSummaryForPurchaseOrders { get; set; }
+        IList<IPrintPurchasesEmailSummary> EmailSummaryForPurchaseOrders { get; set; }
+        DocumentAction CurrentDocumentAction { get; set; }
+    }
+}
