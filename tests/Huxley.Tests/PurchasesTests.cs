@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -7,6 +8,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Compliance;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.App;
@@ -440,6 +442,45 @@ namespace Huxley.Tests
                     var offered = Assert.Single(existing.GetQuotesAndOrdersForSupplierById());
                     Assert.Equal("Quote", offered.PurchaseType);
                     Assert.Equal(30m, ((UIPurchaseRegister)offered).Amount);
+                }
+            }
+        }
+
+        [Fact]
+        public void Purchase_orders_behind_their_due_date_are_listed_and_the_ticked_ones_printed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var session = file.Context();
+                foreach (var due in new[] { DateTime.Today.AddDays(-3), DateTime.Today.AddDays(7) })
+                {
+                    var order = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
+                    order.CardId = Supplier;
+                    order.DueDate = due;
+                    order.Lines.Add(new PurchaseLine { Amount = 25m, AccountId = Expense });
+                    session.CreateService<IIntPurchaseOrderService>().InsertItem(order, out _);
+                }
+
+                var screens = file.Context();
+                using (var printing = OpenScreen<PrintPurchasesPrintingController>(file, UIContextFactory.ForController(screens, typeof(PrintPurchasesPrintingController))))
+                {
+                    Assert.Equal(PurchaseType.OrderToBeBilled, printing.PrintPurchasesFilter.PurchaseType);
+                    Assert.Equal(2, printing.DataList.Count);
+                    printing.PrintPurchasesFilter.PurchaseType = PurchaseType.OrderBehind;
+                    var behind = Assert.Single(printing.DataList);
+                    Assert.Equal("00000001", behind.PurchaseNumber);
+
+                    printing.ResetFormTemplateType();
+                    printing.SetFormTemplate();
+                    behind.Checked = true;
+                    printing.SaveChanges(printing.DataList);
+                }
+
+                Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                using (var printing = OpenScreen<PrintPurchasesPrintingController>(file, UIContextFactory.ForController(screens, typeof(PrintPurchasesPrintingController))))
+                {
+                    Assert.Equal(PurchaseType.OrderBehind, printing.PrintPurchasesFilter.PurchaseType);
                 }
             }
         }

@@ -14,7 +14,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.BriefStatement,
             CompanyDefaultFormType.OverDueStatement,
             CompanyDefaultFormType.Sales_CustomerStatementLayout,
-            CompanyDefaultFormType.Sales_StatementLayout
+            CompanyDefaultFormType.Sales_StatementLayout,
+            CompanyDefaultFormType.PurchaseOrderOutstanding,
+            CompanyDefaultFormType.PurchaseTobeBilled,
+            CompanyDefaultFormType.PurchaseTobeDelivered
         };
 
         private readonly CompanyFileDatabase _database;
@@ -26,7 +29,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, purchase orders to print) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }
