@@ -4,8 +4,10 @@ namespace AccountRight.Common { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Reporting { }
+namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
@@ -13,6 +15,7 @@ namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.DataModel.Framework { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Company { }
+namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
@@ -38,7 +41,9 @@ namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
+namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
 namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -11,5 +12,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public IList<IPrintPurchasesSummary> PrintSummaryForPurchaseOrders { get; set; } = new List<IPrintPurchasesSummary>();
         public IList<IPrintPurchasesEmailSummary> EmailSummaryForPurchaseOrders { get; set; } = new List<IPrintPurchasesEmailSummary>();
         public DocumentAction CurrentDocumentAction { get; set; }
+        public IEnumerable<IUserProperty> CurrentUserPropertyList { get; set; }
+        public bool IsUpdateUserProperty { get; set; }
+        public Dictionary<string, string> UserPropertyUpdateList { get; set; }
     }
 }

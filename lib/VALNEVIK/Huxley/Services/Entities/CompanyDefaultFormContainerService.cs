@@ -17,7 +17,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.Sales_StatementLayout,
             CompanyDefaultFormType.PurchaseOrderOutstanding,
             CompanyDefaultFormType.PurchaseTobeBilled,
-            CompanyDefaultFormType.PurchaseTobeDelivered
+            CompanyDefaultFormType.PurchaseTobeDelivered,
+            CompanyDefaultFormType.DefaultBillForm,
+            CompanyDefaultFormType.DefaultPurchaseOrderForm,
+            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm
         };
 
         private readonly CompanyFileDatabase _database;
@@ -29,7 +32,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, purchase orders to print) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, purchases to print) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }

@@ -20,6 +20,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         SupplierStatement,
         OrderBehind,
         OrderToBeBilled,
-        OrderToBeDelivered
+        OrderToBeDelivered,
+        Bill,
+        PurchaseOrder,
+        DefaultPurchaseQO
     }
 }

@@ -15,10 +15,11 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The session of the print purchase orders screen. Open purchase orders are listed by the kind
-    /// asked for (every order still to be billed, those still to be delivered, or those behind
-    /// their due date); saving prints the ticked ones on the chosen form, the copies asked for of
-    /// each. The kind last asked for is kept for the session.
+    /// The session of the print purchases screens. Purchases are listed by the kind asked for (open
+    /// orders: every one still to be billed, those still to be delivered or those behind their due
+    /// date; or bills still owed, orders, quotes); saving keeps the forms chosen as the user's and
+    /// prints the ticked purchases on the chosen form, the copies asked for of each. The kind last
+    /// asked for is kept for the session.
     /// </summary>
     public class PrintPurchasesContext : ContainerProcessContext<IPrintPurchasesContainer>
     {
@@ -49,30 +50,65 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private PrintPurchasesContainer NewContainer()
         {
-            return new PrintPurchasesContainer { CurrentPrintPurchaseType = (PurchaseType)SessionStore.GetInt(StoreKeys.PrintPurchasesType, (int)PurchaseType.OrderToBeBilled) };
+            return new PrintPurchasesContainer
+            {
+                CurrentPrintPurchaseType = (PurchaseType)SessionStore.GetInt(StoreKeys.PrintPurchasesType, (int)PurchaseType.OrderToBeBilled),
+                CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList()
+            };
         }
 
         private IEnumerable<IPrintPurchasesSummary> Orders(PurchaseType type)
         {
-            var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
             var today = DateTime.Today;
+            IEnumerable<Purchase> purchases;
+            switch (type)
+            {
+                case PurchaseType.Bill:
+                    purchases = Database.Table<PurchaseEvent>().Where(b => b.BalanceDue != 0);
+                    break;
+                case PurchaseType.Item:
+                    purchases = Database.Table<PurchaseQuote>();
+                    break;
+                case PurchaseType.OrderBehind:
+                    purchases = Database.Table<PurchaseOrder>().Where(o => o.DueDate.Date < today);
+                    break;
+                case PurchaseType.OrderToBeDelivered:
+                    purchases = Database.Table<PurchaseOrder>().Where(o => o.DueDate.Date >= today);
+                    break;
+                default:
+                    purchases = Database.Table<PurchaseOrder>();
+                    break;
+            }
+            var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
             string name;
-            return Database.Table<PurchaseOrder>()
-                .Where(o => type == PurchaseType.OrderToBeBilled || (type == PurchaseType.OrderBehind ? o.DueDate.Date < today : o.DueDate.Date >= today))
-                .OrderBy(o => o.PurchaseNumber)
-                .Select(o => new PrintPurchasesSummary
-                {
-                    Id = o.Id,
-                    PurchaseNumber = o.PurchaseNumber,
-                    SupplierName = o.CardId != null && names.TryGetValue(o.CardId.Value, out name) ? name : null,
-                    Date = o.DateOccurred,
-                    DueDate = o.DueDate,
-                    Amount = o.TotalAmount
-                });
+            return purchases.OrderBy(p => p.PurchaseNumber).Select(p => new PrintPurchasesSummary
+            {
+                Id = p.Id,
+                PurchaseNumber = p.PurchaseNumber,
+                SupplierName = p.CardId != null && names.TryGetValue(p.CardId.Value, out name) ? name : null,
+                Date = p.DateOccurred,
+                DueDate = p.DueDate,
+                Amount = p.TotalAmount
+            });
         }
 
         protected override object SaveContainer(IPrintPurchasesContainer container)
         {
+            if (container.IsUpdateUserProperty && container.UserPropertyUpdateList != null)
+            {
+                var properties = Database.Table<UserPropertyString>();
+                foreach (var change in container.UserPropertyUpdateList)
+                {
+                    var property = properties.FirstOrDefault(p => p.Name == change.Key);
+                    if (property == null)
+                    {
+                        property = new UserPropertyString { Id = Database.NextId<UserPropertyString>(), Name = change.Key, UserId = CurrentUser?.Id ?? 0 };
+                        properties.Add(property);
+                    }
+                    property.Value = change.Value;
+                }
+                Database.Save();
+            }
             var printed = container.PrintSummaryForPurchaseOrders.ToList();
             if (printed.Any())
             {
