@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -482,6 +483,27 @@ namespace Huxley.Tests
                 {
                     Assert.Equal(PurchaseType.OrderBehind, printing.PrintPurchasesFilter.PurchaseType);
                 }
+            }
+        }
+
+        [Fact]
+        public void The_form_chosen_for_printing_bills_is_kept_as_the_users()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var filter = new UIPrintPurchasesFilter { PurchaseType = PurchaseType.Bill };
+                using (var filters = OpenScreen<PrintPurchasesAdvancedFiltersController>(file, entityInfo: new EntityInfo(null, null, EditMode.Edit, new object[] { filter })))
+                {
+                    Assert.Same(filter, filters.PurchasesFilter);
+                    Assert.Equal(FormSubCategories.Bill, filters.ResetFormTemplateType(null));
+                    Assert.NotNull(filter.SelectedFormforCheque);
+                    filters.SaveChanges(new[] { filter });
+                }
+
+                file.Reopen();
+                var kept = (IUserPropertyString)file.Context().CreateService<VALNEVIK.Huxley.API.Services.Core.IUserPropertyService>().GetPropertyByName("Bill");
+                Assert.Equal(filter.SelectedFormforCheque.FormTemplateName, kept.Value);
             }
         }
     }
