@@ -1,6 +1,7 @@
 // Namespaces that first-commit files import but whose types are not written yet. Each line can go
 // once a type of that namespace exists.
 namespace AccountRight.Common { }
+namespace Huxley.Application.Localisation { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -18,6 +19,7 @@ namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
+namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
@@ -46,6 +48,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
+namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
+namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }
 namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
@@ -67,6 +71,7 @@ namespace VALNEVIK.Huxley.LiveServices.Services { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
+namespace VALNEVIK.Huxley.Log { }
 namespace VALNEVIK.Huxley.MsOffice.Integration { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
@@ -148,7 +153,9 @@ namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
+namespace VALNEVIK.Huxley.UI.Model.Common.Utilities { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
+namespace VALNEVIK.Huxley.UI.Model.Constants.Reimburse { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities { }
@@ -167,6 +174,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
+namespace VALNEVIK.Huxley.UI.Model.Search { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }

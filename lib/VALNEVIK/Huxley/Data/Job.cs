@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Data
         public bool IsHeader { get; set; }
         public int? ParentJobId { get; set; }
         public int? CustomerCardId { get; set; }
+        public bool IsReimbursed { get; set; }
         bool IJobSummary.IsActive => IsVisible;
         bool IJobLookup.IsActive => IsVisible;
     }
