@@ -506,5 +506,39 @@ namespace Huxley.Tests
                 Assert.Equal(filter.SelectedFormforCheque.FormTemplateName, kept.Value);
             }
         }
+
+        [Fact]
+        public void A_customers_jobs_are_reimbursed_with_what_was_spent_on_them()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Job>().Add(new Job { Id = 1, Identifier = "J1", Name = "Fit-out", CustomerCardId = 2 });
+                database.Table<Job>().Add(new Job { Id = 2, Identifier = "J2", Name = "Signage", CustomerCardId = 2 });
+                database.Save();
+                var session = file.Context();
+                var bill = Bill(session, 100m);
+                bill.Lines[0].JobId = 1;
+                session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+
+                using (var jobs = OpenScreen<JobReimburseController>(file, entityInfo: new EntityInfo(null, 2, EditMode.Edit)))
+                {
+                    Assert.Equal(new[] { 100m, 0m }, jobs.DataList.Select(j => j.ReimbursableAmount));
+                    Assert.Equal("Harbour Cafe", jobs.Card.Name);
+                    jobs.DataList[0].Checked = true;
+                    jobs.PerformSave = true;
+                    jobs.SaveChanges(jobs.DataList);
+                    Assert.Equal("J2", Assert.Single(jobs.DataList).JobNumber);
+                }
+
+                file.Reopen();
+                using (var jobs = OpenScreen<JobReimburseController>(file, entityInfo: new EntityInfo(null, 2, EditMode.Edit)))
+                {
+                    jobs.IsReimbursed = true;
+                    Assert.Equal("J1", Assert.Single(jobs.DataList).JobNumber);
+                }
+            }
+        }
     }
 }
