@@ -35,6 +35,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
+            { UIViewType.InTray, "InTray.InTrayController" },
+            { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },

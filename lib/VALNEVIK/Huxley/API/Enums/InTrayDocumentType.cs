@@ -2,6 +2,8 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayDocumentType
     {
-        PhysicalDocument
+        PhysicalDocument,
+        SupplierInvoice,
+        Payment
     }
 }

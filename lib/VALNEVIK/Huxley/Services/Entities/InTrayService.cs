@@ -105,6 +105,32 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>Links the document to the transaction, unless it is not in the in tray or is linked to that transaction already.</summary>
+        public bool LinkDocument(ILinkedDocument linkedDocument)
+        {
+            var record = Records.FirstOrDefault(r => r.DocumentId == linkedDocument.DocumentId.ToString());
+            var links = _database.Table<LinkedDocument>();
+            if (record == null || string.IsNullOrEmpty(linkedDocument.BusinessEventUid) || links.Any(l => l.DocumentId == linkedDocument.DocumentId && l.BusinessEventUid == linkedDocument.BusinessEventUid))
+            {
+                return false;
+            }
+            foreach (var unlinked in links.Where(l => l.DocumentId == linkedDocument.DocumentId && l.BusinessEventUid == null).ToList())
+            {
+                links.Remove(unlinked);
+            }
+            links.Add(new LinkedDocument
+            {
+                DocumentId = linkedDocument.DocumentId,
+                Document = record,
+                BusinessEventId = linkedDocument.BusinessEventId,
+                BusinessEventLifecycleUid = linkedDocument.BusinessEventLifecycleUid,
+                BusinessEventUid = linkedDocument.BusinessEventUid,
+                DocType = linkedDocument.DocType
+            });
+            _database.Save();
+            return true;
+        }
+
         public void DeleteDocument(string documentId)
         {
             var record = Records.FirstOrDefault(r => r.DocumentId == documentId);

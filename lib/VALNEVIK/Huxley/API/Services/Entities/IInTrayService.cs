@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         IInTrayDocumentUploadToS3Info BeginUpload();
         IDocument EndUpload(string fileName, string key);
         void InsertLinkedDocument(Guid documentId);
+        bool LinkDocument(ILinkedDocument linkedDocument);
         void DeleteDocument(string documentId);
         string GetFileUrl(string documentId);
     }

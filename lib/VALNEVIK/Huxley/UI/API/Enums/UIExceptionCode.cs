@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum UIExceptionCode
     {
         Unknown = 0,
+        UIObjectNotFound,
         UIContextIsNull,
         UIPresenterIsNull,
         SaveCancelledByUserOnWarning,
