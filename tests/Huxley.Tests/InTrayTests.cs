@@ -1,0 +1,125 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.InTray;
+using VALNEVIK.Huxley.UI.Model.Context;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class InTrayTests
+    {
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static string InTrayFolder(OpenCompanyFile file) => Path.Combine(file.Folder, "Company In Tray");
+
+        /// <summary>Opens the in tray and adds the file through it, as chosen on the screen.</summary>
+        private static InTrayController AddDocument(OpenCompanyFile file, string fileName, byte[] content)
+        {
+            var inTray = file.Open<InTrayController>(UIViewType.InTray);
+            foreach (NewDocumentState state in Enum.GetValues(typeof(NewDocumentState)))
+            {
+                inTray.DocumentStateImages[state] = new Bitmap(1, 1);
+            }
+            WaitFor(() => Directory.Exists(InTrayFolder(file)));
+            WaitFor(() => inTray.DataList != null);
+            inTray.AddNewDocument(Path.Combine(file.Folder, fileName), content);
+            WaitFor(() => inTray.DataListAdditions.Count == 0 || inTray.DataListAdditions.All(d => d.DocumentState != NewDocumentState.Uploading));
+            return inTray;
+        }
+
+        [Fact]
+        public void A_document_added_to_the_in_tray_is_kept_beside_the_company_file_and_listed_until_deleted()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var inTray = AddDocument(file, "Receipt.pdf", new byte[] { 1, 2, 3 });
+                Assert.Equal("Receipt.pdf", inTray.DataList.Single().Name);
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(InTrayFolder(file), "Receipt.pdf")));
+                File.WriteAllBytes(Path.Combine(InTrayFolder(file), "Scanned.png"), new byte[] { 4 });
+
+                file.Reopen();
+
+                inTray = file.Open<InTrayController>(UIViewType.InTray);
+                WaitFor(() => inTray.DataList != null && inTray.DataList.Count == 2);
+                Assert.Equal(new[] { "Receipt.pdf", "Scanned.png" }, inTray.DataList.Select(d => d.Name).OrderBy(n => n));
+
+                inTray.DeleteDocument(inTray.DataList.Single(d => d.Name == "Receipt.pdf").DocumentId);
+                Assert.False(File.Exists(Path.Combine(InTrayFolder(file), "Receipt.pdf")));
+
+                file.Reopen();
+
+                inTray = file.Open<InTrayController>(UIViewType.InTray);
+                WaitFor(() => inTray.DataList != null && inTray.DataList.Count == 1);
+                Assert.Equal("Scanned.png", inTray.DataList.Single().Name);
+            }
+        }
+
+        [Fact]
+        public void A_document_linked_to_a_payment_leaves_the_in_tray_and_can_be_neither_deleted_nor_linked_again()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Name = "Office Supplies" });
+                database.Table<CashPayment>().Add(new CashPayment { Id = 1, EventId = "CHQ1", CardId = 1, DateOccurred = DateTime.Today, PaidAmount = 55m, UID = Guid.NewGuid() });
+                database.Save();
+                var document = AddDocument(file, "Invoice.pdf", new byte[] { 9 }).DataList.Single();
+
+                var link = file.Open<LinkExistingSpendMoneyController>(UIViewType.InTrayLinkToExistingSpendMoney, new EntityInfo(null, null, EditMode.AddNew, document));
+                link.Filter.FromDate = DateTime.Today.AddDays(-6);
+                link.Filter.ToDate = DateTime.Today;
+                WaitFor(() => link.DataList != null && link.DataList.Count == 1);
+                var payment = link.DataList.Single();
+                Assert.Equal("Office Supplies", payment.Payee);
+                Assert.True(link.LinkDocument(payment.BusinessObject));
+                Assert.False(link.LinkDocument(payment.BusinessObject));
+
+                file.Reopen();
+
+                var inTray = file.Open<InTrayController>(UIViewType.InTray);
+                WaitFor(() => inTray.DataList != null);
+                Assert.Empty(inTray.DataList);
+                var session = (IInTrayContext)UIContextFactoryFor(file, typeof(InTrayController));
+                var refused = Assert.Throws<HuxleyApplicationException>(() => session.DeleteDocument(document.DocumentId));
+                Assert.Equal(ExceptionCodes.InTrayLinkedDocumentCannotBeDeleted, refused.Code);
+                Assert.True(File.Exists(Path.Combine(InTrayFolder(file), "Invoice.pdf")));
+            }
+        }
+
+        [Fact]
+        public void A_file_of_a_kind_the_in_tray_does_not_take_or_an_empty_file_is_not_kept()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var inTray = AddDocument(file, "Notes.txt", new byte[] { 1 });
+                inTray.AddNewDocument(Path.Combine(file.Folder, "Empty.pdf"), new byte[0]);
+                WaitFor(() => inTray.DataListAdditions.Count == 2);
+                Assert.Equal(new[] { (int)NewDocumentState.DocumentType, (int)NewDocumentState.Empty }, inTray.DataListAdditions.Select(d => (int)d.DocumentState));
+                Assert.Empty(inTray.DataList);
+                Assert.False(Directory.Exists(InTrayFolder(file)) && Directory.GetFiles(InTrayFolder(file)).Any());
+            }
+        }
+
+        private static IUIContext UIContextFactoryFor(OpenCompanyFile file, Type controller)
+        {
+            return VALNEVIK.Huxley.App.UIContextFactory.ForController(file.Context(), controller);
+        }
+    }
+}
