@@ -59,7 +59,12 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        EntitlementProcessingException,
+        TokenProvisionFailed,
+        TokenRevokedOffline,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        InvoiceFinanceServiceUnavailable,
+        SSEEmailOpen,
     }
 }

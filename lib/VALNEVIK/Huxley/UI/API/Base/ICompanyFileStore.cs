@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
+        T GetUpdatedIUIObject<T>(object key, T uiObject);
+        void SetIUIObjectViaListOfProperties(object uiObject, object key);
         string GetString(object key, string defaultValue);
         void SetString(object key, string value);
     }

@@ -33,5 +33,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
+        ItemDoesNotExist,
     }
 }

@@ -65,6 +65,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
 
@@ -114,6 +115,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public bool IsReadOnly { get; set; }
 
         public bool IsOnlineFile => false;
+
+        /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
+        public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
 
         public bool IsLocalFile => !IsOnlineFile;
 
