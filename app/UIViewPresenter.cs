@@ -39,6 +39,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
             { UIViewType.InTray, "InTray.InTrayController" },
+            { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },

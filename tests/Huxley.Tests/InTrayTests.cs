@@ -37,8 +37,10 @@ namespace Huxley.Tests
             {
                 inTray.DocumentStateImages[state] = new Bitmap(1, 1);
             }
-            WaitFor(() => Directory.Exists(InTrayFolder(file)));
-            WaitFor(() => inTray.DataList != null);
+            var loaded = false;
+            inTray.OnDataListLoadCompleted += (sender, e) => loaded = true;
+            inTray.ResetData();
+            WaitFor(() => loaded);
             inTray.AddNewDocument(Path.Combine(file.Folder, fileName), content);
             WaitFor(() => inTray.DataListAdditions.Count == 0 || inTray.DataListAdditions.All(d => d.DocumentState != NewDocumentState.Uploading));
             return inTray;
@@ -104,6 +106,33 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Linking_to_a_bill_lists_open_bills_without_a_document_unless_all_are_asked_for()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Name = "Paper Co" });
+                database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 1, Uid = Guid.NewGuid(), CardId = 1, PurchaseNumber = "00000001", DateOccurred = DateTime.Today, TotalAmount = 80m });
+                database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 2, Uid = Guid.NewGuid(), CardId = 1, PurchaseNumber = "00000002", DateOccurred = DateTime.Today, TotalAmount = 30m, AmountPaid = 30m });
+                database.Save();
+                var document = AddDocument(file, "Bill.pdf", new byte[] { 7 }).DataList.Single();
+
+                var link = file.Open<LinkExistingBillController>(UIViewType.InTrayLinkToExisting, new EntityInfo(null, null, EditMode.AddNew, document));
+                WaitFor(() => link.DataList != null && link.IsDataLoaded);
+                var open = link.DataList.Single();
+                Assert.Equal("00000001", open.Number);
+                Assert.True(link.LinkDocument(open.BusinessObject));
+
+                Reload(link);
+                Assert.Empty(link.DataList);
+                link.Filter.IsStatusAll = true;
+                link.Filter.ShowAttached = true;
+                Reload(link);
+                Assert.Equal(new[] { true, false }, link.DataList.OrderBy(b => b.Number).Select(b => b.HasDocument));
+            }
+        }
+
+        [Fact]
         public void A_file_of_a_kind_the_in_tray_does_not_take_or_an_empty_file_is_not_kept()
         {
             using (var file = new OpenCompanyFile())
@@ -115,6 +144,14 @@ namespace Huxley.Tests
                 Assert.Empty(inTray.DataList);
                 Assert.False(Directory.Exists(InTrayFolder(file)) && Directory.GetFiles(InTrayFolder(file)).Any());
             }
+        }
+
+        private static void Reload(LinkExistingBillController link)
+        {
+            var loaded = false;
+            link.OnDataListLoadCompleted += (sender, e) => loaded = true;
+            link.ResetData();
+            WaitFor(() => link.DataList != null && loaded);
         }
 
         private static IUIContext UIContextFactoryFor(OpenCompanyFile file, Type controller)

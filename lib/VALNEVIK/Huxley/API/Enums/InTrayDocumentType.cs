@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     {
         PhysicalDocument,
         SupplierInvoice,
-        Payment
+        Payment,
+        PurchaseOrder
     }
 }

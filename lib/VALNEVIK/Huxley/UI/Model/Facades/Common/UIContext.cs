@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>The open screens that hear of in-tray changes.</summary>
         public static System.Collections.Generic.IList<InTray.IReceiveInTrayNotification> InTrayNotificationSubscribers { get; } = new System.Collections.Generic.List<InTray.IReceiveInTrayNotification>();
 
-        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
+        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification = null)
         {
             InTrayNotificationFired?.Invoke(type, notification);
             foreach (var subscriber in System.Linq.Enumerable.ToList(InTrayNotificationSubscribers))
