@@ -133,6 +133,24 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_document_in_the_in_tray_is_read_back_for_viewing_and_an_unknown_one_is_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var name = Guid.NewGuid().ToString("N") + ".pdf";
+                var document = AddDocument(file, name, new byte[] { 5, 6 }).DataList.Single().BusinessObject;
+                var viewer = new PdfViewerController((IUICompanyFile)file.Presenter.ActiveCompanyFile);
+
+                var unknown = new Document { DocumentId = Guid.NewGuid().ToString(), FileName = "x" + name };
+                var copies = viewer.DownloadS3Files(new System.Collections.Generic.List<VALNEVIK.Huxley.API.Entities.IDocument> { document, unknown }, null);
+
+                Assert.Equal(new byte[] { 5, 6 }, File.ReadAllBytes(copies[0]));
+                Assert.Null(copies[1]);
+                File.Delete(copies[0]);
+            }
+        }
+
+        [Fact]
         public void A_file_of_a_kind_the_in_tray_does_not_take_or_an_empty_file_is_not_kept()
         {
             using (var file = new OpenCompanyFile())

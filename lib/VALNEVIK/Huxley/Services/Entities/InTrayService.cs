@@ -38,11 +38,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             try
             {
                 Directory.CreateDirectory(Folder);
-                foreach (var name in Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => !Guid.TryParse(n, out _) && Records.All(r => r.Name != n)).ToList())
+                var added = Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => !Guid.TryParse(n, out _) && Records.All(r => r.Name != n)).ToList();
+                foreach (var name in added)
                 {
                     Records.Add(NewRecord(Guid.NewGuid().ToString(), name, name, File.GetLastWriteTime(Path.Combine(Folder, name))));
                 }
-                _database.Save();
+                if (added.Any())
+                {
+                    _database.Save();
+                }
             }
             catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
             {
