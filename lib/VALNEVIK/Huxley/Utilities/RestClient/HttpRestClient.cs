@@ -23,6 +23,10 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
         public HttpRestClient(string address, IDictionary<string, string> headers, HttpMessageHandler handler, TimeSpan timeout)
         {
             _client = new HttpClient(handler ?? new HttpClientHandler()) { Timeout = timeout };
+            if (Uri.TryCreate(address, UriKind.Absolute, out var baseAddress) && !baseAddress.IsFile)
+            {
+                _client.BaseAddress = baseAddress;
+            }
             foreach (var header in headers ?? new Dictionary<string, string>())
             {
                 _client.DefaultRequestHeaders.TryAddWithoutValidation(header.Key, header.Value);
