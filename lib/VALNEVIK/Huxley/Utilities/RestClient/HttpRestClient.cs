@@ -35,8 +35,8 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
 
         public Task<HttpResponseMessage> Get(string url)
         {
-            var uri = new Uri(url);
-            if (!uri.IsFile)
+            var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            if (!uri.IsAbsoluteUri || !uri.IsFile)
             {
                 return _client.GetAsync(uri);
             }
@@ -47,8 +47,8 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
 
         public Task<HttpResponseMessage> PostFormData(string url, byte[] fileContent, string fileName, string fileFieldName, IDictionary<string, string> formParameters)
         {
-            var uri = new Uri(url);
-            if (uri.IsFile)
+            var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            if (uri.IsAbsoluteUri && uri.IsFile)
             {
                 return Task.Run(() =>
                 {
