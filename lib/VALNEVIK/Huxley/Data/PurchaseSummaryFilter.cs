@@ -1,4 +1,3 @@
-using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data

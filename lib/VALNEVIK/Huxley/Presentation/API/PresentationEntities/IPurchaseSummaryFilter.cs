@@ -1,5 +1,3 @@
-using VALNEVIK.Huxley.API.Enums;
-
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>The purchase orders asked for, the form to print them on and the copies of each.</summary>

@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.API.Enums
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>
     /// Which purchases are printed: open purchase orders (every order still to be billed, those
