@@ -43,6 +43,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PrintEmailStatementsType,
         PrintStatementsFilter,
         PrintStatementsType,
+        ReceiptsEmailFilter,
+        ReceiptsPrintFilter,
         ReceiveMoneyForeignCurrency,
         ReceiveMoneyOccured,
         ReceiveMoneyPayment,

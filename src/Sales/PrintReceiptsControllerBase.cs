@@ -93,7 +93,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 			// The list is rebuilt from the sorted business objects and injected, replacing the
 			// existing UI collection.
 			var collection = this.ConstructUIModelList<TPubBusObj, UIObjectList<TUiEnt, TPubBusObj>, TUiEnt>(sortedEnumerable.Select(s => s.BusinessObject));
-			InjectDataList(collection);
+			InvokeInjectDataList(collection);
 
 		}
 

@@ -13,6 +13,10 @@ namespace VALNEVIK.Huxley.RF.Framework
 {
     public class PlainFormsFactory : IFormsFactory
     {
+        public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category)
+        {
+            return GetFormTemplateDefinitions(category, FormSubCategories.None);
+        }
         public event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
 
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory)

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public interface IFormsFactory
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
+        IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category);
         event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
         void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
     }
