@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using Xunit;
 
@@ -255,6 +256,38 @@ namespace Huxley.Tests
                 {
                     WaitFor(() => statements.DataList != null && statements.DataList.Any());
                     Assert.Equal("Your statement", Assert.Single(statements.DataList).Subject);
+                }
+            }
+        }
+    
+        [Fact]
+        public void Receipts_to_be_printed_are_listed_for_the_period_and_marked_printed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 1, EventId = "CR000001", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 55m, ReceiptStatus = DocumentAction.Print });
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 2, EventId = "CR000002", DateOccurred = DateTime.Today.AddMonths(-3), CardId = Customer, ReceivedAmount = 20m, ReceiptStatus = DocumentAction.Print });
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 3, EventId = "CR000003", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 30m, ReceiptStatus = DocumentAction.None });
+                database.Save();
+
+                using (var receipts = OpenScreen<PrintReceiptsPrintingController>(file))
+                {
+                    receipts.PrintReceiptsFilter.StartingReceiptNumber = 1;
+                    var receipt = Assert.Single(receipts.DataList);
+                    Assert.Equal("CR000001", receipt.ReceiptNumber);
+                    Assert.Equal("Harbour Cafe", receipt.Payer);
+                    Assert.False(receipts.IsDuplicateReceiptNumber());
+
+                    receipt.Checked = true;
+                    receipts.SaveChanges(receipts.DataList);
+                }
+                Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+
+                file.Reopen();
+                using (var receipts = OpenScreen<PrintReceiptsPrintingController>(file))
+                {
+                    Assert.Empty(receipts.DataList);
                 }
             }
         }

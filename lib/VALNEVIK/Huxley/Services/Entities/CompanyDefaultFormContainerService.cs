@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             CompanyDefaultFormType.BriefStatement,
             CompanyDefaultFormType.OverDueStatement,
+            CompanyDefaultFormType.PrintReceipt,
             CompanyDefaultFormType.Sales_CustomerStatementLayout,
             CompanyDefaultFormType.Sales_StatementLayout
         };
@@ -26,7 +27,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }
