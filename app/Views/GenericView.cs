@@ -8,9 +8,12 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -23,9 +26,11 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly BeginNotificationRefreshMethod _refreshMethod;
         private readonly DataGridView _grid;
         private readonly PropertyGrid _propertyGrid;
+        private readonly IMessageBoxAlert _alert;
 
-        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog)
+        public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
+            _alert = alert;
             ViewType = viewType;
             Controller = controller;
             _refreshMethod = refreshMethod;
@@ -46,7 +51,7 @@ namespace VALNEVIK.Huxley.App.Views
                     filter.SetValue(controller, all);
                 }
             }
-            var list = showsRecord ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            var list = showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (DataRecord != null)
             {
@@ -130,7 +135,41 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
                 }
             }
+            if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
+            {
+                AddActivationAnswers(buttons, activation, later);
+            }
             Controls.Add(buttons);
+        }
+
+        /// <summary>
+        /// The activation wizard answers how it was left: activated, put off, or, once no time is
+        /// left, the file made read-only; closed otherwise, it answers Cancel.
+        /// </summary>
+        private void AddActivationAnswers(FlowLayoutPanel buttons, ActivationController activation, ActivateLaterOptions later)
+        {
+            ConfirmOnClose = false;
+            if (later == ActivateLaterOptions.ReadOnlyOnly)
+            {
+                AddButton(buttons, "Open Read-Only", () => Perform(() => { activation.MarkAsReadOnly(); Answer(ActivationOptions.ActivateLater); }));
+            }
+            else if (later == ActivateLaterOptions.ActivateLaterOnly)
+            {
+                AddButton(buttons, "Activate Later", () => Answer(ActivationOptions.ActivateLater));
+            }
+            activation.ActivationCompleted += (sender, e) => Answer(activation.DataRecord.ActivationOption);
+            activation.ActivationFailed += (sender, e) =>
+            {
+                _alert.Show(MessageBoxAlertType.Error, activation.GetErrorMessageInfo(e.Exception).ErrorMessage ?? e.Exception.Message, Text);
+                e.Handled = true;
+            };
+        }
+
+        private void Answer(object result)
+        {
+            Result = result;
+            ConfirmOnClose = false;
+            DialogResult = DialogResult.OK;
         }
 
         public UIViewType ViewType { get; }
@@ -279,7 +318,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
                 if (!Controller.HandlePerformActionException(error))
                 {
-                    MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    _alert.Show(MessageBoxAlertType.Error, error.Message, Text);
                 }
                 var isValidation = error is HuxleyValidationException || error is HuxleyUIValidationException;
                 var context = Controller.Context;
@@ -319,7 +358,7 @@ namespace VALNEVIK.Huxley.App.Views
         private void Delete()
         {
             var item = DataRecord ?? _grid?.CurrentRow?.DataBoundItem as IUIObject;
-            if (item == null || MessageBox.Show(this, "Delete this record?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            if (item == null || _alert.Show(MessageBoxAlertType.Question, "Delete this record?", Text, MessageBoxAlertButtons.YesNo) != DialogResult.Yes)
             {
                 return;
             }
@@ -354,7 +393,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
             {
-                var answer = MessageBox.Show(this, "Save the changes to this record?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
                 {
                     e.Cancel = true;

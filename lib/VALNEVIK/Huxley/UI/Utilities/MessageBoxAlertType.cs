@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Question,
         Message,
         Exclamation,
-        IconError = Error
+        IconError = Error,
+        Info = Information
     }
 }
