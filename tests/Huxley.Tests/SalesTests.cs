@@ -291,5 +291,23 @@ namespace Huxley.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void The_back_order_list_shows_the_items_short_and_keeps_the_choice_made_for_each()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var shortItems = new List<IBackOrderListSummary> { new BackOrderListSummary { ItemId = 1, ItemName = "Flat white", Quantity = 4m } };
+                using (var backOrders = OpenScreen<BackOrderListController>(file, new EntityInfo(null, null, EditMode.Edit, new object[] { BackOrderListAction.BackOrder, shortItems })))
+                {
+                    var row = Assert.Single(backOrders.DataList);
+                    Assert.Equal("Flat white", row.ItemName);
+                    row.Action = BackOrderListAction.Buy;
+                    Assert.False(backOrders.UseMultiLocation);
+                }
+                Assert.Equal(BackOrderListAction.Buy, shortItems[0].Action);
+            }
+        }
     }
 }

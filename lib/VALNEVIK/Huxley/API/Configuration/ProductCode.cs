@@ -27,5 +27,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARLiveEssentials,
         AO,
         AOP,
+        ARTouch,
     }
 }
