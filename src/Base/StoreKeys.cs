@@ -43,6 +43,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         NewHistoricalSale_LastUsedDateOccured,
         PrintEmailStatementsFilter,
         PrintEmailStatementsType,
+        PrintInvoicesPrintEmailFilter,
+        PrintInvoicesType,
         PrintStatementsFilter,
         PrintStatementsType,
         ReceiptsEmailFilter,

@@ -17,6 +17,10 @@ namespace VALNEVIK.Huxley.RF.Framework
         {
             return GetFormTemplateDefinitions(category, FormSubCategories.None);
         }
+        public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(IEnumerable<FormTemplatePair> pairs)
+        {
+            return pairs.SelectMany(p => GetFormTemplateDefinitions(p.Category, p.SubCategory)).ToList();
+        }
         public event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
 
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -27,6 +28,8 @@ namespace VALNEVIK.Huxley.Data
         public decimal TaxTotal { get; set; }
         public decimal TotalAmount { get; set; }
         public decimal AmountPaid { get; set; }
+        /// <summary>Whether the sale is still to be printed or e-mailed; a new one is to be printed.</summary>
+        public DocumentAction InvoiceDelivery { get; set; } = DocumentAction.Print;
         public decimal BalanceDue => TotalAmount - AmountPaid;
     }
 }

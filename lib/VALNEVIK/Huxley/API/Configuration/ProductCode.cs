@@ -28,5 +28,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         AO,
         AOP,
         ARTouch,
+        Account,
+        Basic,
     }
 }

@@ -12,8 +12,17 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static readonly CompanyDefaultFormType[] NotKeptInSession =
         {
             CompanyDefaultFormType.BriefStatement,
+            CompanyDefaultFormType.CashSale,
+            CompanyDefaultFormType.CashSaleLabel,
+            CompanyDefaultFormType.CashSalePackingSlip,
+            CompanyDefaultFormType.InvoiceLabel,
+            CompanyDefaultFormType.InvoicePackingSlip,
+            CompanyDefaultFormType.Order,
+            CompanyDefaultFormType.OrderLabel,
+            CompanyDefaultFormType.OrderPackingSlip,
             CompanyDefaultFormType.OverDueStatement,
             CompanyDefaultFormType.PrintReceipt,
+            CompanyDefaultFormType.QuoteLabel,
             CompanyDefaultFormType.Sales_CustomerStatementLayout,
             CompanyDefaultFormType.Sales_StatementLayout
         };
@@ -27,7 +36,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }

@@ -17,6 +17,17 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         StatementReportLayout,
         CustomerStatementReportLayout,
         Statement,
-        SupplierStatement
+        SupplierStatement,
+        EstimateType1,
+        OrderType1,
+        VoucherType1,
+        QuoteType1,
+        LabelType1,
+        LabelType2,
+        LabelType3,
+        LabelType4,
+        PackingSlipType1,
+        PackingSlipType2,
+        PackingSlipType3
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     {
         Plain,
         LaserA4ChequeWith3Remittances,
-        NotSet
+        NotSet,
+        Attachment
     }
 }

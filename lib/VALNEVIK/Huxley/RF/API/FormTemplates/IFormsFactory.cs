@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category);
+        IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(IEnumerable<FormTemplatePair> pairs);
         event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
         void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
     }

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
+{
+    /// <summary>Where a payment identification request comes from.</summary>
+    public enum OperationSourceType
+    {
+        EmailWebFlow
+    }
+}

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
+{
+    /// <summary>The payment identification asked for.</summary>
+    public enum PaymentIdentificationOperation
+    {
+        ActivityStatementList
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
+{
+    /// <summary>What a resource sent for payment identification is.</summary>
+    public enum PaymentResourceType
+    {
+        SettingsConfiguration,
+        ActivityStatement
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
+{
+    public enum ResourceContentType
+    {
+        Text
+    }
+}

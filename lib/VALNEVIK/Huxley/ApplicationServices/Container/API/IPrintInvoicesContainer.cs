@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API
+{
+    /// <summary>The sales listed to print, the kind last printed and, on saving, what is done with the ones ticked.</summary>
+    public interface IPrintInvoicesContainer : IObjectContainer
+    {
+        int CurrentSalesTypesDetailed { get; }
+        IList<IPrintInvoicesSummary> PrintInvoicesSummaryList { get; set; }
+        DocumentAction PrintingDocumentAction { get; set; }
+    }
+}

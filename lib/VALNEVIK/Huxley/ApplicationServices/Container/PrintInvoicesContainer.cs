@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container
+{
+    public class PrintInvoicesContainer : IPrintInvoicesContainer
+    {
+        public int CurrentSalesTypesDetailed { get; set; }
+        public IList<IPrintInvoicesSummary> PrintInvoicesSummaryList { get; set; }
+        public DocumentAction PrintingDocumentAction { get; set; }
+    }
+}

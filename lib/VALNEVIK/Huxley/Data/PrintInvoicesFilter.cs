@@ -1,0 +1,13 @@
+using System;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class PrintInvoicesFilter : IPrintInvoicesFilter
+    {
+        public SalesTypesDetailed? SalesTypesDetailed { get; set; }
+        public DateTime FromDate { get; set; }
+        public DateTime ToDate { get; set; }
+        public string FormTemplateName { get; set; }
+    }
+}
