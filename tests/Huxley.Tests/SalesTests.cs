@@ -309,5 +309,47 @@ namespace Huxley.Tests
                 Assert.Equal(BackOrderListAction.Buy, shortItems[0].Action);
             }
         }
+    
+        [Fact]
+        public void Invoices_to_be_printed_are_listed_and_printing_marks_them_printed_but_labels_do_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var session = file.Context();
+                session.CreateService<ISaleEventService>().InsertItem(Invoice(session, 100m, DateTime.Today), out _);
+                file.Reopen();
+
+                using (var invoices = OpenScreen<PrintInvoicesPrintingController>(file))
+                {
+                    Assert.Equal(SalesTypesDetailed.Invoice, invoices.PrintStatementsFilter.SalesTypesDetailed);
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ItemLabel;
+                    invoices.ResetFormTemplateType();
+                    invoices.SetPrintParametersFilter();
+                    Assert.Equal("Plain LabelType1", invoices.PrintStatementsFilter.SelectedLabelTemplateDefinition.FormTemplateName);
+                    Assert.Null(invoices.PrintStatementsFilter.SelectedTemplateDefinition);
+                    Assert.Single(invoices.DataList).Checked = true;
+                    invoices.SaveChanges(invoices.DataList);
+                    Assert.Single(invoices.DataList);
+
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.Invoice;
+                    invoices.ResetFormTemplateType();
+                    invoices.SetPrintParametersFilter();
+                    var invoice = Assert.Single(invoices.DataList);
+                    Assert.Equal("Harbour Cafe", invoice.CustomerName);
+                    Assert.Equal(110m, invoice.Amount);
+                    invoice.Checked = true;
+                    invoices.SaveChanges(invoices.DataList);
+                }
+                Assert.Equal(2, Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf").Length);
+
+                file.Reopen();
+                using (var invoices = OpenScreen<PrintInvoicesPrintingController>(file))
+                {
+                    Assert.Equal(SalesTypesDetailed.Invoice, invoices.PrintStatementsFilter.SalesTypesDetailed);
+                    Assert.Empty(invoices.DataList);
+                }
+            }
+        }
     }
 }
