@@ -7,6 +7,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     public interface IPrintInvoicesContext : IUIContext, IUIContainerProcessContext
     {
         bool IsPrintInvoiceEmailContext { get; }
-        IPrintInvoicesContainer GetPrintInvoicesBothContainer(IPrintInvoicesFilter printFilter, IPrintInvoicesFilter emailFilter);
+        IPrintInvoicesContainer GetPrintInvoicesBothContainer(IInvoiceSummaryFilter printFilter, IInvoiceSummaryFilter emailFilter);
     }
 }

@@ -20,7 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// </summary>
     public class PrintInvoicesContext : ContainerProcessContext<IPrintInvoicesContainer>, IPrintInvoicesContext
     {
-        private IPrintInvoicesFilter _printFilter;
+        private IInvoiceSummaryFilter _printFilter;
 
         public PrintInvoicesContext(IUIContext session) : base(session)
         {
@@ -29,7 +29,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public bool IsPrintInvoiceEmailContext => false;
 
-        public IPrintInvoicesContainer GetPrintInvoicesBothContainer(IPrintInvoicesFilter printFilter, IPrintInvoicesFilter emailFilter)
+        public IPrintInvoicesContainer GetPrintInvoicesBothContainer(IInvoiceSummaryFilter printFilter, IInvoiceSummaryFilter emailFilter)
         {
             if (printFilter.SalesTypesDetailed != null)
             {
@@ -70,7 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        private IEnumerable<IPrintInvoicesSummary> ToPrint(IPrintInvoicesFilter filter)
+        private IEnumerable<IPrintInvoicesSummary> ToPrint(IInvoiceSummaryFilter filter)
         {
             var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
             var sales = Sales(filter.SalesTypesDetailed.Value, out var source);

@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
 {
     /// <summary>The sales to print: the kind of document, label or packing slip, their period, the forms and copies.</summary>
-    public class UIPrintInvoicesFilter : UIObject<IPrintInvoicesFilter>
+    public class UIPrintInvoicesFilter : UIObject<IInvoiceSummaryFilter>
     {
         private static readonly SalesTypesDetailed[] LabelsAndPackingSlips =
         {
@@ -25,7 +25,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         private int _printNCopiesOfEachLabel;
         private int _printNCopiesOfEachPackingSlip;
 
-        public UIPrintInvoicesFilter() : base(new PrintInvoicesFilter())
+        public UIPrintInvoicesFilter() : base(new InvoiceSummaryFilter())
         {
         }
 
@@ -105,11 +105,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
             PrintNCopiesOfEachPackingSlip = filter.PrintNCopiesOfEachPackingSlip;
         }
 
-        public IPrintInvoicesFilter ConvertToDTO()
+        public IInvoiceSummaryFilter ConvertToDTO()
         {
             var form = InvoiceType == InvoiceType.Label ? SelectedLabelTemplateDefinition
                 : InvoiceType == InvoiceType.PackingSlip ? SelectedPackingSlipTemplateDefinition : SelectedTemplateDefinition;
-            return new PrintInvoicesFilter
+            return new InvoiceSummaryFilter
             {
                 SalesTypesDetailed = IsSaleTypeBlank ? (SalesTypesDetailed?)null : SalesTypesDetailed,
                 FromDate = FromDate,

@@ -3,7 +3,7 @@ using System;
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>Which sales are listed to print: the kind (none when blank), their period and the forms chosen.</summary>
-    public interface IPrintInvoicesFilter
+    public interface IInvoiceSummaryFilter
     {
         SalesTypesDetailed? SalesTypesDetailed { get; set; }
         DateTime FromDate { get; set; }

@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class PrintInvoicesFilter : IPrintInvoicesFilter
+    public class InvoiceSummaryFilter : IInvoiceSummaryFilter
     {
         public SalesTypesDetailed? SalesTypesDetailed { get; set; }
         public DateTime FromDate { get; set; }
