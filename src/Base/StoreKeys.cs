@@ -41,6 +41,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedRecordJournaTaxInclusive,
         NewHistoricalPurchase_LastUsedDateOccured,
         NewHistoricalSale_LastUsedDateOccured,
+        PaymentScheduleFeedbackState,
         PrintEmailStatementsFilter,
         PrintEmailStatementsType,
         PrintInvoicesPrintEmailFilter,

@@ -351,5 +351,25 @@ namespace Huxley.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void Payment_schedule_feedback_needs_both_ratings_and_is_asked_only_of_online_files()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                using (var feedback = OpenScreen<PaymentScheduleFeedbackController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    feedback.DataRecord.EaseOfUseScore = 4;
+                    Assert.False(feedback.ValidateFeedback(out var message));
+                    Assert.Equal("Please answer both rating questions before submitting.", message);
+                    feedback.DataRecord.FunctionalityScore = 5;
+                    Assert.True(feedback.ValidateFeedback(out _));
+                }
+
+                var store = new PaymentScheduleFeedbackStateStore(file.Context());
+                Assert.Equal(0, store.RecordPartPaymentEmailSent());
+                Assert.False(store.TryClaimPaymentScheduleFeedbackPrompt());
+            }
+        }
     }
 }

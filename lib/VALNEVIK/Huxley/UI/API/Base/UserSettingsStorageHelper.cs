@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace VALNEVIK.Huxley.UI.API.Base
@@ -26,6 +27,24 @@ namespace VALNEVIK.Huxley.UI.API.Base
                 Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
                 File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(settings));
             }
+        }
+
+        /// <summary>A number kept for the message and key (such as how often something was done), 0 when none is kept.</summary>
+        public static int GetShowMessageIntSetting(MessageOptionType type, string key)
+        {
+            var prefix = type + "|" + key + "=";
+            var entry = Load().FirstOrDefault(s => s.StartsWith(prefix));
+            return entry == null ? 0 : int.Parse(entry.Substring(prefix.Length));
+        }
+
+        public static void SetShowMessageSetting(MessageOptionType type, string key, int value)
+        {
+            var prefix = type + "|" + key + "=";
+            var settings = Load();
+            settings.RemoveWhere(s => s.StartsWith(prefix));
+            settings.Add(prefix + value);
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+            File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(settings));
         }
 
         private static HashSet<string> Load()

@@ -78,6 +78,16 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(trackable);
         }
 
+        /// <summary>The payment schedule feedback window shown, or the ratings and comments given in it.</summary>
+        public void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null)
+        {
+            var observations = Observations();
+            observations["EaseOfUseScore"] = easeOfUseScore?.ToString();
+            observations["FunctionalityScore"] = functionalityScore?.ToString();
+            observations["Comments"] = comments;
+            Send(new Trackable("PaymentScheduleFeedback", isDisplayed ? "Displayed" : "Submitted", observations));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));
