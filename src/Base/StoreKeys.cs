@@ -71,5 +71,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TransferMoneyDateTime,
         TimesheetWeekDateFrom,
         TimesheetWeekDateTo,
+        UIPrintReceiptsEmailFilter,
+        UIPrintReceiptsFilter,
     }
 }

@@ -12,7 +12,6 @@ using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.LiveServices.Services;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
-using VALNEVIK.Huxley.PresentationDomain.Container;
 using VALNEVIK.Huxley.RF.API;
 using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
@@ -20,6 +19,7 @@ using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
@@ -29,11 +29,10 @@ using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Resources;
-using VALNEVIK.Huxley.UI.Services;
-using VALNEVIK.Huxley.UI.Services.DocumentAndNotificationService;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.General;
+using ApplicationExceptionCode = VALNEVIK.Huxley.API.ExceptionCodes;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {

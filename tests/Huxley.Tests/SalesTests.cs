@@ -371,5 +371,33 @@ namespace Huxley.Tests
                 Assert.False(store.TryClaimPaymentScheduleFeedbackPrompt());
             }
         }
+    
+        [Fact]
+        public void Receipts_to_be_e_mailed_go_to_the_outbox_and_are_marked_sent()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 1, EventId = "CR000001", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 55m, ReceiptStatus = DocumentAction.Email });
+                database.Save();
+
+                using (var receipts = new PrintReceiptsEmailController())
+                {
+                    receipts.InitializeController(new PrintReceiptContext(file.Context()) { IsPrintReceiptContext = false }, EntityInfo.Empty);
+                    WaitFor(() => receipts.DataList != null && receipts.DataList.Any());
+                    var receipt = Assert.Single(receipts.DataList);
+                    Assert.Equal("accounts@harbourcafe.example", receipt.GridEmailAddress);
+                    Assert.StartsWith("Receipt CR000001", receipt.Subject);
+                    receipt.Checked = true;
+                    Assert.True(receipts.SendEmails());
+                }
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+
+                file.Reopen();
+                Assert.Equal(DocumentAction.None, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashReceipt>().Single().ReceiptStatus);
+            }
+        }
     }
 }

@@ -66,5 +66,6 @@ namespace VALNEVIK.Huxley.API
         OnboardingServiceUnavailable,
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
+        Snt_OutlookDialogOpen,
     }
 }

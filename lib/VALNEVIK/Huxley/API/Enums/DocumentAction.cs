@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Enums
         Print,
         Email,
         NotSet,
-        Show
+        Show,
+        Send = Email
     }
 }

@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
     {
         public DocumentAction CurrentDocumentAction { get; set; }
         public IList<IPrintReceiptsSummary> PrintSummaryList { get; set; } = new List<IPrintReceiptsSummary>();
+        public IList<IPrintReceiptsEmailSummary> EmailSummaryList { get; set; } = new List<IPrintReceiptsEmailSummary>();
     }
 }

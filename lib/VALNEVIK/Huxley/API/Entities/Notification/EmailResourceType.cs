@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Remittance_Advice,
         Document,
         HTMLInvoiceTemplate,
+        CreditCardReceiptDocument,
+        EftposReceiptDocument,
     }
 }

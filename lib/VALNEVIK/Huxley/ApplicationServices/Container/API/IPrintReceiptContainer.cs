@@ -5,10 +5,11 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
-    /// <summary>The receipts listed to print and, on saving, what is done with the ones ticked.</summary>
+    /// <summary>The receipts listed to print or e-mail and, on saving, what is done with the ones ticked.</summary>
     public interface IPrintReceiptContainer : IObjectContainer
     {
         DocumentAction CurrentDocumentAction { get; set; }
         IList<IPrintReceiptsSummary> PrintSummaryList { get; set; }
+        IList<IPrintReceiptsEmailSummary> EmailSummaryList { get; set; }
     }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Plain,
         LaserA4ChequeWith3Remittances,
         NotSet,
-        Attachment
+        Attachment,
+        DotNetReport
     }
 }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
@@ -13,8 +15,9 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The session of the receipt printing screens: the money received that is marked to be
-    /// printed, dated in the period asked for. Printing the ticked receipts marks them printed.
+    /// The session of the receipt printing and e-mailing screens: the money received that is marked
+    /// to be printed or e-mailed, dated in the period asked for. Printing or e-mailing the ticked
+    /// receipts marks them done.
     /// </summary>
     public class PrintReceiptContext : ContainerProcessContext<IPrintReceiptContainer>
     {
@@ -25,7 +28,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Container = new PrintReceiptContainer();
         }
 
-        public bool IsPrintReceiptContext => true;
+        /// <summary>Set for the printing tab's session, clear for the e-mail tab's.</summary>
+        public bool IsPrintReceiptContext { get; set; } = true;
+
+        /// <summary>Reads the cards and other cached rows again, so addresses changed elsewhere are used.</summary>
+        public void ResetCachedObjects()
+        {
+            RefreshCache();
+        }
 
         public IPrintReceiptContainer GetPrintReceiptContainer(IReceiptSummaryFilter printFilter, IReceiptSummaryFilter emailFilter)
         {
@@ -35,6 +45,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Container = new PrintReceiptContainer();
             return new PrintReceiptContainer
             {
+                EmailSummaryList = EmailSummaries(emailFilter, names).ToList(),
                 PrintSummaryList = Database.Table<CashReceipt>()
                     .Where(r => r.ReceiptStatus == DocumentAction.Print && r.DateOccurred.Date >= printFilter.FromDate.Date && r.DateOccurred.Date <= printFilter.ToDate.Date)
                     .OrderBy(r => r.DateOccurred)
@@ -49,8 +60,45 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             };
         }
 
+        private IEnumerable<IPrintReceiptsEmailSummary> EmailSummaries(IReceiptSummaryFilter filter, IDictionary<int, string> names)
+        {
+            var methods = Database.Table<PaymentMethod>();
+            foreach (var receipt in Database.Table<CashReceipt>().Where(r => r.ReceiptStatus == DocumentAction.Email && r.CardId != null && r.DateOccurred.Date >= filter.FromDate.Date && r.DateOccurred.Date <= filter.ToDate.Date))
+            {
+                var card = Database.Table<Card>().First(c => c.Id == receipt.CardId);
+                var method = methods.FirstOrDefault(m => m.Id == receipt.PaymentBankingDetails?.PaymentMethodId)?.MethodType;
+                Func<int, string> email = location => card.Addresses.TryGetValue(location, out var address) ? address?.Email : null;
+                yield return new PrintReceiptsEmailSummary
+                {
+                    Id = receipt.Id,
+                    CardId = card.Id,
+                    Uid = receipt.UID,
+                    ReceiptNumber = receipt.EventId,
+                    ReceiptType = method == PaymentType.CreditCard ? PrintingReceiptType.CreditCard : method == PaymentType.Debit ? PrintingReceiptType.Eftpos : PrintingReceiptType.Other,
+                    Payor = names[card.Id],
+                    Amount = receipt.ReceivedAmount,
+                    EmailAddress1 = email(1),
+                    EmailAddress2 = email(2),
+                    EmailAddress3 = email(3),
+                    EmailAddress4 = email(4),
+                    EmailAddress5 = email(5)
+                };
+            }
+        }
+
         protected override object SaveContainer(IPrintReceiptContainer container)
         {
+            if (container.CurrentDocumentAction == DocumentAction.Send)
+            {
+                var sent = container.EmailSummaryList.Select(s => s.Id).ToList();
+                foreach (var receipt in Database.Table<CashReceipt>().Where(r => sent.Contains(r.Id)))
+                {
+                    receipt.ReceiptStatus = DocumentAction.None;
+                }
+                Database.Save();
+                container.EmailSummaryList = new List<IPrintReceiptsEmailSummary>();
+                return sent;
+            }
             var printed = container.PrintSummaryList.ToList();
             if (container.CurrentDocumentAction == DocumentAction.Print && printed.Any())
             {
