@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Services.MultiLocation;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;

@@ -2,10 +2,12 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.UI.Error;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Resources;
 

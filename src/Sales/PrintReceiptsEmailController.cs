@@ -12,6 +12,7 @@ using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.LiveServices.Services;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.PresentationDomain.Container;
 using VALNEVIK.Huxley.RF.API;
 using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.API.FormTemplates;

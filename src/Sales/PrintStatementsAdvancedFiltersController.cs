@@ -16,6 +16,7 @@ using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences;
 using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.Utilities;
 
 using VALNEVIK.Huxley.UI.Controllers.Banking;
 using VALNEVIK.Huxley.UI.Controllers.Base;
+using VALNEVIK.Huxley.UI.Controllers.Setup.Cards;
 using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
@@ -20,6 +21,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.RF.EmailSender;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.Framework;
