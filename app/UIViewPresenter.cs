@@ -38,6 +38,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
+            { UIViewType.InTray, "InTray.InTrayController" },
+            { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },
+            { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
@@ -223,6 +226,7 @@ namespace VALNEVIK.Huxley.App
             }
             _views.Add(view);
             view.FormClosed += (sender, e) => _views.Remove(view);
+            view.Disposed += (sender, e) => _views.Remove(view);
             return view;
         }
 

@@ -38,11 +38,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             try
             {
                 Directory.CreateDirectory(Folder);
-                foreach (var name in Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => !Guid.TryParse(n, out _) && Records.All(r => r.Name != n)).ToList())
+                var added = Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => !Guid.TryParse(n, out _) && Records.All(r => r.Name != n)).ToList();
+                foreach (var name in added)
                 {
                     Records.Add(NewRecord(Guid.NewGuid().ToString(), name, name, File.GetLastWriteTime(Path.Combine(Folder, name))));
                 }
-                _database.Save();
+                if (added.Any())
+                {
+                    _database.Save();
+                }
             }
             catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
             {
@@ -103,6 +107,32 @@ namespace VALNEVIK.Huxley.Services.Entities
                 links.Add(new LinkedDocument { DocumentId = documentId, Document = record });
                 _database.Save();
             }
+        }
+
+        /// <summary>Links the document to the transaction, unless it is not in the in tray or is linked to that transaction already.</summary>
+        public bool LinkDocument(ILinkedDocument linkedDocument)
+        {
+            var record = Records.FirstOrDefault(r => r.DocumentId == linkedDocument.DocumentId.ToString());
+            var links = _database.Table<LinkedDocument>();
+            if (record == null || string.IsNullOrEmpty(linkedDocument.BusinessEventUid) || links.Any(l => l.DocumentId == linkedDocument.DocumentId && l.BusinessEventUid == linkedDocument.BusinessEventUid))
+            {
+                return false;
+            }
+            foreach (var unlinked in links.Where(l => l.DocumentId == linkedDocument.DocumentId && l.BusinessEventUid == null).ToList())
+            {
+                links.Remove(unlinked);
+            }
+            links.Add(new LinkedDocument
+            {
+                DocumentId = linkedDocument.DocumentId,
+                Document = record,
+                BusinessEventId = linkedDocument.BusinessEventId,
+                BusinessEventLifecycleUid = linkedDocument.BusinessEventLifecycleUid,
+                BusinessEventUid = linkedDocument.BusinessEventUid,
+                DocType = linkedDocument.DocType
+            });
+            _database.Save();
+            return true;
         }
 
         public void DeleteDocument(string documentId)

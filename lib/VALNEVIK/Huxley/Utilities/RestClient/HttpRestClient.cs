@@ -23,6 +23,10 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
         public HttpRestClient(string address, IDictionary<string, string> headers, HttpMessageHandler handler, TimeSpan timeout)
         {
             _client = new HttpClient(handler ?? new HttpClientHandler()) { Timeout = timeout };
+            if (Uri.TryCreate(address, UriKind.Absolute, out var baseAddress) && !baseAddress.IsFile)
+            {
+                _client.BaseAddress = baseAddress;
+            }
             foreach (var header in headers ?? new Dictionary<string, string>())
             {
                 _client.DefaultRequestHeaders.TryAddWithoutValidation(header.Key, header.Value);
@@ -31,8 +35,8 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
 
         public Task<HttpResponseMessage> Get(string url)
         {
-            var uri = new Uri(url);
-            if (!uri.IsFile)
+            var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            if (!uri.IsAbsoluteUri || !uri.IsFile)
             {
                 return _client.GetAsync(uri);
             }
@@ -43,8 +47,8 @@ namespace VALNEVIK.Huxley.Utilities.RestClient
 
         public Task<HttpResponseMessage> PostFormData(string url, byte[] fileContent, string fileName, string fileFieldName, IDictionary<string, string> formParameters)
         {
-            var uri = new Uri(url);
-            if (uri.IsFile)
+            var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            if (uri.IsAbsoluteUri && uri.IsFile)
             {
                 return Task.Run(() =>
                 {
