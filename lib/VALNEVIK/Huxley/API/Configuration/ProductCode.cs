@@ -27,5 +27,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARLiveEssentials,
         AO,
         AOP,
+        ARTouch,
+        Account,
+        Basic,
     }
 }
