@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.RF.API.FormTemplates
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>The kind of document a form is printed from.</summary>
     public enum PrintSource
