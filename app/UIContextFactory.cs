@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.CommandCentre:
                     return new CommandCenterContext(new UIContext(database, presenter));
                 case UIViewType.ToDoList: return new ToDoListContext(new UIContext(database, presenter));
+                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(new UIContext(database, presenter));
                 default:
                     return new UIContext(database, presenter);
             }
