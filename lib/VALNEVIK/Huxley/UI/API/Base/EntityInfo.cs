@@ -7,15 +7,15 @@ namespace VALNEVIK.Huxley.UI.API.Base
 {
     /// <summary>
     /// What a screen is opened on: the entity type, its id, the edit mode and the screen's own
-    /// parameters, read back by position.
+    /// parameters, read back by position. A screen opened with no parameters has none (null).
     /// </summary>
     public class EntityInfo
     {
         public static EntityInfo Empty => new EntityInfo();
 
-        public EntityInfo() : this(null, null, EditMode.None) { }
+        public EntityInfo() : this(null, null, EditMode.None, null) { }
 
-        public EntityInfo(EditMode mode) : this(null, null, mode) { }
+        public EntityInfo(EditMode mode) : this(null, null, mode, null) { }
 
         public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.None, parameters) { }
 
@@ -24,7 +24,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
             EntityType = entityType;
             Id = id;
             Mode = mode;
-            Parameters = parameters ?? new object[0];
+            Parameters = parameters;
         }
 
         public Type EntityType { get; set; }
