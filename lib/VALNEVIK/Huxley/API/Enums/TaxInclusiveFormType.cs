@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum TaxInclusiveFormType
     {
         Cash,
-        ReceiveMoney
+        ReceiveMoney,
+        SpendMoney
     }
 }

@@ -24,5 +24,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         OutOfDate,
         TaxCodeNoLongerExist,
         DataNotFoundError,
+        FailCreateService,
+        NoFrameworkContext,
+        CantLoadSessionSettings,
     }
 }
