@@ -56,6 +56,8 @@ using VALNEVIK.Huxley.UI.Controllers.Utils.Controller;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Banking
 {
+    using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
+
     public class SpendMoneyController : BaseControllerEvent<IIntCashPaymentEventService, ICashPaymentEvent, UICashPaymentEventList, UICashPaymentEvent>, ICompanyDefaultFormController, ISupportLinkedDocumentPrefill, IReceiveInTrayNotification, IDoInTrayUnlink
     {
         private readonly ISmartBillsHelper _smartBillsHelper;
@@ -777,7 +779,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             // gets the electronic-transfer abbreviation as its reference.
             dataRecord.EventId = statementLine.Type == BankFeedTransactionType.C ?
                 statementLine.ExtractChequeNum() :
-                Languages.ElectronicFundsTransferAbbreviation;
+                Resources.Languages.ElectronicFundsTransferAbbreviation;
             Context.Validation.CreateValidationStatusScope(state);
             
             dataRecord.SuppressUIPropertyChanged = true;

@@ -7,7 +7,7 @@ namespace BrightSword.SwissKnife
 {
     public static class ObjectDescriber
     {
-        public static string GetName<T>(Expression<Func<T>> expression)
+        public static string GetName<T>(this Expression<Func<T>> expression)
         {
             return MemberName(expression.Body);
         }

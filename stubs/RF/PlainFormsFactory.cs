@@ -7,6 +7,11 @@ namespace VALNEVIK.Huxley.RF.Framework
 {
     public class PlainFormsFactory : IFormsFactory
     {
+        public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category)
+        {
+            return GetFormTemplateDefinitions(category, FormSubCategories.None);
+        }
+
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory)
         {
             var name = "Plain " + (subCategory == FormSubCategories.None ? category.ToString() : subCategory.ToString());

@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.Data
         public string Country { get; set; }
         public string Email { get; set; }
         public string Phone01 { get; set; }
+        public int AddressIndex { get; set; }
     }
 }

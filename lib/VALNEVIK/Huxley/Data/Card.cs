@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.Data
         public string Name { get; set; }
         public string Name2 { get; set; }
         public string CompanyName { get; set; }
+        public string Abn { get; set; }
+        public string TaxIdNumber { get; set; }
         public bool IsIndividual { get; set; }
         public bool IsVisible { get; set; } = true;
         public string Identifiers { get; set; }

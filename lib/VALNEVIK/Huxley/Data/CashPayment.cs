@@ -30,6 +30,8 @@ namespace VALNEVIK.Huxley.Data
         public string ReferenceNZ { get; set; }
         public bool TaxablePaymentsReporting { get; set; }
         public Guid? UID { get; set; }
+        public Guid? LifecycleUID { get; set; }
+        public decimal? EffectiveTaxAmount { get; set; }
         public IList<ICashPaymentEventLineBase> Lines { get; set; } = new List<ICashPaymentEventLineBase>();
     }
 }

@@ -10,9 +10,11 @@ namespace VALNEVIK.Huxley.Data
     {
         public string DocumentId { get; set; }
         public IList<AttachmentRelationship> Relationships { get; set; } = new List<AttachmentRelationship>();
-        public Uri ThumbnailUri { get; set; }
+        public string ThumbnailUri { get; set; }
 
         [JsonIgnore]
         public Image SourceImage { get; set; }
+        public string Channel { get; set; }
+        public IInTrayDocumentData OcrData { get; set; }
     }
 }

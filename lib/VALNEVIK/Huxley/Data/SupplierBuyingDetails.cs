@@ -10,5 +10,8 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public int? FreightTaxCodeId { get; set; }
         public string Memo { get; set; }
+        public int? ExpenseAccountId { get; set; }
+        public bool UseSupplierTaxCode { get; set; }
+        public bool? TaxablePaymentsReporting { get; set; }
     }
 }

@@ -2,6 +2,12 @@ namespace VALNEVIK.Huxley.Utilities
 {
     public static class StringUtility
     {
+        /// <summary>The text with only its letters and digits, e.g. "12 345-678" gives "12345678"; null stays null.</summary>
+        public static string RemoveAllNonAlphanumericCharacters(this string text)
+        {
+            return text == null ? null : new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(text, char.IsLetterOrDigit)));
+        }
+
         /// <summary>The text after the last delimiter; the whole text when there is none.</summary>
         public static string GetEndOfStringAfterDelimiter(string value, char delimiter)
         {

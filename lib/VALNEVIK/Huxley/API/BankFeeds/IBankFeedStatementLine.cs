@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.API.BankFeeds
     {
         DateTime Date { get; }
         decimal? Deposit { get; }
+        decimal? Withdrawal { get; }
+        BankFeedTransactionType Type { get; }
         string Description { get; }
     }
 }

@@ -28,6 +28,8 @@ namespace VALNEVIK.Huxley.API.Core
         SuperannuationExpense,
         RetainedEarnings,
         Electronic,
-        UndepositedFunds
+        UndepositedFunds,
+        ElectronicAccount = Electronic,
+        BankAccountCashPaymentsLinkedAccount
     }
 }

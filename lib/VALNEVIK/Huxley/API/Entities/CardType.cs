@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Customer,
         Supplier,
         Vendor = Supplier,
+        CardSupplier = Supplier,
         Employee,
         Personal,
         Any,

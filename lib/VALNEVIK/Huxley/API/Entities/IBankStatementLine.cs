@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         DateTime Date { get; }
         decimal? Deposit { get; }
+        decimal? Withdrawal { get; }
         string Description { get; }
         string Reference { get; }
     }

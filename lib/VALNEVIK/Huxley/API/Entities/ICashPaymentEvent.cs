@@ -28,6 +28,8 @@ namespace VALNEVIK.Huxley.API.Entities
         string ReferenceNZ { get; set; }
         bool TaxablePaymentsReporting { get; set; }
         Guid? UID { get; set; }
+        Guid? LifecycleUID { get; set; }
+        decimal? EffectiveTaxAmount { get; set; }
         IList<ICashPaymentEventLineBase> Lines { get; set; }
     }
 }

@@ -9,7 +9,9 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         string DocumentId { get; set; }
         IList<AttachmentRelationship> Relationships { get; set; }
-        Uri ThumbnailUri { get; set; }
+        string ThumbnailUri { get; set; }
         Image SourceImage { get; set; }
+        string Channel { get; set; }
+        IInTrayDocumentData OcrData { get; set; }
     }
 }

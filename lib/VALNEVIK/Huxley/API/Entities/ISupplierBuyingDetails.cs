@@ -11,5 +11,8 @@ namespace VALNEVIK.Huxley.API.Entities
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
         string Memo { get; set; }
+        int? ExpenseAccountId { get; set; }
+        bool UseSupplierTaxCode { get; set; }
+        bool? TaxablePaymentsReporting { get; set; }
     }
 }

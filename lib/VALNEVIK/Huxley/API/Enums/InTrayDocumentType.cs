@@ -2,6 +2,7 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayDocumentType
     {
-        PhysicalDocument
+        PhysicalDocument,
+        SupplierInvoice
     }
 }

@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.API.Enums
     {
         DocumentAdded,
         DocumentRemoved,
-        AllDocumentsUnlinked
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }

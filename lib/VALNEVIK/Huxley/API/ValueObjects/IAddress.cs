@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string Country { get; set; }
         string Email { get; set; }
         string Phone01 { get; set; }
+        int AddressIndex { get; set; }
     }
 }

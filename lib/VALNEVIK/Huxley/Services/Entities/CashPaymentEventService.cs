@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -41,6 +42,33 @@ namespace VALNEVIK.Huxley.Services.Entities
             return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
         }
 
+        /// <summary>The next cheque number of the account: one more than the highest all-digit number paid from it; the next CP number when it has none.</summary>
+        public string GetNextEventId(int accountId)
+        {
+            var numbers = Records.Where(r => r.AccountId == accountId && !string.IsNullOrEmpty(r.EventId) && r.EventId.All(char.IsDigit) && r.EventId.Length < 10).Select(r => long.Parse(r.EventId)).ToList();
+            return numbers.Any() ? (numbers.Max() + 1).ToString() : GetNextEventId();
+        }
+
+        /// <summary>Marks the cheques of those payments (by id or number) as printed.</summary>
+        public void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id) || eventIds.Contains(r.EventId)))
+            {
+                record.ChequeAlreadyPrinted = true;
+            }
+            Database.Save();
+        }
+
+        /// <summary>Records how the remittance advices of those payments were delivered.</summary>
+        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            {
+                record.RemittanceStatus = documentAction;
+            }
+            Database.Save();
+        }
+
         public override ICashPaymentEvent InsertItem(ICashPaymentEvent item, out IEnumerable<IValidationResult> results)
         {
             if (string.IsNullOrWhiteSpace(item.EventId))
@@ -48,11 +76,13 @@ namespace VALNEVIK.Huxley.Services.Entities
                 item.EventId = GetNextEventId();
             }
             item.UID = item.UID ?? Guid.NewGuid();
+            item.EffectiveTaxAmount = Tax(item);
             return base.InsertItem(item, out results);
         }
 
         public override ICashPaymentEvent UpdateItem(ICashPaymentEvent item, out IEnumerable<IValidationResult> results)
         {
+            item.EffectiveTaxAmount = Tax(item);
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {
@@ -134,6 +164,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
             postings.AddRange(CashEventRules.LinePostings(Database, Lines(payment), payment.IsTaxInclusive, false));
             return postings;
+        }
+
+        private decimal Tax(ICashPaymentEvent payment)
+        {
+            return Lines(payment).Sum(l => CashEventRules.Tax(Database, l.TaxCodeId, l.Amount, payment.IsTaxInclusive));
         }
 
         private static IEnumerable<CashEventLine> Lines(ICashPaymentEvent payment)

@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
+        public static string ElectronicFundsTransferAbbreviation => "EFT";
         public static string EmailFail_Caption => "E-mail not sent";
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
@@ -74,6 +75,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string SpendMoney_AutoStatementText => "Payment";
+        public static string SpendMoney_StatementText_Payment => "Payment {0}";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
         public static string TermsPaymentType_None => "C.O.D.";

@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return property == null ? key : (string)property.GetValue(null);
         }
 
-        public static string GetFormattedDateShort(System.DateTime date, System.Globalization.CultureInfo culture)
+        public static string GetFormattedDateShort(this System.DateTime date, System.Globalization.CultureInfo culture)
         {
             return date.ToString("d", culture);
         }

@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SubAccountType SubType { get; }
         bool IsHeader { get; }
         bool IsInactiveAccount { get; }
+        string Name { get; }
+        string Identifier { get; }
     }
 }

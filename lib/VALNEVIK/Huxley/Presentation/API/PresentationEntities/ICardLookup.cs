@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         string Name { get; }
         string Name2 { get; }
         string CompanyName { get; }
+        string Abn { get; }
+        string TaxIdNumber { get; }
         bool IsIndividual { get; }
         bool IsVisible { get; }
         int? ForeignCurrencyId { get; }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Professional,
         ItemForKit,
         Service,
-        Item
+        Item,
+        RRRemittance
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public class FormTemplateDefinition
     {
         public string FormTemplateName { get; set; }
+        public FormTemplateType TemplateType { get; set; }
         public FormTemplateInfo TemplateInfo { get; set; } = new FormTemplateInfo();
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public interface IFormsFactory
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
+        IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category);
     }
 }

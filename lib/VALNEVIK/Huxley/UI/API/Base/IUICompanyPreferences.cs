@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool GroupUndepositedFunds { get; }
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool UseMultiCurrency { get; }
+        bool? TaxablePaymentsReporting { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ObjectValidationState ValidationStatus { get; }
         event EventHandler OnValidationStatusChanged;
+        IDisposable CreateValidationStatusScope(ObjectValidationState state);
     }
 }

@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
             var errors = results.Where(r => r.Severity == Severity.Error).ToList();
             return errors.Any() ? errors : results;
         }
+
+        /// <summary>The gravest result the model has for one property; null when it has none.</summary>
+        public static IUIValidationResult FirstValidationResult(this IUIValidatable validatable, string propertyName)
+        {
+            return validatable.ValidationResults(new[] { propertyName }, true).OrderByDescending(r => r.Severity).FirstOrDefault();
+        }
     }
 }

@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Idle,
         InProgress,
         ValidationFailure,
-        Complete
+        Complete,
+        Warning,
+        SuppressValidation
     }
 }

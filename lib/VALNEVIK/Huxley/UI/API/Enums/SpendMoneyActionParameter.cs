@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum SpendMoneyActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        RecurTransaction,
+        EditTemplate
     }
 }

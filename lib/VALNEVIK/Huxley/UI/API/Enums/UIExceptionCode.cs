@@ -27,5 +27,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,
+        DocumentNotAvailable,
     }
 }

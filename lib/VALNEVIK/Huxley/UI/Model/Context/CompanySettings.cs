@@ -35,6 +35,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         public bool UseMultiCurrency => UseMultiCurrency2;
+        public bool? TaxablePaymentsReporting { get; set; }
+        public bool DefaultChequeAlreadyPrinted { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }

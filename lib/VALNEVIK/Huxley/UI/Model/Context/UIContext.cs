@@ -71,7 +71,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
 
         /// <summary>The linked accounts of the company file.</summary>
-        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(d => { var a = new Facades.Setup.UIDefaultAccount(Database.Copy(d)); a.SetContext(this); return (IUIDefaultAccount)a; }).ToList();
 
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 

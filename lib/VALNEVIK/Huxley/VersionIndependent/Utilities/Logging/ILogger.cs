@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void Warning(string message, params object[] args);
         void Error(string message);
         void ErrorException(string message, Exception exception);
+        void InformationException(Exception exception);
     }
 }

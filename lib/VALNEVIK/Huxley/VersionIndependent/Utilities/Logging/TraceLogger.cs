@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 
         public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
 
+        public void InformationException(Exception exception) => Write("INFO", exception.ToString());
+
         private void Write(string level, string message)
         {
             Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {_name}: {message}");

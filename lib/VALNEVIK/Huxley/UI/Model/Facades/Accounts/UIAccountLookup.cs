@@ -21,6 +21,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public SubAccountType SubType => BusinessObject.SubType;
 
+        public int Id => BusinessObject.Id;
+
+        public string AccountName => BusinessObject.Name;
+
+        /// <summary>The account as lists show it: its number, then its name.</summary>
+        public string DisplayAccountText => BusinessObject.Identifier + " " + BusinessObject.Name;
+
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
         public IUIEntity GetUIEntityFromLookup()
         {

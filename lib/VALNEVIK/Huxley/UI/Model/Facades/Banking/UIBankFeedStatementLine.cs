@@ -19,6 +19,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 
         public decimal? Deposit => BusinessObject.Deposit;
 
+        public decimal? Withdrawal => BusinessObject.Withdrawal;
+
+        public BankFeedTransactionType Type => BusinessObject.Type;
+
+        /// <summary>The cheque number a cheque line's description carries: its last run of digits; empty when it has none.</summary>
+        public string ExtractChequeNum()
+        {
+            var match = System.Text.RegularExpressions.Regex.Match(BusinessObject.Description ?? string.Empty, @"\d+(?!.*\d)");
+            return match.Success ? match.Value : string.Empty;
+        }
+
         public string DescriptionDisplay => BusinessObject.Description;
     }
 }

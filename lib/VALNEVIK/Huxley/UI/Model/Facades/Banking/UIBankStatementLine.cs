@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 
         public decimal? Deposit => BusinessObject.Deposit;
 
+        public decimal? Withdrawal => BusinessObject.Withdrawal;
+
         public string Description => BusinessObject.Description;
 
         public string Reference => BusinessObject.Reference;

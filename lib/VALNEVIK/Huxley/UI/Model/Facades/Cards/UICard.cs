@@ -1,4 +1,6 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
@@ -53,6 +55,18 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             get { return BusinessObject.IsVisible; }
             set { BusinessObject.IsVisible = value; OnPropertyChanged(nameof(IsVisible)); }
+        }
+
+        /// <summary>The card's name as a payee (first name then surname for a person) and, on the next lines, its address of that index (1 for the first) when it has one.</summary>
+        public string GetCardFullAddressByIndex(int addressIndex)
+        {
+            var name = IsIndividual ? (string.IsNullOrEmpty(Name2) ? Name : Name2 + " " + Name) : CompanyName;
+            IAddress address = null;
+            if (BusinessObject.Addresses == null || !BusinessObject.Addresses.TryGetValue(addressIndex, out address))
+            {
+                return name;
+            }
+            return name + System.Environment.NewLine + AddressFormatter.ConvertIAddressToString(address);
         }
     }
 }

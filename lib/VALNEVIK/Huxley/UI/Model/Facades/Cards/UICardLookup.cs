@@ -1,6 +1,7 @@
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
@@ -24,6 +25,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public string Name2 => BusinessObject.Name2;
 
         public bool IsIndividual => BusinessObject.IsIndividual;
+
+        public int Id => BusinessObject.Id;
+
+        public string CompanyName => BusinessObject.CompanyName;
+
+        public string Abn => BusinessObject.Abn;
+
+        public string TaxIdNumber => BusinessObject.TaxIdNumber;
+
+        /// <summary>The whole card this row stands for, read from the file; null when it is gone.</summary>
+        public IUIEntity GetUIEntityFromLookup()
+        {
+            ICard card;
+            return Context != null && Context.TryGetReferenceObject(BusinessObject.Id, out card) ? BuildUIObject<ICard, UICard>(card) : null;
+        }
 
         /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
         public string CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : BusinessObject.CompanyName ?? Name;

@@ -2,6 +2,9 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -37,6 +40,37 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             get { return (UIDocumentAction)BusinessObject.PurchaseDelivery; }
             set { BusinessObject.PurchaseDelivery = (DocumentAction)value; OnPropertyChanged(nameof(PurchaseDelivery)); }
+        }
+
+        public int? ExpenseAccountId
+        {
+            get { return BusinessObject.ExpenseAccountId; }
+            set { BusinessObject.ExpenseAccountId = value; OnPropertyChanged(nameof(ExpenseAccountId)); OnPropertyChanged(nameof(ExpenseAccount)); }
+        }
+
+        /// <summary>The account purchases from the supplier go to by default, read from the file.</summary>
+        public UIAccount ExpenseAccount
+        {
+            get
+            {
+                IAccount account;
+                return ExpenseAccountId.HasValue && Context != null && Context.TryGetReferenceObject(ExpenseAccountId.Value, out account) ? BuildUIObject<IAccount, UIAccount>(account) : null;
+            }
+        }
+
+        public bool UseSupplierTaxCode
+        {
+            get { return BusinessObject.UseSupplierTaxCode; }
+            set { BusinessObject.UseSupplierTaxCode = value; OnPropertyChanged(nameof(UseSupplierTaxCode)); }
+        }
+
+        public UITaxCodeLookup TaxCode
+        {
+            get
+            {
+                ITaxCodeLookup lookup;
+                return TaxCodeId.HasValue && Context != null && Context.TryGetLookupObject(TaxCodeId.Value, out lookup) ? BuildUIObject<ITaxCodeLookup, UITaxCodeLookup>(lookup) : null;
+            }
         }
     }
 }

@@ -10,9 +10,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>Raised when documents of the in tray are added, removed or unlinked, for the open screens that show them.</summary>
         public static event System.Action<VALNEVIK.Huxley.API.Enums.InTrayNotificationType, InTray.InTrayNotification> InTrayNotificationFired;
 
+        /// <summary>The open screens that hear of in-tray changes.</summary>
+        public static System.Collections.Generic.IList<InTray.IReceiveInTrayNotification> InTrayNotificationSubscribers { get; } = new System.Collections.Generic.List<InTray.IReceiveInTrayNotification>();
+
         public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
         {
             InTrayNotificationFired?.Invoke(type, notification);
+            foreach (var subscriber in System.Linq.Enumerable.ToList(InTrayNotificationSubscribers))
+            {
+                subscriber.ReceiveInTrayNotification(type, notification);
+            }
         }
     }
 }

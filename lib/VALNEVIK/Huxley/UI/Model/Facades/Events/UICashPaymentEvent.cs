@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
@@ -163,6 +164,38 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 ICard card;
                 return BusinessObject.CardId.HasValue && Context != null && Context.TryGetReferenceObject(BusinessObject.CardId.Value, out card) ? BuildUIObject<ICard, UICard>(card) : null;
             }
+        }
+
+        /// <summary>What the payment takes from the supplier card it is made to; null for no card or another kind of card.</summary>
+        public UICardExtras CardExtras
+        {
+            get
+            {
+                ICard card;
+                return BusinessObject.CardId.HasValue && Context != null && Context.TryGetReferenceObject(BusinessObject.CardId.Value, out card) && card is ISupplier ? new UICardExtras((ISupplier)card) : null;
+            }
+        }
+
+        /// <summary>The addresses of the card the payment is made to.</summary>
+        public UICardAddress CardAddress
+        {
+            get
+            {
+                ICard card;
+                return BusinessObject.CardId.HasValue && Context != null && Context.TryGetReferenceObject(BusinessObject.CardId.Value, out card) ? new UICardAddress(card) : null;
+            }
+        }
+
+        /// <summary>The total of the lines without tax; the tax on them is kept as the payment's effective tax amount.</summary>
+        public decimal? Amount => Lines.Sum(l => l.Amount) - (IsTaxInclusive ? TaxTotal : 0);
+
+        private decimal TaxTotal => Lines.Sum(l => l.TaxAmount);
+
+        /// <summary>Keeps the payment's tax and total in step after a line's amount or tax code changed.</summary>
+        internal void OnLinesChanged()
+        {
+            BusinessObject.EffectiveTaxAmount = TaxTotal;
+            OnPropertyChanged(nameof(Amount));
         }
 
         public UICategoryLookup Category

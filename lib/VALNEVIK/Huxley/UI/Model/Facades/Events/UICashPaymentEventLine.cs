@@ -21,6 +21,32 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
+        /// <summary>A line that a screen adds by itself (not typed by the user) when isAutomatic is true.</summary>
+        public UICashPaymentEventLine(ICashPaymentEventLineBase line, bool isAutomatic) : base(line)
+        {
+            IsAutomatic = isAutomatic;
+        }
+
+        public bool IsAutomatic { get; }
+
+        /// <summary>Whether the line was filled from an in-tray document's recognised text.</summary>
+        public bool IsInTrayDataFillLine { get; set; }
+
+        /// <summary>Whether the recognised text came from the recognition service rather than the document's own text.</summary>
+        public bool IsPrefillFromAPI { get; set; }
+
+        /// <summary>Whether the tax code was filled from the supplier's buying details.</summary>
+        public bool HasPreFillTaxCode { get; set; }
+
+        /// <summary>The amount read from an in-tray document, kept apart from what the user types later.</summary>
+        public decimal? PrefillAmount { get; private set; }
+
+        public void SetPrefillAmount(decimal amount)
+        {
+            PrefillAmount = amount;
+            Amount = amount;
+        }
+
         private ICashPaymentEventLine Line => BusinessObject as ICashPaymentEventLine;
 
         /// <summary>The payment the line belongs to; its tax setting decides the line's tax.</summary>
@@ -51,6 +77,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 BusinessObject.Amount = value;
                 OnPropertyChanged(nameof(Amount));
                 OnPropertyChanged(nameof(TaxAmount));
+                _parent?.OnLinesChanged();
             }
         }
 
@@ -69,6 +96,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 }
                 OnPropertyChanged(nameof(TaxCode));
                 OnPropertyChanged(nameof(TaxAmount));
+                _parent?.OnLinesChanged();
             }
         }
 

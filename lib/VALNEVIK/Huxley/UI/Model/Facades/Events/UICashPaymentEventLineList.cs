@@ -31,6 +31,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             base.InsertItem(index, item);
         }
 
+        public void PerformInsertItem(int index, UICashPaymentEventLine item)
+        {
+            InsertItem(index, item);
+        }
+
         protected override void RemoveItem(int index)
         {
             _lines?.Remove(this[index].BusinessObject);

@@ -20,6 +20,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
 
         public string DocumentId => BusinessObject.DocumentId;
 
+        /// <summary>The document's id as an attachment of a transaction.</summary>
+        public string AttachmentId => BusinessObject.DocumentId;
+
+        public IInTrayDocumentData OcrData => BusinessObject.OcrData;
+
         /// <summary>The picture shown for the document, such as its thumbnail.</summary>
         public Image SourceImage
         {

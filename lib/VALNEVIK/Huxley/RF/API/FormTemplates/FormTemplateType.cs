@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.RF.API.FormTemplates
+{
+    /// <summary>The paper layout a form template prints on.</summary>
+    public enum FormTemplateType
+    {
+        Plain,
+        LaserA4ChequeWith3Remittances
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace VALNEVIK.Huxley.Utilities.ARLive.SmartBills
+{
+    /// <summary>Reads the thumbnails of in-tray documents from the online document store.</summary>
+    public interface ISmartBillsHelper
+    {
+        IDictionary<string, Image> GetImageThumbnails(IEnumerable<string> thumbnailUris);
+    }
+}
