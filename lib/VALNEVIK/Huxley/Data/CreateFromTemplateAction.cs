@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -6,7 +7,9 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
+        public int ScheduleId { get; set; }
         public int TemplateId { get; set; }
+        public TemplateType TemplateType { get; set; }
         public bool UseCustomNumber { get; set; }
         public string CustomNumber { get; set; }
     }

@@ -25,6 +25,10 @@ namespace VALNEVIK.Huxley.API.Enums
         SupplierPaymentWithBill,
         CustomerReceiptWithInvoice,
         SupplierReceiptWithBill,
-        CustomerCreditWithInvoice
+        CustomerCreditWithInvoice,
+        ProfessionalInvoice,
+        ServiceInvoice,
+        ProductInvoice,
+        ItemsAndHoursInvoice
     }
 }

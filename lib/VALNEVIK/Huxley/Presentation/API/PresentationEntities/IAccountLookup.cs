@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         bool IsHeader { get; }
         bool IsInactiveAccount { get; }
         string Name { get; }
+        bool IsPostable { get; }
+        bool IsVisible { get; }
         string Identifier { get; }
     }
 }

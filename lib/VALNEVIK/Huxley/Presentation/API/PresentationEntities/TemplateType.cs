@@ -1,12 +1,11 @@
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
-    /// <summary>The kind of transaction a recurring template creates.</summary>
+    /// <summary>The kind of transaction a recurring template creates; the screens name some kinds two ways.</summary>
     public enum TemplateType
     {
         SpendMoneyAccountTransaction,
         ReceiveMoneyAccountTransaction,
         JournalTransactionTransaction,
-        GeneralJournal,
         TransferMoneyTransaction,
         SaleInvoiceSubTransaction,
         SaleOrderSubTransaction,
@@ -14,7 +13,11 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         PurchaseBillSubTransaction,
         PurchaseOrderSubTransaction,
         PurchaseQuoteSubTransaction,
-        ReceiveMoney,
-        CashPayment
+        SpendMoney = SpendMoneyAccountTransaction,
+        ReceiveMoney = ReceiveMoneyAccountTransaction,
+        GeneralJournal = JournalTransactionTransaction,
+        MakeGeneralJournalEntry = JournalTransactionTransaction,
+        TransferMoney = TransferMoneyTransaction,
+        CashPayment = SpendMoneyAccountTransaction
     }
 }

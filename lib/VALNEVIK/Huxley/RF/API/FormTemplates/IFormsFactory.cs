@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 
 namespace VALNEVIK.Huxley.RF.API.FormTemplates
 {
@@ -7,5 +9,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category);
+        event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
+        void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
     }
 }

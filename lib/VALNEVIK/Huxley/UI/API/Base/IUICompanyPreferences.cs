@@ -31,5 +31,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DefaultSupplierTaxStatusTaxCodeId { get; }
         int DefaultSupplierFreightTaxCodeId { get; }
         bool ConfirmOnline { get; set; }
+        bool IsOnlineEmail { get; }
     }
 }

@@ -39,6 +39,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SessionStore = new SessionStore();
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
+            if (database != null)
+            {
+                VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+            }
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
@@ -152,6 +156,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public ICompany Company => Settings;
 
+
+        public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls { get; } = new Stubs.InvoiceControls();
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new HuxleyConfigurationSettings();
+
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
 
@@ -228,6 +237,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
+
+        public IUIOnlineRegistration OnlineRegistration { get; } = new OnlineRegistration();
+
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
+
+        public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {

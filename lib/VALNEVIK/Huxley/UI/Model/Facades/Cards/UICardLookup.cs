@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
+        public int Id => BusinessObject.Id;
+
         public bool IsVisible => BusinessObject.IsVisible;
 
         public CardType Type => BusinessObject.Type;
@@ -25,8 +27,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public string Name2 => BusinessObject.Name2;
 
         public bool IsIndividual => BusinessObject.IsIndividual;
-
-        public int Id => BusinessObject.Id;
 
         public string CompanyName => BusinessObject.CompanyName;
 

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Read-only rows and checks over the business events (journals, sales, purchases) kept in the company file.</summary>
+    public class PresentationService : IPresentationService
+    {
+        private readonly CompanyFileDatabase _database;
+        private readonly PresentationFindTransactionService _find;
+        private readonly ScheduleService _schedules;
+
+        public PresentationService(CompanyFileDatabase database)
+        {
+            _database = database;
+            _find = new PresentationFindTransactionService(database);
+            _schedules = new ScheduleService(database);
+        }
+
+        private IBusinessEventBase FindEvent(int businessEventId)
+        {
+            return _database.FindAll<IBusinessEventBase>().FirstOrDefault(e => e.Id == businessEventId);
+        }
+
+        /// <summary>The event's domain type is the entity interface its record was stored as.</summary>
+        public IBaseBusinessEventSummary GetBaseBusinessEventSummaryById(int businessEventId)
+        {
+            var businessEvent = FindEvent(businessEventId);
+            if (businessEvent == null)
+            {
+                return null;
+            }
+            return new BaseBusinessEventSummary
+            {
+                Id = businessEvent.Id,
+                BusinessDomainType = businessEvent.GetType().GetInterfaces().First(i => i != typeof(IBusinessEventBase) && typeof(IBusinessEventBase).IsAssignableFrom(i)),
+                PrimaryLineType = businessEvent is IAgedTransactionItem item ? (IsCustomer(item.CardId) ? PrimaryBusinessEventLineTypes.SaleInvoice : PrimaryBusinessEventLineTypes.PurchaseBill) : PrimaryBusinessEventLineTypes.None
+            };
+        }
+
+        /// <summary>True unless the event is a stored bank deposit.</summary>
+        public bool BankDepositOriginalEventIsNull(int businessEventId)
+        {
+            return GetBaseBusinessEventSummaryById(businessEventId)?.PrimaryLineType != PrimaryBusinessEventLineTypes.BankDeposit;
+        }
+
+        /// <summary>Whether the event posted journal lines dated in the range (to the account, when given) in one of the journals (any, when none given).</summary>
+        public bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals)
+        {
+            var journal = FindEvent(businessEventId) as IGeneralAccountingEvent;
+            return journal != null
+                && (sourceJournals == null || sourceJournals.Length == 0 || sourceJournals.Contains(SourceJournalType.GeneralJournal))
+                && journal.DateOccurred >= dateFrom && journal.DateOccurred <= dateTo
+                && journal.Lines.Any(l => accountId == null || l.AccountId == accountId);
+        }
+
+        public bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId)
+        {
+            return (FindEvent(businessEventId) as IGeneralAccountingEvent)?.Lines.OfType<GeneralJournalLine>().Any(l => l.IsReconciled) == true;
+        }
+
+        /// <summary>Approved when a bank feed transaction has been allocated to the event.</summary>
+        public BusinessEventApprovedReconciledStatus GetBusinessEventApprovedReconciledStatus(int businessEventId)
+        {
+            return _database.Table<BankFeedTransaction>().Any(t => t.BusinessEventId == businessEventId) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
+        }
+
+        public IEnumerable<IOpenEventSummary> GetOpenSaleEvents()
+        {
+            return OpenEvents(true);
+        }
+
+        public IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents()
+        {
+            return OpenEvents(false);
+        }
+
+        public IEnumerable<IScheduleList> GetRecurringCashPayments() => _schedules.GetScheduleList(TemplateType.SpendMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringCashReceipts() => _schedules.GetScheduleList(TemplateType.ReceiveMoneyAccountTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringGeneralAccounting() => _schedules.GetScheduleList(TemplateType.JournalTransactionTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringPurchases() => _schedules.GetScheduleList(TemplateType.PurchaseBillSubTransaction, TemplateType.PurchaseOrderSubTransaction, TemplateType.PurchaseQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringSales() => _schedules.GetScheduleList(TemplateType.SaleInvoiceSubTransaction, TemplateType.SaleOrderSubTransaction, TemplateType.SaleQuoteSubTransaction);
+
+        public IEnumerable<IScheduleList> GetRecurringTransactions() => _schedules.GetScheduleList();
+
+        public IEnumerable<IScheduleList> GetRecurringTransferMoney() => _schedules.GetScheduleList(TemplateType.TransferMoneyTransaction);
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => accountId == null || l.AccountId == accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByCategory(int? categoryId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.CategoryId == categoryId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByItem(int? itemId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.ItemId == itemId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByJob(int? jobId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.JobId == jobId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByPayrollCategory(int? payrollCategoryId, int? employeeId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.Lines(l => l.PayrollCategoryId == payrollCategoryId && (employeeId == null || l.CardId == employeeId), fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments<IPurchaseEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByBillNum(int? billId, int? orderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return billId != null
+                ? _find.ChargesPayments<IPurchaseEvent>(t => t.RecordId == billId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<IPurchaseOrder>(t => t.RecordId == orderId, null, null, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return _find.ChargesPayments<ISaleEvent>(t => true, fromDate, toDate, fromId, toId, fromAmount, toAmount);
+        }
+
+        public IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return invoiceId != null
+                ? _find.ChargesPayments<ISaleEvent>(t => t.RecordId == invoiceId, null, null, fromId, toId, fromAmount, toAmount)
+                : _find.ChargesPayments<ISaleOrder>(t => t.RecordId == saleOrderId, null, null, fromId, toId, fromAmount, toAmount);
+        }
+
+        /// <summary>Sales are the open transactions of customers, purchases those of other cards; the whole balance is overdue once the due date has passed.</summary>
+        private IEnumerable<IOpenEventSummary> OpenEvents(bool sales)
+        {
+            var today = DateTime.Today;
+            return _database.FindAll<IAgedTransactionItem>()
+                .Where(t => t.BalanceDue != 0 && IsCustomer(t.CardId) == sales)
+                .Select(t => new OpenEventSummary { Id = t.RecordId, CardId = t.CardId, DueDate = t.DueDate, BalanceDue = t.BalanceDue, Overdue = t.DueDate.Date < today ? t.BalanceDue : 0 })
+                .ToList();
+        }
+
+        private bool IsCustomer(int cardId)
+        {
+            return _database.FindById<Card>(cardId)?.Type == CardType.Customer;
+        }
+    }
+}
