@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -27,5 +28,6 @@ namespace VALNEVIK.Huxley.Data
         public bool IsPeriod13 { get; set; }
         public bool IsReconciled { get; set; }
         public bool IsBankFeedMatch { get; set; }
+        public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
     }
 }

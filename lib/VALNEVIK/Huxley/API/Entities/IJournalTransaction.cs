@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.API.Entities
         string Memo { get; }
         decimal Debit { get; }
         decimal Credit { get; }
+
+        /// <summary>The short code of the journal the line is posted in, such as CD; null for a general journal.</summary>
+        string Src { get; }
+
+        /// <summary>The lines of the journal transaction; a posted line is a transaction of its one line.</summary>
+        IEnumerable<IJournalTransaction> JournalLines { get; }
     }
 }

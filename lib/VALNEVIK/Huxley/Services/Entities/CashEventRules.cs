@@ -91,11 +91,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>Postings as journal lines; a negative amount (a reversal) shows on the other side.</summary>
-        public static IEnumerable<IJournalTransaction> Preview(IEnumerable<IGeneralAccountingEventLine> postings, DateTime date, string memo)
+        public static IEnumerable<IJournalTransaction> Preview(IEnumerable<IGeneralAccountingEventLine> postings, DateTime date, string memo, string src)
         {
             return postings.Select(p => new JournalTransaction
             {
                 AccountId = p.AccountId,
+                Src = src,
                 Date = date,
                 Memo = p.Memo ?? memo,
                 Debit = p.IsCredit == p.Amount < 0 ? Math.Abs(p.Amount) : 0,

@@ -96,7 +96,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(ICashPaymentEvent businessEvent)
         {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo);
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CD");
         }
 
         /// <summary>A new, unsaved payment that undoes the given one: the amount paid and every line amount negated.</summary>

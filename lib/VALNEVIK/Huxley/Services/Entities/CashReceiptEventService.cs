@@ -66,7 +66,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(ICashReceiptEvent businessEvent)
         {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo);
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");
         }
 
         /// <summary>A new, unsaved receipt that undoes the given one: the amount received and every line amount negated.</summary>
