@@ -16,6 +16,7 @@ using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.CashTransactions
 {
+    using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
     public class TransactionJournalController : BaseControllerBusinessObject
         <IPresentationService, IFindTransactionDebitCredit, UIFindTransactionDebitCreditSummary>
     {

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.Data
         public int BusinessEventId { get; set; }
         public Guid BusinessEventUid { get; set; }
         public SourceJournalType SourceJournal { get; set; }
+        public VALNEVIK.Huxley.API.Enums.BusinessEventOfType BusinessEventType { get; set; }
         public string Src { get; set; }
         public string IdNumber { get; set; }
         public DateTime Date { get; set; }

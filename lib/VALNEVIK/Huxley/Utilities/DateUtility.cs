@@ -44,5 +44,10 @@ namespace VALNEVIK.Huxley.Utilities
         }
 
         public static Func<DateTime> TodayForClient = () => DateTime.Today;
+
+        public static DateTime OneWeekFromTodayForClient()
+        {
+            return TodayForClient().AddDays(7);
+        }
     }
 }

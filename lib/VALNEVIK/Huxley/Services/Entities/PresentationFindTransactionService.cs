@@ -30,6 +30,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return Lines(l => accountId == null || l.AccountId == accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
+        }
+
         public IEnumerable<IFindTransactionDebitCredit> FindTransactionsByCard(int? cardId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
             return Lines(l => l.CardId == cardId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option).ToList();
@@ -101,6 +106,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                             BusinessEventId = businessEvent.Id,
                             BusinessEventUid = Value<Guid?>(businessEvent, "UID") ?? Guid.Empty,
                             SourceJournal = JournalOf(businessEvent),
+                            BusinessEventType = EventTypeOf(businessEvent),
                             Src = SrcOf(businessEvent),
                             IdNumber = businessEvent.EventId,
                             Date = line.Date,
@@ -148,6 +154,17 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (businessEvent is IReceivePaymentEvent) return SourceJournalType.CustomerReceipt;
             if (businessEvent is IPayBillEvent) return SourceJournalType.SupplierPayment;
             return SourceJournalType.Undefined;
+        }
+
+        private static VALNEVIK.Huxley.API.Enums.BusinessEventOfType EventTypeOf(IBusinessEventBase businessEvent)
+        {
+            if (businessEvent is IGeneralAccountingEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.GeneralJournal;
+            if (businessEvent is ICashPaymentEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.SpendMoney;
+            if (businessEvent is ICashReceiptEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.MoneyReceived;
+            if (businessEvent is IReceivePaymentEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.ReceivePayment;
+            if (businessEvent is IPayBillEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PayBills;
+            if (businessEvent is ITransferMoneyEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.AccountTransfer;
+            return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.None;
         }
 
         private static string SrcOf(IBusinessEventBase businessEvent)

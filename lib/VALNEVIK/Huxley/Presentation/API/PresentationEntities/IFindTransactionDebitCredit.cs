@@ -16,5 +16,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         decimal Credit { get; }
         bool IsVoid { get; }
         bool IsPeriod13 { get; }
+        SourceJournalType SourceJournal { get; }
+        VALNEVIK.Huxley.API.Enums.BusinessEventOfType BusinessEventType { get; }
     }
 }

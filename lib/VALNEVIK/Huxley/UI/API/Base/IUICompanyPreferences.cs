@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool UseMultiCurrency { get; }
         bool? TaxablePaymentsReporting { get; }
+        bool DisplayPayee { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }

@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         public bool UseMultiCurrency => UseMultiCurrency2;
         public bool? TaxablePaymentsReporting { get; set; }
+        public bool DisplayPayee { get; set; }
         public bool DefaultChequeAlreadyPrinted { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>The transaction journal screen's session: the posted journal lines of a period, and how many documents are linked to each transaction.</summary>
+    public class TransactionJournalContext : UIContext, ITransactionJournalContext
+    {
+        public TransactionJournalContext(IUIContext context) : base(context)
+        {
+        }
+
+        public TransactionJournalResult GetTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
+        {
+            return new TransactionJournalResult
+            {
+                JournalTransactionList = CreateService<IPresentationFindTransactionService>().FindTransactionsByAccount(accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option)
+            };
+        }
+
+        public IDictionary<string, int> GetAttachmentCount(string relationshipKey, List<string> uids)
+        {
+            var links = Database.Table<LinkedDocument>();
+            return uids.Distinct().ToDictionary(uid => uid, uid => links.Count(l => l.BusinessEventUid == uid));
+        }
+    }
+}
