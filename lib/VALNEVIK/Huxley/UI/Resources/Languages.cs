@@ -77,6 +77,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
+        public static string GetStatement_ReportErrors_ColumnAmount => "Amount";
+        public static string GetStatement_ReportErrors_ColumnCheque => "Cheque No.";
+        public static string GetStatement_ReportErrors_ColumnDate => "Date";
+        public static string GetStatement_ReportErrors_ColumnPayee => "Payee";
+        public static string GetStatement_ReportErrors_Text => "These statement lines could not be imported:";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InvoiceLayoutType_Careful => "Time Billing";

@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
+        string GetCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }

@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey => ParentContext.TryGetLookupObject(id, out value);
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
         public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
+        public string GetCurrentUserDocumentsPath(bool create) => ParentContext.GetCurrentUserDocumentsPath(create);
         public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);

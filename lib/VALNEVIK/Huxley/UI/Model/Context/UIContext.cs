@@ -174,6 +174,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
 
+        /// <summary>The program's folder under the user's documents folder, whatever the version.</summary>
+        public string GetCurrentUserDocumentsPath(bool create)
+        {
+            var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Huxley");
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
         public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
 
         /// <summary>The program's folder for this version under the given documents folder.</summary>
