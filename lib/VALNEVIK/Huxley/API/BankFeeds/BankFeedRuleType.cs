@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.API.BankFeeds
+{
+    /// <summary>What a bank feed rule makes of the feed lines it matches.</summary>
+    public enum BankFeedRuleType
+    {
+        SpendMoney,
+        ReceiveMoney,
+        Bills,
+        Invoices
+    }
+}
