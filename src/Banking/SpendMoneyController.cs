@@ -56,8 +56,6 @@ using VALNEVIK.Huxley.UI.Controllers.Utils.Controller;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Banking
 {
-    using UIContext = VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext;
-
     public class SpendMoneyController : BaseControllerEvent<IIntCashPaymentEventService, ICashPaymentEvent, UICashPaymentEventList, UICashPaymentEvent>, ICompanyDefaultFormController, ISupportLinkedDocumentPrefill, IReceiveInTrayNotification, IDoInTrayUnlink
     {
         private readonly ISmartBillsHelper _smartBillsHelper;

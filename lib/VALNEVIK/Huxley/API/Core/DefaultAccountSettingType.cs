@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollTax,
         SuperannuationExpense,
         RetainedEarnings,
+        CurrencyGainLoss,
         Electronic,
         UndepositedFunds,
         ElectronicAccount = Electronic,

@@ -113,14 +113,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, Postings(_replaced), -1);
+                JournalRules.Post(Database, Postings(_replaced), -1, _replaced.DateOccurred);
             }
-            JournalRules.Post(Database, Postings(record), 1);
+            JournalRules.Post(Database, Postings(record), 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(CashReceipt record)
         {
-            JournalRules.Post(Database, Postings(record), -1);
+            JournalRules.Post(Database, Postings(record), -1, record.DateOccurred);
         }
 
         /// <summary>The amount received debited to the receiving account; each line credited to its account, its tax to the tax code's collected account.</summary>

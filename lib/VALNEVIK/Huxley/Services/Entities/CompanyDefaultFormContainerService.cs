@@ -6,7 +6,6 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>The form last used for each kind of form, one row per kind in the company file.</summary>
     public class CompanyDefaultFormContainerService : ICompanyDefaultFormContainerService
     {
         private readonly CompanyFileDatabase _database;
@@ -18,18 +17,21 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            return _database.Table<CompanyDefaultForm>().FirstOrDefault(f => f.FormType == formType)?.FormName;
+            return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName;
         }
 
         public void SetStoredLastUsedFormsValue(CompanyDefaultFormType formType, string formName)
         {
-            var forms = _database.Table<CompanyDefaultForm>();
-            var form = forms.FirstOrDefault(f => f.FormType == formType);
-            if (form == null)
+            var table = _database.Table<LastUsedForm>();
+            var stored = table.FirstOrDefault(f => f.FormType == formType);
+            if (stored == null)
             {
-                forms.Add(form = new CompanyDefaultForm { FormType = formType });
+                table.Add(new LastUsedForm { FormType = formType, FormName = formName });
             }
-            form.FormName = formName;
+            else
+            {
+                stored.FormName = formName;
+            }
             _database.Save();
         }
     }

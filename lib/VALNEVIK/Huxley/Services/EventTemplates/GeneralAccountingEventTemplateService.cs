@@ -11,7 +11,7 @@ using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.Services.EventTemplates
 {
-    /// <summary>Recurring general journals kept in the company file under their action ids.</summary>
+    /// <summary>Recurring general journals kept in the company file; a schedule's action names its template.</summary>
     public class GeneralAccountingEventTemplateService : IGeneralAccountingEventTemplateService
     {
         private readonly CompanyFileDatabase _database;
@@ -21,9 +21,10 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             _database = database;
         }
 
+        /// <summary>The template the recurring action of that id records, or null when there is none.</summary>
         public IGeneralAccountingEventTemplate GetTemplate(int actionId)
         {
-            return _database.Copy(_database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId));
+            return _database.Copy(Template(actionId));
         }
 
         public IGeneralAccountingEventTemplate CreateTemplateFromEvent(IGeneralAccountingEvent generalAccountingEvent)
@@ -44,7 +45,7 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
         /// <summary>Gives the template of that action id the journal's memo, tax setting and lines.</summary>
         public void UpdateTemplate(int actionId, IGeneralAccountingEvent generalAccountingEvent)
         {
-            var template = _database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == actionId);
+            var template = Template(actionId);
             if (template == null)
             {
                 return;
@@ -60,7 +61,13 @@ namespace VALNEVIK.Huxley.Services.EventTemplates
             _database.Save();
         }
 
-        public IGeneralAccountingEventTemplate GetItemById(int id) => GetTemplate(id);
+        public IGeneralAccountingEventTemplate GetItemById(int id) => _database.Copy(_database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == id));
+
+        private GeneralJournalTemplate Template(int actionId)
+        {
+            var action = _database.Table<CreateFromTemplateAction>().FirstOrDefault(a => a.Id == actionId);
+            return action == null ? null : _database.Table<GeneralJournalTemplate>().FirstOrDefault(t => t.Id == action.TemplateId);
+        }
 
         /// <summary>A new, unsaved journal dated today with the template's memo, tax setting and lines.</summary>
         public IGeneralAccountingEvent CreateEventFromTemplate(IGeneralAccountingEventTemplate template)

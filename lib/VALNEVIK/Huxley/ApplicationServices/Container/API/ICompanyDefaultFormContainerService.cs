@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
-    /// <summary>The form last used for each kind of form, kept in the company file.</summary>
+    /// <summary>The form last used for each kind of form, kept in the company file for all its users.</summary>
     public interface ICompanyDefaultFormContainerService : IServiceBase
     {
         string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType);

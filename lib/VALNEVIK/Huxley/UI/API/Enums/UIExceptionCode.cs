@@ -22,12 +22,15 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         OutOfDate,
+        BT225,
+        SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
-        CreateEventFromTemplateError,
-        DataNotFoundError,
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,
+        DeletionCancelled,
+        CreateEventFromTemplateError,
+        DataNotFoundError,
         DocumentNotAvailable,
     }
 }

@@ -2,7 +2,8 @@ using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class CompanyDefaultForm
+    /// <summary>The form last used for one kind of form.</summary>
+    public class LastUsedForm
     {
         public CompanyDefaultFormType FormType { get; set; }
         public string FormName { get; set; }

@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>How lists and lookups search, as the user prefers.</summary>
+    public interface IUserPreferences
+    {
+        bool SearchAccountsByName { get; set; }
+        bool SearchCustomersById { get; set; }
+        bool SearchItemsByName { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; set; }
+    }
+}
