@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IIntCashPaymentEventService : IEventService<ICashPaymentEvent>, IValidator
+    public interface IIntCashPaymentEventService : IEventService<ICashPaymentEvent>, IDeletingService, IValidator
     {
         string GetNextEventId();
         string GetNextEventId(int accountId);

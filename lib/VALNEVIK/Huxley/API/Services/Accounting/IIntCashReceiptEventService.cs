@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IIntCashReceiptEventService : IEventService<ICashReceiptEvent>, IValidator
+    public interface IIntCashReceiptEventService : IEventService<ICashReceiptEvent>, IDeletingService, IValidator
     {
         string GetNextEventId();
         ICashReceiptEventLineBase GetNewLine();

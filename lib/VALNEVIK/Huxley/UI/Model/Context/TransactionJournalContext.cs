@@ -16,11 +16,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
         }
 
+        /// <summary>
+        /// The posted lines of the range. The journal screen asks with OnlyPeriod13 when it wants
+        /// every line, year-end adjustments included, and narrows them itself.
+        /// </summary>
         public TransactionJournalResult GetTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
         {
             return new TransactionJournalResult
             {
-                JournalTransactionList = CreateService<IPresentationFindTransactionService>().FindTransactionsByAccount(accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option)
+                JournalTransactionList = CreateService<IPresentationFindTransactionService>().FindTransactionsByAccount(accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option == Period13Options.OnlyPeriod13 ? Period13Options.IncludeBoth : period13Option)
             };
         }
 
