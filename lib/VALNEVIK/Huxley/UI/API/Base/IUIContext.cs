@@ -51,6 +51,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileLicence CompanyLicence { get; }
         IUICompanyFileLicence License { get; }
         string GetCurrentUserDocumentsPath(bool create);
+        VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource);
+        void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result);
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }

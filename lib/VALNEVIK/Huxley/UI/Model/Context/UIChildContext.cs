@@ -44,6 +44,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public IUICompanyFileLicence License => ParentContext.License;
         public string GetCurrentUserDocumentsPath(bool create) => ParentContext.GetCurrentUserDocumentsPath(create);
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource) => ParentContext.GetOAuthResult(resource);
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result) => ParentContext.SetOAuthResult(resource, result);
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;

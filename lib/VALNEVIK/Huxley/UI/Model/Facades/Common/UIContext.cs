@@ -79,6 +79,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             IsReadOnly = inner.IsReadOnly;
             CurrentUser = inner.CurrentUser;
             _services = inner._services;
+            _oAuthResults = inner._oAuthResults;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -185,6 +186,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public IUICompanyFileLicence License => CompanyLicence;
 
         /// <summary>The user's documents folder.</summary>
+        private Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult> _oAuthResults = new Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult>();
+
+        /// <summary>The sign-in to the online service kept for this session; null when there is none.</summary>
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource)
+        {
+            VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result;
+            return _oAuthResults.TryGetValue(resource, out result) ? result : null;
+        }
+
+        /// <summary>Keeps the sign-in for the session; null forgets it, so the next call signs in again.</summary>
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result)
+        {
+            if (result == null)
+            {
+                _oAuthResults.Remove(resource);
+                return;
+            }
+            _oAuthResults[resource] = result;
+        }
+
         public string GetCurrentUserDocumentsPath(bool create)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
