@@ -51,6 +51,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         EventSpendMoneyAccountID,
         EventSpendMoneyCurrencyInfo,
         EventSpendMoneyRemittanceStatus,
+        ChequesFilter,
         SessionLastLicenceFolder,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,

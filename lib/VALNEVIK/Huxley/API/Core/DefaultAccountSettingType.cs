@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.API.Core
         Electronic,
         UndepositedFunds,
         ElectronicAccount = Electronic,
-        BankAccountCashPaymentsLinkedAccount
+        BankAccountCashPaymentsLinkedAccount,
+        ChequeAccount1
     }
 }

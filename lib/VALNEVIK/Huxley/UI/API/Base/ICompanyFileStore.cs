@@ -23,5 +23,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearKey(object key);
         string GetString(object key, string defaultValue);
         void SetString(object key, string value);
+        T GetUpdatedIUIObject<T>(object key, T uiObject);
+        void SetIUIObjectViaListOfProperties(object uiObject, object key);
     }
 }

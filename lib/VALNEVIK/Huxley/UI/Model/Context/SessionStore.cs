@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -60,6 +62,34 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void ClearKey(object key)
         {
             _values.Remove(key.ToString());
+        }
+
+        /// <summary>The screen object with the property values last kept under the key put back.</summary>
+        public T GetUpdatedIUIObject<T>(object key, T uiObject)
+        {
+            if (TryGet(key, out Dictionary<string, object> values))
+            {
+                foreach (var property in KeptProperties(uiObject))
+                {
+                    if (values.TryGetValue(property.Name, out var value))
+                    {
+                        property.SetValue(uiObject, value);
+                    }
+                }
+            }
+            return uiObject;
+        }
+
+        /// <summary>Keeps the values of the screen object's own settable properties under the key.</summary>
+        public void SetIUIObjectViaListOfProperties(object uiObject, object key)
+        {
+            Set(key, KeptProperties(uiObject).ToDictionary(p => p.Name, p => p.GetValue(uiObject)));
+        }
+
+        private static IEnumerable<PropertyInfo> KeptProperties(object uiObject)
+        {
+            return uiObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(p => p.CanRead && p.CanWrite && p.GetSetMethod() != null && p.GetIndexParameters().Length == 0);
         }
     }
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.ApplicationServices.Container;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.Utilities.Eventing;
+
+namespace VALNEVIK.Huxley.UI.Model.Context
+{
+    /// <summary>
+    /// The cheque printing screens' session: lists the spend money payments drawn on an account
+    /// whose cheques can be printed, and, once printed, marks the ticked ones printed and keeps
+    /// the cheque form chosen.
+    /// </summary>
+    public class PrintingChequesContext : UIContext, IUIContainerProcessContext
+    {
+        public PrintingChequesContext(IUIContext context) : base(context)
+        {
+        }
+
+        public event Action<IUISetContainerContextsArgs> SetContainerContents;
+        public event Action<NotificationArgs> ProcessContainerSuccess;
+        public event Action<IUIProcessValidationMessageArgs> ProcessValidationMessages;
+
+        private IIntCashPaymentEventService Payments => CreateService<IIntCashPaymentEventService>();
+
+        /// <summary>The payments from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
+        public IPrintingChequesContainer GetPrintingChequeSummaries(int? accountId, string fromId, string toId, ChequeTypeFilter chequeType, DateTime? fromDate, DateTime? toDate, bool unprintedOnly)
+        {
+            var payments = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.SpendMoney
+                ? Database.Table<CashPayment>().Where(p => p.AccountId == accountId
+                    && (string.IsNullOrEmpty(fromId) || string.Compare(p.EventId, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
+                    && (string.IsNullOrEmpty(toId) || string.Compare(p.EventId, toId, StringComparison.OrdinalIgnoreCase) <= 0)
+                    && (fromDate == null || p.DateOccurred >= fromDate.Value.Date)
+                    && (toDate == null || p.DateOccurred <= toDate.Value)
+                    && (!unprintedOnly || !p.ChequeAlreadyPrinted))
+                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
+                : new List<CashPayment>();
+            var cards = Database.Table<Card>();
+            return new PrintingChequesContainer
+            {
+                PrintingCheques = payments.Select(p => (IPrintingChequeSummary)new PrintingChequeSummary
+                {
+                    Id = p.Id,
+                    EventId = p.EventId,
+                    Date = p.DateOccurred,
+                    Payee = PayeeOf(cards.FirstOrDefault(c => c.Id == p.CardId)) ?? p.Memo,
+                    Amount = p.PaidAmount,
+                    Memo = p.Memo,
+                    ChequeAlreadyPrinted = p.ChequeAlreadyPrinted
+                }).ToList(),
+                FormName = CreateService<ICompanyDefaultFormContainerService>().GetStoredLastUsedFormsValue(CompanyDefaultFormType.Cheque),
+                DrillDownStateList = payments.ToDictionary(p => p.Id, p => Payments.IsFinanciallyEditable(p))
+            };
+        }
+
+        private static string PayeeOf(Card card)
+        {
+            return card == null ? null : card.IsIndividual ? (card.Name2 + " " + card.Name).Trim() : card.CompanyName;
+        }
+
+        public void ResetContainer()
+        {
+        }
+
+        /// <summary>Has the screens fill the container, stops at errors, then marks the ticked cheques printed and keeps the form chosen for cheques.</summary>
+        public SaveResult ProcessContainerObject()
+        {
+            var container = new PrintingChequesContainer();
+            var args = new SetContainerContentsArgs(container);
+            SetContainerContents?.Invoke(args);
+            if (args.ValidationResults.Any(r => r.Severity == Severity.Error))
+            {
+                throw new HuxleyUIValidationException(args.ValidationResults.Where(r => r.Severity == Severity.Error).ToList());
+            }
+            var cheques = (container.PrintingCheques ?? Enumerable.Empty<IPrintingChequeSummary>()).ToList();
+            if (cheques.Any())
+            {
+                Payments.UpdateChequeAlreadyPrinted(cheques.Select(c => c.Id).ToArray(), cheques.Select(c => c.EventId).ToArray());
+            }
+            if (container.IsSaveFormTemplate && !string.IsNullOrEmpty(container.FormName))
+            {
+                CreateService<ICompanyDefaultFormContainerService>().SetStoredLastUsedFormsValue(CompanyDefaultFormType.Cheque, container.FormName);
+            }
+            ProcessContainerSuccess?.Invoke(new NotificationArgs(true));
+            return new SaveResult { SavedObject = container };
+        }
+    }
+}
