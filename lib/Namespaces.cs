@@ -21,8 +21,17 @@ namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.Customers { }
+namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
+namespace VALNEVIK.Huxley.API.Services.PaymentsSystem { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
+namespace VALNEVIK.Huxley.API.Services.Purchases { }
+namespace VALNEVIK.Huxley.API.Services.Sales { }
+namespace VALNEVIK.Huxley.API.Services.SalesAndPurchases { }
+namespace VALNEVIK.Huxley.API.Services.Shopify { }
+namespace VALNEVIK.Huxley.API.Services.SuppliersPayments { }
+namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
@@ -125,7 +134,9 @@ namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }

@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         ItemForKit,
         Service,
         Item,
-        RRRemittance
+        RRRemittance,
+        NoSubCategory,
+        PaymentAdviceSuperannuation,
+        PaymentAdviceSupplier,
+        PaymentAdviceTax
     }
 }
