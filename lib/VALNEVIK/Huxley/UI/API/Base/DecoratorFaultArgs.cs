@@ -8,5 +8,16 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public System.Exception Exception { get; set; }
 
         public DecoratorFaultContinuationAction ContinuationAction { get; set; }
+
+        /// <summary>How many times the failed call has been tried again already.</summary>
+        public int RetryAttempts { get; set; }
+
+        public bool CallWasOnBackgroundThread { get; set; }
+
+        /// <summary>The service type whose member was called.</summary>
+        public System.Type DecoratedType { get; set; }
+
+        /// <summary>The name of the service member that was called.</summary>
+        public string SiteName { get; set; }
     }
 }
