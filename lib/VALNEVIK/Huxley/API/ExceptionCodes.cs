@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
+        InTrayLinkedDocumentCannotBeDeleted,
         ChangeSerialNumberPaySuper,
         ChangeSerialNumberSynFile,
         CollaborationAccountExpired,
@@ -23,6 +24,7 @@ namespace VALNEVIK.Huxley.API
         UserIsLocked,
         DailyUpkeepRequired,
         RecordNotFound,
+        ArgumentNotYetSupported,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,
         LoginOrPasswordIncorrect,
@@ -57,7 +59,13 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        EntitlementProcessingException,
+        TokenProvisionFailed,
+        TokenRevokedOffline,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        InvoiceFinanceServiceUnavailable,
+        SSEEmailOpen,
+        Snt_OutlookDialogOpen,
     }
 }

@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.Data
         public int? ExpenseAccountId { get; set; }
         public bool UseSupplierTaxCode { get; set; }
         public bool? TaxablePaymentsReporting { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

@@ -24,5 +24,11 @@ namespace VALNEVIK.Huxley.API.Configuration
         Payroll,
         PayrollEssentials,
         PayrollPlus,
+        ARLiveEssentials,
+        AO,
+        AOP,
+        ARTouch,
+        Account,
+        Basic,
     }
 }

@@ -14,5 +14,6 @@ namespace VALNEVIK.Huxley.API.Entities
         int? ExpenseAccountId { get; set; }
         bool UseSupplierTaxCode { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
+        ICreditTerms CreditTerms { get; }
     }
 }

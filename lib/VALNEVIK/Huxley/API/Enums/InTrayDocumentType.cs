@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum InTrayDocumentType
     {
         PhysicalDocument,
-        SupplierInvoice
+        SupplierInvoice,
+        Payment,
+        PurchaseOrder
     }
 }

@@ -2,6 +2,10 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayNotificationType
     {
+        InTrayUpdateDocumentStatus,
+        LinkedToNewTransaction,
+        NewDocument,
+        FlushCache,
         DocumentAdded,
         DocumentRemoved,
         AllDocumentsUnlinked,

@@ -19,6 +19,9 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         GeneralJournal = JournalTransactionTransaction,
         MakeGeneralJournalEntry = JournalTransactionTransaction,
         TransferMoney = TransferMoneyTransaction,
-        CashPayment = SpendMoneyAccountTransaction
+        CashPayment = SpendMoneyAccountTransaction,
+        PurchaseInvoice = PurchaseBillSubTransaction,
+        PurchaseOrder = PurchaseOrderSubTransaction,
+        PurchaseQuote = PurchaseQuoteSubTransaction
     }
 }

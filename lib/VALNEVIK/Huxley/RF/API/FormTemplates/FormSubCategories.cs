@@ -16,6 +16,23 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         NoSubCategory,
         PaymentAdviceSuperannuation,
         PaymentAdviceSupplier,
-        PaymentAdviceTax
+        PaymentAdviceTax,
+        PrintOverDueStatements,
+        PrintBriefStatements,
+        StatementReportLayout,
+        CustomerStatementReportLayout,
+        Statement,
+        SupplierStatement,
+        EstimateType1,
+        OrderType1,
+        VoucherType1,
+        QuoteType1,
+        LabelType1,
+        LabelType2,
+        LabelType3,
+        LabelType4,
+        PackingSlipType1,
+        PackingSlipType2,
+        PackingSlipType3
     }
 }

@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public enum FormTemplateType
     {
         Plain,
-        LaserA4ChequeWith3Remittances
+        LaserA4ChequeWith3Remittances,
+        NotSet,
+        Attachment,
+        DotNetReport
     }
 }

@@ -25,5 +25,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TaxCodeList,
         AccountList,
         CurrencyList,
+        RecurringTransactions,
+        BusinessInsights,
+        InTray,
     }
 }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum UIExceptionCode
     {
         Unknown = 0,
+        UIObjectNotFound,
         UIContextIsNull,
         UIPresenterIsNull,
         SaveCancelledByUserOnWarning,
@@ -30,7 +31,12 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CantLoadSessionSettings,
         DeletionCancelled,
         CreateEventFromTemplateError,
+        ScheduleNotFound,
         DataNotFoundError,
         DocumentNotAvailable,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
+        ItemDoesNotExist,
     }
 }

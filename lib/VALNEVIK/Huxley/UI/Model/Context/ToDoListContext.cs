@@ -1,20 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.UI.API.Enums;
-using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
@@ -22,7 +18,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
     /// The session of the to-do list: what is due is read from the file each time the container is
-    /// asked for; saving records the recurring transactions ticked on the date chosen.
+    /// asked for; saving records the recurring transactions ticked on the date chosen, or removes
+    /// the ticked contact alerts.
     /// </summary>
     public class ToDoListContext : ContainerProcessContext<IToDoListContainer>
     {
@@ -40,7 +37,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IEnumerable<int> ProcessedRecurringTransScheduleIds { get; private set; } = new List<int>();
 
-        /// <summary>Sales past their due date with money owing, and recurring transactions due by today.</summary>
+        public IEnumerable<int> RemovedContactLogIds { get; private set; } = new List<int>();
+
+        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions due by today.</summary>
         public new IToDoListContainer GetContainerObject()
         {
             var today = DateUtility.TodayForClient();
@@ -62,6 +61,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                         BalanceDue = s.BalanceDue
                     })
                     .ToList(),
+                ContactAlerts = Database.Table<ContactLog>()
+                    .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)
+                    .OrderBy(l => l.RecontactDate)
+                    .Select(l => (IContactAlertList)new ContactAlertList
+                    {
+                        Id = l.Id,
+                        CardId = l.CardId,
+                        CardName = cards.ContainsKey(l.CardId) ? cards[l.CardId] : null,
+                        ContactDate = l.ContactDate,
+                        RecontactDate = l.RecontactDate.Value,
+                        Notes = l.Notes
+                    })
+                    .ToList(),
                 RecurringTransactions = new ScheduleService(Database).GetScheduleList(TransactionTemplateTypes)
                     .Where(s => s.NextDueDate.Date <= today)
                     .OrderBy(s => s.NextDueDate)
@@ -74,42 +86,27 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             if (ToDoContainerType == ToDoContainerType.Transaction)
             {
+                var schedules = new ScheduleService(Database);
                 var recorded = new List<int>();
                 foreach (var scheduleId in container.RecurringTransactionScheduleIds)
                 {
-                    Record(scheduleId, container.RecurringTransactionDate);
+                    schedules.PerformScheduleAction(scheduleId, container.RecurringTransactionDate);
                     recorded.Add(scheduleId);
                 }
                 ProcessedRecurringTransScheduleIds = recorded;
             }
+            if (ToDoContainerType == ToDoContainerType.ContactLog)
+            {
+                var logs = CreateService<IContactLogService>();
+                foreach (var logId in container.ContactLogIdsToRemove)
+                {
+                    var log = logs.GetItemById(logId);
+                    log.RecontactDate = null;
+                    logs.UpdateItem(log);
+                }
+                RemovedContactLogIds = container.ContactLogIdsToRemove.ToList();
+            }
             return container;
-        }
-
-        /// <summary>
-        /// Records the schedule's transaction on the date through the service of its kind, then
-        /// moves the schedule on.
-        /// </summary>
-        private void Record(int scheduleId, DateTime date)
-        {
-            var schedules = new ScheduleService(Database);
-            var businessEvent = schedules.CreateEvent(scheduleId);
-            var kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
-            var serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
-            var service = serviceType == null ? null : typeof(UIContext).GetMethods().First(m => m.Name == nameof(CreateService) && m.GetParameters().Length == 0).MakeGenericMethod(serviceType).Invoke(this, null);
-            if (service == null)
-            {
-                throw new HuxleyUIException(UIExceptionCode.CreateEventFromTemplateError);
-            }
-            businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, date);
-            try
-            {
-                serviceType.GetMethod("InsertItem", new[] { kind }).Invoke(service, new object[] { businessEvent });
-            }
-            catch (TargetInvocationException exception)
-            {
-                ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
-            }
-            schedules.ScheduleRecorded(scheduleId, date);
         }
     }
 }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Drawing;
 
 namespace VALNEVIK.Huxley.Utilities.ARLive.SmartBills
@@ -7,5 +10,6 @@ namespace VALNEVIK.Huxley.Utilities.ARLive.SmartBills
     public interface ISmartBillsHelper
     {
         IDictionary<string, Image> GetImageThumbnails(IEnumerable<string> thumbnailUris);
+        void LoadRemainingThumbnails(IEnumerable<string> thumbnailUris, TaskScheduler scheduler, Action<Task<Tuple<string, Image>>> onLoaded, TaskScheduler uiScheduler, CancellationTokenSource cancellation);
     }
 }

@@ -72,5 +72,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
                 return TaxCodeId.HasValue && Context != null && Context.TryGetLookupObject(TaxCodeId.Value, out lookup) ? BuildUIObject<ITaxCodeLookup, UITaxCodeLookup>(lookup) : null;
             }
         }
+
+        public UICreditTerms CreditTerms => BuildUIObject<ICreditTerms, UICreditTerms>(BusinessObject.CreditTerms);
     }
 }

@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>The open screens that hear of in-tray changes.</summary>
         public static System.Collections.Generic.IList<InTray.IReceiveInTrayNotification> InTrayNotificationSubscribers { get; } = new System.Collections.Generic.List<InTray.IReceiveInTrayNotification>();
 
-        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
+        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification = null)
         {
             InTrayNotificationFired?.Invoke(type, notification);
             foreach (var subscriber in System.Linq.Enumerable.ToList(InTrayNotificationSubscribers))
@@ -65,6 +65,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
 
@@ -115,6 +116,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public bool IsReadOnly { get; set; }
 
         public bool IsOnlineFile => false;
+
+        /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
+        public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
 
         public bool IsLocalFile => !IsOnlineFile;
 
