@@ -13,5 +13,9 @@ namespace VALNEVIK.Huxley.API.Entities
         SupplierCustomList = Supplier,
         EmployeeCustomList = Employee,
         PersonalCustomList = Personal,
+        ChequeTX,
+        EFTCrossEntry,
+        ESA,
+        TFN,
     }
 }

@@ -1,0 +1,30 @@
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
+{
+    /// <summary>The remittance advices asked for: the kind of payment and the form they print on.</summary>
+    public class UIPrintAdvicesFilter : UIObject<IUIPrintAdvicesFilter>
+    {
+        private UIFormTemplateDefinition _formTemplateDefinition;
+
+        public UIPrintAdvicesFilter() : base(new PrintAdvicesFilter())
+        {
+        }
+
+        public PaymentTypeFilter PaymentType
+        {
+            get { return BusinessObject.PaymentType; }
+            set { BusinessObject.PaymentType = value; OnPropertyChanged(nameof(PaymentType)); }
+        }
+
+        public UIFormTemplateDefinition FormTemplateDefinition
+        {
+            get { return _formTemplateDefinition; }
+            set { _formTemplateDefinition = value; OnPropertyChanged(nameof(FormTemplateDefinition)); }
+        }
+    }
+}
