@@ -66,6 +66,7 @@ namespace VALNEVIK.Huxley.API.Entities
         VALNEVIK.Huxley.API.Enums.PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
         bool DisplayPayee { get; set; }
+        VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }

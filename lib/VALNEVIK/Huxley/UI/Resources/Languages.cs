@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_UnknownSerialNumber_Title => "Unknown serial number";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string AllocationType_Amount => "Amount";
+        public static string Application_Provider => "Huxley";
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
@@ -242,6 +243,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string Sale_ReversalMemoText => "Reversal of sale {0}";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";

@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool? TaxablePaymentsReporting { get; }
         bool DisplayPayee { get; }
+        VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; }
         bool UseDailyAgeing { get; }
         bool UseOnlineBackupRestore { get; }
         int DaysInFirstAgePeriod { get; }
