@@ -62,6 +62,11 @@ namespace VALNEVIK.Huxley.Utilities
 
         public static Func<DateTime> TodayForClient = () => DateTime.Today;
 
+        public static DateTime OneWeekFromTodayForClient()
+        {
+            return TodayForClient().AddDays(7);
+        }
+
         /// <summary>The first day of the week holding the date, for weeks starting on the given day.</summary>
         public static DateTime GetStartOfWeek(DateTime date, DayOfWeek weekStarts)
         {

@@ -8,6 +8,9 @@ namespace VALNEVIK.Huxley.API.Enums
         FlushCache,
         DocumentAdded,
         DocumentRemoved,
-        AllDocumentsUnlinked
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }

@@ -44,5 +44,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+
+        public bool DefaultChequeAlreadyPrinted
+        {
+            get { return BusinessObject.DefaultChequeAlreadyPrinted; }
+            set
+            {
+                BusinessObject.DefaultChequeAlreadyPrinted = value;
+                OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
+            }
+        }
     }
 }
