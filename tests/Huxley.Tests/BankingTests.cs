@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class BankingTests
+    {
+        private const int Bank = 1, Expense = 2, Income = 3, GstPaid = 4, GstCollected = 5, Gst = 1;
+
+        /// <summary>A bank account, expense and income accounts and a 10% tax code with its paid and collected accounts.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+            database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Table<Account>().Add(new Account { Id = GstPaid, AccountType = AccountType.Liability, AccountNumber = "2330", Name = "GST Paid" });
+            database.Table<Account>().Add(new Account { Id = GstCollected, AccountType = AccountType.Liability, AccountNumber = "2310", Name = "GST Collected" });
+            database.Table<TaxCode>().Add(new TaxCode { Id = Gst, Code = "GST", Rate = 10, PaidAccountId = GstPaid, CollectedAccountId = GstCollected });
+            database.Save();
+            return database;
+        }
+
+        private static decimal Balance(OpenCompanyFile file, int accountId)
+        {
+            return ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == accountId).CurrentBalance;
+        }
+
+        private static CashPayment Payment(decimal paid, decimal lineAmount, DateTime date)
+        {
+            return new CashPayment { AccountId = Bank, PaidAmount = paid, DateOccurred = date, IsTaxInclusive = true, Memo = "Office rent", Lines = { new CashPaymentLine { AccountId = Expense, Amount = lineAmount, TaxCodeId = Gst } } };
+        }
+
+        [Fact]
+        public void Money_spent_and_received_posts_to_the_bank_and_line_accounts_and_is_kept_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var session = file.Context();
+                session.CreateService<IIntCashPaymentEventService>().InsertItem(Payment(110m, 110m, DateTime.Today), out _);
+                var receipt = new CashReceipt { AccountId = Bank, ReceivedAmount = 55m, DateOccurred = DateTime.Today, IsTaxInclusive = true, Lines = { new CashReceiptLine { AccountId = Income, Amount = 55m, TaxCodeId = Gst } } };
+                session.CreateService<IIntCashReceiptEventService>().InsertItem(receipt, out _);
+
+                file.Reopen();
+                Assert.Equal(-55m, Balance(file, Bank));
+                Assert.Equal(100m, Balance(file, Expense));
+                Assert.Equal(50m, Balance(file, Income));
+                Assert.Equal(-10m, Balance(file, GstPaid));
+                Assert.Equal(5m, Balance(file, GstCollected));
+                Assert.Equal("CP000001", file.Context().CreateService<IIntCashPaymentEventService>().GetAllItems().Single().EventId);
+                var journal = new TransactionJournalContext(file.Context()).GetTransactionsByAccount(Bank, null, null, null, null, null, null, null, null, Period13Options.OnlyPeriod13).JournalTransactionList.ToList();
+                Assert.Equal(new[] { 110m, 0m }, journal.Select(l => l.Credit));
+                Assert.Equal(new[] { 0m, 55m }, journal.Select(l => l.Debit));
+            }
+        }
+
+        [Fact]
+        public void A_change_or_deletion_takes_the_old_posting_off_and_unbalanced_or_locked_payments_are_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var service = file.Context().CreateService<IIntCashPaymentEventService>();
+                var payment = service.InsertItem(Payment(110m, 110m, DateTime.Today), out _);
+                payment.PaidAmount = 220m;
+                ((CashPaymentLine)payment.Lines[0]).Amount = 220m;
+                service.UpdateItem(payment, out _);
+                Assert.Equal(-220m, Balance(file, Bank));
+                Assert.Equal(200m, Balance(file, Expense));
+
+                service.DeleteItem(payment.Id);
+                Assert.Equal(0m, Balance(file, Bank));
+                Assert.Equal(0m, Balance(file, Expense));
+                Assert.Equal(0m, Balance(file, GstPaid));
+
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(Payment(110m, 100m, DateTime.Today), out _));
+                var settings = database.Single<CompanySettings>();
+                settings.LockPeriods = true;
+                settings.LockDate = DateTime.Today;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(Payment(110m, 110m, DateTime.Today.AddDays(-1)), out _));
+                Assert.Empty(service.GetAllItems());
+                Assert.Equal(0m, Balance(file, Bank));
+            }
+        }
+    }
+}
