@@ -7,6 +7,10 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using Xunit;
 
 namespace Huxley.Tests
@@ -35,6 +39,11 @@ namespace Huxley.Tests
             return ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == accountId).CurrentBalance;
         }
 
+        private static UIAccount AccountOf(OpenCompanyFile file, int accountId)
+        {
+            return new UIAccount(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == accountId));
+        }
+
         private static CashPayment Payment(decimal paid, decimal lineAmount, DateTime date)
         {
             return new CashPayment { AccountId = Bank, PaidAmount = paid, DateOccurred = date, IsTaxInclusive = true, Memo = "Office rent", Lines = { new CashPaymentLine { AccountId = Expense, Amount = lineAmount, TaxCodeId = Gst } } };
@@ -46,10 +55,26 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             {
                 Setup(file);
-                var session = file.Context();
-                session.CreateService<IIntCashPaymentEventService>().InsertItem(Payment(110m, 110m, DateTime.Today), out _);
-                var receipt = new CashReceipt { AccountId = Bank, ReceivedAmount = 55m, DateOccurred = DateTime.Today, IsTaxInclusive = true, Lines = { new CashReceiptLine { AccountId = Income, Amount = 55m, TaxCodeId = Gst } } };
-                session.CreateService<IIntCashReceiptEventService>().InsertItem(receipt, out _);
+                var spend = file.Open<SpendMoneyController>(UIViewType.SpendMoney, new EntityInfo(EditMode.New));
+                spend.DataRecord.Account = AccountOf(file, Bank);
+                spend.DataRecord.IsTaxInclusive = true;
+                spend.DataRecord.PaidAmount = 110m;
+                var line = new UICashPaymentEventLine(new CashPaymentLine { TaxCodeId = Gst });
+                line.InjectParentUIEvent(spend.DataRecord);
+                spend.DataRecord.Lines.Add(line);
+                line.Account = AccountOf(file, Expense);
+                line.Amount = 110m;
+                spend.SaveChanges(new[] { spend.DataRecord });
+                var receive = file.Open<ReceiveMoneyController>(UIViewType.ReceiveMoney, new EntityInfo(EditMode.New));
+                receive.DataRecord.Account = AccountOf(file, Bank);
+                receive.DataRecord.IsTaxInclusive = true;
+                receive.DataRecord.ReceivedAmount = 55m;
+                var received = new UICashReceiptEventLine(new CashReceiptLine { TaxCodeId = Gst });
+                received.InjectParentUIEvent(receive.DataRecord);
+                receive.DataRecord.Lines.Add(received);
+                received.Account = AccountOf(file, Income);
+                received.Amount = 55m;
+                receive.SaveChanges(new[] { receive.DataRecord });
 
                 file.Reopen();
                 Assert.Equal(-55m, Balance(file, Bank));
@@ -57,7 +82,11 @@ namespace Huxley.Tests
                 Assert.Equal(50m, Balance(file, Income));
                 Assert.Equal(-10m, Balance(file, GstPaid));
                 Assert.Equal(5m, Balance(file, GstCollected));
-                Assert.Equal("CP000001", file.Context().CreateService<IIntCashPaymentEventService>().GetAllItems().Single().EventId);
+                var stored = file.Context().CreateService<IIntCashPaymentEventService>().GetAllItems().Single();
+                Assert.Equal("CP000001", stored.EventId);
+                var reopened = file.Open<SpendMoneyController>(UIViewType.SpendMoney, new EntityInfo(null, stored.Id, EditMode.Edit));
+                Assert.Equal(110m, reopened.DataRecord.PaidAmount);
+                Assert.Equal("Rent", reopened.DataRecord.Lines.Cast<UICashPaymentEventLine>().Single().Account.AccountName);
                 var journal = new TransactionJournalContext(file.Context()).GetTransactionsByAccount(Bank, null, null, null, null, null, null, null, null, Period13Options.OnlyPeriod13).JournalTransactionList.ToList();
                 Assert.Equal(new[] { 110m, 0m }, journal.Select(l => l.Credit));
                 Assert.Equal(new[] { 0m, 55m }, journal.Select(l => l.Debit));
