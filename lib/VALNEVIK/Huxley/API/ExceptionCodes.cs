@@ -67,5 +67,6 @@ namespace VALNEVIK.Huxley.API
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
         Snt_OutlookDialogOpen,
+        TrinityUploadError,
     }
 }

@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.Data
         public Image SourceImage { get; set; }
         public string Channel { get; set; }
         public IInTrayDocumentData OcrData { get; set; }
+        public long OriginalFileSize { get; set; }
     }
 }

@@ -18,5 +18,6 @@ namespace VALNEVIK.Huxley.API.Entities
         Image SourceImage { get; set; }
         string Channel { get; set; }
         IInTrayDocumentData OcrData { get; set; }
+        long OriginalFileSize { get; set; }
     }
 }

@@ -7,7 +7,10 @@ namespace VALNEVIK.Huxley.API.Enums
         NewDocument,
         FlushCache,
         DocumentAdded,
+        DocumentUploaded = DocumentAdded,
         DocumentRemoved,
+        DocumentDeleted = DocumentRemoved,
+        DocumentCountChanged,
         AllDocumentsUnlinked
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum NewDocumentState
     {
         Ready,
+        InProgress = Ready,
         EmptyFile,
         FileExceedsMaxSize,
         InvalidFileType,
@@ -11,9 +12,12 @@ namespace VALNEVIK.Huxley.API.Enums
         Uploading,
         Waiting = Uploading,
         Complete,
+        Completed = Complete,
         Closing,
         Error,
+        Failed = Error,
         ErrorRetry,
+        ToBeRemoved,
         Empty = EmptyFile,
         TooLarge = FileExceedsMaxSize,
         DocumentType = InvalidFileType

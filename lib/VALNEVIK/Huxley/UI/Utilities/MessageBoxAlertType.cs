@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Question,
         Message,
         Exclamation,
+        Common,
         IconError = Error,
         Info = Information
     }

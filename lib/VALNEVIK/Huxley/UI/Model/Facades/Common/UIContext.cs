@@ -40,6 +40,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        /// <summary>Raised when a document being attached could not be added, with the reason.</summary>
+        public static event System.Action<VALNEVIK.Huxley.API.Enums.NewDocumentState> DocumentStateNotification;
+
+        public static void FireDocumentStateNotification(VALNEVIK.Huxley.API.Enums.NewDocumentState state) => DocumentStateNotification?.Invoke(state);
+
         /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
         public static event System.EventHandler AttachmentNotification;
 

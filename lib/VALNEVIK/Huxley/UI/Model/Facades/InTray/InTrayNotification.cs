@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
         public AttachmentRelationship Relationship { get; set; }
         public IDocument Document { get; set; }
         public string DocumentUid { get; set; }
+        public long? FileSize { get; set; }
+        public string FileType { get; set; }
     }
 }

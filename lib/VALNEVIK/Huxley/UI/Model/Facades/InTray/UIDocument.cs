@@ -39,6 +39,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InTray
 
         public string Name => BusinessObject.Name ?? BusinessObject.FileName;
 
+        public string FileName => BusinessObject.FileName;
+
         /// <summary>The thumbnail as drawn in the list, with the busy cogs over it while text is being read.</summary>
         public Image DisplayThumbnailImage
         {
