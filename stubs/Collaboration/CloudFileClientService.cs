@@ -30,6 +30,12 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return Enumerable.Empty<CloudFileDisplayInfo>();
         }
 
+        /// <summary>It keeps no company files, so nobody is logged on to one through it.</summary>
+        public string GetCompanyFileUsersLoggedOn(Guid companyFileId)
+        {
+            return null;
+        }
+
         public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
         {
             return false;

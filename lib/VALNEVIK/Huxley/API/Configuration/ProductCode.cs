@@ -27,5 +27,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARLiveEssentials,
         AO,
         AOP,
+        Essentials,
+        PracticePayroll,
     }
 }

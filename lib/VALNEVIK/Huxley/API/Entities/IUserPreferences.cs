@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool PromptForDataBackupOnClose { get; set; }
     }
 }

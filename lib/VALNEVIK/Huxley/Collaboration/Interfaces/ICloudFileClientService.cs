@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         string GetSerialNumberForCompanyFile(Guid companyFileId);
         IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
         bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
+        string GetCompanyFileUsersLoggedOn(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
     }
 }

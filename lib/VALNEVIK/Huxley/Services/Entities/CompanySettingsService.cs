@@ -15,6 +15,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        public ICompanySettings GetSettings()
+        {
+            return _database.Copy(_database.Single<CompanySettings>());
+        }
+
         public void SetSettings(ICompanySettings settings)
         {
             var table = _database.Table<CompanySettings>();

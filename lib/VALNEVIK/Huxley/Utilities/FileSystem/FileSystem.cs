@@ -10,6 +10,11 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
             return Directory.Exists(path);
         }
 
+        public void CreateDirectory(string path)
+        {
+            Directory.CreateDirectory(path);
+        }
+
         public bool Exist(string path)
         {
             return File.Exists(path);

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
     public interface IFileSystem
     {
         bool DirectoryExists(string path);
+        void CreateDirectory(string path);
         bool Exist(string path);
         bool IsPathRooted(string path);
         string ReadAllText(string path);

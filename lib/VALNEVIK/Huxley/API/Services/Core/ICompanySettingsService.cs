@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Services.Core
 {
     public interface ICompanySettingsService : IServiceBase
     {
+        ICompanySettings GetSettings();
         void SetSettings(ICompanySettings settings);
     }
 }

@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
         DateTime? PurgeDate { get; }
+        string BackupDirName { get; }
+        DateTime? LastBackupDate { get; }
         bool IsSundayBusinessDay { get; }
         bool IsMondayBusinessDay { get; }
         bool IsTuesdayBusinessDay { get; }

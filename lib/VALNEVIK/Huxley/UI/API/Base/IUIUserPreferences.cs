@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchAccountsByName { get; }
         bool SearchCustomersById { get; }
         bool SearchItemsByName { get; }
+        bool PromptForDataBackupOnClose { get; set; }
     }
 }

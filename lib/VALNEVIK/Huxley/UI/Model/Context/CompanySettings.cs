@@ -21,7 +21,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         VALNEVIK.Huxley.API.Entities.IAccountingProperties,
         ICompanySettings,
         IIntCompanyPreferences,
-        IUserPreferences
+        IUserPreferences,
+        IIntCompanySettings
     {
         public int Id { get; set; } = 1;
         public bool IsNew => false;
@@ -40,6 +41,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
+        public string BackupDirName { get; set; }
+        public DateTime? LastBackupDate { get; set; }
+        public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void Error(string message);
         void ErrorException(string message, Exception exception);
         void WarningException(Exception exception);
+        void WarningException(string message, Exception exception);
         void ErrorException(Exception exception);
         void LogException(LogLevel level, string message, Exception exception);
     }

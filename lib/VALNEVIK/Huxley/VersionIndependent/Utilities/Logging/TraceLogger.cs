@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
 
         public void WarningException(Exception exception) => Write("WARN", exception.ToString());
+        public void WarningException(string message, Exception exception) => Write("WARN", message + Environment.NewLine + exception);
         public void ErrorException(Exception exception) => Write("ERROR", exception.ToString());
 
         public void LogException(LogLevel level, string message, Exception exception) => Write(level.ToString().ToUpperInvariant(), message + Environment.NewLine + exception);

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model);
         void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
         void Track(Trackable trackable);
+        void TrackChangeBackupReminderPreference(bool promptForBackupOnClose);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

@@ -78,6 +78,13 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(trackable);
         }
 
+        public void TrackChangeBackupReminderPreference(bool promptForBackupOnClose)
+        {
+            var observations = Observations();
+            observations["PromptForDataBackupOnClose"] = promptForBackupOnClose.ToString();
+            Send(new Trackable("BackupReminder", "PreferenceChanged", observations));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));

@@ -44,5 +44,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+
+        public bool PromptForDataBackupOnClose
+        {
+            get { return BusinessObject.PromptForDataBackupOnClose; }
+            set
+            {
+                BusinessObject.PromptForDataBackupOnClose = value;
+                OnPropertyChanged(nameof(PromptForDataBackupOnClose));
+            }
+        }
     }
 }

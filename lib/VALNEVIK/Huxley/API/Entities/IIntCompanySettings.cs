@@ -1,0 +1,10 @@
+using System;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface IIntCompanySettings : ICompanySettings
+    {
+        string BackupDirName { get; set; }
+        DateTime? LastBackupDate { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Model.Context;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Stores the user's preferences in the company file's settings record.</summary>
+    public class UserPreferencesService : IUserPreferencesService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public UserPreferencesService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public void SetPreferences(IUserPreferences preferences)
+        {
+            var settings = _database.Single<CompanySettings>();
+            settings.SearchAccountsByName = preferences.SearchAccountsByName;
+            settings.SearchCustomersById = preferences.SearchCustomersById;
+            settings.SearchItemsByName = preferences.SearchItemsByName;
+            settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
+            _database.Save();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+
+namespace VALNEVIK.Huxley.Utilities
+{
+    /// <summary>The folders the program keeps its files in.</summary>
+    public static class PathUtils
+    {
+        public static string GetDefaultBackupPath()
+        {
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Huxley", "Backup");
+        }
+
+        public static string GetUserTempPath(bool create)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "Huxley");
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+    }
+}
