@@ -3,6 +3,7 @@
 namespace AccountRight.Common { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
@@ -22,6 +23,7 @@ namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
@@ -152,6 +154,7 @@ namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.Utilities.ExpressiveExpressionBuilder { }
 namespace VALNEVIK.Huxley.Utilities.Idam { }
 namespace VALNEVIK.Huxley.Utilities.IdamHelpers { }
+namespace VALNEVIK.Huxley.Utilities.LLBLGen { }
 namespace VALNEVIK.Huxley.Utilities.Server { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }

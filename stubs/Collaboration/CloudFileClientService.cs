@@ -36,6 +36,16 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return null;
         }
 
+        public string GetCompanyFileIdByDataFileGuid(Guid dataFileGuid)
+        {
+            return null;
+        }
+
+        public CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId)
+        {
+            throw new System.ServiceModel.FaultException<CompanyFileNotFoundFault>(new CompanyFileNotFoundFault(), "The online service has no company file " + companyFileId + ".");
+        }
+
         public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
         {
             return false;

@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
         bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
         string GetCompanyFileUsersLoggedOn(Guid companyFileId);
+        string GetCompanyFileIdByDataFileGuid(Guid dataFileGuid);
+        CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
     }
 }

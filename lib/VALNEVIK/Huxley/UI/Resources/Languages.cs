@@ -219,6 +219,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string Restore_CloudCompanyFileRestore_OtherUsersLoggedOn => "These users are logged on to the online company file:\n{0}\nRestoring will replace it. Continue?";
+        public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
+        public static string Restore_UnableToRestoreError_Title => "Unable to restore";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";

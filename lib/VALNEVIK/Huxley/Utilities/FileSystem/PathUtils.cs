@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace VALNEVIK.Huxley.Utilities
+namespace VALNEVIK.Huxley.Utilities.FileSystem
 {
     /// <summary>The folders the program keeps its files in.</summary>
     public static class PathUtils
