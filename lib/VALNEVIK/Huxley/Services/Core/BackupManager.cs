@@ -35,7 +35,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public void Backup(string backupFilePath, string backupName, Guid requestId)
         {
             _database.Save();
-            var entryName = backupName + Path.GetExtension(_database.FilePath);
+            var entryName = backupName + Data.NewCompanyFileSettings.FileExtension;
             using (var source = File.OpenRead(_database.FilePath))
             using (var archive = ZipFile.Open(backupFilePath, ZipArchiveMode.Create))
             using (var target = archive.CreateEntry(entryName).Open())
