@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ConfirmationwizardData,
         ContactLogListFromDate,
         ContactLogListToDate,
+        ImportExportForms_ExportFormsSettings,
+        ImportFormsSettings,
         ItemRegister_FromDate,
         ItemRegister_Item,
         ItemRegister_SearchBy,

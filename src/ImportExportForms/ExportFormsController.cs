@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.UI.Framework.Utilities;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.CustomForms;
 using VALNEVIK.Huxley.UI.Model.Facades.ImportExportForms;
 using VALNEVIK.Huxley.UI.Utilities;

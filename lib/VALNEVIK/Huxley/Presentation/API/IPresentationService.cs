@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
+        IEnumerable<ICustomFormSummary> GetCustomFormSummary();
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
     }
 }

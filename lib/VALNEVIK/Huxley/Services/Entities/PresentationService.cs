@@ -72,6 +72,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _database.Table<BankFeedTransaction>().Any(t => t.BusinessEventId == businessEventId) ? BusinessEventApprovedReconciledStatus.ApprovedMatch : BusinessEventApprovedReconciledStatus.None;
         }
 
+        public IEnumerable<ICustomFormSummary> GetCustomFormSummary()
+        {
+            return _database.Table<CustomForm>().OrderBy(f => f.Name).Select(_database.Copy).ToList();
+        }
+
         public IEnumerable<IOpenEventSummary> GetOpenSaleEvents()
         {
             return OpenEvents(true);

@@ -10,5 +10,12 @@ namespace VALNEVIK.Huxley.Utilities.Win32
             {
             }
         }
+
+        public static void LaunchTextFile(string path)
+        {
+            using (Process.Start(new ProcessStartInfo(path) { UseShellExecute = true }))
+            {
+            }
+        }
     }
 }
