@@ -41,9 +41,29 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return null;
         }
 
+        public void BeginPrepareCompanyFileOnlineBackup(Guid companyFileId, string backupName, Guid requestId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        public OnlineBackupRequestStatus GetOnlineBackupRequestStatus(Guid requestId)
+        {
+            throw new InvalidOperationException("The online service has no backup request " + requestId + ".");
+        }
+
+        public void CancelOnlineBackup(Guid companyFileId, Guid requestId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        private static Exception NotFound(Guid companyFileId)
+        {
+            return new System.ServiceModel.FaultException<CompanyFileNotFoundFault>(new CompanyFileNotFoundFault(), "The online service has no company file " + companyFileId + ".");
+        }
+
         public CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId)
         {
-            throw new System.ServiceModel.FaultException<CompanyFileNotFoundFault>(new CompanyFileNotFoundFault(), "The online service has no company file " + companyFileId + ".");
+            throw NotFound(companyFileId);
         }
 
         public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)

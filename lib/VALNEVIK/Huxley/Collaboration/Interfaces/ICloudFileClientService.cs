@@ -15,6 +15,9 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
         string GetCompanyFileUsersLoggedOn(Guid companyFileId);
         string GetCompanyFileIdByDataFileGuid(Guid dataFileGuid);
+        void BeginPrepareCompanyFileOnlineBackup(Guid companyFileId, string backupName, Guid requestId);
+        OnlineBackupRequestStatus GetOnlineBackupRequestStatus(Guid requestId);
+        void CancelOnlineBackup(Guid companyFileId, Guid requestId);
         CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
     }

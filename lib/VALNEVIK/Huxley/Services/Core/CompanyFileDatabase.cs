@@ -37,6 +37,8 @@ namespace VALNEVIK.Huxley.Services.Core
         /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
         public bool IsOnlineFile => false;
 
+        public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
+
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
         public VALNEVIK.Huxley.UI.API.Base.IUIProductProfile ProductProfile => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();

@@ -6,7 +6,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
     /// <summary>Shows alerts to the user; tests can pass their own.</summary>
     public interface IMessageBoxAlert
     {
-        DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+        DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
             string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null);
         DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl);

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// <summary>A company file as the screens know it.</summary>
     public interface IUICompanyFile
     {
+        System.Guid Id { get; }
         bool IsOnlineFile { get; }
         IUICompanyFileLicence Licence { get; }
         IUIProductProfile ProductProfile { get; }

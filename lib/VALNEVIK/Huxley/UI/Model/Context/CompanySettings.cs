@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
         public string BackupDirName { get; set; }
+        public Guid CompanyFileId { get; set; } = Guid.NewGuid();
         public DateTime? LastBackupDate { get; set; }
         public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool TrackCategories { get; set; }
