@@ -53,7 +53,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Migrator
                 // "AUD,NZD".
                 MismatchedCurrencyCodes = mismatchedCurrencyCodes.ToUpper();
                 CheckFailReason = hasUnsupportedTransactions
-                    ? CheckFailReason.UnsupportedFeaturesAndMismatchedCurrencyCodes
+                    ? CheckFailReason.MismatchedCurrencyCodesAndUnsupportedFeatures
                     : CheckFailReason.MismatchedCurrencyCodes;
             }
             else
