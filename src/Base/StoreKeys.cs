@@ -43,10 +43,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedRecordJournaTaxInclusive,
         NewHistoricalPurchase_LastUsedDateOccured,
         NewHistoricalSale_LastUsedDateOccured,
+        PaymentScheduleFeedbackState,
         PrintEmailStatementsFilter,
         PrintEmailStatementsType,
+        PrintInvoicesPrintEmailFilter,
+        PrintInvoicesType,
         PrintStatementsFilter,
         PrintStatementsType,
+        ReceiptsEmailFilter,
+        ReceiptsPrintFilter,
         ReceiveMoneyForeignCurrency,
         ReceiveMoneyOccured,
         ReceiveMoneyPayment,
@@ -68,5 +73,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TransferMoneyDateTime,
         TimesheetWeekDateFrom,
         TimesheetWeekDateTo,
+        UIPrintReceiptsEmailFilter,
+        UIPrintReceiptsFilter,
     }
 }

@@ -29,5 +29,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         AOP,
         Essentials,
         PracticePayroll,
+        ARTouch,
+        Account,
+        Basic,
     }
 }

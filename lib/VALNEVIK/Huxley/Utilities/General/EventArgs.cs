@@ -1,11 +1,7 @@
 namespace VALNEVIK.Huxley.Utilities.General
 {
-    public class EventArgs : System.EventArgs
-    {
-    }
-
     /// <summary>Event data carrying one item.</summary>
-    public class EventArgs<T> : EventArgs
+    public class EventArgs<T> : System.EventArgs
     {
         public EventArgs(T item)
         {

@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     public interface IFormsFactory
     {
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory);
+        IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category);
+        IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(IEnumerable<FormTemplatePair> pairs);
         event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
         void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
     }
