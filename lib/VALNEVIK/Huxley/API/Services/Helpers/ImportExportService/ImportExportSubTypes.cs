@@ -1,0 +1,40 @@
+namespace VALNEVIK.Huxley.API.Services.Helpers.ImportExportService
+{
+    /// <summary>The kinds of record within each kind imported and exported.</summary>
+    public enum ImportExportSubTypes
+    {
+        None,
+        UNKNOWN,
+        Account,
+        Activity,
+        Budgets,
+        ContactLog,
+        ContaxCode,
+        CustomList,
+        Customer,
+        EmployeeCard,
+        GeneralJournal,
+        InventoryAdj,
+        Item,
+        ItemPurchase,
+        ItemSale,
+        Job,
+        JournalTransaction,
+        MiscellaneousPurchase,
+        MiscellaneousSale,
+        NonContaxCode,
+        Payments,
+        Personal,
+        ProfessionalPurchase,
+        ProfessionalSale,
+        Receipts,
+        ReceiveFromAccountant,
+        ServicePurchase,
+        ServiceSale,
+        Slip,
+        Supplier,
+        TimeBillingSale,
+        Timesheet,
+        TransferMoney
+    }
+}
