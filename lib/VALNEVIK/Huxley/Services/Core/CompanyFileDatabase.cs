@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile
+    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {

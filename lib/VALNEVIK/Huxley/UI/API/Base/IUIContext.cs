@@ -72,5 +72,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
         IUIConnection Connection { get; }
+        IUICache Cache { get; }
     }
 }

@@ -289,6 +289,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
 
+        public IUICache Cache => new UICache(Database);
+
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {

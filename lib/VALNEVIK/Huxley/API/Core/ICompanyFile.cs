@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Core
+{
+    /// <summary>An open company file, as the services that import into it know it.</summary>
+    public interface ICompanyFile
+    {
+    }
+}
