@@ -24,7 +24,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.PrintReceipt,
             CompanyDefaultFormType.QuoteLabel,
             CompanyDefaultFormType.Sales_CustomerStatementLayout,
-            CompanyDefaultFormType.Sales_StatementLayout
+            CompanyDefaultFormType.Sales_StatementLayout,
+            CompanyDefaultFormType.PurchaseOrderOutstanding,
+            CompanyDefaultFormType.PurchaseTobeBilled,
+            CompanyDefaultFormType.PurchaseTobeDelivered,
+            CompanyDefaultFormType.DefaultBillForm,
+            CompanyDefaultFormType.DefaultPurchaseOrderForm,
+            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm
         };
 
         private readonly CompanyFileDatabase _database;
@@ -36,7 +42,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, purchases to print) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }

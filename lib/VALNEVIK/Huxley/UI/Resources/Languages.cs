@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_UnknownSerialNumber_Title => "Unknown serial number";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string AllocationType_Amount => "Amount";
+        public static string Application_Provider => "Huxley";
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
@@ -241,6 +242,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Restore_CloudCompanyFileRestore_OtherUsersLoggedOn => "These users are logged on to the online company file:\n{0}\nRestoring will replace it. Continue?";
         public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
         public static string Restore_UnableToRestoreError_Title => "Unable to restore";
+        public static string Sale_ReversalMemoText => "Reversal of sale {0}";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";
