@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; set; }
     }
 }

@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.SearchCustomersById = preferences.SearchCustomersById;
             settings.SearchItemsByName = preferences.SearchItemsByName;
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
+            settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
             _database.Save();
         }
     }

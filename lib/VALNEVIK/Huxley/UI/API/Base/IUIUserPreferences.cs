@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchCustomersById { get; }
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; }
     }
 }

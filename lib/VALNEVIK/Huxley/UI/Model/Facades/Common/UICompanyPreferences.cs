@@ -670,5 +670,25 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         }
 
         public bool UseMultiCurrency => UseMultiCurrency2;
+
+        public bool? TaxablePaymentsReporting
+        {
+            get { return BusinessObject.TaxablePaymentsReporting; }
+            set
+            {
+                BusinessObject.TaxablePaymentsReporting = value;
+                OnPropertyChanged(nameof(TaxablePaymentsReporting));
+            }
+        }
+
+        public bool DisplayPayee
+        {
+            get { return BusinessObject.DisplayPayee; }
+            set
+            {
+                BusinessObject.DisplayPayee = value;
+                OnPropertyChanged(nameof(DisplayPayee));
+            }
+        }
     }
 }

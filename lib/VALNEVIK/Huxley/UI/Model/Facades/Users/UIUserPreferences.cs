@@ -54,5 +54,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(PromptForDataBackupOnClose));
             }
         }
+
+        public bool DefaultChequeAlreadyPrinted
+        {
+            get { return BusinessObject.DefaultChequeAlreadyPrinted; }
+            set
+            {
+                BusinessObject.DefaultChequeAlreadyPrinted = value;
+                OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
+            }
+        }
     }
 }
