@@ -30,5 +30,8 @@ namespace VALNEVIK.Huxley.API.Core
         CurrencyGainLoss,
         Electronic,
         UndepositedFunds,
+        ElectronicAccount = Electronic,
+        BankAccountCashPaymentsLinkedAccount,
+        ChequeAccount1
     }
 }

@@ -11,6 +11,9 @@ namespace VALNEVIK.Huxley.API.Enums
         DocumentRemoved,
         DocumentDeleted = DocumentRemoved,
         DocumentCountChanged,
-        AllDocumentsUnlinked
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }

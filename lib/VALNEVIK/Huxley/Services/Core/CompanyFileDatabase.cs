@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile
+    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
@@ -36,6 +36,8 @@ namespace VALNEVIK.Huxley.Services.Core
 
         /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
         public bool IsOnlineFile => false;
+
+        public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
 
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 

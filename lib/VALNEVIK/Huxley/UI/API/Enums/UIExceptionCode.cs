@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DocumentNotAvailable,
         DataObjectNotFound,
         NoObjectFoundInTheSystem,
         ServiceException,

@@ -45,6 +45,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public IUICompanyFileLicence License => ParentContext.License;
         public string GetCurrentUserDocumentsPath(bool create) => ParentContext.GetCurrentUserDocumentsPath(create);
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource) => ParentContext.GetOAuthResult(resource);
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result) => ParentContext.SetOAuthResult(resource, result);
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;
@@ -75,6 +77,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public IUIConnection Connection => ParentContext.Connection;
+        public IUICache Cache => ParentContext.Cache;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);

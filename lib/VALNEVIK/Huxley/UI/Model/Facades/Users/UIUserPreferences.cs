@@ -44,5 +44,25 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+
+        public bool PromptForDataBackupOnClose
+        {
+            get { return BusinessObject.PromptForDataBackupOnClose; }
+            set
+            {
+                BusinessObject.PromptForDataBackupOnClose = value;
+                OnPropertyChanged(nameof(PromptForDataBackupOnClose));
+            }
+        }
+
+        public bool DefaultChequeAlreadyPrinted
+        {
+            get { return BusinessObject.DefaultChequeAlreadyPrinted; }
+            set
+            {
+                BusinessObject.DefaultChequeAlreadyPrinted = value;
+                OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
+            }
+        }
     }
 }
