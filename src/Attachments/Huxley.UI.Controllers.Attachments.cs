@@ -125,7 +125,7 @@ public class AttachmentsController : BaseControllerBusinessObject<IAttachmentSer
         // without an alert.
         if (container.ErrorGettingDocumentMetadata && !container.Documents.Any())
         {
-            _messageBoxAlert.Show(VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertType.Common, Languages.SmartBills_MetadataError_Message, Languages.SmartBills_MetadataError_Title, VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertButtons.OK, null, Languages.BaseUIViewForm_ButtonTextClose, null, null);
+            _messageBoxAlert.Show(VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertType.Common, Languages.SmartBills_MetadataError_Message, Languages.SmartBills_MetadataError_Title, VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertButtons.OK, null, Languages.BaseUIViewForm_ButtonTextClose, null, (IWin32Window)null);
             return new List<IDocument>();
         }
 
@@ -355,7 +355,7 @@ public class AttachmentsController : BaseControllerBusinessObject<IAttachmentSer
         {
             if (ex.ExceptionCode == ExceptionCodes.TrinityUploadError)
             {
-                _messageBoxAlert.Show(VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertType.Error, Languages.SmartBills_TrinityDeleteError_Message, Languages.SmartBills_TrinityDeleteError_Title, VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertButtons.OK, null, Languages.MessageBoxAlert_Close, null, null);
+                _messageBoxAlert.Show(VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertType.Error, Languages.SmartBills_TrinityDeleteError_Message, Languages.SmartBills_TrinityDeleteError_Title, VALNEVIK.Huxley.UI.Utilities.MessageBoxAlertButtons.OK, null, Languages.MessageBoxAlert_Close, null, (IWin32Window)null);
             }
 
             // On a service error the list is reloaded so it matches the server again.

@@ -122,9 +122,6 @@ namespace Huxley.Tests
             public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
                 string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
 
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
-                string helpTopic, string okText, string cancelText, IWin32Window owner) => Record(message);
-
             public DialogResult ShowErrorMessage(string message) => Record(message);
 
             public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);

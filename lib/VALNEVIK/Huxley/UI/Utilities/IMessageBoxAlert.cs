@@ -12,8 +12,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
             string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl);
         DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null);
-        DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
-            string helpTopic, string okText, string cancelText, IWin32Window owner);
         DialogResult ShowErrorMessage(string message);
         DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons);
         DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type);

@@ -88,12 +88,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return Show(type, message, caption, buttons);
         }
 
-        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
-            string helpTopic, string okText, string cancelText, IWin32Window owner)
-        {
-            return ((IMessageBoxAlert)this).Show(type, message, title, buttons, helpTopic, okText, cancelText, owner, null);
-        }
-
         /// <summary>A plain message box over the owner window; the standard buttons keep their own text.</summary>
         DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string helpTopic, string okText, string cancelText, IWin32Window owner, object options)
