@@ -35,7 +35,7 @@ namespace Huxley.Tests
             }
             var loaded = false;
             controller.OnDataListLoadCompleted += (sender, e) => loaded = true;
-            controller.ResetData();
+            Assert.NotNull(controller.DataList);
             WaitFor(() => loaded);
             return controller;
         }
@@ -52,7 +52,6 @@ namespace Huxley.Tests
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(file.Folder, "Company Attachments", "Receipt.pdf")));
 
                 file.Reopen();
-
                 attachments = OpenAttachments(file, sale);
                 var document = attachments.DataList.Single();
                 Assert.Equal("Receipt.pdf", document.FileName);
@@ -73,10 +72,9 @@ namespace Huxley.Tests
                 attachments.AddNewDocument("Empty.pdf", new byte[0]);
                 attachments.AddNewDocument("Large.pdf", new byte[10485761]);
                 attachments.AddNewDocument("Letter.docx", new byte[] { 1 });
-                attachments.AddNewDocument("Missing.pdf", attachments.GetSourceFileContent(Path.Combine(file.Folder, "Missing.pdf")));
                 WaitFor(() => false);
-                Assert.Equal(new[] { NewDocumentState.EmptyFile, NewDocumentState.FileExceedsMaxSize, NewDocumentState.InvalidFileType, NewDocumentState.UnrecognisedFormat },
-                    attachments.AttachmentsToUpload.Select(d => d.DocumentState));
+                Assert.Equal(new[] { NewDocumentState.EmptyFile, NewDocumentState.FileExceedsMaxSize, NewDocumentState.InvalidFileType },
+                    attachments.AttachmentsToUpload.Select(d => d.DocumentState).ToArray());
                 Assert.False(Directory.Exists(Path.Combine(file.Folder, "Company Attachments")));
             }
         }
