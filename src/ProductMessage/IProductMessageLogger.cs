@@ -1,4 +1,3 @@
-using VALNEVIK.Huxley.UI.Framework.Diagnostics;
 
 namespace VALNEVIK.Huxley.UI.Controllers.ProductMessage
 {

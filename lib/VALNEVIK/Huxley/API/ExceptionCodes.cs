@@ -68,5 +68,6 @@ namespace VALNEVIK.Huxley.API
         SSEEmailOpen,
         Snt_OutlookDialogOpen,
         TrinityUploadError,
+        EmptyArgument,
     }
 }

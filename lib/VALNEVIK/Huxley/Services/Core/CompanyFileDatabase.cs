@@ -41,6 +41,11 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileApplication Application { get; } = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileApplication();
+
+        /// <summary>Cancels work started for this company file, such as fetching product messages.</summary>
+        public System.Threading.CancellationTokenSource CancellationTokenSource { get; } = new System.Threading.CancellationTokenSource();
+
         public VALNEVIK.Huxley.UI.API.Base.IUIProductProfile ProductProfile => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
 
         /// <summary>The user signed in to this file; none until someone signs in.</summary>

@@ -17,5 +17,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         public ICompanyPropertyBool GetProperty(KnownCompanyProperty property) => GetPropertyByName(property.ToString());
 
         public ICompanyPropertyBool GetPropertyByName(string name) => Database.Copy(Records.FirstOrDefault(p => p.Name == name));
+
+        public void UpdateProperty(ICompanyPropertyBool property) => UpdateItem(property);
     }
 }

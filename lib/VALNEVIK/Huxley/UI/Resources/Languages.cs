@@ -367,6 +367,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl => "The guide to the tasks after upgrading can't be reached. Check your internet connection and read it later online.";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl_Title => "Unable to show the upgrade guide";
         public static string ValnevikSupportWebpageUrl_AU => "https://help.valnevik.com/au/contact";
         public static string ValnevikSupportWebpageUrl_NZ => "https://help.valnevik.com/nz/contact";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";

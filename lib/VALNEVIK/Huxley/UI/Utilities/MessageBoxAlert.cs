@@ -28,6 +28,19 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
+        /// <summary>A message with a link: opening it runs the link's actions in order.</summary>
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, System.Collections.Generic.IList<Action> linkActions, IWin32Window owner = null, bool showButtonTexts = true, bool topMost = false)
+        {
+            return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, 0, 0, () =>
+            {
+                foreach (var action in linkActions)
+                {
+                    action();
+                }
+            });
+        }
+
         public static DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
         {
             return Show(type, message, null, buttons);

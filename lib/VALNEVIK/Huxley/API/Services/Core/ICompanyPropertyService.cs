@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Services.Core
     {
         ICompanyPropertyBool GetProperty(KnownCompanyProperty property);
         ICompanyPropertyBool GetPropertyByName(string name);
+        void UpdateProperty(ICompanyPropertyBool property);
     }
 }

@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsOnlineFile { get; }
         IUICompanyFileLicence Licence { get; }
         IUIProductProfile ProductProfile { get; }
+        IUICompanyFileApplication Application { get; }
+        System.Threading.CancellationTokenSource CancellationTokenSource { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }

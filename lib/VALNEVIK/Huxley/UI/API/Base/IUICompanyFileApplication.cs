@@ -1,0 +1,11 @@
+using System;
+
+namespace VALNEVIK.Huxley.UI.API.Base
+{
+    /// <summary>The program a company file is open in: its version, and the version of the file's format.</summary>
+    public interface IUICompanyFileApplication
+    {
+        Version Version { get; }
+        Version FileVersion { get; }
+    }
+}
