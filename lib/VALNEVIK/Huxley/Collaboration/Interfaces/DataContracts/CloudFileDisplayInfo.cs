@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
 
         public string CompanyName { get; set; }
 
+        public string DisplayName { get; set; }
+
         public string Version { get; set; }
 
         public DateTime? LastAccessed { get; set; }
