@@ -1597,7 +1597,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
             if (needsBackup)
             {
                 _logger.Information("Company File: close backup prompt shown.");
-                var info = new EntityInfo(null, null, EditMode.None, UIViewType.BackupRestore);
+                var info = new EntityInfo(null, null, EditMode.None, isCompanyFileOnline ? CompanyFileType.Online : CompanyFileType.Local);
                 var dialogResult = _uiViewPresenter.ShowUIViewDialog(UIViewType.BackupRestoreConfirmation, info);
                 _logger.Information("Company File: close backup dialog completed. DialogResult={0}",
                     dialogResult ?? "none");

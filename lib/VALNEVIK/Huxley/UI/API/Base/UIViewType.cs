@@ -28,5 +28,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         RecurringTransactions,
         BusinessInsights,
         InTray,
+        Restore,
+        ExportForms,
+        ImportForms,
+        ImportExport,
     }
 }
