@@ -16,11 +16,10 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class BackupRestoreTests
     {
-        private static T Start<T>(OpenCompanyFile file, EntityInfo entityInfo = null) where T : IController, new()
+        private static T Start<T>(OpenCompanyFile file, EntityInfo entityInfo = null) where T : class, IController
         {
-            var controller = new T();
-            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
-            return controller;
+            file.Presenter.CloseAllFormsExcept();
+            return file.Open<T>(UIViewPresenter.ViewTypes.Single(v => UIViewPresenter.GetControllerType(v) == typeof(T)), entityInfo);
         }
 
         private static EntityInfo Action(string path, string name, object request)

@@ -14,11 +14,9 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class ImportExportFormsTests
     {
-        private static T Start<T>(OpenCompanyFile file) where T : IController, new()
+        private static T Start<T>(OpenCompanyFile file) where T : class, IController
         {
-            var controller = new T();
-            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), new EntityInfo(EditMode.Edit));
-            return controller;
+            return file.Open<T>(UIViewPresenter.ViewTypes.Single(v => UIViewPresenter.GetControllerType(v) == typeof(T)), new EntityInfo(EditMode.Edit));
         }
 
         [Fact]
