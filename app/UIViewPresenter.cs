@@ -41,7 +41,6 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
-            { UIViewType.ImportExport, "ImportExport.ImportExportController" },
             { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
             { UIViewType.InTray, "InTray.InTrayController" },
             { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },

@@ -31,6 +31,5 @@ namespace VALNEVIK.Huxley.UI.API.Base
         Restore,
         ExportForms,
         ImportForms,
-        ImportExport,
     }
 }
