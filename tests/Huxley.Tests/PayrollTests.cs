@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
@@ -9,8 +13,11 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.LookupControls;
+using VALNEVIK.Huxley.UI.Controllers.Payroll;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.SuperRateChangeAssistant;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
+using VALNEVIK.Huxley.UI.Utilities;
 using Xunit;
 
 namespace Huxley.Tests
@@ -20,7 +27,7 @@ namespace Huxley.Tests
         private static T Controller<T>(OpenCompanyFile file, EntityInfo entityInfo = null) where T : VALNEVIK.Huxley.UI.Controllers.Base.BaseController, new()
         {
             var controller = new T();
-            controller.InitializeController(file.Context(), entityInfo ?? EntityInfo.Empty);
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
             return controller;
         }
 
@@ -95,6 +102,96 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "Base Hourly" }, lookup.DataList.Select(r => r.Description));
                 lookup.PayrollCategoryType = PayrollCategorySearchType.Deduction;
                 Assert.Equal(new[] { "Union Fees" }, lookup.DataList.Select(r => r.Description));
+            }
+        }
+
+        [Fact]
+        public void Employment_classifications_and_superannuation_funds_are_listed_by_name_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var classification = Controller<EmploymentClassificationController>(file, new EntityInfo(null, null, EditMode.New));
+                classification.DataRecord.Description = "Casual";
+                classification.SaveChanges(new[] { classification.DataRecord });
+                var funds = file.Context().CreateService<ISuperannuationFundService>();
+                foreach (var name in new[] { "Zeta Super", "Alpha Super" })
+                {
+                    var fund = funds.GetNewItem();
+                    fund.Description = name;
+                    funds.InsertItem(fund);
+                }
+
+                file.Reopen();
+
+                var classifications = Controller<EmploymentClassificationListController>(file);
+                classifications.LoadDataOnBackgroundWorker = false;
+                Assert.Equal(new[] { "Casual" }, classifications.DataList.Select(r => r.Description));
+                var fundList = Controller<SuperannuationFundListController>(file);
+                fundList.LoadDataOnBackgroundWorker = false;
+                Assert.Equal(new[] { "Alpha Super", "Zeta Super" }, fundList.DataList.Select(r => r.Description));
+            }
+        }
+
+        [Fact]
+        public void The_super_rate_change_assistant_saves_the_new_rates_of_checked_categories_only_when_confirmed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var service = file.Context().CreateService<ISuperannuationExpensePayrollCategoryService>();
+                foreach (var name in new[] { "Superannuation Guarantee", "Directors Super" })
+                {
+                    var category = service.GetNewItem();
+                    category.Name = name;
+                    category.ContributionBasis = SuperannuationContributionBasis.SuperGuarantee;
+                    category.CalculationBasisPercentage = 11m;
+                    service.InsertItem(category);
+                }
+                var alert = new RecordingAlert();
+                var assistant = (SuperRateChangeAssistantController)Activator.CreateInstance(typeof(SuperRateChangeAssistantController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert }, null);
+                assistant.InitializeController(file.Context(), EntityInfo.Empty);
+                var rows = assistant.DataList.ToList();
+                Assert.Equal(new[] { "Directors Super", "Superannuation Guarantee" }, rows.Select(r => r.Description));
+
+                rows[0].NewRate = 12m;
+                Assert.False(assistant.SaveChanges());
+                rows[0].Checked = true;
+                alert.Answer = DialogResult.Cancel;
+                Assert.False(assistant.SaveChanges());
+                alert.Answer = DialogResult.OK;
+                Assert.True(assistant.SaveChanges());
+
+                file.Reopen();
+                var rates = file.Context().CreateService<ISuperannuationExpensePayrollCategoryService>().GetSuperannuationGuaranteeCategories().ToDictionary(c => c.Name, c => c.CalculationBasisPercentage);
+                Assert.Equal(12m, rates["Directors Super"]);
+                Assert.Equal(11m, rates["Superannuation Guarantee"]);
+                Assert.Equal(3, alert.Messages.Count);
+            }
+        }
+
+        private sealed class RecordingAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+            public DialogResult Answer { get; set; } = DialogResult.OK;
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+                string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
+
+            public DialogResult ShowErrorMessage(string message) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
+
+            private DialogResult Record(string message)
+            {
+                Messages.Add(message);
+                return Answer;
             }
         }
     }

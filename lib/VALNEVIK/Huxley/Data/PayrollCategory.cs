@@ -25,6 +25,8 @@ namespace VALNEVIK.Huxley.Data
         public int? LinkedAccountId { get; set; }
         public WagePayrollCategoryType WageType { get; set; }
         public decimal HourlyRateMultiplier { get; set; }
+        public SuperannuationContributionBasis ContributionBasis { get; set; }
+        public decimal CalculationBasisPercentage { get; set; }
 
         [JsonIgnore]
         public string Description => Name;

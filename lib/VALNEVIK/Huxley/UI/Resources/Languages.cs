@@ -247,6 +247,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string SpendMoney_EventId_Label => "Cheque no.";
         public static string SubscriptionRequired_Title => "Subscription needed";
+        public static string SuperRateChangeAssistant_ConfirmationMessage => "The new superannuation rates will be saved to the selected payroll categories. Continue?";
+        public static string SuperRateChangeAssistant_UnselectedCategoryMessage => "A new rate has been entered for a payroll category that is not selected. Select it or clear its new rate.";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
         public static string TermsPaymentType_None => "C.O.D.";

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IPayrollCategory : IAggregateRoot
     {
         string Name { get; set; }
+        string Description { get; }
         PayrollCategoryType Type { get; set; }
         STPCategory StpCategory { get; set; }
         int? LinkedAccountId { get; set; }
