@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -25,6 +26,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
             { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.BusinessInsights, "Accounts.BusinessInsightsCashPositionController" },
             { UIViewType.Card, "Cards.CardDetailController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CategoryList, "Category.CategoryListController" },
@@ -33,6 +35,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
+            { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
+            { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
@@ -51,6 +56,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
+            { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },
             { UIViewType.SaleInvoice, "Sales.SaleInvoiceController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
@@ -61,6 +67,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
+        };
+
+        /// <summary>What a dialog answers when it is closed without a choice, where that is not a dialog result.</summary>
+        private static readonly Dictionary<UIViewType, object> CancelAnswers = new Dictionary<UIViewType, object>
+        {
+            { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
         private readonly Form _mainWindow;
@@ -79,7 +92,10 @@ namespace VALNEVIK.Huxley.App
 
         public event EventHandler ActiveCompanyFileChanged;
 
-        public object ActiveCompanyFile => _activeCompanyFile;
+        /// <summary>Where the main window and the screens tell and ask the user things.</summary>
+        public IMessageBoxAlert MessageBoxAlert { get; set; } = new MessageBoxAlert();
+
+        public IUICompanyFile ActiveCompanyFile => _activeCompanyFile as IUICompanyFile;
 
         public bool IsForcedCompanyLogout { get; private set; }
 
@@ -153,28 +169,30 @@ namespace VALNEVIK.Huxley.App
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, IUIContext context)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, null, context, true), null);
+            return ShowDialog(viewType, CreateView(viewType, entityInfo, null, context, true), null);
         }
 
-        public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
+        public virtual object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
         {
-            return ShowDialog(CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
+            return ShowDialog(viewType, CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
         }
 
         /// <summary>
         /// A dialog answers the controller's record, or the list item chosen, when the user
         /// confirmed it, otherwise how the dialog was closed.
         /// </summary>
-        private object ShowDialog(GenericView view, IWin32Window owner)
+        private object ShowDialog(UIViewType viewType, GenericView view, IWin32Window owner)
         {
+            CancelAnswers.TryGetValue(viewType, out object cancel);
             if (view == null)
             {
-                return DialogResult.Cancel;
+                return cancel ?? DialogResult.Cancel;
             }
             using (view)
             {
+                view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : cancel ?? result;
             }
         }
 
@@ -183,7 +201,7 @@ namespace VALNEVIK.Huxley.App
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
             {
-                MessageBox.Show(_mainWindow, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBoxAlert.Show(MessageBoxAlertType.Information, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text);
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
@@ -191,14 +209,14 @@ namespace VALNEVIK.Huxley.App
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
-                view = new GenericView(viewType, controller, refreshMethod, isDialog);
+                view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
             }
             catch (Exception ex)
             {
                 var error = ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
                 if (!controller.HandlePerformActionException(error))
                 {
-                    MessageBox.Show(_mainWindow, error.Message, _mainWindow.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBoxAlert.Show(MessageBoxAlertType.Error, error.Message, _mainWindow.Text);
                 }
                 controller.Dispose();
                 return null;

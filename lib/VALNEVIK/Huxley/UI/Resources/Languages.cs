@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_ActivationConnectionFailed => "The activation server could not be reached. Check your internet connection and try again.";
         public static string ActivationWizard_ActivationConnectionFailed_Title => "Unable to connect";
         public static string ActivationWizard_Button_TellMeMore => "Tell me more";
+        public static string ActivationWizard_MarkAsReadOnlyFailed => "The company file could not be made read-only: ";
         public static string ActivationWizard_DefaultActivationError => "The company file could not be activated. ";
         public static string ActivationWizard_NoEntitlementsAvailable => "This serial number has no licences left to activate another company file.";
         public static string ActivationWizard_NoEntitlementsAvailable_Title => "No licences available";
@@ -34,6 +35,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
+        public static string BaseUIViewForm_ButtonTextClose => "Close";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
         public static string BASLink_FormSelection_KD0_14200 => "Choose whether to prepare the annual GST information report or the fourth quarter activity statement.";
@@ -49,7 +51,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change the serial number";
+        public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly_Title => "Company file is read-only";
+        public static string CheckedInOutCompanyFile_OnlineFileCheckedOut => "This online company file is checked out to another computer, so it opens read-only.";
+        public static string CheckedInOutCompanyFile_OnlineFileCheckedOut_Title => "Company file checked out";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
         public static string CloudSignIn_LoginError_Title => "Unable to sign in";
         public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
@@ -60,6 +65,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Cloud_TimeoutError => "The online service took too long to answer. Try again later.";
         public static string Cloud_TimeoutError_Title => "Taking too long";
         public static string Cloud_UnableToSignOn => "Unable to sign in. Try again later.";
+        public static string CompanyFileActivationChecker_ActivateLaterMessage => "You have {0} days left to activate this company file.";
+        public static string CompanyFileActivationChecker_FileExpired_And_TransactionLimitReached_IsTutorial => "This tutorial file has expired and has reached its transaction limit. It opens read-only.";
+        public static string CompanyFileActivationChecker_FileExpired_IsTutorial => "This tutorial file has expired. It opens read-only.";
+        public static string CompanyFileActivationChecker_SampeFileExpired => "The {1} file {0} has expired. It opens read-only.";
+        public static string CompanyFileActivationChecker_TransactionLimitReached => "This company file has reached its transaction limit.";
+        public static string CompanyFileActivationChecker_TransactionLimitReached_IsTutorial => "This tutorial file has reached its transaction limit. It opens read-only.";
+        public static string CompanyFileActivationChecker_this_file_is_readonly => "This file is read-only";
         public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
         public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
         public static string ComplianceRegion_AU_FullName => "Australia";
@@ -72,6 +84,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
+        public static string EmailAddressNames_Address1 => "Address 1";
+        public static string EmailAddressNames_Address2 => "Address 2";
+        public static string EmailAddressNames_Address3 => "Address 3";
+        public static string EmailAddressNames_Address4 => "Address 4";
+        public static string EmailAddressNames_Address5 => "Address 5";
+        public static string EmailOutlook_DialogOpen => "A message window of your e-mail program is still open. Close it, then try again.";
+        public static string EmailOutlook_DialogOpen_Title => "E-mail program busy";
         public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
         public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
         public static string Email_DefaultForm_NotFound_Title => "Form not found";
@@ -121,6 +140,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineCompanyFileCantBeOpenedTitle => "Can't open the company file";
         public static string LibraryBrowser_OnlineFileIsInMaintenance => "This company file is being maintained.";
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
+        public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
+        public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
         public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";
@@ -186,6 +207,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PurchaseLayoutType_NoLayout => "No Default";
         public static string PurchaseLayoutType_Service => "Service";
         public static string PurchaseLayoutType_Transaction => "Miscellaneous";
+        public static string Purchase_ReversalMemoText => "Reversal of purchase {0}";
         public static string Rate => "&Rate:";
         public static string RbaSurchargeAwareness_InlineLinkText => "Learn about surcharge changes";
         public static string RbaSurchargeAwareness_InlineLinkText_Legacy => "Learn more";
@@ -209,6 +231,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SalesCommandCentre_T2pOnboardingMessageBox_LinkText => "Learn about tap to pay";
         public static string SalesCommandCentre_T2pOnboardingMessageBox_Setup_Button => "Set up";
         public static string SalesCommandCentre_T2pOnboardingMessageBox_Title => "Tap to pay is available";
+        public static string SalesPurchasesEmailView_ErrorSendingEmail => "{0} of {1} e-mails could not be sent.";
         public static string SalesRegister_SecureInvoicingBanner_Expired_Text => "Invoices now need secure online invoicing. Upgrade to keep sending invoices.";
         public static string SalesRegister_SecureInvoicingBanner_NonExpired_Text => "Upgrade to secure online invoicing within {0} to keep sending invoices.";
         public static string SecureInvoicingMessageBox_CancelButtonText => "Cancel";
@@ -230,6 +253,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
         public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
+        public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";
+        public static string SmartBills_MetadataError_Title => "In Tray";
+        public static string SmartBills_TrinityDeleteError_Message => "This document is linked to a transaction, so it cannot be deleted.";
+        public static string SmartBills_TrinityDeleteError_Title => "Document not deleted";
+        public static string SmartBills_UpdateError_Message => "New documents could not be brought into the In Tray; the ones already there are shown.";
+        public static string SmartBills_UpdateError_Title => "In Tray";
         public static string SmartEmail_Caption_Checked => "Send e-mails online";
         public static string SmartEmail_Caption_Unchecked => "Send e-mails from my e-mail program";
         public static string SmartEmail_Message_Checked => "Invoices and other forms will be sent from the program's online e-mail service, with your details as the sender.";
@@ -246,6 +275,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SMSDefaultFromName => "Invoice";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string SpendMoney_EventId_Label => "Cheque no.";
+        public static string StatementTypeFilter_Brief => "Brief statements";
+        public static string StatementTypeFilter_CusomerStatement => "Customer statement";
+        public static string StatementTypeFilter_Customers => "Customers";
+        public static string StatementTypeFilter_None => "Statement";
+        public static string StatementTypeFilter_OverDue => "Overdue statements";
+        public static string StatementTypeFilter_Suppliers => "Suppliers";
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string SuperRateChangeAssistant_ConfirmationMessage => "The new superannuation rates will be saved to the selected payroll categories. Continue?";
         public static string SuperRateChangeAssistant_UnselectedCategoryMessage => "A new rate has been entered for a payroll category that is not selected. Select it or clear its new rate.";
@@ -274,6 +309,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UIDocumentAction_NotSet => "Not set";
         public static string UIDocumentAction_Print => "To be printed";
         public static string UIDocumentAction_Show => "Display";
+        public static string UIValidationCode_Required => "This field is required.";
         public static string UnableToConnect => "Unable to connect";
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToUpload_Title => "Unable to upload";

@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Error,
         Question,
         Message,
-        IconError = Error
+        Exclamation,
+        IconError = Error,
+        Info = Information
     }
 }

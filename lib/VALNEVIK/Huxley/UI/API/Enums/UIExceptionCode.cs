@@ -32,5 +32,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
+        ItemDoesNotExist,
     }
 }
