@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
@@ -27,6 +28,17 @@ namespace VALNEVIK.Huxley.Data
         public decimal HourlyRateMultiplier { get; set; }
         public SuperannuationContributionBasis ContributionBasis { get; set; }
         public decimal CalculationBasisPercentage { get; set; }
+        public STPCategory Stp2Category { get; set; }
+        public bool IsCalculationBasisPercentage { get; set; }
+        public int? CalculationBasisPayrollCategoryId { get; set; }
+        public decimal CalculationBasisAmount { get; set; }
+        public DeductionCalculationBasisPeriod DeductionCalculationBasisPeriod { get; set; }
+        public bool IsLimited { get; set; }
+        public decimal LimitPercentage { get; set; }
+        public int? LimitPayrollCategoryId { get; set; }
+        public decimal LimitAmount { get; set; }
+        public PayrollLimitBasisPeriod LimitPeriod { get; set; }
+        public List<int> ExemptPayrollCategoryIds { get; set; } = new List<int>();
 
         [JsonIgnore]
         public string Description => Name;

@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    public class BasicPayrollCategoryRef : IBasicPayrollCategoryRef
+    {
+        public int PayrollCategoryId { get; set; }
+        public PayrollCategoryType PayrollCategoryType { get; set; }
+    }
+}
