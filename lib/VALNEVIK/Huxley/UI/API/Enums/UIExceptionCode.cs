@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
+        EntityDoesNotExistException,
         OutOfDate,
         BT225,
         SpendMoneyEventNotFound,
