@@ -28,6 +28,12 @@ namespace Huxley.Tests
         {
             var controller = new T();
             controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
+            var record = controller.GetType().GetProperty("DataRecord")?.GetValue(controller) as IUIObject;
+            if (record != null)
+            {
+                // As the screen's view does: the record shown is handed back so the load and create hooks run.
+                controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { record });
+            }
             return controller;
         }
 
@@ -165,6 +171,45 @@ namespace Huxley.Tests
                 Assert.Equal(12m, rates["Directors Super"]);
                 Assert.Equal(11m, rates["Superannuation Guarantee"]);
                 Assert.Equal(3, alert.Messages.Count);
+            }
+        }
+
+        [Fact]
+        public void A_deduction_entered_on_its_screen_keeps_its_basis_and_exemptions_and_links_the_chosen_employees()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var wagesId = AddCategory(file, "Base Salary", PayrollCategoryType.Wages);
+                AddCategory(file, "Overtime", PayrollCategoryType.Wages);
+                var detail = Controller<DeductionPayrollCategoryDetailController>(file, new EntityInfo(null, null, EditMode.New));
+                Assert.Equal(new[] { "Base Salary", "Overtime" }, detail.DataRecord.CalculationBasisCategories.Select(c => c.Name).OrderBy(n => n));
+                detail.DataRecord.Name = "Union Fees";
+                detail.DataRecord.IsCalculationBasisPercentage = true;
+                detail.DataRecord.CalculationBasisPercentage = 2m;
+                detail.DataRecord.CalculationBasisPayrollCategoryId = wagesId;
+                var exemptions = detail.DataRecord.ExemptList.Clone();
+                exemptions.ExemptList.Single(e => e.Description == "Overtime").Selected = true;
+                detail.DataRecord.ExemptList = exemptions;
+                detail.DataRecord.AddLinkedEmployees = new[] { 7 };
+                detail.SaveChanges(new[] { detail.DataRecord });
+
+                file.Reopen();
+
+                var id = file.Context().CreateService<IIntDeductionPayrollCategoryService>().GetAllItems().Single().Id;
+                var reopened = Controller<DeductionPayrollCategoryDetailController>(file, new EntityInfo(null, id, EditMode.Edit));
+                Assert.Equal("Union Fees", reopened.DataRecord.Name);
+                Assert.Equal(2m, reopened.DataRecord.CalculationBasisPercentage);
+                Assert.Equal(new[] { "Overtime" }, reopened.DataRecord.ExemptList.ExemptList.Where(e => e.Selected).Select(e => e.Description));
+                file.Context().TryGetLookupData(out IEnumerable<IEmployeePayrollDetailsLookup> employees);
+                var linked = (EmployeePayrollDetails)employees.Single();
+                Assert.Equal(7, linked.EmployeeId);
+                Assert.Equal(new[] { id }, linked.PayrollCategoryIds);
+
+                var service = file.Context().CreateService<IIntDeductionPayrollCategoryService>();
+                var unfinished = service.GetNewItem();
+                unfinished.Name = "Child Support";
+                unfinished.IsCalculationBasisPercentage = true;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(unfinished));
             }
         }
 
