@@ -213,6 +213,41 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void An_employer_expense_is_saved_with_its_employees_and_on_editing_takes_exemptions()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                AddCategory(file, "Base Salary", PayrollCategoryType.Wages);
+                var detail = Controller<ExpensePayrollCategoryDetailController>(file, new EntityInfo(null, null, EditMode.New));
+                detail.DataRecord.Name = "Workers Compensation";
+                detail.DataRecord.CalculationBasisAmount = 12.5m;
+                detail.DataRecord.ExpenseCalculationBasisPeriod = ExpenseCalculationBasisPeriod.Week;
+                detail.DataRecord.AddLinkedEmployees = new[] { 3 };
+                detail.SaveChanges(new[] { detail.DataRecord });
+                var id = file.Context().CreateService<IIntExpensePayrollCategoryService>().GetAllItems().Single().Id;
+
+                file.Reopen();
+
+                var edit = Controller<ExpensePayrollCategoryDetailController>(file, new EntityInfo(null, id, EditMode.Edit));
+                Assert.Equal(new[] { 3 }, edit.DataRecord.SelectedEmployeeIds);
+                Assert.Equal(12.5m, edit.DataRecord.CalculationBasisAmount);
+                edit.DataRecord.ExemptListIds.Single(e => e.Description == "Base Salary").Selected = true;
+                edit.DataRecord.LimitAmount = 100m;
+                edit.SaveChanges(new[] { edit.DataRecord });
+
+                file.Reopen();
+
+                var stored = file.Context().CreateService<IIntExpensePayrollCategoryService>().GetItemById(id);
+                Assert.Equal(100m, stored.LimitAmount);
+                Assert.Single(stored.ExemptPayrollCategoryIds);
+                var service = file.Context().CreateService<IIntExpensePayrollCategoryService>();
+                var tooLong = service.GetNewItem();
+                tooLong.Name = new string('x', 32);
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(tooLong));
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();

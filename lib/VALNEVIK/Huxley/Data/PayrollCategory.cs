@@ -33,6 +33,8 @@ namespace VALNEVIK.Huxley.Data
         public int? CalculationBasisPayrollCategoryId { get; set; }
         public decimal CalculationBasisAmount { get; set; }
         public DeductionCalculationBasisPeriod DeductionCalculationBasisPeriod { get; set; }
+        public ExpenseCalculationBasisPeriod ExpenseCalculationBasisPeriod { get; set; }
+        public int? PayableAccountId { get; set; }
         public bool IsLimited { get; set; }
         public decimal LimitPercentage { get; set; }
         public int? LimitPayrollCategoryId { get; set; }
