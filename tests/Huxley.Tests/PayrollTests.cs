@@ -248,6 +248,39 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void A_leave_category_is_saved_with_the_wages_it_is_taken_as_and_checks_them_on_editing()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var leavePayId = AddCategory(file, "Annual Leave Pay", PayrollCategoryType.Wages, WagePayrollCategoryType.Hourly);
+                var detail = Controller<EntitlementDetailController>(file, new EntityInfo(null, null, EditMode.New));
+                detail.DataRecord.Name = "Annual Leave";
+                detail.DataRecord.CalculationBasisAmount = 2.923m;
+                detail.DataRecord.CalculationBasisPeriod = PayrollLimitBasisPeriod.Payday;
+                detail.DataRecord.LinkedWagesCategoryIds = new List<int> { leavePayId };
+                detail.DataRecord.AddLinkedEmployees = new[] { 5 };
+                detail.SaveChanges(new[] { detail.DataRecord });
+                var id = file.Context().CreateService<IIntEntitlementPayrollCategoryService>().GetAllItems().Single().Id;
+
+                file.Reopen();
+
+                var edit = Controller<EntitlementDetailController>(file, new EntityInfo(null, id, EditMode.Edit));
+                Assert.Equal(2.923m, edit.DataRecord.CalculationBasisAmount);
+                Assert.Equal(new[] { 5 }, edit.DataRecord.SelectedEmployeeIds);
+                Assert.Equal(new[] { "Annual Leave Pay" }, edit.DataRecord.ExemptList.Select(e => e.Description));
+                Assert.Equal(EntitlementDetailValidationCode.ValidationOk, edit.ValidateLinkedWagesAndExemptPayrollCategories());
+                edit.DataRecord.LinkedWagesCategoryIds = new List<int>();
+                Assert.Equal(EntitlementDetailValidationCode.LinkedWagesCategoryIdsIsEmpty, edit.ValidateLinkedWagesAndExemptPayrollCategories());
+
+                var service = file.Context().CreateService<IIntEntitlementPayrollCategoryService>();
+                var unfinished = service.GetNewItem();
+                unfinished.Name = "Personal Leave";
+                unfinished.CalculationBasisPayrollCategory.PayrollCategoryTypeEnum = EntitlementCalculationBasisPayrollCategoryType.Hourly;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(unfinished));
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();

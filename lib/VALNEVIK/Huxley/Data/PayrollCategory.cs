@@ -41,6 +41,10 @@ namespace VALNEVIK.Huxley.Data
         public decimal LimitAmount { get; set; }
         public PayrollLimitBasisPeriod LimitPeriod { get; set; }
         public List<int> ExemptPayrollCategoryIds { get; set; } = new List<int>();
+        public EntitlementCalculationBasisPayrollCategory CalculationBasisPayrollCategory { get; set; } = new EntitlementCalculationBasisPayrollCategory();
+        public PayrollLimitBasisPeriod CalculationBasisPeriod { get; set; }
+        public bool CarryRemainingLeaveOver { get; set; }
+        public List<int> LinkedWagesCategoryIds { get; set; } = new List<int>();
 
         [JsonIgnore]
         public string Description => Name;

@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.Data
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        public int DefaultGrossHoursPayrollCategoryId { get; set; }
+        public int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

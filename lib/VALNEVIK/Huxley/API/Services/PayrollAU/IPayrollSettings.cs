@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     public interface IPayrollSettings : IBusinessObject
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        int DefaultGrossHoursPayrollCategoryId { get; set; }
+        int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

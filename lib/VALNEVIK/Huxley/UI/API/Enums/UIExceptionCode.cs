@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
         EntityDoesNotExistException,
+        RecordDeletedByAnotherUser,
         OutOfDate,
         BT225,
         SpendMoneyEventNotFound,
