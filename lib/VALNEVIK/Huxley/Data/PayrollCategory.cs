@@ -44,6 +44,9 @@ namespace VALNEVIK.Huxley.Data
         public EntitlementCalculationBasisPayrollCategory CalculationBasisPayrollCategory { get; set; } = new EntitlementCalculationBasisPayrollCategory();
         public PayrollLimitBasisPeriod CalculationBasisPeriod { get; set; }
         public bool CarryRemainingLeaveOver { get; set; }
+        public decimal Exclusion { get; set; }
+        public decimal Threshold { get; set; }
+        public bool PrintOnPayAdvice { get; set; }
         public List<int> LinkedWagesCategoryIds { get; set; } = new List<int>();
 
         [JsonIgnore]

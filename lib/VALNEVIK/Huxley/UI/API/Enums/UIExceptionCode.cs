@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataRecordNotFound,
         EntityDoesNotExistException,
         RecordDeletedByAnotherUser,
+        DataObjectServiceResultIsNull,
         OutOfDate,
         BT225,
         SpendMoneyEventNotFound,

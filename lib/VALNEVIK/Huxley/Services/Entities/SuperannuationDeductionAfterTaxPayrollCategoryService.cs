@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class SuperannuationDeductionAfterTaxPayrollCategoryService : PayrollCategoryStoreService<ISuperannuationDeductionAfterTaxPayrollCategory, PayrollCategory>, IIntSuperannuationDeductionAfterTaxPayrollCategoryService
+    {
+        public SuperannuationDeductionAfterTaxPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.SuperannuationDeductionAfterTax)
+        {
+        }
+    }
+}
