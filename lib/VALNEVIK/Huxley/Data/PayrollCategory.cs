@@ -44,6 +44,11 @@ namespace VALNEVIK.Huxley.Data
         public EntitlementCalculationBasisPayrollCategory CalculationBasisPayrollCategory { get; set; } = new EntitlementCalculationBasisPayrollCategory();
         public PayrollLimitBasisPeriod CalculationBasisPeriod { get; set; }
         public bool CarryRemainingLeaveOver { get; set; }
+        public SuperannuationCalculationBasis CalculationBasis { get; set; }
+        public SuperannuationCalculationBasisPeriod SuperCalculationBasisPeriod { get; set; }
+        public SuperLimitBasisPeriod SuperLimitPeriod { get; set; }
+        public ExpensePayrollCategoryContributionBasis ExpenseContributionBasis { get; set; }
+        public SuperDeductionAfterTaxContributionBasis DeductionAfterTaxContributionBasis { get; set; }
         public decimal Exclusion { get; set; }
         public decimal Threshold { get; set; }
         public bool PrintOnPayAdvice { get; set; }

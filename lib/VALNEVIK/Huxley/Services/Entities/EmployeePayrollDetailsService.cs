@@ -29,6 +29,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             foreach (var details in table.Where(d => employeesToRemove.Contains(d.EmployeeId)))
             {
                 details.PayrollCategoryIds.Remove(payrollCategory.PayrollCategoryId);
+                details.UserDefinedPayrollCategoryIds.Remove(payrollCategory.PayrollCategoryId);
             }
             foreach (var employeeId in employeesToAdd)
             {
@@ -41,6 +42,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 if (!details.PayrollCategoryIds.Contains(payrollCategory.PayrollCategoryId))
                 {
                     details.PayrollCategoryIds.Add(payrollCategory.PayrollCategoryId);
+                }
+                if (payrollCategory.IsUserDefined && !details.UserDefinedPayrollCategoryIds.Contains(payrollCategory.PayrollCategoryId))
+                {
+                    details.UserDefinedPayrollCategoryIds.Add(payrollCategory.PayrollCategoryId);
                 }
             }
             _database.Save();

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         public int PayrollCategoryId { get; set; }
         public PayrollCategoryType PayrollCategoryType { get; set; }
+        public bool IsUserDefined { get; set; }
     }
 }

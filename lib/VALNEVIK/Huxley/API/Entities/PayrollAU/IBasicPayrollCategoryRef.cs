@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         int PayrollCategoryId { get; }
         PayrollCategoryType PayrollCategoryType { get; }
+        bool IsUserDefined { get; set; }
     }
 }

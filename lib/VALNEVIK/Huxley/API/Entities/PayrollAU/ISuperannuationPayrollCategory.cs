@@ -10,11 +10,11 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface ISuperannuationPayrollCategory : IPayrollCategory
     {
         SuperannuationContributionBasis ContributionBasis { get; set; }
-        bool IsCalculationBasisPercentage { get; set; }
+        SuperannuationCalculationBasis CalculationBasis { get; set; }
         decimal CalculationBasisPercentage { get; set; }
         int? CalculationBasisPayrollCategoryId { get; set; }
         decimal CalculationBasisAmount { get; set; }
-        PayrollLimitBasisPeriod CalculationBasisPeriod { get; set; }
+        SuperannuationCalculationBasisPeriod SuperCalculationBasisPeriod { get; set; }
         decimal Exclusion { get; set; }
         decimal Threshold { get; set; }
         bool PrintOnPayAdvice { get; set; }
@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         decimal LimitPercentage { get; set; }
         int? LimitPayrollCategoryId { get; set; }
         decimal LimitAmount { get; set; }
-        PayrollLimitBasisPeriod LimitPeriod { get; set; }
+        SuperLimitBasisPeriod SuperLimitPeriod { get; set; }
         List<int> ExemptPayrollCategoryIds { get; set; }
     }
 }

@@ -6,17 +6,26 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
 {
-    /// <summary>
-    /// A superannuation category on its screen. CalculationBasis is true for a percentage of a wages
-    /// category and false for an amount a period; LimitType is true when a limit applies.
-    /// </summary>
-    public class UISuperannuationPayrollCategory : UIEntity<ISuperannuationPayrollCategory>
+    /// <summary>A superannuation category of any kind on its screen.</summary>
+    public class UISuperannuationPayrollCategory : UISuperannuationPayrollCategory<ISuperannuationPayrollCategory>
     {
         public UISuperannuationPayrollCategory()
         {
         }
 
         public UISuperannuationPayrollCategory(ISuperannuationPayrollCategory category) : base(category)
+        {
+        }
+    }
+
+    /// <summary>A superannuation category on its screen; LimitType is true when a limit applies.</summary>
+    public class UISuperannuationPayrollCategory<T> : UIEntity<T> where T : class, ISuperannuationPayrollCategory
+    {
+        public UISuperannuationPayrollCategory()
+        {
+        }
+
+        public UISuperannuationPayrollCategory(T category) : base(category)
         {
         }
 
@@ -33,6 +42,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
 
         public IEnumerable<int> RemoveLinkedEmployees { get; set; }
 
+        public void ResetLinkedEmployeesCache()
+        {
+            AddLinkedEmployees = null;
+            RemoveLinkedEmployees = null;
+        }
+
         public string Description
         {
             get { return BusinessObject.Name; }
@@ -45,10 +60,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
             set { BusinessObject.ContributionBasis = value; OnPropertyChanged(nameof(SuperContributionBasis)); }
         }
 
-        public bool CalculationBasis
+        public SuperannuationCalculationBasis CalculationBasis
         {
-            get { return BusinessObject.IsCalculationBasisPercentage; }
-            set { BusinessObject.IsCalculationBasisPercentage = value; OnPropertyChanged(nameof(CalculationBasis)); }
+            get { return BusinessObject.CalculationBasis; }
+            set { BusinessObject.CalculationBasis = value; OnPropertyChanged(nameof(CalculationBasis)); }
         }
 
         public decimal CalculationBasisPercentage
@@ -69,10 +84,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
             set { BusinessObject.CalculationBasisAmount = value; OnPropertyChanged(nameof(CalculationBasisAmount)); }
         }
 
-        public PayrollLimitBasisPeriod CalculationBasisPeriod
+        public SuperannuationCalculationBasisPeriod CalculationBasisPeriod
         {
-            get { return BusinessObject.CalculationBasisPeriod; }
-            set { BusinessObject.CalculationBasisPeriod = value; OnPropertyChanged(nameof(CalculationBasisPeriod)); }
+            get { return BusinessObject.SuperCalculationBasisPeriod; }
+            set { BusinessObject.SuperCalculationBasisPeriod = value; OnPropertyChanged(nameof(CalculationBasisPeriod)); }
         }
 
         public decimal Exclusion
@@ -117,10 +132,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
             set { BusinessObject.LimitAmount = value; OnPropertyChanged(nameof(LimitAmount)); }
         }
 
-        public PayrollLimitBasisPeriod LimitBasisPeriod
+        public SuperLimitBasisPeriod LimitBasisPeriod
         {
-            get { return BusinessObject.LimitPeriod; }
-            set { BusinessObject.LimitPeriod = value; OnPropertyChanged(nameof(LimitBasisPeriod)); }
+            get { return BusinessObject.SuperLimitPeriod; }
+            set { BusinessObject.SuperLimitPeriod = value; OnPropertyChanged(nameof(LimitBasisPeriod)); }
         }
 
         public List<int> ExemptList
