@@ -39,11 +39,27 @@ namespace Huxley.Tests
 
         private static int AddCategory(OpenCompanyFile file, string name, PayrollCategoryType type, WagePayrollCategoryType wageType = WagePayrollCategoryType.Salary)
         {
-            var service = file.Context().CreateService<IIntTaxPayrollCategoryService>();
-            var category = (PayrollCategory)service.GetNewItem();
+            var context = file.Context();
+            switch (type)
+            {
+                case PayrollCategoryType.Wages:
+                    return Add(context.CreateService<IIntWagesPayrollCategoryService>(), name, c => c.WageType = wageType);
+                case PayrollCategoryType.Deduction:
+                    return Add(context.CreateService<IIntDeductionPayrollCategoryService>(), name);
+                case PayrollCategoryType.SuperannuationDeductionBeforeTax:
+                    return Add(context.CreateService<IIntSuperannuationDeductionBeforeTaxPayrollCategoryService>(), name);
+                case PayrollCategoryType.Tax:
+                    return Add(context.CreateService<IIntTaxPayrollCategoryService>(), name);
+                default:
+                    return Add(context.CreateService<ISuperannuationExpensePayrollCategoryService>(), name);
+            }
+        }
+
+        private static int Add<T>(IBusinessObjectService<T> service, string name, Action<T> set = null) where T : class, IPayrollCategory
+        {
+            var category = service.GetNewItem();
             category.Name = name;
-            category.Type = type;
-            category.WageType = wageType;
+            set?.Invoke(category);
             return service.InsertItem(category).Id;
         }
 
@@ -278,6 +294,36 @@ namespace Huxley.Tests
                 unfinished.Name = "Personal Leave";
                 unfinished.CalculationBasisPayrollCategory.PayrollCategoryTypeEnum = EntitlementCalculationBasisPayrollCategoryType.Hourly;
                 Assert.Throws<HuxleyValidationException>(() => service.InsertItem(unfinished));
+            }
+        }
+
+        [Fact]
+        public void An_employer_superannuation_category_is_saved_with_its_employees_and_offers_the_reporting_categories_of_its_basis()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var detail = Controller<SuperannuationExpensePayrollCategoryController>(file, new EntityInfo(null, null, EditMode.New));
+                detail.DataRecord.Description = "Superannuation Guarantee";
+                detail.DataRecord.SuperContributionBasis = SuperannuationContributionBasis.SuperGuarantee;
+                detail.DataRecord.CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory;
+                detail.DataRecord.CalculationBasisPercentage = 11.5m;
+                detail.DataRecord.AddLinkedEmployees = new[] { 4 };
+                detail.DataRecord.RemoveLinkedEmployees = new int[0];
+                detail.SaveChanges(new[] { detail.DataRecord });
+
+                file.Reopen();
+
+                var list = Controller<SuperannuationPayrollCategoryController>(file);
+                list.ViewController.UseWorker = false;
+                var row = list.ViewController.DataView.Cast<UISuperannuationPayrollCategorySummary>().Single();
+                Assert.Equal("Superannuation Guarantee", row.Description);
+                var edit = Controller<SuperannuationPayrollCategoryDetailController>(file, new EntityInfo(typeof(UISuperannuationExpensePayrollCategory), row.Id, EditMode.Edit, SuperannuationContributionBasis.SuperGuarantee));
+                Assert.True(edit.DataRecord.IsSuperannuationExpensePayrollCategory);
+                Assert.Equal(11.5m, edit.DataRecord.CalculationBasisPercentage);
+                Assert.Equal(STPCategory.SuperannuationGuarantee, edit.GetStpCategoryList().Single().Key);
+                Assert.Single(file.Context().CreateService<ISuperannuationExpensePayrollCategoryService>().GetSuperannuationGuaranteeCategories());
+                file.Context().TryGetLookupData(out IEnumerable<IEmployeePayrollDetailsLookup> employees);
+                Assert.Equal(4, employees.Single().EmployeeId);
             }
         }
 

@@ -9,12 +9,10 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>
-    /// A payroll category of any kind, in one table so every category has its own id; its Type
-    /// tells the kind, and each kind's service keeps to its own.
+    /// What every payroll category record holds; each kind is a record type of its own (one table
+    /// each), and ids are unique over all kinds. Type tells the kind to lookups and lists.
     /// </summary>
-    public class PayrollCategory : IWagesPayrollCategory, IDeductionPayrollCategory, IExpensePayrollCategory, IEntitlementPayrollCategory,
-        ITaxPayrollCategory, ISuperannuationExpensePayrollCategory, ISuperannuationDeductionAfterTaxPayrollCategory,
-        ISuperannuationDeductionBeforeTaxPayrollCategory, IPayrollCategoriesLookup, IWagesPayrollCategorySummary,
+    public abstract class PayrollCategory : IPayrollCategory, IPayrollCategoriesLookup, IWagesPayrollCategorySummary,
         IDeductionPayrollCategorySummary, IExpensePayrollCategorySummary, IEntitlementsPayrollCategorySummary,
         ISuperannuationPayrollCategorySummary, ITaxesPayrollCategorySummary
     {

@@ -8,9 +8,9 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Deductions: a percentage deduction needs the wages it is a percentage of.</summary>
-    public class DeductionPayrollCategoryService : PayrollCategoryStoreService<IDeductionPayrollCategory, PayrollCategory>, IIntDeductionPayrollCategoryService
+    public class DeductionPayrollCategoryService : PayrollCategoryStoreService<IDeductionPayrollCategory, DeductionPayrollCategory>, IIntDeductionPayrollCategoryService
     {
-        public DeductionPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.Deduction)
+        public DeductionPayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
 

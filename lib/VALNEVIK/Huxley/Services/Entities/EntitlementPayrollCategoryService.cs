@@ -9,9 +9,9 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Leave categories: a percentage basis needs its category, and the percentage is at most 100.</summary>
-    public class EntitlementPayrollCategoryService : PayrollCategoryStoreService<IEntitlementPayrollCategory, PayrollCategory>, IIntEntitlementPayrollCategoryService
+    public class EntitlementPayrollCategoryService : PayrollCategoryStoreService<IEntitlementPayrollCategory, EntitlementPayrollCategory>, IIntEntitlementPayrollCategoryService
     {
-        public EntitlementPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.Entitlements)
+        public EntitlementPayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
 

@@ -8,11 +8,11 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>Employer expenses: a percentage expense needs its wages; the name is at most 31 characters.</summary>
-    public class ExpensePayrollCategoryService : PayrollCategoryStoreService<IExpensePayrollCategory, PayrollCategory>, IIntExpensePayrollCategoryService
+    public class ExpensePayrollCategoryService : PayrollCategoryStoreService<IExpensePayrollCategory, ExpensePayrollCategory>, IIntExpensePayrollCategoryService
     {
         private const int NameMaxLength = 31;
 
-        public ExpensePayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.Expense)
+        public ExpensePayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
 

@@ -1,42 +1,38 @@
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// The payroll categories of one kind, kept in the one table of every payroll category.
-    /// A category needs a name no other category has.
+    /// The payroll categories of one kind. A category gets an id no category of any kind has, and
+    /// needs a name no other category has.
     /// </summary>
     public abstract class PayrollCategoryStoreService<TEntity, TRecord> : StoreService<TEntity, TRecord>
         where TEntity : class, IPayrollCategory
-        where TRecord : class, TEntity, new()
+        where TRecord : PayrollCategory, TEntity, new()
     {
-        private readonly PayrollCategoryType[] _types;
-
-        protected PayrollCategoryStoreService(CompanyFileDatabase database, params PayrollCategoryType[] types) : base(database)
+        protected PayrollCategoryStoreService(CompanyFileDatabase database) : base(database)
         {
-            _types = types;
         }
 
-        public override TEntity GetItemById(int id)
+        public override TEntity InsertItem(TEntity item, out IEnumerable<IValidationResult> results)
         {
-            var item = base.GetItemById(id);
-            return item != null && _types.Contains(item.Type) ? item : null;
-        }
-
-        public override IEnumerable<TEntity> GetAllItems()
-        {
-            return base.GetAllItems().Where(c => _types.Contains(c.Type)).ToList();
-        }
-
-        public override TEntity GetNewItem()
-        {
-            var item = new TRecord();
-            item.Type = _types[0];
-            return item;
+            results = Validate(item).ToList();
+            if (results.Any(r => r.Severity == Severity.Error))
+            {
+                throw new HuxleyValidationException(results);
+            }
+            var record = (TRecord)item;
+            record.Id = Database.FindAll<PayrollCategory>().Select(c => c.Id).DefaultIfEmpty().Max() + 1;
+            var stored = Database.Copy(record);
+            Records.Add(stored);
+            Database.Save();
+            return Database.Copy(stored);
         }
 
         protected override IEnumerable<IValidationResult> Validate(TEntity item)
@@ -45,7 +41,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(item.Name), "A payroll category needs a name.");
             }
-            else if (Records.Any(c => c.Id != item.Id && string.Equals(c.Name, item.Name.Trim(), System.StringComparison.OrdinalIgnoreCase)))
+            else if (Database.FindAll<PayrollCategory>().Any(c => c.Id != item.Id && string.Equals(c.Name, item.Name.Trim(), System.StringComparison.OrdinalIgnoreCase)))
             {
                 yield return new ValidationResult(Severity.Error, nameof(item.Name), "Another payroll category has this name.");
             }

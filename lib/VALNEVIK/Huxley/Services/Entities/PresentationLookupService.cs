@@ -215,7 +215,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static bool IsHourlyWages(PayrollCategory category) => category.Type == PayrollCategoryType.Wages && category.WageType == WagePayrollCategoryType.Hourly;
 
         private List<IPayrollCategoriesLookup> PayrollCategories(Func<PayrollCategory, bool> kind) =>
-            _database.Table<PayrollCategory>().Where(kind).Select(c => (IPayrollCategoriesLookup)_database.Copy(c)).ToList();
+            _database.FindAll<PayrollCategory>().Where(kind).Select(c => (IPayrollCategoriesLookup)_database.Copy(c)).ToList();
 
         private List<T> All<T>() where T : class
         {

@@ -34,7 +34,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         private List<PayrollCategory> Of(Func<PayrollCategoryType, bool> kind)
         {
-            return _database.Table<PayrollCategory>().Where(c => kind(c.Type)).OrderBy(c => c.Name).Select(_database.Copy).ToList();
+            return _database.FindAll<PayrollCategory>().Where(c => kind(c.Type)).OrderBy(c => c.Name).Select(_database.Copy).ToList();
         }
     }
 }

@@ -5,9 +5,9 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class SuperannuationDeductionAfterTaxPayrollCategoryService : PayrollCategoryStoreService<ISuperannuationDeductionAfterTaxPayrollCategory, PayrollCategory>, IIntSuperannuationDeductionAfterTaxPayrollCategoryService
+    public class SuperannuationDeductionAfterTaxPayrollCategoryService : PayrollCategoryStoreService<ISuperannuationDeductionAfterTaxPayrollCategory, SuperannuationDeductionAfterTaxPayrollCategory>, IIntSuperannuationDeductionAfterTaxPayrollCategoryService
     {
-        public SuperannuationDeductionAfterTaxPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.SuperannuationDeductionAfterTax)
+        public SuperannuationDeductionAfterTaxPayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
     }

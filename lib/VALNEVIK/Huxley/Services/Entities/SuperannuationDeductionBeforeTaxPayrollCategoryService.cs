@@ -5,9 +5,9 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class SuperannuationDeductionBeforeTaxPayrollCategoryService : PayrollCategoryStoreService<ISuperannuationDeductionBeforeTaxPayrollCategory, PayrollCategory>, IIntSuperannuationDeductionBeforeTaxPayrollCategoryService
+    public class SuperannuationDeductionBeforeTaxPayrollCategoryService : PayrollCategoryStoreService<ISuperannuationDeductionBeforeTaxPayrollCategory, SuperannuationDeductionBeforeTaxPayrollCategory>, IIntSuperannuationDeductionBeforeTaxPayrollCategoryService
     {
-        public SuperannuationDeductionBeforeTaxPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.SuperannuationDeductionBeforeTax)
+        public SuperannuationDeductionBeforeTaxPayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
     }

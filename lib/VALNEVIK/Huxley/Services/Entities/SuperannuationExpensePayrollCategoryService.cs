@@ -8,10 +8,10 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class SuperannuationExpensePayrollCategoryService : PayrollCategoryStoreService<ISuperannuationExpensePayrollCategory, PayrollCategory>, ISuperannuationExpensePayrollCategoryService, IIntSuperannuationExpensePayrollCategoryService
+    public class SuperannuationExpensePayrollCategoryService : PayrollCategoryStoreService<ISuperannuationExpensePayrollCategory, SuperannuationExpensePayrollCategory>, ISuperannuationExpensePayrollCategoryService, IIntSuperannuationExpensePayrollCategoryService
     {
         public SuperannuationExpensePayrollCategoryService(CompanyFileDatabase database)
-            : base(database, PayrollCategoryType.SuperannuationExpense, PayrollCategoryType.Superannuation)
+            : base(database)
         {
         }
 

@@ -5,9 +5,9 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class TaxPayrollCategoryService : PayrollCategoryStoreService<ITaxPayrollCategory, PayrollCategory>, IIntTaxPayrollCategoryService
+    public class TaxPayrollCategoryService : PayrollCategoryStoreService<ITaxPayrollCategory, TaxPayrollCategory>, IIntTaxPayrollCategoryService
     {
-        public TaxPayrollCategoryService(CompanyFileDatabase database) : base(database, PayrollCategoryType.Tax)
+        public TaxPayrollCategoryService(CompanyFileDatabase database) : base(database)
         {
         }
     }

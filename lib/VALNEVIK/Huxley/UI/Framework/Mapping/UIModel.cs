@@ -13,7 +13,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Mapping
 
         /// <summary>
         /// The concrete UI models of this program with a constructor that takes the object, those
-        /// over its most derived interface first.
+        /// over its most derived interface first, and of those the one named after it (UIX over IX).
         /// </summary>
         public static IEnumerable<Type> GetUIModelTypeForBusinessObjectType(object businessObject)
         {
@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Mapping
 
             return candidates
                 .OrderByDescending(c => c.Item2.GetInterfaces().Length)
+                .ThenByDescending(c => c.Item1.Name == "UI" + c.Item2.Name.Substring(1))
                 .Select(c => c.Item1)
                 .ToList();
         }

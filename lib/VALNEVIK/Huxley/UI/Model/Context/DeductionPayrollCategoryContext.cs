@@ -90,7 +90,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private DeductionPayrollCategoryContainer Choices()
         {
-            var categories = Database.Table<PayrollCategory>().Select(Database.Copy).ToList();
+            var categories = Database.FindAll<PayrollCategory>().Select(Database.Copy).ToList();
             var wages = categories.Where(c => c.Type == PayrollCategoryType.Wages).Cast<IPayrollCategory>().ToList();
             var groups = categories.Where(c => c.Type == PayrollCategoryType.AccountingTotal).Cast<IPayrollCategory>().ToList();
             return new DeductionPayrollCategoryContainer

@@ -94,7 +94,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private EntitlementPayrollCategoryContainer Choices(int id)
         {
-            var categories = Database.Table<PayrollCategory>().Select(Database.Copy).ToList();
+            var categories = Database.FindAll<PayrollCategory>().Select(Database.Copy).ToList();
             var hourly = categories.Where(c => c.Type == PayrollCategoryType.Wages && c.WageType == WagePayrollCategoryType.Hourly).Cast<IPayrollCategory>().ToList();
             return new EntitlementPayrollCategoryContainer
             {

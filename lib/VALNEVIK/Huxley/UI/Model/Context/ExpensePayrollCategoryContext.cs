@@ -93,7 +93,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private ExpensePayrollCategoryContainer Choices(int id)
         {
-            var wages = Database.Table<PayrollCategory>().Where(c => c.Type == PayrollCategoryType.Wages).Select(c => (IPayrollCategory)Database.Copy(c)).ToList();
+            var wages = Database.FindAll<PayrollCategory>().Where(c => c.Type == PayrollCategoryType.Wages).Select(c => (IPayrollCategory)Database.Copy(c)).ToList();
             return new ExpensePayrollCategoryContainer
             {
                 WagesPayrollCategory = wages,

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.PayrollAU
+{
+    /// <summary>The wages payroll categories of the company file.</summary>
+    public interface IIntWagesPayrollCategoryService : IIntBusinessObjectService<IWagesPayrollCategory>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public class WagesPayrollCategoryService : PayrollCategoryStoreService<IWagesPayrollCategory, WagesPayrollCategory>, IIntWagesPayrollCategoryService
+    {
+        public WagesPayrollCategoryService(CompanyFileDatabase database) : base(database)
+        {
+        }
+    }
+}
