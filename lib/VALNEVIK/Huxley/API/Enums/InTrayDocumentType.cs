@@ -2,6 +2,9 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayDocumentType
     {
-        PhysicalDocument
+        PhysicalDocument,
+        SupplierInvoice,
+        Payment,
+        PurchaseOrder
     }
 }
