@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
@@ -324,6 +325,36 @@ namespace Huxley.Tests
                 Assert.Single(file.Context().CreateService<ISuperannuationExpensePayrollCategoryService>().GetSuperannuationGuaranteeCategories());
                 file.Context().TryGetLookupData(out IEnumerable<IEmployeePayrollDetailsLookup> employees);
                 Assert.Equal(4, employees.Single().EmployeeId);
+            }
+        }
+
+        [Fact]
+        public void An_hourly_wages_category_linked_to_an_employee_is_offered_for_that_employee_and_cannot_become_a_salary()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var detail = Controller<HourlyWagesPayrollCategoryController>(file, new EntityInfo(null, null, EditMode.New));
+                detail.DataRecord.Name = "Overtime (1.5x)";
+                detail.DataRecord.WageType = WagePayrollCategoryType.Hourly;
+                detail.DataRecord.HourlyRateMultiplier = 1.5m;
+                detail.DataRecord.AddLinkedEmployees = new[] { 2 };
+                detail.DataRecord.RemoveLinkedEmployees = new int[0];
+                detail.SaveChanges(new[] { detail.DataRecord });
+
+                file.Reopen();
+
+                var lookup = Controller<PayrollCategoriesLookupController>(file);
+                lookup.PayrollCategoryLookupListType = PayrollCategoryLookupSearchType.HourlyWageAlways;
+                lookup.CardId = 2;
+                var offered = lookup.DataList.Single();
+                Assert.Equal("Overtime (1.5x)", offered.Description);
+
+                var service = file.Context().CreateService<IIntWagesPayrollCategoryService>();
+                var changed = service.GetItemById(offered.BusinessObject.Id);
+                Assert.Equal(1.5m, changed.HourlyRateMultiplier);
+                changed.WageType = WagePayrollCategoryType.Salary;
+                Assert.Contains(service.PreUpdateValidation(changed), r => r.Severity == Severity.Error);
+                Assert.Equal(new[] { -1, 2023, 2022, 2021 }, detail.GetBackFillYearList(2024, 3).Select(y => y.Key));
             }
         }
 

@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
 
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
@@ -7,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         WagePayrollCategoryType WageType { get; set; }
         decimal HourlyRateMultiplier { get; set; }
+        STPCategory Stp2Category { get; set; }
     }
 }

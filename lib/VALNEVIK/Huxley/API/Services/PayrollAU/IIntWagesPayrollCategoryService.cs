@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -6,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     /// <summary>The wages payroll categories of the company file.</summary>
     public interface IIntWagesPayrollCategoryService : IIntBusinessObjectService<IWagesPayrollCategory>
     {
+        IEnumerable<IValidationResult> PreUpdateValidation(IWagesPayrollCategory category);
     }
 }
