@@ -41,10 +41,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedRecordJournaTaxInclusive,
         NewHistoricalPurchase_LastUsedDateOccured,
         NewHistoricalSale_LastUsedDateOccured,
+        PaymentScheduleFeedbackState,
         PrintEmailStatementsFilter,
         PrintEmailStatementsType,
+        PrintInvoicesPrintEmailFilter,
+        PrintInvoicesType,
         PrintStatementsFilter,
         PrintStatementsType,
+        ReceiptsEmailFilter,
+        ReceiptsPrintFilter,
         ReceiveMoneyForeignCurrency,
         ReceiveMoneyOccured,
         ReceiveMoneyPayment,
@@ -66,5 +71,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TransferMoneyDateTime,
         TimesheetWeekDateFrom,
         TimesheetWeekDateTo,
+        UIPrintReceiptsEmailFilter,
+        UIPrintReceiptsFilter,
     }
 }
