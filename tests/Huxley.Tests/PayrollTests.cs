@@ -358,6 +358,35 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void The_linked_employees_screen_offers_every_employee_by_name_with_the_linked_ones_chosen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var cards = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var ids = new List<int>();
+                foreach (var name in new[] { "Young", "Adams" })
+                {
+                    var card = cards.GetNewItem();
+                    card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                    card.Name = name;
+                    ids.Add(cards.InsertItem(card).Id);
+                }
+                var customer = cards.GetNewItem();
+                customer.Type = VALNEVIK.Huxley.API.Entities.CardType.Customer;
+                customer.Name = "Buyer";
+                cards.InsertItem(customer);
+
+                var screen = Controller<LinkedEmployeesController>(file);
+                screen.DataRecord = new UILinkedEmployeeList { SelectedEmployeeIds = new List<int> { ids[0] }.AsReadOnly() };
+                Assert.Equal(new[] { "Adams", "Young" }, screen.DataRecord.LinkedEmployees.Select(e => e.EmployeeName));
+                Assert.True(screen.DataRecord.LinkedEmployees.Single(e => e.EmployeeName == "Young").Selected);
+                screen.DataRecord.LinkedEmployees.Single(e => e.EmployeeName == "Adams").Selected = true;
+                screen.UpdateSelectedEmployees();
+                Assert.Equal(ids.OrderBy(id => id), screen.DataRecord.SelectedEmployeeIds.OrderBy(id => id));
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Presentation.API.Reporting.Reports.Cards;
 
 namespace VALNEVIK.Huxley.Presentation.API
 {
@@ -8,6 +10,7 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
         decimal GetCustomerCurrentlyPastDue(int cardId);
+        IList<IRptCardSummary> GetCardSummaries(CardType cardType);
         decimal GetSupplierCurrentlyPastDue(int cardId);
     }
 }

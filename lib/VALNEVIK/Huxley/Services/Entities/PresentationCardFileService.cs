@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Presentation.API.Reporting.Reports.Cards;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
@@ -22,6 +24,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId)
         {
             return _database.Table<ContactLog>().Where(l => l.CardId == cardId).Select(l => (IContactLogSummary)_database.Copy(l)).ToList();
+        }
+
+        /// <summary>The cards of a type as report rows.</summary>
+        public IList<IRptCardSummary> GetCardSummaries(CardType cardType)
+        {
+            return _database.Table<Card>().Where(c => c.Type == cardType)
+                .Select(c => (IRptCardSummary)new RptCardSummary { Id = c.Id, CardName = c.Name, Identifier = c.Identifier })
+                .ToList();
         }
 
         public decimal GetCustomerCurrentlyPastDue(int cardId)
