@@ -16,6 +16,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.LookupControls;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.SuperRateChangeAssistant;
+using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
 using VALNEVIK.Huxley.UI.Utilities;
@@ -385,6 +386,59 @@ namespace Huxley.Tests
                 screen.UpdateSelectedEmployees();
                 Assert.Equal(ids.OrderBy(id => id), screen.DataRecord.SelectedEmployeeIds.OrderBy(id => id));
             }
+        }
+
+        [Fact]
+        public void Tax_tables_load_from_a_chosen_file_into_the_tax_table_choices_and_a_reload_asks_first()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nMinProductVersion=0.0\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n500, 0.16, 57.8462\n[Scale] No Tax Free Threshold\n150, 0.16, 0.16\n");
+                var view = new TaxTablesView();
+                var load = Controller<LoadTaxTablesController>(file);
+                load.LoadTaxTables(view, () => path);
+                Assert.Equal(new DateTime(2024, 7, 1), view.Loaded);
+
+                file.Reopen();
+
+                var lookup = Controller<TaxTableLookupController>(file);
+                Assert.Equal(new[] { "No Tax Free Threshold", "Tax Free Threshold" }, lookup.DataList.Select(t => t.Description));
+                var taxes = Controller<TaxesPayrollCategoryDetailController>(file, new EntityInfo(null, null, EditMode.New));
+                var table = taxes.GetTaxTableList().Single(t => t.Value == "Tax Free Threshold").Key;
+                Assert.Equal(57.8462m, table.Lines.Last().CoefficientB);
+
+                System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(path).Replace("2024-07-01", "2025-07-01").Replace("57.8462", "60"));
+                view.Overwrite = false;
+                load = Controller<LoadTaxTablesController>(file);
+                load.LoadTaxTables(view, () => path);
+                Assert.Equal(new DateTime(2024, 7, 1), view.AskedOver);
+                Assert.Equal(new DateTime(2024, 7, 1), load.GetLoadedTaxTableRevisionDate());
+
+                System.IO.File.WriteAllText(path, System.IO.File.ReadAllText(path).Replace("MinProductVersion=0.0", "MinProductVersion=999.0"));
+                load.LoadTaxTables(view, () => path);
+                Assert.True(view.VersionRefused);
+                System.IO.File.WriteAllText(path, "[Scale] Broken\n1, 2\n");
+                Assert.Throws<System.IO.InvalidDataException>(() => load.LoadTaxTables(view, () => path));
+            }
+        }
+
+        private sealed class TaxTablesView : ILoadTaxTablesView
+        {
+            public bool Overwrite { get; set; } = true;
+            public DateTime? AskedOver { get; private set; }
+            public DateTime? Loaded { get; private set; }
+            public bool VersionRefused { get; private set; }
+
+            public bool ShouldOverWriteExistingTaxTable(DateTime existingRevisiondate, DateTime newReivsiondate)
+            {
+                AskedOver = existingRevisiondate;
+                return Overwrite;
+            }
+
+            public void DisplayVersionRequirementNotMetMessage() => VersionRefused = true;
+
+            public void DisplayTaxTableFileLoadedSuccessfullyMessage(DateTime? newRevisionDate) => Loaded = newRevisionDate;
         }
 
         private sealed class RecordingAlert : IMessageBoxAlert

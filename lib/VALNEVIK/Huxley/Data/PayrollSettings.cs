@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Data
         public bool IsNew => Id == 0;
         public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
         public int DefaultGrossHoursPayrollCategoryId { get; set; }
+        public int? ActivePayRunId { get; set; }
         public int DefaultHourlyWagesPayrollCategoryId { get; set; }
         public int DefaultFederalHoursPayrollCategoryId { get; set; }
     }

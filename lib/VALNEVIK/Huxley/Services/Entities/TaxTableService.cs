@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.BusinessLayer.Payroll;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 
@@ -18,6 +20,45 @@ namespace VALNEVIK.Huxley.Services.Entities
         public List<ITaxTable> GetAllFilteredAndRemappedTaxTables()
         {
             return GetAllItems().Where(t => t.Lines != null && t.Lines.Count > 0).OrderBy(t => t.Description).ToList();
+        }
+
+        /// <summary>The revision of the loaded tax tables; none when asked only while tables are loaded and there are none.</summary>
+        public DateTime? GetTaxTableRevisionDate(bool onlyWhenTablesLoaded)
+        {
+            return onlyWhenTablesLoaded && Records.Count == 0 ? null : Database.Single<TaxTableData>().RevisionDate;
+        }
+
+        /// <summary>Takes away the flood levy scales, which tax tables after 2011 no longer have.</summary>
+        public void RemoveFloodLevyTaxScales()
+        {
+            foreach (var table in Records.Where(t => t.Description != null && t.Description.IndexOf("Flood Levy", StringComparison.OrdinalIgnoreCase) >= 0).ToList())
+            {
+                Records.Remove(table);
+            }
+            Database.Save();
+        }
+
+        /// <summary>Each scale of the file replaces the brackets of the tax table of its name, or is added as a new table.</summary>
+        public void LoadTaxTableDocumentToTaxTables(TaxTableFile taxTableFile)
+        {
+            foreach (var scale in taxTableFile.Scales)
+            {
+                var table = Records.FirstOrDefault(t => string.Equals(t.Description, scale.Description, StringComparison.OrdinalIgnoreCase));
+                if (table == null)
+                {
+                    table = new TaxTable { Id = Database.NextId<TaxTable>(), Description = scale.Description };
+                    Records.Add(table);
+                }
+                table.Lines = scale.Lines.OrderBy(l => l.EarningsLessThan).ToList();
+                table.ChangeCtr++;
+            }
+            Database.Save();
+        }
+
+        public void SaveTaxTableData(TaxTableFile taxTableFile)
+        {
+            Database.Single<TaxTableData>().RevisionDate = taxTableFile.Header.TaxTableVersion.RevisionDate;
+            Database.Save();
         }
 
         protected override void OnSaving(TaxTable record)

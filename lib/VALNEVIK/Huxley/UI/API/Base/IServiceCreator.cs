@@ -9,7 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IServiceCreator
     {
         T CreateService<T>() where T : class, IServiceBase;
-        T CreateService<T>(bool forUpdate) where T : class, IServiceBase;
+        T CreateService<T>(bool useCache) where T : class, IServiceBase;
         T CreateCollabService<T>() where T : class;
     }
 }

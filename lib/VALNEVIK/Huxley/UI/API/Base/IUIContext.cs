@@ -57,6 +57,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICloudContext CloudContext { get; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
+        string GetCurrentUserApplicationDataPath(bool create);
+        string GetAllUsersApplicationDataPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }
         void ClearCache(params SetType[] setTypes);

@@ -62,6 +62,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
         public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
         public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
+        public string GetCurrentUserApplicationDataPath(bool create) => ParentContext.GetCurrentUserApplicationDataPath(create);
+        public string GetAllUsersApplicationDataPath(bool create) => ParentContext.GetAllUsersApplicationDataPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();

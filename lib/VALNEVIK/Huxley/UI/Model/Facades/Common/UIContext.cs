@@ -221,6 +221,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
 
+        public string GetCurrentUserApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.ApplicationData, create);
+
+        public string GetAllUsersApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonApplicationData, create);
+
         /// <summary>The program's folder for this version under the given documents folder.</summary>
         private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
         {
