@@ -1,9 +1,9 @@
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll
 {
-    using API.Container;
-    using API.Services.Employees;
-    using API.Services.Payroll;
-    using API.Services.PayrollAU;
+    using Huxley.API.Container;
+    using Huxley.API.Services.Employees;
+    using Huxley.API.Services.Payroll;
+    using Huxley.API.Services.PayrollAU;
     using Base;
     using Helpers;
     using Model.Context;
@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
     using System.Linq;
     using System.Windows.Forms;
     using Huxley.API;
+    using Huxley.API.Entities;
     using Huxley.API.Enums;
     using Huxley.UI.API.Base;
     using Huxley.UI.API.Services;
@@ -90,14 +91,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
                 {
                     // Only a retrieval failure gets a second attempt, this time without retrieval,
                     // using whatever data is already held.
-                    if (huxException.ExceptionCode == ExceptionCode.TaxTableRetrievalFailed)
+                    if (huxException.ExceptionCode == ExceptionCodes.TaxTableRetrievalFailed)
                     {
                         if (TryLoadTaxTableDataForDate(taxTableService, now, false, out retrieveTableException))
                         {
                             return true;
                         }
                     }
-                    else if (huxException.ExceptionCode == ExceptionCode.CompanyNotEntitledForTaxTables)
+                    else if (huxException.ExceptionCode == ExceptionCodes.CompanyNotEntitledForTaxTables)
                     {
                         messageBoxAlert.Show(MessageBoxAlertType.Error, "Company file not entitled for tax tables.");
                         return false;
@@ -201,7 +202,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
                         source = _ipmNotificationScreenName;
 
                     FlareHelper.TrackOpenSelfOnboardingForm(source);
-                    FlareHelper.InterceptAndShowEmployeeOnboarding(null);
+                    FlareHelper.InterceptAndShowEmployeeOnboarding((BeginNotificationRefreshMethod)null);
                 }
                 else
                 {

@@ -67,5 +67,7 @@ namespace VALNEVIK.Huxley.API
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
         Snt_OutlookDialogOpen,
+        TaxTableRetrievalFailed,
+        CompanyNotEntitledForTaxTables,
     }
 }

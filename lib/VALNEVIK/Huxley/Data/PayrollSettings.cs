@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.Data
         public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
         public int DefaultGrossHoursPayrollCategoryId { get; set; }
         public int? ActivePayRunId { get; set; }
+        public int CurrentYear { get; set; }
         public int DefaultHourlyWagesPayrollCategoryId { get; set; }
         public int DefaultFederalHoursPayrollCategoryId { get; set; }
     }

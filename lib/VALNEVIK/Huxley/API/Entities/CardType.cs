@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Supplier,
         Vendor = Supplier,
         Employee,
+        Individual = Employee,
         Personal,
         Any,
         Unknown = -1,

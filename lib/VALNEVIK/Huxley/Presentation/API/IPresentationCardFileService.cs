@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
         decimal GetCustomerCurrentlyPastDue(int cardId);
         IList<IRptCardSummary> GetCardSummaries(CardType cardType);
+        bool IsCardExistByType(short cardType);
+        bool IsEmployeeTypeIndividualLabourHireExist();
         decimal GetSupplierCurrentlyPastDue(int cardId);
     }
 }

@@ -34,6 +34,17 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
+        public bool IsCardExistByType(short cardType)
+        {
+            return _database.Table<Card>().Any(c => (short)c.Type == cardType);
+        }
+
+        /// <summary>Whether an employee card is of an individual (labour hire is not recorded apart from it).</summary>
+        public bool IsEmployeeTypeIndividualLabourHireExist()
+        {
+            return _database.Table<Card>().Any(c => c.Type == CardType.Employee && c.IsIndividual);
+        }
+
         public decimal GetCustomerCurrentlyPastDue(int cardId)
         {
             return PastDue(cardId);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.BusinessLayer.Payroll;
@@ -59,6 +60,27 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             Database.Single<TaxTableData>().RevisionDate = taxTableFile.Header.TaxTableVersion.RevisionDate;
             Database.Save();
+        }
+
+        /// <summary>
+        /// Makes sure tax tables for the date are loaded: tables of a revision on or before the date
+        /// are enough; otherwise they are downloaded and loaded when asked, and without asking any
+        /// loaded tables are used. Fails when none can be had.
+        /// </summary>
+        public void LoadTaxTableDataForDate(DateTime date, bool retrieveTaxTableDataIfUnavailable)
+        {
+            var revision = GetTaxTableRevisionDate(true);
+            if (revision.HasValue && (revision.Value <= date || !retrieveTaxTableDataIfUnavailable))
+            {
+                return;
+            }
+            if (!retrieveTaxTableDataIfUnavailable)
+            {
+                throw new HuxleyServiceException(ExceptionCodes.RecordNotFound, "No tax tables are loaded.");
+            }
+            var file = TaxTableDownloadServer.Download(date);
+            LoadTaxTableDocumentToTaxTables(file);
+            SaveTaxTableData(file);
         }
 
         protected override void OnSaving(TaxTable record)

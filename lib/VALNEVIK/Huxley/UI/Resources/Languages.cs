@@ -46,15 +46,20 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSincePODate => "Number of days since purchase date";
+        public static string CSMDIParent_PayRunCancelMessage => "A pay run is in progress. Finish or cancel it before loading tax tables.";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
         public static string CategoryDetail_DefaultName => "New Category";
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change the serial number";
+        public static string CheckPayrollLoadedUtility_EmployeeDontExist => "There are no employee cards. Do you want to create one now?";
+        public static string CheckPayrollLoadedUtility_IndividualLabourHireDontExist => "There are no employee cards of individuals.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly_Title => "Company file is read-only";
         public static string CheckedInOutCompanyFile_OnlineFileCheckedOut => "This online company file is checked out to another computer, so it opens read-only.";
         public static string CheckedInOutCompanyFile_OnlineFileCheckedOut_Title => "Company file checked out";
+        public static string ClosePayrollYear_ActivePayRunWarningMessage => "A pay run is in progress. It will be deleted when the payroll year is closed.";
+        public static string ClosePayrollYear_ActivePayRunWarningMessage_Title => "Pay run in progress";
         public static string CloudSignIn_LoginError => "The email address or password is incorrect.";
         public static string CloudSignIn_LoginError_Title => "Unable to sign in";
         public static string CloudSignIn_UserAccountLocked => "Your account is locked. Try again in {0} minutes.";
@@ -104,6 +109,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterSales_EventId_Label => "Invoice no.";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
+        public static string Enum_SystemEntitlementId_PayLiabilities => "Pay Liabilities";
+        public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
@@ -119,6 +126,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Title => "Serial number not linked to your account";
         public static string FileUpload_NotAdministratorOrHasBankFeeds => " Only an administrator of a file without bank feeds can change its serial number.";
         public static string GeneralJournal__EventId_Label => "Journal no.";
+        public static string GeneralPayrollInfo_WarningLoadGeneralPayroll => "Enter the general payroll information before processing payroll.";
+        public static string GeneralPayrollInfo_WarningLoadLinkedAccounts => "Enter the payroll linked accounts before processing payroll.";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -285,6 +294,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string SuperRateChangeAssistant_ConfirmationMessage => "The new superannuation rates will be saved to the selected payroll categories. Continue?";
         public static string SuperRateChangeAssistant_UnselectedCategoryMessage => "A new rate has been entered for a payroll category that is not selected. Select it or clear its new rate.";
+        public static string TaxTable_NotExists_Message => "No tax tables are loaded. Load the tax tables before processing payroll.";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
         public static string TermsPaymentType_None => "C.O.D.";

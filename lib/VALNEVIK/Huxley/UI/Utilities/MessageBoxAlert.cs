@@ -28,6 +28,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
+        public static DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         public static DialogResult Show(string text, string caption, MessageBoxAlertButtons buttons)
         {
             return MessageBox.Show(text, caption, GetButtons(buttons));

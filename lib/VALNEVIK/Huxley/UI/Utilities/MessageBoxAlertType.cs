@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
+        Inquery = Question,
         Message,
         Exclamation,
         IconError = Error,

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
         int DefaultGrossHoursPayrollCategoryId { get; set; }
         int? ActivePayRunId { get; set; }
+        int CurrentYear { get; set; }
         int DefaultHourlyWagesPayrollCategoryId { get; set; }
         int DefaultFederalHoursPayrollCategoryId { get; set; }
     }

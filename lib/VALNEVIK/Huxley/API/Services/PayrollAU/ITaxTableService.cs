@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
         void RemoveFloodLevyTaxScales();
         void LoadTaxTableDocumentToTaxTables(TaxTableFile taxTableFile);
         void SaveTaxTableData(TaxTableFile taxTableFile);
+        void LoadTaxTableDataForDate(DateTime date, bool retrieveTaxTableDataIfUnavailable);
     }
 }

@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
         bool IsStpPhase2 { get; }
+        PayrollSetupStatus GetPayrollSetupStatus();
         bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();

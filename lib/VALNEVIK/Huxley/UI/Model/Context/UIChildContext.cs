@@ -41,6 +41,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsReadOnly => ParentContext.IsReadOnly;
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public bool IsStpPhase2 => ParentContext.IsStpPhase2;
+        public PayrollSetupStatus GetPayrollSetupStatus() => ParentContext.GetPayrollSetupStatus();
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public IUICompanyFileLicence License => ParentContext.License;

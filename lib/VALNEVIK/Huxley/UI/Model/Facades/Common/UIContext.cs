@@ -119,6 +119,24 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
         public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
 
+        /// <summary>
+        /// What payroll still lacks: tax tables, or the payroll year of the general payroll
+        /// information. (Payroll linked accounts are not kept apart yet, so NoPaymentMethod is not told.)
+        /// </summary>
+        public PayrollSetupStatus GetPayrollSetupStatus()
+        {
+            var status = PayrollSetupStatus.Complete;
+            if (Database.Table<Data.TaxTable>().Count == 0)
+            {
+                status |= PayrollSetupStatus.NoTaxTable;
+            }
+            if ((Database.Table<Data.PayrollSettings>().FirstOrDefault()?.CurrentYear ?? 0) == 0)
+            {
+                status |= PayrollSetupStatus.NoPayRun;
+            }
+            return status;
+        }
+
         public bool IsLocalFile => !IsOnlineFile;
 
         public string VersionDescription => typeof(UIContext).Assembly.GetName().Version.ToString();
