@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     public enum StoreKeys
     {
         ActivationwizardData,
+        CloseAPayrollYearWizardData,
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
         ConfirmationwizardData,

@@ -441,6 +441,41 @@ namespace Huxley.Tests
             public void DisplayTaxTableFileLoadedSuccessfullyMessage(DateTime? newRevisionDate) => Loaded = newRevisionDate;
         }
 
+        [Fact]
+        public void Closing_a_payroll_year_warns_of_the_pay_run_in_progress_deletes_it_and_begins_the_next_year()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var context = file.Context();
+                var payRuns = context.CreateService<VALNEVIK.Huxley.Services.PayrollAU.IPayRunService>();
+                var payRun = payRuns.GetNewItem();
+                payRun.PaymentDate = new DateTime(2024, 6, 28);
+                var payRunId = payRuns.InsertItem(payRun).Id;
+                var settingsService = context.CreateService<IPayrollSettingsService>();
+                var settings = settingsService.GetPayrollSettings();
+                settings.CurrentYear = 2024;
+                settings.ActivePayRunId = payRunId;
+                settingsService.UpdateItem(settings);
+
+                var alert = new RecordingAlert();
+                var close = new VALNEVIK.Huxley.UI.Controllers.ClosePayrollYear.CloseAPayrollYearController(alert);
+                close.InitializeController(UIContextFactory.ForController(file.Context(), close.GetType()), EntityInfo.Empty);
+                Assert.Equal(2025, close.WizardData.NewYear);
+                Assert.True(close.HasActivePayRun);
+                close.ShowWarningMessageIfHasActivePayRun();
+                Assert.Single(alert.Messages);
+                close.WizardData.NewYear = 2025;
+                close.SaveChanges(new[] { close.WizardData });
+
+                file.Reopen();
+
+                var reopened = file.Context();
+                Assert.Equal(2025, reopened.CreateService<IPayrollSettingsService>().GetPayrollSettings().CurrentYear);
+                Assert.Null(reopened.CreateService<IPayrollSettingsService>().GetPayrollSettings().ActivePayRunId);
+                Assert.Null(reopened.CreateService<VALNEVIK.Huxley.Services.PayrollAU.IPayRunService>().GetItemById(payRunId));
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();
