@@ -27,6 +27,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARLiveEssentials,
         AO,
         AOP,
+        Essentials,
+        PracticePayroll,
         ARTouch,
         Account,
         Basic,
