@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.LookupControls;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.SuperRateChangeAssistant;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories;
@@ -473,6 +474,36 @@ namespace Huxley.Tests
                 Assert.Equal(2025, reopened.CreateService<IPayrollSettingsService>().GetPayrollSettings().CurrentYear);
                 Assert.Null(reopened.CreateService<IPayrollSettingsService>().GetPayrollSettings().ActivePayRunId);
                 Assert.Null(reopened.CreateService<VALNEVIK.Huxley.Services.PayrollAU.IPayRunService>().GetItemById(payRunId));
+            }
+        }
+
+        [Fact]
+        public void Single_touch_payroll_sign_up_waits_for_ready_payroll_details_and_reports_are_not_lodged()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var cards = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var card = cards.GetNewItem();
+                card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                card.Name = "Young";
+                cards.InsertItem(card);
+                var alert = new RecordingAlert { Answer = DialogResult.Cancel };
+                var landing = (SingleTouchPayrollLandingController)Activator.CreateInstance(typeof(SingleTouchPayrollLandingController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert, null }, null);
+                landing.InitializeController(UIContextFactory.ForController(file.Context(), landing.GetType()), EntityInfo.Empty);
+
+                Assert.False(landing.IsStpEnabled);
+                Assert.False(landing.CanLaunchPayrollReportingPortal());
+                Assert.Single(alert.Messages);
+                var readiness = landing.Context.DoReadinessCheck().Select(r => r.PropertyName).ToList();
+                Assert.Contains("EmployeePayrollDetails", readiness);
+                Assert.Contains("TaxTables", readiness);
+
+                landing.ProcessStpOnboardingResult(true);
+                file.Reopen();
+                var reopened = (SingleTouchPayrollLandingController)Activator.CreateInstance(typeof(SingleTouchPayrollLandingController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert, null }, null);
+                reopened.InitializeController(UIContextFactory.ForController(file.Context(), reopened.GetType()), EntityInfo.Empty);
+                Assert.True(reopened.IsStpEnabled);
+                Assert.Throws<HuxleySingleTouchPayrollServiceException>(() => reopened.Context.SendAllPayEvents("token"));
             }
         }
 

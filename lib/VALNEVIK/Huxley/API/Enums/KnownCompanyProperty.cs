@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Enums
         CanCreateStp2Events,
         IsSingleTouchPayroll2019,
         ProtectSTPRegistration,
+        StpRegistered,
     }
 }

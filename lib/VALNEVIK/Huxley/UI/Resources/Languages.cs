@@ -66,6 +66,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSincePODate => "Number of days since purchase date";
+        public static string ButtonTextGotIt => "Got it";
         public static string CSMDIParent_PayRunCancelMessage => "A pay run is in progress. Finish or cancel it before loading tax tables.";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
         public static string CategoryDetail_DefaultName => "New Category";
@@ -310,6 +311,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
         public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
+        public static string SingleTouchPayroll_DataCheck_Error_Message => "The payroll details could not be checked. Try again later.";
+        public static string SingleTouchPayroll_DataCheck_Error_Title => "Payroll details check";
+        public static string SingleTouchPayroll_NotReadyForOnboarding_Message => "Some payroll details must be put right before single touch payroll reporting can be set up.";
+        public static string SingleTouchPayroll_NotReadyForOnboarding_Title => "Not ready for single touch payroll";
         public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";
         public static string SmartBills_MetadataError_Title => "In Tray";
         public static string SmartBills_TrinityDeleteError_Message => "This document is linked to a transaction, so it cannot be deleted.";

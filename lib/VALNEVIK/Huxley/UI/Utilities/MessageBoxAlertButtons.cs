@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         YesNo,
         YesNoCancel,
         RetryCancel,
-        Close
+        Close,
+        Cancel
     }
 }

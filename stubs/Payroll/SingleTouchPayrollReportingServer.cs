@@ -1,0 +1,15 @@
+// Stand-in for the tax office's single touch payroll reporting server, which can't be reached
+// here: nothing is lodged, and every report is refused as not lodged.
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    public static class SingleTouchPayrollReportingServer
+    {
+        public static void Lodge(string authToken, IEnumerable<int> payEventIds)
+        {
+            throw new HuxleySingleTouchPayrollServiceException("Not lodged: the single touch payroll reporting server cannot be reached.");
+        }
+    }
+}
