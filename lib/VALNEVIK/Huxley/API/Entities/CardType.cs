@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Vendor = Supplier,
         CardSupplier = Supplier,
         Employee,
+        Individual = Employee,
         Personal,
         Any,
         Unknown = -1,
