@@ -69,5 +69,6 @@ namespace VALNEVIK.Huxley.API
         Snt_OutlookDialogOpen,
         TaxTableRetrievalFailed,
         CompanyNotEntitledForTaxTables,
+        TrinityUploadError,
     }
 }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Inquery = Question,
         Message,
         Exclamation,
+        Common,
         IconError = Error,
         Info = Information
     }
