@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
@@ -8,12 +9,10 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>
-    /// A payroll category of any kind, in one table so every category has its own id; its Type
-    /// tells the kind, and each kind's service keeps to its own.
+    /// What every payroll category record holds; each kind is a record type of its own (one table
+    /// each), and ids are unique over all kinds. Type tells the kind to lookups and lists.
     /// </summary>
-    public class PayrollCategory : IWagesPayrollCategory, IDeductionPayrollCategory, IExpensePayrollCategory, IEntitlementPayrollCategory,
-        ITaxPayrollCategory, ISuperannuationExpensePayrollCategory, ISuperannuationDeductionAfterTaxPayrollCategory,
-        ISuperannuationDeductionBeforeTaxPayrollCategory, IPayrollCategoriesLookup, IWagesPayrollCategorySummary,
+    public abstract class PayrollCategory : IPayrollCategory, IPayrollCategoriesLookup, IWagesPayrollCategorySummary,
         IDeductionPayrollCategorySummary, IExpensePayrollCategorySummary, IEntitlementsPayrollCategorySummary,
         ISuperannuationPayrollCategorySummary, ITaxesPayrollCategorySummary
     {
@@ -25,6 +24,33 @@ namespace VALNEVIK.Huxley.Data
         public int? LinkedAccountId { get; set; }
         public WagePayrollCategoryType WageType { get; set; }
         public decimal HourlyRateMultiplier { get; set; }
+        public SuperannuationContributionBasis ContributionBasis { get; set; }
+        public decimal CalculationBasisPercentage { get; set; }
+        public STPCategory Stp2Category { get; set; }
+        public bool IsCalculationBasisPercentage { get; set; }
+        public int? CalculationBasisPayrollCategoryId { get; set; }
+        public decimal CalculationBasisAmount { get; set; }
+        public DeductionCalculationBasisPeriod DeductionCalculationBasisPeriod { get; set; }
+        public ExpenseCalculationBasisPeriod ExpenseCalculationBasisPeriod { get; set; }
+        public int? PayableAccountId { get; set; }
+        public bool IsLimited { get; set; }
+        public decimal LimitPercentage { get; set; }
+        public int? LimitPayrollCategoryId { get; set; }
+        public decimal LimitAmount { get; set; }
+        public PayrollLimitBasisPeriod LimitPeriod { get; set; }
+        public List<int> ExemptPayrollCategoryIds { get; set; } = new List<int>();
+        public EntitlementCalculationBasisPayrollCategory CalculationBasisPayrollCategory { get; set; } = new EntitlementCalculationBasisPayrollCategory();
+        public PayrollLimitBasisPeriod CalculationBasisPeriod { get; set; }
+        public bool CarryRemainingLeaveOver { get; set; }
+        public SuperannuationCalculationBasis CalculationBasis { get; set; }
+        public SuperannuationCalculationBasisPeriod SuperCalculationBasisPeriod { get; set; }
+        public SuperLimitBasisPeriod SuperLimitPeriod { get; set; }
+        public ExpensePayrollCategoryContributionBasis ExpenseContributionBasis { get; set; }
+        public SuperDeductionAfterTaxContributionBasis DeductionAfterTaxContributionBasis { get; set; }
+        public decimal Exclusion { get; set; }
+        public decimal Threshold { get; set; }
+        public bool PrintOnPayAdvice { get; set; }
+        public List<int> LinkedWagesCategoryIds { get; set; } = new List<int>();
 
         [JsonIgnore]
         public string Description => Name;

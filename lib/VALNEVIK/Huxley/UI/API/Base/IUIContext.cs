@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
         bool IsStpPhase2 { get; }
+        PayrollSetupStatus GetPayrollSetupStatus();
         bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
@@ -59,6 +60,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICloudContext CloudContext { get; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
+        string GetCurrentUserApplicationDataPath(bool create);
+        string GetAllUsersApplicationDataPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }
         void ClearCache(params SetType[] setTypes);
