@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Attachments;
+using VALNEVIK.Huxley.UI.Controllers.ProductMessage;
 using Xunit;
 
 namespace Huxley.Tests
@@ -72,10 +73,33 @@ namespace Huxley.Tests
                 attachments.AddNewDocument("Empty.pdf", new byte[0]);
                 attachments.AddNewDocument("Large.pdf", new byte[10485761]);
                 attachments.AddNewDocument("Letter.docx", new byte[] { 1 });
-                WaitFor(() => false);
+                WaitFor(() => Directory.Exists(Path.Combine(file.Folder, "Company Attachments")));
                 Assert.Equal(new[] { NewDocumentState.EmptyFile, NewDocumentState.FileExceedsMaxSize, NewDocumentState.InvalidFileType },
                     attachments.AttachmentsToUpload.Select(d => d.DocumentState).ToArray());
                 Assert.False(Directory.Exists(Path.Combine(file.Folder, "Company Attachments")));
+            }
+        }
+
+        [Fact]
+        public void Product_messages_come_only_from_a_configured_message_server_and_a_kept_message_remembers_not_to_show_again()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = (VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext)file.Context();
+                session.CurrentUser = new VALNEVIK.Huxley.Data.User { Id = 1, UserName = "Administrator" };
+                var announced = new InProductMessaging(session).Announce(UpdateType.FullInstaller);
+                WaitFor(() => announced.IsCompleted);
+                Assert.True(announced.IsCompleted);
+                Assert.Null(file.Presenter.GetOpenFormOfType(UIViewType.InProductMessaging));
+
+                var kept = new ArlPersistedMessageData { MessageId = "Welcome", MessageContent = "info.example/welcome", Trigger = "CompanyFile.Open" }.ConvertToProductMessage();
+                Assert.Equal(new Uri("http://info.example/welcome"), kept.AnnouncementUrl);
+                var message = new LocalMessageEntity { ContentId = kept.ContentId, AnnouncementUrl = kept.AnnouncementUrl };
+                var window = new InProductMessagingNotificationController();
+                window.InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), message.ContentId, message));
+                Assert.Equal(message.AnnouncementUrl, window.DataSource.AnnouncementUrl);
+                window.PingBackServerOnClose(true);
+                Assert.True(message.DontShowAgain);
             }
         }
     }
