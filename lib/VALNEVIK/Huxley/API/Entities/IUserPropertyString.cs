@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Core;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A named text setting kept for one user.</summary>
-    public interface IUserPropertyString : IBusinessObject
+    public interface IUserPropertyString : IUserProperty
     {
         string Value { get; set; }
     }

@@ -41,6 +41,20 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new UserPropertyInt { Name = name, UserId = userId, Value = value };
         }
 
+        public IUserPropertyBool GetNewUserPropertyBool(string name, int userId, bool value)
+        {
+            return new UserPropertyBool { Name = name, UserId = userId, Value = value };
+        }
+
+        /// <summary>Every setting kept for the user, of any kind.</summary>
+        public IEnumerable<IUserProperty> GetAllProperties(int userId)
+        {
+            return _database.Table<UserPropertyBool>().Where(p => p.UserId == userId).Select(_database.Copy).Cast<IUserProperty>()
+                .Concat(_database.Table<UserPropertyInt>().Where(p => p.UserId == userId).Select(_database.Copy))
+                .Concat(_database.Table<UserPropertyString>().Where(p => p.UserId == userId).Select(_database.Copy))
+                .ToList();
+        }
+
         public void InsertProperty(IBusinessObject property)
         {
             Store((dynamic)property);

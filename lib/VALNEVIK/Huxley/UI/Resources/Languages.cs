@@ -236,6 +236,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string OnlineBackup_UpgradeOrRestoreInProgress_Title => "Upgrade or restore in progress";
         public static string OnlineBackupRestore_CloudCompanyFile_OtherUsersLoggedOn => "{0} while other users are logged on:\n{1}\nThey may lose unsaved work during the {2}. Continue?";
         public static string OnlineBackupRestore_CloudCompanyFileRestore_OtherUsersLoggedOn_Title => "Other users logged on";
+        public static string Outlook_Settings_CustomField1 => "Custom field 1";
+        public static string Outlook_Settings_CustomField2 => "Custom field 2";
+        public static string Outlook_Settings_CustomField3 => "Custom field 3";
+        public static string Outlook_Settings_DefaultFolder => "Use the default contacts folder";
         public static string PartPayment_DeleteScheduleDialog_Body => "The payment schedule of this invoice will be deleted.";
         public static string PartPayment_DeleteScheduleDialog_Delete_Button => "Delete";
         public static string PartPayment_DeleteScheduleDialog_Title => "Delete payment schedule?";

@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.API.Services.Core
         IBusinessObject GetPropertyByName(string name);
         IUserPropertyString GetNewUserPropertyString(string name, int userId, string value);
         IUserPropertyInt GetNewUserPropertyInt(string name, int userId, int value);
+        IUserPropertyBool GetNewUserPropertyBool(string name, int userId, bool value);
+        System.Collections.Generic.IEnumerable<IUserProperty> GetAllProperties(int userId);
         void InsertProperty(IBusinessObject property);
         void UpdateProperty(IBusinessObject property);
     }
