@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Attachments;
+using VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync;
 using VALNEVIK.Huxley.UI.Controllers.ProductMessage;
 using Xunit;
 
@@ -100,6 +101,38 @@ namespace Huxley.Tests
                 Assert.Equal(message.AnnouncementUrl, window.DataSource.AnnouncementUrl);
                 window.PingBackServerOnClose(true);
                 Assert.True(message.DontShowAgain);
+            }
+        }
+    
+        private static OutlookSynchronisationSettingsController OpenOutlookSettings(OpenCompanyFile file)
+        {
+            var session = (VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext)file.Context();
+            session.CurrentUser = new VALNEVIK.Huxley.Data.User { Id = 1, UserName = "Administrator" };
+            var settings = new OutlookSynchronisationSettingsController();
+            settings.InitializeController(session, EntityInfo.Empty);
+            return settings;
+        }
+
+        [Fact]
+        public void Outlook_synchronisation_settings_are_kept_for_the_user_and_offer_only_fields_not_already_chosen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var settings = OpenOutlookSettings(file);
+                Assert.Equal("None", settings.UserSettings1);
+                settings.UserSettings1 = "Spouse";
+                settings.UserSettings2 = "Birthday";
+                settings.UserSettings3 = "None";
+                settings.UserSettings4 = true;
+                Assert.True(settings.SaveSettings());
+
+                file.Reopen();
+
+                settings = OpenOutlookSettings(file);
+                Assert.Equal(new[] { "Spouse", "Birthday", "None" }, new[] { settings.UserSettings1, settings.UserSettings2, settings.UserSettings3 });
+                Assert.True(settings.UserSettings4);
+                Assert.Equal(new[] { CustomField.Anniversary, CustomField.Birthday, CustomField.None, CustomField.Categories },
+                    settings.GetCustomFieldEnum(CustomField.Spouse, CustomField.None).Select(f => f.Key).ToArray());
             }
         }
     }
