@@ -73,6 +73,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change the serial number";
+        public static string CheckInCompanyFile_ProgressState_ApplyingChanges => "Applying changes online";
+        public static string CheckInCompanyFile_ProgressState_CheckingIn => "Checking in the company file";
+        public static string CheckInCompanyFile_ProgressState_IdentifyingChanges => "Identifying changes";
+        public static string CheckInCompanyFile_ProgressState_PreparingChanges => "Preparing changes";
+        public static string CheckInCompanyFile_ProgressState_UploadingChanges => "Uploading changes";
         public static string CheckPayrollLoadedUtility_EmployeeDontExist => "There are no employee cards. Do you want to create one now?";
         public static string CheckPayrollLoadedUtility_IndividualLabourHireDontExist => "There are no employee cards of individuals.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
@@ -182,6 +187,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";
         public static string LocationDetail_DefaultLocationName => "New Location";
+        public static string MDIParentForm_EndSyncStatusBarMsg => "The company file is up to date";
+        public static string MDIParentForm_StartSyncMsg => "Updating the company file...";
+        public static string MDIParentForm_SyncFailedStatusBarMsg => "The company file could not be updated";
+        public static string MDIParentForm_UploadDownloadSyncChanges => "Transferring changes...";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";

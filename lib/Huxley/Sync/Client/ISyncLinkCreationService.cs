@@ -1,0 +1,9 @@
+using System;
+
+namespace Huxley.Sync.Client
+{
+    /// <summary>Records which online company file a local file was checked out from.</summary>
+    public interface ISyncLinkCreationService
+    {
+    }
+}

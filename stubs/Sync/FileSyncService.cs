@@ -1,0 +1,32 @@
+// Stands in for the online file server that local company files are checked in to, which can't be
+// reached here: every sync ends faulted at its first stage, so the program's offline path runs.
+using System;
+using System.Net;
+using System.Threading.Tasks;
+using Huxley.Sync.Client.Providers;
+
+namespace Huxley.Sync.Client
+{
+    public class FileSyncService : IFileSyncService, ISyncLinkCreationService
+    {
+        public event EventHandler<CloudSyncProviderProgressEventArgs> CloudSyncProviderProgress;
+
+        public SyncDetails DetermineSyncDetailsFromCompanyFile(Guid onlineCompanyFileId, ISyncLinkCreationService syncLinkService)
+        {
+            return new SyncDetails { OnlineCompanyFileId = onlineCompanyFileId };
+        }
+
+        public void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler)
+        {
+            Task.Factory.StartNew(() =>
+            {
+                CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Determining));
+                CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Faulted, new WebException("The online file server can't be reached.")));
+            }, System.Threading.CancellationToken.None, TaskCreationOptions.None, progressScheduler);
+        }
+
+        public void TryCancel()
+        {
+        }
+    }
+}
