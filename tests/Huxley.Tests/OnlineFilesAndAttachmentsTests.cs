@@ -10,6 +10,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Attachments;
 using VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync;
 using VALNEVIK.Huxley.UI.Controllers.ProductMessage;
+using VALNEVIK.Huxley.UI.Controllers.Sync;
 using Xunit;
 
 namespace Huxley.Tests
@@ -133,6 +134,26 @@ namespace Huxley.Tests
                 Assert.True(settings.UserSettings4);
                 Assert.Equal(new[] { CustomField.Anniversary, CustomField.Birthday, CustomField.None, CustomField.Categories },
                     settings.GetCustomFieldEnum(CustomField.Spouse, CustomField.None).Select(f => f.Key).ToArray());
+            }
+        }
+    
+        [Fact]
+        public void Checking_a_file_in_while_the_online_file_server_cannot_be_reached_closes_as_failed_with_the_reason()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var checkIn = file.Open<CheckInCompanyFileController>(UIViewType.CheckInCompanyFile, new EntityInfo(null, null, EditMode.None, Guid.NewGuid()));
+                CheckInCompanyFileController.CloseDialogEventArgs closed = null;
+                var cancelStates = new System.Collections.Generic.List<bool>();
+                checkIn.CloseDialogRequested += (sender, e) => closed = e;
+                checkIn.CancelButtonEnableChanged += (sender, e) => cancelStates.Add(e.CancelButtonEnabled);
+                checkIn.StartSync();
+                WaitFor(() => closed != null);
+                Assert.False(closed.SyncSuccessful);
+                Assert.IsType<System.Net.WebException>(closed.Exception);
+                Assert.Equal(new[] { true }, cancelStates);
+                Assert.Equal(1, checkIn.DataRecord.CurrentProgress);
+                Assert.Equal(10, checkIn.DataRecord.TotalProgress);
             }
         }
     }
