@@ -18,6 +18,8 @@ namespace VALNEVIK.Huxley.Stubs
 
         public bool FileExists(string fileName) => throw Unreachable();
 
+        public System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions() => throw Unreachable();
+
         public bool DirectoryExists(string path) => throw Unreachable();
 
         public string GetLibraryContent(bool foldersOnly) => throw Unreachable();

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.Library.API
     public interface ILibraryService
     {
         bool FileExists(string fileName);
+        System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions();
         void UpgradeCompanyFile(string fileName, string userName, string password);
         bool DirectoryExists(string path);
         string GetLibraryContent(bool foldersOnly);

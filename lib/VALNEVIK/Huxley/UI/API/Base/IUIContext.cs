@@ -46,6 +46,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
+        System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;

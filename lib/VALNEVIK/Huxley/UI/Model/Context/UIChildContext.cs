@@ -91,6 +91,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
+        public IEnumerable<Version> GetInstalledServersVersions(string serverName, int portNumber) => ParentContext.GetInstalledServersVersions(serverName, portNumber);
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
         {

@@ -198,6 +198,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             return new Stubs.LibraryService(server, port);
         }
 
+        /// <summary>The versions of the program's server installed on the company file server at that address.</summary>
+        public IEnumerable<Version> GetInstalledServersVersions(string serverName, int portNumber) => CreateLibraryService(serverName, portNumber).GetInstalledServersVersions();
+
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 
         /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>

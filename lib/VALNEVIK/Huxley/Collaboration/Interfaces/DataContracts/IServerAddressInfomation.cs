@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
+{
+    /// <summary>Where a company file server's locator answers.</summary>
+    public interface IServerAddressInfomation
+    {
+        string ServerName { get; set; }
+        int PortNumber { get; set; }
+    }
+}
