@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.UI.Controllers.Attachments;
 using VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync;
 using VALNEVIK.Huxley.UI.Controllers.ProductMessage;
 using VALNEVIK.Huxley.UI.Controllers.Sync;
+using VALNEVIK.Huxley.UI.Controllers.Update;
 using Xunit;
 
 namespace Huxley.Tests
@@ -89,7 +90,7 @@ namespace Huxley.Tests
             {
                 var session = (VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext)file.Context();
                 session.CurrentUser = new VALNEVIK.Huxley.Data.User { Id = 1, UserName = "Administrator" };
-                var announced = new InProductMessaging(session).Announce(UpdateType.FullInstaller);
+                var announced = new InProductMessaging(session).Announce(VALNEVIK.Huxley.UI.Controllers.ProductMessage.UpdateType.FullInstaller);
                 WaitFor(() => announced.IsCompleted);
                 Assert.True(announced.IsCompleted);
                 Assert.Null(file.Presenter.GetOpenFormOfType(UIViewType.InProductMessaging));
@@ -154,6 +155,39 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { true }, cancelStates);
                 Assert.Equal(1, checkIn.DataRecord.CurrentProgress);
                 Assert.Equal(10, checkIn.DataRecord.TotalProgress);
+            }
+        }
+    
+        private sealed class OfferedUpdate : VALNEVIK.Huxley.UI.Model.Interfaces.IUpdateInfo
+        {
+            public string NewVersion => "2.3.5";
+            public string ReleaseNotesHtml => "<p>New</p>";
+        }
+
+        private sealed class FileOnServer : IUpdateContext
+        {
+            public bool Remote { get; set; }
+            public string GetCompanyFileSerialNumber() => string.Empty;
+            public bool IsCompanyFileReadOnly() => false;
+            public VALNEVIK.Huxley.API.Configuration.ComplianceRegion GetCompanyFileComplianceRegion() => default(VALNEVIK.Huxley.API.Configuration.ComplianceRegion);
+            public VALNEVIK.Huxley.API.Configuration.ProductCode GetCompanyFileProductCode() => default(VALNEVIK.Huxley.API.Configuration.ProductCode);
+            public VALNEVIK.Huxley.UI.Controllers.Update.UpdateType UpdateType => VALNEVIK.Huxley.UI.Controllers.Update.UpdateType.FullInstaller;
+            public bool IsNetworkRemoteServer() => Remote;
+            public VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation GetServerLocatorInformation() => VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation>.NewInstance();
+        }
+
+        [Fact]
+        public void An_offered_update_can_be_installed_now_unless_the_remote_file_server_is_known_to_lack_that_version()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var local = file.Open<UpdateNotifyController>(UIViewType.UpdateNotify, new EntityInfo(null, null, new OfferedUpdate(), new FileOnServer()));
+                Assert.Equal("<p>New</p>", local.GetHtmlForBrowser());
+                Assert.True(local.CanUpdateNow);
+                file.Presenter.CloseAllFormsExcept();
+
+                var remote = file.Open<UpdateNotifyController>(UIViewType.UpdateNotify, new EntityInfo(null, null, new OfferedUpdate(), new FileOnServer { Remote = true }));
+                Assert.True(remote.CanUpdateNow);
             }
         }
     }
