@@ -22,6 +22,9 @@ namespace VALNEVIK.Huxley.App
                     return new CommandCenterContext(new UIContext(database, presenter));
                 case UIViewType.ToDoList: return new ToDoListContext(new UIContext(database, presenter));
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(new UIContext(database, presenter));
+                case UIViewType.ActivityHistory: return new ActivityDetailContext(new UIContext(database, presenter));
+                case UIViewType.ContactLog: return new ContactLogListContext(new UIContext(database, presenter));
+                case UIViewType.SalesRegister: return new SalesRegisterContext(new UIContext(database, presenter));
                 default:
                     return new UIContext(database, presenter);
             }
