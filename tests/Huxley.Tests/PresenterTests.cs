@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Utilities;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class PresenterTests
+    {
+        /// <summary>Screens that only open on what the screen opening them passes.</summary>
+        private static readonly Dictionary<UIViewType, string> NeedParameters = new Dictionary<UIViewType, string>
+        {
+        };
+
+        /// <summary>Dialogs a screen opens while it starts are answered as cancelled instead of shown.</summary>
+        private sealed class CancellingPresenter : UIViewPresenter
+        {
+            public CancellingPresenter(Form mainWindow) : base(mainWindow, UIContextFactory.Create)
+            {
+            }
+
+            public override object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod) => DialogResult.Cancel;
+        }
+
+        private sealed class RecordingAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+                string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
+
+            public DialogResult ShowErrorMessage(string message) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
+
+            private DialogResult Record(string message)
+            {
+                Messages.Add(message);
+                return DialogResult.Cancel;
+            }
+        }
+
+        [Fact]
+        public void EveryMappedViewTypeOpensItsScreenOnANewCompanyFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "huxley-" + Guid.NewGuid().ToString("N"));
+            var failures = new List<string>();
+            var current = UIViewType.None;
+            // A modal box a screen shows itself is closed and counted as a failure, so the test fails rather than waits.
+            var guard = new Timer { Interval = 3000 };
+            guard.Tick += (s, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    failures.Add(current + ": showed \"" + form.Text + "\"");
+                    form.Close();
+                }
+            };
+            using (var window = new MainWindow())
+            {
+                var presenter = new CancellingPresenter(window);
+                var alerts = new RecordingAlert();
+                window.Presenter = presenter;
+                presenter.SetApplication(new UIApplication());
+                presenter.MessageBoxAlert = alerts;
+                presenter.SetActiveCompanyFile(CompanyFileDatabase.Create(Path.Combine(folder, "Company.hux")));
+                guard.Start();
+                foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => !NeedParameters.ContainsKey(v)).OrderBy(v => v.ToString()))
+                {
+                    current = viewType;
+                    alerts.Messages.Clear();
+                    presenter.ShowUIView(viewType, EntityInfo.Empty);
+                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller;
+                    if (controller == null || !controller.IsInitialised)
+                    {
+                        failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));
+                    }
+                    presenter.HideConfirmationMessageOnOpenWindows();
+                    presenter.CloseAllFormsExcept();
+                }
+                guard.Dispose();
+                presenter.SetActiveCompanyFile(null);
+            }
+            Directory.Delete(folder, true);
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+        }
+    }
+}
