@@ -14,9 +14,42 @@ namespace Huxley.Tests
 {
     public class PresenterTests
     {
-        /// <summary>Screens that only open on what the screen opening them passes.</summary>
+        /// <summary>Screens that only open on what the screen opening them passes: what each needs.</summary>
         private static readonly Dictionary<UIViewType, string> NeedParameters = new Dictionary<UIViewType, string>
         {
+            { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
+            { UIViewType.ChooseSchedulePayments, "EditMode.New, from the sale's payment schedule" },
+            { UIViewType.CreateCopyCashPayment, "the transaction to copy" },
+            { UIViewType.CreateCopyCashReceipt, "the transaction to copy" },
+            { UIViewType.CreateCopyGeneralAccounting, "the transaction to copy" },
+            { UIViewType.CreateCopyPurchase, "the transaction to copy" },
+            { UIViewType.CreateCopyPurchaseOrder, "the transaction to copy" },
+            { UIViewType.CreateCopyPurchaseQuote, "the transaction to copy" },
+            { UIViewType.CreateCopySale, "the transaction to copy" },
+            { UIViewType.CreateCopySaleOrder, "the transaction to copy" },
+            { UIViewType.CreateCopySaleQuote, "the transaction to copy" },
+            { UIViewType.CreateCopyTransferMoney, "the transaction to copy" },
+            { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
+            { UIViewType.LibraryBrowser, "what to do with the file chosen" },
+            { UIViewType.PaymentDetails, "the payment details action" },
+            { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
+            { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
+            { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.RecurringTransactionScheduleCashPaymentEvent, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleCashReceiptEvent, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleList, "the template type to list" },
+            { UIViewType.RecurringTransactionSchedulePurchaseEvent, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionSchedulePurchaseOrder, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionSchedulePurchaseQuote, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleSaleEvent, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleSaleOrder, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleSaleQuote, "the transaction to schedule" },
+            { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
+            { UIViewType.SplitPayments, "EditMode.New, from the sale" },
+            { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };
 
         /// <summary>Dialogs a screen opens while it starts are answered as cancelled instead of shown.</summary>
@@ -80,7 +113,7 @@ namespace Huxley.Tests
                 presenter.MessageBoxAlert = alerts;
                 presenter.SetActiveCompanyFile(CompanyFileDatabase.Create(Path.Combine(folder, "Company.hux")));
                 guard.Start();
-                foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => !NeedParameters.ContainsKey(v)).OrderBy(v => v.ToString()))
+                foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => UIViewPresenter.GetControllerType(v) != null && !NeedParameters.ContainsKey(v)).OrderBy(v => v.ToString()))
                 {
                     current = viewType;
                     alerts.Messages.Clear();
