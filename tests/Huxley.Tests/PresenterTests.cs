@@ -19,6 +19,7 @@ namespace Huxley.Tests
         {
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
+            { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "EditMode.New, from the sale's payment schedule" },
             { UIViewType.CreateCopyCashPayment, "the transaction to copy" },
             { UIViewType.CreateCopyCashReceipt, "the transaction to copy" },
@@ -49,6 +50,7 @@ namespace Huxley.Tests
             { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };
 
