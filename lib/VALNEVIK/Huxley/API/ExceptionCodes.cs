@@ -71,5 +71,6 @@ namespace VALNEVIK.Huxley.API
         CompanyNotEntitledForTaxTables,
         TrinityUploadError,
         EmptyArgument,
+        InitialisationFailed,
     }
 }

@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        /// <summary>The message is a format whose placeholders the arguments fill.</summary>
+        public HuxleyApplicationException(ExceptionCodes code, string message, object[] args) : base(args.Length == 0 ? message : string.Format(message, args))
+        {
+            Code = code;
+        }
+
         public ExceptionCodes Code { get; }
 
         public ExceptionCodes ExceptionCode => Code;
