@@ -44,6 +44,8 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
             return results;
         }
 
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence GetCompanyFileLicence() => new CompanyFileLicence(Settings);
+
         public void UpdateLicence(string serialNumber)
         {
             Settings.SerialNumber = serialNumber;

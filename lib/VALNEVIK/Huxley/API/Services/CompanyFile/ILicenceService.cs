@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
     public interface ILicenceService : IServiceBase
     {
         IEnumerable<IValidationResult> ValidateLicence();
+        VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence GetCompanyFileLicence();
         void UpdateLicence(string serialNumber);
         void UpdateLicence(ProductCode productLevel);
         void ChangeSerialNumber(string serialNumber);
