@@ -411,6 +411,8 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (disposing)
             {
+                // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
+                Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes)?.Invoke(Controller, null);
                 Controller.Dispose();
             }
             base.Dispose(disposing);
