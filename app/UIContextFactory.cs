@@ -8,20 +8,23 @@ using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.App
 {
-    /// <summary>Makes the session of each screen over the active company file; some screens have a session of their own kind.</summary>
+    /// <summary>Makes the session of each screen over the active company file, signed in as the user who signed in on the Login screen; some screens have a session of their own kind.</summary>
     public static class UIContextFactory
     {
         public static IUIContext Create(UIViewPresenter presenter, UIViewType viewType)
         {
             var database = presenter.ActiveCompanyFile as CompanyFileDatabase;
+            var session = new UIContext(database, presenter) { CurrentUser = presenter.SignInContext?.CurrentUser };
             switch (viewType)
             {
                 case UIViewType.NewCompanyFile:
                     return new NewCompanyFileContext(database, presenter);
                 case UIViewType.CommandCentre:
-                    return new CommandCenterContext(new UIContext(database, presenter));
+                    return new CommandCenterContext(session);
+                case UIViewType.Login:
+                    return presenter.SignInContext = new UserLoginContext(session);
                 default:
-                    return new UIContext(database, presenter);
+                    return session;
             }
         }
 

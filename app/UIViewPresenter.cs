@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
+            { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
             { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
@@ -31,19 +32,24 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
+            { UIViewType.CompanyInformation, "Setup.CompanyInfoController" },
+            { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
+            { UIViewType.GeneralPreferences, "Setup.PreferencesController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
             { UIViewType.Location, "Locations.LocationController" },
             { UIViewType.LocationList, "Locations.LocationListController" },
+            { UIViewType.Login, "Users.UserLoginController" },
             { UIViewType.ManagePayments, "Payroll.ARLive.ManagePaymentsController" },
             { UIViewType.NewCompanyFile, "EasySetupAssistants.NewCompanyFileController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
+            { UIViewType.PreferencesUIForm, "Setup.PreferencesController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
@@ -60,6 +66,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TransferMoney, "Accounts.TransferMoneyController" },
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
+            { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
+            { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.UserConfirmation, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
         };
 
@@ -98,6 +107,10 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Makes the given company file the active one (null closes it) and tells listeners.</summary>
         public void SetActiveCompanyFile(object companyFile)
         {
+            if (companyFile != _activeCompanyFile)
+            {
+                SignInContext = null;
+            }
             (_mainContext as IDisposable)?.Dispose();
             _mainContext = null;
             _activeCompanyFile = companyFile;
@@ -107,6 +120,9 @@ namespace VALNEVIK.Huxley.App
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>The session the user signed in to the active company file on, through the Login screen.</summary>
+        public IUIContext SignInContext { get; set; }
 
         public IUIApplication Application { get; private set; }
 

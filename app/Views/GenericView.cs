@@ -33,6 +33,11 @@ namespace VALNEVIK.Huxley.App.Views
             Width = 640;
             Height = 560;
             StartPosition = FormStartPosition.CenterParent;
+            if (controller is UI.Controllers.Users.UserLoginController login)
+            {
+                Controls.Add(new LoginPanel(login));
+                return;
+            }
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 
@@ -129,8 +130,14 @@ namespace VALNEVIK.Huxley.App.Views
             try
             {
                 var database = CompanyFileDatabase.Open(path);
+                var displayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName;
                 Presenter.SetActiveCompanyFile(database);
-                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName, LastOpened = DateTime.Now });
+                if (!Equals(Presenter.ShowUIViewDialog(UIViewType.Login, new EntityInfo(null, null, EditMode.None, database.FilePath, displayName)), LoginResult.LoginSuccessful))
+                {
+                    Presenter.SetActiveCompanyFile(null);
+                    return;
+                }
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = displayName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
             {

@@ -25,5 +25,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TaxCodeList,
         AccountList,
         CurrencyList,
+        CompanyInformation,
     }
 }
