@@ -21,6 +21,10 @@ namespace VALNEVIK.Huxley.App
                     return new NewCompanyFileContext(database, presenter);
                 case UIViewType.CommandCentre:
                     return new CommandCenterContext(session);
+                case UIViewType.GeneralPreferences:
+                case UIViewType.Preferences:
+                case UIViewType.PreferencesUIForm:
+                    return new PreferencesContext(session);
                 case UIViewType.Login:
                     return presenter.SignInContext = new UserLoginContext(session);
                 default:

@@ -221,6 +221,7 @@ namespace VALNEVIK.Huxley.App
             }
             _views.Add(view);
             view.FormClosed += (sender, e) => _views.Remove(view);
+            view.Disposed += (sender, e) => _views.Remove(view);
             return view;
         }
 

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Core.Security;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
+using VALNEVIK.Huxley.UI.Controllers.Category;
+using VALNEVIK.Huxley.UI.Controllers.Setup;
+using VALNEVIK.Huxley.UI.Controllers.Users;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class UsersAndSetupTests
+    {
+        [Fact]
+        public void A_user_signs_in_with_their_own_password_and_every_screen_then_has_them_with_their_role()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var role = file.Context().CreateService<IRoleService>().CreateRole("Card clerk", new List<Entitlement> { new Entitlement { SystemEntitlement = SystemEntitlementId.AllCardMaintenance } });
+                file.Context().CreateService<IUserService>().CreateNewUser("Clerk", "secret", null, null, false, true, false, new List<int> { role.Id });
+                file.Reopen();
+
+                var login = file.Open<UserLoginController>(UIViewType.Login, new EntityInfo(null, null, EditMode.None, file.Path, "Company"));
+                Assert.Equal(LoginResult.UserOrPasswordIncorrect, login.Login("Clerk", "wrong", null));
+                Assert.Equal(LoginResult.UserOrPasswordIncorrect, login.Login("Nobody", "secret", null));
+                Assert.Null(file.Context().CurrentUser);
+                Assert.Equal(LoginResult.LoginSuccessful, login.Login("Clerk", "secret", null));
+
+                var user = file.Open<CategoryListController>(UIViewType.CategoryList).Context.CurrentUser;
+                Assert.Equal("Clerk", user.UserName);
+                Assert.Equal(HasEntitlement.Yes, user.HasEntitlement(SystemEntitlementId.AllCardMaintenance));
+                Assert.Equal(HasEntitlement.No, user.HasEntitlement(SystemEntitlementId.SeeHistoryRecords));
+
+                file.Reopen();
+                Assert.Null(file.Context().CurrentUser);
+            }
+        }
+
+        [Fact]
+        public void Company_and_user_preferences_are_saved_together_and_shown_when_reopened()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var preferences = file.Open<PreferencesController>(UIViewType.Preferences, new EntityInfo(null, null, EditMode.View, UIViewType.CommandCentre));
+                ((UICompanyPreferences)preferences.DataRecord.CompanyPreferences).DaysInFirstAgePeriod = 14;
+                ((UIUserPreferences)preferences.DataRecord.UserPreferences).SearchAccountsByName = true;
+                preferences.SaveChanges(new[] { preferences.DataRecord });
+
+                file.Reopen();
+
+                var reopened = file.Open<PreferencesController>(UIViewType.GeneralPreferences, new EntityInfo(null, null, EditMode.View));
+                Assert.Equal(14, reopened.DataRecord.CompanyPreferences.DaysInFirstAgePeriod);
+                Assert.True(((UIUserPreferences)reopened.DataRecord.UserPreferences).SearchAccountsByName);
+                Assert.Equal(14, file.Context().CompanyPreferences.DaysInFirstAgePeriod);
+            }
+        }
+
+        [Fact]
+        public void Company_information_and_serial_number_are_saved_and_a_company_without_a_name_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var id = file.Context().CreateService<ICompanyService>().GetCompany().Id;
+                var company = file.Open<CompanyInfoController>(UIViewType.CompanyInformation, new EntityInfo(null, id, EditMode.Edit));
+                company.DataRecord.CompanyName = string.Empty;
+                Assert.Throws<HuxleyUIValidationException>(() => company.SaveChanges(new[] { company.DataRecord }));
+                company.DataRecord.CompanyName = "Harbour Traders";
+                company.DataRecord.ABN = "53 004 085 616";
+                company.DataRecord.SerialNumber = "6123-4567-8901";
+                company.SaveChanges(new[] { company.DataRecord });
+
+                file.Reopen();
+
+                var reopened = file.Open<CompanyInfoController>(UIViewType.CompanyInformation, new EntityInfo(null, id, EditMode.Edit));
+                Assert.Equal("Harbour Traders", reopened.DataRecord.CompanyName);
+                Assert.Equal("53 004 085 616", reopened.DataRecord.ABN);
+                Assert.Equal("612345678901", reopened.DataRecord.SerialNumber);
+            }
+        }
+
+        [Fact]
+        public void Activation_is_refused_by_the_licence_server_and_the_file_then_opens_read_only_when_the_user_chose_so()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var licence = file.Context().CompanyLicence;
+                var activation = file.Open<ActivationController>(UIViewType.ActivationWizard, new EntityInfo(null, null, EditMode.Edit, ActivateLaterOptions.HelpMenu, licence));
+                Exception refusal = null;
+                var ended = false;
+                activation.ActivationFailed += (s, e) => { refusal = e.Exception; ended = true; };
+                activation.ActivationCompleted += (s, e) => ended = true;
+                activation.ActivateAsync();
+                for (var waited = 0; !ended && waited < 1000; waited++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+
+                Assert.Equal(ExceptionCodes.LicenceActivationRefused, Assert.IsType<HuxleyActivationException>(refusal).ExceptionCode);
+                Assert.False(string.IsNullOrEmpty(activation.GetErrorMessageInfo(refusal).ErrorMessage));
+                activation.MarkAsReadOnly();
+
+                file.Reopen();
+
+                Assert.False(file.Context().CompanyLicence.IsActivated);
+                Assert.True(file.Context().CompanyLicence.UserSelectedReadOnly);
+            }
+        }
+    }
+}
