@@ -57,5 +57,7 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        DataSessionIsInReadOnlyMode,
+        OnboardingServiceUnavailable,
     }
 }
