@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
             { UIViewType.SaleInvoice, "Sales.SaleInvoiceController" },
+            { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Enums;
@@ -10,6 +11,7 @@ using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Controllers.Category;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Controllers.Users;
+using VALNEVIK.Huxley.UI.Controllers.Users.UAC;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -113,6 +115,61 @@ namespace Huxley.Tests
 
                 Assert.False(file.Context().CompanyLicence.IsActivated);
                 Assert.True(file.Context().CompanyLicence.UserSelectedReadOnly);
+            }
+        }
+
+        [Fact]
+        public void The_user_access_screen_lists_the_users_and_deletes_one_but_not_the_administrator()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Context().CreateService<IUserService>().CreateNewUser("Clerk", "secret");
+                var access = file.Open<UACUserSelectionController>(UIViewType.UserAccess, new EntityInfo(null, null, EditMode.Edit, string.Empty, Guid.Empty, false));
+                Assert.Equal(new[] { "Administrator", "Clerk" }, access.UserList.Select(u => u.UserName).OrderBy(n => n));
+                access.SelectedUser = access.UserList.Single(u => u.UserName == "Administrator");
+                Assert.Throws<HuxleyValidationException>(() => access.DeleteExistingUser());
+                access.SelectedUser = access.UserList.Single(u => u.UserName == "Clerk");
+                access.DeleteExistingUser();
+
+                file.Reopen();
+
+                var reopened = file.Open<UACUserSelectionController>(UIViewType.UserAccess, new EntityInfo(null, null, EditMode.Edit, string.Empty, Guid.Empty, false));
+                Assert.Equal("Administrator", reopened.UserList.Single().UserName);
+            }
+        }
+
+        [Fact]
+        public void Separate_sales_numbers_are_kept_and_a_next_number_not_ending_in_a_digit_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var numbering = file.Open<SalesNumberingController>(UIViewType.SalesNumbering, new EntityInfo(EditMode.Edit));
+                numbering.DataRecord.UseSeparateNumbering = true;
+                var invoice = numbering.DataRecord.Sequences.Single(s => s.Type == IdentifierSequenceEventType.SalesInvoice);
+                invoice.DisplayID = "IV-A";
+                Assert.Throws<HuxleyUIValidationException>(() => numbering.SaveChanges(new[] { numbering.DataRecord }));
+                invoice.DisplayID = "IV000100";
+                numbering.SaveChanges(new[] { numbering.DataRecord });
+
+                file.Reopen();
+
+                var reopened = file.Open<SalesNumberingController>(UIViewType.SalesNumbering, new EntityInfo(EditMode.Edit));
+                Assert.True(reopened.DataRecord.UseSeparateNumbering);
+                Assert.Equal("IV000100", reopened.DataRecord.Sequences.Single(s => s.Type == IdentifierSequenceEventType.SalesInvoice).DisplayID);
+            }
+        }
+
+        [Fact]
+        public void A_change_of_serial_number_is_refused_by_the_licence_server()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var change = file.Open<ChangeSerialNumberController>(UIViewType.ChangeSerialNumber, new EntityInfo(EditMode.Edit));
+                change.DataRecord.SerialNumber = "612345678901";
+                var refusal = Assert.Throws<HuxleyActivationException>(() => change.ChangeSerialNumber());
+                Assert.Equal(ExceptionCodes.LicenceActivationRefused, refusal.ExceptionCode);
+                Assert.False(string.IsNullOrEmpty(change.GetErrorMessageInfo(refusal).ErrorMessage));
+                Assert.Null(file.Context().CreateService<ICompanyService>().GetCompany().SerialNumber);
             }
         }
     }

@@ -26,5 +26,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         AccountList,
         CurrencyList,
         CompanyInformation,
+        SalesNumbering,
     }
 }
