@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
             { UIViewType.AccountList, "Accounts.AccountListController" },
+            { UIViewType.AccountOpeningBalances, "Setup.BalancesAccountController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
             { UIViewType.Card, "Cards.CardDetailController" },
             { UIViewType.CardList, "Cards.CardListController" },

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Core.Security;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.UI.Controllers.Accounts;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Controllers.Category;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
@@ -22,6 +25,16 @@ namespace Huxley.Tests
 {
     public class UsersAndSetupTests
     {
+        /// <summary>Lets the screens' background work report back on this thread until it is done.</summary>
+        private static void Pump(Func<bool> done)
+        {
+            for (var waited = 0; !done() && waited < 1000; waited++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
         [Fact]
         public void A_user_signs_in_with_their_own_password_and_every_screen_then_has_them_with_their_role()
         {
@@ -101,11 +114,7 @@ namespace Huxley.Tests
                 activation.ActivationFailed += (s, e) => { refusal = e.Exception; ended = true; };
                 activation.ActivationCompleted += (s, e) => ended = true;
                 activation.ActivateAsync();
-                for (var waited = 0; !ended && waited < 1000; waited++)
-                {
-                    System.Windows.Forms.Application.DoEvents();
-                    Thread.Sleep(10);
-                }
+                Pump(() => ended);
 
                 Assert.Equal(ExceptionCodes.LicenceActivationRefused, Assert.IsType<HuxleyActivationException>(refusal).ExceptionCode);
                 Assert.False(string.IsNullOrEmpty(activation.GetErrorMessageInfo(refusal).ErrorMessage));
@@ -170,6 +179,36 @@ namespace Huxley.Tests
                 Assert.Equal(ExceptionCodes.LicenceActivationRefused, refusal.ExceptionCode);
                 Assert.False(string.IsNullOrEmpty(change.GetErrorMessageInfo(refusal).ErrorMessage));
                 Assert.Null(file.Context().CreateService<ICompanyService>().GetCompany().SerialNumber);
+            }
+        }
+
+        [Fact]
+        public void Opening_balances_are_kept_for_the_accounts_the_conversion_month_calls_for_and_shown_in_the_accounts_list()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = (UIContext)file.Context();
+                session.Settings.LastFiscalMonth = 6;
+                session.Settings.ConvertDate = new DateTime(2026, 7, 1);
+                session.Database.Save();
+                var accounts = session.CreateService<IAccountService>();
+                var bank = accounts.InsertItem(new Account { AccountType = AccountType.Asset, AccountNumber = "1110", Name = "Cheque Account", SubType = SubAccountType.Bank });
+                accounts.InsertItem(new Account { AccountType = AccountType.Revenue, AccountNumber = "1000", Name = "Sales", SubType = SubAccountType.Income });
+
+                var balances = file.Open<BalancesAccountController>(UIViewType.AccountOpeningBalances);
+                var cheque = balances.DataList.Single();
+                Assert.Equal("Cheque Account", cheque.AccountName);
+                cheque.OpeningBalance = 2500m;
+                balances.SaveChanges(new[] { cheque });
+
+                file.Reopen();
+
+                var list = file.Open<AccountListController>(UIViewType.AccountList);
+                Pump(() => list.DataList.Count > 0);
+                Assert.Equal(2500m, list.DataList.Single(a => a.Id == bank.Id).Balance);
+                session = (UIContext)file.Context();
+                session.Settings.ConvertDate = new DateTime(2026, 9, 1);
+                Assert.Equal(new[] { "Cheque Account", "Sales" }, file.Open<BalancesAccountController>(UIViewType.AccountOpeningBalances).DataList.Select(a => a.AccountName).OrderBy(n => n));
             }
         }
     }

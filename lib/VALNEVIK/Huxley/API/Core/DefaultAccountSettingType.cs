@@ -30,5 +30,7 @@ namespace VALNEVIK.Huxley.API.Core
         CurrencyGainLoss,
         Electronic,
         UndepositedFunds,
+        HistoricalAccount,
+        CurrentEarnings,
     }
 }

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         SubAccountType SubType { get; }
         bool IsHeader { get; }
         bool IsInactiveAccount { get; }
+        string Name { get; }
         bool IsPostable { get; }
         bool IsVisible { get; }
         string Identifier { get; }

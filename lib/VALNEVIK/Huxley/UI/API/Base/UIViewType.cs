@@ -27,5 +27,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         CurrencyList,
         CompanyInformation,
         SalesNumbering,
+        AccountOpeningBalances,
     }
 }

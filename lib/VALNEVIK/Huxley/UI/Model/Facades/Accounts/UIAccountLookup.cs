@@ -23,6 +23,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public SubAccountType SubType => BusinessObject.SubType;
 
+        public string AccountName => BusinessObject.Name;
+
+        /// <summary>The account as lists show it: its number, then its name.</summary>
+        public string DisplayAccountText => BusinessObject.Identifier + " " + BusinessObject.Name;
         public bool IsHeader => BusinessObject.IsHeader;
 
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
