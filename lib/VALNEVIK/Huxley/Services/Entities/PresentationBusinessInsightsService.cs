@@ -43,6 +43,137 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
+        /// <summary>
+        /// Month by month from the first day to the last: recurring receipts and sales and the open
+        /// invoices falling due (overdue ones in the first month) coming in, recurring payments and
+        /// purchases and the open bills falling due going out, and the cash left from today's bank
+        /// and credit card balances. No pay runs are kept in the file, so no payroll is estimated.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashPositionEstimateSummary> GetCashPositionEstimate(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay)
+        {
+            var months = new List<DateTime>();
+            for (var month = firstDay; month < lastDay; month = month.AddMonths(1))
+            {
+                months.Add(month);
+            }
+            var schedules = new ScheduleService(_database);
+            var incomeKinds = new[] { TemplateType.ReceiveMoneyAccountTransaction, TemplateType.SaleInvoiceSubTransaction };
+            var expenseKinds = new[] { TemplateType.SpendMoneyAccountTransaction, TemplateType.PurchaseBillSubTransaction };
+            Func<IEnumerable<IAgedTransactionItem>, DateTime, decimal> due = (open, month) => open
+                .Where(t => t.BalanceDue != 0 && t.DueDate < month.AddMonths(1) && (t.DueDate >= month || month == firstDay))
+                .Sum(t => t.BalanceDue);
+            Func<Func<DateTime, decimal>, List<IBusinessInsightsCashPositionEstimateSummary>> byMonth = amount => months
+                .Select(m => (IBusinessInsightsCashPositionEstimateSummary)new BusinessInsightsCashPositionEstimateSummary { Month = m, Amount = amount(m) })
+                .ToList();
+            var recurringIncome = byMonth(m => schedules.DueAmount(incomeKinds, m, m.AddMonths(1)));
+            var invoices = byMonth(m => due(Sales(), m));
+            var recurringExpenses = byMonth(m => schedules.DueAmount(expenseKinds, m, m.AddMonths(1)));
+            var bills = byMonth(m => due(Purchases(), m));
+            var cash = GetTotalAccountBalanceBySubType(SubAccountType.Bank) - GetTotalAccountBalanceBySubType(SubAccountType.CreditCard);
+            var netCash = new List<IBusinessInsightsCashPositionEstimateSummary>();
+            for (var i = 0; i < months.Count; i++)
+            {
+                cash += recurringIncome[i].Amount + invoices[i].Amount - recurringExpenses[i].Amount - bills[i].Amount;
+                netCash.Add(new BusinessInsightsCashPositionEstimateSummary { Month = months[i], Amount = cash });
+            }
+            return new[]
+            {
+                new BusinessInsightsCashPositionEstimateSummary
+                {
+                    Month = firstDay,
+                    Amount = cash,
+                    RecurringIncome = recurringIncome,
+                    OutstandingInvoiceDue = invoices,
+                    RecurringExpenses = recurringExpenses,
+                    OutstandingBillsDue = bills,
+                    NetCash = netCash
+                }
+            };
+        }
+
+        /// <summary>
+        /// The transactions behind the cash position estimate, month by month: open invoices and
+        /// bills by due date (overdue ones in the first month), and recurring transactions each time
+        /// they fall due.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashPositionEstimateDetailSummary> GetCashPositionEstimateDetail(bool isPayrollApplicable, DateTime firstDay, DateTime lastDay)
+        {
+            var rows = new List<IBusinessInsightsCashPositionEstimateDetailSummary>();
+            Action<IEnumerable<IAgedTransactionItem>, string, bool> open = (transactions, category, moneyIn) => rows.AddRange(transactions
+                .Where(t => t.BalanceDue != 0 && t.DueDate < lastDay)
+                .Select(t => (IBusinessInsightsCashPositionEstimateDetailSummary)new BusinessInsightsCashPositionEstimateDetailSummary
+                {
+                    Month = t.DueDate < firstDay ? firstDay : new DateTime(t.DueDate.Year, t.DueDate.Month, 1),
+                    Category = category,
+                    Description = t.Number,
+                    CardName = CardName(t.CardId),
+                    DueDate = t.DueDate,
+                    MoneyIn = moneyIn ? t.BalanceDue : 0,
+                    MoneyOut = moneyIn ? 0 : t.BalanceDue
+                }));
+            open(Sales(), "OutstandingInvoiceDue", true);
+            open(Purchases(), "OutstandingBillsDue", false);
+            var schedules = new ScheduleService(_database);
+            foreach (var due in schedules.DueDates(firstDay, lastDay))
+            {
+                var moneyIn = due.Item2 == TemplateType.ReceiveMoneyAccountTransaction || due.Item2 == TemplateType.SaleInvoiceSubTransaction;
+                if (!moneyIn && due.Item2 != TemplateType.SpendMoneyAccountTransaction && due.Item2 != TemplateType.PurchaseBillSubTransaction)
+                {
+                    continue;
+                }
+                rows.Add(new BusinessInsightsCashPositionEstimateDetailSummary
+                {
+                    Month = new DateTime(due.Item3.Year, due.Item3.Month, 1),
+                    Category = moneyIn ? "RecurringIncome" : "RecurringExpenses",
+                    Description = due.Item1,
+                    DueDate = due.Item3,
+                    MoneyIn = moneyIn ? due.Item4 : 0,
+                    MoneyOut = moneyIn ? 0 : due.Item4
+                });
+            }
+            return rows.OrderBy(r => r.DueDate).ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsAccountsByTypeSummary> GetAccountsByType(AccountType accountType)
+        {
+            return DetailAccounts(accountType)
+                .Select(a => (IBusinessInsightsAccountsByTypeSummary)new BusinessInsightsAccountsByTypeSummary { AccountId = a.Id, AccountNumber = a.Identifier, AccountName = a.Name, Balance = a.CurrentBalance })
+                .ToList();
+        }
+
+        public decimal GetTotalAccountBalanceByType(AccountType accountType) => DetailAccounts(accountType).Sum(a => a.CurrentBalance);
+
+        public IEnumerable<IBusinessInsightsAccountGraphByTypeSummary> GetAccountGraphByType(AccountType accountType)
+        {
+            return DetailAccounts(accountType).GroupBy(a => a.SubType)
+                .Select(g => (IBusinessInsightsAccountGraphByTypeSummary)new BusinessInsightsAccountGraphByTypeSummary { Type = g.Key, Balance = g.Sum(a => a.CurrentBalance) })
+                .ToList();
+        }
+
+        public IEnumerable<IBusinessInsightsBankAccountCreditCardSummary> GetBankAccountCreditCard()
+        {
+            return GetCashPosition().Select(c => (IBusinessInsightsBankAccountCreditCardSummary)new BusinessInsightsBankAccountCreditCardSummary { AccountId = c.AccountId, AccountName = c.AccountDescription, SubType = c.SubType, Balance = c.Balance }).ToList();
+        }
+
+        public decimal GetTotalAccountBalanceBySubType(SubAccountType subAccountType)
+        {
+            return _database.Table<Account>().Where(a => !a.IsHeader && a.SubType == subAccountType).Sum(a => a.CurrentBalance);
+        }
+
+        /// <summary>Each item sold since the date, by the item registers, with its profit as a percentage of its sales.</summary>
+        public IEnumerable<IBusinessInsightsItemProfitMarginSummary> GetItemProfitMargin(DateTime startDate)
+        {
+            var items = _database.Table<Item>().ToDictionary(i => i.Id, i => i.ItemName);
+            return _database.Table<ItemRegister>()
+                .Where(r => items.ContainsKey(r.ItemId) && new DateTime(r.Year, r.Month, 1) >= startDate)
+                .GroupBy(r => r.ItemId)
+                .Select(g => new { Id = g.Key, Sales = g.Sum(r => r.SoldAmount), Cost = g.Sum(r => r.CostOfSales) })
+                .Where(i => i.Sales != 0)
+                .Select(i => (IBusinessInsightsItemProfitMarginSummary)new BusinessInsightsItemProfitMarginSummary { ItemId = i.Id, ItemName = items[i.Id], Sales = i.Sales, CostOfSales = i.Cost, ProfitMargin = Math.Round((i.Sales - i.Cost) / i.Sales * 100, 2) })
+                .OrderByDescending(i => i.ProfitMargin)
+                .ToList();
+        }
+
         public IEnumerable<IBusinessInsightsTopCustomersSummary> GetTopCustomers(DateTime startDate, int numberPeriods)
         {
             return Top(Sales(), startDate, numberPeriods).Select(c => (IBusinessInsightsTopCustomersSummary)new BusinessInsightsTopCustomersSummary { CardId = c.Key, CardName = CardName(c.Key), Amount = c.Value }).ToList();
@@ -187,6 +318,122 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .Take(TopCount)
                 .ToList();
             return new[] { new BusinessInsightsTopSpendingCollection { Actual = spending } };
+        }
+
+        /// <summary>
+        /// What open invoices (by due date, overdue ones this month) and open orders (by date) will
+        /// bring in over the next twelve months, cumulated month by month.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesForecastCollection> GetSalesForecast(DateTime fromDate)
+        {
+            var orders = _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>().Where(o => o.BalanceDue != 0).ToList();
+            var invoices = Sales().Where(s => s.BalanceDue != 0).ToList();
+            return new[]
+            {
+                new BusinessInsightsCumulativeSalesForecastCollection
+                {
+                    Order = Cumulative(fromDate, 12, end => orders.Where(o => o.Date < end).Sum(o => o.BalanceDue)),
+                    Invoice = Cumulative(fromDate, 12, end => invoices.Where(i => i.DueDate < end).Sum(i => i.BalanceDue))
+                }
+            };
+        }
+
+        /// <summary>Sales of the twelve months to the end of this one, cumulated month by month; no budgets are kept.</summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesVSBudgetCollection> GetSalesVSBudget(DateTime fromDate)
+        {
+            var start = fromDate.AddMonths(-11);
+            var sales = Sales().Where(s => s.Date >= start).ToList();
+            return new[] { new BusinessInsightsCumulativeSalesVSBudgetCollection { Actual = Cumulative(start, 12, end => sales.Where(s => s.Date < end).Sum(s => s.Amount)) } };
+        }
+
+        /// <summary>Open sale orders and quotes: their total, or how many there are.</summary>
+        public IEnumerable<IBusinessInsightsPendingSalesSummary> GetPendingSales(PendingSalesDisplayOptions displayOptions, string orderLabel, string quoteLabel)
+        {
+            var orders = _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>().ToList();
+            var quotes = _database.FindAll<ISaleQuote>().OfType<IAgedTransactionItem>().ToList();
+            return new List<IBusinessInsightsPendingSalesSummary>
+            {
+                new BusinessInsightsPendingSalesSummary { Description = orderLabel, Amount = displayOptions == PendingSalesDisplayOptions.Count ? orders.Count : orders.Sum(o => o.Amount) },
+                new BusinessInsightsPendingSalesSummary { Description = quoteLabel, Amount = displayOptions == PendingSalesDisplayOptions.Count ? quotes.Count : quotes.Sum(q => q.Amount) }
+            };
+        }
+
+        /// <summary>Sales month by month, from the conversion month (or a year back) to this month.</summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetMonthlySales(DateTime convertDate, DateTime fromDate)
+        {
+            var start = new DateTime(Math.Max(fromDate.AddMonths(-11).Ticks, new DateTime(convertDate.Year, convertDate.Month, 1).Ticks));
+            var sales = Sales();
+            return new[] { new BusinessInsightsCumulativeSalesActivitiesCollection { Invoice = PerMonth(start, fromDate, sales, t => t.Amount) } };
+        }
+
+        /// <summary>
+        /// Quotes, orders, invoices and credit notes (sales of negative amount) of the twelve months
+        /// to this one: their totals or their number, of all or only of those still open.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCumulativeSalesActivitiesCollection> GetSalesActivities(SalesActivitiesDisplayOptions displayOptions, bool showOpenSalesOnly, DateTime fromDate)
+        {
+            var start = fromDate.AddMonths(-11);
+            Func<IAgedTransactionItem, decimal> value = t => displayOptions == SalesActivitiesDisplayOptions.Count ? 1 : Math.Abs(t.Amount);
+            var sales = Sales().Where(s => !showOpenSalesOnly || s.BalanceDue != 0).ToList();
+            return new[]
+            {
+                new BusinessInsightsCumulativeSalesActivitiesCollection
+                {
+                    Quote = PerMonth(start, fromDate, _database.FindAll<ISaleQuote>().OfType<IAgedTransactionItem>(), value),
+                    Order = PerMonth(start, fromDate, _database.FindAll<ISaleOrder>().OfType<IAgedTransactionItem>(), value),
+                    Invoice = PerMonth(start, fromDate, sales.Where(s => s.Amount >= 0), value),
+                    CreditNote = PerMonth(start, fromDate, sales.Where(s => s.Amount < 0), value)
+                }
+            };
+        }
+
+        /// <summary>
+        /// The account's balance today, then the open sales (money in) and purchases (money out)
+        /// falling due within the days to look ahead, overdue ones today.
+        /// </summary>
+        public IEnumerable<IBusinessInsightsCashFlowWorksheetSummary> GetWorksheet(int accountId, int daysToLookAhead, DateTime fromDate)
+        {
+            var account = _database.Table<Account>().FirstOrDefault(a => a.Id == accountId);
+            var until = fromDate.Date.AddDays(daysToLookAhead);
+            var rows = new List<IBusinessInsightsCashFlowWorksheetSummary>
+            {
+                new BusinessInsightsCashFlowWorksheetSummary { DueDate = fromDate.Date, Description = account?.Name, CashAvailable = account?.CurrentBalance ?? 0 }
+            };
+            Func<IAgedTransactionItem, bool, IBusinessInsightsCashFlowWorksheetSummary> row = (t, moneyIn) => new BusinessInsightsCashFlowWorksheetSummary
+            {
+                DueDate = t.DueDate.Date < fromDate.Date ? fromDate.Date : t.DueDate.Date,
+                Description = t.Number,
+                CardName = CardName(t.CardId),
+                MoneyIn = moneyIn ? t.BalanceDue : (decimal?)null,
+                MoneyOut = moneyIn ? (decimal?)null : t.BalanceDue
+            };
+            rows.AddRange(Sales().Where(t => t.BalanceDue != 0 && t.DueDate.Date <= until).Select(t => row(t, true)));
+            rows.AddRange(Purchases().Where(t => t.BalanceDue != 0 && t.DueDate.Date <= until).Select(t => row(t, false)));
+            return rows;
+        }
+
+        private static List<IBusinessInsightsCumulativeSalesSummary> PerMonth(DateTime start, DateTime end, IEnumerable<IAgedTransactionItem> transactions, Func<IAgedTransactionItem, decimal> value)
+        {
+            var list = transactions.ToList();
+            var months = new List<IBusinessInsightsCumulativeSalesSummary>();
+            for (var month = new DateTime(start.Year, start.Month, 1); month <= end; month = month.AddMonths(1))
+            {
+                var next = month.AddMonths(1);
+                months.Add(new BusinessInsightsCumulativeSalesSummary { Month = month, Amount = list.Where(t => t.Date >= month && t.Date < next).Sum(value) });
+            }
+            return months;
+        }
+
+        private static List<IBusinessInsightsCumulativeSalesSummary> Cumulative(DateTime start, int months, Func<DateTime, decimal> totalBefore)
+        {
+            return Enumerable.Range(0, months).Select(i => start.AddMonths(i))
+                .Select(m => (IBusinessInsightsCumulativeSalesSummary)new BusinessInsightsCumulativeSalesSummary { Month = m, Amount = totalBefore(m.AddMonths(1)) })
+                .ToList();
+        }
+
+        private IEnumerable<Account> DetailAccounts(AccountType accountType)
+        {
+            return _database.Table<Account>().Where(a => !a.IsHeader && (accountType == AccountType.AllAccounts || a.AccountType == accountType));
         }
 
         private List<IAgedTransactionItem> Sales() => _database.FindAll<ISaleEvent>().OfType<IAgedTransactionItem>().ToList();
