@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
+namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
@@ -125,6 +126,7 @@ namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
+namespace VALNEVIK.Huxley.UI.Model.Common { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }

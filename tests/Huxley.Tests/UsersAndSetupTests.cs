@@ -5,6 +5,8 @@ using System.Threading;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Core.Security;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -12,6 +14,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.UI.Controllers.Accounts;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Controllers.Category;
+using VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Controllers.Users;
 using VALNEVIK.Huxley.UI.Controllers.Users.UAC;
@@ -209,6 +212,48 @@ namespace Huxley.Tests
                 session = (UIContext)file.Context();
                 session.Settings.ConvertDate = new DateTime(2026, 9, 1);
                 Assert.Equal(new[] { "Cheque Account", "Sales" }, file.Open<BalancesAccountController>(UIViewType.AccountOpeningBalances).DataList.Select(a => a.AccountName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void Customer_balances_show_what_customers_owe_and_the_setup_assistant_lists_and_deletes_historical_sales()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var accounts = session.CreateService<IAccountService>();
+                var receivables = accounts.InsertItem(new Account { AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors", SubType = SubAccountType.AccountsReceivable });
+                var income = accounts.InsertItem(new Account { AccountType = AccountType.Revenue, AccountNumber = "1000", Name = "Sales", SubType = SubAccountType.Income });
+                session.CreateService<IDefaultAccountSettingsService>().UpdateDefaultAccounts(new List<IDefaultAccountSetting> { new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = receivables.Id } });
+                var customer = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Customer, Name = "Harbour Cafe" });
+                var sales = session.CreateService<IIntSaleEventService>();
+                Func<decimal, bool, ISaleEvent> sale = (amount, historical) =>
+                {
+                    var invoice = (SaleEvent)sales.GetNewItem();
+                    invoice.CardId = customer.Id;
+                    invoice.IsHistorical = historical;
+                    invoice.Lines.Add(new SaleLine { AccountId = income.Id, Amount = amount });
+                    return sales.InsertItem(invoice);
+                };
+                sale(300m, false);
+                var historicalSale = sale(120m, true);
+                sale(50m, true);
+
+                file.Reopen();
+
+                var balances = file.Open<CustomerBalancesController>(UIViewType.CustomerBalances);
+                Assert.Equal(470m, balances.TotalSalesBalance);
+                balances.CardId = customer.Id;
+                Assert.Equal(470m, balances.TotalDetailBalance);
+                Assert.Equal(300m, balances.LinkedAccountBalance);
+
+                var historical = file.Open<ESASalesHistoricalSalesController>(UIViewType.ESASalesHistoricalSales);
+                Assert.Equal(170m, historical.TotalAmount);
+                historical.DeleteItem(historical.DataList.Single(s => s.Id == historicalSale.Id));
+
+                file.Reopen();
+
+                Assert.Equal(50m, file.Open<ESASalesHistoricalSalesController>(UIViewType.ESASalesHistoricalSales).DataList.Single().BalanceDue);
             }
         }
     }

@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);
         IEnumerable<ICardLookup> GetAllCardLookups();
+        IEnumerable<ICardLookup> GetAllCustomerLookups();
         IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
     }
 }

@@ -72,6 +72,8 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
 
+        public IEnumerable<ICardLookup> GetAllCustomerLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Customer).ToList();
+
         public IEnumerable<ICardLookup> GetAllEmployeeLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee).ToList();
 
         public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();

@@ -8,11 +8,13 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         int Id { get; }
         Guid Uid { get; }
         string SaleType { get; }
+        SaleRegisterType Type { get; }
         SaleRegisterStatus Status { get; }
         int? CreatedByScreen { get; }
         int? ForeignCurrencyId { get; }
         string InvoiceNumber { get; }
         DateTime Date { get; }
+        DateTime DateOccurred { get; }
         int? CardId { get; }
         string CustomerName { get; }
         string CustomerPO { get; }

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public enum SaleRegisterType
     {
         Sales,
+        SaleInvoice = Sales,
         Order,
         Quote
     }

@@ -28,5 +28,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         CompanyInformation,
         SalesNumbering,
         AccountOpeningBalances,
+        CustomerBalances,
+        ESASalesHistoricalSales,
     }
 }

@@ -32,5 +32,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        BalancesCustomerContainerIsNull,
+        Service_DeleteOperation_Cancelled,
     }
 }

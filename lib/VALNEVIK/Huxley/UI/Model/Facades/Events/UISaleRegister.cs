@@ -21,6 +21,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public string SaleType => BusinessObject.SaleType;
 
+        public SaleRegisterType Type => BusinessObject.Type;
+
+        public int? CardId => BusinessObject.CardId;
+
         public string InvoiceNumber => BusinessObject.InvoiceNumber;
 
         public DateTime Date => BusinessObject.Date;
