@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.App
                     return new PreferencesContext(session);
                 case UIViewType.Login:
                     return presenter.SignInContext = new UserLoginContext(session);
+                case UIViewType.ToDoList: return new ToDoListContext(session);
                 default:
                     return session;
             }

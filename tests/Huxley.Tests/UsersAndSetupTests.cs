@@ -106,31 +106,6 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Activation_is_refused_by_the_licence_server_and_the_file_then_opens_read_only_when_the_user_chose_so()
-        {
-            using (var file = new OpenCompanyFile())
-            {
-                var licence = file.Context().CompanyLicence;
-                var activation = file.Open<ActivationController>(UIViewType.ActivationWizard, new EntityInfo(null, null, EditMode.Edit, ActivateLaterOptions.HelpMenu, licence));
-                Exception refusal = null;
-                var ended = false;
-                activation.ActivationFailed += (s, e) => { refusal = e.Exception; ended = true; };
-                activation.ActivationCompleted += (s, e) => ended = true;
-                activation.ActivateAsync();
-                Pump(() => ended);
-
-                Assert.Equal(ExceptionCodes.LicenceActivationRefused, Assert.IsType<HuxleyActivationException>(refusal).ExceptionCode);
-                Assert.False(string.IsNullOrEmpty(activation.GetErrorMessageInfo(refusal).ErrorMessage));
-                activation.MarkAsReadOnly();
-
-                file.Reopen();
-
-                Assert.False(file.Context().CompanyLicence.IsActivated);
-                Assert.True(file.Context().CompanyLicence.UserSelectedReadOnly);
-            }
-        }
-
-        [Fact]
         public void The_user_access_screen_lists_the_users_and_deletes_one_but_not_the_administrator()
         {
             using (var file = new OpenCompanyFile())

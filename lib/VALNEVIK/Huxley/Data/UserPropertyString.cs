@@ -2,7 +2,7 @@ using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class UserPropertyString : IUserPropertyString
+    public class UserPropertyString : IUserProperty, IUserPropertyString
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -61,5 +61,17 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<ICardLookup> GetAllCardLookups();
         IEnumerable<ICardLookup> GetAllCustomerLookups();
         IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesExceptGroupsLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetWagesSuperDeductionAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlySalaryWagesAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesAndGroupsPayrollCategoriesLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookup();
+        IEnumerable<IPayrollCategoriesLookup> GetHourlyWagesPayrollCategoryLookupByEmployeeCard(int cardId);
+        IEnumerable<IPayrollCategoriesLookup> GetDeductionPayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetExpensePayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetSuperannuationPayrollCategoryLookups();
+        IEnumerable<IPayrollCategoriesLookup> GetTaxPayrollCategoryLookups();
+        ITaxTableLookup GetTaxTableLookupById(int id);
     }
 }

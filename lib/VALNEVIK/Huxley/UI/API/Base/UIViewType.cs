@@ -25,6 +25,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         TaxCodeList,
         AccountList,
         CurrencyList,
+        RecurringTransactions,
+        BusinessInsights,
         CompanyInformation,
         SalesNumbering,
         AccountOpeningBalances,

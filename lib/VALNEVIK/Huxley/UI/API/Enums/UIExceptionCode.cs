@@ -32,6 +32,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
+        ItemDoesNotExist,
         BalancesCustomerContainerIsNull,
         Service_DeleteOperation_Cancelled,
     }
