@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
+            { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.ToDoList, "ToDoList.ToDoListController" },
             { UIViewType.TransactionJournal, "CashTransactions.TransactionJournalController" },

@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Controllers.Users;
 using VALNEVIK.Huxley.UI.Controllers.Users.UAC;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using Xunit;
@@ -229,6 +230,35 @@ namespace Huxley.Tests
                 file.Reopen();
 
                 Assert.Equal(50m, file.Open<ESASalesHistoricalSalesController>(UIViewType.ESASalesHistoricalSales).DataList.Single().BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void Supplier_balances_show_the_open_bills_and_the_payables_account()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var accounts = session.CreateService<IAccountService>();
+                var payables = accounts.InsertItem(new Account { AccountType = AccountType.Liability, AccountNumber = "1200", Name = "Trade Creditors", SubType = SubAccountType.AccountsPayable });
+                var expense = accounts.InsertItem(new Account { AccountType = AccountType.Expense, AccountNumber = "1700", Name = "Rent", SubType = SubAccountType.Expense });
+                session.CreateService<IDefaultAccountSettingsService>().UpdateDefaultAccounts(new List<IDefaultAccountSetting> { new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = payables.Id } });
+                var supplier = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Supplier, Name = "Dockside Leasing" });
+                var purchases = session.CreateService<IIntPurchaseEventService>();
+                var bill = (PurchaseEvent)purchases.GetNewItem();
+                bill.CardId = supplier.Id;
+                bill.Lines.Add(new PurchaseLine { AccountId = expense.Id, Amount = 800m });
+                purchases.InsertItem(bill);
+
+                file.Reopen();
+
+                var balances = file.Open<SupplierBalancesController>(UIViewType.SupplierBalances);
+                balances.CardId = supplier.Id;
+                Assert.Equal(800m, balances.TotalDetailBalance);
+                Assert.Equal(800m, balances.TotalPurchasesBalance);
+                Assert.Equal(800m, balances.LinkedAccountBalance);
+                var summary = (IEnumerable<UICardBalance>)balances.GetSummary();
+                Assert.Equal(800m, summary.Single(s => s.CustomerName == "Dockside Leasing").BalanceDue);
             }
         }
     }

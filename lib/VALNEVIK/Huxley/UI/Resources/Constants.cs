@@ -24,5 +24,17 @@ namespace VALNEVIK.Huxley.UI.Resources
         {
             public const string IsPriceLevelApplicable = "IsPriceLevelApplicable";
         }
+
+        /// <summary>The names under which the balances screens offer their members to their views.</summary>
+        public static class UIContextMethodNames
+        {
+            public const string CardId = "CardId";
+            public const string GetDetail = "GetDetail";
+            public const string GetSummary = "GetSummary";
+            public const string IsSummary = "IsSummary";
+            public const string LinkedAccountBalance = "LinkedAccountBalance";
+            public const string TotalPurchasesBalance = "TotalPurchasesBalance";
+            public const string TransactionsCantBeChanged = "TransactionsCantBeChanged";
+        }
     }
 }

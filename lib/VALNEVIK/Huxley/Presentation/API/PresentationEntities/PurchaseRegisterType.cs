@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public enum PurchaseRegisterType
     {
         Bill,
+        Item = Bill,
         Order,
         Quote,
         Receipt

@@ -32,5 +32,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         AccountOpeningBalances,
         CustomerBalances,
         ESASalesHistoricalSales,
+        SupplierBalances,
     }
 }

@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ServiceException,
         ItemDoesNotExist,
         BalancesCustomerContainerIsNull,
+        BalancesSupplierContainerIsNull,
         Service_DeleteOperation_Cancelled,
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
-    /// <summary>A customer with what it owes on its open invoices and returns.</summary>
+    /// <summary>A customer with what it owes on its open invoices and returns, or a supplier with what is owed to it on its open bills.</summary>
     public class UICardBalance : UIObject<ICardLookup>
     {
         public UICardBalance()
@@ -23,7 +24,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         public string CustomerName => BusinessObject.Name;
 
-        public decimal BalanceDue => Context?.CreateService<IPresentationSalesService>().GetAllSaleRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue)
-            .Where(s => s.Status == SaleRegisterStatus.OpenInvoice).Sum(s => s.BalanceDue) ?? 0;
+        public decimal BalanceDue => BusinessObject.Type == CardType.Supplier
+            ? Context?.CreateService<IPresentationPurchasesService>().GetAllPurchaseRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue).Sum(p => p.BalanceDue) ?? 0
+            : Context?.CreateService<IPresentationSalesService>().GetAllSaleRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue)
+                .Where(s => s.Status == SaleRegisterStatus.OpenInvoice).Sum(s => s.BalanceDue) ?? 0;
     }
 }

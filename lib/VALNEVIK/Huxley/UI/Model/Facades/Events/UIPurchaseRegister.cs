@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public int Id => BusinessObject.Id;
         public string PurchaseType => BusinessObject.PurchaseType.ToString();
         public PurchaseRegisterType Type => BusinessObject.PurchaseType;
+        public int? CardId => BusinessObject.CardId;
         public string PurchaseNumber => BusinessObject.PurchaseNumber;
         public string SupplierInvoiceNumber => BusinessObject.SupplierInvoiceNumber;
         public DateTime Date => BusinessObject.Date;
