@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.Login:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
                 default:
                     return session;
             }

@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
 using VALNEVIK.Huxley.UI.Controllers.Compliance;
 using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;

@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using Xunit;
 
@@ -256,6 +257,146 @@ namespace Huxley.Tests
                     WaitFor(() => statements.DataList != null && statements.DataList.Any());
                     Assert.Equal("Your statement", Assert.Single(statements.DataList).Subject);
                 }
+            }
+        }
+    
+        [Fact]
+        public void Receipts_to_be_printed_are_listed_for_the_period_and_marked_printed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 1, EventId = "CR000001", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 55m, ReceiptStatus = DocumentAction.Print });
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 2, EventId = "CR000002", DateOccurred = DateTime.Today.AddMonths(-3), CardId = Customer, ReceivedAmount = 20m, ReceiptStatus = DocumentAction.Print });
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 3, EventId = "CR000003", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 30m, ReceiptStatus = DocumentAction.None });
+                database.Save();
+
+                using (var receipts = OpenScreen<PrintReceiptsPrintingController>(file))
+                {
+                    receipts.PrintReceiptsFilter.StartingReceiptNumber = 1;
+                    var receipt = Assert.Single(receipts.DataList);
+                    Assert.Equal("CR000001", receipt.ReceiptNumber);
+                    Assert.Equal("Harbour Cafe", receipt.Payer);
+                    Assert.False(receipts.IsDuplicateReceiptNumber());
+
+                    receipt.Checked = true;
+                    receipts.SaveChanges(receipts.DataList);
+                }
+                Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+
+                file.Reopen();
+                using (var receipts = OpenScreen<PrintReceiptsPrintingController>(file))
+                {
+                    Assert.Empty(receipts.DataList);
+                }
+            }
+        }
+    
+        [Fact]
+        public void The_back_order_list_shows_the_items_short_and_keeps_the_choice_made_for_each()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var shortItems = new List<IBackOrderListSummary> { new BackOrderListSummary { ItemId = 1, ItemName = "Flat white", Quantity = 4m } };
+                using (var backOrders = OpenScreen<BackOrderListController>(file, new EntityInfo(null, null, EditMode.Edit, new object[] { BackOrderListAction.BackOrder, shortItems })))
+                {
+                    var row = Assert.Single(backOrders.DataList);
+                    Assert.Equal("Flat white", row.ItemName);
+                    row.Action = BackOrderListAction.Buy;
+                    Assert.False(backOrders.UseMultiLocation);
+                }
+                Assert.Equal(BackOrderListAction.Buy, shortItems[0].Action);
+            }
+        }
+    
+        [Fact]
+        public void Invoices_to_be_printed_are_listed_and_printing_marks_them_printed_but_labels_do_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var session = file.Context();
+                session.CreateService<ISaleEventService>().InsertItem(Invoice(session, 100m, DateTime.Today), out _);
+                file.Reopen();
+
+                using (var invoices = OpenScreen<PrintInvoicesPrintingController>(file))
+                {
+                    Assert.Equal(SalesTypesDetailed.Invoice, invoices.PrintStatementsFilter.SalesTypesDetailed);
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ItemLabel;
+                    invoices.ResetFormTemplateType();
+                    invoices.SetPrintParametersFilter();
+                    Assert.Equal("Plain LabelType1", invoices.PrintStatementsFilter.SelectedLabelTemplateDefinition.FormTemplateName);
+                    Assert.Null(invoices.PrintStatementsFilter.SelectedTemplateDefinition);
+                    Assert.Single(invoices.DataList).Checked = true;
+                    invoices.SaveChanges(invoices.DataList);
+                    Assert.Single(invoices.DataList);
+
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.Invoice;
+                    invoices.ResetFormTemplateType();
+                    invoices.SetPrintParametersFilter();
+                    var invoice = Assert.Single(invoices.DataList);
+                    Assert.Equal("Harbour Cafe", invoice.CustomerName);
+                    Assert.Equal(110m, invoice.Amount);
+                    invoice.Checked = true;
+                    invoices.SaveChanges(invoices.DataList);
+                }
+                Assert.Equal(2, Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf").Length);
+
+                file.Reopen();
+                using (var invoices = OpenScreen<PrintInvoicesPrintingController>(file))
+                {
+                    Assert.Equal(SalesTypesDetailed.Invoice, invoices.PrintStatementsFilter.SalesTypesDetailed);
+                    Assert.Empty(invoices.DataList);
+                }
+            }
+        }
+    
+        [Fact]
+        public void Payment_schedule_feedback_needs_both_ratings_and_is_asked_only_of_online_files()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                using (var feedback = OpenScreen<PaymentScheduleFeedbackController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    feedback.DataRecord.EaseOfUseScore = 4;
+                    Assert.False(feedback.ValidateFeedback(out var message));
+                    Assert.Equal("Please answer both rating questions before submitting.", message);
+                    feedback.DataRecord.FunctionalityScore = 5;
+                    Assert.True(feedback.ValidateFeedback(out _));
+                }
+
+                var store = new PaymentScheduleFeedbackStateStore(file.Context());
+                Assert.Equal(0, store.RecordPartPaymentEmailSent());
+                Assert.False(store.TryClaimPaymentScheduleFeedbackPrompt());
+            }
+        }
+    
+        [Fact]
+        public void Receipts_to_be_e_mailed_go_to_the_outbox_and_are_marked_sent()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                database.Table<CashReceipt>().Add(new CashReceipt { Id = 1, EventId = "CR000001", DateOccurred = DateTime.Today, CardId = Customer, ReceivedAmount = 55m, ReceiptStatus = DocumentAction.Email });
+                database.Save();
+
+                using (var receipts = new PrintReceiptsEmailController())
+                {
+                    receipts.InitializeController(new PrintReceiptContext(file.Context()) { IsPrintReceiptContext = false }, EntityInfo.Empty);
+                    WaitFor(() => receipts.DataList != null && receipts.DataList.Any());
+                    var receipt = Assert.Single(receipts.DataList);
+                    Assert.Equal("accounts@harbourcafe.example", receipt.GridEmailAddress);
+                    Assert.StartsWith("Receipt CR000001", receipt.Subject);
+                    receipt.Checked = true;
+                    Assert.True(receipts.SendEmails());
+                }
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+
+                file.Reopen();
+                Assert.Equal(DocumentAction.None, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashReceipt>().Single().ReceiptStatus);
             }
         }
     }

@@ -208,7 +208,15 @@ namespace Huxley.Tests
                     var invoice = (SaleEvent)sales.GetNewItem();
                     invoice.CardId = customer.Id;
                     invoice.IsHistorical = historical;
-                    invoice.Lines.Add(new SaleLine { AccountId = income.Id, Amount = amount });
+                    if (historical)
+                    {
+                        invoice.DateOccurred = ((UIContext)session).Settings.ConvertDate.AddMonths(-1);
+                        invoice.TotalAmount = amount;
+                    }
+                    else
+                    {
+                        invoice.Lines.Add(new SaleLine { AccountId = income.Id, Amount = amount });
+                    }
                     return sales.InsertItem(invoice);
                 };
                 sale(300m, false);

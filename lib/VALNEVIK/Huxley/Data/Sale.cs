@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -22,11 +24,16 @@ namespace VALNEVIK.Huxley.Data
         public bool IsTaxInclusive { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public int? CreatedByScreen { get; set; }
+        public int? TaxCodeId { get; set; }
+        public int? AccountId { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
         public List<SaleLine> Lines { get; set; } = new List<SaleLine>();
         public decimal Subtotal { get; set; }
         public decimal TaxTotal { get; set; }
         public decimal TotalAmount { get; set; }
         public decimal AmountPaid { get; set; }
+        /// <summary>Whether the sale is still to be printed or e-mailed; a new one is to be printed.</summary>
+        public DocumentAction InvoiceDelivery { get; set; } = DocumentAction.Print;
         public decimal BalanceDue => TotalAmount - AmountPaid;
     }
 }

@@ -27,5 +27,10 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARLiveEssentials,
         AO,
         AOP,
+        Essentials,
+        PracticePayroll,
+        ARTouch,
+        Account,
+        Basic,
     }
 }

@@ -32,5 +32,8 @@ namespace VALNEVIK.Huxley.API.Core
         UndepositedFunds,
         HistoricalAccount,
         CurrentEarnings,
+        ElectronicAccount = Electronic,
+        BankAccountCashPaymentsLinkedAccount,
+        ChequeAccount1
     }
 }

@@ -2,11 +2,18 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayNotificationType
     {
+        InTrayUpdateDocumentStatus,
         LinkedToNewTransaction,
         NewDocument,
         FlushCache,
         DocumentAdded,
+        DocumentUploaded = DocumentAdded,
         DocumentRemoved,
-        AllDocumentsUnlinked
+        DocumentDeleted = DocumentRemoved,
+        DocumentCountChanged,
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }

@@ -7,5 +7,10 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     public interface IPayrollSettings : IBusinessObject
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        int DefaultGrossHoursPayrollCategoryId { get; set; }
+        int? ActivePayRunId { get; set; }
+        int CurrentYear { get; set; }
+        int DefaultHourlyWagesPayrollCategoryId { get; set; }
+        int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
     {
         Plain,
         LaserA4ChequeWith3Remittances,
-        NotSet
+        NotSet,
+        Attachment,
+        DotNetReport
     }
 }

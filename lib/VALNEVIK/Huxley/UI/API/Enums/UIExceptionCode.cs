@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum UIExceptionCode
     {
         Unknown = 0,
+        UIObjectNotFound,
         UIContextIsNull,
         UIPresenterIsNull,
         SaveCancelledByUserOnWarning,
@@ -21,6 +22,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         InternalError,
         ObjectToRetrieveNotFound,
         DataRecordNotFound,
+        EntityDoesNotExistException,
+        RecordDeletedByAnotherUser,
+        DataObjectServiceResultIsNull,
         OutOfDate,
         BT225,
         SpendMoneyEventNotFound,
@@ -32,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DocumentNotAvailable,
         DataObjectNotFound,
         NoObjectFoundInTheSystem,
         ServiceException,

@@ -41,10 +41,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsReadOnly => ParentContext.IsReadOnly;
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public bool IsStpPhase2 => ParentContext.IsStpPhase2;
+        public PayrollSetupStatus GetPayrollSetupStatus() => ParentContext.GetPayrollSetupStatus();
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public IUICompanyFileLicence License => ParentContext.License;
         public string GetCurrentUserDocumentsPath(bool create) => ParentContext.GetCurrentUserDocumentsPath(create);
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource) => ParentContext.GetOAuthResult(resource);
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result) => ParentContext.SetOAuthResult(resource, result);
         public ICompany Company => ParentContext.Company;
         public IUser CurrentUser => ParentContext.CurrentUser;
         public ICloudContext CloudContext => ParentContext.CloudContext;
@@ -62,6 +65,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
         public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
         public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
+        public string GetCurrentUserApplicationDataPath(bool create) => ParentContext.GetCurrentUserApplicationDataPath(create);
+        public string GetAllUsersApplicationDataPath(bool create) => ParentContext.GetAllUsersApplicationDataPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
@@ -75,6 +80,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public IUIConnection Connection => ParentContext.Connection;
+        public IUICache Cache => ParentContext.Cache;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);

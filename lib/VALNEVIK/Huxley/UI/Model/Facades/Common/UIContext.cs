@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>The open screens that hear of in-tray changes.</summary>
         public static System.Collections.Generic.IList<InTray.IReceiveInTrayNotification> InTrayNotificationSubscribers { get; } = new System.Collections.Generic.List<InTray.IReceiveInTrayNotification>();
 
-        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
+        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification = null)
         {
             InTrayNotificationFired?.Invoke(type, notification);
             foreach (var subscriber in System.Linq.Enumerable.ToList(InTrayNotificationSubscribers))
@@ -39,6 +39,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 subscriber.ReceiveInTrayNotification(type, notification);
             }
         }
+
+        /// <summary>Raised when a document being attached could not be added, with the reason.</summary>
+        public static event System.Action<VALNEVIK.Huxley.API.Enums.NewDocumentState> DocumentStateNotification;
+
+        public static void FireDocumentStateNotification(VALNEVIK.Huxley.API.Enums.NewDocumentState state) => DocumentStateNotification?.Invoke(state);
 
         /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
         public static event System.EventHandler AttachmentNotification;
@@ -80,6 +85,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             IsReadOnly = inner.IsReadOnly;
             CurrentUser = inner.CurrentUser;
             _services = inner._services;
+            _oAuthResults = inner._oAuthResults;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -100,7 +106,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
 
         /// <summary>The linked accounts of the company file.</summary>
-        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(d => { var a = new Setup.UIDefaultAccount(Database.Copy(d)); a.SetContext(this); return (IUIDefaultAccount)a; }).ToList();
 
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 
@@ -118,6 +124,24 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
         public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
+
+        /// <summary>
+        /// What payroll still lacks: tax tables, or the payroll year of the general payroll
+        /// information. (Payroll linked accounts are not kept apart yet, so NoPaymentMethod is not told.)
+        /// </summary>
+        public PayrollSetupStatus GetPayrollSetupStatus()
+        {
+            var status = PayrollSetupStatus.Complete;
+            if (Database.Table<Data.TaxTable>().Count == 0)
+            {
+                status |= PayrollSetupStatus.NoTaxTable;
+            }
+            if ((Database.Table<Data.PayrollSettings>().FirstOrDefault()?.CurrentYear ?? 0) == 0)
+            {
+                status |= PayrollSetupStatus.NoPayRun;
+            }
+            return status;
+        }
 
         public bool IsLocalFile => !IsOnlineFile;
 
@@ -189,6 +213,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public IUICompanyFileLicence License => CompanyLicence;
 
         /// <summary>The user's documents folder.</summary>
+        private Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult> _oAuthResults = new Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult>();
+
+        /// <summary>The sign-in to the online service kept for this session; null when there is none.</summary>
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource)
+        {
+            VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result;
+            return _oAuthResults.TryGetValue(resource, out result) ? result : null;
+        }
+
+        /// <summary>Keeps the sign-in for the session; null forgets it, so the next call signs in again.</summary>
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result)
+        {
+            if (result == null)
+            {
+                _oAuthResults.Remove(resource);
+                return;
+            }
+            _oAuthResults[resource] = result;
+        }
+
         public string GetCurrentUserDocumentsPath(bool create)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
@@ -220,6 +264,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
 
         public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        public string GetCurrentUserApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.ApplicationData, create);
+
+        public string GetAllUsersApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonApplicationData, create);
 
         /// <summary>The program's folder for this version under the given documents folder.</summary>
         private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
@@ -288,6 +336,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
+        public IUICache Cache => new UICache(Database);
 
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
