@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
+            { UIViewType.JobBalances, "Setup.JobBalancesController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },

@@ -12,7 +12,7 @@ using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
 using VALNEVIK.Huxley.UI.Resources;
-using VALNEVIK.Huxley.UI.Resources.Constants;
+using static VALNEVIK.Huxley.UI.Resources.Constants;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Setup

@@ -269,5 +269,33 @@ namespace Huxley.Tests
                 Assert.Equal(800m, summary.Single(s => s.CustomerName == "Dockside Leasing").BalanceDue);
             }
         }
+
+        [Fact]
+        public void A_jobs_opening_balances_are_kept_for_its_income_and_expense_accounts()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var accounts = session.CreateService<IAccountService>();
+                accounts.InsertItem(new Account { AccountType = AccountType.Asset, AccountNumber = "1110", Name = "Cheque Account", SubType = SubAccountType.Bank });
+                var income = accounts.InsertItem(new Account { AccountType = AccountType.Revenue, AccountNumber = "1000", Name = "Sales", SubType = SubAccountType.Income });
+                accounts.InsertItem(new Account { AccountType = AccountType.Expense, AccountNumber = "1700", Name = "Rent", SubType = SubAccountType.Expense });
+                var job = session.CreateService<IJobService>().InsertItem(new Job { Identifier = "J100", Name = "Harbour fit-out" });
+
+                var balances = file.Open<JobBalancesController>(UIViewType.JobBalances, new EntityInfo(null, null, EditMode.None, job.Id));
+                balances.CurrentJob = balances.GetJobParameter();
+                Assert.Equal(new[] { "Rent", "Sales" }, balances.DataList.Select(b => b.AccountName).OrderBy(n => n));
+                var sales = balances.DataList.Single(b => b.AccountName == "Sales");
+                sales.OpeningBalance = 1500m;
+                balances.SaveChanges(new[] { sales });
+
+                file.Reopen();
+
+                var reopened = file.Open<JobBalancesController>(UIViewType.JobBalances, new EntityInfo(null, null, EditMode.None, job.Id));
+                reopened.CurrentJob = reopened.GetJobParameter();
+                Assert.Equal(1500m, reopened.DataList.Single(b => b.AccountName == "Sales").OpeningBalance);
+                Assert.Equal(income.Id, file.Context().CreateService<IIntJobBalanceService>().GetAllItems().Single().AccountId);
+            }
+        }
     }
 }

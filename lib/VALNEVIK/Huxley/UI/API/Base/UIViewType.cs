@@ -37,5 +37,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         CustomerBalances,
         ESASalesHistoricalSales,
         SupplierBalances,
+        JobBalances,
     }
 }

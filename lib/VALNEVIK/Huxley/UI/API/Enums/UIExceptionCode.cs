@@ -43,6 +43,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ItemDoesNotExist,
         BalancesCustomerContainerIsNull,
         BalancesSupplierContainerIsNull,
+        JobBalancesContainerIsNull,
         Service_DeleteOperation_Cancelled,
     }
 }
