@@ -54,6 +54,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
             { UIViewType.JobBalances, "Setup.JobBalancesController" },
+            { UIViewType.JobBudgets, "Setup.BalancesJobController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },

@@ -297,5 +297,30 @@ namespace Huxley.Tests
                 Assert.Equal(income.Id, file.Context().CreateService<IIntJobBalanceService>().GetAllItems().Single().AccountId);
             }
         }
+
+        [Fact]
+        public void A_jobs_budgets_are_kept_and_a_negative_budget_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                session.CreateService<IAccountService>().InsertItem(new Account { AccountType = AccountType.Expense, AccountNumber = "1700", Name = "Rent", SubType = SubAccountType.Expense });
+                var job = session.CreateService<IJobService>().InsertItem(new Job { Identifier = "J100", Name = "Harbour fit-out" });
+
+                var budgets = file.Open<BalancesJobController>(UIViewType.JobBudgets, new EntityInfo(null, null, EditMode.None, job.Id));
+                budgets.CurrentJob = budgets.GetJobParameter();
+                var rent = budgets.DataList.Single();
+                rent.Budget = -5m;
+                Assert.Throws<HuxleyUIValidationException>(() => budgets.SaveChanges(new[] { rent }));
+                rent.Budget = 2000m;
+                budgets.SaveChanges(new[] { rent });
+
+                file.Reopen();
+
+                var reopened = file.Open<BalancesJobController>(UIViewType.JobBudgets, new EntityInfo(null, null, EditMode.None, job.Id));
+                reopened.CurrentJob = reopened.GetJobParameter();
+                Assert.Equal(2000m, reopened.DataList.Single().Budget);
+            }
+        }
     }
 }

@@ -38,5 +38,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ESASalesHistoricalSales,
         SupplierBalances,
         JobBalances,
+        JobBudgets,
     }
 }
