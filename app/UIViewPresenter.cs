@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
             { UIViewType.CustomerBalances, "Setup.CustomerBalancesController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
+            { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
             { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
             { UIViewType.ExportForms, "ImportExportForms.ExportFormsController" },
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },

@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.Core.Security;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.Data;
@@ -320,6 +321,26 @@ namespace Huxley.Tests
                 var reopened = file.Open<BalancesJobController>(UIViewType.JobBudgets, new EntityInfo(null, null, EditMode.None, job.Id));
                 reopened.CurrentJob = reopened.GetJobParameter();
                 Assert.Equal(2000m, reopened.DataList.Single().Budget);
+            }
+        }
+
+        [Fact]
+        public void The_setup_assistant_lists_every_payroll_category()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var wages = file.Context().CreateService<IIntWagesPayrollCategoryService>();
+                var salary = wages.GetNewItem();
+                salary.Name = "Base Salary";
+                wages.InsertItem(salary);
+                var deductions = file.Context().CreateService<IIntDeductionPayrollCategoryService>();
+                var union = deductions.GetNewItem();
+                union.Name = "Union Fees";
+                deductions.InsertItem(union);
+
+                var categories = file.Open<ESAPayrollsCategoryListController>(UIViewType.ESAPayrollCategories);
+                Pump(() => categories.DataList.Count == 2);
+                Assert.Equal(new[] { "Base Salary", "Union Fees" }, categories.DataList.Select(c => c.Description).OrderBy(n => n));
             }
         }
     }

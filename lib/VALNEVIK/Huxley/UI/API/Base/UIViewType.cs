@@ -39,5 +39,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SupplierBalances,
         JobBalances,
         JobBudgets,
+        ESAPayrollCategories,
     }
 }
