@@ -26,9 +26,13 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.PreferencesUIForm:
                     return new PreferencesContext(session);
                 case UIViewType.Login:
+                case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
+                case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
+                case UIViewType.ContactLog: return new ContactLogListContext(session);
+                case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 default:
                     return session;
             }

@@ -90,7 +90,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             {
                 var id = file.Context().CreateService<ICompanyService>().GetCompany().Id;
-                var company = file.Open<CompanyInfoController>(UIViewType.CompanyInformation, new EntityInfo(null, id, EditMode.Edit));
+                var company = file.Open<CompanyInfoController>(UIViewType.CompanyInfo, new EntityInfo(null, id, EditMode.Edit));
                 company.DataRecord.CompanyName = string.Empty;
                 Assert.Throws<HuxleyUIValidationException>(() => company.SaveChanges(new[] { company.DataRecord }));
                 company.DataRecord.CompanyName = "Harbour Traders";
@@ -100,7 +100,7 @@ namespace Huxley.Tests
 
                 file.Reopen();
 
-                var reopened = file.Open<CompanyInfoController>(UIViewType.CompanyInformation, new EntityInfo(null, id, EditMode.Edit));
+                var reopened = file.Open<CompanyInfoController>(UIViewType.CompanyInfo, new EntityInfo(null, id, EditMode.Edit));
                 Assert.Equal("Harbour Traders", reopened.DataRecord.CompanyName);
                 Assert.Equal("53 004 085 616", reopened.DataRecord.ABN);
                 Assert.Equal("612345678901", reopened.DataRecord.SerialNumber);
