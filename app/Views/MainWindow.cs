@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 
@@ -132,13 +133,15 @@ namespace VALNEVIK.Huxley.App.Views
             try
             {
                 var database = CompanyFileDatabase.Open(path);
+                var displayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName;
                 Presenter.SetActiveCompanyFile(database);
-                if (!CheckCompanyFileActivation(database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName))
+                if (!Equals(Presenter.ShowUIViewDialog(UIViewType.Login, new EntityInfo(null, null, EditMode.None, database.FilePath, displayName)), LoginResult.LoginSuccessful)
+                    || !CheckCompanyFileActivation(displayName))
                 {
                     Presenter.SetActiveCompanyFile(null);
                     return;
                 }
-                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName, LastOpened = DateTime.Now });
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = displayName, LastOpened = DateTime.Now });
             }
             catch (Exception ex)
             {

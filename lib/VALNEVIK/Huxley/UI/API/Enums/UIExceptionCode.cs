@@ -41,5 +41,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectFoundInTheSystem,
         ServiceException,
         ItemDoesNotExist,
+        BalancesCustomerContainerIsNull,
+        BalancesSupplierContainerIsNull,
+        JobBalancesContainerIsNull,
+        Service_DeleteOperation_Cancelled,
     }
 }
