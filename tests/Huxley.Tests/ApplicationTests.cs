@@ -78,7 +78,7 @@ namespace Huxley.Tests
                 return wizard.Result;
             }
 
-            private static IEnumerable<Button> Buttons(Control control)
+            internal static IEnumerable<Button> Buttons(Control control)
             {
                 return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
             }
@@ -103,8 +103,22 @@ namespace Huxley.Tests
 
             public override object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
             {
+                if (viewType == UIViewType.Login)
+                {
+                    return SignIn(entityInfo);
+                }
                 Dialogs.Add((viewType, entityInfo));
                 return Answer(viewType, entityInfo);
+            }
+
+            /// <summary>The sign-in screen, opened as the presenter opens it: the Administrator a new file starts with signs in with its blank password.</summary>
+            private object SignIn(EntityInfo entityInfo)
+            {
+                ShowUIView(UIViewType.Login, entityInfo);
+                var login = (GenericView)GetOpenFormOfType(UIViewType.Login);
+                Program.Buttons(login).Single(b => b.Text == "Sign In").PerformClick();
+                login.Close();
+                return login.Result;
             }
         }
 

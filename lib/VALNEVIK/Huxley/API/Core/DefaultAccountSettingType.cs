@@ -30,6 +30,8 @@ namespace VALNEVIK.Huxley.API.Core
         CurrencyGainLoss,
         Electronic,
         UndepositedFunds,
+        HistoricalAccount,
+        CurrentEarnings,
         ElectronicAccount = Electronic,
         BankAccountCashPaymentsLinkedAccount,
         ChequeAccount1
