@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
+
+namespace VALNEVIK.Huxley.UI.Utilities
+{
+    public static class MessageBoxAlertExtensions
+    {
+        /// <summary>Shows the exception's message as an error, first logging the exception when asked.</summary>
+        public static DialogResult ShowErrorMessage(this IMessageBoxAlert alert, Exception exception, bool logException)
+        {
+            if (logException)
+            {
+                LogManager.GetCurrentClassLogger().LogException(LogLevel.Error, exception.Message, exception);
+            }
+            return alert.ShowErrorMessage(exception.Message);
+        }
+    }
+}
