@@ -70,7 +70,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Timesheet
                         if (FlareHelper.FlareEnabled)
                         {
                             FlareHelper.TrackOpenSelfOnboardingForm(_currentScreen);
-                            FlareHelper.InterceptAndShowEmployeeOnboarding(null);
+                            FlareHelper.InterceptAndShowEmployeeOnboarding((BeginNotificationRefreshMethod)null);
                         }
                         else
                         {

@@ -507,6 +507,41 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Payroll_and_timesheets_open_only_once_tax_tables_the_payroll_year_and_employees_are_set_up()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var context = file.Context();
+                PayrollLaunchUtility.InitializePayrollLaunchUtility(file.Presenter, context);
+                VALNEVIK.Huxley.UI.Controllers.Timesheet.TimesheetLoadUtility.InitializeTimesheetLoadUtility(file.Presenter, context);
+                var alert = new RecordingAlert();
+                Assert.Equal(PayrollSetupStatus.NoTaxTable | PayrollSetupStatus.NoPayRun, context.GetPayrollSetupStatus());
+                Assert.False(PayrollLaunchUtility.IsPayrollSetupComplete(context.GetPayrollSetupStatus(), alert));
+                Assert.Single(alert.Messages);
+
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                Controller<LoadTaxTablesController>(file).LoadTaxTables(new TaxTablesView(), () => path);
+                var settingsService = context.CreateService<IPayrollSettingsService>();
+                var settings = settingsService.GetPayrollSettings();
+                settings.CurrentYear = 2025;
+                settingsService.UpdateItem(settings);
+                Assert.Equal(PayrollSetupStatus.Complete, context.GetPayrollSetupStatus());
+
+                var preferences = context.CreateService<ICompanyPreferencesService>();
+                var companyPreferences = preferences.GetPreferences();
+                ((VALNEVIK.Huxley.API.Entities.IIntCompanyPreferences)companyPreferences).UseTimesheets = true;
+                preferences.SetPreferences(companyPreferences);
+                var cards = context.CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var card = cards.GetNewItem();
+                card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                card.Name = "Young";
+                cards.InsertItem(card);
+                Assert.True(VALNEVIK.Huxley.UI.Controllers.Timesheet.TimesheetLoadUtility.IsTimesheetSetupComplete());
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();

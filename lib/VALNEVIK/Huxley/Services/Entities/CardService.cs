@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        public IEnumerable<ICard> GetAllEmployees() => GetAllItems().Where(c => c.Type == CardType.Employee).ToList();
+
         public IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
             string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
         {

@@ -129,6 +129,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterSales_EventId_Label => "Invoice no.";
+        public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
+        public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_Sales_Number_AU => "the sales team";

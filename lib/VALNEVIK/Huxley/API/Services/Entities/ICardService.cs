@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
 {
     public interface ICardService : IBusinessObjectService<ICard>, IValidator
     {
+        IEnumerable<ICard> GetAllEmployees();
         IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
             string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         bool ItemExists(int id);
