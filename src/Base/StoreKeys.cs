@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
     {
         ActivationwizardData,
         CloseAPayrollYearWizardData,
+        PayrollHistoryPeriod,
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
         ConfirmationwizardData,

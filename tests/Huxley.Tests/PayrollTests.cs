@@ -542,6 +542,57 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void An_employees_payroll_details_keep_the_standard_pay_and_pay_history_entered_on_the_card()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var context = file.Context();
+                var cards = context.CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var card = cards.GetNewItem();
+                card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                card.Name = "Young";
+                var employeeId = cards.InsertItem(card).Id;
+                var baseHourlyId = AddCategory(file, "Base Hourly", PayrollCategoryType.Wages, WagePayrollCategoryType.Hourly);
+                var taxId = AddCategory(file, "PAYG Withholding", PayrollCategoryType.Tax);
+
+                var details = Controller<VALNEVIK.Huxley.UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController>(file, new EntityInfo(null, null, EditMode.New));
+                details.DataRecord.EmployeeId = employeeId;
+                details.DataRecord.PayBasis = EmployeePayBasis.Hourly;
+                details.DataRecord.HourlyRate = 30m;
+                details.WagesViewController.UseWorker = false;
+                details.TaxesViewController.UseWorker = false;
+                var hourly = details.GetNewHourlyWagesPayrollDetailLine(details.WagesViewController.DataView.Cast<UIWagesPayrollCategorySummary>().Single());
+                hourly.Hours = 38m;
+                hourly.Rate = 30m;
+                details.DataRecord.StandardPayList.Add(hourly);
+                details.DataRecord.StandardPayList.Add(details.GetNewTaxesPayrollDetailLine(details.TaxesViewController.DataView.Cast<UITaxesPayrollCategorySummary>().Single()));
+                details.SaveChanges(new[] { details.DataRecord });
+                Assert.Equal(1140m, hourly.Amount);
+
+                file.Reopen();
+
+                var card2 = Controller<VALNEVIK.Huxley.UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController>(file, new EntityInfo(null, details.DataRecord.Id, EditMode.Edit));
+                Assert.Equal(EmployeePayBasis.Hourly, card2.DataRecord.PayBasis);
+                Assert.Equal(new[] { baseHourlyId, taxId }, card2.DataRecord.StandardPayList.Select(l => ((IEmployeePayrollDetailsLineBase)l.BusinessObject).PayrollCategoryId));
+                card2.ResetRegistersAndStandardPayList();
+                Assert.Equal(2, card2.DataRecord.EmployeePayrollCategoryRegistersUIList.Count);
+                card2.DataRecord.EmployeePayrollCategoryRegistersUIList.First().BusinessObject.MonthAmounts[0] = 2280m;
+                card2.DataRecord.HourlyRate = 31m;
+                card2.SaveChanges(new[] { card2.DataRecord });
+
+                file.Reopen();
+
+                var history = file.Context().CreateService<IIntEmployeePayrollDetailsService>().GetCalculatedPayHistory(employeeId, 0).ToList();
+                Assert.Equal(2280m, history.Single(r => r.PayrollCategoryId == baseHourlyId).MonthAmounts[0]);
+                Assert.DoesNotContain(history.Single(r => r.PayrollCategoryId == taxId).MonthAmounts, a => a != 0);
+                var service = file.Context().CreateService<IIntEmployeePayrollDetailsService>();
+                var second = service.GetNewItem();
+                second.EmployeeId = employeeId;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(second));
+            }
+        }
+
         private sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();

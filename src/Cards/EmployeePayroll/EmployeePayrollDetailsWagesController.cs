@@ -3,6 +3,7 @@ using VALNEVIK.Huxley.UI.Controllers.Base;
 using System.ComponentModel;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
 

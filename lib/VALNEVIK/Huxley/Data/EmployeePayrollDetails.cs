@@ -1,16 +1,36 @@
 using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    /// <summary>An employee's payroll details: the payroll categories the employee is paid by, and those whose amount is entered on each pay.</summary>
-    public class EmployeePayrollDetails : IEmployeePayrollDetailsLookup
+    /// <summary>An employee's payroll details; the categories the employee is paid by are those of the standard pay lines.</summary>
+    public class EmployeePayrollDetails : IEmployeePayrollDetails, IEmployeePayrollDetailsLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public int EmployeeId { get; set; }
         public int? TerminationDetailsId { get; set; }
-        public List<int> PayrollCategoryIds { get; set; } = new List<int>();
-        public List<int> UserDefinedPayrollCategoryIds { get; set; } = new List<int>();
+        public EmployeePayBasis PayBasis { get; set; }
+        public FrequencyOfPay PayFrequency { get; set; }
+        public decimal AnnualSalary { get; set; }
+        public decimal HourlyRate { get; set; }
+        public decimal? HoursInWeeklyPayPeriod { get; set; }
+        public int? TaxTableId { get; set; }
+        public StpEmploymentBasis StpEmploymentBasis { get; set; }
+        public EmploymentCategory EmploymentCategory { get; set; }
+        public EmploymentStatus EmploymentStatus { get; set; }
+        public PaySlipDeliveryOptions PaySlipDelivery { get; set; }
+        public string PaySlipEmail { get; set; }
+        public List<IEmployeePayrollDetailsLineBase> StandardPay { get; set; } = new List<IEmployeePayrollDetailsLineBase>();
+        public List<IEmployeePayrollDetailsEntitlementAccrual> EntitlementAccruals { get; set; } = new List<IEmployeePayrollDetailsEntitlementAccrual>();
+
+        [JsonIgnore]
+        public List<int> PayrollCategoryIds => StandardPay.Select(l => l.PayrollCategoryId).ToList();
+
+        [JsonIgnore]
+        public List<int> UserDefinedPayrollCategoryIds => StandardPay.Where(l => l.IsUserDefined).Select(l => l.PayrollCategoryId).ToList();
     }
 }

@@ -5,6 +5,12 @@ namespace VALNEVIK.Huxley.Utilities
     /// <summary>Dates as the user's computer sees them.</summary>
     public static class DateUtility
     {
+        /// <summary>The payroll year a date falls in: from 1 July to 30 June, named by the year it ends in.</summary>
+        public static int GetPayrollYear(DateTime date) => AR.Common.Utility.DateUtility.GetPayrollYear(date);
+
+        /// <summary>The last day of a payroll year: 30 June of the year it is named by.</summary>
+        public static DateTime PayrollYearEndDate(int payrollYear) => new DateTime(payrollYear, 6, 30);
+
         /// <summary>The last moment of the date's day.</summary>
         public static DateTime GetEndOfDay(this DateTime date)
         {

@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IDeductionPayrollCategorySummary> GetDeductionPayrollCategorySummary();
         IEnumerable<IExpensePayrollCategorySummary> GetExpensePayrollCategorySummary();
         IEnumerable<IEntitlementsPayrollCategorySummary> GetEntitlementsPayrollCategorySummary();
+        IEnumerable<IEntitlementsPayrollCategorySummary> GetCurrentPayrollYearEntitlementsWithAccrualsSummary(int employeePayrollDetailsId);
         IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary();
         IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary();
     }

@@ -28,6 +28,13 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IEntitlementsPayrollCategorySummary> GetEntitlementsPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Entitlements);
 
+        /// <summary>The leave categories, those the employee accrues this payroll year first.</summary>
+        public IEnumerable<IEntitlementsPayrollCategorySummary> GetCurrentPayrollYearEntitlementsWithAccrualsSummary(int employeePayrollDetailsId)
+        {
+            var accrued = _database.Table<EmployeePayrollDetails>().Where(d => d.Id == employeePayrollDetailsId).SelectMany(d => d.PayrollCategoryIds).ToList();
+            return Of(t => t == PayrollCategoryType.Entitlements).OrderBy(c => !accrued.Contains(c.Id)).ToList();
+        }
+
         public IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary() => Of(t => t.IsSuper());
 
         public IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Tax);

@@ -11,7 +11,7 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>The tax tables loaded into the company file; each change counts up its ChangeCtr.</summary>
-    public class TaxTableService : StoreService<ITaxTable, TaxTable>, ITaxTableService
+    public class TaxTableService : StoreService<ITaxTable, TaxTable>, IIntTaxTableService
     {
         public TaxTableService(CompanyFileDatabase database) : base(database)
         {
@@ -21,6 +21,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         public List<ITaxTable> GetAllFilteredAndRemappedTaxTables()
         {
             return GetAllItems().Where(t => t.Lines != null && t.Lines.Count > 0).OrderBy(t => t.Description).ToList();
+        }
+
+        public ITaxTable GetTaxTableByDescription(string description)
+        {
+            return Database.Copy(Records.FirstOrDefault(t => string.Equals(t.Description, description, StringComparison.OrdinalIgnoreCase)));
         }
 
         /// <summary>The revision of the loaded tax tables; none when asked only while tables are loaded and there are none.</summary>

@@ -380,6 +380,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
+        public static string UpdateHourlyRate_ConfirmationAlert => "The standard pay hours were {0} and are now {1}. Keep the new hours, or revert to the default?";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
         public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
@@ -6,5 +8,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface ICardContainer : IObjectContainer
     {
         bool SetAllTransactionAsTaxablePaymentsReporting { get; set; }
+        IEnumerable<IEmployeePayrollCategoryRegisters> EmployeePayrollCategoryRegisters { get; }
+        bool ShouldResetPayHistory { get; set; }
+        bool IsStpPhase2 { get; }
     }
 }

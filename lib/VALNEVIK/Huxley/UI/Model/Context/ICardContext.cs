@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -5,5 +6,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>The session of a card screen.</summary>
     public interface ICardContext : IUIContext
     {
+        ICardContainer GetContainerObject();
     }
 }

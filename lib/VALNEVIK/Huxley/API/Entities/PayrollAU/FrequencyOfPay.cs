@@ -1,0 +1,13 @@
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    /// <summary>How often an employee is paid.</summary>
+    public enum FrequencyOfPay
+    {
+        Weekly,
+        Fortnightly,
+        FourWeekly,
+        SemiMonthly,
+        Monthly,
+        EveryMonth = Monthly,
+    }
+}
