@@ -494,9 +494,11 @@ namespace Huxley.Tests
                 Assert.False(landing.IsStpEnabled);
                 Assert.False(landing.CanLaunchPayrollReportingPortal());
                 Assert.Single(alert.Messages);
-                var readiness = landing.Context.DoReadinessCheck().Select(r => r.PropertyName).ToList();
-                Assert.Contains("EmployeePayrollDetails", readiness);
-                Assert.Contains("TaxTables", readiness);
+                var check = (SingleTouchPayrollReadinessCheckController)Activator.CreateInstance(typeof(SingleTouchPayrollReadinessCheckController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert }, null);
+                check.InitializeController(UIContextFactory.ForController(file.Context(), check.GetType()), EntityInfo.Empty);
+                Assert.False(check.PerformReadinessCheckAndReturnIfFormShouldClose(false));
+                Assert.Contains(check.ReadinessOutputSummaries, r => r is VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive.UIStpEmployeeReadinessSummary e && e.Name == "Young");
+                Assert.Contains(check.ReadinessOutputSummaries, r => r.Kind == "TaxTables");
 
                 landing.ProcessStpOnboardingResult(true);
                 file.Reopen();

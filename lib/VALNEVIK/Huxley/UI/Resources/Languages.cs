@@ -154,6 +154,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GeneralJournal__EventId_Label => "Journal no.";
         public static string GeneralPayrollInfo_WarningLoadGeneralPayroll => "Enter the general payroll information before processing payroll.";
         public static string GeneralPayrollInfo_WarningLoadLinkedAccounts => "Enter the payroll linked accounts before processing payroll.";
+        public static string Generic_Done => "Done";
+        public static string Generic_Nice_One_Exclamation => "Nice one!";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetStatement_ReportErrors_ColumnAmount => "Amount";
         public static string GetStatement_ReportErrors_ColumnCheque => "Cheque No.";
@@ -315,6 +317,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
         public static string SingleTouchPayroll_DataCheck_Error_Message => "The payroll details could not be checked. Try again later.";
         public static string SingleTouchPayroll_DataCheck_Error_Title => "Payroll details check";
+        public static string SingleTouchPayroll_DataCheck_Success_Message => "The payroll details are ready for single touch payroll reporting.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Message => "Some payroll details must be put right before single touch payroll reporting can be set up.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Title => "Not ready for single touch payroll";
         public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";

@@ -14,5 +14,6 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         string PropertyName { get; }
         object Target { get; }
         object BusinessObject { get; }
+        object[] Parameters { get; }
     }
 }

@@ -23,5 +23,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         public object Target { get; }
 
         public object BusinessObject => Target;
+
+        public object[] Parameters { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.SingleTouchPayroll;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -17,7 +18,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// The single touch payroll screens' session: whether the file is registered for reporting,
     /// what must be put right before it can be, and the reporting of recorded pays to the tax office.
     /// </summary>
-    public class SingleTouchPayrollContext : UIContext, ISingleTouchPayrollContext, ISingleTouchPayrollLandingContext
+    public class SingleTouchPayrollContext : UIContext, ISingleTouchPayrollContext, ISingleTouchPayrollLandingContext, ISingleTouchPayrollReadinessCheckContext
     {
         public SingleTouchPayrollContext(IUIContext session) : base(session)
         {
@@ -58,21 +59,33 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>What stops reporting: the company's ABN, loaded tax tables, and payroll details for every employee.</summary>
         public IEnumerable<IValidationResult> DoReadinessCheck()
         {
+            return DoFilteredReadinessCheck(null);
+        }
+
+        /// <summary>The readiness check of the employees the filter names (all without one); the business's own checks always.</summary>
+        public IEnumerable<IValidationResult> DoFilteredReadinessCheck(ISingleTouchPayrollReadinessCheckFilter filter)
+        {
             var results = new List<IValidationResult>();
             if (string.IsNullOrWhiteSpace(Company?.ABN))
             {
-                results.Add(new ValidationResult(Severity.Error, nameof(ICompany.ABN), "The company's ABN is needed for single touch payroll reporting."));
+                results.Add(Error(nameof(ICompany.ABN), new StpReadinessCheckEmployerErrorParams { Error = "The company's ABN is needed for single touch payroll reporting.", Kind = "ABN" }));
             }
             if (Database.Table<TaxTable>().Count == 0)
             {
-                results.Add(new ValidationResult(Severity.Error, "TaxTables", "Tax tables must be loaded."));
+                results.Add(Error("TaxTables", new StpReadinessCheckEmployerErrorParams { Error = "Tax tables must be loaded.", Kind = "TaxTables" }));
             }
             var detailed = Database.Table<EmployeePayrollDetails>().Select(d => d.EmployeeId).ToList();
-            foreach (var employee in Database.Table<Card>().Where(c => c.Type == CardType.Employee && !detailed.Contains(c.Id)))
+            var employees = Database.Table<Card>().Where(c => c.Type == CardType.Employee && (filter == null || filter.EmployeeIds.Contains(c.Id)));
+            foreach (var employee in employees.Where(c => !detailed.Contains(c.Id)))
             {
-                results.Add(new ValidationResult(Severity.Error, "EmployeePayrollDetails", $"{employee.Name} has no payroll details.", target: employee.Id));
+                results.Add(Error("EmployeePayrollDetails", new StpReadinessCheckEmployeeErrorParams { CardId = employee.Id, Name = employee.Name, Error = "The employee has no payroll details.", Kind = "PayrollDetails" }));
             }
             return results;
+        }
+
+        private static IValidationResult Error(string propertyName, IStpReadinessCheckErrorParams error)
+        {
+            return new ValidationResult(Severity.Error, propertyName, error.ToString(), (int)PayrollServiceError.PayrollReadinessCheckValidationError) { Parameters = new object[] { error } };
         }
     }
 }
