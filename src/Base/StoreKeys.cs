@@ -73,5 +73,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TimesheetWeekDateTo,
         UIPrintReceiptsEmailFilter,
         UIPrintReceiptsFilter,
+        LastAccountUsed,
+        LastDateOccurred,
+        ReceiptsLastUsedReceiptStatus,
+        ST_ACCOUNTID,
+        ST_DEFAULTACCOUNT_IS_UNDEPOSITEDFUNDS,
+        ST_DOCUMENT_ISSUE_DATE,
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -13,6 +16,27 @@ namespace VALNEVIK.Huxley.Data
         public bool CanApplySurcharge { get; set; } = true;
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
+        public int? AccountId { get; set; }
+        public int? CategoryId { get; set; }
+        public decimal? CurrencyExchangeRate { get; set; }
+        public string ForeignCurrencyCode { get; set; }
+        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
+        [JsonIgnore]
+        IList<ISaleEventLine> ISaleEvent.Lines => new SaleLineView(Lines);
+        [JsonIgnore]
+        public MutableAmount Amount => new MutableAmount(() => IsTaxInclusive ? Subtotal - TaxTotal : Subtotal, null);
+        [JsonIgnore]
+        public MutableAmount EffectiveTaxAmount => new MutableAmount(() => TaxTotal, null);
+        [JsonIgnore]
+        public MutableAmount AllocatedAmount => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
+        [JsonIgnore]
+        public MutableAmount PaidToDate => AllocatedAmount;
+        public decimal? AmountForeign { get; set; }
+        public decimal EffectiveTaxAmountForeign { get; set; }
+        public decimal AllocatedAmountForeign { get; set; }
+        public decimal PaidToDateForeign => AllocatedAmountForeign;
+        public bool IsForeignSale => ForeignCurrencyId != null;
+        public bool IsOverpaid => BalanceDue < 0;
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;
         string IAgedTransactionItem.Number => InvoiceNumber;

@@ -1,10 +1,14 @@
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
+
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>
     /// A line of a quote, order or invoice: an item sold (quantity times unit price) or a service
     /// or other amount, credited to an income account, with its tax code.
     /// </summary>
-    public class SaleLine
+    public class SaleLine : ISaleEventLine
     {
         public string Description { get; set; }
         public int? ItemId { get; set; }
@@ -15,5 +19,7 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public decimal TaxAmount { get; set; }
         public int? JobId { get; set; }
+        [JsonIgnore]
+        MutableAmount ISaleEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
     }
 }

@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         decimal? Deposit { get; }
         string Description { get; }
         decimal? Withdrawal { get; }
+        /// <summary>The customer a bank rule matched the line to.</summary>
+        int? MatchedCardIdInRule { get; }
     }
 }

@@ -30,5 +30,15 @@ namespace VALNEVIK.Huxley.API.Core
         CurrencyGainLoss,
         Electronic,
         UndepositedFunds,
+        FinanceCharges,
+        CollectedDeposits,
+        ReceivePaymentDepositToAccount,
+        TradeDebtors = AccountsReceivable,
+        PrimaryTradeDebtorAccount = AccountsReceivable,
+        DiscountGiven = SalesDiscount,
+        PrimaryDiscountsGivenAccount = SalesDiscount,
+        PrimaryUndepositedFundsAccount = UndepositedFunds,
+        PrimaryFinanceChargeAccount = FinanceCharges,
+        PrimaryDepositHoldingAccount = CollectedDeposits,
     }
 }

@@ -6,5 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
+        bool ShowCustomerPurchaseNumber { get; set; }
+        bool WarnIfCustomerHasOutstandingCredit { get; set; }
     }
 }

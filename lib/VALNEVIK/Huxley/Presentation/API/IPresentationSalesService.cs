@@ -10,5 +10,14 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         IEnumerable<ISaleRegisterSummary> GetAllSaleRegisterSummary(int? cardId, DateTime? fromDate, DateTime toDate);
         IEnumerable<ISaleRegisterSummary> GetSaleReturnsSummary(int? cardId);
+        /// <summary>The customer's invoices still owed, oldest first.</summary>
+        IEnumerable<ISaleRegisterSummary> GetSaleInvoiceSummary(int? cardId);
+        /// <summary>The customer's orders with what is still to be paid on them, oldest first.</summary>
+        IEnumerable<ISaleRegisterSummary> GetSaleOrderSummary(int? cardId);
+        /// <summary>The discounts given (as credits applied) on the invoices.</summary>
+        decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds);
+        decimal? GetSaleEventDiscountAmountForeign(IEnumerable<int> saleEventIds);
+        decimal? GetSaleOrderDiscountAmount(IEnumerable<int> saleOrderIds);
+        decimal? GetSaleOrderDiscountAmountForeign(IEnumerable<int> saleOrderIds);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -30,6 +31,45 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<ISaleRegisterSummary> GetSaleReturnsSummary(int? cardId)
         {
             return Rows(cardId).Where(r => r.SaleType == "Invoice" && r.Amount < 0 && r.BalanceDue != 0).ToList();
+        }
+
+        public IEnumerable<ISaleRegisterSummary> GetSaleInvoiceSummary(int? cardId)
+        {
+            return Rows(cardId).Where(r => r.Status == SaleRegisterStatus.OpenInvoice && r.Amount > 0).OrderBy(r => r.Date).ToList();
+        }
+
+        public IEnumerable<ISaleRegisterSummary> GetSaleOrderSummary(int? cardId)
+        {
+            var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
+            return _database.Table<SaleOrder>().Where(s => cardId == null || s.CardId == cardId).OrderBy(s => s.DateOccurred)
+                .Select(s => { var row = (SaleRegisterSummary)Row(s, "Order", SaleRegisterStatus.Order, names); row.BalanceDue = s.BalanceDue; return (ISaleRegisterSummary)row; }).ToList();
+        }
+
+        public decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds)
+        {
+            return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleEventLine>()).Where(l => saleEventIds.Contains(l.SaleEventId)).Sum(l => l.Amount.Value);
+        }
+
+        public decimal? GetSaleEventDiscountAmountForeign(IEnumerable<int> saleEventIds)
+        {
+            return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleEventLine>()).Where(l => saleEventIds.Contains(l.SaleEventId)).Sum(l => l.AmountForeign);
+        }
+
+        public decimal? GetSaleOrderDiscountAmount(IEnumerable<int> saleOrderIds)
+        {
+            return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleOrderLine>()).Where(l => saleOrderIds.Contains(l.SaleOrderId)).Sum(l => l.Amount.Value);
+        }
+
+        public decimal? GetSaleOrderDiscountAmountForeign(IEnumerable<int> saleOrderIds)
+        {
+            return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleOrderLine>()).Where(l => saleOrderIds.Contains(l.SaleOrderId)).Sum(l => l.AmountForeign);
+        }
+
+        /// <summary>Settlements of credits that are discounts given.</summary>
+        private IEnumerable<SettleSaleReturn> Discounts()
+        {
+            var discounts = _database.Table<SaleEvent>().Where(s => s.CreatedByScreen == (int)API.Core.CreatedByScreen.SaleDiscount).Select(s => s.Id).ToList();
+            return _database.Table<SettleSaleReturn>().Where(s => discounts.Contains(s.SaleEventId));
         }
 
         private IEnumerable<ISaleRegisterSummary> Rows(int? cardId)

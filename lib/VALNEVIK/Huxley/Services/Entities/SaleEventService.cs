@@ -4,6 +4,7 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
@@ -32,9 +33,47 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new SaleEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
         }
 
+        public ISaleEventLine GetNewLine()
+        {
+            return new SaleLine();
+        }
+
+        /// <summary>A new sale for a finance charge, its amounts including tax.</summary>
+        public ISaleEvent GetNewFinanceCharge()
+        {
+            var sale = (SaleEvent)GetNewItem();
+            sale.IsTaxInclusive = true;
+            return sale;
+        }
+
+        /// <summary>A credit to the sale's customer for the discount given, taken to the discounts given account.</summary>
+        public ISaleEvent GetNewDiscount(ISaleEvent sale, decimal discount)
+        {
+            return NewDiscount((Sale)sale, discount);
+        }
+
+        public ISaleEvent GetNewDiscount(ISaleOrder order, decimal discount)
+        {
+            return NewDiscount((Sale)order, discount);
+        }
+
+        private ISaleEvent NewDiscount(Sale source, decimal discount)
+        {
+            var sale = (SaleEvent)GetNewFinanceCharge();
+            sale.CardId = source.CardId;
+            sale.AccountId = ReceivablesAccountId();
+            sale.Lines.Add(new SaleLine { Description = "Discount", Amount = -discount, AccountId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.DiscountGiven)?.AccountId });
+            return sale;
+        }
+
         public override ISaleEvent InsertItem(ISaleEvent item, out IEnumerable<IValidationResult> results)
         {
             SaleRules.Prepare(Database, (SaleEvent)item, Records);
+            PropertyObject screen;
+            if (item.Properties.TryGetValue(EventPropertyKeys.CreatedByScreen, out screen))
+            {
+                ((SaleEvent)item).CreatedByScreen = Convert.ToInt32(screen.Value);
+            }
             ((SaleEvent)item).EventId = ((SaleEvent)item).InvoiceNumber;
             return base.InsertItem(item, out results);
         }

@@ -104,8 +104,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterSales_EventId_Label => "Invoice no.";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
+        public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
+        public static string Enum_Transactions_AutoIncrement => "(Auto)";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
+        public static string Event_ReversalMemoText => "Reversal of {0}; {1}";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
@@ -216,9 +219,14 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent => "Card surcharges can no longer be passed on to customers who pay online.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent_Legacy => "Surcharge options for card payments are changing.";
         public static string ReceiveMoney_EventId_Label => "ID no.";
+        public static string ReceivePayment_ApplyCredits => "The customer's credits have been applied to their open invoices.";
+        public static string ReceivePayment_Payment_Memo => "Payment; {0}";
+        public static string ReceivePayment_UnableToApplyCredits => "There were no credits to apply to open invoices.";
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string SaleRegisterStatus_Open => "Open";
+        public static string SaleRegisterStatus_OpenInvoice => "Open";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";

@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
@@ -6,5 +7,9 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface ISaleEventService : IEventService<ISaleEvent>
     {
         IInvoicePaymentSchedule GetNewPaymentSchedule();
+        ISaleEventLine GetNewLine();
+        ISaleEvent GetNewFinanceCharge();
+        ISaleEvent GetNewDiscount(ISaleEvent sale, decimal discount);
+        ISaleEvent GetNewDiscount(ISaleOrder order, decimal discount);
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         OpenInvoice,
         ClosedInvoice,
         Order,
-        Quote
+        Quote,
+        Open = OpenInvoice
     }
 }

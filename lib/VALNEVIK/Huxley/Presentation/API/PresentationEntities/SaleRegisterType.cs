@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         Sales,
         Order,
-        Quote
+        Quote,
+        Sale = Sales,
+        SaleEvent = Sales,
+        SaleOrder = Order
     }
 }

@@ -17,6 +17,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
 
         public EntityInfo(EditMode mode) : this(null, null, mode) { }
 
+        public EntityInfo(object[] parameters) : this(null, null, EditMode.None, parameters) { }
+
         public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.None, parameters) { }
 
         public EntityInfo(Type entityType, object id, EditMode mode, params object[] parameters)

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         object GetObject(object key);
         int? GetInt(object key);
         bool? GetBoolean(object key);
+        bool GetBoolean(object key, bool defaultValue);
         void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);

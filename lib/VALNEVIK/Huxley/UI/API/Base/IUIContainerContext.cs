@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIContainerContext
     {
         void ResetContainer();
+        ContextResetStatus ResetContainerStatus { get; set; }
     }
 
     public interface IUIContainerContext<T> : IUIContainerContext

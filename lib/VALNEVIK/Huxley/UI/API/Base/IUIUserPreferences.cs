@@ -10,5 +10,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchAccountsByName { get; }
         bool SearchCustomersById { get; }
         bool SearchItemsByName { get; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; }
+        bool ShowCustomerPurchaseNumber { get; }
+        bool WarnIfCustomerHasOutstandingCredit { get; }
     }
 }

@@ -37,5 +37,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectFoundInTheSystem,
         ServiceException,
         ItemDoesNotExist,
+        Unknown_Error = Unknown,
+        EntityNotFound = UIObjectNotFound,
     }
 }

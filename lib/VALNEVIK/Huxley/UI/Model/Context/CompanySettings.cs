@@ -54,6 +54,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool SearchAccountsByName { get; set; }
         public bool SearchCustomersById { get; set; }
         public bool SearchItemsByName { get; set; }
+        public bool ApplyCustomerPaymentsToOldestInvoice { get; set; } = true;
+        public bool ShowCustomerPurchaseNumber { get; set; }
+        public bool WarnIfCustomerHasOutstandingCredit { get; set; } = true;
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
 

@@ -23,5 +23,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             _container = null;
         }
+
+        public ContextResetStatus ResetContainerStatus { get; set; }
     }
 }

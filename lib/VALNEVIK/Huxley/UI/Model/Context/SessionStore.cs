@@ -55,6 +55,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public bool? GetBoolean(object key) => Get<bool?>(key, null);
 
+        public bool GetBoolean(object key, bool defaultValue) => Get(key, defaultValue);
+
         public void SetBoolean(object key, bool value) => Set(key, value);
 
         public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);

@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
         void Track(Trackable trackable);
         void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null);
+        void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

@@ -88,6 +88,21 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("PaymentScheduleFeedback", isDisplayed ? "Displayed" : "Submitted", observations));
         }
 
+        /// <summary>A payment with the invoices it paid: each invoice's amount and the discount given when it was paid in full.</summary>
+        public void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model)
+        {
+            var observations = Observations();
+            observations["TransactionId"] = model.TransactionId?.ToString();
+            observations["TransactionUid"] = model.TransactionUid?.ToString();
+            observations["Amount"] = model.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            for (var i = 0; i < model.LinkedTransactions.Count; i++)
+            {
+                var line = model.LinkedTransactions[i];
+                observations["Invoice" + i] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0};{1};{2}", line.TransactionId, line.AppliedAmount, line.DiscountAmount);
+            }
+            Send(new Trackable("InvoicePayment", "Saved", observations));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));

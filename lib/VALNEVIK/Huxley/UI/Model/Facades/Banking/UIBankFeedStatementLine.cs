@@ -22,5 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public string DescriptionDisplay => BusinessObject.Description;
 
         public decimal? Withdrawal => BusinessObject.Withdrawal;
+
+        public int? MatchedCardIdInRule => BusinessObject.MatchedCardIdInRule;
     }
 }

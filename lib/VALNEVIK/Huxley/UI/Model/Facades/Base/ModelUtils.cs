@@ -15,6 +15,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         /// it; any other is laid on the context's open record, and counts as a conversion issue.
         /// </summary>
         /// <summary>Puts the transaction in the given currency at the given exchange rate.</summary>
+        /// <summary>Puts the transaction in the company file's own currency.</summary>
+        public static void SetCurrency(IUIForeignCurrencyTransaction transaction)
+        {
+            transaction.SetCurrency(null, null, 1m);
+        }
+
         public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int currencyId, string currencyCode, decimal exchangeRate)
         {
             transaction.SetCurrency(currencyId, currencyCode, exchangeRate);

@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         private UICustomerSellingDetails _sellingDetails;
 
+        public UIPaymentDetails PaymentDetails => BuildUIObject<VALNEVIK.Huxley.API.ValueObjects.IPaymentDetails, UIPaymentDetails>(BusinessObject?.PaymentDetails);
+
         public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>(BusinessObject?.SellingDetails));
     }
 }

@@ -19,6 +19,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
+        public enum PaymentDetailsServices
+        {
+            BankAccountFields
+        }
+
+        /// <summary>New details holding only the chosen fields of these.</summary>
+        public UIPaymentDetails Clone(PaymentDetailsServices fields)
+        {
+            var copy = new UIPaymentDetails(new Data.CardPaymentDetails { BankDetails = BusinessObject.BankDetails });
+            copy.SetContext(Context);
+            return copy;
+        }
+
         private ICardPaymentDetails CardDetails => (ICardPaymentDetails)BusinessObject;
 
         /// <summary>The stored method of the details; null when none is chosen.</summary>

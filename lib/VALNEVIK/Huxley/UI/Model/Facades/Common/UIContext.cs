@@ -116,6 +116,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public bool IsOnlineFile => false;
 
+        /// <summary>Whether a screen session that keeps a container reads it afresh the next time.</summary>
+        public ContextResetStatus ResetContainerStatus { get; set; }
+
         /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
         public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
 

@@ -44,5 +44,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+    
+        public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
+
+        public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
+
+        public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
     }
 }

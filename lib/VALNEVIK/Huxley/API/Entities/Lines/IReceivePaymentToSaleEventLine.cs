@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface IReceivePaymentToSaleEventLine : IReceivePaymentEventLineBase
+    {
+        int SaleEventId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface ISettleSaleReturnToSaleEventLine : ISettleSaleReturnEventLineBase
+    {
+        int SaleEventId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface ISettleSaleReturnToSaleOrderLine : ISettleSaleReturnEventLineBase
+    {
+        int SaleOrderId { get; set; }
+    }
+}
