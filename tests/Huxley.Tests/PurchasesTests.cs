@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -7,13 +8,16 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Compliance;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Common.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Reimburse;
@@ -153,6 +157,15 @@ namespace Huxley.Tests
                     Assert.Equal(ValidationCodes.FormattingFail, register.DeleteItem(row));
                     Assert.Empty(database.Table<PurchaseEvent>());
                     Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+
+                    var debit = Bill(session, -30m);
+                    debit.DateOccurred = DateTime.Today.AddYears(-1);
+                    session.CreateService<IIntPurchaseEventService>().InsertItem(debit, out _);
+                    register.ListType = PurchaseRegisterTypes.Refunds;
+                    register.SetSearchFilter(new PurchaseRegisterFilter());
+                    register.InvokeUIRefresh();
+                    WaitFor(() => rows.Count > 0 && ((UIPurchaseRegister)rows[0]).Amount < 0);
+                    Assert.Equal(-33m, ((UIPurchaseRegister)Assert.Single(rows)).BalanceDue);
                 }
             }
         }
@@ -317,6 +330,214 @@ namespace Huxley.Tests
                 late.TotalAmount = 10m;
                 late.DateOccurred = convertDate;
                 Assert.Throws<HuxleyValidationException>(() => file.Context().CreateService<IIntPurchaseEventService>().InsertItem(late, out _));
+            }
+        }
+
+        [Fact]
+        public void A_historical_sale_is_owed_by_the_customer_without_posting()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Save();
+                using (var historical = OpenScreen<HistoricalSaleController>(file, entityInfo: new EntityInfo(null, null, EditMode.New, new object[] { 2 })))
+                {
+                    historical.InvokeInjectDataRecord(historical.DataRecord);
+                    Assert.Equal("Pre-conversion sale", historical.DataRecord.Memo);
+                    historical.DataRecord.TotalAmount = 80m;
+                    historical.SaveChanges(new[] { historical.DataRecord });
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var invoice = database.Table<SaleEvent>().Single();
+                Assert.True(invoice.IsHistorical);
+                Assert.Equal(80m, invoice.BalanceDue);
+                Assert.Equal(2, invoice.CardId);
+                Assert.Empty(database.Table<CardRegister>());
+                using (var reopened = OpenScreen<HistoricalSaleController>(file, entityInfo: new EntityInfo(null, invoice.Id, EditMode.Edit)))
+                {
+                    reopened.InvokeInjectDataRecord(reopened.DataRecord);
+                    Assert.Equal("Harbour Cafe", reopened.DataRecord.Card.CardName);
+                }
+            }
+        }
+
+        [Fact]
+        public void The_taxable_payments_report_totals_the_reported_payments_of_each_supplier_for_the_year()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Single<CompanySettings>().CompanyName = "Quayside Builders";
+                database.Table<Card>().Single().Abn = "12 345 678 901";
+                var session = file.Context();
+                foreach (var amount in new[] { 100m, 50m })
+                {
+                    var bill = Bill(session, amount);
+                    bill.DateOccurred = new DateTime(2020, 3, 1);
+                    bill.TaxablePaymentsReporting = true;
+                    session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+                }
+                var unreported = Bill(session, 70m);
+                unreported.DateOccurred = new DateTime(2020, 3, 1);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(unreported, out _);
+
+                using (var report = OpenScreen<PrintTaxablePaymentController>(file, entityInfo: new EntityInfo(null, null, EditMode.New)))
+                {
+                    report.SetDefaultCompanyInformation();
+                    report.SetFinancialYear(2020);
+                    var lines = report.GenerateATOFileContent().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.Contains("\"Quayside Builders\"", lines[0]);
+                    Assert.Equal("\"PAYEE\",\"12 345 678 901\",\"Dockside Supplies\",\"\",\"165.00\",\"15.00\"", lines[1]);
+                    Assert.Equal("\"TOTAL\",\"1\"", lines[2]);
+
+                    report.SetFinancialYear(2021);
+                    Assert.Equal("\"TOTAL\",\"0\"", report.GenerateATOFileContent().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries)[1]);
+                }
+            }
+        }
+
+        [Fact]
+        public void The_open_items_search_lists_the_bills_with_a_balance_due()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 100m), out _);
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 20m), out _);
+                database.Table<PurchaseEvent>().Last().AmountPaid = 22m;
+                database.Save();
+
+                using (var search = OpenScreen<AdvanceSearchListController>(file, entityInfo: new EntityInfo(null, null, EditMode.Readonly, new object[] { CardSearchType.Supplier })))
+                {
+                    var bill = (UIBillLookup)Assert.Single(search.GetItemList());
+                    Assert.Equal("00000001", bill.BillNumber);
+                    Assert.Equal(110m, bill.BalanceDue);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_new_bill_offers_the_suppliers_open_quotes_and_orders_to_start_from()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "S2", Name = "Harbour Timber" });
+                var session = file.Context();
+                session.CreateService<IIntPurchaseEventService>().InsertItem(Bill(session, 10m), out _);
+                var quote = (PurchaseQuote)session.CreateService<IIntPurchaseQuoteService>().GetNewItem();
+                quote.CardId = Supplier;
+                quote.Lines.Add(new PurchaseLine { Amount = 30m, AccountId = Expense });
+                session.CreateService<IIntPurchaseQuoteService>().InsertItem(quote, out _);
+                var otherOrder = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
+                otherOrder.CardId = 2;
+                otherOrder.Lines.Add(new PurchaseLine { Amount = 40m, AccountId = Expense });
+                session.CreateService<IIntPurchaseOrderService>().InsertItem(otherOrder, out _);
+
+                using (var existing = OpenScreen<EnterPurchasesExistingQuoteOrderController>(file, entityInfo: new EntityInfo(null, null, EditMode.Readonly, new object[] { Supplier })))
+                {
+                    var offered = Assert.Single(existing.GetQuotesAndOrdersForSupplierById());
+                    Assert.Equal("Quote", offered.PurchaseType);
+                    Assert.Equal(30m, ((UIPurchaseRegister)offered).Amount);
+                }
+            }
+        }
+
+        [Fact]
+        public void Purchase_orders_behind_their_due_date_are_listed_and_the_ticked_ones_printed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var session = file.Context();
+                foreach (var due in new[] { DateTime.Today.AddDays(-3), DateTime.Today.AddDays(7) })
+                {
+                    var order = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
+                    order.CardId = Supplier;
+                    order.DueDate = due;
+                    order.Lines.Add(new PurchaseLine { Amount = 25m, AccountId = Expense });
+                    session.CreateService<IIntPurchaseOrderService>().InsertItem(order, out _);
+                }
+
+                var screens = file.Context();
+                using (var printing = OpenScreen<PrintPurchasesPrintingController>(file, UIContextFactory.ForController(screens, typeof(PrintPurchasesPrintingController))))
+                {
+                    Assert.Equal(PurchaseType.OrderToBeBilled, printing.PrintPurchasesFilter.PurchaseType);
+                    Assert.Equal(2, printing.DataList.Count);
+                    printing.PrintPurchasesFilter.PurchaseType = PurchaseType.OrderBehind;
+                    var behind = Assert.Single(printing.DataList);
+                    Assert.Equal("00000001", behind.PurchaseNumber);
+
+                    printing.ResetFormTemplateType();
+                    printing.SetFormTemplate();
+                    behind.Checked = true;
+                    printing.SaveChanges(printing.DataList);
+                }
+
+                Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                using (var printing = OpenScreen<PrintPurchasesPrintingController>(file, UIContextFactory.ForController(screens, typeof(PrintPurchasesPrintingController))))
+                {
+                    Assert.Equal(PurchaseType.OrderBehind, printing.PrintPurchasesFilter.PurchaseType);
+                }
+            }
+        }
+
+        [Fact]
+        public void The_form_chosen_for_printing_bills_is_kept_as_the_users()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var filter = new UIPrintPurchasesFilter { PurchaseType = PurchaseType.Bill };
+                using (var filters = OpenScreen<PrintPurchasesAdvancedFiltersController>(file, entityInfo: new EntityInfo(null, null, EditMode.Edit, new object[] { filter })))
+                {
+                    Assert.Same(filter, filters.PurchasesFilter);
+                    Assert.Equal(FormSubCategories.Bill, filters.ResetFormTemplateType(null));
+                    Assert.NotNull(filter.SelectedFormforCheque);
+                    filters.SaveChanges(new[] { filter });
+                }
+
+                file.Reopen();
+                var kept = (IUserPropertyString)file.Context().CreateService<VALNEVIK.Huxley.API.Services.Core.IUserPropertyService>().GetPropertyByName("Bill");
+                Assert.Equal(filter.SelectedFormforCheque.FormTemplateName, kept.Value);
+            }
+        }
+
+        [Fact]
+        public void A_customers_jobs_are_reimbursed_with_what_was_spent_on_them()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Job>().Add(new Job { Id = 1, Identifier = "J1", Name = "Fit-out", CustomerCardId = 2 });
+                database.Table<Job>().Add(new Job { Id = 2, Identifier = "J2", Name = "Signage", CustomerCardId = 2 });
+                database.Save();
+                var session = file.Context();
+                var bill = Bill(session, 100m);
+                bill.Lines[0].JobId = 1;
+                session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+
+                using (var jobs = OpenScreen<JobReimburseController>(file, entityInfo: new EntityInfo(null, 2, EditMode.Edit)))
+                {
+                    Assert.Equal(new[] { 100m, 0m }, jobs.DataList.Select(j => j.ReimbursableAmount));
+                    Assert.Equal("Harbour Cafe", jobs.Card.Name);
+                    jobs.DataList[0].Checked = true;
+                    jobs.PerformSave = true;
+                    jobs.SaveChanges(jobs.DataList);
+                    Assert.Equal("J2", Assert.Single(jobs.DataList).JobNumber);
+                }
+
+                file.Reopen();
+                using (var jobs = OpenScreen<JobReimburseController>(file, entityInfo: new EntityInfo(null, 2, EditMode.Edit)))
+                {
+                    jobs.IsReimbursed = true;
+                    Assert.Equal("J1", Assert.Single(jobs.DataList).JobNumber);
+                }
             }
         }
     }

@@ -67,5 +67,8 @@ namespace VALNEVIK.Huxley.API
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
         Snt_OutlookDialogOpen,
+        TaxTableRetrievalFailed,
+        CompanyNotEntitledForTaxTables,
+        TrinityUploadError,
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -10,6 +11,7 @@ namespace VALNEVIK.Huxley.Data
         public int BusinessEventId { get; set; }
         public Guid BusinessEventUid { get; set; }
         public SourceJournalType SourceJournal { get; set; }
+        public VALNEVIK.Huxley.API.Enums.BusinessEventOfType BusinessEventType { get; set; }
         public string Src { get; set; }
         public string IdNumber { get; set; }
         public DateTime Date { get; set; }
@@ -27,5 +29,6 @@ namespace VALNEVIK.Huxley.Data
         public bool IsPeriod13 { get; set; }
         public bool IsReconciled { get; set; }
         public bool IsBankFeedMatch { get; set; }
+        public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
     }
 }

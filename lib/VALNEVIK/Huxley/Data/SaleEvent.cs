@@ -16,7 +16,6 @@ namespace VALNEVIK.Huxley.Data
         public bool CanApplySurcharge { get; set; } = true;
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
-        public int? AccountId { get; set; }
         public int? CategoryId { get; set; }
         public decimal? CurrencyExchangeRate { get; set; }
         public string ForeignCurrencyCode { get; set; }

@@ -7,8 +7,9 @@ namespace VALNEVIK.Huxley.API.BankFeeds
     {
         DateTime Date { get; }
         decimal? Deposit { get; }
-        string Description { get; }
         decimal? Withdrawal { get; }
+        BankFeedTransactionType Type { get; }
+        string Description { get; }
         /// <summary>The customer a bank rule matched the line to.</summary>
         int? MatchedCardIdInRule { get; }
     }

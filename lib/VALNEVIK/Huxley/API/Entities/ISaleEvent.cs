@@ -9,11 +9,15 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int? CardId { get; set; }
         DateTime DateOccurred { get; set; }
+        string Memo { get; set; }
+        string CustomerPO { get; set; }
+        decimal TotalAmount { get; set; }
+        int? TaxCodeId { get; set; }
+        int? AccountId { get; set; }
+        ICreditTerms CreditTerms { get; }
         bool IsOpen { get; }
         bool IsHistorical { get; }
         bool CanApplySurcharge { get; set; }
-        string Memo { get; set; }
-        int? AccountId { get; set; }
         int? CategoryId { get; set; }
         IDictionary<string, PropertyObject> Properties { get; }
         IList<ISaleEventLine> Lines { get; }

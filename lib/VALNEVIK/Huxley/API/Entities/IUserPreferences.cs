@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
         bool ShowCustomerPurchaseNumber { get; set; }
         bool WarnIfCustomerHasOutstandingCredit { get; set; }

@@ -69,7 +69,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(IReceivePaymentEvent businessEvent)
         {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo);
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");
         }
 
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>

@@ -67,7 +67,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(ISettleSaleReturnEvent businessEvent)
         {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo);
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "SJ");
         }
 
         public ISettleSaleReturnEvent GetReversal(ISettleSaleReturnEvent businessEvent)

@@ -8,8 +8,10 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
+        Inquery = Question,
         Message,
         Exclamation,
+        Common,
         IconError = Error,
         Info = Information
     }

@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         GeneralJournal = JournalTransactionTransaction,
         MakeGeneralJournalEntry = JournalTransactionTransaction,
         TransferMoney = TransferMoneyTransaction,
+        CashPayment = SpendMoneyAccountTransaction,
         PurchaseInvoice = PurchaseBillSubTransaction,
         PurchaseOrder = PurchaseOrderSubTransaction,
         PurchaseQuote = PurchaseQuoteSubTransaction

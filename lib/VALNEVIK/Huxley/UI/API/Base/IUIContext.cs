@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
         bool IsStpPhase2 { get; }
+        PayrollSetupStatus GetPayrollSetupStatus();
         bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
@@ -52,11 +53,15 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileLicence CompanyLicence { get; }
         IUICompanyFileLicence License { get; }
         string GetCurrentUserDocumentsPath(bool create);
+        VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource);
+        void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result);
         ICompany Company { get; }
         IUser CurrentUser { get; }
         ICloudContext CloudContext { get; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
+        string GetCurrentUserApplicationDataPath(bool create);
+        string GetAllUsersApplicationDataPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }
         void ClearCache(params SetType[] setTypes);
@@ -72,5 +77,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
         IUIConnection Connection { get; }
+        IUICache Cache { get; }
     }
 }

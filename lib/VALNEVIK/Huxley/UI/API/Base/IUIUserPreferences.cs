@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchAccountsByName { get; }
         bool SearchCustomersById { get; }
         bool SearchItemsByName { get; }
+        bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }

@@ -21,7 +21,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         VALNEVIK.Huxley.API.Entities.IAccountingProperties,
         ICompanySettings,
         IIntCompanyPreferences,
-        IUserPreferences
+        IUserPreferences,
+        IIntCompanySettings
     {
         public int Id { get; set; } = 1;
         public bool IsNew => false;
@@ -40,10 +41,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
+        public string BackupDirName { get; set; }
+        public Guid CompanyFileId { get; set; } = Guid.NewGuid();
+        public DateTime? LastBackupDate { get; set; }
+        public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public bool? TaxablePaymentsReporting { get; set; }
+        public bool DisplayPayee { get; set; }
+        public bool DefaultChequeAlreadyPrinted { get; set; }
+        public PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }

@@ -659,6 +659,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        public VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType
+        {
+            get { return BusinessObject.LimitCreditType; }
+            set
+            {
+                BusinessObject.LimitCreditType = value;
+                OnPropertyChanged(nameof(LimitCreditType));
+            }
+        }
+
         public bool UseMultiCurrency => UseMultiCurrency2;
+
+        public bool? TaxablePaymentsReporting
+        {
+            get { return BusinessObject.TaxablePaymentsReporting; }
+            set
+            {
+                BusinessObject.TaxablePaymentsReporting = value;
+                OnPropertyChanged(nameof(TaxablePaymentsReporting));
+            }
+        }
+
+        public bool DisplayPayee
+        {
+            get { return BusinessObject.DisplayPayee; }
+            set
+            {
+                BusinessObject.DisplayPayee = value;
+                OnPropertyChanged(nameof(DisplayPayee));
+            }
+        }
     }
 }
