@@ -34,6 +34,7 @@ namespace VALNEVIK.Huxley.App
         public static IUIContext ForController(IUIContext session, Type controllerType)
         {
             if (controllerType == typeof(UI.Controllers.Sales.SalesRegisterController)) return new SalesRegisterContext(session);
+            if (controllerType == typeof(UI.Controllers.Sales.ApplyToSaleController)) return new ApplyToSaleContext(session);
             for (var type = controllerType; type != null; type = type.BaseType)
             {
                 var property = type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(p => p.Name == "Context");

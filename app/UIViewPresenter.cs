@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
             { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.ApplySaleReturn, "Sales.ApplyToSaleController" },
             { UIViewType.BackupRestore, "BackupRestore.BackupController" },
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BusinessInsights, "Accounts.BusinessInsightsCashPositionController" },

@@ -17,7 +17,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
 
         public EntityInfo(EditMode mode) : this(null, null, mode, null) { }
 
-        public EntityInfo(object[] parameters) : this(null, null, EditMode.None, parameters) { }
+        public EntityInfo(object[] parameters) : this(null, null, EditMode.New, parameters) { }
 
         public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.None, parameters) { }
 
