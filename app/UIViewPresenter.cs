@@ -66,7 +66,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
             { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },
             { UIViewType.Restore, "BackupRestore.RestoreController" },
-            { UIViewType.SaleInvoice, "Sales.SaleInvoiceController" },
+            { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },

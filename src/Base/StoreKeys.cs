@@ -91,5 +91,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ST_ACCOUNTID,
         ST_DEFAULTACCOUNT_IS_UNDEPOSITEDFUNDS,
         ST_DOCUMENT_ISSUE_DATE,
+        SaleLayout,
+        SaleType,
     }
 }

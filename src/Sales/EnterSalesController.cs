@@ -13,7 +13,6 @@ using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.API.Utilities;
 using VALNEVIK.Huxley.UI.API.View.ControlTypes;
 using VALNEVIK.Huxley.UI.Controllers.Base;
-using VALNEVIK.Huxley.UI.Controllers.EventArgs.Sales;
 using VALNEVIK.Huxley.UI.Controllers.Facades.Factories.StrategyFactories;
 using VALNEVIK.Huxley.UI.Controllers.Facades.Strategies;
 using VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.EnableSaleLines;

@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
@@ -177,6 +178,30 @@ namespace Huxley.Tests
                 Assert.Equal(80m, BalanceDue(session, newer));
                 Assert.Equal(0m, BalanceDue(session, credit));
                 Assert.Empty(session.CreateService<IPresentationSalesService>().GetSaleReturnsSummary(Customer));
+            }
+        }
+    
+        [Fact]
+        public void The_enter_sales_screen_opens_on_the_kind_of_sale_asked_for_and_knows_a_reconciled_invoice()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var invoice = Invoice(file.Context(), 100m, DateTime.Today);
+                database.Table<SaleEvent>().Single(s => s.Id == invoice).PostedLines.First().IsReconciled = true;
+                database.Save();
+                file.Reopen();
+
+                var order = file.Open<EnterSalesController>(UIViewType.SaleInvoice, new EntityInfo(null, null, EditMode.Create, EnterSalesFormType.SaleOrder));
+                Assert.Equal(EnterSalesFormType.SaleOrder, order.DefaultNewFormType);
+                order.EnterSaleFormType = order.DefaultNewFormType;
+                Assert.Equal("OrderUID", order.SaleTypeKey);
+                Assert.False(order.IsInEditTemplateMode);
+                file.Presenter.CloseAllFormsExcept();
+
+                var stored = file.Open<EnterSalesController>(UIViewType.SaleInvoice, new EntityInfo(typeof(ISaleEvent), invoice, EditMode.Edit));
+                Assert.True(stored.IsSaleEventReconciled());
+                Assert.Equal(EnterSalesFormType.Invoice, stored.DefaultNewFormType);
             }
         }
     }

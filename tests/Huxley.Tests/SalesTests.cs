@@ -86,7 +86,8 @@ namespace Huxley.Tests
                     Assert.Equal(110m, row.BalanceDue);
                     Assert.Equal(SaleRegisterStatus.OpenInvoice, row.Status);
 
-                    var invoices = file.Open<SaleInvoiceController>(UIViewType.SaleInvoice);
+                    var invoices = new SaleInvoiceController();
+                    invoices.InitializeController(file.Context(), EntityInfo.Empty);
                     invoices.SaleInvoiceFilter = new SaleRegisterFilter { FromDate = DateTime.Today, ToDate = DateTime.Today, SearchBy = CustomerSearchBy.AllCustomers };
                     Assert.Single(invoices.GetOpenInvoices());
                     Assert.Empty(invoices.GetClosedInvoices());

@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         SaleInvoice,
         SaleOrder,
-        SaleQuote
+        SaleQuote,
+        Invoice = SaleInvoice,
+        Order = SaleOrder,
+        Quote = SaleQuote
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum SaleInvoiceActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        EditTemplate,
+        RecurringInv
     }
 }

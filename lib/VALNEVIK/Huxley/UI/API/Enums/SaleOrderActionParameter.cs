@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum SaleOrderActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        EditTemplate,
+        RecurringOrder
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum SaleQuoteActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        EditTemplate,
+        RecurringQuote
     }
 }
