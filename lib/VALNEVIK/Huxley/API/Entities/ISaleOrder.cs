@@ -1,6 +1,11 @@
+using System;
+
 namespace VALNEVIK.Huxley.API.Entities
 {
     public interface ISaleOrder : IBusinessEventBase
     {
+        DateTime DateOccurred { get; }
+        /// <summary>What is still to be paid on the order.</summary>
+        decimal BalanceDue { get; }
     }
 }

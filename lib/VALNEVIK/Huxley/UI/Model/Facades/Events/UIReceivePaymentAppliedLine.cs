@@ -1,5 +1,4 @@
 using System;
-using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -24,19 +23,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public abstract SaleRegisterType LineType { get; }
 
-        /// <summary>The invoice or order paid, as it is stored now.</summary>
-        protected abstract ISaleEvent Sale { get; }
+        public abstract DateTime Date { get; }
 
-        public DateTime Date => Sale?.DateOccurred ?? DateTime.MinValue;
-
-        public SaleRegisterStatus StatusCode => LineType == SaleRegisterType.Order ? SaleRegisterStatus.Order : Sale?.IsOpen == true ? SaleRegisterStatus.OpenInvoice : SaleRegisterStatus.ClosedInvoice;
+        public abstract SaleRegisterStatus StatusCode { get; }
 
         public string Status => StatusCode.GetLocalisedText(Context.ProductProfile);
 
-        public int? ForeignCurrencyId => Sale?.ForeignCurrencyId;
+        public abstract int? ForeignCurrencyId { get; }
+
+        /// <summary>What the invoice or order owes now.</summary>
+        protected abstract decimal? BalanceDue { get; }
 
         /// <summary>What was owed before this payment.</summary>
-        public decimal? TotalDue => Sale == null ? (decimal?)null : Sale.Amount.Value + Sale.EffectiveTaxAmount.Value - Sale.PaidToDate.Value + AppliedAmount;
+        public decimal? TotalDue => BalanceDue + AppliedAmount;
 
         public decimal? TotalDueForeign => _line.AmountForeign;
 

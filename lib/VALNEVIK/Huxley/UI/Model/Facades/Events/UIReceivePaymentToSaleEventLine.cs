@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -20,7 +21,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public override SaleRegisterType LineType => SaleRegisterType.Sales;
 
-        protected override ISaleEvent Sale
+        public override DateTime Date => Sale?.DateOccurred ?? DateTime.MinValue;
+
+        public override SaleRegisterStatus StatusCode => Sale?.IsOpen == true ? SaleRegisterStatus.OpenInvoice : SaleRegisterStatus.ClosedInvoice;
+
+        public override int? ForeignCurrencyId => Sale?.ForeignCurrencyId;
+
+        protected override decimal? BalanceDue => Sale == null ? (decimal?)null : Sale.Amount.Value + Sale.EffectiveTaxAmount.Value - Sale.PaidToDate.Value;
+
+        private ISaleEvent Sale
         {
             get
             {

@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -18,6 +19,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public override SaleRegisterType LineType => SaleRegisterType.Order;
 
-        protected override ISaleEvent Sale => null;
+        public override DateTime Date => Order?.DateOccurred ?? DateTime.MinValue;
+
+        public override SaleRegisterStatus StatusCode => SaleRegisterStatus.Order;
+
+        public override int? ForeignCurrencyId => null;
+
+        protected override decimal? BalanceDue => Order?.BalanceDue;
+
+        private ISaleOrder Order
+        {
+            get
+            {
+                ISaleOrder order;
+                return Context.TryGetReferenceObject(SaleId, out order) ? order : null;
+            }
+        }
     }
 }
