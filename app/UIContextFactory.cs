@@ -22,6 +22,10 @@ namespace VALNEVIK.Huxley.App
                     return new CommandCenterContext(new UIContext(database, presenter));
                 case UIViewType.ToDoList: return new ToDoListContext(new UIContext(database, presenter));
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(new UIContext(database, presenter));
+                case UIViewType.ActivityHistory: return new ActivityDetailContext(new UIContext(database, presenter));
+                case UIViewType.ContactLog: return new ContactLogListContext(new UIContext(database, presenter));
+                case UIViewType.SalesRegister: return new SalesRegisterContext(new UIContext(database, presenter));
+                case UIViewType.ApplySaleReturn: return new ApplyToSaleContext(new UIContext(database, presenter));
                 default:
                     return new UIContext(database, presenter);
             }
@@ -33,8 +37,6 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         public static IUIContext ForController(IUIContext session, Type controllerType)
         {
-            if (controllerType == typeof(UI.Controllers.Sales.SalesRegisterController)) return new SalesRegisterContext(session);
-            if (controllerType == typeof(UI.Controllers.Sales.ApplyToSaleController)) return new ApplyToSaleContext(session);
             for (var type = controllerType; type != null; type = type.BaseType)
             {
                 var property = type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(p => p.Name == "Context");
