@@ -158,7 +158,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_customers_credit_is_applied_to_their_oldest_invoices()
+        public void A_customers_credit_is_applied_to_their_oldest_invoices_with_a_discount_given()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -169,14 +169,16 @@ namespace Huxley.Tests
 
                 var apply = file.Open<ApplyToSaleController>(UIViewType.ApplySaleReturn, new EntityInfo(new object[] { credit }));
                 Assert.Equal(50m, apply.DataRecord.CreditAmount);
+                ((UISettleSaleReturnEventLineInput)apply.DataRecord.Lines.Single(l => l.TotalDue == 100m)).DiscountAmount = 10m;
                 apply.SaveChanges(apply.DataRecord);
 
                 file.Reopen();
 
                 var session = file.Context();
                 Assert.Equal(0m, BalanceDue(session, older));
-                Assert.Equal(80m, BalanceDue(session, newer));
+                Assert.Equal(70m, BalanceDue(session, newer));
                 Assert.Equal(0m, BalanceDue(session, credit));
+                Assert.Equal(10m, session.CreateService<IPresentationSalesService>().GetSaleEventDiscountAmount(new[] { newer }));
                 Assert.Empty(session.CreateService<IPresentationSalesService>().GetSaleReturnsSummary(Customer));
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
@@ -23,9 +24,9 @@ namespace VALNEVIK.Huxley.Data
         [JsonIgnore]
         IList<ISaleEventLine> ISaleEvent.Lines => new SaleLineView(Lines);
         [JsonIgnore]
-        public MutableAmount Amount => new MutableAmount(() => IsTaxInclusive ? Subtotal - TaxTotal : Subtotal, null);
+        public MutableAmount Amount => new MutableAmount(() => (Lines.Any() ? Lines.Sum(l => l.Amount) : Subtotal) - (IsTaxInclusive ? EffectiveTaxAmount.Value : 0), null);
         [JsonIgnore]
-        public MutableAmount EffectiveTaxAmount => new MutableAmount(() => TaxTotal, null);
+        public MutableAmount EffectiveTaxAmount => new MutableAmount(() => Lines.Any() ? Lines.Sum(l => l.TaxAmount) : TaxTotal, null);
         [JsonIgnore]
         public MutableAmount AllocatedAmount => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
         [JsonIgnore]
