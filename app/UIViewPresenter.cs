@@ -27,10 +27,12 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Account, "Accounts.AccountController" },
             { UIViewType.AccountBudget, "Budgets.AccountBudgetController" },
             { UIViewType.AccountBudgetShortCut, "Budgets.AccountBudgetShortCutController" },
+            { UIViewType.AccountList, "Accounts.AccountListController" },
+            { UIViewType.AccountOpeningBalances, "Setup.BalancesAccountController" },
             { UIViewType.AccountPaySpendMoneyOut, "Banking.SpendMoneyController" },
             { UIViewType.AccountRegisters, "AccountRegisters.AccountRegistersController" },
+            { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
-            { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.ActivityHistory, "TimeBilling.ActivityHistoryController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
             { UIViewType.ActivityLog, "TimeBilling.ActivityLogController" },
@@ -97,6 +99,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CommentList, "SalesAndPurchases.CommentListController" },
             { UIViewType.CompanyFileReadOnlyModeMessage, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
             { UIViewType.CompanyInfo, "Setup.CompanyInfoController" },
+            { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.ConfirmSuperRegistration, "Payroll.ARLive.ConfirmSuperRegistrationController" },
             { UIViewType.ContactAlertsList, "ToDoList.ContactAlertsListController" },
             { UIViewType.ContactLog, "Cards.ContactLogController" },
@@ -112,6 +115,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CreateCopyTransferMoney, "RecurringTransactions.CreateCopyTransferMoneyController" },
             { UIViewType.Currency, "Currency.CurrencyController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
+            { UIViewType.CustomerBalances, "Setup.CustomerBalancesController" },
             { UIViewType.CustomerCreditAndHold, "Cards.CustomerCreditAndHoldController" },
             { UIViewType.CustomerHistory, "Cards.CustomerHistoryController" },
             { UIViewType.CustomListsFieldsandNames, "CustomLists.CustomListsFieldsandNamesController" },
@@ -128,7 +132,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EntitlementPayrollCategory, "Payroll.PayrollCategories.EntitlementPayrollCategoryController" },
             { UIViewType.ESABaseCreditTerm, "EasySetupAssistants.ESABaseCreditTermController" },
             { UIViewType.ESACustomise, "EasySetupAssistants.ESACustomiseController" },
+            { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
             { UIViewType.ESAPayrollsEmployeeList, "EasySetupAssistants.ESAPayrollsEmployeeListController" },
+            { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
             { UIViewType.ExpenseExemptions, "Payroll.PayrollCategories.ExpenseExemptionsController" },
             { UIViewType.ExpensePayrollCategory, "Payroll.PayrollCategories.ExpensePayrollCategoryController" },
             { UIViewType.ExpensePayrollCategoryDetail, "Payroll.PayrollCategories.ExpensePayrollCategoryDetailController" },
@@ -146,6 +152,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FindTransactionsPayrollCategory, "FindTransactions.FindTransactionsPayrollCategoryController" },
             { UIViewType.FundPrint, "Funds.FundPrintController" },
             { UIViewType.FundPrintAdvancedFilter, "Funds.FundPrintAdvancedFilterController" },
+            { UIViewType.GeneralPreferences, "Setup.PreferencesController" },
             { UIViewType.GetStatement, "Banking.GetStatementController" },
             { UIViewType.GetStatementConnectBankAccount, "Banking.GetStatementConnectBankAccountController" },
             { UIViewType.GetStatementGetBankFileName, "Banking.GetStatementGetBankFileNameController" },
@@ -164,6 +171,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ItemRegisters, "ItemRegisters.ItemRegistersController" },
             { UIViewType.ItemsRegister, "InventoryItems.ItemsRegisterController" },
             { UIViewType.Job, "Jobs.JobController" },
+            { UIViewType.JobBalances, "Setup.JobBalancesController" },
+            { UIViewType.JobBudgets, "Setup.BalancesJobController" },
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
             { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
@@ -174,6 +183,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.LoansAndFinance, "Banking.LoansAndFinanceController" },
             { UIViewType.Location, "Locations.LocationController" },
             { UIViewType.LocationList, "Locations.LocationListController" },
+            { UIViewType.Login, "Users.UserLoginController" },
             { UIViewType.ManagePayments, "Payroll.ARLive.ManagePaymentsController" },
             { UIViewType.ManageRoleDetails, "Users.UAC.ManageRoleDetailsController" },
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
@@ -196,6 +206,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },
+            { UIViewType.PreferencesUIForm, "Setup.PreferencesController" },
             { UIViewType.PrintAdvices, "Banking.PrintAdvicesController" },
             { UIViewType.PrintAdvicesAdvancedFilters, "Banking.PrintAdvicesAdvancedFiltersController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
@@ -269,6 +280,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SuperannuationPayrollCategory, "Payroll.PayrollCategories.SuperannuationPayrollCategoryController" },
             { UIViewType.SuperannuationPayrollCategoryDetail, "Payroll.PayrollCategories.SuperannuationPayrollCategoryDetailController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
+            { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
@@ -286,6 +298,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
             { UIViewType.User, "Users.UserController" },
+            { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
+            { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.UserConfirmation, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.UserLogin, "Users.UserLoginController" },
             { UIViewType.WagesPayrollCategory, "Payroll.PayrollCategories.WagesPayrollCategoryController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
@@ -336,6 +351,10 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Makes the given company file the active one (null closes it) and tells listeners.</summary>
         public void SetActiveCompanyFile(object companyFile)
         {
+            if (companyFile != _activeCompanyFile)
+            {
+                SignInContext = null;
+            }
             (_mainContext as IDisposable)?.Dispose();
             _mainContext = null;
             _activeCompanyFile = companyFile;
@@ -345,6 +364,9 @@ namespace VALNEVIK.Huxley.App
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>The session the user signed in to the active company file on, through the Login screen.</summary>
+        public IUIContext SignInContext { get; set; }
 
         public IUIApplication Application { get; private set; }
 

@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
+namespace VALNEVIK.Huxley.API.Entities.Lookups { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
@@ -36,6 +37,8 @@ namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
+namespace VALNEVIK.Huxley.API.Model { }
+namespace VALNEVIK.Huxley.API.Recipes { }
 namespace VALNEVIK.Huxley.API.Reporting.Printing { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Security { }
@@ -105,6 +108,7 @@ namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Controllers { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
+namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
@@ -201,6 +205,7 @@ namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
+namespace VALNEVIK.Huxley.UI.Model.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Common.Utilities { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Constants.Reimburse { }

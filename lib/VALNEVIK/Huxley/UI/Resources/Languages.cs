@@ -129,6 +129,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterSales_EventId_Label => "Invoice no.";
+        public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
+        public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_Sales_Number_AU => "the sales team";
@@ -155,6 +157,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GeneralJournal__EventId_Label => "Journal no.";
         public static string GeneralPayrollInfo_WarningLoadGeneralPayroll => "Enter the general payroll information before processing payroll.";
         public static string GeneralPayrollInfo_WarningLoadLinkedAccounts => "Enter the payroll linked accounts before processing payroll.";
+        public static string Generic_Done => "Done";
+        public static string Generic_Nice_One_Exclamation => "Nice one!";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetStatement_ReportErrors_ColumnAmount => "Amount";
         public static string GetStatement_ReportErrors_ColumnCheque => "Cheque No.";
@@ -321,6 +325,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
         public static string SingleTouchPayroll_DataCheck_Error_Message => "The payroll details could not be checked. Try again later.";
         public static string SingleTouchPayroll_DataCheck_Error_Title => "Payroll details check";
+        public static string SingleTouchPayroll_DataCheck_Success_Message => "The payroll details are ready for single touch payroll reporting.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Message => "Some payroll details must be put right before single touch payroll reporting can be set up.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Title => "Not ready for single touch payroll";
         public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";
@@ -386,6 +391,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
+        public static string UpdateHourlyRate_ConfirmationAlert => "The standard pay hours were {0} and are now {1}. Keep the new hours, or revert to the default?";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
         public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";

@@ -41,6 +41,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectFoundInTheSystem,
         ServiceException,
         ItemDoesNotExist,
+        BalancesCustomerContainerIsNull,
+        BalancesSupplierContainerIsNull,
+        JobBalancesContainerIsNull,
+        Service_DeleteOperation_Cancelled,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
     }
