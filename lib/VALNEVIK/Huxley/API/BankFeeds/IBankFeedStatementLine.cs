@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         decimal? Withdrawal { get; }
         BankFeedTransactionType Type { get; }
         string Description { get; }
+        /// <summary>The customer a bank rule matched the line to.</summary>
+        int? MatchedCardIdInRule { get; }
     }
 }

@@ -8,5 +8,8 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchItemsByName { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
+        bool ShowCustomerPurchaseNumber { get; set; }
+        bool WarnIfCustomerHasOutstandingCredit { get; set; }
     }
 }
