@@ -265,6 +265,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
             { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
             { UIViewType.SalesRegister, "Sales.SalesRegisterController" },
+            { UIViewType.SaleInvoiceList, "Sales.SaleInvoiceController" },
             { UIViewType.Sales_PrintFinanceCharge, "Sales.PrintFinanceChargeController" },
             { UIViewType.ShippingMethod, "SalesAndPurchases.ShippingMethodController" },
             { UIViewType.ShippingMethodList, "SalesAndPurchases.ShippingMethodListController" },

@@ -247,5 +247,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         JobBalances,
         JobBudgets,
         ESAPayrollCategories,
+        SaleInvoiceList,
     }
 }
