@@ -1,0 +1,159 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Accounts;
+using VALNEVIK.Huxley.UI.Controllers.RecordJournal;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class AccountsTests
+    {
+        private const int Bank = 1, Savings = 2, Sales = 3;
+
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = Savings, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1120", Name = "Savings Account" });
+            database.Table<Account>().Add(new Account { Id = Sales, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Save();
+            return database;
+        }
+
+        private static Account Stored(OpenCompanyFile file, int id) =>
+            ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == id);
+
+        private static T OpenScreen<T>(OpenCompanyFile file, EntityInfo entityInfo = null) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo ?? EntityInfo.Empty);
+            return controller;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void An_account_entered_on_its_screen_is_listed_after_reopening_and_can_be_edited()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                using (var detail = OpenScreen<AccountController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    detail.DataRecord.AccountType = AccountType.Expense;
+                    detail.DataRecord.AccountNumber = "6200";
+                    detail.DataRecord.AccountName = "Rent";
+                    detail.SaveChanges(new[] { detail.DataRecord });
+                }
+
+                file.Reopen();
+                var list = file.Open<AccountListController>(UIViewType.AccountList);
+                WaitFor(() => list.DataList != null && list.DataList.Count == 4);
+                var row = list.DataList.Single(a => a.BusinessObject.Name == "Rent");
+                Assert.Equal("6-6200", row.BusinessObject.Identifier);
+
+                using (var detail = OpenScreen<AccountController>(file, new EntityInfo(null, row.BusinessObject.Id, EditMode.Edit)))
+                {
+                    Assert.Equal("Rent", detail.DataRecord.AccountName);
+                    detail.DataRecord.AccountName = "Office Rent";
+                    detail.SaveChanges(new[] { detail.DataRecord });
+                }
+                file.Reopen();
+                Assert.Equal("Office Rent", Stored(file, row.BusinessObject.Id).Name);
+            }
+        }
+
+        [Fact]
+        public void An_account_with_a_balance_is_not_deleted_and_one_without_is()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance = 50m;
+                database.Save();
+                var list = file.Open<AccountListController>(UIViewType.AccountList);
+                WaitFor(() => list.DataList != null && list.DataList.Count == 3);
+
+                Assert.ThrowsAny<Exception>(() => list.DeleteItem(list.DataList.Single(a => a.BusinessObject.Id == Bank)));
+                list.DeleteItem(list.DataList.Single(a => a.BusinessObject.Id == Sales));
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { Bank, Savings }, database.Table<Account>().Select(a => a.Id).OrderBy(i => i));
+            }
+        }
+
+        private static void Line(UIGeneralAccountingEvent journal, int accountId, decimal amount, bool credit)
+        {
+            var line = (UIGeneralAccountingEventLine)journal.Lines.AddNew();
+            line.AccountId = accountId;
+            line.Amount = amount;
+            line.IsCredit = credit;
+        }
+
+        [Fact]
+        public void A_balanced_journal_posts_to_both_accounts_and_an_unbalanced_one_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var journal = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, null, EditMode.New));
+                journal.DataRecord.Memo = "Cash sales";
+                Line(journal.DataRecord, Bank, 200m, false);
+                Line(journal.DataRecord, Sales, 200m, true);
+                journal.SaveChanges(new[] { journal.DataRecord });
+
+                file.Reopen();
+                Assert.Equal(200m, Stored(file, Bank).CurrentBalance);
+                Assert.Equal(200m, Stored(file, Sales).CurrentBalance);
+
+                var unbalanced = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, null, EditMode.New));
+                Line(unbalanced.DataRecord, Bank, 100m, false);
+                Line(unbalanced.DataRecord, Sales, 90m, true);
+                Assert.ThrowsAny<Exception>(() => unbalanced.SaveChanges(new[] { unbalanced.DataRecord }));
+                Assert.Equal(200m, Stored(file, Bank).CurrentBalance);
+                Assert.Single(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<GeneralJournal>());
+            }
+        }
+
+        [Fact]
+        public void Money_transferred_between_accounts_moves_their_balances()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance = 500m;
+                database.Save();
+                var lookups = file.Context().CreateService<IPresentationLookupService>();
+                var transfer = OpenScreen<TransferMoneyController>(file, new EntityInfo(null, null, EditMode.New));
+                transfer.DataRecord.AccountFrom = new UIAccountLookup(lookups.GetAccountLookupById(Bank));
+                transfer.DataRecord.AccountTo = new UIAccountLookup(lookups.GetAccountLookupById(Savings));
+                transfer.DataRecord.Amount = 120m;
+                transfer.SaveChanges(new[] { transfer.DataRecord });
+
+                file.Reopen();
+                Assert.Equal(380m, Stored(file, Bank).CurrentBalance);
+                Assert.Equal(120m, Stored(file, Savings).CurrentBalance);
+            }
+        }
+    }
+}
