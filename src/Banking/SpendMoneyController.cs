@@ -777,7 +777,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             // gets the electronic-transfer abbreviation as its reference.
             dataRecord.EventId = statementLine.Type == BankFeedTransactionType.C ?
                 statementLine.ExtractChequeNum() :
-                Languages.ElectronicFundsTransferAbbreviation;
+                Resources.Languages.ElectronicFundsTransferAbbreviation;
             Context.Validation.CreateValidationStatusScope(state);
             
             dataRecord.SuppressUIPropertyChanged = true;

@@ -66,5 +66,9 @@ namespace VALNEVIK.Huxley.API
         OnboardingServiceUnavailable,
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
+        Snt_OutlookDialogOpen,
+        TaxTableRetrievalFailed,
+        CompanyNotEntitledForTaxTables,
+        TrinityUploadError,
     }
 }

@@ -6,5 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; set; }
     }
 }

@@ -7,7 +7,13 @@ namespace VALNEVIK.Huxley.API.Enums
         NewDocument,
         FlushCache,
         DocumentAdded,
+        DocumentUploaded = DocumentAdded,
         DocumentRemoved,
-        AllDocumentsUnlinked
+        DocumentDeleted = DocumentRemoved,
+        DocumentCountChanged,
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }
