@@ -3,13 +3,19 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Accounts;
+using VALNEVIK.Huxley.UI.Controllers.AccountRegisters;
+using VALNEVIK.Huxley.UI.Controllers.Jobs;
+using VALNEVIK.Huxley.UI.Controllers.Locations;
 using VALNEVIK.Huxley.UI.Controllers.RecordJournal;
+using VALNEVIK.Huxley.UI.Controllers.TaxCodes;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -153,6 +159,123 @@ namespace Huxley.Tests
                 file.Reopen();
                 Assert.Equal(380m, Stored(file, Bank).CurrentBalance);
                 Assert.Equal(120m, Stored(file, Savings).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void Tax_codes_jobs_and_locations_entered_are_listed_after_reopening_and_a_repeated_tax_code_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                using (var taxCode = OpenScreen<TaxCodeController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    taxCode.DataRecord.Code = "GST";
+                    taxCode.DataRecord.Description = "Goods and services tax";
+                    taxCode.DataRecord.Rate = 10m;
+                    taxCode.SaveChanges(new[] { taxCode.DataRecord });
+                }
+                using (var job = OpenScreen<JobController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    job.DataRecord.JobNumber = "J100";
+                    job.DataRecord.JobName = "Harbour fit-out";
+                    job.SaveChanges(new[] { job.DataRecord });
+                }
+                var location = file.Open<LocationController>(UIViewType.Location, new EntityInfo(null, null, EditMode.New));
+                location.DataRecord.LocationID = "WH1";
+                location.DataRecord.LocationName = "Warehouse";
+                location.SaveChanges(new[] { location.DataRecord });
+
+                file.Reopen();
+                var taxCodes = file.Open<TaxCodeListController>(UIViewType.TaxCodeList);
+                WaitFor(() => taxCodes.DataList != null && taxCodes.DataList.Count > 0);
+                Assert.Equal(10m, taxCodes.DataList.Single().BusinessObject.Rate);
+                var jobs = file.Open<JobListController>(UIViewType.JobList);
+                WaitFor(() => jobs.DataList != null && jobs.DataList.Count > 0);
+                Assert.Equal("Harbour fit-out", jobs.DataList.Single().BusinessObject.Name);
+                var locations = file.Open<LocationListController>(UIViewType.LocationList);
+                WaitFor(() => locations.DataList != null && locations.DataList.Count > 0);
+                Assert.Contains(locations.DataList, l => l.BusinessObject.Name == "Warehouse");
+
+                using (var repeated = OpenScreen<TaxCodeController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    repeated.DataRecord.Code = "GST";
+                    repeated.DataRecord.Rate = 15m;
+                    Assert.ThrowsAny<Exception>(() => repeated.SaveChanges(new[] { repeated.DataRecord }));
+                }
+            }
+        }
+
+        [Fact]
+        public void An_account_is_not_combined_with_itself_and_combining_moves_the_balance_to_the_kept_account()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance = 70m;
+                database.Table<Account>().Single(a => a.Id == Savings).CurrentBalance = 30m;
+                database.Save();
+                var accounts = file.Context().CreateService<IAccountService>();
+                using (var combine = OpenScreen<CombineAccountsController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    combine.DataRecord.PrimaryAccount = new UIAccount(accounts.GetItemById(Bank));
+                    combine.DataRecord.SecondaryAccount = new UIAccount(accounts.GetItemById(Bank));
+                    Assert.ThrowsAny<Exception>(() => combine.SaveChanges(new[] { combine.DataRecord }));
+                    combine.DataRecord.SecondaryAccount = new UIAccount(accounts.GetItemById(Savings));
+                    combine.SaveChanges(new[] { combine.DataRecord });
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(100m, Stored(file, Bank).CurrentBalance);
+                Assert.DoesNotContain(database.Table<Account>(), a => a.Id == Savings);
+            }
+        }
+
+        [Fact]
+        public void A_posted_journal_shows_in_the_account_register_of_its_month()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var journal = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, null, EditMode.New));
+                Line(journal.DataRecord, Bank, 75m, false);
+                Line(journal.DataRecord, Sales, 75m, true);
+                journal.SaveChanges(new[] { journal.DataRecord });
+                var date = journal.DataRecord.DateOccurred;
+
+                file.Reopen();
+                var info = new EntityInfo(null, Bank, EditMode.Edit);
+                using (var detail = OpenScreen<AccountController>(file, info))
+                using (var registers = new AccountRegistersController())
+                {
+                    registers.InitializeController(detail.Context, info);
+                    registers.Account = detail.DataRecord;
+                    var month = registers.AccountRegisters.Single(r => r.Year == date.Year && r.Month == date.Month && !r.IsPeriod13);
+                    Assert.Equal(75m, month.Activity);
+                    Assert.Equal(75m, month.Balance);
+                }
+            }
+        }
+
+        [Fact]
+        public void Bas_information_chosen_is_kept_in_the_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                using (var bas = OpenScreen<BASInformationController>(file, new EntityInfo(null, null, EditMode.Edit)))
+                {
+                    bas.DataRecord.GSTReportingFreq = BASGSTReportinFreq.Quarterly;
+                    bas.DataRecord.HasFBTObligations = true;
+                    bas.SaveChanges(new[] { bas.DataRecord });
+                }
+
+                file.Reopen();
+                using (var bas = OpenScreen<BASInformationController>(file, new EntityInfo(null, null, EditMode.Edit)))
+                {
+                    Assert.Equal(BASGSTReportinFreq.Quarterly, bas.DataRecord.GSTReportingFreq);
+                    Assert.True(bas.DataRecord.HasFBTObligations);
+                }
             }
         }
     }
