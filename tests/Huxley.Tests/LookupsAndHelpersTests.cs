@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Notification;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Controllers.LookupControls;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class LookupsAndHelpersTests
+    {
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Harbour Cafe", Name = "Harbour Cafe", IsVisible = true });
+            database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", CompanyName = "Old Mill", Name = "Old Mill", IsVisible = false });
+            database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Supplier, CardID = "S1", CompanyName = "Dockside Supplies", Name = "Dockside Supplies", IsVisible = true });
+            database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1120", Name = "Old Savings", IsVisible = false });
+            database.Table<Job>().Add(new Job { Id = 1, Identifier = "100", Name = "Fit-out", IsHeader = true, IsVisible = true });
+            database.Table<Job>().Add(new Job { Id = 2, Identifier = "110", Name = "Kitchen", ParentJobId = 1, IsVisible = true });
+            database.Table<Job>().Add(new Job { Id = 3, Identifier = "120", Name = "Closed job", ParentJobId = 1, IsVisible = false });
+            database.Save();
+            return database;
+        }
+
+        private static T Lookup<T>(OpenCompanyFile file) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), EntityInfo.Empty);
+            return controller;
+        }
+
+        [Fact]
+        public void A_lookup_lists_only_the_records_its_filter_asks_for()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var cards = Lookup<CardLookupController>(file);
+                cards.SetFilterType(new CardLookupFilter { CardType = CardSearchType.Customers, CardLookUpType = CardLookupSearchType.Accounts });
+                Assert.Equal(new[] { "Harbour Cafe", "Old Mill" }, cards.DataList.Select(c => c.BusinessObject.CompanyName));
+                cards.SetFilterType(new CardLookupFilter { CardType = CardSearchType.Customers, CardLookUpType = CardLookupSearchType.Accounts, IsActiveOnly = true });
+                Assert.Equal(new[] { "Harbour Cafe" }, cards.DataList.Select(c => c.BusinessObject.CompanyName));
+
+                var jobs = Lookup<JobLookupController>(file);
+                jobs.JobType = JobType.NonHeader;
+                Assert.Equal(new[] { "110", "120" }, jobs.DataList.Select(j => j.BusinessObject.Identifier));
+                jobs.ShowActiveJobs = true;
+                Assert.Equal(new[] { "110" }, jobs.DataList.Select(j => j.BusinessObject.Identifier));
+            }
+        }
+
+        [Fact]
+        public void Inactive_records_are_left_out_of_the_active_list_and_a_missing_record_is_not_found()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var accounts = Lookup<AccountLookupController>(file);
+                Assert.Equal("Cheque Account", accounts.GetLookupById(1).Name);
+                Assert.Null(accounts.GetLookupById(99));
+
+                var jobs = Lookup<JobLookupController>(file);
+                Assert.Equal(3, jobs.DataList.Count);
+                Assert.Equal(new[] { "100", "110" }, jobs.GetActiveList().Cast<VALNEVIK.Huxley.UI.Model.Facades.Jobs.UIJobLookup>().Select(j => j.BusinessObject.Identifier));
+
+                var cards = Lookup<CardLookupController>(file);
+                cards.SetFilterType(new CardLookupFilter { CardType = CardSearchType.Customers, CardLookUpType = CardLookupSearchType.Accounts });
+                Assert.Equal(2, cards.DataList.Count);
+                Assert.Single(cards.GetActiveList());
+                Assert.Null(cards.GetLookupById(99));
+            }
+        }
+
+        [Fact]
+        public void Easy_add_from_a_lookup_needs_a_name_and_refuses_one_already_used()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var accounts = Lookup<AccountLookupController>(file);
+                var pettyCash = accounts.PerformEasyAdd("1-23 Petty Cash");
+                Assert.Equal("Petty Cash", pettyCash.AccountName);
+                Assert.Equal("2300", pettyCash.AccountNumber);
+                Assert.Throws<HuxleyUIValidationException>(() => accounts.PerformEasyAdd("1-2300 Float"));
+
+                var shipping = Lookup<ShippingMethodLookupController>(file);
+                Assert.NotNull(shipping.PerformEasyAdd("Courier"));
+                Assert.Throws<HuxleyUIValidationException>(() => shipping.PerformEasyAdd("Courier"));
+                Assert.Throws<HuxleyUIValidationException>(() => shipping.PerformEasyAdd(" "));
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Single(database.Table<Account>(), a => a.Name == "Petty Cash" && a.AccountType == AccountType.Asset);
+                Assert.Equal(new[] { "Courier" }, database.Table<ShippingMethod>().Select(s => s.Description));
+            }
+        }
+
+        [Fact]
+        public void Ageing_periods_are_captioned_by_days_with_each_period_starting_the_day_after_the_last()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var preferences = (CompanySettings)file.Context().CompanyPreferences;
+                preferences.UseDailyAgeing = true;
+                preferences.DaysInFirstAgePeriod = 30;
+                preferences.DaysInSecondAgePeriod = 60;
+                preferences.DaysInThirdAgePeriod = 90;
+                using (var aged = new AgedReceivableAnalysisController())
+                {
+                    aged.InitializeController(UIContextFactory.ForController(file.Context(), aged.GetType()), new EntityInfo(null, 1));
+                    Assert.Equal(new[] { "0-30", "31-60", "61-90", "90+" }, new[] { aged.Period1Caption, aged.Period2Caption, aged.Period3Caption, aged.Period4Caption });
+                    aged.SelectedAgeingMethod = (int)ReceivablesAgingMethod.UsingInvoiceTerms;
+                    Assert.Equal(new[] { "Current", "1-30", "31-60", "60+" }, new[] { aged.Period1Caption, aged.Period2Caption, aged.Period3Caption, aged.Period4Caption });
+                    preferences.UseDailyAgeing = false;
+                    preferences.IdentifyAgeByMonthNumber = PreferencesIdentifyMonthlyAgeingPeriodsBy.MonthNumber;
+                    Assert.Equal(new[] { "Current", "1 Month", "2 Months", "2+ Months" }, new[] { aged.Period1Caption, aged.Period2Caption, aged.Period3Caption, aged.Period4Caption });
+                }
+            }
+        }
+
+        [Fact]
+        public void An_e_mail_for_each_form_type_is_written_to_the_outbox_beside_the_company_file_and_one_without_an_address_is_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var outbox = Path.Combine(file.Folder, "Company Outbox");
+                var helper = new NotificationHelper(file.Context());
+                var kinds = new[] { EmailResourceType.Invoice, EmailResourceType.Quote, EmailResourceType.PurchaseOrder, EmailResourceType.Statement, EmailResourceType.Payslip, EmailResourceType.Remittance_Advice };
+                foreach (var kind in kinds)
+                {
+                    Assert.True(helper.SendMessageWithoutForm("accounts@harbour.example", kind + " 42", "Please find it attached.", kind, "42", null));
+                }
+
+                var messages = Directory.GetFiles(outbox, "*.eml").Select(File.ReadAllText).ToList();
+                Assert.Equal(kinds.Length, messages.Count);
+                Assert.All(messages, m => Assert.Contains("accounts@harbour.example", m));
+                Assert.Contains(messages, m => m.Contains("Subject: Invoice 42"));
+
+                Assert.False(helper.SendMessageWithForm(new MessageWithFormParameters { To = "", Subject = "Invoice 43", ResourceType = EmailResourceType.Invoice }));
+                Assert.Equal(kinds.Length, Directory.GetFiles(outbox, "*.eml").Length);
+            }
+        }
+
+        [Fact]
+        public void Payments_are_not_identified_and_surcharges_not_removed_for_a_local_file_without_those_features()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                Assert.False(new PaymentIdentificationHelper(session).ShouldIdentifyPayment());
+
+                var surcharge = new RbaSurchargeRemovalHelper(session);
+                Assert.False(surcharge.IsSurchargeRemovalEnabled());
+                var sale = new SaleEvent { CanApplySurcharge = true };
+                surcharge.ApplySurchargeRemovalIfRequired(sale);
+                Assert.True(sale.CanApplySurcharge);
+            }
+        }
+    }
+}
