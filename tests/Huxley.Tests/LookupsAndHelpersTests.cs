@@ -172,5 +172,47 @@ namespace Huxley.Tests
                 Assert.True(sale.CanApplySurcharge);
             }
         }
+    
+        [Fact]
+        public void Each_lookup_lists_the_records_of_its_kind_in_the_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "W1", ItemName = "Widget" });
+                database.Table<TaxCode>().Add(new TaxCode { Id = 1, Code = "GST", Rate = 10 });
+                database.Table<Category>().Add(new Category { Id = 1, Identifier = "NTH", Name = "North", IsActive = true });
+                database.Table<Currency>().Add(new Currency { Id = 1, Code = "NZD", IsVisible = true });
+                database.Table<Location>().Add(new Location { Id = 1, Identifier = "WH1", Name = "Warehouse", IsVisible = true });
+                database.Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONS", Name = "Consulting" });
+                database.Table<PaymentMethod>().Add(new PaymentMethod { Id = 1, Description = "Cheque" });
+                database.Table<ReferralSource>().Add(new ReferralSource { Id = 1, Description = "Website" });
+                database.Table<EmploymentClassification>().Add(new EmploymentClassification { Id = 1, Description = "Casual" });
+                database.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Harbour Super" });
+                database.Table<Comment>().Add(new Comment { Id = 1, Description = "Thank you" });
+                database.Save();
+
+                Assert.Equal(Enumerable.Repeat(1, 11), new[]
+                {
+                    Count<ItemLookupController>(file),
+                    Count<TaxCodeLookupController>(file),
+                    Count<CategoryLookupController>(file),
+                    Count<CurrencyLookupController>(file),
+                    Count<LocationLookupController>(file),
+                    Count<ActivityLookupController>(file),
+                    Count<PaymentMethodLookupController>(file),
+                    Count<ReferralSourceLookupController>(file),
+                    Count<EmploymentClassificationLookupController>(file),
+                    Count<SuperannuationFundLookupController>(file),
+                    Count<CommentLookupController>(file),
+                });
+            }
+        }
+
+        private static int Count<T>(OpenCompanyFile file) where T : class, IController, new()
+        {
+            var list = typeof(T).GetProperty("DataList").GetValue(Lookup<T>(file)) as System.Collections.ICollection;
+            return list?.Count ?? -1;
+        }
     }
 }
