@@ -12,6 +12,10 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Accounts;
 using VALNEVIK.Huxley.UI.Controllers.AccountRegisters;
+using VALNEVIK.Huxley.UI.Controllers.Budgets;
+using VALNEVIK.Huxley.UI.Controllers.Currency;
+using VALNEVIK.Huxley.UI.Controllers.CustomLists;
+using VALNEVIK.Huxley.UI.Model.Components.Budget;
 using VALNEVIK.Huxley.UI.Controllers.Jobs;
 using VALNEVIK.Huxley.UI.Controllers.Locations;
 using VALNEVIK.Huxley.UI.Controllers.RecordJournal;
@@ -275,6 +279,66 @@ namespace Huxley.Tests
                 {
                     Assert.Equal(BASGSTReportinFreq.Quarterly, bas.DataRecord.GSTReportingFreq);
                     Assert.True(bas.DataRecord.HasFBTObligations);
+                }
+            }
+        }
+    
+        [Fact]
+        public void A_budget_entered_for_an_account_is_read_back_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                using (var budgets = OpenScreen<AccountBudgetController>(file))
+                {
+                    budgets.SetFilter(BudgetFinancialYear.Current, SystemAccountType.ProfitAndLoss);
+                    WaitFor(() => budgets.DataList != null && budgets.DataList.Count > 0);
+                    var sales = budgets.DataList.Single(a => a.BusinessObject.Id == Sales);
+                    sales.Period1 = 500m;
+                    sales.Period2 = 250m;
+                    budgets.SaveBudget();
+                }
+
+                file.Reopen();
+                using (var budgets = OpenScreen<AccountBudgetController>(file))
+                {
+                    budgets.SetFilter(BudgetFinancialYear.Current, SystemAccountType.ProfitAndLoss);
+                    WaitFor(() => budgets.DataList != null && budgets.DataList.Count > 0);
+                    var sales = budgets.DataList.Single(a => a.BusinessObject.Id == Sales);
+                    Assert.Equal(500m, sales.Period1);
+                    Assert.Equal(750m, sales.Total);
+                }
+            }
+        }
+
+        [Fact]
+        public void Currencies_and_custom_list_values_entered_are_listed_and_a_repeated_value_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<CustomList>().Add(new CustomList { Id = 1, Type = CustomListType.Customer, Index = 1, Name = "Region" });
+                database.Save();
+                using (var currency = OpenScreen<CurrencyController>(file, new EntityInfo(null, null, EditMode.New)))
+                {
+                    currency.DataRecord.Code = "NZD";
+                    currency.DataRecord.ManualExchangeRate = 1.1m;
+                    currency.SaveChanges(new[] { currency.DataRecord });
+                }
+                using (var value = OpenScreen<CustomListsValueController>(file, new EntityInfo(null, null, EditMode.New, 1, "North")))
+                {
+                    value.SaveChanges(new[] { value.DataRecord });
+                }
+
+                file.Reopen();
+                var currencies = file.Open<CurrencyListController>(UIViewType.CurrencyList);
+                WaitFor(() => currencies.DataList != null && currencies.DataList.Count > 0);
+                Assert.Contains(currencies.DataList, c => c.BusinessObject.Code == "NZD");
+                using (var values = OpenScreen<CustomListsValueController>(file, new EntityInfo(null, null, EditMode.New, 1, "North")))
+                {
+                    values.FilterCustomList = values.GetCustomListsByType(CustomListType.Customer).Single();
+                    Assert.Equal(new[] { "North" }, values.DataList.Select(v => v.Name));
+                    Assert.ThrowsAny<Exception>(() => values.SaveChanges(new[] { values.DataRecord }));
                 }
             }
         }
