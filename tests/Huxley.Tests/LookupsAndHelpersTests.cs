@@ -103,9 +103,22 @@ namespace Huxley.Tests
                 Assert.Throws<HuxleyUIValidationException>(() => shipping.PerformEasyAdd("Courier"));
                 Assert.Throws<HuxleyUIValidationException>(() => shipping.PerformEasyAdd(" "));
 
+                var adds = new Func<string, object>[]
+                {
+                    Lookup<JobLookupController>(file).PerformEasyAdd, Lookup<CategoryLookupController>(file).PerformEasyAdd,
+                    Lookup<LocationLookupController>(file).PerformEasyAdd, Lookup<ReferralSourceLookupController>(file).PerformEasyAdd,
+                    Lookup<CommentLookupController>(file).PerformEasyAdd, Lookup<EmploymentClassificationLookupController>(file).PerformEasyAdd,
+                };
+                foreach (var add in adds)
+                {
+                    Assert.NotNull(add("NEW1"));
+                    Assert.Throws<HuxleyUIValidationException>(() => add("NEW1"));
+                }
+
                 file.Reopen();
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 Assert.Single(database.Table<Account>(), a => a.Name == "Petty Cash" && a.AccountType == AccountType.Asset);
+                Assert.Single(database.Table<Job>(), j => j.Identifier == "NEW1");
                 Assert.Equal(new[] { "Courier" }, database.Table<ShippingMethod>().Select(s => s.Description));
             }
         }
