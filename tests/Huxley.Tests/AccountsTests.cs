@@ -154,13 +154,11 @@ namespace Huxley.Tests
                 database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance = 500m;
                 database.Save();
                 var lookups = file.Context().CreateService<IPresentationLookupService>();
-                using (var transfer = OpenScreen<TransferMoneyController>(file, new EntityInfo(null, null, EditMode.New)))
-                {
-                    transfer.DataRecord.AccountFrom = new UIAccountLookup(lookups.GetAccountLookupById(Bank));
-                    transfer.DataRecord.AccountTo = new UIAccountLookup(lookups.GetAccountLookupById(Savings));
-                    transfer.DataRecord.Amount = 120m;
-                    transfer.SaveChanges(new[] { transfer.DataRecord });
-                }
+                var transfer = file.Open<TransferMoneyController>(UIViewType.TransferMoney, new EntityInfo(EditMode.New));
+                transfer.DataRecord.AccountFrom = new UIAccountLookup(lookups.GetAccountLookupById(Bank));
+                transfer.DataRecord.AccountTo = new UIAccountLookup(lookups.GetAccountLookupById(Savings));
+                transfer.DataRecord.Amount = 120m;
+                transfer.SaveChanges(new[] { transfer.DataRecord });
 
                 file.Reopen();
                 Assert.Equal(380m, Stored(file, Bank).CurrentBalance);
