@@ -411,6 +411,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (disposing)
             {
+                (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();
             }
             base.Dispose(disposing);
