@@ -49,6 +49,7 @@ namespace Huxley.Tests
             { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.UserAccess, "its three selection parameters" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };
 
