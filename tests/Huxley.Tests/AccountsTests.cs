@@ -342,5 +342,22 @@ namespace Huxley.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void A_custom_list_renamed_on_the_names_screen_keeps_its_name_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                using (var names = OpenScreen<CustomListsFieldsandNamesController>(file))
+                {
+                    names.FlatDataRecord.CustomerCustomLists.First().Name = "Region";
+                    names.SaveAll();
+                }
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Single(database.Table<CustomList>(), l => l.Name == "Region" && l.Type == CustomListType.Customer);
+            }
+        }
     }
 }
