@@ -359,5 +359,28 @@ namespace Huxley.Tests
                 Assert.Single(database.Table<CustomList>(), l => l.Name == "Region" && l.Type == CustomListType.Customer);
             }
         }
+    
+        [Fact]
+        public void Deleting_a_recorded_journal_takes_its_lines_off_the_balances()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var journal = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, null, EditMode.New));
+                Line(journal.DataRecord, Bank, 60m, false);
+                Line(journal.DataRecord, Sales, 60m, true);
+                journal.SaveChanges(new[] { journal.DataRecord });
+                var id = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<GeneralJournal>().Single().Id;
+
+                file.Reopen();
+                var stored = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, id, EditMode.Edit));
+                stored.DeleteItem(stored.DataRecord);
+
+                file.Reopen();
+                Assert.Equal(0m, Stored(file, Bank).CurrentBalance);
+                Assert.Equal(0m, Stored(file, Sales).CurrentBalance);
+                Assert.Empty(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<GeneralJournal>());
+            }
+        }
     }
 }
