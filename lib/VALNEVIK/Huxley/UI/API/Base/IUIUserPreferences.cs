@@ -12,5 +12,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; }
+        bool ShowCustomerPurchaseNumber { get; }
+        bool WarnIfCustomerHasOutstandingCredit { get; }
     }
 }

@@ -31,5 +31,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         }
 
         public string DescriptionDisplay => BusinessObject.Description;
+        public int? MatchedCardIdInRule => BusinessObject.MatchedCardIdInRule;
     }
 }

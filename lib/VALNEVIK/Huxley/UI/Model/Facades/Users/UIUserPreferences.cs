@@ -64,5 +64,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
             }
         }
+    
+        public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
+
+        public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
+
+        public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
     }
 }
