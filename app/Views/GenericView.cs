@@ -417,7 +417,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (disposing)
             {
                 // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
-                Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes)?.Invoke(Controller, null);
+                (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();
             }
             base.Dispose(disposing);
