@@ -7,7 +7,6 @@ using System.Security;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Services.Entities;
-using VALNEVIK.Huxley.API.Utilities.FileSystem;
 using VALNEVIK.Huxley.ApplicationServices.BASLink;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;

@@ -20,6 +20,11 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        public HuxleyApplicationException(string message, Exception innerException) : base(message, innerException)
+        {
+            Code = ExceptionCodes.Unknown;
+        }
+
         public ExceptionCodes Code { get; }
 
         public ExceptionCodes ExceptionCode => Code;

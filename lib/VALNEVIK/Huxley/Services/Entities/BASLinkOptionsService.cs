@@ -30,6 +30,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _database.Copy(_database.Table<BASLinkOptions>().FirstOrDefault()) ?? new BASLinkOptions();
         }
 
+        public IBASLinkOptions GetNewBASLinkOptions()
+        {
+            return new BASLinkOptions();
+        }
+
         public IBASLinkOptions SetBASLinkOptions(IBASLinkOptions options)
         {
             var errors = Check(options).Where(r => r.Severity == Severity.Error).ToList();

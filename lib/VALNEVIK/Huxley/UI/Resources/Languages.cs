@@ -62,6 +62,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BASLink_FormSelection_KD0_14201 => "Choose whether to prepare the annual GST return or the fourth quarter activity statement.";
         public static string BASLink_FormSelection_KD0_14203 => "Choose whether to prepare the annual GST return or the final instalment return.";
         public static string BASLink_FormSelection_KD3_14202 => "Choose whether to prepare the annual instalment activity statement or the final instalment return.";
+        public static string BASLink_Pre_Conversion_Purge_Financial => "The transactions of this period were purged, so the activity statement cannot be prepared from this company file.";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";

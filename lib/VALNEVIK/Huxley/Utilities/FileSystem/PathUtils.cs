@@ -11,6 +11,25 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Huxley", "Backup");
         }
 
+        public static string GetUserDocumentsBaseFolder(bool create)
+        {
+            return Folder(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), create);
+        }
+
+        public static string GetAllUsersDocumentsBaseFolder(bool create)
+        {
+            return Folder(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), create);
+        }
+
+        private static string Folder(string path, bool create)
+        {
+            if (create)
+            {
+                Directory.CreateDirectory(path);
+            }
+            return path;
+        }
+
         public static string GetUserTempPath(bool create)
         {
             var path = Path.Combine(Path.GetTempPath(), "Huxley");

@@ -11,6 +11,13 @@ namespace VALNEVIK.Huxley.Utilities.Win32
             }
         }
 
+        public static void LaunchExecutable(ProcessStartInfo startInfo)
+        {
+            using (Process.Start(startInfo))
+            {
+            }
+        }
+
         public static void LaunchTextFile(string path)
         {
             using (Process.Start(new ProcessStartInfo(path) { UseShellExecute = true }))

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
     {
         bool HasBASLinkOptions();
         IBASLinkOptions GetBASLinkOptions();
+        IBASLinkOptions GetNewBASLinkOptions();
         IBASLinkOptions SetBASLinkOptions(IBASLinkOptions options);
     }
 }
