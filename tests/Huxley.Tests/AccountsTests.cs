@@ -2,9 +2,11 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
@@ -380,6 +382,65 @@ namespace Huxley.Tests
                 Assert.Equal(0m, Stored(file, Bank).CurrentBalance);
                 Assert.Equal(0m, Stored(file, Sales).CurrentBalance);
                 Assert.Empty(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<GeneralJournal>());
+            }
+        }
+
+        [Fact]
+        public void The_activity_statement_file_holds_the_months_gst_of_recorded_sales_and_purchases_and_a_purged_year_is_refused()
+        {
+            var folder = System.IO.Path.Combine(VALNEVIK.Huxley.Utilities.FileSystem.PathUtils.GetUserDocumentsBaseFolder(false), "AccountRight");
+            var made = !System.IO.Directory.Exists(folder);
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<TaxCode>().Add(new TaxCode { Id = 1, Code = "GST", Rate = 10, CollectedAccountId = Sales, PaidAccountId = Sales });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Bank });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Savings });
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                database.Save();
+                var session = file.Context();
+                var start = database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().StartOfFinancialYear;
+                var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+                sale.CardId = 1;
+                sale.DateOccurred = start.AddMonths(1).AddDays(3);
+                sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 100m, TaxAmount = 10m, AccountId = Sales, TaxCodeId = 1 });
+                session.CreateService<ISaleEventService>().InsertItem(sale, out _);
+                var bill = (PurchaseEvent)session.CreateService<IIntPurchaseEventService>().GetNewItem();
+                bill.CardId = 2;
+                bill.DateOccurred = start.AddMonths(1);
+                bill.Lines.Add(new PurchaseLine { Description = "Freight", Amount = 50m, TaxAmount = 5m, AccountId = Sales, TaxCodeId = 1 });
+                session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+                file.Reopen();
+
+                try
+                {
+                    using (var bas = OpenScreen<BASLinkController>(file))
+                    {
+                        var options = bas.GetOptions();
+                        options.GSTAccountingBasis = BASAccountingBasis.Accruals;
+                        Assert.Empty(bas.GetFormSelectionChoices(options));
+                        Assert.Throws<VALNEVIK.Huxley.API.HuxleyApplicationException>(() => bas.ProcessBASLink(options, 0));
+                        var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "BASLink", "BASLink.txt"));
+                        Assert.Equal(13, lines.Length);
+                        Assert.Equal(start.AddMonths(1).ToString("yyyy-MM") + ",110.00,10.00,55.00,5.00", lines[2]);
+                        Assert.Equal(start.ToString("yyyy-MM") + ",0.00,0.00,0.00,0.00", lines[1]);
+
+                        options.GSTOption = BASGSTOption.InstalmentBasePaymentOption2;
+                        Assert.Equal(new[] { 1, 2 }, bas.GetFormSelectionChoices(options));
+                        ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().PurgeDate = start.AddDays(1);
+                        var refused = Assert.Throws<VALNEVIK.Huxley.API.HuxleyValidationException>(() =>
+                            file.Context().CreateService<VALNEVIK.Huxley.ApplicationServices.BASLink.IBASLinkService>().CreateBASLinkFile(options, 1, null, new System.IO.MemoryStream(), null));
+                        Assert.Equal(VALNEVIK.Huxley.API.Core.Validation.ValidationCode.BASLinkPreConversionPurgeOfFinancial, refused.ValidationResults.Single().Code);
+                    }
+                }
+                finally
+                {
+                    if (made)
+                    {
+                        System.IO.Directory.Delete(folder, true);
+                    }
+                }
             }
         }
     }

@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IBASLinkOptions GetBASLinkOptions()
         {
-            return _database.Copy(_database.Table<BASLinkOptions>().FirstOrDefault()) ?? new BASLinkOptions();
+            return _database.Copy(_database.Table<BASLinkOptions>().FirstOrDefault());
         }
 
         public IBASLinkOptions GetNewBASLinkOptions()

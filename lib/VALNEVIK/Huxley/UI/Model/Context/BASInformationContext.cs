@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IBASInformationContainer GetBASInformationContainerObject()
         {
             var service = CreateService<IBASLinkOptionsService>(false);
-            return new BASInformationContainer { Options = service.GetBASLinkOptions(), IsNewOption = !service.HasBASLinkOptions() };
+            return new BASInformationContainer { Options = service.GetBASLinkOptions() ?? service.GetNewBASLinkOptions(), IsNewOption = !service.HasBASLinkOptions() };
         }
     }
 }
