@@ -11,6 +11,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
+        LastUsedRecordJournaTaxInclusive,
+        LastUsedRecordJournalDateOccurred,
+        TaxCodeFacade_LastUsedCodeType,
+        TaxCodeFacade_LastUsedCollectedAccountId,
+        TaxCodeFacade_LastUsedLinkedCardId,
+        TaxCodeFacade_LastUsedPayedAccountId,
         TimeBilling_IncomeAccountId,
         TimeBilling_SoldTaxCodeId,
     }

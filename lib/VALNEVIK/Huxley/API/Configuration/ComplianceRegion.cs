@@ -10,6 +10,10 @@ namespace VALNEVIK.Huxley.API.Configuration
         AU,
         Australia = AU,
         NZ,
+        CA,
+        MX,
+        US,
+        Unknown,
         NewZealand = NZ,
     }
 }

@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.API.Enums
         AllChangeCardFile,
         CardFileActions,
         ManageTimeBilling,
-        ShowItemHistoryTab
+        ShowItemHistoryTab,
+        SeeHistoryRecords
     }
 }

@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
     public interface IMRUManager
     {
         IEnumerable<CompanyFileInformation> GetList();
+        void Add(CompanyFileInformation file);
+        void Remove(CompanyFileInformation file);
     }
 }

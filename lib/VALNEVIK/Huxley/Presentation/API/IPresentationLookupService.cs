@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -8,11 +9,31 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationLookupService : IServiceBase
     {
         IEnumerable<ILookupKey> GetAllLookups(SetType setType);
+        IEnumerable<ILookupKey> GetAllLookups(SetType setType, int? id);
+        ICategoryLookup GetCategoryLookupById(int id);
         ICommentLookup GetCommentLookupById(int id);
         ICurrencyLookup GetCurrencyLookupById(int id);
+        ICustomListValueLookup GetCustomListValueLookupById(int id);
+        IEnumerable<ICustomListValueLookup> GetCustomListValueLookupsByTypeIndex(CustomListType listType, int index);
+        int GetCustomListId(CustomListType listType, int index);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
+        IEnumerable<IBillLookup> GetAllBillLookups();
+        IItemLookup GetItemLookupById(int id);
+        IEnumerable<IItemLookup> GetAllItemLookups();
+        IEnumerable<IItemActivityLookup> GetItemActivityLookups();
+        IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id);
+        IJobLookup GetJobLookupById(int id);
+        ILocationLookup GetLocationLookupById(int id);
+        IEnumerable<ILocationLookup> GetAllLocationLookups();
+        IEnumerable<ILocationLookup> GetShipAndSellLocationLookups();
+        IEnumerable<ILocationDetailLookup> GetAllLocationDetailLookups();
+        IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation();
+        IEnumerable<ILookupKey> GetAllItemLookupKeys();
+        IEnumerable<IJobLookup> GetAllJobLookups();
+        IEnumerable<IJobLookup> GetDetailJobLookups();
+        IEnumerable<IJobLookup> GetHeaderJobLookups();
         IPaymentMethodLookup GetPaymentMethodLookupById(int id);
         IEnumerable<IPaymentMethodLookup> GetAllPaymentMethodLookups();
         IEnumerable<IPriceLevelLookup> GetAllPriceLevelLookups();
@@ -26,5 +47,11 @@ namespace VALNEVIK.Huxley.Presentation.API
         ITaxCodeLookup GetTaxCodeLookupById(int id);
         IEnumerable<IUserLookup> GetAllUserLookups();
         IAccountLookup GetAccountLookupById(int id);
+        IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes);
+        IActivityLookup GetActivityLookupById(int id);
+        IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
+        ICardLookup GetCardLookupById(int id);
+        IEnumerable<ICardLookup> GetAllCardLookups();
+        IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
     }
 }

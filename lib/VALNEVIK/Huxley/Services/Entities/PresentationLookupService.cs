@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
@@ -17,6 +18,9 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         private static readonly Dictionary<SetType, Type> LookupTypes = new Dictionary<SetType, Type>
         {
+            { SetType.Card, typeof(ICardLookup) },
+            { SetType.Account, typeof(IAccountLookup) },
+            { SetType.Category, typeof(ICategoryLookup) },
             { SetType.Comment, typeof(ICommentLookup) },
             { SetType.Currency, typeof(ICurrencyLookup) },
             { SetType.EmploymentClassification, typeof(IEmploymentClassificationLookup) },
@@ -45,11 +49,41 @@ namespace VALNEVIK.Huxley.Services.Entities
             return All<ILookupKey>().Where(type.IsInstanceOfType).ToList();
         }
 
+        /// <summary>The rows of a lookup kind, or only the row of the given id.</summary>
+        public IEnumerable<ILookupKey> GetAllLookups(SetType setType, int? id)
+        {
+            return GetAllLookups(setType).Where(l => id == null || l.Id == id).ToList();
+        }
+
         public IAccountLookup GetAccountLookupById(int id) => ById<IAccountLookup>(id);
+
+        public IEnumerable<IAccountLookup> GetDetailAccountLookupsBySubAccountTypes(SubAccountType[] subAccountTypes) =>
+            All<IAccountLookup>().Where(a => !a.IsHeader && subAccountTypes.Contains(a.SubType)).ToList();
+
+        public IActivityLookup GetActivityLookupById(int id) => ById<IActivityLookup>(id);
+
+        public IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly) => All<IActivityLookup>().Where(a => !activeOnly || a.IsActive).ToList();
+
+        public ICardLookup GetCardLookupById(int id) => ById<ICardLookup>(id);
+
+        public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
+
+        public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();
+
+        public ICategoryLookup GetCategoryLookupById(int id) => ById<ICategoryLookup>(id);
 
         public ICommentLookup GetCommentLookupById(int id) => ById<ICommentLookup>(id);
 
         public ICurrencyLookup GetCurrencyLookupById(int id) => ById<ICurrencyLookup>(id);
+
+        public ICustomListValueLookup GetCustomListValueLookupById(int id) => ById<ICustomListValueLookup>(id);
+
+        public IEnumerable<ICustomListValueLookup> GetCustomListValueLookupsByTypeIndex(CustomListType listType, int index) =>
+            All<ICustomListValueLookup>().Where(v => v.ListType == (int)listType && v.ListIndex == index).ToList();
+
+        /// <summary>The id of the custom list of that type and index; 0 when the file has none.</summary>
+        public int GetCustomListId(CustomListType listType, int index) =>
+            _database.Table<CustomList>().FirstOrDefault(l => l.Type == listType && l.Index == index)?.Id ?? 0;
 
         public IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id) => ById<IEmploymentClassificationLookup>(id);
 
@@ -57,6 +91,38 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         /// <summary>Every stored sale that is an invoice row: sales records carry their invoice lookup.</summary>
         public IEnumerable<IInvoiceLookup> GetAllInvoiceLookups() => All<IInvoiceLookup>();
+
+        public IItemLookup GetItemLookupById(int id) => ById<IItemLookup>(id);
+
+        public IEnumerable<IItemLookup> GetAllItemLookups() => All<IItemLookup>();
+
+        /// <summary>Every stored activity and item, as rows of the time billing sale lookup.</summary>
+        public IEnumerable<IItemActivityLookup> GetItemActivityLookups() => All<IItemActivityLookup>();
+
+        public IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id) => _database.Copy(_database.FindById<Activity>(id));
+
+        public IJobLookup GetJobLookupById(int id) => ById<IJobLookup>(id);
+
+        public IEnumerable<IJobLookup> GetAllJobLookups() => All<IJobLookup>();
+
+        public IEnumerable<IJobLookup> GetDetailJobLookups() => All<IJobLookup>().Where(j => !j.IsHeader).ToList();
+
+        public IEnumerable<IJobLookup> GetHeaderJobLookups() => All<IJobLookup>().Where(j => j.IsHeader).ToList();
+
+        public IEnumerable<ILookupKey> GetAllItemLookupKeys() => All<IItemLookup>();
+
+        public ILocationLookup GetLocationLookupById(int id) => ById<ILocationLookup>(id);
+
+        public IEnumerable<ILocationLookup> GetAllLocationLookups() => All<ILocationLookup>();
+
+        public IEnumerable<ILocationLookup> GetShipAndSellLocationLookups() => All<ILocationLookup>().Where(l => l.CanSell).ToList();
+
+        public IEnumerable<ILocationDetailLookup> GetAllLocationDetailLookups() => All<ILocationDetailLookup>();
+
+        public IEnumerable<IItemLocationInventoryLookup> GetItemInventoryPerLocation() => _database.Table<ItemLocation>().Select(r => _database.Copy(r)).ToList();
+
+        /// <summary>Every stored purchase that is a bill row: bill records carry their bill lookup.</summary>
+        public IEnumerable<IBillLookup> GetAllBillLookups() => All<IBillLookup>();
 
         public IPaymentMethodLookup GetPaymentMethodLookupById(int id) => ById<IPaymentMethodLookup>(id);
 

@@ -3,6 +3,8 @@ namespace VALNEVIK.Huxley.UI.Resources
     /// <summary>The program's English text.</summary>
     public static class Languages
     {
+        public static string AccountDetailLinkedAccount_None => "None";
+        public static string AccountDetail_DefaultAccountName => "New Account";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string AllocationType_Amount => "Amount";
         public static string AllocationType_Formula => "Formula";
@@ -28,6 +30,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
+        public static string Email_DefaultForm_Link_Label => "Learn about choosing a form";
+        public static string Email_DefaultForm_NotFound_Body => "The form chosen for sending {0} can no longer be found. Choose another form before sending.";
+        public static string Email_DefaultForm_NotFound_Title => "Form not found";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
@@ -45,18 +50,22 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
+        public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string NumberOfAllocationAccounts_Many => "Many accounts";
         public static string NumberOfAllocationAccounts_One => "One account";
         public static string NumberOfAllocationAccounts_Percentage => "Percentage";
+        public static string OKButtonText => "OK";
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
+        public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string PurchaseLayoutType_Column => "Item";
         public static string PurchaseLayoutType_ItemForKit => "Professional";
         public static string PurchaseLayoutType_NoLayout => "No Default";
         public static string PurchaseLayoutType_Service => "Service";
         public static string PurchaseLayoutType_Transaction => "Miscellaneous";
+        public static string Rate => "&Rate:";
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
@@ -69,6 +78,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string UIDocumentAction_Email => "To be emailed";
         public static string UIDocumentAction_None => "Already printed or sent";
         public static string UIDocumentAction_NotSet => "Not set";
@@ -83,5 +93,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
+        public static string Welcome_LastOpened => "Last opened";
+        public static string Welcome_MyComputer => "My computer";
+        public static string Welcome_MyLibrary => "My library";
+        public static string Welcome_OpenReadOnlyCopy => "Open a read-only copy";
+        public static string Welcome_OpenSelectedCompanyFile => "Open the selected company file";
+        public static string Welcome_ProductName => "Huxley {0}";
     }
 }

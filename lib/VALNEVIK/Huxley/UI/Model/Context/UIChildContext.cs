@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -26,6 +27,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public IUIConfig Config => ParentContext.Config;
+        public System.Globalization.CultureInfo Culture => ParentContext.Culture;
+        public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
@@ -64,9 +68,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void ClearCache(params SetType[] setTypes) => ParentContext.ClearCache(setTypes);
         public void RefreshCache(params SetType[] setTypes) => ParentContext.RefreshCache(setTypes);
         public void RefreshLookupDataCache<T>() => ParentContext.RefreshLookupDataCache<T>();
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType) => ParentContext.GetObjectRules(objectType);
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
+        public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
+        {
+            add { ParentContext.OnDecoratorFaulting += value; }
+            remove { ParentContext.OnDecoratorFaulting -= value; }
+        }
 
         public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent
         {

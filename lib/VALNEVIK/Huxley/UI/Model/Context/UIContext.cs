@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Library.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -28,6 +29,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             .ToArray());
 
         private readonly Dictionary<Type, object> _services;
+        private readonly Dictionary<Type, List<IUIBusinessRuleDescriptor>> _objectRules = new Dictionary<Type, List<IUIBusinessRuleDescriptor>>();
         private int _trackingSuspended;
 
         public UIContext(CompanyFileDatabase database, IUIViewPresenter presenter)
@@ -62,6 +64,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public CompanySettings Settings => Database.Single<CompanySettings>();
 
         public IUIProductProfile ProductProfile => Settings;
+
+        public IUIConfig Config { get; } = new UIConfig();
+
+        /// <summary>The culture of the company's region, for its dates and amounts.</summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
+
+        /// <summary>The linked accounts of the company file.</summary>
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
 
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 
@@ -120,6 +130,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 _services[typeof(T)] = service;
             }
             return service as T;
+        }
+
+
+        public ILibraryService CreateLibraryService(string server, int port)
+        {
+            return new Stubs.LibraryService(server, port);
+        }
+
+        public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+
+        /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
+        public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
+        {
+            var args = new DecoratorFaultingArgs(exception);
+            OnDecoratorFaulting?.Invoke(this, args);
+            return args.FaultArgs;
         }
 
         public IUICompanyFileLicence CompanyLicence { get; } = new CompanyFileLicence();
@@ -190,6 +216,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             name = name.EndsWith("Lookup") ? name.Substring(0, name.Length - "Lookup".Length) : name;
             var changed = Enum.GetValues(typeof(SetType)).Cast<SetType>().Where(s => s.ToString() == name);
             OnCacheRefreshEvent?.Invoke(this, new CacheRefreshEventArgs(changed));
+        }
+
+        /// <summary>The business rules kept for a UI model type; none until a container's rules are set.</summary>
+        public IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType)
+        {
+            return _objectRules.TryGetValue(objectType, out var rules) ? rules : Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules)
+        {
+            _objectRules[objectType] = (rules ?? Enumerable.Empty<IUIBusinessRuleDescriptor>()).ToList();
         }
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
