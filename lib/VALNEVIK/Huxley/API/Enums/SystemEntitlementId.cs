@@ -1,5 +1,6 @@
 namespace VALNEVIK.Huxley.API.Enums
 {
+    /// <summary>The things a role can allow its users to do.</summary>
     public enum SystemEntitlementId
     {
         None,
@@ -10,9 +11,26 @@ namespace VALNEVIK.Huxley.API.Enums
         AllCardMaintenance,
         AllCardsAccess,
         AllChangeCardFile,
+        COMSTMT,
+        CUSTTRAN,
+        CanAccessPayroll,
+        CanAccessPurchases,
+        CanAccessTimeBilling,
+        CanRestoreBackupToCloud,
+        CanViewAndCreateExpenseClaims,
+        CanViewSales,
         CardFileActions,
+        CreateInvoice,
+        CreateQuote,
+        DisbursementsReport,
+        ENQBANKTRAN,
+        ManageFeedsAndRules,
         ManageTimeBilling,
-        ShowItemHistoryTab,
-        SeeHistoryRecords
+        OnlineBanking,
+        ProApproversApproveExpenseClaims,
+        ProApproversApproveTimesheets,
+        SUPPTRAN,
+        SeeHistoryRecords,
+        ShowItemHistoryTab
     }
 }

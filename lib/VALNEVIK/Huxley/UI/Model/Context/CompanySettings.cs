@@ -10,7 +10,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The company file's settings and preferences, stored as its one settings record.
     /// </summary>
-    public class CompanySettings : IUIProductProfile, IUICompanySettings, IUICompanyPreferences, IUIUserPreferences, IUICompanySendEmailProfile, ICompany, VALNEVIK.Huxley.API.Entities.IAccountingProperties, ICompanySettings
+    public class CompanySettings :
+        IUIProductProfile,
+        IUICompanySettings,
+        IUICompanyPreferences,
+        IUIUserPreferences,
+        IUICompanySendEmailProfile,
+        ICompany,
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties,
+        ICompanySettings,
+        IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
@@ -43,6 +52,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int DefaultCustomerFreightTaxCodeId { get; set; }
         public int DefaultSupplierTaxStatusTaxCodeId { get; set; }
         public int DefaultSupplierFreightTaxCodeId { get; set; }
+        public string SerialNumber { get; set; }
+        public bool UserSelectedReadOnly { get; set; }
+        public bool ConfirmOnline { get; set; }
+        public bool WarnDuplicateInvoice { get; set; }
+        public bool UseTimesheets { get; set; }
+        public bool IsOnlineEmail { get; set; }
+        public int? DefaultSendEmailProfileId { get; set; }
+        public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
         public DateTime StartOfFinancialYear => new DateTime(LastFiscalMonth == 12 ? CurrentFiscalYear : CurrentFiscalYear - 1, LastFiscalMonth % 12 + 1, 1);
 
         ICurrencyFormat IUICompanySettings.LocalCurrencyFormat => new CurrencyFormat(CurrencyCode);
