@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_ToDate,
         LastUsedRecordJournaTaxInclusive,
         LastUsedRecordJournalDateOccurred,
+        OnlineTimerCardID,
         TaxCodeFacade_LastUsedCodeType,
         TaxCodeFacade_LastUsedCollectedAccountId,
         TaxCodeFacade_LastUsedLinkedCardId,

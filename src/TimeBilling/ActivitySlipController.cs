@@ -13,7 +13,6 @@ using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Base;
-using VALNEVIK.Huxley.UI.Data.DataServices;
 using VALNEVIK.Huxley.UI.Framework.ExceptionReporting;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;

@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         US,
         Unknown,
         NewZealand = NZ,
+        ANZ = AU,
     }
 }

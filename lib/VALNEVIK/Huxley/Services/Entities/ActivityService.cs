@@ -19,6 +19,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Database.Copy(Records.FirstOrDefault(r => r.Identifier == identifier));
         }
 
+        /// <summary>The rate a slip of the activity starts with: the activity's own rate, none for an unknown activity.</summary>
+        public decimal GetDefaultRate(int activityId, int cardId, int customerId)
+        {
+            return Records.FirstOrDefault(r => r.Id == activityId)?.Rate ?? 0m;
+        }
+
         protected override IEnumerable<IValidationResult> Validate(IActivity item)
         {
             if (string.IsNullOrWhiteSpace(item.Identifier))

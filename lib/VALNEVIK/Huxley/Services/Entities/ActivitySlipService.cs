@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class ActivitySlipService : StoreService<IActivitySlip, ActivitySlip>, IActivitySlipService
+    public class ActivitySlipService : StoreService<IActivitySlip, ActivitySlip>, IIntActivitySlipService
     {
         public ActivitySlipService(CompanyFileDatabase database) : base(database)
         {
@@ -17,8 +17,33 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>A new slip takes the next free slip number.</summary>
         public override IActivitySlip GetNewItem()
         {
+            return new ActivitySlip { SlipID = GetNextSlipId() };
+        }
+
+        public string GetNextSlipId()
+        {
             var numbers = Records.Select(r => { int n; return int.TryParse(r.SlipID, out n) ? n : 0; }).ToList();
-            return new ActivitySlip { SlipID = ((numbers.Count == 0 ? 0 : numbers.Max()) + 1).ToString("00000000") };
+            return ((numbers.Count == 0 ? 0 : numbers.Max()) + 1).ToString("00000000");
+        }
+
+        /// <summary>The slips of the employee or supplier who provided the activity.</summary>
+        public IEnumerable<IActivitySlip> GetActivitySlipByCardId(int cardId)
+        {
+            return Records.Where(r => r.ProviderCardId == cardId).Select(r => (IActivitySlip)Database.Copy(r)).ToList();
+        }
+
+        public IEnumerable<IActivitySlip> GetActivitySlipsByActivityId(int activityId)
+        {
+            return Records.Where(r => r.ActivityId == activityId).Select(r => (IActivitySlip)Database.Copy(r)).ToList();
+        }
+
+        /// <summary>A slip stored without a number takes the next free one.</summary>
+        protected override void OnSaving(ActivitySlip record)
+        {
+            if (string.IsNullOrEmpty(record.SlipID))
+            {
+                record.SlipID = GetNextSlipId();
+            }
         }
 
         protected override IEnumerable<IValidationResult> Validate(IActivitySlip item)

@@ -23,6 +23,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
         int DefaultCustomerTaxStatusTaxCodeId { get; }
+        bool UseTimesheets { get; }
+        PreferencesUseTimesheetsAction UseTimesheetsAction { get; }
+        /// <summary>The minutes in one billing unit of time.</summary>
+        int TimeBillingUnitMinutes { get; }
         int DefaultCustomerFreightTaxCodeId { get; }
         int DefaultSupplierTaxStatusTaxCodeId { get; }
         int DefaultSupplierFreightTaxCodeId { get; }

@@ -9,6 +9,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool SearchAccountsByName { get; }
         bool SearchCustomersById { get; }
+        bool UseBillingUnitForActivitySlips { get; }
+        bool RoundTimerCalculatedTime { get; }
+        /// <summary>How timed activity is rounded: 1 up, 2 down, 3 to the nearest increment.</summary>
+        int RoundTimerCalculatedTimeAction { get; }
+        int RoundTimerCalculatedTimeIncrements { get; }
         bool SearchItemsByName { get; }
     }
 }

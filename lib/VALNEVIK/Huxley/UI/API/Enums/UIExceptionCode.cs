@@ -23,5 +23,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         TaxCodeNoLongerExist,
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
+        CurrentObjectNoLongerValid,
     }
 }

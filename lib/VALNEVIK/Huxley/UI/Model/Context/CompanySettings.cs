@@ -47,6 +47,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;
+        public PreferencesUseTimesheetsAction UseTimesheetsAction { get; set; }
+        public int TimeBillingUnitMinutes { get; set; } = 15;
+        public bool UseBillingUnitForActivitySlips { get; set; }
+        public bool RoundTimerCalculatedTime { get; set; }
+        public int RoundTimerCalculatedTimeAction { get; set; } = 1;
+        public int RoundTimerCalculatedTimeIncrements { get; set; } = 15;
         public int DefaultPurchaseLayout { get; set; } = 1;
         public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
         public int DefaultCustomerFreightTaxCodeId { get; set; }

@@ -1,0 +1,63 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
+{
+    public class UIActivitySlip : UIEntity<IActivitySlip>
+    {
+        private UIActivity _activity;
+
+        public UIActivitySlip()
+        {
+        }
+
+        public UIActivitySlip(IActivitySlip activitySlip) : base(activitySlip)
+        {
+        }
+
+        /// <summary>The slip number; empty until the slip is stored.</summary>
+        public string EventId
+        {
+            get { return BusinessObject.SlipID; }
+            set { BusinessObject.SlipID = value; OnPropertyChanged(nameof(EventId)); }
+        }
+
+        public decimal UnitCount
+        {
+            get { return BusinessObject.UnitCount; }
+            set { BusinessObject.UnitCount = value; OnPropertyChanged(nameof(UnitCount)); }
+        }
+
+        /// <summary>The employee or supplier who provided the activity.</summary>
+        public UICard Card
+        {
+            get
+            {
+                ICard card;
+                return Context != null && Context.TryGetReferenceObject(BusinessObject.ProviderCardId, out card) ? new UICard(card) : null;
+            }
+        }
+
+        /// <summary>The minutes in one billing unit, from the company's preferences.</summary>
+        public int PerferenceUseTimeBillAction => Context.CompanyPreferences.TimeBillingUnitMinutes;
+
+        public UIActivity Activity => _activity;
+
+        public IWagesPayrollCategory PayrollCategory { get; private set; }
+
+        public void InjectActivityBusinessObject(IActivity activity)
+        {
+            _activity = BuildUIObject<IActivity, UIActivity>(activity);
+            OnPropertyChanged(nameof(Activity));
+        }
+
+        public void InjectPayrollCategoryBusinessObject(IWagesPayrollCategory payrollCategory)
+        {
+            PayrollCategory = payrollCategory;
+            OnPropertyChanged(nameof(PayrollCategory));
+        }
+    }
+}
