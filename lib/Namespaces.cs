@@ -55,5 +55,7 @@ namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
+namespace VALNEVIK.Huxley.Utilities.Common { }
+namespace VALNEVIK.Huxley.Utilities.General { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }

@@ -16,6 +16,11 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(date.Year, date.Month, 1);
         }
 
+        public static DateTime GetLastDayOfThisMonth(DateTime date)
+        {
+            return GetFirstDayOfThisMonth(date).AddMonths(1).AddDays(-1);
+        }
+
         public static DateTime NowForClient()
         {
             return DateTime.Now;

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string AccountDetailLinkedAccount_None => "None";
         public static string AccountDetail_DefaultAccountName => "New Account";
         public static string ActivityDetail_DefaultName => "New Activity";
+        public static string ActivitySlip_Transcation_Message => "One or more activity slips have no units or no rate. Record them anyway?";
         public static string AllocationType_Amount => "Amount";
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
@@ -52,6 +53,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
+        public static string MultipleActivitySlip_Job_NotAssigned_All_Transaction => "One or more chargeable activity slips have no job. Click OK to record them anyway, or Cancel to assign a job.";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NewCompanyFileWizard_SelectProduct_Title => "Select a product";
         public static string NumberOfAllocationAccounts_Many => "Many accounts";

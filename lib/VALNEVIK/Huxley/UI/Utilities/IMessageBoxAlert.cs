@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string helpTopic, string okText, string cancelText, IWin32Window owner, object options);
         DialogResult ShowErrorMessage(string message);
+        DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons);
         DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type);
     }
 }

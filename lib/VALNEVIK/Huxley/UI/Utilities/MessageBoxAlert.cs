@@ -62,6 +62,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return Show(type, message, caption, buttons);
         }
 
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         /// <summary>A plain message box over the owner window; the standard buttons keep their own text.</summary>
         DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string helpTopic, string okText, string cancelText, IWin32Window owner, object options)

@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         public bool SaveSuccess { get; set; } = true;
         public object SavedObject { get; set; }
+        /// <summary>Whether anything was changed by the save.</summary>
+        public bool HasBeenEdited { get; set; }
     }
 }

@@ -53,7 +53,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             var saved = SaveContainer(Container);
             ProcessContainerSuccess?.Invoke(new NotificationArgs(true));
-            return new SaveResult { SavedObject = saved };
+            return new SaveResult { SavedObject = saved, HasBeenEdited = true };
         }
 
         /// <summary>Stores the container's objects and returns the main one as saved.</summary>

@@ -1,5 +1,6 @@
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -14,5 +15,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         }
 
         public bool IsVisible => BusinessObject.IsVisible;
+
+        public int Id => BusinessObject.Id;
+
+        public string TypeText => BusinessObject.Type.GetLocalisedText(Context?.ProductProfile);
     }
 }

@@ -26,6 +26,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
             set { BusinessObject.Identifier = value; OnPropertyChanged(nameof(ActivityId)); }
         }
 
+        public bool IsChargeable
+        {
+            get { return BusinessObject.IsChargeable; }
+            set { BusinessObject.IsChargeable = value; OnPropertyChanged(nameof(IsChargeable)); }
+        }
+
         public string ActivityName
         {
             get { return BusinessObject.Name; }

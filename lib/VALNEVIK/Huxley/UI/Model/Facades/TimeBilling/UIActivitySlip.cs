@@ -3,6 +3,8 @@ using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
 {
@@ -23,6 +25,25 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
         {
             get { return BusinessObject.SlipID; }
             set { BusinessObject.SlipID = value; OnPropertyChanged(nameof(EventId)); }
+        }
+
+        public bool IsNew => BusinessObject.IsNew;
+
+        /// <summary>The job the slip is charged to; null for none.</summary>
+        public UIJobLookup JobId
+        {
+            get
+            {
+                IJobLookup job;
+                return BusinessObject.JobId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.JobId.Value, out job) ? BuildUIObject<IJobLookup, UIJobLookup>(job) : null;
+            }
+            set { BusinessObject.JobId = value?.BusinessObject.Id; OnPropertyChanged(nameof(JobId)); }
+        }
+
+        public decimal Rate
+        {
+            get { return BusinessObject.Rate; }
+            set { BusinessObject.Rate = value; OnPropertyChanged(nameof(Rate)); }
         }
 
         public decimal UnitCount
