@@ -1,17 +1,27 @@
 // Namespaces that first-commit files import but whose types are not written yet. Each line can go
 // once a type of that namespace exists.
 namespace BWMigrationHelper { }
+namespace Huxley.Library.API { }
+namespace Huxley.Library.API.Core.Validation { }
+namespace Huxley.Library.API.Entities { }
+namespace Huxley.Library.API.Enums { }
+namespace Huxley.Library.API.Security { }
+namespace Huxley.Library.API.Services.Entities { }
+namespace Huxley.Presentation.API.DomainServices { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Reporting { }
+namespace VALNEVIK.Huxley.API.Repository { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Utilities { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
+namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Library.API { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
@@ -42,6 +52,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
+namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }

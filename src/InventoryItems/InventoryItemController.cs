@@ -1158,7 +1158,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
         /// </summary>
         public bool UserHasAccessToHistoryTab()
         {
-            return Context.CurrentUser.HasEntitlement(SystemEntitlementId.ShowItemHistoryTab) != SecurityAccessOption.AccessDenied;
+            return Context.CurrentUser.HasEntitlement(SystemEntitlementId.ShowItemHistoryTab) != HasEntitlement.No;
         }
 
         private bool GotMoreThanOneLocation()

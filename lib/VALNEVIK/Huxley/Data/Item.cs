@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -19,6 +20,18 @@ namespace VALNEVIK.Huxley.Data
         public bool IsInventoried => IsInventory;
         public int? PrimarySupplierId { get; set; }
         public string SupplierItemNumber { get; set; }
+        public int? ExpenseAccountId { get; set; }
+        public int? CostOfSalesAccountId { get; set; }
+        public int? IncomeAccountId { get; set; }
+        public int? InventoriedAcctId { get; set; }
+        public int? BuyAcctId => IsInventory && IsSold ? CostOfSalesAccountId : ExpenseAccountId;
+        public int? SellAcctId => IncomeAccountId;
+        public bool UseItemDescriptionOnSalesPurchases { get; set; }
+        public IList<ICustomFieldValue> CustomFieldValues { get; set; } = new List<ICustomFieldValue>();
+        public IList<int> CustomListValues { get; set; } = new List<int>();
+        public IPurchasedItem PurchasedItem { get; set; } = new PurchasedItem();
+        public ISoldItem SoldItem { get; set; } = new SoldItem();
+        public IInventoriedItem InventoriedItem { get; set; } = new InventoriedItem();
         string IItemActivityLookup.Identifier => ItemNumber;
         bool IItemActivityLookup.IsActive => !IsInactive;
         bool IItemActivityLookup.Chargeable => IsSold;

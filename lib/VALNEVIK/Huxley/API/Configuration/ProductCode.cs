@@ -18,5 +18,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Payroll,
         PayrollEssentials,
         PayrollPlus,
+        PayrollEss,
+        Custom1,
     }
 }

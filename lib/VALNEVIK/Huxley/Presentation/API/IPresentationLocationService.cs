@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationLocationService : IServiceBase
     {
         IEnumerable<ILocationSummary> GetLocationList();
+        bool IsMultiLocation();
     }
 }

@@ -20,5 +20,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return _database.Table<Location>().Select(_database.Copy).ToList();
         }
+
+        /// <summary>Whether stock can be kept in more than one location.</summary>
+        public bool IsMultiLocation()
+        {
+            return _database.Table<Location>().Count > 1;
+        }
     }
 }

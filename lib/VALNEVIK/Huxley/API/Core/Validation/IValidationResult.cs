@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         string Message { get; }
         string PropertyName { get; }
         object Target { get; }
+        /// <summary>The record the result is about, as shown to the user.</summary>
+        object BusinessObject { get; set; }
     }
 }

@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         public string Message { get; }
         public string PropertyName { get; }
         public object Target { get; }
+        public object BusinessObject { get; set; }
     }
 }

@@ -4,7 +4,8 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
     /// <summary>The item service used inside the program's own screens.</summary>
-    public interface IIntItemService : IBusinessObjectService<IItem>, IValidator
+    public interface IIntItemService : IBusinessObjectService<IItem>, IValidator, IDeletingService
     {
+        IItemAutoBuild GetNewItemAutoBuild();
     }
 }

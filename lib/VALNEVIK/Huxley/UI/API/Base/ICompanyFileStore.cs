@@ -18,5 +18,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int? GetInt(object key);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
+        string GetString(object key, string defaultValue);
+        void SetString(object key, string value);
+        bool GetBoolean(object key, bool defaultValue);
+        void SetBoolean(object key, bool value);
+        object GetObject(object key, object defaultValue);
     }
 }

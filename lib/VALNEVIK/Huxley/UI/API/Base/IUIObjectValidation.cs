@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ObjectValidationState ValidationStatus { get; }
         event EventHandler OnValidationStatusChanged;
+        /// <summary>Puts the session in the given state until the returned scope is disposed.</summary>
+        IDisposable CreateValidationStatusScope(ObjectValidationState state);
     }
 }

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Idle,
         InProgress,
         ValidationFailure,
-        Complete
+        Complete,
+        DoNotValidate
     }
 }

@@ -24,5 +24,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UI_EXCEPTION_OBJECT_NOT_FOUND,
         CardIdInvalid,
         CurrentObjectNoLongerValid,
+        CannotFindDataRecord,
+        DeleteCanceledByUser,
     }
 }

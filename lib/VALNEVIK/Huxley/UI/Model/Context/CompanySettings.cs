@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
@@ -47,6 +48,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;
+        /// <summary>The names of the three item custom fields; none set means the plain numbered names.</summary>
+        public List<string> ItemCustomFieldNames { get; set; }
         public PreferencesUseTimesheetsAction UseTimesheetsAction { get; set; }
         public int TimeBillingUnitMinutes { get; set; } = 15;
         public bool UseBillingUnitForActivitySlips { get; set; }

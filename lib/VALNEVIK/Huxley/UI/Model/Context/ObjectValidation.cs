@@ -24,5 +24,29 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public event EventHandler OnValidationStatusChanged;
+
+        public IDisposable CreateValidationStatusScope(ObjectValidationState state)
+        {
+            var scope = new StatusScope(this, ValidationStatus);
+            ValidationStatus = state;
+            return scope;
+        }
+
+        private class StatusScope : IDisposable
+        {
+            private readonly ObjectValidation _validation;
+            private readonly ObjectValidationState _previous;
+
+            public StatusScope(ObjectValidation validation, ObjectValidationState previous)
+            {
+                _validation = validation;
+                _previous = previous;
+            }
+
+            public void Dispose()
+            {
+                _validation.ValidationStatus = _previous;
+            }
+        }
     }
 }

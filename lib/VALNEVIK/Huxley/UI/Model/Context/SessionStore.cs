@@ -47,6 +47,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);
 
+        public string GetString(object key, string defaultValue) => Get(key, defaultValue);
+
+        public void SetString(object key, string value) => Set(key, value);
+
+        public bool GetBoolean(object key, bool defaultValue) => Get(key, defaultValue);
+
+        public void SetBoolean(object key, bool value) => Set(key, value);
+
+        public object GetObject(object key, object defaultValue) => Get(key, defaultValue);
+
         public void ClearKey(object key)
         {
             _values.Remove(key.ToString());

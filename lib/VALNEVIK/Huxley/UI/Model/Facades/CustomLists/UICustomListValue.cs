@@ -13,6 +13,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CustomLists
         {
         }
 
+        /// <summary>The custom list the value belongs to.</summary>
+        public UICustomList ParentCustomList
+        {
+            get
+            {
+                ICustomList list;
+                return Context != null && Context.TryGetReferenceObject(BusinessObject.CustomListId, out list) ? BuildUIObject<ICustomList, UICustomList>(list) : null;
+            }
+        }
+
         public string Name
         {
             get { return BusinessObject.Name; }

@@ -14,5 +14,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
         }
 
         public bool IsInactive => BusinessObject.IsInactive;
+
+        public int Id => BusinessObject.Id;
+
+        public bool IsInventoried => BusinessObject.IsInventoried;
     }
 }

@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ItemRegisters
 
         public UIItem InventoryItem { get; set; }
 
+        /// <summary>A month shown in an item's history with nothing stored for it yet.</summary>
+        public bool IsDummy { get; set; }
+
         public int Year => BusinessObject.Year;
 
         public int Month => BusinessObject.Month;

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class CustomFieldValue : ICustomFieldValue
+    {
+        public int Index { get; set; }
+        public string Value { get; set; }
+    }
+}

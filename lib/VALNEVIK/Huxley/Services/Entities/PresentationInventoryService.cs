@@ -1,0 +1,33 @@
+using System.Linq;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>Reads what transactions an item has been used in, from its monthly history and stock movements.</summary>
+    public class PresentationInventoryService : IPresentationInventoryService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public PresentationInventoryService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public bool HasSaleTransactionsByItem(int itemId)
+        {
+            return _database.Table<ItemRegister>().Any(r => r.ItemId == itemId && (r.SoldUnits != 0 || r.SoldAmount != 0));
+        }
+
+        public bool HasPurchaseTransactionsByItem(int itemId)
+        {
+            return _database.Table<ItemRegister>().Any(r => r.ItemId == itemId && (r.PurchaseUnits != 0 || r.PurchaseAmount != 0));
+        }
+
+        public bool HasInventoryTransactionsByItem(int itemId)
+        {
+            return _database.Table<ItemMovement>().Any(m => m.ItemId == itemId);
+        }
+    }
+}
