@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
+namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }

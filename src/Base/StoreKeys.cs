@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         DefaultOrderQuantity,
         InventoryAcountId,
         IsPriceTaxInclusive,
+        ItemPricingShortcut,
         ItemRegister_FromDate,
         ItemRegister_Item,
         ItemRegister_SearchBy,
