@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Item : IItem, IItemLookup, IItemActivityLookup
+    public class Item : IItem, IItemLookup, IItemActivityLookup, IItemCopyFromSummary
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

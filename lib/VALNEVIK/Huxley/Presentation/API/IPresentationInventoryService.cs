@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Presentation.API
 {
@@ -7,5 +9,6 @@ namespace VALNEVIK.Huxley.Presentation.API
         bool HasSaleTransactionsByItem(int itemId);
         bool HasPurchaseTransactionsByItem(int itemId);
         bool HasInventoryTransactionsByItem(int itemId);
+        IEnumerable<IItemCopyFromSummary> GetItemToCopyFromList(int itemId);
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Services.Core;
@@ -23,6 +25,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         public bool HasPurchaseTransactionsByItem(int itemId)
         {
             return _database.Table<ItemRegister>().Any(r => r.ItemId == itemId && (r.PurchaseUnits != 0 || r.PurchaseAmount != 0));
+        }
+
+        /// <summary>The active items other than the given one, in item number order.</summary>
+        public IEnumerable<IItemCopyFromSummary> GetItemToCopyFromList(int itemId)
+        {
+            return _database.Table<Item>().Where(i => i.Id != itemId && !i.IsInactive).OrderBy(i => i.ItemNumber).Select(i => (IItemCopyFromSummary)_database.Copy(i)).ToList();
         }
 
         public bool HasInventoryTransactionsByItem(int itemId)
