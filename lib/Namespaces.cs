@@ -10,6 +10,8 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
+namespace VALNEVIK.Huxley.API.Entities.Json { }
+namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
@@ -23,6 +25,7 @@ namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Extensions { }
+namespace VALNEVIK.Huxley.Framework.Data { }
 namespace VALNEVIK.Huxley.Library.API { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
@@ -59,10 +62,17 @@ namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
+namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }

@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ItemRegister_Item,
         ItemRegister_SearchBy,
         ItemRegister_ToDate,
+        LastInventoryDateOccurred,
         LastUsedRecordJournaTaxInclusive,
         LastUsedRecordJournalDateOccurred,
         NumberItemsPerBuyingUnit,

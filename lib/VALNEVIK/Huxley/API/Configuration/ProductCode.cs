@@ -20,5 +20,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollPlus,
         PayrollEss,
         Custom1,
+        VALNEVIKBusinessSuite,
     }
 }

@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
+        public static string InventoryAdjustment_CountInventory_MemoText => "Inventory count adjustment";
         public static string InventoryItemDetail_DefaultName => "New Item";
         public static string InvoiceLayoutType_Careful => "Time Billing";
         public static string InvoiceLayoutType_Item => "Item";

@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         string Name { get; }
         bool IsVisible { get; }
         bool CanSell { get; }
+        bool IsPrimary { get; }
     }
 }

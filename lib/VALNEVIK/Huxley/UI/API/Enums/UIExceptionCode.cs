@@ -26,5 +26,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CurrentObjectNoLongerValid,
         CannotFindDataRecord,
         DeleteCanceledByUser,
+        ObjectCannotBeLoaded,
     }
 }

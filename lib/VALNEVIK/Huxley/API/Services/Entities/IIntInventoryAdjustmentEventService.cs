@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.API.Services.Entities
+{
+    public interface IIntInventoryAdjustmentEventService : IInventoryAdjustmentEventService
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Entities
+{
+    public interface IInventoryAdjustmentEventService : IEventService<IInventoryAdjustmentEvent>, IDeletingService, IValidator
+    {
+        string GetNextEventId();
+        IInventoryAdjustmentEventLine GetNewLine();
+    }
+}

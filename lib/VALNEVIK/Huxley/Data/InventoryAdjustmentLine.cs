@@ -1,0 +1,16 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class InventoryAdjustmentLine : IInventoryAdjustmentEventLine
+    {
+        public int ItemId { get; set; }
+        public int LocationId { get; set; }
+        public decimal UnitCount { get; set; }
+        public decimal UnitCost { get; set; }
+        public decimal Amount { get; set; }
+        public int AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Memo { get; set; }
+    }
+}
