@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Utilities
             return date.Date.AddDays(1).AddTicks(-1);
         }
 
-        public static DateTime GetFirstDayOfThisMonth(DateTime date)
+        public static DateTime GetFirstDayOfThisMonth(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
         }
@@ -26,9 +26,17 @@ namespace VALNEVIK.Huxley.Utilities
             return DateTime.Now;
         }
 
-        public static DateTime TodayForClient()
+        public static DateTime NowForServices()
         {
-            return DateTime.Today;
+            return DateTime.Now;
         }
+
+        /// <summary>The last moment of the date's day, so a filter up to the date takes in the whole day.</summary>
+        public static DateTime? SetTimeForDateToFilter(this DateTime? date)
+        {
+            return date?.GetEndOfDay();
+        }
+
+        public static Func<DateTime> TodayForClient = () => DateTime.Today;
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum SystemEntitlementId
     {
         None,
+        SeeHistoryRecords,
         AccessCustomerCardsEvenIfRestricted,
         AccessEmployeeCardsEvenIfRestricted,
         AccessPersonalCardsEvenIfRestricted,
@@ -11,6 +12,8 @@ namespace VALNEVIK.Huxley.API.Enums
         AllCardMaintenance,
         AllCardsAccess,
         AllChangeCardFile,
+        CardFileActions,
+        ManageTimeBilling,
         COMSTMT,
         CUSTTRAN,
         CanAccessPayroll,
@@ -19,18 +22,15 @@ namespace VALNEVIK.Huxley.API.Enums
         CanRestoreBackupToCloud,
         CanViewAndCreateExpenseClaims,
         CanViewSales,
-        CardFileActions,
         CreateInvoice,
         CreateQuote,
         DisbursementsReport,
         ENQBANKTRAN,
         ManageFeedsAndRules,
-        ManageTimeBilling,
         OnlineBanking,
         ProApproversApproveExpenseClaims,
         ProApproversApproveTimesheets,
         SUPPTRAN,
-        SeeHistoryRecords,
         ShowItemHistoryTab
     }
 }

@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         IIntCompanyPreferences
     {
         public string CompanyName { get; set; }
+        public string ABN { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; } = ComplianceRegion.AU;
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
@@ -33,6 +34,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LockDate { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
+        public bool GroupUndepositedFunds { get; set; }
+        public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }
+        public bool UseMultiCurrency => UseMultiCurrency2;
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
         public bool UseOnlineBackupRestore { get; set; }
