@@ -10,5 +10,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         bool HasPurchaseTransactionsByItem(int itemId);
         bool HasInventoryTransactionsByItem(int itemId);
         IEnumerable<IItemCopyFromSummary> GetItemToCopyFromList(int itemId);
+        /// <summary>The given accounts that are no longer stored detail accounts.</summary>
+        IList<int> CheckNewAccount(IList<int?> accountIds);
+        /// <summary>The given items that are no longer stored inventoried items.</summary>
+        IList<int> CheckNewItem(IList<int> itemIds);
     }
 }

@@ -33,6 +33,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _database.Table<Item>().Where(i => i.Id != itemId && !i.IsInactive).OrderBy(i => i.ItemNumber).Select(i => (IItemCopyFromSummary)_database.Copy(i)).ToList();
         }
 
+        public IList<int> CheckNewAccount(IList<int?> accountIds)
+        {
+            var accounts = _database.Table<Account>();
+            return accountIds.Where(id => id.HasValue && !accounts.Any(a => a.Id == id.Value && !a.IsHeader)).Select(id => id.Value).Distinct().ToList();
+        }
+
+        public IList<int> CheckNewItem(IList<int> itemIds)
+        {
+            var items = _database.Table<Item>();
+            return itemIds.Where(id => !items.Any(i => i.Id == id && i.IsInventory)).Distinct().ToList();
+        }
+
         public bool HasInventoryTransactionsByItem(int itemId)
         {
             return _database.Table<ItemMovement>().Any(m => m.ItemId == itemId);

@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         double OnHand { get; }
         double? Counted { get; set; }
         int? InventoryAdjustmentAccountId { get; set; }
+        /// <summary>The asset account the item's stock value is kept in.</summary>
+        int? InventoriedAccountId { get; }
     }
 }

@@ -22,6 +22,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
 
         public double OnHand => BusinessObject.OnHand;
 
+        public int? InventoriedAccountId => BusinessObject.InventoriedAccountId;
+
         public int LocationId
         {
             get { return BusinessObject.LocationId; }
