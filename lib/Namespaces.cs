@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Repository { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
+namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
@@ -56,6 +57,8 @@ namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
+namespace VALNEVIK.Huxley.UI.API.Interfaces { }
+namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
@@ -84,6 +87,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
+namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }

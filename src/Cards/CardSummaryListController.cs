@@ -8,6 +8,7 @@ using BrightSword.SwissKnife;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ServiceModel;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -34,6 +35,7 @@ using VALNEVIK.Huxley.MsOffice.Integration;
 using VALNEVIK.Huxley.MsOffice.Integration.MailMerge;
 
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.VersionIndependent.Utilities;
 using VALNEVIK.Huxley.Utilities.Win32;
 
 using VALNEVIK.Huxley.UI.Framework.Controls.Grids;

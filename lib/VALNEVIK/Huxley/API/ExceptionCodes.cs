@@ -50,5 +50,6 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        WordNotFound,
     }
 }

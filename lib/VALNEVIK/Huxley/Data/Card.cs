@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -31,5 +32,17 @@ namespace VALNEVIK.Huxley.Data
         public ICustomerSellingDetails SellingDetails { get; set; } = new CustomerSellingDetails();
         public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
         public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
+        public Guid Uid { get; set; } = Guid.NewGuid();
+
+        /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
+        string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;
+        string ICardSummary.PostalCode => Addresses != null && Addresses.ContainsKey(1) ? Addresses[1]?.PostalCode : null;
+        DateTime? ICardSummary.NextContactDate => RecontactDate;
+        IEnumerable<string> ICardSummary.Tags => (Identifiers ?? string.Empty).Select(c => c.ToString()).ToList();
+        int? ICardSummary.CustomList1 => CustomList1Id;
+        int? ICardSummary.CustomList2 => CustomList2Id;
+        int? ICardSummary.CustomList3 => CustomList3Id;
+        bool ICardSummary.IsInactive => !IsVisible;
+        bool ICardSummary.IsCreditOnHold => Type == CardType.Customer && SellingDetails != null && SellingDetails.IsOnHold;
     }
 }

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.Data
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        public int? DefaultSuperannuationFundId { get; set; }
     }
 }

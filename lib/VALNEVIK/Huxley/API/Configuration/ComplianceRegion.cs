@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Unknown,
         NewZealand = NZ,
         ANZ = AU,
+        Global = Unknown + 1,
     }
 }

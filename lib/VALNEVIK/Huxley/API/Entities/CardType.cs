@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Personal,
         Any,
         Unknown = -1,
-        Undefined = -2
+        Undefined = -2,
+        _NONE = -3
     }
 }

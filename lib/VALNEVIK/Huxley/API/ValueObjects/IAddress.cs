@@ -9,5 +9,11 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string Country { get; set; }
         string Email { get; set; }
         string Phone01 { get; set; }
+        string Phone02 { get; set; }
+        string Phone03 { get; set; }
+        string Fax { get; set; }
+        string WebAddress { get; set; }
+        string Salutation { get; set; }
+        string ContactName { get; set; }
     }
 }

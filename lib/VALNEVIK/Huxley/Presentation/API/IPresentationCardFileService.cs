@@ -9,5 +9,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
         decimal GetCustomerCurrentlyPastDue(int cardId);
         decimal GetSupplierCurrentlyPastDue(int cardId);
+        IEnumerable<IPersonalisedLettersCardMergeSummary> GetPersonalisedLettersCardMergeSummary(int[] cardIds);
+        /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>
+        ICardAddress GetCardAddress(int cardId, int addressIndex);
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using System.Linq;
+using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
@@ -32,6 +34,81 @@ namespace VALNEVIK.Huxley.Services.Entities
         public decimal GetSupplierCurrentlyPastDue(int cardId)
         {
             return PastDue(cardId);
+        }
+
+        /// <summary>
+        /// The merge rows of the given cards: the company's name and ABN, the card's name, its
+        /// first address (street lines, city, state, postcode, phones, contact) and second address
+        /// (shipping), and what is owed and overdue on its sales or purchases.
+        /// </summary>
+        public IEnumerable<IPersonalisedLettersCardMergeSummary> GetPersonalisedLettersCardMergeSummary(int[] cardIds)
+        {
+            var company = _database.Single<CompanySettings>();
+            var rows = new List<IPersonalisedLettersCardMergeSummary>();
+            foreach (var card in _database.Table<Card>().Where(c => cardIds.Contains(c.Id)))
+            {
+                var main = Address(card, 1);
+                var shipping = Address(card, 2);
+                var mainLines = StreetLines(main);
+                var shippingLines = StreetLines(shipping);
+                rows.Add(new PersonalisedLettersCardMergeSummary
+                {
+                    Id = card.Id,
+                    Company = company.CompanyName,
+                    CompanyABN = company.ABN,
+                    CardName = ((ICardSummary)card).CardName,
+                    CardIdentifier = card.CardID,
+                    Type = card.Type,
+                    Address1 = mainLines[0],
+                    Address2 = mainLines[1],
+                    Address3 = mainLines[2],
+                    Address4 = mainLines[3],
+                    Address5 = mainLines[4],
+                    City1 = main?.City,
+                    State1 = main?.State,
+                    Post1 = main?.PostalCode,
+                    ShippingAddress1 = shippingLines[0],
+                    ShippingAddress2 = shippingLines[1],
+                    ShippingAddress3 = shippingLines[2],
+                    ShippingAddress4 = shippingLines[3],
+                    ShippingAddress5 = shippingLines[4],
+                    City2 = shipping?.City,
+                    State2 = shipping?.State,
+                    Post2 = shipping?.PostalCode,
+                    Phone1 = main?.Phone01,
+                    Phone2 = main?.Phone02,
+                    Fax = main?.Fax,
+                    Salutation = main?.Salutation,
+                    Contact = main?.ContactName,
+                    Balance = _database.FindAll<IAgedTransactionItem>().Where(t => t.CardId == card.Id).Sum(t => t.BalanceDue),
+                    Overdue = PastDue(card.Id)
+                });
+            }
+            return rows;
+        }
+
+        public ICardAddress GetCardAddress(int cardId, int addressIndex)
+        {
+            var card = _database.Table<Card>().FirstOrDefault(c => c.Id == cardId);
+            return card == null ? null : Address(card, addressIndex) as ICardAddress;
+        }
+
+        private static IAddress Address(Card card, int index)
+        {
+            IAddress address;
+            return card.Addresses != null && card.Addresses.TryGetValue(index, out address) ? address : null;
+        }
+
+        /// <summary>The street of an address split into its lines, five places filled with none past the last.</summary>
+        private static string[] StreetLines(IAddress address)
+        {
+            var lines = new string[5];
+            var street = (address?.Street ?? string.Empty).Replace("\r\n", "\n").Split('\n');
+            for (var i = 0; i < lines.Length && i < street.Length; i++)
+            {
+                lines[i] = street[i].Length == 0 ? null : street[i];
+            }
+            return lines;
         }
 
         /// <summary>What is still owed on the card's sales or purchases whose due date has passed.</summary>

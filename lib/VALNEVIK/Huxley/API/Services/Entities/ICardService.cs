@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface ICardService : IBusinessObjectService<ICard>, IValidator
+    public interface ICardService : IBusinessObjectService<ICard>, IValidator, IDeletingService
     {
         IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
             string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);

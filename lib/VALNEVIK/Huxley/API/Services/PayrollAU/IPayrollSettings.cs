@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     public interface IPayrollSettings : IBusinessObject
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        int? DefaultSuperannuationFundId { get; set; }
     }
 }

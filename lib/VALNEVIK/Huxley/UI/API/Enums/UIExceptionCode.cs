@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CannotFindDataRecord,
         DeleteCanceledByUser,
         ObjectCannotBeLoaded,
+        MandatoryDataNotFound,
         DataNotFoundError,
     }
 }
