@@ -5,5 +5,8 @@ namespace VALNEVIK.Huxley.API.Entities
     /// <summary>A contact identifier: a letter that can be ticked on a card.</summary>
     public interface ITag : IAggregateRoot
     {
+        string Name { get; set; }
+        /// <summary>Whether the tag is one of the letters every company file has.</summary>
+        bool IsSystem { get; }
     }
 }

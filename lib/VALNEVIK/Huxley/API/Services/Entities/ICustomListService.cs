@@ -1,8 +1,11 @@
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
     public interface ICustomListService : IServiceBase
     {
+        /// <summary>The custom list of the kind at the given place (0 to 2).</summary>
+        ICustomList GetCustomListByTypeIndex(CustomListType type, int index);
     }
 }
