@@ -159,7 +159,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 				}
 
 				EmailCard.GetCardAddressByIndex(addressIndex).Email = emailAddress;
-				SaveChanges(EmailCard);
+				SaveChanges(new[] { EmailCard });
 				return;
 			}
 

@@ -60,6 +60,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";
+        public static string EmailAddressNames_Address1 => "Address 1:";
+        public static string EmailAddressNames_Address2 => "Address 2:";
+        public static string EmailAddressNames_Address3 => "Address 3:";
+        public static string EmailAddressNames_Address4 => "Address 4:";
+        public static string EmailAddressNames_Address5 => "Address 5:";
         public static string EmailFail_Caption => "E-mail not sent";
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";

@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -53,6 +54,20 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             get { return BusinessObject.IsVisible; }
             set { BusinessObject.IsVisible = value; OnPropertyChanged(nameof(IsVisible)); }
+        }
+
+        /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>
+        public IAddress GetCardAddressByIndex(int index)
+        {
+            IAddress address;
+            return BusinessObject.Addresses != null && BusinessObject.Addresses.TryGetValue(index, out address) ? address : null;
+        }
+
+        /// <summary>Gives the card a new address at the given place.</summary>
+        public void InjectNewAddressBO(int index, IAddress address)
+        {
+            BusinessObject.Addresses[index] = address;
+            OnPropertyChanged(nameof(BusinessObject.Addresses));
         }
     }
 }
