@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -14,5 +15,6 @@ namespace VALNEVIK.Huxley.Presentation.API
         IList<int> CheckNewAccount(IList<int?> accountIds);
         /// <summary>The given items that are no longer stored inventoried items.</summary>
         IList<int> CheckNewItem(IList<int> itemIds);
+        decimal GetItemBeginningBalance(int itemId, DateTime dateFrom);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -43,6 +44,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var items = _database.Table<Item>();
             return itemIds.Where(id => !items.Any(i => i.Id == id && i.IsInventory)).Distinct().ToList();
+        }
+
+        /// <summary>The item's inventory value before the date: the sum of its movements dated earlier.</summary>
+        public decimal GetItemBeginningBalance(int itemId, DateTime dateFrom)
+        {
+            return _database.Table<ItemMovement>().Where(m => m.ItemId == itemId && m.Date < dateFrom).Sum(m => m.Amount);
         }
 
         public bool HasInventoryTransactionsByItem(int itemId)

@@ -1,9 +1,8 @@
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
-    /// <summary>How documents attached to records are asked for.</summary>
+    /// <summary>Settings of the requests for how many documents are attached to records.</summary>
     public static class AttachmentContext
     {
-        /// <summary>The most record ids asked about in one attachment count request.</summary>
         public const int PageSizeOfHasAttachmentIndicatorRequestCall = 200;
     }
 }

@@ -77,6 +77,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
         public bool FeatureIsEnabledForCompany(Features feature) => ParentContext.FeatureIsEnabledForCompany(feature);
         public VALNEVIK.Huxley.API.Entities.MerchantConfig.IInvoiceControls InvoiceControls => ParentContext.InvoiceControls;
+        public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => ParentContext.CustomerPaymentSurchargingRegistrationStatus;
         public IHuxleyConfigurationSettings HuxleyConfigurationSettings => ParentContext.HuxleyConfigurationSettings;
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);

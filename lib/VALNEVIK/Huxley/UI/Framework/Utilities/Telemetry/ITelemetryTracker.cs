@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void Send(Trackable trackable);
         void TrackLendingHubFeatures(TrackableMetricValue.LendingHubAction action);
         void TrackSecureInvoicing(SecureInvoicingTrackableModel model);
+        void TrackPartialPaymentFakeDoor(PartialPaymentFakeDoorAction action, PartialPaymentFakeDoorTrackableModel model);
         void TrackSecureInvoicingDoNotAskAgain(System.DateTime? gracePeriodEndDate, string window);
         void Track(Trackable trackable);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
