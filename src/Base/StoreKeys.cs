@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
         BaseSellingPrice,
+        BuildItemLastUsedDateOccurred,
         BuyAccountId,
         BuyAccountId2,
         BuyingUnitOfMeasure,

@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollEss,
         Custom1,
         VALNEVIKBusinessSuite,
+        VALNEVIKAccountRight,
     }
 }

@@ -11,14 +11,13 @@ using VALNEVIK.Huxley.UI.Model.Context;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Inventory adjustments. An adjustment is numbered IJ000001 and on when saved without a
-    /// number; each line moves its item's stock (an item movement) and posts its amount between
+    /// Inventory adjustments. An adjustment saved without a number takes the next inventory
+    /// journal number; each line moves its item's stock (an item movement) and posts its amount between
     /// the item's asset account and the line's account. A change or deletion takes the old
     /// postings off first.
     /// </summary>
     public class InventoryAdjustmentEventService : StoreService<IInventoryAdjustmentEvent, InventoryAdjustment>, IIntInventoryAdjustmentEventService
     {
-        private const string Prefix = "IJ";
         private InventoryAdjustment _replaced;
 
         public InventoryAdjustmentEventService(CompanyFileDatabase database) : base(database)
@@ -37,10 +36,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            var numbers = Records.Select(r => r.EventId ?? string.Empty)
-                .Where(e => e.StartsWith(Prefix) && e.Length > Prefix.Length && e.Skip(Prefix.Length).All(char.IsDigit))
-                .Select(e => int.Parse(e.Substring(Prefix.Length)));
-            return Prefix + (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D6");
+            return InventoryJournalNumbers.Next(Database);
         }
 
         public override IInventoryAdjustmentEvent InsertItem(IInventoryAdjustmentEvent item, out IEnumerable<IValidationResult> results)

@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DeleteCanceledByUser,
         ObjectCannotBeLoaded,
         MandatoryDataNotFound,
+        ObjectNotFound,
         CreateEventFromTemplateError,
         DataNotFoundError,
     }

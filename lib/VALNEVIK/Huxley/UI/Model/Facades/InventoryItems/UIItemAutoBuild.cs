@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -18,5 +19,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
             get { return BusinessObject.QuantityBuilt; }
             set { BusinessObject.QuantityBuilt = value; OnPropertyChanged(nameof(QuantityBuilt)); }
         }
+
+        /// <summary>The components one build takes.</summary>
+        public IList<IItemAutoBuildComponent> Components => BusinessObject.Components;
     }
 }

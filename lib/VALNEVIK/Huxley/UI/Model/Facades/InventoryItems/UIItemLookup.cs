@@ -17,6 +17,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
 
         public int Id => BusinessObject.Id;
 
+        public string ItemNumber => BusinessObject.ItemNumber;
+
+        public string ItemName => BusinessObject.ItemName;
+
         public bool IsInventoried => BusinessObject.IsInventoried;
     }
 }

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class BuildItemLine : IBuildItemEventLine
+    {
+        public int ItemId { get; set; }
+        public int LocationId { get; set; }
+        public decimal UnitCount { get; set; }
+        public decimal UnitCost { get; set; }
+        public decimal Amount { get; set; }
+        public int? JobId { get; set; }
+    }
+}
