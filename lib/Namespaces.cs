@@ -1,6 +1,7 @@
 // Namespaces that first-commit files import but whose types are not written yet. Each line can go
 // once a type of that namespace exists.
 namespace BWMigrationHelper { }
+namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
 namespace Huxley.Library.API.Entities { }
@@ -19,6 +20,7 @@ namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
+namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Repository { }
@@ -38,7 +40,9 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
+namespace VALNEVIK.Huxley.Core.Core { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
+namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework.Data { }
 namespace VALNEVIK.Huxley.IAPI { }
@@ -68,6 +72,7 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.UI.API.Validation { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Base { }
 namespace VALNEVIK.Huxley.UI.Common { }
@@ -83,20 +88,24 @@ namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
 namespace VALNEVIK.Huxley.UI.Controllers.CrudHelper { }
 namespace VALNEVIK.Huxley.UI.Controllers.Decorators { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
+namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
+namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
+namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
@@ -106,10 +115,9 @@ namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
-namespace VALNEVIK.Huxley.UI.Model.Base { }
-namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
@@ -134,13 +142,6 @@ namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
-namespace Huxley.Core.Services.Idam.V3_0_0 { }
-namespace VALNEVIK.Huxley.Core.Core { }
-namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
-namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
-namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
-namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
-namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
 namespace VALNEVIK.Huxley.Utilities.Common { }
 namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.Utilities.ExpressiveExpressionBuilder { }

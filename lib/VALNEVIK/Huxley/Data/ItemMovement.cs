@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public int ItemId { get; set; }
+        /// <summary>The location the stock moved at; none means the primary location.</summary>
+        public int? LocationId { get; set; }
         public DateTime Date { get; set; }
         public string Reference { get; set; }
         public string Memo { get; set; }

@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IList<int> CheckNewAccount(IList<int?> accountIds);
         /// <summary>The given items that are no longer stored inventoried items.</summary>
         IList<int> CheckNewItem(IList<int> itemIds);
+        /// <summary>Each active inventoried item's stock on hand, in all and at each location.</summary>
+        IEnumerable<IMoveItemSummary> GetMoveItemList();
         decimal GetItemBeginningBalance(int itemId, DateTime dateFrom);
     }
 }

@@ -134,6 +134,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 {
                     Id = Database.NextId<ItemMovement>(),
                     ItemId = line.ItemId,
+                    LocationId = line.LocationId == 0 ? (int?)null : line.LocationId,
                     Date = record.DateOccurred,
                     Reference = record.EventId,
                     Memo = record.Memo,

@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>Inventory adjustments and builds share one run of inventory journal numbers, IJ000001 on.</summary>
+    /// <summary>Inventory adjustments, builds and moves share one run of inventory journal numbers, IJ000001 on.</summary>
     public static class InventoryJournalNumbers
     {
         private const string Prefix = "IJ";
@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var numbers = database.Table<InventoryAdjustment>().Select(r => r.EventId)
                 .Concat(database.Table<BuildItem>().Select(r => r.EventId))
+                .Concat(database.Table<InventoryMove>().Select(r => r.EventId))
                 .Where(e => e != null && e.StartsWith(Prefix) && e.Length > Prefix.Length && e.Skip(Prefix.Length).All(char.IsDigit))
                 .Select(e => int.Parse(e.Substring(Prefix.Length)));
             return Prefix + (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D6");

@@ -52,6 +52,30 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _database.Table<ItemMovement>().Where(m => m.ItemId == itemId && m.Date < dateFrom).Sum(m => m.Amount);
         }
 
+        /// <summary>Stock moved without a location counts at the primary location.</summary>
+        public IEnumerable<IMoveItemSummary> GetMoveItemList()
+        {
+            var locations = _database.Table<Location>().OrderBy(l => l.Identifier).ToList();
+            var primary = locations.FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
+            var movements = _database.Table<ItemMovement>().ToList();
+            return _database.Table<Item>().Where(i => i.IsInventory && !i.IsInactive).OrderBy(i => i.ItemNumber).Select(i =>
+            {
+                var itemMovements = movements.Where(m => m.ItemId == i.Id).ToList();
+                return (IMoveItemSummary)new MoveItemSummary
+                {
+                    ItemId = i.Id,
+                    ItemNumber = i.ItemNumber,
+                    ItemName = i.ItemName,
+                    OnHand = (decimal)itemMovements.Sum(m => m.Quantity),
+                    Locations = locations.Select(l =>
+                    {
+                        var quantity = (decimal)itemMovements.Where(m => (m.LocationId ?? primary) == l.Id).Sum(m => m.Quantity);
+                        return (IMoveItemLocation)new MoveItemLocation { LocationId = l.Identifier, LocationRecordId = l.Id, LocationName = l.Name, LocationQuantityInDB = quantity, LocationQuantity = quantity };
+                    }).ToList()
+                };
+            }).ToList();
+        }
+
         public bool HasInventoryTransactionsByItem(int itemId)
         {
             return _database.Table<ItemMovement>().Any(m => m.ItemId == itemId);

@@ -26,6 +26,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DaysInThirdAgePeriod { get; }
         PreferencesIdentifyMonthlyAgeingPeriodsBy IdentifyAgeByMonthNumber { get; }
         int DefaultCustomerTaxStatusTaxCodeId { get; }
+        /// <summary>Whether stock may be taken below nothing on hand.</summary>
+        bool AllowNegativeInventory { get; }
         bool UseTimesheets { get; }
         PreferencesUseTimesheetsAction UseTimesheetsAction { get; }
         /// <summary>The minutes in one billing unit of time.</summary>

@@ -52,6 +52,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;
+        public bool AllowNegativeInventory { get; set; }
         /// <summary>The names of the three item custom fields; none set means the plain numbered names.</summary>
         public List<string> ItemCustomFieldNames { get; set; }
         public PreferencesUseTimesheetsAction UseTimesheetsAction { get; set; }

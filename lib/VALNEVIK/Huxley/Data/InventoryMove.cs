@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class InventoryMove : IInventoryMoveEvent
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string EventId { get; set; }
+        public DateTime InventoryDateOccurred { get; set; }
+        public string Memo { get; set; }
+        public IList<IInventoryMoveEventLine> Lines { get; set; } = new List<IInventoryMoveEventLine>();
+    }
+}
