@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
@@ -21,5 +22,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         double OnOrderQuantity { get; }
         double OnCommittedQuantity { get; }
         decimal CurrentValue { get; }
+        /// <summary>The item's stock on hand at each location.</summary>
+        IEnumerable<IItemLocationSummary> ItemLocationSummary { get; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
@@ -19,5 +20,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         public double OnOrderQuantity { get; set; }
         public double OnCommittedQuantity { get; set; }
         public decimal CurrentValue { get; set; }
+        public IEnumerable<IItemLocationSummary> ItemLocationSummary { get; set; }
     }
 }

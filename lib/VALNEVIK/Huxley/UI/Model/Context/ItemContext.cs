@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -47,6 +48,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var movements = Database.Table<ItemMovement>().Where(m => m.ItemId == itemId).ToList();
             container.OnHandQuantity = movements.Sum(m => m.Quantity);
             container.CurrentValue = movements.Sum(m => m.Amount);
+            var locations = Database.Table<Location>().OrderBy(l => l.Identifier).ToList();
+            var primary = locations.FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
+            container.ItemLocationSummary = locations.Select(l => (IItemLocationSummary)new ItemLocationSummary
+            {
+                LocationId = l.Id,
+                LocationIdentifier = l.Identifier,
+                LocationName = l.Name,
+                Quantity = movements.Where(m => (m.LocationId ?? primary) == l.Id).Sum(m => m.Quantity)
+            }).ToList();
             var orderLines = Database.FindAll<IItemOrderLine>().Where(l => l.ItemId == itemId).ToList();
             container.OnOrderQuantity = orderLines.Where(l => l.IsPurchaseOrder).Sum(l => l.OutstandingQuantity);
             container.OnCommittedQuantity = orderLines.Where(l => !l.IsPurchaseOrder).Sum(l => l.OutstandingQuantity);
