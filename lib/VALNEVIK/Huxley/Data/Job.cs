@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Job : IIntJob, IJobSummary, IJobLookup
+    public class Job : IIntJob, IJobSummary, IJobLookup, ICardJob
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsHeader { get; set; }
         public int? ParentJobId { get; set; }
         public int? CustomerCardId { get; set; }
+        public decimal PercentCompleted { get; set; }
+        bool ICardJob.IsActive => IsVisible;
         bool IJobSummary.IsActive => IsVisible;
         bool IJobLookup.IsActive => IsVisible;
     }
