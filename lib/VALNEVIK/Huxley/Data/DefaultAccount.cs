@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class DefaultAccount : IUIDefaultAccount
+    public class DefaultAccount : IUIDefaultAccount, API.Entities.IDefaultAccountSetting
     {
         public DefaultAccountSettingType SettingType { get; set; }
         public int? AccountId { get; set; }

@@ -21,9 +21,15 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(date.Year, date.Month, 1);
         }
 
-        public static DateTime GetLastDayOfThisMonth(DateTime date)
+        /// <summary>The last day of that month.</summary>
+        public static DateTime GetMonthEndDay(int year, int month)
         {
-            return GetFirstDayOfThisMonth(date).AddMonths(1).AddDays(-1);
+            return new DateTime(year, month, DateTime.DaysInMonth(year, month));
+        }
+
+        public static DateTime GetLastDayOfThisMonth(this DateTime date)
+        {
+            return GetMonthEndDay(date.Year, date.Month);
         }
 
         /// <summary>The first day of the financial year that ends in the given year's last month.</summary>
@@ -49,5 +55,17 @@ namespace VALNEVIK.Huxley.Utilities
         }
 
         public static Func<DateTime> TodayForClient = () => DateTime.Today;
+
+        /// <summary>The first day of the week holding the date, for weeks starting on the given day.</summary>
+        public static DateTime GetStartOfWeek(DateTime date, DayOfWeek weekStarts)
+        {
+            return date.Date.AddDays(-(((int)date.DayOfWeek - (int)weekStarts + 7) % 7));
+        }
+
+        /// <summary>The last day of the week that starts on the given date.</summary>
+        public static DateTime GetEndOfWeek(DateTime startOfWeek)
+        {
+            return startOfWeek.Date.AddDays(6);
+        }
     }
 }

@@ -27,7 +27,8 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollTax,
         SuperannuationExpense,
         RetainedEarnings,
+        CurrencyGainLoss,
         Electronic,
-        UndepositedFunds
+        UndepositedFunds,
     }
 }

@@ -142,7 +142,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Amount = line.Amount
                 });
             }
-            JournalRules.Post(Database, JournalLines(record), 1);
+            JournalRules.Post(Database, JournalLines(record), 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(BuildItem record)
@@ -157,7 +157,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 movements.Remove(movement);
             }
-            JournalRules.Post(Database, JournalLines(record), -1);
+            JournalRules.Post(Database, JournalLines(record), -1, record.DateOccurred);
         }
 
         /// <summary>Stock put in debits its item's asset account; stock taken out credits it.</summary>

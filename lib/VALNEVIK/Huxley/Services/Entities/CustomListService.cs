@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
@@ -6,7 +8,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>The three custom lists of each card kind and of items; a list not yet named is kept as "Custom List #n" when first asked for.</summary>
+    /// <summary>Stores the names of the custom lists: three of each card kind and of items; a list not yet named is kept as "Custom List #n" when first asked for.</summary>
     public class CustomListService : StoreService<ICustomList, CustomList>, ICustomListService
     {
         public CustomListService(CompanyFileDatabase database) : base(database)
@@ -23,6 +25,14 @@ namespace VALNEVIK.Huxley.Services.Entities
                 Database.Save();
             }
             return Database.Copy(list);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(ICustomList item)
+        {
+            if (string.IsNullOrWhiteSpace(item.Name))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICustomList.Name), "A custom list needs a name.");
+            }
         }
     }
 }

@@ -169,7 +169,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Amount = line.Amount
                 });
             }
-            JournalRules.Post(Database, JournalLines(record), 1);
+            JournalRules.Post(Database, JournalLines(record), 1, record.DateOccurred);
         }
 
         private void Unpost(InventoryAdjustment record)
@@ -179,7 +179,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 movements.Remove(movement);
             }
-            JournalRules.Post(Database, JournalLines(record), -1);
+            JournalRules.Post(Database, JournalLines(record), -1, record.DateOccurred);
         }
 
         /// <summary>An increase debits the item's asset account and credits the line's account; a decrease the other way.</summary>

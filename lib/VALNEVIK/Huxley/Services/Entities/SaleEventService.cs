@@ -192,7 +192,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 sale.PostedLines = JournalLines(sale);
             }
-            JournalRules.Post(Database, sale.PostedLines, sign);
+            JournalRules.Post(Database, sale.PostedLines, sign, sale.DateOccurred);
             if (sale.CardId != null)
             {
                 var registers = Database.Table<CardRegister>();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Utilities
@@ -9,6 +11,14 @@ namespace VALNEVIK.Huxley.UI.Utilities
         public static string GetLocalisedText(Enum value, IUIProductProfile productProfile)
         {
             return value.GetLocalisedText(productProfile);
+        }
+
+        /// <summary>Every value of the enum with its number and display text, for a list to choose from.</summary>
+        public static IEnumerable<KeyValueTriplet<Enum, T, string>> GetEnumExtendedBindingList<T>(Type enumType)
+        {
+            return Enum.GetValues(enumType).Cast<Enum>()
+                .Select(v => new KeyValueTriplet<Enum, T, string>(v, (T)Convert.ChangeType(v, typeof(T)), v.GetLocalisedText(null)))
+                .ToList();
         }
     }
 }

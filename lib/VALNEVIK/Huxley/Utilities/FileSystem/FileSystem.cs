@@ -15,6 +15,16 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
             return File.Exists(path);
         }
 
+        public bool IsPathRooted(string path)
+        {
+            return Path.IsPathRooted(path);
+        }
+
+        public string ReadAllText(string path)
+        {
+            return File.ReadAllText(path);
+        }
+
         public IEnumerable<string> EnumerateFiles(string path, string searchPattern)
         {
             return Directory.EnumerateFiles(path, searchPattern);

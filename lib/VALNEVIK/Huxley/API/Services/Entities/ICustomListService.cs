@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface ICustomListService : IServiceBase
+    public interface ICustomListService : IBusinessObjectService<VALNEVIK.Huxley.API.Entities.ICustomList>, IValidator
     {
         /// <summary>The custom list of the kind at the given place (0 to 2).</summary>
         ICustomList GetCustomListByTypeIndex(CustomListType type, int index);

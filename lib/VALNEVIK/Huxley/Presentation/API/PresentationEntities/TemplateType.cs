@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         ReceiveMoneyAccountTransaction,
         JournalTransactionTransaction,
         TransferMoneyTransaction,
+        TransferMoneyEvent,
         SaleInvoiceSubTransaction,
         SaleOrderSubTransaction,
         SaleQuoteSubTransaction,

@@ -20,5 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public decimal? Deposit => BusinessObject.Deposit;
 
         public string DescriptionDisplay => BusinessObject.Description;
+
+        public decimal? Withdrawal => BusinessObject.Withdrawal;
     }
 }

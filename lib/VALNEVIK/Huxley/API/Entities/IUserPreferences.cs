@@ -1,0 +1,14 @@
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>How lists and lookups search, as the user prefers.</summary>
+    public interface IUserPreferences
+    {
+        bool SearchAccountsByName { get; set; }
+        bool SearchCustomersById { get; set; }
+        bool SearchItemsByName { get; set; }
+        bool UseBillingUnitForActivitySlips { get; set; }
+        bool RoundTimerCalculatedTime { get; set; }
+        int RoundTimerCalculatedTimeAction { get; set; }
+        int RoundTimerCalculatedTimeIncrements { get; set; }
+    }
+}

@@ -1,0 +1,89 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Users
+{
+    /// <summary>The user's search preferences on the preferences screen.</summary>
+    public class UIUserPreferences : UIObject<IUserPreferences>, IUIUserPreferences
+    {
+        public UIUserPreferences()
+        {
+        }
+
+        public UIUserPreferences(IUserPreferences preferences) : base(preferences)
+        {
+        }
+
+        public bool SearchAccountsByName
+        {
+            get { return BusinessObject.SearchAccountsByName; }
+            set
+            {
+                BusinessObject.SearchAccountsByName = value;
+                OnPropertyChanged(nameof(SearchAccountsByName));
+            }
+        }
+
+        public bool SearchCustomersById
+        {
+            get { return BusinessObject.SearchCustomersById; }
+            set
+            {
+                BusinessObject.SearchCustomersById = value;
+                OnPropertyChanged(nameof(SearchCustomersById));
+            }
+        }
+
+        public bool SearchItemsByName
+        {
+            get { return BusinessObject.SearchItemsByName; }
+            set
+            {
+                BusinessObject.SearchItemsByName = value;
+                OnPropertyChanged(nameof(SearchItemsByName));
+            }
+        }
+    
+
+        public bool UseBillingUnitForActivitySlips
+        {
+            get { return BusinessObject.UseBillingUnitForActivitySlips; }
+            set
+            {
+                BusinessObject.UseBillingUnitForActivitySlips = value;
+                OnPropertyChanged(nameof(UseBillingUnitForActivitySlips));
+            }
+        }
+
+        public bool RoundTimerCalculatedTime
+        {
+            get { return BusinessObject.RoundTimerCalculatedTime; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTime = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTime));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeAction
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeAction; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeAction = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeAction));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeIncrements
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeIncrements; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeIncrements = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeIncrements));
+            }
+        }
+    }
+}
