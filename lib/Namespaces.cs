@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
@@ -72,6 +73,7 @@ namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
+namespace VALNEVIK.Huxley.RF.Framework { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
@@ -79,6 +81,7 @@ namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
+namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
@@ -131,8 +134,8 @@ namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
-namespace VALNEVIK.Huxley.UI.Framework.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
+namespace VALNEVIK.Huxley.UI.Framework.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Logging { }
 namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
@@ -141,6 +144,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.ConstantPresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
+namespace VALNEVIK.Huxley.UI.Model.Context.LayoutPanes { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities.Base { }

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ContactLogListFromDate,
         ContactLogListToDate,
         DefaultOrderQuantity,
+        FilterCriteria,
         FilterPreference,
         IncludeZeroOnHandQty,
         InventoryAcountId,

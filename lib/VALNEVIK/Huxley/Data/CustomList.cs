@@ -12,5 +12,6 @@ namespace VALNEVIK.Huxley.Data
         public string Name { get; set; }
         int ICustomListLookup.ListType => (int)Type;
         int ICustomListLookup.ListIndex => Index;
+        int ICustomList.ListIndex => Index;
     }
 }

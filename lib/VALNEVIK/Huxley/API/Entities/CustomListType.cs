@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities
         SupplierCustomList = Supplier,
         EmployeeCustomList = Employee,
         PersonalCustomList = Personal,
+        CstEmployee = Employee,
+        CstPersonal = Personal,
     }
 }

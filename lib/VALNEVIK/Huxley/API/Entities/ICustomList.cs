@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         CustomListType Type { get; set; }
         int Index { get; set; }
+        /// <summary>Which of the three lists of its kind this is, from 0.</summary>
+        int ListIndex { get; }
         string Name { get; set; }
     }
 }

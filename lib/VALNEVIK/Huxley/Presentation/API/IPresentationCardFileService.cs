@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -10,6 +11,13 @@ namespace VALNEVIK.Huxley.Presentation.API
         decimal GetCustomerCurrentlyPastDue(int cardId);
         decimal GetSupplierCurrentlyPastDue(int cardId);
         IEnumerable<IPersonalisedLettersCardMergeSummary> GetPersonalisedLettersCardMergeSummary(int[] cardIds);
+        /// <summary>
+        /// The cards of the kind (a CardSearchType value) whose first address's postcode lies from
+        /// postcodeFrom to postcodeTo (is postcodeFrom when there is no postcodeTo), last contacted before and to be contacted by the dates, with
+        /// all the identifier letters and the custom list values given; a criterion not given is
+        /// not checked.
+        /// </summary>
+        IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>
         ICardAddress GetCardAddress(int cardId, int addressIndex);
     }

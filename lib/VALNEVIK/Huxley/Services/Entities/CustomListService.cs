@@ -27,6 +27,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Database.Copy(list);
         }
 
+        public IEnumerable<ICustomList> GetCustomListByType(CustomListType type)
+        {
+            return Enumerable.Range(0, 3).Select(i => GetCustomListByTypeIndex(type, i)).ToList();
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ICustomList item)
         {
             if (string.IsNullOrWhiteSpace(item.Name))

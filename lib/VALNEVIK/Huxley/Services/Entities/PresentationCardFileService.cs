@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Enums;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
@@ -85,6 +87,46 @@ namespace VALNEVIK.Huxley.Services.Entities
                 });
             }
             return rows;
+        }
+
+        public IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
+        {
+            var types = CardTypes((CardSearchType)cardType);
+            var cards = new CardService(_database).GetCardByAdvancedSearch(CardType.Any, lastContactBefore, recontactOnOrBefore, identifiers, postcodeFrom, postcodeTo ?? postcodeFrom, customListValue1Id, customListValue2Id, customListValue3Id);
+            return cards.Where(c => types == null || types.Contains(c.Type)).Select(c => (IPersonalisedLettersCardSummary)new PersonalisedLettersCardSummary
+            {
+                Id = c.Id,
+                Type = c.Type,
+                CardIdentifier = c.CardID,
+                CardName = ((ICardSummary)c).CardName,
+                PostalCode = ((ICardSummary)c).PostalCode,
+                LastContactedDate = c.LastContactedDate
+            }).OrderBy(c => c.CardName).ToList();
+        }
+
+        /// <summary>The card kinds a card search type covers; null for all kinds.</summary>
+        private static CardType[] CardTypes(CardSearchType searchType)
+        {
+            switch (searchType)
+            {
+                case CardSearchType.Customer:
+                case CardSearchType.Customers:
+                    return new[] { CardType.Customer };
+                case CardSearchType.Supplier:
+                case CardSearchType.Suppliers:
+                    return new[] { CardType.Supplier };
+                case CardSearchType.Employee:
+                case CardSearchType.Employees:
+                case CardSearchType.CstEmployee:
+                    return new[] { CardType.Employee };
+                case CardSearchType.Personal:
+                case CardSearchType.CstPersonal:
+                    return new[] { CardType.Personal };
+                case CardSearchType.CustomersAndSuppliers:
+                    return new[] { CardType.Customer, CardType.Supplier };
+                default:
+                    return null;
+            }
         }
 
         public ICardAddress GetCardAddress(int cardId, int addressIndex)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -7,5 +8,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
     {
         /// <summary>The custom list of the kind at the given place (0 to 2).</summary>
         ICustomList GetCustomListByTypeIndex(CustomListType type, int index);
+        /// <summary>The three custom lists of the kind, in order.</summary>
+        IEnumerable<ICustomList> GetCustomListByType(CustomListType type);
     }
 }
