@@ -118,6 +118,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
+namespace VALNEVIK.Huxley.UI.Controllers.Reporting { }
 namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
@@ -173,6 +174,7 @@ namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
+namespace VALNEVIK.Huxley.UI.Resources.LocalisedText { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }

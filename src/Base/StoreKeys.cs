@@ -57,6 +57,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         NumberItemsPerBuyingUnit,
         NumberItemsPerSellingUnit,
         OnlineTimerCardID,
+        PrintMailingLabelsFilter,
         PurchasedTaxCodeId,
         ReceiveMoneyForeignCurrency,
         ReceiveMoneyOccured,

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.RF.Framework;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
 using System;
 using System.Collections.Generic;
 using System.Linq;

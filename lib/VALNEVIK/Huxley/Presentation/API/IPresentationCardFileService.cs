@@ -17,6 +17,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         /// all the identifier letters and the custom list values given; a criterion not given is
         /// not checked.
         /// </summary>
+        /// <summary>The card rows chosen as for GetPersonalisedLettersCardSummary.</summary>
+        IEnumerable<ICardSummary> GetCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>
         ICardAddress GetCardAddress(int cardId, int addressIndex);

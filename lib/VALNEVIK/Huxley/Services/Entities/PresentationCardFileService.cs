@@ -89,11 +89,23 @@ namespace VALNEVIK.Huxley.Services.Entities
             return rows;
         }
 
-        public IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
+        public IEnumerable<ICardSummary> GetCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
+        {
+            return Cards(cardType, postcodeFrom, postcodeTo, lastContactBefore, recontactOnOrBefore, identifiers, customListValue1Id, customListValue2Id, customListValue3Id)
+                .Select(c => (ICardSummary)c).OrderBy(c => c.CardName).ToList();
+        }
+
+        private IEnumerable<Card> Cards(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
         {
             var types = CardTypes((CardSearchType)cardType);
-            var cards = new CardService(_database).GetCardByAdvancedSearch(CardType.Any, lastContactBefore, recontactOnOrBefore, identifiers, postcodeFrom, postcodeTo ?? postcodeFrom, customListValue1Id, customListValue2Id, customListValue3Id);
-            return cards.Where(c => types == null || types.Contains(c.Type)).Select(c => (IPersonalisedLettersCardSummary)new PersonalisedLettersCardSummary
+            return new CardService(_database).GetCardByAdvancedSearch(CardType.Any, lastContactBefore, recontactOnOrBefore, identifiers, postcodeFrom, postcodeTo ?? postcodeFrom, customListValue1Id, customListValue2Id, customListValue3Id)
+                .Cast<Card>().Where(c => types == null || types.Contains(c.Type));
+        }
+
+        public IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
+        {
+            var cards = Cards(cardType, postcodeFrom, postcodeTo, lastContactBefore, recontactOnOrBefore, identifiers, customListValue1Id, customListValue2Id, customListValue3Id);
+            return cards.Select(c => (IPersonalisedLettersCardSummary)new PersonalisedLettersCardSummary
             {
                 Id = c.Id,
                 Type = c.Type,
