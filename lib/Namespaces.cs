@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
+namespace VALNEVIK.Huxley.API.Entities.Tasks { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
@@ -36,13 +37,16 @@ namespace VALNEVIK.Huxley.API.Services.Banking { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
+namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PayrollAU.Core { }
+namespace VALNEVIK.Huxley.API.Services.Tasks { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Contracts { }
@@ -67,6 +71,7 @@ namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
+namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
@@ -75,6 +80,7 @@ namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.Framework { }
 namespace VALNEVIK.Huxley.RF.Framework.Utilities.Logging { }
+namespace VALNEVIK.Huxley.Resources.RuleDescriptors { }
 namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
@@ -109,12 +115,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
 namespace VALNEVIK.Huxley.UI.Controllers.CrudHelper { }
 namespace VALNEVIK.Huxley.UI.Controllers.Decorators { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
+namespace VALNEVIK.Huxley.UI.Controllers.Facade { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
@@ -127,9 +135,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
-namespace VALNEVIK.Huxley.UI.Framework.BusinessRules { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
+namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
+namespace VALNEVIK.Huxley.UI.Framework.Core { }
+namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
@@ -163,6 +173,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }

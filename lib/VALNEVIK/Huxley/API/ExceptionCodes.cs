@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.API
         UserIsLocked,
         DailyUpkeepRequired,
         RecordNotFound,
+        ArgumentNotYetSupported,
         LicenceActivationFailedLokenFileCanNotBeRead,
         LicenceActivationRefused,
         LoginOrPasswordIncorrect,
@@ -58,5 +59,7 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
         WordNotFound,
+        DataSessionIsInReadOnlyMode,
+        OnboardingServiceUnavailable,
     }
 }

@@ -18,5 +18,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         NewZealand = NZ,
         ANZ = AU,
         Global = Unknown + 1,
+        Au = AU,
+        Nz = NZ,
     }
 }

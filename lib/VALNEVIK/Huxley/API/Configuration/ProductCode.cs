@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccountRightCA,
         AccountBooks,
         AccountRight,
+        AccountRightPlus,
+        AccountRightPremier,
         Payroll,
         PayrollEssentials,
         PayrollPlus,
@@ -26,5 +28,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Custom1,
         VALNEVIKBusinessSuite,
         VALNEVIKAccountRight,
+        ARLiveEssentials,
+        AO,
+        AOP,
     }
 }

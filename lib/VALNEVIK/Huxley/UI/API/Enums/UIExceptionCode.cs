@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CantLoadSessionSettings,
         DeletionCancelled,
         CreateEventFromTemplateError,
+        ScheduleNotFound,
         DataNotFoundError,
     }
 }
