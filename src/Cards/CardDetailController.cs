@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using VALNEVIK.Huxley.API.ApplicationServices.Container;
 using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
@@ -38,6 +39,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Win32;
 using ReportTypes = VALNEVIK.Huxley.API.Enums.ReportTypes;
 using static VALNEVIK.Huxley.UI.Controllers.Helpers.FlareHelper;
@@ -1059,7 +1061,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
                 return (false, false);
             }
 
-            bool inviteStatusVisible = IsInviteStatusVisible(OnboardingInviteStatus);
+            bool inviteStatusVisible = FlareHelper.IsInviteStatusVisible(OnboardingInviteStatus);
             bool showRecordActivityLink = OnboardingInvitationFlowType == FlareOnboardingInvitationFlowType.Remote;
             // The status is shown only when it was retrieved successfully. The activity link
             // depends only on the remote flow type.

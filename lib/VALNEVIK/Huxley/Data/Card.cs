@@ -7,7 +7,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee
+    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee, IPersonal
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -33,6 +33,9 @@ namespace VALNEVIK.Huxley.Data
         public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
         public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
         public Guid Uid { get; set; } = Guid.NewGuid();
+        public string Abn { get; set; }
+        public IList<int> Tags { get; set; } = new List<int>();
+        public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new EmployeePayrollDetails();
 
         /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
         string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;

@@ -13,5 +13,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsOnHold { get; set; }
         public string Memo { get; set; }
         public int? IncomeAccountId { get; set; }
+        public int? PriceLevelId { get; set; }
+        public bool UseCustomerTaxCode { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

@@ -10,5 +10,8 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public int? FreightTaxCodeId { get; set; }
         public string Memo { get; set; }
+        public bool UseSupplierTaxCode { get; set; }
+        public decimal CreditLimit { get; set; }
+        public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

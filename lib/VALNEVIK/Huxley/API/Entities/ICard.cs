@@ -22,5 +22,10 @@ namespace VALNEVIK.Huxley.API.Entities
         int? CustomList2Id { get; set; }
         int? CustomList3Id { get; set; }
         IDictionary<int, IAddress> Addresses { get; set; }
+        Guid Uid { get; }
+        /// <summary>The business number of a supplier.</summary>
+        string Abn { get; set; }
+        /// <summary>The ids of the identifier tags the card has.</summary>
+        IList<int> Tags { get; }
     }
 }

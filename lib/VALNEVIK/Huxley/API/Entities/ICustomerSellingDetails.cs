@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.API.Entities
         int? FreightTaxCodeId { get; set; }
         decimal CreditLimit { get; set; }
         bool IsOnHold { get; set; }
+        int? PriceLevelId { get; set; }
+        bool UseCustomerTaxCode { get; set; }
+        ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
         int? IncomeAccountId { get; set; }
     }

@@ -4,5 +4,11 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IEmployeeSelfOnboardingDetails
     {
         int? EmployeeId { get; }
+        string FirstName { get; }
+        string FamilyName { get; }
+        string EmailAddress { get; }
+        string MobilePhone { get; }
+        VALNEVIK.Huxley.API.Entities.PayrollAU.StpEmploymentBasis EmploymentBasis { get; }
+        VALNEVIK.Huxley.API.Entities.PayrollAU.EmploymentCategory EmploymentCategory { get; }
     }
 }

@@ -10,6 +10,9 @@ namespace VALNEVIK.Huxley.API.Entities
         PurchaseLayoutType PurchaseLayout { get; set; }
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
+        bool UseSupplierTaxCode { get; set; }
+        decimal CreditLimit { get; set; }
+        ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
     }
 }

@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.API.Enums
     {
         None,
         InventoryDetail,
-        AccountReconciliationRequest
+        AccountReconciliationRequest,
+        AnalyseSalesDesignCard,
+        AnalysePurchasesDesignCard,
+        AnalyseEmployeeDesignCard
     }
 }

@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
         decimal GetCustomerCurrentlyPastDue(int cardId);
         decimal GetSupplierCurrentlyPastDue(int cardId);
+        /// <summary>What is still owed on the card's sales or purchases.</summary>
+        decimal GetCardBalance(int cardId);
         IEnumerable<IPersonalisedLettersCardMergeSummary> GetPersonalisedLettersCardMergeSummary(int[] cardIds);
         /// <summary>
         /// The cards of the kind (a CardSearchType value) whose first address's postcode lies from

@@ -50,6 +50,33 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new Card { Type = CardType.Supplier };
         }
 
+        public ICustomer CopyToCustomer(ICard card)
+        {
+            return CopyAs(card, CardType.Customer);
+        }
+
+        public ISupplier CopyToSupplier(ICard card)
+        {
+            return CopyAs(card, CardType.Supplier);
+        }
+
+        public IEmployee CopyToEmployee(ICard card)
+        {
+            return CopyAs(card, CardType.Employee);
+        }
+
+        public IPersonal CopyToPersonal(ICard card)
+        {
+            return CopyAs(card, CardType.Personal);
+        }
+
+        private Card CopyAs(ICard card, CardType type)
+        {
+            var copy = Database.Copy((Card)card);
+            copy.Type = type;
+            return copy;
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ICard item)
         {
             if (string.IsNullOrWhiteSpace(item.Name) && string.IsNullOrWhiteSpace(item.CompanyName))

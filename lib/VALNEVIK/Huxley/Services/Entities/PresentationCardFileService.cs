@@ -33,6 +33,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return PastDue(cardId);
         }
 
+        public decimal GetCardBalance(int cardId)
+        {
+            return _database.FindAll<IAgedTransactionItem>().Where(t => t.CardId == cardId).Sum(t => t.BalanceDue);
+        }
+
         public decimal GetSupplierCurrentlyPastDue(int cardId)
         {
             return PastDue(cardId);

@@ -29,6 +29,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ActivationWizard_UnknownSerialNumber_Title => "Unknown serial number";
         public static string ActivityDetail_DefaultName => "New Activity";
         public static string ActivitySlip_Transcation_Message => "One or more activity slips have no units or no rate. Record them anyway?";
+        public static string Address_Bill_To => " (Bill to)";
+        public static string Address_Item => "Address";
+        public static string Address_Ship_To => " (Ship to)";
         public static string AllocationType_Amount => "Amount";
         public static string AllocationType_Formula => "Formula";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
@@ -45,6 +48,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSincePODate => "Number of days since purchase date";
+        public static string CardDetail_CreditOnHold_IsOnHoldText => "Credit on hold";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
         public static string CategoryDetail_DefaultName => "New Category";
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";

@@ -14,5 +14,10 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         IAddress GetNewAddress();
         ICustomer GetNewCustomer();
         ISupplier GetNewSupplier();
+        /// <summary>The card made a customer: the same card, of the other kind, ready to save.</summary>
+        ICustomer CopyToCustomer(ICard card);
+        ISupplier CopyToSupplier(ICard card);
+        IEmployee CopyToEmployee(ICard card);
+        IPersonal CopyToPersonal(ICard card);
     }
 }

@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectCannotBeLoaded,
         MandatoryDataNotFound,
         ObjectNotFound,
+        UIError,
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,

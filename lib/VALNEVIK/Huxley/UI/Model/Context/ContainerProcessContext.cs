@@ -39,9 +39,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Container = null;
         }
 
+        /// <summary>The container the screens fill for a save: the loaded one unless the context makes a fresh one.</summary>
+        protected virtual TContainer ContainerToProcess()
+        {
+            return Container;
+        }
+
         public SaveResult ProcessContainerObject()
         {
-            var args = new SetContainerContentsArgs(Container);
+            var container = ContainerToProcess();
+            var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
             if (args.ValidationResults.Any())
             {
@@ -52,7 +59,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     return new SaveResult { SaveSuccess = false };
                 }
             }
-            var saved = SaveContainer(Container);
+            var saved = SaveContainer(container);
             ProcessContainerSuccess?.Invoke(new NotificationArgs(true));
             return new SaveResult { SavedObject = saved, HasBeenEdited = true };
         }

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     /// <summary>What the user did with a report.</summary>
     public enum ReportInvokeAction
     {
-        View
+        View,
+        Run
     }
 }

@@ -1,6 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.CustomLists;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -68,6 +76,136 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             BusinessObject.Addresses[index] = address;
             OnPropertyChanged(nameof(BusinessObject.Addresses));
+        }
+    
+
+        public bool IsNew => BusinessObject.IsNew;
+
+        public Guid Uid => BusinessObject.Uid;
+
+        /// <summary>The family name of a person's card.</summary>
+        public string LastName
+        {
+            get { return BusinessObject.Name; }
+            set { BusinessObject.Name = value; OnPropertyChanged(nameof(LastName)); }
+        }
+
+        /// <summary>A person as "Surname, First name"; an organisation by its name.</summary>
+        public string CardName => BusinessObject.IsIndividual ? string.Join(", ", new[] { BusinessObject.Name, BusinessObject.Name2 }.Where(n => !string.IsNullOrEmpty(n))) : BusinessObject.CompanyName ?? BusinessObject.Name;
+
+        /// <summary>Whether the card is of a person; a card that is not is an organisation once named, or not told yet.</summary>
+        public Designation DesignationType
+        {
+            get { return BusinessObject.IsIndividual ? Designation.Individual : string.IsNullOrEmpty(BusinessObject.CompanyName) ? Designation.None : Designation.Organisation; }
+            set { BusinessObject.IsIndividual = value == Designation.Individual; OnPropertyChanged(nameof(DesignationType)); }
+        }
+
+        private int _addressIndex = 1;
+
+        /// <summary>Which of the card's five addresses is shown.</summary>
+        public int AddressIndex
+        {
+            get { return _addressIndex; }
+            set { _addressIndex = value; OnPropertyChanged(nameof(AddressIndex), true); }
+        }
+
+        /// <summary>The address shown; a new one is given the card when it has none there.</summary>
+        public IAddress Address
+        {
+            get
+            {
+                var address = GetCardAddressByIndex(AddressIndex);
+                if (address == null)
+                {
+                    address = new Data.Address();
+                    BusinessObject.Addresses[AddressIndex] = address;
+                }
+                return address;
+            }
+        }
+
+        /// <summary>The ids of the card's identifier tags.</summary>
+        public IList<int> Tags => BusinessObject.Tags;
+
+        /// <summary>The business number of a supplier; none for other cards.</summary>
+        public string SupplierAbn => BusinessObject.Type == CardType.Supplier ? BusinessObject.Abn : null;
+
+        /// <summary>What is still owed on the card's sales or purchases; none for a card not stored yet.</summary>
+        public decimal? CurrentBalance => IsNew || Context == null ? (decimal?)null : Context.CreateService<IPresentationCardFileService>()?.GetCardBalance(Id);
+
+        public IList<string> CustomFields { get; private set; } = new List<string>();
+
+        public IList<UICustomList> CustomLists { get; private set; } = new List<UICustomList>();
+
+        public IList<UICustomListValue> CustomListValues { get; private set; } = new List<UICustomListValue>();
+
+        public ICardPaymentHistory PaymentHistory { get; private set; }
+
+        public void InjectCustomFields(IEnumerable<string> customFields)
+        {
+            CustomFields = customFields?.ToList() ?? new List<string>();
+            OnPropertyChanged(nameof(CustomFields), true);
+        }
+
+        public void InjectCustomLists(IEnumerable<ICustomList> customLists)
+        {
+            CustomLists = (customLists ?? Enumerable.Empty<ICustomList>()).Select(l => BuildUIObject<ICustomList, UICustomList>(l)).ToList();
+            OnPropertyChanged(nameof(CustomLists), true);
+        }
+
+        public void InjectCustomListValues(IEnumerable<ICustomListValue> customListValues)
+        {
+            CustomListValues = (customListValues ?? Enumerable.Empty<ICustomListValue>()).Select(v => BuildUIObject<ICustomListValue, UICustomListValue>(v)).ToList();
+            OnPropertyChanged(nameof(CustomListValues), true);
+        }
+
+        public void InjectPaymentHistory(ICardPaymentHistory paymentHistory)
+        {
+            PaymentHistory = paymentHistory;
+            OnPropertyChanged(nameof(PaymentHistory), true);
+        }
+
+        public UICardImage uiCardImage { get; private set; }
+
+        /// <summary>Whether the picture was set or removed on the screen, so it is saved with the card.</summary>
+        public bool HasLoadedImage { get; private set; }
+
+        public void InjectCardImage(ICardImage image)
+        {
+            uiCardImage = BuildUIObject<ICardImage, UICardImage>(image);
+            OnPropertyChanged(nameof(CardImage), true);
+        }
+
+        /// <summary>The card's picture; set to none, the stored picture is removed on save.</summary>
+        public Image CardImage
+        {
+            get
+            {
+                var bytes = uiCardImage?.Image;
+                if (bytes == null)
+                {
+                    return null;
+                }
+                using (var stream = new MemoryStream(bytes))
+                {
+                    return new Bitmap(Image.FromStream(stream));
+                }
+            }
+            set
+            {
+                byte[] bytes = null;
+                if (value != null)
+                {
+                    using (var stream = new MemoryStream())
+                    {
+                        value.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                        bytes = stream.ToArray();
+                    }
+                }
+                uiCardImage = BuildUIObject<ICardImage, UICardImage>(new Data.StoredCardImage { CardId = Id, Image = bytes });
+                HasLoadedImage = true;
+                OnPropertyChanged(nameof(CardImage));
+            }
         }
     }
 }

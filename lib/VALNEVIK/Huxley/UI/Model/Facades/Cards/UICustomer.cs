@@ -1,10 +1,13 @@
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
-    public class UICustomer : UIEntity<ICustomer>
+    /// <summary>A customer card: a card with selling details.</summary>
+    public class UICustomer : UICard, IUIEntity<ICustomer>
     {
+        private UICustomerSellingDetails _sellingDetails;
+
         public UICustomer()
         {
         }
@@ -13,8 +16,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
-        private UICustomerSellingDetails _sellingDetails;
+        ICustomer IUIObject<ICustomer>.BusinessObject => (ICustomer)BusinessObject;
 
-        public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>(BusinessObject?.SellingDetails));
+        void IUIObject<ICustomer>.InjectBusinessObject(ICustomer businessObject)
+        {
+            InjectBusinessObject(businessObject);
+        }
+
+        public override void InjectBusinessObject(ICard businessObject)
+        {
+            base.InjectBusinessObject(businessObject);
+            _sellingDetails = null;
+        }
+
+        public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>((BusinessObject as ICustomer)?.SellingDetails));
     }
 }

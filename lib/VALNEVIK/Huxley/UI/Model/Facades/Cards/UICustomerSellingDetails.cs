@@ -29,6 +29,24 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             set { BusinessObject.IsOnHold = value; OnPropertyChanged(nameof(IsOnHold)); }
         }
 
+        private UICreditTerms _creditTerms;
+
+        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = BuildUIObject<ICreditTerms, UICreditTerms>(BusinessObject.CreditTerms));
+
+        /// <summary>The price level the customer buys at; none for the base selling price.</summary>
+        public int? PriceLevelId
+        {
+            get { return BusinessObject.PriceLevelId; }
+            set { BusinessObject.PriceLevelId = value; OnPropertyChanged(nameof(PriceLevelId)); }
+        }
+
+        /// <summary>Whether the customer's tax code is used on its sales instead of the items'.</summary>
+        public bool UseCustomerTaxCode
+        {
+            get { return BusinessObject.UseCustomerTaxCode; }
+            set { BusinessObject.UseCustomerTaxCode = value; OnPropertyChanged(nameof(UseCustomerTaxCode)); }
+        }
+
         public int? TaxCodeId
         {
             get { return BusinessObject.TaxCodeId; }

@@ -1,10 +1,15 @@
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
-    public class UIEmployee : UIEntity<IEmployee>
+    /// <summary>An employee card: a card with payroll details.</summary>
+    public class UIEmployee : UICard, IUIEntity<IEmployee>
     {
+        private UIEmployeePayrollDetails _payrollDetails;
+
         public UIEmployee()
         {
         }
@@ -12,5 +17,20 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public UIEmployee(IEmployee employee) : base(employee)
         {
         }
+
+        IEmployee IUIObject<IEmployee>.BusinessObject => (IEmployee)BusinessObject;
+
+        void IUIObject<IEmployee>.InjectBusinessObject(IEmployee businessObject)
+        {
+            InjectBusinessObject(businessObject);
+        }
+
+        public override void InjectBusinessObject(ICard businessObject)
+        {
+            base.InjectBusinessObject(businessObject);
+            _payrollDetails = null;
+        }
+
+        public UIEmployeePayrollDetails PayrollDetails => _payrollDetails ?? (_payrollDetails = BuildUIObject<IEmployeePayrollDetails, UIEmployeePayrollDetails>((BusinessObject as IEmployee)?.PayrollDetails));
     }
 }

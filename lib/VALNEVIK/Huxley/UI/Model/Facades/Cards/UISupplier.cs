@@ -1,11 +1,16 @@
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
-    public class UISupplier : UIEntity<ISupplier>
+    /// <summary>A supplier card: a card with buying, payment and refund details.</summary>
+    public class UISupplier : UICard, IUIEntity<ISupplier>
     {
+        private UISupplierBuyingDetails _buyingDetails;
+        private UIPaymentDetails _paymentDetails;
+        private UIPaymentDetails _refundDetails;
+
         public UISupplier()
         {
         }
@@ -14,21 +19,27 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
-        private UISupplierBuyingDetails _buyingDetails;
-        private UIPaymentDetails _paymentDetails;
-        private UIPaymentDetails _refundDetails;
+        ISupplier IUIObject<ISupplier>.BusinessObject => (ISupplier)BusinessObject;
 
-        public UISupplierBuyingDetails BuyingDetails => _buyingDetails ?? (_buyingDetails = BuildUIObject<ISupplierBuyingDetails, UISupplierBuyingDetails>(BusinessObject?.BuyingDetails));
-
-        public UIPaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject?.PaymentDetails));
-
-        public UIPaymentDetails RefundDetails => _refundDetails ?? (_refundDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject?.RefundDetails));
-
-        /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>
-        public IAddress GetCardAddressByIndex(int index)
+        void IUIObject<ISupplier>.InjectBusinessObject(ISupplier businessObject)
         {
-            IAddress address;
-            return BusinessObject.Addresses != null && BusinessObject.Addresses.TryGetValue(index, out address) ? address : null;
+            InjectBusinessObject(businessObject);
         }
+
+        public override void InjectBusinessObject(ICard businessObject)
+        {
+            base.InjectBusinessObject(businessObject);
+            _buyingDetails = null;
+            _paymentDetails = null;
+            _refundDetails = null;
+        }
+
+        private ISupplier Supplier => BusinessObject as ISupplier;
+
+        public UISupplierBuyingDetails BuyingDetails => _buyingDetails ?? (_buyingDetails = BuildUIObject<ISupplierBuyingDetails, UISupplierBuyingDetails>(Supplier?.BuyingDetails));
+
+        public UIPaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.PaymentDetails));
+
+        public UIPaymentDetails RefundDetails => _refundDetails ?? (_refundDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.RefundDetails));
     }
 }

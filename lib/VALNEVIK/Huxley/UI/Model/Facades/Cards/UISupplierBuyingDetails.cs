@@ -15,6 +15,23 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
         }
 
+        private UICreditTerms _creditTerms;
+
+        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = BuildUIObject<ICreditTerms, UICreditTerms>(BusinessObject.CreditTerms));
+
+        /// <summary>Whether the supplier's tax code is used on its purchases instead of the items'.</summary>
+        public bool UseSupplierTaxCode
+        {
+            get { return BusinessObject.UseSupplierTaxCode; }
+            set { BusinessObject.UseSupplierTaxCode = value; OnPropertyChanged(nameof(UseSupplierTaxCode)); }
+        }
+
+        public decimal CreditLimit
+        {
+            get { return BusinessObject.CreditLimit; }
+            set { BusinessObject.CreditLimit = value; OnPropertyChanged(nameof(CreditLimit)); }
+        }
+
         public int? TaxCodeId
         {
             get { return BusinessObject.TaxCodeId; }

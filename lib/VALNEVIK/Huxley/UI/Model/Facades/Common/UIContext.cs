@@ -98,7 +98,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanySettings CompanySettings => Settings;
 
-        public IUICompanyPreferences CompanyPreferences => Settings;
+        public IUICompanyPreferences CompanyPreferences => new UICompanyPreferences(Settings);
 
         public IUIUserPreferences UserPreferences => Settings;
 

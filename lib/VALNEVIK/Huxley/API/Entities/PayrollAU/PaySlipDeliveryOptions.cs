@@ -1,0 +1,12 @@
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    /// <summary>How an employee gets their pay slips.</summary>
+    public enum PaySlipDeliveryOptions
+    {
+        Off,
+        Print,
+        Email,
+        EmailPdf,
+        VALNEVIKConnectCustomerPortal
+    }
+}
