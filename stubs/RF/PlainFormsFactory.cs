@@ -13,6 +13,14 @@ namespace VALNEVIK.Huxley.RF.Framework
 {
     public class PlainFormsFactory : IFormsFactory
     {
+        public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category)
+        {
+            return GetFormTemplateDefinitions(category, FormSubCategories.None);
+        }
+        public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(IEnumerable<FormTemplatePair> pairs)
+        {
+            return pairs.SelectMany(p => GetFormTemplateDefinitions(p.Category, p.SubCategory)).ToList();
+        }
         public event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
 
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category, FormSubCategories subCategory)

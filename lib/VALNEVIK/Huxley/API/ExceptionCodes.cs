@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API
     public enum ExceptionCodes
     {
         Unknown,
+        InTrayLinkedDocumentCannotBeDeleted,
         ChangeSerialNumberPaySuper,
         ChangeSerialNumberSynFile,
         CollaborationAccountExpired,
@@ -59,7 +60,13 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
         WordNotFound,
+        EntitlementProcessingException,
+        TokenProvisionFailed,
+        TokenRevokedOffline,
         DataSessionIsInReadOnlyMode,
         OnboardingServiceUnavailable,
+        InvoiceFinanceServiceUnavailable,
+        SSEEmailOpen,
+        Snt_OutlookDialogOpen,
     }
 }

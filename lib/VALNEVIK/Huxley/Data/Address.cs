@@ -18,5 +18,6 @@ namespace VALNEVIK.Huxley.Data
         public string WebAddress { get; set; }
         public string Salutation { get; set; }
         public string ContactName { get; set; }
+        public int AddressIndex { get; set; }
     }
 }

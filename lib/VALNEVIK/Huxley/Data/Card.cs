@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.Data
         public string Name { get; set; }
         public string Name2 { get; set; }
         public string CompanyName { get; set; }
+        public string Abn { get; set; }
+        public string TaxIdNumber { get; set; }
         public bool IsIndividual { get; set; }
         public bool IsVisible { get; set; } = true;
         public string Identifiers { get; set; }
@@ -33,9 +35,8 @@ namespace VALNEVIK.Huxley.Data
         public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
         public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
         public Guid Uid { get; set; } = Guid.NewGuid();
-        public string Abn { get; set; }
         public IList<int> Tags { get; set; } = new List<int>();
-        public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new EmployeePayrollDetails();
+        public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new CardPayrollDetails();
 
         /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
         string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;

@@ -1,12 +1,15 @@
-using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class EmployeePayrollDetails : IEmployeePayrollDetails
+    /// <summary>An employee's payroll details: the payroll categories the employee is paid by.</summary>
+    public class EmployeePayrollDetails : IEmployeePayrollDetailsLookup
     {
-        public string PaySlipEmail { get; set; }
-        public PaySlipDeliveryOptions PaySlipDelivery { get; set; }
-        public StpEmploymentBasis StpEmploymentBasis { get; set; }
-        public EmploymentCategory EmploymentCategory { get; set; }
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public int EmployeeId { get; set; }
+        public int? TerminationDetailsId { get; set; }
+        public List<int> PayrollCategoryIds { get; set; } = new List<int>();
     }
 }

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.Data
         public int? CustomerCardId { get; set; }
         public decimal PercentCompleted { get; set; }
         bool ICardJob.IsActive => IsVisible;
+        public bool IsReimbursed { get; set; }
         bool IJobSummary.IsActive => IsVisible;
         bool IJobLookup.IsActive => IsVisible;
     }

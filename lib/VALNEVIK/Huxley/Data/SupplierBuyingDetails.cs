@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.Data
         public string Memo { get; set; }
         public bool UseSupplierTaxCode { get; set; }
         public decimal CreditLimit { get; set; }
+        public int? ExpenseAccountId { get; set; }
+        public bool? TaxablePaymentsReporting { get; set; }
         public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

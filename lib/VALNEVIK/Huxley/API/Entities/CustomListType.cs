@@ -19,5 +19,9 @@ namespace VALNEVIK.Huxley.API.Entities
         PersonalCustomList = Personal,
         CstEmployee = Employee,
         CstPersonal = Personal,
+        ChequeTX,
+        EFTCrossEntry,
+        ESA,
+        TFN,
     }
 }

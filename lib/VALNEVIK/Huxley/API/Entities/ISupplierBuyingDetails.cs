@@ -14,5 +14,7 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal CreditLimit { get; set; }
         ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
+        int? ExpenseAccountId { get; set; }
+        bool? TaxablePaymentsReporting { get; set; }
     }
 }

@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool RoundTimerCalculatedTime { get; set; }
         int RoundTimerCalculatedTimeAction { get; set; }
         int RoundTimerCalculatedTimeIncrements { get; set; }
+        bool PromptForDataBackupOnClose { get; set; }
+        bool DefaultChequeAlreadyPrinted { get; set; }
     }
 }

@@ -2,8 +2,15 @@ namespace VALNEVIK.Huxley.API.Enums
 {
     public enum InTrayNotificationType
     {
+        InTrayUpdateDocumentStatus,
+        LinkedToNewTransaction,
+        NewDocument,
+        FlushCache,
         DocumentAdded,
         DocumentRemoved,
-        AllDocumentsUnlinked
+        AllDocumentsUnlinked,
+        LinkRequest,
+        LinkConfirm,
+        UnlinkAllRequest
     }
 }

@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string WebAddress { get; set; }
         string Salutation { get; set; }
         string ContactName { get; set; }
+        int AddressIndex { get; set; }
     }
 }

@@ -28,6 +28,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
+        public static DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         public static DialogResult Show(string text, string caption, MessageBoxAlertButtons buttons)
         {
             return MessageBox.Show(text, caption, GetButtons(buttons));
@@ -123,6 +128,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
             {
                 case MessageBoxAlertType.Warning:
                     return MessageBoxIcon.Warning;
+                case MessageBoxAlertType.Exclamation:
+                    return MessageBoxIcon.Exclamation;
                 case MessageBoxAlertType.Error:
                     return MessageBoxIcon.Error;
                 case MessageBoxAlertType.Question:

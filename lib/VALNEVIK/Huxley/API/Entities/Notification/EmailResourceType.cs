@@ -8,9 +8,12 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Quote,
         PurchaseOrder,
         Statement,
+        Statements = Statement,
         Payslip,
         Remittance_Advice,
         Document,
         HTMLInvoiceTemplate,
+        CreditCardReceiptDocument,
+        EftposReceiptDocument,
     }
 }

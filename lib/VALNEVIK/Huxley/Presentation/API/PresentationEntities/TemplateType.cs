@@ -18,6 +18,10 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         ReceiveMoney = ReceiveMoneyAccountTransaction,
         GeneralJournal = JournalTransactionTransaction,
         MakeGeneralJournalEntry = JournalTransactionTransaction,
-        TransferMoney = TransferMoneyTransaction
+        TransferMoney = TransferMoneyTransaction,
+        CashPayment = SpendMoneyAccountTransaction,
+        PurchaseInvoice = PurchaseBillSubTransaction,
+        PurchaseOrder = PurchaseOrderSubTransaction,
+        PurchaseQuote = PurchaseQuoteSubTransaction
     }
 }

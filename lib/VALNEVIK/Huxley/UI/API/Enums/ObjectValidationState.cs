@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         InProgress,
         ValidationFailure,
         Complete,
-        DoNotValidate
+        DoNotValidate,
+        Warning,
+        SuppressValidation
     }
 }

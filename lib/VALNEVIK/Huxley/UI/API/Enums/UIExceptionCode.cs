@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum UIExceptionCode
     {
         Unknown = 0,
+        UIObjectNotFound,
         UIContextIsNull,
         UIPresenterIsNull,
         SaveCancelledByUserOnWarning,
@@ -39,5 +40,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         CreateEventFromTemplateError,
         ScheduleNotFound,
         DataNotFoundError,
+        DocumentNotAvailable,
+        DataObjectNotFound,
+        NoObjectFoundInTheSystem,
+        ServiceException,
+        ItemDoesNotExist,
     }
 }

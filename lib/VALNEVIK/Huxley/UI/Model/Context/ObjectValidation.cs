@@ -25,9 +25,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public event EventHandler OnValidationStatusChanged;
 
+        /// <summary>Puts validation in the given state; disposing the scope puts back the state it replaced.</summary>
         public IDisposable CreateValidationStatusScope(ObjectValidationState state)
         {
-            var scope = new StatusScope(this, ValidationStatus);
+            var scope = new StatusScope(this, _status);
             ValidationStatus = state;
             return scope;
         }

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.CustomLists;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -69,6 +70,18 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             IAddress address;
             return BusinessObject.Addresses != null && BusinessObject.Addresses.TryGetValue(index, out address) ? address : null;
+        }
+
+        /// <summary>The card's name as a payee (first name then surname for a person) and, on the next lines, its address of that index (1 for the first) when it has one.</summary>
+        public string GetCardFullAddressByIndex(int addressIndex)
+        {
+            var name = IsIndividual ? (string.IsNullOrEmpty(Name2) ? Name : Name2 + " " + Name) : CompanyName;
+            IAddress address = null;
+            if (BusinessObject.Addresses == null || !BusinessObject.Addresses.TryGetValue(addressIndex, out address))
+            {
+                return name;
+            }
+            return name + System.Environment.NewLine + AddressFormatter.ConvertIAddressToString(address);
         }
 
         /// <summary>Gives the card a new address at the given place.</summary>

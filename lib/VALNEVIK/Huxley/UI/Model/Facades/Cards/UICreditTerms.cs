@@ -1,17 +1,16 @@
-using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
-    /// <summary>A card's terms of credit.</summary>
     public class UICreditTerms : UIObject<ICreditTerms>
     {
         public UICreditTerms()
         {
         }
 
-        public UICreditTerms(ICreditTerms terms) : base(terms)
+        public UICreditTerms(ICreditTerms creditTerms) : base(creditTerms)
         {
         }
 

@@ -659,6 +659,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        public VALNEVIK.Huxley.API.Enums.PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType
+        {
+            get { return BusinessObject.LimitCreditType; }
+            set
+            {
+                BusinessObject.LimitCreditType = value;
+                OnPropertyChanged(nameof(LimitCreditType));
+            }
+        }
+
         public bool UseMultiCurrency => UseMultiCurrency2;
     
 
@@ -689,6 +699,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             {
                 BusinessObject.AllowNegativeInventory = value;
                 OnPropertyChanged(nameof(AllowNegativeInventory));
+            }
+        }
+
+        public bool? TaxablePaymentsReporting
+        {
+            get { return BusinessObject.TaxablePaymentsReporting; }
+            set
+            {
+                BusinessObject.TaxablePaymentsReporting = value;
+                OnPropertyChanged(nameof(TaxablePaymentsReporting));
+            }
+        }
+
+        public bool DisplayPayee
+        {
+            get { return BusinessObject.DisplayPayee; }
+            set
+            {
+                BusinessObject.DisplayPayee = value;
+                OnPropertyChanged(nameof(DisplayPayee));
             }
         }
     }

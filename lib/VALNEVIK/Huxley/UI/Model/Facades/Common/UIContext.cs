@@ -28,9 +28,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>Raised when documents of the in tray are added, removed or unlinked, for the open screens that show them.</summary>
         public static event System.Action<VALNEVIK.Huxley.API.Enums.InTrayNotificationType, InTray.InTrayNotification> InTrayNotificationFired;
 
-        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification)
+        /// <summary>The open screens that hear of in-tray changes.</summary>
+        public static System.Collections.Generic.IList<InTray.IReceiveInTrayNotification> InTrayNotificationSubscribers { get; } = new System.Collections.Generic.List<InTray.IReceiveInTrayNotification>();
+
+        public static void FireInTrayNotification(VALNEVIK.Huxley.API.Enums.InTrayNotificationType type, InTray.InTrayNotification notification = null)
         {
             InTrayNotificationFired?.Invoke(type, notification);
+            foreach (var subscriber in System.Linq.Enumerable.ToList(InTrayNotificationSubscribers))
+            {
+                subscriber.ReceiveInTrayNotification(type, notification);
+            }
         }
 
         /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
@@ -58,6 +65,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
 
@@ -72,6 +80,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             IsReadOnly = inner.IsReadOnly;
             CurrentUser = inner.CurrentUser;
             _services = inner._services;
+            _oAuthResults = inner._oAuthResults;
         }
 
         public CompanyFileDatabase Database { get; }
@@ -92,7 +101,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.GetCultureInfo(ComplianceRegion == VALNEVIK.Huxley.API.Configuration.ComplianceRegion.NZ ? "en-NZ" : "en-AU");
 
         /// <summary>The linked accounts of the company file.</summary>
-        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(Database.Copy).ToList();
+        public IEnumerable<IUIDefaultAccount> DefaultAccounts => Database.Table<Data.DefaultAccount>().Select(d => { var a = new Setup.UIDefaultAccount(Database.Copy(d)); a.SetContext(this); return (IUIDefaultAccount)a; }).ToList();
 
         public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Settings;
 
@@ -107,6 +116,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public bool IsReadOnly { get; set; }
 
         public bool IsOnlineFile => false;
+
+        /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
+        public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
 
         public bool IsLocalFile => !IsOnlineFile;
 
@@ -178,6 +190,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public IUICompanyFileLicence License => CompanyLicence;
 
         /// <summary>The user's documents folder.</summary>
+        private Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult> _oAuthResults = new Dictionary<VALNEVIK.Huxley.Utilities.OAuth.OAuthResource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult>();
+
+        /// <summary>The sign-in to the online service kept for this session; null when there is none.</summary>
+        public VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult GetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource)
+        {
+            VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result;
+            return _oAuthResults.TryGetValue(resource, out result) ? result : null;
+        }
+
+        /// <summary>Keeps the sign-in for the session; null forgets it, so the next call signs in again.</summary>
+        public void SetOAuthResult(VALNEVIK.Huxley.Utilities.OAuth.OAuthResource resource, VALNEVIK.Huxley.Utilities.OAuth.AuthenticationResult result)
+        {
+            if (result == null)
+            {
+                _oAuthResults.Remove(resource);
+                return;
+            }
+            _oAuthResults[resource] = result;
+        }
+
         public string GetCurrentUserDocumentsPath(bool create)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
@@ -277,6 +309,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
+        public IUICache Cache => new UICache(Database);
 
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
