@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Presentation.API.Reporting.Reports.Cards;
 
 namespace VALNEVIK.Huxley.Presentation.API
 {
@@ -9,6 +11,9 @@ namespace VALNEVIK.Huxley.Presentation.API
     {
         IEnumerable<IContactLogSummary> GetContactLogSummaryByCard(int cardId);
         decimal GetCustomerCurrentlyPastDue(int cardId);
+        IList<IRptCardSummary> GetCardSummaries(CardType cardType);
+        bool IsCardExistByType(short cardType);
+        bool IsEmployeeTypeIndividualLabourHireExist();
         decimal GetSupplierCurrentlyPastDue(int cardId);
         /// <summary>What is still owed on the card's sales or purchases.</summary>
         decimal GetCardBalance(int cardId);

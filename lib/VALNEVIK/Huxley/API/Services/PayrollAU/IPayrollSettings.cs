@@ -8,5 +8,10 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
         int? DefaultSuperannuationFundId { get; set; }
+        int DefaultGrossHoursPayrollCategoryId { get; set; }
+        int? ActivePayRunId { get; set; }
+        int CurrentYear { get; set; }
+        int DefaultHourlyWagesPayrollCategoryId { get; set; }
+        int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

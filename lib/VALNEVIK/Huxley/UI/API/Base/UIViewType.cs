@@ -28,5 +28,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         RecurringTransactions,
         BusinessInsights,
         InTray,
+        Restore,
+        ExportForms,
+        ImportForms,
     }
 }

@@ -40,6 +40,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        /// <summary>Raised when a document being attached could not be added, with the reason.</summary>
+        public static event System.Action<VALNEVIK.Huxley.API.Enums.NewDocumentState> DocumentStateNotification;
+
+        public static void FireDocumentStateNotification(VALNEVIK.Huxley.API.Enums.NewDocumentState state) => DocumentStateNotification?.Invoke(state);
+
         /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
         public static event System.EventHandler AttachmentNotification;
 
@@ -119,6 +124,24 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
         public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
+
+        /// <summary>
+        /// What payroll still lacks: tax tables, or the payroll year of the general payroll
+        /// information. (Payroll linked accounts are not kept apart yet, so NoPaymentMethod is not told.)
+        /// </summary>
+        public PayrollSetupStatus GetPayrollSetupStatus()
+        {
+            var status = PayrollSetupStatus.Complete;
+            if (Database.Table<Data.TaxTable>().Count == 0)
+            {
+                status |= PayrollSetupStatus.NoTaxTable;
+            }
+            if ((Database.Table<Data.PayrollSettings>().FirstOrDefault()?.CurrentYear ?? 0) == 0)
+            {
+                status |= PayrollSetupStatus.NoPayRun;
+            }
+            return status;
+        }
 
         public bool IsLocalFile => !IsOnlineFile;
 
@@ -241,6 +264,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public string GetVersionedCurrentUserDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.MyDocuments, create);
 
         public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
+
+        public string GetCurrentUserApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.ApplicationData, create);
+
+        public string GetAllUsersApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonApplicationData, create);
 
         /// <summary>The program's folder for this version under the given documents folder.</summary>
         private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
