@@ -48,5 +48,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectFoundInTheSystem,
         ServiceException,
         ItemDoesNotExist,
+        GetNewItemFailed,
     }
 }
