@@ -1,0 +1,79 @@
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
+using VALNEVIK.Huxley.UI.Controllers.Utils.Cards;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class CardsTests
+    {
+        /// <summary>The screen made as the presenter makes it, over a session of the file (card screens are not mapped to view types yet).</summary>
+        private static T Screen<T>(OpenCompanyFile file, EntityInfo entityInfo) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo);
+            return controller;
+        }
+
+        [Fact]
+        public void A_customer_entered_on_the_card_screen_is_shown_again_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var card = Screen<CardDetailController>(file, new EntityInfo(null, null, EditMode.New, CardType.Customer));
+                card.DataRecord.CardID = "CUS001";
+                card.DataRecord.CompanyName = "Harbour Traders";
+                Assert.True(card.SaveChanges(new[] { card.DataRecord }).SaveSuccess);
+
+                file.Reopen();
+
+                var stored = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Card>().Single();
+                Assert.Equal(CardType.Customer, stored.Type);
+                var reopened = Screen<CardDetailController>(file, new EntityInfo(null, stored.Id, EditMode.Edit, CardType.Customer));
+                Assert.Equal("Harbour Traders", reopened.DataRecord.CompanyName);
+                Assert.Equal("CUS001", reopened.DataRecord.CardID);
+            }
+        }
+
+        [Fact]
+        public void Combining_cards_moves_the_secondary_cards_history_to_the_primary_and_refuses_cards_of_different_kinds()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Kept" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", Name = "Merged" });
+                database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Supplier, CardID = "S1", Name = "Supplier" });
+                database.Table<ContactLog>().Add(new ContactLog { Id = 1, CardId = 2 });
+                database.Table<CardRegister>().Add(new CardRegister { Id = 1, CardId = 1, Year = 2026, Amount = 5 });
+                database.Table<CardRegister>().Add(new CardRegister { Id = 2, CardId = 2, Year = 2026, Amount = 7 });
+                database.Save();
+
+                var refused = Screen<CombineCardsController>(file, new EntityInfo(null, null, EditMode.New));
+                refused.DataRecord.PrimaryCard = refused.GetCardByID(1);
+                refused.DataRecord.SecondaryCard = refused.GetCardByID(3);
+                var error = Assert.Throws<HuxleyUIValidationException>(() => refused.SaveChanges(new[] { refused.DataRecord }));
+                Assert.Contains("same type", error.Message);
+
+                var combine = Screen<CombineCardsController>(file, new EntityInfo(null, null, EditMode.New));
+                combine.DataRecord.PrimaryCard = combine.GetCardByID(1);
+                combine.DataRecord.SecondaryCard = combine.GetCardByID(2);
+                Assert.True(combine.SaveChanges(new[] { combine.DataRecord }).SaveSuccess);
+
+                file.Reopen();
+
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { 1, 3 }, database.Table<Card>().Select(c => c.Id).OrderBy(i => i));
+                Assert.Equal(1, database.Table<ContactLog>().Single().CardId);
+                Assert.Equal(12, database.Table<CardRegister>().Single().Amount);
+            }
+        }
+    }
+}
