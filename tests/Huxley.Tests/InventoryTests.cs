@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class InventoryTests
+    {
+        private const int Stock = 1, Adjustments = 2, Widget = 1;
+
+        /// <summary>The screen made as the presenter makes it, over a session of the file (inventory screens are not mapped to view types yet).</summary>
+        private static T Screen<T>(OpenCompanyFile file, EntityInfo entityInfo) where T : class, IController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), entityInfo);
+            return controller;
+        }
+
+        [Fact]
+        public void An_item_entered_on_the_item_screen_is_shown_again_after_reopening_once_it_is_bought_sold_or_inventoried()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var item = Screen<InventoryItemController>(file, new EntityInfo(null, null, EditMode.New));
+                item.DataRecord.ItemNumber = "W100";
+                item.DataRecord.ItemName = "Widget";
+                var error = Assert.Throws<HuxleyUIValidationException>(() => item.SaveChanges(new[] { item.DataRecord }));
+                Assert.Contains("bought, sold or inventoried", error.Message);
+                item.DataRecord.IsSold = true;
+                Assert.True(item.SaveChanges(new[] { item.DataRecord }).SaveSuccess);
+
+                file.Reopen();
+
+                var stored = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Item>().Single();
+                var reopened = Screen<InventoryItemController>(file, new EntityInfo(null, stored.Id, EditMode.Edit));
+                Assert.Equal("W100", reopened.DataRecord.ItemNumber);
+                Assert.Equal("Widget", reopened.DataRecord.ItemName);
+                Assert.True(reopened.DataRecord.IsSold);
+            }
+        }
+
+        [Fact]
+        public void An_inventory_adjustment_adds_stock_on_hand_and_is_refused_for_an_item_not_kept_in_stock()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = Stock, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+                database.Table<Account>().Add(new Account { Id = Adjustments, AccountType = AccountType.Expense, AccountNumber = "6200", Name = "Stock adjustments" });
+                database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget", IsInventory = true, InventoriedAcctId = Stock });
+                database.Table<Item>().Add(new Item { Id = 2, ItemNumber = "S1", ItemName = "Service" });
+                database.Save();
+
+                var refused = Screen<AdjustInventoryController>(file, new EntityInfo(null, null, EditMode.New));
+                refused.DataRecord.DateOccurred = DateTime.Today;
+                refused.DataRecord.BusinessObject.Lines.Add(new InventoryAdjustmentLine { ItemId = 2, UnitCount = 1, UnitCost = 2, Amount = 2, AccountId = Adjustments });
+                var error = Assert.Throws<HuxleyUIValidationException>(() => refused.SaveChanges(new[] { refused.DataRecord }));
+                Assert.Contains("inventoried item", error.Message);
+
+                var adjust = Screen<AdjustInventoryController>(file, new EntityInfo(null, null, EditMode.New));
+                adjust.DataRecord.DateOccurred = DateTime.Today;
+                adjust.DataRecord.BusinessObject.Lines.Add(new InventoryAdjustmentLine { ItemId = Widget, UnitCount = 5, UnitCost = 2, Amount = 10, AccountId = Adjustments });
+                Assert.True(adjust.SaveChanges(new[] { adjust.DataRecord }).SaveSuccess);
+
+                file.Reopen();
+
+                var item = Screen<InventoryItemController>(file, new EntityInfo(null, Widget, EditMode.Edit));
+                Assert.Equal("W1", item.DataRecord.ItemNumber);
+                Assert.Equal(5, item.ItemContainer.OnHandQuantity);
+            }
+        }
+    }
+}
