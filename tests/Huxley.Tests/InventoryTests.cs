@@ -78,5 +78,38 @@ namespace Huxley.Tests
                 Assert.Equal(5, item.ItemContainer.OnHandQuantity);
             }
         }
+            [Fact]
+        public void Building_an_item_takes_its_components_out_of_stock_and_is_refused_when_the_values_differ()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = Stock, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "PART", ItemName = "Part", IsInventory = true, InventoriedAcctId = Stock });
+                database.Table<Item>().Add(new Item { Id = 2, ItemNumber = "KIT", ItemName = "Kit", IsInventory = true, InventoriedAcctId = Stock });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = 1, Date = DateTime.Today, Quantity = 10, Amount = 20 });
+                database.Save();
+
+                var build = Screen<BuildItemController>(file, new EntityInfo(null, null, EditMode.New));
+                build.DataRecord.BusinessObject.DateOccurred = DateTime.Today;
+                build.DataRecord.BusinessObject.Lines.Add(new BuildItemLine { ItemId = 1, UnitCount = -2, UnitCost = 2, Amount = -4 });
+                var kit = new BuildItemLine { ItemId = 2, UnitCount = 1, UnitCost = 5, Amount = 5 };
+                build.DataRecord.BusinessObject.Lines.Add(kit);
+                var error = Assert.Throws<HuxleyUIValidationException>(() => build.SaveChanges(new[] { build.DataRecord }));
+                Assert.Contains("must equal", error.Message);
+                kit.UnitCost = 4;
+                kit.Amount = 4;
+                Assert.True(build.SaveChanges(new[] { build.DataRecord }).SaveSuccess);
+
+                file.Reopen();
+
+                var part = Screen<InventoryItemController>(file, new EntityInfo(null, 1, EditMode.Edit));
+                Assert.Equal("PART", part.DataRecord.ItemNumber);
+                Assert.Equal(8, part.ItemContainer.OnHandQuantity);
+                var built = Screen<InventoryItemController>(file, new EntityInfo(null, 2, EditMode.Edit));
+                Assert.Equal("KIT", built.DataRecord.ItemNumber);
+                Assert.Equal(1, built.ItemContainer.OnHandQuantity);
+            }
+        }
     }
 }

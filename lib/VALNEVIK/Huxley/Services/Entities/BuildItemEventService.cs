@@ -41,13 +41,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 item.EventId = GetNextEventId();
             }
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IBuildItemEventLine, BuildItemLine>(item.Lines, l => CopyLines(l, false));
             return base.InsertItem(item, out results);
         }
 
         public override IBuildItemEvent UpdateItem(IBuildItemEvent item, out IEnumerable<IValidationResult> results)
         {
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IBuildItemEventLine, BuildItemLine>(item.Lines, l => CopyLines(l, false));
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {

@@ -45,13 +45,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 item.EventId = GetNextEventId();
             }
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IInventoryAdjustmentEventLine, InventoryAdjustmentLine>(item.Lines, l => CopyLines(l, false));
             return base.InsertItem(item, out results);
         }
 
         public override IInventoryAdjustmentEvent UpdateItem(IInventoryAdjustmentEvent item, out IEnumerable<IValidationResult> results)
         {
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IInventoryAdjustmentEventLine, InventoryAdjustmentLine>(item.Lines, l => CopyLines(l, false));
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {

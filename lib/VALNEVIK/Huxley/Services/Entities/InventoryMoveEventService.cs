@@ -40,13 +40,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 item.EventId = InventoryJournalNumbers.Next(Database);
             }
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IInventoryMoveEventLine, InventoryMoveLine>(item.Lines, l => CopyLines(l, false));
             return base.InsertItem(item, out results);
         }
 
         public override IInventoryMoveEvent UpdateItem(IInventoryMoveEvent item, out IEnumerable<IValidationResult> results)
         {
-            item.Lines = CopyLines(item.Lines, false);
+            item.Lines = StoredLines.Concrete<IInventoryMoveEventLine, InventoryMoveLine>(item.Lines, l => CopyLines(l, false));
             _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
             try
             {
