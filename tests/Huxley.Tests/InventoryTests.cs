@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems.Events;
 using Xunit;
 
 namespace Huxley.Tests
@@ -109,6 +110,37 @@ namespace Huxley.Tests
                 var built = Screen<InventoryItemController>(file, new EntityInfo(null, 2, EditMode.Edit));
                 Assert.Equal("KIT", built.DataRecord.ItemNumber);
                 Assert.Equal(1, built.ItemContainer.OnHandQuantity);
+            }
+        }
+            [Fact]
+        public void Moving_stock_between_locations_shows_the_new_quantities_by_location_and_is_refused_when_units_out_and_in_differ()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Location>().Add(new Location { Id = 1, Identifier = "MAIN", Name = "Main store", IsPrimary = true });
+                database.Table<Location>().Add(new Location { Id = 2, Identifier = "BACK", Name = "Back room" });
+                database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget", IsInventory = true, InventoriedAcctId = Stock });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = Widget, Date = DateTime.Today, Quantity = 10, Amount = 20 });
+                database.Save();
+
+                var move = Screen<MoveItemController>(file, new EntityInfo(null, null, EditMode.New));
+                move.ConstructEvent();
+                var moveOut = new InventoryMoveLine { ItemId = Widget, LocationId = 1, UnitCount = -4 };
+                var moveIn = new InventoryMoveLine { ItemId = Widget, LocationId = 2, UnitCount = 3 };
+                move.DataRecord.Lines.Add(new UIInventoryMoveEventLine(moveOut));
+                move.DataRecord.Lines.Add(new UIInventoryMoveEventLine(moveIn));
+                var error = Assert.Throws<HuxleyUIValidationException>(() => move.SaveChanges(new[] { move.DataRecord }));
+                Assert.Contains("must equal", error.Message);
+                moveIn.UnitCount = 4;
+                move.SaveChanges(new[] { move.DataRecord });
+
+                file.Reopen();
+
+                var item = Screen<InventoryItemController>(file, new EntityInfo(null, Widget, EditMode.Edit));
+                Assert.Equal("W1", item.DataRecord.ItemNumber);
+                Assert.Equal(10, item.ItemContainer.OnHandQuantity);
+                Assert.Equal(new[] { 6m, 4m }, new[] { 1, 2 }.Select(l => (decimal)item.ItemContainer.ItemLocationSummary.Single(s => s.LocationId == l).Quantity));
             }
         }
     }
