@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
@@ -73,6 +76,23 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 1, 3 }, database.Table<Card>().Select(c => c.Id).OrderBy(i => i));
                 Assert.Equal(1, database.Table<ContactLog>().Single().CardId);
                 Assert.Equal(12, database.Table<CardRegister>().Single().Amount);
+            }
+        }
+            [Fact]
+        public void The_credit_and_hold_screen_counts_only_what_the_customer_owes_past_its_due_date()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Owing" });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 1, InvoiceNumber = "1", DueDate = DateTime.Today.AddDays(-1), TotalAmount = 100, AmountPaid = 30 });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 1, InvoiceNumber = "2", DueDate = DateTime.Today, TotalAmount = 50 });
+                database.Save();
+
+                var customer = new UICustomer((ICustomer)file.Context().CreateService<ICardService>().GetItemById(1));
+                var hold = Screen<CustomerCreditAndHoldController>(file, new EntityInfo(null, 1, EditMode.Edit, customer));
+                Assert.Same(customer, hold.CustomerParameter);
+                Assert.Equal(70, hold.GetCurrentlyPastDue());
             }
         }
     }
