@@ -8,7 +8,9 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems.Events;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using Xunit;
 
 namespace Huxley.Tests
@@ -141,6 +143,41 @@ namespace Huxley.Tests
                 Assert.Equal("W1", item.DataRecord.ItemNumber);
                 Assert.Equal(10, item.ItemContainer.OnHandQuantity);
                 Assert.Equal(new[] { 6m, 4m }, new[] { 1, 2 }.Select(l => (decimal)item.ItemContainer.ItemLocationSummary.Single(s => s.LocationId == l).Quantity));
+            }
+        }
+            [Fact]
+        public void A_markup_on_average_cost_sets_the_selling_price_of_items_with_stock_and_leaves_items_without_cost()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "A1", ItemName = "Stocked", IsSold = true, SoldItem = new SoldItem { BaseSellingPrice = 70 } });
+                database.Table<Item>().Add(new Item { Id = 2, ItemNumber = "B1", ItemName = "No cost", IsSold = true, SoldItem = new SoldItem { BaseSellingPrice = 15 } });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = 1, Date = DateTime.Today, Quantity = 10, Amount = 600 });
+                database.Save();
+
+                using (var prices = Screen<SetItemPricesListController>(file, new EntityInfo()))
+                {
+                    var rows = prices.DataList;
+                    WaitFor(() => rows.Count == 2);
+                    prices.Context.SessionStore.SetObject(StoreKeys.ItemPricingShortcut, new UIItemPricingShortcut { ApplyMethod = PricingApplyMethod.All, PercentMarkupValue = 40 });
+                    prices.ApplyPricingShortcuts();
+                    prices.SaveChanges(rows);
+                }
+
+                file.Reopen();
+
+                var items = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Item>().OrderBy(i => i.Id).ToList();
+                Assert.Equal(new decimal?[] { 84m, 15m }, items.Select(i => i.SoldItem.BaseSellingPrice));
+            }
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
             }
         }
     }
