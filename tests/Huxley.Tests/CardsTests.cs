@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Cards;
 using VALNEVIK.Huxley.UI.Controllers.Utils.Cards;
 using VALNEVIK.Huxley.UI.Framework.Exception;
@@ -93,6 +94,40 @@ namespace Huxley.Tests
                 var hold = Screen<CustomerCreditAndHoldController>(file, new EntityInfo(null, 1, EditMode.Edit, customer));
                 Assert.Same(customer, hold.CustomerParameter);
                 Assert.Equal(70, hold.GetCurrentlyPastDue());
+            }
+        }
+            [Fact]
+        public void The_card_list_shows_the_chosen_kind_of_card_by_name_and_inactive_cards_only_when_asked()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Zenith Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", CompanyName = "Anchor Bakery" });
+                database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Customer, CardID = "C3", CompanyName = "Closed Shop", IsVisible = false });
+                database.Table<Card>().Add(new Card { Id = 4, Type = CardType.Supplier, CardID = "S1", CompanyName = "Mill Supplies" });
+                database.Save();
+
+                using (var list = Screen<CardSummaryListController>(file, new EntityInfo()))
+                {
+                    list.SetFilterType(CardSearchType.Customer);
+                    var rows = list.DataList;
+                    WaitFor(() => rows.Count > 0);
+                    Assert.Equal(new[] { "Anchor Bakery", "Zenith Cafe" }, rows.Select(r => r.CardName));
+
+                    list.ShowInactive = true;
+                    list.RefreshGridWithActiveStatus();
+                    Assert.Equal(new[] { "Anchor Bakery", "Closed Shop", "Zenith Cafe" }, list.DataList.Select(r => r.CardName));
+                }
+            }
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
             }
         }
     }
