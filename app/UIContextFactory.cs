@@ -8,25 +8,33 @@ using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
 namespace VALNEVIK.Huxley.App
 {
-    /// <summary>Makes the session of each screen over the active company file; some screens have a session of their own kind.</summary>
+    /// <summary>Makes the session of each screen over the active company file, signed in as the user who signed in on the Login screen; some screens have a session of their own kind.</summary>
     public static class UIContextFactory
     {
         public static IUIContext Create(UIViewPresenter presenter, UIViewType viewType)
         {
             var database = presenter.ActiveCompanyFile as CompanyFileDatabase;
+            var session = new UIContext(database, presenter) { CurrentUser = presenter.SignInContext?.CurrentUser };
             switch (viewType)
             {
                 case UIViewType.NewCompanyFile:
                     return new NewCompanyFileContext(database, presenter);
                 case UIViewType.CommandCentre:
-                    return new CommandCenterContext(new UIContext(database, presenter));
-                case UIViewType.ToDoList: return new ToDoListContext(new UIContext(database, presenter));
-                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(new UIContext(database, presenter));
-                case UIViewType.ActivityHistory: return new ActivityDetailContext(new UIContext(database, presenter));
-                case UIViewType.ContactLog: return new ContactLogListContext(new UIContext(database, presenter));
-                case UIViewType.SalesRegister: return new SalesRegisterContext(new UIContext(database, presenter));
+                    return new CommandCenterContext(session);
+                case UIViewType.GeneralPreferences:
+                case UIViewType.Preferences:
+                case UIViewType.PreferencesUIForm:
+                    return new PreferencesContext(session);
+                case UIViewType.Login:
+                case UIViewType.UserLogin:
+                    return presenter.SignInContext = new UserLoginContext(session);
+                case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
+                case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
+                case UIViewType.ContactLog: return new ContactLogListContext(session);
+                case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 default:
-                    return new UIContext(database, presenter);
+                    return session;
             }
         }
 

@@ -103,7 +103,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 
         #endregion Constructor
 
-        public new ICardContext Context => (ICardContext)base.Context;
+        public new ICardDetailContext Context => (ICardDetailContext)base.Context;
 
         #region Public properties
 

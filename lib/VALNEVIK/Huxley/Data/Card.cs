@@ -36,7 +36,9 @@ namespace VALNEVIK.Huxley.Data
         public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
         public Guid Uid { get; set; } = Guid.NewGuid();
         public IList<int> Tags { get; set; } = new List<int>();
-        public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new CardPayrollDetails();
+        /// <summary>An employee's payroll details: those stored for the employee when the card is loaded by the card screen, else new ones (kept apart from the card).</summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new EmployeePayrollDetails();
 
         /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
         string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 
 namespace VALNEVIK.Huxley.Data
@@ -7,9 +9,10 @@ namespace VALNEVIK.Huxley.Data
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
-        public int CardId { get; set; }
+        public int EmployeePayrollDetailsId { get; set; }
         public int PayrollCategoryId { get; set; }
         public int PayrollYear { get; set; }
-        public IList<decimal> MonthAmounts { get; set; } = new List<decimal>();
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
+        public List<decimal> MonthAmounts { get; set; } = Enumerable.Repeat(0m, 12).ToList();
     }
 }

@@ -106,25 +106,30 @@ namespace VALNEVIK.Huxley.Services.Combine
                 registers.Remove(register);
             }
 
-            var payRegisters = _database.Table<EmployeePayrollCategoryRegisters>();
-            foreach (var register in payRegisters.Where(r => r.CardId == secondary.Id).ToList())
-            {
-                var kept = payRegisters.FirstOrDefault(r => r.CardId == primary.Id && r.PayrollCategoryId == register.PayrollCategoryId && r.PayrollYear == register.PayrollYear);
-                if (kept == null)
-                {
-                    register.CardId = primary.Id;
-                    continue;
-                }
-                var months = Enumerable.Range(0, System.Math.Max(kept.MonthAmounts.Count, register.MonthAmounts.Count))
-                    .Select(i => (i < kept.MonthAmounts.Count ? kept.MonthAmounts[i] : 0m) + (i < register.MonthAmounts.Count ? register.MonthAmounts[i] : 0m))
-                    .ToList();
-                kept.MonthAmounts = months;
-                payRegisters.Remove(register);
-            }
             var payDetails = _database.Table<EmployeePayrollDetails>();
-            foreach (var details in payDetails.Where(d => d.EmployeeId == secondary.Id).ToList())
+            var secondaryDetails = payDetails.FirstOrDefault(d => d.EmployeeId == secondary.Id);
+            var primaryDetails = payDetails.FirstOrDefault(d => d.EmployeeId == primary.Id);
+            if (secondaryDetails != null && primaryDetails == null)
             {
-                payDetails.Remove(details);
+                secondaryDetails.EmployeeId = primary.Id;
+            }
+            else if (secondaryDetails != null)
+            {
+                var payRegisters = _database.Table<EmployeePayrollCategoryRegisters>();
+                foreach (var register in payRegisters.Where(r => r.EmployeePayrollDetailsId == secondaryDetails.Id).ToList())
+                {
+                    var kept = payRegisters.FirstOrDefault(r => r.EmployeePayrollDetailsId == primaryDetails.Id && r.PayrollCategoryId == register.PayrollCategoryId && r.PayrollYear == register.PayrollYear);
+                    if (kept == null)
+                    {
+                        register.EmployeePayrollDetailsId = primaryDetails.Id;
+                        continue;
+                    }
+                    kept.MonthAmounts = Enumerable.Range(0, System.Math.Max(kept.MonthAmounts.Count, register.MonthAmounts.Count))
+                        .Select(i => (i < kept.MonthAmounts.Count ? kept.MonthAmounts[i] : 0m) + (i < register.MonthAmounts.Count ? register.MonthAmounts[i] : 0m))
+                        .ToList();
+                    payRegisters.Remove(register);
+                }
+                payDetails.Remove(secondaryDetails);
             }
 
             var images = _database.Table<StoredCardImage>();

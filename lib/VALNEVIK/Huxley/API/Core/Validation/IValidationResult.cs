@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         object Target { get; }
         /// <summary>The record the result is about, as shown to the user.</summary>
         object BusinessObject { get; set; }
+        object[] Parameters { get; }
     }
 }

@@ -30,5 +30,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
             get { return _businessObject ?? Target; }
             set { _businessObject = value; }
         }
+
+        public object[] Parameters { get; set; }
     }
 }

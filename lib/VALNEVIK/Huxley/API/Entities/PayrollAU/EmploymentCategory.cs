@@ -1,11 +1,9 @@
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 {
-    /// <summary>The kind of employee, as payroll reporting names it.</summary>
+    /// <summary>Whether an employee is a working holiday maker.</summary>
     public enum EmploymentCategory
     {
-        StandardEmployee,
-        SeniorExecutive,
+        Other,
         WorkingHolidayMaker,
-        Other
     }
 }

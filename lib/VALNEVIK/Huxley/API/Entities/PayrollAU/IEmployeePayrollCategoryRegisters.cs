@@ -3,12 +3,12 @@ using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 {
-    /// <summary>What an employee was paid under one payroll category in each month of a payroll year.</summary>
+    /// <summary>An employee's pay history for one payroll category in one payroll year: an amount for each month, July first.</summary>
     public interface IEmployeePayrollCategoryRegisters : IBusinessObject
     {
-        int CardId { get; set; }
+        int EmployeePayrollDetailsId { get; set; }
         int PayrollCategoryId { get; set; }
         int PayrollYear { get; set; }
-        IList<decimal> MonthAmounts { get; }
+        List<decimal> MonthAmounts { get; set; }
     }
 }

@@ -1,14 +1,15 @@
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 {
-    /// <summary>The basis an employee is employed on, as payroll reporting names it.</summary>
+    /// <summary>An employee's employment basis as single touch payroll reports it.</summary>
     public enum StpEmploymentBasis
     {
-        NoneSelected,
+        None,
         FullTime,
         PartTime,
         Casual,
-        Labour,
-        SeasonalWorker,
-        JobKeeper
+        LabourHire,
+        Irregular,
+        SeniorOffice,
+        FixedTerm,
     }
 }

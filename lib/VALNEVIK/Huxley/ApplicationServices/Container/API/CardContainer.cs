@@ -29,5 +29,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         public IPayrollEntitlementsSummary CurrentPayrollYearEntitlementsWithAccrualsSummary { get; set; }
         public IEnumerable<IBusinessRuleDescriptor> EmployeePayrollDetailsRules { get; set; } = new List<IBusinessRuleDescriptor>();
         public IEnumerable<IBusinessRuleDescriptor> SuperannuationFundRules { get; set; } = new List<IBusinessRuleDescriptor>();
+        public bool IsStpPhase2 { get; set; }
     }
 }

@@ -35,5 +35,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         IPayrollEntitlementsSummary CurrentPayrollYearEntitlementsWithAccrualsSummary { get; set; }
         IEnumerable<IBusinessRuleDescriptor> EmployeePayrollDetailsRules { get; }
         IEnumerable<IBusinessRuleDescriptor> SuperannuationFundRules { get; }
+        bool IsStpPhase2 { get; }
     }
 }

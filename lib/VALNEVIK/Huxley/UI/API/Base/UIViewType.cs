@@ -240,5 +240,12 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UACUserSelection,
         User,
         UserLogin,
+        AccountOpeningBalances,
+        CustomerBalances,
+        ESASalesHistoricalSales,
+        SupplierBalances,
+        JobBalances,
+        JobBudgets,
+        ESAPayrollCategories,
     }
 }

@@ -49,5 +49,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ServiceException,
         ItemDoesNotExist,
         GetNewItemFailed,
+        BalancesCustomerContainerIsNull,
+        BalancesSupplierContainerIsNull,
+        JobBalancesContainerIsNull,
+        Service_DeleteOperation_Cancelled,
     }
 }

@@ -4,7 +4,8 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll
 {
-    public class UIEmployeePayrollCategoryRegisters : UIObject<IEmployeePayrollCategoryRegisters>
+    /// <summary>An employee's pay history of one payroll category for a payroll year, month by month.</summary>
+    public class UIEmployeePayrollCategoryRegisters : UIEntity<IEmployeePayrollCategoryRegisters>
     {
         public UIEmployeePayrollCategoryRegisters()
         {
@@ -14,7 +15,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll
         {
         }
 
-        /// <summary>What was paid under the category in all months of the year.</summary>
+        public bool IsNew => BusinessObject.IsNew;
+
+        public int PayrollCategoryId => BusinessObject.PayrollCategoryId;
+
         public decimal TotalRegistersAmount()
         {
             return BusinessObject.MonthAmounts.Sum();
