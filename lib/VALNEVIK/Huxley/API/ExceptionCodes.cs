@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        WordNotFound,
         EntitlementProcessingException,
         TokenProvisionFailed,
         TokenRevokedOffline,

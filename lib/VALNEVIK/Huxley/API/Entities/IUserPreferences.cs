@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool UseBillingUnitForActivitySlips { get; set; }
+        bool RoundTimerCalculatedTime { get; set; }
+        int RoundTimerCalculatedTimeAction { get; set; }
+        int RoundTimerCalculatedTimeIncrements { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }

@@ -44,6 +44,47 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+    
+
+        public bool UseBillingUnitForActivitySlips
+        {
+            get { return BusinessObject.UseBillingUnitForActivitySlips; }
+            set
+            {
+                BusinessObject.UseBillingUnitForActivitySlips = value;
+                OnPropertyChanged(nameof(UseBillingUnitForActivitySlips));
+            }
+        }
+
+        public bool RoundTimerCalculatedTime
+        {
+            get { return BusinessObject.RoundTimerCalculatedTime; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTime = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTime));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeAction
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeAction; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeAction = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeAction));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeIncrements
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeIncrements; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeIncrements = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeIncrements));
+            }
+        }
 
         public bool PromptForDataBackupOnClose
         {
