@@ -32,6 +32,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DefaultCustomerFreightTaxCodeId { get; set; }
         int DefaultSupplierTaxStatusTaxCodeId { get; set; }
         int DefaultSupplierFreightTaxCodeId { get; set; }
+        /// <summary>Whether stock may be taken below nothing on hand.</summary>
+        bool AllowNegativeInventory { get; }
+        PreferencesUseTimesheetsAction UseTimesheetsAction { get; }
+        /// <summary>The minutes in one billing unit of time.</summary>
+        int TimeBillingUnitMinutes { get; }
         bool ConfirmOnline { get; set; }
         int? DefaultCustomerPriceLevelId { get; set; }
         bool CustomerUseCardTaxCode { get; set; }

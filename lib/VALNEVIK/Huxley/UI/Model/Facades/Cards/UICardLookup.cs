@@ -3,6 +3,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 {
@@ -19,6 +20,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public int Id => BusinessObject.Id;
 
         public bool IsVisible => BusinessObject.IsVisible;
+
+        public string TypeText => BusinessObject.Type.GetLocalisedText(Context?.ProductProfile);
 
         public CardType Type => BusinessObject.Type;
 

@@ -15,6 +15,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CustomLists
 
         public CustomListType Type => BusinessObject.Type;
 
+        /// <summary>Which of the three lists of its kind this is, from 0.</summary>
+        public int ListIndex => BusinessObject.Index;
+
         public string Name
         {
             get { return BusinessObject.Name; }
