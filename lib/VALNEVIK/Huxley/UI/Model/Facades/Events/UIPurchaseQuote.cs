@@ -1,9 +1,12 @@
+using System;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
-    public class UIPurchaseQuote : UIEntity<IPurchaseQuote>
+    public class UIPurchaseQuote : UIEntity<IPurchaseQuote>, IUIPurchaseTerms
     {
         public UIPurchaseQuote()
         {
@@ -12,5 +15,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public UIPurchaseQuote(IPurchaseQuote businessObject) : base(businessObject)
         {
         }
+
+        private UICreditTerms _creditTerms;
+
+        public bool IsInEditTemplateMode { get; set; }
+
+        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms));
+
+        public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
+
+        public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
+
+        public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
+
+        public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
     }
 }

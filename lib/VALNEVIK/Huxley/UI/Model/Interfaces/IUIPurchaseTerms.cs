@@ -1,0 +1,13 @@
+using System;
+
+namespace VALNEVIK.Huxley.UI.Model.Interfaces
+{
+    /// <summary>The dates and amounts the credit terms of a purchase give.</summary>
+    public interface IUIPurchaseTerms : IUICreditTerms
+    {
+        DateTime DiscountDate { get; }
+        DateTime DueDate { get; }
+        IUIAmount DiscountAmount { get; }
+        decimal MonthFinanceCharge { get; }
+    }
+}
