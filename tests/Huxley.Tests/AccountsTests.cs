@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Accounts;
 using VALNEVIK.Huxley.UI.Controllers.AccountRegisters;
 using VALNEVIK.Huxley.UI.Controllers.Budgets;
+using VALNEVIK.Huxley.UI.Controllers.CreditTerms;
 using VALNEVIK.Huxley.UI.Controllers.Currency;
 using VALNEVIK.Huxley.UI.Controllers.CustomLists;
 using VALNEVIK.Huxley.UI.Model.Components.Budget;
@@ -440,6 +441,56 @@ namespace Huxley.Tests
                     {
                         System.IO.Directory.Delete(folder, true);
                     }
+                }
+            }
+        }
+
+        [Fact]
+        public void Credit_terms_entered_on_an_invoice_are_kept_and_give_its_due_and_discount_dates_and_undo_goes_back()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Bank });
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Save();
+                var session = file.Context();
+                var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+                sale.CardId = 1;
+                sale.DateOccurred = new DateTime(2026, 1, 20);
+                sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 200m, AccountId = Sales });
+                using (var terms = OpenScreen<CreditTermsController>(file, new EntityInfo(null, null, EditMode.New, new UISaleEventPayment(sale))))
+                {
+                    terms.CreditTerms.CreditTerms.PaymentType = PaymentTermsType.InAGivenNumberOfDays;
+                    terms.CreditTerms.CreditTerms.NumberOfDaysForBalanceDue = 30;
+                    terms.CreditTerms.CreditTerms.NumberOfDaysForDiscount = 7;
+                    terms.CreditTerms.CreditTerms.DiscountForEarlyPayment = 5m;
+                    terms.CreditTerms.CreditTerms.ChargeForLatePayment = 1.5m;
+                }
+                session.CreateService<ISaleEventService>().InsertItem(sale, out _);
+                file.Reopen();
+
+                var stored = (SaleEvent)file.Context().CreateService<ISaleEventService>().GetAllItems().Single();
+                using (var terms = OpenScreen<CreditTermsController>(file, new EntityInfo(null, null, EditMode.Edit, new UISaleEventPayment(stored))))
+                {
+                    Assert.Equal(new DateTime(2026, 2, 19), terms.LateDueDate);
+                    Assert.Equal(new DateTime(2026, 1, 27), terms.EarlyDueDate);
+                    Assert.Equal(10m, terms.Discount);
+                    Assert.Equal(1.5m, terms.MonthlyCharge);
+                    Assert.False(terms.IsInEditTemplateMode);
+
+                    terms.CreditTerms.CreditTerms.PaymentType = PaymentTermsType.OnADayOfTheMonth;
+                    terms.CreditTerms.CreditTerms.NumberOfDaysForBalanceDue = 31;
+                    terms.CreditTerms.CreditTerms.NumberOfDaysForDiscount = 15;
+                    Assert.Equal(new DateTime(2026, 1, 31), terms.LateDueDate);
+                    Assert.Equal(new DateTime(2026, 2, 15), terms.EarlyDueDate);
+                    terms.CreditTerms.CreditTerms.PaymentType = PaymentTermsType.NumberOfDaysAfterEndOfMonth;
+                    Assert.Equal(new DateTime(2026, 3, 3), terms.LateDueDate);
+                    terms.CreditTerms.CreditTerms.PaymentType = PaymentTermsType.DayOfMonthAfterEndOfMonth;
+                    Assert.Equal(new DateTime(2026, 2, 28), terms.LateDueDate);
+
+                    terms.UndoChanges();
+                    Assert.Equal(new DateTime(2026, 2, 19), terms.LateDueDate);
                 }
             }
         }
