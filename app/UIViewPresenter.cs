@@ -314,7 +314,7 @@ namespace VALNEVIK.Huxley.App
 
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
-        private readonly List<GenericView> _views = new List<GenericView>();
+        private readonly List<Form> _views = new List<Form>();
         private readonly List<Form> _hiddenModals = new List<Form>();
         private object _activeCompanyFile;
         private IUIContext _mainContext;
@@ -424,12 +424,15 @@ namespace VALNEVIK.Huxley.App
         /// A dialog answers the controller's record, or the list item chosen, when the user
         /// confirmed it, otherwise how the dialog was closed.
         /// </summary>
-        private object ShowDialog(UIViewType viewType, GenericView view, IWin32Window owner)
+        private object ShowDialog(UIViewType viewType, Form form, IWin32Window owner)
         {
             CancelAnswers.TryGetValue(viewType, out object cancel);
-            if (view == null)
+            if (!(form is GenericView view))
             {
-                return cancel ?? DialogResult.Cancel;
+                using (form)
+                {
+                    return form?.ShowDialog(owner ?? _mainWindow) ?? cancel ?? DialogResult.Cancel;
+                }
             }
             using (view)
             {
@@ -439,7 +442,7 @@ namespace VALNEVIK.Huxley.App
             }
         }
 
-        private GenericView CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
+        private Form CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
         {
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
@@ -448,11 +451,19 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
-            GenericView view;
+            Form view;
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
-                view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
+                if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
+                {
+                    // The load tax tables screen asks and tells through its own view interface.
+                    view = new LoadTaxTablesView(loadTaxTables, MessageBoxAlert);
+                }
+                else
+                {
+                    view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
+                }
             }
             catch (Exception ex)
             {
@@ -470,9 +481,19 @@ namespace VALNEVIK.Huxley.App
             return view;
         }
 
-        private IEnumerable<GenericView> OpenViews(UIViewType viewType)
+        private IEnumerable<Form> OpenViews(UIViewType viewType)
         {
-            return _views.Where(v => v.ViewType == viewType).ToList();
+            return _views.Where(v => ViewTypeOf(v) == viewType).ToList();
+        }
+
+        private static UIViewType ViewTypeOf(Form view)
+        {
+            return view is GenericView generic ? generic.ViewType : UIViewType.LoadTaxTable;
+        }
+
+        private static IController ControllerOf(Form view)
+        {
+            return (view as GenericView)?.Controller ?? ((LoadTaxTablesView)view).Controller;
         }
 
         public bool HasFormsOpen(UIViewType viewType)
@@ -482,20 +503,20 @@ namespace VALNEVIK.Huxley.App
 
         public bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes)
         {
-            return _views.Any(v => !viewTypes.Contains(v.ViewType));
+            return _views.Any(v => !viewTypes.Contains(ViewTypeOf(v)));
         }
 
         /// <summary>Brings forward the first open screen of the type (on the given entity id, when one is given).</summary>
         public bool ReactivateFirstFormOfType(UIViewType viewType, object id = null)
         {
-            var view = OpenViews(viewType).FirstOrDefault(v => id == null || Equals(v.Controller.EntInfo?.Id, id));
+            var view = OpenViews(viewType).FirstOrDefault(v => id == null || Equals(ControllerOf(v).EntInfo?.Id, id));
             view?.Activate();
             return view != null;
         }
 
         public void CloseEntityFormIfOpen(UIViewType viewType, Type entityType, object id)
         {
-            foreach (var view in OpenViews(viewType).Where(v => v.Controller.EntInfo?.EntityType == entityType && Equals(v.Controller.EntInfo?.Id, id)))
+            foreach (var view in OpenViews(viewType).Where(v => ControllerOf(v).EntInfo?.EntityType == entityType && Equals(ControllerOf(v).EntInfo?.Id, id)))
             {
                 view.Close();
             }
@@ -514,7 +535,7 @@ namespace VALNEVIK.Huxley.App
 
         public void HideConfirmationMessageOnOpenWindows()
         {
-            foreach (var view in _views)
+            foreach (var view in _views.OfType<GenericView>())
             {
                 view.ConfirmOnClose = false;
             }

@@ -424,6 +424,33 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void The_load_tax_tables_screen_loads_the_chosen_file_asks_before_replacing_and_tells_a_bad_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new RecordingAlert { Answer = DialogResult.Yes };
+                file.Presenter.MessageBoxAlert = alert;
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                file.Presenter.ShowUIView(UIViewType.LoadTaxTable, EntityInfo.Empty);
+                var screen = (VALNEVIK.Huxley.App.Views.LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
+                screen.FilePath = path;
+                screen.LoadTaxTables();
+                Assert.Equal(string.Format(VALNEVIK.Huxley.UI.Resources.Languages.LoadTaxTables_LoadedMsg, new DateTime(2024, 7, 1)), alert.Messages.Single());
+
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2025-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                alert.Answer = DialogResult.No;
+                screen.LoadTaxTables();
+                Assert.Equal(2, alert.Messages.Count);
+                Assert.Equal(new DateTime(2024, 7, 1), screen.Controller.GetLoadedTaxTableRevisionDate());
+
+                System.IO.File.WriteAllText(path, "[Scale] Broken\n1, 2\n");
+                screen.LoadTaxTables();
+                Assert.Equal(3, alert.Messages.Count);
+            }
+        }
+
         private sealed class TaxTablesView : ILoadTaxTablesView
         {
             public bool Overwrite { get; set; } = true;

@@ -119,7 +119,7 @@ namespace Huxley.Tests
                     current = viewType;
                     alerts.Messages.Clear();
                     presenter.ShowUIView(viewType, EntityInfo.Empty);
-                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller;
+                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller ?? (presenter.GetOpenFormOfType(viewType) as LoadTaxTablesView)?.Controller;
                     if (controller == null || !controller.IsInitialised)
                     {
                         failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));
