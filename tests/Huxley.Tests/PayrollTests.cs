@@ -451,6 +451,32 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Turning_off_the_old_tax_tables_prompt_is_kept_in_the_user_preferences()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Assert.True(file.Context().UserPreferences.PromptForOldTaxTables);
+                Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.NotEntitledToTaxTablesAlertController>(file).SetPromptForOldTaxTablesClose(false);
+
+                file.Reopen();
+
+                Assert.False(file.Context().UserPreferences.PromptForOldTaxTables);
+            }
+        }
+
+        [Fact]
+        public void The_saved_pay_run_screen_shows_the_saved_run_its_caller_passes()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var saved = new VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunParams(new DateTime(2025, 7, 14), new DateTime(2025, 7, 1), new DateTime(2025, 7, 14), true);
+                var screen = Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController>(file, new EntityInfo(null, null, EditMode.AddSilent, saved));
+                Assert.Same(saved, screen.PayRunParams);
+                Assert.Null(Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController>(file, new EntityInfo(null, null, EditMode.AddSilent, "other")).PayRunParams);
+            }
+        }
+
         private sealed class TaxTablesView : ILoadTaxTablesView
         {
             public bool Overwrite { get; set; } = true;

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchItemsByName { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
+        bool PromptForOldTaxTables { get; set; }
     }
 }

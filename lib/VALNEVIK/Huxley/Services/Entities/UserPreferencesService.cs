@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.SearchItemsByName = preferences.SearchItemsByName;
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
             settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
+            settings.PromptForOldTaxTables = preferences.PromptForOldTaxTables;
             _database.Save();
         }
     }

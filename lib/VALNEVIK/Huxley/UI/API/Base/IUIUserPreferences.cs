@@ -12,5 +12,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
+        bool PromptForOldTaxTables { get; set; }
     }
 }

@@ -45,6 +45,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public Guid CompanyFileId { get; set; } = Guid.NewGuid();
         public DateTime? LastBackupDate { get; set; }
         public bool PromptForDataBackupOnClose { get; set; } = true;
+        public bool PromptForOldTaxTables { get; set; } = true;
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }

@@ -114,7 +114,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanyPreferences CompanyPreferences => Settings;
 
-        public IUIUserPreferences UserPreferences => Settings;
+        public IUIUserPreferences UserPreferences => new UI.Model.Facades.Users.UIUserPreferences(Settings);
 
         public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;
 

@@ -64,5 +64,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
             }
         }
+
+        public bool PromptForOldTaxTables
+        {
+            get { return BusinessObject.PromptForOldTaxTables; }
+            set
+            {
+                BusinessObject.PromptForOldTaxTables = value;
+                OnPropertyChanged(nameof(PromptForOldTaxTables));
+            }
+        }
     }
 }
