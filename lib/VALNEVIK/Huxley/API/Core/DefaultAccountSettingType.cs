@@ -34,6 +34,16 @@ namespace VALNEVIK.Huxley.API.Core
         CurrentEarnings,
         ElectronicAccount = Electronic,
         BankAccountCashPaymentsLinkedAccount,
-        ChequeAccount1
+        ChequeAccount1,
+        FinanceCharges,
+        CollectedDeposits,
+        ReceivePaymentDepositToAccount,
+        TradeDebtors = AccountsReceivable,
+        PrimaryTradeDebtorAccount = AccountsReceivable,
+        DiscountGiven = SalesDiscount,
+        PrimaryDiscountsGivenAccount = SalesDiscount,
+        PrimaryUndepositedFundsAccount = UndepositedFunds,
+        PrimaryFinanceChargeAccount = FinanceCharges,
+        PrimaryDepositHoldingAccount = CollectedDeposits,
     }
 }

@@ -73,6 +73,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change the serial number";
+        public static string CheckInCompanyFile_ProgressState_ApplyingChanges => "Applying changes online";
+        public static string CheckInCompanyFile_ProgressState_CheckingIn => "Checking in the company file";
+        public static string CheckInCompanyFile_ProgressState_IdentifyingChanges => "Identifying changes";
+        public static string CheckInCompanyFile_ProgressState_PreparingChanges => "Preparing changes";
+        public static string CheckInCompanyFile_ProgressState_UploadingChanges => "Uploading changes";
         public static string CheckPayrollLoadedUtility_EmployeeDontExist => "There are no employee cards. Do you want to create one now?";
         public static string CheckPayrollLoadedUtility_IndividualLabourHireDontExist => "There are no employee cards of individuals.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
@@ -137,8 +142,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_Sales_Number_NZ => "the sales team";
         public static string Enum_SystemEntitlementId_PayLiabilities => "Pay Liabilities";
         public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
+        public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
+        public static string Enum_Transactions_AutoIncrement => "(Auto)";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
+        public static string Event_ReversalMemoText => "Reversal of {0}; {1}";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
@@ -190,6 +198,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LoadTaxTables_RevisionDate => "Tax tables loaded: {0:d}";
         public static string LoadTaxTables_VersionRequirementNotMetMsg => "This tax table file needs a newer version of the program.";
         public static string LocationDetail_DefaultLocationName => "New Location";
+        public static string MDIParentForm_EndSyncStatusBarMsg => "The company file is up to date";
+        public static string MDIParentForm_StartSyncMsg => "Updating the company file...";
+        public static string MDIParentForm_SyncFailedStatusBarMsg => "The company file could not be updated";
+        public static string MDIParentForm_UploadDownloadSyncChanges => "Transferring changes...";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";
@@ -244,6 +256,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string OnlineBackup_UpgradeOrRestoreInProgress_Title => "Upgrade or restore in progress";
         public static string OnlineBackupRestore_CloudCompanyFile_OtherUsersLoggedOn => "{0} while other users are logged on:\n{1}\nThey may lose unsaved work during the {2}. Continue?";
         public static string OnlineBackupRestore_CloudCompanyFileRestore_OtherUsersLoggedOn_Title => "Other users logged on";
+        public static string Outlook_Settings_CustomField1 => "Custom field 1";
+        public static string Outlook_Settings_CustomField2 => "Custom field 2";
+        public static string Outlook_Settings_CustomField3 => "Custom field 3";
+        public static string Outlook_Settings_DefaultFolder => "Use the default contacts folder";
         public static string PartPayment_DeleteScheduleDialog_Body => "The payment schedule of this invoice will be deleted.";
         public static string PartPayment_DeleteScheduleDialog_Delete_Button => "Delete";
         public static string PartPayment_DeleteScheduleDialog_Title => "Delete payment schedule?";
@@ -278,6 +294,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent => "Card surcharges can no longer be passed on to customers who pay online.";
         public static string RbaSurchargeAwareness_PaymentOptionsMessageContent_Legacy => "Surcharge options for card payments are changing.";
         public static string ReceiveMoney_EventId_Label => "ID no.";
+        public static string ReceivePayment_ApplyCredits => "The customer's credits have been applied to their open invoices.";
+        public static string ReceivePayment_Payment_Memo => "Payment; {0}";
+        public static string ReceivePayment_UnableToApplyCredits => "There were no credits to apply to open invoices.";
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
@@ -285,6 +304,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
         public static string Restore_UnableToRestoreError_Title => "Unable to restore";
         public static string Sale_ReversalMemoText => "Reversal of sale {0}";
+        public static string SaleRegisterStatus_Open => "Open";
+        public static string SaleRegisterStatus_OpenInvoice => "Open";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_Expired_Title => "Your secure invoicing trial has ended";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Paragraph_1 => "Send secure online invoices that your customers can pay online.";
         public static string SalesCommandCentre_SecureInvoicingMessageBox_IsNewToInvoices_Title => "Get started with secure invoicing";
@@ -395,6 +416,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl => "The guide to the tasks after upgrading can't be reached. Check your internet connection and read it later online.";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl_Title => "Unable to show the upgrade guide";
         public static string ValnevikSupportWebpageUrl_AU => "https://help.valnevik.com/au/contact";
         public static string ValnevikSupportWebpageUrl_NZ => "https://help.valnevik.com/nz/contact";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";

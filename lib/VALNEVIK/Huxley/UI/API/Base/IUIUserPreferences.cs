@@ -13,5 +13,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
         bool PromptForOldTaxTables { get; set; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; }
+        bool ShowCustomerPurchaseNumber { get; }
+        bool WarnIfCustomerHasOutstandingCredit { get; }
     }
 }

@@ -74,5 +74,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(PromptForOldTaxTables));
             }
         }
+    
+        public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
+
+        public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
+
+        public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
     }
 }
