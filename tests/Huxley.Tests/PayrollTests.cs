@@ -477,6 +477,28 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Leave_paid_in_advance_is_set_on_the_pay_run_parameters_only_for_at_least_one_period()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var parameters = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunParameters>.NewInstance();
+                parameters.Filter = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunFilter>.NewInstance();
+                parameters.Filter.PaymentFrequency = EmployeePaymentFrequency.Fortnightly;
+                parameters.LeaveInAdvance = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunLeaveInAdvance>.NewInstance();
+                var screen = Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController>(file, new EntityInfo(typeof(VALNEVIK.Huxley.API.DTO.IPayRunParameters), null, EditMode.Edit, parameters));
+                Assert.Equal(EmployeePaymentFrequency.Fortnightly, screen.DataRecord.PaymentFrequency);
+                screen.DataRecord.StandardPayPeriod = 1;
+                Assert.Throws<VALNEVIK.Huxley.UI.Framework.Exception.HuxleyUIValidationException>(() => screen.SaveChanges(new[] { screen.DataRecord }));
+                Assert.Equal(0, parameters.LeaveInAdvance.StandardPayPeriod);
+
+                screen.DataRecord.LeaveInAdvancePeriod = 2;
+                screen.SaveChanges(new[] { screen.DataRecord });
+                Assert.Equal(2, parameters.LeaveInAdvance.LeaveInAdvancePeriod);
+                Assert.Equal(1, parameters.LeaveInAdvance.StandardPayPeriod);
+            }
+        }
+
         private sealed class TaxTablesView : ILoadTaxTablesView
         {
             public bool Overwrite { get; set; } = true;

@@ -9,6 +9,10 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        public HuxleyApplicationException(string message) : base(message)
+        {
+        }
+
         public HuxleyApplicationException(ExceptionCodes code, string message) : base(message)
         {
             Code = code;

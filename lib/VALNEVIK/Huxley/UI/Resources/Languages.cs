@@ -272,6 +272,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";
+        public static string PayRunLeaveInAdvance_PeriodRequired => "Enter at least one pay period of leave to pay in advance.";
+        public static string PayRunLeaveInAdvance_StandardPeriodNegative => "The standard pay periods can't be fewer than zero.";
         public static string Preferences_OnlinePaymentsRegistered_Button => "Manage online payments";
         public static string Preferences_OnlinePaymentsRegistered_Text => "Your customers can pay your invoices online.";
         public static string Preferences_OnlinePaymentsUnregistered_AU_Text => "Let customers pay your invoices online by card or direct debit.";

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.DTO
+{
+    /// <summary>What a pay run is started with: which employees it pays and the leave paid in advance.</summary>
+    public interface IPayRunParameters
+    {
+        IPayRunFilter Filter { get; set; }
+        IPayRunLeaveInAdvance LeaveInAdvance { get; set; }
+    }
+}
