@@ -199,7 +199,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LoadTaxTables_LoadedMsg => "The tax tables dated {0:d} are loaded.";
+        public static string LoadTaxTables_OverwriteMsg => "Tax tables dated {0:d} are loaded. Replace them with the tables dated {1:d}?";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";
+        public static string LoadTaxTables_RevisionDate => "Tax tables loaded: {0:d}";
+        public static string LoadTaxTables_VersionRequirementNotMetMsg => "This tax table file needs a newer version of the program.";
         public static string LocationDetail_DefaultLocationName => "New Location";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MDIParentForm_EndSyncStatusBarMsg => "The company file is up to date";
@@ -276,6 +280,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";
+        public static string PayRunLeaveInAdvance_PeriodRequired => "Enter at least one pay period of leave to pay in advance.";
+        public static string PayRunLeaveInAdvance_StandardPeriodNegative => "The standard pay periods can't be fewer than zero.";
         public static string Preferences_OnlinePaymentsRegistered_Button => "Manage online payments";
         public static string Preferences_OnlinePaymentsRegistered_Text => "Your customers can pay your invoices online.";
         public static string Preferences_OnlinePaymentsUnregistered_AU_Text => "Let customers pay your invoices online by card or direct debit.";
