@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int RoundTimerCalculatedTimeIncrements { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
+        bool PromptForOldTaxTables { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
         bool ShowCustomerPurchaseNumber { get; set; }
         bool WarnIfCustomerHasOutstandingCredit { get; set; }

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
+        bool PromptForOldTaxTables { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }
