@@ -19,7 +19,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
 
         public EntityInfo(object[] parameters) : this(null, null, EditMode.New, parameters) { }
 
-        public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.None, parameters) { }
+        /// <summary>Opens the given record (or the screen on its parameters) to change it.</summary>
+        public EntityInfo(Type entityType, object id, params object[] parameters) : this(entityType, id, EditMode.Edit, parameters) { }
 
         public EntityInfo(Type entityType, object id, EditMode mode, params object[] parameters)
         {
