@@ -1,4 +1,5 @@
 using System;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Accounting;
@@ -82,7 +83,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
             settle.CategoryId = source.CategoryId;
             settle.CardId = source.CardId;
             settle.DateOccurred = source.DateOccurred;
-            settle.Properties.Add(EventPropertyKeys.CreatedByScreen, new Core.PropertyObject((int)EventScreen.Pricing));
+            settle.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)EventScreen.Pricing));
 
             settle.ForeignCurrencyId = source.ForeignCurrencyId;
             settle.ForeignCurrencyCode = source.ForeignCurrencyCode;

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -13,6 +16,19 @@ namespace VALNEVIK.Huxley.Data
         public bool TaxablePaymentsReporting { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
+        public decimal? CurrencyExchangeRate { get; set; }
+        public string ForeignCurrencyCode { get; set; }
+        [JsonIgnore]
+        public MutableAmount Amount => new MutableAmount(() => (Lines.Any() ? Lines.Sum(l => l.Amount) : Subtotal) - (IsTaxInclusive ? EffectiveTaxAmount.Value : 0), null);
+        [JsonIgnore]
+        public MutableAmount EffectiveTaxAmount => new MutableAmount(() => Lines.Any() ? Lines.Sum(l => l.TaxAmount) : TaxTotal, null);
+        [JsonIgnore]
+        public MutableAmount AllocatedAmount => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
+        [JsonIgnore]
+        public MutableAmount PaidToDate => AllocatedAmount;
+        public decimal? AmountForeign { get; set; }
+        public decimal EffectiveTaxAmountForeign { get; set; }
+        public decimal AllocatedAmountForeign { get; set; }
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;
         string IAgedTransactionItem.Number => PurchaseNumber;

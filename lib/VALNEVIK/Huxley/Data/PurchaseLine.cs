@@ -1,10 +1,13 @@
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
+
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>
     /// A line of a quote, order or bill: an item bought (quantity times unit price) or another
     /// amount, debited to an expense or inventory account, with its tax code.
     /// </summary>
-    public class PurchaseLine
+    public class PurchaseLine : IPurchaseEventLine
     {
         public string Description { get; set; }
         public int? ItemId { get; set; }
@@ -15,5 +18,6 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public decimal TaxAmount { get; set; }
         public int? JobId { get; set; }
+        MutableAmount IPurchaseEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
     }
 }

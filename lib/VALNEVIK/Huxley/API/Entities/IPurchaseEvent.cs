@@ -1,4 +1,5 @@
 using System;
+using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -12,7 +13,20 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal TotalAmount { get; set; }
         int? AccountId { get; set; }
         int? TaxCodeId { get; set; }
+        int? CategoryId { get; set; }
         ICreditTerms CreditTerms { get; }
         bool IsHistorical { get; }
+        /// <summary>The amount before tax.</summary>
+        MutableAmount Amount { get; }
+        MutableAmount EffectiveTaxAmount { get; }
+        /// <summary>What has been paid or settled against the bill.</summary>
+        MutableAmount AllocatedAmount { get; }
+        MutableAmount PaidToDate { get; }
+        decimal? AmountForeign { get; }
+        decimal EffectiveTaxAmountForeign { get; }
+        decimal AllocatedAmountForeign { get; }
+        int? ForeignCurrencyId { get; }
+        string ForeignCurrencyCode { get; }
+        decimal? CurrencyExchangeRate { get; }
     }
 }

@@ -135,6 +135,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_Sales_Number_NZ => "the sales team";
         public static string Enum_SystemEntitlementId_PayLiabilities => "Pay Liabilities";
         public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
+        public static string Enum_Transactions_AutoIncrement => "(Auto)";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface IPurchaseEventLine
+    {
+        int? AccountId { get; set; }
+        MutableAmount Amount { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface ISettlePurchaseReturnToPurchaseEventLine : ISettlePurchaseReturnEventLineBase
+    {
+        int PurchaseEventId { get; set; }
+    }
+}

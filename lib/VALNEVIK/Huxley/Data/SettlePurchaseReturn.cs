@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class SettlePurchaseReturn : ISettlePurchaseReturnEvent
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string EventId { get; set; }
+        public DateTime DateOccurred { get; set; }
+        public string Memo { get; set; }
+        public int? AccountId { get; set; }
+        public int? CardId { get; set; }
+        public int? CategoryId { get; set; }
+        public int PurchaseEventId { get; set; }
+        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
+        public IList<ISettlePurchaseReturnEventLineBase> Lines { get; set; } = new List<ISettlePurchaseReturnEventLineBase>();
+        public MutableAmount Amount { get; set; } = new MutableAmount();
+        public int? ForeignCurrencyId { get; set; }
+        public string ForeignCurrencyCode { get; set; }
+        public decimal? CurrencyExchangeRate { get; set; }
+        public bool IsForeignPayment => ForeignCurrencyId != null;
+    }
+}
