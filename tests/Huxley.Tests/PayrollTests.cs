@@ -494,9 +494,11 @@ namespace Huxley.Tests
                 Assert.False(landing.IsStpEnabled);
                 Assert.False(landing.CanLaunchPayrollReportingPortal());
                 Assert.Single(alert.Messages);
-                var readiness = landing.Context.DoReadinessCheck().Select(r => r.PropertyName).ToList();
-                Assert.Contains("EmployeePayrollDetails", readiness);
-                Assert.Contains("TaxTables", readiness);
+                var check = (SingleTouchPayrollReadinessCheckController)Activator.CreateInstance(typeof(SingleTouchPayrollReadinessCheckController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert }, null);
+                check.InitializeController(UIContextFactory.ForController(file.Context(), check.GetType()), EntityInfo.Empty);
+                Assert.False(check.PerformReadinessCheckAndReturnIfFormShouldClose(false));
+                Assert.Contains(check.ReadinessOutputSummaries, r => r is VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive.UIStpEmployeeReadinessSummary e && e.Name == "Young");
+                Assert.Contains(check.ReadinessOutputSummaries, r => r.Kind == "TaxTables");
 
                 landing.ProcessStpOnboardingResult(true);
                 file.Reopen();
@@ -504,6 +506,92 @@ namespace Huxley.Tests
                 reopened.InitializeController(UIContextFactory.ForController(file.Context(), reopened.GetType()), EntityInfo.Empty);
                 Assert.True(reopened.IsStpEnabled);
                 Assert.Throws<HuxleySingleTouchPayrollServiceException>(() => reopened.Context.SendAllPayEvents("token"));
+            }
+        }
+
+        [Fact]
+        public void Payroll_and_timesheets_open_only_once_tax_tables_the_payroll_year_and_employees_are_set_up()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var context = file.Context();
+                PayrollLaunchUtility.InitializePayrollLaunchUtility(file.Presenter, context);
+                VALNEVIK.Huxley.UI.Controllers.Timesheet.TimesheetLoadUtility.InitializeTimesheetLoadUtility(file.Presenter, context);
+                var alert = new RecordingAlert();
+                Assert.Equal(PayrollSetupStatus.NoTaxTable | PayrollSetupStatus.NoPayRun, context.GetPayrollSetupStatus());
+                Assert.False(PayrollLaunchUtility.IsPayrollSetupComplete(context.GetPayrollSetupStatus(), alert));
+                Assert.Single(alert.Messages);
+
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                Controller<LoadTaxTablesController>(file).LoadTaxTables(new TaxTablesView(), () => path);
+                var settingsService = context.CreateService<IPayrollSettingsService>();
+                var settings = settingsService.GetPayrollSettings();
+                settings.CurrentYear = 2025;
+                settingsService.UpdateItem(settings);
+                Assert.Equal(PayrollSetupStatus.Complete, context.GetPayrollSetupStatus());
+
+                var preferences = context.CreateService<ICompanyPreferencesService>();
+                var companyPreferences = preferences.GetPreferences();
+                ((VALNEVIK.Huxley.API.Entities.IIntCompanyPreferences)companyPreferences).UseTimesheets = true;
+                preferences.SetPreferences(companyPreferences);
+                var cards = context.CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var card = cards.GetNewItem();
+                card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                card.Name = "Young";
+                cards.InsertItem(card);
+                Assert.True(VALNEVIK.Huxley.UI.Controllers.Timesheet.TimesheetLoadUtility.IsTimesheetSetupComplete());
+            }
+        }
+
+        [Fact]
+        public void An_employees_payroll_details_keep_the_standard_pay_and_pay_history_entered_on_the_card()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var context = file.Context();
+                var cards = context.CreateService<VALNEVIK.Huxley.API.Services.Entities.ICardService>();
+                var card = cards.GetNewItem();
+                card.Type = VALNEVIK.Huxley.API.Entities.CardType.Employee;
+                card.Name = "Young";
+                var employeeId = cards.InsertItem(card).Id;
+                var baseHourlyId = AddCategory(file, "Base Hourly", PayrollCategoryType.Wages, WagePayrollCategoryType.Hourly);
+                var taxId = AddCategory(file, "PAYG Withholding", PayrollCategoryType.Tax);
+
+                var details = Controller<VALNEVIK.Huxley.UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController>(file, new EntityInfo(null, null, EditMode.New));
+                details.DataRecord.EmployeeId = employeeId;
+                details.DataRecord.PayBasis = EmployeePayBasis.Hourly;
+                details.DataRecord.HourlyRate = 30m;
+                details.WagesViewController.UseWorker = false;
+                details.TaxesViewController.UseWorker = false;
+                var hourly = details.GetNewHourlyWagesPayrollDetailLine(details.WagesViewController.DataView.Cast<UIWagesPayrollCategorySummary>().Single());
+                hourly.Hours = 38m;
+                hourly.Rate = 30m;
+                details.DataRecord.StandardPayList.Add(hourly);
+                details.DataRecord.StandardPayList.Add(details.GetNewTaxesPayrollDetailLine(details.TaxesViewController.DataView.Cast<UITaxesPayrollCategorySummary>().Single()));
+                details.SaveChanges(new[] { details.DataRecord });
+                Assert.Equal(1140m, hourly.Amount);
+
+                file.Reopen();
+
+                var card2 = Controller<VALNEVIK.Huxley.UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController>(file, new EntityInfo(null, details.DataRecord.Id, EditMode.Edit));
+                Assert.Equal(EmployeePayBasis.Hourly, card2.DataRecord.PayBasis);
+                Assert.Equal(new[] { baseHourlyId, taxId }, card2.DataRecord.StandardPayList.Select(l => ((IEmployeePayrollDetailsLineBase)l.BusinessObject).PayrollCategoryId));
+                card2.ResetRegistersAndStandardPayList();
+                Assert.Equal(2, card2.DataRecord.EmployeePayrollCategoryRegistersUIList.Count);
+                card2.DataRecord.EmployeePayrollCategoryRegistersUIList.First().BusinessObject.MonthAmounts[0] = 2280m;
+                card2.DataRecord.HourlyRate = 31m;
+                card2.SaveChanges(new[] { card2.DataRecord });
+
+                file.Reopen();
+
+                var history = file.Context().CreateService<IIntEmployeePayrollDetailsService>().GetCalculatedPayHistory(employeeId, 0).ToList();
+                Assert.Equal(2280m, history.Single(r => r.PayrollCategoryId == baseHourlyId).MonthAmounts[0]);
+                Assert.DoesNotContain(history.Single(r => r.PayrollCategoryId == taxId).MonthAmounts, a => a != 0);
+                var service = file.Context().CreateService<IIntEmployeePayrollDetailsService>();
+                var second = service.GetNewItem();
+                second.EmployeeId = employeeId;
+                Assert.Throws<HuxleyValidationException>(() => service.InsertItem(second));
             }
         }
 

@@ -70,5 +70,7 @@ namespace VALNEVIK.Huxley.API
         TaxTableRetrievalFailed,
         CompanyNotEntitledForTaxTables,
         TrinityUploadError,
+        EmptyArgument,
+        InitialisationFailed,
     }
 }

@@ -73,6 +73,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
         public static string ChangeSerialNumber_SynFile_Title => "Unable to change the serial number";
+        public static string CheckInCompanyFile_ProgressState_ApplyingChanges => "Applying changes online";
+        public static string CheckInCompanyFile_ProgressState_CheckingIn => "Checking in the company file";
+        public static string CheckInCompanyFile_ProgressState_IdentifyingChanges => "Identifying changes";
+        public static string CheckInCompanyFile_ProgressState_PreparingChanges => "Preparing changes";
+        public static string CheckInCompanyFile_ProgressState_UploadingChanges => "Uploading changes";
         public static string CheckPayrollLoadedUtility_EmployeeDontExist => "There are no employee cards. Do you want to create one now?";
         public static string CheckPayrollLoadedUtility_IndividualLabourHireDontExist => "There are no employee cards of individuals.";
         public static string CheckedInOutCompanyFile_OfflineFileReadOnly => "This company file is a read-only copy. Changes to it can't be saved.";
@@ -129,6 +134,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterSales_EventId_Label => "Invoice no.";
+        public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
+        public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_Sales_Number_AU => "the sales team";
@@ -153,6 +160,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GeneralJournal__EventId_Label => "Journal no.";
         public static string GeneralPayrollInfo_WarningLoadGeneralPayroll => "Enter the general payroll information before processing payroll.";
         public static string GeneralPayrollInfo_WarningLoadLinkedAccounts => "Enter the payroll linked accounts before processing payroll.";
+        public static string Generic_Done => "Done";
+        public static string Generic_Nice_One_Exclamation => "Nice one!";
         public static string Generic_UnableToPerformThisAction => "Unable to do this now";
         public static string GetStatement_ReportErrors_ColumnAmount => "Amount";
         public static string GetStatement_ReportErrors_ColumnCheque => "Cheque No.";
@@ -183,6 +192,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";
         public static string LocationDetail_DefaultLocationName => "New Location";
+        public static string MDIParentForm_EndSyncStatusBarMsg => "The company file is up to date";
+        public static string MDIParentForm_StartSyncMsg => "Updating the company file...";
+        public static string MDIParentForm_SyncFailedStatusBarMsg => "The company file could not be updated";
+        public static string MDIParentForm_UploadDownloadSyncChanges => "Transferring changes...";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";
@@ -237,6 +250,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string OnlineBackup_UpgradeOrRestoreInProgress_Title => "Upgrade or restore in progress";
         public static string OnlineBackupRestore_CloudCompanyFile_OtherUsersLoggedOn => "{0} while other users are logged on:\n{1}\nThey may lose unsaved work during the {2}. Continue?";
         public static string OnlineBackupRestore_CloudCompanyFileRestore_OtherUsersLoggedOn_Title => "Other users logged on";
+        public static string Outlook_Settings_CustomField1 => "Custom field 1";
+        public static string Outlook_Settings_CustomField2 => "Custom field 2";
+        public static string Outlook_Settings_CustomField3 => "Custom field 3";
+        public static string Outlook_Settings_DefaultFolder => "Use the default contacts folder";
         public static string PartPayment_DeleteScheduleDialog_Body => "The payment schedule of this invoice will be deleted.";
         public static string PartPayment_DeleteScheduleDialog_Delete_Button => "Delete";
         public static string PartPayment_DeleteScheduleDialog_Title => "Delete payment schedule?";
@@ -314,6 +331,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
         public static string SingleTouchPayroll_DataCheck_Error_Message => "The payroll details could not be checked. Try again later.";
         public static string SingleTouchPayroll_DataCheck_Error_Title => "Payroll details check";
+        public static string SingleTouchPayroll_DataCheck_Success_Message => "The payroll details are ready for single touch payroll reporting.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Message => "Some payroll details must be put right before single touch payroll reporting can be set up.";
         public static string SingleTouchPayroll_NotReadyForOnboarding_Title => "Not ready for single touch payroll";
         public static string SmartBills_MetadataError_Message => "The documents of the In Tray could not be read.";
@@ -379,6 +397,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
+        public static string UpdateHourlyRate_ConfirmationAlert => "The standard pay hours were {0} and are now {1}. Keep the new hours, or revert to the default?";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
         public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";
@@ -386,6 +405,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";
         public static string UserSwitchDialog_Yes => "Yes";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl => "The guide to the tasks after upgrading can't be reached. Check your internet connection and read it later online.";
+        public static string V19Migration_CantConnectToPostV19MigrationUrl_Title => "Unable to show the upgrade guide";
         public static string ValnevikSupportWebpageUrl_AU => "https://help.valnevik.com/au/contact";
         public static string ValnevikSupportWebpageUrl_NZ => "https://help.valnevik.com/nz/contact";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
