@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedRecordJournalDateOccurred,
         LastUsedRecordJournaTaxInclusive,
         NewHistoricalPurchase_LastUsedDateOccured,
+        ApplyToPurchaseDate,
         NewHistoricalSale_LastUsedDateOccured,
         PaymentScheduleFeedbackState,
         PrintEmailStatementsFilter,

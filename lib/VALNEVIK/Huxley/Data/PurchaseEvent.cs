@@ -4,6 +4,8 @@ using System.Linq;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -29,6 +31,12 @@ namespace VALNEVIK.Huxley.Data
         public decimal? AmountForeign { get; set; }
         public decimal EffectiveTaxAmountForeign { get; set; }
         public decimal AllocatedAmountForeign { get; set; }
+        public decimal PaidToDateForeign => AllocatedAmountForeign;
+        public bool IsOverpaid => BalanceDue < 0;
+        public DocumentAction DocumentAction { get; set; }
+        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
+        [JsonIgnore]
+        IList<IPurchaseEventLine> IPurchaseEvent.Lines => new PurchaseLineView(Lines);
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;
         string IAgedTransactionItem.Number => PurchaseNumber;

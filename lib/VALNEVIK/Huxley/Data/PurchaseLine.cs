@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public decimal TaxAmount { get; set; }
         public int? JobId { get; set; }
+        public decimal? AmountForeign { get; set; }
         MutableAmount IPurchaseEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
     }
 }

@@ -20,6 +20,8 @@ namespace VALNEVIK.Huxley.Data
         public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
         public IList<ISettlePurchaseReturnEventLineBase> Lines { get; set; } = new List<ISettlePurchaseReturnEventLineBase>();
         public MutableAmount Amount { get; set; } = new MutableAmount();
+        public decimal? AmountForeign { get; set; }
+        public Guid? UID { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public string ForeignCurrencyCode { get; set; }
         public decimal? CurrencyExchangeRate { get; set; }

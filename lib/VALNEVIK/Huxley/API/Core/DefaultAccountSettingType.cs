@@ -34,6 +34,10 @@ namespace VALNEVIK.Huxley.API.Core
         CurrentEarnings,
         ElectronicAccount = Electronic,
         BankAccountCashPaymentsLinkedAccount,
-        ChequeAccount1
+        ChequeAccount1,
+        TradeCreditors = AccountsPayable,
+        DepositsPaid,
+        DiscountsReceived,
+        FinanceChargesReceived
     }
 }

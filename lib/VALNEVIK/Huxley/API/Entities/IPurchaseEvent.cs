@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -25,6 +28,12 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal? AmountForeign { get; }
         decimal EffectiveTaxAmountForeign { get; }
         decimal AllocatedAmountForeign { get; }
+        decimal PaidToDateForeign { get; }
+        /// <summary>More has been paid or settled than the bill is for, leaving a debit.</summary>
+        bool IsOverpaid { get; }
+        IDictionary<string, PropertyObject> Properties { get; }
+        IList<IPurchaseEventLine> Lines { get; }
+        DocumentAction DocumentAction { get; set; }
         int? ForeignCurrencyId { get; }
         string ForeignCurrencyCode { get; }
         decimal? CurrencyExchangeRate { get; }

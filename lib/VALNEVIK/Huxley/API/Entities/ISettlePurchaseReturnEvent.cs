@@ -18,6 +18,8 @@ namespace VALNEVIK.Huxley.API.Entities
         IDictionary<string, PropertyObject> Properties { get; }
         IList<ISettlePurchaseReturnEventLineBase> Lines { get; }
         MutableAmount Amount { get; }
+        decimal? AmountForeign { get; set; }
+        Guid? UID { get; }
         int? ForeignCurrencyId { get; set; }
         string ForeignCurrencyCode { get; set; }
         decimal? CurrencyExchangeRate { get; set; }

@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchItemsByName { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
+        bool ApplyPaymentsToOldestBill { get; set; }
+        bool ShowSupplierInvoiceNumberInPayments { get; set; }
     }
 }

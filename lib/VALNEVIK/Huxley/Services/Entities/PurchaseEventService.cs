@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
@@ -31,6 +32,42 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override IPurchaseEvent GetNewItem()
         {
             return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public IPurchaseEventLine GetNewLine()
+        {
+            return new PurchaseLine();
+        }
+
+        public IPurchaseEvent GetNewDiscount(IPurchaseEvent bill, decimal discount)
+        {
+            return NewDiscount(bill.CardId, bill.AccountId, discount);
+        }
+
+        public IPurchaseEvent GetNewDiscount(IPurchaseOrder order, decimal discount)
+        {
+            return NewDiscount(order.CardId, order.AccountId, discount);
+        }
+
+        /// <summary>A debit taking the discount off what is owed, credited to the linked discounts received account.</summary>
+        private IPurchaseEvent NewDiscount(int? cardId, int? accountId, decimal discount)
+        {
+            var debit = (PurchaseEvent)GetNewItem();
+            debit.CardId = cardId;
+            debit.AccountId = accountId;
+            debit.IsTaxInclusive = true;
+            var discounts = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.DiscountsReceived)?.AccountId;
+            debit.Lines.Add(new PurchaseLine { Description = "Discount", Amount = -discount, AccountId = discounts });
+            return debit;
+        }
+
+        public void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction)
+        {
+            foreach (var purchase in Records.Where(r => purchaseIds.Contains(r.Id)))
+            {
+                purchase.DocumentAction = documentAction;
+            }
+            Database.Save();
         }
 
         public override IPurchaseEvent InsertItem(IPurchaseEvent item, out IEnumerable<IValidationResult> results)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
@@ -16,7 +17,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// order and takes the total off the debit's bill, so both balances due come down while the
     /// supplier's balance stays as it was. A change or a deletion undoes the old settlement first.
     /// </summary>
-    public class SettlePurchaseReturnEventService : StoreService<ISettlePurchaseReturnEvent, SettlePurchaseReturn>, ISettlePurchaseReturnEventService
+    public class SettlePurchaseReturnEventService : StoreService<ISettlePurchaseReturnEvent, SettlePurchaseReturn>, IIntSettlePurchaseReturnEventService
     {
         private SettlePurchaseReturn _replaced;
 
@@ -39,8 +40,39 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new SettlePurchaseReturnToPurchaseOrderLine();
         }
 
+        public string GetNextEventId()
+        {
+            return CashEventRules.NextNumber("DS", Records.Select(r => r.EventId));
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(ISettlePurchaseReturnEvent businessEvent)
+        {
+            return CashEventRules.Preview(new List<IGeneralAccountingEventLine>(), businessEvent.DateOccurred, businessEvent.Memo, "PJ");
+        }
+
+        public ISettlePurchaseReturnEvent GetReversal(ISettlePurchaseReturnEvent businessEvent)
+        {
+            var reversal = (SettlePurchaseReturn)Database.Copy(businessEvent);
+            reversal.Id = 0;
+            reversal.EventId = null;
+            reversal.DateOccurred = DateTime.Today;
+            foreach (var line in reversal.Lines)
+            {
+                line.Amount.Value = -line.Amount.Value;
+            }
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(ISettlePurchaseReturnEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
         public override ISettlePurchaseReturnEvent InsertItem(ISettlePurchaseReturnEvent item, out IEnumerable<IValidationResult> results)
         {
+            var record = (SettlePurchaseReturn)item;
+            record.EventId = string.IsNullOrEmpty(record.EventId) ? GetNextEventId() : record.EventId;
+            record.UID = record.UID ?? Guid.NewGuid();
             item.Amount.Value = item.Lines.Sum(l => l.Amount.Value);
             return base.InsertItem(item, out results);
         }

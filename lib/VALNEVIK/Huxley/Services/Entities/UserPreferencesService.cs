@@ -23,6 +23,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.SearchItemsByName = preferences.SearchItemsByName;
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
             settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
+            settings.ApplyPaymentsToOldestBill = preferences.ApplyPaymentsToOldestBill;
+            settings.ShowSupplierInvoiceNumberInPayments = preferences.ShowSupplierInvoiceNumberInPayments;
             _database.Save();
         }
     }

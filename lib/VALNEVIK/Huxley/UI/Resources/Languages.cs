@@ -133,6 +133,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
+        public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         ISettlePurchaseReturnEvent GetNewItem(IPurchaseEvent source);
         ISettlePurchaseReturnToPurchaseEventLine GetNewPurchaseEventLine();
         ISettlePurchaseReturnToPurchaseOrderLine GetNewPurchaseOrderLine();
+        string GetNextEventId();
     }
 }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         Item = Bill,
         Order,
         Quote,
-        Receipt
+        Receipt,
+        PurchaseInvoice = Bill,
+        PurchaseOrder = Order
     }
 }

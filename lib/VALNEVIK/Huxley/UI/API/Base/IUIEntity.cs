@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIEntity : IUIObject
     {
         int Id { get; }
+        bool IsNew { get; }
     }
 
     public interface IUIEntity<T> : IUIObject<T>, IUIEntity

@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
+        bool ApplyPaymentsToOldestBill { get; }
+        bool ShowSupplierInvoiceNumberInPayments { get; }
     }
 }

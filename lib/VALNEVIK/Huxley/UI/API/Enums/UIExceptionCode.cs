@@ -45,5 +45,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BalancesSupplierContainerIsNull,
         JobBalancesContainerIsNull,
         Service_DeleteOperation_Cancelled,
+        NoObjectLoaded,
     }
 }

@@ -52,6 +52,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool? TaxablePaymentsReporting { get; set; }
         public bool DisplayPayee { get; set; }
         public bool DefaultChequeAlreadyPrinted { get; set; }
+        public bool ApplyPaymentsToOldestBill { get; set; } = true;
+        public bool ShowSupplierInvoiceNumberInPayments { get; set; }
         public PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }

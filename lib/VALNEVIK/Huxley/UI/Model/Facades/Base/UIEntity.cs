@@ -15,5 +15,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         }
 
         public int Id => BusinessObject?.Id ?? 0;
+
+        public bool IsNew => BusinessObject?.IsNew ?? true;
     }
 }

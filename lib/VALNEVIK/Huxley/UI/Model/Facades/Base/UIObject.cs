@@ -40,7 +40,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
 
         public bool IsDirty { get; protected set; }
 
-        public virtual bool CanPerformSave => BusinessObject != null;
+        public override bool CanPerformSave => BusinessObject != null;
 
         public override void SetContext(IUIContext context)
         {
@@ -156,6 +156,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
     /// <summary>A UI model whose business object type is not known where it is used.</summary>
     public abstract class UIObject
     {
+        public abstract bool CanPerformSave { get; }
+
         public abstract void SetContext(IUIContext context);
 
         public abstract void SetValidator(IValidator validator);

@@ -1,3 +1,4 @@
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Utilities;
@@ -44,6 +45,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             get { return BusinessObject.CompanyName; }
             set { BusinessObject.CompanyName = value; OnPropertyChanged(nameof(CompanyName)); }
         }
+
+        /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
+        public string CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;
 
         public bool IsIndividual
         {

@@ -64,5 +64,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
             }
         }
+    
+
+        public bool ApplyPaymentsToOldestBill => BusinessObject.ApplyPaymentsToOldestBill;
+
+        public bool ShowSupplierInvoiceNumberInPayments => BusinessObject.ShowSupplierInvoiceNumberInPayments;
     }
 }
