@@ -34,8 +34,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 return null;
             }
-            Load(debit, Settlements.GetNewItem(debit)).FinanceChargeLine = Settlements.GetNewPurchaseEventLine();
-            return Container;
+            var loaded = Load(debit, Settlements.GetNewItem(debit));
+            loaded.FinanceChargeLine = Settlements.GetNewPurchaseEventLine();
+            // The kept container is left without the settlement: the screen puts it there when it saves.
+            Container = new ApplyToPurchaseContainer { LinkedPurchase = debit, FinanceChargeLine = loaded.FinanceChargeLine, NextEventId = loaded.NextEventId, IsFinanciallyEditable = loaded.IsFinanciallyEditable };
+            return loaded;
         }
 
         public IApplyToPurchaseContainer GetApplyToPurchaseContainerObjectById(int id)
