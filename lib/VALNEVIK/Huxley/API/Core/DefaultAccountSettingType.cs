@@ -35,9 +35,19 @@ namespace VALNEVIK.Huxley.API.Core
         ElectronicAccount = Electronic,
         BankAccountCashPaymentsLinkedAccount,
         ChequeAccount1,
-        TradeCreditors = AccountsPayable,
+        FinanceCharges,
+        CollectedDeposits,
+        ReceivePaymentDepositToAccount,
         DepositsPaid,
         DiscountsReceived,
-        FinanceChargesReceived
+        FinanceChargesReceived,
+        TradeDebtors = AccountsReceivable,
+        PrimaryTradeDebtorAccount = AccountsReceivable,
+        DiscountGiven = SalesDiscount,
+        PrimaryDiscountsGivenAccount = SalesDiscount,
+        PrimaryUndepositedFundsAccount = UndepositedFunds,
+        PrimaryFinanceChargeAccount = FinanceCharges,
+        PrimaryDepositHoldingAccount = CollectedDeposits,
+        TradeCreditors = AccountsPayable,
     }
 }

@@ -8,6 +8,9 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchItemsByName { get; set; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
+        bool ShowCustomerPurchaseNumber { get; set; }
+        bool WarnIfCustomerHasOutstandingCredit { get; set; }
         bool ApplyPaymentsToOldestBill { get; set; }
         bool ShowSupplierInvoiceNumberInPayments { get; set; }
     }

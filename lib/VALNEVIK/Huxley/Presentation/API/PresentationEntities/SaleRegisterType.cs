@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         Sales,
         SaleInvoice = Sales,
         Order,
-        Quote
+        Quote,
+        Sale = Sales,
+        SaleEvent = Sales,
+        SaleOrder = Order
     }
 }

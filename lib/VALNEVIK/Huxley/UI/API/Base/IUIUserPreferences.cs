@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool SearchItemsByName { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
+        bool ApplyCustomerPaymentsToOldestInvoice { get; }
+        bool ShowCustomerPurchaseNumber { get; }
+        bool WarnIfCustomerHasOutstandingCredit { get; }
         bool ApplyPaymentsToOldestBill { get; }
         bool ShowSupplierInvoiceNumberInPayments { get; }
     }

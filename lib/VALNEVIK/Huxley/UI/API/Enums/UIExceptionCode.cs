@@ -45,6 +45,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BalancesSupplierContainerIsNull,
         JobBalancesContainerIsNull,
         Service_DeleteOperation_Cancelled,
+        Unknown_Error = Unknown,
+        EntityNotFound = UIObjectNotFound,
         NoObjectLoaded,
     }
 }

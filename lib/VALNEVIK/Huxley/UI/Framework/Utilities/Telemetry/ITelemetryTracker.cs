@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void Track(Trackable trackable);
         void TrackChangeBackupReminderPreference(bool promptForBackupOnClose);
         void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null);
+        void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

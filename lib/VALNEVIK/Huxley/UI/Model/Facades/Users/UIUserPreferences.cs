@@ -65,6 +65,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
             }
         }
     
+        public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
+
+        public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
+
+        public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
 
         public bool ApplyPaymentsToOldestBill => BusinessObject.ApplyPaymentsToOldestBill;
 
