@@ -7,7 +7,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         Order,
         Quote,
         Receipt,
-        PurchaseInvoice = Bill,
-        PurchaseOrder = Order
+        PurchaseInvoice,
+        PurchaseOrder
     }
 }

@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         }
 
         public int Id => BusinessObject.Id;
-        public string PurchaseType => BusinessObject.PurchaseType.ToString();
+        public string PurchaseType => BusinessObject.PurchaseType == PurchaseRegisterType.Bill ? nameof(PurchaseRegisterType.Bill) : BusinessObject.PurchaseType.ToString();
         public PurchaseRegisterType Type => BusinessObject.PurchaseType;
         public int? CardId => BusinessObject.CardId;
         public string PurchaseNumber => BusinessObject.PurchaseNumber;
