@@ -33,11 +33,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
         private IPresentationCardFileService _presentationCardFileService;
         private bool _setAllTransactionAsTaxablePaymentsReporting;
 
-        public new ICardContext Context
+        public new ICardDetailContext Context
         {
-            // Hides the base Context to expose it as ICardContext; the cast throws if the base
+            // Hides the base Context to expose it as ICardDetailContext; the cast throws if the base
             // context is of another type.
-            get { return (ICardContext) base.Context; }
+            get { return (ICardDetailContext) base.Context; }
         }
 
         /// <summary>

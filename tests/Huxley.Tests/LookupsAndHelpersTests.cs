@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using System;
 using System.IO;
 using System.Linq;
@@ -129,7 +130,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             {
                 Setup(file);
-                var preferences = (CompanySettings)file.Context().CompanyPreferences;
+                var preferences = ((UIContext)file.Context()).Settings;
                 preferences.UseDailyAgeing = true;
                 preferences.DaysInFirstAgePeriod = 30;
                 preferences.DaysInSecondAgePeriod = 60;

@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
-    public interface ICardService : IBusinessObjectService<ICard>, IValidator
+    public interface ICardService : IBusinessObjectService<ICard>, IValidator, IDeletingService
     {
         IEnumerable<ICard> GetAllEmployees();
         IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
@@ -15,5 +15,10 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         IAddress GetNewAddress();
         ICustomer GetNewCustomer();
         ISupplier GetNewSupplier();
+        /// <summary>The card made a customer: the same card, of the other kind, ready to save.</summary>
+        ICustomer CopyToCustomer(ICard card);
+        ISupplier CopyToSupplier(ICard card);
+        IEmployee CopyToEmployee(ICard card);
+        IPersonal CopyToPersonal(ICard card);
     }
 }

@@ -61,6 +61,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public DateTime? GetDateTime(object key) => Get<DateTime?>(key, null);
 
+        public object GetObject(object key, object defaultValue) => Get(key, defaultValue);
+
         public void ClearKey(object key)
         {
             _values.Remove(key.ToString());
