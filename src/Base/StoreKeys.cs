@@ -65,6 +65,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedRecordJournalDateOccurred,
         LocationFilter,
         NewHistoricalPurchase_LastUsedDateOccured,
+        ApplyToPurchaseDate,
         NewHistoricalSale_LastUsedDateOccured,
         NumberItemsPerBuyingUnit,
         NumberItemsPerSellingUnit,

@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime DateOccurred { get; }
         decimal TotalAmount { get; }
         ICreditTerms CreditTerms { get; }
+        int? CardId { get; set; }
+        int? AccountId { get; set; }
     }
 }
