@@ -30,5 +30,11 @@ namespace VALNEVIK.Huxley.Data
         public bool IsReconciled { get; set; }
         public bool IsBankFeedMatch { get; set; }
         public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
+
+        [Newtonsoft.Json.JsonIgnore]
+        public bool IsCredit => Credit != 0;
+
+        [Newtonsoft.Json.JsonIgnore]
+        public VALNEVIK.Huxley.API.Core.MutableAmount Amount => new VALNEVIK.Huxley.API.Core.MutableAmount(() => IsCredit ? Credit : Debit, v => { if (IsCredit) Credit = v; else Debit = v; });
     }
 }

@@ -49,5 +49,6 @@ namespace VALNEVIK.Huxley.API.Core
         PrimaryFinanceChargeAccount = FinanceCharges,
         PrimaryDepositHoldingAccount = CollectedDeposits,
         TradeCreditors = AccountsPayable,
+        CurrencyGainLossExpense = CurrencyGainLoss
     }
 }

@@ -19,5 +19,11 @@ namespace VALNEVIK.Huxley.API.Entities
 
         /// <summary>The lines of the journal transaction; a posted line is a transaction of its one line.</summary>
         IEnumerable<IJournalTransaction> JournalLines { get; }
+
+        /// <summary>Whether the line credits its account.</summary>
+        bool IsCredit { get; }
+
+        /// <summary>The line's amount, on the side it is posted.</summary>
+        VALNEVIK.Huxley.API.Core.MutableAmount Amount { get; }
     }
 }

@@ -67,6 +67,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
+        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals)
+        {
+            return PreviewEvent(payment);
+        }
+
         public IEnumerable<IJournalTransaction> PreviewEvent(IReceivePaymentEvent businessEvent)
         {
             return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");

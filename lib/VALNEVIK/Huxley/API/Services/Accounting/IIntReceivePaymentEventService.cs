@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IIntReceivePaymentEventService : IEventService<IReceivePaymentEvent>
+    public interface IIntReceivePaymentEventService : IEventService<IReceivePaymentEvent>, IReceivePaymentEventService
     {
         string GetNextEventId();
         IReceivePaymentToSaleEventLine GetNewSaleEventLine();

@@ -12,5 +12,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public UIPayBillEvent(IPayBillEvent businessObject) : base(businessObject)
         {
         }
+
+        public bool IsReversal => BusinessObject.Amount < 0;
+
+        public bool IsForeignPayment => BusinessObject.ForeignCurrencyId.HasValue;
+
+        /// <summary>What a payment in another currency gains or loses against the bills it pays, in the file's currency.</summary>
+        public decimal GainOrLossAmount { get; set; }
     }
 }

@@ -42,6 +42,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public bool IsReversal => AmountReceived < 0;
 
+        public bool IsForeignPayment => ForeignCurrencyId.HasValue;
+
         public string EventId
         {
             get { return BusinessObject.EventId; }
@@ -198,14 +200,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         }
 
         /// <summary>What a payment in another currency gains or loses against the invoices it pays, in the file's currency.</summary>
-        public decimal GainOrLossAmount { get; private set; }
-
-        public void CalculateGainOrLossAmount(IEnumerable<IUIDefaultAccount> defaultAccounts, IIntReceivePaymentEventService service)
-        {
-            var hasAccount = defaultAccounts.Any(a => a.SettingType == DefaultAccountSettingType.CurrencyGainLoss && a.AccountId.HasValue);
-            GainOrLossAmount = ForeignCurrencyId.HasValue && hasAccount ? Math.Round(AmountReceivedForeign * (BusinessObject.CurrencyExchangeRate ?? 1), 2) - AmountReceived : 0;
-            OnPropertyChanged(nameof(GainOrLossAmount));
-        }
+        public decimal GainOrLossAmount { get; set; }
 
         public IList<IUIReceivePaymentEventLine> Lines => _lines ?? (_lines = BuildLines());
 

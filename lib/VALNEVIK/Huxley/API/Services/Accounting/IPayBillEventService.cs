@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface IPayBillEventService : IServiceBase
+    {
+        /// <summary>The journal a bill payment posts, in the file's currency, with the given journals of the bills it settles.</summary>
+        IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals);
+    }
+}

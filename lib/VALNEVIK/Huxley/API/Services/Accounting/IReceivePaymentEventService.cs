@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface IReceivePaymentEventService : IServiceBase
+    {
+        /// <summary>The journal a payment posts, in the file's currency, with the given journals of the sales it settles.</summary>
+        IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals);
+    }
+}
