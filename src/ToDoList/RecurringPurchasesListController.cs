@@ -503,7 +503,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
 				// The supplier's printed form is offered only when its purchase layout matches the
 				// saved document's layout, so a supplier set for Item layout gets null for a
 				// Service document.
-				if (supplier == null || supplier.BuyingDetails.PurchaseLayout != SavedLayoutType)
+				if (supplier == null || supplier.BuyingDetails.PurchaseLayout.ToLayoutType() != SavedLayoutType)
 					return null;
 
 				return supplier.BuyingDetails.PrintedForm;

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
@@ -8,7 +11,7 @@ namespace VALNEVIK.Huxley.Data
     /// What a quote, an order and a bill have alike: the supplier, numbers, dates, lines and
     /// totals. Totals are worked out from the lines when the purchase is stored.
     /// </summary>
-    public abstract class Purchase
+    public abstract class Purchase : IBusinessDocument
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -33,5 +36,14 @@ namespace VALNEVIK.Huxley.Data
         public decimal TotalAmount { get; set; }
         public decimal AmountPaid { get; set; }
         public decimal BalanceDue => TotalAmount - AmountPaid;
+        public DocumentAction PurchaseDelivery { get; set; }
+        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
+        Guid? IBusinessDocument.UID => Uid;
+
+        /// <summary>The lines seen as lines of the document's kind: a line for an item is an item line.</summary>
+        protected IEnumerable<T> LineViews<T>()
+        {
+            return Lines.Select(l => l.ItemId.HasValue ? (object)new PurchaseItemLine(l) : l).Cast<T>().ToList();
+        }
     }
 }

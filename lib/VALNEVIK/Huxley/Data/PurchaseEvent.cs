@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -20,5 +21,6 @@ namespace VALNEVIK.Huxley.Data
         decimal IAgedTransactionItem.Amount => TotalAmount;
         string IBillLookup.BillNumber => PurchaseNumber;
         string IBillLookup.SupplierInvoice => SupplierInvoiceNumber;
+        IEnumerable<IPurchaseEventLine> IPurchaseEvent.Lines => LineViews<IPurchaseEventLine>();
     }
 }

@@ -1,10 +1,12 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>
     /// A line of a quote, order or bill: an item bought (quantity times unit price) or another
     /// amount, debited to an expense or inventory account, with its tax code.
     /// </summary>
-    public class PurchaseLine
+    public class PurchaseLine : IPurchaseEventLine, IPurchaseOrderLine, IPurchaseQuoteLine
     {
         public string Description { get; set; }
         public int? ItemId { get; set; }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>An order placed with the supplier, posted only when the items are received as a bill.</summary>
     public class PurchaseOrder : Purchase, IPurchaseOrder
     {
+        IEnumerable<IPurchaseOrderLine> IPurchaseOrder.Lines => LineViews<IPurchaseOrderLine>();
     }
 }

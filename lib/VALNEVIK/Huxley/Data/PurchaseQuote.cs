@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>A quote asked of the supplier; it posts nothing.</summary>
     public class PurchaseQuote : Purchase, IPurchaseQuote
     {
+        IEnumerable<IPurchaseQuoteLine> IPurchaseQuote.Lines => LineViews<IPurchaseQuoteLine>();
     }
 }

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.Data
     {
         public DocumentAction PurchaseDelivery { get; set; }
         public PurchaseLayoutType PurchaseLayout { get; set; }
+        public string PrintedForm { get; set; }
         public int? TaxCodeId { get; set; }
         public int? FreightTaxCodeId { get; set; }
         public string Memo { get; set; }

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int ScheduleId { get; }
         int EventId { get; }
+        ActionTemplateType ActionType { get; }
     }
 }

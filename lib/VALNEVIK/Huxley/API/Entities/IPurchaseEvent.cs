@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -14,5 +17,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int? TaxCodeId { get; set; }
         ICreditTerms CreditTerms { get; }
         bool IsHistorical { get; }
+        IDictionary<string, PropertyObject> Properties { get; }
+        IEnumerable<IPurchaseEventLine> Lines { get; }
     }
 }

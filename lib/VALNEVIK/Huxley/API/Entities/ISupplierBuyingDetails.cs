@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         DocumentAction PurchaseDelivery { get; set; }
         PurchaseLayoutType PurchaseLayout { get; set; }
+        string PrintedForm { get; set; }
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
         string Memo { get; set; }

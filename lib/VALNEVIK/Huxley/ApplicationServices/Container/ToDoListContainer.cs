@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
     {
         public IEnumerable<IOpenSaleList> OpenSales { get; set; }
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
+        public IEnumerable<IScheduleList> RecurringPurchases { get; set; }
         public IEnumerable<IContactAlertList> ContactAlerts { get; set; }
         public IList<int> ContactLogIdsToRemove { get; set; } = new List<int>();
         public IList<int> RecurringTransactionScheduleIds { get; set; } = new List<int>();

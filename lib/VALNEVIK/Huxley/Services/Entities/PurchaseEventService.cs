@@ -22,6 +22,16 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// </summary>
     public class PurchaseEventService : StoreService<IPurchaseEvent, PurchaseEvent>, IIntPurchaseEventService
     {
+        /// <summary>Records how the purchases were sent to the supplier.</summary>
+        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            {
+                record.PurchaseDelivery = documentAction;
+            }
+            Database.Save();
+        }
+
         private PurchaseEvent _replaced;
 
         public PurchaseEventService(CompanyFileDatabase database) : base(database)

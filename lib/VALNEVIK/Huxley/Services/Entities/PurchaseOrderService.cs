@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -12,6 +13,16 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// <summary>Purchase orders: numbered and totalled when saved; they post nothing until received as a bill.</summary>
     public class PurchaseOrderService : StoreService<IPurchaseOrder, PurchaseOrder>, IIntPurchaseOrderService
     {
+        /// <summary>Records how the purchases were sent to the supplier.</summary>
+        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            {
+                record.PurchaseDelivery = documentAction;
+            }
+            Database.Save();
+        }
+
         public PurchaseOrderService(CompanyFileDatabase database) : base(database)
         {
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -12,6 +13,16 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// <summary>Purchase quotes: numbered and totalled when saved; they post nothing.</summary>
     public class PurchaseQuoteService : StoreService<IPurchaseQuote, PurchaseQuote>, IIntPurchaseQuoteService
     {
+        /// <summary>Records how the purchases were sent to the supplier.</summary>
+        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            {
+                record.PurchaseDelivery = documentAction;
+            }
+            Database.Save();
+        }
+
         public PurchaseQuoteService(CompanyFileDatabase database) : base(database)
         {
         }

@@ -43,6 +43,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             { TemplateType.PurchaseQuoteSubTransaction, typeof(PurchaseQuoteTemplate) },
         };
 
+        private static readonly Dictionary<TemplateType, ActionTemplateType> ActionTypes = new Dictionary<TemplateType, ActionTemplateType>
+        {
+            { TemplateType.SaleInvoiceSubTransaction, ActionTemplateType.CreateSaleEventFromSaleEventTemplate },
+            { TemplateType.SaleOrderSubTransaction, ActionTemplateType.CreateSaleOrderFromSaleOrderTemplate },
+            { TemplateType.SaleQuoteSubTransaction, ActionTemplateType.CreateSaleQuoteFromSaleQuoteTemplate },
+            { TemplateType.PurchaseBillSubTransaction, ActionTemplateType.PurchaseBillTemplate },
+            { TemplateType.PurchaseOrderSubTransaction, ActionTemplateType.PurchaseOrderTemplate },
+            { TemplateType.PurchaseQuoteSubTransaction, ActionTemplateType.PurchaseQuoteTemplate },
+        };
+
         public ScheduleService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -205,8 +215,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
                 throw;
             }
+            ActionTemplateType actionType;
+            ActionTypes.TryGetValue(Database.Table<CreateFromTemplateAction>().First(a => a.ScheduleId == scheduleId).TemplateType, out actionType);
             ScheduleRecorded(scheduleId, date);
-            return new EventCreatedFromTemplate { ScheduleId = scheduleId, EventId = saved.Id };
+            return new EventCreatedFromTemplate { ScheduleId = scheduleId, EventId = saved.Id, ActionType = actionType };
         }
 
         /// <summary>What the schedules of the kinds will record in the date range, each time they fall due in it.</summary>

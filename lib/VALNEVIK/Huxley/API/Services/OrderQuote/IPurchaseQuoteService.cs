@@ -1,9 +1,11 @@
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.OrderQuote
 {
     public interface IPurchaseQuoteService : IBusinessObjectService<IPurchaseQuote>
     {
+        void UpdateDocumentAction(int[] ids, DocumentAction documentAction);
     }
 }

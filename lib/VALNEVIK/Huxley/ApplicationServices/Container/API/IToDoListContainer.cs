@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     {
         IEnumerable<IOpenSaleList> OpenSales { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
+        IEnumerable<IScheduleList> RecurringPurchases { get; }
         IEnumerable<IContactAlertList> ContactAlerts { get; }
         IList<int> ContactLogIdsToRemove { get; set; }
         IList<int> RecurringTransactionScheduleIds { get; set; }

@@ -21,12 +21,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// asked for; saving records the recurring transactions ticked on the date chosen, or removes
     /// the ticked contact alerts.
     /// </summary>
-    public class ToDoListContext : ContainerProcessContext<IToDoListContainer>
+    public class ToDoListContext : ContainerProcessContext<IToDoListContainer>, IToDoListContext
     {
         private static readonly TemplateType[] TransactionTemplateTypes =
         {
             TemplateType.SpendMoneyAccountTransaction, TemplateType.ReceiveMoneyAccountTransaction,
             TemplateType.JournalTransactionTransaction, TemplateType.TransferMoneyTransaction
+        };
+
+        private static readonly TemplateType[] PurchaseTemplateTypes =
+        {
+            TemplateType.PurchaseBillSubTransaction, TemplateType.PurchaseOrderSubTransaction, TemplateType.PurchaseQuoteSubTransaction
         };
 
         public ToDoListContext(IUIContext session) : base(session)
@@ -39,7 +44,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IEnumerable<int> RemovedContactLogIds { get; private set; } = new List<int>();
 
-        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions due by today.</summary>
+        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions and purchases due by today.</summary>
         public new IToDoListContainer GetContainerObject()
         {
             var today = DateUtility.TodayForClient();
@@ -75,6 +80,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     })
                     .ToList(),
                 RecurringTransactions = new ScheduleService(Database).GetScheduleList(TransactionTemplateTypes)
+                    .Where(s => s.NextDueDate.Date <= today)
+                    .OrderBy(s => s.NextDueDate)
+                    .ToList(),
+                RecurringPurchases = new ScheduleService(Database).GetScheduleList(PurchaseTemplateTypes)
                     .Where(s => s.NextDueDate.Date <= today)
                     .OrderBy(s => s.NextDueDate)
                     .ToList()
