@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.UI.Controllers.ToDoList;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class ToDoListTabsTests
+    {
+        private const int Payables = 1, Expense = 2, Inventory = 3, Supplier = 1, Widget = 1;
+
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Payables, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
+            database.Table<Account>().Add(new Account { Id = Inventory, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Payables });
+            database.Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget" });
+            database.Save();
+            return database;
+        }
+
+        /// <summary>Stores a recurring bill of the supplier due on the date, with an item line or a freight line.</summary>
+        private static void RecurringBill(CompanyFileDatabase database, string name, DateTime due, bool item = false)
+        {
+            var bill = new PurchaseEvent { CardId = Supplier };
+            bill.Lines.Add(item
+                ? new PurchaseLine { Description = "Widgets", ItemId = Widget, Quantity = 2, UnitPrice = 30m, Amount = 60m, AccountId = Inventory }
+                : new PurchaseLine { Description = "Freight in", Amount = 120m, AccountId = Expense });
+            var id = database.NextId<PeriodicSchedule>();
+            database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = id, Name = name, NextDueDate = due, Frequency = ScheduleFrequency.Monthly });
+            database.Table<PurchaseEventTemplate>().Add(new PurchaseEventTemplate { Id = id, Event = bill });
+            database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = id, ScheduleId = id, TemplateId = id, TemplateType = TemplateType.PurchaseBillSubTransaction });
+            database.Save();
+        }
+
+        private static RecurringPurchasesListController RecurringPurchases(OpenCompanyFile file)
+        {
+            var toDo = file.Open<ToDoListController>(UIViewType.ToDoList);
+            var list = new RecurringPurchasesListController { LoadDataOnBackgroundWorker = false };
+            list.InitializeController(toDo.Context, EntityInfo.Empty);
+            return list;
+        }
+
+        [Fact]
+        public void A_due_recurring_purchase_is_on_its_tab_after_reopening_and_once_recorded_it_is_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                RecurringBill(database, "Monthly freight", DateTime.Today.AddDays(-2));
+                RecurringBill(database, "Later freight", DateTime.Today.AddDays(10));
+
+                file.Reopen();
+
+                using (var list = RecurringPurchases(file))
+                {
+                    var row = list.DataList.Single();
+                    Assert.Equal("Monthly freight", row.Name);
+                    Assert.True(list.RecordTransactions(row, DateTime.Today));
+                    Assert.Equal(ActionTemplateType.PurchaseBillTemplate, list.LastEventCreated.ActionType);
+                    Assert.Equal(Supplier, list.SavedCardId);
+                    list.SetDocumentAction(DocumentAction.Email, list.SavedId);
+                }
+
+                file.Reopen();
+
+                using (var list = RecurringPurchases(file))
+                {
+                    Assert.Empty(list.DataList);
+                }
+                var bill = file.Context().CreateService<IIntPurchaseEventService>().GetAllItems().Cast<PurchaseEvent>().Single();
+                Assert.Equal(DateTime.Today, bill.DateOccurred);
+                Assert.Equal(120m, bill.Lines.Single().Amount);
+                Assert.Equal(DocumentAction.Email, bill.PurchaseDelivery);
+            }
+        }
+
+        [Fact]
+        public void The_recorded_purchase_takes_its_layout_from_its_lines_and_the_suppliers_form_only_when_the_layouts_match()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var supplier = database.Table<Card>().Single();
+                supplier.BuyingDetails = new SupplierBuyingDetails { PurchaseLayout = PurchaseLayoutType.Column, PrintedForm = "Item purchase" };
+                database.Save();
+                RecurringBill(database, "Widgets", DateTime.Today, true);
+                RecurringBill(database, "Freight", DateTime.Today);
+
+                using (var list = RecurringPurchases(file))
+                {
+                    Assert.True(list.RecordTransactions(list.DataList.Single(r => r.Name == "Widgets"), DateTime.Today));
+                    Assert.Equal(LayoutType.Item, list.SavedLayoutType);
+                    Assert.Equal("Item purchase", list.SupplierFormName);
+
+                    Assert.True(list.RecordTransactions(list.DataList.Single(r => r.Name == "Freight"), DateTime.Today));
+                    Assert.Equal(LayoutType.Service, list.SavedLayoutType);
+                    Assert.Null(list.SupplierFormName);
+                }
+            }
+        }
+    }
+}
