@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 	using System.Collections.Generic;
 	using System.Linq;
 	using VALNEVIK.Huxley.API.Configuration;
+	using VALNEVIK.Huxley.API.Enums;
 	using VALNEVIK.Huxley.API.Entities;
 	using VALNEVIK.Huxley.API.Services.Entities;
 	using VALNEVIK.Huxley.API.ValueObjects;
@@ -159,7 +160,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 				}
 
 				EmailCard.GetCardAddressByIndex(addressIndex).Email = emailAddress;
-				SaveChanges(EmailCard);
+				SaveChanges(new[] { EmailCard });
 				return;
 			}
 

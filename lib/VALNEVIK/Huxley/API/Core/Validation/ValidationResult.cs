@@ -22,7 +22,14 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         public string PropertyName { get; }
         public object Target { get; }
 
-        public object BusinessObject => Target;
+        private object _businessObject;
+
+        /// <summary>The record the result is about; the target unless another is set.</summary>
+        public object BusinessObject
+        {
+            get { return _businessObject ?? Target; }
+            set { _businessObject = value; }
+        }
 
         public object[] Parameters { get; set; }
     }

@@ -1,9 +1,12 @@
-using VALNEVIK.Huxley.API.Services.Core;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.TimeBilling;
 
 namespace VALNEVIK.Huxley.API.Services.TimeBilling
 {
-    /// <summary>The activity slips of the company file.</summary>
-    public interface IIntActivitySlipService : IServiceBase
+    public interface IIntActivitySlipService : IActivitySlipService
     {
+        IEnumerable<IActivitySlip> GetActivitySlipByCardId(int cardId);
+        IEnumerable<IActivitySlip> GetActivitySlipsByActivityId(int activityId);
+        string GetNextSlipId();
     }
 }
