@@ -13,7 +13,7 @@ namespace VALNEVIK.Huxley.MsOffice.Integration
             return new MailMergeJobSetting();
         }
 
-        public void PerformMailMerge(IEnumerable<IMailMergeData> data, MailMergeJobSetting setting)
+        public bool PerformMailMerge(IEnumerable<IMailMergeData> data, IMailMergeJobSetting setting)
         {
             throw new HuxleyApplicationException(ExceptionCodes.WordNotFound);
         }

@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.MsOffice.Integration
         Excel,
         Tab,
         Html,
-        FixedFileFormat
+        FixedFileFormat,
+        CommaSeperated = Excel,
+        TabDelimited = Tab,
+        HTML = Html,
+        FixedWidth = FixedFileFormat
     }
 }

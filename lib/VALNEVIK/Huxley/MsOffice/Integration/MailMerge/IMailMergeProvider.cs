@@ -6,6 +6,6 @@ namespace VALNEVIK.Huxley.MsOffice.Integration.MailMerge
     public interface IMailMergeProvider
     {
         MailMergeJobSetting GetMailMergeJobSetting();
-        void PerformMailMerge(IEnumerable<IMailMergeData> data, MailMergeJobSetting setting);
+        bool PerformMailMerge(IEnumerable<IMailMergeData> data, IMailMergeJobSetting setting);
     }
 }

@@ -1,7 +1,7 @@
 namespace VALNEVIK.Huxley.MsOffice.Integration.MailMerge
 {
     /// <summary>How one mail merge is run: from which template, into what and where.</summary>
-    public class MailMergeJobSetting
+    public class MailMergeJobSetting : IMailMergeJobSetting
     {
         public MailMergeDocType DestinationDocType { get; set; }
         public MailMergeDestinationTarget DestinationTargetType { get; set; }
