@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
@@ -52,6 +53,72 @@ namespace Huxley.Tests
             var list = new RecurringPurchasesListController { LoadDataOnBackgroundWorker = false };
             list.InitializeController(toDo.Context, EntityInfo.Empty);
             return list;
+        }
+
+        private static AccountsReceivableListController Receivables(OpenCompanyFile file)
+        {
+            var toDo = file.Open<ToDoListController>(UIViewType.ToDoList);
+            var list = new AccountsReceivableListController { LoadDataOnBackgroundWorker = false };
+            list.InitializeController(toDo.Context, EntityInfo.Empty);
+            return list;
+        }
+
+        private static void Sales(CompanyFileDatabase database)
+        {
+            database.Table<Card>().Add(new Card { Id = 7, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+            database.Table<Card>().Add(new Card { Id = 8, Type = CardType.Customer, CardID = "C2", Name = "Hill Bakery" });
+            database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 7, InvoiceNumber = "00000001", DueDate = DateTime.Today.AddDays(-5), TotalAmount = 100, AmountPaid = 30 });
+            database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 8, InvoiceNumber = "00000002", DueDate = DateTime.Today.AddDays(-9), TotalAmount = 80, AmountPaid = 80 });
+            database.Table<SaleEvent>().Add(new SaleEvent { Id = 3, CardId = 8, InvoiceNumber = "00000003", DueDate = DateTime.Today.AddDays(-2), TotalAmount = 40 });
+            database.Table<SaleEvent>().Add(new SaleEvent { Id = 4, CardId = 7, InvoiceNumber = "00000004", DueDate = DateTime.Today.AddDays(3), TotalAmount = 60 });
+            database.Save();
+        }
+
+        [Fact]
+        public void An_overdue_sale_is_on_the_receivables_tab_after_reopening_and_a_paid_or_not_yet_due_one_is_not()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Sales((CompanyFileDatabase)file.Presenter.ActiveCompanyFile);
+
+                file.Reopen();
+
+                using (var list = Receivables(file))
+                {
+                    Assert.Equal(new[] { "00000001", "00000003" }, list.DataList.Select(r => r.InvoiceNumber));
+                    var first = list.DataList.First();
+                    Assert.Equal("Harbour Cafe", first.CardName);
+                    Assert.Equal(70m, first.BalanceDue);
+                    Assert.Equal(5, first.DaysOverdue);
+                }
+            }
+        }
+
+        [Fact]
+        public void Receivables_ticks_outlast_a_reload_but_not_a_reset_and_only_ticked_sales_cards_are_exported()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Sales((CompanyFileDatabase)file.Presenter.ActiveCompanyFile);
+                var exported = Path.GetTempFileName();
+                using (var list = Receivables(file))
+                {
+                    list.DataList.First().Checked = true;
+                    list.IsResetData = false;
+                    list.ResetData(true);
+                    Assert.Equal(new[] { "00000001" }, list.CheckedTransactions.Select(r => r.InvoiceNumber));
+
+                    list.ExportSelectedRecords(exported, "tab");
+                    var text = File.ReadAllText(exported);
+                    Assert.Contains("Harbour Cafe", text);
+                    Assert.DoesNotContain("Hill Bakery", text);
+
+                    list.IsResetData = true;
+                    list.ResetData(true);
+                    Assert.Equal(0, list.CheckedTransactionCount);
+                }
+                File.Delete(exported);
+            }
         }
 
         [Fact]
