@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.Data
         public int ScheduleId { get; set; }
         public int EventId { get; set; }
         public ActionTemplateType ActionType { get; set; }
+        public int Alert { get; set; }
     }
 }

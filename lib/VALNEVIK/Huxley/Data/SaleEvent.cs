@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.Data
     {
         public bool IsHistorical { get; set; }
         public bool CanApplySurcharge { get; set; } = true;
+        public int? OnlinePaymentMethod { get; set; }
+        public bool CanApplyBPay { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
         public int? CategoryId { get; set; }

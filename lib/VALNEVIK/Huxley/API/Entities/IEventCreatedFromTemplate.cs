@@ -6,5 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int ScheduleId { get; }
         int EventId { get; }
         ActionTemplateType ActionType { get; }
+        /// <summary>How the schedule alerts its user (a RecurringScheduleAlertType value).</summary>
+        int Alert { get; }
     }
 }

@@ -18,6 +18,9 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsOpen { get; }
         bool IsHistorical { get; }
         bool CanApplySurcharge { get; set; }
+        /// <summary>1 when the invoice can be paid online, 0 when not.</summary>
+        int? OnlinePaymentMethod { get; set; }
+        bool CanApplyBPay { get; set; }
         int? CategoryId { get; set; }
         IDictionary<string, PropertyObject> Properties { get; }
         IList<ISaleEventLine> Lines { get; }

@@ -92,6 +92,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        public IEnumerable<ISaleEvent> GetMultipleItemsById(IEnumerable<int> ids)
+        {
+            return Records.Where(r => ids.Contains(r.Id)).Select(Database.Copy).ToList();
+        }
+
         public IInvoicePaymentSchedule GetNewPaymentSchedule()
         {
             return new InvoicePaymentSchedule { ScheduleStatus = InvoicePaymentScheduleStatus.Open };

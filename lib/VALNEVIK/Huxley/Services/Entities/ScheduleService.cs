@@ -43,14 +43,19 @@ namespace VALNEVIK.Huxley.Services.Entities
             { TemplateType.PurchaseQuoteSubTransaction, typeof(PurchaseQuoteTemplate) },
         };
 
-        private static readonly Dictionary<TemplateType, ActionTemplateType> ActionTypes = new Dictionary<TemplateType, ActionTemplateType>
+        /// <summary>The odd action id (an ActionTemplateType value) of each kind of transaction recorded by itself.</summary>
+        private static readonly Dictionary<TemplateType, int> CreateActionIds = new Dictionary<TemplateType, int>
         {
-            { TemplateType.SaleInvoiceSubTransaction, ActionTemplateType.CreateSaleEventFromSaleEventTemplate },
-            { TemplateType.SaleOrderSubTransaction, ActionTemplateType.CreateSaleOrderFromSaleOrderTemplate },
-            { TemplateType.SaleQuoteSubTransaction, ActionTemplateType.CreateSaleQuoteFromSaleQuoteTemplate },
-            { TemplateType.PurchaseBillSubTransaction, ActionTemplateType.PurchaseBillTemplate },
-            { TemplateType.PurchaseOrderSubTransaction, ActionTemplateType.PurchaseOrderTemplate },
-            { TemplateType.PurchaseQuoteSubTransaction, ActionTemplateType.PurchaseQuoteTemplate },
+            { TemplateType.PurchaseBillSubTransaction, (int)ActionTemplateType.PurchaseBillTemplate },
+            { TemplateType.PurchaseOrderSubTransaction, (int)ActionTemplateType.PurchaseOrderTemplate },
+            { TemplateType.PurchaseQuoteSubTransaction, (int)ActionTemplateType.PurchaseQuoteTemplate },
+            { TemplateType.SaleInvoiceSubTransaction, (int)ActionTemplateType.CreateSaleEventFromSaleEventTemplate },
+            { TemplateType.SaleOrderSubTransaction, (int)ActionTemplateType.CreateSaleOrderFromSaleOrderTemplate },
+            { TemplateType.SaleQuoteSubTransaction, (int)ActionTemplateType.CreateSaleQuoteFromSaleQuoteTemplate },
+            { TemplateType.SpendMoneyAccountTransaction, 13 },
+            { TemplateType.ReceiveMoneyAccountTransaction, 15 },
+            { TemplateType.JournalTransactionTransaction, 17 },
+            { TemplateType.TransferMoneyTransaction, 19 },
         };
 
         public ScheduleService(CompanyFileDatabase database) : base(database)
@@ -190,15 +195,13 @@ namespace VALNEVIK.Huxley.Services.Entities
         internal IEventCreatedFromTemplate Record(int scheduleId, DateTime date, bool stopOnWarnings, out IEnumerable<IValidationResult> validationResults)
         {
             var businessEvent = CreateEvent(scheduleId);
-            var kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
-            var serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
-            var serviceClass = serviceType == null ? null : ServiceTypes.Value.FirstOrDefault(serviceType.IsAssignableFrom);
-            if (serviceClass == null)
+            Type kind, serviceType;
+            var service = ServiceFor(businessEvent, out kind, out serviceType);
+            if (service == null)
             {
-                validationResults = new[] { new ValidationResult(Severity.Error, "TemplateId", "This recurring transaction cannot be recorded here.") };
+                validationResults = new[] { CannotRecord };
                 return null;
             }
-            var service = Activator.CreateInstance(serviceClass, Database);
             businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, date);
             validationResults = (service as IValidator)?.Validate(businessEvent, null).ToList() ?? new List<IValidationResult>();
             if (stopOnWarnings && validationResults.Any(r => r.Severity == Severity.Warning))
@@ -215,10 +218,100 @@ namespace VALNEVIK.Huxley.Services.Entities
                 ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
                 throw;
             }
-            ActionTemplateType actionType;
-            ActionTypes.TryGetValue(Database.Table<CreateFromTemplateAction>().First(a => a.ScheduleId == scheduleId).TemplateType, out actionType);
+            int actionId;
+            CreateActionIds.TryGetValue(Database.Table<CreateFromTemplateAction>().First(a => a.ScheduleId == scheduleId).TemplateType, out actionId);
+            var alert = Records.First(s => s.Id == scheduleId).IsAutomaticallyRecorded ? RecurringScheduleAlertType.AutomaticallyRecordThisTransaction : RecurringScheduleAlertType.RemindUserToRecordTheTransaction;
             ScheduleRecorded(scheduleId, date);
-            return new EventCreatedFromTemplate { ScheduleId = scheduleId, EventId = saved.Id, ActionType = actionType };
+            return new EventCreatedFromTemplate { ScheduleId = scheduleId, EventId = saved.Id, ActionType = (ActionTemplateType)actionId, Alert = (int)alert };
+        }
+
+        private static readonly IValidationResult CannotRecord = new ValidationResult(Severity.Error, "TemplateId", "This recurring transaction cannot be recorded here.");
+
+        /// <summary>The service that stores transactions of the event's kind, with the kind and the service interface.</summary>
+        private object ServiceFor(IBusinessObject businessEvent, out Type kind, out Type serviceType)
+        {
+            kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
+            serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
+            var serviceClass = serviceType == null ? null : ServiceTypes.Value.FirstOrDefault(serviceType.IsAssignableFrom);
+            return serviceClass == null ? null : Activator.CreateInstance(serviceClass, Database);
+        }
+
+        /// <summary>The schedule's action id: the odd id of its kind when it records by itself, the next even id when it reminds the user.</summary>
+        private int ActionTypeId(PeriodicSchedule schedule)
+        {
+            var action = Database.Table<CreateFromTemplateAction>().FirstOrDefault(a => a.ScheduleId == schedule.Id);
+            int actionId;
+            return action != null && CreateActionIds.TryGetValue(action.TemplateType, out actionId) ? actionId + (schedule.IsAutomaticallyRecorded ? 0 : 1) : 0;
+        }
+
+        /// <summary>The schedules of those actions due by the date, earliest first.</summary>
+        private List<PeriodicSchedule> DueSchedules(DateTime date, IList<int> actionTypes)
+        {
+            return Records.Where(s => s.NextDueDate.Date <= date.Date && actionTypes.Contains(ActionTypeId(s))).OrderBy(s => s.NextDueDate).ToList();
+        }
+
+        public int GetDueRecurringTransactionsCount(DateTime currentDate, int userId, IList<int> actionTypes)
+        {
+            return DueSchedules(currentDate, actionTypes).Count;
+        }
+
+        /// <summary>
+        /// Checks the transactions of the schedules that record by themselves and are due by the
+        /// date, dated when due, without recording them; true when nothing warns or fails.
+        /// </summary>
+        public bool ValidateScheduleActions(DateTime currentDate, out IList<IValidationResult> validationResults, int userId)
+        {
+            validationResults = new List<IValidationResult>();
+            foreach (var schedule in Records.Where(s => s.IsAutomaticallyRecorded && s.NextDueDate.Date <= currentDate.Date).ToList())
+            {
+                var businessEvent = CreateEvent(schedule.Id);
+                Type kind, serviceType;
+                var service = ServiceFor(businessEvent, out kind, out serviceType);
+                if (service == null)
+                {
+                    validationResults.Add(CannotRecord);
+                    continue;
+                }
+                businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, schedule.NextDueDate);
+                foreach (var result in (service as IValidator)?.Validate(businessEvent, null) ?? Enumerable.Empty<IValidationResult>())
+                {
+                    if (result.Severity == Severity.Warning || result.Severity == Severity.Error)
+                    {
+                        validationResults.Add(result);
+                    }
+                }
+            }
+            return validationResults.Count == 0;
+        }
+
+        /// <summary>
+        /// Records, each on its due date, up to batchCount of the transactions of those actions due
+        /// by the date; one that cannot be recorded is counted as failed and stays due.
+        /// </summary>
+        public IEnumerable<IEventCreatedFromTemplate> PerformScheduleActions(DateTime currentDate, ref int recordedCount, ref int failCount, int userId, int batchCount, IList<int> actionTypes)
+        {
+            var created = new List<IEventCreatedFromTemplate>();
+            foreach (var schedule in DueSchedules(currentDate, actionTypes).Take(batchCount))
+            {
+                IEnumerable<IValidationResult> results;
+                IEventCreatedFromTemplate made;
+                try
+                {
+                    made = Record(schedule.Id, schedule.NextDueDate, false, out results);
+                }
+                catch (HuxleyValidationException)
+                {
+                    made = null;
+                }
+                if (made == null)
+                {
+                    failCount++;
+                    continue;
+                }
+                created.Add(made);
+                recordedCount++;
+            }
+            return created;
         }
 
         /// <summary>What the schedules of the kinds will record in the date range, each time they fall due in it.</summary>

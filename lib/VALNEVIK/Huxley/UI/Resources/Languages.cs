@@ -304,6 +304,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string RecurringTransactions_TransactionsThatCouldNotBeRecorded => "{0} recurring transactions were due; {1} of them could not be recorded.";
         public static string Restore_CloudCompanyFileRestore_OtherUsersLoggedOn => "These users are logged on to the online company file:\n{0}\nRestoring will replace it. Continue?";
         public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
         public static string Restore_UnableToRestoreError_Title => "Unable to restore";

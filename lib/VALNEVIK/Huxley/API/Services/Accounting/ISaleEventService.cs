@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -7,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface ISaleEventService : IEventService<ISaleEvent>
     {
         IInvoicePaymentSchedule GetNewPaymentSchedule();
+        IEnumerable<ISaleEvent> GetMultipleItemsById(IEnumerable<int> ids);
         ISaleEventLine GetNewLine();
         ISaleEvent GetNewFinanceCharge();
         ISaleEvent GetNewDiscount(ISaleEvent sale, decimal discount);

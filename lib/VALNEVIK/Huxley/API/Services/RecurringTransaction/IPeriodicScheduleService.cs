@@ -13,5 +13,8 @@ namespace VALNEVIK.Huxley.API.Services.RecurringTransaction
         void Reschedule(IPeriodicSchedule schedule);
         IPeriodicSchedule GetNewItem(IPeriodicSchedule template);
         IEnumerable<IBusinessRuleDescriptor> GetValidationRules(Type objectType);
+        bool ValidateScheduleActions(DateTime currentDate, out IList<IValidationResult> validationResults, int userId);
+        IEnumerable<IEventCreatedFromTemplate> PerformScheduleActions(DateTime currentDate, ref int recordedCount, ref int failCount, int userId, int batchCount, IList<int> actionTypes);
+        int GetDueRecurringTransactionsCount(DateTime currentDate, int userId, IList<int> actionTypes);
     }
 }

@@ -6,6 +6,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         SaleInvoice,
         SaleOrder,
         SaleQuote,
+        Item,
+        Service,
+        TimeBilling,
         Invoice = SaleInvoice,
         Order = SaleOrder,
         Quote = SaleQuote

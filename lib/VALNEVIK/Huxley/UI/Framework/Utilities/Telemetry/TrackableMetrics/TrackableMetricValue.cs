@@ -5,7 +5,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
     {
         public enum TransactionAction
         {
-            SaveTransaction
+            SaveTransaction,
+            Recorded
         }
 
         public enum LendingHubAction
