@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.UI.Controllers.ToDoList;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using Xunit;
 
 namespace Huxley.Tests
@@ -34,14 +35,14 @@ namespace Huxley.Tests
         }
 
         /// <summary>Stores a recurring bill of the supplier due on the date, with an item line or a freight line.</summary>
-        private static void RecurringBill(CompanyFileDatabase database, string name, DateTime due, bool item = false)
+        private static void RecurringBill(CompanyFileDatabase database, string name, DateTime due, bool item = false, bool automatic = false, int? supplier = Supplier)
         {
-            var bill = new PurchaseEvent { CardId = Supplier };
+            var bill = new PurchaseEvent { CardId = supplier };
             bill.Lines.Add(item
                 ? new PurchaseLine { Description = "Widgets", ItemId = Widget, Quantity = 2, UnitPrice = 30m, Amount = 60m, AccountId = Inventory }
                 : new PurchaseLine { Description = "Freight in", Amount = 120m, AccountId = Expense });
             var id = database.NextId<PeriodicSchedule>();
-            database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = id, Name = name, NextDueDate = due, Frequency = ScheduleFrequency.Monthly });
+            database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = id, Name = name, NextDueDate = due, Frequency = ScheduleFrequency.Monthly, IsAutomaticallyRecorded = automatic });
             database.Table<PurchaseEventTemplate>().Add(new PurchaseEventTemplate { Id = id, Event = bill });
             database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = id, ScheduleId = id, TemplateId = id, TemplateType = TemplateType.PurchaseBillSubTransaction });
             database.Save();
@@ -72,6 +73,66 @@ namespace Huxley.Tests
             database.Table<SaleEvent>().Add(new SaleEvent { Id = 3, CardId = 8, InvoiceNumber = "00000003", DueDate = DateTime.Today.AddDays(-2), TotalAmount = 40 });
             database.Table<SaleEvent>().Add(new SaleEvent { Id = 4, CardId = 7, InvoiceNumber = "00000004", DueDate = DateTime.Today.AddDays(3), TotalAmount = 60 });
             database.Save();
+        }
+
+        private static NotificationsController Notifications(OpenCompanyFile file)
+        {
+            var session = (UIContext)file.Context();
+            session.CurrentUser = new User { Id = 1, UserName = "Administrator" };
+            var notifications = new NotificationsController { LoadDataOnBackgroundWorker = false };
+            notifications.InitializeController(session, EntityInfo.Empty);
+            return notifications;
+        }
+
+        [Fact]
+        public void A_due_bill_that_records_itself_is_recorded_on_its_due_date_and_notified_and_after_reopening_is_due_no_more()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                RecurringBill(database, "Monthly freight", DateTime.Today.AddDays(-2), automatic: true);
+                RecurringBill(database, "Asked freight", DateTime.Today.AddDays(-2));
+
+                file.Reopen();
+
+                using (var notifications = Notifications(file))
+                {
+                    var recorded = notifications.DataList.Single().BusinessObject;
+                    Assert.Equal(ActionTemplateType.PurchaseBillTemplate, recorded.ActionType);
+                    Assert.Equal(DateTime.Today.AddDays(-2), file.Context().CreateService<IIntPurchaseEventService>().GetItemById(recorded.EventId).DateOccurred);
+                }
+
+                file.Reopen();
+
+                using (var notifications = Notifications(file))
+                {
+                    Assert.Empty(notifications.DataList);
+                }
+                Assert.Single(file.Context().CreateService<IIntPurchaseEventService>().GetAllItems());
+                using (var list = RecurringPurchases(file))
+                {
+                    Assert.Equal("Asked freight", list.DataList.Single().Name);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_due_bill_that_cannot_be_recorded_stops_the_notifications_with_the_count_and_nothing_is_recorded()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                RecurringBill(database, "No supplier", DateTime.Today, automatic: true, supplier: null);
+                Exception failure = null;
+                using (var notifications = Notifications(file))
+                {
+                    notifications.OnDataListLoadFailed += (sender, args) => failure = args.GetException();
+                    Assert.Empty(notifications.DataList);
+                }
+                Assert.IsType<InvalidOperationException>(failure);
+                Assert.Equal("1 recurring transactions were due; 1 of them could not be recorded.", failure.Message);
+                Assert.Empty(file.Context().CreateService<IIntPurchaseEventService>().GetAllItems());
+            }
         }
 
         [Fact]
