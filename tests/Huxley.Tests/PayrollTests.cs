@@ -424,6 +424,81 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void The_load_tax_tables_screen_loads_the_chosen_file_asks_before_replacing_and_tells_a_bad_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new RecordingAlert { Answer = DialogResult.Yes };
+                file.Presenter.MessageBoxAlert = alert;
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                file.Presenter.ShowUIView(UIViewType.LoadTaxTable, EntityInfo.Empty);
+                var screen = (VALNEVIK.Huxley.App.Views.LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
+                screen.FilePath = path;
+                screen.LoadTaxTables();
+                Assert.Equal(string.Format(VALNEVIK.Huxley.UI.Resources.Languages.LoadTaxTables_LoadedMsg, new DateTime(2024, 7, 1)), alert.Messages.Single());
+
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2025-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n");
+                alert.Answer = DialogResult.No;
+                screen.LoadTaxTables();
+                Assert.Equal(2, alert.Messages.Count);
+                Assert.Equal(new DateTime(2024, 7, 1), screen.Controller.GetLoadedTaxTableRevisionDate());
+
+                System.IO.File.WriteAllText(path, "[Scale] Broken\n1, 2\n");
+                screen.LoadTaxTables();
+                Assert.Equal(3, alert.Messages.Count);
+            }
+        }
+
+        [Fact]
+        public void Turning_off_the_old_tax_tables_prompt_is_kept_in_the_user_preferences()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Assert.True(file.Context().UserPreferences.PromptForOldTaxTables);
+                Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.NotEntitledToTaxTablesAlertController>(file).SetPromptForOldTaxTablesClose(false);
+
+                file.Reopen();
+
+                Assert.False(file.Context().UserPreferences.PromptForOldTaxTables);
+            }
+        }
+
+        [Fact]
+        public void The_saved_pay_run_screen_shows_the_saved_run_its_caller_passes()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var saved = new VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunParams(new DateTime(2025, 7, 14), new DateTime(2025, 7, 1), new DateTime(2025, 7, 14), true);
+                var screen = Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController>(file, new EntityInfo(null, null, EditMode.AddSilent, saved));
+                Assert.Same(saved, screen.PayRunParams);
+                Assert.Null(Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController>(file, new EntityInfo(null, null, EditMode.AddSilent, "other")).PayRunParams);
+            }
+        }
+
+        [Fact]
+        public void Leave_paid_in_advance_is_set_on_the_pay_run_parameters_only_for_at_least_one_period()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var parameters = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunParameters>.NewInstance();
+                parameters.Filter = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunFilter>.NewInstance();
+                parameters.Filter.PaymentFrequency = EmployeePaymentFrequency.Fortnightly;
+                parameters.LeaveInAdvance = VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.API.DTO.IPayRunLeaveInAdvance>.NewInstance();
+                var screen = Controller<VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController>(file, new EntityInfo(typeof(VALNEVIK.Huxley.API.DTO.IPayRunParameters), null, EditMode.Edit, parameters));
+                Assert.Equal(EmployeePaymentFrequency.Fortnightly, screen.DataRecord.PaymentFrequency);
+                screen.DataRecord.StandardPayPeriod = 1;
+                Assert.Throws<VALNEVIK.Huxley.UI.Framework.Exception.HuxleyUIValidationException>(() => screen.SaveChanges(new[] { screen.DataRecord }));
+                Assert.Equal(0, parameters.LeaveInAdvance.StandardPayPeriod);
+
+                screen.DataRecord.LeaveInAdvancePeriod = 2;
+                screen.SaveChanges(new[] { screen.DataRecord });
+                Assert.Equal(2, parameters.LeaveInAdvance.LeaveInAdvancePeriod);
+                Assert.Equal(1, parameters.LeaveInAdvance.StandardPayPeriod);
+            }
+        }
+
         private sealed class TaxTablesView : ILoadTaxTablesView
         {
             public bool Overwrite { get; set; } = true;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.Lines;
@@ -9,5 +10,8 @@ namespace VALNEVIK.Huxley.API.Entities
         int? CardId { get; set; }
         IDictionary<string, PropertyObject> Properties { get; }
         IEnumerable<IPurchaseOrderLine> Lines { get; }
+        DateTime DateOccurred { get; }
+        decimal TotalAmount { get; }
+        ICreditTerms CreditTerms { get; }
     }
 }

@@ -105,6 +105,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
             }
         }
+
+        public bool PromptForOldTaxTables
+        {
+            get { return BusinessObject.PromptForOldTaxTables; }
+            set
+            {
+                BusinessObject.PromptForOldTaxTables = value;
+                OnPropertyChanged(nameof(PromptForOldTaxTables));
+            }
+        }
     
         public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
 
