@@ -34,17 +34,25 @@ namespace Huxley.Tests
             return database;
         }
 
-        /// <summary>Stores a recurring bill of the supplier due on the date, with an item line or a freight line.</summary>
-        private static void RecurringBill(CompanyFileDatabase database, string name, DateTime due, bool item = false, bool automatic = false, int? supplier = Supplier)
+        /// <summary>Stores a recurring bill (or an order) of the supplier due on the date, with an item line or a freight line.</summary>
+        private static void RecurringBill(CompanyFileDatabase database, string name, DateTime due, bool item = false, bool automatic = false, int? supplier = Supplier, bool order = false)
         {
-            var bill = new PurchaseEvent { CardId = supplier };
-            bill.Lines.Add(item
+            Purchase purchase = order ? (Purchase)new PurchaseOrder() : new PurchaseEvent();
+            purchase.CardId = supplier;
+            purchase.Lines.Add(item
                 ? new PurchaseLine { Description = "Widgets", ItemId = Widget, Quantity = 2, UnitPrice = 30m, Amount = 60m, AccountId = Inventory }
                 : new PurchaseLine { Description = "Freight in", Amount = 120m, AccountId = Expense });
             var id = database.NextId<PeriodicSchedule>();
             database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = id, Name = name, NextDueDate = due, Frequency = ScheduleFrequency.Monthly, IsAutomaticallyRecorded = automatic });
-            database.Table<PurchaseEventTemplate>().Add(new PurchaseEventTemplate { Id = id, Event = bill });
-            database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = id, ScheduleId = id, TemplateId = id, TemplateType = TemplateType.PurchaseBillSubTransaction });
+            if (order)
+            {
+                database.Table<PurchaseOrderTemplate>().Add(new PurchaseOrderTemplate { Id = id, Event = purchase });
+            }
+            else
+            {
+                database.Table<PurchaseEventTemplate>().Add(new PurchaseEventTemplate { Id = id, Event = purchase });
+            }
+            database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = id, ScheduleId = id, TemplateId = id, TemplateType = order ? TemplateType.PurchaseOrderSubTransaction : TemplateType.PurchaseBillSubTransaction });
             database.Save();
         }
 
@@ -212,12 +220,12 @@ namespace Huxley.Tests
                 var bill = file.Context().CreateService<IIntPurchaseEventService>().GetAllItems().Cast<PurchaseEvent>().Single();
                 Assert.Equal(DateTime.Today, bill.DateOccurred);
                 Assert.Equal(120m, bill.Lines.Single().Amount);
-                Assert.Equal(DocumentAction.Email, bill.PurchaseDelivery);
+                Assert.Equal(DocumentAction.Email, bill.DocumentAction);
             }
         }
 
         [Fact]
-        public void The_recorded_purchase_takes_its_layout_from_its_lines_and_the_suppliers_form_only_when_the_layouts_match()
+        public void A_recorded_order_takes_its_layout_from_its_lines_and_the_suppliers_form_only_when_the_layouts_match()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -225,12 +233,13 @@ namespace Huxley.Tests
                 var supplier = database.Table<Card>().Single();
                 supplier.BuyingDetails = new SupplierBuyingDetails { PurchaseLayout = PurchaseLayoutType.Column, PrintedForm = "Item purchase" };
                 database.Save();
-                RecurringBill(database, "Widgets", DateTime.Today, true);
+                RecurringBill(database, "Widgets", DateTime.Today, true, order: true);
                 RecurringBill(database, "Freight", DateTime.Today);
 
                 using (var list = RecurringPurchases(file))
                 {
                     Assert.True(list.RecordTransactions(list.DataList.Single(r => r.Name == "Widgets"), DateTime.Today));
+                    Assert.Equal(ActionTemplateType.PurchaseOrderTemplate, list.LastEventCreated.ActionType);
                     Assert.Equal(LayoutType.Item, list.SavedLayoutType);
                     Assert.Equal("Item purchase", list.SupplierFormName);
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VALNEVIK.Huxley.API.Core;
-using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
@@ -36,8 +34,6 @@ namespace VALNEVIK.Huxley.Data
         public decimal TotalAmount { get; set; }
         public decimal AmountPaid { get; set; }
         public decimal BalanceDue => TotalAmount - AmountPaid;
-        public DocumentAction PurchaseDelivery { get; set; }
-        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
         Guid? IBusinessDocument.UID => Uid;
 
         /// <summary>The lines seen as lines of the document's kind: a line for an item is an item line.</summary>

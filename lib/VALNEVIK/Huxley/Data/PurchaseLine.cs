@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.Data
@@ -17,5 +18,7 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public decimal TaxAmount { get; set; }
         public int? JobId { get; set; }
+        public decimal? AmountForeign { get; set; }
+        MutableAmount IPurchaseEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
     }
 }

@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime DateOccurred { get; }
         decimal TotalAmount { get; }
         ICreditTerms CreditTerms { get; }
+        int? AccountId { get; set; }
     }
 }

@@ -14,11 +14,11 @@ namespace VALNEVIK.Huxley.Services.Entities
     public class PurchaseQuoteService : StoreService<IPurchaseQuote, PurchaseQuote>, IIntPurchaseQuoteService
     {
         /// <summary>Records how the purchases were sent to the supplier.</summary>
-        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        public void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction)
         {
-            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            foreach (var record in Records.Where(r => purchaseIds.Contains(r.Id)))
             {
-                record.PurchaseDelivery = documentAction;
+                record.DocumentAction = documentAction;
             }
             Database.Save();
         }

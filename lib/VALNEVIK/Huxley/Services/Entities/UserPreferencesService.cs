@@ -24,6 +24,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
             settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
             settings.PromptForOldTaxTables = preferences.PromptForOldTaxTables;
+            settings.ApplyPaymentsToOldestBill = preferences.ApplyPaymentsToOldestBill;
+            settings.ShowSupplierInvoiceNumberInPayments = preferences.ShowSupplierInvoiceNumberInPayments;
             _database.Save();
         }
     }

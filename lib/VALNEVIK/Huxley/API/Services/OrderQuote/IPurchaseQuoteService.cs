@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -6,6 +7,6 @@ namespace VALNEVIK.Huxley.API.Services.OrderQuote
 {
     public interface IPurchaseQuoteService : IBusinessObjectService<IPurchaseQuote>
     {
-        void UpdateDocumentAction(int[] ids, DocumentAction documentAction);
+        void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction);
     }
 }

@@ -121,5 +121,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
         public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
 
         public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
+
+        public bool ApplyPaymentsToOldestBill => BusinessObject.ApplyPaymentsToOldestBill;
+
+        public bool ShowSupplierInvoiceNumberInPayments => BusinessObject.ShowSupplierInvoiceNumberInPayments;
     }
 }
