@@ -5,5 +5,8 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int ScheduleId { get; }
         int EventId { get; }
+        ActionTemplateType ActionType { get; }
+        /// <summary>How the schedule alerts its user (a RecurringScheduleAlertType value).</summary>
+        int Alert { get; }
     }
 }
