@@ -46,6 +46,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         NewHistoricalPurchase_LastUsedDateOccured,
         NewHistoricalSale_LastUsedDateOccured,
         PaymentScheduleFeedbackState,
+        PayReceiveTransaction_LastUsedAccountId,
+        PayReceiveTransaction_LastUsedDateOccurred,
         PrintEmailStatementsFilter,
         PrintEmailStatementsType,
         PrintInvoicesPrintEmailFilter,

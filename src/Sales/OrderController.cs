@@ -29,7 +29,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 	/// Controller for refunding a customer's credit from an overpaid sale; the screen must be
 	/// opened with the sale id as the first entry of EntInfo.Parameters.
 	/// </summary>
-	public class PayRefundController : BaseControllerEvent<IIntPayRefundEventService, API.Entities.Events.IPayRefundEvent, Model.Facades.Base.UIEntityList<UIPayRefundEvent, API.Entities.Events.IPayRefundEvent>, UIPayRefundEvent>
+	public class PayRefundController : BaseControllerEvent<IIntPayRefundEventService, Huxley.API.Entities.Events.IPayRefundEvent, Model.Facades.Base.UIEntityList<UIPayRefundEvent, Huxley.API.Entities.Events.IPayRefundEvent>, UIPayRefundEvent>
 	{
 		#region Public properties
 
@@ -200,7 +200,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 			if (EntInfo.Parameters == null || !((object[])EntInfo.Parameters).Any())
 				throw new ArgumentException("EntityInfo: P0->No SaleEvent id was passed in.");
 
-			API.Entities.ISaleEvent saleEvent = this.GetSaleEventByID((int)((object[])EntInfo.Parameters)[0]);
+			Huxley.API.Entities.ISaleEvent saleEvent = this.GetSaleEventByID((int)((object[])EntInfo.Parameters)[0]);
 
 			if (saleEvent == null)
 				throw new HuxleyUIException(UIExceptionCode.UnknownSaleEvent);
@@ -296,7 +296,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 
 		protected override void SaveChangesPostPerformSave(IUIObject uiObjectToSave, object savedObject)
 		{
-			var savedPayRefundObj = savedObject as API.Entities.Events.IPayRefundEvent;
+			var savedPayRefundObj = savedObject as Huxley.API.Entities.Events.IPayRefundEvent;
 
 			if (savedPayRefundObj != null)
 			{
@@ -320,9 +320,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 		}
 		#endregion End Data record methods
 
-		public override API.Entities.Events.IPayRefundEvent GetNewItem()
+		public override Huxley.API.Entities.Events.IPayRefundEvent GetNewItem()
 		{
-			API.Entities.Events.IPayRefundEvent newItem;
+			Huxley.API.Entities.Events.IPayRefundEvent newItem;
 
 			if (lastCreatedId.HasValue && PrintPreviewRunning)
 			{

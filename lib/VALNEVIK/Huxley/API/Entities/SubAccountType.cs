@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Undefined,
         Bank,
         BankAccount = Bank,
+        Cheque = Bank,
         AccountsReceivable,
         OtherCurrentAsset,
         FixedAsset,
@@ -33,5 +34,6 @@ namespace VALNEVIK.Huxley.API.Entities
         OthLiability,
         RegisteredAccount,
         UndepositedFundsAccount,
+        MerchantPayment,
     }
 }

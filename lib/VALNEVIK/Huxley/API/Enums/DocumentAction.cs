@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Enums
         Email,
         NotSet,
         Show,
-        Send = Email
+        Send = Email,
+        MarkAsSent = Send
     }
 }

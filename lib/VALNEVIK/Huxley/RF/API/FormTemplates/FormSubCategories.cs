@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         LabelType4,
         PackingSlipType1,
         PackingSlipType2,
-        PackingSlipType3
+        PackingSlipType3,
+        AchPvcsRefund
     }
 }

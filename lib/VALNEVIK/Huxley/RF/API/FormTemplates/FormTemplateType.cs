@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         LaserA4ChequeWith3Remittances,
         NotSet,
         Attachment,
-        DotNetReport
+        DotNetReport,
+        NoStub
     }
 }

@@ -45,6 +45,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BalancesSupplierContainerIsNull,
         JobBalancesContainerIsNull,
         Service_DeleteOperation_Cancelled,
+        UnknownSaleEvent,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
     }

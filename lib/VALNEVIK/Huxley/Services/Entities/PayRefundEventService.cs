@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Events;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Refunds of a customer's credit: saving one credits the bank account it is paid from and
+    /// debits each line's receivables account, and takes the refunded amount off what has been
+    /// paid on the credit's sale, so the sale's negative balance comes back to nothing. A change
+    /// or a deletion undoes the old refund first.
+    /// </summary>
+    public class PayRefundEventService : StoreService<IPayRefundEvent, PayRefund>, IIntPayRefundEventService
+    {
+        private PayRefund _replaced;
+
+        public PayRefundEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IPayRefundEvent GetNewItem()
+        {
+            return new PayRefund { DateOccurred = DateTime.Today };
+        }
+
+        public IPayRefundEventLine GetNewLine()
+        {
+            return new PayRefundLine();
+        }
+
+        /// <summary>The next cheque number of the account: one more than the highest all-digit number of refunds and payments from it; else the next CR number.</summary>
+        public string GetNextEventId(int accountId)
+        {
+            var numbers = Records.Where(r => r.AccountId == accountId).Select(r => r.EventId)
+                .Concat(Database.Table<CashPayment>().Where(p => p.AccountId == accountId).Select(p => p.EventId))
+                .Where(e => !string.IsNullOrEmpty(e) && e.All(char.IsDigit) && e.Length < 10).Select(long.Parse).ToList();
+            return numbers.Any() ? (numbers.Max() + 1).ToString() : CashEventRules.NextNumber("CR", Records.Select(r => r.EventId));
+        }
+
+        public string GetNextReversalEventId()
+        {
+            return CashEventRules.NextNumber("REV", Records.Select(r => r.EventId));
+        }
+
+        public void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id) || eventIds.Contains(r.EventId)))
+            {
+                record.ChequeAlreadyPrinted = true;
+            }
+            Database.Save();
+        }
+
+        public void UpdateDocumentAction(int[] ids, DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
+            {
+                record.RemittanceStatus = documentAction;
+            }
+            Database.Save();
+        }
+
+        public IEnumerable<IMerchantFeePayment> GetCashPaymentEventsByRefundIds(IEnumerable<int> refundIds)
+        {
+            return Database.Table<MerchantFeePayment>().Where(f => f.PayRefundId.HasValue && refundIds.Contains(f.PayRefundId.Value)).Select(Database.Copy).ToList();
+        }
+
+        public override IPayRefundEvent UpdateItem(IPayRefundEvent item, out IEnumerable<IValidationResult> results)
+        {
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(IPayRefundEvent businessEvent)
+        {
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CD");
+        }
+
+        /// <summary>A new, unsaved refund that undoes the given one: every line amount negated.</summary>
+        public IPayRefundEvent GetReversal(IPayRefundEvent businessEvent)
+        {
+            var reversal = (PayRefund)Database.Copy(businessEvent);
+            reversal.Id = 0;
+            reversal.DateOccurred = DateTime.Today;
+            reversal.IsReversal = true;
+            foreach (var line in reversal.Lines)
+            {
+                line.Amount.Value = -line.Amount.Value;
+                line.AmountForeign = -line.AmountForeign;
+            }
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(IPayRefundEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
+        /// <summary>A bank account and a date outside the locked period; a refund never pays out more than the credit left on its sale.</summary>
+        protected override IEnumerable<IValidationResult> Validate(IPayRefundEvent item)
+        {
+            foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, Records.Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))))
+            {
+                yield return result;
+            }
+            var stored = Records.FirstOrDefault(r => r.Id == item.Id);
+            foreach (var line in item.Lines.Where(l => !item.IsReversal))
+            {
+                var sale = Database.Table<SaleEvent>().FirstOrDefault(s => s.Id == line.SaleEventId);
+                var credit = -(sale?.BalanceDue ?? 0) + (stored?.Lines.Where(l => l.SaleEventId == line.SaleEventId).Sum(l => l.Amount.Value) ?? 0);
+                if (line.Amount.Value <= 0 || line.Amount.Value > credit)
+                {
+                    yield return new ValidationResult(Severity.Error, "Amount", string.Format("The refund must be more than nothing and at most the credit of {0:N2}.", credit));
+                }
+            }
+        }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(IPayRefundEvent item)
+        {
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IPayRefundEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
+            }
+        }
+
+        protected override void OnSaving(PayRefund record)
+        {
+            if (_replaced != null)
+            {
+                Apply(_replaced, -1);
+            }
+            Apply(record, 1);
+        }
+
+        protected override void OnDeleting(PayRefund record)
+        {
+            Apply(record, -1);
+        }
+
+        private void Apply(IPayRefundEvent refund, int sign)
+        {
+            JournalRules.Post(Database, Postings(refund), sign, refund.DateOccurred);
+            foreach (var line in refund.Lines)
+            {
+                SalePaymentRules.Apply(Database, line.SaleEventId, null, -line.Amount.Value, sign);
+            }
+        }
+
+        /// <summary>The refund credited to the bank account paid from; each line debited to its receivables account.</summary>
+        private static IList<IGeneralAccountingEventLine> Postings(IPayRefundEvent refund)
+        {
+            var postings = new List<IGeneralAccountingEventLine>();
+            foreach (var line in refund.Lines.Where(l => l.AccountId.HasValue && refund.AccountId.HasValue && l.Amount.Value != 0))
+            {
+                postings.Add(new GeneralJournalLine { AccountId = refund.AccountId.Value, Amount = line.Amount.Value, IsCredit = true, Memo = refund.Memo });
+                postings.Add(new GeneralJournalLine { AccountId = line.AccountId.Value, Amount = line.Amount.Value, IsCredit = false, Memo = refund.Memo });
+            }
+            return postings;
+        }
+    }
+}
