@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Events;
@@ -161,14 +162,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        /// <summary>The refund credited to the bank account paid from; each line debited to its receivables account.</summary>
-        private static IList<IGeneralAccountingEventLine> Postings(IPayRefundEvent refund)
+        /// <summary>The refund credited to the bank account paid from; each line debited to its receivables account (the linked receivables account when the sale names none).</summary>
+        private IList<IGeneralAccountingEventLine> Postings(IPayRefundEvent refund)
         {
+            var receivables = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsReceivable)?.AccountId;
             var postings = new List<IGeneralAccountingEventLine>();
-            foreach (var line in refund.Lines.Where(l => l.AccountId.HasValue && refund.AccountId.HasValue && l.Amount.Value != 0))
+            foreach (var line in refund.Lines.Where(l => (l.AccountId ?? receivables).HasValue && refund.AccountId.HasValue && l.Amount.Value != 0))
             {
                 postings.Add(new GeneralJournalLine { AccountId = refund.AccountId.Value, Amount = line.Amount.Value, IsCredit = true, Memo = refund.Memo });
-                postings.Add(new GeneralJournalLine { AccountId = line.AccountId.Value, Amount = line.Amount.Value, IsCredit = false, Memo = refund.Memo });
+                postings.Add(new GeneralJournalLine { AccountId = (line.AccountId ?? receivables).Value, Amount = line.Amount.Value, IsCredit = false, Memo = refund.Memo });
             }
             return postings;
         }
