@@ -35,7 +35,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         /// </summary>
         void TrackingSecureInvoicing(EmailMethods? emailMethod, ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId);
         void TrackingSecuringInvoiceViaOutlook(ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId);
-        void TrackingSecuringInvoiceViaPopeye(ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId);
+        void TrackingSecuringInvoiceViaPopeye(ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId = null, string featureId = null);
         void TrackingSecureInvoicingDoNotAskAgain(string window);
         bool ShouldShowNoNeedToUpgradeMessageBox();
         bool ShouldShowSubmissionExpiredMessageBox();

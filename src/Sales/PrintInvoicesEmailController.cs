@@ -12,7 +12,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
     using VALNEVIK.Huxley.API.Core.Validation;
     using VALNEVIK.Huxley.API.Entities;
     using VALNEVIK.Huxley.API.Entities.Notification;
-    using VALNEVIK.Huxley.API.Entities.Transaction;
     using VALNEVIK.Huxley.API.Enums;
     using VALNEVIK.Huxley.API.Enums.OnlinePayments;
     using VALNEVIK.Huxley.API.Services.Core;
@@ -25,7 +24,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
     using VALNEVIK.Huxley.RF.API.Core;
     using VALNEVIK.Huxley.RF.API.FormTemplates;
     using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices;
-    using VALNEVIK.Huxley.RF.API.FormTemplates.Template;
     using VALNEVIK.Huxley.RF.Framework;
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.API.Enums;
@@ -822,7 +820,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             {
                 // A disabled mail feature shows a warning and still reports true. Every other
                 // application exception is rethrown to the caller.
-                if (ex.ExceptionCode == ExceptionCode.MailFeatureNotEnabled)
+                if (ex.ExceptionCode == ExceptionCodes.MailFeatureNotEnabled)
                 {
                     MessageBoxAlert.Show(MessageBoxAlertType.Warning, Languages.EmailOutlook_DialogOpen, Languages.EmailOutlook_DialogOpen_Title, null);
                     return true;

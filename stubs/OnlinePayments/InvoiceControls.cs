@@ -9,7 +9,7 @@ namespace VALNEVIK.Huxley.Stubs
     {
         public DateTime? GracePeriodEndDate => null;
 
-        public bool? ShareEmail => null;
+        public bool ShareEmail => false;
 
         public bool? ShareLink => null;
 

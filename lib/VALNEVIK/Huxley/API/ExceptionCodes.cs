@@ -72,5 +72,6 @@ namespace VALNEVIK.Huxley.API
         TrinityUploadError,
         EmptyArgument,
         InitialisationFailed,
+        MailFeatureNotEnabled,
     }
 }

@@ -32,5 +32,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARTouch,
         Account,
         Basic,
+        Accounting10,
+        Local20
     }
 }

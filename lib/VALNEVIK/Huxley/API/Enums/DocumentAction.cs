@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.API.Enums
         NotSet,
         Show,
         Send = Email,
-        MarkAsSent = Send
+        MarkAsSent = Send,
+        EmailAndShare = Email
     }
 }

@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public int CurrentSalesTypesDetailed { get; set; }
         public IList<IPrintInvoicesSummary> PrintInvoicesSummaryList { get; set; }
         public DocumentAction PrintingDocumentAction { get; set; }
+        public int CurrentSalesTypes { get; set; }
+        public IList<IPrintInvoicesEmailSummary> EmailSummaryForInvoicesList { get; set; }
     }
 }

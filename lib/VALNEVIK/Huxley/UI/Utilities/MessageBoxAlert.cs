@@ -71,6 +71,17 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(owner, shown, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
         }
 
+        /// <summary>A message that can be turned off: answering Yes to not showing it again runs the given action.</summary>
+        public static DialogResult Show<TAction>(MessageBoxAlertType type, string message, string title, TAction doNotShowAgain) where TAction : Delegate
+        {
+            var answer = MessageBox.Show(message + Environment.NewLine + Environment.NewLine + "Don't show this message again?", title ?? Application.ProductName, MessageBoxButtons.YesNo, GetIcon(type));
+            if (answer == DialogResult.Yes)
+            {
+                doNotShowAgain.DynamicInvoke();
+            }
+            return answer;
+        }
+
         public static DialogResult ShowError(string message)
         {
             return Show(MessageBoxAlertType.Error, message);

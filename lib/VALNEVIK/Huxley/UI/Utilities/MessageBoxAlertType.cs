@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Exclamation,
         Common,
         IconError = Error,
-        Info = Information
+        Info = Information,
+        Success = Information
     }
 }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         Info = 1,
         Warning = 2,
         Error = 3,
-        Undefined = -1
+        Undefined = -1,
+        Serious = Error
     }
 }

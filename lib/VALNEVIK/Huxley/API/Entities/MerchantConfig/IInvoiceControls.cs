@@ -6,7 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
     public interface IInvoiceControls
     {
         DateTime? GracePeriodEndDate { get; }
-        bool? ShareEmail { get; }
+        bool ShareEmail { get; }
         bool? ShareLink { get; }
         ControlFlow ControlFlow { get; }
     }

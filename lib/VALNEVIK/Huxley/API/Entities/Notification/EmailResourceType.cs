@@ -15,5 +15,9 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         HTMLInvoiceTemplate,
         CreditCardReceiptDocument,
         EftposReceiptDocument,
+        SalesInvoice = Invoice,
+        CustomerOrder,
+        CustomerQuote = Quote,
+        Undefined = None
     }
 }

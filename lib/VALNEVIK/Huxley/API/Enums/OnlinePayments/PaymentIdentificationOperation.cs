@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     /// <summary>The payment identification asked for.</summary>
     public enum PaymentIdentificationOperation
     {
-        ActivityStatementList
+        ActivityStatementList,
+        EmailSubject
     }
 }

@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     public enum PaymentResourceType
     {
         SettingsConfiguration,
-        ActivityStatement
+        ActivityStatement,
+        AssistData,
+        EmailText,
+        EmailSubject
     }
 }

@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         int CurrentSalesTypesDetailed { get; }
         IList<IPrintInvoicesSummary> PrintInvoicesSummaryList { get; set; }
         DocumentAction PrintingDocumentAction { get; set; }
+        int CurrentSalesTypes { get; }
+        IList<IPrintInvoicesEmailSummary> EmailSummaryForInvoicesList { get; set; }
     }
 }

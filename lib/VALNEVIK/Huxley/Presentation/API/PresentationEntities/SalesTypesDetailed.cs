@@ -13,6 +13,10 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         QuoteLabel,
         InvoicePackingSlip,
         InvoiceOrderPackingSlip,
-        CashSalePackingSlip
+        CashSalePackingSlip,
+        ServiceInvoice,
+        TimeBillingInvoice,
+        ProductInvoice,
+        ProductOrder
     }
 }

@@ -43,6 +43,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         PackingSlipType1,
         PackingSlipType2,
         PackingSlipType3,
-        AchPvcsRefund
+        AchPvcsRefund,
+        ServiceInvoice,
+        TimeBillingInvoice,
+        ProductInvoice,
+        ProductOrder
     }
 }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         NotSet,
         Attachment,
         DotNetReport,
-        NoStub
+        NoStub,
+        CommonLayout
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         None,
         BankingError,
-        Required
+        Required,
+        ControlRequired = Required
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using System.Linq;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container;
@@ -9,6 +11,8 @@ using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
+using VALNEVIK.Huxley.UI.Framework.Utilities.XMessageBox;
+using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
@@ -27,7 +31,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Container = new PrintInvoicesContainer();
         }
 
-        public bool IsPrintInvoiceEmailContext => false;
+        public virtual bool IsPrintInvoiceEmailContext => false;
+
+        /// <summary>Reads the cards and other cached rows again, so addresses changed elsewhere are used.</summary>
+        public void ResetCachedObjects()
+        {
+            RefreshCache();
+        }
 
         public IPrintInvoicesContainer GetPrintInvoicesBothContainer(IInvoiceSummaryFilter printFilter, IInvoiceSummaryFilter emailFilter)
         {
@@ -42,8 +52,38 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return new PrintInvoicesContainer
             {
                 CurrentSalesTypesDetailed = kind,
-                PrintInvoicesSummaryList = printFilter.SalesTypesDetailed == null ? new List<IPrintInvoicesSummary>() : ToPrint(printFilter).ToList()
+                PrintInvoicesSummaryList = printFilter.SalesTypesDetailed == null ? new List<IPrintInvoicesSummary>() : ToPrint(printFilter).ToList(),
+                EmailSummaryForInvoicesList = emailFilter.SalesTypesDetailed == null ? new List<IPrintInvoicesEmailSummary>() : ToEmail(emailFilter).ToList()
             };
+        }
+
+        /// <summary>The file is in its grace period for secure invoicing and cannot yet share invoices by e-mail.</summary>
+        public bool IsSecureInvoicingNotificationEnabled()
+        {
+            return InvoiceControls.GracePeriodEndDate != null && !InvoiceControls.ShareEmail;
+        }
+
+        /// <summary>The warning shown before e-mailing invoices in the grace period: the days left, links to the account and to help, and send or cancel.</summary>
+        public (string ErrMsg, List<BodyItem> BodyItems, List<ModalDialogButton> DialogButton) BuildSecureInvoicingDialogContent(Action redirectToHelpPage, int remainDays)
+        {
+            var bodyItems = new List<BodyItem>
+            {
+                new BodyItem
+                {
+                    Paragraph = Languages.SalesCommandCentre_SecureInvoicingMessageBox_NonExpired_Content_Paragraph_1,
+                    Links = new List<LinkItem>
+                    {
+                        new LinkItem { LinkText = Languages.SecureInvoicingMessageBox_MyAccountLinkText },
+                        new LinkItem { LinkText = Languages.SecureInvoicingMessageBox_HelpLinkText, LinkAction = redirectToHelpPage }
+                    }
+                }
+            };
+            var buttons = new List<ModalDialogButton>
+            {
+                new ModalDialogButton { Text = Languages.SecureInvoicingMessageBox_SendEmailButtonText, DialogResult = DialogResult.Ignore, IsDefaultButton = true },
+                new ModalDialogButton { Text = Languages.SecureInvoicingMessageBox_CancelButtonText, DialogResult = DialogResult.Cancel, IsCancelButton = true }
+            };
+            return (string.Format(Languages.SalesCommandCentre_SecureInvoicingMessageBox_NonExpired_Title, remainDays), bodyItems, buttons);
         }
 
         private IEnumerable<Sale> Sales(SalesTypesDetailed kind, out PrintSource source)
@@ -53,6 +93,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 case SalesTypesDetailed.Order:
                 case SalesTypesDetailed.OrderLabel:
                 case SalesTypesDetailed.InvoiceOrderPackingSlip:
+                case SalesTypesDetailed.ProductOrder:
                     source = PrintSource.Order;
                     return Database.Table<SaleOrder>();
                 case SalesTypesDetailed.Quote:
@@ -68,6 +109,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     source = PrintSource.Invoice;
                     return Database.Table<SaleEvent>().Where(s => s.CardId != null);
             }
+        }
+
+        private static PrintSource Kind(Sale sale)
+        {
+            return sale is SaleOrder ? PrintSource.Order : sale is SaleQuote ? PrintSource.Quote : PrintSource.TaxInvoice;
         }
 
         private IEnumerable<IPrintInvoicesSummary> ToPrint(IInvoiceSummaryFilter filter)
@@ -87,8 +133,47 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 });
         }
 
+        /// <summary>The sales of the kind to be e-mailed, dated in the period, with their customer's card addresses.</summary>
+        private IEnumerable<IPrintInvoicesEmailSummary> ToEmail(IInvoiceSummaryFilter filter)
+        {
+            var sales = Sales(filter.SalesTypesDetailed.Value, out var source);
+            foreach (var sale in sales.Where(s => s.InvoiceDelivery == DocumentAction.Email && s.CardId != null && s.DateOccurred.Date >= filter.FromDate.Date && s.DateOccurred.Date <= filter.ToDate.Date).OrderBy(s => s.DateOccurred).ThenBy(s => s.InvoiceNumber).ToList())
+            {
+                var card = Database.Table<Card>().First(c => c.Id == sale.CardId);
+                Func<int, string> email = location => card.Addresses.TryGetValue(location, out var address) ? address?.Email : null;
+                yield return new PrintInvoicesEmailSummary
+                {
+                    Id = sale.Id,
+                    CardId = card.Id,
+                    Uid = sale.Uid,
+                    Type = source == PrintSource.Invoice ? PrintSource.TaxInvoice : source,
+                    InvoiceNumber = sale.InvoiceNumber,
+                    Date = sale.DateOccurred,
+                    CustomerName = card.Name,
+                    Amount = sale.TotalAmount,
+                    InvoiceStatus = sale.BalanceDue != 0 ? "Open" : "Closed",
+                    EmailAddress1 = email(1),
+                    EmailAddress2 = email(2),
+                    EmailAddress3 = email(3),
+                    EmailAddress4 = email(4),
+                    EmailAddress5 = email(5)
+                };
+            }
+        }
+
         protected override object SaveContainer(IPrintInvoicesContainer container)
         {
+            if (container.PrintingDocumentAction == DocumentAction.Email && container.EmailSummaryForInvoicesList != null)
+            {
+                var sent = container.EmailSummaryForInvoicesList.ToList();
+                container.EmailSummaryForInvoicesList = null;
+                foreach (var sale in Database.Table<SaleEvent>().Cast<Sale>().Concat(Database.Table<SaleOrder>()).Concat(Database.Table<SaleQuote>()).Where(s => sent.Any(e => e.Id == s.Id && e.Type == Kind(s))))
+                {
+                    sale.InvoiceDelivery = DocumentAction.None;
+                }
+                Database.Save();
+                return sent;
+            }
             var printed = container.PrintInvoicesSummaryList?.ToList() ?? new List<IPrintInvoicesSummary>();
             container.PrintInvoicesSummaryList = null;
             if (container.PrintingDocumentAction != DocumentAction.Print || !printed.Any() || _printFilter == null)

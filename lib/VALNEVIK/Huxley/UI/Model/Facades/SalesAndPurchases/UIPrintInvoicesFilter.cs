@@ -38,6 +38,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         public InvoiceType InvoiceType => SalesTypesDetailed.ToString().EndsWith("Label") ? InvoiceType.Label
             : SalesTypesDetailed.ToString().EndsWith("PackingSlip") ? InvoiceType.PackingSlip : InvoiceType.Invoice;
 
+        public SaleType SaleType { get; set; }
+
         /// <summary>The kind chosen, as a number for the view's choice list.</summary>
         public int PropertyValue { get; set; }
 

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
         Invoice,
         Order,
         Quote,
-        InvoiceOrder = Order
+        InvoiceOrder = Order,
+        LastSaved = Order,
+        Recorded = Invoice
     }
 }
