@@ -1,17 +1,24 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Controllers.Utils.Accounts;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context;
 using Xunit;
 
 namespace Huxley.Tests
@@ -104,6 +111,61 @@ namespace Huxley.Tests
                 invoice.Lines.Add(new SaleLine { Description = "Catering", Amount = 30m, AccountId = Income });
                 var invoiceId = session.CreateService<ISaleEventService>().InsertItem(invoice).Id;
                 Assert.ThrowsAny<Exception>(() => Controller<PayRefundController>(file, new EntityInfo(null, null, EditMode.Create, invoiceId)));
+            }
+        }
+    
+        [Fact]
+        public void Invoices_to_be_e_mailed_go_to_the_outbox_and_are_marked_sent()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                CreditOf(file, 10m);
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                var session = file.Context();
+                foreach (var delivery in new[] { DocumentAction.Email, DocumentAction.Print })
+                {
+                    var invoice = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+                    invoice.CardId = Customer;
+                    invoice.DateOccurred = DateTime.Today;
+                    invoice.Lines.Add(new SaleLine { Description = "Catering", Amount = 80m, AccountId = Income });
+                    var id = session.CreateService<ISaleEventService>().InsertItem(invoice).Id;
+                    database.Table<SaleEvent>().Single(s => s.Id == id).InvoiceDelivery = delivery;
+                }
+                database.Single<CompanySettings>().DefaultSaleInvoiceEmailSubject = "Your invoice";
+                database.Single<CompanySettings>().IncludeInvoiceNumberInEmail = true;
+                database.Single<CompanySettings>().DefaultSaleInvoiceEmailBody = "Please find your invoice attached.";
+                database.Save();
+                var emailed = database.Table<SaleEvent>().First(s => s.InvoiceDelivery == DocumentAction.Email);
+
+                using (var invoices = new PrintInvoicesEmailController())
+                {
+                    invoices.InitializeController(new PrintInvoicesEmailContext(file.Context()), EntityInfo.Empty);
+                    invoices.CompanyDefaultFormClientService.SetStoredLastUsedFormsValue(CompanyDefaultFormType.ProductInvoice, "Plain ProductInvoice");
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ProductInvoice;
+                    invoices.SetPrintParametersFilter();
+                    UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, invoices.Context.CompanyLicence.DataFileGuid.ToString());
+                    for (var i = 0; i < 500 && !(invoices.DataList != null && invoices.DataList.Any()); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    var row = Assert.Single(invoices.DataList);
+                    Assert.Equal(emailed.Id, row.Id);
+                    Assert.Equal("accounts@harbourcafe.example", row.GridEmailAddress);
+                    Assert.Equal("Invoice " + emailed.InvoiceNumber + "; Your invoice", row.Subject);
+                    Assert.Equal("Plain ProductInvoice", invoices.PrintStatementsFilter.SelectedTemplateDefinition.FormTemplateName);
+                    row.Checked = true;
+                    Assert.True(invoices.SendEmailsOld(new NotificationHelper(invoices.Context)));
+                }
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+                Assert.Contains("Please find your invoice attached.", sent);
+
+                file.Reopen();
+                var sales = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>();
+                Assert.Equal(DocumentAction.None, sales.Single(s => s.Id == emailed.Id).InvoiceDelivery);
+                Assert.Equal(DocumentAction.Print, sales.Last().InvoiceDelivery);
             }
         }
     }
