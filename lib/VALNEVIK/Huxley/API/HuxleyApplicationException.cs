@@ -9,6 +9,10 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        public HuxleyApplicationException(string message) : base(message)
+        {
+        }
+
         public HuxleyApplicationException(ExceptionCodes code, string message) : base(message)
         {
             Code = code;
@@ -18,6 +22,11 @@ namespace VALNEVIK.Huxley.API
         public HuxleyApplicationException(ExceptionCodes code, string message, object[] args) : base(args.Length == 0 ? message : string.Format(message, args))
         {
             Code = code;
+        }
+
+        public HuxleyApplicationException(string message, Exception innerException) : base(message, innerException)
+        {
+            Code = ExceptionCodes.Unknown;
         }
 
         public ExceptionCodes Code { get; }

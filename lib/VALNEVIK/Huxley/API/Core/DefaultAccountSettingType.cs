@@ -38,6 +38,9 @@ namespace VALNEVIK.Huxley.API.Core
         FinanceCharges,
         CollectedDeposits,
         ReceivePaymentDepositToAccount,
+        DepositsPaid,
+        DiscountsReceived,
+        FinanceChargesReceived,
         TradeDebtors = AccountsReceivable,
         PrimaryTradeDebtorAccount = AccountsReceivable,
         DiscountGiven = SalesDiscount,
@@ -45,5 +48,6 @@ namespace VALNEVIK.Huxley.API.Core
         PrimaryUndepositedFundsAccount = UndepositedFunds,
         PrimaryFinanceChargeAccount = FinanceCharges,
         PrimaryDepositHoldingAccount = CollectedDeposits,
+        TradeCreditors = AccountsPayable,
     }
 }

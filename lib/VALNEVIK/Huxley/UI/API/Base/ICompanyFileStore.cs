@@ -26,5 +26,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetIUIObjectViaListOfProperties(object uiObject, object key);
         string GetString(object key, string defaultValue);
         void SetString(object key, string value);
+        object GetObject(object key, object defaultValue);
     }
 }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         InProgress,
         ValidationFailure,
         Complete,
+        DoNotValidate,
         Warning,
         SuppressValidation
     }

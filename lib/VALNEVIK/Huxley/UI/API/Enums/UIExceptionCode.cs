@@ -29,6 +29,13 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BT225,
         SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
+        CurrentObjectNoLongerValid,
+        CannotFindDataRecord,
+        DeleteCanceledByUser,
+        ObjectCannotBeLoaded,
+        MandatoryDataNotFound,
+        ObjectNotFound,
+        UIError,
         FailCreateService,
         NoFrameworkContext,
         CantLoadSessionSettings,
@@ -41,6 +48,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectFoundInTheSystem,
         ServiceException,
         ItemDoesNotExist,
+        GetNewItemFailed,
         BalancesCustomerContainerIsNull,
         BalancesSupplierContainerIsNull,
         JobBalancesContainerIsNull,
@@ -48,5 +56,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        NoObjectLoaded,
     }
 }

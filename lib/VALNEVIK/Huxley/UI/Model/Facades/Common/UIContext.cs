@@ -112,9 +112,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanySettings CompanySettings => Settings;
 
-        public IUICompanyPreferences CompanyPreferences => Settings;
+        public IUICompanyPreferences CompanyPreferences => new UICompanyPreferences(Settings);
 
-        public IUIUserPreferences UserPreferences => Settings;
+        public IUIUserPreferences UserPreferences => new UI.Model.Facades.Users.UIUserPreferences(Settings);
 
         public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;
 

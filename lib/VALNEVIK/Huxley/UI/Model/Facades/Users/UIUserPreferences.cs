@@ -44,6 +44,47 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(SearchItemsByName));
             }
         }
+    
+
+        public bool UseBillingUnitForActivitySlips
+        {
+            get { return BusinessObject.UseBillingUnitForActivitySlips; }
+            set
+            {
+                BusinessObject.UseBillingUnitForActivitySlips = value;
+                OnPropertyChanged(nameof(UseBillingUnitForActivitySlips));
+            }
+        }
+
+        public bool RoundTimerCalculatedTime
+        {
+            get { return BusinessObject.RoundTimerCalculatedTime; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTime = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTime));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeAction
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeAction; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeAction = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeAction));
+            }
+        }
+
+        public int RoundTimerCalculatedTimeIncrements
+        {
+            get { return BusinessObject.RoundTimerCalculatedTimeIncrements; }
+            set
+            {
+                BusinessObject.RoundTimerCalculatedTimeIncrements = value;
+                OnPropertyChanged(nameof(RoundTimerCalculatedTimeIncrements));
+            }
+        }
 
         public bool PromptForDataBackupOnClose
         {
@@ -64,11 +105,25 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
                 OnPropertyChanged(nameof(DefaultChequeAlreadyPrinted));
             }
         }
+
+        public bool PromptForOldTaxTables
+        {
+            get { return BusinessObject.PromptForOldTaxTables; }
+            set
+            {
+                BusinessObject.PromptForOldTaxTables = value;
+                OnPropertyChanged(nameof(PromptForOldTaxTables));
+            }
+        }
     
         public bool ApplyCustomerPaymentsToOldestInvoice => BusinessObject.ApplyCustomerPaymentsToOldestInvoice;
 
         public bool ShowCustomerPurchaseNumber => BusinessObject.ShowCustomerPurchaseNumber;
 
         public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
+
+        public bool ApplyPaymentsToOldestBill => BusinessObject.ApplyPaymentsToOldestBill;
+
+        public bool ShowSupplierInvoiceNumberInPayments => BusinessObject.ShowSupplierInvoiceNumberInPayments;
     }
 }
