@@ -15,9 +15,9 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         HTMLInvoiceTemplate,
         CreditCardReceiptDocument,
         EftposReceiptDocument,
-        SalesInvoice = Invoice,
+        SalesInvoice,
         CustomerOrder,
-        CustomerQuote = Quote,
-        Undefined = None
+        CustomerQuote,
+        Undefined
     }
 }
