@@ -73,5 +73,6 @@ namespace VALNEVIK.Huxley.API
         TrinityUploadError,
         EmptyArgument,
         InitialisationFailed,
+        MailFeatureNotEnabled,
     }
 }
