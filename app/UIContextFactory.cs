@@ -53,7 +53,11 @@ namespace VALNEVIK.Huxley.App
                 {
                     continue;
                 }
-                var contextType = typeof(UIContext).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && wanted.IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(IUIContext) }) != null);
+                // The screen's own context (named after its controller) comes first among those that fit.
+                var contextType = typeof(UIContext).Assembly.GetTypes()
+                    .Where(t => !t.IsAbstract && wanted.IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(IUIContext) }) != null)
+                    .OrderBy(t => t.Name == controllerType.Name.Replace("Controller", "Context") ? 0 : 1)
+                    .FirstOrDefault();
                 return contextType == null ? session : (IUIContext)Activator.CreateInstance(contextType, session);
             }
             return session;
