@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API; using VALNEVIK.Huxley.API.Entities; using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Core;

@@ -248,5 +248,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         JobBudgets,
         ESAPayrollCategories,
         SaleInvoiceList,
+        BankingLinkedAccounts,
+        SalesLinkedAccounts,
+        PurchasesLinkedAccounts,
+        PayrollLinkedAccounts,
     }
 }

@@ -7,27 +7,43 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup
 {
     /// <summary>A linked account of the company file with the account itself read from the file.</summary>
-    public class UIDefaultAccount : UIObject<IUIDefaultAccount>, IUIDefaultAccount
+    public class UIDefaultAccount : UIObject<IDefaultAccountSetting>, IUIDefaultAccount
     {
+        private IAccount _account;
+
         public UIDefaultAccount()
         {
         }
 
-        public UIDefaultAccount(IUIDefaultAccount defaultAccount) : base(defaultAccount)
+        public UIDefaultAccount(IDefaultAccountSetting defaultAccount) : base(defaultAccount)
         {
         }
 
         public DefaultAccountSettingType SettingType => BusinessObject.SettingType;
 
-        public int? AccountId => BusinessObject.AccountId;
+        public int? AccountId
+        {
+            get { return BusinessObject.AccountId; }
+            set
+            {
+                BusinessObject.AccountId = value;
+                _account = null;
+                OnPropertyChanged(nameof(AccountId));
+            }
+        }
 
         public UIAccount Account
         {
             get
             {
-                IAccount account;
-                return AccountId.HasValue && Context != null && Context.TryGetReferenceObject(AccountId.Value, out account) ? BuildUIObject<IAccount, UIAccount>(account) : null;
+                IAccount account = _account;
+                return _account != null || AccountId.HasValue && Context != null && Context.TryGetReferenceObject(AccountId.Value, out account) ? BuildUIObject<IAccount, UIAccount>(account) : null;
             }
+        }
+
+        public void InjectAccountBo(IAccount account)
+        {
+            _account = account;
         }
     }
 }

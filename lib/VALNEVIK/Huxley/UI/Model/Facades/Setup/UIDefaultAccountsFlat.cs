@@ -1,0 +1,20 @@
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Setup
+{
+    /// <summary>The linked accounts of the screen, one row for each purpose.</summary>
+    public class UIDefaultAccountsFlat : UIObject<UIDefaultAccountList>
+    {
+        public UIDefaultAccountsFlat()
+        {
+        }
+
+        public UIDefaultAccountsFlat(UIDefaultAccountList list) : base(list)
+        {
+        }
+
+        public UIDefaultAccount this[DefaultAccountSettingType settingType] => BusinessObject.FirstOrDefault(a => a.SettingType == settingType);
+    }
+}
