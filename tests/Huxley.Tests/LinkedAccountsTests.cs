@@ -1,6 +1,7 @@
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -45,7 +46,7 @@ namespace Huxley.Tests
                 file.Reopen();
 
                 var reopened = file.Open<PurchasesLinkedAccountsController>(UIViewType.PurchasesLinkedAccounts);
-                Assert.Equal("Trade Creditors", reopened.DataList.First(a => a.SettingType == DefaultAccountSettingType.TradePayable).Account.Name);
+                Assert.Equal("Trade Creditors", reopened.DataList.First(a => a.SettingType == DefaultAccountSettingType.TradePayable).Account.AccountName);
                 var session = file.Context();
                 var bill = (PurchaseEvent)session.CreateService<IIntPurchaseEventService>().GetNewItem();
                 bill.CardId = Supplier;
@@ -56,7 +57,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Each_screen_saves_only_its_own_purposes_and_the_purchases_screen_keeps_a_cleared_one()
+        public void Each_screen_saves_only_its_own_purposes_and_a_cleared_account_is_unlinked()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -77,10 +78,11 @@ namespace Huxley.Tests
                 var stored = file.Context().CreateService<IDefaultAccountSettingsService>();
                 Assert.Equal(Bank, stored.GetDefaultAccount(DefaultAccountSettingType.DirectDepositAccount).AccountId);
                 Assert.Equal(Tax, stored.GetDefaultAccount(DefaultAccountSettingType.SalesTaxOutputTax).AccountId);
+                Assert.Equal(Payables, stored.GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
                 var again = file.Open<PurchasesLinkedAccountsController>(UIViewType.PurchasesLinkedAccounts);
                 Link(again, DefaultAccountSettingType.TradePayable, null);
                 again.SaveChanges(again.DataList.Cast<IUIObject>());
-                Assert.Equal(Payables, file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
+                Assert.Null(file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
             }
         }
     }
