@@ -66,6 +66,7 @@ namespace Huxley.Tests
                 Link(banking, DefaultAccountSettingType.DirectDepositAccount, Bank);
                 Link(banking, DefaultAccountSettingType.SalesGST, Tax);
                 banking.SaveChanges(banking.DataList.Cast<IUIObject>());
+                Assert.Null(file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.SalesTaxOutputTax).AccountId);
                 var sales = file.Open<SalesLinkedAccountsController>(UIViewType.SalesLinkedAccounts);
                 Link(sales, DefaultAccountSettingType.SalesGST, Tax);
                 sales.SaveChanges(sales.DataList.Cast<IUIObject>());
