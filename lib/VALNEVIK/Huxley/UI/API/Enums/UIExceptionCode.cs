@@ -55,5 +55,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        NoObjectLoaded,
     }
 }
