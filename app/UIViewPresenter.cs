@@ -133,6 +133,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EntitlementPayrollCategory, "Payroll.PayrollCategories.EntitlementPayrollCategoryController" },
             { UIViewType.ESABaseCreditTerm, "EasySetupAssistants.ESABaseCreditTermController" },
             { UIViewType.ESACustomise, "EasySetupAssistants.ESACustomiseController" },
+            { UIViewType.ESALinkedAccounts, "EasySetupAssistants.ESABaseLinkedAccount" },
             { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
             { UIViewType.ESAPayrollsEmployeeList, "EasySetupAssistants.ESAPayrollsEmployeeListController" },
             { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using VALNEVIK.Huxley.UI.Model.Facades.Setup;

@@ -252,5 +252,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SalesLinkedAccounts,
         PurchasesLinkedAccounts,
         PayrollLinkedAccounts,
+        ESALinkedAccounts,
     }
 }

@@ -28,9 +28,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Setup
             {
                 BusinessObject.AccountId = value;
                 _account = null;
+                Dirty = true;
                 OnPropertyChanged(nameof(AccountId));
             }
         }
+
+        /// <summary>Set when the account is chosen or a chosen one is put back; the setup assistant saves only these.</summary>
+        public bool Dirty { get; set; }
+
+        public byte[] ChangeCtr { get; set; }
 
         public UIAccount Account
         {
