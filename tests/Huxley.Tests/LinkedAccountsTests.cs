@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants;
 using VALNEVIK.Huxley.UI.Controllers.Setup;
 using Xunit;
 
@@ -84,6 +85,27 @@ namespace Huxley.Tests
                 Link(again, DefaultAccountSettingType.TradePayable, null);
                 again.SaveChanges(again.DataList.Cast<IUIObject>());
                 Assert.Null(file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
+            }
+        }
+
+        [Fact]
+        public void The_setup_assistant_saves_the_linked_accounts_chosen_and_leaves_the_others()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Payables });
+                database.Save();
+                var step = file.Open<ESABaseLinkedAccount>(UIViewType.ESALinkedAccounts);
+                Link(step, DefaultAccountSettingType.AccountsReceivable, Bank);
+                step.DataList.First(a => a.SettingType == DefaultAccountSettingType.AccountsPayable).BusinessObject.AccountId = Expense;
+                step.SaveChanges(step.DataList.Cast<IUIObject>());
+
+                file.Reopen();
+
+                var reopened = file.Open<ESABaseLinkedAccount>(UIViewType.ESALinkedAccounts);
+                Assert.Equal("Cheque Account", reopened.DataList.First(a => a.SettingType == DefaultAccountSettingType.AccountsReceivable).Account.AccountName);
+                Assert.Equal(Payables, reopened.DataList.First(a => a.SettingType == DefaultAccountSettingType.AccountsPayable).AccountId);
             }
         }
     }
