@@ -7,7 +7,7 @@ namespace VALNEVIK.Huxley.Data
     /// A line of a quote, order or bill: an item bought (quantity times unit price) or another
     /// amount, debited to an expense or inventory account, with its tax code.
     /// </summary>
-    public class PurchaseLine : IPurchaseEventLine
+    public class PurchaseLine : IPurchaseEventLine, IPurchaseOrderLine, IPurchaseQuoteLine
     {
         public string Description { get; set; }
         public int? ItemId { get; set; }

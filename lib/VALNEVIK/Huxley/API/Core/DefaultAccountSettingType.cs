@@ -49,6 +49,7 @@ namespace VALNEVIK.Huxley.API.Core
         PrimaryFinanceChargeAccount = FinanceCharges,
         PrimaryDepositHoldingAccount = CollectedDeposits,
         TradeCreditors = AccountsPayable,
+        CurrencyGainLossExpense = CurrencyGainLoss,
         DirectDepositAccount = 101,
         FlexibleAccountWithNameOption1 = 102,
         FlexibleAccountWithNameOption2 = 103,
