@@ -54,8 +54,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         JobBalancesContainerIsNull,
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
+        NoObjectLoaded,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
-        NoObjectLoaded,
     }
 }
