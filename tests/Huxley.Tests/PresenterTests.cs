@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Utilities;
 using Xunit;
 
@@ -31,7 +32,10 @@ namespace Huxley.Tests
             { UIViewType.CreateCopySaleOrder, "the transaction to copy" },
             { UIViewType.CreateCopySaleQuote, "the transaction to copy" },
             { UIViewType.CreateCopyTransferMoney, "the transaction to copy" },
+            { UIViewType.CreditTerms, "the sale's or purchase's credit terms" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
+            { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
+            { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
@@ -115,6 +119,8 @@ namespace Huxley.Tests
                 presenter.SetApplication(new UIApplication());
                 presenter.MessageBoxAlert = alerts;
                 presenter.SetActiveCompanyFile(CompanyFileDatabase.Create(Path.Combine(folder, "Company.hux")));
+                // Screens open for the new file's Administrator, signed in as on the Login screen.
+                ((UserLoginContext)UIContextFactory.Create(presenter, UIViewType.UserLogin)).Login("Administrator", string.Empty);
                 guard.Start();
                 foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => UIViewPresenter.GetControllerType(v) != null && !NeedParameters.ContainsKey(v)).OrderBy(v => v.ToString()))
                 {
