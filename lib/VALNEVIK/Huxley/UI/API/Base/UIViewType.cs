@@ -279,5 +279,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ActivitySlip,
         MultipleActivitySlipList,
         TimeBillingCustomersList,
+        AccountsReceivableList,
+        Notifications,
+        RecurringPurchasesList,
     }
 }
