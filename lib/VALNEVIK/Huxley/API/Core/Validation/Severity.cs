@@ -11,7 +11,8 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         Info = 1,
         Warning = 2,
         Error = 3,
+        Undefined = -1,
         Fail = Error,
-        Undefined = -1
+        Serious = Error
     }
 }
