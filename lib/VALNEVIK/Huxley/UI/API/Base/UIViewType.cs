@@ -282,5 +282,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         AccountsReceivableList,
         Notifications,
         RecurringPurchasesList,
+        PrintInvoicesEmail,
     }
 }
