@@ -283,5 +283,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         Notifications,
         RecurringPurchasesList,
         PrintInvoicesEmail,
+        BankingLinkedAccounts,
+        SalesLinkedAccounts,
+        PurchasesLinkedAccounts,
+        PayrollLinkedAccounts,
+        ESALinkedAccounts,
     }
 }
