@@ -194,6 +194,7 @@ namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
+namespace VALNEVIK.Huxley.UI.Framework.Interactions { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
@@ -224,6 +225,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
@@ -237,6 +239,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
+namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
@@ -248,6 +251,7 @@ namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
 namespace VALNEVIK.Huxley.UI.Resources.Finance { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
+namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }
 namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }

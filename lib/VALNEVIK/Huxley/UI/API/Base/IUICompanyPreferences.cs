@@ -41,7 +41,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool UseOfflineBackupRestore { get; }
         bool UseTimesheets { get; }
         System.DayOfWeek UseTimesheetsWeekStarts { get; }
-        bool IsOnlineEmail { get; }
+        bool IsOnlineEmail { get; set; }
         bool IncludeInvoiceNumberInEmail { get; set; }
         bool IncludeInvoiceOrderNumberInEmail { get; set; }
         bool IncludeInvoiceQuoteNumberInEmail { get; set; }

@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
 {
     public interface IUICompanySendEmailProfile
     {
+        VALNEVIK.Huxley.API.Entities.ContentDelivery SendEmailOption { get; set; }
+        IList<IUIValidationResult> Validate();
     }
 }

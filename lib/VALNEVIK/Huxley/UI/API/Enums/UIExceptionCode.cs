@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataObjectServiceResultIsNull,
         OutOfDate,
         BT225,
+        ApplicationServiceNotFound,
         SpendMoneyEventNotFound,
         TaxCodeNoLongerExist,
         FailCreateService,

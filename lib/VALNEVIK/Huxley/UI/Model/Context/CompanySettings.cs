@@ -90,6 +90,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
         public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; } = new Data.CompanySendEmailProfile();
+        ContentDelivery IUICompanySendEmailProfile.SendEmailOption { get => DefaultSendEmailProfile.SendEmailOption; set => DefaultSendEmailProfile.SendEmailOption = value; }
+        IList<IUIValidationResult> IUICompanySendEmailProfile.Validate() => new Facades.Common.UICompanySendEmailProfile(DefaultSendEmailProfile).Validate();
         public bool IncludeInvoiceNumberInEmail { get; set; }
         public bool IncludeInvoiceOrderNumberInEmail { get; set; }
         public bool IncludeInvoiceQuoteNumberInEmail { get; set; }

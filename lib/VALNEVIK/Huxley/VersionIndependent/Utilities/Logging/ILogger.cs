@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void Warning(string message, params object[] args);
         void Error(string message);
         void ErrorException(string message, Exception exception);
+        void Error(string message, Exception exception);
         void InformationException(Exception exception);
         void WarningException(Exception exception);
         void WarningException(string message, Exception exception);

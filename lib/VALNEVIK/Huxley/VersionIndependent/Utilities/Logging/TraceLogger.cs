@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         public void Error(string message) => Write("ERROR", message);
 
         public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
+        public void Error(string message, Exception exception) => ErrorException(message, exception);
 
         public void InformationException(Exception exception) => Write("INFO", exception.ToString());
         public void WarningException(Exception exception) => Write("WARN", exception.ToString());

@@ -110,6 +110,14 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("InvoicePayment", "Saved", observations));
         }
 
+        public void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action)
+        {
+            var observations = Observations();
+            observations["Page"] = page.ToString();
+            observations["Action"] = action.ToString();
+            Send(new Trackable("Wizard", feature, observations));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
@@ -46,6 +47,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 BusinessObject.CctoEmail = value;
                 OnPropertyChanged(nameof(CctoEmail));
             }
+        }
+
+        public ContentDelivery SendEmailOption
+        {
+            get { return BusinessObject.SendEmailOption; }
+            set
+            {
+                BusinessObject.SendEmailOption = value;
+                OnPropertyChanged(nameof(SendEmailOption));
+            }
+        }
+
+        public IList<IUIValidationResult> Validate()
+        {
+            return ValidationResultsLocal().ToList();
         }
 
         /// <summary>A sender name and a reply address are needed; the addresses must be e-mail addresses.</summary>

@@ -13,6 +13,15 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             OpenLoansAndFinance
         }
 
+        public enum WizardPage
+        {
+            None
+        }
+
+        public enum WizardAction
+        {
+        }
+
         public enum CommandCentrePage
         {
             HomePage,
