@@ -1,0 +1,66 @@
+using System.Linq;
+using VALNEVIK.Huxley.API.ApplicationServices.Container;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.RF.Framework.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.EmailAssistant;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class EmailAndUpdateTests
+    {
+        private static EmailAssistantController OpenEmailAssistant(OpenCompanyFile file)
+        {
+            var controller = new EmailAssistantController();
+            controller.InitializeController(new CompanySendEmailProfileContext(file.Context()), new EntityInfo(null, null, EditMode.Edit));
+            controller.InvokeInjectDataRecord(controller.DataRecord);
+            return controller;
+        }
+
+        [Fact]
+        public void Email_assistant_keeps_the_sender_and_online_email_in_the_settings_record()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var assistant = OpenEmailAssistant(file);
+                var profile = (UICompanySendEmailProfile)assistant.DataRecord.CompanySendEmailProfile;
+                profile.FromName = "Harbour Traders";
+                profile.ReplyToEmail = "accounts@harbour.example";
+                assistant.ActivateOnlineEmail();
+                assistant.SaveChanges(new[] { assistant.DataRecord });
+
+                file.Reopen();
+
+                Assert.True(file.Context().CompanyPreferences.IsOnlineEmail);
+                Assert.Equal("accounts@harbour.example", file.Context().CreateService<ICompanySendEmailProfileContainerService>().GetCompanyDefaultSendEmailProfile().ReplyToEmail);
+                var reopened = OpenEmailAssistant(file);
+                Assert.True(reopened.HasEnabledOnlineEmail());
+                Assert.Equal("Harbour Traders", ((UICompanySendEmailProfile)reopened.DataRecord.CompanySendEmailProfile).FromName);
+            }
+        }
+
+        [Fact]
+        public void Email_assistant_refuses_a_bad_reply_address_and_stores_the_default_form_it_falls_back_to()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var assistant = OpenEmailAssistant(file);
+                var profile = (UICompanySendEmailProfile)assistant.DataRecord.CompanySendEmailProfile;
+                profile.FromName = "Harbour Traders";
+                profile.ReplyToEmail = "not an address";
+                Assert.Contains(assistant.Validate(), r => r.Severity == Severity.Error);
+                profile.ReplyToEmail = "accounts@harbour.example";
+                Assert.Empty(assistant.Validate());
+
+                var name = assistant.GetDefaultFormName(CompanyDefaultFormType.Invoice);
+                Assert.Equal(CompanyDefaultForms.GetCompanyDefaultFormNameByType(CompanyDefaultFormType.Invoice), name);
+                Assert.Equal(name, file.Context().CreateService<ICompanyDefaultFormContainerService>().GetStoredLastUsedFormsValue(CompanyDefaultFormType.Invoice));
+            }
+        }
+    }
+}
