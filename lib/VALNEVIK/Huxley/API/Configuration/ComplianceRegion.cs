@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         US,
         Unknown,
         NewZealand = NZ,
+        ANZ = AU,
+        Global = Unknown + 1,
         Au = AU,
         Nz = NZ,
     }

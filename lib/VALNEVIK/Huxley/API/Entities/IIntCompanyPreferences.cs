@@ -70,6 +70,9 @@ namespace VALNEVIK.Huxley.API.Entities
         bool ConfirmOnline { get; set; }
         bool WarnDuplicateInvoice { get; set; }
         bool UseTimesheets { get; set; }
+        VALNEVIK.Huxley.API.Enums.PreferencesUseTimesheetsAction UseTimesheetsAction { get; set; }
+        int TimeBillingUnitMinutes { get; set; }
+        bool AllowNegativeInventory { get; set; }
         bool IsOnlineEmail { get; set; }
         int? DefaultSendEmailProfileId { get; set; }
         ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }

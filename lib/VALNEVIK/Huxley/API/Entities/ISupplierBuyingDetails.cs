@@ -10,10 +10,11 @@ namespace VALNEVIK.Huxley.API.Entities
         PurchaseLayoutType PurchaseLayout { get; set; }
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
+        bool UseSupplierTaxCode { get; set; }
+        decimal CreditLimit { get; set; }
+        ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
         int? ExpenseAccountId { get; set; }
-        bool UseSupplierTaxCode { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
-        ICreditTerms CreditTerms { get; }
     }
 }

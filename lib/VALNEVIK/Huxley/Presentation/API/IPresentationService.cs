@@ -33,5 +33,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
         IEnumerable<ICustomFormSummary> GetCustomFormSummary();
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
+        /// <summary>The detail jobs kept for the customer card.</summary>
+        IEnumerable<ICardJob> GetCardJobs(int cardId);
     }
 }

@@ -13,7 +13,8 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         string Message { get; }
         string PropertyName { get; }
         object Target { get; }
-        object BusinessObject { get; }
+        /// <summary>The record the result is about, as shown to the user.</summary>
+        object BusinessObject { get; set; }
         object[] Parameters { get; }
     }
 }

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     public interface IPayrollSettings : IBusinessObject
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        int? DefaultSuperannuationFundId { get; set; }
         int DefaultGrossHoursPayrollCategoryId { get; set; }
         int? ActivePayRunId { get; set; }
         int CurrentYear { get; set; }

@@ -14,5 +14,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
         }
 
         public bool IsInactive => BusinessObject.IsInactive;
+
+        public int Id => BusinessObject.Id;
+
+        public string ItemNumber => BusinessObject.ItemNumber;
+
+        public string ItemName => BusinessObject.ItemName;
+
+        public bool IsInventoried => BusinessObject.IsInventoried;
     }
 }
