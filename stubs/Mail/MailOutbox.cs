@@ -17,6 +17,9 @@ namespace VALNEVIK.Huxley.UI.Utilities
         /// <summary>The outbox of the open company file; none while no company file is open.</summary>
         public static string Folder { get; private set; }
 
+        /// <summary>Told of each message a sender has put in the outbox: recipients, subject, kind of document and its number.</summary>
+        public static Action<string, string, VALNEVIK.Huxley.API.Entities.Notification.EmailResourceType, string> Sent { get; set; }
+
         public static void OpenBeside(string companyFilePath)
         {
             Folder = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(companyFilePath)), Path.GetFileNameWithoutExtension(companyFilePath) + " Outbox");

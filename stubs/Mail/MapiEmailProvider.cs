@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 throw new FileNotFoundException("An attachment cannot be found.", missing);
             }
             MailOutbox.Write(to, subject, body, files);
+            MailOutbox.Sent?.Invoke(to, subject, resourceType, documentNumber);
             return true;
         }
     }

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         NewZealand = NZ,
         ANZ = AU,
         Global = Unknown + 1,
+        OnlineBusinessManager,
         Au = AU,
         Nz = NZ,
     }

@@ -36,5 +36,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARTouch,
         Account,
         Basic,
+        AccountRightPlatinum,
+        AccountRightBasic,
     }
 }

@@ -344,6 +344,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
         public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
+        public static string SendEmailFail_Header => "E-mail not delivered";
+        public static string SendEmailFail_Message => "The e-mail to {0} could not be delivered: {1}";
+        public static string SendEmailQueued_Header => "E-mail waiting to be sent";
+        public static string SendEmailQueued_Message => "The e-mail is in the outbox and goes out when your mail program sends it.";
         public static string SingleTouchPayroll_DataCheck_Error_Message => "The payroll details could not be checked. Try again later.";
         public static string SingleTouchPayroll_DataCheck_Error_Title => "Payroll details check";
         public static string SingleTouchPayroll_DataCheck_Success_Message => "The payroll details are ready for single touch payroll reporting.";

@@ -15,5 +15,11 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         HTMLInvoiceTemplate,
         CreditCardReceiptDocument,
         EftposReceiptDocument,
+        Timesheets_Proapprover,
+        ExpenseClaims_Proapprover,
+        Purchase,
+        PurchaseReturn,
+        Sales_Order,
+        Sales_Invoice,
     }
 }

@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                VALNEVIK.Huxley.UI.Utilities.MailOutbox.Sent = (to, subject, type, number) => new VALNEVIK.Huxley.Services.Entities.SentEmailLogService(database).Record(to, subject, type, number);
                 IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.API.Entities.Notification
+{
+    public enum EmailDeliveryStatus
+    {
+        None,
+        Queued,
+        Failed
+    }
+}
