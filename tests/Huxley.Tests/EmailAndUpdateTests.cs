@@ -5,7 +5,13 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.RF.Framework.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.API.Entities.Notification;
+using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.UI.Controllers.EmailAssistant;
+using VALNEVIK.Huxley.UI.Controllers.SmartEmail;
+using VALNEVIK.Huxley.UI.Model.Facades.SmartEmail;
+using VALNEVIK.Huxley.UI.Resources;
+using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using Xunit;
@@ -60,6 +66,41 @@ namespace Huxley.Tests
                 var name = assistant.GetDefaultFormName(CompanyDefaultFormType.Invoice);
                 Assert.Equal(CompanyDefaultForms.GetCompanyDefaultFormNameByType(CompanyDefaultFormType.Invoice), name);
                 Assert.Equal(name, file.Context().CreateService<ICompanyDefaultFormContainerService>().GetStoredLastUsedFormsValue(CompanyDefaultFormType.Invoice));
+            }
+        }
+    
+        private static SentEmailLogController OpenSentEmailLog(OpenCompanyFile file)
+        {
+            var controller = new SentEmailLogController();
+            var session = (UIContext)file.Context();
+            session.CurrentUser = new VALNEVIK.Huxley.Data.User { Id = 1, UserName = "Administrator" };
+            controller.InitializeController(UIContextFactory.ForController(session, typeof(SentEmailLogController)));
+            return controller;
+        }
+
+        [Fact]
+        public void An_email_put_in_the_outbox_is_listed_in_the_sent_email_log_as_queued()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Context();
+                Assert.True(new MapiEmailProvider().SendMessage("ann@client.example; bob@client.example", "Invoice 00000123", "Please find attached.", EmailResourceType.Invoice, "00000123", null));
+
+                file.Reopen();
+
+                var log = OpenSentEmailLog(file);
+                log.SelectedEmailResourceTypeFilters = log.EmailTypeFilterList.First(f => f.Value == "All").Key;
+                var line = new UISmartEmailDetailLog(log.FilterRecord().Single());
+                Assert.Equal("00000123", line.DocumentNumber);
+                Assert.Equal(new[] { "ann@client.example", "bob@client.example" }, line.DeliveryStatuses.Select(d => d.Email));
+                log.BuildDeliveryStatusToolTip(line, out var header, out var body);
+                Assert.Equal(Languages.SendEmailQueued_Header, header);
+
+                log.SelectedEmailResourceTypeFilters = log.EmailTypeFilterList.Keys.First(k => k.Length == 1 && k[0] != EmailResourceType.Invoice);
+                Assert.Empty(log.FilterRecord());
+                log.SelectedEmailResourceTypeFilters = log.EmailTypeFilterList.First(f => f.Value == "All").Key;
+                log.DateTo = log.DateFrom = System.DateTime.Today.AddDays(-1);
+                Assert.Empty(log.FilterRecord());
             }
         }
     }

@@ -9,7 +9,7 @@ namespace VALNEVIK.Huxley.API.Extensions
         public static readonly IDictionary<EmailResourceType, string> EmailResourceTypeDict = new Dictionary<EmailResourceType, string>
         {
             { EmailResourceType.Invoice, "Invoice" },
-            { EmailResourceType.Quote, "Quote" },
+            { EmailResourceType.Quote, "Purchase quote" },
             { EmailResourceType.Sales_Order, "Order" },
             { EmailResourceType.Statement, "Statement" },
             { EmailResourceType.PurchaseOrder, "Purchase order" },
