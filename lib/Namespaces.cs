@@ -3,6 +3,7 @@
 namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
+namespace Huxley.ClientApplicationServices.Base { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }

@@ -158,7 +158,7 @@ namespace Huxley.Tests
             }
         }
     
-        private sealed class OfferedUpdate : VALNEVIK.Huxley.UI.Model.Interfaces.IUpdateInfo
+        private sealed class OfferedUpdate : VALNEVIK.Huxley.UI.Controllers.Update.IUpdateInfo
         {
             public string NewVersion => "2.3.5";
             public string ReleaseNotesHtml => "<p>New</p>";

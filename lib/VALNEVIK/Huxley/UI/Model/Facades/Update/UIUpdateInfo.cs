@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.UI.Controllers.Update;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Update

@@ -1,0 +1,7 @@
+namespace AccountRight.UpdateServices.Model
+{
+    public enum ProgramUpdateStatus
+    {
+        Success
+    }
+}
