@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
+        public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
 
         /// <summary>Names under which forms find controller members.</summary>
