@@ -14,6 +14,10 @@ using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using AccountRight.UpdateServices;
+using AccountRight.UpdateServices.Model;
+using VALNEVIK.Huxley.UI.Controllers.ProductMessage;
+using VALNEVIK.Huxley.UI.Controllers.Update;
 using Xunit;
 
 namespace Huxley.Tests
@@ -101,6 +105,72 @@ namespace Huxley.Tests
                 log.SelectedEmailResourceTypeFilters = log.EmailTypeFilterList.First(f => f.Value == "All").Key;
                 log.DateTo = log.DateFrom = System.DateTime.Today.AddDays(-1);
                 Assert.Empty(log.FilterRecord());
+            }
+        }
+    
+        [Fact]
+        public void The_download_screen_shows_the_update_and_passes_on_the_end_of_its_download()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var source = System.IO.Path.Combine(file.Folder, "Setup.exe");
+                System.IO.File.WriteAllText(source, "installer");
+                var manager = new DownloadStatusManager();
+                var update = new UpdateInfo(new UpdateState { NewVersion = "2.4.0", ReleaseNotesHtml = "<p>New</p>" });
+                var download = file.Open<UpdateDownloadController>(UIViewType.UpdateDownload, new EntityInfo(null, null, update, manager));
+                Assert.Equal("2.4.0", download.DataSource.NewVersionDetailText);
+                var completed = false;
+                download.DownloadCompleted += (sender, e) => completed = true;
+                manager.Download(new System.Uri(source), System.IO.Path.Combine(file.Folder, "Downloaded.exe"));
+                for (var i = 0; i < 500 && !completed; i++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.True(completed);
+                Assert.Equal("installer", System.IO.File.ReadAllText(System.IO.Path.Combine(file.Folder, "Downloaded.exe")));
+
+                var withoutManager = new UpdateDownloadController();
+                Assert.Throws<System.ArgumentNullException>(() => withoutManager.InitializeController(file.Context(), new EntityInfo(null, null, update)));
+            }
+        }
+
+        private sealed class RequestBuilder : IUpdateRequestBuilder
+        {
+            public UpdateRequest BuildRequest(IUpdateContext updateContext, bool resume = false, bool waitForLonger = false) => new UpdateRequest { IsResuming = resume, WaitForLonger = waitForLonger };
+        }
+
+        [Fact]
+        public void An_update_check_through_the_scheduler_asks_the_update_server_and_finds_no_update_on_offer()
+        {
+            var server = new AccountRight.UpdateServices.Model.Api.UpdateOrchestrator();
+            IUpdateScheduler scheduler = new UpdateScheduler(new RequestBuilder(), server);
+            scheduler.StartUpdate(null, true, true);
+            Assert.Null(scheduler.FinishUpdate(System.Threading.CancellationToken.None).NewVersion);
+            Assert.True(server.LastRequest.IsResuming && server.LastRequest.WaitForLonger);
+
+            scheduler.StartUpdate(null);
+            var cancelled = new System.Threading.CancellationToken(true);
+            try
+            {
+                Assert.Null(scheduler.FinishUpdate(cancelled));
+            }
+            catch (System.OperationCanceledException)
+            {
+            }
+            Assert.Null(new DoNothingScheduler().FinishUpdate(System.Threading.CancellationToken.None).NewVersion);
+        }
+
+        [Fact]
+        public void The_announcement_window_shows_the_page_of_the_message()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var message = new ProductMessageEntity { ContentId = "Release", AnnouncementUrl = new System.Uri("https://example.com/news") };
+                var window = new VALNEVIK.Huxley.UI.Controllers.Update.InProductMessagingNotificationController();
+                window.InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), "Release", message));
+                Assert.Equal(message.AnnouncementUrl, window.DataSource.AnnouncementUrl);
+                Assert.Throws<System.ArgumentNullException>(() => new VALNEVIK.Huxley.UI.Controllers.Update.InProductMessagingNotificationController().InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), "Release")));
             }
         }
     }

@@ -98,7 +98,7 @@ namespace Huxley.Tests
                 var kept = new ArlPersistedMessageData { MessageId = "Welcome", MessageContent = "info.example/welcome", Trigger = "CompanyFile.Open" }.ConvertToProductMessage();
                 Assert.Equal(new Uri("http://info.example/welcome"), kept.AnnouncementUrl);
                 var message = new LocalMessageEntity { ContentId = kept.ContentId, AnnouncementUrl = kept.AnnouncementUrl };
-                var window = new InProductMessagingNotificationController();
+                var window = new VALNEVIK.Huxley.UI.Controllers.ProductMessage.InProductMessagingNotificationController();
                 window.InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), message.ContentId, message));
                 Assert.Equal(message.AnnouncementUrl, window.DataSource.AnnouncementUrl);
                 window.PingBackServerOnClose(true);

@@ -50,6 +50,7 @@ namespace Huxley.Tests
             { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
             { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
             { UIViewType.UserAccess, "its three selection parameters" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
