@@ -66,6 +66,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BASLink_FormSelection_KD0_14201 => "Choose whether to prepare the annual GST return or the fourth quarter activity statement.";
         public static string BASLink_FormSelection_KD0_14203 => "Choose whether to prepare the annual GST return or the final instalment return.";
         public static string BASLink_FormSelection_KD3_14202 => "Choose whether to prepare the annual instalment activity statement or the final instalment return.";
+        public static string BASLink_Pre_Conversion_Purge_Financial => "The transactions of this period were purged, so the activity statement cannot be prepared from this company file.";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
@@ -138,6 +139,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
+        public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
@@ -310,6 +312,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_AU => "GST";
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
+        public static string RecurringTransactions_TransactionsThatCouldNotBeRecorded => "{0} recurring transactions were due; {1} of them could not be recorded.";
         public static string Restore_CloudCompanyFileRestore_OtherUsersLoggedOn => "These users are logged on to the online company file:\n{0}\nRestoring will replace it. Continue?";
         public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
         public static string Restore_UnableToRestoreError_Title => "Unable to restore";

@@ -21,5 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }
+        bool ApplyPaymentsToOldestBill { get; }
+        bool ShowSupplierInvoiceNumberInPayments { get; }
     }
 }
