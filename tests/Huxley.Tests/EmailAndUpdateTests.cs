@@ -173,5 +173,19 @@ namespace Huxley.Tests
                 Assert.Throws<System.ArgumentNullException>(() => new VALNEVIK.Huxley.UI.Controllers.Update.InProductMessagingNotificationController().InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), "Release")));
             }
         }
+    
+        [Fact]
+        public void The_update_check_of_an_opened_file_names_its_edition_and_finds_it_on_this_computer()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var update = new OpenedCompanyFileUpdateContext(file.Presenter.ActiveCompanyFile, VALNEVIK.Huxley.UI.Controllers.Update.UpdateType.FullInstaller);
+                Assert.Equal(file.Context().ProductProfile.ComplianceRegion, update.GetCompanyFileComplianceRegion());
+                Assert.Equal(file.Context().ProductProfile.ProductCode, update.GetCompanyFileProductCode());
+                Assert.False(update.IsCompanyFileReadOnly());
+                Assert.False(update.IsNetworkRemoteServer());
+                Assert.Equal("localhost", update.GetServerLocatorInformation().ServerName);
+            }
+        }
     }
 }

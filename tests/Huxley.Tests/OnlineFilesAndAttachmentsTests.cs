@@ -173,7 +173,7 @@ namespace Huxley.Tests
             public VALNEVIK.Huxley.API.Configuration.ProductCode GetCompanyFileProductCode() => default(VALNEVIK.Huxley.API.Configuration.ProductCode);
             public VALNEVIK.Huxley.UI.Controllers.Update.UpdateType UpdateType => VALNEVIK.Huxley.UI.Controllers.Update.UpdateType.FullInstaller;
             public bool IsNetworkRemoteServer() => Remote;
-            public VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation GetServerLocatorInformation() => VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation>.NewInstance();
+            public VALNEVIK.Huxley.UI.Model.Interfaces.IServerAddressInfomation GetServerLocatorInformation() => VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.UI.Model.Interfaces.IServerAddressInfomation>.NewInstance();
         }
 
         [Fact]

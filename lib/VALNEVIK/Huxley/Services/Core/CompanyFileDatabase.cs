@@ -48,6 +48,15 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public VALNEVIK.Huxley.UI.API.Base.IUIProductProfile ProductProfile => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
 
+        public bool IsReadOnly => Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
+
+        public VALNEVIK.Huxley.UI.API.Base.IUIConnection Connection => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileConnection(IsOnlineFile);
+
+        /// <summary>The file is on this computer, so the library locator asked about it is this computer's.</summary>
+        public bool IsConnectionToLocalServer => true;
+
+        public int ServerLocatorPort => VALNEVIK.Huxley.UI.Framework.Utilities.ClientNetworkHelper.GetLocalServerLocatorPortNumber();
+
         /// <summary>The user signed in to this file; none until someone signs in.</summary>
         public VALNEVIK.Huxley.API.Entities.IUser CurrentUser { get; set; }
 

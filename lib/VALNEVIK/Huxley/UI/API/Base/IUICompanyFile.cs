@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsOnlineFile { get; }
         IUICompanyFileLicence Licence { get; }
         IUIProductProfile ProductProfile { get; }
+        bool IsReadOnly { get; }
+        IUIConnection Connection { get; }
+        bool IsConnectionToLocalServer { get; }
+        int ServerLocatorPort { get; }
         IUICompanyFileApplication Application { get; }
         System.Threading.CancellationTokenSource CancellationTokenSource { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);

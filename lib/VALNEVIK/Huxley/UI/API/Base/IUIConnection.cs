@@ -4,5 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIConnection
     {
         bool IsCloudConnection { get; }
+        bool IsForInProcMode { get; }
+        bool IsForInProcOrNetworkMode { get; }
+        string Server { get; }
     }
 }

@@ -11,5 +11,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public bool IsCloudConnection { get; }
+
+        /// <summary>A file from disk is opened by this program itself, on this computer.</summary>
+        public bool IsForInProcMode => !IsCloudConnection;
+
+        public bool IsForInProcOrNetworkMode => !IsCloudConnection;
+
+        public string Server => VALNEVIK.Huxley.UI.Resources.Constants.HuxleyServer_Name_Local;
     }
 }

@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
+namespace VALNEVIK.Huxley.UI.Model.Interfaces
 {
     /// <summary>Where a company file server's locator answers.</summary>
     public interface IServerAddressInfomation
