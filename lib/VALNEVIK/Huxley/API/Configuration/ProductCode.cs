@@ -36,6 +36,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         ARTouch,
         Account,
         Basic,
+        Accounting10,
+        Local20,
         AccountRightPlatinum,
         AccountRightBasic,
     }
