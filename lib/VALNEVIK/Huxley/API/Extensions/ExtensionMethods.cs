@@ -9,6 +9,9 @@ namespace VALNEVIK.Huxley.API.Extensions
         public static readonly IDictionary<EmailResourceType, string> EmailResourceTypeDict = new Dictionary<EmailResourceType, string>
         {
             { EmailResourceType.Invoice, "Invoice" },
+            { EmailResourceType.SalesInvoice, "Sales invoice" },
+            { EmailResourceType.CustomerOrder, "Sales order" },
+            { EmailResourceType.CustomerQuote, "Sales quote" },
             { EmailResourceType.Quote, "Purchase quote" },
             { EmailResourceType.Sales_Order, "Order" },
             { EmailResourceType.Statement, "Statement" },
