@@ -3,6 +3,7 @@
 namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
+namespace Huxley.ClientApplicationServices.Base { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
@@ -224,6 +225,7 @@ namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
+namespace VALNEVIK.Huxley.UI.Framework.Interactions { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
@@ -259,6 +261,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
@@ -277,6 +280,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
+namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
@@ -289,6 +293,7 @@ namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
 namespace VALNEVIK.Huxley.UI.Resources.Finance { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
+namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }
 namespace VALNEVIK.Huxley.UI.Resources.LocalisedText { }
 namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }

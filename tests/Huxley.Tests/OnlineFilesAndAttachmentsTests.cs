@@ -98,7 +98,7 @@ namespace Huxley.Tests
                 var kept = new ArlPersistedMessageData { MessageId = "Welcome", MessageContent = "info.example/welcome", Trigger = "CompanyFile.Open" }.ConvertToProductMessage();
                 Assert.Equal(new Uri("http://info.example/welcome"), kept.AnnouncementUrl);
                 var message = new LocalMessageEntity { ContentId = kept.ContentId, AnnouncementUrl = kept.AnnouncementUrl };
-                var window = new InProductMessagingNotificationController();
+                var window = new VALNEVIK.Huxley.UI.Controllers.ProductMessage.InProductMessagingNotificationController();
                 window.InitializeController(file.Context(), new EntityInfo(typeof(ProductMessageEntity), message.ContentId, message));
                 Assert.Equal(message.AnnouncementUrl, window.DataSource.AnnouncementUrl);
                 window.PingBackServerOnClose(true);
@@ -158,7 +158,7 @@ namespace Huxley.Tests
             }
         }
     
-        private sealed class OfferedUpdate : VALNEVIK.Huxley.UI.Model.Interfaces.IUpdateInfo
+        private sealed class OfferedUpdate : VALNEVIK.Huxley.UI.Controllers.Update.IUpdateInfo
         {
             public string NewVersion => "2.3.5";
             public string ReleaseNotesHtml => "<p>New</p>";
@@ -173,7 +173,7 @@ namespace Huxley.Tests
             public VALNEVIK.Huxley.API.Configuration.ProductCode GetCompanyFileProductCode() => default(VALNEVIK.Huxley.API.Configuration.ProductCode);
             public VALNEVIK.Huxley.UI.Controllers.Update.UpdateType UpdateType => VALNEVIK.Huxley.UI.Controllers.Update.UpdateType.FullInstaller;
             public bool IsNetworkRemoteServer() => Remote;
-            public VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation GetServerLocatorInformation() => VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.IServerAddressInfomation>.NewInstance();
+            public VALNEVIK.Huxley.UI.Model.Interfaces.IServerAddressInfomation GetServerLocatorInformation() => VALNEVIK.ARLive.Dynamic.ARLiveDynamicType<VALNEVIK.Huxley.UI.Model.Interfaces.IServerAddressInfomation>.NewInstance();
         }
 
         [Fact]

@@ -37,6 +37,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Account,
         Basic,
         Accounting10,
-        Local20
+        Local20,
+        AccountRightPlatinum,
+        AccountRightBasic,
     }
 }

@@ -18,6 +18,12 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         SalesInvoice,
         CustomerOrder,
         CustomerQuote,
-        Undefined
+        Undefined,
+        Timesheets_Proapprover,
+        ExpenseClaims_Proapprover,
+        Purchase,
+        PurchaseReturn,
+        Sales_Order,
+        Sales_Invoice,
     }
 }
