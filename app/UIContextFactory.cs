@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);
+                case UIViewType.EmailAssistant: return new CompanySendEmailProfileContext(session);
                 case UIViewType.ApplySaleReturn: return new ApplyToSaleContext(session);
                 default:
                     return session;

@@ -288,5 +288,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PurchasesLinkedAccounts,
         PayrollLinkedAccounts,
         ESALinkedAccounts,
+        EmailAssistant,
+        SentEmailLog,
     }
 }
