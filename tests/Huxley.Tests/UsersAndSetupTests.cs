@@ -149,6 +149,41 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_new_invoice_takes_the_next_number_set_on_the_numbering_screen_and_the_next_one_follows()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var numbering = file.Open<SalesNumberingController>(UIViewType.SalesNumbering, new EntityInfo(EditMode.Edit));
+                numbering.DataRecord.UseSeparateNumbering = true;
+                numbering.DataRecord.Sequences.Single(s => s.Type == IdentifierSequenceEventType.SalesInvoice).DisplayID = "IV000199";
+                numbering.SaveChanges(new[] { numbering.DataRecord });
+
+                var session = file.Context();
+                var income = session.CreateService<IAccountService>().InsertItem(new Account { AccountType = AccountType.Revenue, AccountNumber = "1000", Name = "Sales", SubType = SubAccountType.Income });
+                var receivables = session.CreateService<IAccountService>().InsertItem(new Account { AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors", SubType = SubAccountType.AccountsReceivable });
+                session.CreateService<IDefaultAccountSettingsService>().UpdateDefaultAccounts(new List<IDefaultAccountSetting> { new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = receivables.Id } });
+                var customer = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Customer, Name = "Harbour Cafe" });
+                var sales = session.CreateService<IIntSaleEventService>();
+                Func<ISaleEvent> invoice = () =>
+                {
+                    var sale = (SaleEvent)sales.GetNewItem();
+                    sale.CardId = customer.Id;
+                    sale.Lines.Add(new SaleLine { AccountId = income.Id, Amount = 80m });
+                    return sales.InsertItem(sale);
+                };
+
+                Assert.Equal("IV000199", invoice().EventId);
+                Assert.Equal("IV000200", invoice().EventId);
+
+                file.Reopen();
+
+                var reopened = file.Open<SalesNumberingController>(UIViewType.SalesNumbering, new EntityInfo(EditMode.Edit));
+                Assert.Equal("IV000201", reopened.DataRecord.Sequences.Single(s => s.Type == IdentifierSequenceEventType.SalesInvoice).DisplayID);
+                Assert.Equal("00000001", reopened.DataRecord.Sequences.Single(s => s.Type == IdentifierSequenceEventType.SalesQuote).DisplayID);
+            }
+        }
+
+        [Fact]
         public void A_change_of_serial_number_is_refused_by_the_licence_server()
         {
             using (var file = new OpenCompanyFile())

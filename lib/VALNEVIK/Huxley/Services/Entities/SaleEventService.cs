@@ -186,6 +186,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 Post(_replaced, -1);
             }
             Post(record, 1);
+            SaleRules.MoveNumberOn(Database, record);
         }
 
         protected override void OnDeleting(SaleEvent record)

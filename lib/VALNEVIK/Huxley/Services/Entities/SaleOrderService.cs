@@ -33,6 +33,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.UpdateItem(item, out results);
         }
 
+        protected override void OnSaving(SaleOrder record)
+        {
+            SaleRules.MoveNumberOn(Database, record);
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ISaleOrder item)
         {
             return SaleRules.Check(Database, (SaleOrder)item, Records);

@@ -33,6 +33,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.UpdateItem(item, out results);
         }
 
+        protected override void OnSaving(SaleQuote record)
+        {
+            SaleRules.MoveNumberOn(Database, record);
+        }
+
         protected override IEnumerable<IValidationResult> Validate(ISaleQuote item)
         {
             return SaleRules.Check(Database, (SaleQuote)item, Records);

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -16,19 +18,53 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// </summary>
     public static class SaleRules
     {
-        public static string NextNumber(IEnumerable<Sale> sales)
+        /// <summary>The next number a new sale of that kind takes, as set on the sales numbering screen: the invoices' number is shared by all unless numbering is separate.</summary>
+        public static string NextNumber(CompanyFileDatabase database, IdentifierSequenceEventType type)
         {
-            var numbers = sales.Select(s => s.InvoiceNumber ?? string.Empty)
-                .Where(n => n.Length > 0 && n.All(char.IsDigit))
-                .Select(long.Parse);
-            return (numbers.DefaultIfEmpty(0).Max() + 1).ToString("D8");
+            return Sequence(database, type).DisplayID;
+        }
+
+        /// <summary>A sale saved under the next number moves it on: the digits at its end counted up, keeping their width.</summary>
+        public static void MoveNumberOn(CompanyFileDatabase database, Sale sale)
+        {
+            var sequence = Sequence(database, TypeOf(sale));
+            if (sale.InvoiceNumber != sequence.DisplayID)
+            {
+                return;
+            }
+            var number = sequence.DisplayID.ToCharArray();
+            var i = number.Length - 1;
+            while (i >= 0 && number[i] == '9')
+            {
+                number[i--] = '0';
+            }
+            if (i >= 0 && char.IsDigit(number[i]))
+            {
+                number[i]++;
+                sequence.DisplayID = new string(number);
+            }
+            else
+            {
+                sequence.DisplayID = new string(number).Insert(i + 1, "1");
+            }
+        }
+
+        private static IdentifierSequenceEventType TypeOf(Sale sale)
+        {
+            return sale is SaleOrder ? IdentifierSequenceEventType.SalesOrder : sale is SaleQuote ? IdentifierSequenceEventType.SalesQuote : IdentifierSequenceEventType.SalesInvoice;
+        }
+
+        private static SalesSequence Sequence(CompanyFileDatabase database, IdentifierSequenceEventType type)
+        {
+            var settings = database.Single<CompanySettings>();
+            return settings.SalesSequences.First(s => s.Type == (settings.UseSeparateSalesNumbering ? type : IdentifierSequenceEventType.SalesInvoice));
         }
 
         public static void Prepare(CompanyFileDatabase database, Sale sale, IEnumerable<Sale> stored)
         {
             if (string.IsNullOrWhiteSpace(sale.InvoiceNumber))
             {
-                sale.InvoiceNumber = NextNumber(stored);
+                sale.InvoiceNumber = NextNumber(database, TypeOf(sale));
             }
             if (sale.Uid == Guid.Empty)
             {

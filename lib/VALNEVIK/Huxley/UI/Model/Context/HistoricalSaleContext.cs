@@ -68,7 +68,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 HistoricalSale = sale,
                 Card = card,
                 isFinanciallyEditable = Invoices.IsFinanciallyEditable(sale),
-                NextEventId = SaleRules.NextNumber(Database.Table<Data.SaleEvent>())
+                NextEventId = SaleRules.NextNumber(Database, VALNEVIK.Huxley.API.Enums.IdentifierSequenceEventType.SalesInvoice)
             };
         }
     }
