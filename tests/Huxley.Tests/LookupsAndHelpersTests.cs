@@ -5,6 +5,8 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Notification;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -220,6 +222,64 @@ namespace Huxley.Tests
                     Count<SuperannuationFundLookupController>(file),
                     Count<CommentLookupController>(file),
                 });
+            }
+        }
+
+        [Fact]
+        public void User_invoice_bill_and_form_template_lookups_list_the_stored_records_through_their_filters()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Add(new Account { Id = 3, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+                database.Table<Account>().Add(new Account { Id = 4, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+                database.Table<Account>().Add(new Account { Id = 5, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = VALNEVIK.Huxley.API.Core.DefaultAccountSettingType.AccountsReceivable, AccountId = 3 });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = VALNEVIK.Huxley.API.Core.DefaultAccountSettingType.AccountsPayable, AccountId = 4 });
+                database.Table<User>().Add(new User { Id = database.NextId<User>(), UserName = "Zoe" });
+                database.Table<User>().Add(new User { Id = database.NextId<User>(), UserName = "(SYSTEM)", IsSystem = true });
+                database.Save();
+                var session = file.Context();
+                foreach (var po in new[] { "PO-7", null })
+                {
+                    var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+                    sale.CardId = 1;
+                    sale.CustomerPO = po;
+                    sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 100m, AccountId = 5 });
+                    session.CreateService<ISaleEventService>().InsertItem(sale, out _);
+                }
+                foreach (var supplierInvoice in new[] { null, "SI-9" })
+                {
+                    var bill = (PurchaseEvent)session.CreateService<IIntPurchaseEventService>().GetNewItem();
+                    bill.CardId = 3;
+                    bill.SupplierInvoiceNumber = supplierInvoice;
+                    bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = 50m, AccountId = 5 });
+                    session.CreateService<IIntPurchaseEventService>().InsertItem(bill, out _);
+                }
+
+                var users = Lookup<UserLookupController>(file);
+                Assert.Contains(users.DataList, u => u.BusinessObject.UserName == "Zoe");
+                Assert.Contains(users.DataList, u => u.BusinessObject.UserName == "(SYSTEM)");
+                Assert.Equal(users.DataList.Count - 1, users.GetActiveList().Count);
+
+                var invoices = Lookup<InvoiceLookupController>(file);
+                Assert.Equal(2, invoices.DataList.Select(i => i.BusinessObject.InvoiceNumber).Where(n => !string.IsNullOrEmpty(n)).Distinct().Count());
+                Assert.All(invoices.DataList, i => Assert.Equal(100m, i.BusinessObject.BalanceDue));
+                Assert.Equal(invoices.DataList.Select(i => i.BusinessObject.InvoiceNumber).OrderBy(n => n), invoices.DataList.Select(i => i.BusinessObject.InvoiceNumber));
+                invoices.SearchFilter = InvoiceLookupFilter.CustomerPO;
+                Assert.Equal(new[] { "PO-7" }, invoices.DataList.Select(i => i.BusinessObject.CustomerPO));
+
+                var bills = Lookup<BillLookupController>(file);
+                Assert.Equal(2, bills.DataList.Select(b => b.BusinessObject.BillNumber).Where(n => !string.IsNullOrEmpty(n)).Distinct().Count());
+                Assert.All(bills.DataList, b => Assert.Equal(50m, b.BusinessObject.BalanceDue));
+                bills.SearchFilter = BillLookupFilter.SupplierInvoice;
+                Assert.Equal(new[] { "SI-9" }, bills.DataList.Select(b => b.BusinessObject.SupplierInvoice));
+
+                var templates = Lookup<FormTemplateLookupController>(file);
+                templates.FormCategory = FormCategories.Invoice;
+                Assert.Equal(new[] { "Plain Invoice" }, templates.DataList.Select(t => t.BusinessObject.TemplateInfo.FormTemplateDisplayName));
+                templates.FormSubCategory = FormSubCategories.Items;
+                Assert.Equal(new[] { "Plain Items" }, templates.DataList.Select(t => t.BusinessObject.TemplateInfo.FormTemplateDisplayName));
             }
         }
 
