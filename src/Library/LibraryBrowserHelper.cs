@@ -75,7 +75,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                                 differentDays), Languages.LibraryBrowser_EntitlementStatusArrearsAlertTitle,
                             MessageBoxAlertButtons.OkCancel,
                             Languages.MessageBoxAlert_Update, null,
-                            Languages.MessageBoxAlert_RemindMeLater, null, 270, 67, null);
+                            Languages.MessageBoxAlert_RemindMeLater, null, 270, 67, (Action)null);
                         // OK is the first button, labelled Update, yet it maps to RemindMeLater.
                         // Any other answer, including closing the dialog, maps to Open, so the
                         // file still opens while inside grace.
@@ -153,7 +153,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                                 differentDays), Languages.LibraryBrowser_EntitlementStatusArrearsAlertTitle,
                             MessageBoxAlertButtons.OkCancel,
                             Languages.MessageBoxAlert_Update, null,
-                            Languages.MessageBoxAlert_RemindMeLater, null, 270, 67, null);
+                            Languages.MessageBoxAlert_RemindMeLater, null, 270, 67, (Action)null);
                         return choice == System.Windows.Forms.DialogResult.OK
                             ? DialogResultStatus.RemindMeLater
                             : DialogResultStatus.Open;

@@ -191,6 +191,14 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ItemRegisterSearchBy_SingleItem => "Single Item";
         public static string JobDetail_DefaultJobName => "New Job";
         public static string LibraryBrowser_CompanyName => "Company name: ";
+        public static string LibraryBrowser_EntitlementStatusArrearsAdminAlertGracePeriod => "The subscription for this company file is overdue. Update the payment details within {0} days to keep working with the file.";
+        public static string LibraryBrowser_EntitlementStatusArrearsAdminAlertOutsideGracePeriod => "The subscription for this company file is overdue and the grace period has ended. Update the payment details, or open the file read-only.";
+        public static string LibraryBrowser_EntitlementStatusArrearsAlertTitle => "Subscription overdue";
+        public static string LibraryBrowser_EntitlementStatusCancelledAlert => "The subscription for this company file has been cancelled. You can open the file read-only, or contact us.";
+        public static string LibraryBrowser_EntitlementStatusCancelledAlertTitle => "Subscription cancelled";
+        public static string LibraryBrowser_EntitlementStatusExpiredAdminAlert => "The subscription for this company file has expired. Subscribe to keep working with the file, or open it read-only.";
+        public static string LibraryBrowser_EntitlementStatusExpiredAlert => "The subscription for this company file has expired. Ask the subscription administrator to subscribe, or open the file read-only.";
+        public static string LibraryBrowser_EntitlementStatusExpiredAlertTitle => "Subscription expired";
         public static string LibraryBrowser_ItemNoLongerExists => "The selected {0} no longer exists.";
         public static string LibraryBrowser_MyComputer => "My computer";
         public static string LibraryBrowser_MyComputer_FileImportConfirmationMessage => "The company file will be copied into the library on this computer. Continue?";
@@ -215,7 +223,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MDIParentForm_UploadDownloadSyncChanges => "Transferring changes...";
         public static string MessageBoxAlert_Cancel => "Cancel";
         public static string MessageBoxAlert_Close => "Close";
+        public static string MessageBoxAlert_OpenAsReadOnly => "Open read-only";
         public static string MessageBoxAlert_Refresh => "Refresh";
+        public static string MessageBoxAlert_RemindMeLater => "Remind me later";
         public static string MessageBoxAlert_Subscribe => "Subscribe";
         public static string MessageBoxAlert_SubscribeNow => "Subscribe now";
         public static string MessageBoxAlert_Update => "Update";

@@ -5,6 +5,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
     {
         SBUFSTGracePeriod,
         SBUFSAPostGracePeriod,
-        SBUFSEnded
+        SBUFSEnded,
+        Open,
+        ExpiredOpenReadOnly,
+        Subscribe,
+        Update,
+        RemindMeLater,
+        Error
     }
 }
