@@ -23,52 +23,339 @@ namespace VALNEVIK.Huxley.App
         /// </summary>
         private static readonly Dictionary<UIViewType, string> ControllerNames = new Dictionary<UIViewType, string>
         {
-            { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
+            { UIViewType.AboutPremier, "Help.AboutPremierController" },
+            { UIViewType.Account, "Accounts.AccountController" },
+            { UIViewType.AccountBudget, "Budgets.AccountBudgetController" },
+            { UIViewType.AccountBudgetShortCut, "Budgets.AccountBudgetShortCutController" },
             { UIViewType.AccountList, "Accounts.AccountListController" },
+            { UIViewType.AccountOpeningBalances, "Setup.BalancesAccountController" },
+            { UIViewType.AccountPaySpendMoneyOut, "Banking.SpendMoneyController" },
+            { UIViewType.AccountRegisters, "AccountRegisters.AccountRegistersController" },
+            { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
+            { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.Activity, "TimeBilling.ActivityDetailController" },
+            { UIViewType.ActivityHistory, "TimeBilling.ActivityHistoryController" },
             { UIViewType.ActivityList, "TimeBilling.ActivityListController" },
+            { UIViewType.ActivityLog, "TimeBilling.ActivityLogController" },
+            { UIViewType.ActivitySlip, "TimeBilling.ActivitySlipController" },
+            { UIViewType.AddNetworkLibrary, "Library.AddNetworkLibraryController" },
+            { UIViewType.AdvanceSearchList, "SalesAndPurchases.AdvanceSearchListController" },
+            { UIViewType.AgedPayableAnalysis, "Cards.AgedPayableAnalysisController" },
+            { UIViewType.ApplyPurchaseReturn, "Purchases.ApplyToPurchaseController" },
+            { UIViewType.ApplySaleReturn, "Sales.ApplyToSaleController" },
+            { UIViewType.Attachments, "Attachments.AttachmentsController" },
+            { UIViewType.AutoBuildItem, "InventoryItems.AutoBuildItemController" },
+            { UIViewType.BackOrderList, "Sales.BackOrderListController" },
+            { UIViewType.BackupRestore, "BackupRestore.BackupController" },
+            { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
+            { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
+            { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
+            { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
+            { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
+            { UIViewType.BASInformation, "Accounts.BASInformationController" },
+            { UIViewType.BASLink, "Accounts.BASLinkController" },
+            { UIViewType.BASLinkFormSelection, "Accounts.BASLinkFormSelectionController" },
+            { UIViewType.BuildAssemblies, "InventoryItems.BuildItemController" },
+            { UIViewType.BusinessCalendar, "Setup.BusinessCalendarController" },
             { UIViewType.BusinessInsights, "Accounts.BusinessInsightsCashPositionController" },
+            { UIViewType.BusinessInsightsAccounts, "Accounts.BusinessInsights.BusinessInsightsAccountsController" },
+            { UIViewType.BusinessInsightsAgedPayable, "Accounts.BusinessInsightsAgedPayableController" },
+            { UIViewType.BusinessInsightsAgedPayableBySupplier, "Accounts.BusinessInsightsAgedPayableBySupplierController" },
+            { UIViewType.BusinessInsightsAgedReceivable, "Accounts.BusinessInsightsAgedReceivableController" },
+            { UIViewType.BusinessInsightsAgedReceivableByCustomer, "Accounts.BusinessInsightsAgedReceivableByCustomerController" },
+            { UIViewType.BusinessInsightsBankingCreditCardAccounts, "Accounts.BusinessInsights.BusinessInsightsBankingCreditCardAccountsController" },
+            { UIViewType.BusinessInsightsCashFlowWorksheet, "BusinessInsights.BusinessInsightsCashFlowWorksheetController" },
+            { UIViewType.BusinessInsightsCashPositionEstimate, "Accounts.BusinessInsightsCashPositionEstimateController" },
+            { UIViewType.BusinessInsightsCashPositionEstimateDetail, "Accounts.BusinessInsightsCashPositionEstimateDetailController" },
+            { UIViewType.BusinessInsightsCumulativeIncomeExpensesPL, "Accounts.BusinessInsightsCumulativeIncomeExpensesPLController" },
+            { UIViewType.BusinessInsightsCurrentMonthProfitability, "Accounts.BusinessInsightsCurrentMonthProfitabilityController" },
+            { UIViewType.BusinessInsightsCustomerSalesHistory, "Accounts.BusinessInsightsCustomerSalesHistoryController" },
+            { UIViewType.BusinessInsightsCustomersOwing, "Accounts.BusinessInsightsCustomersOwingController" },
+            { UIViewType.BusinessInsightsCustomise, "BusinessInsights.BusinessInsightsCustomiseController" },
+            { UIViewType.BusinessInsightsIncomeExpenses, "Accounts.BusinessInsightsIncomeExpensesController" },
+            { UIViewType.BusinessInsightsItemProfitMargin, "Accounts.BusinessInsights.BusinessInsightsItemProfitMarginController" },
+            { UIViewType.BusinessInsightsPendingSales, "BusinessInsights.BusinessInsightsPendingSalesController" },
+            { UIViewType.BusinessInsightsSalesActivities, "BusinessInsights.BusinessInsightsSalesActivitiesController" },
+            { UIViewType.BusinessInsightsSalesForecast, "BusinessInsights.BusinessInsightsSalesForecastController" },
+            { UIViewType.BusinessInsightsSalesVSBudget, "BusinessInsights.BusinessInsightsSalesVSBudgetController" },
+            { UIViewType.BusinessInsightsSupplierPurchaseHistory, "Accounts.BusinessInsightsSupplierPurchaseHistoryController" },
+            { UIViewType.BusinessInsightsSuppliersOwed, "Accounts.BusinessInsightsSuppliersOwedController" },
+            { UIViewType.BusinessInsightsTopCustomers, "Accounts.BusinessInsightsTopCustomersController" },
+            { UIViewType.BusinessInsightsTopSellingItems, "Accounts.BusinessInsightsTopSellingItemsController" },
+            { UIViewType.BusinessInsightsTopSpending, "Accounts.BusinessInsightsTopSpendingController" },
+            { UIViewType.BusinessInsightsTopSuppliers, "Accounts.BusinessInsightsTopSuppliersController" },
             { UIViewType.Card, "Cards.CardDetailController" },
+            { UIViewType.CardAdvanceSearch, "Cards.CardAdvanceSearchController" },
+            { UIViewType.CardBuyingDetails, "Cards.CardBuyingDetailsController" },
+            { UIViewType.CardEmail, "Cards.CardEmailController" },
+            { UIViewType.CardJob, "Cards.CardJobController" },
             { UIViewType.CardList, "Cards.CardListController" },
+            { UIViewType.CardPaymentDetailsCustomer, "Cards.CardPaymentDetailsCustomerController" },
+            { UIViewType.CardPaymentDetailsEmployee, "Cards.CardPaymentDetailsEmployeeController" },
+            { UIViewType.CardPaymentDetailsEmployeeNZ, "Cards.CardPaymentDetailsEmployeeNZController" },
+            { UIViewType.CardPaymentDetailsSupplierNZ, "Cards.CardPaymentDetailsSupplierNZController" },
+            { UIViewType.CardRegisters, "Cards.CardRegistersController" },
+            { UIViewType.Cards_CardPaymentDetails, "Cards.CardPaymentDetailsController" },
+            { UIViewType.CardSellingDetails, "Cards.CardSellingDetailsController" },
+            { UIViewType.CardSummaryList, "Cards.CardSummaryListController" },
             { UIViewType.CategoryList, "Category.CategoryListController" },
+            { UIViewType.ChangeProductLevel, "ActivationAndConfirmation.ChangeProductLevelController" },
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
+            { UIViewType.ChangeSerialNumberSingleStep, "ActivationAndConfirmation.ChangeSerialNumberSingleStepController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
+            { UIViewType.ChooseSchedulePayments, "Sales.ChooseSchedulePaymentsController" },
+            { UIViewType.CloseAPayrollYear, "ClosePayrollYear.CloseAPayrollYearController" },
+            { UIViewType.CloudRegistration, "Collaboration.CloudRegistrationController" },
+            { UIViewType.CombineAccounts, "Accounts.CombineAccountsController" },
+            { UIViewType.CombineCards, "Cards.CombineCardsController" },
+            { UIViewType.CombineTaxCodes, "TaxCodes.CombineTaxCodesController" },
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
+            { UIViewType.Comment, "SalesAndPurchases.CommentController" },
+            { UIViewType.CommentList, "SalesAndPurchases.CommentListController" },
+            { UIViewType.CompanyFileReadOnlyModeMessage, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
+            { UIViewType.CompanyInfo, "Setup.CompanyInfoController" },
+            { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },
+            { UIViewType.ConfirmSuperRegistration, "Payroll.ARLive.ConfirmSuperRegistrationController" },
+            { UIViewType.ContactAlertsList, "ToDoList.ContactAlertsListController" },
+            { UIViewType.ContactLog, "Cards.ContactLogController" },
+            { UIViewType.CountInventory, "InventoryItems.CountInventoryController" },
+            { UIViewType.CreateCopyCashPayment, "RecurringTransactions.CreateCopyCashPaymentController" },
+            { UIViewType.CreateCopyCashReceipt, "RecurringTransactions.CreateCopyCashReceiptController" },
+            { UIViewType.CreateCopyGeneralAccounting, "RecurringTransactions.CreateCopyGeneralAccountingController" },
+            { UIViewType.CreateCopyPurchase, "RecurringTransactions.CreateCopyPurchaseController" },
+            { UIViewType.CreateCopyPurchaseOrder, "RecurringTransactions.CreateCopyPurchaseOrderController" },
+            { UIViewType.CreateCopyPurchaseQuote, "RecurringTransactions.CreateCopyPurchaseQuoteController" },
+            { UIViewType.CreateCopySale, "RecurringTransactions.CreateCopySaleController" },
+            { UIViewType.CreateCopySaleOrder, "RecurringTransactions.CreateCopySaleOrderController" },
+            { UIViewType.CreateCopySaleQuote, "RecurringTransactions.CreateCopySaleQuoteController" },
+            { UIViewType.CreateCopyTransferMoney, "RecurringTransactions.CreateCopyTransferMoneyController" },
+            { UIViewType.CreatePersonalisedLetters, "Cards.CreatePersonalisedLettersController" },
+            { UIViewType.CreatePersonalisedLettersAdvancedSearch, "Cards.CreatePersonalisedLettersAdvancedSearchController" },
+            { UIViewType.CreditTerms, "CreditTerms.CreditTermsController" },
+            { UIViewType.Currency, "Currency.CurrencyController" },
             { UIViewType.CurrencyList, "Currency.CurrencyListController" },
+            { UIViewType.CustomerBalances, "Setup.CustomerBalancesController" },
+            { UIViewType.CustomerCreditAndHold, "Cards.CustomerCreditAndHoldController" },
+            { UIViewType.CustomerHistory, "Cards.CustomerHistoryController" },
+            { UIViewType.CustomListsFieldsandNames, "CustomLists.CustomListsFieldsandNamesController" },
+            { UIViewType.CustomListsValue, "CustomLists.CustomListsValueController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },
+            { UIViewType.DeductionPayrollCategory, "Payroll.PayrollCategories.DeductionPayrollCategoryController" },
+            { UIViewType.DeductionPayrollCategoryDetail, "Payroll.PayrollCategories.DeductionPayrollCategoryDetailController" },
+            { UIViewType.DepositSchedule, "Sales.DepositScheduleController" },
+            { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
+            { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
+            { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
+            { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
+            { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },
+            { UIViewType.EmploymentClassificationList, "Payroll.EmploymentClassificationListController" },
+            { UIViewType.EnterPurchasesExistingQuoteOrder, "Purchases.EnterPurchasesExistingQuoteOrderController" },
+            { UIViewType.EntitlementDetail, "Payroll.PayrollCategories.EntitlementDetailController" },
+            { UIViewType.EntitlementPayrollCategory, "Payroll.PayrollCategories.EntitlementPayrollCategoryController" },
+            { UIViewType.ESABaseCreditTerm, "EasySetupAssistants.ESABaseCreditTermController" },
+            { UIViewType.ESACustomise, "EasySetupAssistants.ESACustomiseController" },
+            { UIViewType.ESALinkedAccounts, "EasySetupAssistants.ESABaseLinkedAccount" },
+            { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
+            { UIViewType.ESAPayrollsEmployeeList, "EasySetupAssistants.ESAPayrollsEmployeeListController" },
+            { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
+            { UIViewType.ExpenseExemptions, "Payroll.PayrollCategories.ExpenseExemptionsController" },
+            { UIViewType.ExpensePayrollCategory, "Payroll.PayrollCategories.ExpensePayrollCategoryController" },
+            { UIViewType.ExpensePayrollCategoryDetail, "Payroll.PayrollCategories.ExpensePayrollCategoryDetailController" },
+            { UIViewType.ExportForms, "ImportExportForms.ExportFormsController" },
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
+            { UIViewType.FindOnlineFiles, "Collaboration.FindOnlineFilesController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
+            { UIViewType.FindTransactionsBill, "FindTransactions.FindTransactionsBillController" },
+            { UIViewType.FindTransactionsCard, "FindTransactions.FindTransactionsCardController" },
+            { UIViewType.FindTransactionsCategory, "FindTransactions.FindTransactionsCategoryController" },
+            { UIViewType.FindTransactionSimpleSearch, "FindTransactions.FindTransactionSimpleSearchController" },
+            { UIViewType.FindTransactionsInvoice, "FindTransactions.FindTransactionsInvoiceController" },
+            { UIViewType.FindTransactionsItem, "FindTransactions.FindTransactionsItemController" },
+            { UIViewType.FindTransactionsJob, "FindTransactions.FindTransactionsJobController" },
+            { UIViewType.FindTransactionsPayrollCategory, "FindTransactions.FindTransactionsPayrollCategoryController" },
+            { UIViewType.FundPrint, "Funds.FundPrintController" },
+            { UIViewType.FundPrintAdvancedFilter, "Funds.FundPrintAdvancedFilterController" },
+            { UIViewType.GeneralPreferences, "Setup.PreferencesController" },
+            { UIViewType.GetStatement, "Banking.GetStatementController" },
+            { UIViewType.GetStatementConnectBankAccount, "Banking.GetStatementConnectBankAccountController" },
+            { UIViewType.GetStatementGetBankFileName, "Banking.GetStatementGetBankFileNameController" },
+            { UIViewType.HistoricalPurchase, "SalesAndPurchases.HistoricalPurchaseController" },
+            { UIViewType.HistoricalSale, "SalesAndPurchases.HistoricalSaleController" },
+            { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
+            { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
+            { UIViewType.ImportRetailManagerErrorPage, "ImportExportForms.ImportRetailManagerErrorPageController" },
+            { UIViewType.InProductMessaging, "ProductMessage.InProductMessagingNotificationController" },
             { UIViewType.InTray, "InTray.InTrayController" },
+            { UIViewType.InTrayEmailIn, "InTray.InTrayEmailInController" },
             { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
+            { UIViewType.InventoryAdjustment, "InventoryItems.AdjustInventoryController" },
+            { UIViewType.InventoryItem, "InventoryItems.InventoryItemController" },
+            { UIViewType.ItemAdvanceSearch, "InventoryItems.ItemAdvanceSearchController" },
+            { UIViewType.ItemCopyFromSummary, "InventoryItems.ItemCopyFromSummaryController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
+            { UIViewType.ItemLocationSummary, "InventoryItems.ItemLocationSummaryController" },
+            { UIViewType.ItemRegisters, "ItemRegisters.ItemRegistersController" },
+            { UIViewType.ItemsRegister, "InventoryItems.ItemsRegisterController" },
+            { UIViewType.Job, "Jobs.JobController" },
+            { UIViewType.JobBalances, "Setup.JobBalancesController" },
+            { UIViewType.JobBudgets, "Setup.BalancesJobController" },
             { UIViewType.JobList, "Jobs.JobListController" },
+            { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
+            { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
+            { UIViewType.LinkedEmployees, "Payroll.PayrollCategories.LinkedEmployeesController" },
+            { UIViewType.LoadSavedPayRunIntro, "Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController" },
+            { UIViewType.LoadTaxTable, "Setup.LoadTaxTablesController" },
+            { UIViewType.LoansAndFinance, "Banking.LoansAndFinanceController" },
             { UIViewType.Location, "Locations.LocationController" },
             { UIViewType.LocationList, "Locations.LocationListController" },
+            { UIViewType.Login, "Users.UserLoginController" },
+            { UIViewType.MainFormContainer, "MainFormContainerController" },
             { UIViewType.ManagePayments, "Payroll.ARLive.ManagePaymentsController" },
+            { UIViewType.ManageRoleDetails, "Users.UAC.ManageRoleDetailsController" },
+            { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
+            { UIViewType.Markup, "Reimburse.MarkupController" },
+            { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
+            { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
+            { UIViewType.MultipleActivitySlipList, "TimeBilling.MultipleActivitySlipListController" },
             { UIViewType.NewCompanyFile, "EasySetupAssistants.NewCompanyFileController" },
+            { UIViewType.NewItemSalesWithBackorderAlert, "Sales.NewItemSalesWithBackorderAlertController" },
+            { UIViewType.NotEntitledToTaxTablesAlert, "Payroll.ProcessPayroll.ARLive.NotEntitledToTaxTablesAlertController" },
+            { UIViewType.Notifications, "ToDoList.NotificationsController" },
+            { UIViewType.NZGSTReturn, "Accounts.NZGSTReturnController" },
+            { UIViewType.OfflinePassword, "Users.OfflinePasswordController" },
+            { UIViewType.OnlineBackup, "OnlineBackupRestore.OnlineBackupController" },
+            { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
+            { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
+            { UIViewType.PayLeaveInAdvanceParameters, "Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController" },
+            { UIViewType.PaymentDetail_CardPaymentDetails, "PaymentDetail.CardPaymentDetailsController" },
+            { UIViewType.PaymentDetails, "Banking.PaymentDetailsController" },
+            { UIViewType.PaymentDetailsBank, "PaymentDetail.PaymentDetailsBankController" },
+            { UIViewType.PaymentDetailsCreditCard, "PaymentDetail.PaymentDetailsCreditCardController" },
+            { UIViewType.PaymentMethod, "SalesAndPurchases.PaymentMethodController" },
+            { UIViewType.PaymentMethodList, "SalesAndPurchases.PaymentMethodListController" },
+            { UIViewType.PaymentOptions, "Sales.PaymentOptionsController" },
+            { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
+            { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
+            { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
+            { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },
+            { UIViewType.PreferencesUIForm, "Setup.PreferencesController" },
+            { UIViewType.PrintAdvices, "Banking.PrintAdvicesController" },
+            { UIViewType.PrintAdvicesAdvancedFilters, "Banking.PrintAdvicesAdvancedFiltersController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
+            { UIViewType.PrintAdvicesPrintAdvancedFilters, "Banking.PrintAdvicesPrintAdvancedFiltersController" },
+            { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
+            { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
+            { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },
+            { UIViewType.PrintInvoicesEmail, "Sales.PrintInvoicesEmailController" },
+            { UIViewType.PrintInvoicesPrinting, "Sales.PrintInvoicesPrintingController" },
+            { UIViewType.PrintMailingLabels, "Cards.PrintMailingLabelsController" },
+            { UIViewType.PrintMailingLabelsAdvancedSearch, "Cards.PrintMailingLabelsAdvancedSearchController" },
+            { UIViewType.PrintPurchases, "SalesAndPurchases.PrintPurchasesController" },
+            { UIViewType.PrintPurchasesAdvancedFilters, "SalesAndPurchases.PrintPurchasesAdvancedFiltersController" },
+            { UIViewType.PrintPurchasesPrinting, "SalesAndPurchases.PrintPurchasesPrintingController" },
+            { UIViewType.PrintReceipts, "Sales.PrintReceiptsController" },
+            { UIViewType.PrintReceiptsAdvancedFilters, "Sales.PrintReceiptsAdvancedFiltersController" },
+            { UIViewType.PrintReceiptsEmail, "Sales.PrintReceiptsEmailController" },
+            { UIViewType.PrintReceiptsPrinting, "Sales.PrintReceiptsPrintingController" },
+            { UIViewType.PrintStatements, "Sales.PrintStatementsController" },
+            { UIViewType.PrintStatementsAdvancedFilters, "Sales.PrintStatementsAdvancedFiltersController" },
+            { UIViewType.PrintStatementsEmail, "Sales.PrintStatementsEmailController" },
+            { UIViewType.PrintStatementsPrinting, "Sales.PrintStatementsPrintingController" },
+            { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
+            { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
+            { UIViewType.PurchasesLinkedAccounts, "Setup.PurchasesLinkedAccountsController" },
+            { UIViewType.ReceivableAnalysis, "Cards.AgedReceivableAnalysisController" },
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
+            { UIViewType.ReceiveMoneyHelperRecap, "CashTransactions.ReceiveMoneyHelperRecapController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
+            { UIViewType.RecurringPurchasesList, "ToDoList.RecurringPurchasesListController" },
             { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },
-            { UIViewType.SaleInvoice, "Sales.SaleInvoiceController" },
+            { UIViewType.RecurringTransactionSchedule, "RecurringTransactions.RecurringTransactionScheduleController" },
+            { UIViewType.RecurringTransactionScheduleCashPaymentEvent, "RecurringTransactions.RecurringTransactionScheduleControllerCashPaymentEvent" },
+            { UIViewType.RecurringTransactionScheduleCashReceiptEvent, "RecurringTransactions.RecurringTransactionScheduleControllerCashReceiptEvent" },
+            { UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, "RecurringTransactions.RecurringTransactionScheduleControllerGeneralAccountingEvent" },
+            { UIViewType.RecurringTransactionScheduleList, "RecurringTransactions.RecurringTransactionScheduleListController" },
+            { UIViewType.RecurringTransactionSchedulePurchaseEvent, "RecurringTransactions.RecurringTransactionScheduleControllerPurchaseEvent" },
+            { UIViewType.RecurringTransactionSchedulePurchaseOrder, "RecurringTransactions.RecurringTransactionScheduleControllerPurchaseOrder" },
+            { UIViewType.RecurringTransactionSchedulePurchaseQuote, "RecurringTransactions.RecurringTransactionScheduleControllerPurchaseQuote" },
+            { UIViewType.RecurringTransactionScheduleSaleEvent, "RecurringTransactions.RecurringTransactionScheduleControllerSaleEvent" },
+            { UIViewType.RecurringTransactionScheduleSaleOrder, "RecurringTransactions.RecurringTransactionScheduleControllerSaleOrder" },
+            { UIViewType.RecurringTransactionScheduleSaleQuote, "RecurringTransactions.RecurringTransactionScheduleControllerSaleQuote" },
+            { UIViewType.RecurringTransactionScheduleTransferMoney, "RecurringTransactions.RecurringTransactionScheduleControllerTransferMoney" },
+            { UIViewType.RecurringTransactionSearch, "RecurringTransactions.RecurringTransactionSearchController" },
+            { UIViewType.RecurringTransactionsList, "ToDoList.RecurringTransactionsListController" },
+            { UIViewType.ReferralSource, "SalesAndPurchases.ReferralSourceController" },
+            { UIViewType.ReferralSourceList, "SalesAndPurchases.ReferralSourceListController" },
+            { UIViewType.RefundToCustomer, "Sales.PayRefundController" },
+            { UIViewType.RegisterAccount, "Banking.RegisterAccountController" },
+            { UIViewType.RemindAssignUserRoles, "Users.RemindAssignUserRolesController" },
+            { UIViewType.Reminders, "ToDoList.RemindersController" },
+            { UIViewType.RemotePasswordPrompt, "DatabaseSelection.RemotePasswordPromptController" },
+            { UIViewType.Restore, "BackupRestore.RestoreController" },
+            { UIViewType.RestorePassword, "BackupRestore.RestorePasswordController" },
+            { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
+            { UIViewType.ReviewReportableTransactions, "Purchases.ReviewReportableTransactionsController" },
+            { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
+            { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
+            { UIViewType.SalesLinkedAccounts, "Setup.SalesLinkedAccountsController" },
+            { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
+            { UIViewType.SalesRegister, "Sales.SalesRegisterController" },
+            { UIViewType.SaleInvoiceList, "Sales.SaleInvoiceController" },
+            { UIViewType.Sales_PrintFinanceCharge, "Sales.PrintFinanceChargeController" },
+            { UIViewType.SentEmailLog, "SmartEmail.SentEmailLogController" },
+            { UIViewType.SetItemPricesList, "InventoryItems.SetItemPricesListController" },
+            { UIViewType.SetItemPricesShortcut, "InventoryItems.SetItemPricesShortcutController" },
+            { UIViewType.ShippingMethod, "SalesAndPurchases.ShippingMethodController" },
+            { UIViewType.ShippingMethodList, "SalesAndPurchases.ShippingMethodListController" },
+            { UIViewType.SingleTouchPayroll, "Payroll.SingleTouchPayrollController" },
+            { UIViewType.SingleTouchPayrollLanding, "Payroll.SingleTouchPayrollLandingController" },
+            { UIViewType.SingleTouchPayrollReadinessCheckView, "Payroll.SingleTouchPayrollReadinessCheckController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
+            { UIViewType.SpendMoneyHelperRecap, "CashTransactions.SpendMoneyHelperRecapController" },
+            { UIViewType.SplitPayments, "Sales.SplitPaymentsController" },
+            { UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionAfterTaxPayrollCategoryController" },
+            { UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionBeforeTaxPayrollCategoryController" },
+            { UIViewType.SuperannuationExpensePayrollCategory, "Payroll.PayrollCategories.SuperannuationExpensePayrollCategoryController" },
+            { UIViewType.SuperannuationFundList, "Payroll.SuperannuationFundListController" },
+            { UIViewType.SuperannuationPayrollCategory, "Payroll.PayrollCategories.SuperannuationPayrollCategoryController" },
+            { UIViewType.SuperannuationPayrollCategoryDetail, "Payroll.PayrollCategories.SuperannuationPayrollCategoryDetailController" },
             { UIViewType.SuperRateChangeAssistant, "Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController" },
+            { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
+            { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
+            { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
+            { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
+            { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
+            { UIViewType.TaxesPayrollCategoryDetail, "Payroll.PayrollCategories.TaxesPayrollCategoryDetailController" },
+            { UIViewType.TerminationDetails, "Cards.EmployeePayroll.TerminationDetailsController" },
+            { UIViewType.TimeBillingCustomersList, "TimeBilling.TimeBillingInvoice.TimeBillingCustomersList" },
             { UIViewType.ToDoList, "ToDoList.ToDoListController" },
+            { UIViewType.TransactionDate, "ToDoList.TransactionDateController" },
+            { UIViewType.TransactionExchangeRate, "Currency.TransactionExchangeRateController" },
             { UIViewType.TransactionJournal, "CashTransactions.TransactionJournalController" },
             { UIViewType.TransferMoney, "Accounts.TransferMoneyController" },
+            { UIViewType.UACUserDetails, "Users.UAC.UACUserDetailsController" },
+            { UIViewType.UACUserSelection, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
+            { UIViewType.User, "Users.UserController" },
+            { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
+            { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
+            { UIViewType.UserConfirmation, "ActivationAndConfirmation.ConfirmationController" },
+            { UIViewType.UserLogin, "Users.UserLoginController" },
+            { UIViewType.WagesPayrollCategory, "Payroll.PayrollCategories.WagesPayrollCategoryController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
         };
 
@@ -81,7 +368,7 @@ namespace VALNEVIK.Huxley.App
 
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
-        private readonly List<GenericView> _views = new List<GenericView>();
+        private readonly List<Form> _views = new List<Form>();
         private readonly List<Form> _hiddenModals = new List<Form>();
         private object _activeCompanyFile;
         private IUIContext _mainContext;
@@ -117,6 +404,10 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Makes the given company file the active one (null closes it) and tells listeners.</summary>
         public void SetActiveCompanyFile(object companyFile)
         {
+            if (companyFile != _activeCompanyFile)
+            {
+                SignInContext = null;
+            }
             (_mainContext as IDisposable)?.Dispose();
             _mainContext = null;
             _activeCompanyFile = companyFile;
@@ -126,6 +417,9 @@ namespace VALNEVIK.Huxley.App
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>The session the user signed in to the active company file on, through the Login screen.</summary>
+        public IUIContext SignInContext { get; set; }
 
         public IUIApplication Application { get; private set; }
 
@@ -184,12 +478,15 @@ namespace VALNEVIK.Huxley.App
         /// A dialog answers the controller's record, or the list item chosen, when the user
         /// confirmed it, otherwise how the dialog was closed.
         /// </summary>
-        private object ShowDialog(UIViewType viewType, GenericView view, IWin32Window owner)
+        private object ShowDialog(UIViewType viewType, Form form, IWin32Window owner)
         {
             CancelAnswers.TryGetValue(viewType, out object cancel);
-            if (view == null)
+            if (!(form is GenericView view))
             {
-                return cancel ?? DialogResult.Cancel;
+                using (form)
+                {
+                    return form?.ShowDialog(owner ?? _mainWindow) ?? cancel ?? DialogResult.Cancel;
+                }
             }
             using (view)
             {
@@ -199,7 +496,7 @@ namespace VALNEVIK.Huxley.App
             }
         }
 
-        private GenericView CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
+        private Form CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
         {
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
@@ -208,11 +505,19 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
-            GenericView view;
+            Form view;
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
-                view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
+                if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
+                {
+                    // The load tax tables screen asks and tells through its own view interface.
+                    view = new LoadTaxTablesView(loadTaxTables, MessageBoxAlert);
+                }
+                else
+                {
+                    view = new GenericView(viewType, controller, refreshMethod, isDialog, MessageBoxAlert);
+                }
             }
             catch (Exception ex)
             {
@@ -230,9 +535,19 @@ namespace VALNEVIK.Huxley.App
             return view;
         }
 
-        private IEnumerable<GenericView> OpenViews(UIViewType viewType)
+        private IEnumerable<Form> OpenViews(UIViewType viewType)
         {
-            return _views.Where(v => v.ViewType == viewType).ToList();
+            return _views.Where(v => ViewTypeOf(v) == viewType).ToList();
+        }
+
+        private static UIViewType ViewTypeOf(Form view)
+        {
+            return view is GenericView generic ? generic.ViewType : UIViewType.LoadTaxTable;
+        }
+
+        private static IController ControllerOf(Form view)
+        {
+            return (view as GenericView)?.Controller ?? ((LoadTaxTablesView)view).Controller;
         }
 
         public bool HasFormsOpen(UIViewType viewType)
@@ -242,20 +557,20 @@ namespace VALNEVIK.Huxley.App
 
         public bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes)
         {
-            return _views.Any(v => !viewTypes.Contains(v.ViewType));
+            return _views.Any(v => !viewTypes.Contains(ViewTypeOf(v)));
         }
 
         /// <summary>Brings forward the first open screen of the type (on the given entity id, when one is given).</summary>
         public bool ReactivateFirstFormOfType(UIViewType viewType, object id = null)
         {
-            var view = OpenViews(viewType).FirstOrDefault(v => id == null || Equals(v.Controller.EntInfo?.Id, id));
+            var view = OpenViews(viewType).FirstOrDefault(v => id == null || Equals(ControllerOf(v).EntInfo?.Id, id));
             view?.Activate();
             return view != null;
         }
 
         public void CloseEntityFormIfOpen(UIViewType viewType, Type entityType, object id)
         {
-            foreach (var view in OpenViews(viewType).Where(v => v.Controller.EntInfo?.EntityType == entityType && Equals(v.Controller.EntInfo?.Id, id)))
+            foreach (var view in OpenViews(viewType).Where(v => ControllerOf(v).EntInfo?.EntityType == entityType && Equals(ControllerOf(v).EntInfo?.Id, id)))
             {
                 view.Close();
             }
@@ -274,7 +589,7 @@ namespace VALNEVIK.Huxley.App
 
         public void HideConfirmationMessageOnOpenWindows()
         {
-            foreach (var view in _views)
+            foreach (var view in _views.OfType<GenericView>())
             {
                 view.ConfirmOnClose = false;
             }

@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_60004_EmailClientFailedToSend,
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
+        WordNotFound,
         EntitlementProcessingException,
         TokenProvisionFailed,
         TokenRevokedOffline,
@@ -67,5 +68,11 @@ namespace VALNEVIK.Huxley.API
         InvoiceFinanceServiceUnavailable,
         SSEEmailOpen,
         Snt_OutlookDialogOpen,
+        TaxTableRetrievalFailed,
+        CompanyNotEntitledForTaxTables,
+        TrinityUploadError,
+        EmptyArgument,
+        InitialisationFailed,
+        MailFeatureNotEnabled,
     }
 }

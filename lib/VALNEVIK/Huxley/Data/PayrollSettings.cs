@@ -8,5 +8,11 @@ namespace VALNEVIK.Huxley.Data
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        public int? DefaultSuperannuationFundId { get; set; }
+        public int DefaultGrossHoursPayrollCategoryId { get; set; }
+        public int? ActivePayRunId { get; set; }
+        public int CurrentYear { get; set; }
+        public int DefaultHourlyWagesPayrollCategoryId { get; set; }
+        public int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

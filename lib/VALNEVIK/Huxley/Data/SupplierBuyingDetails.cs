@@ -7,11 +7,13 @@ namespace VALNEVIK.Huxley.Data
     {
         public DocumentAction PurchaseDelivery { get; set; }
         public PurchaseLayoutType PurchaseLayout { get; set; }
+        public string PrintedForm { get; set; }
         public int? TaxCodeId { get; set; }
         public int? FreightTaxCodeId { get; set; }
         public string Memo { get; set; }
-        public int? ExpenseAccountId { get; set; }
         public bool UseSupplierTaxCode { get; set; }
+        public decimal CreditLimit { get; set; }
+        public int? ExpenseAccountId { get; set; }
         public bool? TaxablePaymentsReporting { get; set; }
         public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }

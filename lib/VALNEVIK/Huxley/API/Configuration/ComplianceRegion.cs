@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.API.Configuration
         US,
         Unknown,
         NewZealand = NZ,
+        ANZ = AU,
+        Global = Unknown + 1,
+        OnlineBusinessManager,
         Au = AU,
         Nz = NZ,
     }

@@ -8,9 +8,11 @@ namespace VALNEVIK.Huxley.API.Entities
         Vendor = Supplier,
         CardSupplier = Supplier,
         Employee,
+        Individual = Employee,
         Personal,
         Any,
         Unknown = -1,
-        Undefined = -2
+        Undefined = -2,
+        _NONE = -3
     }
 }

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -12,7 +16,26 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal TotalAmount { get; set; }
         int? AccountId { get; set; }
         int? TaxCodeId { get; set; }
+        int? CategoryId { get; set; }
         ICreditTerms CreditTerms { get; }
         bool IsHistorical { get; }
+        /// <summary>The amount before tax.</summary>
+        MutableAmount Amount { get; }
+        MutableAmount EffectiveTaxAmount { get; }
+        /// <summary>What has been paid or settled against the bill.</summary>
+        MutableAmount AllocatedAmount { get; }
+        MutableAmount PaidToDate { get; }
+        decimal? AmountForeign { get; }
+        decimal EffectiveTaxAmountForeign { get; }
+        decimal AllocatedAmountForeign { get; }
+        decimal PaidToDateForeign { get; }
+        /// <summary>More has been paid or settled than the bill is for, leaving a debit.</summary>
+        bool IsOverpaid { get; }
+        IDictionary<string, PropertyObject> Properties { get; }
+        IList<IPurchaseEventLine> Lines { get; }
+        DocumentAction DocumentAction { get; set; }
+        int? ForeignCurrencyId { get; }
+        string ForeignCurrencyCode { get; }
+        decimal? CurrencyExchangeRate { get; }
     }
 }

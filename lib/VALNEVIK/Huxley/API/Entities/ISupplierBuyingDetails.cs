@@ -8,12 +8,14 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         DocumentAction PurchaseDelivery { get; set; }
         PurchaseLayoutType PurchaseLayout { get; set; }
+        string PrintedForm { get; set; }
         int? TaxCodeId { get; set; }
         int? FreightTaxCodeId { get; set; }
+        bool UseSupplierTaxCode { get; set; }
+        decimal CreditLimit { get; set; }
+        ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
         int? ExpenseAccountId { get; set; }
-        bool UseSupplierTaxCode { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
-        ICreditTerms CreditTerms { get; }
     }
 }

@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Enums
         Email,
         NotSet,
         Show,
-        Send = Email
+        Send = Email,
+        MarkAsSent = Send,
+        EmailAndShare = Email
     }
 }

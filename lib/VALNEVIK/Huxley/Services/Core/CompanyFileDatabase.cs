@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile
+    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
@@ -37,9 +37,25 @@ namespace VALNEVIK.Huxley.Services.Core
         /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
         public bool IsOnlineFile => false;
 
+        public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
+
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileApplication Application { get; } = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileApplication();
+
+        /// <summary>Cancels work started for this company file, such as fetching product messages.</summary>
+        public System.Threading.CancellationTokenSource CancellationTokenSource { get; } = new System.Threading.CancellationTokenSource();
+
         public VALNEVIK.Huxley.UI.API.Base.IUIProductProfile ProductProfile => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+
+        public bool IsReadOnly => Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
+
+        public VALNEVIK.Huxley.UI.API.Base.IUIConnection Connection => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileConnection(IsOnlineFile);
+
+        /// <summary>The file is on this computer, so the library locator asked about it is this computer's.</summary>
+        public bool IsConnectionToLocalServer => true;
+
+        public int ServerLocatorPort => VALNEVIK.Huxley.UI.Framework.Utilities.ClientNetworkHelper.GetLocalServerLocatorPortNumber();
 
         /// <summary>The user signed in to this file; none until someone signs in.</summary>
         public VALNEVIK.Huxley.API.Entities.IUser CurrentUser { get; set; }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        public IEnumerable<ICard> GetAllEmployees() => GetAllItems().Where(c => c.Type == CardType.Employee).ToList();
+
         public IEnumerable<ICard> GetCardByAdvancedSearch(CardType cardType, DateTime? lastContactBefore, DateTime? recontactOnOrBefore,
             string identifiers, string postcodeFrom, string postcodeTo, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
         {
@@ -48,6 +50,33 @@ namespace VALNEVIK.Huxley.Services.Entities
         public ISupplier GetNewSupplier()
         {
             return new Card { Type = CardType.Supplier };
+        }
+
+        public ICustomer CopyToCustomer(ICard card)
+        {
+            return CopyAs(card, CardType.Customer);
+        }
+
+        public ISupplier CopyToSupplier(ICard card)
+        {
+            return CopyAs(card, CardType.Supplier);
+        }
+
+        public IEmployee CopyToEmployee(ICard card)
+        {
+            return CopyAs(card, CardType.Employee);
+        }
+
+        public IPersonal CopyToPersonal(ICard card)
+        {
+            return CopyAs(card, CardType.Personal);
+        }
+
+        private Card CopyAs(ICard card, CardType type)
+        {
+            var copy = Database.Copy((Card)card);
+            copy.Type = type;
+            return copy;
         }
 
         protected override IEnumerable<IValidationResult> Validate(ICard item)

@@ -75,6 +75,8 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
 
+        public IEnumerable<ICardLookup> GetAllCustomerLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Customer).ToList();
+
         public IEnumerable<ICardLookup> GetAllEmployeeLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee).ToList();
 
         public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();
@@ -215,7 +217,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static bool IsHourlyWages(PayrollCategory category) => category.Type == PayrollCategoryType.Wages && category.WageType == WagePayrollCategoryType.Hourly;
 
         private List<IPayrollCategoriesLookup> PayrollCategories(Func<PayrollCategory, bool> kind) =>
-            _database.Table<PayrollCategory>().Where(kind).Select(c => (IPayrollCategoriesLookup)_database.Copy(c)).ToList();
+            _database.FindAll<PayrollCategory>().Where(kind).Select(c => (IPayrollCategoriesLookup)_database.Copy(c)).ToList();
 
         private List<T> All<T>() where T : class
         {

@@ -17,12 +17,25 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
+        public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
 
         /// <summary>Names under which forms find controller members.</summary>
         public static class FormActionMethodNames
         {
             public const string IsPriceLevelApplicable = "IsPriceLevelApplicable";
+        }
+
+        /// <summary>The names under which the balances screens offer their members to their views.</summary>
+        public static class UIContextMethodNames
+        {
+            public const string CardId = "CardId";
+            public const string GetDetail = "GetDetail";
+            public const string GetSummary = "GetSummary";
+            public const string IsSummary = "IsSummary";
+            public const string LinkedAccountBalance = "LinkedAccountBalance";
+            public const string TotalPurchasesBalance = "TotalPurchasesBalance";
+            public const string TransactionsCantBeChanged = "TransactionsCantBeChanged";
         }
     }
 }

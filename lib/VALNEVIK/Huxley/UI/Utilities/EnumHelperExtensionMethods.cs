@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.UI.Utilities
 {
     public static class EnumHelperExtensionMethods
     {
+        /// <summary>The display text of an enum value for the product's region.</summary>
+        public static string GetLocalisedText(Enum value, IUIProductProfile productProfile)
+        {
+            return value.GetLocalisedText(productProfile);
+        }
+
         /// <summary>Every value of the enum with its number and display text, for a list to choose from.</summary>
         public static IEnumerable<KeyValueTriplet<Enum, T, string>> GetEnumExtendedBindingList<T>(Type enumType)
         {

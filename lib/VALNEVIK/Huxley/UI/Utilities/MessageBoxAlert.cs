@@ -28,6 +28,24 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
+        /// <summary>A message with a link: opening it runs the link's actions in order.</summary>
+        public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, System.Collections.Generic.IList<Action> linkActions, IWin32Window owner = null, bool showButtonTexts = true, bool topMost = false)
+        {
+            return Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, 0, 0, () =>
+            {
+                foreach (var action in linkActions)
+                {
+                    action();
+                }
+            });
+        }
+
+        public static DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         public static DialogResult Show(string text, string caption, MessageBoxAlertButtons buttons)
         {
             return MessageBox.Show(text, caption, GetButtons(buttons));
@@ -51,6 +69,17 @@ namespace VALNEVIK.Huxley.UI.Utilities
             var legend = string.Join(Environment.NewLine, texts.Zip(results, (text, result) => result + ": " + text));
             var shown = showButtonTexts && legend.Length > 0 ? message + Environment.NewLine + Environment.NewLine + legend : message;
             return MessageBox.Show(owner, shown, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
+        }
+
+        /// <summary>A message that can be turned off: answering Yes to not showing it again runs the given action.</summary>
+        public static DialogResult Show<TAction>(MessageBoxAlertType type, string message, string title, TAction doNotShowAgain) where TAction : Delegate
+        {
+            var answer = MessageBox.Show(message + Environment.NewLine + Environment.NewLine + "Don't show this message again?", title ?? Application.ProductName, MessageBoxButtons.YesNo, GetIcon(type));
+            if (answer == DialogResult.Yes)
+            {
+                doNotShowAgain.DynamicInvoke();
+            }
+            return answer;
         }
 
         public static DialogResult ShowError(string message)
@@ -83,16 +112,16 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return Show(type, message, caption, buttons);
         }
 
+        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
+        {
+            return Show(type, message, null, buttons);
+        }
+
         /// <summary>A plain message box over the owner window; the standard buttons keep their own text.</summary>
         DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string helpTopic, string okText, string cancelText, IWin32Window owner, object options)
         {
             return MessageBox.Show(owner, message, title ?? Application.ProductName, GetButtons(buttons), GetIcon(type));
-        }
-
-        DialogResult IMessageBoxAlert.Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons)
-        {
-            return Show(type, message, null, buttons);
         }
 
         public DialogResult ShowErrorMessage(string message)

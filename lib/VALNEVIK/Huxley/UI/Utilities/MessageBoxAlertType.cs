@@ -8,9 +8,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
+        Inquery = Question,
         Message,
         Exclamation,
+        Common,
         IconError = Error,
-        Info = Information
+        Info = Information,
+        Success = Information
     }
 }

@@ -15,5 +15,15 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         HTMLInvoiceTemplate,
         CreditCardReceiptDocument,
         EftposReceiptDocument,
+        SalesInvoice,
+        CustomerOrder,
+        CustomerQuote,
+        Undefined,
+        Timesheets_Proapprover,
+        ExpenseClaims_Proapprover,
+        Purchase,
+        PurchaseReturn,
+        Sales_Order,
+        Sales_Invoice,
     }
 }

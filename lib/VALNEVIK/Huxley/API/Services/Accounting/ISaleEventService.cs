@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
@@ -6,5 +8,10 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface ISaleEventService : IEventService<ISaleEvent>
     {
         IInvoicePaymentSchedule GetNewPaymentSchedule();
+        IEnumerable<ISaleEvent> GetMultipleItemsById(IEnumerable<int> ids);
+        ISaleEventLine GetNewLine();
+        ISaleEvent GetNewFinanceCharge();
+        ISaleEvent GetNewDiscount(ISaleEvent sale, decimal discount);
+        ISaleEvent GetNewDiscount(ISaleOrder order, decimal discount);
     }
 }

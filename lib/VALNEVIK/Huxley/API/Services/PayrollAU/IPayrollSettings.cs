@@ -7,5 +7,11 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     public interface IPayrollSettings : IBusinessObject
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
+        int? DefaultSuperannuationFundId { get; set; }
+        int DefaultGrossHoursPayrollCategoryId { get; set; }
+        int? ActivePayRunId { get; set; }
+        int CurrentYear { get; set; }
+        int DefaultHourlyWagesPayrollCategoryId { get; set; }
+        int DefaultFederalHoursPayrollCategoryId { get; set; }
     }
 }

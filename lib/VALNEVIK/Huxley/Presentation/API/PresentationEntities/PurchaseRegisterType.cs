@@ -3,8 +3,11 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public enum PurchaseRegisterType
     {
         Bill,
+        Item = Bill,
         Order,
         Quote,
-        Receipt
+        Receipt,
+        PurchaseInvoice,
+        PurchaseOrder
     }
 }

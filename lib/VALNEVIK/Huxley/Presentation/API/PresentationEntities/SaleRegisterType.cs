@@ -3,7 +3,11 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public enum SaleRegisterType
     {
         Sales,
+        SaleInvoice = Sales,
         Order,
-        Quote
+        Quote,
+        Sale = Sales,
+        SaleEvent = Sales,
+        SaleOrder = Order
     }
 }

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         object GetObject(object key);
         int? GetInt(object key);
         bool? GetBoolean(object key);
+        bool GetBoolean(object key, bool defaultValue);
         void SetBoolean(object key, bool value);
         DateTime? GetDateTime(object key);
         void ClearKey(object key);
@@ -25,5 +26,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void SetIUIObjectViaListOfProperties(object uiObject, object key);
         string GetString(object key, string defaultValue);
         void SetString(object key, string value);
+        object GetObject(object key, object defaultValue);
     }
 }

@@ -32,6 +32,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int DefaultCustomerFreightTaxCodeId { get; set; }
         int DefaultSupplierTaxStatusTaxCodeId { get; set; }
         int DefaultSupplierFreightTaxCodeId { get; set; }
+        /// <summary>Whether stock may be taken below nothing on hand.</summary>
+        bool AllowNegativeInventory { get; }
+        PreferencesUseTimesheetsAction UseTimesheetsAction { get; }
+        /// <summary>The minutes in one billing unit of time.</summary>
+        int TimeBillingUnitMinutes { get; }
         bool ConfirmOnline { get; set; }
         int? DefaultCustomerPriceLevelId { get; set; }
         bool CustomerUseCardTaxCode { get; set; }
@@ -41,7 +46,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool UseOfflineBackupRestore { get; }
         bool UseTimesheets { get; }
         System.DayOfWeek UseTimesheetsWeekStarts { get; }
-        bool IsOnlineEmail { get; }
+        bool IsOnlineEmail { get; set; }
         bool IncludeInvoiceNumberInEmail { get; set; }
         bool IncludeInvoiceOrderNumberInEmail { get; set; }
         bool IncludeInvoiceQuoteNumberInEmail { get; set; }

@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsReadOnly { get; }
         bool IsOnlineFile { get; }
         bool IsStpPhase2 { get; }
+        PayrollSetupStatus GetPayrollSetupStatus();
         bool IsLocalFile { get; }
         string VersionDescription { get; }
         void SuspendTrackingPropertyChanges();
@@ -45,6 +46,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
+        System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
@@ -59,6 +61,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICloudContext CloudContext { get; }
         string GetVersionedCurrentUserDocumentsPath(bool create);
         string GetVersionedAllUsersDocumentsPath(bool create);
+        string GetCurrentUserApplicationDataPath(bool create);
+        string GetAllUsersApplicationDataPath(bool create);
         ComplianceRegion ComplianceRegion { get; }
         Version Version { get; }
         void ClearCache(params SetType[] setTypes);
@@ -74,5 +78,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules(Type objectType);
         void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules);
         IUIConnection Connection { get; }
+        IUICache Cache { get; }
     }
 }

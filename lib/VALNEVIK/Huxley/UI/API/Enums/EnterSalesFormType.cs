@@ -5,6 +5,12 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         SaleInvoice,
         SaleOrder,
-        SaleQuote
+        SaleQuote,
+        Item,
+        Service,
+        TimeBilling,
+        Invoice = SaleInvoice,
+        Order = SaleOrder,
+        Quote = SaleQuote
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Enums;
@@ -21,7 +22,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         VALNEVIK.Huxley.API.Entities.IAccountingProperties,
         ICompanySettings,
         IIntCompanyPreferences,
-        IUserPreferences
+        IUserPreferences,
+        IIntCompanySettings
     {
         public int Id { get; set; } = 1;
         public bool IsNew => false;
@@ -40,6 +42,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool UseLiveCurrencyRates { get; set; }
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
+        public string BackupDirName { get; set; }
+        public Guid CompanyFileId { get; set; } = Guid.NewGuid();
+        public DateTime? LastBackupDate { get; set; }
+        public bool PromptForDataBackupOnClose { get; set; } = true;
+        public bool PromptForOldTaxTables { get; set; } = true;
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
@@ -47,6 +54,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool? TaxablePaymentsReporting { get; set; }
         public bool DisplayPayee { get; set; }
         public bool DefaultChequeAlreadyPrinted { get; set; }
+        public bool ApplyPaymentsToOldestBill { get; set; } = true;
+        public bool ShowSupplierInvoiceNumberInPayments { get; set; }
         public PreferencesIfCreditLimitExceededOnSaleAction LimitCreditType { get; set; }
         public bool ChangeableTransactions { get; set; } = true;
         public bool UseDailyAgeing { get; set; }
@@ -58,6 +67,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool SearchAccountsByName { get; set; }
         public bool SearchCustomersById { get; set; }
         public bool SearchItemsByName { get; set; }
+        public bool ApplyCustomerPaymentsToOldestInvoice { get; set; } = true;
+        public bool ShowCustomerPurchaseNumber { get; set; }
+        public bool WarnIfCustomerHasOutstandingCredit { get; set; } = true;
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
 
@@ -69,6 +81,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;
+        public bool AllowNegativeInventory { get; set; }
+        /// <summary>The names of the three item custom fields; none set means the plain numbered names.</summary>
+        public List<string> ItemCustomFieldNames { get; set; }
+        public PreferencesUseTimesheetsAction UseTimesheetsAction { get; set; }
+        public int TimeBillingUnitMinutes { get; set; } = 15;
+        public bool UseBillingUnitForActivitySlips { get; set; }
+        public bool RoundTimerCalculatedTime { get; set; }
+        public int RoundTimerCalculatedTimeAction { get; set; } = 1;
+        public int RoundTimerCalculatedTimeIncrements { get; set; } = 15;
         public int DefaultPurchaseLayout { get; set; } = 1;
         public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
         public int DefaultCustomerFreightTaxCodeId { get; set; }
@@ -82,6 +103,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsOnlineEmail { get; set; }
         public int? DefaultSendEmailProfileId { get; set; }
         public ICompanySendEmailProfile DefaultSendEmailProfile { get; set; } = new Data.CompanySendEmailProfile();
+        ContentDelivery IUICompanySendEmailProfile.SendEmailOption { get => DefaultSendEmailProfile.SendEmailOption; set => DefaultSendEmailProfile.SendEmailOption = value; }
+        IList<IUIValidationResult> IUICompanySendEmailProfile.Validate() => new Facades.Common.UICompanySendEmailProfile(DefaultSendEmailProfile).Validate();
         public bool IncludeInvoiceNumberInEmail { get; set; }
         public bool IncludeInvoiceOrderNumberInEmail { get; set; }
         public bool IncludeInvoiceQuoteNumberInEmail { get; set; }

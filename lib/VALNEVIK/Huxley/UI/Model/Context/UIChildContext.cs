@@ -41,6 +41,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IsReadOnly => ParentContext.IsReadOnly;
         public bool IsOnlineFile => ParentContext.IsOnlineFile;
         public bool IsStpPhase2 => ParentContext.IsStpPhase2;
+        public PayrollSetupStatus GetPayrollSetupStatus() => ParentContext.GetPayrollSetupStatus();
         public string VersionDescription => ParentContext.VersionDescription;
         public IUICompanyFileLicence CompanyLicence => ParentContext.CompanyLicence;
         public IUICompanyFileLicence License => ParentContext.License;
@@ -64,6 +65,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
         public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
         public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
+        public string GetCurrentUserApplicationDataPath(bool create) => ParentContext.GetCurrentUserApplicationDataPath(create);
+        public string GetAllUsersApplicationDataPath(bool create) => ParentContext.GetAllUsersApplicationDataPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
@@ -77,6 +80,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void SetObjectRules(Type objectType, IEnumerable<IUIBusinessRuleDescriptor> rules) => ParentContext.SetObjectRules(objectType, rules);
         public IUIOnlineRegistration OnlineRegistration => ParentContext.OnlineRegistration;
         public IUIConnection Connection => ParentContext.Connection;
+        public IUICache Cache => ParentContext.Cache;
         public bool IsLocalFile => ParentContext.IsLocalFile;
         public bool IsNzComplianceRegion => ParentContext.IsNzComplianceRegion;
         public bool FeatureIsEnabled(Features feature, bool showWarning = true) => ParentContext.FeatureIsEnabled(feature, showWarning);
@@ -87,6 +91,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupData(out data);
         public bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class => ParentContext.TryGetLookupDataWithRefresh(out data);
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
+        public IEnumerable<Version> GetInstalledServersVersions(string serverName, int portNumber) => ParentContext.GetInstalledServersVersions(serverName, portNumber);
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
         {

@@ -78,6 +78,13 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(trackable);
         }
 
+        public void TrackChangeBackupReminderPreference(bool promptForBackupOnClose)
+        {
+            var observations = Observations();
+            observations["PromptForDataBackupOnClose"] = promptForBackupOnClose.ToString();
+            Send(new Trackable("BackupReminder", "PreferenceChanged", observations));
+        }
+
         /// <summary>The payment schedule feedback window shown, or the ratings and comments given in it.</summary>
         public void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null)
         {
@@ -86,6 +93,29 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             observations["FunctionalityScore"] = functionalityScore?.ToString();
             observations["Comments"] = comments;
             Send(new Trackable("PaymentScheduleFeedback", isDisplayed ? "Displayed" : "Submitted", observations));
+        }
+
+        /// <summary>A payment with the invoices it paid: each invoice's amount and the discount given when it was paid in full.</summary>
+        public void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model)
+        {
+            var observations = Observations();
+            observations["TransactionId"] = model.TransactionId?.ToString();
+            observations["TransactionUid"] = model.TransactionUid?.ToString();
+            observations["Amount"] = model.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            for (var i = 0; i < model.LinkedTransactions.Count; i++)
+            {
+                var line = model.LinkedTransactions[i];
+                observations["Invoice" + i] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0};{1};{2}", line.TransactionId, line.AppliedAmount, line.DiscountAmount);
+            }
+            Send(new Trackable("InvoicePayment", "Saved", observations));
+        }
+
+        public void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action)
+        {
+            var observations = Observations();
+            observations["Page"] = page.ToString();
+            observations["Action"] = action.ToString();
+            Send(new Trackable("Wizard", feature, observations));
         }
 
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)

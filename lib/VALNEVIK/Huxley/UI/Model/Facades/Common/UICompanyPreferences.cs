@@ -670,6 +670,37 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         }
 
         public bool UseMultiCurrency => UseMultiCurrency2;
+    
+
+        public PreferencesUseTimesheetsAction UseTimesheetsAction
+        {
+            get { return BusinessObject.UseTimesheetsAction; }
+            set
+            {
+                BusinessObject.UseTimesheetsAction = value;
+                OnPropertyChanged(nameof(UseTimesheetsAction));
+            }
+        }
+
+        public int TimeBillingUnitMinutes
+        {
+            get { return BusinessObject.TimeBillingUnitMinutes; }
+            set
+            {
+                BusinessObject.TimeBillingUnitMinutes = value;
+                OnPropertyChanged(nameof(TimeBillingUnitMinutes));
+            }
+        }
+
+        public bool AllowNegativeInventory
+        {
+            get { return BusinessObject.AllowNegativeInventory; }
+            set
+            {
+                BusinessObject.AllowNegativeInventory = value;
+                OnPropertyChanged(nameof(AllowNegativeInventory));
+            }
+        }
 
         public bool? TaxablePaymentsReporting
         {

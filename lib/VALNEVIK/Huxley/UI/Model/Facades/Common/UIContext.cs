@@ -40,6 +40,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        /// <summary>Raised when a document being attached could not be added, with the reason.</summary>
+        public static event System.Action<VALNEVIK.Huxley.API.Enums.NewDocumentState> DocumentStateNotification;
+
+        public static void FireDocumentStateNotification(VALNEVIK.Huxley.API.Enums.NewDocumentState state) => DocumentStateNotification?.Invoke(state);
+
         /// <summary>Raised when the attached-document flags of a list have been brought up to date.</summary>
         public static event System.EventHandler AttachmentNotification;
 
@@ -65,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             if (database != null)
             {
                 VALNEVIK.Huxley.UI.Utilities.MailOutbox.OpenBeside(database.FilePath);
+                VALNEVIK.Huxley.UI.Utilities.MailOutbox.Sent = (to, subject, type, number) => new VALNEVIK.Huxley.Services.Entities.SentEmailLogService(database).Record(to, subject, type, number);
                 IsReadOnly = database.Licence.ReadOnlyStatus != VALNEVIK.Huxley.API.Security.Licensing.ReadOnlyStatus.None;
             }
         }
@@ -107,9 +113,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanySettings CompanySettings => Settings;
 
-        public IUICompanyPreferences CompanyPreferences => Settings;
+        public IUICompanyPreferences CompanyPreferences => new UICompanyPreferences(Settings);
 
-        public IUIUserPreferences UserPreferences => Settings;
+        public IUIUserPreferences UserPreferences => new UI.Model.Facades.Users.UIUserPreferences(Settings);
 
         public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;
 
@@ -117,8 +123,29 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public bool IsOnlineFile => false;
 
+        /// <summary>Whether a screen session that keeps a container reads it afresh the next time.</summary>
+        public ContextResetStatus ResetContainerStatus { get; set; }
+
         /// <summary>True when the company file is registered for single touch payroll phase 2.</summary>
         public bool IsStpPhase2 => (CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.RegisterForStpPhase2) as ICompanyPropertyBool)?.Value ?? false;
+
+        /// <summary>
+        /// What payroll still lacks: tax tables, or the payroll year of the general payroll
+        /// information. (Payroll linked accounts are not kept apart yet, so NoPaymentMethod is not told.)
+        /// </summary>
+        public PayrollSetupStatus GetPayrollSetupStatus()
+        {
+            var status = PayrollSetupStatus.Complete;
+            if (Database.Table<Data.TaxTable>().Count == 0)
+            {
+                status |= PayrollSetupStatus.NoTaxTable;
+            }
+            if ((Database.Table<Data.PayrollSettings>().FirstOrDefault()?.CurrentYear ?? 0) == 0)
+            {
+                status |= PayrollSetupStatus.NoPayRun;
+            }
+            return status;
+        }
 
         public bool IsLocalFile => !IsOnlineFile;
 
@@ -174,6 +201,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
             return new Stubs.LibraryService(server, port);
         }
+
+        /// <summary>The versions of the program's server installed on the company file server at that address.</summary>
+        public IEnumerable<Version> GetInstalledServersVersions(string serverName, int portNumber) => CreateLibraryService(serverName, portNumber).GetInstalledServersVersions();
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 
@@ -242,6 +272,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public string GetVersionedAllUsersDocumentsPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonDocuments, create);
 
+        public string GetCurrentUserApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.ApplicationData, create);
+
+        public string GetAllUsersApplicationDataPath(bool create) => GetVersionedDocumentsPath(Environment.SpecialFolder.CommonApplicationData, create);
+
         /// <summary>The program's folder for this version under the given documents folder.</summary>
         private string GetVersionedDocumentsPath(Environment.SpecialFolder documents, bool create)
         {
@@ -309,6 +343,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public VALNEVIK.Huxley.API.Enums.OnlinePayments.CustomerPaymentSurchargingRegistrationStatus CustomerPaymentSurchargingRegistrationStatus => OnlineRegistration.CustomerPaymentSurchargingRegistrationStatus;
 
         public IUIConnection Connection => new CompanyFileConnection(IsOnlineFile);
+
+        public IUICache Cache => new UICache(Database);
 
 
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject

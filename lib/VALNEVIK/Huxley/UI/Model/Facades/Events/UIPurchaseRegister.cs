@@ -18,8 +18,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         }
 
         public int Id => BusinessObject.Id;
-        public string PurchaseType => BusinessObject.PurchaseType.ToString();
+        public string PurchaseType => BusinessObject.PurchaseType == PurchaseRegisterType.Bill ? nameof(PurchaseRegisterType.Bill) : BusinessObject.PurchaseType.ToString();
         public PurchaseRegisterType Type => BusinessObject.PurchaseType;
+        public int? CardId => BusinessObject.CardId;
         public string PurchaseNumber => BusinessObject.PurchaseNumber;
         public string SupplierInvoiceNumber => BusinessObject.SupplierInvoiceNumber;
         public DateTime Date => BusinessObject.Date;

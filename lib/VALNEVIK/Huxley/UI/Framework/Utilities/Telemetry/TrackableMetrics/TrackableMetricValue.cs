@@ -5,12 +5,22 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
     {
         public enum TransactionAction
         {
-            SaveTransaction
+            SaveTransaction,
+            Recorded
         }
 
         public enum LendingHubAction
         {
             OpenLoansAndFinance
+        }
+
+        public enum WizardPage
+        {
+            None
+        }
+
+        public enum WizardAction
+        {
         }
 
         public enum CommandCentrePage
