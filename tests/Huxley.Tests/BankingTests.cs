@@ -121,5 +121,29 @@ namespace Huxley.Tests
                 Assert.Equal(0m, Balance(file, Bank));
             }
         }
+
+        [Fact]
+        public void The_cheque_run_lists_the_unprinted_cheques_of_the_account_until_they_are_printed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var service = file.Context().CreateService<IIntCashPaymentEventService>();
+                var first = service.InsertItem(Payment(110m, 110m, DateTime.Today), out _);
+                var printed = Payment(22m, 22m, DateTime.Today);
+                printed.ChequeAlreadyPrinted = true;
+                service.InsertItem(printed, out _);
+                var cheques = new PrintingChequesContext(file.Context());
+
+                var run = cheques.GetPrintingChequeSummaries(Bank, null, null, ChequeTypeFilter.All, null, null, true).PrintingCheques.ToList();
+                Assert.Equal(110m, Assert.Single(run).Amount);
+                Assert.Equal(2, cheques.GetPrintingChequeSummaries(Bank, null, null, ChequeTypeFilter.All, null, null, false).PrintingCheques.Count());
+                Assert.Empty(cheques.GetPrintingChequeSummaries(Expense, null, null, ChequeTypeFilter.All, null, null, false).PrintingCheques);
+
+                service.UpdateChequeAlreadyPrinted(new[] { first.Id }, new string[0]);
+                file.Reopen();
+                Assert.Empty(new PrintingChequesContext(file.Context()).GetPrintingChequeSummaries(Bank, null, null, ChequeTypeFilter.All, null, null, true).PrintingCheques);
+            }
+        }
     }
 }
