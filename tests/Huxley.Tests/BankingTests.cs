@@ -11,6 +11,8 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.API.BankFeeds;
+using VALNEVIK.Huxley.API.Services.BankFeeds;
 using Xunit;
 
 namespace Huxley.Tests
@@ -143,6 +145,21 @@ namespace Huxley.Tests
                 service.UpdateChequeAlreadyPrinted(new[] { first.Id }, new string[0]);
                 file.Reopen();
                 Assert.Empty(new PrintingChequesContext(file.Context()).GetPrintingChequeSummaries(Bank, null, null, ChequeTypeFilter.All, null, null, true).PrintingCheques);
+            }
+        }
+
+        [Fact]
+        public void Bank_feed_rules_are_listed_after_reopening_and_a_second_rule_of_the_same_name_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var rules = file.Context().CreateService<IBankFeedRuleService>();
+                rules.InsertItem(new BankFeedRule { Name = "Rent", RuleType = BankFeedRuleType.SpendMoney }, out _);
+                Assert.Throws<HuxleyValidationException>(() => rules.InsertItem(new BankFeedRule { Name = "rent", RuleType = BankFeedRuleType.ReceiveMoney }, out _));
+
+                file.Reopen();
+                var listed = new BankFeedsRuleListContext(file.Context()).GetContainerObject().BankFeedRules;
+                Assert.Equal(BankFeedRuleType.SpendMoney, Assert.Single(listed).RuleType);
             }
         }
     }
