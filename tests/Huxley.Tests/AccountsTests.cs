@@ -389,7 +389,7 @@ namespace Huxley.Tests
         [Fact]
         public void The_activity_statement_file_holds_the_months_gst_of_recorded_sales_and_purchases_and_a_purged_year_is_refused()
         {
-            var folder = System.IO.Path.Combine(VALNEVIK.Huxley.Utilities.FileSystem.PathUtils.GetUserDocumentsBaseFolder(false), "AccountRight");
+            var folder = System.IO.Path.Combine(VALNEVIK.Huxley.Utilities.FileSystem.PathUtils.GetUserDocumentsBaseFolder(false), (string)typeof(VALNEVIK.Huxley.UI.Controllers.Accounts.BASLinkController).GetField("ProductFolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
             var made = !System.IO.Directory.Exists(folder);
             using (var file = new OpenCompanyFile())
             {
