@@ -355,6 +355,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.UserConfirmation, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.UserLogin, "Users.UserLoginController" },
+            { UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN, "LockScreen.LockScreenController" },
             { UIViewType.WagesPayrollCategory, "Payroll.PayrollCategories.WagesPayrollCategoryController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
         };

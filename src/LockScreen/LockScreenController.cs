@@ -72,8 +72,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LockScreen
             TelemetryTracker.Send(_metrics.Value
                                           .IncludeClick(LockScreenButton.LogBackIn)
                                           .IncludeReAuthenticateResult(isAuthenticated
-                                                                           ? LockScreenAuthenticationResult.ReAuthenticate_Success
-                                                                           : LockScreenAuthenticationResult.ReAuthenticate_Failed)
+                                                                           ? LockScreenAuthenticationResult.Successful
+                                                                           : LockScreenAuthenticationResult.Unsuccessful)
                                           .BuildLockScreen("ClickLockScreenButton"));
             return isAuthenticated;
         }

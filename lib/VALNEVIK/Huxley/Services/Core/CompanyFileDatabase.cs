@@ -65,6 +65,13 @@ namespace VALNEVIK.Huxley.Services.Core
             return CurrentUser != null && Table<VALNEVIK.Huxley.Data.Role>().Any(r => r.SystemRoleId == role && CurrentUser.RoleIds.Contains(r.Id));
         }
 
+        /// <summary>Ends the sign-in on the file; its records are saved as they change, so nothing is left to write.</summary>
+        public bool Close(bool force)
+        {
+            CurrentUser = null;
+            return true;
+        }
+
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
         {
             return new VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext(this, null).CreateService<T>();

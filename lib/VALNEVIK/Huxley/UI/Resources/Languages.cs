@@ -216,6 +216,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LoadTaxTables_RevisionDate => "Tax tables loaded: {0:d}";
         public static string LoadTaxTables_VersionRequirementNotMetMsg => "This tax table file needs a newer version of the program.";
         public static string LocationDetail_DefaultLocationName => "New Location";
+        public static string LockScreen_InfoText => "This company file was locked because it was left idle. Sign in again to carry on.";
+        public static string LockScreen_SignIn => "Sign in";
+        public static string LockScreen_SignIn_Hover => "Sign in again to unlock the company file";
+        public static string LockScreen_SignInUsing => "Sign in as {0}";
+        public static string LockScreen_SignInUsing_Hover => "Sign in again as {0} to unlock the company file";
         public static string MatchBankFeedTransactions_OpenWindowErrror => "Bank feed matches can only be opened in the web browser.";
         public static string MDIParentForm_EndSyncStatusBarMsg => "The company file is up to date";
         public static string MDIParentForm_StartSyncMsg => "Updating the company file...";

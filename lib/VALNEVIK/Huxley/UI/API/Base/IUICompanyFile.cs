@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileApplication Application { get; }
         System.Threading.CancellationTokenSource CancellationTokenSource { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
+        bool Close(bool force);
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }
