@@ -29,6 +29,7 @@ namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales {
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.DataModel.Email { }
 namespace VALNEVIK.Huxley.API.DataModel.Framework { }
+namespace VALNEVIK.Huxley.API.Domain.Payroll { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
@@ -95,6 +96,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
+namespace VALNEVIK.Huxley.Collaboration.Utilities.Core { }
 namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
 namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }

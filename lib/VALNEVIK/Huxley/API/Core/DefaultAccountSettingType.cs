@@ -70,9 +70,15 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollPayAsYouGoTaxPayableAccount = 118,
         PayrollPayAsYouGoTaxSettlementAccount = 119,
         PayrollExpenseControlAccount = 120,
+        WagesExpense = 121,
+        WagesPayable = 122,
+        PayadviceSuffix = 123,
+        SuperannuationPayableSuffix = 124,
         TradePayable = AccountsPayable,
         SalesGST = SalesTaxOutputTax,
         PayrollSuperAnnuationExpenseAccount = SuperannuationExpense,
         PayrollSuperAnnuationPayableAccount = SuperannuationLiability,
+        SuperAnnuationExpense = SuperannuationExpense,
+        SuperAnnuationPayable = SuperannuationLiability,
     }
 }

@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Entities.PayrollAU;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The company file's payroll settings.</summary>
-    public interface IPayrollSettings : IBusinessObject
+    public interface IPayrollSettings : IAggregateRoot
     {
         SuperRateAssistantState SuperRateAssistantExecutionState { get; set; }
         int? DefaultSuperannuationFundId { get; set; }
