@@ -152,6 +152,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
+namespace VALNEVIK.Huxley.UI.API.Base.FormAttributes { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
@@ -159,6 +160,7 @@ namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
+namespace VALNEVIK.Huxley.UI.API.Interfaces.Command { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
@@ -301,6 +303,7 @@ namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
+namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }

@@ -1,4 +1,5 @@
 using System;
+using AR.Common.oAuth;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Interfaces.Command;
 using VALNEVIK.Huxley.Utilities.Extensions;

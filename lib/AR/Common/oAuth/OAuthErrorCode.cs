@@ -10,6 +10,10 @@ namespace AR.Common.oAuth
         ACCOUNT_PROBLEM,
         TOKEN_FAILURE,
         AuthorisationExceptionNetworking,
-        WebExceptionWebException
+        WebExceptionWebException,
+        DeactivateUserServiceFault,
+        InvalidUserCredentials,
+        PasswordExpired,
+        None = Success
     }
 }

@@ -74,5 +74,9 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        PasswordExpired,
+        AccessTokenExpired,
+        CurrentUserDeactivatedMessage,
+        InvalidDesktopUserNameOrPassword,
     }
 }

@@ -10,6 +10,11 @@ namespace VALNEVIK.Huxley.API
             ExceptionCode = exceptionCode;
         }
 
+        public HuxleySecurityException(ExceptionCodes exceptionCode, Exception innerException) : base(exceptionCode.ToString(), innerException)
+        {
+            ExceptionCode = exceptionCode;
+        }
+
         public ExceptionCodes ExceptionCode { get; }
     }
 }

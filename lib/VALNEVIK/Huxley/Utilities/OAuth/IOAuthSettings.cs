@@ -4,5 +4,10 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
     public interface IOAuthSettings
     {
         OAuthResource Resource { get; }
+        string BaseUrl { get; }
+        string ClientId { get; }
+        string ClientSecret { get; }
+        string Scope { get; }
+        int TokenExpiryThresholdSeconds { get; }
     }
 }

@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
     public enum OAuthResource
     {
         CompanyFile,
-        BankFeed
+        BankFeed,
+        MSuperService,
+        MSuperAuthorisationService,
+        CompanyFileService = CompanyFile
     }
 }

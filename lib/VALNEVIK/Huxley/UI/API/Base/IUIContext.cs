@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// A user's session with one open company file: its settings and preferences, its services,
     /// cached lookups and the presenter that opens its screens.
     /// </summary>
-    public interface IUIContext : IServiceCreator
+    public interface IUIContext : IServiceCreator, VALNEVIK.Huxley.Utilities.OAuth.IOAuthResultProvider
     {
         IUIProductProfile ProductProfile { get; }
         IUIConfig Config { get; }

@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// </summary>
     public class UIValidationResult : IUIValidationResult
     {
+        /// <summary>The validation state flag of an error.</summary>
+        public const ValidationState ERROR = ValidationState.Invalid;
+
         public UIValidationResult(IUIValidatable uiObject, string propertyName)
             : this(uiObject, propertyName, Severity.Valid, string.Empty, 0)
         {
