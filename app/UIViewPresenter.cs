@@ -223,6 +223,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
             { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
             { UIViewType.MSuperAuthenticationViewDialog, "Authorisation.ARLive.ValnevikIdentityLoginController" },
+            { UIViewType.MSuperAuthorisation, "Authorisation.ARLive.AuthorisePaymentController" },
             { UIViewType.MultipleActivitySlipList, "TimeBilling.MultipleActivitySlipListController" },
             { UIViewType.NewCompanyFile, "EasySetupAssistants.NewCompanyFileController" },
             { UIViewType.NewGeneralPayrollInfo, "Setup.PayrollGeneralInfoController" },

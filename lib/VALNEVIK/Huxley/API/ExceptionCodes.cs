@@ -78,5 +78,6 @@ namespace VALNEVIK.Huxley.API
         AccessTokenExpired,
         CurrentUserDeactivatedMessage,
         InvalidDesktopUserNameOrPassword,
+        FileAuthorisationServiceFaultAndNoCodeSentMessage,
     }
 }

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
+        public const string LiveSuper_LearnMore = "https://help.valnevik.com/paying-super";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";

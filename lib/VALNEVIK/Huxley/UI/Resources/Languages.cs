@@ -38,6 +38,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Application_Provider => "Huxley";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";
+        public static string Authorisation_InvalidCode_Message => "The authorisation code is not right. Check the code you were sent and try again, or ask for a new code.";
+        public static string Authorisation_InvalidCode_Title => "Invalid authorisation code";
         public static string Backup_Complete_Message => "The backup is complete.";
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
@@ -210,6 +212,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LiveSuper_Cannot_LaunchBrowser => "The web browser could not be opened.";
         public static string LoadTaxTables_LoadedMsg => "The tax tables dated {0:d} are loaded.";
         public static string LoadTaxTables_OverwriteMsg => "Tax tables dated {0:d} are loaded. Replace them with the tables dated {1:d}?";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";
@@ -235,6 +238,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_SubscribeNow => "Subscribe now";
         public static string MessageBoxAlert_Update => "Update";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
+        public static string MSuperServiceDuplicateAuthorisation_Message => "These payments have already been authorised.";
+        public static string MSuperServiceDuplicateAuthorisation_Title => "Already authorised";
+        public static string MSuperServiceInvalidAuthorisation_Message => "These payments could not be authorised. Check that you may authorise payments for this business.";
+        public static string MSuperServiceInvalidAuthorisation_Title => "Payment not authorised";
         public static string MultipleActivitySlip_Job_NotAssigned_All_Transaction => "One or more chargeable activity slips have no job. Click OK to record them anyway, or Cancel to assign a job.";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NetworkMode_DiskFull => "There is not enough space on the disk to save the company file.";
