@@ -65,11 +65,38 @@ namespace VALNEVIK.Huxley.Services.Core
             return CurrentUser != null && Table<VALNEVIK.Huxley.Data.Role>().Any(r => r.SystemRoleId == role && CurrentUser.RoleIds.Contains(r.Id));
         }
 
-        /// <summary>Ends the sign-in on the file; its records are saved as they change, so nothing is left to write.</summary>
+        /// <summary>Writes the file and ends the sign-in on it.</summary>
         public bool Close(bool force)
         {
-            CurrentUser = null;
+            Save();
+            Logout();
             return true;
+        }
+
+        /// <summary>A file on this computer is opened directly, never through a proxy service.</summary>
+        public bool ProxyServiceRequired => false;
+
+        /// <summary>Signs the user in to the file; an unknown user or a wrong password is refused alike.</summary>
+        public void Login(string userName, string password)
+        {
+            try
+            {
+                CurrentUser = CreateService<VALNEVIK.Huxley.API.Services.Entities.IUserService>().Login(userName, password);
+            }
+            catch (VALNEVIK.Huxley.API.HuxleySecurityException e) when (e.ExceptionCode == VALNEVIK.Huxley.API.ExceptionCodes.UserNotKnown || e.ExceptionCode == VALNEVIK.Huxley.API.ExceptionCodes.LoginOrPasswordIncorrect)
+            {
+                throw new VALNEVIK.Huxley.API.HuxleySecurityException(VALNEVIK.Huxley.API.ExceptionCodes.USERNAME_OR_PASSWORD_INVALID);
+            }
+        }
+
+        public void Logout()
+        {
+            CurrentUser = null;
+        }
+
+        public void Dispose()
+        {
+            Logout();
         }
 
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase

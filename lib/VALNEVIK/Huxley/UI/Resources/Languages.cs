@@ -94,6 +94,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ClosePayrollYear_ActivePayRunWarningMessage => "A pay run is in progress. It will be deleted when the payroll year is closed.";
         public static string ClosePayrollYear_ActivePayRunWarningMessage_Title => "Pay run in progress";
         public static string Cloud_InternetError_CreateFile => "The company file could not be made online because there is no internet connection. Check your connection and try again.";
+        public static string Cloud_InternetError_SignOn => "The online service could not be reached to sign you in. Check your internet connection and try again.";
         public static string Cloud_InternetError_UnableToConnect_MoreInformationLink => "More information";
         public static string Cloud_InternetError_UnableToConnect_NoLocalFile => "Unable to connect to the internet, and this company file has no copy on this computer.";
         public static string Cloud_InternetError_UnableToConnect_WithLocalFile => "Unable to connect to the internet. You can open this company file read-only from its copy on this computer.";
@@ -458,9 +459,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UpdateHourlyRate_ConfirmationAlert => "The standard pay hours were {0} and are now {1}. Keep the new hours, or revert to the default?";
+        public static string UserLogin_CannotChangeInactiveUserPassword => "The password of an inactive user cannot be changed.";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
+        public static string UserLogin_PasswordChangeSuccess => "The password has been changed.";
         public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";
+        public static string UserLogin_UsernameOrPasswordInvalid => "The user ID or password is not right.";
         public static string UserSwitchDialog_Message => "Another copy of the program is signed in as a different user. Signing in here signs that user out. Continue?";
         public static string UserSwitchDialog_No => "No";
         public static string UserSwitchDialog_Title => "Switch user";

@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         bool LoginAsMydotUsername(string myUsername);
         string CreateNewUserForMydot(string userName, string password, string myUsername);
         void ClearCompanyFile();
+        VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection);
+        T CreateService<T>(VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }

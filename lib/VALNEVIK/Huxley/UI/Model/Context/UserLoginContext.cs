@@ -48,6 +48,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
         }
 
+        /// <summary>The company file the connection leads to: the session's own when it is that file, else the file opened from disk.</summary>
+        public UICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection)
+        {
+            var isOpenFile = Database != null && string.Equals(System.IO.Path.GetFullPath(connection.FilePath), System.IO.Path.GetFullPath(Database.FilePath), StringComparison.OrdinalIgnoreCase);
+            return new UICompanyFile(isOpenFile ? Database : VALNEVIK.Huxley.Services.Core.CompanyFileDatabase.Open(connection.FilePath));
+        }
+
+        /// <summary>A service over the given company file.</summary>
+        public T CreateService<T>(UICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
+        {
+            return ((VALNEVIK.Huxley.Services.Core.CompanyFileDatabase)companyFile.BusinessObject).CreateService<T>();
+        }
+
         /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>
         public void ClearCompanyFile()
         {
