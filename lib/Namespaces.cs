@@ -12,6 +12,7 @@ namespace Huxley.Library.API.Enums { }
 namespace Huxley.Library.API.Security { }
 namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
+namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -22,6 +23,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Reporting { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
+namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
@@ -83,6 +85,8 @@ namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
@@ -138,6 +142,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
+namespace VALNEVIK.Huxley.RF.API.Utilities { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.EmailSender { }
 namespace VALNEVIK.Huxley.RF.Framework { }
@@ -151,6 +156,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
@@ -200,6 +206,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
+namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCommon.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
@@ -209,9 +216,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
+namespace VALNEVIK.Huxley.UI.Controllers.Spoolers { }
+namespace VALNEVIK.Huxley.UI.Controllers.Spoolers.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
+namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
@@ -269,6 +279,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Reports.Facades { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Supers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }

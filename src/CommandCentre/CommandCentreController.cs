@@ -459,7 +459,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.CommandCentre
             catch (Exception e)
             {
                 TrackTileError(page, tile, e);
-                Logger.LogException(VersionIndependent.Utilities.Logging.LogLevel.Error, e.Message, e);
+                Logger.LogException(Huxley.VersionIndependent.Utilities.Logging.LogLevel.Error, e.Message, e);
                 throw;
             }
             finally

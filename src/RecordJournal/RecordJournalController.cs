@@ -36,7 +36,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
 {
     public class RecordJournalController : BaseControllerEvent<IGeneralAccountingService, IGeneralAccountingEvent, UIGeneralAccountingEventList, UIGeneralAccountingEvent>, IReceiveInTrayNotification, IDoInTrayUnlink
     {
-        private static readonly VersionIndependent.Utilities.Logging.ILogger Logger = VersionIndependent.Utilities.Logging.LogManager.GetCurrentClassLogger();
+        private static readonly Huxley.VersionIndependent.Utilities.Logging.ILogger Logger = Huxley.VersionIndependent.Utilities.Logging.LogManager.GetCurrentClassLogger();
 
         private bool _isFinanciallyEditable;
         private bool _updateTemplateOnSave;

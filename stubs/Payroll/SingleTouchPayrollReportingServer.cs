@@ -11,5 +11,10 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             throw new HuxleySingleTouchPayrollServiceException("Not lodged: the single touch payroll reporting server cannot be reached.");
         }
+
+        public static bool IsPreviousBmsIdReady(string authToken)
+        {
+            throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");
+        }
     }
 }

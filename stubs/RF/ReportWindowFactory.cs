@@ -1,4 +1,5 @@
-// Stand-in for the report framework's renderer: a window listing the report name and its parameters.
+// Stand-in for the report framework's renderer: a window listing the report name and its parameters;
+// it cannot write a report to a PDF file.
 using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
@@ -19,6 +20,12 @@ namespace VALNEVIK.Huxley.RF.Framework
             var window = new Form { Text = reportType.ToString(), Width = 480, Height = 320, StartPosition = FormStartPosition.CenterScreen };
             window.Controls.Add(text);
             window.Show();
+        }
+
+        /// <summary>The renderer cannot write reports to files, so no PDF is made.</summary>
+        public bool GeneratePdfReport(ReportTypes reportType, RFDataParameterCollection parameters, string filePath)
+        {
+            return false;
         }
 
         private static string Describe(object value)

@@ -28,6 +28,9 @@ namespace VALNEVIK.Huxley.Data
         public List<IEmployeePayrollDetailsEntitlementAccrual> EntitlementAccruals { get; set; } = new List<IEmployeePayrollDetailsEntitlementAccrual>();
 
         [JsonIgnore]
+        public FrequencyOfPay PaymentFrequency => PayFrequency;
+
+        [JsonIgnore]
         public List<int> PayrollCategoryIds => StandardPay.Select(l => l.PayrollCategoryId).ToList();
 
         [JsonIgnore]

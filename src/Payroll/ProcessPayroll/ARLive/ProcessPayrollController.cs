@@ -72,7 +72,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
         {
             _messageBoxAlert = messageBoxAlert;
             _reportFactory = reportFactory;
-            DefaultIdamAuthenticator = idamAuthenticator;
+            _idamAuthenticator = idamAuthenticator;
         }
 
         public IPayRunContext Context
@@ -392,7 +392,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             // phase 2.
             return Context.CreateService<ICompanyPropertyService>().GetProperty(
                 KnownCompanyProperty.IsSingleTouchPayroll2019
-            ) is ICompanyPropertyBool isRegistered ? isRegistered.Value ?? false : false;
+            ) is ICompanyPropertyBool isRegistered ? isRegistered.Value : false;
         }
 
         public bool ShouldShowStpReportingNotConnectedModal => !IsStpPhase2;

@@ -10,6 +10,8 @@ using VALNEVIK.Huxley.ApplicationServices.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Authorisation;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Utilities;
+using ValidationResult = VALNEVIK.Huxley.UI.Controllers.Base.ValidationResult;
+using FrequencyOfPay = VALNEVIK.Huxley.API.Entities.PayrollAU.FrequencyOfPay;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.DTO;

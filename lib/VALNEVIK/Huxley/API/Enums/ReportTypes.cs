@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Enums
         AccountReconciliationRequest,
         AnalyseSalesDesignCard,
         AnalysePurchasesDesignCard,
-        AnalyseEmployeeDesignCard
+        AnalyseEmployeeDesignCard,
+        PayrollPreviousPayRun,
+        UnprocessedTimesheetEntries,
     }
 }

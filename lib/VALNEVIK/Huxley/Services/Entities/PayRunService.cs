@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;

@@ -14,11 +14,17 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
+        public const string OutdatedTaxTablesHelp = "https://help.valnevik.com/outdated-tax-tables";
+        public const string ProcessPayrollMessaging_OldPayRunSupportNoteWebsite = "https://help.valnevik.com/saved-pay-run-from-an-earlier-version";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
+        public const string SelectPayPeriod_FinalPayCheck_OfflineFile_LearnMoreUrl = "https://help.valnevik.com/online-files";
+        public const string SelectPayPeriod_FinalPayCheck_ProcessFinalPayUrl = "https://help.valnevik.com/process-a-final-pay";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
         public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
+
+        public const string VALNEVIK_ContactUs_Website = "https://www.valnevik.com/contact-us";
 
         /// <summary>Names under which forms find controller members.</summary>
         public static class FormActionMethodNames

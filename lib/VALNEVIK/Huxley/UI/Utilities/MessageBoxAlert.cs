@@ -138,6 +138,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 case MessageBoxAlertButtons.YesNo:
                     return MessageBoxButtons.YesNo;
                 case MessageBoxAlertButtons.YesNoCancel:
+                case MessageBoxAlertButtons.OkRetryCancelHelp:
+                case MessageBoxAlertButtons.RetryNoCancel:
                     return MessageBoxButtons.YesNoCancel;
                 case MessageBoxAlertButtons.RetryCancel:
                     return MessageBoxButtons.RetryCancel;

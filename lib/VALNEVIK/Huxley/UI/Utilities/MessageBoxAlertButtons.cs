@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         YesNoCancel,
         RetryCancel,
         Close,
-        Cancel
+        Cancel,
+        OkRetryCancelHelp,
+        RetryNoCancel,
     }
 }

@@ -15,5 +15,25 @@ namespace VALNEVIK.Huxley.UI.Utilities
             }
             return alert.ShowErrorMessage(exception.Message);
         }
+
+        /// <summary>An alert whose link runs several actions in order; the link is offered as with any alert.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string linkText, System.Collections.Generic.IList<Action> linkActions)
+        {
+            return alert.Show(type, message, title, buttons, button1Text, button2Text, button3Text, linkText, 0, 0, () =>
+            {
+                foreach (var action in linkActions)
+                {
+                    action();
+                }
+            });
+        }
+
+        /// <summary>An alert whose link is shown in a format of its own; the link is offered as with any alert.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string hyperLinkText, MessageBoxAlertFormat hyperLinkFormat, MessageBoxAlertColor hyperLinkColor, Action hyperLinkAction)
+        {
+            return alert.Show(type, message, title, buttons, button1Text, button2Text, button3Text, hyperLinkText, 0, 0, hyperLinkAction);
+        }
     }
 }

@@ -18,6 +18,13 @@ namespace VALNEVIK.Huxley.Utilities.Win32
             }
         }
 
+        public static void LaunchPdf(string path)
+        {
+            using (Process.Start(new ProcessStartInfo(path) { UseShellExecute = true }))
+            {
+            }
+        }
+
         public static void LaunchTextFile(string path)
         {
             using (Process.Start(new ProcessStartInfo(path) { UseShellExecute = true }))

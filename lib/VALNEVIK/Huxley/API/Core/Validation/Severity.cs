@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         Error = 3,
         Undefined = -1,
         Fail = Error,
-        Serious = Error
+        Serious = Error,
+        Information = Info
     }
 }

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         int EmployeeId { get; }
         int? TerminationDetailsId { get; }
+        VALNEVIK.Huxley.API.Entities.PayrollAU.FrequencyOfPay PaymentFrequency { get; }
     }
 }

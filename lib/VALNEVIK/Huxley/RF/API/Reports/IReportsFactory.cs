@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.RF.API.Reports
     public interface IReportsFactory : IDisposable
     {
         void RunReport(ReportTypes reportType, RFDataParameterCollection parameters);
+        bool GeneratePdfReport(ReportTypes reportType, RFDataParameterCollection parameters, string filePath);
     }
 }

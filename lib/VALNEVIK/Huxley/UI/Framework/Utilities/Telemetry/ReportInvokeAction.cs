@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     public enum ReportInvokeAction
     {
         View,
-        Run
+        Run,
+        RunReport
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using VALNEVIK.Huxley.API.Core;
 
-namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+namespace VALNEVIK.Huxley.API.DTO
 {
     /// <summary>A pay run being processed: the pay period and the date the employees are paid.</summary>
     public interface IPayRun : IAggregateRoot

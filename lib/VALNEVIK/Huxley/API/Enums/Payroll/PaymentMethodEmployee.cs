@@ -1,0 +1,11 @@
+namespace VALNEVIK.Huxley.API.Enums.Payroll
+{
+    /// <summary>How an employee's pay is paid out.</summary>
+    public enum PaymentMethodEmployee
+    {
+        Cheque,
+        Cash,
+        DirectDeposit,
+        ElectronicPayment,
+    }
+}

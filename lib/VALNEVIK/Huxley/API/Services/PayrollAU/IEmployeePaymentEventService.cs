@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.PayrollAU
+{
+    /// <summary>The employees' recorded pays.</summary>
+    public interface IEmployeePaymentEventService : IBusinessObjectService<IEmployeePaymentEvent>
+    {
+    }
+}

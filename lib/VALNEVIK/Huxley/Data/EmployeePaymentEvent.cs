@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>A recorded pay (paycheque): the employee's pay lines for the period and the net amount paid from the account.</summary>
+    public class EmployeePaymentEvent : IEmployeePaymentEvent
+    {
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
+        public string EventId { get; set; }
+        public DateTime PaymentDate { get; set; }
+        public DateTime PayPeriodStart { get; set; }
+        public DateTime PayPeriodEnd { get; set; }
+        public Guid PayRunId { get; set; }
+        public int EmployeeId { get; set; }
+        public int AccountId { get; set; }
+        public PaymentMethodEmployee PaymentMethod { get; set; }
+        public string Memo { get; set; }
+        public decimal Amount { get; set; }
+        public List<EmployeePayLine> Lines { get; set; } = new List<EmployeePayLine>();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class EmployeePaymentTemplate : IEmployeePaymentTemplate
+    {
+        public int EmployeeId { get; set; }
+        public PaymentMethodEmployee PaymentMethod { get; set; }
+        public List<EmployeePayLine> Lines { get; set; } = new List<EmployeePayLine>();
+        public decimal NetPay { get; set; }
+    }
+}

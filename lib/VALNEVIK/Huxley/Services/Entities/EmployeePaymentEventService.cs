@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.PayrollAU;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Recorded pays: numbered PAY000001 and on, paying the net pay from the account; wages are
+    /// debited to their categories' accounts (the payroll expense account otherwise), tax and
+    /// deductions credited to their payable accounts, employer superannuation and expenses debited
+    /// to an expense and credited to a payable account. Each line adds to the employee's register
+    /// of its category for the month (hours, for an entitlement).
+    /// </summary>
+    public class EmployeePaymentEventService : StoreService<IEmployeePaymentEvent, EmployeePaymentEvent>, IEmployeePaymentEventService
+    {
+        private const string Prefix = "PAY";
+
+        public EmployeePaymentEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IEmployeePaymentEvent InsertItem(IEmployeePaymentEvent item, out IEnumerable<IValidationResult> results)
+        {
+            var payment = (EmployeePaymentEvent)item;
+            payment.Amount = PayCalculator.NetPay(payment.Lines);
+            if (string.IsNullOrWhiteSpace(payment.EventId))
+            {
+                payment.EventId = CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+            }
+            return base.InsertItem(item, out results);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IEmployeePaymentEvent item)
+        {
+            var payment = (EmployeePaymentEvent)item;
+            if (!CashEventRules.IsFinanciallyEditable(Database, payment.PaymentDate))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(payment.PaymentDate), "The payment date falls in a locked period.");
+            }
+            if (payment.Amount < 0)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(payment.Amount), "The employee's deductions and tax are more than the wages.");
+            }
+            foreach (var posting in Postings(payment).Where(p => p.AccountId == 0))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", string.Format("The payroll category {0} has no linked account, and no payroll linked account is set for it.", posting.Memo));
+            }
+        }
+
+        protected override void OnSaving(EmployeePaymentEvent record)
+        {
+            JournalRules.Post(Database, Postings(record), 1, record.PaymentDate);
+            AddToRegisters(record, 1);
+        }
+
+        protected override void OnDeleting(EmployeePaymentEvent record)
+        {
+            JournalRules.Post(Database, Postings(record), -1, record.PaymentDate);
+            AddToRegisters(record, -1);
+        }
+
+        private void AddToRegisters(EmployeePaymentEvent record, int sign)
+        {
+            var detailsId = Database.Table<EmployeePayrollDetails>().FirstOrDefault(d => d.EmployeeId == record.EmployeeId)?.Id ?? 0;
+            var year = Database.Table<PayrollSettings>().FirstOrDefault()?.CurrentYear ?? record.PaymentDate.Year;
+            var registers = Database.Table<EmployeePayrollCategoryRegisters>();
+            foreach (var line in record.Lines)
+            {
+                var register = registers.FirstOrDefault(r => r.EmployeePayrollDetailsId == detailsId && r.PayrollCategoryId == line.PayrollCategoryId && r.PayrollYear == year);
+                if (register == null)
+                {
+                    register = new EmployeePayrollCategoryRegisters { Id = Database.NextId<EmployeePayrollCategoryRegisters>(), EmployeePayrollDetailsId = detailsId, PayrollCategoryId = line.PayrollCategoryId, PayrollYear = year };
+                    registers.Add(register);
+                }
+                register.MonthAmounts[record.PaymentDate.Month - 1] += sign * (line.Type == PayrollCategoryType.Entitlements ? line.Hours : line.Amount);
+            }
+        }
+
+        /// <summary>The journal of a pay; a line whose account cannot be found has account 0 and the category's name as memo.</summary>
+        public IList<IGeneralAccountingEventLine> Postings(EmployeePaymentEvent payment)
+        {
+            var postings = new List<IGeneralAccountingEventLine>();
+            foreach (var line in payment.Lines.Where(l => l.Amount != 0))
+            {
+                var category = Database.FindById<PayrollCategory>(line.PayrollCategoryId);
+                var name = category?.Name;
+                if (PayCalculator.IsWages(line.Type))
+                {
+                    postings.Add(Line(category?.LinkedAccountId ?? Linked(DefaultAccountSettingType.PayrollExpenseControlAccount), line.Amount, false, name));
+                }
+                else if (line.Type == PayrollCategoryType.Tax)
+                {
+                    postings.Add(Line(category?.LinkedAccountId ?? Linked(DefaultAccountSettingType.PayrollPayAsYouGoTaxPayableAccount), line.Amount, true, name));
+                }
+                else if (PayCalculator.IsWithheld(line.Type))
+                {
+                    postings.Add(Line(category?.LinkedAccountId ?? category?.PayableAccountId ?? Linked(DefaultAccountSettingType.EmployeeLiabilities), line.Amount, true, name));
+                }
+                else if (line.Type == PayrollCategoryType.Superannuation || line.Type == PayrollCategoryType.Expense)
+                {
+                    var super = line.Type == PayrollCategoryType.Superannuation;
+                    postings.Add(Line(category?.LinkedAccountId ?? Linked(super ? DefaultAccountSettingType.SuperannuationExpense : DefaultAccountSettingType.PayrollExpenseControlAccount), line.Amount, false, name));
+                    postings.Add(Line(category?.PayableAccountId ?? Linked(super ? DefaultAccountSettingType.SuperannuationLiability : DefaultAccountSettingType.EmployeeLiabilities), line.Amount, true, name));
+                }
+            }
+            postings.Add(Line(payment.AccountId, payment.Amount, true, payment.Memo));
+            return postings.Where(p => p.Amount != 0).ToList();
+        }
+
+        private int? Linked(DefaultAccountSettingType type)
+        {
+            return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == type)?.AccountId;
+        }
+
+        private static IGeneralAccountingEventLine Line(int? accountId, decimal amount, bool isCredit, string memo)
+        {
+            return new GeneralJournalLine { AccountId = accountId ?? 0, Amount = amount, IsCredit = isCredit, Memo = memo };
+        }
+    }
+}

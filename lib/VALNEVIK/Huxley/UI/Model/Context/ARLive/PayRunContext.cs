@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.ARLive.Dynamic;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.DTO;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Entities;
+using VALNEVIK.Huxley.Services.PayrollAU;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
+
+namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
+{
+    /// <summary>
+    /// The pay run screens' session. The pay run in progress is kept in the company file (the
+    /// payroll settings' active pay run), so each step of the pay run reads the same one: starting it
+    /// works out each employee's pay of the period, recording it keeps a pay for each employee,
+    /// posted to the accounts, and ends the pay run.
+    /// </summary>
+    public class PayRunContext : UIContext, IPayRunContext
+    {
+        private PayRunContainer _container;
+
+        public PayRunContext(IUIContext session) : base(session)
+        {
+        }
+
+        public bool IsStpRegistered => CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.StpRegistered)?.Value ?? false;
+
+        public bool HasActivePayRun => GetContainerObject().HasActivePayrun;
+
+        /// <summary>The pays of the pay run recorded last, by payment method.</summary>
+        public IEnumerable<ProcessPayrollResults> PayRunSummary
+        {
+            get
+            {
+                var payments = Database.FindAll<EmployeePaymentEvent>();
+                var last = payments.OrderByDescending(p => p.Id).FirstOrDefault();
+                return last == null
+                    ? Enumerable.Empty<ProcessPayrollResults>()
+                    : payments.Where(p => p.PayRunId == last.PayRunId).GroupBy(p => p.PaymentMethod)
+                        .Select(g => new ProcessPayrollResults(g.Key, g.Count(), g.Sum(p => p.Amount)) { AccountId = g.First().AccountId }).ToList();
+            }
+        }
+
+        public PayRunContainer GetContainerObject()
+        {
+            if (_container == null)
+            {
+                var parameters = ARLiveDynamicType<IPayRunParameters>.NewInstance();
+                parameters.Filter = ARLiveDynamicType<IPayRunFilter>.NewInstance();
+                parameters.LeaveInAdvance = ARLiveDynamicType<IPayRunLeaveInAdvance>.NewInstance();
+                parameters.PaymentDate = parameters.PayPeriodEnd = DateTime.Today;
+                parameters.PayPeriodStart = DateTime.Today.AddDays(-6);
+                InitiatePayRun(parameters);
+            }
+            return _container;
+        }
+
+        /// <summary>The pay run in progress when there is one (its parameters replace those given), else a new one of the parameters.</summary>
+        public PayRunContainer InitiatePayRun(IPayRunParameters parameters)
+        {
+            var active = ActivePayRun();
+            var settings = Database.Table<PayrollSettings>().FirstOrDefault();
+            if (active != null)
+            {
+                parameters.PaymentDate = active.PaymentDate;
+                parameters.PayPeriodStart = active.PayPeriodStart;
+                parameters.PayPeriodEnd = active.PayPeriodEnd;
+                parameters.Filter.PaymentFrequency = active.PaymentFrequency;
+                parameters.Filter.EmployeeId = active.EmployeeId;
+                parameters.Filter.ProcessEmployeeOption = (int)(active.EmployeeId.HasValue ? ProcessEmployeeOption.Filtered : ProcessEmployeeOption.All);
+                parameters.LeaveInAdvance.LeaveInAdvancePeriod = active.LeaveInAdvancePeriod;
+                parameters.LeaveInAdvance.StandardPayPeriod = active.StandardPayPeriod;
+            }
+            _container = new PayRunContainer
+            {
+                PayRun = active ?? NewPayRun(parameters),
+                PayRunParameters = parameters,
+                HasActivePayrun = active != null && !active.IsSaved,
+                EmployeePaymentTemplates = active?.Templates ?? new List<EmployeePaymentTemplate>(),
+                PayrollSetupStatus = GetPayrollSetupStatus(),
+                SavedPayRunDocumentParameters = active != null && active.IsSaved ? active : null,
+                IsLaunchSuperRateChangeAssistant = settings != null && settings.SuperRateAssistantExecutionState == SuperRateAssistantState.NotRun
+                    && Database.Table<SuperannuationExpensePayrollCategory>().Any(c => c.CalculationBasis == SuperannuationCalculationBasis.PercentageOfPayrollCategory && c.CalculationBasisPercentage < 12),
+                PayrollTimesheetSummaries = new List<IPayrollTimesheetSummary>(),
+            };
+            return _container;
+        }
+
+        /// <summary>Each employee's unprocessed timesheet lines of the pay period, for the employees the pay run pays.</summary>
+        public void LoadTimeSheets(IPayRunParameters parameters)
+        {
+            var employees = Employees(parameters).Select(d => d.EmployeeId).ToList();
+            GetContainerObject().PayrollTimesheetSummaries = Database.Table<TimesheetEntry>()
+                .Where(t => !t.IsProcessed && employees.Contains(t.EmployeeId) && t.Date.Date >= parameters.PayPeriodStart.Date && t.Date.Date <= parameters.PayPeriodEnd.Date)
+                .GroupBy(t => t.EmployeeId)
+                .Select(g => (IPayrollTimesheetSummary)new PayrollTimesheetSummary { EmployeeId = g.Key, StartDate = g.Min(t => t.Date), Lines = g.Cast<ITimesheetEntryCalculationProjection>().ToList() })
+                .ToList();
+        }
+
+        /// <summary>
+        /// Works out the pay of each employee the parameters pay, from the standard pay (hourly
+        /// wages take the hours of the timesheet lines chosen), and keeps the pay run as the one in
+        /// progress. There must be someone to pay; an employee without a tax file number is warned of.
+        /// </summary>
+        public PayRunStartResult StartPayRun(IPayRunParameters parameters, List<ITimesheetEntryCalculationProjection> timesheets)
+        {
+            var results = new List<IValidationResult>();
+            var employees = Employees(parameters);
+            if (!employees.Any())
+            {
+                results.Add(new ValidationResult(Severity.Error, nameof(IPayRunFilter.PaymentFrequency), "There are no employees to pay for this pay frequency."));
+                return new PayRunStartResult { ValidationResults = results };
+            }
+            if (parameters.PayPeriodEnd.Date < parameters.PayPeriodStart.Date)
+            {
+                results.Add(new ValidationResult(Severity.Error, nameof(IPayRunParameters.PayPeriodEnd), "The pay period ends before it starts."));
+                return new PayRunStartResult { ValidationResults = results };
+            }
+            var payRun = NewPayRun(parameters);
+            foreach (var details in employees)
+            {
+                var card = Database.FindById<Card>(details.EmployeeId);
+                if (string.IsNullOrWhiteSpace(card?.TaxIdNumber))
+                {
+                    results.Add(new ValidationResult(Severity.Warning, "TaxIdNumber", string.Format("{0} has no tax file number; tax is withheld at the top rate.", card?.Name)));
+                }
+                var withHours = Database.Copy(details);
+                foreach (var group in (timesheets ?? new List<ITimesheetEntryCalculationProjection>()).Where(t => t.EmployeeId == details.EmployeeId).GroupBy(t => t.PayrollCategoryId))
+                {
+                    var line = withHours.StandardPay.FirstOrDefault(l => l.PayrollCategoryId == group.Key);
+                    if (line != null)
+                    {
+                        line.Hours = group.Sum(t => t.Hours);
+                    }
+                }
+                var lines = PayCalculator.Calculate(Database, withHours, payRun);
+                payRun.Templates.Add(new EmployeePaymentTemplate
+                {
+                    EmployeeId = details.EmployeeId,
+                    PaymentMethod = card?.PayAllocations.Any() == true ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
+                    Lines = lines,
+                    NetPay = PayCalculator.NetPay(lines),
+                });
+            }
+            foreach (var entry in Database.Table<TimesheetEntry>().Where(t => timesheets != null && timesheets.Contains(t)))
+            {
+                entry.IsProcessed = true;
+            }
+            DeletePayRunDocument();
+            payRun.Id = Database.NextId<PayRun>();
+            Database.Table<PayRun>().Add(payRun);
+            Database.Single<PayrollSettings>().ActivePayRunId = payRun.Id;
+            Database.Save();
+            InitiatePayRun(parameters);
+            return new PayRunStartResult { ValidationResults = results };
+        }
+
+        /// <summary>Records a pay for each employee's pay given, paid from the payroll cheque account, and ends the pay run; nothing is recorded when a pay is refused.</summary>
+        public IEnumerable<IValidationResult> ExecutePayRun(IEnumerable<IEmployeePaymentTemplate> templates, DateTime recordedAt, string memo, Guid payRunId, bool isNotAdjustment)
+        {
+            var payRun = ActivePayRun();
+            var accountId = Linked(DefaultAccountSettingType.FlexibleAccountWithNameOption1) ?? Linked(DefaultAccountSettingType.Bank);
+            if (payRun == null || accountId == null)
+            {
+                return new[] { new ValidationResult(Severity.Error, "AccountId", payRun == null ? "No pay run is in progress." : "No payroll cheque account is linked.") };
+            }
+            var service = new EmployeePaymentEventService(Database);
+            var recorded = new List<int>();
+            try
+            {
+                foreach (EmployeePaymentTemplate template in templates)
+                {
+                    var payment = new EmployeePaymentEvent
+                    {
+                        EmployeeId = template.EmployeeId,
+                        AccountId = accountId.Value,
+                        PaymentDate = payRun.PaymentDate,
+                        PayPeriodStart = payRun.PayPeriodStart,
+                        PayPeriodEnd = payRun.PayPeriodEnd,
+                        PayRunId = payRun.Uid,
+                        PaymentMethod = template.PaymentMethod,
+                        Memo = string.IsNullOrEmpty(memo) ? "Pay; " + Database.FindById<Card>(template.EmployeeId)?.Name : memo,
+                        Lines = template.Lines,
+                    };
+                    recorded.Add(service.InsertItem(payment).Id);
+                }
+            }
+            catch (HuxleyValidationException e)
+            {
+                recorded.ForEach(service.DeleteItem);
+                return e.ValidationResults;
+            }
+            DeletePayRunDocument();
+            return Enumerable.Empty<IValidationResult>();
+        }
+
+        public void DeletePayRunDocument()
+        {
+            var settings = Database.Single<PayrollSettings>();
+            var active = ActivePayRun();
+            if (active != null)
+            {
+                Database.Table<PayRun>().Remove(active);
+            }
+            settings.ActivePayRunId = null;
+            Database.Save();
+            _container = null;
+        }
+
+        public void LoadPayRunDocument()
+        {
+            var active = ActivePayRun();
+            if (active != null)
+            {
+                active.IsSaved = false;
+                Database.Save();
+            }
+            _container = null;
+        }
+
+        public void ResetSavedPayRunDocumentParameters()
+        {
+            GetContainerObject().SavedPayRunDocumentParameters = null;
+        }
+
+        public void ResetHasActivePayrun()
+        {
+            var parameters = GetContainerObject().PayRunParameters;
+            DeletePayRunDocument();
+            InitiatePayRun(parameters);
+        }
+
+        /// <summary>What stops the pay run's pays being reported: the single touch payroll readiness check.</summary>
+        public IEnumerable<IValidationResult> ValidatePayrunForStp(ISingleTouchPayrollReadinessCheckFilter filter)
+        {
+            return new SingleTouchPayrollContext(this).DoReadinessCheck();
+        }
+
+        public void SendAllPayEvents(string authToken)
+        {
+            SingleTouchPayrollReportingServer.Lodge(authToken, Database.FindAll<IEmployeePaymentEvent>().Select(e => e.Id).ToList());
+        }
+
+        private PayRun ActivePayRun()
+        {
+            var id = Database.Table<PayrollSettings>().FirstOrDefault()?.ActivePayRunId;
+            return id == null ? null : Database.Table<PayRun>().FirstOrDefault(p => p.Id == id);
+        }
+
+        private static PayRun NewPayRun(IPayRunParameters parameters)
+        {
+            return new PayRun
+            {
+                Uid = Guid.NewGuid(),
+                PaymentDate = parameters.PaymentDate,
+                PayPeriodStart = parameters.PayPeriodStart,
+                PayPeriodEnd = parameters.PayPeriodEnd,
+                PaymentFrequency = parameters.Filter.PaymentFrequency,
+                EmployeeId = parameters.Filter.ProcessEmployeeOption == (int)ProcessEmployeeOption.Filtered ? parameters.Filter.EmployeeId : null,
+                LeaveInAdvancePeriod = parameters.LeaveInAdvance?.LeaveInAdvancePeriod ?? 0,
+                StandardPayPeriod = parameters.LeaveInAdvance?.StandardPayPeriod ?? 0,
+            };
+        }
+
+        /// <summary>The payroll details of the employees paid: the one chosen, or every employee paid at the frequency who has not been terminated.</summary>
+        private List<EmployeePayrollDetails> Employees(IPayRunParameters parameters)
+        {
+            var filtered = parameters.Filter.ProcessEmployeeOption == (int)ProcessEmployeeOption.Filtered;
+            return Database.Table<EmployeePayrollDetails>()
+                .Where(d => filtered ? d.EmployeeId == parameters.Filter.EmployeeId : (int)d.PayFrequency == (int)parameters.Filter.PaymentFrequency && d.TerminationDetailsId == null)
+                .Where(d => Database.FindById<Card>(d.EmployeeId) != null)
+                .ToList();
+        }
+
+        private int? Linked(DefaultAccountSettingType type)
+        {
+            return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == type)?.AccountId;
+        }
+    }
+}
