@@ -271,6 +271,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintStatementsPrinting, "Sales.PrintStatementsPrintingController" },
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
+            { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },
+            { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },

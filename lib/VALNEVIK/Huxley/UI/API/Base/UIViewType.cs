@@ -290,5 +290,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ESALinkedAccounts,
         EmailAssistant,
         SentEmailLog,
+        ProcessPayroll_ProcessPayments,
+        ProcessPayroll_SelectEditEmployeesPay,
+        ProcessPayroll_SelectPayPeriod,
     }
 }

@@ -13,6 +13,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive
     public class UIPayRunParameters : UIObject<IPayRunParameters>
     {
         private bool _payLeaveInAdvance;
+        private UIPayRunFilter _filter;
+        private UIPayRunLeaveInAdvance _leaveInAdvance;
+        private IUIContext _context;
 
         public UIPayRunParameters()
         {
@@ -20,20 +23,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive
 
         public UIPayRunParameters(IPayRunParameters parameters) : base(parameters)
         {
-            Filter = new UIPayRunFilter(parameters.Filter);
-            LeaveInAdvance = new UIPayRunLeaveInAdvance(parameters.LeaveInAdvance);
             _payLeaveInAdvance = parameters.LeaveInAdvance.LeaveInAdvancePeriod > 0;
         }
 
-        public UIPayRunFilter Filter { get; }
+        public UIPayRunFilter Filter => _filter ?? (_filter = Attach(new UIPayRunFilter(BusinessObject.Filter)));
 
-        public UIPayRunLeaveInAdvance LeaveInAdvance { get; }
+        public UIPayRunLeaveInAdvance LeaveInAdvance => _leaveInAdvance ?? (_leaveInAdvance = Attach(new UIPayRunLeaveInAdvance(BusinessObject.LeaveInAdvance)));
+
+        public override void InjectBusinessObject(IPayRunParameters businessObject)
+        {
+            base.InjectBusinessObject(businessObject);
+            _filter = null;
+            _leaveInAdvance = null;
+            _payLeaveInAdvance = businessObject.LeaveInAdvance.LeaveInAdvancePeriod > 0;
+        }
 
         public override void SetContext(IUIContext context)
         {
             base.SetContext(context);
-            Filter.SetContext(context);
-            LeaveInAdvance.SetContext(context);
+            _context = context;
+            _filter?.SetContext(context);
+            _leaveInAdvance?.SetContext(context);
+        }
+
+        private T Attach<T>(T part) where T : UIObject
+        {
+            if (_context != null)
+            {
+                part.SetContext(_context);
+            }
+            return part;
         }
 
         public DateTime PaymentDate

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.ARLive.Dynamic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.DTO;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.PayrollAU;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Model.Context.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class PayRunTests
+    {
+        private static readonly DateTime Payday = new DateTime(2025, 7, 4);
+
+        /// <summary>
+        /// A payroll file: a payroll cheque account and linked accounts, salary, tax, 12% super over
+        /// a $450 a month threshold and leave accruing at 7.6923% of hours, a tax table, and one
+        /// weekly employee on $52,000 a year, 38 hours a week.
+        /// </summary>
+        private static CompanyFileDatabase Payroll(OpenCompanyFile file, decimal salary = 52000, string taxFileNumber = "123456782")
+        {
+            var db = ((UIContext)file.Context()).Database;
+            var accounts = new[] { AccountType.Asset, AccountType.Expense, AccountType.Liability, AccountType.Expense, AccountType.Liability };
+            for (var i = 0; i < accounts.Length; i++)
+            {
+                db.Table<Account>().Add(new Account { Id = i + 1, AccountType = accounts[i], AccountNumber = "100" + i, Name = "Account " + (i + 1) });
+            }
+            var linked = new[] { DefaultAccountSettingType.FlexibleAccountWithNameOption1, DefaultAccountSettingType.PayrollExpenseControlAccount, DefaultAccountSettingType.PayrollPayAsYouGoTaxPayableAccount, DefaultAccountSettingType.SuperannuationExpense, DefaultAccountSettingType.SuperannuationLiability };
+            for (var i = 0; i < linked.Length; i++)
+            {
+                db.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = linked[i], AccountId = i + 1 });
+            }
+            db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 1, Name = "Base Salary", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Salary });
+            db.Table<TaxPayrollCategory>().Add(new TaxPayrollCategory { Id = 2, Name = "PAYG Withholding", Type = PayrollCategoryType.Tax });
+            db.Table<SuperannuationExpensePayrollCategory>().Add(new SuperannuationExpensePayrollCategory { Id = 3, Name = "Superannuation Guarantee", Type = PayrollCategoryType.Superannuation, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 12, Threshold = 450 });
+            db.Table<EntitlementPayrollCategory>().Add(new EntitlementPayrollCategory { Id = 4, Name = "Annual Leave Accrual", Type = PayrollCategoryType.Entitlements, IsCalculationBasisPercentage = true, CalculationBasisPercentage = 7.6923m });
+            db.Table<TaxTable>().Add(new TaxTable { Id = 1, Description = "Tax Free Threshold", Lines = new List<TaxTableLine> { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 }, new TaxTableLine { EarningsLessThan = 99999, CoefficientA = 0.4m, CoefficientB = 500 } } });
+            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith", TaxIdNumber = taxFileNumber });
+            db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
+            {
+                Id = 1, EmployeeId = 1, PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = salary, HoursInWeeklyPayPeriod = 38, TaxTableId = 1,
+                StandardPay = new[] { 1, 2, 3, 4 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id }).ToList(),
+            });
+            db.Single<PayrollSettings>().CurrentYear = 2026;
+            db.Save();
+            return db;
+        }
+
+        private static IPayRunParameters Parameters(EmployeePaymentFrequency frequency, int leaveInAdvance = 0, int standardPeriods = 0)
+        {
+            var parameters = ARLiveDynamicType<IPayRunParameters>.NewInstance();
+            parameters.Filter = ARLiveDynamicType<IPayRunFilter>.NewInstance();
+            parameters.LeaveInAdvance = ARLiveDynamicType<IPayRunLeaveInAdvance>.NewInstance();
+            parameters.Filter.PaymentFrequency = frequency;
+            parameters.LeaveInAdvance.LeaveInAdvancePeriod = leaveInAdvance;
+            parameters.LeaveInAdvance.StandardPayPeriod = standardPeriods;
+            parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
+            parameters.PayPeriodStart = Payday.AddDays(-6);
+            return parameters;
+        }
+
+        private static PayRunContext PayRun(OpenCompanyFile file) => new PayRunContext(file.Context());
+
+        private static decimal Balance(OpenCompanyFile file, int accountId) => ((UIContext)file.Context()).Database.Table<Account>().Single(a => a.Id == accountId).CurrentBalance;
+
+        [Fact]
+        public void A_pay_run_started_on_the_pay_period_screen_is_recorded_as_a_paycheque_posted_to_the_accounts_and_shown_in_the_payments_summary()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file);
+                var period = file.Open<SelectPayPeriodController>(UIViewType.ProcessPayroll_SelectPayPeriod, new EntityInfo(EditMode.Edit));
+                period.DataRecord.PaymentDate = period.DataRecord.PayPeriodEnd = Payday;
+                period.DataRecord.PayPeriodStart = Payday.AddDays(-6);
+                Assert.True(period.BuildPayRun());
+
+                var processPayroll = file.Open<ProcessPayrollController>(UIViewType.ProcessPayroll, new EntityInfo(EditMode.Edit));
+                Assert.True(processPayroll.HasActivePayrun);
+                Assert.True(processPayroll.HasEmployeePaymentTemplate);
+
+                file.Reopen();
+                var context = PayRun(file);
+                var container = context.GetContainerObject();
+                Assert.Empty(context.ExecutePayRun(container.EmployeePaymentTemplates, DateTime.Now, string.Empty, Guid.Empty, true));
+
+                file.Reopen();
+                var paycheque = (EmployeePaymentEvent)file.Context().CreateService<IEmployeePaymentEventService>().GetAllItems().Single();
+                Assert.Equal(new[] { 1000m, 100m, 120m, 0m }, paycheque.Lines.Select(l => l.Amount));
+                Assert.Equal(900m, paycheque.Amount);
+                Assert.Equal("PAY000001", paycheque.EventId);
+                Assert.Equal(new[] { -900m, 1000m, 100m, 120m, 120m }, Enumerable.Range(1, 5).Select(id => Balance(file, id)));
+                Assert.False(PayRun(file).HasActivePayRun);
+                var payments = file.Open<ProcessPaymentsController>(UIViewType.ProcessPayroll_ProcessPayments, new EntityInfo(EditMode.Edit));
+                Assert.Equal("1", payments.ChequePaymentsTotalCount);
+                Assert.True(payments.ChequePaymentsVisible);
+                Assert.False(payments.ElectronicPaymentsVisible);
+                var leave = ((UIContext)file.Context()).Database.Table<EmployeePayrollCategoryRegisters>().Single(r => r.PayrollCategoryId == 4);
+                Assert.Equal(2.9231m, leave.MonthAmounts[6]);
+            }
+        }
+
+        [Fact]
+        public void Tax_is_looked_up_in_the_tax_table_by_weekly_earnings_and_taken_at_the_top_rate_without_a_tax_file_number()
+        {
+            var table = new TaxTable { Lines = { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 } } };
+            Assert.Equal(0m, PayCalculator.Tax(table, 450, 52));
+            Assert.Equal(100m, PayCalculator.Tax(table, 1000, 52));
+            Assert.Equal(200m, PayCalculator.Tax(table, 2000, 26));
+
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file, taxFileNumber: "");
+                var result = PayRun(file).StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                Assert.Equal(Severity.Warning, result.ValidationResults.Single().Severity);
+                var pay = (EmployeePaymentTemplate)PayRun(file).GetContainerObject().EmployeePaymentTemplates.Single();
+                Assert.Equal(470m, pay.Lines.Single(l => l.Type == PayrollCategoryType.Tax).Amount);
+                Assert.Equal(530m, pay.NetPay);
+            }
+        }
+
+        [Fact]
+        public void A_pay_period_with_no_employees_is_refused_and_leave_in_advance_pays_and_accrues_each_period()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file);
+                var none = PayRun(file).StartPayRun(Parameters(EmployeePaymentFrequency.Fortnightly), null);
+                Assert.Equal(Severity.Error, none.ValidationResults.Single().Severity);
+                Assert.False(PayRun(file).HasActivePayRun);
+
+                Assert.Empty(PayRun(file).StartPayRun(Parameters(EmployeePaymentFrequency.Weekly, 2, 1), null).ValidationResults);
+                var pay = (EmployeePaymentTemplate)PayRun(file).GetContainerObject().EmployeePaymentTemplates.Single();
+                Assert.Equal(new[] { 3000m, 300m, 360m }, pay.Lines.Take(3).Select(l => l.Amount));
+                Assert.Equal(8.7692m, pay.Lines.Single(l => l.Type == PayrollCategoryType.Entitlements).Hours);
+            }
+        }
+
+        [Fact]
+        public void Super_is_paid_only_once_the_month_s_wages_reach_the_threshold_and_a_category_without_an_account_stops_the_pay()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Payroll(file, salary: 15600);
+                var context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                var first = (EmployeePaymentTemplate)context.GetContainerObject().EmployeePaymentTemplates.Single();
+                Assert.Equal(0m, first.Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
+                Assert.Empty(context.ExecutePayRun(new[] { first }, DateTime.Now, null, Guid.Empty, true));
+
+                context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                var second = (EmployeePaymentTemplate)context.GetContainerObject().EmployeePaymentTemplates.Single();
+                Assert.Equal(36m, second.Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
+
+                db.Table<DefaultAccount>().Remove(db.Table<DefaultAccount>().Single(d => d.SettingType == DefaultAccountSettingType.SuperannuationLiability));
+                var refused = context.ExecutePayRun(new[] { second }, DateTime.Now, null, Guid.Empty, true);
+                Assert.Contains(refused, r => r.Severity == Severity.Error && r.Message.Contains("Superannuation Guarantee"));
+                Assert.Single(file.Context().CreateService<IEmployeePaymentEventService>().GetAllItems());
+                Assert.True(PayRun(file).HasActivePayRun);
+            }
+        }
+    }
+}
