@@ -272,6 +272,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
             { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },
+            { UIViewType.ProcessPayroll_SelectEditEmployeesPay, "Payroll.ProcessPayroll.ARLive.SelectEditEmployeesPayController" },
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },

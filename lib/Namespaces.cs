@@ -97,6 +97,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
+namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
 namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }

@@ -12,6 +12,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             throw new HuxleySingleTouchPayrollServiceException("Not lodged: the single touch payroll reporting server cannot be reached.");
         }
 
+        public static List<VALNEVIK.Huxley.API.Projections.IPayrunValidationError> ValidatePayEvent(string authToken, System.Guid payRunId, IEnumerable<int> employeeIds)
+        {
+            throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");
+        }
+
+        public static List<VALNEVIK.Huxley.API.Core.Validation.IValidationResult> Declare(string authToken, System.Guid payRunId, string declarerName, string userRole)
+        {
+            throw new HuxleySingleTouchPayrollServiceException("Not declared: the single touch payroll reporting server cannot be reached.");
+        }
+
         public static bool IsPreviousBmsIdReady(string authToken)
         {
             throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");

@@ -16,12 +16,39 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.UI.Utilities;
 using Xunit;
 
 namespace Huxley.Tests
 {
     public class PayRunTests
     {
+        /// <summary>Answers Yes to every question and keeps what it was asked.</summary>
+        private sealed class AnsweringAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+
+            public DialogResult ShowErrorMessage(string message) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+
+            private DialogResult Answer(string message)
+            {
+                Messages.Add(message);
+                return DialogResult.Yes;
+            }
+        }
+
         private static readonly DateTime Payday = new DateTime(2025, 7, 4);
 
         /// <summary>
@@ -91,9 +118,18 @@ namespace Huxley.Tests
                 Assert.True(processPayroll.HasEmployeePaymentTemplate);
 
                 file.Reopen();
-                var context = PayRun(file);
-                var container = context.GetContainerObject();
-                Assert.Empty(context.ExecutePayRun(container.EmployeePaymentTemplates, DateTime.Now, string.Empty, Guid.Empty, true));
+                var employees = file.Open<SelectEditEmployeesPayController>(UIViewType.ProcessPayroll_SelectEditEmployeesPay, new EntityInfo(EditMode.Edit));
+                employees.BuildEmployeePaymentTemplateSummaries();
+                Assert.Equal(900m, employees.TotalNetPay);
+                Assert.Equal("1 employee selected", employees.NumberOfEmployeeSelected);
+
+                var alert = new AnsweringAlert();
+                var record = new SelectEditEmployeesPayController(alert, null);
+                record.InitializeController(UIContextFactory.ForController(file.Context(), typeof(SelectEditEmployeesPayController)), new EntityInfo(EditMode.Edit));
+                Assert.True(record.DataRecord.IncludeStandardPay);
+                record.BuildEmployeePaymentTemplateSummaries();
+                Assert.Null(record.SaveChanges(record.CheckedEmployeePaymentTemplates.Cast<IUIObject>().ToList()));
+                Assert.Equal("Record 1 pay?", alert.Messages.Single().Split('\n')[0].Trim());
 
                 file.Reopen();
                 var paycheque = (EmployeePaymentEvent)file.Context().CreateService<IEmployeePaymentEventService>().GetAllItems().Single();
@@ -126,7 +162,7 @@ namespace Huxley.Tests
                 Assert.Equal(Severity.Warning, result.ValidationResults.Single().Severity);
                 var pay = (EmployeePaymentTemplate)PayRun(file).GetContainerObject().EmployeePaymentTemplates.Single();
                 Assert.Equal(470m, pay.Lines.Single(l => l.Type == PayrollCategoryType.Tax).Amount);
-                Assert.Equal(530m, pay.NetPay);
+                Assert.Equal(530m, PayCalculator.NetPay(pay.Lines));
             }
         }
 

@@ -6,5 +6,8 @@ namespace VALNEVIK.Huxley.API
         public HuxleySingleTouchPayrollServiceException(string message) : base(ExceptionCodes.Unknown, message)
         {
         }
+
+        /// <summary>What the reporting server found wrong with what was sent, when it says.</summary>
+        public Payroll.ValidationCodes? ExceptionCode { get; set; }
     }
 }

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.Data
         public string CompanyName { get; set; }
         public string Abn { get; set; }
         public string TaxIdNumber { get; set; }
+        public System.DateTime? DateOfBirth { get; set; }
         public bool IsIndividual { get; set; }
         public bool IsVisible { get; set; } = true;
         public string Identifiers { get; set; }

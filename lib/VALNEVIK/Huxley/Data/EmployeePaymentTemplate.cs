@@ -8,7 +8,6 @@ namespace VALNEVIK.Huxley.Data
     {
         public int EmployeeId { get; set; }
         public PaymentMethodEmployee PaymentMethod { get; set; }
-        public List<EmployeePayLine> Lines { get; set; } = new List<EmployeePayLine>();
-        public decimal NetPay { get; set; }
+        public List<IEmployeePaymentTemplateLineBase> Lines { get; set; } = new List<IEmployeePaymentTemplateLineBase>();
     }
 }

@@ -7,7 +7,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>An employee's payroll details; the categories the employee is paid by are those of the standard pay lines.</summary>
-    public class EmployeePayrollDetails : IEmployeePayrollDetails, IEmployeePayrollDetailsLookup
+    public class EmployeePayrollDetails : IEmployeePayrollDetails, IEmployeePayrollDetailsLookup, VALNEVIK.Huxley.API.Projections.IEmployeePayrollDetailProjection
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Data
         public int LeaveInAdvancePeriod { get; set; }
         public int StandardPayPeriod { get; set; }
         public bool IsSaved { get; set; }
+        public List<int> CheckedEmployeeIds { get; set; } = new List<int>();
         public List<EmployeePaymentTemplate> Templates { get; set; } = new List<EmployeePaymentTemplate>();
     }
 }

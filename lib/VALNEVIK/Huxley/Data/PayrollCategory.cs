@@ -14,7 +14,7 @@ namespace VALNEVIK.Huxley.Data
     /// </summary>
     public abstract class PayrollCategory : IPayrollCategory, IPayrollCategoriesLookup, IWagesPayrollCategorySummary,
         IDeductionPayrollCategorySummary, IExpensePayrollCategorySummary, IEntitlementsPayrollCategorySummary,
-        ISuperannuationPayrollCategorySummary, ITaxesPayrollCategorySummary, IPayrollCategorySummary
+        ISuperannuationPayrollCategorySummary, ITaxesPayrollCategorySummary, IPayrollCategorySummary, VALNEVIK.Huxley.API.Projections.IPayrollCategoryProjection
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

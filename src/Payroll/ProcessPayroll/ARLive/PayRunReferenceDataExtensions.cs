@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             return GetPayRunValidationReferenceData(context, null, null);
         }
 
-        public static IPayRunValidationReferenceData GetPayRunValidationReferenceData(this IUIContext context, IPayRunReferenceDataContainer serverReferenceData, API.DTO.IPayRun payRun)
+        public static IPayRunValidationReferenceData GetPayRunValidationReferenceData(this IUIContext context, IPayRunReferenceDataContainer serverReferenceData, Huxley.API.DTO.IPayRun payRun)
         {
             var result = ARLiveDynamicType<IPayRunValidationReferenceData>.NewInstance();
 

@@ -37,6 +37,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 	using VALNEVIK.Huxley.Utilities;
 	using VALNEVIK.Huxley.Utilities.Context;
 	using VALNEVIK.Huxley.Utilities.General;
+	using ValidationResult = VALNEVIK.Huxley.UI.Controllers.Base.ValidationResult;
+	using ValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
 
 	public class SelectEditEmployeesPayController : BaseControllerBusinessObject<IPayRunValidationService, IPayRun, UIPayRun>, ISelectEditEmployeesPayController
 	{
@@ -881,7 +883,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 		public bool DisplayInvalidStpPayloadMessageBox(Exception exception)
 		{
 			if (exception is HuxleySingleTouchPayrollServiceException stpException
-				&& stpException.ExceptionCode == VALNEVIK.Huxley.API.ValidationCodes.STPServicePayloadInvalidSchema)
+				&& stpException.ExceptionCode == ValidationCodes.STPServicePayloadInvalidSchema)
 			{
 				string titleText = Languages.SingleTouchPayrollServiceInvalidPayload_Title;
 				string messageText = Languages.SingleTouchPayrollServiceInvalidPayload_Message;

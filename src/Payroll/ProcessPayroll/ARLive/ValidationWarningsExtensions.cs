@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.Utilities.General;
+using ValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 {

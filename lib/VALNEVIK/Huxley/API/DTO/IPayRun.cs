@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.API.DTO
         DateTime PaymentDate { get; set; }
         DateTime PayPeriodStart { get; set; }
         DateTime PayPeriodEnd { get; set; }
+        int LeaveInAdvancePeriod { get; }
+        int StandardPayPeriod { get; }
     }
 }

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.API.DTO
         DateTime PaymentDate { get; set; }
         DateTime PayPeriodStart { get; set; }
         DateTime PayPeriodEnd { get; set; }
+        DateTime? TaxTableRevisionDate { get; set; }
     }
 }

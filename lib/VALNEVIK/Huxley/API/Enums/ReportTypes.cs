@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.API.Enums
         AnalyseEmployeeDesignCard,
         PayrollPreviousPayRun,
         UnprocessedTimesheetEntries,
+        PayrollRunVerification,
+        PayrunActivityReport,
     }
 }

@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Payroll
     public interface IPayRunValidationService : IServiceBase
     {
         IEnumerable<IValidationResult> Validate(IPayRunLeaveInAdvance leaveInAdvance, IPayRunValidationReferenceData referenceData);
+        IEnumerable<IValidationResult> ValidateAggregate(VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePaymentTemplate template, IPayRunValidationReferenceData referenceData);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -17,6 +19,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         public PayRunStatus GetPayRunStatus()
         {
             return new PayRunStatus { SavedPayRunDocumentId = new PayrollSettingsService(_database).GetPayrollSettings().ActivePayRunId };
+        }
+
+        /// <summary>The declaration is made to the payroll reporting server.</summary>
+        public IEnumerable<IValidationResult> DeclareStpPayRun(DeclareStpPayRunContainer container)
+        {
+            return SingleTouchPayrollReportingServer.Declare(container.AuthToken, container.PayrunId, container.DeclarerName, container.UserRole);
         }
     }
 }

@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.Services.PayrollAU;
+using PayrollValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Projections;
@@ -8,11 +12,52 @@ using VALNEVIK.Huxley.UI.Resources;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    /// <summary>The checks of a pay run's parameters.</summary>
+    /// <summary>The checks of a pay run: its parameters and each employee's pay.</summary>
     public class PayRunValidationService : IPayRunValidationService
     {
         public PayRunValidationService(CompanyFileDatabase database)
         {
+        }
+
+        /// <summary>
+        /// An employee's pay is refused when the employee's card is gone or inactive, the employee
+        /// was terminated, or a line's payroll category is gone; a pay that comes to less than
+        /// nothing, or to nothing, is warned of.
+        /// </summary>
+        public IEnumerable<IValidationResult> ValidateAggregate(IEmployeePaymentTemplate template, IPayRunValidationReferenceData referenceData)
+        {
+            var id = template.EmployeeId;
+            if (referenceData.Cards == null || !referenceData.Cards.TryGetValue(id, out var card))
+            {
+                yield return Result(Severity.Error, PayrollValidationCodes.EmployeePaymentTemplateEmployeeDoesNotExist, string.Format(Languages.SelectEditEmployeesPay_EmployeeDoesNotExist, string.Empty), template, id);
+                yield break;
+            }
+            if (!card.IsVisible)
+            {
+                yield return Result(Severity.Error, PayrollValidationCodes.EmployeePaymentTemplateEmployeeInactive, Languages.Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeInactive, template, id);
+            }
+            if (referenceData.EmployeePayrollDetails?.Values.Any(d => d.EmployeeId == id && d.TerminationDetailsId.HasValue) == true)
+            {
+                yield return Result(Severity.Error, PayrollValidationCodes.EmployeePaymentTemplateEmployeeTerminated, Languages.Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeTerminated, template, id);
+            }
+            foreach (var line in template.Lines.OfType<IEmployeePaymentTemplateLine>().Where(l => referenceData.PayrollCategories?.ContainsKey(l.PayrollCategoryId) != true))
+            {
+                yield return Result(Severity.Error, PayrollValidationCodes.EmployeePaymentTemplateLinePayrollCategoryDoesNotExists, string.Format(Languages.SelectEditEmployeesPay_PayrollCategoryDoesNotExist, line.PayrollCategoryId, string.Empty), template, id, line.PayrollCategoryId);
+            }
+            var net = PayCalculator.NetPay(template.Lines);
+            if (net < 0)
+            {
+                yield return Result(Severity.Warning, PayrollValidationCodes.EmployeePaymentTemplate_PayrunRules_NetAmountNegative, Languages.Enum_ValidationCodes_EmployeePaymentTemplateLine_CommonRules_DecimalMinValue, template, id);
+            }
+            else if (net == 0)
+            {
+                yield return Result(Severity.Warning, PayrollValidationCodes.EmployeePaymentTemplateInvalidPayAmount, string.Format(Languages.SelectEditEmployeesPay_ZeroNetAmount, string.Empty, string.Empty), template, id);
+            }
+        }
+
+        private static IValidationResult Result(Severity severity, PayrollValidationCodes code, string message, IEmployeePaymentTemplate template, params object[] parameters)
+        {
+            return new ValidationResult(severity, nameof(IEmployeePaymentTemplate.EmployeeId), message, (int)code, template) { Parameters = parameters };
         }
 
         /// <summary>Leave in advance pays at least one pay period of leave, on top of zero or more standard pay periods.</summary>

@@ -117,7 +117,7 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
         }
 
         /// <summary>What the employee is paid: wages less superannuation deducted before tax, tax withheld and deductions.</summary>
-        public static decimal NetPay(IEnumerable<EmployeePayLine> lines)
+        public static decimal NetPay(IEnumerable<IEmployeePaymentTemplateLineBase> lines)
         {
             return lines.Sum(l => IsWages(l.Type) ? l.Amount : IsWithheld(l.Type) ? -l.Amount : 0);
         }

@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string SelectPayPeriod_FinalPayCheck_ProcessFinalPayUrl = "https://help.valnevik.com/process-a-final-pay";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
+        public const string SingleTouchPayroll_Payrun_AdjustmentHelpFile = "stp_adjustments.htm";
+        public const string SingleTouchPayroll_SendPayEvent_ReportLater_LearnHow_Website = "https://help.valnevik.com/report-pays-later";
         public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
 

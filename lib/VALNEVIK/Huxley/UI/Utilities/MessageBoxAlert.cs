@@ -140,6 +140,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 case MessageBoxAlertButtons.YesNoCancel:
                 case MessageBoxAlertButtons.OkRetryCancelHelp:
                 case MessageBoxAlertButtons.RetryNoCancel:
+                case MessageBoxAlertButtons.YesNoCancelOr:
                     return MessageBoxButtons.YesNoCancel;
                 case MessageBoxAlertButtons.RetryCancel:
                     return MessageBoxButtons.RetryCancel;

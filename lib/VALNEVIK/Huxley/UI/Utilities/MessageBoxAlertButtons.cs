@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Cancel,
         OkRetryCancelHelp,
         RetryNoCancel,
+        YesNoCancelOr,
     }
 }

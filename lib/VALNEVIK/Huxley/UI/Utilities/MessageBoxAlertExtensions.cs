@@ -35,5 +35,20 @@ namespace VALNEVIK.Huxley.UI.Utilities
         {
             return alert.Show(type, message, title, buttons, button1Text, button2Text, button3Text, hyperLinkText, 0, 0, hyperLinkAction);
         }
+
+        /// <summary>
+        /// An alert of a heading and a text part of which is a link (its start and length in the
+        /// text) to a help page; without a page the text is shown alone.
+        /// </summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string heading, MessageBoxAlertButtons buttons,
+            string button1Text, string button2Text, string button3Text, string text, int linkStart, int linkLength, string linkUrl)
+        {
+            var message = heading + Environment.NewLine + Environment.NewLine + text;
+            if (string.IsNullOrEmpty(linkUrl) || linkLength <= 0 || linkStart < 0 || linkStart + linkLength > text.Length)
+            {
+                return alert.Show(type, message, null, buttons, button1Text, button2Text, button3Text);
+            }
+            return alert.Show(type, message, null, buttons, button1Text, button2Text, button3Text, text.Substring(linkStart, linkLength), 0, 0, linkUrl);
+        }
     }
 }

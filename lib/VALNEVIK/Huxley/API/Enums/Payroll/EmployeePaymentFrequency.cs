@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         Quarterly = 5,
         Contractors = 6,
         Daily = 7,
+        OneOffPayment = 8,
     }
 }

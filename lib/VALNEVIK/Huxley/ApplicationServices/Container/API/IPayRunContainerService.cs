@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
 
@@ -7,5 +9,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface IPayRunContainerService : IServiceBase
     {
         PayRunStatus GetPayRunStatus();
+        IEnumerable<IValidationResult> DeclareStpPayRun(DeclareStpPayRunContainer container);
     }
 }

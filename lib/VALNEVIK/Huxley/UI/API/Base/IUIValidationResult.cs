@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int Code { get; }
         VALNEVIK.Huxley.UI.API.Enums.UIValidationCode PrimaryCode { get; }
         int SecondaryCode { get; }
+        object[] Parameters { get; }
     }
 }

@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public UIValidationResult(IUIValidatable uiObject, string propertyName, IValidationResult result)
             : this(uiObject, propertyName, result.Severity, result.Message, result.Code)
         {
+            Parameters = result.Parameters;
         }
 
         public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, string message, int code = 0)
@@ -55,6 +56,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         public VALNEVIK.Huxley.UI.API.Enums.UIValidationCode PrimaryCode { get; set; }
 
         public int SecondaryCode => Code;
+
+        /// <summary>The values the result names, such as the ids of the records it is about.</summary>
+        public object[] Parameters { get; }
 
         public override string ToString() => Message;
     }

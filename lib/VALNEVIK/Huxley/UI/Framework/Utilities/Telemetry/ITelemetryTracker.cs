@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null);
         void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action);
+        void TrackPayRunRecored(TrackableMetrics.PayrunRecordTrackableModel model);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
     }
 }

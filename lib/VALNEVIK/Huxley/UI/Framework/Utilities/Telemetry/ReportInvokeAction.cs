@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     {
         View,
         Run,
-        RunReport
+        RunReport,
+        Preview
     }
 }

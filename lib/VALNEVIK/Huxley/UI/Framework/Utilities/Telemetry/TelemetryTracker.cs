@@ -118,6 +118,15 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("Wizard", feature, observations));
         }
 
+        /// <summary>A pay run recorded, in which company file and by whom.</summary>
+        public void TrackPayRunRecored(TrackableMetrics.PayrunRecordTrackableModel model)
+        {
+            var observations = Observations();
+            observations["CompanyDataFileId"] = model.CompanyDataFileId?.ToString();
+            observations["UserId"] = model.UserId?.ToString();
+            Send(new Trackable("PayRun", "Recorded", observations));
+        }
+
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
         {
             Track(new Trackable("Transaction", action.ToString(), properties));

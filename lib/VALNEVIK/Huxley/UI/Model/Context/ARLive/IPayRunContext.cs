@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
 
@@ -11,8 +12,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 {
     public interface IPayRunContext : IUIContext
     {
-        PayRunContainer GetContainerObject();
-        PayRunContainer InitiatePayRun(IPayRunParameters parameters);
+        IPayRunContainer GetContainerObject();
+        IPayRunContainer InitiatePayRun(IPayRunParameters parameters);
         PayRunStartResult StartPayRun(IPayRunParameters parameters, List<ITimesheetEntryCalculationProjection> timesheets);
         IEnumerable<IValidationResult> ExecutePayRun(IEnumerable<IEmployeePaymentTemplate> templates, DateTime recordedAt, string memo, Guid payRunId, bool isNotAdjustment);
         IEnumerable<ProcessPayrollResults> PayRunSummary { get; }
@@ -23,7 +24,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         void LoadPayRunDocument();
         void ResetSavedPayRunDocumentParameters();
         void ResetHasActivePayrun();
-        void SendAllPayEvents(string authToken);
+        SendPayEventsResult SendAllPayEvents(string authToken);
+        void RebuildEmployeePayrollTemplates();
+        void SavePayRunDocument(int[] employeeIds);
+        bool CheckAdjustmentRequired();
+        IEnumerable<IPayrunValidationError> PayrunDataValidationForStp(IEnumerable<IEmployeePaymentTemplate> templates, IPayRunContainer container, DateTime dateOccurred, string authToken, Guid payRunId, bool isAdjustment);
         IEnumerable<IValidationResult> ValidatePayrunForStp(ISingleTouchPayrollReadinessCheckFilter filter);
     }
 }

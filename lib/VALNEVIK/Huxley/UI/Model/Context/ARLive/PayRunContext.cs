@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.Services.PayrollAU;
@@ -31,6 +32,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
     public class PayRunContext : UIContext, IPayRunContext
     {
         private PayRunContainer _container;
+        private IList<IEmployeePaymentTemplate> _templates;
 
         public PayRunContext(IUIContext session) : base(session)
         {
@@ -54,7 +56,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             }
         }
 
-        public PayRunContainer GetContainerObject()
+        public IPayRunContainer GetContainerObject()
         {
             if (_container == null)
             {
@@ -69,7 +71,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         }
 
         /// <summary>The pay run in progress when there is one (its parameters replace those given), else a new one of the parameters.</summary>
-        public PayRunContainer InitiatePayRun(IPayRunParameters parameters)
+        public IPayRunContainer InitiatePayRun(IPayRunParameters parameters)
         {
             var active = ActivePayRun();
             var settings = Database.Table<PayrollSettings>().FirstOrDefault();
@@ -84,12 +86,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 parameters.LeaveInAdvance.LeaveInAdvancePeriod = active.LeaveInAdvancePeriod;
                 parameters.LeaveInAdvance.StandardPayPeriod = active.StandardPayPeriod;
             }
+            parameters.TaxTableRevisionDate = Database.Table<TaxTableData>().FirstOrDefault()?.RevisionDate;
             _container = new PayRunContainer
             {
                 PayRun = active ?? NewPayRun(parameters),
                 PayRunParameters = parameters,
                 HasActivePayrun = active != null && !active.IsSaved,
-                EmployeePaymentTemplates = active?.Templates ?? new List<EmployeePaymentTemplate>(),
+                EmployeePaymentTemplates = _templates ?? (_templates = (active?.Templates ?? new List<EmployeePaymentTemplate>()).Select(t => (IEmployeePaymentTemplate)Database.Copy(t)).ToList()),
+                CheckedEmployeeIds = active?.CheckedEmployeeIds ?? new List<int>(),
+                ReferenceDataContainer = ReferenceData(),
+                NeedCheckSGAmountForUnderEighteenEmployee = (active?.Templates ?? new List<EmployeePaymentTemplate>()).Any(t => IsUnderEighteen(t.EmployeeId, active.PaymentDate)),
                 PayrollSetupStatus = GetPayrollSetupStatus(),
                 SavedPayRunDocumentParameters = active != null && active.IsSaved ? active : null,
                 IsLaunchSuperRateChangeAssistant = settings != null && settings.SuperRateAssistantExecutionState == SuperRateAssistantState.NotRun
@@ -151,8 +157,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 {
                     EmployeeId = details.EmployeeId,
                     PaymentMethod = card?.PayAllocations.Any() == true ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
-                    Lines = lines,
-                    NetPay = PayCalculator.NetPay(lines),
+                    Lines = lines.Cast<IEmployeePaymentTemplateLineBase>().ToList(),
                 });
             }
             foreach (var entry in Database.Table<TimesheetEntry>().Where(t => timesheets != null && timesheets.Contains(t)))
@@ -181,7 +186,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             var recorded = new List<int>();
             try
             {
-                foreach (EmployeePaymentTemplate template in templates)
+                foreach (var template in templates)
                 {
                     var payment = new EmployeePaymentEvent
                     {
@@ -193,7 +198,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                         PayRunId = payRun.Uid,
                         PaymentMethod = template.PaymentMethod,
                         Memo = string.IsNullOrEmpty(memo) ? "Pay; " + Database.FindById<Card>(template.EmployeeId)?.Name : memo,
-                        Lines = template.Lines,
+                        Lines = template.Lines.Select(l => new EmployeePayLine { PayrollCategoryId = ((IEmployeePaymentTemplateLine)l).PayrollCategoryId, Type = l.Type, Hours = l.Hours, Amount = l.Amount }).ToList(),
                     };
                     recorded.Add(service.InsertItem(payment).Id);
                 }
@@ -207,6 +212,41 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return Enumerable.Empty<IValidationResult>();
         }
 
+        /// <summary>Reads the employees' pays of the pay run in progress afresh from the company file.</summary>
+        public void RebuildEmployeePayrollTemplates()
+        {
+            var parameters = GetContainerObject().PayRunParameters;
+            _templates = null;
+            InitiatePayRun(parameters);
+        }
+
+        /// <summary>Keeps the pay run with the employees' pays as they stand, to be carried on with later, and which employees were ticked.</summary>
+        public void SavePayRunDocument(int[] employeeIds)
+        {
+            var active = ActivePayRun();
+            if (active == null)
+            {
+                return;
+            }
+            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, Lines = t.Lines.ToList() }).ToList();
+            active.CheckedEmployeeIds = employeeIds.ToList();
+            active.IsSaved = true;
+            Database.Save();
+        }
+
+        /// <summary>A pay run is an adjustment when pays have been recorded on its payment date already.</summary>
+        public bool CheckAdjustmentRequired()
+        {
+            var paymentDate = GetContainerObject().PayRun.PaymentDate.Date;
+            return Database.FindAll<EmployeePaymentEvent>().Any(e => e.PaymentDate.Date == paymentDate);
+        }
+
+        /// <summary>The payroll reporting server's check of the pays before they are recorded.</summary>
+        public IEnumerable<IPayrunValidationError> PayrunDataValidationForStp(IEnumerable<IEmployeePaymentTemplate> templates, IPayRunContainer container, DateTime dateOccurred, string authToken, Guid payRunId, bool isAdjustment)
+        {
+            return SingleTouchPayrollReportingServer.ValidatePayEvent(authToken, payRunId, templates.Select(t => t.EmployeeId).ToList());
+        }
+
         public void DeletePayRunDocument()
         {
             var settings = Database.Single<PayrollSettings>();
@@ -218,6 +258,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             settings.ActivePayRunId = null;
             Database.Save();
             _container = null;
+            _templates = null;
         }
 
         public void LoadPayRunDocument()
@@ -229,6 +270,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 Database.Save();
             }
             _container = null;
+            _templates = null;
         }
 
         public void ResetSavedPayRunDocumentParameters()
@@ -249,9 +291,29 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return new SingleTouchPayrollContext(this).DoReadinessCheck();
         }
 
-        public void SendAllPayEvents(string authToken)
+        public SendPayEventsResult SendAllPayEvents(string authToken)
         {
             SingleTouchPayrollReportingServer.Lodge(authToken, Database.FindAll<IEmployeePaymentEvent>().Select(e => e.Id).ToList());
+            return new SendPayEventsResult { IsSuccess = true };
+        }
+
+        private PayRunReferenceDataContainer ReferenceData()
+        {
+            return new PayRunReferenceDataContainer
+            {
+                PayrollSettings = Database.Single<PayrollSettings>(),
+                EmployeePayrollCategoryRegisters = Database.Table<EmployeePayrollCategoryRegisters>().ToList(),
+                EmployeePayrollDetails = Database.Table<EmployeePayrollDetails>().ToDictionary(d => d.Id, d => (IEmployeePayrollDetailProjection)d),
+                PayrollCategories = Database.FindAll<PayrollCategory>().ToDictionary(c => c.Id, c => (IPayrollCategoryProjection)c),
+                StpPhaseStatus = IsStpPhase2,
+                Licence = CompanyLicence,
+            };
+        }
+
+        private bool IsUnderEighteen(int employeeId, DateTime paymentDate)
+        {
+            var born = Database.FindById<Card>(employeeId)?.DateOfBirth;
+            return born.HasValue && born.Value.AddYears(18) > paymentDate;
         }
 
         private PayRun ActivePayRun()

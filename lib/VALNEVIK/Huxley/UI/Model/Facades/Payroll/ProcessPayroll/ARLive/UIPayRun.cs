@@ -20,5 +20,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive
         public DateTime PayPeriodStart => BusinessObject.PayPeriodStart;
 
         public DateTime PayPeriodEnd => BusinessObject.PayPeriodEnd;
+
+        /// <summary>The standard pay is paid unless the pay run pays only leave in advance.</summary>
+        public bool IncludeStandardPay => BusinessObject.LeaveInAdvancePeriod == 0 || BusinessObject.StandardPayPeriod > 0;
+
+        public string PaymentDateString => PaymentDate.ToShortDateString();
+
+        public string PayPeriodStartString => PayPeriodStart.ToShortDateString();
+
+        public string PayPeriodEndString => PayPeriodEnd.ToShortDateString();
     }
 }
