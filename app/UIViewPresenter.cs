@@ -323,6 +323,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ShippingMethod, "SalesAndPurchases.ShippingMethodController" },
             { UIViewType.ShippingMethodList, "SalesAndPurchases.ShippingMethodListController" },
             { UIViewType.SingleTouchPayroll, "Payroll.SingleTouchPayrollController" },
+            { UIViewType.SingleTouchPayroll_PayEventErrorDetail, "Payroll.ProcessPayroll.ARLive.SingleTouchPayrollDataValidationController" },
             { UIViewType.SingleTouchPayrollLanding, "Payroll.SingleTouchPayrollLandingController" },
             { UIViewType.SingleTouchPayrollReadinessCheckView, "Payroll.SingleTouchPayrollReadinessCheckController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },

@@ -111,6 +111,9 @@ namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Reporting { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Reporting.Definitions { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Validation { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
@@ -233,6 +236,8 @@ namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
+namespace VALNEVIK.Huxley.UI.Framework.EDI { }
+namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }

@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             throw new HuxleySingleTouchPayrollServiceException("Not lodged: the single touch payroll reporting server cannot be reached.");
         }
 
-        public static List<VALNEVIK.Huxley.API.Projections.IPayrunValidationError> ValidatePayEvent(string authToken, System.Guid payRunId, IEnumerable<int> employeeIds)
+        public static List<VALNEVIK.Huxley.API.Entities.PayrollAU.IPayrunValidationError> ValidatePayEvent(string authToken, System.Guid payRunId, IEnumerable<int> employeeIds)
         {
             throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");
         }

@@ -6,7 +6,7 @@ using System.Linq;
 namespace VALNEVIK.Huxley.UI.API.Base
 {
     /// <summary>A controller of one record, whatever its type.</summary>
-    public interface IControllerBusinessObject
+    public interface IControllerBusinessObject : IController
     {
         bool IsDataRecordLoaded { get; }
         IUIObject GetDataRecord();
