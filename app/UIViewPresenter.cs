@@ -242,6 +242,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaymentOptions, "Sales.PaymentOptionsController" },
             { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
             { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
+            { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },

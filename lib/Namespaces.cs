@@ -4,7 +4,10 @@ namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
 namespace Huxley.ClientApplicationServices.Base { }
+namespace Huxley.Core.Enumerations { }
+namespace Huxley.Core.Helpers { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
+namespace Huxley.Interface.AppServices.Report { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
 namespace Huxley.Library.API.Entities { }
@@ -49,6 +52,8 @@ namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
+namespace VALNEVIK.Huxley.API.Interface.Core { }
+namespace VALNEVIK.Huxley.API.Interface.Services { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
@@ -222,6 +227,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Spoolers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Spoolers.ARLive { }
+namespace VALNEVIK.Huxley.UI.Controllers.Utils.AllocatedIds { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
@@ -251,6 +257,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Groundhog.XM.CrossLink { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Common { }
@@ -269,11 +276,13 @@ namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.AllocatedIds { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }

@@ -13,6 +13,8 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.Services.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -144,6 +146,50 @@ namespace Huxley.Tests
                 Assert.False(payments.ElectronicPaymentsVisible);
                 var leave = ((UIContext)file.Context()).Database.Table<EmployeePayrollCategoryRegisters>().Single(r => r.PayrollCategoryId == 4);
                 Assert.Equal(2.9231m, leave.MonthAmounts[6]);
+            }
+        }
+
+        [Fact]
+        public void The_pay_liabilities_screen_lists_what_recorded_pays_accrued_and_a_liability_paid_once_cannot_be_paid_again()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file);
+                var context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                Assert.Empty(context.ExecutePayRun(context.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true));
+
+                var screen = file.Open<PayLiabilitiesController>(UIViewType.PayrollLiabilities, new EntityInfo(EditMode.New));
+                screen.LastSelectedLiabilityType = PayLiabilityType.Tax;
+                screen.DataRecord.FromDate = Payday.AddDays(-30);
+                screen.DataRecord.ToDate = Payday;
+                screen.FilterLiabilityInformation();
+                var tax = screen.PayLiabilityInformation.Single();
+                Assert.Equal(new object[] { "PAYG Withholding", 100m }, new object[] { tax.PayrollCategoryName, tax.Amount });
+                screen.DataRecord.BusinessObject.AccountId = 1;
+                screen.DataRecord.DateOccurred = Payday.AddDays(20);
+                Assert.Equal(100m, screen.CheckedLiabilityAmounts);
+                screen.SaveChanges(new IUIObject[] { screen.DataRecord });
+
+                file.Reopen();
+                var payment = file.Context().CreateService<IIntPayLiabilityEventService>().GetAllItems().Single();
+                Assert.Equal(100m, payment.Lines.Single().Amount);
+                Assert.Equal(new[] { -1000m, 0m }, new[] { 1, 3 }.Select(id => Balance(file, id)));
+                var again = file.Open<PayLiabilitiesController>(UIViewType.PayrollLiabilities, new EntityInfo(EditMode.New));
+                again.DataRecord.FromDate = Payday.AddDays(-30);
+                again.DataRecord.ToDate = Payday;
+                again.LastSelectedLiabilityType = PayLiabilityType.Tax;
+                again.FilterLiabilityInformation();
+                Assert.Null(again.PayLiabilityInformation);
+                again.LastSelectedLiabilityType = PayLiabilityType.Superannuation;
+                again.FilterLiabilityInformation();
+                Assert.Equal(120m, again.PayLiabilityInformation.Single().Amount);
+
+                var twice = (PayLiability)((UIContext)file.Context()).Database.Copy((PayLiability)payment);
+                twice.Id = 0;
+                twice.EventId = null;
+                var refused = Assert.Throws<HuxleyValidationException>(() => file.Context().CreateService<IIntPayLiabilityEventService>().InsertItem(twice));
+                Assert.Contains(refused.ValidationResults, r => r.Message.Contains("PAYG Withholding") && r.Message.Contains("paid already"));
             }
         }
 

@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         OnlineBusinessManager,
         Au = AU,
         Nz = NZ,
+        AustralianGst = AU,
     }
 }

@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// to an expense and credited to a payable account. Each line adds to the employee's register
     /// of its category for the month (hours, for an entitlement).
     /// </summary>
-    public class EmployeePaymentEventService : StoreService<IEmployeePaymentEvent, EmployeePaymentEvent>, IEmployeePaymentEventService
+    public class EmployeePaymentEventService : StoreService<IEmployeePaymentEvent, EmployeePaymentEvent>, IIntEmployeePaymentEventService
     {
         private const string Prefix = "PAY";
 
@@ -93,30 +93,20 @@ namespace VALNEVIK.Huxley.Services.Entities
                 var name = category?.Name;
                 if (PayCalculator.IsWages(line.Type))
                 {
-                    postings.Add(Line(category?.LinkedAccountId ?? Linked(DefaultAccountSettingType.PayrollExpenseControlAccount), line.Amount, false, name));
-                }
-                else if (line.Type == PayrollCategoryType.Tax)
-                {
-                    postings.Add(Line(category?.LinkedAccountId ?? Linked(DefaultAccountSettingType.PayrollPayAsYouGoTaxPayableAccount), line.Amount, true, name));
+                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name));
                 }
                 else if (PayCalculator.IsWithheld(line.Type))
                 {
-                    postings.Add(Line(category?.LinkedAccountId ?? category?.PayableAccountId ?? Linked(DefaultAccountSettingType.EmployeeLiabilities), line.Amount, true, name));
+                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name));
                 }
                 else if (line.Type == PayrollCategoryType.Superannuation || line.Type == PayrollCategoryType.Expense)
                 {
-                    var super = line.Type == PayrollCategoryType.Superannuation;
-                    postings.Add(Line(category?.LinkedAccountId ?? Linked(super ? DefaultAccountSettingType.SuperannuationExpense : DefaultAccountSettingType.PayrollExpenseControlAccount), line.Amount, false, name));
-                    postings.Add(Line(category?.PayableAccountId ?? Linked(super ? DefaultAccountSettingType.SuperannuationLiability : DefaultAccountSettingType.EmployeeLiabilities), line.Amount, true, name));
+                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name));
+                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name));
                 }
             }
             postings.Add(Line(payment.AccountId, payment.Amount, true, payment.Memo));
             return postings.Where(p => p.Amount != 0).ToList();
-        }
-
-        private int? Linked(DefaultAccountSettingType type)
-        {
-            return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == type)?.AccountId;
         }
 
         private static IGeneralAccountingEventLine Line(int? accountId, decimal amount, bool isCredit, string memo)

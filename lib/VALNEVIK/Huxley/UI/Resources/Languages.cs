@@ -307,6 +307,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
         public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string PayLeaveAdviceLabelText => "Paying {0} {1} pay period(s) of leave in advance";
+        public static string PayLiabilities_DefaultMemoTxt => "Payroll liabilities payment";
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";

@@ -57,6 +57,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         NoObjectLoaded,
         NoDataFound,
+        NoRecordsFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
     }
