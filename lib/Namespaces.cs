@@ -145,6 +145,7 @@ namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
+namespace VALNEVIK.Huxley.RF.API.Exceptions { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }

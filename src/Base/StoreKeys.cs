@@ -124,6 +124,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ST_DOCUMENT_ISSUE_DATE,
         SaleLayout,
         SaleType,
+        PrintPaySlipsFilter,
+        EmailedPaySlipsFilterData,
         UIPayLiabilitiesBankAccount,
         UIPayLiabilitiesDateOccurred,
         UIPayLiabilitiesElectronicPaymentOptionLastSelected,

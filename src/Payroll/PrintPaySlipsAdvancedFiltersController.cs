@@ -59,7 +59,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
             Validate(_printPaySlipsFilter, e.PropertyName);
         }
 
-        protected override void SetContainerWithObjectsToProcess(Core.IObjectContainer container, List<IUIValidationResult> results)
+        protected override void SetContainerWithObjectsToProcess(Huxley.API.Core.IObjectContainer container, List<IUIValidationResult> results)
         {
             // Runs full validation before copying results, so errors on fields the user never
             // touched are reported too.

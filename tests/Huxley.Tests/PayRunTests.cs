@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.Services.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -190,6 +191,44 @@ namespace Huxley.Tests
                 twice.EventId = null;
                 var refused = Assert.Throws<HuxleyValidationException>(() => file.Context().CreateService<IIntPayLiabilityEventService>().InsertItem(twice));
                 Assert.Contains(refused.ValidationResults, r => r.Message.Contains("PAYG Withholding") && r.Message.Contains("paid already"));
+            }
+        }
+
+        private static T Controller<T>(OpenCompanyFile file) where T : VALNEVIK.Huxley.UI.Controllers.Base.BaseController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), EntityInfo.Empty);
+            return controller;
+        }
+
+        [Fact]
+        public void Pay_slips_of_recorded_pays_are_listed_to_print_until_printed_and_to_email_for_employees_who_get_them_by_email()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Payroll(file);
+                var details = db.Table<EmployeePayrollDetails>().Single();
+                details.PaySlipDelivery = PaySlipDeliveryOptions.Email;
+                details.PaySlipEmail = "jo@example.com";
+                db.Save();
+                var context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                context.ExecutePayRun(context.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true);
+                Assert.NotNull(file.Open<PrintPaySlipsAdvancedFiltersController>(UIViewType.PrintPaySlipsAdvancedFilters, new EntityInfo(null, null, EditMode.Edit, new UIPrintEmailPaySlipsFilter())));
+
+                var print = Controller<PrintPaySlipsController>(file);
+                print.LoadDataOnBackgroundWorker = false;
+                var slip = print.DataList.Single();
+                Assert.Equal(new object[] { "Jo Smith", 900m, "PAY000001" }, new object[] { slip.Payee, slip.Amount, slip.EventId });
+                print.SaveSelectedDocumentActions();
+
+                file.Reopen();
+                var again = Controller<PrintPaySlipsController>(file);
+                again.LoadDataOnBackgroundWorker = false;
+                Assert.Empty(again.DataList);
+                var email = Controller<EmailPaySlipsController>(file);
+                email.LoadDataOnBackgroundWorker = false;
+                Assert.Equal("jo@example.com", email.DataList.Single().EmailAddress);
             }
         }
 

@@ -74,5 +74,7 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        AddressAutoCompleteServerSearchManyResultsNotFound,
+        EmailManagerCommunicationOpenEmailClient,
     }
 }

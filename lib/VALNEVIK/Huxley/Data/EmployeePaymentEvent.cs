@@ -15,10 +15,12 @@ namespace VALNEVIK.Huxley.Data
         public DateTime PayPeriodStart { get; set; }
         public DateTime PayPeriodEnd { get; set; }
         public Guid PayRunId { get; set; }
+        public Guid Uid { get; set; }
         public int EmployeeId { get; set; }
         public int AccountId { get; set; }
         public PaymentMethodEmployee PaymentMethod { get; set; }
         public string Memo { get; set; }
+        public VALNEVIK.Huxley.API.Enums.DocumentAction PaySlipStatus { get; set; }
         public decimal Amount { get; set; }
         public List<EmployeePayLine> Lines { get; set; } = new List<EmployeePayLine>();
     }

@@ -10,6 +10,9 @@ namespace VALNEVIK.Huxley.API.Enums
         Show,
         Send = Email,
         MarkAsSent = Send,
-        EmailAndShare = Email
+        EmailAndShare = Email,
+        Printed = Print,
+        DeliveredEmail = Email,
+        EmailedPaySlip = Email
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
@@ -30,11 +31,22 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var payment = (EmployeePaymentEvent)item;
             payment.Amount = PayCalculator.NetPay(payment.Lines);
+            payment.Uid = payment.Uid == Guid.Empty ? Guid.NewGuid() : payment.Uid;
             if (string.IsNullOrWhiteSpace(payment.EventId))
             {
                 payment.EventId = CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
             }
             return base.InsertItem(item, out results);
+        }
+
+        /// <summary>Records how the pay slips of those pays were delivered.</summary>
+        public void UpdateDocumentActionPerformed(IList<int> employeePaymentEventIds, API.Enums.DocumentAction documentAction)
+        {
+            foreach (var record in Records.Where(r => employeePaymentEventIds.Contains(r.Id)))
+            {
+                record.PaySlipStatus = documentAction;
+            }
+            Database.Save();
         }
 
         protected override IEnumerable<IValidationResult> Validate(IEmployeePaymentEvent item)

@@ -12,10 +12,15 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// Employees' payroll details: one for each employee card, its standard pay lines naming the
     /// payroll categories the employee is paid by. Lines get ids when stored.
     /// </summary>
-    public class EmployeePayrollDetailsService : StoreService<IEmployeePayrollDetails, EmployeePayrollDetails>, IIntEmployeePayrollDetailsService
+    public class EmployeePayrollDetailsService : StoreService<IEmployeePayrollDetails, EmployeePayrollDetails>, IIntEmployeePayrollDetailsService, IEmployeePayrollDetailsService
     {
         public EmployeePayrollDetailsService(CompanyFileDatabase database) : base(database)
         {
+        }
+
+        public IEmployeePayrollDetails GetEmployeePayrollDetailsByEmployee(int employeeId)
+        {
+            return Database.Copy(Records.FirstOrDefault(d => d.EmployeeId == employeeId));
         }
 
         public IBasicPayrollCategoryRef GetNewBasicPayrollCategoryRefVO(int payrollCategoryId, PayrollCategoryType payrollCategoryType)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API;
@@ -38,6 +39,47 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary() => Of(t => t.IsSuper());
 
         public IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary() => Of(t => t == PayrollCategoryType.Tax);
+
+        /// <summary>
+        /// The recorded pays whose slips are asked for: of the employee, in the cheque number and
+        /// date range, of employees with the custom list values and all the identifiers given, and
+        /// only those whose slips are not printed yet when asked.
+        /// </summary>
+        public IEnumerable<IEmployeePaymentEventSummary> GetEmployeePaySlipsToBePrinted(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, DateTime? fromDate, DateTime? toDate, string identifiers, bool selectUnprintedOnly)
+        {
+            return PaySlips(cardId, chequeFromId, chequeToId, customList1ValueId, customList2ValueId, customList3ValueId, fromDate, toDate, identifiers, selectUnprintedOnly ? DocumentAction.Print : (DocumentAction?)null, false);
+        }
+
+        /// <summary>As the pays to print, of employees whose pay slips are e-mailed, with the e-mail address and the company's pay slip subject and message; only those not sent yet when asked.</summary>
+        public IEnumerable<IEmployeePaymentEventSummary> GetEmployeePaySlipsToBeEmailed(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, DateTime? fromDate, DateTime? toDate, string identifiers, bool selectUnsentOnly)
+        {
+            return PaySlips(cardId, chequeFromId, chequeToId, customList1ValueId, customList2ValueId, customList3ValueId, fromDate, toDate, identifiers, selectUnsentOnly ? DocumentAction.Email : (DocumentAction?)null, true);
+        }
+
+        private IEnumerable<IEmployeePaymentEventSummary> PaySlips(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, DateTime? fromDate, DateTime? toDate, string identifiers, DocumentAction? notYet, bool emailed)
+        {
+            var settings = _database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+            return _database.Table<EmployeePaymentEvent>()
+                .Select(p => new { Pay = p, Card = _database.FindById<Card>(p.EmployeeId), Details = _database.Table<EmployeePayrollDetails>().FirstOrDefault(d => d.EmployeeId == p.EmployeeId) })
+                .Where(r => r.Card != null && (cardId == null || r.Pay.EmployeeId == cardId)
+                    && InRange(r.Pay.EventId, chequeFromId, chequeToId)
+                    && (fromDate == null || r.Pay.PaymentDate.Date >= fromDate.Value.Date) && (toDate == null || r.Pay.PaymentDate.Date <= toDate.Value.Date)
+                    && (customList1ValueId == null || r.Card.CustomList1Id == customList1ValueId)
+                    && (customList2ValueId == null || r.Card.CustomList2Id == customList2ValueId)
+                    && (customList3ValueId == null || r.Card.CustomList3Id == customList3ValueId)
+                    && (identifiers ?? string.Empty).All(c => (r.Card.Identifiers ?? string.Empty).Contains(c))
+                    && (notYet == null || r.Pay.PaySlipStatus != notYet)
+                    && (!emailed || r.Details?.PaySlipDelivery == PaySlipDeliveryOptions.Email || r.Details?.PaySlipDelivery == PaySlipDeliveryOptions.EmailPdf))
+                .Select(r => (IEmployeePaymentEventSummary)new EmployeePaymentEventSummary { Id = r.Pay.Id, EventId = r.Pay.EventId, Payee = r.Card.Name, PaymentDate = r.Pay.PaymentDate, Amount = r.Pay.Amount, Uid = r.Pay.Uid, EmailAddress = r.Details?.PaySlipEmail, Subject = settings.DefaultPaySlipEmailSubject, Message = settings.DefaultPaySlipEmailBody })
+                .ToList();
+        }
+
+        /// <summary>A number in the range: compared as numbers when all three are, else as text; an empty end is open.</summary>
+        private static bool InRange(string number, string from, string to)
+        {
+            Func<string, string, int> compare = (a, b) => long.TryParse(a, out var x) && long.TryParse(b, out var y) ? x.CompareTo(y) : string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+            return (string.IsNullOrEmpty(from) || compare(number, from) >= 0) && (string.IsNullOrEmpty(to) || compare(number, to) <= 0);
+        }
 
         private List<PayrollCategory> Of(Func<PayrollCategoryType, bool> kind)
         {

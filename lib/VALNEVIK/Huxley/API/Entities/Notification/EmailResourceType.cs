@@ -25,5 +25,6 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseReturn,
         Sales_Order,
         Sales_Invoice,
+        Printing,
     }
 }

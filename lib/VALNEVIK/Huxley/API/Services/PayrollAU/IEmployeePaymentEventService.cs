@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     /// <summary>The employees' recorded pays.</summary>
     public interface IEmployeePaymentEventService : IBusinessObjectService<IEmployeePaymentEvent>
     {
+        void UpdateDocumentActionPerformed(System.Collections.Generic.IList<int> employeePaymentEventIds, VALNEVIK.Huxley.API.Enums.DocumentAction documentAction);
     }
 }

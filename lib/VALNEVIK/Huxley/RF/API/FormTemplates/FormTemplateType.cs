@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Attachment,
         DotNetReport,
         NoStub,
-        CommonLayout
+        CommonLayout,
+        StandardInvoice,
+        PaySlip,
     }
 }

@@ -293,5 +293,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ProcessPayroll_ProcessPayments,
         ProcessPayroll_SelectEditEmployeesPay,
         ProcessPayroll_SelectPayPeriod,
+        PrintPaySlipsAdvancedFilters,
+        PrintPaySlipsEmail,
     }
 }
