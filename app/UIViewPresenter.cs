@@ -232,6 +232,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
+            { UIViewType.PayEmployees, "Payroll.ProcessPayroll.PayEmployeeController" },
             { UIViewType.PayLeaveInAdvanceParameters, "Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController" },
             { UIViewType.PaymentDetail_CardPaymentDetails, "PaymentDetail.CardPaymentDetailsController" },
             { UIViewType.PaymentDetails, "Banking.PaymentDetailsController" },

@@ -171,6 +171,7 @@ namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
+namespace VALNEVIK.Huxley.UI.API.FormValidation { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
@@ -305,11 +306,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Tax { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
+namespace VALNEVIK.Huxley.UI.Model.Parameters { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }

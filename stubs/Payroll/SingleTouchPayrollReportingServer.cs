@@ -22,6 +22,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             throw new HuxleySingleTouchPayrollServiceException("Not declared: the single touch payroll reporting server cannot be reached.");
         }
 
+        public static VALNEVIK.Huxley.API.Enums.Payroll.StpPayRunStatus GetPayRunStatus(string authToken, System.Guid payRunId)
+        {
+            throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");
+        }
+
         public static bool IsPreviousBmsIdReady(string authToken)
         {
             throw new HuxleySingleTouchPayrollServiceException("The single touch payroll reporting server cannot be reached.");

@@ -15,6 +15,8 @@ using VALNEVIK.Huxley.Services.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
@@ -229,6 +231,35 @@ namespace Huxley.Tests
                 var email = Controller<EmailPaySlipsController>(file);
                 email.LoadDataOnBackgroundWorker = false;
                 Assert.Equal("jo@example.com", email.DataList.Single().EmailAddress);
+            }
+        }
+
+        [Fact]
+        public void A_recorded_paycheque_opens_with_its_employee_and_a_reversal_takes_its_posting_off()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file);
+                var context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                context.ExecutePayRun(context.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true);
+
+                var cheque = file.Open<PayEmployeeController>(UIViewType.PayEmployees, new EntityInfo(typeof(UIEmployeePaymentEvent), 1, EditMode.Read));
+                Assert.Equal(new object[] { "PAY000001", 900m, "Jo Smith" }, new object[] { cheque.DataRecord.EventId, cheque.DataRecord.Amount, cheque.DataRecord.EmployeeName });
+                Assert.False(cheque.CanReverse);
+                var db = ((UIContext)file.Context()).Database;
+                db.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().ChangeableTransactions = false;
+                db.Save();
+                var reversal = file.Open<PayEmployeeController>(UIViewType.PayEmployees, new EntityInfo(typeof(UIEmployeePaymentEvent), 1, EditMode.Read));
+                Assert.True(reversal.CanReverse);
+                reversal.LoadReversal();
+                Assert.Equal(-900m, reversal.DataRecord.Amount);
+                Assert.StartsWith("Reversal", reversal.DataRecord.Memo);
+                reversal.SaveChanges(new IUIObject[] { reversal.DataRecord });
+
+                file.Reopen();
+                Assert.Equal(2, file.Context().CreateService<IEmployeePaymentEventService>().GetAllItems().Count());
+                Assert.Equal(new[] { 0m, 0m, 0m, 0m, 0m }, Enumerable.Range(1, 5).Select(id => Balance(file, id)));
             }
         }
 

@@ -34,7 +34,8 @@ namespace VALNEVIK.Huxley.Data
         public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();
         public ICustomerSellingDetails SellingDetails { get; set; } = new CustomerSellingDetails();
         public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
-        public IList<IPayAllocation> PayAllocations { get; set; } = new List<IPayAllocation>();
+        public IDictionary<int, IPayAllocation> PayAllocations { get; set; } = new Dictionary<int, IPayAllocation>();
+        public PayMethod PaymentMethod { get; set; }
         public Guid Uid { get; set; } = Guid.NewGuid();
         public IList<int> Tags { get; set; } = new List<int>();
         /// <summary>An employee's payroll details: those stored for the employee when the card is loaded by the card screen, else new ones (kept apart from the card).</summary>

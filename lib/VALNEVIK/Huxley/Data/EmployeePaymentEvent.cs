@@ -20,6 +20,11 @@ namespace VALNEVIK.Huxley.Data
         public int AccountId { get; set; }
         public PaymentMethodEmployee PaymentMethod { get; set; }
         public string Memo { get; set; }
+        public string StatementText { get; set; }
+        public bool IsReversal { get; set; }
+        public bool ChequeAlreadyPrinted { get; set; }
+        public StpPayRunStatus OriginalEventStpPayRunStatus { get; set; }
+        public IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations { get; set; } = new Dictionary<int, IEmployeePaymentEventAllocation>();
         public VALNEVIK.Huxley.API.Enums.DocumentAction PaySlipStatus { get; set; }
         public decimal Amount { get; set; }
         public List<EmployeePayLine> Lines { get; set; } = new List<EmployeePayLine>();

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Entities
     public enum AllocationType
     {
         Amount,
-        Formula
+        Formula,
+        Percent = Formula
     }
 }

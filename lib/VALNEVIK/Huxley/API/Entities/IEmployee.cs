@@ -4,7 +4,8 @@ namespace VALNEVIK.Huxley.API.Entities
 {
     public interface IEmployee : ICard
     {
-        IList<IPayAllocation> PayAllocations { get; }
+        IDictionary<int, IPayAllocation> PayAllocations { get; }
+        PayMethod PaymentMethod { get; }
         VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; }
     }
 }

@@ -2,9 +2,11 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    /// <summary>One of the bank accounts an employee's pay is split into.</summary>
+    /// <summary>A part of an employee's pay sent to a bank account: a set amount, or a percentage of the net pay.</summary>
     public interface IPayAllocation
     {
+        decimal AllocationAmount { get; set; }
+        AllocationType AllocationType { get; set; }
         IBankingDetails BankingDetails { get; }
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         Cheque,
         Cash,
-        DebitTransfer
+        DebitTransfer,
+        ElectronicPayment = DebitTransfer
     }
 }

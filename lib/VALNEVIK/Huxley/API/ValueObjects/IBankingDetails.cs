@@ -1,10 +1,14 @@
 namespace VALNEVIK.Huxley.API.ValueObjects
 {
-    /// <summary>The statement text lines sent with a bank payment.</summary>
+    /// <summary>A bank account paid into, and the statement text lines sent with a bank payment.</summary>
     public interface IBankingDetails
     {
-        string Detail1 { get; }
-        string Detail2 { get; }
-        string Detail3 { get; }
+        string AccountName { get; set; }
+        string ABAAccountNumber { get; set; }
+        string AccountNumber { get; set; }
+        string BankNumber { get; set; }
+        string Detail1 { get; set; }
+        string Detail2 { get; set; }
+        string Detail3 { get; set; }
     }
 }

@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     public class EmployeePaymentEventService : StoreService<IEmployeePaymentEvent, EmployeePaymentEvent>, IIntEmployeePaymentEventService
     {
         private const string Prefix = "PAY";
+        private EmployeePaymentEvent _replaced;
 
         public EmployeePaymentEventService(CompanyFileDatabase database) : base(database)
         {
@@ -37,6 +38,74 @@ namespace VALNEVIK.Huxley.Services.Entities
                 payment.EventId = CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
             }
             return base.InsertItem(item, out results);
+        }
+
+        public IEmployeePaymentEventAllocation GetNewEmployeePaymentEventAllocation()
+        {
+            return new EmployeePaymentEventAllocation();
+        }
+
+        public string GetNextReversalEventId()
+        {
+            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+        }
+
+        /// <summary>The next cheque number of the account: one more than the highest all-digit number paid from it; the next PAY number when it has none.</summary>
+        public string GetNextEventId(int accountId)
+        {
+            var numbers = Records.Where(r => r.AccountId == accountId && !string.IsNullOrEmpty(r.EventId) && r.EventId.All(char.IsDigit) && r.EventId.Length < 10).Select(r => long.Parse(r.EventId)).ToList();
+            return numbers.Any() ? (numbers.Max() + 1).ToString() : GetNextReversalEventId();
+        }
+
+        /// <summary>Marks the cheques of those pays (by id or number) as printed.</summary>
+        public void SetChequeAlreadyPrinted(int[] ids, string[] eventIds)
+        {
+            foreach (var record in Records.Where(r => ids.Contains(r.Id) || eventIds.Contains(r.EventId)))
+            {
+                record.ChequeAlreadyPrinted = true;
+            }
+            Database.Save();
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(IEmployeePaymentEvent businessEvent)
+        {
+            var payment = (EmployeePaymentEvent)businessEvent;
+            payment.Amount = PayCalculator.NetPay(payment.Lines);
+            return CashEventRules.Preview(Postings(payment), payment.PaymentDate, payment.Memo, "PR");
+        }
+
+        /// <summary>A new, unsaved pay that undoes the given one: every line and the amount negated, dated today.</summary>
+        public IEmployeePaymentEvent GetReversal(IEmployeePaymentEvent businessEvent)
+        {
+            var reversal = Database.Copy((EmployeePaymentEvent)businessEvent);
+            reversal.Id = 0;
+            reversal.EventId = null;
+            reversal.Uid = Guid.Empty;
+            reversal.IsReversal = true;
+            reversal.PaymentDate = DateTime.Today;
+            reversal.Lines.ForEach(l => { l.Amount = -l.Amount; l.Hours = -l.Hours; });
+            reversal.Amount = -reversal.Amount;
+            reversal.PaySlipStatus = API.Enums.DocumentAction.None;
+            reversal.ChequeAlreadyPrinted = false;
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(IEmployeePaymentEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.PaymentDate);
+        }
+
+        public override IEmployeePaymentEvent UpdateItem(IEmployeePaymentEvent item, out IEnumerable<IValidationResult> results)
+        {
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
         }
 
         /// <summary>Records how the pay slips of those pays were delivered.</summary>
@@ -56,7 +125,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(payment.PaymentDate), "The payment date falls in a locked period.");
             }
-            if (payment.Amount < 0)
+            if (payment.Amount < 0 && !payment.IsReversal)
             {
                 yield return new ValidationResult(Severity.Error, nameof(payment.Amount), "The employee's deductions and tax are more than the wages.");
             }
@@ -68,6 +137,11 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         protected override void OnSaving(EmployeePaymentEvent record)
         {
+            if (_replaced != null)
+            {
+                JournalRules.Post(Database, Postings(_replaced), -1, _replaced.PaymentDate);
+                AddToRegisters(_replaced, -1);
+            }
             JournalRules.Post(Database, Postings(record), 1, record.PaymentDate);
             AddToRegisters(record, 1);
         }

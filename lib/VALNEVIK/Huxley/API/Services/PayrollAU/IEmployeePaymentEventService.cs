@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     /// <summary>The employees' recorded pays.</summary>
     public interface IEmployeePaymentEventService : IBusinessObjectService<IEmployeePaymentEvent>
     {
+        IEmployeePaymentEventAllocation GetNewEmployeePaymentEventAllocation();
         void UpdateDocumentActionPerformed(System.Collections.Generic.IList<int> employeePaymentEventIds, VALNEVIK.Huxley.API.Enums.DocumentAction documentAction);
     }
 }

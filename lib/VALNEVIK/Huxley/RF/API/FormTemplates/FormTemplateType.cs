@@ -12,5 +12,6 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         CommonLayout,
         StandardInvoice,
         PaySlip,
+        Cheque,
     }
 }

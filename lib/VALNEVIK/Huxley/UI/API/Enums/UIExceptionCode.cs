@@ -60,5 +60,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoRecordsFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        EntityNotFoundException = UIObjectNotFound,
     }
 }

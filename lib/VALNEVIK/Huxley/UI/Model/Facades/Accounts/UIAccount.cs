@@ -97,6 +97,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public decimal? CurrentBalance => BusinessObject.CurrentBalance;
 
+        /// <summary>Shows the balance the file gave with the record that uses the account.</summary>
+        public void InjectCurrentBalance(VALNEVIK.Huxley.API.Entities.IAccountBalance balance)
+        {
+            if (balance != null && balance.AccountId == Id)
+            {
+                BusinessObject.CurrentBalance = balance.CurrentBalance;
+                OnPropertyChanged(nameof(CurrentBalance));
+            }
+        }
+
         public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
 
         /// <summary>Asset, liability and equity accounts, whose balances carry on from year to year.</summary>

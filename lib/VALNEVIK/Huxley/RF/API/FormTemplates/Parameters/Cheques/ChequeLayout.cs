@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Cheques
     {
         Payee,
         NoStub,
-        Standard
+        Standard,
+        BusinessStubCheque
     }
 }

@@ -1,0 +1,14 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class EmployeePaymentEventAllocation : IEmployeePaymentEventAllocation
+    {
+        public decimal AllocationAmount { get; set; }
+        public decimal CalculatedAmount { get; set; }
+        public AllocationType AllocationType { get; set; }
+        public IBankingDetails BankingDetails { get; set; } = new BankingDetails();
+    }
+}
