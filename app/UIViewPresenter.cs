@@ -246,6 +246,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },
+            { UIViewType.PayRunFilterDetails, "Payroll.ProcessPayroll.ARLive.PayRunAdvancedFilterController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },

@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.Data;
@@ -290,6 +291,13 @@ namespace Huxley.Tests
                 Payroll(file);
                 var none = PayRun(file).StartPayRun(Parameters(EmployeePaymentFrequency.Fortnightly), null);
                 Assert.Equal(Severity.Error, none.ValidationResults.Single().Severity);
+                var partTime = Parameters(EmployeePaymentFrequency.Weekly);
+                var filters = file.Open<PayRunAdvancedFilterController>(UIViewType.PayRunFilterDetails, new EntityInfo(typeof(IPayRunFilter), null, partTime.Filter));
+                filters.DataRecord.EmploymentBasis = PayrollEmploymentType.PartTime;
+                partTime.Filter.EmploymentBasis = filters.DataRecord.BusinessObject.EmploymentBasis;
+                Assert.Equal(Severity.Error, PayRun(file).StartPayRun(partTime, null).ValidationResults.Single().Severity);
+                filters.ResetToDefaults();
+                Assert.Equal(PayrollEmploymentType.All, filters.DataRecord.EmploymentBasis);
                 Assert.False(PayRun(file).HasActivePayRun);
 
                 Assert.Empty(PayRun(file).StartPayRun(Parameters(EmployeePaymentFrequency.Weekly, 2, 1), null).ValidationResults);

@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.Data
         public string Name { get; set; }
         int ICustomListLookup.ListType => (int)Type;
         int ICustomListLookup.ListIndex => Index;
+        string ICustomListLookup.ListName => Name;
         int ICustomList.ListIndex => Index;
     }
 }

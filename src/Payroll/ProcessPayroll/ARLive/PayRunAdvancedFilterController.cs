@@ -18,6 +18,7 @@ using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.Supers;
 using HuxleyApplicationException = VALNEVIK.Huxley.API.HuxleyApplicationException;
+using UIExceptionCode = VALNEVIK.Huxley.UI.API.Enums.UIExceptionCode;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 {

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Payroll
     public interface IPayRunValidationService : IServiceBase
     {
         IEnumerable<IValidationResult> Validate(IPayRunLeaveInAdvance leaveInAdvance, IPayRunValidationReferenceData referenceData);
+        IEnumerable<IValidationResult> Validate(IPayRunFilter filter, IPayRunValidationReferenceData referenceData);
         IEnumerable<IValidationResult> ValidateAggregate(VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePaymentTemplate template, IPayRunValidationReferenceData referenceData);
     }
 }

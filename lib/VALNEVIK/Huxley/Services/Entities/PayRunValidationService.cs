@@ -19,6 +19,15 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        /// <summary>A custom list value the filter chooses must still be in the company file.</summary>
+        public IEnumerable<IValidationResult> Validate(IPayRunFilter filter, IPayRunValidationReferenceData referenceData)
+        {
+            foreach (var id in new[] { filter.CustomList1ValueId, filter.CustomList2ValueId, filter.CustomList3ValueId }.Where(i => i.HasValue && referenceData.CustomListValues?.ContainsKey(i.Value) != true))
+            {
+                yield return new ValidationResult(Severity.Error, "CustomListValue", "The custom list value chosen no longer exists.", 0, filter);
+            }
+        }
+
         /// <summary>
         /// An employee's pay is refused when the employee's card is gone or inactive, the employee
         /// was terminated, or a line's payroll category is gone; a pay that comes to less than

@@ -13,6 +13,14 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return value.GetLocalisedText(productProfile);
         }
 
+        /// <summary>Every value of the enum with its display text, in the order of their numbers.</summary>
+        public static IList<KeyValuePair<Enum, string>> GetEnumLocalisedTextListOrderedByKey(Type enumType)
+        {
+            return Enum.GetValues(enumType).Cast<Enum>().Distinct().OrderBy(v => Convert.ToInt64(v))
+                .Select(v => new KeyValuePair<Enum, string>(v, v.GetLocalisedText(null)))
+                .ToList();
+        }
+
         /// <summary>Every value of the enum with its number and display text, for a list to choose from.</summary>
         public static IEnumerable<KeyValueTriplet<Enum, T, string>> GetEnumExtendedBindingList<T>(Type enumType)
         {

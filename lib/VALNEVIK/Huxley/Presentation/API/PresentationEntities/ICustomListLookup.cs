@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         int ListType { get; }
         int ListIndex { get; }
         string Name { get; }
+        string ListName { get; }
     }
 }

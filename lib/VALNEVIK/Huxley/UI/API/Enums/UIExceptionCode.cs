@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoObjectLoaded,
         NoDataFound,
         NoRecordsFound,
+        LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,

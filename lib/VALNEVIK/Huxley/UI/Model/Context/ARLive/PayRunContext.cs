@@ -343,8 +343,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             var filtered = parameters.Filter.ProcessEmployeeOption == (int)ProcessEmployeeOption.Filtered;
             return Database.Table<EmployeePayrollDetails>()
                 .Where(d => filtered ? d.EmployeeId == parameters.Filter.EmployeeId : (int)d.PayFrequency == (int)parameters.Filter.PaymentFrequency && d.TerminationDetailsId == null)
-                .Where(d => Database.FindById<Card>(d.EmployeeId) != null)
+                .Where(d => InAdvancedFilters(parameters.Filter, d, Database.FindById<Card>(d.EmployeeId)))
                 .ToList();
+        }
+
+        /// <summary>The employee has a card, and the basis, status and custom list values the filter chooses, when it chooses them.</summary>
+        private static bool InAdvancedFilters(IPayRunFilter filter, EmployeePayrollDetails details, Card card)
+        {
+            return card != null
+                && (filter.EmploymentBasis == PayrollEmploymentType.All || filter.EmploymentBasis.ToString() == details.StpEmploymentBasis.ToString())
+                && (filter.EmploymentStatus == PayrollEmploymentStatus.All || filter.EmploymentStatus.ToString() == details.EmploymentStatus.ToString())
+                && (filter.CustomList1ValueId == null || filter.CustomList1ValueId == card.CustomList1Id)
+                && (filter.CustomList2ValueId == null || filter.CustomList2ValueId == card.CustomList2Id)
+                && (filter.CustomList3ValueId == null || filter.CustomList3ValueId == card.CustomList3Id);
         }
 
         private int? Linked(DefaultAccountSettingType type)

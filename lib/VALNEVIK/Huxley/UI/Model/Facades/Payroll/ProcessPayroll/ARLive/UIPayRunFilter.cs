@@ -60,11 +60,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive
             set { EmployeeId = value?.Id; }
         }
 
-        /// <summary>Takes the employees chosen in the advanced filters.</summary>
+        /// <summary>Takes the advanced filters chosen: employment basis and status, and custom list values.</summary>
         public void UpdateAdvancedFilters(IPayRunFilter filter)
         {
-            ProcessEmployeeOption = filter.ProcessEmployeeOption;
-            EmployeeId = filter.EmployeeId;
+            BusinessObject.EmploymentBasis = filter.EmploymentBasis;
+            BusinessObject.EmploymentStatus = filter.EmploymentStatus;
+            BusinessObject.CustomList1ValueId = filter.CustomList1ValueId;
+            BusinessObject.CustomList2ValueId = filter.CustomList2ValueId;
+            BusinessObject.CustomList3ValueId = filter.CustomList3ValueId;
         }
     }
 }
