@@ -5,6 +5,6 @@ namespace VALNEVIK.Huxley.Data
     public class AccountBalance : IAccountBalance
     {
         public int AccountId { get; set; }
-        public decimal CurrentBalance { get; set; }
+        public decimal? CurrentBalance { get; set; }
     }
 }

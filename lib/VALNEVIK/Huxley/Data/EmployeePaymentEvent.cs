@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.Data
         public string StatementText { get; set; }
         public bool IsReversal { get; set; }
         public bool ChequeAlreadyPrinted { get; set; }
+        public List<string> ReimbursedLines { get; set; } = new List<string>();
         public StpPayRunStatus OriginalEventStpPayRunStatus { get; set; }
         public IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations { get; set; } = new Dictionary<int, IEmployeePaymentEventAllocation>();
         public VALNEVIK.Huxley.API.Enums.DocumentAction PaySlipStatus { get; set; }

@@ -67,6 +67,22 @@ namespace VALNEVIK.Huxley.Services.Entities
             Database.Save();
         }
 
+        /// <summary>Marks the pay's line for the job as charged on to the job's customer, or, when it is, as not.</summary>
+        public void ReimburseExpenses(int employeePaymentEventId, int lineId, int? jobId)
+        {
+            var record = Records.FirstOrDefault(r => r.Id == employeePaymentEventId);
+            if (record == null)
+            {
+                return;
+            }
+            var key = lineId + ":" + jobId;
+            if (!record.ReimbursedLines.Remove(key))
+            {
+                record.ReimbursedLines.Add(key);
+            }
+            Database.Save();
+        }
+
         public IEnumerable<IJournalTransaction> PreviewEvent(IEmployeePaymentEvent businessEvent)
         {
             var payment = (EmployeePaymentEvent)businessEvent;

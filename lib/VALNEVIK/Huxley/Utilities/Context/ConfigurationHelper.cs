@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Utilities.Context
             return ConfigurationManager.AppSettings[key] ?? defaultValue;
         }
 
-        /// <summary>The program's application setting of that key as a T, or the default when it has none.</summary>
+        /// <summary>The program's application setting of that key as the given type, or the default when it has none.</summary>
         public static T GetAppSettingStatic<T>(string key, T defaultValue)
         {
             var value = ConfigurationManager.AppSettings[key];

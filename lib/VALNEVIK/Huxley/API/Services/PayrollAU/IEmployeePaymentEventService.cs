@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The employees' recorded pays.</summary>
-    public interface IEmployeePaymentEventService : IBusinessObjectService<IEmployeePaymentEvent>
+    public interface IEmployeePaymentEventService : IEventService<IEmployeePaymentEvent>
     {
         IEmployeePaymentEventAllocation GetNewEmployeePaymentEventAllocation();
         void UpdateDocumentActionPerformed(System.Collections.Generic.IList<int> employeePaymentEventIds, VALNEVIK.Huxley.API.Enums.DocumentAction documentAction);

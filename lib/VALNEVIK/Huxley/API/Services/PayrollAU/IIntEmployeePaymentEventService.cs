@@ -9,5 +9,8 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
         string GetNextReversalEventId();
         string GetNextEventId(int accountId);
         void SetChequeAlreadyPrinted(int[] ids, string[] eventIds);
+
+        /// <summary>Marks the pay's line for the job as charged on to the job's customer, or, when it is, as not.</summary>
+        void ReimburseExpenses(int employeePaymentEventId, int lineId, int? jobId);
     }
 }

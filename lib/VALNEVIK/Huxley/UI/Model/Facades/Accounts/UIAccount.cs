@@ -100,9 +100,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         /// <summary>Shows the balance the file gave with the record that uses the account.</summary>
         public void InjectCurrentBalance(VALNEVIK.Huxley.API.Entities.IAccountBalance balance)
         {
-            if (balance != null && balance.AccountId == Id)
+            if (balance?.CurrentBalance != null && balance.AccountId == Id)
             {
-                BusinessObject.CurrentBalance = balance.CurrentBalance;
+                BusinessObject.CurrentBalance = balance.CurrentBalance.Value;
                 OnPropertyChanged(nameof(CurrentBalance));
             }
         }
