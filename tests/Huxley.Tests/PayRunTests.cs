@@ -265,6 +265,37 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Leave_taken_beyond_the_hours_carried_over_and_accrued_is_overused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Payroll(file);
+                db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 5, Name = "Annual Leave Pay", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Hourly, HourlyRateMultiplier = 1 });
+                db.Table<EntitlementPayrollCategory>().Single().LinkedWagesCategoryIds.Add(5);
+                var details = db.Table<EmployeePayrollDetails>().Single();
+                details.StandardPay.Add(new EmployeePayrollDetailsLine { Id = 5, PayrollCategoryId = 5, IsHourly = true });
+                details.EntitlementAccruals.Add(new EmployeePayrollDetailsEntitlementAccrual { PayrollCategoryId = 4, PayrollYear = 2026, CarriedOverHours = 10 });
+                db.Save();
+                var context = PayRun(file);
+                context.StartPayRun(Parameters(EmployeePaymentFrequency.Weekly), null);
+                var container = context.GetContainerObject();
+                var pay = container.EmployeePaymentTemplates.Single();
+                Assert.Equal(0m, pay.Lines.Single(l => ((IEmployeePaymentTemplateLine)l).PayrollCategoryId == 5).Amount);
+
+                pay.Lines.Single(l => ((IEmployeePaymentTemplateLine)l).PayrollCategoryId == 5).Hours = 12;
+                var leave = new UnusedLeaveCalc(new UnusedLeave(5, details.Id), container.ReferenceDataContainer);
+                leave.CalculateUnusedLeave_ForFinancialAndHourlyLineAndWasNotUnderPayrollTaxCategory(pay, null, Payday);
+                Assert.Equal(10m + 2.9231m - 12m, leave.SumBalance);
+                Assert.False(leave.IsLeaveOverused);
+
+                pay.Lines.Single(l => ((IEmployeePaymentTemplateLine)l).PayrollCategoryId == 5).Hours = 20;
+                leave = new UnusedLeaveCalc(new UnusedLeave(5, details.Id), container.ReferenceDataContainer);
+                leave.CalculateUnusedLeave_ForFinancialAndHourlyLineAndWasNotUnderPayrollTaxCategory(pay, null, Payday);
+                Assert.True(leave.IsLeaveOverused);
+            }
+        }
+
+        [Fact]
         public void Tax_is_looked_up_in_the_tax_table_by_weekly_earnings_and_taken_at_the_top_rate_without_a_tax_file_number()
         {
             var table = new TaxTable { Lines = { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 } } };

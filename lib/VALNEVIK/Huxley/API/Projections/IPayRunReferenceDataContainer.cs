@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.API.Projections
         IEnumerable<IEmployeePayrollCategoryRegisters> EmployeePayrollCategoryRegisters { get; }
         IDictionary<int, IEmployeePayrollDetailProjection> EmployeePayrollDetails { get; }
         IDictionary<int, IPayrollCategoryProjection> PayrollCategories { get; }
+        IDictionary<int, IEmployeePayrollDetailsEntitlementAccrualProjection> EmployeePayrollDetailsEntitlementAccrual { get; }
+        IDictionary<int, ILinkedPayrollCategoryMapProjection> LinkedPayrollCategoryMap { get; }
         bool StpPhaseStatus { get; }
         IUICompanyFileLicence Licence { get; }
     }

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
 {
     /// <summary>
     /// One employee's pay from the standard pay lines of the payroll details: wages (salary shared
-    /// over the pays of a year, hours at the hourly rate times the category's multiplier),
+    /// over the pays of a year, the standard pay's hours at the hourly rate times the category's multiplier),
     /// superannuation deducted before tax, tax withheld by the employee's tax table (at the top rate
     /// without a tax file number), deductions, employer superannuation and expenses, and the hours of
     /// leave accrued.
@@ -68,7 +68,9 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                 {
                     continue;
                 }
-                var line = new EmployeePayLine { PayrollCategoryId = category.Id, Type = category.Type };
+                var line = NewLine(category.Type, category.Type == PayrollCategoryType.Wages && category.WageType == WagePayrollCategoryType.Hourly);
+                line.PayrollCategoryId = category.Id;
+                line.Type = category.Type;
                 if (category.Type == PayrollCategoryType.Wages && category.WageType == WagePayrollCategoryType.Salary)
                 {
                     line.Hours = standardHours;
@@ -76,7 +78,7 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                 }
                 else if (category.Type == PayrollCategoryType.Wages)
                 {
-                    line.Hours = (payLine.Hours != 0 ? payLine.Hours : standardHours) * (payLine.Hours != 0 ? periods : 1);
+                    line.Hours = payLine.Hours * periods;
                     line.Amount = Math.Round(line.Hours * details.HourlyRate * (category.HourlyRateMultiplier == 0 ? 1 : category.HourlyRateMultiplier), 2);
                 }
                 lines.Add(line);
@@ -114,6 +116,22 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                     : Tax(table, taxable / periods, paysPerYear) * periods;
             }
             return lines;
+        }
+
+        /// <summary>A line of the kind of its category, so it is known by the interfaces of that kind only.</summary>
+        public static EmployeePayLine NewLine(PayrollCategoryType type, bool isHourly)
+        {
+            switch (type)
+            {
+                case PayrollCategoryType.Wages: return isHourly ? new EmployeePayHourlyWagesLine() : new EmployeePayLine();
+                case PayrollCategoryType.Deduction: return new EmployeePayDeductionLine();
+                case PayrollCategoryType.Tax: return new EmployeePayTaxLine();
+                case PayrollCategoryType.Superannuation: return new EmployeePaySuperannuationExpenseLine();
+                case PayrollCategoryType.SuperannuationDeductionBeforeTax: return new EmployeePaySuperannuationDeductionBeforeTaxLine();
+                case PayrollCategoryType.SuperannuationDeductionAfterTax: return new EmployeePaySuperannuationDeductionAfterTaxLine();
+                case PayrollCategoryType.Entitlements: return new EmployeePayEntitlementLine();
+                default: return new EmployeePayLine();
+            }
         }
 
         /// <summary>What the employee is paid: wages less superannuation deducted before tax, tax withheld and deductions.</summary>

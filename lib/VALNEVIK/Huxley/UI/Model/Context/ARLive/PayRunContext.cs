@@ -18,6 +18,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.Services.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
 
@@ -198,7 +199,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                         PayRunId = payRun.Uid,
                         PaymentMethod = template.PaymentMethod,
                         Memo = string.IsNullOrEmpty(memo) ? "Pay; " + Database.FindById<Card>(template.EmployeeId)?.Name : memo,
-                        Lines = template.Lines.Select(l => new EmployeePayLine { PayrollCategoryId = ((IEmployeePaymentTemplateLine)l).PayrollCategoryId, Type = l.Type, Hours = l.Hours, Amount = l.Amount }).ToList(),
+                        Lines = template.Lines.Cast<EmployeePayLine>().ToList(),
                     };
                     recorded.Add(service.InsertItem(payment).Id);
                 }
@@ -307,7 +308,41 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 PayrollCategories = Database.FindAll<PayrollCategory>().ToDictionary(c => c.Id, c => (IPayrollCategoryProjection)c),
                 StpPhaseStatus = IsStpPhase2,
                 Licence = CompanyLicence,
+                EmployeePayrollDetailsEntitlementAccrual = LeaveBalances().Select((b, i) => new { b, i }).ToDictionary(x => x.i, x => x.b),
+                LinkedPayrollCategoryMap = Database.Table<EntitlementPayrollCategory>().SelectMany(e => e.LinkedWagesCategoryIds.Select(w => (ILinkedPayrollCategoryMapProjection)new LinkedPayrollCategoryMapProjection { ParentPayrollCategoryId = e.Id, LinkedHourlyWagesPayrollCategoryId = w }))
+                    .Select((m, i) => new { m, i }).ToDictionary(x => x.i, x => x.m),
             };
+        }
+
+        /// <summary>
+        /// Each employee's leave of each category accrued this payroll year: the hours carried
+        /// over, and the hours accrued by recorded pays less the hours taken as the wages the
+        /// leave is taken as.
+        /// </summary>
+        private IEnumerable<IEmployeePayrollDetailsEntitlementAccrualProjection> LeaveBalances()
+        {
+            var year = DateUtility.GetPayrollYear(GetContainerPaymentDate());
+            var leave = Database.Table<EntitlementPayrollCategory>().ToList();
+            foreach (var details in Database.Table<EmployeePayrollDetails>())
+            {
+                var pays = Database.Table<EmployeePaymentEvent>().Where(p => p.EmployeeId == details.EmployeeId && DateUtility.GetPayrollYear(p.PaymentDate) == year).SelectMany(p => p.Lines).ToList();
+                foreach (var category in leave.Where(c => details.PayrollCategoryIds.Contains(c.Id) || details.EntitlementAccruals.Any(a => a.PayrollCategoryId == c.Id)))
+                {
+                    yield return new EmployeePayrollDetailsEntitlementAccrualProjection
+                    {
+                        EmployeePayrollDetailsId = details.Id,
+                        EntitlementPayrollCategoryId = category.Id,
+                        PayrollYear = year,
+                        CarryOver = details.EntitlementAccruals.Where(a => a.PayrollCategoryId == category.Id && a.PayrollYear == year).Sum(a => a.CarriedOverHours),
+                        AsOfBalance = pays.Where(l => l.PayrollCategoryId == category.Id).Sum(l => l.Hours) - pays.Where(l => category.LinkedWagesCategoryIds.Contains(l.PayrollCategoryId)).Sum(l => l.Hours),
+                    };
+                }
+            }
+        }
+
+        private DateTime GetContainerPaymentDate()
+        {
+            return ActivePayRun()?.PaymentDate ?? DateTime.Today;
         }
 
         private bool IsUnderEighteen(int employeeId, DateTime paymentDate)

@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         public IEnumerable<IEmployeePayrollCategoryRegisters> EmployeePayrollCategoryRegisters { get; set; }
         public IDictionary<int, IEmployeePayrollDetailProjection> EmployeePayrollDetails { get; set; }
         public IDictionary<int, IPayrollCategoryProjection> PayrollCategories { get; set; }
+        public IDictionary<int, IEmployeePayrollDetailsEntitlementAccrualProjection> EmployeePayrollDetailsEntitlementAccrual { get; set; }
+        public IDictionary<int, ILinkedPayrollCategoryMapProjection> LinkedPayrollCategoryMap { get; set; }
         public bool StpPhaseStatus { get; set; }
         public IUICompanyFileLicence Licence { get; set; }
     }

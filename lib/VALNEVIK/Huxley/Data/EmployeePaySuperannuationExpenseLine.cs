@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+
+namespace VALNEVIK.Huxley.Data
+{
+    /// <summary>An employer superannuation line of a pay.</summary>
+    public class EmployeePaySuperannuationExpenseLine : EmployeePayLine, IEmployeePaymentTemplateSuperannuationExpenseLine
+    {
+        [JsonIgnore]
+        public int SuperannuationExpensePayrollCategoryId => PayrollCategoryId;
+    }
+}
