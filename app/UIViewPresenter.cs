@@ -275,6 +275,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintStatementsAdvancedFilters, "Sales.PrintStatementsAdvancedFiltersController" },
             { UIViewType.PrintStatementsEmail, "Sales.PrintStatementsEmailController" },
             { UIViewType.PrintStatementsPrinting, "Sales.PrintStatementsPrintingController" },
+            { UIViewType.PrintSuperannuationChoice, "Payroll.PrintSuperannuationChoiceController" },
+            { UIViewType.PrintSuperannuationChoiceAdvancedFilters, "Payroll.PrintSuperannuationChoiceAdvancedFiltersController" },
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
             { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },

@@ -1,8 +1,8 @@
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll
 {
-    using API.Container;
-    using API.Entities;
-    using API.Services.Entities;
+    using Huxley.API.Container;
+    using Huxley.API.Entities;
+    using Huxley.API.Services.Entities;
     using ApplicationServices.Container.API;
     using Base;
     using MsOffice.Integration;

@@ -140,7 +140,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
         protected ISuperannuationFund GetDefaultSuperannuationFund()
         {
             // AUGeneral has no default super fund, so no lookup is made.
-            if (Context.ProductProfile.ComplianceRegion == API.Configuration.ComplianceRegion.AUGeneral)
+            if (Context.ProductProfile.ComplianceRegion == Huxley.API.Configuration.ComplianceRegion.AUGeneral)
             {
                 return null;
             }
@@ -158,7 +158,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
 
         protected int GetDefaultSuperannuationFundId()
         {
-            if (Context.ProductProfile.ComplianceRegion == API.Configuration.ComplianceRegion.AUGeneral)
+            if (Context.ProductProfile.ComplianceRegion == Huxley.API.Configuration.ComplianceRegion.AUGeneral)
             {
                 return 0;
             }

@@ -205,7 +205,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Pay_slips_of_recorded_pays_are_listed_to_print_until_printed_and_to_email_for_employees_who_get_them_by_email()
+        public void Pay_slips_of_recorded_pays_are_listed_to_print_until_printed_and_to_email_for_employees_who_get_them_by_email_and_super_choice_letters_by_employee()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -232,6 +232,12 @@ namespace Huxley.Tests
                 var email = Controller<EmailPaySlipsController>(file);
                 email.LoadDataOnBackgroundWorker = false;
                 Assert.Equal("jo@example.com", email.DataList.Single().EmailAddress);
+
+                var choice = Controller<PrintSuperannuationChoiceController>(file);
+                choice.LoadDataOnBackgroundWorker = false;
+                Assert.Equal("Jo Smith", choice.DataList.Single().EmployeeName);
+                choice.PrintSuperChoiceFilter.Identifiers = "Z";
+                Assert.Empty(choice.DataList);
             }
         }
 

@@ -22,5 +22,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Au = AU,
         Nz = NZ,
         AustralianGst = AU,
+        AUGeneral = 100,
     }
 }

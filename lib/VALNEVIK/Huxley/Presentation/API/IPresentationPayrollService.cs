@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IEntitlementsPayrollCategorySummary> GetCurrentPayrollYearEntitlementsWithAccrualsSummary(int employeePayrollDetailsId);
         IEnumerable<ISuperannuationPayrollCategorySummary> GetSuperannuationPayrollCategorySummary();
         IEnumerable<ITaxesPayrollCategorySummary> GetTaxesPayrollCategorySummary();
+        IEnumerable<IEmployeeSuperFundSummary> GetEmployeeSuperFundSummary(int? cardId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, string identifiers, bool includeInactiveEmployees);
         IEnumerable<IEmployeePaymentEventSummary> GetEmployeePaySlipsToBeEmailed(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, System.DateTime? fromDate, System.DateTime? toDate, string identifiers, bool selectUnsentOnly);
         IEnumerable<IEmployeePaymentEventSummary> GetEmployeePaySlipsToBePrinted(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, System.DateTime? fromDate, System.DateTime? toDate, string identifiers, bool selectUnprintedOnly);
     }

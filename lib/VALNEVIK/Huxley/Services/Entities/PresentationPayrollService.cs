@@ -74,6 +74,26 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
+        /// <summary>
+        /// The employees with payroll details that superannuation choice letters are made for: the
+        /// one asked for, with the custom list values and all the identifiers given, active ones
+        /// only unless asked; each with the company's name and ABN.
+        /// </summary>
+        public IEnumerable<IEmployeeSuperFundSummary> GetEmployeeSuperFundSummary(int? cardId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, string identifiers, bool includeInactiveEmployees)
+        {
+            var settings = _database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+            return _database.Table<EmployeePayrollDetails>()
+                .Select(d => _database.FindById<Card>(d.EmployeeId))
+                .Where(c => c != null && (cardId == null || c.Id == cardId) && (includeInactiveEmployees || c.IsVisible)
+                    && (customList1ValueId == null || c.CustomList1Id == customList1ValueId)
+                    && (customList2ValueId == null || c.CustomList2Id == customList2ValueId)
+                    && (customList3ValueId == null || c.CustomList3Id == customList3ValueId)
+                    && (identifiers ?? string.Empty).All(i => (c.Identifiers ?? string.Empty).Contains(i)))
+                .OrderBy(c => c.Name)
+                .Select(c => (IEmployeeSuperFundSummary)new EmployeeSuperFundSummary { Id = c.Id, EmployeeName = c.Name, CardId = c.CardID, TFN = c.TaxIdNumber, CompanyName = settings.CompanyName, ABN = settings.ABN })
+                .ToList();
+        }
+
         /// <summary>A number in the range: compared as numbers when all three are, else as text; an empty end is open.</summary>
         private static bool InRange(string number, string from, string to)
         {

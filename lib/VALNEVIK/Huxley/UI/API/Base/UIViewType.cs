@@ -295,5 +295,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ProcessPayroll_SelectPayPeriod,
         PrintPaySlipsAdvancedFilters,
         PrintPaySlipsEmail,
+        PrintSuperannuationChoice,
+        PrintSuperannuationChoiceAdvancedFilters,
     }
 }
