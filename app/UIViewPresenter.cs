@@ -367,6 +367,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.UserConfirmation, "ActivationAndConfirmation.ConfirmationController" },
             { UIViewType.UserLogin, "Users.UserLoginController" },
+            { UIViewType.VerifyBankAccount, "Payroll.ARLive.VerifyBankAccountController" },
             { UIViewType.WagesPayrollCategory, "Payroll.PayrollCategories.WagesPayrollCategoryController" },
             { UIViewType.Welcome, "Welcome.WelcomeController" },
         };

@@ -302,6 +302,20 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_bank_account_verification_code_is_refused_while_the_clearing_house_cannot_be_reached()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var verify = file.Open<VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive.VerifyBankAccountController>(UIViewType.VerifyBankAccount, new EntityInfo(null, null, EditMode.Edit, "token"));
+                Assert.False(verify.VerifyCode(e => true));
+                verify.DataRecord.VerificationCode = "123456";
+                Exception fault = null;
+                Assert.False(verify.VerifyCode(e => { fault = e; return true; }));
+                Assert.Equal(ExceptionCodes.SU_ServiceUnavailable, ((HuxleyApplicationException)fault).ExceptionCode);
+            }
+        }
+
+        [Fact]
         public void Tax_is_looked_up_in_the_tax_table_by_weekly_earnings_and_taken_at_the_top_rate_without_a_tax_file_number()
         {
             var table = new TaxTable { Lines = { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 } } };

@@ -76,5 +76,9 @@ namespace VALNEVIK.Huxley.API
         MailFeatureNotEnabled,
         AddressAutoCompleteServerSearchManyResultsNotFound,
         EmailManagerCommunicationOpenEmailClient,
+        SU_LicenceNotFound,
+        SU_IncorrectVerificationCodeEnteredMaxOut,
+        SU_VericationCodeNotRequested,
+        SU_ServiceUnavailable,
     }
 }

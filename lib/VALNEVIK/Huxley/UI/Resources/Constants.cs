@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.Resources
 
         public const string VALNEVIK_ContactUs_Website = "https://www.valnevik.com/contact-us";
 
+        public const string VerifyBankAccount_LearnMoreUrl = "https://help.valnevik.com/verify-bank-account";
         /// <summary>Names under which forms find controller members.</summary>
         public static class FormActionMethodNames
         {

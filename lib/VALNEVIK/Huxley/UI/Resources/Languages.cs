@@ -539,6 +539,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ValnevikSupportWebpageUrl_AU => "https://help.valnevik.com/au/contact";
         public static string ValnevikSupportWebpageUrl_NZ => "https://help.valnevik.com/nz/contact";
         public static string VerifyBankAccount_LearnMoreUrl => "Learn more";
+        public static string VerifyBankAccount_MaxIncorrectCode_Title => "Too many incorrect codes";
+        public static string VerifyBankAccount_Success => "The bank account is verified.";
+        public static string VerifyBankAccount_Success_Title => "Bank account verified";
         public static string Welcome_CompanyFile_NotFound => "The company file could not be found.";
         public static string Welcome_LastOpened => "Last opened";
         public static string Welcome_MyComputer => "My computer";

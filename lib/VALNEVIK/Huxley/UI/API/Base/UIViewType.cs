@@ -297,5 +297,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PrintPaySlipsEmail,
         PrintSuperannuationChoice,
         PrintSuperannuationChoiceAdvancedFilters,
+        VerifyBankAccount,
     }
 }

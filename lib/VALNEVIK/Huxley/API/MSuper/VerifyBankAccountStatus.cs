@@ -1,0 +1,8 @@
+namespace VALNEVIK.Huxley.API.MSuper
+{
+    /// <summary>The clearing house's answer to a bank account verification.</summary>
+    public class VerifyBankAccountStatus
+    {
+        public string Message { get; set; }
+    }
+}
