@@ -303,6 +303,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RemindAssignUserRoles, "Users.RemindAssignUserRolesController" },
             { UIViewType.Reminders, "ToDoList.RemindersController" },
             { UIViewType.RemotePasswordPrompt, "DatabaseSelection.RemotePasswordPromptController" },
+            { UIViewType.ReportBatches, "Reporting.ReportBatchesController" },
+            { UIViewType.ReportBatchesList, "Reporting.ReportBatchesListController" },
             { UIViewType.Restore, "BackupRestore.RestoreController" },
             { UIViewType.RestorePassword, "BackupRestore.RestorePasswordController" },
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },

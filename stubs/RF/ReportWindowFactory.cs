@@ -1,10 +1,12 @@
 // Stand-in for the report framework's renderer: a window listing the report name and its parameters.
 using System.Collections;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 using VALNEVIK.Huxley.RF.API.Reports;
+using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 
 namespace VALNEVIK.Huxley.RF.Framework
 {
@@ -26,6 +28,36 @@ namespace VALNEVIK.Huxley.RF.Framework
             return value is IEnumerable list && !(value is string)
                 ? string.Join(", ", list.Cast<object>())
                 : value?.ToString();
+        }
+
+        /// <summary>The reports it can run, grouped as the report batches offer them.</summary>
+        public DataSet GetReportTrees()
+        {
+            var set = new DataSet();
+            var groups = set.Tables.Add("ReportGroup");
+            groups.Columns.Add("Id", typeof(int));
+            groups.Columns.Add("Name", typeof(string));
+            var subGroups = set.Tables.Add("ReportSubGroup");
+            subGroups.Columns.Add("Id", typeof(int));
+            subGroups.Columns.Add("GrpId", typeof(int));
+            subGroups.Columns.Add("Name", typeof(string));
+            var reports = set.Tables.Add("ReportType");
+            reports.Columns.Add("subGrpId", typeof(int));
+            reports.Columns.Add("ReportType", typeof(ReportTypes));
+            reports.Columns.Add("Name", typeof(string));
+            foreach (var byGroup in UIReportBatch.BatchLineDictionary.Values.GroupBy(l => l.Group))
+            {
+                var groupId = groups.Rows.Add(groups.Rows.Count + 1, byGroup.Key)[0];
+                foreach (var bySubGroup in byGroup.GroupBy(l => l.SubGroup))
+                {
+                    var subGroupId = subGroups.Rows.Add(subGroups.Rows.Count + 1, groupId, bySubGroup.Key)[0];
+                    foreach (var line in bySubGroup)
+                    {
+                        reports.Rows.Add(subGroupId, line.ReportType, line.Name);
+                    }
+                }
+            }
+            return set;
         }
 
         public void Dispose()

@@ -8,6 +8,9 @@ namespace VALNEVIK.Huxley.API.Enums
         AccountReconciliationRequest,
         AnalyseSalesDesignCard,
         AnalysePurchasesDesignCard,
-        AnalyseEmployeeDesignCard
+        AnalyseEmployeeDesignCard,
+        BalanceSheet,
+        ProfitAndLoss,
+        TrialBalance
     }
 }

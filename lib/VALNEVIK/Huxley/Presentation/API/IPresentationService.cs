@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
         IEnumerable<ICustomFormSummary> GetCustomFormSummary();
+        IEnumerable<IReportBatchSummary> GetReportBatchSummaryList();
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
         /// <summary>The detail jobs kept for the customer card.</summary>
         IEnumerable<ICardJob> GetCardJobs(int cardId);

@@ -82,6 +82,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return _database.Table<CustomForm>().OrderBy(f => f.Name).Select(_database.Copy).ToList();
         }
 
+        public IEnumerable<IReportBatchSummary> GetReportBatchSummaryList()
+        {
+            return _database.Table<ReportBatch>().Select(_database.Copy).ToList();
+        }
+
         public IEnumerable<IOpenEventSummary> GetOpenSaleEvents()
         {
             return OpenEvents(true);

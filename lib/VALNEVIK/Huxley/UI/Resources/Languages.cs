@@ -324,6 +324,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string RecordJournal_Tax_NZ => "GST";
         public static string RecurringTransactionCreateCopyAddition => "copy";
         public static string RecurringTransactions_TransactionsThatCouldNotBeRecorded => "{0} recurring transactions were due; {1} of them could not be recorded.";
+        public static string ReportBatchPeriod_LastMonth => "Last month";
+        public static string ReportBatchPeriod_LastQuarter => "Last quarter";
+        public static string ReportBatchPeriod_LastYear => "Last year";
+        public static string ReportBatchPeriod_MonthToDate => "Month to date";
+        public static string ReportBatchPeriod_QuarterToDate => "Quarter to date";
+        public static string ReportBatchPeriod_YearToDate => "Year to date";
         public static string Restore_CloudCompanyFileRestore_OtherUsersLoggedOn => "These users are logged on to the online company file:\n{0}\nRestoring will replace it. Continue?";
         public static string Restore_CloudCompanyFileRestore_Title => "Restore online company file";
         public static string Restore_UnableToRestoreError_Title => "Unable to restore";

@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.RF.API.Reports
     public interface IReportsFactory : IDisposable
     {
         void RunReport(ReportTypes reportType, RFDataParameterCollection parameters);
+        /// <summary>The reports offered, as tables ReportGroup (Id, Name), ReportSubGroup (Id, GrpId, Name) and ReportType (subGrpId, ReportType, Name).</summary>
+        System.Data.DataSet GetReportTrees();
     }
 }

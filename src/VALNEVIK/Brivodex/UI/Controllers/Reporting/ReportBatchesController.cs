@@ -1,17 +1,17 @@
-namespace VALNEVIK.Brivodex.UI.Controllers.Reporting
+namespace VALNEVIK.Huxley.UI.Controllers.Reporting
 {
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
-    using Brivodex.API.Entities;
-    using Brivodex.API.Enums;
-    using Brivodex.API.Services.Core;
-    using Brivodex.RF.API.Reports;
-    using Brivodex.UI.Controllers.Base;
-    using Brivodex.UI.Model.Facades.Reporting;
-    using VALNEVIK.Brivodex.API.Core;
-    using VALNEVIK.Brivodex.API.Services.Entities;
-    using VALNEVIK.Brivodex.UI.API.Base;
+    using Huxley.API.Entities;
+    using Huxley.API.Enums;
+    using Huxley.API.Services.Core;
+    using Huxley.RF.API.Reports;
+    using Huxley.UI.Controllers.Base;
+    using Huxley.UI.Model.Facades.Reporting;
+    using VALNEVIK.Huxley.API.Core;
+    using VALNEVIK.Huxley.API.Services.Entities;
+    using VALNEVIK.Huxley.UI.API.Base;
 
     /// <summary>
     /// Controller for editing one saved report batch: it turns the reports picked in the UI into

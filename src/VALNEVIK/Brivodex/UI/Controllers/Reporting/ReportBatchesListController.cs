@@ -1,19 +1,19 @@
-namespace VALNEVIK.Brivodex.UI.Controllers.Reporting
+namespace VALNEVIK.Huxley.UI.Controllers.Reporting
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
 
-    using VALNEVIK.Brivodex.API.Entities;
-    using VALNEVIK.Brivodex.API.Enums;
-    using VALNEVIK.Brivodex.API.Services.Core;
-    using VALNEVIK.Brivodex.API.Services.Entities;
-    using VALNEVIK.Brivodex.Presentation.API;
-    using VALNEVIK.Brivodex.Presentation.API.PresentationEntities;
-    using VALNEVIK.Brivodex.UI.API.Base;
-    using VALNEVIK.Brivodex.UI.Controllers.Base;
-    using VALNEVIK.Brivodex.UI.Model.Facades.Reporting;
-    using VALNEVIK.Brivodex.UI.Utilities;
+    using VALNEVIK.Huxley.API.Entities;
+    using VALNEVIK.Huxley.API.Enums;
+    using VALNEVIK.Huxley.API.Services.Core;
+    using VALNEVIK.Huxley.API.Services.Entities;
+    using VALNEVIK.Huxley.Presentation.API;
+    using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+    using VALNEVIK.Huxley.UI.API.Base;
+    using VALNEVIK.Huxley.UI.Controllers.Base;
+    using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+    using VALNEVIK.Huxley.UI.Utilities;
 
     /// <summary>
     /// Lists saved batches for printing and deletion and offers the periods a batch can be printed

@@ -1,0 +1,13 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>The periods a report batch can be printed for.</summary>
+    public enum ReportBatchPeriod
+    {
+        MonthToDate,
+        QuarterToDate,
+        YearToDate,
+        LastMonth,
+        LastQuarter,
+        LastYear
+    }
+}
