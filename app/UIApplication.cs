@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.App
     {
         public string VersionDescription => typeof(UIApplication).Assembly.GetName().Version.ToString();
 
+        public System.Version Version => typeof(UIApplication).Assembly.GetName().Version;
+
+        public string FileVersion => System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(UIApplication).Assembly.Location).FileVersion;
+
         /// <summary>A service that needs no open company file, such as the checks made before opening one.</summary>
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
         {

@@ -4,7 +4,6 @@ using AccountRight.UpdateServices;
 using AccountRight.UpdateServices.Model;
 using AccountRight.UpdateServices.Model.Api;
 using VALNEVIK.Huxley.UI.Framework;
-using VALNEVIK.Huxley.UI.Model.Exceptions;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.Utilities;

@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Update
         /// <summary>
         /// The full installer
         /// </summary>
-        FullInstaller
+        FullInstaller,
+        None
     }
 }

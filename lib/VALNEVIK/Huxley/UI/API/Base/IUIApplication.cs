@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIApplication
     {
         string VersionDescription { get; }
+        System.Version Version { get; }
+        string FileVersion { get; }
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }
