@@ -5,6 +5,27 @@ namespace VALNEVIK.Huxley.App
     /// <summary>The running program as the screens see it.</summary>
     public class UIApplication : IUIApplication
     {
+        public event System.EventHandler CloudLoginStatusChanged;
+
+        public event System.EventHandler<bool> DiagnosticModeChanged;
+
+        public System.Version Version => typeof(UIApplication).Assembly.GetName().Version;
+
+        /// <summary>Whether this installation offers online company files ("IsOnlineProduct" in the program's settings).</summary>
+        public bool IsOnlineProduct => bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["IsOnlineProduct"], out var online) && online;
+
+        public VALNEVIK.Huxley.Utilities.ServiceContext.ICloudContext CloudContext { get; } = new VALNEVIK.Huxley.Utilities.ServiceContext.CloudContext();
+
+        /// <summary>Signed in to the online services once the sign-in named the user.</summary>
+        public bool LoggedIntoCloud => !string.IsNullOrEmpty(CloudContext.LoggedInMyUsername);
+
+        public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new UI.Model.Context.HuxleyConfigurationSettings();
+
+        public T CreateCollabService<T>() where T : class
+        {
+            return new UI.Model.Facades.Common.UIContext(null, null).CreateCollabService<T>();
+        }
+
         public string VersionDescription => typeof(UIApplication).Assembly.GetName().Version.ToString();
 
         /// <summary>A service that needs no open company file, such as the checks made before opening one.</summary>

@@ -555,6 +555,20 @@ namespace VALNEVIK.Huxley.App
             return OpenViews(viewType).Any();
         }
 
+        public bool HasFormsOpen()
+        {
+            return _views.Any();
+        }
+
+        /// <summary>Takes a file that has closed out of the program: when it is the active one, no file is active any more.</summary>
+        public void RemoveCompanyFile(IUICompanyFile companyFile)
+        {
+            if (companyFile == _activeCompanyFile)
+            {
+                SetActiveCompanyFile(null);
+            }
+        }
+
         public bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes)
         {
             return _views.Any(v => !viewTypes.Contains(ViewTypeOf(v)));

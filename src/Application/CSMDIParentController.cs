@@ -16,10 +16,8 @@ using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.CompanyFile;
-using VALNEVIK.Huxley.API.Entities.Flare;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.BankFeeds;
-using VALNEVIK.Huxley.API.Services.Collaboration;
 using VALNEVIK.Huxley.API.Services.CompanyFile;
 using VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -63,7 +61,6 @@ using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
-using VALNEVIK.Huxley.Utilities.AuthenticationProviderServices;
 using VALNEVIK.Huxley.Utilities.Context;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
@@ -73,7 +70,7 @@ using VALNEVIK.Huxley.VersionIndependent.Utilities.App.VersionManagement;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.VersionManagement;
 using IPostLoginContainer = VALNEVIK.Huxley.ApplicationServices.Container.API.IPostLoginContainer;
-using FormattingUtility = VALNEVIK.Huxley.Utilities.FormattingUtility;
+using FormattingUtility = VALNEVIK.Huxley.UI.Framework.Utilities.FormattingUtility;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Application
 {
@@ -1915,8 +1912,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
                                // need to knock this back to older version anyway to force admin to open it
                                OpenInVersion = fileVersion,
                                ProcessOpenNetworkCompanyFileAction = highestClientVersion > highestServerVersion
-                                   ? ProcessOpenNetworkCompanyFileAction.PromptToUpgradeServers
-                                   : ProcessOpenNetworkCompanyFileAction.PromptToUpgradeClient
+                                   ? ProcessOpenNetworkCompanyFileAction.ServerRequiresUpgrade
+                                   : ProcessOpenNetworkCompanyFileAction.ClientRequiresUpgrade
                            };
             }
 
@@ -1953,10 +1950,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
                 // means the servers need upgrading. Otherwise the prompt goes to whichever of
                 // client or servers is behind.
                 action = fileVersion > highestServerVersion
-                    ? ProcessOpenNetworkCompanyFileAction.PromptToUpgradeServers
+                    ? ProcessOpenNetworkCompanyFileAction.ServerRequiresUpgrade
                     : (highestClientVersion > highestServerVersion
-                           ? ProcessOpenNetworkCompanyFileAction.PromptToUpgradeServers
-                           : ProcessOpenNetworkCompanyFileAction.PromptToUpgradeClient);
+                           ? ProcessOpenNetworkCompanyFileAction.ServerRequiresUpgrade
+                           : ProcessOpenNetworkCompanyFileAction.ClientRequiresUpgrade);
             }
 
              return new ProcessOpenNetworkCompanyFileResult
@@ -2198,7 +2195,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
                     return true;
                 }
 
-                return context.LoggedIntoCloud && OnlineCompanyFileHelper.CheckOnlineCompanyFileExists(companyFileUri, context, _messageBoxAlert, shouldAttemptLogin: true);
+                return context.LoggedIntoCloud && OnlineCompanyFileHelper.CheckOnlineCompanyFileExists(companyFileUri, context, _messageBoxAlert);
             }
         }
 
@@ -3049,7 +3046,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
             if (activeCompanyFile.CurrentUser != null)
             {
                 hasEntitlement = (activeCompanyFile.CurrentUser.HasEntitlement(
-                                         SystemEntitlementId.CanRestoreBackupToCloud) != Entitlement.NotEntitled);
+                                         SystemEntitlementId.CanRestoreBackupToCloud) != HasEntitlement.No);
             }
 
             return disableOfflineBackupRestoreOptions && hasEntitlement;

@@ -1,5 +1,6 @@
 // Stand-in for the report framework's renderer: a window listing the report name and its parameters.
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Enums;
@@ -10,6 +11,8 @@ namespace VALNEVIK.Huxley.RF.Framework
 {
     public class ReportWindowFactory : IReportsFactory
     {
+        public static readonly List<Form> OpenWindows = new List<Form>();
+
         public void RunReport(ReportTypes reportType, RFDataParameterCollection parameters)
         {
             var text = new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical };
@@ -18,6 +21,8 @@ namespace VALNEVIK.Huxley.RF.Framework
                 .ToArray();
             var window = new Form { Text = reportType.ToString(), Width = 480, Height = 320, StartPosition = FormStartPosition.CenterScreen };
             window.Controls.Add(text);
+            window.FormClosed += (s, e) => OpenWindows.Remove(window);
+            OpenWindows.Add(window);
             window.Show();
         }
 

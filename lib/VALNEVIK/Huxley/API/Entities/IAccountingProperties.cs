@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int NumberPeriods { get; }
         DateTime ConvertDate { get; }
         DateTime? LastRolloverDate { get; }
+        DateTime? RolloverReversalDate { get; }
         DateTime StartOfFinancialYear { get; }
     }
 }

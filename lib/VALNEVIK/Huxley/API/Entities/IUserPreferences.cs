@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
         bool PromptForOldTaxTables { get; set; }
+        bool ShowFieldHelp { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
         bool ShowCustomerPurchaseNumber { get; set; }
         bool WarnIfCustomerHasOutstandingCredit { get; set; }

@@ -7,5 +7,9 @@ namespace VALNEVIK.Huxley.RF.Framework
     public interface IReportFactoryWrapper
     {
         void RunReport(ReportTypes reportType, RFDataParameterCollection dataParams);
+        int GetCurrentlyOpenedWindowsCount();
+        void ShowWindows();
+        void HideWindows();
+        void CloseWindows();
     }
 }

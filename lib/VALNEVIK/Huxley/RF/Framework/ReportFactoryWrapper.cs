@@ -1,3 +1,4 @@
+using System.Linq;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.RF.API.Core.ViewModels;
 
@@ -9,6 +10,26 @@ namespace VALNEVIK.Huxley.RF.Framework
         public void RunReport(ReportTypes reportType, RFDataParameterCollection dataParams)
         {
             RFFactory.GetReportsFactory().RunReport(reportType, dataParams ?? new RFDataParameterCollection());
+        }
+
+        public int GetCurrentlyOpenedWindowsCount()
+        {
+            return ReportWindowFactory.OpenWindows.Count;
+        }
+
+        public void ShowWindows()
+        {
+            ReportWindowFactory.OpenWindows.ForEach(w => w.Show());
+        }
+
+        public void HideWindows()
+        {
+            ReportWindowFactory.OpenWindows.ForEach(w => w.Hide());
+        }
+
+        public void CloseWindows()
+        {
+            ReportWindowFactory.OpenWindows.ToList().ForEach(w => w.Close());
         }
     }
 }

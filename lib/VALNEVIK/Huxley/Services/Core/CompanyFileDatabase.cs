@@ -39,7 +39,15 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
 
-        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>()));
+
+        private VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence _licence;
+
+        /// <summary>Reads the licence again from the file's settings, as an activation left them.</summary>
+        public void RefreshLicence()
+        {
+            _licence = null;
+        }
 
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileApplication Application { get; } = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileApplication();
 
@@ -64,6 +72,69 @@ namespace VALNEVIK.Huxley.Services.Core
         {
             return CurrentUser != null && Table<VALNEVIK.Huxley.Data.Role>().Any(r => r.SystemRoleId == role && CurrentUser.RoleIds.Contains(r.Id));
         }
+
+        public event EventHandler<VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs> Closing;
+
+        public event EventHandler Closed;
+
+        public event EventHandler<VALNEVIK.Huxley.UI.API.Base.DecoratorFaultArgs> OnContextDecoratorFault;
+
+        /// <summary>Asks the listeners whether the file may close (they may cancel), then closes it; false when it stayed open.</summary>
+        public bool Close(bool force)
+        {
+            var closing = new VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs(force);
+            Closing?.Invoke(this, closing);
+            if (closing.Cancel)
+            {
+                return false;
+            }
+            CurrentUser = null;
+            Closed?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        /// <summary>Ends the sign-in on the file; its records are saved as they change, so nothing is left to write.</summary>
+        public void Logout()
+        {
+            CurrentUser = null;
+        }
+
+        /// <summary>Drops the tables read from the file, so nothing of it stays in memory.</summary>
+        public void Cleanup()
+        {
+            lock (_lock)
+            {
+                _tables.Clear();
+            }
+        }
+
+        /// <summary>The sets live in the file's tables, which are always current; what the file keeps read from them, its licence, is read again.</summary>
+        public void RefreshCache(params VALNEVIK.Huxley.API.Enums.SetType[] setTypes)
+        {
+            _licence = null;
+        }
+
+        /// <summary>The settings of the online services kept for the file (invoicing, payments) are read afresh.</summary>
+        public void LoadDataCacheFromExternalServices()
+        {
+            RefreshCache(VALNEVIK.Huxley.API.Enums.SetType.OnlinePaymentRegistrationSetType);
+        }
+
+        public VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+
+        public VALNEVIK.Huxley.API.Entities.ICompany Company => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
+
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyPreferences Preferences => new VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyPreferences(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
+
+        /// <summary>The file is opened straight from disk, not through a library server.</summary>
+        public bool IsLocalFileAccess => true;
+
+        public string LibraryPath => FilePath;
+
+        public Guid GetDataFileGuid() => Licence.DataFileGuid ?? Guid.Empty;
+
+        /// <summary>The name an online copy of the file would be listed under: the company's name.</summary>
+        public string GetCloudFileDisplayName() => Company.CompanyName ?? FileName;
 
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
         {

@@ -9,8 +9,22 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// <summary>Checks on company files before they are opened.</summary>
     public class CompanyFileServiceHelper : ICompanyFileServiceHelper
     {
+        private readonly CompanyFileDatabase _database;
+
         public CompanyFileServiceHelper(CompanyFileDatabase database)
         {
+            _database = database;
+        }
+
+        /// <summary>The user signed in to that file in this program, by id; nobody when the file is not the one open here.</summary>
+        public System.Collections.Generic.IDictionary<string, string> GetUsersLoggedOn(string companyFilePath)
+        {
+            var users = new System.Collections.Generic.Dictionary<string, string>();
+            if (_database?.CurrentUser != null && string.Equals(Path.GetFullPath(_database.FilePath), Path.GetFullPath(companyFilePath), System.StringComparison.OrdinalIgnoreCase))
+            {
+                users[_database.CurrentUser.Id.ToString()] = _database.CurrentUser.UserName;
+            }
+            return users;
         }
 
         /// <summary>A file of an older format (not this program's JSON company file) must be upgraded before use.</summary>

@@ -15,6 +15,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        /// <summary>The file keeps one set of preferences, which every user shares; a copy, so changes are kept only through SetPreferences.</summary>
+        public IUserPreferences GetPreferences(int userId)
+        {
+            return _database.Copy(_database.Single<CompanySettings>());
+        }
+
         public void SetPreferences(IUserPreferences preferences)
         {
             var settings = _database.Single<CompanySettings>();
@@ -26,6 +32,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.PromptForOldTaxTables = preferences.PromptForOldTaxTables;
             settings.ApplyPaymentsToOldestBill = preferences.ApplyPaymentsToOldestBill;
             settings.ShowSupplierInvoiceNumberInPayments = preferences.ShowSupplierInvoiceNumberInPayments;
+            settings.ShowFieldHelp = preferences.ShowFieldHelp;
             _database.Save();
         }
     }

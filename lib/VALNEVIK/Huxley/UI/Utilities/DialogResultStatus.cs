@@ -11,6 +11,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Subscribe,
         Update,
         RemindMeLater,
-        Error
+        Error,
+        LaunchPortalAndCancelDueToNoEntitlement,
+        LaunchPortalAndCancelDueToNoLicenses,
+        NoActiveCompanyFilesLaunchPortalAndCancel,
+        EntitledForFreeSubscriptionLaunchPortalAndContinue,
+        EntitledPlusLaunchPortalAndContinue,
+        LaunchPortalAndContinue,
     }
 }

@@ -11,7 +11,19 @@ namespace VALNEVIK.Huxley.UI.Utilities
         public static void LaunchHelp(string fileName, Control control = null)
         {
             var target = Uri.IsWellFormedUriString(fileName, UriKind.Absolute) ? fileName : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", fileName);
-            Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
+            _helpWindow = Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
+        }
+
+        private static Process _helpWindow;
+
+        /// <summary>Closes the help the program opened, so help for the next company file starts afresh.</summary>
+        public static void ResetHelpUtility()
+        {
+            if (_helpWindow != null && !_helpWindow.HasExited)
+            {
+                _helpWindow.CloseMainWindow();
+            }
+            _helpWindow = null;
         }
     }
 }

@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         public Guid? MyUserId { get; set; }
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
+        public string CompanyFilePassword { get; set; }
+        /// <summary>The program's licence as the online service reads it; this program holds none.</summary>
+        public string ApplicationLicenceXml => null;
 
         public void CloudSignOut()
         {
@@ -21,6 +24,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
             MyUserId = Guid.Empty;
             MissingCompanyFiles = null;
             UnavailableCompanyFiles = null;
+            CompanyFilePassword = null;
         }
     }
 }

@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         Guid[] MissingCompanyFiles { get; set; }
         Guid[] UnavailableCompanyFiles { get; set; }
         string HuxleyVersion { get; }
+        string CompanyFilePassword { get; set; }
+        string ApplicationLicenceXml { get; }
         void CloudSignOut();
     }
 }

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.Core
     public interface IUserPreferencesService : IServiceBase
     {
         void SetPreferences(IUserPreferences preferences);
+        IUserPreferences GetPreferences(int userId);
     }
 }

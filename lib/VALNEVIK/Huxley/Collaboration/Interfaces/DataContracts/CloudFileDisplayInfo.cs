@@ -19,6 +19,10 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
 
         public int ProductLevel { get; set; }
 
+        public int? RegionCode { get; set; }
+
+        public string SerialNumber { get; set; }
+
         public int SchemaVersionMajor { get; set; }
 
         public bool HasAdminRights { get; set; }

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         string ValnevikReportUrl { get; }
         bool SqlExpressAllowed { get; }
+        string AppConnectionsUrl { get; }
     }
 }

@@ -5,5 +5,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         string VersionDescription { get; }
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
+        T CreateCollabService<T>() where T : class;
+        System.Version Version { get; }
+        bool IsOnlineProduct { get; }
+        bool LoggedIntoCloud { get; }
+        VALNEVIK.Huxley.Utilities.ServiceContext.ICloudContext CloudContext { get; }
+        IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; }
+        event System.EventHandler CloudLoginStatusChanged;
+        event System.EventHandler<bool> DiagnosticModeChanged;
     }
 }

@@ -14,6 +14,23 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileApplication Application { get; }
         System.Threading.CancellationTokenSource CancellationTokenSource { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
+        bool Close(bool force);
+        event System.EventHandler<VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs> Closing;
+        event System.EventHandler Closed;
+        event System.EventHandler<DecoratorFaultArgs> OnContextDecoratorFault;
+        void Logout();
+        void Cleanup();
+        void RefreshLicence();
+        void RefreshCache(params VALNEVIK.Huxley.API.Enums.SetType[] setTypes);
+        void LoadDataCacheFromExternalServices();
+        VALNEVIK.Huxley.API.Entities.IAccountingProperties AccountingProperties { get; }
+        VALNEVIK.Huxley.API.Entities.ICompany Company { get; }
+        VALNEVIK.Huxley.API.Entities.IUser CurrentUser { get; }
+        IUICompanyPreferences Preferences { get; }
+        bool IsLocalFileAccess { get; }
+        string LibraryPath { get; }
+        System.Guid GetDataFileGuid();
+        string GetCloudFileDisplayName();
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }

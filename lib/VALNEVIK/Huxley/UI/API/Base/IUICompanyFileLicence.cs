@@ -20,5 +20,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         System.TimeSpan ActualTimeRemaining { get; }
         string DataFileId { get; }
         string ConfirmationCode { get; }
+        bool IsReadOnly { get; }
+        IUIProductProfile ProductProfile { get; }
     }
 }

@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     /// A user's session with one open company file: its settings and preferences, its services,
     /// cached lookups and the presenter that opens its screens.
     /// </summary>
-    public interface IUIContext : IServiceCreator
+    public interface IUIContext : IServiceCreator, IDisposable
     {
         IUIProductProfile ProductProfile { get; }
         IUIConfig Config { get; }
@@ -48,6 +48,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ILibraryService CreateLibraryService(string server, int port);
         System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+        event EventHandler<DecoratorFaultArgs> OnDecoratorFault;
+        void RetrieveFeatureSettings(Features feature);
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;

@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
         bool PromptForOldTaxTables { get; set; }
+        bool OpenWithToDoList { get; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }

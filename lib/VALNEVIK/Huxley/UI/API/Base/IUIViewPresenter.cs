@@ -25,6 +25,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUIContext GetNewContext(UIViewType viewType);
         IDisposable CreateWaitAnimation(string message, bool disableForm = false, bool showSpinner = true, bool topMost = false, string title = null);
         bool HasFormsOpen(UIViewType viewType);
+        bool HasFormsOpen();
+        void RemoveCompanyFile(IUICompanyFile companyFile);
         bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes);
         bool ReactivateFirstFormOfType(UIViewType viewType, object id = null);
         void CloseEntityFormIfOpen(UIViewType viewType, Type entityType, object id);

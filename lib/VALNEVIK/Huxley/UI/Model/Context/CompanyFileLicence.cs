@@ -57,5 +57,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string DataFileId => null;
 
         public string ConfirmationCode => null;
+
+        public bool IsReadOnly => ReadOnlyStatus != ReadOnlyStatus.None;
+
+        public IUIProductProfile ProductProfile => _settings;
     }
 }

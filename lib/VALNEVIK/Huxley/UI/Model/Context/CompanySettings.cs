@@ -47,6 +47,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? LastBackupDate { get; set; }
         public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool PromptForOldTaxTables { get; set; } = true;
+        public bool ShowFieldHelp { get; set; }
+        public bool OpenWithToDoList { get; set; }
         public bool TrackCategories { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
@@ -78,6 +80,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>When the file last started a new financial year; null until it has.</summary>
         public DateTime? LastRolloverDate { get; set; }
+        public DateTime? RolloverReversalDate { get; set; }
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
         public int DefaultSaleLayout { get; set; } = -1;

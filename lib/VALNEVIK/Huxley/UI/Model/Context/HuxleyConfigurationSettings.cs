@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     {
         public string ValnevikReportUrl => ConfigurationManager.AppSettings["ValnevikReportUrl"];
 
+        public string AppConnectionsUrl => ConfigurationManager.AppSettings["AppConnectionsUrl"];
+
         public bool SqlExpressAllowed => bool.TryParse(ConfigurationManager.AppSettings["SqlExpressAllowed"], out var allowed) && allowed;
     }
 }

@@ -104,5 +104,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             add { ParentContext.OnCacheRefreshEvent += value; }
             remove { ParentContext.OnCacheRefreshEvent -= value; }
         }
+
+        public event EventHandler<DecoratorFaultArgs> OnDecoratorFault
+        {
+            add { ParentContext.OnDecoratorFault += value; }
+            remove { ParentContext.OnDecoratorFault -= value; }
+        }
+
+        public void RetrieveFeatureSettings(Features feature) => ParentContext.RetrieveFeatureSettings(feature);
+
+        /// <summary>The wrapped session was made for this context alone, so it ends with it.</summary>
+        public void Dispose() => ParentContext.Dispose();
     }
 }

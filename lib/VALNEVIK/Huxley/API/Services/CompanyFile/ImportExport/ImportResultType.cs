@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport
     {
         Success,
         ValidationWarning,
-        ValidationError
+        ValidationError,
+        Failed,
+        Warning,
     }
 }

@@ -8,5 +8,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher
         }
 
         public string Source { get; }
+
+        /// <summary>The file to open once the forced close is done; none unless set.</summary>
+        public string CompanyFileToOpen { get; set; }
     }
 }

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher
     public interface IForceCompanyLogoutEvent
     {
         string Source { get; }
+        string CompanyFileToOpen { get; }
     }
 }

@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher
     public interface ILogInEvent
     {
         string UserName { get; }
+        string Username { get; }
     }
 }

@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.EventPublisher
         }
 
         public string UserName { get; }
+
+        public string Username => UserName;
     }
 }

@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         CompanyFileOpenCommand,
         HelpMenu,
         ActivateLaterOnly,
-        ReadOnlyOnly
+        ReadOnlyOnly,
+        Force,
+        Postpone,
+        ForcedActivation,
+        Later,
     }
 }

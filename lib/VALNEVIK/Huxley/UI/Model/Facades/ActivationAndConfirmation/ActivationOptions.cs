@@ -9,6 +9,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         LoadLicenceFile,
         Lok,
         ActivateLater,
-        Cancel
+        Cancel,
+        Yes,
+        No,
+        ContinueEval,
+        OfflineActivation,
     }
 }

@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         CompanyFileOpenCommand,
         HelpMenu,
         ConfirmLaterOnly,
-        ConfirmOnly
+        ConfirmOnly,
+        Force,
+        Postpone,
+        ForcedConfirmation,
+        Later,
     }
 }

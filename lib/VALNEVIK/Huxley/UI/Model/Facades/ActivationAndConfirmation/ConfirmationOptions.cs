@@ -8,6 +8,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         PinCode,
         LoadLicenceFile,
         Lok,
-        Cancel
+        Cancel,
+        Yes,
+        No,
+        ContinueEval,
+        OfflineActivation,
     }
 }

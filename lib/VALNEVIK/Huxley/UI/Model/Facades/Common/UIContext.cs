@@ -207,11 +207,28 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 
+        public event EventHandler<DecoratorFaultArgs> OnDecoratorFault;
+
+        /// <summary>A session no longer used tells nobody of its faults and cache changes.</summary>
+        public void Dispose()
+        {
+            OnDecoratorFaulting = null;
+            OnDecoratorFault = null;
+            OnCacheRefreshEvent = null;
+        }
+
+        /// <summary>Reads the company's setting of the feature before a screen asks for it.</summary>
+        public void RetrieveFeatureSettings(Features feature)
+        {
+            SessionStore.SetObject(feature, FeatureIsEnabledForCompany(feature));
+        }
+
         /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
         public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
         {
             var args = new DecoratorFaultingArgs(exception);
             OnDecoratorFaulting?.Invoke(this, args);
+            OnDecoratorFault?.Invoke(this, args.FaultArgs);
             return args.FaultArgs;
         }
 

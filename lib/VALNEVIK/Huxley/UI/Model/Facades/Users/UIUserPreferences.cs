@@ -106,6 +106,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
             }
         }
 
+        public bool OpenWithToDoList => (BusinessObject as UI.Model.Context.CompanySettings)?.OpenWithToDoList ?? false;
+
         public bool PromptForOldTaxTables
         {
             get { return BusinessObject.PromptForOldTaxTables; }

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.IO;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport
+{
+    /// <summary>Imports a data file exported by the retail point-of-sale program.</summary>
+    public interface IRetailManagerImportService : IServiceBase
+    {
+        object OpenData(Stream stream);
+        string GetHeader(object data);
+        IEnumerable<IImportResult> ImportData(object data, bool stopOnError);
+    }
+}

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.UI.Framework.Utilities
+{
+    public interface ILibraryPathHelper
+    {
+        string LibraryRoot { get; }
+    }
+}

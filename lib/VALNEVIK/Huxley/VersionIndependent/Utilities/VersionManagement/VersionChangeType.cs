@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.VersionIndependent.Utilities.VersionManagement
+{
+    public enum VersionChangeType
+    {
+        None,
+        MinorUpgrade,
+        MajorUpgrade,
+        Downgrade
+    }
+}
