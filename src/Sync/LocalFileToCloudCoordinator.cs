@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using Huxley.Sync.Client;
-using VALNEVIK.Huxley.Utilities.Configuration;
+using AR.Common.Configuration;
 using VALNEVIK.Huxley.Utilities.General;
 using System;
 using System.IO;

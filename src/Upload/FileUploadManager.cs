@@ -4,11 +4,9 @@ using System.IO;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 using VALNEVIK.Huxley.Utilities;
-using VALNEVIK.Huxley.Utilities.AzureBlob;
 using VALNEVIK.Huxley.Utilities.Compression;
 using VALNEVIK.Huxley.Utilities.Retry;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
-using VALNEVIK.Huxley.VersionIndependent.Utilities.SQL;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Upload
 {

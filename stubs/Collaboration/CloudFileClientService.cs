@@ -76,5 +76,55 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         {
             throw new InvalidOperationException("The online service has no company file " + companyFileId + ".");
         }
+
+        private static Exception Unreachable()
+        {
+            return new System.ServiceModel.EndpointNotFoundException("The online company file service cannot be reached.");
+        }
+
+        public void CheckOutCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void UndoCheckOutCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public Guid BeginPrepareCompanyFileDownload(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public CompanyFileDownloadInfo CheckCompanyFileDownloadReady(Guid requestId)
+        {
+            throw Unreachable();
+        }
+
+        public CompanyFileUploadInfo BeginUploadCompanyFile(NewCloudCompanyFileSettings settings, Version schemaVersion)
+        {
+            throw Unreachable();
+        }
+
+        public void UpdateUploadStatus(Guid rowKey)
+        {
+            throw Unreachable();
+        }
+
+        public bool IsUploadFinished(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void RegisterOnlineCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void MarkCompanyFileAsMigrating(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
     }
 }

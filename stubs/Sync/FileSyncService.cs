@@ -7,13 +7,24 @@ using Huxley.Sync.Client.Providers;
 
 namespace Huxley.Sync.Client
 {
-    public class FileSyncService : IFileSyncService, ISyncLinkCreationService
+    public class FileSyncService : IFileSyncService
     {
         public event EventHandler<CloudSyncProviderProgressEventArgs> CloudSyncProviderProgress;
 
         public SyncDetails DetermineSyncDetailsFromCompanyFile(Guid onlineCompanyFileId, ISyncLinkCreationService syncLinkService)
         {
-            return new SyncDetails { OnlineCompanyFileId = onlineCompanyFileId };
+            return new SyncDetails { CompanyFileId = onlineCompanyFileId };
+        }
+
+        /// <summary>The server can't be asked, so nothing is known of the file's online copy.</summary>
+        public SyncDetails DetermineSyncDetailsFromCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile)
+        {
+            return null;
+        }
+
+        public Guid UploadFileToBlobStorage(VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.NewCloudCompanyFileSettings settings, string filePath)
+        {
+            throw new WebException("The online file server can't be reached.");
         }
 
         public void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler)

@@ -9,6 +9,9 @@ namespace Huxley.Sync.Client
     {
         event EventHandler<CloudSyncProviderProgressEventArgs> CloudSyncProviderProgress;
         SyncDetails DetermineSyncDetailsFromCompanyFile(Guid onlineCompanyFileId, ISyncLinkCreationService syncLinkService);
+        SyncDetails DetermineSyncDetailsFromCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile);
+        /// <summary>Uploads a local company file to make an online one from it; answers the online file's id.</summary>
+        Guid UploadFileToBlobStorage(VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.NewCloudCompanyFileSettings settings, string filePath);
         void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler);
         void TryCancel();
     }

@@ -5,6 +5,7 @@ namespace Huxley.Sync.Client
     /// <summary>Which online company file a local file is synced with.</summary>
     public class SyncDetails
     {
-        public Guid OnlineCompanyFileId { get; set; }
+        public Guid CompanyFileId { get; set; }
+        public string LocalFilePath { get; set; }
     }
 }

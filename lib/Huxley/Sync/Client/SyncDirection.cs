@@ -4,6 +4,7 @@ namespace Huxley.Sync.Client
     public enum SyncDirection
     {
         Export,
-        Import
+        Import,
+        SyncDown
     }
 }

@@ -16,6 +16,8 @@ namespace Huxley.Sync.Client.Providers
         Faulted,
         Failed = Faulted,
         Cancelled,
-        NoContent
+        NoContent,
+        Error = Faulted,
+        Success = Completed
     }
 }

@@ -20,5 +20,14 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         void CancelOnlineBackup(Guid companyFileId, Guid requestId);
         CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
+        void CheckOutCompanyFile(Guid companyFileId);
+        void UndoCheckOutCompanyFile(Guid companyFileId);
+        Guid BeginPrepareCompanyFileDownload(Guid companyFileId);
+        CompanyFileDownloadInfo CheckCompanyFileDownloadReady(Guid requestId);
+        CompanyFileUploadInfo BeginUploadCompanyFile(NewCloudCompanyFileSettings settings, Version schemaVersion);
+        void UpdateUploadStatus(Guid rowKey);
+        bool IsUploadFinished(Guid companyFileId);
+        void RegisterOnlineCompanyFile(Guid companyFileId);
+        void MarkCompanyFileAsMigrating(Guid companyFileId);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -53,6 +54,46 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         public void CopyFile(string sourceFileName, string destFileName, bool overwrite)
         {
             File.Copy(sourceFileName, destFileName, overwrite);
+        }
+
+        public void DeleteFile(string path)
+        {
+            File.Delete(path);
+        }
+
+        /// <summary>Deletes the file if it can; false when it is still there.</summary>
+        public bool TryDeleteFile(string path)
+        {
+            try
+            {
+                File.Delete(path);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+            return !File.Exists(path);
+        }
+
+        public Stream OpenFile(string path, FileMode mode, FileAccess access)
+        {
+            return File.Open(path, mode, access);
+        }
+
+        public void MarkReadonly(string path)
+        {
+            File.SetAttributes(path, File.GetAttributes(path) | FileAttributes.ReadOnly);
+        }
+
+        /// <summary>A file that is not there is left alone.</summary>
+        public void MarkNotReadonly(string path)
+        {
+            if (File.Exists(path))
+            {
+                File.SetAttributes(path, File.GetAttributes(path) & ~FileAttributes.ReadOnly);
+            }
         }
 
         private class FileEntryInfo : IFileInfo, IDirectoryInfo

@@ -15,5 +15,10 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         IFileInfo GetFileInfo(string path);
         IDirectoryInfo GetDirectoryInfo(string path);
         void CopyFile(string sourceFileName, string destFileName, bool overwrite);
+        void DeleteFile(string path);
+        bool TryDeleteFile(string path);
+        System.IO.Stream OpenFile(string path, System.IO.FileMode mode, System.IO.FileAccess access);
+        void MarkReadonly(string path);
+        void MarkNotReadonly(string path);
     }
 }

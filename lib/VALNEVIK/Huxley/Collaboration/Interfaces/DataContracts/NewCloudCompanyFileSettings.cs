@@ -10,5 +10,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
         public string CompanyName { get; set; }
         public string CloudFileDisplayName { get; set; }
         public string CompanyFileId { get; set; }
+        public int RegionCode { get; set; }
+        public Guid DataFileGuid { get; set; }
+        public string DatabaseFileName { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IFileSyncService GetFileSyncService() => _sync;
 
-        public ISyncLinkCreationService GetSyncLinkCreationService() => _sync;
+        public ISyncLinkCreationService GetSyncLinkCreationService() => new SyncLinkCreationService();
     }
 }

@@ -1,6 +1,8 @@
 using System;
 
-namespace Huxley.Sync.Client.Providers
+using Huxley.Sync.Client.Providers;
+
+namespace Huxley.Sync.Client
 {
     /// <summary>The stage a sync has reached, with the error it ended on, if any.</summary>
     public class CloudSyncProviderProgressEventArgs : EventArgs
@@ -14,5 +16,8 @@ namespace Huxley.Sync.Client.Providers
         public SyncStatus JobStatus { get; }
 
         public Exception Exception { get; }
+
+        /// <summary>The local copy the sync was to work on was not found.</summary>
+        public bool LocalFileMissing { get; set; }
     }
 }

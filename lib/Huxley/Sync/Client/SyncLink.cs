@@ -1,0 +1,12 @@
+using System;
+
+namespace Huxley.Sync.Client
+{
+    /// <summary>One local working copy of an online company file, as the link file keeps it.</summary>
+    public class SyncLink
+    {
+        public Guid OnlineCompanyFileId { get; set; }
+        public Guid DataFileGuid { get; set; }
+        public string LocalFilePath { get; set; }
+    }
+}

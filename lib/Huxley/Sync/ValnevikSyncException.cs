@@ -1,0 +1,12 @@
+using System;
+
+namespace Huxley.Sync
+{
+    /// <summary>The online sync service could not go on with a sync; the local copy has to be set up to sync again.</summary>
+    public class ValnevikSyncException : Exception
+    {
+        public ValnevikSyncException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.Utilities.Compression
+{
+    public class FileCompressor : IFileCompressor
+    {
+        /// <summary>Zips the file into a new temporary file and answers its path; the caller deletes it.</summary>
+        public string Compress(string filePath)
+        {
+            var zipPath = Path.GetTempFileName();
+            File.Delete(zipPath);
+            using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
+            {
+                zip.CreateEntryFromFile(filePath, Path.GetFileName(filePath));
+            }
+            return zipPath;
+        }
+
+        /// <summary>Unzips the one file in the zip beside it, over any file of that name, and answers its path.</summary>
+        public string Unzip(string zipFilePath)
+        {
+            using (var zip = ZipFile.OpenRead(zipFilePath))
+            {
+                var entry = zip.Entries.Single();
+                var path = Path.Combine(Path.GetDirectoryName(zipFilePath), entry.Name);
+                entry.ExtractToFile(path, true);
+                return path;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALNEVIK.Huxley.Utilities.Compression
+{
+    /// <summary>Zips a file for sending and unzips one received.</summary>
+    public interface IFileCompressor
+    {
+        string Compress(string filePath);
+        string Unzip(string zipFilePath);
+    }
+}
