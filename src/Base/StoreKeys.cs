@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ContactLogListFromDate,
         ContactLogListToDate,
         DefaultOrderQuantity,
+        Event,
         EventSpendMoneyAccountID,
         EventSpendMoneyCurrencyInfo,
         EventSpendMoneyDate,

@@ -2,21 +2,16 @@ using System;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.ApplicationServices.Container;
 using VALNEVIK.Huxley.API.Enums;
-using VALNEVIK.Huxley.API.Exceptions;
-using VALNEVIK.Huxley.API.Facades.Licence;
-using VALNEVIK.Huxley.API.Services.AccessManagement;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
-using VALNEVIK.Huxley.Utilities.Logging;
 using VALNEVIK.ARLive.BusinessLayer.Implementation.Services;
-using VALNEVIK.Huxley.Utilities.Contexts;
 using VALNEVIK.Huxley.Utilities.Context;
-using VALNEVIK.Huxley.API.Enums.AccessManagement;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 
 
 namespace VALNEVIK.Huxley.UI.Controllers.CommandCentre

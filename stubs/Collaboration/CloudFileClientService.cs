@@ -66,6 +66,22 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             throw NotFound(companyFileId);
         }
 
+        /// <summary>It entitles no serial number to online files, so none can be made.</summary>
+        public void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings)
+        {
+            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made for serial number " + settings.SerialNumber + ".");
+        }
+
+        public CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        public void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml)
+        {
+            throw NotFound(companyFileId);
+        }
+
         public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
         {
             return false;

@@ -30,6 +30,12 @@ namespace VALNEVIK.Huxley.Stubs
 
         public bool CompanyFileExistsInCache(string path) => throw Unreachable();
 
+        public string GetCompanyFileUsersLoggedOn(string filePath) => throw Unreachable();
+
+        public string GetCompanyFileVersionMetaData(string filePath) => throw Unreachable();
+
+        public bool GetFileReadOnlyAttribute(string filePath) => throw Unreachable();
+
         public void UpgradeCompanyFile(string fileName, string userName, string password) => throw Unreachable();
 
         private IOException Unreachable() => new IOException($"The library server {_server}:{_port} cannot be reached.");

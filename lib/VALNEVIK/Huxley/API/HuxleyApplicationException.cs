@@ -24,6 +24,11 @@ namespace VALNEVIK.Huxley.API
             Code = code;
         }
 
+        public HuxleyApplicationException(ExceptionCodes code, Exception innerException) : base(code.ToString(), innerException)
+        {
+            Code = code;
+        }
+
         public HuxleyApplicationException(string message, Exception innerException) : base(message, innerException)
         {
             Code = ExceptionCodes.Unknown;

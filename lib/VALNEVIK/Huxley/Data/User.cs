@@ -27,6 +27,10 @@ namespace VALNEVIK.Huxley.Data
         [JsonIgnore]
         public List<SystemEntitlementId> Entitlements { get; set; } = new List<SystemEntitlementId>();
 
+        /// <summary>The system roles of the user's roles; filled with the entitlements, not stored.</summary>
+        [JsonIgnore]
+        public IList<SystemRoleId> SystemRoles { get; set; } = new List<SystemRoleId>();
+
         public HasEntitlement HasEntitlement(SystemEntitlementId entitlement)
         {
             return Entitlements.Contains(entitlement) ? API.Enums.HasEntitlement.Yes : API.Enums.HasEntitlement.No;

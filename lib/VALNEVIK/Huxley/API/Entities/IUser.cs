@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsActive { get; set; }
         bool IsSystem { get; }
         IList<int> RoleIds { get; }
+        IList<SystemRoleId> SystemRoles { get; }
         string EmailAddress { get; set; }
         string DecodedMydotIdentity { get; set; }
         bool IsAdvisor { get; }

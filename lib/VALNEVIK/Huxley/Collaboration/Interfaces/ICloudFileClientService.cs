@@ -20,5 +20,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         void CancelOnlineBackup(Guid companyFileId, Guid requestId);
         CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
+        void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings);
+        CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId);
+        void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml);
     }
 }

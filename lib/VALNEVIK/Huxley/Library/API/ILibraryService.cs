@@ -11,5 +11,8 @@ namespace VALNEVIK.Huxley.Library.API
         string GetServerRootpath();
         void MoveImportedCompanyFile(string sourceFileName, string folderName);
         bool CompanyFileExistsInCache(string path);
+        string GetCompanyFileUsersLoggedOn(string filePath);
+        string GetCompanyFileVersionMetaData(string filePath);
+        bool GetFileReadOnlyAttribute(string filePath);
     }
 }

@@ -184,13 +184,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Find(userName) ?? throw new HuxleySecurityException(ExceptionCodes.UserNotKnown);
         }
 
-        /// <summary>Fills the user's entitlements from the roles it is in.</summary>
+        /// <summary>Fills the user's entitlements and system roles from the roles it is in.</summary>
         private User WithEntitlements(User user)
         {
             if (user != null)
             {
                 user.Entitlements = Database.Table<Role>().Where(r => user.RoleIds.Contains(r.Id))
                     .SelectMany(r => r.Entitlements).Select(e => e.SystemEntitlement).Distinct().ToList();
+                user.SystemRoles = Database.Table<Role>().Where(r => user.RoleIds.Contains(r.Id)).Select(r => r.SystemRoleId).ToList();
             }
             return user;
         }

@@ -15,8 +15,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
+        public const string MSuperService_InactiveEsa_LearnMore_Website = "https://help.valnevik.example/super/inactive-esa";
         public const string Services_MyValnevikSelfService_AU_Website = "https://my.valnevik.com.au";
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
+        public const string SingleTouchPayroll_MSuperLodgement_Error_LearnMore_Website = "https://help.valnevik.example/super/smsf";
         public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
 

@@ -255,6 +255,16 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Update => "Update";
         public static string MessageBoxAlert_UploadNow => "Upload now";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
+        public static string MSuper_Registration_AgreementNotApproved_Body => "The super payment service's terms have not been agreed to yet. Agree to them in the service's settings.";
+        public static string MSuper_Registration_AgreementNotApproved_Title => "Terms not agreed";
+        public static string MSuper_SignUp_CheckedOut_Body => "This company file is checked out. Check it in before paying super online.";
+        public static string MSuper_SignUp_CheckedOut_Title => "Company file checked out";
+        public static string MSuper_SignUp_NeedActivate_Body => "Activate the company file before paying super online.";
+        public static string MSuper_SignUp_NeedActivate_Title => "Activation needed";
+        public static string MSuper_SignUp_Readonly_Body => "The company file is read-only. Confirm it before paying super online.";
+        public static string MSuper_SignUp_Readonly_Title => "Read-only company file";
+        public static string MSuper_SignUp_UseOnline_Body => "This company file has an online copy. Use the online copy to pay super online.";
+        public static string MSuper_SignUp_UseOnline_Title => "Use the online company file";
         public static string MultipleActivitySlip_Job_NotAssigned_All_Transaction => "One or more chargeable activity slips have no job. Click OK to record them anyway, or Cancel to assign a job.";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NetworkMode_DiskFull => "There is not enough space on the disk to save the company file.";

@@ -18,5 +18,11 @@ namespace VALNEVIK.Huxley.Utilities.Context
         {
             return ConfigurationManager.AppSettings[key] ?? defaultValue;
         }
+
+        /// <summary>The program's yes/no setting of that key, or the default when it has none or it is not true/false.</summary>
+        public static bool GetAppSettingStatic(string key, bool defaultValue)
+        {
+            return bool.TryParse(ConfigurationManager.AppSettings[key], out var value) ? value : defaultValue;
+        }
     }
 }

@@ -55,6 +55,18 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
             File.Copy(sourceFileName, destFileName, overwrite);
         }
 
+        public string Combine(string path1, string path2) => Path.Combine(path1, path2);
+
+        public string GetFullPath(string path) => Path.GetFullPath(path);
+
+        public string GetPathRoot(string path) => Path.GetPathRoot(path);
+
+        public System.IO.DriveType DriveType(string pathRoot) => new DriveInfo(pathRoot).DriveType;
+
+        public bool HasExtension(string path) => Path.HasExtension(path);
+
+        public string GetExtension(string path) => Path.GetExtension(path);
+
         private class FileEntryInfo : IFileInfo, IDirectoryInfo
         {
             private readonly FileSystemInfo _info;

@@ -15,5 +15,11 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         IFileInfo GetFileInfo(string path);
         IDirectoryInfo GetDirectoryInfo(string path);
         void CopyFile(string sourceFileName, string destFileName, bool overwrite);
+        string Combine(string path1, string path2);
+        string GetFullPath(string path);
+        string GetPathRoot(string path);
+        System.IO.DriveType DriveType(string pathRoot);
+        bool HasExtension(string path);
+        string GetExtension(string path);
     }
 }

@@ -11,6 +11,12 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Huxley", "Backup");
         }
 
+        /// <summary>The program's folder in the user's application data.</summary>
+        public static string GetUserAppDataProductBaseFolder(bool create)
+        {
+            return Folder(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), create);
+        }
+
         public static string GetUserDocumentsBaseFolder(bool create)
         {
             return Folder(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), create);

@@ -7,5 +7,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         Version Version { get; }
         Version FileVersion { get; }
+        T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
+        T CreateCollabService<T>() where T : class;
+        int GetLocalServerLocatorPortNumber();
     }
 }

@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         ICurrencyFormat LocalCurrencyFormat { get; }
         DateTime? PurgeDate { get; }
+        VALNEVIK.Huxley.API.Enums.LiveSuperServiceRegisterStatus SuperStatus { get; }
         string BackupDirName { get; }
         DateTime? LastBackupDate { get; }
         bool IsSundayBusinessDay { get; }

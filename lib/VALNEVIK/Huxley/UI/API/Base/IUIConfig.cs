@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         bool IsTelemetryEnabled { get; }
         string NZGstOnlineUrl { get; }
+        string LiveSuperBrowserUrl { get; }
     }
 }

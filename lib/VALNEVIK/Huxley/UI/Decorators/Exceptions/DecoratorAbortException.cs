@@ -8,5 +8,12 @@ namespace VALNEVIK.Huxley.UI.Decorators.Exceptions
         public DecoratorAbortException(string message) : base(message)
         {
         }
+
+        public DecoratorAbortException(string message, Exception innerDecoratorAbortException) : base(message, innerDecoratorAbortException)
+        {
+        }
+
+        /// <summary>The failure that made the check stop the call.</summary>
+        public Exception InnerDecoratorAbortException => InnerException;
     }
 }

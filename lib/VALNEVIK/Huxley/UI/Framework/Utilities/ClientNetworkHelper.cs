@@ -14,6 +14,13 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
             return Path.Combine(Path.DirectorySeparatorChar.ToString() + Path.DirectorySeparatorChar + serverAddress, "Import");
         }
 
+        /// <summary>Whether a library server name is this computer's own library.</summary>
+        public static bool IsLocalLibrary(string serverName)
+        {
+            return string.Equals(serverName, VALNEVIK.Huxley.UI.Resources.Constants.HuxleyServer_Name_Local, System.StringComparison.OrdinalIgnoreCase)
+                || string.Equals(serverName, System.Environment.MachineName, System.StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>The port set in the program's settings ("LibraryLocatorPort"), else the usual one.</summary>
         public static int GetLocalServerLocatorPortNumber()
         {

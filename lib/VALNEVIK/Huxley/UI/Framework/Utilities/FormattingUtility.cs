@@ -17,6 +17,19 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
             return end < 0 ? rest : rest.Substring(0, end);
         }
 
+        /// <summary>The server of a network library file's name, or the name itself when it is not one.</summary>
+        public static string GetServerNameOrIpAddress(string companyFileName)
+        {
+            return GetMruComputerName(companyFileName) ?? companyFileName;
+        }
+
+        /// <summary>A network library file whose server is this computer's own library.</summary>
+        public static bool IsLocalLibraryFile(string companyFileName)
+        {
+            var server = GetMruComputerName(companyFileName);
+            return server != null && ClientNetworkHelper.IsLocalLibrary(server);
+        }
+
         /// <summary>A serial number as stored: digits only, so spaces and dashes typed in don't count as a change.</summary>
         public static string NormaliseSerialNumber(string serialNumber)
         {

@@ -9,5 +9,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public Version Version => typeof(CompanyFileApplication).Assembly.GetName().Version;
 
         public Version FileVersion => Version;
+
+        public T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase => companyFile.CreateService<T>();
+
+        public T CreateCollabService<T>() where T : class => new Facades.Common.UIContext(null, null).CreateCollabService<T>();
+
+        public int GetLocalServerLocatorPortNumber() => VALNEVIK.Huxley.UI.Framework.Utilities.ClientNetworkHelper.GetLocalServerLocatorPortNumber();
     }
 }

@@ -48,6 +48,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
         }
 
+        /// <summary>The company file opened through that connection, as the screens know it.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
+        {
+            return (IUICompanyFile)connection;
+        }
+
         /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>
         public void ClearCompanyFile()
         {

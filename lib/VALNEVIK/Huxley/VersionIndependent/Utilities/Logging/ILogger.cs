@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
     {
         void Information(string message, params object[] args);
         void Warning(string message, params object[] args);
+        void Debug(string message);
         void Error(string message);
         void ErrorException(string message, Exception exception);
         void Error(string message, Exception exception);

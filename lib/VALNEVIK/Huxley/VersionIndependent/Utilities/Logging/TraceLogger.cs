@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 
         public void Error(string message) => Write("ERROR", message);
 
+        public void Debug(string message) => Write("DEBUG", message);
+
         public void ErrorException(string message, Exception exception) => Write("ERROR", message + Environment.NewLine + exception);
         public void Error(string message, Exception exception) => ErrorException(message, exception);
 

@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.ApplicationServices.Container
+{
+    public interface IPaySuperannuationContainerService : IServiceBase
+    {
+        LiveSuperServiceRegisterStatus CheckAndUpdateLiveSuperRegistrationStatus();
+    }
+}
