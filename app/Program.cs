@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.UI.Controllers.Application;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -15,6 +16,7 @@ namespace VALNEVIK.Huxley.App
             var presenter = new UIViewPresenter(mainWindow, UIContextFactory.Create);
             presenter.SetApplication(new UIApplication());
             mainWindow.Presenter = presenter;
+            mainWindow.Controller = new CSMDIParentController(presenter, presenter.MessageBoxAlert, mainWindow.ViewModel, MainWindow.ActivationCheckerFactory, presenter.Application);
             if (args.Length > 0)
             {
                 mainWindow.Shown += (s, e) => mainWindow.Open(args[0]);

@@ -364,6 +364,8 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+            { UIViewType.UserActivation, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
         private readonly Form _mainWindow;

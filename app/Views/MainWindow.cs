@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using VALNEVIK.Huxley.API.Services.CompanyFile;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.RF.Framework;
@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Application;
 using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
@@ -18,16 +19,18 @@ using VALNEVIK.Huxley.Utilities;
 namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
-    /// The main MDI window: opens, creates and closes company files, and opens each screen of the
-    /// open company file as a child window.
+    /// The main MDI window: opens, creates and closes company files through its controller, and
+    /// opens each screen of the open company file as a child window.
     /// </summary>
     public class MainWindow : Form
     {
         private const string ProductTitle = "Huxley";
         private const string FileFilter = "Company files (*.myox)|*.myox|All files (*.*)|*.*";
 
-        private readonly CompanyFileActivationCheckerFactory _activationCheckerFactory = (licence, presenter, alert, name, service, preferences) => new CompanyFileActivationChecker(licence, presenter, alert, name, service, preferences);
+        public static readonly CompanyFileActivationCheckerFactory ActivationCheckerFactory = (licence, presenter, alert, name, service, preferences) => new CompanyFileActivationChecker(licence, presenter, alert, name, service, preferences);
         private readonly ToolStripMenuItem _closeItem;
+        private readonly ToolStripMenuItem _activateItem;
+        private CSMDIParentController _controller;
         private readonly ToolStripMenuItem _screensMenu;
 
         public MainWindow()
@@ -45,6 +48,8 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add("&Library...", null, (s, e) => OpenFromLibrary());
             _closeItem = new ToolStripMenuItem("&Close Company File", null, (s, e) => CloseCompanyFile());
             fileMenu.DropDownItems.Add(_closeItem);
+            _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
+            fileMenu.DropDownItems.Add(_activateItem);
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");
@@ -61,6 +66,19 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         public UIViewPresenter Presenter { get; set; }
+
+        public CSMDIParentViewModel ViewModel { get; } = new CSMDIParentViewModel();
+
+        /// <summary>The window's controller; made over the presenter on first use when the program gave none.</summary>
+        public CSMDIParentController Controller
+        {
+            get { return _controller ?? (Controller = new CSMDIParentController(Presenter, Presenter.MessageBoxAlert, ViewModel, ActivationCheckerFactory, Presenter.Application)); }
+            set
+            {
+                _controller = value;
+                _controller.CloseAllChildFormsRequest += (s, e) => e.Handled = Presenter.CloseAllFormsExcept().Result;
+            }
+        }
 
         private CompanyFileDatabase CompanyFile => Presenter?.ActiveCompanyFile as CompanyFileDatabase;
 
@@ -80,7 +98,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private void UpdateCompanyFileState()
         {
-            _closeItem.Enabled = _screensMenu.Enabled = CompanyFile != null;
+            _closeItem.Enabled = _activateItem.Enabled = _screensMenu.Enabled = CompanyFile != null;
+            ViewModel.CompanyFile = CompanyFile;
             Text = CompanyFile == null ? ProductTitle : ProductTitle + " - " + CompanyFile.FileName;
         }
 
@@ -128,20 +147,39 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>
+        /// Opens the file once the controller finds it can be opened, the user signs in and the
+        /// controller's licence checks pass; the main context is then made again, so it reads the
+        /// licence as the check left it. A file that can't be opened is reported by the controller.
+        /// </summary>
         public void Open(string path)
         {
+            if (!CloseCompanyFile())
+            {
+                return;
+            }
             try
             {
-                var database = CompanyFileDatabase.Open(path);
+                Controller.CheckCanOpenCompanyFile(path, out var fileToOpen);
+                var database = CompanyFileDatabase.Open(fileToOpen);
                 var displayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName;
                 Presenter.SetActiveCompanyFile(database);
+                ViewModel.CompanyFile = database;
+                ViewModel.CompanyFileDisplayName = displayName;
                 if (!Equals(Presenter.ShowUIViewDialog(UIViewType.Login, new EntityInfo(null, null, EditMode.None, database.FilePath, displayName)), LoginResult.LoginSuccessful)
-                    || !CheckCompanyFileActivation(displayName))
+                    || !Controller.CheckCompanyFileActivation())
                 {
                     Presenter.SetActiveCompanyFile(null);
                     return;
                 }
+                Presenter.RefreshActiveCompanyFile();
                 MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = displayName, LastOpened = DateTime.Now });
+                Controller.StartCompanyFileLoader();
+            }
+            catch (HuxleyApplicationException ex)
+            {
+                Controller.HandleHuxleyApplicationException(ex, path, false, out _);
+                return;
             }
             catch (Exception ex)
             {
@@ -149,33 +187,15 @@ namespace VALNEVIK.Huxley.App.Views
                 return;
             }
             Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
+            Controller.ShowToDoList();
+            Controller.ResetPostLoginProcessing();
+            Controller.ShowRemindAssignUserRoles();
         }
 
-        /// <summary>
-        /// Runs the licence checks on the file just opened; false when it is not to be used. The
-        /// main context is made again afterwards, so it reads the licence as the check left it.
-        /// </summary>
-        private bool CheckCompanyFileActivation(string companyFileDisplayName)
-        {
-            var context = Presenter.GetNewContext(UIViewType.CSMDIParent);
-            var activationChecker = _activationCheckerFactory(Presenter.ActiveCompanyFile.Licence, Presenter, Presenter.MessageBoxAlert, companyFileDisplayName, context.CreateService<ILicenceService>(false), context.CompanyPreferences);
-            if (!activationChecker.Check())
-            {
-                return false;
-            }
-            Presenter.RefreshActiveCompanyFile();
-            return true;
-        }
-
-        /// <summary>Closes every screen and then the company file; false when a screen stayed open.</summary>
+        /// <summary>The controller closes the file: every screen is asked to close first; false when one stayed open.</summary>
         public bool CloseCompanyFile()
         {
-            if (!Presenter.CloseAllFormsExcept().Result)
-            {
-                return false;
-            }
-            Presenter.SetActiveCompanyFile(null);
-            return true;
+            return Controller.CloseCompanyFile();
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
