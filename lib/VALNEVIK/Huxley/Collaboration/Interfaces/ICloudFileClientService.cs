@@ -29,5 +29,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         bool IsUploadFinished(Guid companyFileId);
         void RegisterOnlineCompanyFile(Guid companyFileId);
         void MarkCompanyFileAsMigrating(Guid companyFileId);
+        void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings);
+        CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId);
+        void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml);
     }
 }

@@ -20,5 +20,11 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         System.IO.Stream OpenFile(string path, System.IO.FileMode mode, System.IO.FileAccess access);
         void MarkReadonly(string path);
         void MarkNotReadonly(string path);
+        string Combine(string path1, string path2);
+        string GetFullPath(string path);
+        string GetPathRoot(string path);
+        System.IO.DriveType DriveType(string pathRoot);
+        bool HasExtension(string path);
+        string GetExtension(string path);
     }
 }

@@ -20,7 +20,7 @@ namespace VALNEVIK.Huxley.Utilities.General
         public void IncrementProgress()
         {
             _value++;
-            ValueChanged?.Invoke(this, EventArgs.Empty);
+            ValueChanged?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }
