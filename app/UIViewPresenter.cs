@@ -143,6 +143,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.DeductionPayrollCategory, "Payroll.PayrollCategories.DeductionPayrollCategoryController" },
             { UIViewType.DeductionPayrollCategoryDetail, "Payroll.PayrollCategories.DeductionPayrollCategoryDetailController" },
             { UIViewType.DepositSchedule, "Sales.DepositScheduleController" },
+            { UIViewType.DownloadCompanyFile, "Sync.DownloadOnlineCompanyFileController" },
             { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
@@ -337,6 +338,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
+            { UIViewType.SyncDownOnlineCompanyFile, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
@@ -352,6 +354,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UACUserSelection, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
+            { UIViewType.UploadFileToCloud, "Upload.UploadLocalCompanyFileController" },
             { UIViewType.User, "Users.UserController" },
             { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
@@ -366,6 +369,8 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+            { UIViewType.DownloadCompanyFile, UI.Controllers.Sync.CheckoutFault.None },
+            { UIViewType.UploadFileToCloud, null },
             { UIViewType.UserActivation, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
@@ -496,7 +501,7 @@ namespace VALNEVIK.Huxley.App
             {
                 view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : cancel ?? result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : CancelAnswers.ContainsKey(viewType) ? cancel : result;
             }
         }
 

@@ -144,6 +144,15 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddActivationAnswers(buttons, activation, later);
             }
+            if (controller is UI.Controllers.Upload.UploadLocalCompanyFileController upload)
+            {
+                upload.UploadCompleted += (sender, e) => Answer(e.Item);
+            }
+            if (controller is UI.Controllers.Sync.DownloadOnlineCompanyFileController download)
+            {
+                download.DownloadCompleted += () => Answer(UI.Controllers.Sync.CheckoutFault.Success);
+                download.DownloadFailed += fault => Answer(fault);
+            }
             Controls.Add(buttons);
         }
 

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
+using FormattingUtility = VALNEVIK.Huxley.UI.Framework.Utilities.FormattingUtility;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sync
 {

@@ -6,5 +6,7 @@ namespace Huxley.Sync.Client
     public interface ISyncLinkCreationService
     {
         void AddSyncLinkEntry(Guid onlineCompanyFileId, Guid dataFileGuid, string localFilePath);
+        void RemoveSyncLinkEntry(Guid onlineCompanyFileId, string localFilePath);
+        void UpdateLastSynced(Guid onlineCompanyFileId, DateTime lastSynced);
     }
 }

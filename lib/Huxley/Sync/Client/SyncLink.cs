@@ -8,5 +8,6 @@ namespace Huxley.Sync.Client
         public Guid OnlineCompanyFileId { get; set; }
         public Guid DataFileGuid { get; set; }
         public string LocalFilePath { get; set; }
+        public DateTime? LastSynced { get; set; }
     }
 }

@@ -37,5 +37,21 @@ namespace Huxley.Sync.Client
             links.Add(new SyncLink { OnlineCompanyFileId = onlineCompanyFileId, DataFileGuid = dataFileGuid, LocalFilePath = localFilePath });
             Save(links);
         }
+
+        /// <summary>The link of the online file, or of the local file, goes.</summary>
+        public void RemoveSyncLinkEntry(Guid onlineCompanyFileId, string localFilePath)
+        {
+            Save(Load().Where(l => l.OnlineCompanyFileId != onlineCompanyFileId && !string.Equals(l.LocalFilePath, localFilePath, StringComparison.OrdinalIgnoreCase)).ToList());
+        }
+
+        public void UpdateLastSynced(Guid onlineCompanyFileId, DateTime lastSynced)
+        {
+            var links = Load();
+            foreach (var link in links.Where(l => l.OnlineCompanyFileId == onlineCompanyFileId))
+            {
+                link.LastSynced = lastSynced;
+            }
+            Save(links);
+        }
     }
 }

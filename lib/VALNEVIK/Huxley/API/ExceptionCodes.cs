@@ -88,5 +88,7 @@ namespace VALNEVIK.Huxley.API
         UnableToConnectToLocalLibraryService,
         UnableToConnectToServerLocatorService,
         UnableToParseCompanyFileVersion,
+        InvalidCompanyFileName,
+        CannotUploadFileToCloud_NothingToUpload,
     }
 }

@@ -136,6 +136,12 @@ namespace VALNEVIK.Huxley.Services.Core
         /// <summary>The name an online copy of the file would be listed under: the company's name.</summary>
         public string GetCloudFileDisplayName() => Company.CompanyName ?? FileName;
 
+        public VALNEVIK.Huxley.API.Core.ICompanyFile BusinessObject => this;
+
+        public global::Huxley.Sync.Client.IFileSyncService GetFileSyncService() => new global::Huxley.Sync.Client.FileSyncService();
+
+        public T GetService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase => CreateService<T>();
+
         public T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
         {
             return new VALNEVIK.Huxley.UI.Model.Facades.Common.UIContext(this, null).CreateService<T>();

@@ -127,6 +127,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string CSMDIParent_PerformRetailImport => "A retail data file is waiting to be imported into this company file. Import it now?";
         public static string CSMDIParent_PerformRetailImportCancelled => "This retail data file has been imported already, so it was not imported again.";
         public static string CSMDIParent_RestoreFailed => "The restored company file could not be added to the library.";
+        public static string CSMDIParent_SyncLocalFileNotFound => "The local copy of the online company file could not be found.";
         public static string CSMDIParent_UndoCheckoutUndoneByOtherUser => "The check out of this company file has already been undone by someone else.";
         public static string CSMDIParent_UndoCheckoutWarning => "Undoing the check out discards every change made to this copy of the company file since it was checked out. Continue?";
         public static string CSMDIParent_UndoCheckoutWarningOtherUser => "This company file is checked out by another user. Undoing the check out discards their changes. Continue?";
@@ -455,6 +456,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string SuperRateChangeAssistant_ConfirmationMessage => "The new superannuation rates will be saved to the selected payroll categories. Continue?";
         public static string SuperRateChangeAssistant_UnselectedCategoryMessage => "A new rate has been entered for a payroll category that is not selected. Select it or clear its new rate.";
+        public static string Sync_File_Upload_Error => "The company file could not be uploaded. Please try again later.";
+        public static string Sync_Message_Close_Company_File_Cancelled => "Closing the company file was cancelled, so it was not uploaded.";
+        public static string Sync_Message_Company_File_Closed => "The company file has been closed.";
+        public static string Sync_Message_Entitlement_Updated => "The online company file has been registered.";
+        public static string Sync_Message_Provisioning_Complete => "The online company file is ready.";
+        public static string Sync_Message_Upload_To_Cloud_Failed => "The company file could not be uploaded.";
+        public static string Sync_Message_Upload_To_Cloud_Success => "The company file has been uploaded.";
         public static string TaxTable_NotExists_Message => "No tax tables are loaded. Load the tax tables before processing payroll.";
         public static string TermsPaymentType_AfterCurrent => "Number of days after end of month";
         public static string TermsPaymentType_NetX => "In a given number of days";
@@ -489,6 +497,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UnableToUpload_Title => "Unable to upload";
         public static string UpdateAccountRight_Title => "Update the program";
         public static string UpdateHourlyRate_ConfirmationAlert => "The standard pay hours were {0} and are now {1}. Keep the new hours, or revert to the default?";
+        public static string UploadLocalCompanyFile_DataCenterOffline => "The online service is offline at the moment, so the company file can't be uploaded. Please try again later.";
+        public static string UploadLocalCompanyFile_DataCenterOffline_Title => "Online service unavailable";
         public static string UserLogin_CannotOpenCompanyFile_Title => "Cannot open company file";
         public static string UserLogin_CloudCompanyFileNotAvailableToUser => "This online company file is not available to you.";
         public static string UserLogin_PasswordConfirmPasswordMismatch => "The password and the confirmation don't match.";

@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         YesNoCancel,
         RetryCancel,
         Close,
-        Cancel
+        Cancel,
+        ButtonOne
     }
 }

@@ -15,5 +15,11 @@ namespace VALNEVIK.Huxley.UI.Utilities
             }
             return alert.ShowErrorMessage(exception.Message);
         }
+
+        /// <summary>An alert with one button, captioned as given.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string buttonOneText)
+        {
+            return alert.Show(type, message, title, buttons, button1Text: buttonOneText);
+        }
     }
 }

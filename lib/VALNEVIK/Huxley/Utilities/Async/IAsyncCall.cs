@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.Utilities.Async
     {
         event EventHandler Completed;
         event EventHandler<AsyncCallFailure> Failed;
+        event EventHandler Cancelled;
         void Start();
     }
 }

@@ -31,6 +31,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         string LibraryPath { get; }
         System.Guid GetDataFileGuid();
         string GetCloudFileDisplayName();
+        VALNEVIK.Huxley.API.Core.ICompanyFile BusinessObject { get; }
+        global::Huxley.Sync.Client.IFileSyncService GetFileSyncService();
+        T GetService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }

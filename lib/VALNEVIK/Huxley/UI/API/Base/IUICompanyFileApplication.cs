@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateCollabService<T>() where T : class;
         int GetLocalServerLocatorPortNumber();
+        VALNEVIK.Huxley.Library.API.ILibraryService CreateLibraryService(string server, int port);
+        int GetLocalLibraryPortNumber();
     }
 }

@@ -56,5 +56,11 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
                 filePath = parts[2];
             }
         }
+
+        /// <summary>The name of a file in a network library, "NETWORK:server:port:path", as TokeniseServerNetworkPath reads it.</summary>
+        public static string FormatServerNetworkPath(string serverName, int portNumber, string directory, string fileName)
+        {
+            return CompanyFileConstants.NetworkPrefix + serverName + ":" + portNumber + ":" + System.IO.Path.Combine(directory ?? string.Empty, fileName);
+        }
     }
 }

@@ -15,5 +15,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public T CreateCollabService<T>() where T : class => new Facades.Common.UIContext(null, null).CreateCollabService<T>();
 
         public int GetLocalServerLocatorPortNumber() => VALNEVIK.Huxley.UI.Framework.Utilities.ClientNetworkHelper.GetLocalServerLocatorPortNumber();
+
+        public VALNEVIK.Huxley.Library.API.ILibraryService CreateLibraryService(string server, int port) => new Facades.Common.UIContext(null, null).CreateLibraryService(server, port);
+
+        /// <summary>The local library is served by the local server, at its locator port.</summary>
+        public int GetLocalLibraryPortNumber() => GetLocalServerLocatorPortNumber();
     }
 }
