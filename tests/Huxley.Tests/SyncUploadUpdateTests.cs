@@ -1,13 +1,26 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using AccountRight.UpdateServices.Model.Api;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Reporting;
+using VALNEVIK.Huxley.UI.Controllers.Sync;
+using VALNEVIK.Huxley.UI.Controllers.Update;
+using VALNEVIK.Huxley.UI.Controllers.Upload;
+using UploadLocalCompanyFileController = VALNEVIK.Huxley.UI.Controllers.Upload.UploadLocalCompanyFileController;
+using LocalFileToCloudCoordinator = VALNEVIK.Huxley.UI.Controllers.Upload.LocalFileToCloudCoordinator;
+using VALNEVIK.Huxley.UI.Framework.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities.FileSystem;
 using Xunit;
 
 namespace Huxley.Tests
@@ -15,6 +28,32 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class SyncUploadUpdateTests
     {
+        private sealed class RecordingAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType type = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+                string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
+
+            public DialogResult ShowErrorMessage(string message) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
+
+            private DialogResult Record(string message)
+            {
+                Messages.Add(message);
+                return DialogResult.OK;
+            }
+        }
+
         private static void WaitFor(Func<bool> done)
         {
             for (var i = 0; i < 500 && !done(); i++)
@@ -77,6 +116,87 @@ namespace Huxley.Tests
                 Assert.Throws<HuxleyValidationException>(() => editor.InsertItem(Batch(editor, " ", ReportTypes.BalanceSheet)));
                 editor.InsertItem(Batch(editor, "Tax time", ReportTypes.BalanceSheet));
                 Assert.Throws<HuxleyValidationException>(() => editor.InsertItem(Batch(editor, "Tax time", ReportTypes.TrialBalance)));
+            }
+        }
+
+        [Fact]
+        public void Uploading_a_file_the_online_service_refuses_leaves_it_in_the_library_and_removes_the_copy_set_aside()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new RecordingAlert();
+                var upload = new UploadLocalCompanyFileController(alert, (cf, schemaVersion) => new LocalFileToCloudCoordinator(cf,
+                    new FileUploadManager(cf.Application.CreateCollabService<ICloudFileClientService>(), schemaVersion),
+                    new FileSystem(), cf.Application.CreateCollabService<ICloudFileClientService>(), null, MRUManager.GetInstance(), new MyLocalLibraryPathHelper()));
+                upload.InitializeController(UIContextFactory.ForController(file.Context(), typeof(UploadLocalCompanyFileController)), new EntityInfo(typeof(IUICompanyFile), null, file.Presenter.ActiveCompanyFile));
+                var failed = false;
+                upload.UploadFailed += (sender, e) => failed = true;
+                upload.Synchronous = true;
+
+                upload.StartCompanyFileUpLoad();
+
+                Assert.True(failed);
+                Assert.False(upload.Model.UploadCompleted);
+                Assert.Contains(VALNEVIK.Huxley.UI.Resources.Languages.Sync_File_Upload_Error, alert.Messages);
+                Assert.True(File.Exists(file.Path));
+                Assert.False(File.Exists(Path.Combine(new MyLocalLibraryPathHelper().GetLocalLibraryRoot(), ".uploads", Path.GetFileName(file.Path))));
+            }
+        }
+
+        [Fact]
+        public void Downloading_and_syncing_an_online_file_while_the_online_service_cannot_be_reached_end_in_a_fault_and_leave_no_local_copy()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var syncFiles = new Huxley.Sync.Client.SyncFileOperations();
+                var fileName = "Download " + Guid.NewGuid().ToString("N") + ".myox";
+                foreach (var checkOut in new[] { true, false })
+                {
+                    var download = file.Open<DownloadOnlineCompanyFileController>(UIViewType.DownloadCompanyFile, new EntityInfo(null, null, file.Presenter.ActiveCompanyFile, fileName, checkOut));
+                    CheckoutFault? fault = null;
+                    download.DownloadFailed += f => fault = f;
+                    download.StartCompanyFileDownload();
+                    WaitFor(() => fault != null);
+                    Assert.Equal(CheckoutFault.Unknown, fault);
+                    Assert.False(download.Model.IsDownloading);
+                    Assert.False(syncFiles.SyncFileExists(Path.GetFileNameWithoutExtension(fileName)));
+                    Assert.False(syncFiles.SyncFileExists(fileName));
+                    file.Presenter.CloseAllFormsExcept();
+                }
+
+                var syncDown = file.Open<SyncDownOnlineCompanyFileProgressBarController>(UIViewType.SyncDownOnlineCompanyFile);
+                CheckoutFault? syncFault = null;
+                syncDown.DownloadFailed += f => syncFault = f;
+                syncDown.StartSyncing();
+                WaitFor(() => syncFault != null);
+                Assert.Equal(CheckoutFault.Unknown, syncFault);
+                Assert.Equal(VALNEVIK.Huxley.UI.Resources.Languages.MDIParentForm_SyncFailedStatusBarMsg, syncDown.Model.StatusMessage);
+            }
+        }
+
+        [Fact]
+        public void An_update_check_asks_about_the_open_file_and_the_running_version_and_asks_nothing_when_no_update_is_wanted()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var application = new UIApplication();
+                var orchestrator = new UpdateOrchestrator();
+                var scheduler = new UpdateScheduler(new UpdateRequestBuilder(application, "https://updates.example/check"), orchestrator);
+
+                scheduler.StartUpdate(new OpenedCompanyFileUpdateContext(file.Presenter.ActiveCompanyFile, UpdateType.ClientInstaller));
+                var info = scheduler.FinishUpdate(CancellationToken.None);
+
+                var request = orchestrator.LastRequest;
+                Assert.True(request.IsClientInstallerUpdate);
+                Assert.Equal(new Version(application.Version.Major, application.Version.Minor, 0, 0), request.VersionOfProduct);
+                Assert.Equal(file.Presenter.ActiveCompanyFile.ProductProfile.ComplianceRegion.ToString(), request.CountryCode);
+                Assert.Contains(new Version(application.Version.Major, application.Version.Minor), request.InstalledVersions);
+                Assert.NotNull(info);
+
+                scheduler.StartUpdate(new OpenedCompanyFileUpdateContext(file.Presenter.ActiveCompanyFile, UpdateType.None));
+                scheduler.FinishUpdate(CancellationToken.None);
+                Assert.Null(orchestrator.LastRequest.CountryCode);
+                Assert.Null(orchestrator.LastRequest.ServiceUrl);
             }
         }
     }
