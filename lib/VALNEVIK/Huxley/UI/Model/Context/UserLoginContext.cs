@@ -15,10 +15,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IUserService UserService => CreateService<IUserService>();
 
-        /// <summary>The user signs in when the password matches the stored hash; refused otherwise.</summary>
+        /// <summary>The user signs in when the password matches the stored hash, and is the user of the file; refused otherwise.</summary>
         public void Login(string userName, string password)
         {
             CurrentUser = UserService.Login(userName, password);
+            Database.CurrentUser = CurrentUser;
         }
 
         /// <summary>Signs in, then links the user to the online identity signed in on this computer.</summary>
@@ -39,6 +40,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var user = UserService.GetAllUsers().FirstOrDefault(u => u.IsActive && !string.IsNullOrEmpty(myUsername)
                 && string.Equals(u.DecodedMydotIdentity, myUsername, StringComparison.OrdinalIgnoreCase));
             CurrentUser = user ?? CurrentUser;
+            Database.CurrentUser = CurrentUser;
             return user != null;
         }
 
