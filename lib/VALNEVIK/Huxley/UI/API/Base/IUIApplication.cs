@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIApplication
     {
         string VersionDescription { get; }
+        string FileVersion { get; }
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateCollabService<T>() where T : class;
         System.Version Version { get; }
