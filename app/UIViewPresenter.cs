@@ -355,6 +355,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
             { UIViewType.UploadFileToCloud, "Upload.UploadLocalCompanyFileController" },
+            { UIViewType.UploadOfflineFile, "Upload.UploadOfflineFileController" },
             { UIViewType.User, "Users.UserController" },
             { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },

@@ -10,6 +10,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
 
         NotActivated = 1,
 
-        Activated = 2
+        Activated = 2,
+
+        ActivatedInUsImplementation = 3,
+
+        ActivationConfirmed = Activated
     }
 }

@@ -1,13 +1,10 @@
-using VALNEVIK.Huxley.API.DataObjects;
 using VALNEVIK.Huxley.API.Entities.Security;
-using VALNEVIK.Huxley.API.Exceptions;
 using VALNEVIK.Huxley.API.Presentation;
 using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.API.Services;
 using VALNEVIK.Huxley.API.Services.CompanyFile;
 using VALNEVIK.Huxley.API.Services.Helpers.MigratorService;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.UI.API.CompanyFile;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.Migrator;

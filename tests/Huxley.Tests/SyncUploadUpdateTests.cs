@@ -199,5 +199,21 @@ namespace Huxley.Tests
                 Assert.Null(orchestrator.LastRequest.ServiceUrl);
             }
         }
+
+        [Fact]
+        public void An_offline_file_is_checked_for_activation_before_upload_and_an_unactivated_one_is_told_apart()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var offlinePath = Path.Combine(file.Folder, "Offline.hux");
+                VALNEVIK.Huxley.Services.Core.CompanyFileDatabase.Create(offlinePath).Save();
+                var upload = file.Open<UploadOfflineFileController>(UIViewType.UploadOfflineFile, new EntityInfo(EditMode.New));
+                Assert.NotNull(upload);
+                Assert.NotNull(upload.DataRecord);
+                Assert.Equal(string.Empty, upload.DataRecord.SourceMyoFilePath);
+                Assert.Equal(OfflineFileActivationValidationResult.ValidationFailed, upload.ValidateOfflineFileActivationState(" "));
+                Assert.Equal(OfflineFileActivationValidationResult.NotActivated, upload.ValidateOfflineFileActivationState(offlinePath));
+            }
+        }
     }
 }

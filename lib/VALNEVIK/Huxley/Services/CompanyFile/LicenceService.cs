@@ -74,9 +74,11 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
         }
 
         /// <summary>Confirming an activated file is the activation server's; a file it never activated can't be confirmed.</summary>
-        public void Confirm()
+        /// <summary>Answers the file's licence once the licence server has confirmed it.</summary>
+        public VALNEVIK.Huxley.API.Entities.Security.ICompanyFileLicence Confirm()
         {
             LicenceServer.Confirm(Settings.SerialNumber, GetFingerPrint(), Settings.ProductCode);
+            return GetCompanyFileLicence();
         }
 
         public void Confirm(ProductCode productCode)

@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
         void Activate(string serialNumber);
         void ActivateWithLoken(string serialNumber, string loken);
         void MakeFileReadOnly();
-        void Confirm();
+        VALNEVIK.Huxley.API.Entities.Security.ICompanyFileLicence Confirm();
         void Confirm(ProductCode productCode);
         void ConfirmWithLoken(string loken);
         string GetFingerPrint();

@@ -1,7 +1,7 @@
 namespace VALNEVIK.Huxley.UI.API.Base
 {
     /// <summary>The licence state of the open company file.</summary>
-    public interface IUICompanyFileLicence
+    public interface IUICompanyFileLicence : VALNEVIK.Huxley.API.Entities.Security.ICompanyFileLicence
     {
         bool IsTutorialFile { get; }
         System.Guid? DataFileGuid { get; }
