@@ -34,6 +34,7 @@ namespace Huxley.Tests
             { UIViewType.CreateCopyTransferMoney, "the transaction to copy" },
             { UIViewType.CreditTerms, "the sale's or purchase's credit terms" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
+            { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
             { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
@@ -56,6 +57,7 @@ namespace Huxley.Tests
             { UIViewType.UACUserSelection, "its three selection parameters" },
             { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
             { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
+            { UIViewType.UploadFileToCloud, "the company file to upload, from the main window" },
             { UIViewType.UserAccess, "its three selection parameters" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };
