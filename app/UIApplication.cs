@@ -21,6 +21,17 @@ namespace VALNEVIK.Huxley.App
 
         public IHuxleyConfigurationSettings HuxleyConfigurationSettings { get; } = new UI.Model.Context.HuxleyConfigurationSettings();
 
+        public T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
+        {
+            return companyFile.CreateService<T>();
+        }
+
+        /// <summary>The company file opened through that connection, as the screens know it.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
+        {
+            return (IUICompanyFile)connection;
+        }
+
         public T CreateCollabService<T>() where T : class
         {
             return new UI.Model.Facades.Common.UIContext(null, null).CreateCollabService<T>();

@@ -87,7 +87,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
             var checkInResults = new CheckinResults
                                 {
                                     OnlineCompanyFileId = onlineCompanyFileId,
-                                    CheckinMode = localCompanyFile == null ? CheckinMode.Sync : CheckinMode.CompanyFileOpen
+                                    CheckinMode = localCompanyFile == null ? CheckinMode.CompanyFileClosed : CheckinMode.CompanyFileOpen
                                 };
 
             // The outer task completes only when all of its AttachedToParent children complete. A

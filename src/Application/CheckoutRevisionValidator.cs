@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Huxley.Sync.Client;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.UI.API.Base;

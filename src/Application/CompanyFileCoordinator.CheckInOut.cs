@@ -8,7 +8,6 @@ using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Framework;
 using VALNEVIK.Huxley.UI.Model;
-using VALNEVIK.Huxley.UI.Model.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades;
 using VALNEVIK.Huxley.UI.Model.Facades.Sync;
 using VALNEVIK.Huxley.UI.Resources;

@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using Huxley.ClientApplicationServices.Base;
 using Huxley.Sync.Client;
 using VALNEVIK.Huxley.UI.Resources;
-using VALNEVIK.Huxley.UI.Model.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Model.Facades;
 

@@ -77,6 +77,17 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             throw NotFound(companyFileId);
         }
 
+        public CheckOutDetails GetCheckOutDetails(Guid companyFileId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        /// <summary>Nobody is signed in, so nobody administers an online file.</summary>
+        public bool HasAdminRole(Guid companyFileId)
+        {
+            return false;
+        }
+
         public void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml)
         {
             throw NotFound(companyFileId);

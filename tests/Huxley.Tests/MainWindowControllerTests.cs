@@ -2,14 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using Huxley.Sync.Client;
+using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Application;
 using VALNEVIK.Huxley.UI.Controllers.Category;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Upload;
 using VALNEVIK.Huxley.UI.Controllers.Users;
@@ -157,6 +162,88 @@ namespace Huxley.Tests
 
                 UploadOfflineFileUtilities.ReleaseOfflineCompanyFile(offline, file.Presenter);
                 Assert.Same(open, file.Presenter.ActiveCompanyFile);
+            }
+        }
+    
+
+        /// <summary>A copy of an online file in the sync folder, checked out from it at revision 1, with a snapshot taken when it was checked out.</summary>
+        private sealed class CheckedOutCopy : IDisposable
+        {
+            public CheckedOutCopy(string companyName)
+            {
+                Path = Operations.EnsureSyncFolderPath("Copy-" + OnlineId.ToString("N") + ".myox");
+                var copy = CompanyFileDatabase.Create(Path);
+                copy.Single<CompanySettings>().CompanyName = companyName;
+                copy.Save();
+                Operations.SnapshotSyncCompanyFile(Path);
+                Links.AddSyncLinkEntry(OnlineId, Guid.NewGuid(), Path);
+                Links.CheckOutOnlineFile(OnlineId, 1);
+            }
+
+            public Guid OnlineId { get; } = Guid.NewGuid();
+            public string Path { get; }
+            public SyncFileOperations Operations { get; } = new SyncFileOperations();
+            public SyncLinkCreationService Links { get; } = new SyncLinkCreationService();
+
+            public void Dispose()
+            {
+                Links.RemoveSyncLinkEntry(OnlineId, Path);
+                Operations.RemoveSyncCompanyFileSnapshot(Path);
+                Operations.TryRemoveSyncFile(Path);
+                var recovered = System.IO.Path.Combine(Operations.SyncFolderAbsolutePath, "Recovered");
+                foreach (var discarded in Directory.Exists(recovered) ? Directory.GetFiles(recovered, "Copy-" + OnlineId.ToString("N") + "*") : new string[0])
+                {
+                    File.Delete(discarded);
+                }
+            }
+        }
+
+        [Fact]
+        public void Checking_in_a_copy_while_the_online_service_cannot_be_reached_fails_and_leaves_it_checked_out_and_writable()
+        {
+            using (var file = new OpenCompanyFile())
+            using (var copy = new CheckedOutCopy("Harbour Cafe"))
+            {
+                var alerts = new RecordingAlert();
+                var context = file.Context();
+                Assert.True(new SyncStateHelper(context, copy.Operations).IsSyncFile(copy.Path));
+                Assert.True(new CheckInOutHelper(file.Presenter.ActiveCompanyFile, file.Context(), copy.Operations).IsLocalFileCheckedOut(copy.Path));
+
+                var checkIn = CheckInCompanyFileHelper.CheckInCompanyFile(file.Presenter, context, DiscardLocalChangesHelper.Create, CheckInCompanyFileCoordinator.Create,
+                    alerts, new UIApplication(), TaskScheduler.Default, copy.Operations, copy.OnlineId).Result;
+
+                Assert.Throws<AggregateException>(() => checkIn.Wait());
+                Assert.True(checkIn.IsCanceled);
+                Assert.Equal("The online service could not be reached. Check your internet connection and try again.", alerts.Messages.Single());
+                Assert.True(new SyncStateHelper(file.Context(), copy.Operations).IsCompanyFileCheckedOutLocally(copy.OnlineId));
+                Assert.False(CompanyFileDatabase.Open(copy.Path).Licence.CheckedInOutReadOnly);
+
+                new WritableCompanyFileHelper(file.Presenter, new UIApplication(), new OnlineCompanyFileHelper()).MakeSnapshotFileReadOnly(copy.Path);
+                Assert.True(CompanyFileDatabase.Open(copy.Path).Licence.CheckedInOutReadOnly);
+            }
+        }
+
+        [Fact]
+        public void Undoing_a_check_out_changes_nothing_while_the_online_service_cannot_be_reached_and_undoing_it_here_restores_the_copy_as_checked_out()
+        {
+            using (var copy = new CheckedOutCopy("Before"))
+            {
+                var changed = CompanyFileDatabase.Open(copy.Path);
+                changed.Single<CompanySettings>().CompanyName = "After";
+                changed.Save();
+                var alerts = new RecordingAlert();
+                var undo = new UndoCheckoutCompanyFileCoordinator(alerts, new UIApplication(), copy.Links, copy.Operations);
+
+                Assert.False(undo.UndoCheckout(copy.OnlineId));
+                Assert.Equal("The check out could not be undone.", alerts.Messages.Single());
+                Assert.True(copy.Links.GetOnlineCompanyFileCheckOutStatus(copy.OnlineId));
+
+                Assert.False(undo.UndoCheckout(copy.OnlineId, false));
+                Assert.StartsWith("The check out has been undone." + Environment.NewLine + Environment.NewLine + "The local copy was moved to the recovered files folder.", alerts.Messages.Last());
+                Assert.False(copy.Links.GetOnlineCompanyFileCheckOutStatus(copy.OnlineId));
+                Assert.Equal("Before", CompanyFileDatabase.Open(copy.Path).Single<CompanySettings>().CompanyName);
+                var recovered = Directory.GetFiles(Path.Combine(copy.Operations.SyncFolderAbsolutePath, "Recovered"), "Copy-" + copy.OnlineId.ToString("N") + "*").Single();
+                Assert.Equal("After", CompanyFileDatabase.Open(recovered).Single<CompanySettings>().CompanyName);
             }
         }
     }

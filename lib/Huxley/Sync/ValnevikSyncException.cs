@@ -8,5 +8,12 @@ namespace Huxley.Sync
         public ValnevikSyncException(string message) : base(message)
         {
         }
+
+        public ValnevikSyncException(SyncErrorCode errorCode, string message) : base(message)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public SyncErrorCode ErrorCode { get; }
     }
 }

@@ -9,5 +9,7 @@ namespace Huxley.Sync.Client
         public Guid DataFileGuid { get; set; }
         public string LocalFilePath { get; set; }
         public DateTime? LastSynced { get; set; }
+        public bool IsCheckedOut { get; set; }
+        public int CheckOutRevision { get; set; }
     }
 }

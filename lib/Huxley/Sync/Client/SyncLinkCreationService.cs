@@ -15,6 +15,11 @@ namespace Huxley.Sync.Client
         {
         }
 
+        /// <summary>The links are this computer's, whichever company file is open.</summary>
+        public SyncLinkCreationService(VALNEVIK.Huxley.Services.Core.CompanyFileDatabase database) : this()
+        {
+        }
+
         public SyncLinkCreationService(ISyncFileOperations syncFileOperations)
         {
             _linkFilePath = Path.Combine(syncFileOperations.SyncFolderAbsolutePath, "links.json");
@@ -52,6 +57,80 @@ namespace Huxley.Sync.Client
                 link.LastSynced = lastSynced;
             }
             Save(links);
+        }
+    
+
+        public string GetLocalFilePathForOnlineFile(Guid onlineCompanyFileId)
+        {
+            return Load().FirstOrDefault(l => l.OnlineCompanyFileId == onlineCompanyFileId)?.LocalFilePath;
+        }
+
+        /// <summary>The online file the local file is a copy of; refused for a file that is no copy.</summary>
+        public Guid GetCompanyFileGuidForLocalFile(string localFilePath)
+        {
+            var link = LinkOf(localFilePath);
+            if (link == null)
+            {
+                throw new ArgumentException("The file is not a copy of an online company file.", nameof(localFilePath));
+            }
+            return link.OnlineCompanyFileId;
+        }
+
+        public bool IsSyncEnabled(string localFilePath)
+        {
+            return LinkOf(localFilePath) != null;
+        }
+
+        public bool IsCompanyFileCheckedOut(string localFilePath)
+        {
+            return LinkOf(localFilePath)?.IsCheckedOut ?? false;
+        }
+
+        public bool GetOnlineCompanyFileCheckOutStatus(Guid onlineCompanyFileId)
+        {
+            return Load().Any(l => l.OnlineCompanyFileId == onlineCompanyFileId && l.IsCheckedOut);
+        }
+
+        public int GetOnlineCompanyFileCheckOutRevision(Guid onlineCompanyFileId)
+        {
+            return Load().FirstOrDefault(l => l.OnlineCompanyFileId == onlineCompanyFileId)?.CheckOutRevision ?? 0;
+        }
+
+        /// <summary>The local copy is checked out at that revision of the online file.</summary>
+        public void CheckOutOnlineFile(Guid onlineCompanyFileId, int checkOutRevision)
+        {
+            var links = Load();
+            foreach (var link in links.Where(l => l.OnlineCompanyFileId == onlineCompanyFileId))
+            {
+                link.CheckOutRevision = checkOutRevision;
+            }
+            Save(links);
+            SetCheckedOut(onlineCompanyFileId, true);
+        }
+
+        public void CheckInOnlineFile(Guid onlineCompanyFileId)
+        {
+            SetCheckedOut(onlineCompanyFileId, false);
+        }
+
+        public void UndoCheckOutOnlineFile(Guid onlineCompanyFileId)
+        {
+            SetCheckedOut(onlineCompanyFileId, false);
+        }
+
+        private void SetCheckedOut(Guid onlineCompanyFileId, bool checkedOut)
+        {
+            var links = Load();
+            foreach (var link in links.Where(l => l.OnlineCompanyFileId == onlineCompanyFileId))
+            {
+                link.IsCheckedOut = checkedOut;
+            }
+            Save(links);
+        }
+
+        private SyncLink LinkOf(string localFilePath)
+        {
+            return Load().FirstOrDefault(l => string.Equals(Path.GetFullPath(l.LocalFilePath), Path.GetFullPath(localFilePath), StringComparison.OrdinalIgnoreCase));
         }
     }
 }

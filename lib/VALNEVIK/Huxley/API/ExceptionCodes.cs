@@ -90,5 +90,6 @@ namespace VALNEVIK.Huxley.API
         UnableToParseCompanyFileVersion,
         InvalidCompanyFileName,
         CannotUploadFileToCloud_NothingToUpload,
+        M21024_ERROR_COULD_NOT_RETRIEVE_CHECKEDIN_DETAILS,
     }
 }

@@ -31,6 +31,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         void MarkCompanyFileAsMigrating(Guid companyFileId);
         void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings);
         CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId);
+        CheckOutDetails GetCheckOutDetails(Guid companyFileId);
+        bool HasAdminRole(Guid companyFileId);
         void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml);
     }
 }

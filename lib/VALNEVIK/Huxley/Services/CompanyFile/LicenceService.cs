@@ -95,6 +95,20 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
             _database.Save();
         }
 
+        /// <summary>The local copy of an online file is checked in: read-only until checked out.</summary>
+        public void MakeFileCheckedInOutReadOnly()
+        {
+            Settings.CheckedInOutReadOnly = true;
+            _database.Save();
+        }
+
+        /// <summary>The local copy of an online file is checked out, so it may be changed.</summary>
+        public void MakeFileCheckedInOutReadWritable()
+        {
+            Settings.CheckedInOutReadOnly = false;
+            _database.Save();
+        }
+
         /// <summary>25 characters that identify this company file, read out when activating by phone.</summary>
         public string GetFingerPrint()
         {

@@ -80,7 +80,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public event EventHandler<VALNEVIK.Huxley.UI.API.Base.DecoratorFaultArgs> OnContextDecoratorFault;
 
         /// <summary>Asks the listeners whether the file may close (they may cancel), then closes it; false when it stayed open.</summary>
-        public bool Close(bool force)
+        public bool Close(bool force = true)
         {
             var closing = new VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs(force);
             Closing?.Invoke(this, closing);
@@ -130,6 +130,30 @@ namespace VALNEVIK.Huxley.Services.Core
         public bool IsLocalFileAccess => true;
 
         public string LibraryPath => FilePath;
+
+        public bool IsCheckedOutReadOnly => Licence.CheckedInOutReadOnly;
+
+        /// <summary>Signs the user in to the file when the password is theirs; false when refused.</summary>
+        public bool Login(string userName, string password)
+        {
+            try
+            {
+                CurrentUser = new VALNEVIK.Huxley.Services.Entities.UserService(this).Login(userName, password);
+                return true;
+            }
+            catch (VALNEVIK.Huxley.API.HuxleySecurityException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Signs in the active user linked to that online identity; false when there is none.</summary>
+        public bool Login(string myUsername)
+        {
+            var user = new VALNEVIK.Huxley.Services.Entities.UserService(this).GetAllUsers().FirstOrDefault(u => u.IsActive && !string.IsNullOrEmpty(myUsername) && string.Equals(u.DecodedMydotIdentity, myUsername, StringComparison.OrdinalIgnoreCase));
+            CurrentUser = user ?? CurrentUser;
+            return user != null;
+        }
 
         public Guid GetDataFileGuid() => Licence.DataFileGuid ?? Guid.Empty;
 

@@ -21,5 +21,18 @@ namespace VALNEVIK.Huxley.UI.Utilities
         {
             return alert.Show(type, message, title, buttons, button1Text: buttonOneText);
         }
+
+        /// <summary>An alert with a cancel button captioned as given, and what its links do.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string cancelButtonText, Action[] buttonActions = null)
+        {
+            return alert.Show(type, message, title, buttons, null, null, cancelButtonText, null, buttonActions);
+        }
+
+        /// <summary>An alert whose text from linkPosition, linkLength characters long, links to the address.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text,
+            string hyperlink, int linkPosition, int linkLength, string hyperlinkUrl)
+        {
+            return alert.Show(type, message, title, buttons, button1Text, button2Text, null, hyperlink, linkPosition, linkLength, hyperlinkUrl);
+        }
     }
 }

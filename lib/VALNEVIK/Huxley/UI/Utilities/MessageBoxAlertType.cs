@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Common,
         IconError = Error,
         Info = Information,
-        Success = Information
+        Success = Information,
+        ErrorIcon = Error,
+        WarningIcon = Warning
     }
 }

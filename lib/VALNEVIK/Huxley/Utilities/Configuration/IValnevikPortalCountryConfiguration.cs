@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
         string PostGracePeriodUrl { get; }
         string ExpiredUrl { get; }
         string SuspendedUrl { get; }
+        string CheckinOnInactiveSubscriptionUrl { get; }
     }
 }

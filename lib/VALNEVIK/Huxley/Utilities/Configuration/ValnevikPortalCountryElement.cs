@@ -22,5 +22,8 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
 
         [ConfigurationProperty("suspendedUrl")]
         public string SuspendedUrl => (string)this["suspendedUrl"];
+
+        [ConfigurationProperty("checkinOnInactiveSubscriptionUrl")]
+        public string CheckinOnInactiveSubscriptionUrl => (string)this["checkinOnInactiveSubscriptionUrl"];
     }
 }

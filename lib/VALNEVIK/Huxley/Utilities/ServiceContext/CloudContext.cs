@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
         public string CompanyFilePassword { get; set; }
+        public string CompanyFileUsername { get; set; }
         /// <summary>The program's licence as the online service reads it; this program holds none.</summary>
         public string ApplicationLicenceXml => null;
 
@@ -25,6 +26,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
             MissingCompanyFiles = null;
             UnavailableCompanyFiles = null;
             CompanyFilePassword = null;
+            CompanyFileUsername = null;
         }
     }
 }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         Guid[] UnavailableCompanyFiles { get; set; }
         string HuxleyVersion { get; }
         string CompanyFilePassword { get; set; }
+        string CompanyFileUsername { get; set; }
         string ApplicationLicenceXml { get; }
         void CloudSignOut();
     }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile
         void Activate(string serialNumber);
         void ActivateWithLoken(string serialNumber, string loken);
         void MakeFileReadOnly();
+        void MakeFileCheckedInOutReadOnly();
+        void MakeFileCheckedInOutReadWritable();
         void Confirm();
         void Confirm(ProductCode productCode);
         void ConfirmWithLoken(string loken);

@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
         public EntitlementStatus EntitlementStatus { get; set; }
         public int DaysFromGracePeriod { get; set; }
         public Guid DataFileGuid { get; set; }
+        public string SerialNumber { get; set; }
     }
 }

@@ -8,6 +8,10 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts
         InArrears,
         InDefaulted,
         Expired,
-        Cancelled
+        Cancelled,
+        PartlyEntitled,
+        FullyEntitled,
+        FullyEntitledExceedsUsers,
+        FullyEntitledExceedsDataFileSize
     }
 }

@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         string FileVersion { get; }
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateCollabService<T>() where T : class;
+        T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
+        IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection);
         System.Version Version { get; }
         bool IsOnlineProduct { get; }
         bool LoggedIntoCloud { get; }

@@ -14,7 +14,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         IUICompanyFileApplication Application { get; }
         System.Threading.CancellationTokenSource CancellationTokenSource { get; }
         bool IsUserInRole(VALNEVIK.Huxley.API.Enums.SystemRoleId role);
-        bool Close(bool force);
+        bool Close(bool force = true);
         event System.EventHandler<VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs> Closing;
         event System.EventHandler Closed;
         event System.EventHandler<DecoratorFaultArgs> OnContextDecoratorFault;
@@ -31,6 +31,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         string LibraryPath { get; }
         System.Guid GetDataFileGuid();
         string GetCloudFileDisplayName();
+        bool IsCheckedOutReadOnly { get; }
+        bool Login(string userName, string password);
+        bool Login(string myUsername);
         VALNEVIK.Huxley.API.Core.ICompanyFile BusinessObject { get; }
         global::Huxley.Sync.Client.IFileSyncService GetFileSyncService();
         T GetService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateCollabService<T>() where T : class;
         int GetLocalServerLocatorPortNumber();
+        bool LoggedIntoCloud { get; }
         VALNEVIK.Huxley.Library.API.ILibraryService CreateLibraryService(string server, int port);
         int GetLocalLibraryPortNumber();
     }

@@ -14,6 +14,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public T CreateCollabService<T>() where T : class => new Facades.Common.UIContext(null, null).CreateCollabService<T>();
 
+        /// <summary>A company file on disk is never opened through the online sign-in.</summary>
+        public bool LoggedIntoCloud => false;
+
         public int GetLocalServerLocatorPortNumber() => VALNEVIK.Huxley.UI.Framework.Utilities.ClientNetworkHelper.GetLocalServerLocatorPortNumber();
 
         public VALNEVIK.Huxley.Library.API.ILibraryService CreateLibraryService(string server, int port) => new Facades.Common.UIContext(null, null).CreateLibraryService(server, port);

@@ -39,8 +39,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public ReadOnlyStatus ReadOnlyStatus => UserSelectedReadOnly ? ReadOnlyStatus.MadeReadOnly : ReadOnlyStatus.None;
 
-        /// <summary>Files are never checked out to another computer here.</summary>
-        public bool CheckedInOutReadOnly => false;
+        /// <summary>A local copy of an online file is read-only once checked in, until it is checked out again.</summary>
+        public bool CheckedInOutReadOnly => _settings != null && _settings.CheckedInOutReadOnly;
 
         /// <summary>Transaction limits belong to sample and tutorial files, and the program makes neither.</summary>
         public bool HasExceededTransactionsLimit => false;

@@ -48,6 +48,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool PromptForOldTaxTables { get; set; } = true;
         public bool ShowFieldHelp { get; set; }
+        public bool CheckedInOutReadOnly { get; set; }
         public VALNEVIK.Huxley.API.Enums.LiveSuperServiceRegisterStatus SuperStatus { get; set; }
         public bool OpenWithToDoList { get; set; }
         public bool TrackCategories { get; set; }

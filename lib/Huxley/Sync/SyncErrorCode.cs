@@ -1,0 +1,8 @@
+namespace Huxley.Sync
+{
+    public enum SyncErrorCode
+    {
+        None,
+        VALNEVIKSyncCompanyFileUpdateFailed
+    }
+}
