@@ -36,15 +36,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.Update
                 {
                     // Register is not opened directly here; the payroll utility loads the tax
                     // table instead.
-                    PayrollLaunchUtility.LaunchLoadTaxTable(this._context, this._messageBoxAlert);
+                    PayrollLaunchUtility.LaunchLoadTaxTable(this._messageBoxAlert);
                     break;
                 }
                 case UIViewType.EmployeeSalarySchedule:
                     // All three checks must pass, and they stop at the first failure; if any
                     // fails, nothing opens.
-                    if (PayrollLaunchUtility.IsPayrollSetupComplete(this._context)
-                        && PayrollLaunchUtility.IsEmployeeCardExists(this._context)
-                        && PayrollLaunchUtility.IsEmployeeTypeIndividualLabourHireExist(this._context))
+                    if (PayrollLaunchUtility.IsPayrollSetupComplete()
+                        && PayrollLaunchUtility.IsEmployeeCardExists()
+                        && PayrollLaunchUtility.IsEmployeeTypeIndividualLabourHireExist())
                     {
                         this._context.Presenter.ShowUIView(UIViewType.EmployeeSalarySchedule, new EntityInfo(EditMode.View));
                     }
@@ -54,7 +54,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Update
                 case UIViewType.ProcessPayroll:
                 case UIViewType.PayrollActivity:
                 case UIViewType.PayrollLiabilities:
-                    if (PayrollLaunchUtility.IsPayrollSetupComplete(this._context))
+                    if (PayrollLaunchUtility.IsPayrollSetupComplete())
                     {
                         this._context.Presenter.ShowUIView(uiViewType, new EntityInfo(EditMode.Edit));
                     }
@@ -62,7 +62,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Update
                     break;
                 case UIViewType.PayCategoryWages:
                 case UIViewType.PayCategoryOvertime:
-                    if (PayrollLaunchUtility.IsPayrollSetupComplete(this._context))
+                    if (PayrollLaunchUtility.IsPayrollSetupComplete())
                     {
                         this._context.Presenter.ShowUIView(uiViewType, new EntityInfo(EditMode.New));
                     }
