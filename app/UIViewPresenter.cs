@@ -646,12 +646,13 @@ namespace VALNEVIK.Huxley.App
             return Task.FromResult(_views.All(forms.Contains));
         }
 
-        /// <summary>Closes every screen without asking and then the company file.</summary>
+        /// <summary>Closes every screen without asking and then the company file, which tells its listeners (the main window's controller ends the session).</summary>
         public void InvokeForceCompanyLogout(string localCopyFileName = null)
         {
             IsForcedCompanyLogout = true;
             HideConfirmationMessageOnOpenWindows();
             CloseAllFormsExcept();
+            ActiveCompanyFile?.Close(false);
             SetActiveCompanyFile(null);
         }
 

@@ -83,6 +83,27 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_forced_logout_closes_the_file_through_the_main_window_controller_so_the_next_file_starts_afresh()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new RecordingAlert();
+                SignIn(file, "Administrator", "");
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                file.Window.Controller.StartCompanyFileLoader();
+                file.Open<CategoryListController>(UIViewType.CategoryList);
+
+                file.Presenter.InvokeForceCompanyLogout();
+
+                Assert.Null(file.Presenter.ActiveCompanyFile);
+                Assert.Null(file.Presenter.GetOpenFormOfType(UIViewType.CategoryList));
+                Assert.Null(database.CurrentUser);
+                file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(file.Path));
+                Assert.True(file.Window.Controller.StartCompanyFileLoader().IsCompleted);
+            }
+        }
+
+        [Fact]
         public void Only_a_company_file_that_exists_and_is_one_by_its_name_is_opened()
         {
             using (var file = new OpenCompanyFile())
