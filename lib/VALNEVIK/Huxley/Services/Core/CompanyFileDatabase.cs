@@ -114,7 +114,7 @@ namespace VALNEVIK.Huxley.Services.Core
             _licence = null;
         }
 
-        /// <summary>The settings of the online services kept for the file (invoicing, payments) are read afresh.</summary>
+        /// <summary>Each session reads the online services' settings (invoicing, payments) from them; the file reads again the set it keeps of them.</summary>
         public void LoadDataCacheFromExternalServices()
         {
             RefreshCache(VALNEVIK.Huxley.API.Enums.SetType.OnlinePaymentRegistrationSetType);
