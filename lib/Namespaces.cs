@@ -4,6 +4,7 @@ namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
 namespace Huxley.ClientApplicationServices.Base { }
+namespace Huxley.Core.Localise { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
@@ -38,11 +39,14 @@ namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
+namespace VALNEVIK.Huxley.API.Entities.Offline { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
+namespace VALNEVIK.Huxley.API.Entities.ReconcileAccounts { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
+namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
@@ -54,6 +58,8 @@ namespace VALNEVIK.Huxley.API.Recipes { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Reporting.Printing { }
 namespace VALNEVIK.Huxley.API.Repository { }
+namespace VALNEVIK.Huxley.API.Resources { }
+namespace VALNEVIK.Huxley.API.Scheduling { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Security { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
@@ -65,6 +71,7 @@ namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
+namespace VALNEVIK.Huxley.API.Services.InboxDocument { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.MultiLocation { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
@@ -81,6 +88,8 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
+namespace VALNEVIK.Huxley.API.ValueObjects.Messaging { }
+namespace VALNEVIK.Huxley.API._Internal.PersistentStore { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
@@ -133,9 +142,11 @@ namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Common { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
+namespace VALNEVIK.Huxley.RF.API.ReportParameters { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
@@ -161,8 +172,10 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
+namespace VALNEVIK.Huxley.UI.API.Resources { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
+namespace VALNEVIK.Huxley.UI.API.Templates { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.Validation { }
 namespace VALNEVIK.Huxley.UI.API.View.ControlTypes { }
@@ -218,6 +231,7 @@ namespace VALNEVIK.Huxley.UI.Factories { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
+namespace VALNEVIK.Huxley.UI.Framework.Controller { }
 namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
@@ -235,6 +249,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Model.Adapters { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Common { }
@@ -258,6 +273,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CreditTerms { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }

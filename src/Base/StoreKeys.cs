@@ -124,5 +124,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ST_DOCUMENT_ISSUE_DATE,
         SaleLayout,
         SaleType,
+        PaymentMethodId,
+        SaleCommentId,
+        SalePaymentMethodId,
+        SaleTaxInclusive
     }
 }

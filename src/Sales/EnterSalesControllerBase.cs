@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VALNEVIK.ARLive.Dynamic;
 using VALNEVIK.Huxley.API.ApplicationServices.CustomEmailContent;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
@@ -14,6 +15,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.API.Enums.OnlinePayments;
 using VALNEVIK.Huxley.API.Scheduling;
 using VALNEVIK.Huxley.API.Services;
@@ -1540,7 +1542,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 
         private int DefaultPaymentMethodIdStored
         {
-            get { return SessionStore.GetInt(StoreKeys.SalePaymentMethodId); }
+            get { return SessionStore.GetInt(StoreKeys.SalePaymentMethodId, 0); }
             set { SessionStore.SetInt(StoreKeys.SalePaymentMethodId, value); }
         }
 
@@ -1610,7 +1612,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             }
 
             // Get the preferred payment method from the session store.
-            int paymentMethodId = Context.SessionStore.GetInt(StoreKeys.PaymentMethodId);
+            int paymentMethodId = Context.SessionStore.GetInt(StoreKeys.PaymentMethodId, 0);
 
             lookups = lookups ?? new List<IPaymentMethodLookup>();
             var paymentMethodLookups = lookups.ToList();

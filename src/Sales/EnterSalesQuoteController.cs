@@ -459,7 +459,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 #pragma warning disable IDE0046
             // Only the normal form type builds and saves the container; other form types skip the
             // whole save preparation.
-            if (Context.SaleFormType != EnterSalesFormType.Normal)
+            if (Context.SaleFormType != EnterSalesFormType.SaleQuote)
             {
                 return;
             }
@@ -496,7 +496,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
         protected override void OnProcessContainerSuccess()
         {
 #pragma warning disable IDE0046
-            if (Context.SaleFormType != EnterSalesFormType.Normal)
+            if (Context.SaleFormType != EnterSalesFormType.SaleQuote)
             {
                 return;
             }

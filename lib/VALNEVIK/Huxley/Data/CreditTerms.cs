@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class CreditTerms : ICreditTerms
+    public class CreditTerms : ICreditTerms, ITerm
     {
         public PaymentTermsType PaymentType { get; set; } = PaymentTermsType.InAGivenNumberOfDays;
         public int NumberOfDaysForBalanceDue { get; set; } = 30;

@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal PercentCompleted { get; set; }
         bool ICardJob.IsActive => IsVisible;
         public bool IsReimbursed { get; set; }
+        bool IJob.IsTrackingReimbursements => IsReimbursed;
         bool IJobSummary.IsActive => IsVisible;
         bool IJobLookup.IsActive => IsVisible;
     }

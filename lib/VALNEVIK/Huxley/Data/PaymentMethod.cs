@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Data
         public bool IsNew => Id == 0;
         public string Description { get; set; }
         public PaymentType MethodType { get; set; }
+        PaymentType IPaymentMethodLookup.Type => MethodType;
     }
 }

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -19,10 +20,17 @@ namespace VALNEVIK.Huxley.Data
         public bool CanApplyBPay { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
-        public int? CategoryId { get; set; }
-        public decimal? CurrencyExchangeRate { get; set; }
         public string ForeignCurrencyCode { get; set; }
-        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
+        public List<InvoicePaymentSchedule> Schedules { get; set; } = new List<InvoicePaymentSchedule>();
+        [JsonIgnore]
+        public IList<IInvoicePaymentSchedule> PaymentSchedules
+        {
+            get { return Schedules.Cast<IInvoicePaymentSchedule>().ToList(); }
+            set { Schedules = (value ?? new List<IInvoicePaymentSchedule>()).Select(s => new InvoicePaymentSchedule { SaleEventId = Id, InstallmentNumber = s.InstallmentNumber, Description = s.Description, Type = s.Type, ReceivableAmount = s.ReceivableAmount, ReceivedAmount = s.ReceivedAmount, DueDate = s.DueDate, ScheduleStatus = s.ScheduleStatus }).ToList(); }
+        }
+        public TransactionSourceOption? TransactionSource { get; set; }
+        public int? MerchantFeeId { get; set; }
+        public decimal? MerchantFeeAmount { get; set; }
         [JsonIgnore]
         IList<ISaleEventLine> ISaleEvent.Lines => new SaleLineView(Lines);
         [JsonIgnore]

@@ -1,9 +1,24 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Data
 {
-    /// <summary>An order: a sale promised to the customer, posted only when made an invoice.</summary>
+    /// <summary>An order: a sale promised to the customer, posted only when made an invoice; deposits may be paid on it.</summary>
     public class SaleOrder : Sale, ISaleOrder
     {
+        public SaleOrderStatus Status { get; set; }
+        public string BackOrderedEventId { get; set; }
+        public decimal AmountPaidForeign { get; set; }
+        [JsonIgnore]
+        IList<ISaleLineBase> ISaleOrder.Lines => SaleLines;
+        [JsonIgnore]
+        public MutableAmount PaidToDate => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
+        public decimal PaidToDateForeign => AmountPaidForeign;
+        public bool IsForeignSale => ForeignCurrencyId != null;
     }
 }

@@ -74,5 +74,8 @@ namespace VALNEVIK.Huxley.API.Core
         SalesGST = SalesTaxOutputTax,
         PayrollSuperAnnuationExpenseAccount = SuperannuationExpense,
         PayrollSuperAnnuationPayableAccount = SuperannuationLiability,
+        BankAccount = Electronic,
+        Freight = SalesFreightSales,
+        UndepositedFundsAccount = UndepositedFunds
     }
 }

@@ -47,6 +47,9 @@ namespace VALNEVIK.Huxley.API.Entities
         System.DateTime? LockDate { get; set; }
         bool LockPeriods { get; set; }
         bool TrackCategories { get; set; }
+        bool DeleteInvoiceQuote { get; set; }
+        bool UseCreditLimitWarning { get; set; }
+        bool UseHybridLayout { get; set; }
         bool UseLiveCurrencyRates { get; set; }
         bool WarnTransactionNoJobAssigned { get; set; }
         bool UseOfflineBackupRestore { get; set; }

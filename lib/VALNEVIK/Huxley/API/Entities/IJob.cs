@@ -11,5 +11,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsHeader { get; set; }
         int? ParentJobId { get; set; }
         int? CustomerCardId { get; set; }
+        /// <summary>Whether expenses bought for the job are kept to charge back to the customer.</summary>
+        bool IsTrackingReimbursements { get; }
     }
 }

@@ -2,27 +2,21 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface ISaleEvent : IBusinessEventBase
+    public interface ISaleEvent : ISaleBase
     {
-        int? CardId { get; set; }
-        DateTime DateOccurred { get; set; }
-        string Memo { get; set; }
-        string CustomerPO { get; set; }
-        decimal TotalAmount { get; set; }
+        new decimal TotalAmount { get; set; }
         int? TaxCodeId { get; set; }
         int? AccountId { get; set; }
-        ICreditTerms CreditTerms { get; }
         bool IsOpen { get; }
         bool IsHistorical { get; }
         bool CanApplySurcharge { get; set; }
         /// <summary>1 when the invoice can be paid online, 0 when not.</summary>
         int? OnlinePaymentMethod { get; set; }
         bool CanApplyBPay { get; set; }
-        int? CategoryId { get; set; }
-        IDictionary<string, PropertyObject> Properties { get; }
         IList<ISaleEventLine> Lines { get; }
         /// <summary>The amount before tax.</summary>
         MutableAmount Amount { get; }
@@ -37,8 +31,12 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsForeignSale { get; }
         /// <summary>More has been paid or credited than the sale is for, leaving a credit.</summary>
         bool IsOverpaid { get; }
-        int? ForeignCurrencyId { get; }
         string ForeignCurrencyCode { get; }
-        decimal? CurrencyExchangeRate { get; }
+        /// <summary>The parts the invoice is to be paid in, when it has a payment schedule.</summary>
+        IList<IInvoicePaymentSchedule> PaymentSchedules { get; set; }
+        TransactionSourceOption? TransactionSource { get; }
+        /// <summary>The fee the online payment processor charged on the payment, if paid online.</summary>
+        int? MerchantFeeId { get; }
+        decimal? MerchantFeeAmount { get; }
     }
 }

@@ -1,13 +1,21 @@
-using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface ISaleOrder : IBusinessEventBase
+    public interface ISaleOrder : ISaleBase
     {
-        DateTime DateOccurred { get; }
-        decimal TotalAmount { get; }
-        ICreditTerms CreditTerms { get; }
         /// <summary>What is still to be paid on the order.</summary>
         decimal BalanceDue { get; }
+        SaleOrderStatus Status { get; set; }
+        /// <summary>The invoice whose items not yet shipped this order holds, if it was made for a back order.</summary>
+        string BackOrderedEventId { get; set; }
+        IList<ISaleLineBase> Lines { get; }
+        /// <summary>The deposits paid on the order.</summary>
+        MutableAmount PaidToDate { get; }
+        decimal PaidToDateForeign { get; }
+        bool IsForeignSale { get; }
     }
 }

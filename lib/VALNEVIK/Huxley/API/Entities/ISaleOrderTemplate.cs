@@ -5,5 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities
     /// <summary>A saved sale order that a recurring schedule records again.</summary>
     public interface ISaleOrderTemplate : IBusinessEventTemplate
     {
+        /// <summary>The customer of the template's sale.</summary>
+        int? CardId { get; }
     }
 }

@@ -1,11 +1,6 @@
-using System;
-
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface ISaleQuote : IBusinessEventBase
+    public interface ISaleQuote : ISaleBase
     {
-        DateTime DateOccurred { get; }
-        decimal TotalAmount { get; }
-        ICreditTerms CreditTerms { get; }
     }
 }

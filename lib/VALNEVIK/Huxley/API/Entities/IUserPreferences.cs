@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool IncludeItemsonTimeBillingInvoices { get; set; }
         bool UseBillingUnitForActivitySlips { get; set; }
         bool RoundTimerCalculatedTime { get; set; }
         int RoundTimerCalculatedTimeAction { get; set; }

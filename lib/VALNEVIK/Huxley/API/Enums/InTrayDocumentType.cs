@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.API.Enums
         PhysicalDocument,
         SupplierInvoice,
         Payment,
-        PurchaseOrder
+        PurchaseOrder,
+        Invoice,
+        SalesOrder,
+        SalesQuote
     }
 }

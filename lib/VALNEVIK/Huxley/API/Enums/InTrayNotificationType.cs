@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.API.Enums
         AllDocumentsUnlinked,
         LinkRequest,
         LinkConfirm,
-        UnlinkAllRequest
+        UnlinkAllRequest,
+        RefreshInTray,
+        UnlinkRequested
     }
 }

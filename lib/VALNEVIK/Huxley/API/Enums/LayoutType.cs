@@ -14,7 +14,6 @@ namespace VALNEVIK.Huxley.API.Enums
         ItemInvoice,
         Items,
         ItemsInvoice,
-        Misc,
         Miscellaneous,
         Payment,
         ProductInvoice,
@@ -28,12 +27,13 @@ namespace VALNEVIK.Huxley.API.Enums
         ServiceInvoice,
         ServiceSales,
         Simple,
-        Some,
         Spend,
         Standard,
         StockAdjustment,
         TimeBilling,
-        Timebilling,
-        Timesheet
+        Timesheet,
+        Misc = Miscellaneous,
+        Some = Miscellaneous,
+        Timebilling = TimeBilling
     }
 }

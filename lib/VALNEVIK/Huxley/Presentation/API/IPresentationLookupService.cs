@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IItemLookup> GetAllItemLookups();
         IEnumerable<IItemActivityLookup> GetItemActivityLookups();
         IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id);
+        IItemActivityLookup GetTimeBillingSaleItemLookupById(int id);
         IJobLookup GetJobLookupById(int id);
         ILocationLookup GetLocationLookupById(int id);
         IEnumerable<ILocationLookup> GetAllLocationLookups();

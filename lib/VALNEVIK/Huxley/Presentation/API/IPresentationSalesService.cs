@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<ISaleRegisterSummary> GetSaleInvoiceSummary(int? cardId);
         /// <summary>The customer's orders with what is still to be paid on them, oldest first.</summary>
         IEnumerable<ISaleRegisterSummary> GetSaleOrderSummary(int? cardId);
+        /// <summary>The customer's open orders and quotes dated in the period (either end may be left open), oldest first.</summary>
+        IEnumerable<ISaleRegisterSummary> GetSaleOrderAndQuoteSummary(int? cardId, DateTime? fromDate, DateTime? toDate);
         /// <summary>The discounts given (as credits applied) on the invoices.</summary>
         decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds);
         decimal? GetSaleEventDiscountAmountForeign(IEnumerable<int> saleEventIds);

@@ -47,5 +47,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 yield return new ValidationResult(Severity.Error, nameof(IJob.Identifier), "A job that has detail jobs under it cannot be deleted.");
             }
         }
+
+        public IEnumerable<IJob> GetJobsByCard(int cardId)
+        {
+            return Records.Where(j => j.CustomerCardId == cardId).Select(j => (IJob)Database.Copy(j)).ToList();
+        }
     }
 }

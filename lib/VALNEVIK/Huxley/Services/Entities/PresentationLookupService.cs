@@ -112,6 +112,8 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IItemActivityLookup GetTimeBillingSaleActivityLookupById(int id) => _database.Copy(_database.FindById<Activity>(id));
 
+        public IItemActivityLookup GetTimeBillingSaleItemLookupById(int id) => _database.Copy(_database.FindById<Item>(id));
+
         public IJobLookup GetJobLookupById(int id) => ById<IJobLookup>(id);
 
         public IEnumerable<IJobLookup> GetAllJobLookups() => All<IJobLookup>();

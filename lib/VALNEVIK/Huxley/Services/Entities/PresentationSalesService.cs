@@ -45,6 +45,15 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .Select(s => { var row = (SaleRegisterSummary)Row(s, "Order", SaleRegisterStatus.Order, names); row.BalanceDue = s.BalanceDue; return (ISaleRegisterSummary)row; }).ToList();
         }
 
+        public IEnumerable<ISaleRegisterSummary> GetSaleOrderAndQuoteSummary(int? cardId, DateTime? fromDate, DateTime? toDate)
+        {
+            var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
+            return _database.Table<SaleOrder>().Where(s => s.Status == API.Enums.SaleOrderStatus.Open).Select(s => Row(s, "Order", SaleRegisterStatus.Order, names))
+                .Concat(_database.Table<SaleQuote>().Select(s => Row(s, "Quote", SaleRegisterStatus.Quote, names)))
+                .Where(r => (cardId == null || r.CardId == cardId) && (fromDate == null || r.Date >= fromDate.Value) && (toDate == null || r.Date <= toDate.Value))
+                .OrderBy(r => r.Date).ToList();
+        }
+
         public decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds)
         {
             return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleEventLine>()).Where(l => saleEventIds.Contains(l.SaleEventId)).Sum(l => l.Amount.Value);

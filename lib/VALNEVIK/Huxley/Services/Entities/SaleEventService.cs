@@ -39,6 +39,27 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>A new sale for a finance charge, its amounts including tax.</summary>
+        public ISaleEventFreightLine GetNewFreightLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Freight);
+        }
+
+        public string GetNextEventId()
+        {
+            return SaleRules.NextNumber(Database, IdentifierSequenceEventType.SalesInvoice);
+        }
+
+        public string GetNextMiscEventId()
+        {
+            return SaleRules.NextMiscNumber(Records);
+        }
+
+        public void UpdateDocumentAction(IEnumerable<int> ids, DocumentAction documentAction)
+        {
+            SaleRules.SetDocumentAction(Records, ids, documentAction);
+            Database.Save();
+        }
+
         public ISaleEvent GetNewFinanceCharge()
         {
             var sale = (SaleEvent)GetNewItem();

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -18,6 +21,69 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override ISaleOrder GetNewItem()
         {
             return new SaleOrder { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public ISaleOrderFinancialLine GetNewLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleOrderFinancialLine GetNewMiscellaneousLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleOrderFinancialLine GetNewProfessionalLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleOrderItemLine GetNewItemLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleOrderTimeBillingLine GetNewTimeBillingLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleOrderHeaderLine GetNewHeaderLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Header);
+        }
+
+        public ISaleOrderSubTotalLine GetNewSubTotalLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.SubTotal);
+        }
+
+        public ISaleOrderFreightLine GetNewFreightLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Freight);
+        }
+
+        public string GetNextEventId()
+        {
+            return SaleRules.NextNumber(Database, IdentifierSequenceEventType.SalesOrder);
+        }
+
+        public string GetNextMiscEventId()
+        {
+            return SaleRules.NextMiscNumber(Records);
+        }
+
+        public void UpdateDocumentAction(IEnumerable<int> ids, DocumentAction documentAction)
+        {
+            SaleRules.SetDocumentAction(Records, ids, documentAction);
+            Database.Save();
+        }
+
+        public ISaleOrder GetSaleOrdersByBackOrderSaleEventId(int saleEventId)
+        {
+            var invoice = Database.Table<SaleEvent>().FirstOrDefault(s => s.Id == saleEventId);
+            var order = invoice == null ? null : Records.FirstOrDefault(o => o.BackOrderedEventId == invoice.InvoiceNumber);
+            return order == null ? null : Database.Copy(order);
         }
 
         public override ISaleOrder InsertItem(ISaleOrder item, out IEnumerable<IValidationResult> results)

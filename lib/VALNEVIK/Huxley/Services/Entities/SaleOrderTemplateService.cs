@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Services.EventTemplates;
@@ -10,6 +13,16 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         public SaleOrderTemplateService(CompanyFileDatabase database) : base(database)
         {
+        }
+
+        public void CopyEventToTemplate(ISaleOrder evt, ISaleOrderTemplate template)
+        {
+            ((SaleOrderTemplate)template).Event = Database.Copy(evt);
+        }
+
+        public IEnumerable<IValidationResult> ValidateTemplateFromEvent(ISaleOrder evt)
+        {
+            return SaleRules.Check(Database, (SaleOrder)Database.Copy(evt), Database.Table<SaleOrder>()).ToList();
         }
     }
 }

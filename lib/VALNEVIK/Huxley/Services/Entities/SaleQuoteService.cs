@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -18,6 +21,62 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override ISaleQuote GetNewItem()
         {
             return new SaleQuote { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public ISaleQuoteFinancialLine GetNewLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleQuoteFinancialLine GetNewMiscellaneousLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleQuoteFinancialLine GetNewProfessionalLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleQuoteItemLine GetNewItemLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleQuoteTimeBillingLine GetNewTimeBillingLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleQuoteHeaderLine GetNewHeaderLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Header);
+        }
+
+        public ISaleQuoteSubTotalLine GetNewSubTotalLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.SubTotal);
+        }
+
+        public ISaleQuoteFreightLine GetNewFreightLine()
+        {
+            return SaleRules.NewLine(Database, EnterSalesLineTypes.Freight);
+        }
+
+        public string GetNextEventId()
+        {
+            return SaleRules.NextNumber(Database, IdentifierSequenceEventType.SalesQuote);
+        }
+
+        public string GetNextMiscEventId()
+        {
+            return SaleRules.NextMiscNumber(Records);
+        }
+
+        public void UpdateDocumentAction(IEnumerable<int> ids, DocumentAction documentAction)
+        {
+            SaleRules.SetDocumentAction(Records, ids, documentAction);
+            Database.Save();
         }
 
         public override ISaleQuote InsertItem(ISaleQuote item, out IEnumerable<IValidationResult> results)

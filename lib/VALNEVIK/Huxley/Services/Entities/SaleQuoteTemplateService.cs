@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.Data;
@@ -9,6 +12,16 @@ namespace VALNEVIK.Huxley.Services.Entities
     {
         public SaleQuoteTemplateService(CompanyFileDatabase database) : base(database)
         {
+        }
+
+        public void CopyEventToTemplate(ISaleQuote evt, ISaleQuoteTemplate template)
+        {
+            ((SaleQuoteTemplate)template).Event = Database.Copy(evt);
+        }
+
+        public IEnumerable<IValidationResult> ValidateTemplateFromEvent(ISaleQuote evt)
+        {
+            return SaleRules.Check(Database, (SaleQuote)Database.Copy(evt), Database.Table<SaleQuote>()).ToList();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
@@ -13,7 +14,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
     /// Numbers, totals and checks that quotes, orders and invoices share. An item line's amount
-    /// is its quantity times its unit price; each line's tax comes from its tax code's rate, taken
+    /// is its quantity times its unit price less its discount; each line's tax comes from its tax code's rate, taken
     /// out of the amount when the sale is tax inclusive and added to it otherwise.
     /// </summary>
     public static class SaleRules
@@ -28,11 +29,45 @@ namespace VALNEVIK.Huxley.Services.Entities
         public static void MoveNumberOn(CompanyFileDatabase database, Sale sale)
         {
             var sequence = Sequence(database, TypeOf(sale));
-            if (sale.InvoiceNumber != sequence.DisplayID)
+            if (sale.InvoiceNumber == sequence.DisplayID)
             {
-                return;
+                sequence.DisplayID = CountUp(sequence.DisplayID);
             }
-            var number = sequence.DisplayID.ToCharArray();
+        }
+
+        /// <summary>
+        /// Miscellaneous sales are numbered apart from the others: the number after the last
+        /// miscellaneous sale of the kind stored, starting at M0000001.
+        /// </summary>
+        public static string NextMiscNumber(IEnumerable<Sale> stored)
+        {
+            var last = stored.Where(s => s.LayoutType == LayoutType.Miscellaneous && !string.IsNullOrEmpty(s.InvoiceNumber)).OrderByDescending(s => s.Id).Select(s => s.InvoiceNumber).FirstOrDefault();
+            return last == null ? "M0000001" : CountUp(last);
+        }
+
+        /// <summary>A new line of that kind, dated today; a freight line is credited to the linked freight income account.</summary>
+        public static SaleLine NewLine(CompanyFileDatabase database, EnterSalesLineTypes type)
+        {
+            return new SaleLine
+            {
+                LineType = type,
+                Date = type == EnterSalesLineTypes.Normal ? DateTime.Today : (DateTime?)null,
+                AccountId = type == EnterSalesLineTypes.Freight ? database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.Freight)?.AccountId : null
+            };
+        }
+
+        /// <summary>Marks the stored sales of those ids as to be printed, e-mailed or neither.</summary>
+        public static void SetDocumentAction(IEnumerable<Sale> stored, IEnumerable<int> ids, DocumentAction action)
+        {
+            foreach (var sale in stored.Where(s => ids.Contains(s.Id)))
+            {
+                sale.InvoiceDelivery = action;
+            }
+        }
+
+        private static string CountUp(string text)
+        {
+            var number = text.ToCharArray();
             var i = number.Length - 1;
             while (i >= 0 && number[i] == '9')
             {
@@ -41,12 +76,9 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (i >= 0 && char.IsDigit(number[i]))
             {
                 number[i]++;
-                sequence.DisplayID = new string(number);
+                return new string(number);
             }
-            else
-            {
-                sequence.DisplayID = new string(number).Insert(i + 1, "1");
-            }
+            return new string(number).Insert(i + 1, "1");
         }
 
         private static IdentifierSequenceEventType TypeOf(Sale sale)
@@ -64,7 +96,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (string.IsNullOrWhiteSpace(sale.InvoiceNumber))
             {
-                sale.InvoiceNumber = NextNumber(database, TypeOf(sale));
+                sale.InvoiceNumber = sale.LayoutType == LayoutType.Miscellaneous ? NextMiscNumber(stored) : NextNumber(database, TypeOf(sale));
             }
             if (sale.Uid == Guid.Empty)
             {
@@ -84,7 +116,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 if (line.Quantity != 0 && line.UnitPrice != 0)
                 {
-                    line.Amount = Math.Round(line.Quantity * line.UnitPrice, 2);
+                    line.Amount = Math.Round(line.Quantity * line.UnitPrice * (1 - line.Discount / 100), 2);
                 }
                 var rate = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.Rate ?? 0;
                 line.TaxAmount = Math.Round(sale.IsTaxInclusive ? line.Amount * rate / (100 + rate) : line.Amount * rate / 100, 2);

@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.SearchAccountsByName = preferences.SearchAccountsByName;
             settings.SearchCustomersById = preferences.SearchCustomersById;
             settings.SearchItemsByName = preferences.SearchItemsByName;
+            settings.IncludeItemsonTimeBillingInvoices = preferences.IncludeItemsonTimeBillingInvoices;
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
             settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
             settings.PromptForOldTaxTables = preferences.PromptForOldTaxTables;

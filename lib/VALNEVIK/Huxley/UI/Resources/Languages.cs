@@ -142,6 +142,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";
+        public static string EnterSales_Warning_ChangingLayoutWithLines => "Changing the layout clears the lines entered. Continue?";
+        public static string EnterSales_Warning_CustomerWithDifferentLayout => "This customer uses another layout. Changing the layout clears the lines entered. Continue?";
+        public static string EnterSalesBase_OnlinePayment_FeesApply => "Fees apply";
+        public static string EnterSalesBase_OnlinePayment_SurchargingOFF => "Surcharging is off";
+        public static string EnterSalesBase_OnlinePaymentsSetupButton_EnableOnlinePayments => "Enable online payments";
+        public static string EnterSalesBase_OnlinePaymentsSetupButton_GetSetup => "Get set up";
+        public static string EnterSalesBase_OnlinePaymentsSetupButton_InProgress => "Set-up in progress";
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
@@ -210,6 +217,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LinkedAccount_NoElectronicPaymentAccount => "Link an account for electronic payments first.";
+        public static string LinkedAccount_NoUndepositedFundsAccount => "Link an account for undeposited funds first.";
         public static string LoadTaxTables_LoadedMsg => "The tax tables dated {0:d} are loaded.";
         public static string LoadTaxTables_OverwriteMsg => "Tax tables dated {0:d} are loaded. Replace them with the tables dated {1:d}?";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";
@@ -290,6 +299,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
         public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
+        public static string PaymentOptionsDialog_Add_Payment_Options => "Add payment options";
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     {
         NotRegistered,
         Registered,
-        Deactivated
+        Deactivated,
+        Active,
+        Inactive
     }
 }

@@ -7,5 +7,7 @@ namespace VALNEVIK.Huxley.API.Services.Entities
     public interface IJobService : IBusinessObjectService<IJob>, IDeletingService
     {
         IEnumerable<IJob> GetDetailJobs();
+        /// <summary>The jobs done for the customer of that card.</summary>
+        IEnumerable<IJob> GetJobsByCard(int cardId);
     }
 }

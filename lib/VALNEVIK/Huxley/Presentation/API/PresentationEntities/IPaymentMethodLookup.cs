@@ -4,5 +4,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public interface IPaymentMethodLookup : ILookupKey
     {
         string Description { get; }
+        VALNEVIK.Huxley.API.Entities.PaymentType Type { get; }
     }
 }

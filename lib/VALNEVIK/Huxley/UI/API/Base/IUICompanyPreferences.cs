@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool LockPeriods { get; }
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
+        bool DeleteInvoiceQuote { get; }
+        bool UseCreditLimitWarning { get; }
+        bool UseHybridLayout { get; }
         bool WarnTransactionNoJobAssigned { get; }
         bool GroupUndepositedFunds { get; }
         PreferencesUseCategoryTrackingAction RequireCategory { get; }

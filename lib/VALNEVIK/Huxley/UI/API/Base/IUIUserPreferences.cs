@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int RoundTimerCalculatedTimeAction { get; }
         int RoundTimerCalculatedTimeIncrements { get; }
         bool SearchItemsByName { get; }
+        bool IncludeItemsonTimeBillingInvoices { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
         bool PromptForOldTaxTables { get; set; }

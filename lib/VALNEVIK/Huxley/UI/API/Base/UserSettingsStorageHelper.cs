@@ -37,6 +37,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
             return entry == null ? 0 : int.Parse(entry.Substring(prefix.Length));
         }
 
+        /// <summary>The text kept for the message and key (such as the user's answer), null when none is kept.</summary>
+        public static string GetShowMessageStringSetting(MessageOptionType type, string key)
+        {
+            var prefix = type + "|" + key + "=";
+            return Load().FirstOrDefault(s => s.StartsWith(prefix))?.Substring(prefix.Length);
+        }
+
         public static void SetShowMessageSetting(MessageOptionType type, string key, int value)
         {
             var prefix = type + "|" + key + "=";

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         TimeBilling,
         Invoice = SaleInvoice,
         Order = SaleOrder,
-        Quote = SaleQuote
+        Quote = SaleQuote,
+        SaleEvent = SaleInvoice
     }
 }

@@ -48,6 +48,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool PromptForOldTaxTables { get; set; } = true;
         public bool TrackCategories { get; set; }
+        public bool DeleteInvoiceQuote { get; set; }
+        public bool UseCreditLimitWarning { get; set; }
+        public bool UseHybridLayout { get; set; }
+        public bool IncludeItemsonTimeBillingInvoices { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }

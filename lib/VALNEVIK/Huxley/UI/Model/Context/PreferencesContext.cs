@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             settings.SearchAccountsByName = user.SearchAccountsByName;
             settings.SearchCustomersById = user.SearchCustomersById;
             settings.SearchItemsByName = user.SearchItemsByName;
+            settings.IncludeItemsonTimeBillingInvoices = user.IncludeItemsonTimeBillingInvoices;
             CreateService<ICompanyPreferencesService>().SetPreferences(preferences);
             return preferences;
         }

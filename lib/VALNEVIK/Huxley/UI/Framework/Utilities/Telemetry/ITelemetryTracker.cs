@@ -19,6 +19,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackPaymentScheduleFeedback(bool isDisplayed, int? easeOfUseScore = null, int? functionalityScore = null, string comments = null);
         void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action);
-        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
+        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null);
     }
 }

@@ -118,8 +118,13 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("Wizard", feature, observations));
         }
 
-        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
+        /// <summary>Tracks a transaction action, with how long it took when that is known.</summary>
+        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null)
         {
+            if (durationInMilliseconds.HasValue)
+            {
+                properties = new Dictionary<string, string>(properties) { ["DurationInMilliseconds"] = durationInMilliseconds.Value.ToString() };
+            }
             Track(new Trackable("Transaction", action.ToString(), properties));
         }
     }

@@ -476,6 +476,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             }
         }
 
+        public bool DeleteInvoiceQuote
+        {
+            get { return BusinessObject.DeleteInvoiceQuote; }
+            set
+            {
+                BusinessObject.DeleteInvoiceQuote = value;
+                OnPropertyChanged(nameof(DeleteInvoiceQuote));
+            }
+        }
+
+        public bool UseCreditLimitWarning
+        {
+            get { return BusinessObject.UseCreditLimitWarning; }
+            set
+            {
+                BusinessObject.UseCreditLimitWarning = value;
+                OnPropertyChanged(nameof(UseCreditLimitWarning));
+            }
+        }
+
+        public bool UseHybridLayout
+        {
+            get { return BusinessObject.UseHybridLayout; }
+            set
+            {
+                BusinessObject.UseHybridLayout = value;
+                OnPropertyChanged(nameof(UseHybridLayout));
+            }
+        }
+
         public bool TrackCategories
         {
             get { return BusinessObject.TrackCategories; }

@@ -1,12 +1,11 @@
-using System;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
-using VALNEVIK.Huxley.UI.Model.Facades.Cards;
-using VALNEVIK.Huxley.UI.Model.Interfaces;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
-    public class UISaleQuote : UIEntity<ISaleQuote>, IUISaleTerms
+    /// <summary>A quote: prices offered to a customer, made an order or an invoice later.</summary>
+    public class UISaleQuote : UIEnterSale<ISaleQuote, UISaleQuoteLineBase>
     {
         public UISaleQuote()
         {
@@ -16,18 +15,28 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        private UICreditTerms _creditTerms;
+        public override string SaleType => "Quote";
 
-        public bool IsInEditTemplateMode { get; set; }
-
-        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms));
-
-        public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
-
-        public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
-
-        public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
-
-        public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+        protected override UISaleQuoteLineBase WrapLine(ISaleLineBase line)
+        {
+            switch (line.LineType)
+            {
+                case EnterSalesLineTypes.Header:
+                    return new UISaleQuoteHeaderLine((ISaleQuoteHeaderLine)line);
+                case EnterSalesLineTypes.SubTotal:
+                    return new UISaleQuoteSubTotalLine((ISaleQuoteSubTotalLine)line);
+                case EnterSalesLineTypes.Freight:
+                    return new UISaleQuoteFinancialLine(line);
+            }
+            switch (KindOf(line))
+            {
+                case LayoutType.Item:
+                    return new UISaleQuoteItemLine((ISaleQuoteItemLine)line);
+                case LayoutType.TimeBilling:
+                    return new UISaleQuoteTimeBillingLine((ISaleQuoteTimeBillingLine)line);
+                default:
+                    return new UISaleQuoteLine((ISaleQuoteFinancialLine)line);
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
@@ -8,6 +9,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     public class UISaleRegister : UIObject<ISaleRegisterSummary>, IUISalesRegister
     {
         private bool _hasAttachedDocuments;
+        private UICardLookup _card;
 
         public UISaleRegister()
         {
@@ -28,6 +30,23 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public string InvoiceNumber => BusinessObject.InvoiceNumber;
 
         public DateTime Date => BusinessObject.Date;
+
+        public DateTime DateOccurred => Date;
+
+        public UICardLookup Card
+        {
+            get
+            {
+                ICardLookup card;
+                return _card ?? (BusinessObject.CardId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.CardId.Value, out card) ? BuildUIObject<ICardLookup, UICardLookup>(card) : null);
+            }
+        }
+
+        public void SetCardForAddress(UICardLookup card, bool setAddress)
+        {
+            _card = card;
+            OnPropertyChanged(nameof(Card));
+        }
 
         public string CustomerName => BusinessObject.CustomerName;
 

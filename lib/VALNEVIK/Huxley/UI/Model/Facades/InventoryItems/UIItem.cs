@@ -50,6 +50,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
 
         public bool IsNew => BusinessObject.IsNew;
 
+        public int? IncomeAccountId => BusinessObject.IncomeAccountId;
+
+        public bool IsInventoried => BusinessObject.IsInventoried;
+
+        /// <summary>
+        /// The price the item sells at for that many units: the price of the customer's price
+        /// level for the largest quantity break not above the units, else the base selling price.
+        /// </summary>
+        public decimal GetSoldItemPrice(int? priceLevelId, double quantity)
+        {
+            var sold = BusinessObject.SoldItem;
+            var level = sold?.PriceMatrix?.Where(p => p.PriceLevelId == priceLevelId && p.Quantity <= quantity).OrderByDescending(p => p.Quantity).FirstOrDefault();
+            return level?.PriceForQuantity ?? sold?.BaseSellingPrice ?? 0;
+        }
+
         public bool IsPurchasedStateChanged => BusinessObject.IsBought != _loadedBought;
 
         public bool IsSoldStateChanged => BusinessObject.IsSold != _loadedSold;

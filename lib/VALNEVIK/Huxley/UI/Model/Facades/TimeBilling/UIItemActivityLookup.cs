@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -14,5 +15,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
         }
 
         public bool IsActive => BusinessObject.IsActive;
+
+        public int Id => BusinessObject.Id;
+
+        public TimeBillingSaleType TimeBillingType => BusinessObject.TimeBillingType;
     }
 }

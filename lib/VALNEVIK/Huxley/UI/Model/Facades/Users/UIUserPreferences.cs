@@ -35,6 +35,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
             }
         }
 
+        public bool IncludeItemsonTimeBillingInvoices
+        {
+            get { return BusinessObject.IncludeItemsonTimeBillingInvoices; }
+            set
+            {
+                BusinessObject.IncludeItemsonTimeBillingInvoices = value;
+                OnPropertyChanged(nameof(IncludeItemsonTimeBillingInvoices));
+            }
+        }
+
         public bool SearchItemsByName
         {
             get { return BusinessObject.SearchItemsByName; }

@@ -6,6 +6,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
         Invoice,
         Order,
         Quote,
+        UnPaid,
+        Normal,
+        BackOrder,
         InvoiceOrder = Order,
         LastSaved = Order,
         Recorded = Invoice

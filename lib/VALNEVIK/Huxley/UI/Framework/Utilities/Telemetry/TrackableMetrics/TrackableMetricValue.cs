@@ -6,7 +6,10 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
         public enum TransactionAction
         {
             SaveTransaction,
-            Recorded
+            Recorded,
+            Quick,
+            Recur,
+            Save
         }
 
         public enum LendingHubAction

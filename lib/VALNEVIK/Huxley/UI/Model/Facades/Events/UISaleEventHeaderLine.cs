@@ -1,0 +1,21 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>A heading among the lines.</summary>
+    public class UISaleEventHeaderLine : UISaleEventLineBase, IUIObject<ISaleEventHeaderLine>
+    {
+        public UISaleEventHeaderLine(ISaleEventHeaderLine line) : base(line)
+        {
+        }
+
+        ISaleEventHeaderLine IUIObject<ISaleEventHeaderLine>.BusinessObject => (ISaleEventHeaderLine)BusinessObject;
+
+        void IUIObject<ISaleEventHeaderLine>.InjectBusinessObject(ISaleEventHeaderLine line)
+        {
+            InjectBusinessObject(line);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>A line of the sale that posts an amount to an income account.</summary>
+    public class UISaleOrderFinancialLine : UISaleOrderLineBase, IUIFinancialLine, IUIFinancialLineAccount
+    {
+        public UISaleOrderFinancialLine(ISaleLineBase line) : base(line)
+        {
+        }
+    }
+}

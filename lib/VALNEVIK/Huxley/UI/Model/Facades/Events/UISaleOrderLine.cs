@@ -1,0 +1,21 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>A service, professional or miscellaneous line: a description and an amount.</summary>
+    public class UISaleOrderLine : UISaleOrderFinancialLine, IUIDateLine, IUIObject<ISaleOrderFinancialLine>
+    {
+        public UISaleOrderLine(ISaleOrderFinancialLine line) : base(line)
+        {
+        }
+
+        ISaleOrderFinancialLine IUIObject<ISaleOrderFinancialLine>.BusinessObject => (ISaleOrderFinancialLine)BusinessObject;
+
+        void IUIObject<ISaleOrderFinancialLine>.InjectBusinessObject(ISaleOrderFinancialLine line)
+        {
+            InjectBusinessObject(line);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>An item line: units of an item at its price, less a discount.</summary>
+    public class UISaleQuoteItemLine : UISaleQuoteFinancialLine, IUIItemLine, IUIObject<ISaleQuoteItemLine>
+    {
+        public UISaleQuoteItemLine(ISaleQuoteItemLine line) : base(line)
+        {
+        }
+
+        ISaleQuoteItemLine IUIObject<ISaleQuoteItemLine>.BusinessObject => (ISaleQuoteItemLine)BusinessObject;
+
+        void IUIObject<ISaleQuoteItemLine>.InjectBusinessObject(ISaleQuoteItemLine line)
+        {
+            InjectBusinessObject(line);
+        }
+    }
+}
