@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 case UIViewType.EmailAssistant: return new CompanySendEmailProfileContext(session);
                 case UIViewType.ApplySaleReturn: return new ApplyToSaleContext(session);
+                case UIViewType.SaleQuoteView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleQuote };
                 default:
                     return session;
             }

@@ -308,6 +308,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
             { UIViewType.ReviewReportableTransactions, "Purchases.ReviewReportableTransactionsController" },
             { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
+            { UIViewType.SaleQuoteView, "Sales.EnterSalesQuoteController" },
             { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
             { UIViewType.SalesLinkedAccounts, "Setup.SalesLinkedAccountsController" },
             { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },

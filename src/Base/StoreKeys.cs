@@ -127,6 +127,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PaymentMethodId,
         SaleCommentId,
         SalePaymentMethodId,
-        SaleTaxInclusive
+        SaleTaxInclusive,
+        SaleDate,
+        SaleComment,
+        SaleLoadAction
     }
 }

@@ -28,6 +28,7 @@ using VALNEVIK.Huxley.UI.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.API.Templates;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model;
 using VALNEVIK.Huxley.UI.Model.Adapters;
@@ -93,7 +94,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             // here.
             switch (templateParam.TemplateType)
             {
-                case TemplateType.Quote:
+                case TemplateType.SaleQuoteSubTransaction:
                 {
                     switch (actionParam)
                     {

@@ -144,6 +144,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterSales_EventId_Label => "Invoice no.";
         public static string EnterSales_Warning_ChangingLayoutWithLines => "Changing the layout clears the lines entered. Continue?";
         public static string EnterSales_Warning_CustomerWithDifferentLayout => "This customer uses another layout. Changing the layout clears the lines entered. Continue?";
+        public static string EnterSalesBase_ddlTax_Code => "Tax code";
+        public static string EnterSalesBase_ddlTax_Code_NZ => "GST code";
         public static string EnterSalesBase_OnlinePayment_FeesApply => "Fees apply";
         public static string EnterSalesBase_OnlinePayment_SurchargingOFF => "Surcharging is off";
         public static string EnterSalesBase_OnlinePaymentsSetupButton_EnableOnlinePayments => "Enable online payments";

@@ -22,6 +22,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         CashPayment = SpendMoneyAccountTransaction,
         PurchaseInvoice = PurchaseBillSubTransaction,
         PurchaseOrder = PurchaseOrderSubTransaction,
-        PurchaseQuote = PurchaseQuoteSubTransaction
+        PurchaseQuote = PurchaseQuoteSubTransaction,
+        Order = SaleOrderSubTransaction,
+        RecurringInvoice = SaleInvoiceSubTransaction
     }
 }

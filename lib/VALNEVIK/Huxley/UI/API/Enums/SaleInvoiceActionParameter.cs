@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         None,
         TemplateScheduleEvent,
         EditTemplate,
-        RecurringInv
+        RecurringInv,
+        LoadFromRecurring = TemplateScheduleEvent
     }
 }

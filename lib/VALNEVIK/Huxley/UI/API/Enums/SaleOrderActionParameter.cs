@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         None,
         TemplateScheduleEvent,
         EditTemplate,
-        RecurringOrder
+        RecurringOrder,
+        EditRecurringOrderUsingTemplateSettings = TemplateScheduleEvent
     }
 }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         None,
         TemplateScheduleEvent,
         EditTemplate,
-        RecurringQuote
+        RecurringQuote,
+        New_ScheduleDocument = TemplateScheduleEvent,
+        Edit_ScheduleTemplate = EditTemplate
     }
 }
