@@ -35,6 +35,8 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 case UIViewType.EmailAssistant: return new CompanySendEmailProfileContext(session);
                 case UIViewType.ApplySaleReturn: return new ApplyToSaleContext(session);
+                case UIViewType.SaleInvoiceView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleInvoice };
+                case UIViewType.SaleOrderView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleOrder };
                 case UIViewType.SaleQuoteView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleQuote };
                 default:
                     return session;

@@ -308,6 +308,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
             { UIViewType.ReviewReportableTransactions, "Purchases.ReviewReportableTransactionsController" },
             { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
+            { UIViewType.SaleInvoiceView, "Sales.EnterSalesInvoiceController" },
+            { UIViewType.SaleOrderView, "Sales.EnterSalesOrderController" },
             { UIViewType.SaleQuoteView, "Sales.EnterSalesQuoteController" },
             { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
             { UIViewType.SalesLinkedAccounts, "Setup.SalesLinkedAccountsController" },

@@ -130,6 +130,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         SaleTaxInclusive,
         SaleDate,
         SaleComment,
-        SaleLoadAction
+        SaleLoadAction,
+        SaveOrder,
+        CommentSale,
+        SessionLastPaymentMethod,
+        NewSalePaymentType,
+        LayoutType,
+        DateOccured,
+        LastPaymentMethodId,
+        LastUsedSaleLayout,
+        LastUsedSaleInvoiceDate,
+        PaymentScheduleAnnouncementShown,
+        LastUsedInvoiceLayout,
+        LastUsedPaymentMethod
     }
 }

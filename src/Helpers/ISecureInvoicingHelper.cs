@@ -33,7 +33,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         /// <summary>
         /// Records a secure invoicing step; every detail is optional.
         /// </summary>
-        void TrackingSecureInvoicing(EmailMethods? emailMethod, ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId);
+        void TrackingSecureInvoicing(EmailMethods? emailMethod, ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId = null);
         void TrackingSecuringInvoiceViaOutlook(ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId, string featureId);
         void TrackingSecuringInvoiceViaPopeye(ActionStatus? actionStatus, DateTime? gracePeriodEndDate, string featureReference, Guid? invoiceId = null, string featureId = null);
         void TrackingSecureInvoicingDoNotAskAgain(string window);

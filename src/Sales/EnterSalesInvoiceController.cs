@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
     using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices;
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.API.Enums;
+    using VALNEVIK.Huxley.UI.Controllers.Base;
     using VALNEVIK.Huxley.UI.Controllers.Utils.Accounts;
     using VALNEVIK.Huxley.UI.Controllers.Utils.TaxCode;
 
@@ -2104,7 +2105,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
         public bool HasEarlyPaymentDiscount()
         {
             var discount = DataRecord?.BusinessObject?.CreditTerms?.DiscountForEarlyPayment;
-            return Math.Abs(discount.GetValueOrDefault()) > 0d;
+            return Math.Abs(discount.GetValueOrDefault()) > 0m;
         }
 
         public void SyncPaymentSchedule()

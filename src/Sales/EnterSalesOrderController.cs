@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
     using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.API.Enums;
+    using VALNEVIK.Huxley.UI.Controllers.Base;
     using VALNEVIK.Huxley.UI.API.Resources;
     using VALNEVIK.Huxley.UI.Framework.Exception;
     using VALNEVIK.Huxley.UI.Framework.Utilities;
@@ -523,7 +524,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                 if (EntInfo.Id == null)
                     return null;
 
-                orderContainer = Context.GetSaleOrderContainerById(EntInfo.Id.Value, false, 0);
+                orderContainer = Context.GetSaleOrderContainerById((int)EntInfo.Id, false, 0);
             }
 
 

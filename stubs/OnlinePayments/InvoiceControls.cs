@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Stubs
 
         public bool ShareEmail => false;
 
-        public bool? ShareLink => null;
+        public bool ShareLink => false;
 
         public ControlFlow ControlFlow => ControlFlow.ServicePreference;
     }

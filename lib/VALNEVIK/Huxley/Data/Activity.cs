@@ -24,5 +24,7 @@ namespace VALNEVIK.Huxley.Data
         public int? IncomeAccountId { get; set; }
         public int? SoldTaxCodeId { get; set; }
         public string UnitDescription { get; set; }
+        public string Description { get; set; }
+        public bool UseDescription { get; set; }
     }
 }

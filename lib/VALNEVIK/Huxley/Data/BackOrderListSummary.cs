@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Data
         public int? LocationId { get; set; }
         public decimal Quantity { get; set; }
         public decimal SellRatio { get; set; } = 1;
+        public decimal BuyRatio { get; set; } = 1;
         public BackOrderListAction Action { get; set; }
     }
 }

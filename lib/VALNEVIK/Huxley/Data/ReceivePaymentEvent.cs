@@ -17,10 +17,12 @@ namespace VALNEVIK.Huxley.Data
         public string Memo { get; set; }
         public int? AccountId { get; set; }
         public int? CardId { get; set; }
+        public int? CategoryId { get; set; }
         public bool IsTaxInclusive { get; set; }
         public MutableAmount Amount { get; set; } = new MutableAmount();
         public decimal? AmountForeign { get; set; }
         public int? ForeignCurrencyId { get; set; }
+        public string ForeignCurrencyCode { get; set; }
         public decimal? CurrencyExchangeRate { get; set; }
         public IPaymentDetails PaymentBankingDetails { get; set; } = new CardPaymentDetails();
         public DocumentAction ReceiptStatus { get; set; }

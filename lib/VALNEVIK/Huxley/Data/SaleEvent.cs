@@ -12,7 +12,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>An invoice (a negative total is a return): it is owed by the customer until paid.</summary>
-    public class SaleEvent : Sale, ISaleEvent, IAgedTransactionItem, IInvoiceLookup
+    public class SaleEvent : Sale, ISaleEvent, IAgedTransactionItem, IInvoiceLookup, IEntityUidSupport
     {
         public bool IsHistorical { get; set; }
         public bool CanApplySurcharge { get; set; } = true;
@@ -29,6 +29,8 @@ namespace VALNEVIK.Huxley.Data
             set { Schedules = (value ?? new List<IInvoicePaymentSchedule>()).Select(s => new InvoicePaymentSchedule { SaleEventId = Id, InstallmentNumber = s.InstallmentNumber, Description = s.Description, Type = s.Type, ReceivableAmount = s.ReceivableAmount, ReceivedAmount = s.ReceivedAmount, DueDate = s.DueDate, ScheduleStatus = s.ScheduleStatus }).ToList(); }
         }
         public TransactionSourceOption? TransactionSource { get; set; }
+        public bool UseSuppliedUid { get; set; }
+        Guid? IEntityUidSupport.UID { get => UID; set => Uid = value ?? Guid.Empty; }
         public int? MerchantFeeId { get; set; }
         public decimal? MerchantFeeAmount { get; set; }
         [JsonIgnore]

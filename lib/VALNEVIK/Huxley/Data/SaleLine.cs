@@ -11,10 +11,13 @@ namespace VALNEVIK.Huxley.Data
     /// discount), time billed for an activity, or a service or other amount, credited to an income
     /// account, with its tax code; or a heading, subtotal or the freight charged.
     /// </summary>
-    public class SaleLine : ISaleEventFinancialLine, ISaleEventItemLine, ISaleEventTimeBillingLine, ISaleEventHeaderLine, ISaleEventSubTotalLine, ISaleEventFreightLine,
+    public class SaleLine : ISaleEventLine, ISaleEventFinancialLine, ISaleEventItemLine, ISaleEventTimeBillingLine, ISaleEventHeaderLine, ISaleEventSubTotalLine, ISaleEventFreightLine,
         ISaleOrderFinancialLine, ISaleOrderItemLine, ISaleOrderTimeBillingLine, ISaleOrderHeaderLine, ISaleOrderSubTotalLine, ISaleOrderFreightLine,
         ISaleQuoteFinancialLine, ISaleQuoteItemLine, ISaleQuoteTimeBillingLine, ISaleQuoteHeaderLine, ISaleQuoteSubTotalLine, ISaleQuoteFreightLine
     {
+        /// <summary>The line's number on its sale, given when the sale is stored; 0 until then.</summary>
+        public int Id { get; set; }
+        public bool IsNew => Id == 0;
         public EnterSalesLineTypes LineType { get; set; }
         public string Description { get; set; }
         public int? ItemId { get; set; }
@@ -35,5 +38,9 @@ namespace VALNEVIK.Huxley.Data
         public int? JobId { get; set; }
         [JsonIgnore]
         MutableAmount ISaleEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
+        [JsonIgnore]
+        MutableAmount ISaleEventItemLine.UnitAmount => new MutableAmount(() => UnitPrice, v => UnitPrice = v);
+        decimal ISaleEventItemLine.UnitCount { get => Quantity; set => Quantity = value; }
+        decimal ISaleEventItemLine.PercentDiscount { get => Discount; set => Discount = value; }
     }
 }

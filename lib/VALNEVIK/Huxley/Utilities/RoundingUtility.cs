@@ -9,5 +9,11 @@ namespace VALNEVIK.Huxley.Utilities
         {
             return Math.Round(amount, 2, MidpointRounding.AwayFromZero);
         }
+
+        /// <summary>The amount to that many decimals (an exchange rate to eight), half away from zero.</summary>
+        public static decimal Round(decimal amount, int decimals)
+        {
+            return Math.Round(amount, decimals, MidpointRounding.AwayFromZero);
+        }
     }
 }

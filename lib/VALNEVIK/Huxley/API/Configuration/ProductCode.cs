@@ -40,6 +40,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Local20,
         AccountRightPlatinum,
         AccountRightBasic,
-        Retail
+        Retail,
+        Lagos,
+        PayrollFM
     }
 }

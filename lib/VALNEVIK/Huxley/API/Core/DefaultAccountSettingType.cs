@@ -76,6 +76,10 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollSuperAnnuationPayableAccount = SuperannuationLiability,
         BankAccount = Electronic,
         Freight = SalesFreightSales,
-        UndepositedFundsAccount = UndepositedFunds
+        UndepositedFundsAccount = UndepositedFunds,
+        AccountsReceivableAccount = AccountsReceivable,
+        InvoiceAssetAccount = AccountsReceivable,
+        InvoicePaymentClearingAccount = CollectedDeposits,
+        ExchangeRateGainLossAccount = CurrencyGainLoss
     }
 }

@@ -16,10 +16,12 @@ namespace VALNEVIK.Huxley.API.Entities
         /// <summary>The account the money goes into.</summary>
         int? AccountId { get; set; }
         int? CardId { get; set; }
+        int? CategoryId { get; set; }
         bool IsTaxInclusive { get; set; }
         MutableAmount Amount { get; }
         decimal? AmountForeign { get; set; }
         int? ForeignCurrencyId { get; set; }
+        string ForeignCurrencyCode { get; set; }
         decimal? CurrencyExchangeRate { get; set; }
         IPaymentDetails PaymentBankingDetails { get; set; }
         DocumentAction ReceiptStatus { get; set; }

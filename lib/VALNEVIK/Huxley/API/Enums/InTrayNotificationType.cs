@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.API.Enums
         LinkConfirm,
         UnlinkAllRequest,
         RefreshInTray,
-        UnlinkRequested
+        UnlinkRequested,
+        DocumentsReceived
     }
 }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<ISaleRegisterSummary> GetSaleOrderSummary(int? cardId);
         /// <summary>The customer's open orders and quotes dated in the period (either end may be left open), oldest first.</summary>
         IEnumerable<ISaleRegisterSummary> GetSaleOrderAndQuoteSummary(int? cardId, DateTime? fromDate, DateTime? toDate);
+        /// <summary>How many of the item to build or buy at the location.</summary>
+        IBuildOrBuySummary GetBuildOrBuySummary(int itemId, int? locationId, decimal quantity);
         /// <summary>The discounts given (as credits applied) on the invoices.</summary>
         decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds);
         decimal? GetSaleEventDiscountAmountForeign(IEnumerable<int> saleEventIds);

@@ -54,6 +54,12 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .OrderBy(r => r.Date).ToList();
         }
 
+        public IBuildOrBuySummary GetBuildOrBuySummary(int itemId, int? locationId, decimal quantity)
+        {
+            var location = locationId ?? _database.Table<Location>().FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
+            return new BuildOrBuySummary { ItemId = itemId, LocationId = location, Quantity = quantity };
+        }
+
         public decimal? GetSaleEventDiscountAmount(IEnumerable<int> saleEventIds)
         {
             return Discounts().SelectMany(d => d.Lines.OfType<ISettleSaleReturnToSaleEventLine>()).Where(l => saleEventIds.Contains(l.SaleEventId)).Sum(l => l.Amount.Value);

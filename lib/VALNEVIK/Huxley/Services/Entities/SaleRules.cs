@@ -112,6 +112,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return;
             }
             var taxCodes = database.Table<TaxCode>();
+            foreach (var line in sale.Lines.Where(l => l.Id == 0))
+            {
+                line.Id = sale.Lines.Max(l => l.Id) + 1;
+            }
             foreach (var line in sale.Lines)
             {
                 if (line.Quantity != 0 && line.UnitPrice != 0)

@@ -142,6 +142,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";
+        public static string EnterSales_ViewOnlineInvoice_SecureInvoicingMessageBox_Expired_Title => "Secure invoicing has expired";
         public static string EnterSales_Warning_ChangingLayoutWithLines => "Changing the layout clears the lines entered. Continue?";
         public static string EnterSales_Warning_CustomerWithDifferentLayout => "This customer uses another layout. Changing the layout clears the lines entered. Continue?";
         public static string EnterSalesBase_ddlTax_Code => "Tax code";
@@ -151,6 +152,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterSalesBase_OnlinePaymentsSetupButton_EnableOnlinePayments => "Enable online payments";
         public static string EnterSalesBase_OnlinePaymentsSetupButton_GetSetup => "Get set up";
         public static string EnterSalesBase_OnlinePaymentsSetupButton_InProgress => "Set-up in progress";
+        public static string EnterSalesBase_SecureInvoicingMessageBox_UnableToEmailThisInvoiceTitle => "Unable to e-mail this invoice";
+        public static string EnterSalesBase_SecureInvoicingMessageBox_UnableToViewInvoiceOnlineTitle => "Unable to view this invoice online";
+        public static string EnterSalesBase_SecureInvoicingMessageBox_UpgradeToSecureInvoicingTitle => "Upgrade to secure invoicing";
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
@@ -292,13 +296,17 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Outlook_Settings_CustomField2 => "Custom field 2";
         public static string Outlook_Settings_CustomField3 => "Custom field 3";
         public static string Outlook_Settings_DefaultFolder => "Use the default contacts folder";
+        public static string PartPayment_AddPaymentScheduleButton_Text => "Add payment schedule";
         public static string PartPayment_DeleteScheduleDialog_Body => "The payment schedule of this invoice will be deleted.";
         public static string PartPayment_DeleteScheduleDialog_Delete_Button => "Delete";
         public static string PartPayment_DeleteScheduleDialog_Title => "Delete payment schedule?";
+        public static string PartPayment_EditPaymentScheduleButton_Text => "Edit payment schedule";
         public static string PartPayment_OnlinePaymentsRequiredDialog_AboutOnlinePayments_LinkText => "About online payments";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
+        public static string PartPayment_PaymentDatesNeedToBeUpdated_ErrorText => "Some payment dates are before the invoice date. Update them.";
+        public static string PartPayment_ScheduleMustMatchInvoiceBalance_ErrorText => "The payment schedule must add up to the invoice's balance due.";
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
         public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string PaymentOptionsDialog_Add_Payment_Options => "Add payment options";
@@ -363,6 +371,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SecureInvoicingMessageBox_Expired_Content_Paragraph_2 => "Find out more or contact us from your account.";
         public static string SecureInvoicingMessageBox_FrontBook_BulkEmail_Content => "Sending several invoices by e-mail at once needs secure invoicing.";
         public static string SecureInvoicingMessageBox_FrontBook_BulkEmail_Title => "Secure invoicing needed";
+        public static string SecureInvoicingMessageBox_FrontBook_SingleEmail_Content => "Set up secure invoicing to e-mail invoices.";
+        public static string SecureInvoicingMessageBox_FrontBook_SingleEmail_Title => "E-mail invoice";
+        public static string SecureInvoicingMessageBox_FrontBook_ViewOnlineInvoice_Content => "Set up secure invoicing to view invoices online.";
+        public static string SecureInvoicingMessageBox_FrontBook_ViewOnlineInvoice_Title => "View invoice online";
         public static string SecureInvoicingMessageBox_GetStartedButtonText => "Get started";
         public static string SecureInvoicingMessageBox_HelpLinkText => "Secure invoicing help";
         public static string SecureInvoicingMessageBox_IdVerificationLinkText => "Verify your identity";
@@ -373,7 +385,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SecureInvoicingMessageBox_Submission_Expired_Content_Paragraph_1 => "The time to finish your online payments application has ended.";
         public static string SecureInvoicingMessageBox_Submission_Expired_Content_Paragraph_2 => "Contact us from your account to finish it.";
         public static string SecureInvoicingMessageBox_Submission_Expired_UnableToEmailInvoices_Title => "Unable to e-mail invoices";
+        public static string SecureInvoicingMessageBox_Submission_Expired_UnableToViewInvoiceOnline_Title => "Unable to view invoices online";
         public static string SecureInvoicingMessageBox_UnableToEmailTheseInvoices_Message => "These invoices can only be e-mailed as secure online invoices.";
+        public static string SecureInvoicingMessageBox_UnableToEmailThisInvoice_Message => "This invoice can't be e-mailed until secure invoicing is set up.";
+        public static string SecureInvoicingMessageBox_UnableToViewInvoiceOnline_Message => "This invoice can't be viewed online until secure invoicing is set up.";
         public static string SecureInvoicingMessageBox_UpgradeNow => "Upgrade now";
         public static string SendEmail_ContactEmailInComplete_Content => "Your company's contact e-mail address is missing or not valid, so customers can't reply about online payments. Add an e-mail address to your company information, or send anyway.";
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface ISaleEventFinancialLine : ISaleEventLine, ISaleLineBase
+    public interface ISaleEventFinancialLine : ISaleLineBase
     {
     }
 }

@@ -7,7 +7,7 @@ namespace VALNEVIK.Huxley.API.Entities.MerchantConfig
     {
         DateTime? GracePeriodEndDate { get; }
         bool ShareEmail { get; }
-        bool? ShareLink { get; }
+        bool ShareLink { get; }
         ControlFlow ControlFlow { get; }
     }
 }

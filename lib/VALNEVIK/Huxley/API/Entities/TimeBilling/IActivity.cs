@@ -14,5 +14,8 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling
         int? IncomeAccountId { get; set; }
         int? SoldTaxCodeId { get; set; }
         string UnitDescription { get; set; }
+        string Description { get; set; }
+        /// <summary>Whether sales of the activity take its description rather than its name.</summary>
+        bool UseDescription { get; set; }
     }
 }

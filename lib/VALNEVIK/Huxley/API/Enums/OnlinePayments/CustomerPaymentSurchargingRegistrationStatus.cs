@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         Registered,
         Deactivated,
         Active,
-        Inactive
+        Inactive,
+        CustomerPaymentSurchargingEnabled
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     public enum OperationSourceType
     {
         EmailWebFlow,
-        UserInterface
+        UserInterface,
+        Customer
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     public enum PaymentIdentificationOperation
     {
         ActivityStatementList,
-        EmailSubject
+        EmailSubject,
+        GetOnlineInvoiceViewInvoiceLink
     }
 }

@@ -7,6 +7,8 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         ActivityStatement,
         AssistData,
         EmailText,
-        EmailSubject
+        EmailSubject,
+        Invoice,
+        SaleType
     }
 }

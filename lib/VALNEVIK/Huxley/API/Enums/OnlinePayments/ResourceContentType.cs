@@ -2,6 +2,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
 {
     public enum ResourceContentType
     {
-        Text
+        Text,
+        CustomType
     }
 }

@@ -8,8 +8,7 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface IIntReceivePaymentEventService : IEventService<IReceivePaymentEvent>, IReceivePaymentEventService
     {
         string GetNextEventId();
-        IReceivePaymentToSaleEventLine GetNewSaleEventLine();
-        IReceivePaymentToSaleOrderLine GetNewSaleOrderLine();
+        new IReceivePaymentEvent GetNewItem();
         /// <summary>Whether the payment paid a deposit on an order that has since been made an invoice.</summary>
         bool IsLinkedToConvertedDeposit(IReceivePaymentEvent payment);
         /// <summary>The merchant fees paid out of the given payments.</summary>

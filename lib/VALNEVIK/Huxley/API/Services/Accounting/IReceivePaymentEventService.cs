@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
@@ -8,5 +9,8 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     {
         /// <summary>The journal a payment posts, in the file's currency, with the given journals of the sales it settles.</summary>
         IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals);
+        IReceivePaymentEvent GetNewItem();
+        IReceivePaymentToSaleEventLine GetNewSaleEventLine();
+        IReceivePaymentToSaleOrderLine GetNewSaleOrderLine();
     }
 }

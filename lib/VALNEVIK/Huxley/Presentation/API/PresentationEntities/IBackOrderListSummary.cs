@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         int? LocationId { get; }
         decimal Quantity { get; }
         decimal SellRatio { get; }
+        /// <summary>Stock units in one buying unit of the item.</summary>
+        decimal BuyRatio { get; }
         BackOrderListAction Action { get; set; }
     }
 }

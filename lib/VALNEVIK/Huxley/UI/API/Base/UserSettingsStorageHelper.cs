@@ -54,6 +54,17 @@ namespace VALNEVIK.Huxley.UI.API.Base
             File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(settings));
         }
 
+        /// <summary>Keeps a text for the message and key (such as the user's answer), replacing the one kept.</summary>
+        public static void SetShowMessageSetting(MessageOptionType type, string key, string value)
+        {
+            var prefix = type + "|" + key + "=";
+            var settings = Load();
+            settings.RemoveWhere(s => s.StartsWith(prefix));
+            settings.Add(prefix + value);
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+            File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(settings));
+        }
+
         private static HashSet<string> Load()
         {
             return File.Exists(SettingsPath) ? JsonConvert.DeserializeObject<HashSet<string>>(File.ReadAllText(SettingsPath)) : new HashSet<string>();

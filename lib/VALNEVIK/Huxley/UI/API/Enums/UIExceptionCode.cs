@@ -57,7 +57,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         NoObjectLoaded,
         CantFindComment,
+        ApplicationCacheNotLoaded,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

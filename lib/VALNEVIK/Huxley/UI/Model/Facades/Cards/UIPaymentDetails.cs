@@ -21,15 +21,38 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         public enum PaymentDetailsServices
         {
-            BankAccountFields
+            BankAccountFields,
+            PaymentMethod,
+            Invoice
         }
 
-        /// <summary>New details holding only the chosen fields of these.</summary>
-        public UIPaymentDetails Clone(PaymentDetailsServices fields)
+        /// <summary>
+        /// New details holding only the chosen fields of these: the bank account, or the payment
+        /// method with its card and notes (the method of the defaults given when these have none).
+        /// </summary>
+        public UIPaymentDetails Clone(PaymentDetailsServices fields, IPaymentDetails defaults = null)
         {
-            var copy = new UIPaymentDetails(new Data.CardPaymentDetails { BankDetails = BusinessObject.BankDetails });
+            var details = new Data.CardPaymentDetails();
+            if (fields == PaymentDetailsServices.BankAccountFields)
+            {
+                details.BankDetails = BusinessObject.BankDetails;
+            }
+            else
+            {
+                details.PaymentMethodId = BusinessObject.PaymentMethodId != 0 ? BusinessObject.PaymentMethodId : defaults?.PaymentMethodId ?? 0;
+                details.CardName = CardDetails.CardName;
+                details.CardNumber = CardDetails.CardNumber;
+                details.Notes = CardDetails.Notes;
+            }
+            var copy = new UIPaymentDetails(details);
             copy.SetContext(Context);
             return copy;
+        }
+
+        public int PaymentMethodId
+        {
+            get { return BusinessObject.PaymentMethodId; }
+            set { BusinessObject.PaymentMethodId = value; OnPropertyChanged(nameof(PaymentMethodId)); OnPropertyChanged(nameof(PaymentMethod)); }
         }
 
         private ICardPaymentDetails CardDetails => (ICardPaymentDetails)BusinessObject;

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleEventHeaderLine IUIObject<ISaleEventHeaderLine>.BusinessObject => (ISaleEventHeaderLine)BusinessObject;
+        public new ISaleEventHeaderLine BusinessObject => (ISaleEventHeaderLine)base.BusinessObject;
+
+        ISaleEventHeaderLine IUIObject<ISaleEventHeaderLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleEventHeaderLine>.InjectBusinessObject(ISaleEventHeaderLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleEventItemLine IUIObject<ISaleEventItemLine>.BusinessObject => (ISaleEventItemLine)BusinessObject;
+        public new ISaleEventItemLine BusinessObject => (ISaleEventItemLine)base.BusinessObject;
+
+        ISaleEventItemLine IUIObject<ISaleEventItemLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleEventItemLine>.InjectBusinessObject(ISaleEventItemLine line)
         {

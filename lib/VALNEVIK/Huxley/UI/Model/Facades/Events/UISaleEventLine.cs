@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleEventFinancialLine IUIObject<ISaleEventFinancialLine>.BusinessObject => (ISaleEventFinancialLine)BusinessObject;
+        public new ISaleEventFinancialLine BusinessObject => (ISaleEventFinancialLine)base.BusinessObject;
+
+        ISaleEventFinancialLine IUIObject<ISaleEventFinancialLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleEventFinancialLine>.InjectBusinessObject(ISaleEventFinancialLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleEventSubTotalLine IUIObject<ISaleEventSubTotalLine>.BusinessObject => (ISaleEventSubTotalLine)BusinessObject;
+        public new ISaleEventSubTotalLine BusinessObject => (ISaleEventSubTotalLine)base.BusinessObject;
+
+        ISaleEventSubTotalLine IUIObject<ISaleEventSubTotalLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleEventSubTotalLine>.InjectBusinessObject(ISaleEventSubTotalLine line)
         {

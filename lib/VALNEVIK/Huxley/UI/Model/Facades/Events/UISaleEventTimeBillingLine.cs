@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleEventTimeBillingLine IUIObject<ISaleEventTimeBillingLine>.BusinessObject => (ISaleEventTimeBillingLine)BusinessObject;
+        public new ISaleEventTimeBillingLine BusinessObject => (ISaleEventTimeBillingLine)base.BusinessObject;
+
+        ISaleEventTimeBillingLine IUIObject<ISaleEventTimeBillingLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleEventTimeBillingLine>.InjectBusinessObject(ISaleEventTimeBillingLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleOrderHeaderLine IUIObject<ISaleOrderHeaderLine>.BusinessObject => (ISaleOrderHeaderLine)BusinessObject;
+        public new ISaleOrderHeaderLine BusinessObject => (ISaleOrderHeaderLine)base.BusinessObject;
+
+        ISaleOrderHeaderLine IUIObject<ISaleOrderHeaderLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleOrderHeaderLine>.InjectBusinessObject(ISaleOrderHeaderLine line)
         {

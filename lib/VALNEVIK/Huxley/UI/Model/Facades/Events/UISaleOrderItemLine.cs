@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleOrderItemLine IUIObject<ISaleOrderItemLine>.BusinessObject => (ISaleOrderItemLine)BusinessObject;
+        public new ISaleOrderItemLine BusinessObject => (ISaleOrderItemLine)base.BusinessObject;
+
+        ISaleOrderItemLine IUIObject<ISaleOrderItemLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleOrderItemLine>.InjectBusinessObject(ISaleOrderItemLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleOrderFinancialLine IUIObject<ISaleOrderFinancialLine>.BusinessObject => (ISaleOrderFinancialLine)BusinessObject;
+        public new ISaleOrderFinancialLine BusinessObject => (ISaleOrderFinancialLine)base.BusinessObject;
+
+        ISaleOrderFinancialLine IUIObject<ISaleOrderFinancialLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleOrderFinancialLine>.InjectBusinessObject(ISaleOrderFinancialLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleOrderSubTotalLine IUIObject<ISaleOrderSubTotalLine>.BusinessObject => (ISaleOrderSubTotalLine)BusinessObject;
+        public new ISaleOrderSubTotalLine BusinessObject => (ISaleOrderSubTotalLine)base.BusinessObject;
+
+        ISaleOrderSubTotalLine IUIObject<ISaleOrderSubTotalLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleOrderSubTotalLine>.InjectBusinessObject(ISaleOrderSubTotalLine line)
         {

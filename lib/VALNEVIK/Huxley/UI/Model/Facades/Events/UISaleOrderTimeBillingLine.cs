@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleOrderTimeBillingLine IUIObject<ISaleOrderTimeBillingLine>.BusinessObject => (ISaleOrderTimeBillingLine)BusinessObject;
+        public new ISaleOrderTimeBillingLine BusinessObject => (ISaleOrderTimeBillingLine)base.BusinessObject;
+
+        ISaleOrderTimeBillingLine IUIObject<ISaleOrderTimeBillingLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleOrderTimeBillingLine>.InjectBusinessObject(ISaleOrderTimeBillingLine line)
         {

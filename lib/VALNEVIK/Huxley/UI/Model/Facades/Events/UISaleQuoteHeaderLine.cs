@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleQuoteHeaderLine IUIObject<ISaleQuoteHeaderLine>.BusinessObject => (ISaleQuoteHeaderLine)BusinessObject;
+        public new ISaleQuoteHeaderLine BusinessObject => (ISaleQuoteHeaderLine)base.BusinessObject;
+
+        ISaleQuoteHeaderLine IUIObject<ISaleQuoteHeaderLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleQuoteHeaderLine>.InjectBusinessObject(ISaleQuoteHeaderLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleQuoteItemLine IUIObject<ISaleQuoteItemLine>.BusinessObject => (ISaleQuoteItemLine)BusinessObject;
+        public new ISaleQuoteItemLine BusinessObject => (ISaleQuoteItemLine)base.BusinessObject;
+
+        ISaleQuoteItemLine IUIObject<ISaleQuoteItemLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleQuoteItemLine>.InjectBusinessObject(ISaleQuoteItemLine line)
         {

@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleQuoteFinancialLine IUIObject<ISaleQuoteFinancialLine>.BusinessObject => (ISaleQuoteFinancialLine)BusinessObject;
+        public new ISaleQuoteFinancialLine BusinessObject => (ISaleQuoteFinancialLine)base.BusinessObject;
+
+        ISaleQuoteFinancialLine IUIObject<ISaleQuoteFinancialLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleQuoteFinancialLine>.InjectBusinessObject(ISaleQuoteFinancialLine line)
         {

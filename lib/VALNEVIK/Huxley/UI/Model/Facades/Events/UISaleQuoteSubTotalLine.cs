@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleQuoteSubTotalLine IUIObject<ISaleQuoteSubTotalLine>.BusinessObject => (ISaleQuoteSubTotalLine)BusinessObject;
+        public new ISaleQuoteSubTotalLine BusinessObject => (ISaleQuoteSubTotalLine)base.BusinessObject;
+
+        ISaleQuoteSubTotalLine IUIObject<ISaleQuoteSubTotalLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleQuoteSubTotalLine>.InjectBusinessObject(ISaleQuoteSubTotalLine line)
         {

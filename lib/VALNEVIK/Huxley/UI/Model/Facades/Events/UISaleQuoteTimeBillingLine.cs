@@ -11,7 +11,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        ISaleQuoteTimeBillingLine IUIObject<ISaleQuoteTimeBillingLine>.BusinessObject => (ISaleQuoteTimeBillingLine)BusinessObject;
+        public new ISaleQuoteTimeBillingLine BusinessObject => (ISaleQuoteTimeBillingLine)base.BusinessObject;
+
+        ISaleQuoteTimeBillingLine IUIObject<ISaleQuoteTimeBillingLine>.BusinessObject => BusinessObject;
 
         void IUIObject<ISaleQuoteTimeBillingLine>.InjectBusinessObject(ISaleQuoteTimeBillingLine line)
         {

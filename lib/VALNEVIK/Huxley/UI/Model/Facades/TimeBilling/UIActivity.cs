@@ -38,6 +38,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
             set { BusinessObject.Name = value; OnPropertyChanged(nameof(ActivityName)); }
         }
 
+        public string Description => BusinessObject.Description;
+
+        public bool UseDescription => BusinessObject.UseDescription;
+
         /// <summary>The account the activity's sales go to, read from the company file on first use.</summary>
         public UIAccount IncomeAccount
         {
