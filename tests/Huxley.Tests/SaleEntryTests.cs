@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
@@ -10,6 +11,8 @@ using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
@@ -23,11 +26,12 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class SaleEntryTests
     {
-        private const int Receivables = 1, Income = 2, Bank = 3, Undeposited = 4, GstCollected = 5, Freight = 6, Customer = 1, Gst = 1;
+        private const int Receivables = 1, Income = 2, Bank = 3, Undeposited = 4, GstCollected = 5, Freight = 6, Customer = 1, Gst = 1, Widget = 1;
 
         /// <summary>Receivables, income, bank, undeposited funds, GST collected and freight accounts, linked; GST at 10%; a customer.</summary>
         private static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
+            file.Presenter.MessageBoxAlert = new FailingAlert();
             var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
             database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
             database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
@@ -41,6 +45,8 @@ namespace Huxley.Tests
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.UndepositedFunds, AccountId = Undeposited });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.Freight, AccountId = Freight });
             database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+            database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget", IsSold = true, IsInventory = true, IncomeAccountId = Income, SoldItem = new SoldItem { BaseSellingPrice = 50m, SellTaxCodeId = Gst } });
+            database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = Widget, Date = DateTime.Today, Reference = "OPEN", Quantity = 10, Amount = 200m });
             database.Save();
             return database;
         }
@@ -103,6 +109,113 @@ namespace Huxley.Tests
                 Assert.Equal(20m, reopened.DataRecord.Freight);
                 Assert.Equal(242m, reopened.GetSaleAmount());
             }
+        }
+
+        private static TController NewSale<TController>(OpenCompanyFile file, UIViewType viewType, EntityInfo entityInfo = null) where TController : class, IController, IControllerBusinessObject, ISalesControllerBase
+        {
+            var sale = Loaded(file.Open<TController>(viewType, entityInfo ?? new EntityInfo(EditMode.New)));
+            if (sale.SelectedCard == null)
+            {
+                ((IUIEnterSales)sale.GetDataRecord()).Card = CustomerLookup(sale.Context);
+                sale.SetDefaultValuesForCard();
+            }
+            return sale;
+        }
+
+        private static decimal Balance(OpenCompanyFile file, int accountId)
+        {
+            return ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == accountId).CurrentBalance;
+        }
+
+        [Fact]
+        public void An_item_invoice_with_a_discount_and_a_payment_taken_posts_and_is_owed_less_the_payment_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var invoice = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                invoice.IsInitialisingLayout = false;
+                Assert.True(invoice.SetLayoutType(LayoutType.Item, false));
+                var line = (UISaleEventItemLine)invoice.AddNewLine(EnterSalesLineTypes.Normal);
+                line.ItemId = Widget;
+                line.UnitCount = 4;
+                line.PercentDiscount = 10;
+                Assert.Equal(180m, line.Amount);
+                Assert.Equal(198m, invoice.GetSaleAmount());
+                invoice.DataRecord.IsBankAccount = true;
+                invoice.DataRecord.PaidToday = 50m;
+
+                invoice.SaveChanges(new[] { invoice.GetDataRecord() });
+                file.Reopen();
+
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var stored = database.Table<SaleEvent>().Single();
+                Assert.Equal(198m, stored.TotalAmount);
+                Assert.Equal(148m, stored.BalanceDue);
+                Assert.Equal(148m, Balance(file, Receivables));
+                Assert.Equal(180m, Balance(file, Income));
+                Assert.Equal(18m, Balance(file, GstCollected));
+                Assert.Equal(50m, Balance(file, Bank));
+                Assert.Equal(6, database.Table<ItemMovement>().Where(m => m.ItemId == Widget).Sum(m => m.Quantity));
+                Assert.Equal(198m, database.Table<CardRegister>().Where(r => r.CardId == Customer).Sum(r => r.Amount));
+                var row = file.Context().CreateService<IPresentationSalesService>().GetSaleInvoiceSummary(Customer).Single();
+                Assert.Equal(148m, row.BalanceDue);
+                var reopened = Loaded(file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(null, stored.Id, EditMode.Edit)));
+                Assert.Equal(LayoutType.Item, reopened.GetCurrentLayoutType());
+                Assert.Equal(148m, reopened.GetSaleBalanceDue());
+                Assert.Equal(4m, ((UISaleEventItemLine)reopened.DataRecord.Lines.Single()).UnitCount);
+            }
+        }
+
+        [Fact]
+        public void An_order_with_a_deposit_becomes_an_invoice_owed_less_the_deposit_and_the_order_is_gone()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var order = NewSale<EnterSalesOrderController>(file, UIViewType.SaleOrderView);
+                var line = (UISaleOrderLine)order.AddNewLine(EnterSalesLineTypes.Normal);
+                line.Account = Reference<UIAccount, IAccount>(order.Context, Income);
+                line.Amount = 300m;
+                order.DataRecord.IsBankAccount = false;
+                order.DataRecord.PaidToday = 100m;
+                order.SaveChanges(new[] { order.GetDataRecord() });
+                file.Reopen();
+
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var stored = database.Table<SaleOrder>().Single();
+                Assert.Equal(200m, stored.BalanceDue);
+                Assert.Equal(100m, Balance(file, Undeposited));
+                Assert.Equal(200m, file.Context().CreateService<IPresentationSalesService>().GetSaleOrderSummary(Customer).Single().BalanceDue);
+
+                var invoice = Loaded(file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView,
+                    new EntityInfo(null, null, EditMode.New, EnterSalesFormType.SaleInvoice, stored.Id, null, SaleRegisterLoadAction.ConvertOrderToInvoice, null)));
+                Assert.True(invoice.IsConverted);
+                Assert.Equal(300m, invoice.GetSaleAmount());
+                Assert.Equal(100m, invoice.DataRecord.PaidToday);
+                invoice.DataRecord.CustomerPO = "PO 7";
+                invoice.SaveChanges(new[] { invoice.GetDataRecord() });
+                file.Reopen();
+
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Empty(database.Table<SaleOrder>());
+                var sale = database.Table<SaleEvent>().Single();
+                Assert.Equal(300m, sale.TotalAmount);
+                Assert.Equal(200m, sale.BalanceDue);
+                Assert.Equal(200m, Balance(file, Receivables));
+                Assert.Equal(300m, Balance(file, Income));
+            }
+        }
+
+        /// <summary>A screen that would ask or tell something fails the test with its message instead of waiting for an answer.</summary>
+        private class FailingAlert : IMessageBoxAlert
+        {
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) { throw new InvalidOperationException(message); }
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) { throw new InvalidOperationException(message); }
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) { throw new InvalidOperationException(message); }
+            public DialogResult ShowErrorMessage(string message) { throw new InvalidOperationException(message); }
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) { throw new InvalidOperationException(message); }
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) { throw new InvalidOperationException(message); }
         }
     }
 }

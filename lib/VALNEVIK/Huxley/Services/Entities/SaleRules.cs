@@ -155,6 +155,22 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
             }
+            var customer = database.Table<Card>().FirstOrDefault(c => c.Id == sale.CardId)?.SellingDetails;
+            var total = sale.Lines == null ? sale.TotalAmount : sale.Lines.Sum(l => l.Amount) + (sale.IsTaxInclusive ? 0 : sale.Lines.Sum(l => l.TaxAmount));
+            if (sale is SaleEvent && total > 0 && customer != null)
+            {
+                var settings = database.Single<CompanySettings>();
+                var owed = database.Table<SaleEvent>().Where(s => s.CardId == sale.CardId && s.Id != sale.Id).Sum(s => s.BalanceDue) + total - sale.AmountPaid;
+                if (customer.IsOnHold)
+                {
+                    yield return new ValidationResult(Severity.Error, "CardId", "The customer is on credit hold.");
+                }
+                else if (settings.UseCreditLimitWarning && customer.CreditLimit > 0 && owed > customer.CreditLimit && settings.LimitCreditType != PreferencesIfCreditLimitExceededOnSaleAction.None)
+                {
+                    yield return new ValidationResult(settings.LimitCreditType == PreferencesIfCreditLimitExceededOnSaleAction.NeverAllow ? Severity.Error : Severity.Warning, "CardId",
+                        string.Format("The customer would owe {0:N2}, over their credit limit of {1:N2}.", owed, customer.CreditLimit));
+                }
+            }
             if (stored.Any(s => s.Id != sale.Id && s.InvoiceNumber == sale.InvoiceNumber))
             {
                 yield return new ValidationResult(Severity.Warning, "InvoiceNumber", "This number is already used.");

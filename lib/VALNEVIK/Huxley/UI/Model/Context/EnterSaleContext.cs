@@ -22,6 +22,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.Utilities.Eventing;
 
@@ -241,6 +242,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 : new SaleEventContainer();
             var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
+            args.ValidationResults.AddRange(Check(container));
             if (args.ValidationResults.Any(r => r.Severity == Severity.Error))
             {
                 throw new HuxleyUIValidationException(args.ValidationResults.Where(r => r.Severity == Severity.Error).ToList());
@@ -281,6 +283,20 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return new SaveResult { SavedObject = saved };
         }
 
+        /// <summary>The checks the sale's service makes when it is recorded, so warnings can be confirmed first.</summary>
+        private IEnumerable<IUIValidationResult> Check(ISaleContainer container)
+        {
+            var template = container is SaleQuoteContainer q ? q.IsInEditTemplateMode : container is SaleOrderContainer o ? o.IsInEditTemplateMode : ((SaleEventContainer)container).IsInEditTemplateMode;
+            var sale = (container as SaleQuoteContainer)?.SaleQuote ?? (container as SaleOrderContainer)?.SaleOrder ?? (ISaleBase)((container as SaleEventContainer)?.SaleEvent);
+            if (sale == null || template)
+            {
+                return Enumerable.Empty<IUIValidationResult>();
+            }
+            var validator = (IValidator)(sale is ISaleQuote ? (object)Quotes : sale is ISaleOrder ? (object)Orders : Invoices);
+            bool conversionIssue;
+            return ModelUtils.ConvertIResultToUIResult(validator.Validate(sale, Enumerable.Empty<string>()).ToList(), this, out conversionIssue);
+        }
+
         private ISaleBase Record(SaleQuoteContainer container)
         {
             var quote = container.SaleQuote;
@@ -304,10 +320,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 templates.UpdateItem(container.TemplateSource);
                 return order;
             }
+            var convertedQuote = order.IsNew ? (_container as SaleOrderContainer)?.ConvertedSaleQuote : null;
             order = order.IsNew ? Orders.InsertItem(order) : Orders.UpdateItem(order);
-            if (container.ResetParameters?.SaleId != null)
+            if (convertedQuote != null)
             {
-                RemoveConvertedQuote(container.ResetParameters.SaleId.Value);
+                RemoveConvertedQuote(convertedQuote.Id);
             }
             var depositAccount = container.IsPaymentBankAccount ? LinkedAccountId(DefaultAccountSettingType.BankAccount) : LinkedAccountId(DefaultAccountSettingType.UndepositedFundsAccount);
             ReceivePayment(order, container.PaidToday, depositAccount, container.PaymentDetails, new ReceivePaymentToSaleOrderLine { SaleOrderId = order.Id });
@@ -328,8 +345,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 templates.UpdateItem(container.SaleEventTemplate);
                 return invoice;
             }
-            var parameters = container.ResetParameters;
-            var convertedOrder = parameters?.LoadingAction == SaleEventContainerLoadingAction.OrderConvertedToEvent ? Database.Table<SaleOrder>().FirstOrDefault(o => o.Id == parameters.SaleId) : null;
+            // What the invoice converts is known from when it was started; the screen's reset parameters describe the next new one.
+            var started = invoice.IsNew ? _container as SaleEventContainer : null;
+            var convertedOrder = started?.ConvertedSaleOrder == null ? null : Database.Table<SaleOrder>().FirstOrDefault(o => o.Id == started.ConvertedSaleOrder.Id);
             if (invoice.IsNew && convertedOrder != null)
             {
                 // The deposits paid on the order are paid on the invoice it becomes.
@@ -341,9 +359,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 Database.Table<SaleOrder>().Remove(convertedOrder);
                 Database.Save();
             }
-            if (parameters?.LoadingAction == SaleEventContainerLoadingAction.QuoteConvertedToEvent)
+            if (started?.ConvertedSaleQuote != null)
             {
-                RemoveConvertedQuote(parameters.SaleId);
+                RemoveConvertedQuote(started.ConvertedSaleQuote.Id);
             }
             if (container.HasPayment)
             {
