@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
@@ -204,6 +205,110 @@ namespace Huxley.Tests
                 Assert.Equal(200m, sale.BalanceDue);
                 Assert.Equal(200m, Balance(file, Receivables));
                 Assert.Equal(300m, Balance(file, Income));
+            }
+        }
+
+        [Fact]
+        public void Totals_follow_the_tax_basis_and_switching_it_keeps_each_amount_before_tax()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var invoice = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                invoice.DataRecord.IsTaxInclusive = true;
+                var line = (UISaleEventLine)invoice.AddNewLine(EnterSalesLineTypes.Normal);
+                line.Account = Reference<UIAccount, IAccount>(invoice.Context, Income);
+                line.TaxCode = Reference<UITaxCode, ITaxCode>(invoice.Context, Gst);
+                line.Amount = 110m;
+                Assert.Equal(10m, invoice.DataRecord.TaxTotal);
+                Assert.Equal(110m, invoice.GetSaleAmount());
+
+                invoice.DataRecord.IsTaxInclusive = false;
+                Assert.Equal(100m, line.Amount);
+                Assert.Equal(110m, invoice.GetSaleAmount());
+                line.Amount = 200m;
+                Assert.Equal(220m, invoice.GetSaleAmount());
+
+                invoice.SaveChanges(new[] { invoice.GetDataRecord() });
+                var stored = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single();
+                Assert.Equal(220m, stored.TotalAmount);
+                Assert.Equal(20m, stored.TaxTotal);
+            }
+        }
+
+        [Fact]
+        public void Items_short_are_back_ordered_on_an_order_pending_for_the_invoice()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var invoice = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                invoice.IsInitialisingLayout = false;
+                invoice.SetLayoutType(LayoutType.Item, false);
+                var line = (UISaleEventItemLine)invoice.AddNewLine(EnterSalesLineTypes.Normal);
+                line.ItemId = Widget;
+                line.UnitCount = 12;
+
+                Assert.True(invoice.IsNegativeInventory(out var shortList));
+                Assert.Equal(2m, shortList.Single().Quantity);
+                invoice.PerformBackOrderThis(shortList.ToList());
+                Assert.Equal(10m, line.UnitCount);
+                Assert.Equal(2m, line.UnitBackOrder);
+                Assert.True(invoice.HasBackOrderInLine());
+                invoice.SaveChanges(new[] { invoice.GetDataRecord() });
+                file.Reopen();
+
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var sale = database.Table<SaleEvent>().Single();
+                Assert.Equal(550m, sale.TotalAmount);
+                Assert.Equal(0, database.Table<ItemMovement>().Where(m => m.ItemId == Widget).Sum(m => m.Quantity));
+                var backOrder = database.Table<SaleOrder>().Single();
+                Assert.Equal(SaleOrderStatus.Pending, backOrder.Status);
+                Assert.Equal(sale.InvoiceNumber, backOrder.BackOrderedEventId);
+                Assert.Equal(2m, backOrder.Lines.Single().Quantity);
+                Assert.Equal(110m, backOrder.TotalAmount);
+                var reopened = Loaded(file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(null, sale.Id, EditMode.Edit)));
+                Assert.True(reopened.HasBackOrderLink);
+            }
+        }
+
+        [Fact]
+        public void A_sale_is_refused_for_a_customer_on_hold_or_an_overpayment_and_a_number_in_use_needs_consent()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                Func<EnterSalesInvoiceController> invoiceOf100 = () =>
+                {
+                    var sale = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                    var line = (UISaleEventLine)sale.AddNewLine(EnterSalesLineTypes.Normal);
+                    line.Account = Reference<UIAccount, IAccount>(sale.Context, Income);
+                    line.Amount = 100m;
+                    return sale;
+                };
+
+                database.Table<Card>().Single().SellingDetails.IsOnHold = true;
+                database.Save();
+                var held = invoiceOf100();
+                Assert.Throws<HuxleyUIValidationException>(() => held.SaveChanges(new[] { held.GetDataRecord() }));
+                file.Presenter.CloseAllFormsExcept();
+                database.Table<Card>().Single().SellingDetails.IsOnHold = false;
+                database.Save();
+
+                var overpaid = invoiceOf100();
+                overpaid.DataRecord.PaidToday = 120m;
+                Assert.Throws<HuxleyUIValidationException>(() => overpaid.SaveChanges(new[] { overpaid.GetDataRecord() }));
+                overpaid.DataRecord.PaidToday = 100m;
+                overpaid.SaveChanges(new[] { overpaid.GetDataRecord() });
+                file.Presenter.CloseAllFormsExcept();
+                var first = database.Table<SaleEvent>().Single();
+                Assert.Equal(0m, first.BalanceDue);
+
+                var again = invoiceOf100();
+                again.DataRecord.EventId = first.InvoiceNumber;
+                again.OnSaveWarningsHandler += args => args.Proceed = false;
+                Assert.Throws<HuxleyUIException>(() => again.SaveChanges(new[] { again.GetDataRecord() }));
+                Assert.Single(database.Table<SaleEvent>());
             }
         }
 

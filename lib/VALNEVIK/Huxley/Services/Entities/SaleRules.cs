@@ -65,6 +65,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>What the sale is for from its lines as entered, tax included.</summary>
+        public static decimal Total(Sale sale)
+        {
+            return sale.Lines == null ? sale.TotalAmount : sale.Lines.Sum(l => l.Amount) + (sale.IsTaxInclusive ? 0 : sale.Lines.Sum(l => l.TaxAmount));
+        }
+
         private static string CountUp(string text)
         {
             var number = text.ToCharArray();
@@ -156,7 +162,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 yield return new ValidationResult(Severity.Error, "Lines", "Enter at least one line with an amount.");
             }
             var customer = database.Table<Card>().FirstOrDefault(c => c.Id == sale.CardId)?.SellingDetails;
-            var total = sale.Lines == null ? sale.TotalAmount : sale.Lines.Sum(l => l.Amount) + (sale.IsTaxInclusive ? 0 : sale.Lines.Sum(l => l.TaxAmount));
+            var total = Total(sale);
             if (sale is SaleEvent && total > 0 && customer != null)
             {
                 var settings = database.Single<CompanySettings>();

@@ -293,8 +293,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 return Enumerable.Empty<IUIValidationResult>();
             }
             var validator = (IValidator)(sale is ISaleQuote ? (object)Quotes : sale is ISaleOrder ? (object)Orders : Invoices);
+            var results = validator.Validate(sale, Enumerable.Empty<string>()).ToList();
+            var paidToday = (container as SaleOrderContainer)?.PaidToday ?? (container as SaleEventContainer)?.PaidToday ?? 0;
+            var paidBefore = (sale as Sale)?.AmountPaid ?? 0;
+            if (paidToday != 0 && paidToday + paidBefore > Services.Entities.SaleRules.Total((Sale)sale))
+            {
+                results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The payment of {0:N2} is more than the {1:N2} still owed on the sale.", paidToday, Services.Entities.SaleRules.Total((Sale)sale) - paidBefore)));
+            }
             bool conversionIssue;
-            return ModelUtils.ConvertIResultToUIResult(validator.Validate(sale, Enumerable.Empty<string>()).ToList(), this, out conversionIssue);
+            return ModelUtils.ConvertIResultToUIResult(results, this, out conversionIssue);
         }
 
         private ISaleBase Record(SaleQuoteContainer container)
