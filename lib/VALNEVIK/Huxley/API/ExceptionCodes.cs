@@ -91,5 +91,6 @@ namespace VALNEVIK.Huxley.API
         InvalidCompanyFileName,
         CannotUploadFileToCloud_NothingToUpload,
         M21024_ERROR_COULD_NOT_RETRIEVE_CHECKEDIN_DETAILS,
+        CannotGetAnOnlineInvoiceLink,
     }
 }

@@ -41,5 +41,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccountRightPlatinum,
         AccountRightBasic,
         Unknown,
+        Retail,
+        Lagos,
+        PayrollFM,
     }
 }

@@ -8,14 +8,15 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
-        Inquery = Question,
         Message,
         Exclamation,
         Common,
+        Inquery = Question,
         IconError = Error,
         Info = Information,
         Success = Information,
         ErrorIcon = Error,
-        WarningIcon = Warning
+        WarningIcon = Warning,
+        Alert = Exclamation,
     }
 }

@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     {
         NotRegistered,
         Registered,
-        Deactivated
+        Deactivated,
+        Active,
+        Inactive,
+        CustomerPaymentSurchargingEnabled
     }
 }

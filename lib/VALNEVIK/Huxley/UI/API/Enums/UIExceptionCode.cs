@@ -56,7 +56,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -1,14 +1,19 @@
-using System;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
-using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
-    /// <summary>A sale order entered on its screen, with the payment its credit terms ask for.</summary>
-    public class UISaleOrderPayment : UIEntity<ISaleOrder>, IUISaleTerms
+    /// <summary>
+    /// A sale order entered on its screen, with the deposit paid with it: how it is paid and
+    /// whether it goes to the bank or to undeposited funds.
+    /// </summary>
+    public class UISaleOrderPayment : UISaleOrder
     {
+        private UIPaymentDetails _paymentDetails;
+        private bool _isBankAccount;
+        private decimal _paidToday;
+        private decimal? _paidTodayForeign;
+
         public UISaleOrderPayment()
         {
         }
@@ -17,18 +22,58 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        private UICreditTerms _creditTerms;
+        public UIPaymentDetails PaymentDetails
+        {
+            get { return _paymentDetails; }
+            set { _paymentDetails = value; OnPropertyChanged(nameof(PaymentDetails)); }
+        }
 
-        public bool IsInEditTemplateMode { get; set; }
+        /// <summary>Whether the customer's card keeps the payment details entered here.</summary>
+        public bool UpdateCustomerPaymentDetails { get; set; }
 
-        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms));
+        public bool IsEditPaymentMethodAllowed { get; set; }
 
-        public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
+        /// <summary>Whether the deposit goes to the bank account; otherwise to undeposited funds.</summary>
+        public bool IsBankAccount
+        {
+            get { return _isBankAccount; }
+            set { _isBankAccount = value; OnPropertyChanged(nameof(IsBankAccount)); OnPropertyChanged(nameof(IsUndepositedFund)); }
+        }
 
-        public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
+        public bool IsUndepositedFund
+        {
+            get { return !_isBankAccount; }
+            set { IsBankAccount = !value; }
+        }
 
-        public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
+        public string BankAccountName { get; set; }
 
-        public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+        public string UndepositedFundBankAccount { get; set; }
+
+        /// <summary>The deposit paid now, with the order.</summary>
+        public decimal PaidToday
+        {
+            get { return _paidToday; }
+            set { _paidToday = value; OnPropertyChanged(nameof(PaidToday)); OnPropertyChanged(nameof(BalanceDue)); }
+        }
+
+        public decimal? PaidTodayForeign
+        {
+            get { return _paidTodayForeign; }
+            set { _paidTodayForeign = value; OnPropertyChanged(nameof(PaidTodayForeign)); }
+        }
+
+        /// <summary>The deposits paid on the order before.</summary>
+        public decimal PaidToDate => BusinessObject.PaidToDate.Value;
+
+        public decimal PaidToDateForeign => BusinessObject.PaidToDateForeign;
+
+        public decimal BalanceDue => Amount.Value - PaidToDate - PaidToday;
+
+        protected override void OnTotalsChanged()
+        {
+            base.OnTotalsChanged();
+            OnPropertyChanged(nameof(BalanceDue), true);
+        }
     }
 }
