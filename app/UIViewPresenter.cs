@@ -279,6 +279,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
             { UIViewType.ReceiveMoneyHelperRecap, "CashTransactions.ReceiveMoneyHelperRecapController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
+            { UIViewType.Reconcile, "Banking.ReconcileAccountsController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
             { UIViewType.RecurringPurchasesList, "ToDoList.RecurringPurchasesListController" },
             { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },

@@ -840,9 +840,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             decimal? clearedBalance = Context.GetContainerObject().ReconcileTotal;
 
             decimal? calculatedStatementBalance;
-            if (_reconcileAccountHeader.Account.AccountType == AccountType.Asset
-                || _reconcileAccountHeader.Account.AccountType == AccountType.ExpensesAndOverheads
-                || _reconcileAccountHeader.Account.AccountType == AccountType.Liability
+            if (_reconcileAccountHeader.Account.AccountType == AccountType.Liability
                 || _reconcileAccountHeader.Account.AccountType == AccountType.Income)
             {
                 // Asset, expense, liability and income accounts use this branch: cleared deposits

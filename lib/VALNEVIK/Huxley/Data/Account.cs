@@ -24,6 +24,10 @@ namespace VALNEVIK.Huxley.Data
         public string BankAccountNumber { get; set; }
         public string ABAAccountNumber { get; set; }
         public ProfitSplitStatus ProfitSplitStatus { get; set; }
+        public System.DateTime? LastReconcileDate { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public string AccountName => Name;
 
         /// <summary>The header account above this one in the list; worked out by the list that shows it, not stored.</summary>
         [Newtonsoft.Json.JsonIgnore]

@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>A journal line a business event posts, with what the event says about it.</summary>
-    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit
+    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit, IJournalLine
     {
         public int BusinessEventId { get; set; }
         public Guid BusinessEventUid { get; set; }
@@ -29,6 +29,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsPeriod13 { get; set; }
         public bool IsReconciled { get; set; }
         public bool IsBankFeedMatch { get; set; }
+        public int JournalLineId { get; set; }
+        public bool Cleared { get; set; }
         public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
 
         [Newtonsoft.Json.JsonIgnore]

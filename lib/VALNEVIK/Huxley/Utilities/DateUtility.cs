@@ -66,6 +66,12 @@ namespace VALNEVIK.Huxley.Utilities
             return date?.GetEndOfDay();
         }
 
+        /// <summary>The same moment marked as of the given kind (local, universal or unspecified).</summary>
+        public static DateTime ToKind(this DateTime date, DateTimeKind kind)
+        {
+            return DateTime.SpecifyKind(date, kind);
+        }
+
         public static Func<DateTime> TodayForClient = () => DateTime.Today;
 
         public static DateTime OneWeekFromTodayForClient()

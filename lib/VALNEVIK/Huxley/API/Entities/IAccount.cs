@@ -20,5 +20,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool CreateBankFile { get; set; }
         string BankAccountNumber { get; set; }
         string ABAAccountNumber { get; set; }
+        string AccountName { get; }
+        System.DateTime? LastReconcileDate { get; set; }
     }
 }

@@ -35,5 +35,6 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
         /// <summary>The detail jobs kept for the customer card.</summary>
         IEnumerable<ICardJob> GetCardJobs(int cardId);
+        IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter);
     }
 }

@@ -24,6 +24,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             _schedules = new ScheduleService(database);
         }
 
+        public IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter)
+        {
+            return BankLines.Unreconciled(_database, filter.AccountId, filter.StatementDate);
+        }
+
         public IEnumerable<ICardJob> GetCardJobs(int cardId)
         {
             return _database.Table<Job>().Where(j => j.CustomerCardId == cardId && !j.IsHeader).OrderBy(j => j.Identifier).Select(j => (ICardJob)_database.Copy(j)).ToList();

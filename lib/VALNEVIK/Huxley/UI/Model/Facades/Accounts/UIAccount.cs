@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 {
-    public class UIAccount : UIEntity<IAccount>
+    public class UIAccount : UIEntity<IAccount>, IUIAccount
     {
         private UITaxCode _linkedTaxCode;
 
@@ -96,6 +96,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         }
 
         public decimal? CurrentBalance => BusinessObject.CurrentBalance;
+
+        /// <summary>Accounts are kept in the home currency only: no foreign currency, no foreign balance.</summary>
+        public int? ForeignCurrencyId => null;
+
+        public decimal? CurrentBalanceForeign => null;
+
+        public string PaddedAccountNumber => BusinessObject.Identifier;
 
         public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
 

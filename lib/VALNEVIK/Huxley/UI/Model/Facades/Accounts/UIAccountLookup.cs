@@ -29,6 +29,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         public string DisplayAccountText => BusinessObject.Identifier + " " + BusinessObject.Name;
         public bool IsHeader => BusinessObject.IsHeader;
 
+        public bool IsHeaderAccount => BusinessObject.IsHeader;
+
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
         public IUIEntity GetUIEntityFromLookup()
         {

@@ -156,12 +156,34 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
     /// <summary>A UI model whose business object type is not known where it is used.</summary>
     public abstract class UIObject
     {
-        public abstract bool CanPerformSave { get; }
+        private IUIContext _objectContext;
 
-        public abstract void SetContext(IUIContext context);
+        /// <summary>Tells bound views that a property of a model without a business object changed.</summary>
+        public event PropertyChangedEventHandler ModelPropertyChanged;
 
-        public abstract void SetValidator(IValidator validator);
+        /// <summary>A model without a business object has nothing to save.</summary>
+        public virtual bool CanPerformSave => false;
 
-        public abstract IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules();
+        protected IValidator ObjectValidator { get; private set; }
+
+        public virtual void SetContext(IUIContext context)
+        {
+            _objectContext = context;
+        }
+
+        public virtual void SetValidator(IValidator validator)
+        {
+            ObjectValidator = validator;
+        }
+
+        public virtual IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules()
+        {
+            return _objectContext?.GetObjectRules(GetType()) ?? Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        protected void InvokeUIPropertyChanged(string propertyName)
+        {
+            ModelPropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }

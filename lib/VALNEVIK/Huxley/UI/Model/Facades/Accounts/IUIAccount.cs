@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
+{
+    public interface IUIAccount
+    {
+        int Id { get; }
+    }
+}
