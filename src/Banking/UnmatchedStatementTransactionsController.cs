@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.CashTransactions;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.LookupControls;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Extensions;
 using AccountType = VALNEVIK.Huxley.API.Entities.SubAccountType;
 

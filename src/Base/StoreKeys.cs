@@ -116,6 +116,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         TransferMoneyDateTime,
         UIPrintReceiptsEmailFilter,
         UIPrintReceiptsFilter,
+        UnmodifiedStatementLineTransactionDate,
         LastAccountUsed,
         LastAccountIdUsed,
         LastDateOccurred,

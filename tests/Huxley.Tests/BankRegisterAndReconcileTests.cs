@@ -74,5 +74,36 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { true, true, false }, reconcile.DataList.Select(l => l.ClearedCheckState));
             }
         }
+
+        [Fact]
+        public void A_statement_file_clears_the_lines_it_matches_and_an_unmatched_line_is_matched_to_a_listed_transaction()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var path = System.IO.Path.Combine(file.Folder, "statement.qif");
+                System.IO.File.WriteAllText(path, "!Type:Bank\nD01/12/2026\nT-110.00\nPRent\n^\nD03/12/2026\nT55.05\nPDeposit\n^\nDnot a date\nT5\n^\n");
+                var reconcile = OpenReconcile(file, -55m, Statement);
+                IEnumerable<VALNEVIK.Huxley.API.Services.Banking.IStatementImportResult> results = null;
+                var lines = reconcile.ImportStatement(path, ref results).ToList();
+                Assert.Equal(new[] { 110m, 0m }, lines.Select(l => l.Withdrawal ?? 0m));
+                Assert.Equal(1, results.Count(r => r.Type == VALNEVIK.Huxley.API.Services.Banking.ImportResultType.Rejected));
+
+                var unmatched = file.Open<UnmatchedStatementTransactionsController>(UIViewType.UnmatchedStatementTransactions, new EntityInfo(new object[] { reconcile.ReconcileAccountHeader.Account, lines, null, (Action<string>)(a => { }), false }));
+                Assert.Equal(2, unmatched.BankStatementLinesList.Count());
+                unmatched.MatchBankStatementLine(lines[0]);
+                Assert.Single(unmatched.BankStatementLinesUnMatchedList);
+                var match = file.Open<MatchTransactionController>(UIViewType.MatchTransaction, new EntityInfo(new object[] { reconcile.ReconcileAccountHeader.Account, lines[1], null }));
+                match.SessionStore.SetDateTime(VALNEVIK.Huxley.UI.Controllers.Base.StoreKeys.UnmodifiedStatementLineTransactionDate, new DateTime(2026, 12, 3));
+                var offered = match.JournalTransactionLineList.Single();
+                Assert.Equal(55m, offered.DepositAmount);
+                Assert.True(unmatched.ClearForReconciliation(offered));
+
+                file.Reopen();
+                reconcile = OpenReconcile(file, -55m, Statement);
+                Assert.Equal(new[] { true, true }, reconcile.DataList.Select(l => l.ClearedCheckState));
+                Assert.Equal(0m, reconcile.ReconcileAccountHeader.OutOfBalance);
+            }
+        }
     }
 }

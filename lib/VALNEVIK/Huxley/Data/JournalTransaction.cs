@@ -31,6 +31,10 @@ namespace VALNEVIK.Huxley.Data
         public bool IsBankFeedMatch { get; set; }
         public int JournalLineId { get; set; }
         public bool Cleared { get; set; }
+        public DateTime? ReconciledDate { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public bool IsPostedToAccounts => !IsVoid;
         public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
 
         [Newtonsoft.Json.JsonIgnore]

@@ -20,6 +20,12 @@ namespace VALNEVIK.Huxley.API.Entities
         /// <summary>The lines of the journal transaction; a posted line is a transaction of its one line.</summary>
         IEnumerable<IJournalTransaction> JournalLines { get; }
 
+        /// <summary>Whether the line is posted to its account's balance (not void).</summary>
+        bool IsPostedToAccounts { get; }
+
+        /// <summary>The statement date the line was reconciled at; null while unreconciled.</summary>
+        DateTime? ReconciledDate { get; }
+
         /// <summary>Whether the line credits its account.</summary>
         bool IsCredit { get; }
 

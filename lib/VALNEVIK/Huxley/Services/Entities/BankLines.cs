@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     line.JournalLineId = row.Id;
                     line.Cleared = row.Cleared;
                     line.IsReconciled = row.ReconciledDate.HasValue;
+                    line.ReconciledDate = row.ReconciledDate;
                     result.Add(new KeyValuePair<JournalTransaction, ClearedJournalLine>(line, row));
                 }
             }

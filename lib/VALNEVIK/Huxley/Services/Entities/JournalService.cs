@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
@@ -8,7 +9,7 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>The posted journal lines of bank and card accounts and their stored cleared state.</summary>
-    public class JournalService : IJournalService
+    public class JournalService : IIntJournalService
     {
         private readonly CompanyFileDatabase _database;
 
@@ -21,6 +22,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var row = _database.Table<ClearedJournalLine>().First(r => r.Id == summary.JournalLineId);
             return new JournalTransactionLine { Transaction = BankLines.Of(_database, row.AccountId).First(p => p.Value.Id == row.Id).Key };
+        }
+
+        /// <summary>The account's lines not yet reconciled, dated up to the date.</summary>
+        public IEnumerable<IJournalTransaction> FindUnreconciledTransactions(int accountId, DateTime date)
+        {
+            return BankLines.Of(_database, accountId).Where(p => !p.Value.ReconciledDate.HasValue && p.Key.Date <= date).Select(p => (IJournalTransaction)p.Key).ToList();
         }
 
         public void UpdateJournalLinesClearStatus(IEnumerable<IJournalTransaction> journalTransactions)

@@ -104,6 +104,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public string PaddedAccountNumber => BusinessObject.Identifier;
 
+        /// <summary>Whether credits raise the account's balance (liabilities, equity and income).</summary>
+        public bool IsCredit => AccountType == AccountType.Liability || AccountType == AccountType.Equity || AccountType == AccountType.Revenue || AccountType == AccountType.OtherIncome;
+
         public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
 
         /// <summary>Asset, liability and equity accounts, whose balances carry on from year to year.</summary>

@@ -24,5 +24,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public string Description => BusinessObject.Description;
 
         public string Reference => BusinessObject.Reference;
+
+        /// <summary>Whether the line has been matched to a transaction on the screen.</summary>
+        public bool Matched { get; set; }
     }
 }

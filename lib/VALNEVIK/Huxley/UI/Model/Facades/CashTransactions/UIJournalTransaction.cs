@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CashTransactions
         public UIJournalTransaction(IJournalTransaction businessObject) : base(businessObject)
         {
         }
+
+        public string Description => BusinessObject.Memo;
     }
 }
