@@ -49,6 +49,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestore, "BackupRestore.BackupController" },
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
+            { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },

@@ -313,7 +313,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.ValueObjects { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
-namespace VALNEVIK.Huxley.UI.Model.Framework { }
+namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Policies { }

@@ -410,7 +410,7 @@ namespace VALNEVIK.Huxley.UI.Controllers
             {
                 get
                 {
-                    return _line.Amount.Value;
+                    return _line.Amount;
                 }
             }
 
@@ -539,6 +539,7 @@ namespace VALNEVIK.Huxley.UI.Controllers
                     {
                         return -1;
                     }
+                    set { }
                 }
 
                 public bool IsNew

@@ -119,6 +119,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         UnmodifiedStatementLineTransactionDate,
         LastAccountUsed,
         LastAccountIdUsed,
+        LastUsedBankAccountId,
+        LastUsedBankTransactionDate,
         LastDateOccurred,
         ReceiptsLastUsedReceiptStatus,
         REA_ACCOUNT_ID,

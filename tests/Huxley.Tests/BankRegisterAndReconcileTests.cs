@@ -8,6 +8,8 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using Xunit;
 
 namespace Huxley.Tests
@@ -15,7 +17,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class BankRegisterAndReconcileTests
     {
-        private const int Bank = 1, Expense = 2, Income = 3;
+        private const int Bank = 1, Expense = 2, Income = 3, Undeposited = 4;
         private static readonly DateTime Statement = new DateTime(2026, 12, 10);
 
         /// <summary>A bank account paying 110 on 1 December and 20 on 20 December, and receiving 55 on 2 December.</summary>
@@ -103,6 +105,50 @@ namespace Huxley.Tests
                 reconcile = OpenReconcile(file, -55m, Statement);
                 Assert.Equal(new[] { true, true }, reconcile.DataList.Select(l => l.ClearedCheckState));
                 Assert.Equal(0m, reconcile.ReconcileAccountHeader.OutOfBalance);
+            }
+        }
+
+        [Fact]
+        public void A_bank_deposit_moves_the_ticked_undeposited_money_into_the_bank_and_leaves_the_rest_waiting()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = Undeposited, AccountType = AccountType.Asset, AccountNumber = "1210", Name = "Undeposited Funds" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = VALNEVIK.Huxley.API.Core.DefaultAccountSettingType.UndepositedFunds, AccountId = Undeposited });
+                database.Save();
+                IEnumerable<IValidationResult> results;
+                var receipts = file.Context().CreateService<IIntCashReceiptEventService>();
+                receipts.InsertItem(new CashReceipt { AccountId = Undeposited, ReceivedAmount = 100m, DateOccurred = new DateTime(2026, 12, 3), IsTaxInclusive = true, Lines = { new CashReceiptLine { AccountId = Income, Amount = 100m } } }, out results);
+                receipts.InsertItem(new CashReceipt { AccountId = Undeposited, ReceivedAmount = 50m, DateOccurred = new DateTime(2026, 12, 4), IsTaxInclusive = true, Lines = { new CashReceiptLine { AccountId = Income, Amount = 50m } } }, out results);
+
+                var deposit = file.Open<PrepareBankDepositController>(UIViewType.BankDeposit, new EntityInfo(EditMode.New));
+                deposit.ViewController.UseWorker = false;
+                deposit.DataRecord.DateOccurred = new DateTime(2026, 12, 5);
+                var rows = deposit.ViewController.DataView.Cast<UIPrepareBankDepositSummary>().ToList();
+                Assert.Equal(new[] { 100m, 50m }, rows.Select(r => r.Amount));
+                rows[0].DepositCheckState = true;
+                deposit.DataRecord.Lines.Add(rows[0].LinkedCashReceiptLine);
+                deposit.DataRecord.Account = new UIAccount(database.Table<Account>().Single(a => a.Id == Bank));
+                deposit.DataRecord.ReceivedAmount = 100m;
+                deposit.SaveChanges(new[] { deposit.DataRecord });
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(25m, database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(50m, database.Table<Account>().Single(a => a.Id == Undeposited).CurrentBalance);
+                var stored = database.Table<CashReceipt>().OrderBy(r => r.Id).Last();
+                var shown = file.Open<PrepareBankDepositController>(UIViewType.BankDeposit, new EntityInfo(null, stored.Id, EditMode.View));
+                var line = shown.ReadOnlyPrepareBankDeposit.SelectedLineItems.Single();
+                Assert.Equal("CR000002", line.EventId);
+                Assert.Equal(100m, line.Amount);
+
+                file.Reopen();
+                deposit = file.Open<PrepareBankDepositController>(UIViewType.BankDeposit, new EntityInfo(EditMode.New));
+                deposit.ViewController.UseWorker = false;
+                deposit.DataRecord.DateOccurred = new DateTime(2026, 12, 5);
+                Assert.Equal(new[] { 50m }, deposit.ViewController.DataView.Cast<UIPrepareBankDepositSummary>().Select(r => r.Amount));
             }
         }
     }

@@ -26,5 +26,7 @@ namespace VALNEVIK.Huxley.Data
         public DocumentAction ReceiptStatus { get; set; }
         public Guid? UID { get; set; }
         public IList<ICashReceiptEventLineBase> Lines { get; set; } = new List<ICashReceiptEventLineBase>();
+        public bool DateOccurredIs13Period { get; set; }
+        public bool IsReversal { get; set; }
     }
 }

@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.Data
         public string EventId { get; set; }
         public DateTime InventoryDateOccurred { get; set; }
         public string Memo { get; set; }
+
+        DateTime IBusinessEventBase.DateOccurred => InventoryDateOccurred;
         public IList<IInventoryMoveEventLine> Lines { get; set; } = new List<IInventoryMoveEventLine>();
     }
 }

@@ -14,6 +14,8 @@ namespace VALNEVIK.Huxley.Data
         public int? AccountFromId { get; set; }
         public int? AccountToId { get; set; }
 
+        DateTime IBusinessEventBase.DateOccurred => TransferDate ?? default(DateTime);
+
         DateTime ITransferMoneyEvent.DateOccurred
         {
             get { return TransferDate ?? default(DateTime); }

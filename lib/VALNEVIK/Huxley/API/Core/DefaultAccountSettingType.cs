@@ -74,5 +74,6 @@ namespace VALNEVIK.Huxley.API.Core
         SalesGST = SalesTaxOutputTax,
         PayrollSuperAnnuationExpenseAccount = SuperannuationExpense,
         PayrollSuperAnnuationPayableAccount = SuperannuationLiability,
+        UndepositedFundsAccount = UndepositedFunds,
     }
 }

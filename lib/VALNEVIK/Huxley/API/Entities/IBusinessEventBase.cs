@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IBusinessEventBase : IAggregateRoot
     {
         string EventId { get; }
+        DateTime DateOccurred { get; }
+        string Memo { get; }
     }
 }

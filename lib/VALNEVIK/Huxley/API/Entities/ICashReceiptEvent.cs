@@ -24,5 +24,7 @@ namespace VALNEVIK.Huxley.API.Entities
         DocumentAction ReceiptStatus { get; set; }
         Guid? UID { get; set; }
         IList<ICashReceiptEventLineBase> Lines { get; set; }
+        bool DateOccurredIs13Period { get; }
+        bool IsReversal { get; set; }
     }
 }

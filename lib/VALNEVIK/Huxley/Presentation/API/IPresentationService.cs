@@ -35,6 +35,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();
         /// <summary>The detail jobs kept for the customer card.</summary>
         IEnumerable<ICardJob> GetCardJobs(int cardId);
+        IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay);
+        IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string paymentMethod);
+        IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string[] paymentMethods);
         IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter);
     }
 }

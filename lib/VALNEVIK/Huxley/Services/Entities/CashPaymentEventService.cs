@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// was paid from and debits to its line accounts (tax to each tax code's paid account); a
     /// change or a deletion takes the old posting off first.
     /// </summary>
-    public class CashPaymentEventService : StoreService<ICashPaymentEvent, CashPayment>, IIntCashPaymentEventService
+    public class CashPaymentEventService : StoreService<ICashPaymentEvent, CashPayment>, IIntCashPaymentEventService, ICashPaymentService
     {
         private const string Prefix = "CP";
         private CashPayment _replaced;

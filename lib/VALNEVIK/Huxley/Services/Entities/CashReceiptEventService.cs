@@ -17,7 +17,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// was received into and credits to its line accounts (tax to each tax code's collected
     /// account); a change or a deletion takes the old posting off first.
     /// </summary>
-    public class CashReceiptEventService : StoreService<ICashReceiptEvent, CashReceipt>, IIntCashReceiptEventService
+    public class CashReceiptEventService : StoreService<ICashReceiptEvent, CashReceipt>, IIntCashReceiptEventService, ICashReceiptService
     {
         private const string Prefix = "CR";
         private CashReceipt _replaced;
@@ -86,14 +86,21 @@ namespace VALNEVIK.Huxley.Services.Entities
                 CurrencyExchangeRate = businessEvent.CurrencyExchangeRate,
                 PaymentBankingDetails = businessEvent.PaymentBankingDetails,
                 ReceiptStatus = businessEvent.ReceiptStatus,
+                IsReversal = true,
                 UID = Guid.NewGuid(),
-                Lines = businessEvent.Lines.OfType<ICashReceiptEventLine>().Select(l => (ICashReceiptEventLineBase)new CashReceiptLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = -l.Amount }).ToList()
+                Lines = businessEvent.Lines.OfType<ICashReceiptEventLine>().Select(l => (ICashReceiptEventLineBase)new CashReceiptLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = -l.Amount })
+                    .Concat(businessEvent.Lines.OfType<ICashReceiptEventBankDepositLine>().Select(l => BankDepositLines.Negated(l))).ToList()
             };
         }
 
         public bool IsFinanciallyEditable(ICashReceiptEvent businessEvent)
         {
             return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
+        public bool IsFinanciallyDeletable(ICashReceiptEvent businessEvent)
+        {
+            return IsFinanciallyEditable(businessEvent);
         }
 
         protected override IEnumerable<IValidationResult> Validate(ICashReceiptEvent item)
@@ -137,7 +144,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         private static IEnumerable<CashEventLine> Lines(ICashReceiptEvent receipt)
         {
-            return receipt.Lines.OfType<ICashReceiptEventLine>().Select(l => new CashEventLine(l.AccountId, l.TaxCodeId, l.Amount, l.Memo));
+            return receipt.Lines.Select(l => new CashEventLine(l.AccountId, (l as ICashReceiptEventLine)?.TaxCodeId, l.Amount, (l as ICashReceiptEventLine)?.Memo));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// paid on the credit's sale, so the sale's negative balance comes back to nothing. A change
     /// or a deletion undoes the old refund first.
     /// </summary>
-    public class PayRefundEventService : StoreService<IPayRefundEvent, PayRefund>, IIntPayRefundEventService
+    public class PayRefundEventService : StoreService<IPayRefundEvent, PayRefund>, IIntPayRefundEventService, IPayRefundEventService
     {
         private PayRefund _replaced;
 

@@ -24,6 +24,22 @@ namespace VALNEVIK.Huxley.Services.Entities
             _schedules = new ScheduleService(database);
         }
 
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, new string[0]);
+        }
+
+        /// <summary>Of one payment method; none (empty) lists them all.</summary>
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string paymentMethod)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, string.IsNullOrEmpty(paymentMethod) ? new string[0] : new[] { paymentMethod });
+        }
+
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string[] paymentMethods)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, paymentMethods);
+        }
+
         public IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter)
         {
             return BankLines.Unreconciled(_database, filter.AccountId, filter.StatementDate);

@@ -10,5 +10,10 @@ namespace VALNEVIK.Huxley.Utilities.General
         {
             return items == null || !items.Any();
         }
+
+        public static HashSet<T> ToSet<T>(this IEnumerable<T> items)
+        {
+            return new HashSet<T>(items);
+        }
     }
 }

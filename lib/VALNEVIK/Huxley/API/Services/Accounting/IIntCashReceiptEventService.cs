@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     {
         string GetNextEventId();
         ICashReceiptEventLineBase GetNewLine();
+        bool IsFinanciallyDeletable(ICashReceiptEvent businessEvent);
     }
 }

@@ -31,6 +31,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public bool IsHeaderAccount => BusinessObject.IsHeader;
 
+        public bool IsCheckingAccount => BusinessObject.SubType == SubAccountType.Bank;
+
+        /// <summary>Whether credits raise the account's balance (liabilities, equity and income).</summary>
+        public bool IsCredit => AccountType == AccountType.Liability || AccountType == AccountType.Equity || AccountType == AccountType.Revenue || AccountType == AccountType.OtherIncome;
+
         /// <summary>The account this row stands for, read from the company file; null when it is gone.</summary>
         public IUIEntity GetUIEntityFromLookup()
         {

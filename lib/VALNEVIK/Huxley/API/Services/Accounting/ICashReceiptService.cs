@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface ICashReceiptService : IBusinessObjectService<ICashReceiptEvent>
+    {
+        string GetNextEventId();
+    }
+}
