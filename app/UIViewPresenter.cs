@@ -51,6 +51,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
             { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
+            { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
             { UIViewType.BASInformation, "Accounts.BASInformationController" },

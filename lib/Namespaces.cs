@@ -88,6 +88,7 @@ namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.API.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Audit { }
+namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }

@@ -151,5 +151,30 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 50m }, deposit.ViewController.DataView.Cast<UIPrepareBankDepositSummary>().Select(r => r.Amount));
             }
         }
+
+        [Fact]
+        public void Bank_charges_and_income_entered_from_the_reconciliation_are_recorded_on_the_account_and_a_charge_needs_an_account()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var reconcile = OpenReconcile(file, -55m, Statement);
+                var adjust = file.Open<BankingAndDepositAdjustmentController>(UIViewType.BankingAndDepositAdjustment, new EntityInfo(new object[] { UIViewType.Reconcile, reconcile.ReconcileAccountHeader }));
+                Assert.Equal(Statement, adjust.DataRecord.FeeDateOccurred);
+                adjust.DataRecord.FeeAmount = 12.5m;
+                Assert.Throws<VALNEVIK.Huxley.UI.Framework.Exception.HuxleyUIValidationException>(() => adjust.SaveChanges(new[] { adjust.DataRecord }));
+                adjust.DataRecord.ExpenseAccount = new UIAccount(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == Expense));
+                adjust.DataRecord.IncomeAccount = new UIAccount(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == Income));
+                adjust.DataRecord.AdjustmentAmount = 3.2m;
+                adjust.SaveChanges(new[] { adjust.DataRecord });
+                Assert.NotNull(adjust.LastCreatedFeeCPEId);
+
+                file.Reopen();
+                reconcile = OpenReconcile(file, -55m, Statement);
+                Assert.Equal(new[] { 110m, 0m, 0m, 12.5m }, reconcile.DataList.Select(l => l.WithdrawalAmount));
+                Assert.Equal(new[] { 0m, 55m, 3.2m, 0m }, reconcile.DataList.Select(l => l.DepositAmount));
+                Assert.Equal(-84.3m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
     }
 }

@@ -19,6 +19,7 @@ namespace Huxley.Tests
         private static readonly Dictionary<UIViewType, string> NeedParameters = new Dictionary<UIViewType, string>
         {
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "EditMode.New, from the sale's payment schedule" },

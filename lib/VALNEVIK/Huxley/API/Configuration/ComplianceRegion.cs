@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         ANZ = AU,
         Global = Unknown + 1,
         OnlineBusinessManager,
+        Nigeria,
         Au = AU,
         Nz = NZ,
     }

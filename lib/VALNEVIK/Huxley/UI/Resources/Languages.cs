@@ -42,6 +42,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
+        public static string BankandDepositAdjustments_AdjustmentReferencePrefix => "ADJ";
+        public static string BankandDepositAdjustments_FeeReferencePrefix => "FEE";
         public static string BankDepositAdjustments_Memo => "Bank Deposit";
         public static string BankFeeds_EntitlementStatus_Message_Arrears => "Your bank feeds subscription is in arrears. Update your payment details to keep receiving bank feeds.";
         public static string BankFeeds_EntitlementStatus_Message_Cancelled => "Your bank feeds subscription has been cancelled.";

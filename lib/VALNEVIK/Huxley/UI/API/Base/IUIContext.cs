@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool VerifyReadOnlyStatus();
         bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey;
         bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject;
+        bool TryGetReferenceObject<T, TService>(int id, out T value) where T : class, IBusinessObject where TService : class, VALNEVIK.Huxley.API.Services.Core.IBusinessObjectService<T>;
         bool LoggedIntoCloud { get; set; }
         ILibraryService CreateLibraryService(string server, int port);
         System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);

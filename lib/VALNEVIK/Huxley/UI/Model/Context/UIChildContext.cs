@@ -63,6 +63,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool VerifyReadOnlyStatus() => ParentContext.VerifyReadOnlyStatus();
         public bool TryGetLookupObject<T>(int id, out T value) where T : class, ILookupKey => ParentContext.TryGetLookupObject(id, out value);
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject => ParentContext.TryGetReferenceObject(id, out value);
+        public bool TryGetReferenceObject<T, TService>(int id, out T value) where T : class, IBusinessObject where TService : class, VALNEVIK.Huxley.API.Services.Core.IBusinessObjectService<T> => ParentContext.TryGetReferenceObject<T, TService>(id, out value);
         public string GetVersionedCurrentUserDocumentsPath(bool create) => ParentContext.GetVersionedCurrentUserDocumentsPath(create);
         public string GetVersionedAllUsersDocumentsPath(bool create) => ParentContext.GetVersionedAllUsersDocumentsPath(create);
         public string GetCurrentUserApplicationDataPath(bool create) => ParentContext.GetCurrentUserApplicationDataPath(create);

@@ -353,6 +353,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             return value != null;
         }
 
+        /// <summary>The stored object of that id, read through its service.</summary>
+        public bool TryGetReferenceObject<T, TService>(int id, out T value) where T : class, IBusinessObject where TService : class, VALNEVIK.Huxley.API.Services.Core.IBusinessObjectService<T>
+        {
+            value = CreateService<TService>().GetItemById(id);
+            return value != null;
+        }
+
         public event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
 
         /// <summary>
