@@ -254,6 +254,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintAdvicesAdvancedFilters, "Banking.PrintAdvicesAdvancedFiltersController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
             { UIViewType.PrintAdvicesPrintAdvancedFilters, "Banking.PrintAdvicesPrintAdvancedFiltersController" },
+            { UIViewType.PrintAdvicesPrinting, "Banking.PrintAdvicesPrintingController" },
             { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
             { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
             { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
 	using VALNEVIK.Huxley.RF.Framework;
 	using VALNEVIK.Huxley.UI.API.Base;
 	using VALNEVIK.Huxley.UI.API.Enums;
+	using VALNEVIK.Huxley.UI.Controllers.Base;
 	using VALNEVIK.Huxley.UI.Controllers.Helpers;
 	using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
 	using VALNEVIK.Huxley.UI.Framework.BusinessRules;
@@ -718,7 +719,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             {
                 // An open Outlook sending dialog is reported as information and the method returns
                 // true. Items sent before the exception are not saved in this case.
-                if (exception.ExceptionCode == ExceptionCode.ECR_OutlookEmailProviderSendingEmailDialogOpen)
+                if (exception.ExceptionCode == ExceptionCodes.ECR_OutlookEmailProviderSendingEmailDialogOpen)
                 {
                     MessageBoxAlert.Show(MessageBoxAlertType.Information, Languages.EmailOutlook_DialogOpen, Languages.EmailOutlook_DialogOpen_Title);
                     return true;

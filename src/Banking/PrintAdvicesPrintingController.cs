@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Controllers.Core;
 using VALNEVIK.Huxley.UI.Controllers.Setup.Preferences;
 using VALNEVIK.Huxley.API.Core;

@@ -176,5 +176,50 @@ namespace Huxley.Tests
                 Assert.Equal(-84.3m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
             }
         }
+
+        [Fact]
+        public void Remittance_advices_marked_to_print_or_e_mail_are_listed_by_kind_and_marked_done()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Name = "Harbour Supplies", Addresses = { { 1, new Address { Email = "accounts@harbour.example" } } } });
+                var payments = database.Table<CashPayment>().OrderBy(p => p.Id).ToList();
+                payments[0].CardId = 1;
+                payments[0].RemittanceStatus = VALNEVIK.Huxley.API.Enums.DocumentAction.Print;
+                payments[1].CardId = 1;
+                payments[1].RemittanceStatus = VALNEVIK.Huxley.API.Enums.DocumentAction.Email;
+                database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().DefaultRemitEmailSubject = "Remittance advice";
+                database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().DefaultRemitEmailBody = "Your payment is on its way.";
+                database.Save();
+
+                var printing = file.Open<PrintAdvicesPrintingController>(UIViewType.PrintAdvicesPrinting, new EntityInfo(null, "EFT", EditMode.Edit));
+                Assert.Empty(printing.DataList);
+                printing.PrintAdvicesFilter.PaymentType = VALNEVIK.Huxley.UI.API.Enums.PaymentTypeFilter.Cheque;
+                var advice = Assert.Single(printing.DataList);
+                Assert.Equal(110m, advice.Amount);
+                advice.Checked = true;
+                printing.SaveChanges(printing.DataList);
+                Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+
+                var email = file.Open<PrintAdvicesEmailController>(UIViewType.PrintAdvicesEmail, new EntityInfo(null, "Cheque", EditMode.Edit));
+                for (var i = 0; i < 500 && (email.DataList == null || !email.DataList.Any()); i++)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                email.SetDefaultFormForType();
+                email.SetFormTemplate();
+                var mail = Assert.Single(email.DataList);
+                Assert.Equal("accounts@harbour.example", mail.GridEmailAddress);
+                mail.Checked = true;
+                Assert.True(email.SendEmails());
+                Assert.Contains("accounts@harbour.example", System.IO.File.ReadAllText(Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml"))));
+
+                file.Reopen();
+                Assert.All(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>(), p => Assert.Equal(VALNEVIK.Huxley.API.Enums.DocumentAction.None, p.RemittanceStatus));
+            }
+        }
     }
 }

@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.API.Enums
         Show,
         Send = Email,
         MarkAsSent = Send,
-        EmailAndShare = Email
+        EmailAndShare = Email,
+        Printing = Print,
+        Update = Send
     }
 }

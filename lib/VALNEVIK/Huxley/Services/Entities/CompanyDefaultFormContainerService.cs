@@ -30,7 +30,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.PurchaseTobeDelivered,
             CompanyDefaultFormType.DefaultBillForm,
             CompanyDefaultFormType.DefaultPurchaseOrderForm,
-            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm
+            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm,
+            CompanyDefaultFormType.ReceivablesPrintEFTRemittanceAdvice,
+            CompanyDefaultFormType.ReceivablesPrintRemittanceAdviceAll,
+            CompanyDefaultFormType.ReceivablesPrintRemittanceAdviceCheque,
+            CompanyDefaultFormType.SupplierPaymentChequePrinting,
+            CompanyDefaultFormType.SupplierPaymentRemittanceChequePrinting,
+            CompanyDefaultFormType.SupplierPaymentRemittancePrinting
         };
 
         private readonly CompanyFileDatabase _database;
@@ -42,7 +48,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, purchases to print) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, purchases to print, remittance advices) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }

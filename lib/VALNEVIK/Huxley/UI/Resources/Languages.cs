@@ -304,6 +304,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Preferences_OnlinePaymentsUnregistered_Button => "Set up online payments";
         public static string Preferences_OnlinePaymentsUnregistered_NZ_Text => "Let customers pay your invoices online by card.";
         public static string PreferencesSystem_EnableOfflineBackupsAndRestoreCheckbox_Warning => "Offline backups hold a copy of your online company file on this computer. Keep them somewhere safe.";
+        public static string PrintAdvicesEmail_UpdateCardQuestion => "Do you want to save this e-mail address to the card?";
+        public static string PrintAdvicesEmail_UpdateCardRemittanceEmailQuestion => "Do you want to save this e-mail address as the card's remittance e-mail address?";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string Purchase_ReversalMemoText => "Reversal of purchase {0}";

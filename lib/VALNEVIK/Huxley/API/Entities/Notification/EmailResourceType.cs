@@ -25,5 +25,8 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseReturn,
         Sales_Order,
         Sales_Invoice,
+        Supplier_Payment_Remittance,
+        Supplier_Payment_Cheque,
+        Unknown,
     }
 }

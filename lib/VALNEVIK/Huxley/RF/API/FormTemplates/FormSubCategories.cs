@@ -47,6 +47,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         ServiceInvoice,
         TimeBillingInvoice,
         ProductInvoice,
-        ProductOrder
+        ProductOrder,
+        PaymentCheque,
+        RemittanceAdvice,
+        BillAndPaymentAdvice
     }
 }

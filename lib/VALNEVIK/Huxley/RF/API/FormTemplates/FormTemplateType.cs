@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Attachment,
         DotNetReport,
         NoStub,
-        CommonLayout
+        CommonLayout,
+        Global
     }
 }

@@ -293,5 +293,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         MatchTransaction,
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
+        PrintAdvicesPrinting,
     }
 }

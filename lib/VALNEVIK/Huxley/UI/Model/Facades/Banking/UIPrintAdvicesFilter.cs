@@ -26,5 +26,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             get { return _formTemplateDefinition; }
             set { _formTemplateDefinition = value; OnPropertyChanged(nameof(FormTemplateDefinition)); }
         }
+
+        public void UpdateFilter(UIPrintAdvicesFilter filter)
+        {
+            PaymentType = filter.PaymentType;
+            FormTemplateDefinition = filter.FormTemplateDefinition;
+        }
+
+        public VALNEVIK.Huxley.DTO.PrintAdvicesFilterDTO ConvertToDTO()
+        {
+            return new VALNEVIK.Huxley.DTO.PrintAdvicesFilterDTO { PaymentType = PaymentType, FormTemplateName = FormTemplateDefinition?.FormTemplateName };
+        }
     }
 }
