@@ -48,6 +48,8 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 using VALNEVIK.Huxley.UI.Model.Policies.Views;
 using VALNEVIK.Huxley.UI.Model.ViewModels.RulesModels;
 using VALNEVIK.Huxley.UI.Resources;
+using UIPriority = VALNEVIK.Huxley.UI.API.Enums.UIPriority;
+using UIValidationResult = VALNEVIK.Huxley.API.Core.Validation.UIValidationResult;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.BankFeeds;
