@@ -53,7 +53,6 @@ namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
-namespace VALNEVIK.Huxley.API.PresentationEntities { }
 namespace VALNEVIK.Huxley.API.Recipes { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Reporting.Printing { }
@@ -85,10 +84,7 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
-namespace VALNEVIK.Huxley.API.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
-namespace VALNEVIK.Huxley.ApplicationServices.Audit { }
-namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
@@ -157,8 +153,6 @@ namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
-namespace VALNEVIK.Huxley.Services.Banking.Import { }
-namespace VALNEVIK.Huxley.Services.Core.Context { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
@@ -190,7 +184,6 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Business.Invoice { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Document { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
-namespace VALNEVIK.Huxley.UI.Controllers.Accounting { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
@@ -217,9 +210,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
-namespace VALNEVIK.Huxley.UI.Controllers.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
-namespace VALNEVIK.Huxley.UI.Controllers.PresentationController { }
 namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
@@ -235,8 +226,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.EventArguments { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
-namespace VALNEVIK.Huxley.UI.Decorators.Components { }
-namespace VALNEVIK.Huxley.UI.Decorators.Views { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
@@ -250,7 +239,6 @@ namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
 namespace VALNEVIK.Huxley.UI.Framework.Interactions { }
-namespace VALNEVIK.Huxley.UI.Framework.LayoutModels { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
@@ -260,7 +248,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
-namespace VALNEVIK.Huxley.UI.Helpers { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Common { }
@@ -285,12 +272,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CommonValues { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Contexts { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.ControlWrappers { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Customisations { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
@@ -299,7 +282,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Moneys { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
@@ -311,18 +293,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.ValueObjects { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
 namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
-namespace VALNEVIK.Huxley.UI.Model.Policies { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Structs { }
 namespace VALNEVIK.Huxley.UI.Model.Structs.Conditions { }
-namespace VALNEVIK.Huxley.UI.Model.ViewModels { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }
 namespace VALNEVIK.Huxley.UI.Print { }
