@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
+namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
@@ -44,6 +45,7 @@ namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
 namespace VALNEVIK.Huxley.API.Entities.ReconcileAccounts { }
+namespace VALNEVIK.Huxley.API.Entities.RelationCollections { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
 namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
@@ -51,6 +53,7 @@ namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
+namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
@@ -108,6 +111,7 @@ namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
 namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }
 namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
+namespace VALNEVIK.Huxley.Context { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
 namespace VALNEVIK.Huxley.Core.Core { }
@@ -131,6 +135,7 @@ namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
 namespace VALNEVIK.Huxley.Log { }
+namespace VALNEVIK.Huxley.Loggers { }
 namespace VALNEVIK.Huxley.MsOffice.Integration { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
@@ -162,6 +167,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
@@ -179,6 +185,7 @@ namespace VALNEVIK.Huxley.UI.API.Templates { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.Validation { }
 namespace VALNEVIK.Huxley.UI.API.View.ControlTypes { }
+namespace VALNEVIK.Huxley.UI.API.ViewAdapters { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Base { }
 namespace VALNEVIK.Huxley.UI.Common { }
@@ -194,11 +201,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
+namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
 namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
+namespace VALNEVIK.Huxley.UI.Controllers.ControlParts { }
 namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
+namespace VALNEVIK.Huxley.UI.Controllers.Core { }
 namespace VALNEVIK.Huxley.UI.Controllers.CrudHelper { }
 namespace VALNEVIK.Huxley.UI.Controllers.Decorators { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
@@ -210,9 +220,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.EnableSaleLines { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.UpdateAccount { }
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
+namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
+namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
@@ -223,6 +235,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
+namespace VALNEVIK.Huxley.UI.Controllers.Utils.EventArguments { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
@@ -270,6 +283,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CommonValues { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
@@ -296,6 +310,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
+namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }

@@ -92,5 +92,6 @@ namespace VALNEVIK.Huxley.API
         CannotUploadFileToCloud_NothingToUpload,
         M21024_ERROR_COULD_NOT_RETRIEVE_CHECKEDIN_DETAILS,
         CannotGetAnOnlineInvoiceLink,
+        ECR_OutlookEmailProviderSendingEmailDialogOpen,
     }
 }

@@ -35,5 +35,7 @@ namespace VALNEVIK.Huxley.API.Entities
         RegisteredAccount,
         UndepositedFundsAccount,
         MerchantPayment,
+        CreditCardAccount = CreditCard,
+        Checking = Bank,
     }
 }

@@ -44,6 +44,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
         public static string BackupRestore_WarningOpenWindowsMultiUser => "Close every window before you continue, and make sure nobody else is using the company file in {0}.";
         public static string BackupRestore_WarningOpenWindowsSingleUser => "Close every window of {0} before you continue.";
+        public static string BankandDepositAdjustments_AdjustmentReferencePrefix => "ADJ";
+        public static string BankandDepositAdjustments_FeeReferencePrefix => "FEE";
+        public static string BankDepositAdjustments_Memo => "Bank Deposit";
         public static string BankFeeds_EntitlementStatus_Message_Arrears => "Your bank feeds subscription is in arrears. Update your payment details to keep receiving bank feeds.";
         public static string BankFeeds_EntitlementStatus_Message_Cancelled => "Your bank feeds subscription has been cancelled.";
         public static string BankFeeds_EntitlementStatus_Message_Expired => "Your bank feeds trial has expired. Purchase a subscription to keep receiving bank feeds.";
@@ -187,9 +190,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailAddressNames_Address3 => "Address 3";
         public static string EmailAddressNames_Address4 => "Address 4";
         public static string EmailAddressNames_Address5 => "Address 5";
-        public static string EmailInvoices_SecureInvoicingMessageBox_UnableToEmailTheseInvoicesTitle => "Unable to e-mail these invoices";
         public static string EmailFail_Caption => "E-mail not sent";
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
+        public static string EmailInvoices_SecureInvoicingMessageBox_UnableToEmailTheseInvoicesTitle => "Unable to e-mail these invoices";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";
         public static string EmailOutlook_DialogOpen => "A message window of your e-mail program is still open. Close it, then try again.";
@@ -404,6 +407,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Preferences_OnlinePaymentsUnregistered_Button => "Set up online payments";
         public static string Preferences_OnlinePaymentsUnregistered_NZ_Text => "Let customers pay your invoices online by card.";
         public static string PreferencesSystem_EnableOfflineBackupsAndRestoreCheckbox_Warning => "Offline backups hold a copy of your online company file on this computer. Keep them somewhere safe.";
+        public static string PrintAdvicesEmail_UpdateCardQuestion => "Do you want to save this e-mail address to the card?";
+        public static string PrintAdvicesEmail_UpdateCardRemittanceEmailQuestion => "Do you want to save this e-mail address as the card's remittance e-mail address?";
         public static string ProductUpdateUtility_Error_CouldNotStartCheckForUpdates => "Could not start the check for updates.";
         public static string ProfitSplit_EquityAccount_CurrentEarnings => "Profit split current earnings";
         public static string Purchase_ReversalMemoText => "Reversal of purchase {0}";

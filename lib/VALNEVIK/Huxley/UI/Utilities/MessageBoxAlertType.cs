@@ -18,5 +18,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         ErrorIcon = Error,
         WarningIcon = Warning,
         Alert = Exclamation,
+        Confirmation = Question,
     }
 }

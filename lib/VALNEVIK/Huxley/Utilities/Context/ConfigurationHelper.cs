@@ -19,10 +19,11 @@ namespace VALNEVIK.Huxley.Utilities.Context
             return ConfigurationManager.AppSettings[key] ?? defaultValue;
         }
 
-        /// <summary>The program's yes/no setting of that key, or the default when it has none or it is not true/false.</summary>
-        public static bool GetAppSettingStatic(string key, bool defaultValue)
+        /// <summary>The program's application setting of that key as the given type, or the default when it has none.</summary>
+        public static T GetAppSettingStatic<T>(string key, T defaultValue)
         {
-            return bool.TryParse(ConfigurationManager.AppSettings[key], out var value) ? value : defaultValue;
+            var value = ConfigurationManager.AppSettings[key];
+            return value == null ? defaultValue : (T)System.Convert.ChangeType(value, typeof(T));
         }
     }
 }

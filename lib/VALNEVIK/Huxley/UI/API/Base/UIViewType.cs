@@ -295,6 +295,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UploadOfflineFile,
         SaleOrderView,
         SaleInvoiceView,
+        MatchTransaction,
+        UnmatchedStatementTransactions,
+        BankingAndDepositAdjustment,
+        PrintAdvicesPrinting,
         None = NONE,
     }
 }
