@@ -49,7 +49,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestore, "BackupRestore.BackupController" },
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
+            { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
+            { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
             { UIViewType.BASInformation, "Accounts.BASInformationController" },
@@ -143,6 +145,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.DeductionPayrollCategory, "Payroll.PayrollCategories.DeductionPayrollCategoryController" },
             { UIViewType.DeductionPayrollCategoryDetail, "Payroll.PayrollCategories.DeductionPayrollCategoryDetailController" },
             { UIViewType.DepositSchedule, "Sales.DepositScheduleController" },
+            { UIViewType.DownloadCompanyFile, "Sync.DownloadOnlineCompanyFileController" },
             { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
@@ -219,6 +222,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ManageRoleDetails, "Users.UAC.ManageRoleDetailsController" },
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
             { UIViewType.Markup, "Reimburse.MarkupController" },
+            { UIViewType.MatchTransaction, "Banking.MatchTransactionController" },
             { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
             { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
             { UIViewType.MultipleActivitySlipList, "TimeBilling.MultipleActivitySlipListController" },
@@ -255,6 +259,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintAdvicesAdvancedFilters, "Banking.PrintAdvicesAdvancedFiltersController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
             { UIViewType.PrintAdvicesPrintAdvancedFilters, "Banking.PrintAdvicesPrintAdvancedFiltersController" },
+            { UIViewType.PrintAdvicesPrinting, "Banking.PrintAdvicesPrintingController" },
             { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
             { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
             { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },
@@ -290,6 +295,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
             { UIViewType.ReceiveMoneyHelperRecap, "CashTransactions.ReceiveMoneyHelperRecapController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
+            { UIViewType.Reconcile, "Banking.ReconcileAccountsController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
             { UIViewType.RecurringPurchasesList, "ToDoList.RecurringPurchasesListController" },
             { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },
@@ -314,11 +320,16 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RemindAssignUserRoles, "Users.RemindAssignUserRolesController" },
             { UIViewType.Reminders, "ToDoList.RemindersController" },
             { UIViewType.RemotePasswordPrompt, "DatabaseSelection.RemotePasswordPromptController" },
+            { UIViewType.ReportBatches, "Reporting.ReportBatchesController" },
+            { UIViewType.ReportBatchesList, "Reporting.ReportBatchesListController" },
             { UIViewType.Restore, "BackupRestore.RestoreController" },
             { UIViewType.RestorePassword, "BackupRestore.RestorePasswordController" },
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
             { UIViewType.ReviewReportableTransactions, "Purchases.ReviewReportableTransactionsController" },
             { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
+            { UIViewType.SaleInvoiceView, "Sales.EnterSalesInvoiceController" },
+            { UIViewType.SaleOrderView, "Sales.EnterSalesOrderController" },
+            { UIViewType.SaleQuoteView, "Sales.EnterSalesQuoteController" },
             { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
             { UIViewType.SalesLinkedAccounts, "Setup.SalesLinkedAccountsController" },
             { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
@@ -347,6 +358,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
+            { UIViewType.SyncDownOnlineCompanyFile, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
@@ -360,8 +372,11 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TransferMoney, "Accounts.TransferMoneyController" },
             { UIViewType.UACUserDetails, "Users.UAC.UACUserDetailsController" },
             { UIViewType.UACUserSelection, "Users.UAC.UACUserSelectionController" },
+            { UIViewType.UnmatchedStatementTransactions, "Banking.UnmatchedStatementTransactionsController" },
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
+            { UIViewType.UploadFileToCloud, "Upload.UploadLocalCompanyFileController" },
+            { UIViewType.UploadOfflineFile, "Upload.UploadOfflineFileController" },
             { UIViewType.User, "Users.UserController" },
             { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
@@ -377,6 +392,10 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+            { UIViewType.DownloadCompanyFile, UI.Controllers.Sync.CheckoutFault.None },
+            { UIViewType.UploadFileToCloud, null },
+            { UIViewType.UserActivation, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
         private readonly Form _mainWindow;
@@ -505,7 +524,7 @@ namespace VALNEVIK.Huxley.App
             {
                 view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : cancel ?? result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : CancelAnswers.ContainsKey(viewType) ? cancel : result;
             }
         }
 
@@ -566,6 +585,20 @@ namespace VALNEVIK.Huxley.App
         public bool HasFormsOpen(UIViewType viewType)
         {
             return OpenViews(viewType).Any();
+        }
+
+        public bool HasFormsOpen()
+        {
+            return _views.Any();
+        }
+
+        /// <summary>Takes a file that has closed out of the program: when it is the active one, no file is active any more.</summary>
+        public void RemoveCompanyFile(IUICompanyFile companyFile)
+        {
+            if (companyFile == _activeCompanyFile)
+            {
+                SetActiveCompanyFile(null);
+            }
         }
 
         public bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes)
@@ -636,12 +669,13 @@ namespace VALNEVIK.Huxley.App
             return Task.FromResult(_views.All(forms.Contains));
         }
 
-        /// <summary>Closes every screen without asking and then the company file.</summary>
+        /// <summary>Closes every screen without asking and then the company file, which tells its listeners (the main window's controller ends the session).</summary>
         public void InvokeForceCompanyLogout(string localCopyFileName = null)
         {
             IsForcedCompanyLogout = true;
             HideConfirmationMessageOnOpenWindows();
             CloseAllFormsExcept();
+            ActiveCompanyFile?.Close(false);
             SetActiveCompanyFile(null);
         }
 

@@ -66,6 +66,33 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             throw NotFound(companyFileId);
         }
 
+        /// <summary>It entitles no serial number to online files, so none can be made.</summary>
+        public void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings)
+        {
+            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made for serial number " + settings.SerialNumber + ".");
+        }
+
+        public CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        public CheckOutDetails GetCheckOutDetails(Guid companyFileId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        /// <summary>Nobody is signed in, so nobody administers an online file.</summary>
+        public bool HasAdminRole(Guid companyFileId)
+        {
+            return false;
+        }
+
+        public void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml)
+        {
+            throw NotFound(companyFileId);
+        }
+
         public bool CanCreateOnlineFilesForSerialNumber(string serialNumber)
         {
             return false;
@@ -75,6 +102,56 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         public void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName)
         {
             throw new InvalidOperationException("The online service has no company file " + companyFileId + ".");
+        }
+
+        private static Exception Unreachable()
+        {
+            return new System.ServiceModel.EndpointNotFoundException("The online company file service cannot be reached.");
+        }
+
+        public void CheckOutCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void UndoCheckOutCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public Guid BeginPrepareCompanyFileDownload(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public CompanyFileDownloadInfo CheckCompanyFileDownloadReady(Guid requestId)
+        {
+            throw Unreachable();
+        }
+
+        public CompanyFileUploadInfo BeginUploadCompanyFile(NewCloudCompanyFileSettings settings, Version schemaVersion)
+        {
+            throw Unreachable();
+        }
+
+        public void UpdateUploadStatus(Guid rowKey)
+        {
+            throw Unreachable();
+        }
+
+        public bool IsUploadFinished(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void RegisterOnlineCompanyFile(Guid companyFileId)
+        {
+            throw Unreachable();
+        }
+
+        public void MarkCompanyFileAsMigrating(Guid companyFileId)
+        {
+            throw Unreachable();
         }
     }
 }

@@ -311,7 +311,7 @@ namespace Huxley.Tests
                 verify.DataRecord.VerificationCode = "123456";
                 Exception fault = null;
                 Assert.False(verify.VerifyCode(e => { fault = e; return true; }));
-                Assert.Equal(ExceptionCodes.SU_ServiceUnavailable, ((HuxleyApplicationException)fault).ExceptionCode);
+                Assert.Equal(ExceptionCodes.NoResponseFromMpoweredServicesResponse, ((HuxleyApplicationException)fault).ExceptionCode);
             }
         }
 

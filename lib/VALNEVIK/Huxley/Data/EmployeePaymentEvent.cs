@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.Data
         public bool IsNew => Id == 0;
         public string EventId { get; set; }
         public DateTime PaymentDate { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public DateTime DateOccurred => PaymentDate;
+
         public DateTime PayPeriodStart { get; set; }
         public DateTime PayPeriodEnd { get; set; }
         public Guid PayRunId { get; set; }

@@ -40,5 +40,9 @@ namespace VALNEVIK.Huxley.API.Configuration
         Local20,
         AccountRightPlatinum,
         AccountRightBasic,
+        Unknown,
+        Retail,
+        Lagos,
+        PayrollFM,
     }
 }

@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.API.Enums
         EmailAndShare = Email,
         Printed = Print,
         DeliveredEmail = Email,
-        EmailedPaySlip = Email
+        EmailedPaySlip = Email,
+        Printing = Print,
+        Update = Send
     }
 }

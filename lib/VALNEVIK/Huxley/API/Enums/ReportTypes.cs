@@ -13,5 +13,8 @@ namespace VALNEVIK.Huxley.API.Enums
         UnprocessedTimesheetEntries,
         PayrollRunVerification,
         PayrunActivityReport,
+        BalanceSheet,
+        ProfitAndLoss,
+        TrialBalance
     }
 }

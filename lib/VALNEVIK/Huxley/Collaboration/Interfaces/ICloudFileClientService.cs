@@ -20,5 +20,19 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         void CancelOnlineBackup(Guid companyFileId, Guid requestId);
         CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId);
         void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName);
+        void CheckOutCompanyFile(Guid companyFileId);
+        void UndoCheckOutCompanyFile(Guid companyFileId);
+        Guid BeginPrepareCompanyFileDownload(Guid companyFileId);
+        CompanyFileDownloadInfo CheckCompanyFileDownloadReady(Guid requestId);
+        CompanyFileUploadInfo BeginUploadCompanyFile(NewCloudCompanyFileSettings settings, Version schemaVersion);
+        void UpdateUploadStatus(Guid rowKey);
+        bool IsUploadFinished(Guid companyFileId);
+        void RegisterOnlineCompanyFile(Guid companyFileId);
+        void MarkCompanyFileAsMigrating(Guid companyFileId);
+        void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings);
+        CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId);
+        CheckOutDetails GetCheckOutDetails(Guid companyFileId);
+        bool HasAdminRole(Guid companyFileId);
+        void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml);
     }
 }

@@ -23,6 +23,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string Services_MyValnevikSelfService_NZ_Website = "https://my.valnevik.co.nz";
         public const string SingleTouchPayroll_Payrun_AdjustmentHelpFile = "stp_adjustments.htm";
         public const string SingleTouchPayroll_SendPayEvent_ReportLater_LearnHow_Website = "https://help.valnevik.com/report-pays-later";
+        public const string MSuperService_InactiveEsa_LearnMore_Website = "https://help.valnevik.example/super/inactive-esa";
+        public const string SingleTouchPayroll_MSuperLodgement_Error_LearnMore_Website = "https://help.valnevik.example/super/smsf";
         public const string SoftwareUpdate_Defer_UserSettingsFileName = "SoftwareUpdateDefer.json";
         public const string User_Administrator = "Administrator";
 

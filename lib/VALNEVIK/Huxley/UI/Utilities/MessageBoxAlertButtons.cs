@@ -16,5 +16,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         OkRetryCancelHelp,
         RetryNoCancel,
         YesNoCancelOr,
+        ButtonOne
     }
 }

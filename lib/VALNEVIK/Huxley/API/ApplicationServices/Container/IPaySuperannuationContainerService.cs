@@ -1,11 +1,12 @@
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.MSuper;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.ApplicationServices.Container
 {
-    /// <summary>The superannuation clearing house's services the pay superannuation screens use.</summary>
     public interface IPaySuperannuationContainerService : IServiceBase
     {
+        LiveSuperServiceRegisterStatus CheckAndUpdateLiveSuperRegistrationStatus();
         IVerifyBankAccount VerifyBankAccount(IVerifyBankAccount verifyBankAccount);
     }
 }

@@ -26,5 +26,8 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Sales_Order,
         Sales_Invoice,
         Printing,
+        Supplier_Payment_Remittance,
+        Supplier_Payment_Cheque,
+        Unknown,
     }
 }

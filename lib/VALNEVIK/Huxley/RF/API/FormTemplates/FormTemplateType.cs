@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         StandardInvoice,
         PaySlip,
         Cheque,
+        Global
     }
 }

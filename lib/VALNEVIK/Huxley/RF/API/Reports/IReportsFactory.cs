@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.RF.API.Reports
     {
         void RunReport(ReportTypes reportType, RFDataParameterCollection parameters);
         bool GeneratePdfReport(ReportTypes reportType, RFDataParameterCollection parameters, string filePath);
+        /// <summary>The reports offered, as tables ReportGroup (Id, Name), ReportSubGroup (Id, GrpId, Name) and ReportType (subGrpId, ReportType, Name).</summary>
+        System.Data.DataSet GetReportTrees();
     }
 }

@@ -37,7 +37,25 @@ namespace VALNEVIK.Huxley.UI.API.Base
             return entry == null ? 0 : int.Parse(entry.Substring(prefix.Length));
         }
 
+        /// <summary>The text kept for the message and key (such as the user's answer), null when none is kept.</summary>
+        public static string GetShowMessageStringSetting(MessageOptionType type, string key)
+        {
+            var prefix = type + "|" + key + "=";
+            return Load().FirstOrDefault(s => s.StartsWith(prefix))?.Substring(prefix.Length);
+        }
+
         public static void SetShowMessageSetting(MessageOptionType type, string key, int value)
+        {
+            var prefix = type + "|" + key + "=";
+            var settings = Load();
+            settings.RemoveWhere(s => s.StartsWith(prefix));
+            settings.Add(prefix + value);
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+            File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(settings));
+        }
+
+        /// <summary>Keeps a text for the message and key (such as the user's answer), replacing the one kept.</summary>
+        public static void SetShowMessageSetting(MessageOptionType type, string key, string value)
         {
             var prefix = type + "|" + key + "=";
             var settings = Load();

@@ -62,5 +62,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public string StpPayEventStatusUrl => ConfigurationManager.AppSettings["StpPayEventStatusUrl"];
 
+        public string AppConnectionsUrl => ConfigurationManager.AppSettings["AppConnectionsUrl"];
+
         public bool SqlExpressAllowed => bool.TryParse(ConfigurationManager.AppSettings["SqlExpressAllowed"], out var allowed) && allowed;
     }
 }

@@ -20,6 +20,6 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action);
         void TrackPayRunRecored(TrackableMetrics.PayrunRecordTrackableModel model);
-        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties);
+        void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null);
     }
 }
