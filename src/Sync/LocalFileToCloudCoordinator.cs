@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using Huxley.Sync.Client;
-using VALNEVIK.Huxley.Utilities.Configuration;
+using AR.Common.Configuration;
 using VALNEVIK.Huxley.Utilities.General;
 using System;
 using System.IO;
@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
+using FormattingUtility = VALNEVIK.Huxley.UI.Framework.Utilities.FormattingUtility;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sync
 {

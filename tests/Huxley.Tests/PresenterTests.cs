@@ -19,6 +19,7 @@ namespace Huxley.Tests
         private static readonly Dictionary<UIViewType, string> NeedParameters = new Dictionary<UIViewType, string>
         {
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "EditMode.New, from the sale's payment schedule" },
@@ -34,9 +35,11 @@ namespace Huxley.Tests
             { UIViewType.CreateCopyTransferMoney, "the transaction to copy" },
             { UIViewType.CreditTerms, "the sale's or purchase's credit terms" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
+            { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
             { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
+            { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
@@ -54,8 +57,10 @@ namespace Huxley.Tests
             { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },
             { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
             { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
+            { UIViewType.UploadFileToCloud, "the company file to upload, from the main window" },
             { UIViewType.UserAccess, "its three selection parameters" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };

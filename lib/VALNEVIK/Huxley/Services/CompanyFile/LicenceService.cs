@@ -74,9 +74,11 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
         }
 
         /// <summary>Confirming an activated file is the activation server's; a file it never activated can't be confirmed.</summary>
-        public void Confirm()
+        /// <summary>Answers the file's licence once the licence server has confirmed it.</summary>
+        public VALNEVIK.Huxley.API.Entities.Security.ICompanyFileLicence Confirm()
         {
             LicenceServer.Confirm(Settings.SerialNumber, GetFingerPrint(), Settings.ProductCode);
+            return GetCompanyFileLicence();
         }
 
         public void Confirm(ProductCode productCode)
@@ -92,6 +94,20 @@ namespace VALNEVIK.Huxley.Services.CompanyFile
         public void MakeFileReadOnly()
         {
             Settings.UserSelectedReadOnly = true;
+            _database.Save();
+        }
+
+        /// <summary>The local copy of an online file is checked in: read-only until checked out.</summary>
+        public void MakeFileCheckedInOutReadOnly()
+        {
+            Settings.CheckedInOutReadOnly = true;
+            _database.Save();
+        }
+
+        /// <summary>The local copy of an online file is checked out, so it may be changed.</summary>
+        public void MakeFileCheckedInOutReadWritable()
+        {
+            Settings.CheckedInOutReadOnly = false;
             _database.Save();
         }
 

@@ -15,5 +15,16 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         IFileInfo GetFileInfo(string path);
         IDirectoryInfo GetDirectoryInfo(string path);
         void CopyFile(string sourceFileName, string destFileName, bool overwrite);
+        void DeleteFile(string path);
+        bool TryDeleteFile(string path);
+        System.IO.Stream OpenFile(string path, System.IO.FileMode mode, System.IO.FileAccess access);
+        void MarkReadonly(string path);
+        void MarkNotReadonly(string path);
+        string Combine(string path1, string path2);
+        string GetFullPath(string path);
+        string GetPathRoot(string path);
+        System.IO.DriveType DriveType(string pathRoot);
+        bool HasExtension(string path);
+        string GetExtension(string path);
     }
 }

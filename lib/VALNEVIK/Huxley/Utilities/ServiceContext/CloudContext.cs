@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
         public Guid? MyUserId { get; set; }
         public Guid[] MissingCompanyFiles { get; set; }
         public Guid[] UnavailableCompanyFiles { get; set; }
+        public string CompanyFilePassword { get; set; }
+        public string CompanyFileUsername { get; set; }
+        /// <summary>The program's licence as the online service reads it; this program holds none.</summary>
+        public string ApplicationLicenceXml => null;
 
         public void CloudSignOut()
         {
@@ -21,6 +25,8 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
             MyUserId = Guid.Empty;
             MissingCompanyFiles = null;
             UnavailableCompanyFiles = null;
+            CompanyFilePassword = null;
+            CompanyFileUsername = null;
         }
     }
 }

@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 {
-    public class UIAccount : UIEntity<IAccount>
+    public class UIAccount : UIEntity<IAccount>, IUIAccount
     {
         private UITaxCode _linkedTaxCode;
 
@@ -96,6 +96,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         }
 
         public decimal? CurrentBalance => BusinessObject.CurrentBalance;
+
+        /// <summary>Accounts are kept in the home currency only: no foreign currency, no foreign balance.</summary>
+        public int? ForeignCurrencyId => null;
+
+        public decimal? CurrentBalanceForeign => null;
+
+        public string PaddedAccountNumber => BusinessObject.Identifier;
+
+        /// <summary>Whether credits raise the account's balance (liabilities, equity and income).</summary>
+        public bool IsCredit => AccountType == AccountType.Liability || AccountType == AccountType.Equity || AccountType == AccountType.Revenue || AccountType == AccountType.OtherIncome;
 
         public bool IsForeignCurrency => BusinessObject.IsForeignCurrency;
 
