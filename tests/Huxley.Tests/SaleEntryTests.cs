@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
+using VALNEVIK.Huxley.UI.Model.Facades.TimeBilling;
 using Xunit;
 
 namespace Huxley.Tests
@@ -309,6 +310,43 @@ namespace Huxley.Tests
                 again.OnSaveWarningsHandler += args => args.Proceed = false;
                 Assert.Throws<HuxleyUIException>(() => again.SaveChanges(new[] { again.GetDataRecord() }));
                 Assert.Single(database.Table<SaleEvent>());
+            }
+        }
+
+        [Fact]
+        public void Time_billed_and_miscellaneous_invoices_charge_by_rate_and_number_apart()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONSULT", Name = "Consulting", Rate = 80m, IncomeAccountId = Income, SoldTaxCodeId = Gst });
+                database.Save();
+                var billed = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                billed.IsInitialisingLayout = false;
+                billed.SetLayoutType(LayoutType.TimeBilling, false);
+                var line = (UISaleEventTimeBillingLine)billed.AddNewLine(EnterSalesLineTypes.Normal);
+                line.Activity = Reference<UIActivity, VALNEVIK.Huxley.API.Entities.TimeBilling.IActivity>(billed.Context, 1);
+                line.UnitCount = 3;
+                Assert.Equal(240m, line.Amount);
+                Assert.Equal("Consulting", line.Description);
+                billed.SaveChanges(new[] { billed.GetDataRecord() });
+                file.Presenter.CloseAllFormsExcept();
+
+                var misc = NewSale<EnterSalesInvoiceController>(file, UIViewType.SaleInvoiceView);
+                misc.IsInitialisingLayout = false;
+                misc.SetLayoutType(LayoutType.Miscellaneous, false);
+                Assert.Equal("M0000001", misc.EventIdRead);
+                var other = (UISaleEventLine)misc.AddNewLine(EnterSalesLineTypes.Normal);
+                other.Account = Reference<UIAccount, IAccount>(misc.Context, Income);
+                other.Amount = 15m;
+                misc.SaveChanges(new[] { misc.GetDataRecord() });
+                file.Reopen();
+
+                var sales = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().OrderBy(s => s.Id).ToList();
+                Assert.Equal(264m, sales[0].TotalAmount);
+                Assert.Equal(1, sales[0].Lines.Single().ActivityId);
+                Assert.Equal("M0000001", sales[1].InvoiceNumber);
+                Assert.NotEqual(sales[0].InvoiceNumber, sales[1].InvoiceNumber);
             }
         }
 
