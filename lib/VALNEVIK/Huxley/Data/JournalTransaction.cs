@@ -9,6 +9,9 @@ namespace VALNEVIK.Huxley.Data
     public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit, IJournalLine
     {
         public int BusinessEventId { get; set; }
+
+        /// <summary>The kind of stored record of the event (its ids are counted per kind).</summary>
+        public string EventRecordType { get; set; }
         public Guid BusinessEventUid { get; set; }
         public SourceJournalType SourceJournal { get; set; }
         public VALNEVIK.Huxley.API.Enums.BusinessEventOfType BusinessEventType { get; set; }

@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var result = new List<KeyValuePair<JournalTransaction, ClearedJournalLine>>();
             var added = false;
             var posted = new PresentationFindTransactionService(database).PostedLines().Where(l => l.AccountId == accountId && (l.Debit != 0 || l.Credit != 0));
-            foreach (var group in posted.GroupBy(l => new { Kind = l.Src + ":" + l.BusinessEventType, l.BusinessEventId }))
+            foreach (var group in posted.GroupBy(l => new { Kind = l.EventRecordType, l.BusinessEventId }))
             {
                 var number = 0;
                 foreach (var line in group)

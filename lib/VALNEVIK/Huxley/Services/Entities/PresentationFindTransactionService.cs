@@ -104,6 +104,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                         lines.Add(new JournalTransaction
                         {
                             BusinessEventId = businessEvent.Id,
+                            EventRecordType = businessEvent.GetType().Name,
                             BusinessEventUid = Value<Guid?>(businessEvent, "UID") ?? Guid.Empty,
                             SourceJournal = JournalOf(businessEvent),
                             BusinessEventType = EventTypeOf(businessEvent),
