@@ -23,16 +23,21 @@ namespace Huxley.Tests
         /// <summary>A bank account paying 110 on 1 December and 20 on 20 December, and receiving 55 on 2 December.</summary>
         private static void Setup(OpenCompanyFile file)
         {
-            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
-            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
-            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
-            database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
-            database.Save();
+            Accounts(file);
             IEnumerable<IValidationResult> results;
             var payments = file.Context().CreateService<IIntCashPaymentEventService>();
             payments.InsertItem(new CashPayment { AccountId = Bank, PaidAmount = 110m, DateOccurred = new DateTime(2026, 12, 1), IsTaxInclusive = true, Lines = { new CashPaymentLine { AccountId = Expense, Amount = 110m } } }, out results);
             payments.InsertItem(new CashPayment { AccountId = Bank, PaidAmount = 20m, DateOccurred = new DateTime(2026, 12, 20), IsTaxInclusive = true, Lines = { new CashPaymentLine { AccountId = Expense, Amount = 20m } } }, out results);
             file.Context().CreateService<IIntCashReceiptEventService>().InsertItem(new CashReceipt { AccountId = Bank, ReceivedAmount = 55m, DateOccurred = new DateTime(2026, 12, 2), IsTaxInclusive = true, Lines = { new CashReceiptLine { AccountId = Income, Amount = 55m } } }, out results);
+        }
+
+        private static void Accounts(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+            database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Save();
         }
 
         private static ReconcileAccountsController OpenReconcile(OpenCompanyFile file, decimal statementBalance, DateTime statementDate)
@@ -219,6 +224,26 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.All(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>(), p => Assert.Equal(VALNEVIK.Huxley.API.Enums.DocumentAction.None, p.RemittanceStatus));
+            }
+        }
+
+        [Fact]
+        public void A_reconciled_general_journal_counts_as_reconciled_until_the_reconciliation_is_undone()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Accounts(file);
+                IEnumerable<IValidationResult> results;
+                var journal = file.Context().CreateService<IGeneralAccountingService>().InsertItem(new GeneralJournal { DateOccurred = new DateTime(2026, 12, 5), Memo = "Interest", Lines = { new GeneralJournalLine { AccountId = Bank, Amount = 30m }, new GeneralJournalLine { AccountId = Income, Amount = 30m, IsCredit = true } } }, out results);
+                var reconcile = OpenReconcile(file, 30m, Statement);
+                reconcile.DataList.Single(l => l.DepositAmount == 30m).ClearedCheckState = true;
+                reconcile.Reconcile(Statement);
+                var presentation = file.Context().CreateService<VALNEVIK.Huxley.Presentation.API.IPresentationService>();
+                Assert.True(presentation.JournalTransactionHasReconciledLineItemByBusinessEventId(journal.Id));
+
+                reconcile.ResetContainer();
+                reconcile.UndoReconciliation(reconcile.ReconcileAccountHeader.Account);
+                Assert.False(presentation.JournalTransactionHasReconciledLineItemByBusinessEventId(journal.Id));
             }
         }
     }

@@ -63,6 +63,20 @@ namespace VALNEVIK.Huxley.Services.Entities
                 }).ToList();
         }
 
+        /// <summary>Marks the general journal lines behind the rows reconciled or not, as a journal keeps it of its own lines.</summary>
+        public static void MarkJournalLines(CompanyFileDatabase database, IEnumerable<ClearedJournalLine> rows, bool reconciled)
+        {
+            foreach (var row in rows.Where(r => r.EventKind == typeof(GeneralJournal).Name))
+            {
+                var journal = database.Table<GeneralJournal>().FirstOrDefault(j => j.Id == row.BusinessEventId);
+                var line = journal?.Lines.OfType<GeneralJournalLine>().Where(l => l.AccountId == row.AccountId && l.Amount != 0).ElementAtOrDefault(row.LineNumber - 1);
+                if (line != null)
+                {
+                    line.IsReconciled = reconciled;
+                }
+            }
+        }
+
         /// <summary>What the line adds to the account's balance: debits raise asset and expense accounts, credits the others.</summary>
         public static decimal Effect(CompanyFileDatabase database, int accountId, JournalTransaction line)
         {

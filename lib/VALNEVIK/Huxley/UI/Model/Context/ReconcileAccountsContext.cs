@@ -78,6 +78,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 row.Cleared = true;
                 row.ReconciledDate = statementDate.Date;
             }
+            BankLines.MarkJournalLines(Database, rows, true);
             if (account != null && (account.LastReconcileDate == null || account.LastReconcileDate < statementDate.Date))
             {
                 account.LastReconcileDate = statementDate.Date;
@@ -96,10 +97,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public void UndoReconciliation(int accountId, DateTime? lastReconciledDate)
         {
             var rows = Database.Table<ClearedJournalLine>().Where(r => r.AccountId == accountId).ToList();
-            foreach (var row in rows.Where(r => r.ReconciledDate == lastReconciledDate))
+            var undone = rows.Where(r => r.ReconciledDate == lastReconciledDate).ToList();
+            foreach (var row in undone)
             {
                 row.ReconciledDate = null;
             }
+            BankLines.MarkJournalLines(Database, undone, false);
             Database.Table<Account>().First(a => a.Id == accountId).LastReconcileDate = rows.Max(r => r.ReconciledDate);
             Database.Save();
         }
