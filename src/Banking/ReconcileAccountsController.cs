@@ -843,7 +843,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             if (_reconcileAccountHeader.Account.AccountType == AccountType.Liability
                 || _reconcileAccountHeader.Account.AccountType == AccountType.Income)
             {
-                // Asset, expense, liability and income accounts use this branch: cleared deposits
+                // Liability and income accounts use this branch: cleared deposits
                 // are subtracted and cleared withdrawals added back. Example: cleared total 1000,
                 // cleared deposits 200, cleared withdrawals 50 gives 1000 - 200 + 50 = 850. Any
                 // other account type takes the opposite signs and gives 1000 + 200 - 50 = 1150.
