@@ -92,7 +92,7 @@ namespace Huxley.Tests
                 var alert = new RecordingAlert();
                 var controller = (ChangePasswordController)Activator.CreateInstance(typeof(ChangePasswordController), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { alert, VALNEVIK.Huxley.ServiceModel.TokenCache.AuthenticationCache.Instance }, null);
                 controller.InitializeController(file.Presenter.GetNewContext(UIViewType.Login), EntityInfo.Empty);
-                var connection = new HuxleyConnectionInformation(file.Path);
+                var connection = VALNEVIK.Huxley.BusinessLayer.Framework.Utilities.DatabaseInformationHelper.GetDatabaseInformation(file.Path);
 
                 Assert.True(controller.IsValidUser(connection, "Clerk"));
                 Assert.False(controller.IsValidUser(connection, "Nobody"));

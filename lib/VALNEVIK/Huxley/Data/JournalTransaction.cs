@@ -6,9 +6,12 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>A journal line a business event posts, with what the event says about it.</summary>
-    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit
+    public class JournalTransaction : IJournalTransaction, IFindTransactionDebitCredit, IJournalLine
     {
         public int BusinessEventId { get; set; }
+
+        /// <summary>The kind of stored record of the event (its ids are counted per kind).</summary>
+        public string EventRecordType { get; set; }
         public Guid BusinessEventUid { get; set; }
         public SourceJournalType SourceJournal { get; set; }
         public VALNEVIK.Huxley.API.Enums.BusinessEventOfType BusinessEventType { get; set; }
@@ -29,6 +32,12 @@ namespace VALNEVIK.Huxley.Data
         public bool IsPeriod13 { get; set; }
         public bool IsReconciled { get; set; }
         public bool IsBankFeedMatch { get; set; }
+        public int JournalLineId { get; set; }
+        public bool Cleared { get; set; }
+        public DateTime? ReconciledDate { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public bool IsPostedToAccounts => !IsVoid;
         public IEnumerable<IJournalTransaction> JournalLines => new IJournalTransaction[] { this };
 
         [Newtonsoft.Json.JsonIgnore]

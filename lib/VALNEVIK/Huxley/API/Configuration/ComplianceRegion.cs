@@ -19,7 +19,10 @@ namespace VALNEVIK.Huxley.API.Configuration
         ANZ = AU,
         Global = Unknown + 1,
         OnlineBusinessManager,
+        Nigeria,
         Au = AU,
         Nz = NZ,
+        AustralianGst = AU,
+        AUGeneral = 100,
     }
 }

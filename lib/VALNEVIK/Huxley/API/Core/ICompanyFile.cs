@@ -4,7 +4,7 @@ namespace VALNEVIK.Huxley.API.Core
     public interface ICompanyFile : System.IDisposable
     {
         bool ProxyServiceRequired { get; }
-        void Login(string userName, string password);
+        bool Login(string userName, string password);
         void Logout();
     }
 }

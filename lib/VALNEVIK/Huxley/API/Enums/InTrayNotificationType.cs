@@ -14,6 +14,9 @@ namespace VALNEVIK.Huxley.API.Enums
         AllDocumentsUnlinked,
         LinkRequest,
         LinkConfirm,
-        UnlinkAllRequest
+        UnlinkAllRequest,
+        RefreshInTray,
+        UnlinkRequested,
+        DocumentsReceived
     }
 }

@@ -8,6 +8,13 @@ namespace VALNEVIK.Huxley.API.Enums
         AccountReconciliationRequest,
         AnalyseSalesDesignCard,
         AnalysePurchasesDesignCard,
-        AnalyseEmployeeDesignCard
+        AnalyseEmployeeDesignCard,
+        PayrollPreviousPayRun,
+        UnprocessedTimesheetEntries,
+        PayrollRunVerification,
+        PayrunActivityReport,
+        BalanceSheet,
+        ProfitAndLoss,
+        TrialBalance
     }
 }

@@ -12,6 +12,10 @@ namespace VALNEVIK.Huxley.UI.Utilities
         YesNoCancel,
         RetryCancel,
         Close,
-        Cancel
+        Cancel,
+        OkRetryCancelHelp,
+        RetryNoCancel,
+        YesNoCancelOr,
+        ButtonOne
     }
 }

@@ -1,8 +1,9 @@
 namespace VALNEVIK.Huxley.API.Core.Server
 {
-    /// <summary>Where a company file is, from which a connection to it is made.</summary>
+    /// <summary>Where a company file is and how to open it.</summary>
     public interface IHuxleyConnectionInformation
     {
-        IHuxleyConnection CreateConnection();
+        string FilePath { get; }
+        VALNEVIK.Huxley.API.Core.ICompanyFile CreateConnection();
     }
 }

@@ -25,5 +25,9 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseReturn,
         Sales_Order,
         Sales_Invoice,
+        Printing,
+        Supplier_Payment_Remittance,
+        Supplier_Payment_Cheque,
+        Unknown,
     }
 }

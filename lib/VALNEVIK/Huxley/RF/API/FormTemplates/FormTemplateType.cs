@@ -9,6 +9,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Attachment,
         DotNetReport,
         NoStub,
-        CommonLayout
+        CommonLayout,
+        StandardInvoice,
+        PaySlip,
+        Cheque,
+        Global
     }
 }

@@ -56,7 +56,14 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
+        NoDataFound,
+        NoRecordsFound,
+        LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        EntityNotFoundException = UIObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

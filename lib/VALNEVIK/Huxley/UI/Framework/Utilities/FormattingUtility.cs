@@ -17,6 +17,19 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
             return end < 0 ? rest : rest.Substring(0, end);
         }
 
+        /// <summary>The server of a network library file's name, or the name itself when it is not one.</summary>
+        public static string GetServerNameOrIpAddress(string companyFileName)
+        {
+            return GetMruComputerName(companyFileName) ?? companyFileName;
+        }
+
+        /// <summary>A network library file whose server is this computer's own library.</summary>
+        public static bool IsLocalLibraryFile(string companyFileName)
+        {
+            var server = GetMruComputerName(companyFileName);
+            return server != null && ClientNetworkHelper.IsLocalLibrary(server);
+        }
+
         /// <summary>A serial number as stored: digits only, so spaces and dashes typed in don't count as a change.</summary>
         public static string NormaliseSerialNumber(string serialNumber)
         {
@@ -42,6 +55,12 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
                 serverName = parts[0];
                 filePath = parts[2];
             }
+        }
+
+        /// <summary>The name of a file in a network library, "NETWORK:server:port:path", as TokeniseServerNetworkPath reads it.</summary>
+        public static string FormatServerNetworkPath(string serverName, int portNumber, string directory, string fileName)
+        {
+            return CompanyFileConstants.NetworkPrefix + serverName + ":" + portNumber + ":" + System.IO.Path.Combine(directory ?? string.Empty, fileName);
         }
     }
 }

@@ -15,10 +15,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IUserService UserService => CreateService<IUserService>();
 
-        /// <summary>The user signs in when the password matches the stored hash; refused otherwise.</summary>
+        /// <summary>The user signs in when the password matches the stored hash, and is the user of the file; refused otherwise.</summary>
         public void Login(string userName, string password)
         {
             CurrentUser = UserService.Login(userName, password);
+            Database.CurrentUser = CurrentUser;
         }
 
         /// <summary>Signs in, then links the user to the online identity signed in on this computer.</summary>
@@ -39,6 +40,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var user = UserService.GetAllUsers().FirstOrDefault(u => u.IsActive && !string.IsNullOrEmpty(myUsername)
                 && string.Equals(u.DecodedMydotIdentity, myUsername, StringComparison.OrdinalIgnoreCase));
             CurrentUser = user ?? CurrentUser;
+            Database.CurrentUser = CurrentUser;
             return user != null;
         }
 
@@ -48,11 +50,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
         }
 
-        /// <summary>The company file the connection leads to: the session's own when it is that file, else the file opened from disk.</summary>
-        public UICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection)
+        /// <summary>The company file opened through that connection, as the screens know it.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
         {
-            var isOpenFile = Database != null && string.Equals(System.IO.Path.GetFullPath(connection.FilePath), System.IO.Path.GetFullPath(Database.FilePath), StringComparison.OrdinalIgnoreCase);
-            return new UICompanyFile(isOpenFile ? Database : VALNEVIK.Huxley.Services.Core.CompanyFileDatabase.Open(connection.FilePath));
+            return (IUICompanyFile)connection;
         }
 
         /// <summary>A service over the given company file.</summary>

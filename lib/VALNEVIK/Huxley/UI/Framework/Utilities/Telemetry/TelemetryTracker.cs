@@ -118,8 +118,22 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("Wizard", feature, observations));
         }
 
-        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties)
+        /// <summary>A pay run recorded, in which company file and by whom.</summary>
+        public void TrackPayRunRecored(TrackableMetrics.PayrunRecordTrackableModel model)
         {
+            var observations = Observations();
+            observations["CompanyDataFileId"] = model.CompanyDataFileId?.ToString();
+            observations["UserId"] = model.UserId?.ToString();
+            Send(new Trackable("PayRun", "Recorded", observations));
+        }
+
+        /// <summary>Tracks a transaction action, with how long it took when that is known.</summary>
+        public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null)
+        {
+            if (durationInMilliseconds.HasValue)
+            {
+                properties = new Dictionary<string, string>(properties) { ["DurationInMilliseconds"] = durationInMilliseconds.Value.ToString() };
+            }
             Track(new Trackable("Transaction", action.ToString(), properties));
         }
     }
