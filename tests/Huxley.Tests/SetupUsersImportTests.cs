@@ -59,14 +59,15 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                var info = file.Open<PayrollGeneralInfoController>(UIViewType.NewGeneralPayrollInfo);
+                VALNEVIK.Huxley.UI.Controllers.Helpers.FlareHelper.InitializeFlareUtility(file.Presenter, file.Context(), null);
+                var info = file.Open<PayrollGeneralInfoController>(UIViewType.NewGeneralPayrollInfo, new EntityInfo(EditMode.Edit));
                 Assert.False(info.HasPayrollSetting());
                 info.DataRecord.CurrentYear = 2027;
                 info.SaveChanges(new[] { info.DataRecord });
 
                 file.Reopen();
 
-                var reopened = file.Open<PayrollGeneralInfoController>(UIViewType.GeneralPayrollInfo);
+                var reopened = file.Open<PayrollGeneralInfoController>(UIViewType.GeneralPayrollInfo, new EntityInfo(EditMode.Edit));
                 Assert.True(reopened.HasPayrollSetting());
                 Assert.Equal(2027, reopened.DataRecord.CurrentYear);
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
@@ -74,12 +75,12 @@ namespace Huxley.Tests
                 Assert.Equal(hourly.Id, file.Context().CreateService<IIntPayrollSettingsService>().GetPayrollSettings().DefaultHourlyWagesPayrollCategoryId);
                 Assert.Single(database.Table<TaxPayrollCategory>(), c => c.Name == "PAYG Withholding");
 
+                Assert.False(reopened.IsLinkedAccountSetup());
                 reopened.DataRecord.CurrentYear = 2028;
                 reopened.SaveChanges(new[] { reopened.DataRecord });
                 file.Reopen();
                 Assert.Equal(2028, file.Context().CreateService<IIntPayrollSettingsService>().GetPayrollSettings().CurrentYear);
                 Assert.Single(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<WagesPayrollCategory>(), c => c.Name == "Base Hourly");
-                Assert.False(reopened.IsLinkedAccountSetup());
             }
         }
 
@@ -128,6 +129,7 @@ namespace Huxley.Tests
                 Assert.False(window.Visible);
                 Assert.Equal(Languages.LockScreen_SignIn, lockScreen.SignInText);
 
+                VALNEVIK.Huxley.UI.Controllers.Helpers.FlareHelper.InitializeFlareUtility(file.Presenter, file.Context(), null);
                 file.Open<PayrollGeneralInfoController>(UIViewType.GeneralPayrollInfo);
                 Assert.True(lockScreen.CanExit((Form)file.Presenter.GetOpenFormOfType(UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN)));
                 Assert.Empty(ReportWindowFactory.OpenWindows);
