@@ -150,6 +150,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
             { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
+            { UIViewType.EmployeeSelectPayCategories, "Payroll.ProcessPayroll.ARLive.LinkedCategoriesController" },
             { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },
             { UIViewType.EmploymentClassificationList, "Payroll.EmploymentClassificationListController" },
             { UIViewType.EnterPurchasesExistingQuoteOrder, "Purchases.EnterPurchasesExistingQuoteOrderController" },

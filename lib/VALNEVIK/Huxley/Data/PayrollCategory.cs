@@ -52,7 +52,16 @@ namespace VALNEVIK.Huxley.Data
         public bool PrintOnPayAdvice { get; set; }
         public List<int> LinkedWagesCategoryIds { get; set; } = new List<int>();
 
+        public bool IsSystem { get; set; }
+
         [JsonIgnore]
         public string Description => Name;
+
+        /// <summary>The account the category posts to: the payable account of superannuation and expenses, else the linked account.</summary>
+        [JsonIgnore]
+        public int? AccountId => Type == PayrollCategoryType.Superannuation || Type == PayrollCategoryType.Expense ? PayableAccountId : LinkedAccountId;
+
+        [JsonIgnore]
+        public int? ExpenseAccountId => Type == PayrollCategoryType.Superannuation || Type == PayrollCategoryType.Expense ? LinkedAccountId : null;
     }
 }

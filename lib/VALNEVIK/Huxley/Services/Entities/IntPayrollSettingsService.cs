@@ -56,6 +56,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return existing.Id;
             }
             category.Id = Database.FindAll<PayrollCategory>().Select(c => c.Id).DefaultIfEmpty().Max() + 1;
+            category.IsSystem = true;
             Database.Table<T>().Add(category);
             Database.Save();
             return category.Id;

@@ -25,5 +25,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         Allowance = 12,
         LeaveLoading = 13,
         Reportable = 14,
+        EmployeeSuperannuation = 15,
+        TotalAdjustments = 16,
     }
 }

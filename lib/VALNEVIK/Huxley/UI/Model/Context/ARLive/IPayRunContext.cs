@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 {
     public interface IPayRunContext : IUIContext
     {
+        void AddPayrollCategories(int employeePayrollDetailId, int[] payrollCategoryIds);
         IPayRunContainer GetContainerObject();
         IPayRunContainer InitiatePayRun(IPayRunParameters parameters);
         PayRunStartResult StartPayRun(IPayRunParameters parameters, List<ITimesheetEntryCalculationProjection> timesheets);

@@ -213,6 +213,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return Enumerable.Empty<IValidationResult>();
         }
 
+        /// <summary>Links the payroll categories to the employee's card: each gets a line on the employee's standard pay.</summary>
+        public void AddPayrollCategories(int employeePayrollDetailId, int[] payrollCategoryIds)
+        {
+            var service = new EmployeePayrollDetailsService(Database);
+            var employeeIds = new List<int> { Database.FindById<EmployeePayrollDetails>(employeePayrollDetailId).EmployeeId };
+            foreach (var id in payrollCategoryIds)
+            {
+                service.UpdateEmployeesWithPayrollDetailLine(service.GetNewBasicPayrollCategoryRefVO(id, Database.FindById<PayrollCategory>(id).Type), new List<int>(), employeeIds);
+            }
+        }
+
         /// <summary>Reads the employees' pays of the pay run in progress afresh from the company file.</summary>
         public void RebuildEmployeePayrollTemplates()
         {

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.ARLive.Dynamic;
+using VALNEVIK.Huxley.API.DTO;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Model.Context.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class PayrollDetailTests
+    {
+        private static readonly DateTime Payday = new DateTime(2025, 7, 4);
+
+        /// <summary>A payroll file with one weekly salaried employee paid by salary and tax, and a deduction not linked to the employee.</summary>
+        private static CompanyFileDatabase Payroll(OpenCompanyFile file)
+        {
+            var db = ((UIContext)file.Context()).Database;
+            db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 1, Name = "Base Salary", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Salary });
+            db.Table<TaxPayrollCategory>().Add(new TaxPayrollCategory { Id = 2, Name = "PAYG Withholding", Type = PayrollCategoryType.Tax });
+            db.Table<DeductionPayrollCategory>().Add(new DeductionPayrollCategory { Id = 3, Name = "Union Fees", Type = PayrollCategoryType.Deduction });
+            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith", TaxIdNumber = "123456782" });
+            db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
+            {
+                Id = 1, EmployeeId = 1, PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = 52000, HoursInWeeklyPayPeriod = 38,
+                StandardPay = new[] { 1, 2 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id }).ToList(),
+            });
+            db.Single<PayrollSettings>().CurrentYear = 2026;
+            db.Save();
+            return db;
+        }
+
+        private static IPayRunReferenceDataContainer ReferenceData(OpenCompanyFile file)
+        {
+            var parameters = ARLiveDynamicType<IPayRunParameters>.NewInstance();
+            parameters.Filter = ARLiveDynamicType<IPayRunFilter>.NewInstance();
+            parameters.LeaveInAdvance = ARLiveDynamicType<IPayRunLeaveInAdvance>.NewInstance();
+            parameters.Filter.PaymentFrequency = EmployeePaymentFrequency.Weekly;
+            parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
+            parameters.PayPeriodStart = Payday.AddDays(-6);
+            return new PayRunContext(file.Context()).InitiatePayRun(parameters).ReferenceDataContainer;
+        }
+
+        [Fact]
+        public void Categories_ticked_for_an_employee_in_a_pay_run_are_linked_to_the_employee_card_only_when_asked()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Payroll(file);
+                db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 4, Name = "FP: Unused AL - ULT", Type = PayrollCategoryType.Wages, IsSystem = true });
+                db.Save();
+                var info = new EntityInfo(null, null, EditMode.Edit, 1, "Jo Smith", new List<int> { 1, 2 }, ReferenceData(file));
+
+                var linked = file.Open<LinkedCategoriesController>(UIViewType.EmployeeSelectPayCategories, info);
+                Assert.Equal(new[] { "Base Salary", "Deduction", "PAYG Withholding" }, linked.PayrollCategories.Select(c => c.CategoryId == 3 ? c.Type : c.Description));
+                Assert.True(linked.PayrollCategories.Single(c => c.CategoryId == 1).ReadOnly);
+                linked.PayrollCategories.Single(c => c.CategoryId == 3).Checked = true;
+                linked.SaveChanges();
+                Assert.Equal(2, db.Table<EmployeePayrollDetails>().Single().StandardPay.Count);
+
+                linked.SaveChangesToEmployeeCard = true;
+                Assert.Equal(new[] { 3 }, linked.GetAddedCategories().Select(c => c.CategoryId));
+                linked.SaveChanges();
+                file.Reopen();
+                var details = ((UIContext)file.Context()).Database.Table<EmployeePayrollDetails>().Single();
+                Assert.Equal(new[] { 1, 2, 3 }, details.StandardPay.Select(l => l.PayrollCategoryId));
+                Assert.Equal(PayrollCategoryType.Deduction, details.StandardPay.Last().PayrollCategoryType);
+            }
+        }
+    }
+}
