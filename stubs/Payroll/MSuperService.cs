@@ -20,6 +20,8 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
 
         public LiveSuperServiceRegisterStatus GetRegistrationStatus() => throw Unreachable();
 
+        public VALNEVIK.Huxley.API.Projections.IBatchPaymentStatusProjection GetBatchPaymentStatus(Guid batchPaymentId) => throw Unreachable();
+
         public VALNEVIK.Huxley.API.MSuper.VerifyBankAccountStatus VerifyBankAccount(string verificationCode) => throw Unreachable();
 
         private static HuxleyMPoweredServicesException Unreachable() => new HuxleyMPoweredServicesException(ExceptionCodes.NoResponseFromMpoweredServicesResponse);

@@ -11,6 +11,10 @@ using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.MSuper;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -75,6 +79,37 @@ namespace Huxley.Tests
                 var details = ((UIContext)file.Context()).Database.Table<EmployeePayrollDetails>().Single();
                 Assert.Equal(new[] { 1, 2, 3 }, details.StandardPay.Select(l => l.PayrollCategoryId));
                 Assert.Equal(PayrollCategoryType.Deduction, details.StandardPay.Last().PayrollCategoryType);
+            }
+        }
+
+        private static T Controller<T>(OpenCompanyFile file) where T : VALNEVIK.Huxley.UI.Controllers.Base.BaseController, new()
+        {
+            var controller = new T();
+            controller.InitializeController(UIContextFactory.ForController(file.Context(), typeof(T)), EntityInfo.Empty);
+            return controller;
+        }
+
+        [Fact]
+        public void Super_payment_batches_kept_in_the_file_are_listed_newest_first_and_their_status_is_only_asked_for_when_signed_in()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = ((UIContext)file.Context()).Database;
+                db.Table<BatchPayment>().Add(new BatchPayment { Id = 1, BatchPaymentId = Guid.NewGuid(), DateOccurred = Payday, EventIdentifier = "SUP000001", Amount = 540, Status = new BatchPaymentStatus { Description = "Completed", IsComplete = true } });
+                db.Table<BatchPayment>().Add(new BatchPayment { Id = 2, BatchPaymentId = Guid.NewGuid(), DateOccurred = Payday.AddDays(7), EventIdentifier = "SUP000002", Amount = 600, Status = new BatchPaymentStatus { Description = "Pending authorisation" } });
+                db.Save();
+                file.Reopen();
+
+                Assert.IsType<ManagePaymentsController>(file.Open<ManagePaymentsController>(UIViewType.ManagePayments, EntityInfo.Empty));
+                var payments = Controller<ManagePaymentsController>(file);
+                payments.LoadDataOnBackgroundWorker = false;
+                Assert.Equal(new[] { "SUP000002", "SUP000001" }, payments.DataList.Select(p => p.EventIdentifier));
+                Assert.Equal("Pending authorisation", payments.DataList.First().Status);
+
+                var request = ARLiveDynamicType<VALNEVIK.Huxley.API.ApplicationServices.Container.IManagePaymentsContainer>.NewInstance();
+                var missingToken = Assert.Throws<HuxleyMPoweredServicesException>(() => payments.GetBatchPaymentStatus(request));
+                Assert.Equal(ExceptionCodes.MSuperAuthenticationTokenMissing, missingToken.ExceptionCode);
+                Assert.Equal("SUP000002", ((BatchPayment)request.BatchPaymentIdsToRefresh.Single()).EventIdentifier);
             }
         }
     }

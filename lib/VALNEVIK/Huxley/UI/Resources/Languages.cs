@@ -246,6 +246,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string Event_ReversalMemoText => "Reversal of {0}; {1}";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
+        public static string ExceptionCodes_MSuperAuthenticationTokenMissing => "Sign in to your online account to see the status of your super payments.";
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";

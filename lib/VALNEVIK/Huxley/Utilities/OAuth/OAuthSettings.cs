@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
 
         public static IOAuthSettings BankFeed { get; } = new OAuthSettings(OAuthResource.BankFeed, "bankfeeds");
 
+        public static IOAuthSettings MSuperLogin { get; } = new OAuthSettings(OAuthResource.MSuperService, "msuper");
+
         public OAuthResource Resource { get; }
 
         public string BaseUrl => "https://identity.huxley.invalid/";
