@@ -4,8 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Authorisation;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -452,6 +458,9 @@ namespace VALNEVIK.Huxley.App
             if (companyFile != null)
             {
                 IsForcedCompanyLogout = false;
+                // The onboarding helper serves the screens of the file now open.
+                var session = GetNewContext(UIViewType.CSMDIParent);
+                FlareHelper.InitializeFlareUtility(this, session, new IdamAuthenticator(IdamClient.Instance, session));
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -547,6 +556,13 @@ namespace VALNEVIK.Huxley.App
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
+                if (controller is UI.Controllers.Sales.EnterSalesController host)
+                {
+                    // The enter sales screen holds the quote, order or invoice screen that the sale asks for.
+                    var saleView = SaleView(host, entityInfo);
+                    controller.Dispose();
+                    return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
+                }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
                     // The load tax tables screen asks and tells through its own view interface.
@@ -571,6 +587,15 @@ namespace VALNEVIK.Huxley.App
             view.FormClosed += (sender, e) => _views.Remove(view);
             view.Disposed += (sender, e) => _views.Remove(view);
             return view;
+        }
+
+        private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)
+        {
+            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
+                : typeof(ISaleOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleOrder
+                : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
+                : EnterSalesFormType.SaleInvoice;
+            return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)

@@ -133,7 +133,9 @@ namespace Huxley.Tests
                     current = viewType;
                     alerts.Messages.Clear();
                     presenter.ShowUIView(viewType, EntityInfo.Empty);
-                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller ?? (presenter.GetOpenFormOfType(viewType) as LoadTaxTablesView)?.Controller;
+                    // A screen that holds others (enter sales) opens the one that it holds.
+                    var form = presenter.GetOpenFormOfType(viewType) ?? window.MdiChildren.LastOrDefault();
+                    var controller = (form as GenericView)?.Controller ?? (form as LoadTaxTablesView)?.Controller;
                     if (controller == null || !controller.IsInitialised)
                     {
                         failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));

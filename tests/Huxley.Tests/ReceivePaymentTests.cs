@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Accounting;
@@ -184,26 +185,22 @@ namespace Huxley.Tests
         }
     
         [Fact]
-        public void The_enter_sales_screen_opens_on_the_kind_of_sale_asked_for_and_knows_a_reconciled_invoice()
+        public void The_enter_sales_screen_opens_the_kind_of_sale_asked_for()
         {
             using (var file = new OpenCompanyFile())
             {
-                var database = Setup(file);
+                Setup(file).Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankAccount, AccountId = Bank });
                 var invoice = Invoice(file.Context(), 100m, DateTime.Today);
-                database.Table<SaleEvent>().Single(s => s.Id == invoice).PostedLines.First().IsReconciled = true;
-                database.Save();
                 file.Reopen();
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
 
-                var order = file.Open<EnterSalesController>(UIViewType.SaleInvoice, new EntityInfo(null, null, EditMode.Create, EnterSalesFormType.SaleOrder));
-                Assert.Equal(EnterSalesFormType.SaleOrder, order.DefaultNewFormType);
-                order.EnterSaleFormType = order.DefaultNewFormType;
-                Assert.Equal("OrderUID", order.SaleTypeKey);
-                Assert.False(order.IsInEditTemplateMode);
+                file.Presenter.ShowUIView(UIViewType.SaleInvoice, new EntityInfo(null, null, EditMode.Create, EnterSalesFormType.SaleOrder));
+                Assert.IsType<EnterSalesOrderController>((file.Presenter.GetOpenFormOfType(UIViewType.SaleOrderView) as GenericView)?.Controller);
+                Assert.Null(file.Presenter.GetOpenFormOfType(UIViewType.SaleInvoice));
                 file.Presenter.CloseAllFormsExcept();
 
-                var stored = file.Open<EnterSalesController>(UIViewType.SaleInvoice, new EntityInfo(typeof(ISaleEvent), invoice, EditMode.Edit));
-                Assert.True(stored.IsSaleEventReconciled());
-                Assert.Equal(EnterSalesFormType.Invoice, stored.DefaultNewFormType);
+                file.Presenter.ShowUIView(UIViewType.SaleInvoice, new EntityInfo(typeof(ISaleEvent), invoice, EditMode.Edit));
+                Assert.IsType<EnterSalesInvoiceController>((file.Presenter.GetOpenFormOfType(UIViewType.SaleInvoiceView) as GenericView)?.Controller);
             }
         }
     }

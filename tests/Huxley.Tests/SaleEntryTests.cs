@@ -351,7 +351,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>A screen that would ask or tell something fails the test with its message instead of waiting for an answer.</summary>
-        private class FailingAlert : IMessageBoxAlert
+        internal class FailingAlert : IMessageBoxAlert
         {
             public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) { throw new InvalidOperationException(message); }
             public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) { throw new InvalidOperationException(message); }
