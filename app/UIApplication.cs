@@ -26,10 +26,10 @@ namespace VALNEVIK.Huxley.App
             return companyFile.CreateService<T>();
         }
 
-        /// <summary>The company file opened through that connection, as the screens know it.</summary>
-        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
+        /// <summary>The company file the connection leads to, opened from disk.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection)
         {
-            return (IUICompanyFile)connection;
+            return VALNEVIK.Huxley.Services.Core.CompanyFileDatabase.Open(connection.FilePath);
         }
 
         public T CreateCollabService<T>() where T : class

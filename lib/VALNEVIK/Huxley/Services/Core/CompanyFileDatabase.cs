@@ -79,7 +79,7 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public event EventHandler<VALNEVIK.Huxley.UI.API.Base.DecoratorFaultArgs> OnContextDecoratorFault;
 
-        /// <summary>Asks the listeners whether the file may close (they may cancel), then closes it; false when it stayed open.</summary>
+        /// <summary>Asks the listeners whether the file may close (they may cancel), then writes it and ends the sign-in; false when it stayed open.</summary>
         public bool Close(bool force = true)
         {
             var closing = new VALNEVIK.Huxley.UI.Framework.Utilities.CompanyFileClosingEventArgs(force);
@@ -88,12 +88,12 @@ namespace VALNEVIK.Huxley.Services.Core
             {
                 return false;
             }
-            CurrentUser = null;
+            Save();
+            Logout();
             Closed?.Invoke(this, EventArgs.Empty);
             return true;
         }
 
-        /// <summary>Ends the sign-in on the file; its records are saved as they change, so nothing is left to write.</summary>
         public void Logout()
         {
             CurrentUser = null;
@@ -134,7 +134,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public bool IsCheckedOutReadOnly => Licence.CheckedInOutReadOnly;
 
         /// <summary>Signs the user in to the file when the password is theirs; false when refused.</summary>
-        public bool Login(string userName, string password)
+        bool VALNEVIK.Huxley.UI.API.Base.IUICompanyFile.Login(string userName, string password)
         {
             try
             {

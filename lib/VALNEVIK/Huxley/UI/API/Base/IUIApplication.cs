@@ -8,7 +8,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T CreateService<T>() where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
         T CreateCollabService<T>() where T : class;
         T CreateService<T>(IUICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
-        IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection);
+        IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection);
         System.Version Version { get; }
         bool IsOnlineProduct { get; }
         bool LoggedIntoCloud { get; }

@@ -10,6 +10,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         bool LoginAsMydotUsername(string myUsername);
         string CreateNewUserForMydot(string userName, string password, string myUsername);
         void ClearCompanyFile();
-        IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection);
+        IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection);
     }
 }

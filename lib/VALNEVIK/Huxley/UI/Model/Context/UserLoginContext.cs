@@ -50,10 +50,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
         }
 
-        /// <summary>The company file opened through that connection, as the screens know it.</summary>
-        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
+        /// <summary>The company file the connection leads to: the session's own when it is that file, else the file opened from disk.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.Server.IHuxleyConnection connection)
         {
-            return (IUICompanyFile)connection;
+            var isOpenFile = Database != null && string.Equals(System.IO.Path.GetFullPath(connection.FilePath), System.IO.Path.GetFullPath(Database.FilePath), StringComparison.OrdinalIgnoreCase);
+            return isOpenFile ? Database : VALNEVIK.Huxley.Services.Core.CompanyFileDatabase.Open(connection.FilePath);
         }
 
         /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>
