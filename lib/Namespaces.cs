@@ -4,8 +4,11 @@ namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
 namespace Huxley.ClientApplicationServices.Base { }
+namespace Huxley.Core.Enumerations { }
+namespace Huxley.Core.Helpers { }
 namespace Huxley.Core.Localise { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
+namespace Huxley.Interface.AppServices.Report { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
 namespace Huxley.Library.API.Entities { }
@@ -13,6 +16,7 @@ namespace Huxley.Library.API.Enums { }
 namespace Huxley.Library.API.Security { }
 namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
+namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -23,6 +27,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Reporting { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
+namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
@@ -53,6 +58,8 @@ namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
+namespace VALNEVIK.Huxley.API.Interface.Core { }
+namespace VALNEVIK.Huxley.API.Interface.Services { }
 namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
@@ -95,6 +102,8 @@ namespace VALNEVIK.Huxley.API.ValueObjects.Messaging { }
 namespace VALNEVIK.Huxley.API._Internal.PersistentStore { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
@@ -105,6 +114,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
+namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
 namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
@@ -119,6 +129,9 @@ namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Reporting { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Reporting.Definitions { }
+namespace VALNEVIK.Huxley.Domain.Payroll.Validation { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
@@ -146,6 +159,7 @@ namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
+namespace VALNEVIK.Huxley.RF.API.Exceptions { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Common { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
@@ -154,6 +168,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
 namespace VALNEVIK.Huxley.RF.API.ReportParameters { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
+namespace VALNEVIK.Huxley.RF.API.Utilities { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
 namespace VALNEVIK.Huxley.RF.EmailSender { }
 namespace VALNEVIK.Huxley.RF.Framework { }
@@ -167,11 +182,13 @@ namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
+namespace VALNEVIK.Huxley.UI.API.FormValidation { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
@@ -224,6 +241,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
+namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCommon.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
@@ -234,10 +252,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
+namespace VALNEVIK.Huxley.UI.Controllers.Spoolers { }
+namespace VALNEVIK.Huxley.UI.Controllers.Spoolers.ARLive { }
+namespace VALNEVIK.Huxley.UI.Controllers.Utils.AllocatedIds { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.EventArguments { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
+namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
@@ -249,6 +271,8 @@ namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
+namespace VALNEVIK.Huxley.UI.Framework.EDI { }
+namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
@@ -262,6 +286,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Groundhog.XM.CrossLink { }
 namespace VALNEVIK.Huxley.UI.Model.Adapters { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
@@ -281,12 +306,14 @@ namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.AllocatedIds { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CommonValues { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CreditTerms { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
@@ -299,6 +326,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Reports.Facades { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Supers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
@@ -307,12 +336,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Tax { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
 namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
+namespace VALNEVIK.Huxley.UI.Model.Parameters { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }

@@ -22,5 +22,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Nigeria,
         Au = AU,
         Nz = NZ,
+        AustralianGst = AU,
+        AUGeneral = 100,
     }
 }

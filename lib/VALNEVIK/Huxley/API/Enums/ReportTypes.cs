@@ -9,6 +9,10 @@ namespace VALNEVIK.Huxley.API.Enums
         AnalyseSalesDesignCard,
         AnalysePurchasesDesignCard,
         AnalyseEmployeeDesignCard,
+        PayrollPreviousPayRun,
+        UnprocessedTimesheetEntries,
+        PayrollRunVerification,
+        PayrunActivityReport,
         BalanceSheet,
         ProfitAndLoss,
         TrialBalance

@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseReturn,
         Sales_Order,
         Sales_Invoice,
+        Printing,
         Supplier_Payment_Remittance,
         Supplier_Payment_Cheque,
         Unknown,

@@ -10,6 +10,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         DotNetReport,
         NoStub,
         CommonLayout,
+        StandardInvoice,
+        PaySlip,
+        Cheque,
         Global
     }
 }

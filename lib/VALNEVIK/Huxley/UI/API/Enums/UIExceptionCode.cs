@@ -56,10 +56,14 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
-        CantFindComment,
-        ApplicationCacheNotLoaded,
+        NoDataFound,
+        NoRecordsFound,
+        LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        EntityNotFoundException = UIObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Cheques
     public enum ChequeLayout
     {
         Payee,
-        NoStub
+        NoStub,
+        Standard,
+        BusinessStubCheque
     }
 }
