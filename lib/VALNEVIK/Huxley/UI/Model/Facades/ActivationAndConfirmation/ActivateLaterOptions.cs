@@ -7,9 +7,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         HelpMenu,
         ActivateLaterOnly,
         ReadOnlyOnly,
-        Force,
-        Postpone,
-        ForcedActivation,
-        Later,
+        Force = ReadOnlyOnly,
+        Postpone = ActivateLaterOnly,
+        ForcedActivation = ReadOnlyOnly,
+        Later = ActivateLaterOnly
     }
 }

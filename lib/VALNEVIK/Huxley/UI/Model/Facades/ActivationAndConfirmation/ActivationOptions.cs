@@ -13,6 +13,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         Yes,
         No,
         ContinueEval,
-        OfflineActivation,
+        OfflineActivation
     }
 }

@@ -7,9 +7,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         HelpMenu,
         ConfirmLaterOnly,
         ConfirmOnly,
-        Force,
-        Postpone,
-        ForcedConfirmation,
-        Later,
+        Force = ConfirmOnly,
+        Postpone = ConfirmLaterOnly,
+        ForcedConfirmation = ConfirmOnly,
+        Later = ConfirmLaterOnly
     }
 }

@@ -12,6 +12,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         Yes,
         No,
         ContinueEval,
-        OfflineActivation,
+        OfflineActivation
     }
 }
