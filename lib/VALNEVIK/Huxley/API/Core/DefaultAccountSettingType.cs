@@ -63,6 +63,10 @@ namespace VALNEVIK.Huxley.API.Core
         DisbursementsLiabilityEft = 121,
         DisbursementsLiabilityCheque = 122,
         DisbursementsLiabilityDirectDeposit = 123,
+        WagesExpense = 124,
+        WagesPayable = 125,
+        PayadviceSuffix = 126,
+        SuperannuationPayableSuffix = 127,
         ElectronicAccount = Electronic,
         TradeDebtors = AccountsReceivable,
         PrimaryTradeDebtorAccount = AccountsReceivable,
@@ -85,5 +89,7 @@ namespace VALNEVIK.Huxley.API.Core
         InvoiceAssetAccount = AccountsReceivable,
         InvoicePaymentClearingAccount = CollectedDeposits,
         ExchangeRateGainLossAccount = CurrencyGainLoss,
+        SuperAnnuationExpense = SuperannuationExpense,
+        SuperAnnuationPayable = SuperannuationLiability,
     }
 }

@@ -99,6 +99,14 @@ namespace VALNEVIK.Huxley.Services.Core
             CurrentUser = null;
         }
 
+        /// <summary>A file on this computer is opened directly, never through a proxy service.</summary>
+        public bool ProxyServiceRequired => false;
+
+        public void Dispose()
+        {
+            Logout();
+        }
+
         /// <summary>Drops the tables read from the file, so nothing of it stays in memory.</summary>
         public void Cleanup()
         {
@@ -134,7 +142,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public bool IsCheckedOutReadOnly => Licence.CheckedInOutReadOnly;
 
         /// <summary>Signs the user in to the file when the password is theirs; false when refused.</summary>
-        bool VALNEVIK.Huxley.UI.API.Base.IUICompanyFile.Login(string userName, string password)
+        public bool Login(string userName, string password)
         {
             try
             {
