@@ -35,6 +35,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
+namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
@@ -75,8 +76,8 @@ namespace VALNEVIK.Huxley.API.Services.Sales { }
 namespace VALNEVIK.Huxley.API.Services.SalesAndPurchases { }
 namespace VALNEVIK.Huxley.API.Services.Shopify { }
 namespace VALNEVIK.Huxley.API.Services.SuppliersPayments { }
-namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.Tasks { }
+namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
@@ -153,6 +154,7 @@ namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
+namespace VALNEVIK.Huxley.UI.API.Controllers.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
@@ -165,6 +167,7 @@ namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.Validation { }
+namespace VALNEVIK.Huxley.UI.API.View.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.View.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Base { }
@@ -261,11 +264,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
@@ -291,6 +294,7 @@ namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
+namespace VALNEVIK.Huxley.UI.Resources.Extensions { }
 namespace VALNEVIK.Huxley.UI.Resources.Finance { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
 namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }

@@ -17,6 +17,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Resources.Extensions;
 using VALNEVIK.Huxley.Utilities.Extensions;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.API.Services.Accounting;

@@ -1,4 +1,5 @@
 using System;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 

@@ -19,5 +19,9 @@ namespace VALNEVIK.Huxley.Data
             get { return TransferDate ?? default(DateTime); }
             set { TransferDate = value; }
         }
+
+        int? ITransferMoneyEvent.FromAccountId => AccountFromId;
+
+        int? ITransferMoneyEvent.ToAccountId => AccountToId;
     }
 }

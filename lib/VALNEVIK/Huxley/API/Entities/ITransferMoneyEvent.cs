@@ -12,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Entities
         string Memo { get; set; }
         int? AccountFromId { get; set; }
         int? AccountToId { get; set; }
+        int? FromAccountId { get; }
+        int? ToAccountId { get; }
     }
 }

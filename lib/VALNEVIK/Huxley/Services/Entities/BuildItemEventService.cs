@@ -1,4 +1,5 @@
 using System;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;

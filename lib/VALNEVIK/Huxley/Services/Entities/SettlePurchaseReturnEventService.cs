@@ -45,6 +45,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return CashEventRules.NextNumber("DS", Records.Select(r => r.EventId));
         }
 
+        /// <summary>Amounts are kept in the file's currency, so the settlement's own preview is its journal.</summary>
+        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettlePurchaseReturnEvent settlement, object settledJournals)
+        {
+            return PreviewEvent(settlement);
+        }
+
         public IEnumerable<IJournalTransaction> PreviewEvent(ISettlePurchaseReturnEvent businessEvent)
         {
             return CashEventRules.Preview(new List<IGeneralAccountingEventLine>(), businessEvent.DateOccurred, businessEvent.Memo, "PJ");

@@ -65,6 +65,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>Amounts are kept in the file's currency, so the settlement's own preview is its journal.</summary>
+        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettleSaleReturnEvent settlement, object settledJournals)
+        {
+            return PreviewEvent(settlement);
+        }
+
         public IEnumerable<IJournalTransaction> PreviewEvent(ISettleSaleReturnEvent businessEvent)
         {
             return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "SJ");

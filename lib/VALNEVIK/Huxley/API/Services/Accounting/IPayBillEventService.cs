@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IPayBillEventService : IServiceBase
+    public interface IPayBillEventService : IEventService<IPayBillEvent>
     {
         /// <summary>The journal a bill payment posts, in the file's currency, with the given journals of the bills it settles.</summary>
         IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals);

@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IReceivePaymentEventService : IServiceBase
+    public interface IReceivePaymentEventService : IEventService<IReceivePaymentEvent>
     {
         /// <summary>The journal a payment posts, in the file's currency, with the given journals of the sales it settles.</summary>
         IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -11,5 +12,7 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         ISettlePurchaseReturnToPurchaseEventLine GetNewPurchaseEventLine();
         ISettlePurchaseReturnToPurchaseOrderLine GetNewPurchaseOrderLine();
         string GetNextEventId();
+        /// <summary>The journal a settlement posts, in the file's currency, with the given journals of the discounts it settles.</summary>
+        IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettlePurchaseReturnEvent settlement, object settledBillJournals);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -10,5 +11,7 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         ISettleSaleReturnEvent GetNewItem(ISaleEvent source);
         ISettleSaleReturnToSaleEventLine GetNewSaleEventLine();
         ISettleSaleReturnToSaleOrderLine GetNewSaleOrderLine();
+        /// <summary>The journal a settlement posts, in the file's currency, with the given journals of the discounts it settles.</summary>
+        IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettleSaleReturnEvent settlement, object settledSaleJournals);
     }
 }

@@ -1,3 +1,4 @@
+using VALNEVIK.Huxley.UI.Model.Facades.Currency;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Base
@@ -10,5 +11,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         }
 
         public decimal Value { get; }
+
+        /// <summary>The currency of an amount in another currency than the file's; null for the file's own.</summary>
+        public UICurrency ForeignCurrency { get; set; }
     }
 }

@@ -30,5 +30,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
 
         public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+
+        /// <summary>What is paid to the supplier as the bill is recorded, in the file's currency.</summary>
+        public decimal PaidToday { get; set; }
+
+        public decimal PaidTodayForeign { get; set; }
     }
 }

@@ -30,5 +30,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
 
         public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+
+        /// <summary>The deposit paid to the supplier as the order is recorded.</summary>
+        public decimal PaidToday { get; set; }
+
+        public decimal PaidTodayForeign { get; set; }
     }
 }

@@ -30,5 +30,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
 
         public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+
+        /// <summary>What the customer pays as the invoice is recorded, in the file's currency.</summary>
+        public decimal PaidToday { get; set; }
+
+        public decimal PaidTodayForeign { get; set; }
+
+        /// <summary>The amount paid today in the sale's own currency.</summary>
+        public decimal PaidTodayProxy => BusinessObject.IsForeignSale ? PaidTodayForeign : PaidToday;
     }
 }

@@ -109,6 +109,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public bool IsForeignPayment => BusinessObject.IsForeignPayment;
 
+        public bool IsReversal => BusinessObject.Amount.Value < 0;
+
         /// <summary>A charge for paying late, made a bill from the supplier that this debit pays.</summary>
         public decimal FinanceCharge
         {

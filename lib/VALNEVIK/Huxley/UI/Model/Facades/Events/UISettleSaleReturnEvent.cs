@@ -105,6 +105,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public bool IsForeign => ForeignCurrencyId.HasValue;
 
+        public bool IsReversal => BusinessObject.Amount.Value < 0;
+
         /// <summary>A charge for paying late, made a sale to the customer that this credit pays.</summary>
         public decimal FinanceCharge
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;

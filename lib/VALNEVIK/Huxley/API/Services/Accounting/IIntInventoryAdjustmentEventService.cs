@@ -1,4 +1,6 @@
-namespace VALNEVIK.Huxley.API.Services.Entities
+using VALNEVIK.Huxley.API.Services.Entities;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
 {
     public interface IIntInventoryAdjustmentEventService : IInventoryAdjustmentEventService
     {

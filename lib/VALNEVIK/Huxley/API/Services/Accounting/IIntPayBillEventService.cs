@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface IIntPayBillEventService : IPayBillEventService
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface IIntReceiveRefundEventService : IEventService<IReceiveRefundEvent>
+    {
+    }
+}

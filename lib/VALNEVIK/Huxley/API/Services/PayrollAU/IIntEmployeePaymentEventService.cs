@@ -1,0 +1,6 @@
+namespace VALNEVIK.Huxley.API.Services.PayrollAU
+{
+    public interface IIntEmployeePaymentEventService : IEmployeePaymentEventService
+    {
+    }
+}
