@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class BankFeedsAndRecapTests
+    {
+        private const int Bank = 1, Expense = 2, Income = 3, GstPaid = 4, GstCollected = 5, Receivables = 6, Gst = 1, Customer = 1;
+
+        /// <summary>A bank account, expense, income and receivables accounts, a 10% tax code with its accounts, and a customer.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+            database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Table<Account>().Add(new Account { Id = GstPaid, AccountType = AccountType.Liability, AccountNumber = "2330", Name = "GST Paid" });
+            database.Table<Account>().Add(new Account { Id = GstCollected, AccountType = AccountType.Liability, AccountNumber = "2310", Name = "GST Collected" });
+            database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+            database.Table<TaxCode>().Add(new TaxCode { Id = Gst, Code = "GST", Rate = 10, PaidAccountId = GstPaid, CollectedAccountId = GstCollected });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Receivables });
+            database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+            database.Save();
+            return database;
+        }
+
+        private static UIAccount AccountOf(OpenCompanyFile file, int accountId)
+        {
+            return new UIAccount(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == accountId));
+        }
+
+        [Fact]
+        public void A_recap_shows_the_balanced_lines_a_transaction_would_post_without_recording_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var spend = file.Open<SpendMoneyController>(UIViewType.SpendMoney, new EntityInfo(EditMode.New));
+                spend.DataRecord.Account = AccountOf(file, Bank);
+                spend.DataRecord.IsTaxInclusive = true;
+                spend.DataRecord.PaidAmount = 110m;
+                var line = new UICashPaymentEventLine(new CashPaymentLine { TaxCodeId = Gst });
+                line.InjectParentUIEvent(spend.DataRecord);
+                spend.DataRecord.Lines.Add(line);
+                line.Account = AccountOf(file, Expense);
+                line.Amount = 110m;
+
+                var recap = file.Open<SpendMoneyRecapController>(UIViewType.SpendMoneyRecap, new EntityInfo(typeof(UICashPaymentEvent), null, EditMode.Preview, spend.DataRecord)).JournalList.ToList();
+                Assert.Equal(110m, recap.Single(l => l.AccountId == Bank).Credit);
+                Assert.Equal(100m, recap.Single(l => l.AccountId == Expense).Debit);
+                Assert.Equal(10m, recap.Single(l => l.AccountId == GstPaid).Debit);
+                Assert.Empty(database.Table<CashPayment>());
+
+                var session = file.Context();
+                var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+                sale.CardId = Customer;
+                sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 200m, AccountId = Income });
+                var payment = (ReceivePaymentEvent)session.CreateService<IIntReceivePaymentEventService>().GetNewItem();
+                payment.AccountId = Bank;
+                payment.Amount.Value = 50m;
+                payment.Lines.Add(new ReceivePaymentToSaleEventLine { AccountId = Receivables, Amount = { Value = 50m } });
+                var paidToday = new UISaleEventPayment(sale) { PaidToday = 50m };
+                var saleRecap = file.Open<SaleEventRecapController>(UIViewType.SaleEventRecap, new EntityInfo(typeof(UISaleEventPayment), null, EditMode.Preview, paidToday, payment)).JournalList.ToList();
+                Assert.Equal(200m, saleRecap.Single(l => l.AccountId == Income).Credit);
+                Assert.Equal(new[] { 200m, 50m }, saleRecap.Where(l => l.AccountId == Receivables).Select(l => l.Debit + l.Credit));
+                Assert.Equal(50m, saleRecap.Single(l => l.AccountId == Bank).Debit);
+                Assert.Equal(saleRecap.Sum(l => l.Debit), saleRecap.Sum(l => l.Credit));
+            }
+        }
+    }
+}
