@@ -86,6 +86,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.UIAssemblers { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
@@ -105,7 +106,9 @@ namespace VALNEVIK.Huxley.Contracts.Persistence { }
 namespace VALNEVIK.Huxley.Core.Core { }
 namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
+namespace VALNEVIK.Huxley.Domain.LLBLGen.DTOs { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
+namespace VALNEVIK.Huxley.Domain.LLBLGen.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework { }
@@ -158,6 +161,7 @@ namespace VALNEVIK.Huxley.UI.API.Controllers.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
+namespace VALNEVIK.Huxley.UI.API.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
@@ -182,6 +186,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
+namespace VALNEVIK.Huxley.UI.Controllers.Authorisation.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
@@ -239,6 +244,7 @@ namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
+namespace VALNEVIK.Huxley.UI.Model.Assemblers.Banking { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Common.Utilities { }
@@ -276,6 +282,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.CustomerMemberships.Helpers { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.Invoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences { }

@@ -22,6 +22,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsForeignCurrency { get; set; }
         public bool CreateBankFile { get; set; }
         public string BankAccountNumber { get; set; }
+        public string BankAccountName { get; set; }
+        public string BankNumber { get; set; }
         public string ABAAccountNumber { get; set; }
         public ProfitSplitStatus ProfitSplitStatus { get; set; }
 

@@ -45,7 +45,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education
         /// Only bank-feed education codes are mapped; any other code returns empty, which drops its
         /// detail from the summary.
         /// </summary>
-        private string Translate(ValidationCodes code)
+        private string Translate(int code)
         {
             switch (code)
             {

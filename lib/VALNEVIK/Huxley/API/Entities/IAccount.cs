@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsForeignCurrency { get; }
         bool CreateBankFile { get; set; }
         string BankAccountNumber { get; set; }
+        string BankAccountName { get; set; }
+        string BankNumber { get; set; }
         string ABAAccountNumber { get; set; }
     }
 }

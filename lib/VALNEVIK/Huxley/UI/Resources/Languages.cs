@@ -179,6 +179,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GetStatement_ReportErrors_ColumnPayee => "Payee";
         public static string GetStatement_ReportErrors_Text => "These statement lines could not be imported:";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
+        public static string ImportBankFeed_ValidateBankAccountDetails => "Enter the bank account's name, number and BSB in the account's banking details before importing.";
+        public static string ImportBankFeed_ValidateBankAccountDetails_NZ => "Enter the bank account's name and number in the account's banking details before importing.";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InventoryAdjustment_CountInventory_MemoText => "Inventory count adjustment";
         public static string InventoryItemDetail_DefaultName => "New Item";

@@ -5,6 +5,14 @@ namespace VALNEVIK.Huxley.API.Core.Validation
     {
         public const int FormattingFail = 1001;
         public const int PurchaseEventUsed = 1002;
+        public const int BankFeedEducationDateNotFound = 1101;
+        public const int BankFeedEducationAmountNotFound = 1102;
+        public const int BankFeedEducationIsCreditNotFound = 1103;
+        public const int BankFeedEducationInvalidDate = 1104;
+        public const int BankFeedEducationDescriptionTooLong = 1105;
+        public const int BankFeedEducationDescriptionContainInvalidCharacter = 1106;
+        public const int BankFeedEducationInvalidAmount = 1107;
+        public const int BankFeedEducationInvalidIsCredit = 1108;
 
         public static class CommonRules
         {

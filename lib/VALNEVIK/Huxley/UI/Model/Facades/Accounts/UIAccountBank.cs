@@ -29,5 +29,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
                 OnPropertyChanged(nameof(ABAAccountNumber));
             }
         }
+
+        public string AccountName
+        {
+            get { return BusinessObject.BankAccountName; }
+            set
+            {
+                BusinessObject.BankAccountName = value;
+                OnPropertyChanged(nameof(AccountName));
+            }
+        }
+
+        /// <summary>The bank's branch number of the account.</summary>
+        public string BankNumber
+        {
+            get { return BusinessObject.BankNumber; }
+            set
+            {
+                BusinessObject.BankNumber = value;
+                OnPropertyChanged(nameof(BankNumber));
+            }
+        }
     }
 }
