@@ -187,6 +187,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HistoricalSaleRecap, "CashTransactions.HistoricalSaleRecapController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
+            { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
             { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
             { UIViewType.ImportRetailManagerErrorPage, "ImportExportForms.ImportRetailManagerErrorPageController" },
             { UIViewType.InProductMessaging, "ProductMessage.InProductMessagingNotificationController" },

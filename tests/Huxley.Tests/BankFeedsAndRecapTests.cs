@@ -9,6 +9,8 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -79,6 +81,40 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 200m, 50m }, saleRecap.Where(l => l.AccountId == Receivables).Select(l => l.Debit + l.Credit));
                 Assert.Equal(50m, saleRecap.Single(l => l.AccountId == Bank).Debit);
                 Assert.Equal(saleRecap.Sum(l => l.Debit), saleRecap.Sum(l => l.Credit));
+            }
+        }
+
+        /// <summary>Runs the screen's import as its background worker does, on the test's thread.</summary>
+        private static ImportBankFeedResult Import(ImportBankFeedProgressController screen)
+        {
+            var import = typeof(ImportBankFeedProgressController).GetMethod("Import", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            return (ImportBankFeedResult)import.Invoke(screen, new object[] { new Action<int>(p => { }) });
+        }
+
+        [Fact]
+        public void Statement_lines_imported_from_a_file_join_the_account_feed_and_a_file_with_a_bad_row_adds_none()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var account = new UIAccountLookup(database.Table<Account>().Single(a => a.Id == Bank));
+                var good = System.IO.Path.Combine(file.Folder, "feed.csv");
+                System.IO.File.WriteAllText(good, "Date,Amount,IsCredit,Description\n3/12/2026,45.50,false,Coffee Beans Co\n4/12/2026,200,true,Harbour Cafe\n");
+                var import = file.Open<ImportBankFeedProgressController>(UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, account, good));
+                Assert.True(Import(import).IsSuccess);
+
+                file.Presenter.CloseAllFormsExcept();
+                var bad = System.IO.Path.Combine(file.Folder, "bad.csv");
+                System.IO.File.WriteAllText(bad, "Date,Amount,IsCredit,Description\n31/13/2026,10,false,Bad date\n5/12/2026,ten,false,Bad amount\n");
+                var refused = Import(file.Open<ImportBankFeedProgressController>(UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, account, bad)));
+                Assert.False(refused.IsSuccess);
+                Assert.Contains("Error : Date invalid", refused.Message);
+                Assert.Contains("Error : Amount invalid", refused.Message);
+
+                file.Reopen();
+                var counts = file.Context().CreateService<IPresentationBusinessInsightsService>().GetUnallocatedTransactionCounts(new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), new System.Collections.Generic.List<int> { Bank });
+                Assert.Equal(2, counts[Bank]);
+                Assert.Equal(new[] { -45.50m, 200m }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<BankFeedTransaction>().Select(t => t.Amount));
             }
         }
     }

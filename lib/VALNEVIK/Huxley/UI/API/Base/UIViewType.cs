@@ -309,5 +309,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SettleSaleReturnRecap,
         SpendMoneyRecap,
         TransferMoneyRecap,
+        ImportBankFeedEducationTransaction,
     }
 }
