@@ -49,6 +49,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestore, "BackupRestore.BackupController" },
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
+            { UIViewType.BankFeedRule, "Banking.BankFeeds.BankFeedsTransactionRuleDetailController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },

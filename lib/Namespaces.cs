@@ -108,7 +108,6 @@ namespace VALNEVIK.Huxley.Core.Extensions { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.DTOs { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
-namespace VALNEVIK.Huxley.Domain.LLBLGen.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Framework { }
@@ -161,7 +160,6 @@ namespace VALNEVIK.Huxley.UI.API.Controllers.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
-namespace VALNEVIK.Huxley.UI.API.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }

@@ -56,7 +56,7 @@ namespace VALNEVIK.Huxley.App.Views
                     filter.SetValue(controller, all);
                 }
             }
-            var list = controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            var list = controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (DataRecord != null)
             {

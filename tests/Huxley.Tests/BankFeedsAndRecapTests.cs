@@ -9,7 +9,11 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds;
 using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.API.BankFeeds;
+using VALNEVIK.Huxley.API.Services.BankFeeds;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
@@ -115,6 +119,44 @@ namespace Huxley.Tests
                 var counts = file.Context().CreateService<IPresentationBusinessInsightsService>().GetUnallocatedTransactionCounts(new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), new System.Collections.Generic.List<int> { Bank });
                 Assert.Equal(2, counts[Bank]);
                 Assert.Equal(new[] { -45.50m, 200m }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<BankFeedTransaction>().Select(t => t.Amount));
+            }
+        }
+
+        [Fact]
+        public void A_rule_is_kept_with_its_conditions_and_allocation_and_a_summary_rule_keeps_one_full_line()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var detail = file.Open<BankFeedsTransactionRuleDetailController>(UIViewType.BankFeedRule, new EntityInfo(typeof(UIBankFeedRule), null, EditMode.AddNew, null, null, BankFeedRuleType.SpendMoney));
+                detail.DataRecord.Name = "Coffee";
+                var rule = detail.DataRecord.BusinessObject;
+                rule.BankFeedRuleConditions.Single(c => c.CriteriaMatch == (int)BankFeedRuleCriteriaMatch.StringContains).CriteriaValue = "Coffee Beans";
+                rule.BankFeedRuleAllocations[0].AccountId = Expense;
+                rule.BankFeedRuleAllocations[0].TaxCodeId = Gst;
+                rule.Memo = "Beans";
+                Assert.True(detail.SaveChanges(new[] { detail.DataRecord }).SaveSuccess);
+                Assert.Equal(5, rule.BankFeedRuleConditions.Count);
+
+                file.Reopen();
+                var stored = file.Context().CreateService<IBankFeedRuleService>().GetAllItems().Single();
+                Assert.Equal("Coffee Beans", Assert.Single(stored.BankFeedRuleConditions).CriteriaValue);
+                Assert.Equal(new[] { Expense }, stored.BankFeedRuleAllocations.Select(a => a.AccountId));
+                Assert.Equal(BankFeedRuleType.SpendMoney, stored.RuleType);
+                var reopened = file.Open<BankFeedsTransactionRuleDetailController>(UIViewType.BankFeedRule, new EntityInfo(typeof(UIBankFeedRule), stored.Id, EditMode.Edit, null, null, BankFeedRuleType.SpendMoney));
+                Assert.Equal(5, reopened.DataRecord.BusinessObject.BankFeedRuleConditions.Count);
+                Assert.Equal("Beans", reopened.DataRecord.BusinessObject.Memo);
+
+                reopened.DataRecord.BusinessObject.BankFeedRuleAllocations.Add(new VALNEVIK.Huxley.Domain.LLBLGen.EntityClasses.BankFeedRuleAllocationEntity { AccountId = Income, AllocationValue = 40m });
+                reopened.IsSummaryRule = true;
+                Assert.True(reopened.SaveChanges(new[] { reopened.DataRecord }).SaveSuccess);
+                file.Reopen();
+                stored = file.Context().CreateService<IBankFeedRuleService>().GetAllItems().Single();
+                var line = Assert.Single(stored.BankFeedRuleAllocations);
+                Assert.Equal(Expense, line.AccountId);
+                Assert.Equal(100m, line.AllocationValue);
+                Assert.Null(line.TaxCodeId);
+                Assert.Null(stored.Memo);
             }
         }
     }

@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         SpendMoney,
         ReceiveMoney,
         Bills,
-        Invoices
+        Invoices,
+        SpendMoney_Miscellaneous = SpendMoney,
+        ReceiveMoney_Miscellaneous = ReceiveMoney,
+        Bills_PurchasesAndOrders = Bills,
+        Invoices_QuotesAndOrders = Invoices
     }
 }

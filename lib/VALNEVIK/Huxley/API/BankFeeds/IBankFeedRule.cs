@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.Huxley.API.BankFeeds
@@ -8,5 +9,12 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         string Name { get; set; }
         BankFeedRuleType RuleType { get; set; }
         bool IsActive { get; set; }
+        bool ApplyToAllAccounts { get; set; }
+        int Priority { get; set; }
+        string Memo { get; set; }
+        int? CardId { get; set; }
+        IList<IBankFeedRuleAccount> BankFeedRuleAccounts { get; }
+        IList<IBankFeedRuleCondition> BankFeedRuleConditions { get; }
+        IList<IBankFeedRuleAllocation> BankFeedRuleAllocations { get; }
     }
 }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities
         CostOfSales = 5,
         Expense = 6,
         OtherIncome = 8,
-        OtherExpense = 9
+        OtherExpense = 9,
+        Income = Revenue
     }
 }

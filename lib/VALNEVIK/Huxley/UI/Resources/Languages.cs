@@ -42,6 +42,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
+        public static string BankFeedRuleCriteriaMatch_NotUsed => "(not used)";
+        public static string BankFeedRuleCriteriaMatch_NumericEquals => "equals";
+        public static string BankFeedRuleCriteriaMatch_NumericGreaterThan => "is more than";
+        public static string BankFeedRuleCriteriaMatch_NumericLessThan => "is less than";
+        public static string BankFeedRuleCriteriaMatch_StringContains => "contains";
+        public static string BankFeedRuleCriteriaMatch_StringIs => "is";
+        public static string BankFeedRuleCriteriaMatch_StringStartsWith => "starts with";
         public static string BankFeeds_EntitlementStatus_Message_Arrears => "Your bank feeds subscription is in arrears. Update your payment details to keep receiving bank feeds.";
         public static string BankFeeds_EntitlementStatus_Message_Cancelled => "Your bank feeds subscription has been cancelled.";
         public static string BankFeeds_EntitlementStatus_Message_Expired => "Your bank feeds trial has expired. Purchase a subscription to keep receiving bank feeds.";
@@ -59,6 +66,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
+        public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
+        public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
         public static string BaseUIViewForm_ButtonTextClose => "Close";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
@@ -145,6 +154,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_BankFeedRuleType_Bill => "Bill";
+        public static string Enum_BankFeedRuleType_Invoice => "Invoice";
+        public static string Enum_BankFeedRuleType_ReceiveMoney => "Receive Money";
+        public static string Enum_BankFeedRuleType_SpendMoney => "Spend Money";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
         public static string Enum_Sales_Number_AU => "the sales team";

@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ExcludingEmployees,
         WithSameType,
         CardSearchTypeCustomer,
+        None,
         ALL = All,
     }
 }

@@ -30,5 +30,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             get { return BusinessObject.IsActive; }
             set { BusinessObject.IsActive = value; OnPropertyChanged(nameof(IsActive)); }
         }
+
+        /// <summary>Whether the rule makes one line for the whole statement line (no memo, card or split); the screen's choice, not stored.</summary>
+        public bool IsSummaryRule { get; set; }
     }
 }

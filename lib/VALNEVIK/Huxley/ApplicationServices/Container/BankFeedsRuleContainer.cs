@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.BankFeeds;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Container
+{
+    public class BankFeedsRuleContainer : IBankFeedsRuleContainer
+    {
+        public IBankFeedRule BankFeedRule { get; set; }
+    }
+}
