@@ -1,10 +1,11 @@
+using VALNEVIK.Huxley.API.BankFeeds;
 using System;
 using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>A transaction that came in on an account's bank feed, allocated once matched to a business event of the file.</summary>
-    public class BankFeedTransaction : IBusinessObject
+    public class BankFeedTransaction : IBusinessObject, IBankFeedStatementLine
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -14,5 +15,11 @@ namespace VALNEVIK.Huxley.Data
         public decimal Amount { get; set; }
         public int? BusinessEventId { get; set; }
         public bool IsAllocated => BusinessEventId.HasValue;
+        public BankFeedTransactionType Type { get; set; }
+        public int? MatchedCardIdInRule { get; set; }
+
+        int IBankFeedStatementLine.BankFeedTransactionId => Id;
+        decimal? IBankFeedStatementLine.Deposit => Amount > 0 ? Amount : (decimal?)null;
+        decimal? IBankFeedStatementLine.Withdrawal => Amount < 0 ? -Amount : (decimal?)null;
     }
 }

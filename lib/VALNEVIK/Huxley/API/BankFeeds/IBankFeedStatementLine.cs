@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds
     /// <summary>A line of a statement that a bank feed delivered.</summary>
     public interface IBankFeedStatementLine
     {
+        int BankFeedTransactionId { get; }
         DateTime Date { get; }
         decimal? Deposit { get; }
         decimal? Withdrawal { get; }

@@ -15,7 +15,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         {
         }
 
+        public int BankFeedTransactionId => BusinessObject.BankFeedTransactionId;
+
         public DateTime Date => BusinessObject.Date;
+
+        /// <summary>Money into the account: a deposit (a payment on a credit card).</summary>
+        public bool IsCredit => BusinessObject.Deposit.HasValue;
+
+        public decimal Amount => BusinessObject.Deposit ?? BusinessObject.Withdrawal ?? 0;
 
         public decimal? Deposit => BusinessObject.Deposit;
 
