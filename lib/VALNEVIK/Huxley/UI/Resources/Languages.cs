@@ -68,6 +68,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
         public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
         public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
+        public static string Banking_CreditCard_Charges => "Charges";
+        public static string Banking_CreditCard_Payments => "Payments";
+        public static string Banking_Deposits => "Deposits";
+        public static string Banking_Withdrawals => "Withdrawals";
         public static string BaseUIViewForm_ButtonTextClose => "Close";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
