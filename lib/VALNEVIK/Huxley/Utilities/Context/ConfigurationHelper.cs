@@ -18,5 +18,12 @@ namespace VALNEVIK.Huxley.Utilities.Context
         {
             return ConfigurationManager.AppSettings[key] ?? defaultValue;
         }
+
+        /// <summary>The program's application setting of that key as the type asked for, or the default when it has none.</summary>
+        public static T GetAppSettingStatic<T>(string key, T defaultValue)
+        {
+            var value = ConfigurationManager.AppSettings[key];
+            return value == null ? defaultValue : (T)System.Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }
