@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.API.Services.BankFeeds;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
+using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
@@ -85,6 +86,14 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 200m, 50m }, saleRecap.Where(l => l.AccountId == Receivables).Select(l => l.Debit + l.Credit));
                 Assert.Equal(50m, saleRecap.Single(l => l.AccountId == Bank).Debit);
                 Assert.Equal(saleRecap.Sum(l => l.Debit), saleRecap.Sum(l => l.Credit));
+
+                var cashSale = new CashSale { EventAccountId = Bank, CardId = Customer, DateOccurred = DateTime.Today, EventAmount = 110m, LineAccountId = Income, TaxCodeId = Gst };
+                var helperRecap = file.Open<SaleHelperRecapController>(UIViewType.SaleHelperRecap, new EntityInfo(typeof(UISaleHelperObject), null, EditMode.Preview, new UISaleHelperObject(cashSale))).JournalList.ToList();
+                Assert.Equal(100m, helperRecap.Single(l => l.AccountId == Income).Credit);
+                Assert.Equal(10m, helperRecap.Single(l => l.AccountId == GstCollected).Credit);
+                Assert.Equal(110m, helperRecap.Single(l => l.AccountId == Bank).Debit);
+                Assert.Equal(0m, helperRecap.Where(l => l.AccountId == Receivables).Sum(l => l.Debit - l.Credit));
+                Assert.Empty(database.Table<SaleEvent>());
             }
         }
 
@@ -158,6 +167,20 @@ namespace Huxley.Tests
                 Assert.Null(line.TaxCodeId);
                 Assert.Null(stored.Memo);
             }
+        }
+
+        private class CashSale : ISaleHelperObject
+        {
+            public int EventAccountId { get; set; }
+            public DateTime DateOccurred { get; set; }
+            public int? CategoryId { get; set; }
+            public string EventId { get; set; }
+            public int? CardId { get; set; }
+            public string Memo { get; set; }
+            public decimal EventAmount { get; set; }
+            public int LineAccountId { get; set; }
+            public int? JobId { get; set; }
+            public int? TaxCodeId { get; set; }
         }
     }
 }

@@ -310,5 +310,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SpendMoneyRecap,
         TransferMoneyRecap,
         ImportBankFeedEducationTransaction,
+        SaleHelperRecap,
+        ReceivePaymentHelperRecap,
     }
 }

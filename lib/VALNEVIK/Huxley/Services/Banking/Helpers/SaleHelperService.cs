@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.Entities;
+
+namespace VALNEVIK.Huxley.Services.Banking.Helpers
+{
+    /// <summary>
+    /// The journal lines the paid sale a helper object describes would post: the sale of one
+    /// tax-inclusive line to the card, then its payment in full into the account.
+    /// </summary>
+    public class SaleHelperService : ISaleHelperService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public SaleHelperService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewJournal(ISaleHelperObject helperObject)
+        {
+            var sale = new SaleEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred, Memo = helperObject.Memo, CategoryId = helperObject.CategoryId, IsTaxInclusive = true };
+            sale.Lines.Add(new SaleLine { AccountId = helperObject.LineAccountId, Amount = helperObject.EventAmount, TaxCodeId = helperObject.TaxCodeId, JobId = helperObject.JobId, Description = helperObject.Memo });
+            var payment = new ReceivePaymentHelperService(_database).PreviewJournal(new Payment(helperObject));
+            return new SaleEventService(_database).PreviewEvent(sale).Concat(payment).ToList();
+        }
+
+        private class Payment : IReceivePaymentHelperObject
+        {
+            public Payment(ISaleHelperObject sale)
+            {
+                EventAccountId = sale.EventAccountId;
+                DateOccurred = sale.DateOccurred;
+                EventId = sale.EventId;
+                CardId = sale.CardId;
+                Memo = sale.Memo;
+                EventAmount = sale.EventAmount;
+            }
+
+            public int EventAccountId { get; set; }
+            public System.DateTime DateOccurred { get; set; }
+            public string EventId { get; set; }
+            public int? CardId { get; set; }
+            public string Memo { get; set; }
+            public decimal EventAmount { get; set; }
+        }
+    }
+}
