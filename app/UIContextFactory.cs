@@ -29,12 +29,16 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.PostLoginContext: return new PostLoginContext(session);
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 case UIViewType.EmailAssistant: return new CompanySendEmailProfileContext(session);
                 case UIViewType.ApplySaleReturn: return new ApplyToSaleContext(session);
+                case UIViewType.SaleInvoiceView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleInvoice };
+                case UIViewType.SaleOrderView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleOrder };
+                case UIViewType.SaleQuoteView: return new EnterSaleContext(session) { SaleFormType = UI.API.Enums.EnterSalesFormType.SaleQuote };
                 default:
                     return session;
             }

@@ -50,7 +50,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
             { UIViewType.BankFeedRule, "Banking.BankFeeds.BankFeedsTransactionRuleDetailController" },
+            { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
+            { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
             { UIViewType.BASInformation, "Accounts.BASInformationController" },
@@ -145,6 +147,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.DeductionPayrollCategory, "Payroll.PayrollCategories.DeductionPayrollCategoryController" },
             { UIViewType.DeductionPayrollCategoryDetail, "Payroll.PayrollCategories.DeductionPayrollCategoryDetailController" },
             { UIViewType.DepositSchedule, "Sales.DepositScheduleController" },
+            { UIViewType.DownloadCompanyFile, "Sync.DownloadOnlineCompanyFileController" },
             { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
@@ -226,6 +229,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ManageRoleDetails, "Users.UAC.ManageRoleDetailsController" },
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
             { UIViewType.Markup, "Reimburse.MarkupController" },
+            { UIViewType.MatchTransaction, "Banking.MatchTransactionController" },
             { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
             { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
             { UIViewType.MultipleActivitySlipList, "TimeBilling.MultipleActivitySlipListController" },
@@ -264,6 +268,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintAdvicesAdvancedFilters, "Banking.PrintAdvicesAdvancedFiltersController" },
             { UIViewType.PrintAdvicesEmail, "Banking.PrintAdvicesEmailController" },
             { UIViewType.PrintAdvicesPrintAdvancedFilters, "Banking.PrintAdvicesPrintAdvancedFiltersController" },
+            { UIViewType.PrintAdvicesPrinting, "Banking.PrintAdvicesPrintingController" },
             { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
             { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
             { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },
@@ -296,6 +301,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
             { UIViewType.ReceivePaymentHelperRecap, "CashTransactions.ReceivePaymentHelperRecapController" },
             { UIViewType.ReceiveRefundRecap, "CashTransactions.ReceiveRefundRecapController" },
+            { UIViewType.Reconcile, "Banking.ReconcileAccountsController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
             { UIViewType.RecordJournalRecap, "CashTransactions.RecordJournalRecapController" },
             { UIViewType.RecurringPurchasesList, "ToDoList.RecurringPurchasesListController" },
@@ -321,6 +327,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RemindAssignUserRoles, "Users.RemindAssignUserRolesController" },
             { UIViewType.Reminders, "ToDoList.RemindersController" },
             { UIViewType.RemotePasswordPrompt, "DatabaseSelection.RemotePasswordPromptController" },
+            { UIViewType.ReportBatches, "Reporting.ReportBatchesController" },
+            { UIViewType.ReportBatchesList, "Reporting.ReportBatchesListController" },
             { UIViewType.Restore, "BackupRestore.RestoreController" },
             { UIViewType.RestorePassword, "BackupRestore.RestorePasswordController" },
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
@@ -329,6 +337,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SaleHelperRecap, "CashTransactions.SaleHelperRecapController" },
             { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
             { UIViewType.SaleOrderRecap, "CashTransactions.SaleOrderRecapController" },
+            { UIViewType.SaleInvoiceView, "Sales.EnterSalesInvoiceController" },
+            { UIViewType.SaleOrderView, "Sales.EnterSalesOrderController" },
+            { UIViewType.SaleQuoteView, "Sales.EnterSalesQuoteController" },
             { UIViewType.SalesAndPurchasesPrintReceipts, "SalesAndPurchases.SalesAndPurchasesPrintReceiptsController" },
             { UIViewType.SalesLinkedAccounts, "Setup.SalesLinkedAccountsController" },
             { UIViewType.SalesNumbering, "Setup.SalesNumberingController" },
@@ -359,6 +370,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SupplierBalances, "Setup.SupplierBalancesController" },
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
+            { UIViewType.SyncDownOnlineCompanyFile, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
@@ -373,8 +385,11 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TransferMoneyRecap, "CashTransactions.TransferMoneyRecapController" },
             { UIViewType.UACUserDetails, "Users.UAC.UACUserDetailsController" },
             { UIViewType.UACUserSelection, "Users.UAC.UACUserSelectionController" },
+            { UIViewType.UnmatchedStatementTransactions, "Banking.UnmatchedStatementTransactionsController" },
             { UIViewType.UpdateDownload, "Update.UpdateDownloadController" },
             { UIViewType.UpdateNotify, "Update.UpdateNotifyController" },
+            { UIViewType.UploadFileToCloud, "Upload.UploadLocalCompanyFileController" },
+            { UIViewType.UploadOfflineFile, "Upload.UploadOfflineFileController" },
             { UIViewType.User, "Users.UserController" },
             { UIViewType.UserAccess, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UserActivation, "ActivationAndConfirmation.ActivationController" },
@@ -389,6 +404,10 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+            { UIViewType.DownloadCompanyFile, UI.Controllers.Sync.CheckoutFault.None },
+            { UIViewType.UploadFileToCloud, null },
+            { UIViewType.UserActivation, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
+            { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
         private readonly Form _mainWindow;
@@ -517,7 +536,7 @@ namespace VALNEVIK.Huxley.App
             {
                 view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : cancel ?? result;
+                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : CancelAnswers.ContainsKey(viewType) ? cancel : result;
             }
         }
 
@@ -578,6 +597,20 @@ namespace VALNEVIK.Huxley.App
         public bool HasFormsOpen(UIViewType viewType)
         {
             return OpenViews(viewType).Any();
+        }
+
+        public bool HasFormsOpen()
+        {
+            return _views.Any();
+        }
+
+        /// <summary>Takes a file that has closed out of the program: when it is the active one, no file is active any more.</summary>
+        public void RemoveCompanyFile(IUICompanyFile companyFile)
+        {
+            if (companyFile == _activeCompanyFile)
+            {
+                SetActiveCompanyFile(null);
+            }
         }
 
         public bool HasFormsOpenExceptTypes(params UIViewType[] viewTypes)
@@ -648,12 +681,13 @@ namespace VALNEVIK.Huxley.App
             return Task.FromResult(_views.All(forms.Contains));
         }
 
-        /// <summary>Closes every screen without asking and then the company file.</summary>
+        /// <summary>Closes every screen without asking and then the company file, which tells its listeners (the main window's controller ends the session).</summary>
         public void InvokeForceCompanyLogout(string localCopyFileName = null)
         {
             IsForcedCompanyLogout = true;
             HideConfirmationMessageOnOpenWindows();
             CloseAllFormsExcept();
+            ActiveCompanyFile?.Close(false);
             SetActiveCompanyFile(null);
         }
 

@@ -4,6 +4,7 @@ namespace AccountRight.Common { }
 namespace BWMigrationHelper { }
 namespace Huxley.Application.Localisation { }
 namespace Huxley.ClientApplicationServices.Base { }
+namespace Huxley.Core.Localise { }
 namespace Huxley.Core.Services.Idam.V3_0_0 { }
 namespace Huxley.Library.API { }
 namespace Huxley.Library.API.Core.Validation { }
@@ -24,6 +25,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
+namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
@@ -39,15 +41,20 @@ namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
+namespace VALNEVIK.Huxley.API.Entities.Offline { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
+namespace VALNEVIK.Huxley.API.Entities.ReconcileAccounts { }
+namespace VALNEVIK.Huxley.API.Entities.RelationCollections { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
+namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
+namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
@@ -55,6 +62,8 @@ namespace VALNEVIK.Huxley.API.Recipes { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Reporting.Printing { }
 namespace VALNEVIK.Huxley.API.Repository { }
+namespace VALNEVIK.Huxley.API.Resources { }
+namespace VALNEVIK.Huxley.API.Scheduling { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Security { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
@@ -66,6 +75,7 @@ namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
+namespace VALNEVIK.Huxley.API.Services.InboxDocument { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.MultiLocation { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
@@ -82,6 +92,8 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
+namespace VALNEVIK.Huxley.API.ValueObjects.Messaging { }
+namespace VALNEVIK.Huxley.API._Internal.PersistentStore { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
@@ -101,6 +113,7 @@ namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
 namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }
 namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
+namespace VALNEVIK.Huxley.Context { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
 namespace VALNEVIK.Huxley.Core.Core { }
@@ -124,6 +137,7 @@ namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
 namespace VALNEVIK.Huxley.Log { }
+namespace VALNEVIK.Huxley.Loggers { }
 namespace VALNEVIK.Huxley.MsOffice.Integration { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
@@ -135,9 +149,11 @@ namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Common { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
+namespace VALNEVIK.Huxley.RF.API.ReportParameters { }
 namespace VALNEVIK.Huxley.RF.API.Services { }
 namespace VALNEVIK.Huxley.RF.API.Services.ViewModels { }
 namespace VALNEVIK.Huxley.RF.Contracts.Entities.Invoice { }
@@ -153,6 +169,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.Controllers.CashTransactions { }
@@ -164,12 +181,15 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
+namespace VALNEVIK.Huxley.UI.API.Resources { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
+namespace VALNEVIK.Huxley.UI.API.Templates { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.Validation { }
 namespace VALNEVIK.Huxley.UI.API.View.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.View.ControlTypes { }
+namespace VALNEVIK.Huxley.UI.API.ViewAdapters { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Base { }
 namespace VALNEVIK.Huxley.UI.Common { }
@@ -186,11 +206,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Authorisation.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
+namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
 namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
+namespace VALNEVIK.Huxley.UI.Controllers.ControlParts { }
 namespace VALNEVIK.Huxley.UI.Controllers.Conversion.VersionUpgrade { }
+namespace VALNEVIK.Huxley.UI.Controllers.Core { }
 namespace VALNEVIK.Huxley.UI.Controllers.CrudHelper { }
 namespace VALNEVIK.Huxley.UI.Controllers.Decorators { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
@@ -202,9 +225,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.EnableSaleLines { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.UpdateAccount { }
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
+namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
+namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
 namespace VALNEVIK.Huxley.UI.Controllers.Registers { }
@@ -215,6 +240,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
+namespace VALNEVIK.Huxley.UI.Controllers.Utils.EventArguments { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
@@ -223,6 +249,7 @@ namespace VALNEVIK.Huxley.UI.Factories { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
+namespace VALNEVIK.Huxley.UI.Framework.Controller { }
 namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
@@ -240,6 +267,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.Extensions { }
 namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
+namespace VALNEVIK.Huxley.UI.Model.Adapters { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Assemblers.Banking { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
@@ -261,9 +289,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BasicTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.BusinessEvents { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CommonValues { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CreditTerms { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
@@ -287,6 +317,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
+namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }

@@ -19,6 +19,7 @@ namespace Huxley.Tests
         private static readonly Dictionary<UIViewType, string> NeedParameters = new Dictionary<UIViewType, string>
         {
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
             { UIViewType.BuildItemRecap, "the transaction to recap, from its screen" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
@@ -35,6 +36,7 @@ namespace Huxley.Tests
             { UIViewType.CreateCopyTransferMoney, "the transaction to copy" },
             { UIViewType.CreditTerms, "the sale's or purchase's credit terms" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
+            { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
             { UIViewType.HistoricalPurchaseRecap, "the transaction to recap, from its screen" },
             { UIViewType.HistoricalSaleRecap, "the transaction to recap, from its screen" },
@@ -48,6 +50,7 @@ namespace Huxley.Tests
             { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
             { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },
+            { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
@@ -75,8 +78,10 @@ namespace Huxley.Tests
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
             { UIViewType.TransferMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
+            { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },
             { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
             { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
+            { UIViewType.UploadFileToCloud, "the company file to upload, from the main window" },
             { UIViewType.UserAccess, "its three selection parameters" },
             { UIViewType.Welcome, "the recent files list and the application, from the main window" },
         };

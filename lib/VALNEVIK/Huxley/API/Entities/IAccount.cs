@@ -22,5 +22,7 @@ namespace VALNEVIK.Huxley.API.Entities
         string BankAccountName { get; set; }
         string BankNumber { get; set; }
         string ABAAccountNumber { get; set; }
+        string AccountName { get; }
+        System.DateTime? LastReconcileDate { get; set; }
     }
 }

@@ -8,12 +8,16 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
-        Inquery = Question,
         Message,
         Exclamation,
         Common,
+        Inquery = Question,
         IconError = Error,
         Info = Information,
-        Success = Information
+        Success = Information,
+        ErrorIcon = Error,
+        WarningIcon = Warning,
+        Alert = Exclamation,
+        Confirmation = Question,
     }
 }

@@ -15,9 +15,11 @@ namespace VALNEVIK.Huxley.UI.API.Base
         int RoundTimerCalculatedTimeAction { get; }
         int RoundTimerCalculatedTimeIncrements { get; }
         bool SearchItemsByName { get; }
+        bool IncludeItemsonTimeBillingInvoices { get; }
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; }
         bool PromptForOldTaxTables { get; set; }
+        bool OpenWithToDoList { get; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }

@@ -57,7 +57,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         NoObjectLoaded,
         RecordNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -5,5 +6,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
     public class UISaleOrderPaymentList : UIEntityList<UISaleOrderPayment, ISaleOrder>
     {
+        public UISaleOrderPaymentList()
+        {
+        }
+
+        public UISaleOrderPaymentList(IEnumerable<ISaleOrder> sales) : base(sales)
+        {
+        }
     }
 }
