@@ -169,6 +169,31 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Finding_a_transaction_for_a_feed_line_offers_the_account_s_unreconciled_lines_on_its_side()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var session = file.Context();
+                var payments = session.CreateService<IIntCashPaymentEventService>();
+                payments.InsertItem(new CashPayment { AccountId = Bank, PaidAmount = 110m, DateOccurred = new DateTime(2026, 12, 2), IsTaxInclusive = true, Memo = "Coffee beans", Lines = { new CashPaymentLine { AccountId = Expense, Amount = 110m, TaxCodeId = Gst } } });
+                payments.InsertItem(new CashPayment { AccountId = Bank, PaidAmount = 55m, DateOccurred = new DateTime(2026, 12, 9), IsTaxInclusive = true, Memo = "Later rent", Lines = { new CashPaymentLine { AccountId = Expense, Amount = 55m, TaxCodeId = Gst } } });
+                session.CreateService<IIntCashReceiptEventService>().InsertItem(new CashReceipt { AccountId = Bank, ReceivedAmount = 200m, DateOccurred = new DateTime(2026, 12, 2), IsTaxInclusive = true, Memo = "Takings", Lines = { new CashReceiptLine { AccountId = Income, Amount = 200m, TaxCodeId = Gst } } });
+                var feedLine = new BankFeedTransaction { Id = 1, AccountId = Bank, Date = new DateTime(2026, 12, 3), Amount = -110m, Description = "COFFEE BEANS CO" };
+                var account = new UIAccountLookup(database.Table<Account>().Single(a => a.Id == Bank));
+
+                var find = file.Open<BankFeedsFindTransactionController>(UIViewType.BankFeedsFindTransaction, new EntityInfo(null, null, EditMode.None, new UIBankFeedStatementLine(feedLine), account));
+                var offered = find.DataList.Single();
+                Assert.Equal(110m, offered.Amount);
+                Assert.Equal("Coffee beans", offered.Description);
+                Assert.True(find.IsAmountValid(offered.Amount));
+                Assert.False(find.IsAmountValid(100m));
+                var chosen = (BankFeedsBusinessEventReturnDetails)find.GetReturnDetails(offered);
+                Assert.Equal(payments.GetAllItems().First(p => p.Memo == "Coffee beans").Id, chosen.BusinessEventId);
+            }
+        }
+
         private class CashSale : ISaleHelperObject
         {
             public int EventAccountId { get; set; }

@@ -311,6 +311,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ImportBankFeedEducationTransaction,
         SaleHelperRecap,
         ReceivePaymentHelperRecap,
+        BankFeedsFindTransaction,
         ReportBatches,
         ReportBatchesList,
         SyncDownOnlineCompanyFile,
