@@ -301,6 +301,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ReceiveMoneyRecap, "CashTransactions.ReceiveMoneyRecapController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
             { UIViewType.ReceivePaymentHelperRecap, "CashTransactions.ReceivePaymentHelperRecapController" },
+            { UIViewType.ReceivePaymentRecap, "CashTransactions.ReceivePaymentRecapController" },
             { UIViewType.ReceiveRefundRecap, "CashTransactions.ReceiveRefundRecapController" },
             { UIViewType.Reconcile, "Banking.ReconcileAccountsController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },

@@ -17,6 +17,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
 using VALNEVIK.Huxley.Presentation.API;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using Xunit;
@@ -191,6 +192,38 @@ namespace Huxley.Tests
                 Assert.False(find.IsAmountValid(100m));
                 var chosen = (BankFeedsBusinessEventReturnDetails)find.GetReturnDetails(offered);
                 Assert.Equal(payments.GetAllItems().First(p => p.Memo == "Coffee beans").Id, chosen.BusinessEventId);
+            }
+        }
+
+        [Fact]
+        public void A_customer_payment_recap_adds_the_early_payment_discount_and_stays_balanced()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Add(new Account { Id = 30, AccountType = AccountType.Revenue, AccountNumber = "4900", Name = "Discounts Given" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.DiscountGiven, AccountId = 30 });
+                database.Save();
+                var session = file.Context();
+                var sales = session.CreateService<ISaleEventService>();
+                var sale = (SaleEvent)sales.GetNewItem();
+                sale.CardId = Customer;
+                sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 200m, AccountId = Income });
+                sale = (SaleEvent)sales.InsertItem(sale);
+                var discount = new UIApplySaleDiscountHelper(sales.GetNewDiscount(sale, 20m), sale.Id, false);
+                discount.SetContext(session);
+                var payment = (ReceivePaymentEvent)session.CreateService<IIntReceivePaymentEventService>().GetNewItem();
+                payment.AccountId = Bank;
+                payment.CardId = Customer;
+                payment.Amount.Value = 180m;
+                payment.Lines.Add(new ReceivePaymentToSaleEventLine { SaleEventId = sale.Id, AccountId = Receivables, Amount = { Value = 180m } });
+
+                var recap = file.Open<ReceivePaymentRecapController>(UIViewType.ReceivePaymentRecap, new EntityInfo(typeof(UIReceivePaymentEvent), null, EditMode.Preview, new UIReceivePaymentEvent(payment), null, null, new[] { discount })).JournalList.ToList();
+                Assert.Equal(180m, recap.Single(l => l.AccountId == Bank).Debit);
+                Assert.Equal(20m, recap.Where(l => l.AccountId == 30).Sum(l => l.Debit - l.Credit));
+                Assert.Equal(-200m, recap.Where(l => l.AccountId == Receivables).Sum(l => l.Debit - l.Credit));
+                Assert.Equal(recap.Sum(l => l.Debit), recap.Sum(l => l.Credit));
+                Assert.Equal(200m, ((SaleEvent)sales.GetItemById(sale.Id)).BalanceDue);
             }
         }
 

@@ -57,6 +57,7 @@ namespace Huxley.Tests
             { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.ReceiveMoneyRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceivePaymentRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceiveRefundRecap, "the transaction to recap, from its screen" },
             { UIViewType.RecordJournalRecap, "the transaction to recap, from its screen" },
             { UIViewType.RecurringTransactionScheduleCashPaymentEvent, "the transaction to schedule" },

@@ -312,6 +312,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SaleHelperRecap,
         ReceivePaymentHelperRecap,
         BankFeedsFindTransaction,
+        ReceivePaymentRecap,
         ReportBatches,
         ReportBatchesList,
         SyncDownOnlineCompanyFile,

@@ -58,5 +58,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
 
             public IEnumerable<IUIValidationResult> ValidationResults(IEnumerable<string> propertyNames, bool includeLocal) => Enumerable.Empty<IUIValidationResult>();
         }
+
+        /// <summary>A copy of the record made through its stored form, in the target; false, with the target as it was, when there is no record.</summary>
+        public static bool TryToClone<T>(T source, ref T target) where T : class
+        {
+            if (source == null)
+            {
+                return false;
+            }
+            var settings = new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto };
+            target = (T)Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(source, source.GetType(), settings), source.GetType(), settings);
+            return true;
+        }
     }
 }
