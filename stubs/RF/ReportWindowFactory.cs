@@ -1,4 +1,5 @@
-// Stand-in for the report framework's renderer: a window listing the report name and its parameters.
+// Stand-in for the report framework's renderer: a window listing the report name and its parameters;
+// it cannot write a report to a PDF file.
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
@@ -26,6 +27,12 @@ namespace VALNEVIK.Huxley.RF.Framework
             window.FormClosed += (s, e) => OpenWindows.Remove(window);
             OpenWindows.Add(window);
             window.Show();
+        }
+
+        /// <summary>The renderer cannot write reports to files, so no PDF is made.</summary>
+        public bool GeneratePdfReport(ReportTypes reportType, RFDataParameterCollection parameters, string filePath)
+        {
+            return false;
         }
 
         private static string Describe(object value)

@@ -11,6 +11,9 @@ namespace VALNEVIK.Huxley.API.Enums
         Send = Email,
         MarkAsSent = Send,
         EmailAndShare = Email,
+        Printed = Print,
+        DeliveredEmail = Email,
+        EmailedPaySlip = Email,
         Printing = Print,
         Update = Send
     }

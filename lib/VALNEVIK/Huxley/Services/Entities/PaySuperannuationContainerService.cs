@@ -1,6 +1,7 @@
 using VALNEVIK.ARLive.BusinessLayer.Implementation.Services;
 using VALNEVIK.Huxley.API.ApplicationServices.Container;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.MSuper;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
 
@@ -24,6 +25,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             settings.SuperStatus = service.GetRegistrationStatus();
             _database.Save();
             return settings.SuperStatus;
+        }
+
+        /// <summary>Sends the code the bank sent to the super service, signed in with the token, and gives back its answer.</summary>
+        public IVerifyBankAccount VerifyBankAccount(IVerifyBankAccount verifyBankAccount)
+        {
+            var service = new MSuperService(new UIConfig().LiveSuperBrowserUrl, _database.Application.Version) { CdfId = _database.Licence.DataFileGuid, AuthenticationToken = verifyBankAccount.Token };
+            verifyBankAccount.Status = service.VerifyBankAccount(verifyBankAccount.Code);
+            return verifyBankAccount;
         }
     }
 }

@@ -13,6 +13,9 @@ namespace VALNEVIK.Huxley.UI.Utilities
         RetryCancel,
         Close,
         Cancel,
+        OkRetryCancelHelp,
+        RetryNoCancel,
+        YesNoCancelOr,
         ButtonOne
     }
 }

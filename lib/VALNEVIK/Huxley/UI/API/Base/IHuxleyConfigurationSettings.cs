@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         string ValnevikReportUrl { get; }
         bool SqlExpressAllowed { get; }
+        string StpPayEventStatusUrl { get; }
         string AppConnectionsUrl { get; }
     }
 }

@@ -57,10 +57,14 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         NoObjectLoaded,
         RecordNotFound,
-        CantFindComment,
-        ApplicationCacheNotLoaded,
+        NoDataFound,
+        NoRecordsFound,
+        LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        EntityNotFoundException = UIObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
     public enum ReportInvokeAction
     {
         View,
-        Run
+        Run,
+        RunReport,
+        Preview
     }
 }

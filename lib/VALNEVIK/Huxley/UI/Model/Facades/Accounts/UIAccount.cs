@@ -97,6 +97,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public decimal? CurrentBalance => BusinessObject.CurrentBalance;
 
+        /// <summary>Shows the balance the file gave with the record that uses the account.</summary>
+        public void InjectCurrentBalance(VALNEVIK.Huxley.API.Entities.IAccountBalance balance)
+        {
+            if (balance?.CurrentBalance != null && balance.AccountId == Id)
+            {
+                BusinessObject.CurrentBalance = balance.CurrentBalance.Value;
+                OnPropertyChanged(nameof(CurrentBalance));
+            }
+        }
+
         /// <summary>Accounts are kept in the home currency only: no foreign currency, no foreign balance.</summary>
         public int? ForeignCurrencyId => null;
 
