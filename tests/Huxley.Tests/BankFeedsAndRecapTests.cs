@@ -95,6 +95,15 @@ namespace Huxley.Tests
                 Assert.Equal(110m, helperRecap.Single(l => l.AccountId == Bank).Debit);
                 Assert.Equal(0m, helperRecap.Where(l => l.AccountId == Receivables).Sum(l => l.Debit - l.Credit));
                 Assert.Empty(database.Table<SaleEvent>());
+
+                database.Table<Account>().Add(new Account { Id = 40, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = 40 });
+                var cashPurchase = new CashPurchase { EventAccountId = Bank, CardId = Customer, DateOccurred = DateTime.Today, EventAmount = 110m, LineAccountId = Expense, TaxCodeId = Gst };
+                var purchaseRecap = file.Open<PurchaseHelperRecapController>(UIViewType.PurchaseHelperRecap, new EntityInfo(typeof(UIPurchaseHelperObject), null, EditMode.Preview, new UIPurchaseHelperObject(cashPurchase))).JournalList.ToList();
+                Assert.Equal(100m, purchaseRecap.Single(l => l.AccountId == Expense).Debit);
+                Assert.Equal(10m, purchaseRecap.Single(l => l.AccountId == GstPaid).Debit);
+                Assert.Equal(110m, purchaseRecap.Single(l => l.AccountId == Bank).Credit);
+                Assert.Equal(0m, purchaseRecap.Where(l => l.AccountId == 40).Sum(l => l.Debit - l.Credit));
             }
         }
 
@@ -228,6 +237,20 @@ namespace Huxley.Tests
         }
 
         private class CashSale : ISaleHelperObject
+        {
+            public int EventAccountId { get; set; }
+            public DateTime DateOccurred { get; set; }
+            public int? CategoryId { get; set; }
+            public string EventId { get; set; }
+            public int? CardId { get; set; }
+            public string Memo { get; set; }
+            public decimal EventAmount { get; set; }
+            public int LineAccountId { get; set; }
+            public int? JobId { get; set; }
+            public int? TaxCodeId { get; set; }
+        }
+
+        private class CashPurchase : IPurchaseHelperObject
         {
             public int EventAccountId { get; set; }
             public DateTime DateOccurred { get; set; }

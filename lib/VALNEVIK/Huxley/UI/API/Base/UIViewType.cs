@@ -313,6 +313,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ReceivePaymentHelperRecap,
         BankFeedsFindTransaction,
         ReceivePaymentRecap,
+        PurchaseHelperRecap,
+        PayBillHelperRecap,
         ProcessPayroll_ProcessPayments,
         ProcessPayroll_SelectEditEmployeesPay,
         ProcessPayroll_SelectPayPeriod,

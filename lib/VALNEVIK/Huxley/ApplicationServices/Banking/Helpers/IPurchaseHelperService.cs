@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers
+{
+    public interface IPurchaseHelperService : IServiceBase
+    {
+        IEnumerable<IJournalTransaction> PreviewJournal(IPurchaseHelperObject helperObject);
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.Entities;
+
+namespace VALNEVIK.Huxley.Services.Banking.Helpers
+{
+    /// <summary>
+    /// The journal lines the paid purchase a helper object describes would post: the bill of one
+    /// tax-inclusive line from the card, then its payment in full out of the account.
+    /// </summary>
+    public class PurchaseHelperService : IPurchaseHelperService
+    {
+        private readonly CompanyFileDatabase _database;
+
+        public PurchaseHelperService(CompanyFileDatabase database)
+        {
+            _database = database;
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewJournal(IPurchaseHelperObject helperObject)
+        {
+            var bill = new PurchaseEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred, Memo = helperObject.Memo, IsTaxInclusive = true };
+            bill.Lines.Add(new PurchaseLine { AccountId = helperObject.LineAccountId, Amount = helperObject.EventAmount, TaxCodeId = helperObject.TaxCodeId, JobId = helperObject.JobId, Description = helperObject.Memo });
+            var payment = new PayBillHelperService(_database).PreviewJournal(new Payment(helperObject));
+            return new PurchaseEventService(_database).PreviewEvent(bill).Concat(payment).ToList();
+        }
+
+        private class Payment : IPayBillHelperObject
+        {
+            public Payment(IPurchaseHelperObject purchase)
+            {
+                EventAccountId = purchase.EventAccountId;
+                DateOccurred = purchase.DateOccurred;
+                EventId = purchase.EventId;
+                CardId = purchase.CardId;
+                Memo = purchase.Memo;
+                EventAmount = purchase.EventAmount;
+            }
+
+            public int EventAccountId { get; set; }
+            public DateTime DateOccurred { get; set; }
+            public string EventId { get; set; }
+            public int? CardId { get; set; }
+            public string Memo { get; set; }
+            public decimal EventAmount { get; set; }
+        }
+    }
+}
