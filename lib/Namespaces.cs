@@ -220,7 +220,6 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
-namespace VALNEVIK.Huxley.UI.Controllers.Authorisation.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
