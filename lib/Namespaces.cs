@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales {
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.DataModel.Email { }
 namespace VALNEVIK.Huxley.API.DataModel.Framework { }
+namespace VALNEVIK.Huxley.API.Domain.Payroll { }
 namespace VALNEVIK.Huxley.API.Entities.Base { }
 namespace VALNEVIK.Huxley.API.Entities.Company { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
@@ -119,6 +120,7 @@ namespace VALNEVIK.Huxley.BusinessLayer { }
 namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
+namespace VALNEVIK.Huxley.Collaboration.Utilities.Core { }
 namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
 namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }
@@ -183,6 +185,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
+namespace VALNEVIK.Huxley.UI.API.Base.FormAttributes { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
 namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Base.Top { }
@@ -194,6 +197,7 @@ namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.FormValidation { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
+namespace VALNEVIK.Huxley.UI.API.Interfaces.Command { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
@@ -368,6 +372,7 @@ namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
+namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }

@@ -99,6 +99,14 @@ namespace VALNEVIK.Huxley.Services.Core
             CurrentUser = null;
         }
 
+        /// <summary>A file on this computer is opened directly, never through a proxy service.</summary>
+        public bool ProxyServiceRequired => false;
+
+        public void Dispose()
+        {
+            Logout();
+        }
+
         /// <summary>Drops the tables read from the file, so nothing of it stays in memory.</summary>
         public void Cleanup()
         {

@@ -1,3 +1,5 @@
+using VALNEVIK.Huxley.API.Core.Server;
+
 namespace VALNEVIK.Huxley.BusinessLayer.Framework.Utilities
 {
     public static class DatabaseInformationHelper

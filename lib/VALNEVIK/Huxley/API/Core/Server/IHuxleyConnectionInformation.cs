@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.BusinessLayer.Framework.Utilities
+namespace VALNEVIK.Huxley.API.Core.Server
 {
     /// <summary>Where a company file is and how to open it.</summary>
     public interface IHuxleyConnectionInformation
