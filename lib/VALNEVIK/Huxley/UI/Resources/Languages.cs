@@ -44,6 +44,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
+        public static string BankFeedRuleCriteriaMatch_NotUsed => "(not used)";
+        public static string BankFeedRuleCriteriaMatch_NumericEquals => "equals";
+        public static string BankFeedRuleCriteriaMatch_NumericGreaterThan => "is more than";
+        public static string BankFeedRuleCriteriaMatch_NumericLessThan => "is less than";
+        public static string BankFeedRuleCriteriaMatch_StringContains => "contains";
+        public static string BankFeedRuleCriteriaMatch_StringIs => "is";
+        public static string BankFeedRuleCriteriaMatch_StringStartsWith => "starts with";
         public static string BackupRestore_WarningOpenWindowsMultiUser => "Close every window before you continue, and make sure nobody else is using the company file in {0}.";
         public static string BackupRestore_WarningOpenWindowsSingleUser => "Close every window of {0} before you continue.";
         public static string BankandDepositAdjustments_AdjustmentReferencePrefix => "ADJ";
@@ -66,6 +73,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
+        public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
+        public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
+        public static string Banking_CreditCard_Charges => "Charges";
+        public static string Banking_CreditCard_Payments => "Payments";
+        public static string Banking_Deposits => "Deposits";
+        public static string Banking_Withdrawals => "Withdrawals";
         public static string BaseUIViewForm_ButtonGenericRecord => "Record";
         public static string BaseUIViewForm_ButtonTextCancel => "Cancel";
         public static string BaseUIViewForm_ButtonTextClose => "Close";
@@ -232,6 +245,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_BankFeedRuleType_Bill => "Bill";
+        public static string Enum_BankFeedRuleType_Invoice => "Invoice";
+        public static string Enum_BankFeedRuleType_ReceiveMoney => "Receive Money";
+        public static string Enum_BankFeedRuleType_SpendMoney => "Spend Money";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
         public static string Enum_Sales_Number_AU => "the sales team";
@@ -275,6 +292,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GetStatement_ReportErrors_ColumnPayee => "Payee";
         public static string GetStatement_ReportErrors_Text => "These statement lines could not be imported:";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
+        public static string ImportBankFeed_ValidateBankAccountDetails => "Enter the bank account's name, number and BSB in the account's banking details before importing.";
+        public static string ImportBankFeed_ValidateBankAccountDetails_NZ => "Enter the bank account's name and number in the account's banking details before importing.";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InventoryAdjustment_CountInventory_MemoText => "Inventory count adjustment";
         public static string InventoryItemDetail_DefaultName => "New Item";
