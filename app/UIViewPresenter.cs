@@ -224,7 +224,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
             { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
-            { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
+            { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.ARLive.LeaveTrackingInfoTemplateController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
             { UIViewType.LinkedEmployees, "Payroll.PayrollCategories.LinkedEmployeesController" },
             { UIViewType.LoadSavedPayRunIntro, "Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController" },

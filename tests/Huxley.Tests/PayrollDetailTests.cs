@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.MSuper;
 using VALNEVIK.Huxley.App;
@@ -110,6 +111,40 @@ namespace Huxley.Tests
                 var missingToken = Assert.Throws<HuxleyMPoweredServicesException>(() => payments.GetBatchPaymentStatus(request));
                 Assert.Equal(ExceptionCodes.MSuperAuthenticationTokenMissing, missingToken.ExceptionCode);
                 Assert.Equal("SUP000002", ((BatchPayment)request.BatchPaymentIdsToRefresh.Single()).EventIdentifier);
+            }
+        }
+
+        [Fact]
+        public void Leave_paid_on_an_hourly_line_is_taken_from_the_linked_entitlement_chosen_for_it_within_dates_that_end_after_they_start()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Payroll(file);
+                db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 5, Name = "Annual Leave Pay", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Hourly });
+                db.Table<EntitlementPayrollCategory>().Add(new EntitlementPayrollCategory { Id = 6, Name = "Annual Leave Accrual", Type = PayrollCategoryType.Entitlements, LinkedWagesCategoryIds = new List<int> { 5 } });
+                db.Table<EntitlementPayrollCategory>().Add(new EntitlementPayrollCategory { Id = 7, Name = "Long Service Leave", Type = PayrollCategoryType.Entitlements, LinkedWagesCategoryIds = new List<int> { 5 } });
+                db.Table<EntitlementPayrollCategory>().Add(new EntitlementPayrollCategory { Id = 8, Name = "Personal Leave Accrual", Type = PayrollCategoryType.Entitlements });
+                var details = db.Table<EmployeePayrollDetails>().Single();
+                details.StandardPay.AddRange(new[] { 5, 6, 7, 8 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id }));
+                db.Save();
+                var line = new EmployeePayHourlyWagesLine { PayrollCategoryId = 5, Type = PayrollCategoryType.Wages, Hours = 8 };
+                var args = new LeaveTrackingInfoArgs(Payday.AddDays(-6), Payday, 1, "Jo Smith", ReferenceData(file));
+
+                var leave = file.Open<LeaveTrackingInfoTemplateController>(UIViewType.LeaveTrackingInfo, new EntityInfo(null, null, EditMode.Edit, line, args));
+                Assert.Equal(new[] { "Annual Leave Accrual", "Long Service Leave" }, leave.EntitlementCategoriesList.Select(e => e.Value));
+                Assert.Equal(new object[] { "Annual Leave Pay", 6, Payday.AddDays(-6), Payday }, new object[] { leave.CategoryDescription, leave.DataRecord.TempCategory, leave.DataRecord.StartDate, leave.DataRecord.EndDate });
+                leave.DataRecord.TempCategory = 7;
+                leave.DataRecord.StartDate = Payday.AddDays(1);
+                Assert.Throws<HuxleyUIValidationException>(() => leave.SaveChanges(new IUIObject[] { leave.DataRecord }));
+                leave.DataRecord.StartDate = Payday.AddDays(-1);
+                leave.SaveChanges(new IUIObject[] { leave.DataRecord });
+                Assert.Equal(7, line.EntitlementPayrollCategoryId);
+
+                db.Table<EmployeePaymentEvent>().Add(new EmployeePaymentEvent { Id = 1, EmployeeId = 1, PaymentDate = DateTime.Today, Lines = new List<EmployeePayLine> { line } });
+                db.Save();
+                file.Reopen();
+                var balances = ReferenceData(file).EmployeePayrollDetailsEntitlementAccrual.Values.ToDictionary(b => b.EntitlementPayrollCategoryId, b => b.AsOfBalance);
+                Assert.Equal(new[] { 0m, -8m, 0m }, new[] { balances[6], balances[7], balances[8] });
             }
         }
     }

@@ -148,7 +148,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             var uiEmployeePaymentLeaveTrackingInfo = uiObjects.OfType<UIEmployeePaymentLeaveTrackingInfo>().Single();
             // Passing the existing container lets validation use the reference data already loaded
             // instead of fetching it again.
-            var validationReferenceData = this.Context.GetPayRunValidationReferenceData(ReferenceDataContainer); //use existing reference data container for validation to keep the cache
+            var validationReferenceData = this.Context.GetPayRunValidationReferenceData(ReferenceDataContainer, null); //use existing reference data container for validation to keep the cache
             var validationResults = ObjectService.Validate(uiEmployeePaymentLeaveTrackingInfo.BusinessObject, validationReferenceData);
 
             //create the UI representation and add local UI defined validations

@@ -69,6 +69,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new ValidationResult(severity, nameof(IEmployeePaymentTemplate.EmployeeId), message, (int)code, template) { Parameters = parameters };
         }
 
+        /// <summary>Leave ends on or after the day it starts.</summary>
+        public IEnumerable<IValidationResult> Validate(IEmployeePaymentTemplateHourlyWagesLine leave, IPayRunValidationReferenceData referenceData)
+        {
+            if (leave.StartDate > leave.EndDate)
+            {
+                yield return new ValidationResult(Severity.Error, nameof(leave.EndDate), Languages.LeaveTrackingInfo_EndDateBeforeStartDate, 0, leave);
+            }
+        }
+
         /// <summary>Leave in advance pays at least one pay period of leave, on top of zero or more standard pay periods.</summary>
         public IEnumerable<IValidationResult> Validate(IPayRunLeaveInAdvance leaveInAdvance, IPayRunValidationReferenceData referenceData)
         {

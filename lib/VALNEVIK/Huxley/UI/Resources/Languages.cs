@@ -307,6 +307,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string JobDetail_DefaultJobName => "New Job";
         public static string Latest_Payrun_STP_Error_Message => "The latest pay run reported to the tax office has errors.";
         public static string Latest_Payrun_STP_Error_Title => "Payroll reporting errors";
+        public static string LeaveTrackingInfo_EndDateBeforeStartDate => "The leave cannot end before it starts.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Message => "This company file is checked out. Check it in before opening it in {0}.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Title => "Company file checked out";
         public static string LibraryBrowser_CompanyName => "Company name: ";

@@ -345,10 +345,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                         EntitlementPayrollCategoryId = category.Id,
                         PayrollYear = year,
                         CarryOver = details.EntitlementAccruals.Where(a => a.PayrollCategoryId == category.Id && a.PayrollYear == year).Sum(a => a.CarriedOverHours),
-                        AsOfBalance = pays.Where(l => l.PayrollCategoryId == category.Id).Sum(l => l.Hours) - pays.Where(l => category.LinkedWagesCategoryIds.Contains(l.PayrollCategoryId)).Sum(l => l.Hours),
+                        AsOfBalance = pays.Where(l => l.PayrollCategoryId == category.Id).Sum(l => l.Hours) - pays.Where(l => TakenFrom(l, category)).Sum(l => l.Hours),
                     };
                 }
             }
+        }
+
+        /// <summary>Leave paid by a line is taken from the entitlement the line names, else from each entitlement linked to its wages category.</summary>
+        private static bool TakenFrom(EmployeePayLine line, EntitlementPayrollCategory category)
+        {
+            var chosen = (line as EmployeePayHourlyWagesLine)?.EntitlementPayrollCategoryId ?? 0;
+            return chosen != 0 ? chosen == category.Id : category.LinkedWagesCategoryIds.Contains(line.PayrollCategoryId);
         }
 
         private DateTime GetContainerPaymentDate()
