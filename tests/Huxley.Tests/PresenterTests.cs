@@ -47,6 +47,8 @@ namespace Huxley.Tests
             { UIViewType.PayBillRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayEmployeeRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayEmployeeTemplateRecapTransaction, "the transaction to recap, from its screen" },
+            { UIViewType.EmployeeSelectPayCategories, "the employee and the pay run's categories, from the employee's pay" },
+            { UIViewType.LeaveTrackingInfo, "the hourly line and the pay period, from the employee's pay" },
             { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
             { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },
