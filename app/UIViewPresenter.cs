@@ -273,6 +273,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
             { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
             { UIViewType.PayRefundRecap, "CashTransactions.PayRefundRecapController" },
+            { UIViewType.PayrollJobAllocationForm, "Payroll.ProcessPayroll.ARLive.JobSelectionController" },
             { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },

@@ -147,5 +147,28 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 0m, -8m, 0m }, new[] { balances[6], balances[7], balances[8] });
             }
         }
+
+        [Fact]
+        public void Jobs_a_deduction_of_a_pay_is_allocated_to_are_ticked_with_the_amounts_as_entered_and_what_is_left_unallocated()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = ((UIContext)file.Context()).Database;
+                db.Table<Job>().Add(new Job { Id = 1, Identifier = "100", Name = "Fit-out", IsHeader = true });
+                db.Table<Job>().Add(new Job { Id = 2, Identifier = "120", Name = "Kitchen" });
+                db.Table<Job>().Add(new Job { Id = 3, Identifier = "110", Name = "Bathroom", IsVisible = false });
+                db.Table<Job>().Add(new Job { Id = 4, Identifier = "130", Name = "Laundry", IsVisible = false });
+                db.Save();
+                var line = new EmployeePayDeductionLine { PayrollCategoryId = 3, Type = PayrollCategoryType.Deduction, Amount = -100 };
+                line.JobAllocationList.Add(new EmployeePayJobAllocation { JobId = 3, Amount = -60 });
+
+                var jobs = file.Open<JobSelectionController>(UIViewType.PayrollJobAllocationForm, new EntityInfo(typeof(IEmployeePaymentTemplateFinancialLine), null, EditMode.Edit, line));
+                Assert.Equal(new[] { "Bathroom", "Kitchen" }, jobs.DataList.Select(j => j.Name));
+                Assert.Equal(new object[] { true, 60m, false }, new object[] { jobs.DataList[0].Checked, jobs.DataList[0].Amount, jobs.DataList[1].Checked });
+                Assert.Equal(40m, jobs.UnallocatedAmount);
+                jobs.DataList[1].Amount = 30;
+                Assert.Equal(10m, jobs.UnallocatedAmount);
+            }
+        }
     }
 }
