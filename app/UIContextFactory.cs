@@ -29,6 +29,8 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.AccountsPayableList: return new ToDoListContext(session);
+                case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);

@@ -75,8 +75,8 @@ namespace VALNEVIK.Huxley.API.Services.Sales { }
 namespace VALNEVIK.Huxley.API.Services.SalesAndPurchases { }
 namespace VALNEVIK.Huxley.API.Services.Shopify { }
 namespace VALNEVIK.Huxley.API.Services.SuppliersPayments { }
-namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.Tasks { }
+namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
@@ -91,6 +91,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
+namespace VALNEVIK.Huxley.ApplicationServices.Model.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
@@ -161,6 +162,7 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
+namespace VALNEVIK.Huxley.UI.API.Security { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
@@ -209,6 +211,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
+namespace VALNEVIK.Huxley.UI.Controllers.ToDoList.Interface { }
+namespace VALNEVIK.Huxley.UI.Controllers.ToDo_List { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.Errors { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
@@ -261,11 +265,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }

@@ -124,5 +124,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         ST_DOCUMENT_ISSUE_DATE,
         SaleLayout,
         SaleType,
+        DefaultPaymentAccount_IsElectronicPayment,
+        LastUsedRemittanceStatusValue,
+        PayBillLastUsedAccountId,
+        PayBillLastUsedDate,
+        PrintAdvicesSettings,
+        PrintChequesSettings,
     }
 }

@@ -145,7 +145,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
         public bool DefaultAccountIsElectronicPayment
         {
-            get { return Context.SessionStore.GetBoolean(StoreKeys.DefaultPaymentAccount_IsElectronicPayment); }
+            get { return Context.SessionStore.GetBoolean(StoreKeys.DefaultPaymentAccount_IsElectronicPayment, false); }
         }
 
         public bool IsDirty
@@ -704,7 +704,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
             dataRecord.EventId = bankFeedStatementLine.Type == BankFeedTransactionType.Cheque
                                      ? bankFeedStatementLine.ExtractChequeNum()
-                                     : Core.Languages.ElectronicFundsTransferAbbreviation;
+                                     : Languages.ElectronicFundsTransferAbbreviation;
 
             Context.Validation.CreateValidationStatusScope(oldValidationState);
             dataRecord.SuppressUIPropertyChanged = true;

@@ -182,7 +182,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
                 }
 
                 _payBillController.SetStatementText();
-                _payBillController.SaveChanges(_payBillController.DataRecord);
+                _payBillController.SaveChanges(new[] { _payBillController.DataRecord });
                 // Unhooked after the save so each new context does not keep this controller
                 // subscribed.
                 piContext.OnDecoratorFault -= payBillContext_OnDecoratorFault;

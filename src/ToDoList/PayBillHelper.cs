@@ -67,7 +67,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
             {
                 foreach (var payBillController in groupedOpenBills.Values)
                 {
-                    payBillController.SaveChanges(payBillController.DataRecord);
+                    payBillController.SaveChanges(new[] { payBillController.DataRecord });
                 }
                 ts.Complete();
             }

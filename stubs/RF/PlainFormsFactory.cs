@@ -3,6 +3,7 @@
 // a one-page PDF that names the template and the records printed.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -34,6 +35,22 @@ namespace VALNEVIK.Huxley.RF.Framework
                     TemplateInfo = new FormTemplateInfo { FormTemplateDisplayName = name, Category = category, SubCategory = subCategory }
                 }
             };
+        }
+
+        /// <summary>Opens the form as a PDF in the desktop's viewer.</summary>
+        public void ShowFormPreview(FormTemplateDefinition formTemplateDefinition, FormPrintingParams printingParams)
+        {
+            var fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            StartGeneratePdfForm(formTemplateDefinition, new List<FormPrintingParams> { printingParams }, fileName);
+            Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
+        }
+
+        /// <summary>Hands the forms, as a PDF, to the desktop's print command.</summary>
+        public void PrintForms(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams)
+        {
+            var fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            StartGeneratePdfForm(formTemplateDefinition, printingParams, fileName);
+            Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true, Verb = "print" });
         }
 
         public void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName)

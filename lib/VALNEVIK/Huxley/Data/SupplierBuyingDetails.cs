@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal CreditLimit { get; set; }
         public int? ExpenseAccountId { get; set; }
         public bool? TaxablePaymentsReporting { get; set; }
+        public DocumentAction RemittanceStatus { get; set; }
         public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

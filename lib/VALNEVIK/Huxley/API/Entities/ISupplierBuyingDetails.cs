@@ -17,5 +17,6 @@ namespace VALNEVIK.Huxley.API.Entities
         string Memo { get; set; }
         int? ExpenseAccountId { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
+        DocumentAction RemittanceStatus { get; set; }
     }
 }

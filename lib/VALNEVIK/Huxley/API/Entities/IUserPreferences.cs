@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
         bool ShowCustomerPurchaseNumber { get; set; }
         bool WarnIfCustomerHasOutstandingCredit { get; set; }
+        bool WarnIfSupplierOwesMe { get; set; }
         bool ApplyPaymentsToOldestBill { get; set; }
         bool ShowSupplierInvoiceNumberInPayments { get; set; }
     }

@@ -35,5 +35,6 @@ namespace VALNEVIK.Huxley.API.Entities
         RegisteredAccount,
         UndepositedFundsAccount,
         MerchantPayment,
+        CashOnHand = Bank,
     }
 }

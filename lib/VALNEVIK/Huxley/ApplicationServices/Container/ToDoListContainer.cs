@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
     public class ToDoListContainer : IToDoListContainer
     {
         public IEnumerable<IOpenSaleList> OpenSales { get; set; }
+        public IEnumerable<IOpenPurchaseList> OpenPurchases { get; set; }
+        public IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; set; }
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
         public IEnumerable<IScheduleList> RecurringPurchases { get; set; }
         public IEnumerable<IContactAlertList> ContactAlerts { get; set; }

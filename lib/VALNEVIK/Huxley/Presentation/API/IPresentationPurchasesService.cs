@@ -11,5 +11,10 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IPurchaseRegisterSummary> GetAllPurchaseRegisterSummary(int? cardId, DateTime? fromDate, DateTime toDate);
         IEnumerable<IPurchaseRegisterSummary> GetPurchaseReturnsSummary(int? cardId);
         IEnumerable<IPurchaseRegisterSummary> GetPurchaseOrderAndQuoteSummary(int cardId, DateTime? fromDate, DateTime? toDate);
+        /// <summary>The discounts taken on the bills: debits to the discounts account settled against them.</summary>
+        decimal? GetPurchaseEventDiscountAmount(IEnumerable<int> purchaseEventIds);
+        decimal? GetPurchaseEventDiscountAmountForeign(IEnumerable<int> purchaseEventIds);
+        decimal? GetPurchaseOrderDiscountAmount(IEnumerable<int> purchaseOrderIds);
+        decimal? GetPurchaseOrderDiscountAmountForeign(IEnumerable<int> purchaseOrderIds);
     }
 }

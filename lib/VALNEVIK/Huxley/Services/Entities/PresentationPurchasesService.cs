@@ -37,6 +37,34 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Rows(cardId).Where(r => r.PurchaseType != PurchaseRegisterType.Bill && (fromDate == null || r.Date >= fromDate.Value) && (toDate == null || r.Date <= toDate.Value)).ToList();
         }
 
+        public decimal? GetPurchaseEventDiscountAmount(IEnumerable<int> purchaseEventIds)
+        {
+            return Discounts().SelectMany(s => s.Lines.OfType<SettlePurchaseReturnToPurchaseEventLine>()).Where(l => purchaseEventIds.Contains(l.PurchaseEventId)).Sum(l => l.Amount.Value);
+        }
+
+        public decimal? GetPurchaseEventDiscountAmountForeign(IEnumerable<int> purchaseEventIds)
+        {
+            return Discounts().SelectMany(s => s.Lines.OfType<SettlePurchaseReturnToPurchaseEventLine>()).Where(l => purchaseEventIds.Contains(l.PurchaseEventId)).Sum(l => l.AmountForeign);
+        }
+
+        public decimal? GetPurchaseOrderDiscountAmount(IEnumerable<int> purchaseOrderIds)
+        {
+            return Discounts().SelectMany(s => s.Lines.OfType<SettlePurchaseReturnToPurchaseOrderLine>()).Where(l => purchaseOrderIds.Contains(l.PurchaseOrderId)).Sum(l => l.Amount.Value);
+        }
+
+        public decimal? GetPurchaseOrderDiscountAmountForeign(IEnumerable<int> purchaseOrderIds)
+        {
+            return Discounts().SelectMany(s => s.Lines.OfType<SettlePurchaseReturnToPurchaseOrderLine>()).Where(l => purchaseOrderIds.Contains(l.PurchaseOrderId)).Sum(l => l.AmountForeign);
+        }
+
+        /// <summary>Settlements of debits whose lines all go to the discounts account.</summary>
+        private IEnumerable<SettlePurchaseReturn> Discounts()
+        {
+            var discounts = _database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == VALNEVIK.Huxley.API.Core.DefaultAccountSettingType.DiscountsReceived)?.AccountId;
+            var debits = _database.Table<PurchaseEvent>().Where(p => p.Lines.Any() && p.Lines.All(l => l.AccountId == discounts)).Select(p => p.Id).ToList();
+            return _database.Table<SettlePurchaseReturn>().Where(s => debits.Contains(s.PurchaseEventId));
+        }
+
         private IEnumerable<IPurchaseRegisterSummary> Rows(int? cardId)
         {
             var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);

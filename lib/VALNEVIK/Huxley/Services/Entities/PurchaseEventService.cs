@@ -34,6 +34,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
         }
 
+        public IPurchaseEvent GetNewFinanceCharge()
+        {
+            var charge = (PurchaseEvent)GetNewItem();
+            charge.IsTaxInclusive = true;
+            return charge;
+        }
+
         public IPurchaseEventLine GetNewLine()
         {
             return new PurchaseLine();

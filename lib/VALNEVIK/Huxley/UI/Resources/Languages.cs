@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
+        public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
         public static string BaseUIViewForm_ButtonTextClose => "Close";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Message => "The online service could not be reached. Try again later.";
         public static string BaseViewContainer_DefaultMPoweredServicesException_Title => "Online service unavailable";
@@ -146,6 +147,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
+        public static string Enum_PurchaseRegisterStatus_OpenBill => "Open";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
         public static string Enum_Sales_Number_AU => "the sales team";
         public static string Enum_Sales_Number_NZ => "the sales team";
@@ -288,6 +290,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
+        public static string PayBill_ApplyDebits => "The supplier's debits have been applied to their open bills.";
+        public static string PayBill_Payment_Memo => "Payment; {0}";
+        public static string PayBill_UnableToApplyDebits => "There were no debits to apply to open bills.";
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
         public static string PayDirectOnline_Registration_FinalStepsTitle => "Finish signing up";
         public static string PayMethod_Cash => "Cash";

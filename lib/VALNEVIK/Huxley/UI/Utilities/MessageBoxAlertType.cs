@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Common,
         IconError = Error,
         Info = Information,
-        Success = Information
+        Success = Information,
+        Alert = Exclamation
     }
 }

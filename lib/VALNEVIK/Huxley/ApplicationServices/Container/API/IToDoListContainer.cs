@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface IToDoListContainer : IObjectContainer
     {
         IEnumerable<IOpenSaleList> OpenSales { get; }
+        IEnumerable<IOpenPurchaseList> OpenPurchases { get; }
+        IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }
         IEnumerable<IContactAlertList> ContactAlerts { get; }

@@ -3,6 +3,9 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     public enum PurchaseRegisterStatus
     {
         Open,
-        Closed
+        Closed,
+        CreditToReceive,
+        ReceivedInFull,
+        OpenBill = Open
     }
 }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         Quote,
         Receipt,
         PurchaseInvoice,
-        PurchaseOrder
+        PurchaseOrder,
+        Purchase = Bill
     }
 }

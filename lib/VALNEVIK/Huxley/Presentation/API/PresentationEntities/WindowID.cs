@@ -31,6 +31,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         PurchaseBillFromReceiveServicesPurge,
         PurchaseBillFromOrderItemsPurge,
         ApplyReceiveMoneyPurge,
-        ApplySpendMoneyPurge
+        ApplySpendMoneyPurge,
+        PriceRelatedToReturns,
+        PayBills = PayBill
     }
 }

@@ -47,6 +47,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         ServiceInvoice,
         TimeBillingInvoice,
         ProductInvoice,
-        ProductOrder
+        ProductOrder,
+        Einvoice
     }
 }

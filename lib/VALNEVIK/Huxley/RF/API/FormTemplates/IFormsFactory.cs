@@ -12,5 +12,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(IEnumerable<FormTemplatePair> pairs);
         event EventHandler<PdfGeneratedEventArgs> PdfGenerated;
         void StartGeneratePdfForm(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams, string fileName);
+        /// <summary>Shows the form of one record on screen.</summary>
+        void ShowFormPreview(FormTemplateDefinition formTemplateDefinition, FormPrintingParams printingParams);
+        /// <summary>Sends the forms of the records to the printer.</summary>
+        void PrintForms(FormTemplateDefinition formTemplateDefinition, List<FormPrintingParams> printingParams);
     }
 }

@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public enum ContextResetStatus
     {
         NoReset,
-        ForceReset
+        ForceReset,
+        On = ForceReset,
+        Off = NoReset
     }
 }

@@ -48,6 +48,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ILibraryService CreateLibraryService(string server, int port);
         System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+        /// <summary>Passes on to this context's listeners a failure heard from another context.</summary>
+        void InvokeOnDecoratorFault(DecoratorFaultArgs e);
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;
         bool TryGetLookupData<T>(out IEnumerable<T> data) where T : class;
         bool TryGetLookupDataWithRefresh<T>(out IEnumerable<T> data) where T : class;

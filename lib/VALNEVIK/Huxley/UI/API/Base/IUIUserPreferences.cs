@@ -21,6 +21,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool ApplyCustomerPaymentsToOldestInvoice { get; }
         bool ShowCustomerPurchaseNumber { get; }
         bool WarnIfCustomerHasOutstandingCredit { get; }
+        bool WarnIfSupplierOwesMe { get; }
         bool ApplyPaymentsToOldestBill { get; }
         bool ShowSupplierInvoiceNumberInPayments { get; }
     }

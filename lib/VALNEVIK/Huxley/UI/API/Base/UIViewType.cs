@@ -290,5 +290,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ESALinkedAccounts,
         EmailAssistant,
         SentEmailLog,
+        AccountsPayableList,
+        ExpiringDiscountsList,
     }
 }

@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool ApplyCustomerPaymentsToOldestInvoice { get; set; } = true;
         public bool ShowCustomerPurchaseNumber { get; set; }
         public bool WarnIfCustomerHasOutstandingCredit { get; set; } = true;
+        public bool WarnIfSupplierOwesMe { get; set; } = true;
         public int LastFiscalMonth { get; set; } = 6;
         public int NumberPeriods { get; set; } = 12;
 

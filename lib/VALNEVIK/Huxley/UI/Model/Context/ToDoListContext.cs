@@ -66,6 +66,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                         BalanceDue = s.BalanceDue
                     })
                     .ToList(),
+                OpenPurchases = OpenBills(cards, today).Where(b => b.DueDate.Date <= today).OrderBy(b => b.DueDate).ToList(),
+                ExpiringDiscounts = OpenBills(cards, today).Where(b => b.DiscountAmount > 0 && b.DiscountDate.Date >= today).OrderBy(b => b.DiscountDate).ToList(),
                 ContactAlerts = Database.Table<ContactLog>()
                     .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)
                     .OrderBy(l => l.RecontactDate)
@@ -89,6 +91,28 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     .ToList()
             };
             return Container;
+        }
+
+        /// <summary>The bills owed to suppliers, with the early payment discount each may still take.</summary>
+        private IEnumerable<IOpenPurchaseList> OpenBills(IDictionary<int, string> cards, DateTime today)
+        {
+            var currencies = Database.Table<Currency>().ToDictionary(c => c.Id, c => c.Code);
+            return Database.Table<PurchaseEvent>().Where(b => b.BalanceDue > 0 && !b.IsHistorical && b.CardId.HasValue).Select(b => (IOpenPurchaseList)new OpenPurchaseList
+            {
+                Id = b.Id,
+                CardId = b.CardId.Value,
+                CardName = cards.ContainsKey(b.CardId.Value) ? cards[b.CardId.Value] : null,
+                PurchaseNumber = b.PurchaseNumber,
+                SupplierInvoiceNumber = b.SupplierInvoiceNumber,
+                Date = b.DateOccurred,
+                DueDate = b.DueDate,
+                DaysOverdue = Math.Max(0, (today - b.DueDate.Date).Days),
+                BalanceDue = b.BalanceDue,
+                DiscountDate = b.DateOccurred.Date.AddDays(b.CreditTerms?.NumberOfDaysForDiscount ?? 0),
+                DiscountAmount = Math.Round(b.BalanceDue * (b.CreditTerms?.DiscountForEarlyPayment ?? 0) / 100, 2),
+                ForeignCurrencyId = b.ForeignCurrencyId,
+                ForeignCurrencyCode = b.ForeignCurrencyId.HasValue && currencies.ContainsKey(b.ForeignCurrencyId.Value) ? currencies[b.ForeignCurrencyId.Value] : null
+            }).ToList();
         }
 
         protected override object SaveContainer(IToDoListContainer container)

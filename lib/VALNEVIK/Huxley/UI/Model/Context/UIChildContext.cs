@@ -93,6 +93,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ILibraryService CreateLibraryService(string server, int port) => ParentContext.CreateLibraryService(server, port);
         public IEnumerable<Version> GetInstalledServersVersions(string serverName, int portNumber) => ParentContext.GetInstalledServersVersions(serverName, portNumber);
 
+        public void InvokeOnDecoratorFault(DecoratorFaultArgs e) => ParentContext.InvokeOnDecoratorFault(e);
+
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting
         {
             add { ParentContext.OnDecoratorFaulting += value; }

@@ -207,6 +207,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 
+        public void InvokeOnDecoratorFault(DecoratorFaultArgs e)
+        {
+            OnDecoratorFaulting?.Invoke(this, new DecoratorFaultingArgs(e.Exception));
+        }
+
         /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
         public DecoratorFaultArgs RaiseDecoratorFaulting(Exception exception)
         {

@@ -122,6 +122,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Users
 
         public bool WarnIfCustomerHasOutstandingCredit => BusinessObject.WarnIfCustomerHasOutstandingCredit;
 
+        public bool WarnIfSupplierOwesMe => BusinessObject.WarnIfSupplierOwesMe;
+
         public bool ApplyPaymentsToOldestBill => BusinessObject.ApplyPaymentsToOldestBill;
 
         public bool ShowSupplierInvoiceNumberInPayments => BusinessObject.ShowSupplierInvoiceNumberInPayments;

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Cheques
     public enum ChequeLayout
     {
         Payee,
-        NoStub
+        NoStub,
+        StubTop
     }
 }

@@ -1,0 +1,7 @@
+namespace VALNEVIK.Huxley.API.Entities.Lines
+{
+    public interface IPayBillToPurchaseOrderLine : IPayBillEventLineBase
+    {
+        int PurchaseOrderId { get; set; }
+    }
+}

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Supplier payments. A payment takes the next cheque number of the account it is paid out of,
+    /// must have its lines add up to the amount paid, and may pay a bill no more than it owes.
+    /// Saving one credits the amount to the account paid from and debits each line's account
+    /// (payables for bills, deposits paid for orders), and adds each line to what has been paid
+    /// on its bill or order; a change or a deletion takes the old payment off first.
+    /// </summary>
+    public class PayBillEventService : StoreService<IPayBillEvent, PayBillEvent>, IIntPayBillEventService
+    {
+        private PayBillEvent _replaced;
+
+        public PayBillEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IPayBillEvent GetNewItem()
+        {
+            return new PayBillEvent { DateOccurred = DateTime.Today, UID = Guid.NewGuid(), IsTaxInclusive = true };
+        }
+
+        public IPayBillToPurchaseEventLine GetNewEventLine()
+        {
+            return new PayBillToPurchaseEventLine();
+        }
+
+        public IPayBillToPurchaseOrderLine GetNewOrderLine()
+        {
+            return new PayBillToPurchaseOrderLine();
+        }
+
+        /// <summary>One more than the highest all-digit number paid out of the account (by pay bills or spend money); the next CP number when there is none.</summary>
+        public string GetNextEventId(int accountId)
+        {
+            var paid = Records.Where(r => r.AccountId == accountId).Select(r => r.EventId)
+                .Concat(Database.Table<CashPayment>().Where(p => p.AccountId == accountId).Select(p => p.EventId));
+            var numbers = paid.Where(e => !string.IsNullOrEmpty(e) && e.Length < 10 && e.All(char.IsDigit)).Select(long.Parse).ToList();
+            return numbers.Any() ? (numbers.Max() + 1).ToString() : CashEventRules.NextNumber("CP", Records.Select(r => r.EventId).Concat(Database.Table<CashPayment>().Select(p => p.EventId)));
+        }
+
+        public string GetNextReversalEventId()
+        {
+            return CashEventRules.NextNumber("CD", Records.Select(r => r.EventId));
+        }
+
+        public override IPayBillEvent InsertItem(IPayBillEvent item, out IEnumerable<IValidationResult> results)
+        {
+            if (string.IsNullOrWhiteSpace(item.EventId))
+            {
+                item.EventId = item.AccountId.HasValue ? GetNextEventId(item.AccountId.Value) : GetNextReversalEventId();
+            }
+            item.UID = item.UID ?? Guid.NewGuid();
+            return base.InsertItem(item, out results);
+        }
+
+        public override IPayBillEvent UpdateItem(IPayBillEvent item, out IEnumerable<IValidationResult> results)
+        {
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
+        }
+
+        /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
+        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals)
+        {
+            return PreviewEvent(payment);
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(IPayBillEvent businessEvent)
+        {
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CD");
+        }
+
+        /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
+        public IPayBillEvent GetReversal(IPayBillEvent businessEvent)
+        {
+            var reversal = (PayBillEvent)Database.Copy(businessEvent);
+            reversal.Id = 0;
+            reversal.EventId = null;
+            reversal.DateOccurred = DateTime.Today;
+            reversal.UID = Guid.NewGuid();
+            reversal.Amount.Value = -reversal.Amount.Value;
+            reversal.AmountForeign = -reversal.AmountForeign;
+            foreach (var line in reversal.Lines)
+            {
+                line.Amount.Value = -line.Amount.Value;
+                line.AmountForeign = -line.AmountForeign;
+            }
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(IPayBillEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
+        public bool IsLinkedToConvertedDeposit(IPayBillEvent payment)
+        {
+            return payment.Lines.OfType<IPayBillToPurchaseOrderLine>().Any(l => !Database.Table<PurchaseOrder>().Any(o => o.Id == l.PurchaseOrderId));
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IPayBillEvent item)
+        {
+            if (!Database.Table<Card>().Any(c => c.Id == item.CardId))
+            {
+                yield return new ValidationResult(Severity.Error, "CardId", "Choose a supplier.");
+            }
+            var numbers = Records.Where(r => r.AccountId == item.AccountId).Select(r => new KeyValuePair<int, string>(r.Id, r.EventId));
+            foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, numbers))
+            {
+                yield return result;
+            }
+            var total = item.Lines.Sum(l => l.Amount.Value);
+            if (total != item.Amount.Value)
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", string.Format("The payment is out of balance: {0:N2} is applied and {1:N2} paid.", total, item.Amount.Value));
+            }
+            var stored = Records.FirstOrDefault(r => r.Id == item.Id);
+            foreach (var line in item.Lines.OfType<IPayBillToPurchaseEventLine>().Where(l => l.PurchaseEventId != 0))
+            {
+                var bill = Database.Table<PurchaseEvent>().FirstOrDefault(b => b.Id == line.PurchaseEventId);
+                var before = stored?.Lines.OfType<IPayBillToPurchaseEventLine>().Where(l => l.PurchaseEventId == line.PurchaseEventId).Sum(l => l.Amount.Value) ?? 0;
+                var paid = bill == null ? 0 : bill.AmountPaid - before + line.Amount.Value;
+                if (bill == null)
+                {
+                    yield return new ValidationResult(Severity.Error, "Lines", "The bill no longer exists.");
+                }
+                else if (bill.TotalAmount > 0 && (paid > bill.TotalAmount || paid < 0))
+                {
+                    yield return new ValidationResult(Severity.Error, "Lines", string.Format("More is applied to bill {0} than its balance due of {1:N2}.", bill.PurchaseNumber, bill.BalanceDue + before));
+                }
+            }
+        }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(IPayBillEvent item)
+        {
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IPayBillEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
+            }
+        }
+
+        protected override void OnSaving(PayBillEvent record)
+        {
+            if (_replaced != null)
+            {
+                Apply(_replaced, -1);
+            }
+            Apply(record, 1);
+        }
+
+        protected override void OnDeleting(PayBillEvent record)
+        {
+            Apply(record, -1);
+        }
+
+        private void Apply(IPayBillEvent payment, int sign)
+        {
+            JournalRules.Post(Database, Postings(payment), sign, payment.DateOccurred);
+            foreach (var line in payment.Lines)
+            {
+                var billLine = line as IPayBillToPurchaseEventLine;
+                Purchase purchase = billLine != null
+                    ? (Purchase)Database.Table<PurchaseEvent>().FirstOrDefault(b => b.Id == billLine.PurchaseEventId)
+                    : Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == ((IPayBillToPurchaseOrderLine)line).PurchaseOrderId);
+                if (purchase != null)
+                {
+                    purchase.AmountPaid += sign * line.Amount.Value;
+                }
+            }
+        }
+
+        /// <summary>The amount credited to the account paid from; each line debited to its account.</summary>
+        private static IList<IGeneralAccountingEventLine> Postings(IPayBillEvent payment)
+        {
+            var postings = new List<IGeneralAccountingEventLine>();
+            if (payment.AccountId.HasValue)
+            {
+                postings.Add(new GeneralJournalLine { AccountId = payment.AccountId.Value, Amount = payment.Amount.Value, IsCredit = true, Memo = payment.Memo });
+            }
+            postings.AddRange(payment.Lines.Where(l => l.AccountId.HasValue && l.Amount.Value != 0).Select(l => new GeneralJournalLine { AccountId = l.AccountId.Value, Amount = l.Amount.Value, IsCredit = false, Memo = payment.Memo }));
+            return postings;
+        }
+    }
+}
