@@ -142,6 +142,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
                 piContext.OnDecoratorFault += payBillContext_OnDecoratorFault;
 
                 _payBillController.InitializeController(piContext, entityInfo);
+                ((Purchases.PayBillController)_payBillController).InvokeInjectDataRecord(_payBillController.DataRecord);
 
                 _payBillController.DataRecord.DateOccurred = transactionDate;
 

@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
                     // bill applied.
                     var entityInfo = new EntityInfo(null, null, EditMode.New, cardId, transactionId);
                     payBillController.InitializeController(_context, entityInfo);
+                    payBillController.InvokeInjectDataRecord(payBillController.DataRecord);
 
                     groupedOpenBills.Add(cardId, payBillController);
 

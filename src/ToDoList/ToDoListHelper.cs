@@ -34,6 +34,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
             var payBillContext = new PayBillContext(_context);
             payBillContext.OnDecoratorFault += payBillContext_OnDecoratorFault;
             payBillController.InitializeController(payBillContext,entityInfo);
+            payBillController.InvokeInjectDataRecord(payBillController.DataRecord);
             payBillController.DataRecord.DateOccurred = transactionDate;//Set refresh event date            
             // Applies the payment to the bill before the account is cleared and the default paying
             // account is set below.

@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.ToDoList;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class PurchaseEntryTests
+    {
+        private const int Payables = 1, Expense = 2, Bank = 3, Supplier = 1;
+
+        /// <summary>Payables, an expense account and a bank account, payables linked; a supplier.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Payables, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Payables });
+            database.Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            database.Save();
+            return database;
+        }
+
+        private static int Bill(IUIContext session, decimal amount, DateTime date)
+        {
+            var bills = session.CreateService<IIntPurchaseEventService>();
+            var bill = (PurchaseEvent)bills.GetNewItem();
+            bill.CardId = Supplier;
+            bill.DateOccurred = date;
+            bill.DueDate = date;
+            bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = amount, AccountId = Expense });
+            return bills.InsertItem(bill).Id;
+        }
+
+        private static PayBillController NewPayment(OpenCompanyFile file, decimal amount)
+        {
+            var payment = file.Open<PayBillController>(UIViewType.PayBill, new EntityInfo(null, null, EditMode.New));
+            for (var i = 0; i < 500 && !payment.IsDataRecordLoaded; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            payment.DataRecord.Card = payment.DataRecord.BuildLookup<UICardLookup, ICardLookup>(Supplier);
+            payment.DataRecord.BusinessObject.AccountId = Bank;
+            payment.DataRecord.AmountPaid = amount;
+            return payment;
+        }
+
+        private static decimal BalanceDue(OpenCompanyFile file, int billId)
+        {
+            return ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseEvent>().Single(b => b.Id == billId).BalanceDue;
+        }
+
+        [Fact]
+        public void A_bill_payment_applied_oldest_first_lowers_the_bills_and_the_bank_and_payables_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var older = Bill(file.Context(), 50m, DateTime.Today.AddDays(-10));
+                var newer = Bill(file.Context(), 100m, DateTime.Today);
+
+                var payment = NewPayment(file, 80m);
+                Assert.Equal(0m, payment.AutoApplyPaymentsOnPurchase(80m));
+                payment.SaveChanges(new[] { payment.DataRecord });
+
+                file.Reopen();
+
+                Assert.Equal(0m, BalanceDue(file, older));
+                Assert.Equal(70m, BalanceDue(file, newer));
+                var accounts = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>();
+                Assert.Equal(-80m, accounts.Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(70m, accounts.Single(a => a.Id == Payables).CurrentBalance);
+
+                var stored = file.Context().CreateService<IIntPayBillEventService>().GetAllItems().Single();
+                Assert.Equal("CP000001", stored.EventId);
+                var reopened = file.Open<PayBillController>(UIViewType.PayBill, new EntityInfo(null, stored.Id, EditMode.Edit));
+                Assert.Equal(80m, reopened.DataRecord.AmountPaid);
+                Assert.Equal(new[] { 50m, 30m }, reopened.DataRecord.Lines.Select(l => l.AppliedAmount).ToArray());
+                Assert.Equal("CP000002", file.Context().CreateService<IIntPayBillEventService>().GetNextEventId(Bank));
+            }
+        }
+
+        [Fact]
+        public void A_bill_payment_out_of_balance_or_over_the_amount_owed_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var bill = Bill(file.Context(), 100m, DateTime.Today);
+
+                var payment = NewPayment(file, 100m);
+                payment.DataRecord.Lines.Single().AppliedAmount = 60m;
+                Assert.Equal(40m, payment.DataRecord.OutOfBalance);
+                Assert.ThrowsAny<Exception>(() => payment.SaveChanges(new[] { payment.DataRecord }));
+
+                payment.DataRecord.AmountPaid = 120m;
+                payment.DataRecord.Lines.Single().AppliedAmount = 120m;
+                Assert.ThrowsAny<Exception>(() => payment.SaveChanges(new[] { payment.DataRecord }));
+
+                file.Reopen();
+                Assert.Equal(100m, BalanceDue(file, bill));
+                Assert.Empty(file.Context().CreateService<IIntPayBillEventService>().GetAllItems());
+            }
+        }
+
+        [Fact]
+        public void A_bill_due_is_listed_on_the_to_do_list_and_once_paid_from_it_drops_off_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.CashAccount, AccountId = Bank });
+                database.Save();
+                var due = Bill(file.Context(), 40m, DateTime.Today.AddDays(-3));
+                Bill(file.Context(), 25m, DateTime.Today.AddDays(10));
+
+                var payables = OpenPayables(file);
+                var item = payables.DataList.Cast<UIOpenPurchaseItem>().Single();
+                Assert.Equal(due, item.Id);
+                item.Checked = true;
+                Assert.True(payables.PayCheckedBills(payables.CheckedTransactions.ToList(), DateTime.Today));
+
+                file.Reopen();
+                Assert.Equal(0m, BalanceDue(file, due));
+                Assert.Empty(OpenPayables(file).DataList.Cast<object>());
+            }
+        }
+
+        private static AccountsPayableListController OpenPayables(OpenCompanyFile file)
+        {
+            var list = file.Open<AccountsPayableListController>(UIViewType.AccountsPayableList);
+            for (var i = 0; i < 20; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            list.LoadDataOnBackgroundWorker = false;
+            list.ResetData();
+            return list;
+        }
+    }
+}
