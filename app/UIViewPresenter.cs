@@ -138,6 +138,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CustomerBalances, "Setup.CustomerBalancesController" },
             { UIViewType.CustomerCreditAndHold, "Cards.CustomerCreditAndHoldController" },
             { UIViewType.CustomerHistory, "Cards.CustomerHistoryController" },
+            { UIViewType.CustomerReimburse, "Reimburse.CustomerReimburseController" },
             { UIViewType.CustomListsFieldsandNames, "CustomLists.CustomListsFieldsandNamesController" },
             { UIViewType.CustomListsValue, "CustomLists.CustomListsValueController" },
             { UIViewType.DatabaseSelection, "DatabaseSelection.DatabaseSelectionController" },

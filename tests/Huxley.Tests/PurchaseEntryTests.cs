@@ -10,9 +10,11 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.Reimburse;
 using VALNEVIK.Huxley.UI.Controllers.ToDoList;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Reimburse;
 using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
 using Xunit;
 
@@ -139,6 +141,41 @@ namespace Huxley.Tests
                 file.Reopen();
                 Assert.Equal(0m, BalanceDue(file, due));
                 Assert.Empty(OpenPayables(file).DataList.Cast<object>());
+            }
+        }
+
+        [Fact]
+        public void A_customers_job_expenses_are_marked_up_and_reimbursed_and_listed_as_reimbursed_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Job>().Add(new Job { Id = 1, Identifier = "J1", Name = "Fit-out", CustomerCardId = 2 });
+                database.Save();
+                var bills = file.Context().CreateService<IIntPurchaseEventService>();
+                var bill = (PurchaseEvent)bills.GetNewItem();
+                bill.CardId = Supplier;
+                bill.Lines.Add(new PurchaseLine { Description = "Tiles", Amount = 12.37m, AccountId = Expense, JobId = 1 });
+                bill.Lines.Add(new PurchaseLine { Description = "Office", Amount = 50m, AccountId = Expense });
+                bills.InsertItem(bill);
+
+                var expenses = file.Open<CustomerReimburseController>(UIViewType.CustomerReimburse, new EntityInfo(null, 2, EditMode.Edit));
+                var line = expenses.DataList.Single();
+                Assert.Equal(12.37m, line.Cost);
+                line.Checked = true;
+                expenses.MarkupExpenses(new UIMarkup { CalculationMethod = CalculationMethod.Percent, Percent = 0, RoundingMethod = (int)RoundingMethod.MultipleOf, PriceMultipleOf = 0.05m, RoundingDirection = RoundingDirection.Normal });
+                Assert.Equal(12.35m, line.ReimburseAmount);
+                expenses.MarkupExpenses(new UIMarkup { CalculationMethod = CalculationMethod.Amount, Amount = 0.5m, RoundingMethod = (int)RoundingMethod.EndIn, PriceEndIn = 0.95m, RoundingDirection = RoundingDirection.Down });
+                Assert.Equal(11.95m, line.ReimburseAmount);
+                expenses.SaveChanges(expenses.DataList);
+                Assert.Empty(expenses.DataList);
+
+                file.Reopen();
+                var reimbursed = file.Open<CustomerReimburseController>(UIViewType.CustomerReimburse, new EntityInfo(null, 2, EditMode.Edit));
+                reimbursed.IsReimbursed = true;
+                reimbursed.ResetData();
+                Assert.Equal("J1", reimbursed.DataList.Single().JobNumber);
             }
         }
 

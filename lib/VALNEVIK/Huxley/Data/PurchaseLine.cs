@@ -18,6 +18,8 @@ namespace VALNEVIK.Huxley.Data
         public int? TaxCodeId { get; set; }
         public decimal TaxAmount { get; set; }
         public int? JobId { get; set; }
+        /// <summary>Charged on to the customer of the line's job.</summary>
+        public bool IsReimbursed { get; set; }
         public decimal? AmountForeign { get; set; }
         MutableAmount IPurchaseEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
     }

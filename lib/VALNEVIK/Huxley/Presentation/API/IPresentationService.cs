@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationService : IServiceBase
     {
         IBaseBusinessEventSummary GetBaseBusinessEventSummaryById(int businessEventId);
+        /// <summary>The spend money and bill lines spent on the customer's jobs, reimbursed or still to be.</summary>
+        IEnumerable<ICustomerReimburseSummary> GetCustomerReimburseSummary(int cardId, bool isReimbursed);
         bool BankDepositOriginalEventIsNull(int businessEventId);
         bool BusinessEventJournalExist(int businessEventId, DateTime dateFrom, DateTime dateTo, int? accountId, SourceJournalType[] sourceJournals);
         bool JournalTransactionHasReconciledLineItemByBusinessEventId(int businessEventId);

@@ -37,6 +37,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new CashPaymentLine();
         }
 
+        public void ReimburseExpenses(int cashPaymentEventId, int lineId)
+        {
+            var line = (CashPaymentLine)Records.First(r => r.Id == cashPaymentEventId).Lines[lineId];
+            line.IsReimbursed = !line.IsReimbursed;
+            Database.Save();
+        }
+
         public string GetNextEventId()
         {
             return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));

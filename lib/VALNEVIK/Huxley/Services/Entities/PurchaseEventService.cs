@@ -68,6 +68,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             return debit;
         }
 
+        public void ReimburseExpenses(int purchaseEventId, int lineId)
+        {
+            var line = Records.First(r => r.Id == purchaseEventId).Lines[lineId];
+            line.IsReimbursed = !line.IsReimbursed;
+            Database.Save();
+        }
+
         public void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction)
         {
             foreach (var purchase in Records.Where(r => purchaseIds.Contains(r.Id)))

@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface IIntCashPaymentEventService : IEventService<ICashPaymentEvent>, IDeletingService, IValidator
     {
         string GetNextEventId();
+        /// <summary>Marks the payment's line as charged on to the customer of its job, or, when it is, as not.</summary>
+        void ReimburseExpenses(int cashPaymentEventId, int lineId);
         string GetNextEventId(int accountId);
         void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds);
         void UpdateDocumentAction(int[] ids, DocumentAction documentAction);

@@ -292,5 +292,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SentEmailLog,
         AccountsPayableList,
         ExpiringDiscountsList,
+        CustomerReimburse,
     }
 }

@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.UI.Common.Base
+namespace VALNEVIK.Huxley.UI.Model.Facades.Reimburse
 {
     /// <summary>Which way a marked-up price moves to its rounding step.</summary>
     public enum RoundingDirection
