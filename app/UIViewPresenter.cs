@@ -263,6 +263,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintMailingLabelsAdvancedSearch, "Cards.PrintMailingLabelsAdvancedSearchController" },
             { UIViewType.PrintPurchases, "SalesAndPurchases.PrintPurchasesController" },
             { UIViewType.PrintPurchasesAdvancedFilters, "SalesAndPurchases.PrintPurchasesAdvancedFiltersController" },
+            { UIViewType.PrintPurchasesEmail, "SalesAndPurchases.PrintPurchasesEmailController" },
             { UIViewType.PrintPurchasesPrinting, "SalesAndPurchases.PrintPurchasesPrintingController" },
             { UIViewType.PrintReceipts, "Sales.PrintReceiptsController" },
             { UIViewType.PrintReceiptsAdvancedFilters, "Sales.PrintReceiptsAdvancedFiltersController" },

@@ -79,6 +79,8 @@ namespace VALNEVIK.Huxley.API.Services.Tasks { }
 namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
+namespace VALNEVIK.Huxley.API.Services.ValueObjects.Dispatchers { }
+namespace VALNEVIK.Huxley.API.Services.ValueObjects.Exceptions { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }

@@ -130,5 +130,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PayBillLastUsedDate,
         PrintAdvicesSettings,
         PrintChequesSettings,
+        PrintPurchasesEmailFilter,
+        PrintPurchasesEmailType,
+        PrintPurchasesFilterEmail,
     }
 }

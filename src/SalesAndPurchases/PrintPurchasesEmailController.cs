@@ -29,7 +29,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
   using VALNEVIK.Huxley.UI.Model.Facades.Common;
   using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
   using VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences;
-  using VALNEVIK.Huxley.UI.Presentation;
   using VALNEVIK.Huxley.UI.Utilities;
   using VALNEVIK.Huxley.Utilities;
   using VALNEVIK.Huxley.API.Enums;
@@ -866,7 +865,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
       catch (HuxleyApplicationException hax)
       {
         // Only the open-dialog code is handled here. Any other application exception is rethrown.
-        if (hax.ExceptionCode == (int)ExceptionCode.OutlookDialogIsOpen)
+        if (hax.ExceptionCode == ExceptionCodes.OutlookDialogIsOpen)
         {
           MessageBoxAlert.Show(
             MessageBoxAlertType.InformationOK,

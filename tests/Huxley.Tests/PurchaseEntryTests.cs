@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -11,6 +13,9 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Reimburse;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Controllers.ToDoList;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
@@ -176,6 +181,43 @@ namespace Huxley.Tests
                 reimbursed.IsReimbursed = true;
                 reimbursed.ResetData();
                 Assert.Equal("J1", reimbursed.DataList.Single().JobNumber);
+            }
+        }
+
+        [Fact]
+        public void Purchases_to_be_e_mailed_go_to_the_outbox_and_are_marked_sent()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "orders@dockside.example" };
+                database.Single<CompanySettings>().DefaultPurchaseInvoiceEmailSubject = "Our payment advice";
+                database.Single<CompanySettings>().IncludePurchaseNumberInEmail = true;
+                database.Single<CompanySettings>().DefaultPurchaseInvoiceEmailBody = "Please find the bill attached.";
+                database.Save();
+                var emailed = Bill(file.Context(), 40m, DateTime.Today);
+                Bill(file.Context(), 25m, DateTime.Today);
+                database.Table<PurchaseEvent>().Single(b => b.Id == emailed).DocumentAction = DocumentAction.Email;
+                database.Save();
+
+                var purchases = file.Open<PrintPurchasesEmailController>(UIViewType.PrintPurchasesEmail);
+                purchases.PrintPurchasesFilter.PurchaseType = PurchaseType.Both;
+                purchases.ResetFormTemplateType();
+                purchases.SetFormTemplate();
+                UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, purchases.Context.CompanyLicence.DataFileGuid.ToString());
+                purchases.LoadDataOnBackgroundWorker = false;
+                purchases.ResetData();
+                var row = Assert.Single(purchases.DataList);
+                Assert.Equal("orders@dockside.example", row.GridEmailAddress);
+                Assert.Equal("Bill " + row.PurchaseNumber + "; Our payment advice", row.Subject);
+                row.Checked = true;
+                Assert.True(purchases.SendEmailsOld(new NotificationHelper(purchases.Context)));
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("Please find the bill attached.", sent);
+
+                file.Reopen();
+                var bills = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseEvent>();
+                Assert.Equal(DocumentAction.None, bills.Single(b => b.Id == emailed).DocumentAction);
             }
         }
 

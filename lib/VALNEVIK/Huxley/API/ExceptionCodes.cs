@@ -74,5 +74,6 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
     }
 }

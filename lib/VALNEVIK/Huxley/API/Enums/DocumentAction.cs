@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Enums
         Show,
         Send = Email,
         MarkAsSent = Send,
-        EmailAndShare = Email
+        EmailAndShare = Email,
+        SendEmail = Email
     }
 }

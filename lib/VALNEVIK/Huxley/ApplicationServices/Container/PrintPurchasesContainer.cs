@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
     public class PrintPurchasesContainer : IPrintPurchasesContainer
     {
         public PurchaseType CurrentPrintPurchaseType { get; set; }
+        public PurchaseType CurrentEmailPurchaseType { get; set; }
         public IList<IPrintPurchasesSummary> PrintSummaryForPurchaseOrders { get; set; } = new List<IPrintPurchasesSummary>();
         public IList<IPrintPurchasesEmailSummary> EmailSummaryForPurchaseOrders { get; set; } = new List<IPrintPurchasesEmailSummary>();
         public DocumentAction CurrentDocumentAction { get; set; }

@@ -30,7 +30,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.PurchaseTobeDelivered,
             CompanyDefaultFormType.DefaultBillForm,
             CompanyDefaultFormType.DefaultPurchaseOrderForm,
-            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm
+            CompanyDefaultFormType.DefaultPurchaseQuoteOutForm,
+            CompanyDefaultFormType.PurchaseItemPrint,
+            CompanyDefaultFormType.PurchaseServiceOnly,
+            CompanyDefaultFormType.PurchaseServicePrint
         };
 
         private readonly CompanyFileDatabase _database;

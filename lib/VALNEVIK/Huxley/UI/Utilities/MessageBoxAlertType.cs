@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         IconError = Error,
         Info = Information,
         Success = Information,
-        Alert = Exclamation
+        Alert = Exclamation,
+        Critical = Error,
+        InformationOK = Information
     }
 }

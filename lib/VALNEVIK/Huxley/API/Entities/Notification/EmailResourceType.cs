@@ -25,5 +25,8 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         PurchaseReturn,
         Sales_Order,
         Sales_Invoice,
+        CheckedPurchasesPrint,
+        CheckedPurchaseOrdersEmailSelect,
+        CheckedPurchaseQuotesEmailSelect,
     }
 }

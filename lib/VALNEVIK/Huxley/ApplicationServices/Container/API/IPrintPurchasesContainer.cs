@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface IPrintPurchasesContainer : IObjectContainer
     {
         PurchaseType CurrentPrintPurchaseType { get; }
+        PurchaseType CurrentEmailPurchaseType { get; }
         IList<IPrintPurchasesSummary> PrintSummaryForPurchaseOrders { get; set; }
         IList<IPrintPurchasesEmailSummary> EmailSummaryForPurchaseOrders { get; set; }
         DocumentAction CurrentDocumentAction { get; set; }

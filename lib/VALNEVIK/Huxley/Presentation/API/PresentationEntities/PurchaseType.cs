@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         OrderBehind,
         Bill,
         Order,
-        Item
+        Item,
+        Service,
+        Both
     }
 }

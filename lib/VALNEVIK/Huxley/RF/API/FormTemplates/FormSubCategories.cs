@@ -48,6 +48,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         TimeBillingInvoice,
         ProductInvoice,
         ProductOrder,
-        Einvoice
+        Einvoice,
+        PurchaseItemPrint,
+        PurchaseServicePrint,
+        PurchaseEitherPrint
     }
 }

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
 
         public FormTemplateType TemplateType { get; set; }
         public string FormTemplateName { get; set; }
+        public string Name => FormTemplateName;
         public FormTemplateInfo TemplateInfo { get; set; } = new FormTemplateInfo();
     }
 }

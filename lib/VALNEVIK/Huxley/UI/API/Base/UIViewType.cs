@@ -293,5 +293,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         AccountsPayableList,
         ExpiringDiscountsList,
         CustomerReimburse,
+        PrintPurchasesEmail,
     }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         None,
         BankingError,
         Required,
+        ValueCannotBeBlank,
         ControlRequired = Required
     }
 }

@@ -31,9 +31,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         /// <summary>This screen prints; the e-mail screen sends its orders itself.</summary>
-        public bool IsEmailContext => false;
+        public virtual bool IsEmailContext => false;
 
-        public IPrintPurchasesContainer GetPrintPurchasesContainer(IPurchaseSummaryFilter printFilter, IPurchaseSummaryFilter emailFilter)
+        public virtual IPrintPurchasesContainer GetPrintPurchasesContainer(IPurchaseSummaryFilter printFilter, IPurchaseSummaryFilter emailFilter)
         {
             if (printFilter.PurchaseType != null)
             {
@@ -46,6 +46,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 CurrentPrintPurchaseType = Container.CurrentPrintPurchaseType,
                 PrintSummaryForPurchaseOrders = printFilter.PurchaseType == null ? new List<IPrintPurchasesSummary>() : Orders(printFilter.PurchaseType.Value).ToList()
             };
+        }
+
+        /// <summary>Reads the user's kept forms and the kind last asked for again.</summary>
+        public void ResetCachedObjects()
+        {
+            Container = NewContainer();
         }
 
         private PrintPurchasesContainer NewContainer()
