@@ -302,6 +302,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RecurringTransactionsList, "ToDoList.RecurringTransactionsListController" },
             { UIViewType.ReferralSource, "SalesAndPurchases.ReferralSourceController" },
             { UIViewType.ReferralSourceList, "SalesAndPurchases.ReferralSourceListController" },
+            { UIViewType.RefundFromSupplier, "Purchases.SettleReturnsAndDebitsController" },
             { UIViewType.RefundToCustomer, "Sales.PayRefundController" },
             { UIViewType.RegisterAccount, "Banking.RegisterAccountController" },
             { UIViewType.RemindAssignUserRoles, "Users.RemindAssignUserRolesController" },

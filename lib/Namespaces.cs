@@ -151,6 +151,7 @@ namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
+namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
@@ -320,5 +321,6 @@ namespace VALNEVIK.Huxley.Utilities.LLBLGen { }
 namespace VALNEVIK.Huxley.Utilities.Server { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }
+namespace VALNEVIK.Huxley.ValidationRule.Rules.Events { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }

@@ -133,5 +133,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PrintPurchasesEmailFilter,
         PrintPurchasesEmailType,
         PrintPurchasesFilterEmail,
+        Purchasing_SettleReturnsAndDebits_DateOccurred,
+        Purchasing_SettleReturnsAndDebits_DefaultAccountId,
     }
 }

@@ -29,6 +29,7 @@ using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.ValidationRule.Rules.Events;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums.Purchases;
+using Entities = VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Purchases {
     public class SettleReturnsAndDebitsController : BaseControllerEvent<IIntReceiveRefundEventService, Entities.IReceiveRefundEvent, Model.Facades.Events.UIReceiveRefundEventList, UIReceiveRefundEvent> {

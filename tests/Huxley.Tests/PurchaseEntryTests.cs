@@ -221,6 +221,35 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void A_supplier_debit_settled_as_a_refund_clears_the_debit_and_banks_the_money_and_no_more_than_the_debit_is_taken()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var debit = Bill(file.Context(), -30m, DateTime.Today);
+
+                var refund = file.Open<SettleReturnsAndDebitsController>(UIViewType.RefundFromSupplier, new EntityInfo(null, null, EditMode.New, debit));
+                Assert.Equal(30m, refund.DataRecord.ReceivedAmount);
+                Assert.Equal("Dockside Supplies", refund.DataRecord.Card.CardName);
+                refund.DataRecord.BusinessObject.AccountId = Bank;
+                refund.DataRecord.ReceivedAmount = 31m;
+                Assert.ThrowsAny<Exception>(() => refund.SaveChanges(new[] { refund.DataRecord }));
+                refund.DataRecord.ReceivedAmount = 30m;
+                refund.SaveChanges(new[] { refund.DataRecord });
+
+                file.Reopen();
+                Assert.Equal(0m, BalanceDue(file, debit));
+                var accounts = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>();
+                Assert.Equal(30m, accounts.Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(0m, accounts.Single(a => a.Id == Payables).CurrentBalance);
+                var stored = file.Context().CreateService<IIntReceiveRefundEventService>().GetAllItems().Single();
+                var reopened = file.Open<SettleReturnsAndDebitsController>(UIViewType.RefundFromSupplier, new EntityInfo(null, stored.Id, EditMode.Edit));
+                Assert.Equal(30m, reopened.DataRecord.ReceivedAmount);
+                Assert.Equal(debit, reopened.DataRecord.PurchaseEventId);
+            }
+        }
+
         private static AccountsPayableListController OpenPayables(OpenCompanyFile file)
         {
             var list = file.Open<AccountsPayableListController>(UIViewType.AccountsPayableList);

@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.API.Core
         BankAccountElectronicPayments = Electronic,
         PayBill = PaymentEntriesLastUsedValue,
         CashAccount = BankAccountCashPaymentsLinkedAccount,
+        LiabilityTrackingPayables = AccountsPayable,
         DirectDepositAccount = 101,
         FlexibleAccountWithNameOption1 = 102,
         FlexibleAccountWithNameOption2 = 103,

@@ -36,5 +36,6 @@ namespace VALNEVIK.Huxley.API.Entities
         UndepositedFundsAccount,
         MerchantPayment,
         CashOnHand = Bank,
+        Liability = OtherCurrentLiability,
     }
 }

@@ -56,6 +56,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
+        DataOperationError,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
     }

@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Services.Core;
+
+namespace VALNEVIK.Huxley.API.Services.Accounting
+{
+    public interface IIntReceiveRefundEventService : IEventService<IReceiveRefundEvent>, IDeletingService, IValidator
+    {
+        string GetNextEventId();
+        IReceiveRefundForPurchaseEventLine GetNewEventLine();
+    }
+}

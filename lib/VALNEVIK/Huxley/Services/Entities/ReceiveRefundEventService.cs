@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+
+namespace VALNEVIK.Huxley.Services.Entities
+{
+    /// <summary>
+    /// Refunds received from suppliers for their debits: saving one debits the account the money
+    /// goes into and credits each line's account (payables when the line names none), and takes
+    /// the refund off the debit, so the bill's negative balance comes back to nothing. A refund
+    /// is more than nothing and at most what the debit has left. A change or a deletion undoes
+    /// the old refund first.
+    /// </summary>
+    public class ReceiveRefundEventService : StoreService<IReceiveRefundEvent, ReceiveRefund>, IIntReceiveRefundEventService
+    {
+        private ReceiveRefund _replaced;
+
+        public ReceiveRefundEventService(CompanyFileDatabase database) : base(database)
+        {
+        }
+
+        public override IReceiveRefundEvent GetNewItem()
+        {
+            return new ReceiveRefund { DateOccurred = DateTime.Today };
+        }
+
+        public IReceiveRefundForPurchaseEventLine GetNewEventLine()
+        {
+            return new ReceiveRefundLine();
+        }
+
+        /// <summary>The next receipt number, after those of receipts, customer payments and refunds.</summary>
+        public string GetNextEventId()
+        {
+            return CashEventRules.NextNumber("CR", Records.Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)).Concat(Database.Table<ReceivePaymentEvent>().Select(r => r.EventId)));
+        }
+
+        public override IReceiveRefundEvent InsertItem(IReceiveRefundEvent item, out IEnumerable<IValidationResult> results)
+        {
+            if (string.IsNullOrWhiteSpace(item.EventId))
+            {
+                item.EventId = GetNextEventId();
+            }
+            return base.InsertItem(item, out results);
+        }
+
+        public override IReceiveRefundEvent UpdateItem(IReceiveRefundEvent item, out IEnumerable<IValidationResult> results)
+        {
+            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
+            try
+            {
+                return base.UpdateItem(item, out results);
+            }
+            finally
+            {
+                _replaced = null;
+            }
+        }
+
+        public IEnumerable<IJournalTransaction> PreviewEvent(IReceiveRefundEvent businessEvent)
+        {
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");
+        }
+
+        /// <summary>A new, unsaved refund that undoes the given one: every line amount negated.</summary>
+        public IReceiveRefundEvent GetReversal(IReceiveRefundEvent businessEvent)
+        {
+            var reversal = (ReceiveRefund)Database.Copy(businessEvent);
+            reversal.Id = 0;
+            reversal.EventId = null;
+            reversal.DateOccurred = DateTime.Today;
+            foreach (var line in reversal.Lines)
+            {
+                line.Amount.Value = -line.Amount.Value;
+                line.AmountForeign = -line.AmountForeign;
+            }
+            return reversal;
+        }
+
+        public bool IsFinanciallyEditable(IReceiveRefundEvent businessEvent)
+        {
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+        }
+
+        protected override IEnumerable<IValidationResult> Validate(IReceiveRefundEvent item)
+        {
+            if (!Database.Table<Card>().Any(c => c.Id == item.CardId))
+            {
+                yield return new ValidationResult(Severity.Error, "CardId", "Choose a supplier.");
+            }
+            foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, Records.Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))))
+            {
+                yield return result;
+            }
+            var amount = item.Lines.Sum(l => l.Amount.Value);
+            if (amount >= 0)
+            {
+                var debit = Database.Table<PurchaseEvent>().FirstOrDefault(b => b.Id == item.PurchaseEventId);
+                var before = Records.FirstOrDefault(r => r.Id == item.Id)?.Lines.Sum(l => l.Amount.Value) ?? 0;
+                var left = -(debit?.BalanceDue ?? 0) + before;
+                if (amount == 0 || amount > left)
+                {
+                    yield return new ValidationResult(Severity.Error, "ReceivedAmount", string.Format("The refund must be more than nothing and at most the debit of {0:N2}.", left));
+                }
+            }
+        }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(IReceiveRefundEvent item)
+        {
+            if (!IsFinanciallyEditable(item))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IReceiveRefundEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
+            }
+        }
+
+        protected override void OnSaving(ReceiveRefund record)
+        {
+            if (_replaced != null)
+            {
+                Apply(_replaced, -1);
+            }
+            Apply(record, 1);
+        }
+
+        protected override void OnDeleting(ReceiveRefund record)
+        {
+            Apply(record, -1);
+        }
+
+        private void Apply(IReceiveRefundEvent refund, int sign)
+        {
+            JournalRules.Post(Database, Postings(refund), sign, refund.DateOccurred);
+            var debit = Database.Table<PurchaseEvent>().FirstOrDefault(b => b.Id == refund.PurchaseEventId);
+            if (debit != null)
+            {
+                debit.AmountPaid -= sign * refund.Lines.Sum(l => l.Amount.Value);
+            }
+        }
+
+        /// <summary>The refund debited to the account the money goes into; each line credited to its account, else the linked payables account.</summary>
+        private IList<IGeneralAccountingEventLine> Postings(IReceiveRefundEvent refund)
+        {
+            var payables = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsPayable)?.AccountId;
+            var postings = new List<IGeneralAccountingEventLine>();
+            foreach (var line in refund.Lines.Where(l => (l.AccountId ?? payables).HasValue && refund.AccountId.HasValue && l.Amount.Value != 0))
+            {
+                postings.Add(new GeneralJournalLine { AccountId = refund.AccountId.Value, Amount = line.Amount.Value, IsCredit = false, Memo = refund.Memo });
+                postings.Add(new GeneralJournalLine { AccountId = (line.AccountId ?? payables).Value, Amount = line.Amount.Value, IsCredit = true, Memo = line.Description ?? refund.Memo });
+            }
+            return postings;
+        }
+    }
+}

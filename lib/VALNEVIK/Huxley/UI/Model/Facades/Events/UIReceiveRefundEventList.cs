@@ -1,0 +1,10 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    public class UIReceiveRefundEventList : UIEntityList<UIReceiveRefundEvent, IReceiveRefundEvent>
+    {
+    }
+}
