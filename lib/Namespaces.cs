@@ -65,6 +65,7 @@ namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
+namespace VALNEVIK.Huxley.API.Services.Interface { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.MultiLocation { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using VALNEVIK.Huxley.API.ApplicationServices.Runtime.Context;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.API.Services.Interface;
 using VALNEVIK.Huxley.ApplicationServices.Attachment;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -40,6 +39,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The store is beside the company file, so it is there while the company file's folder is.</summary>
+        public AttachmentDocumentsResponse Documents(AttachmentRelationship relationship)
+        {
+            var found = GetDocuments(relationship);
+            return new AttachmentDocumentsResponse { Documents = found.Documents, ErrorGettingDocument = found.ErrorGettingDocumentMetadata };
+        }
+
         public bool IsAvailable() => Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(_database.FilePath)));
 
         public void DeleteDocument(string documentId)

@@ -1,6 +1,6 @@
 using VALNEVIK.Huxley.API.ApplicationServices.Runtime.Context;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.API.Services.Interface;
+using VALNEVIK.Huxley.ApplicationServices.Attachment;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 
