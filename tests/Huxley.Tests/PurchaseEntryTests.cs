@@ -180,7 +180,7 @@ namespace Huxley.Tests
                 var reimbursed = file.Open<CustomerReimburseController>(UIViewType.CustomerReimburse, new EntityInfo(null, 2, EditMode.Edit));
                 reimbursed.IsReimbursed = true;
                 reimbursed.ResetData();
-                Assert.Equal("J1", reimbursed.DataList.Single().JobNumber);
+                Assert.Equal("Tiles", reimbursed.DataList.Single().Description);
             }
         }
 

@@ -8,12 +8,13 @@ namespace VALNEVIK.Huxley.Data
         public Type DomainType { get; set; }
         public int EventId { get; set; }
         public int LineId { get; set; }
-        public int? JobId { get; set; }
-        public string JobNumber { get; set; }
-        public string EventNumber { get; set; }
-        public DateTime Date { get; set; }
-        public string Memo { get; set; }
+        public int JobId { get; set; }
+        public int? ItemId { get; set; }
+        public decimal? UnitCount { get; set; }
+        public string Description { get; set; }
         public decimal? Cost { get; set; }
-        public decimal? ReimburseAmount { get; set; }
+        public int? ReimburseItemId { get; set; }
+        public int? ReimburseActivityId { get; set; }
+        public int? ReimburseAccountId { get; set; }
     }
 }

@@ -37,20 +37,21 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>The event's domain type is the entity interface its record was stored as.</summary>
         public IEnumerable<ICustomerReimburseSummary> GetCustomerReimburseSummary(int cardId, bool isReimbursed)
         {
-            var jobs = _database.Table<Job>().Where(j => j.CustomerCardId == cardId).ToDictionary(j => j.Id, j => j.Identifier);
-            var spent = _database.Table<CashPayment>().SelectMany(p => p.Lines.Select((l, i) => new { Line = l as CashPaymentLine, i }).Where(x => x.Line != null).Select(x => new { x.Line.JobId, x.Line.IsReimbursed, Row = new CustomerReimburseSummary
+            var jobs = _database.Table<Job>().Where(j => j.CustomerCardId == cardId).Select(j => j.Id).ToList();
+            var spent = _database.Table<CashPayment>().SelectMany(p => p.Lines.Select((l, i) => new { Line = l as CashPaymentLine, i }).Where(x => x.Line != null).Select(x => new { x.Line.JobId, x.Line.IsReimbursed, Date = p.DateOccurred, Row = new CustomerReimburseSummary
                 {
-                    DomainType = typeof(ICashPaymentEvent), EventId = p.Id, LineId = x.i, JobId = x.Line.JobId, EventNumber = p.EventId, Date = p.DateOccurred, Memo = x.Line.Memo ?? p.Memo,
+                    DomainType = typeof(ICashPaymentEvent), EventId = p.Id, LineId = x.i, Description = x.Line.Memo ?? p.Memo, ReimburseAccountId = x.Line.AccountId,
                     Cost = x.Line.Amount - CashEventRules.Tax(_database, x.Line.TaxCodeId, x.Line.Amount, p.IsTaxInclusive)
                 } }))
-                .Concat(_database.Table<PurchaseEvent>().SelectMany(b => b.Lines.Select((l, i) => new { l.JobId, l.IsReimbursed, Row = new CustomerReimburseSummary
+                .Concat(_database.Table<PurchaseEvent>().SelectMany(b => b.Lines.Select((l, i) => new { l.JobId, l.IsReimbursed, Date = b.DateOccurred, Row = new CustomerReimburseSummary
                 {
-                    DomainType = typeof(IPurchaseEvent), EventId = b.Id, LineId = i, JobId = l.JobId, EventNumber = b.PurchaseNumber, Date = b.DateOccurred, Memo = l.Description ?? b.Memo,
-                    Cost = b.IsTaxInclusive ? l.Amount - l.TaxAmount : l.Amount
+                    DomainType = typeof(IPurchaseEvent), EventId = b.Id, LineId = i, Description = l.Description ?? b.Memo, ItemId = l.ItemId, UnitCount = l.ItemId.HasValue ? l.Quantity : (decimal?)null,
+                    ReimburseItemId = l.ItemId, ReimburseAccountId = l.ItemId.HasValue ? null : l.AccountId, Cost = b.IsTaxInclusive ? l.Amount - l.TaxAmount : l.Amount
                 } })));
-            return spent.Where(s => s.JobId.HasValue && jobs.ContainsKey(s.JobId.Value) && s.IsReimbursed == isReimbursed)
-                .Select(s => { s.Row.JobNumber = jobs[s.JobId.Value]; s.Row.ReimburseAmount = s.Row.Cost; return (ICustomerReimburseSummary)s.Row; })
-                .OrderBy(s => s.Date).ToList();
+            return spent.Where(s => s.JobId.HasValue && jobs.Contains(s.JobId.Value) && s.IsReimbursed == isReimbursed)
+                .OrderBy(s => s.Date)
+                .Select(s => { s.Row.JobId = s.JobId.Value; return (ICustomerReimburseSummary)s.Row; })
+                .ToList();
         }
 
         public IBaseBusinessEventSummary GetBaseBusinessEventSummaryById(int businessEventId)

@@ -2,21 +2,24 @@ using System;
 
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
-    /// <summary>A line of a spend money or bill spent on a job of the customer, to be charged on to them.</summary>
+    /// <summary>
+    /// An expense bought for a customer's job that can be charged back to the customer: the
+    /// transaction and line it was entered on, what was bought and its cost, and the item, activity
+    /// or account a sale charges it with.
+    /// </summary>
     public interface ICustomerReimburseSummary
     {
-        /// <summary>The entity type of the transaction the line is on.</summary>
+        /// <summary>The kind of transaction the expense was entered on.</summary>
         Type DomainType { get; }
         int EventId { get; }
-        /// <summary>The line's place on its transaction.</summary>
         int LineId { get; }
-        int? JobId { get; }
-        string JobNumber { get; }
-        string EventNumber { get; }
-        DateTime Date { get; }
-        string Memo { get; }
-        /// <summary>What was spent, before tax.</summary>
+        int JobId { get; }
+        int? ItemId { get; }
+        decimal? UnitCount { get; }
+        string Description { get; }
         decimal? Cost { get; }
-        decimal? ReimburseAmount { get; set; }
+        int? ReimburseItemId { get; }
+        int? ReimburseActivityId { get; }
+        int? ReimburseAccountId { get; }
     }
 }
