@@ -37,10 +37,12 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
+namespace VALNEVIK.Huxley.API.Entities.Lines.Bases { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
+namespace VALNEVIK.Huxley.API.Entities.Reporting { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
@@ -84,6 +86,7 @@ namespace VALNEVIK.Huxley.API.Services.ValueObjects.Dispatchers { }
 namespace VALNEVIK.Huxley.API.Services.ValueObjects.Exceptions { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
+namespace VALNEVIK.Huxley.API._Internal.PersistentStore { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
@@ -111,6 +114,7 @@ namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
 namespace VALNEVIK.Huxley.Extensions { }
+namespace VALNEVIK.Huxley.Files.API { }
 namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
 namespace VALNEVIK.Huxley.Framework.Data { }
@@ -136,6 +140,7 @@ namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.AddressData { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
@@ -156,6 +161,7 @@ namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.Base.ViewInterface { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
@@ -187,6 +193,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
+namespace VALNEVIK.Huxley.UI.Controllers.BaseControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
@@ -275,9 +282,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Register { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.CustomerMemberships.Helpers { }
@@ -310,6 +319,7 @@ namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }
+namespace VALNEVIK.Huxley.Utilities.ARLive.Account { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
 namespace VALNEVIK.Huxley.Utilities.Common { }
 namespace VALNEVIK.Huxley.Utilities.ConfigManager { }

@@ -135,5 +135,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PrintPurchasesFilterEmail,
         Purchasing_SettleReturnsAndDebits_DateOccurred,
         Purchasing_SettleReturnsAndDebits_DefaultAccountId,
+        DefaultPurchaseLayout,
+        LastUsedCommentPurchase,
+        LastUsedDateOccurredPurchase,
+        LastUsedTaxInclusivePurchase,
     }
 }

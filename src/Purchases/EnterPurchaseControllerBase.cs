@@ -46,7 +46,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.ARLive.SmartBills;
 using Huxley.Utilities;
-using Huxley.VersionIndependent.Utilities.Logging;
+using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 using DocumentAction = VALNEVIK.Huxley.API.Enums.DocumentAction;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;

@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
     using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices;
     using VALNEVIK.Huxley.UI.API.Base;
     using VALNEVIK.Huxley.UI.API.Enums;
+    using VALNEVIK.Huxley.UI.Controllers.Base;
     using VALNEVIK.Huxley.UI.Controllers.Utils.Accounts;
     using VALNEVIK.Huxley.UI.Controllers.Utils.Cards;
     using VALNEVIK.Huxley.UI.Framework.Exception;
@@ -107,7 +108,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
             // Only transaction schedules are handled here; other template types leave the
             // controller in normal entry mode.
-            if (scheduleEvtTemp.TemplateType != TemplateType.Transaction)
+            if (scheduleEvtTemp.TemplateType != TemplateType.PurchaseInvoice)
             {
                 return;
             }

@@ -118,7 +118,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
 			// Templates may carry no date, so an unset date becomes the current client date.
 			if (DataRecord.DateOccurred <= DateTime.MinValue)
-				DataRecord.DateOccurred = DateUtility.NowForClient.Invoke();
+				DataRecord.DateOccurred = DateUtility.NowForClient();
 		}
 
 		//////////////////////////////////////////////////////////////////////////////////////////////////////////////////////
@@ -162,7 +162,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
 			if (!(obj is PurchaseQuoteActionParameter parameter)) return;
 
-			if (scheduleList.TemplateType != TemplateType.Quote) return;
+			if (scheduleList.TemplateType != TemplateType.PurchaseQuote) return;
 
 			switch (parameter)
 			{
@@ -690,7 +690,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 		protected override void SetContainerWithObjectsToProcess(IObjectContainer container,
 			List<IUIValidationResult> results)
 		{
-			if (Context.FormType != EnterPurchasesFormType.Invoice)
+			if (Context.FormType != EnterPurchasesFormType.Quote)
 				return;
 
 			if (!(container is IPurchaseQuoteContainer))

@@ -18,6 +18,10 @@ namespace VALNEVIK.Huxley.Data
         public string CompanyName { get; set; }
         public string Abn { get; set; }
         public string TaxIdNumber { get; set; }
+        [Newtonsoft.Json.JsonIgnore]
+        public string SupplierAbn => Abn;
+        [Newtonsoft.Json.JsonIgnore]
+        public string SupplierTaxIdNumber => TaxIdNumber;
         public bool IsIndividual { get; set; }
         public bool IsVisible { get; set; } = true;
         public string Identifiers { get; set; }

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.Data
         public string Code { get; set; }
         public bool IsVisible { get; set; }
         public decimal ManualExchangeRate { get; set; } = 1;
+        public decimal ExchangeRate => ManualExchangeRate;
 
         bool ICurrency.IsActive
         {

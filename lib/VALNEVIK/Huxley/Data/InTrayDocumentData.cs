@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.Data
         public string Comment { get; set; }
         public bool IsFromAPI { get; set; }
         public decimal TotalAmount { get; set; }
+        public decimal TotalAmountExcludingTax { get; set; }
+        public bool IsTaxInclusive { get; set; }
         public IList<IInTrayDocumentLineItem> LineItems { get; set; } = new List<IInTrayDocumentLineItem>();
     }
 }

@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Item : IItem, IItemLookup, IItemActivityLookup, IItemCopyFromSummary
+    public class Item : IItem, IItemLookup, VALNEVIK.Huxley.Presentation.API.PresentationEntities.IPurchasedItemLookup, IItemActivityLookup, IItemCopyFromSummary
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsPurchased => IsBought;
         public bool IsInventoried => IsInventory;
         public int? PrimarySupplierId { get; set; }
+        int VALNEVIK.Huxley.Presentation.API.PresentationEntities.IPurchasedItemLookup.ItemId => Id;
+        int? VALNEVIK.Huxley.Presentation.API.PresentationEntities.IPurchasedItemLookup.SupplierId => PrimarySupplierId;
         public string SupplierItemNumber { get; set; }
         public int? ExpenseAccountId { get; set; }
         public int? CostOfSalesAccountId { get; set; }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.Data
     public class PayBillToPurchaseEventLine : IPayBillToPurchaseEventLine
     {
         public int PurchaseEventId { get; set; }
+        public int? GainLossAccountId { get; set; }
+        public decimal? GainLossAmount { get; set; }
         public int? AccountId { get; set; }
         public MutableAmount Amount { get; set; } = new MutableAmount();
         public decimal? AmountForeign { get; set; }

@@ -15,6 +15,8 @@ namespace VALNEVIK.Huxley.Data
     public class PurchaseEvent : Purchase, IPurchaseEvent, IAgedTransactionItem, IBillLookup
     {
         public bool IsHistorical { get; set; }
+        public bool IsReversal { get; set; }
+        public bool IsForeignPurchase => ForeignCurrencyId.HasValue;
         public bool TaxablePaymentsReporting { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         public bool IsOpen => BalanceDue != 0;
@@ -33,10 +35,8 @@ namespace VALNEVIK.Huxley.Data
         public decimal AllocatedAmountForeign { get; set; }
         public decimal PaidToDateForeign => AllocatedAmountForeign;
         public bool IsOverpaid => BalanceDue < 0;
-        public DocumentAction DocumentAction { get; set; }
-        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
         [JsonIgnore]
-        IList<IPurchaseEventLine> IPurchaseEvent.Lines => new PurchaseLineView(Lines);
+        IList<IPurchaseEventLine> IPurchaseEvent.Lines => new PurchaseLineView<IPurchaseEventLine>(Lines);
         int IAgedTransactionItem.RecordId => Id;
         int IAgedTransactionItem.CardId => CardId ?? 0;
         string IAgedTransactionItem.Number => PurchaseNumber;

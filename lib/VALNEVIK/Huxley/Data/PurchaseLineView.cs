@@ -1,30 +1,42 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.Data
 {
-    /// <summary>The lines of a bill seen as purchase event lines; adding or removing one here does so in the bill.</summary>
-    public class PurchaseLineView : Collection<IPurchaseEventLine>
+    /// <summary>The lines of a purchase seen as lines of a kind; adding or removing one here does so in the purchase.</summary>
+    public class PurchaseLineView<T> : Collection<T> where T : class
     {
         private readonly List<PurchaseLine> _lines;
 
-        public PurchaseLineView(List<PurchaseLine> lines) : base(lines.Cast<IPurchaseEventLine>().ToList())
+        public PurchaseLineView(List<PurchaseLine> lines) : base(AsKinds(lines).Cast<T>().ToList())
         {
             _lines = lines;
         }
 
-        protected override void InsertItem(int index, IPurchaseEventLine item)
+        /// <summary>A plain line that names an item is kept from now on as an item line.</summary>
+        private static List<PurchaseLine> AsKinds(List<PurchaseLine> lines)
         {
-            base.InsertItem(index, item);
-            _lines.Insert(index, (PurchaseLine)item);
+            for (var i = 0; i < lines.Count; i++)
+            {
+                if (lines[i].ItemId.HasValue && lines[i].GetType() == typeof(PurchaseLine))
+                {
+                    lines[i] = lines[i].CopyAs<PurchaseItemLine>();
+                }
+            }
+            return lines;
         }
 
-        protected override void SetItem(int index, IPurchaseEventLine item)
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            _lines.Insert(index, (PurchaseLine)(object)item);
+        }
+
+        protected override void SetItem(int index, T item)
         {
             base.SetItem(index, item);
-            _lines[index] = (PurchaseLine)item;
+            _lines[index] = (PurchaseLine)(object)item;
         }
 
         protected override void RemoveItem(int index)

@@ -9,8 +9,9 @@ namespace VALNEVIK.Huxley.Data
     /// <summary>An order placed with the supplier, posted only when the items are received as a bill.</summary>
     public class PurchaseOrder : Purchase, IPurchaseOrder
     {
-        public DocumentAction DocumentAction { get; set; }
-        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
-        IEnumerable<IPurchaseOrderLine> IPurchaseOrder.Lines => LineViews<IPurchaseOrderLine>();
+        [Newtonsoft.Json.JsonIgnore]
+        public MutableAmount PaidToDate => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
+        public decimal PaidToDateForeign { get; set; }
+        IEnumerable<IPurchaseOrderLine> IPurchaseOrder.Lines => new PurchaseLineView<IPurchaseOrderLine>(Lines);
     }
 }

@@ -4,5 +4,7 @@ namespace VALNEVIK.Huxley.Data
 {
     public class PurchaseOrderTemplate : EventTemplate, IPurchaseOrderTemplate
     {
+        [Newtonsoft.Json.JsonIgnore]
+        public int? CardId => (Event as Purchase)?.CardId;
     }
 }

@@ -9,8 +9,6 @@ namespace VALNEVIK.Huxley.Data
     /// <summary>A quote asked of the supplier; it posts nothing.</summary>
     public class PurchaseQuote : Purchase, IPurchaseQuote
     {
-        public DocumentAction DocumentAction { get; set; }
-        public IDictionary<string, PropertyObject> Properties { get; set; } = new Dictionary<string, PropertyObject>();
-        IEnumerable<IPurchaseQuoteLine> IPurchaseQuote.Lines => LineViews<IPurchaseQuoteLine>();
+        IEnumerable<IPurchaseQuoteLine> IPurchaseQuote.Lines => new PurchaseLineView<IPurchaseQuoteLine>(Lines);
     }
 }

@@ -4,5 +4,7 @@ namespace VALNEVIK.Huxley.Data
 {
     public class PurchaseQuoteTemplate : EventTemplate, IPurchaseQuoteTemplate
     {
+        [Newtonsoft.Json.JsonIgnore]
+        public int? CardId => (Event as Purchase)?.CardId;
     }
 }

@@ -16,6 +16,8 @@ namespace VALNEVIK.Huxley.Data
         public int? ExpenseAccountId { get; set; }
         public bool? TaxablePaymentsReporting { get; set; }
         public DocumentAction RemittanceStatus { get; set; }
+        public int? PurchaseCommentId { get; set; }
+        public int? ShippingMethodId { get; set; }
         public ICreditTerms CreditTerms { get; set; } = new CreditTerms();
     }
 }

@@ -8,6 +8,12 @@ namespace VALNEVIK.Huxley.Utilities
             return text == null ? null : new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(text, char.IsLetterOrDigit)));
         }
 
+        /// <summary>The text without its spaces, e.g. "12 345 678 901" gives "12345678901"; null stays null.</summary>
+        public static string RemoveSpaces(string text)
+        {
+            return text?.Replace(" ", string.Empty);
+        }
+
         /// <summary>The text after the last delimiter; the whole text when there is none.</summary>
         public static string GetEndOfStringAfterDelimiter(string value, char delimiter)
         {

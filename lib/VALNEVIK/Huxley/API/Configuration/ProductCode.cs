@@ -40,5 +40,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Local20,
         AccountRightPlatinum,
         AccountRightBasic,
+        ARL = AccountRight,
     }
 }

@@ -25,6 +25,9 @@ namespace VALNEVIK.Huxley.API.Entities
         Guid Uid { get; }
         /// <summary>The business number of a supplier.</summary>
         string Abn { get; set; }
+        /// <summary>The business number the card's supplier quotes on their bills.</summary>
+        string SupplierAbn { get; }
+        string SupplierTaxIdNumber { get; }
         /// <summary>The ids of the identifier tags the card has.</summary>
         IList<int> Tags { get; }
     }

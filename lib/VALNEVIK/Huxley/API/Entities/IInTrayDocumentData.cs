@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.API.Entities
         string Comment { get; }
         bool IsFromAPI { get; }
         decimal TotalAmount { get; }
+        decimal TotalAmountExcludingTax { get; }
+        bool IsTaxInclusive { get; }
         IList<IInTrayDocumentLineItem> LineItems { get; }
     }
 }

@@ -6,6 +6,12 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IIntCompanyPreferences : ICompanyPreferences
     {
         bool UseMultiCurrency2 { get; set; }
+        /// <summary>Delete a purchase quote once it is made an order or a bill.</summary>
+        bool DeletePOQuote { get; set; }
+        /// <summary>Warn when a bill is entered for a supplier with no ABN (Australian files only).</summary>
+        bool WarnVendorHasNoABN { get; set; }
+        /// <summary>Account numbers are entered as they are kept, not formatted as numbers.</summary>
+        bool UseAlphaAccountIdentifier { get; set; }
         bool ChangeableTransactions { get; set; }
         bool UseAccountantLinkCode { get; set; }
         bool UseDailyAgeing { get; set; }
@@ -47,6 +53,9 @@ namespace VALNEVIK.Huxley.API.Entities
         System.DateTime? LockDate { get; set; }
         bool LockPeriods { get; set; }
         bool TrackCategories { get; set; }
+        bool DeleteInvoiceQuote { get; set; }
+        bool UseCreditLimitWarning { get; set; }
+        bool UseHybridLayout { get; set; }
         bool UseLiveCurrencyRates { get; set; }
         bool WarnTransactionNoJobAssigned { get; set; }
         bool UseOfflineBackupRestore { get; set; }

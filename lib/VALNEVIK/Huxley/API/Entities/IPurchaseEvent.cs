@@ -7,17 +7,18 @@ using VALNEVIK.Huxley.API.Enums;
 namespace VALNEVIK.Huxley.API.Entities
 {
     /// <summary>A bill from a supplier; a historical one was owed before the company file's conversion date.</summary>
-    public interface IPurchaseEvent : IBusinessEventBase
+    public interface IPurchaseEvent : IPurchaseBase, IBaseTransferEvent
     {
-        int? CardId { get; set; }
-        DateTime DateOccurred { get; set; }
-        string Memo { get; set; }
-        string SupplierInvoiceNumber { get; set; }
+        new int? CardId { get; set; }
+        new DateTime DateOccurred { get; set; }
+        DateTime DueDate { get; set; }
+        bool IsForeignPurchase { get; }
+        /// <summary>A reversal of another bill, entered to undo it.</summary>
+        bool IsReversal { get; set; }
+        bool TaxablePaymentsReporting { get; set; }
         decimal TotalAmount { get; set; }
         int? AccountId { get; set; }
         int? TaxCodeId { get; set; }
-        int? CategoryId { get; set; }
-        ICreditTerms CreditTerms { get; }
         bool IsHistorical { get; }
         /// <summary>The amount before tax.</summary>
         MutableAmount Amount { get; }
@@ -31,11 +32,9 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal PaidToDateForeign { get; }
         /// <summary>More has been paid or settled than the bill is for, leaving a debit.</summary>
         bool IsOverpaid { get; }
-        IDictionary<string, PropertyObject> Properties { get; }
         IList<IPurchaseEventLine> Lines { get; }
-        DocumentAction DocumentAction { get; set; }
-        int? ForeignCurrencyId { get; }
-        string ForeignCurrencyCode { get; }
-        decimal? CurrencyExchangeRate { get; }
+        new int? ForeignCurrencyId { get; set; }
+        new string ForeignCurrencyCode { get; set; }
+        decimal? CurrencyExchangeRate { get; set; }
     }
 }

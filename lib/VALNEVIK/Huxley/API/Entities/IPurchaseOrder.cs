@@ -5,14 +5,13 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface IPurchaseOrder : IBusinessEventBase
+    public interface IPurchaseOrder : IPurchaseBase
     {
-        int? CardId { get; set; }
-        IDictionary<string, PropertyObject> Properties { get; }
         IEnumerable<IPurchaseOrderLine> Lines { get; }
-        DateTime DateOccurred { get; }
         decimal TotalAmount { get; }
-        ICreditTerms CreditTerms { get; }
         int? AccountId { get; set; }
+        /// <summary>The deposits paid on the order.</summary>
+        MutableAmount PaidToDate { get; }
+        decimal PaidToDateForeign { get; }
     }
 }

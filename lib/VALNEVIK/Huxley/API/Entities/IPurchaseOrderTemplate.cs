@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Entities
     /// <summary>A saved purchase order that a recurring schedule records again.</summary>
     public interface IPurchaseOrderTemplate : IBusinessEventTemplate
     {
+        int? CardId { get; }
     }
 }

@@ -5,13 +5,9 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface IPurchaseQuote : IBusinessEventBase
+    public interface IPurchaseQuote : IPurchaseBase
     {
-        int? CardId { get; set; }
-        IDictionary<string, PropertyObject> Properties { get; }
         IEnumerable<IPurchaseQuoteLine> Lines { get; }
-        DateTime DateOccurred { get; }
         decimal TotalAmount { get; }
-        ICreditTerms CreditTerms { get; }
     }
 }

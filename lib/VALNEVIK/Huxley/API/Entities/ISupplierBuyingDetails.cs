@@ -18,5 +18,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int? ExpenseAccountId { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
         DocumentAction RemittanceStatus { get; set; }
+        int? PurchaseCommentId { get; set; }
+        int? ShippingMethodId { get; set; }
     }
 }

@@ -37,5 +37,6 @@ namespace VALNEVIK.Huxley.API.Entities
         MerchantPayment,
         CashOnHand = Bank,
         Liability = OtherCurrentLiability,
+        Checking = Bank,
     }
 }

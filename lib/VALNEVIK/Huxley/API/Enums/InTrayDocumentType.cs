@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Enums
         PhysicalDocument,
         SupplierInvoice,
         Payment,
-        PurchaseOrder
+        PurchaseOrder,
+        Bill = SupplierInvoice,
     }
 }

@@ -14,6 +14,9 @@ namespace VALNEVIK.Huxley.API.Enums
         AllDocumentsUnlinked,
         LinkRequest,
         LinkConfirm,
-        UnlinkAllRequest
+        UnlinkAllRequest,
+        Linked = LinkedToNewTransaction,
+        Addition = DocumentAdded,
+        Removal = DocumentRemoved,
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Enums
     {
         Cash,
         ReceiveMoney,
-        SpendMoney
+        SpendMoney,
+        Purchases,
     }
 }

@@ -28,6 +28,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new TRecord { Event = Database.Copy(businessEvent) };
         }
 
+        /// <summary>Puts a copy of the transaction in the template, replacing what it kept.</summary>
+        public void CopyEventToTemplate(TEvent businessEvent, TTemplate template)
+        {
+            ((TRecord)template).Event = Database.Copy(businessEvent);
+        }
+
         /// <summary>A copy of the template's transaction with no id, so saving it records a new one.</summary>
         public TEvent CreateEventFromTemplate(TTemplate template)
         {

@@ -34,6 +34,48 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
         }
 
+        public string GetNextEventId()
+        {
+            return PurchaseRules.NextNumber(Records);
+        }
+
+        /// <summary>Miscellaneous purchases are numbered with the others.</summary>
+        public string GetNextMiscEventId()
+        {
+            return GetNextEventId();
+        }
+
+        public IPurchaseEventItemLine GetNewItemLine()
+        {
+            return new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseEventHeaderLine GetNewHeaderLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Header };
+        }
+
+        public IPurchaseEventSubTotalLine GetNewSubTotalLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.SubTotal };
+        }
+
+        /// <summary>The freight line, on the linked freight expense account.</summary>
+        public IPurchaseEventFreightLine GetNewFreightLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Freight, Description = "Freight", AccountId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.PurchaseFreight)?.AccountId };
+        }
+
+        public IPurchaseEventMiscellaneousLine GetNewMiscellaneousLine()
+        {
+            return new PurchaseMiscellaneousLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseEventProfessionalLine GetNewProfessionalLine()
+        {
+            return new PurchaseProfessionalLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
         public IPurchaseEvent GetNewFinanceCharge()
         {
             var charge = (PurchaseEvent)GetNewItem();
@@ -131,6 +173,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.DateOccurred = DateTime.Today;
             reversal.DueDate = DateTime.Today;
             reversal.Memo = "Reversal: " + businessEvent.EventId;
+            reversal.IsReversal = true;
             foreach (var line in reversal.Lines)
             {
                 line.Quantity = -line.Quantity;

@@ -5,6 +5,8 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 
@@ -30,6 +32,53 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override IPurchaseOrder GetNewItem()
         {
             return new PurchaseOrder { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public string GetNextEventId()
+        {
+            return PurchaseRules.NextNumber(Records);
+        }
+
+        /// <summary>Miscellaneous purchases are numbered with the others.</summary>
+        public string GetNextMiscEventId()
+        {
+            return GetNextEventId();
+        }
+
+        public IPurchaseOrderItemLine GetNewItemLine()
+        {
+            return new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseOrderHeaderLine GetNewHeaderLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Header };
+        }
+
+        public IPurchaseOrderSubTotalLine GetNewSubTotalLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.SubTotal };
+        }
+
+        /// <summary>The freight line, on the linked freight expense account.</summary>
+        public IPurchaseOrderFreightLine GetNewFreightLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Freight, Description = "Freight", AccountId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.PurchaseFreight)?.AccountId };
+        }
+
+        public IPurchaseOrderMiscellaneousLine GetNewMiscellaneousLine()
+        {
+            return new PurchaseMiscellaneousLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseOrderProfessionalLine GetNewProfessionalLine()
+        {
+            return new PurchaseProfessionalLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseOrderFinancialLine GetNewLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Transaction };
         }
 
         public override IPurchaseOrder InsertItem(IPurchaseOrder item, out IEnumerable<IValidationResult> results)

@@ -5,6 +5,8 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 
@@ -30,6 +32,53 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override IPurchaseQuote GetNewItem()
         {
             return new PurchaseQuote { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+        }
+
+        public string GetNextEventId()
+        {
+            return PurchaseRules.NextNumber(Records);
+        }
+
+        /// <summary>Miscellaneous purchases are numbered with the others.</summary>
+        public string GetNextMiscEventId()
+        {
+            return GetNextEventId();
+        }
+
+        public IPurchaseQuoteItemLine GetNewItemLine()
+        {
+            return new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseQuoteHeaderLine GetNewHeaderLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Header };
+        }
+
+        public IPurchaseQuoteSubTotalLine GetNewSubTotalLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.SubTotal };
+        }
+
+        /// <summary>The freight line, on the linked freight expense account.</summary>
+        public IPurchaseQuoteFreightLine GetNewFreightLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Freight, Description = "Freight", AccountId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.PurchaseFreight)?.AccountId };
+        }
+
+        public IPurchaseQuoteMiscellaneousLine GetNewMiscellaneousLine()
+        {
+            return new PurchaseMiscellaneousLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseQuoteProfessionalLine GetNewProfessionalLine()
+        {
+            return new PurchaseProfessionalLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseQuoteFinancialLine GetNewLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Transaction };
         }
 
         public override IPurchaseQuote InsertItem(IPurchaseQuote item, out IEnumerable<IValidationResult> results)

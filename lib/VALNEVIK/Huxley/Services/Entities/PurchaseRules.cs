@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
@@ -43,12 +45,23 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 return;
             }
+            purchase.Properties["Layout"] = new PropertyObject((int)(purchase.Lines.Any(l => l.ItemId.HasValue) && purchase.LayoutType == LayoutType.Service ? LayoutType.Item : purchase.LayoutType));
             var taxCodes = database.Table<TaxCode>();
+            var number = 1;
             foreach (var line in purchase.Lines)
             {
-                if (line.Quantity != 0 && line.UnitPrice != 0)
+                line.LineNumber = number++;
+                if (line.Id == 0)
                 {
-                    line.Amount = Math.Round(line.Quantity * line.UnitPrice, 2);
+                    line.Id = purchase.Lines.Max(l => l.Id) + 1;
+                }
+                if (line.LineType == EnterPurchasesLineTypes.Header || line.LineType == EnterPurchasesLineTypes.SubTotal)
+                {
+                    line.Amount = 0;
+                }
+                else if (line.Quantity != 0 && line.UnitPrice != 0)
+                {
+                    line.Amount = Math.Round(line.Quantity * line.UnitPrice * (1 - line.Discount / 100), 2);
                 }
                 var rate = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.Rate ?? 0;
                 line.TaxAmount = Math.Round(purchase.IsTaxInclusive ? line.Amount * rate / (100 + rate) : line.Amount * rate / 100, 2);

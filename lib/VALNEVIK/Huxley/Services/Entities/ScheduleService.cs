@@ -230,10 +230,22 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>The service that stores transactions of the event's kind, with the kind and the service interface.</summary>
         private object ServiceFor(IBusinessObject businessEvent, out Type kind, out Type serviceType)
         {
-            kind = businessEvent?.GetType().GetInterfaces().FirstOrDefault(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase));
-            serviceType = kind == null ? null : typeof(IBusinessObjectService<>).MakeGenericType(kind);
-            var serviceClass = serviceType == null ? null : ServiceTypes.Value.FirstOrDefault(serviceType.IsAssignableFrom);
-            return serviceClass == null ? null : Activator.CreateInstance(serviceClass, Database);
+            // An event is of several kinds (a bill is also a purchase); the kind is the one a service keeps.
+            var kinds = businessEvent?.GetType().GetInterfaces().Where(i => typeof(IBusinessEventBase).IsAssignableFrom(i) && i != typeof(IBusinessEventBase)) ?? Enumerable.Empty<Type>();
+            foreach (var candidate in kinds)
+            {
+                var candidateService = typeof(IBusinessObjectService<>).MakeGenericType(candidate);
+                var serviceClass = ServiceTypes.Value.FirstOrDefault(candidateService.IsAssignableFrom);
+                if (serviceClass != null)
+                {
+                    kind = candidate;
+                    serviceType = candidateService;
+                    return Activator.CreateInstance(serviceClass, Database);
+                }
+            }
+            kind = null;
+            serviceType = null;
+            return null;
         }
 
         /// <summary>The schedule's action id: the odd id of its kind when it records by itself, the next even id when it reminds the user.</summary>

@@ -212,6 +212,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LinkedAccount_NoPurchasePayBillAccount => "No account has been set for paying bills. Choose one in the linked accounts for purchases before entering purchases.";
         public static string LoadTaxTables_LoadedMsg => "The tax tables dated {0:d} are loaded.";
         public static string LoadTaxTables_OverwriteMsg => "Tax tables dated {0:d} are loaded. Replace them with the tables dated {1:d}?";
         public static string LoadTaxTables_PayRunActiveMsg => "A pay run for the payment date {0:d} (pay period {1:d} to {2:d}) is in progress. It must be finished or deleted before tax tables are loaded.";

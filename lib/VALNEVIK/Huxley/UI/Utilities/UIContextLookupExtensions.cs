@@ -8,6 +8,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
     public static class UIContextLookupExtensions
     {
         /// <summary>The lookup rows of a kind by the id of their record.</summary>
+        /// <summary>Drops what the session holds read, so settings changed elsewhere are read again.</summary>
+        public static void ResetCachedObjects(this IUIContext context)
+        {
+            context.RefreshCache();
+        }
+
         public static IDictionary<int, T> GetCachedItemMap<T>(this IUIContext context) where T : class, ILookupKey
         {
             IEnumerable<T> rows;

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseEventItemLine : IPurchaseEventLine
+    public interface IPurchaseEventItemLine : IPurchaseEventFinancialLine
     {
     }
 }

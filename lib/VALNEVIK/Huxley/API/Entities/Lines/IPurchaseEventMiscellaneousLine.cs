@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseEventMiscellaneousLine : IPurchaseEventLine
+    public interface IPurchaseEventMiscellaneousLine : IPurchaseEventFinancialLine
     {
     }
 }

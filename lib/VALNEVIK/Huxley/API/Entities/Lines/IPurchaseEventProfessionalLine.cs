@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseEventProfessionalLine : IPurchaseEventLine
+    public interface IPurchaseEventProfessionalLine : IPurchaseEventFinancialLine
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseOrderItemLine : IPurchaseOrderLine
+    public interface IPurchaseOrderItemLine : IPurchaseOrderFinancialLine
     {
+        decimal UnitCount { get; }
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseOrderMiscellaneousLine : IPurchaseOrderLine
+    public interface IPurchaseOrderMiscellaneousLine : IPurchaseOrderFinancialLine
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseOrderProfessionalLine : IPurchaseOrderLine
+    public interface IPurchaseOrderProfessionalLine : IPurchaseOrderFinancialLine
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseQuoteItemLine : IPurchaseQuoteLine
+    public interface IPurchaseQuoteItemLine : IPurchaseQuoteFinancialLine
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace VALNEVIK.Huxley.API.Entities.Lines
 {
-    public interface IPurchaseQuoteProfessionalLine : IPurchaseQuoteLine
+    public interface IPurchaseQuoteProfessionalLine : IPurchaseQuoteFinancialLine
     {
     }
 }

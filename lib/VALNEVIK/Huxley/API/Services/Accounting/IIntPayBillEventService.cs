@@ -6,10 +6,8 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
 {
     public interface IIntPayBillEventService : IEventService<IPayBillEvent>, IPayBillEventService
     {
-        IPayBillToPurchaseEventLine GetNewEventLine();
+        new IPayBillEvent GetNewItem();
         IPayBillToPurchaseOrderLine GetNewOrderLine();
-        /// <summary>The next cheque number of the account the money is paid out of.</summary>
-        string GetNextEventId(int accountId);
         string GetNextReversalEventId();
         /// <summary>Whether the payment paid a deposit on an order that has since been made a bill.</summary>
         bool IsLinkedToConvertedDeposit(IPayBillEvent payment);

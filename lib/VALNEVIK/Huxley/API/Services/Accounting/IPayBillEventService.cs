@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
@@ -8,5 +9,9 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     {
         /// <summary>The journal a bill payment posts, in the file's currency, with the given journals of the bills it settles.</summary>
         IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals);
+        IPayBillEvent GetNewItem();
+        IPayBillToPurchaseEventLine GetNewEventLine();
+        /// <summary>The next cheque number of the account the money is paid out of.</summary>
+        string GetNextEventId(int accountId);
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
     public interface IPurchaseOrderTemplateService : IEventTemplateService<IPurchaseOrderTemplate, IPurchaseOrder>
     {
         IPurchaseOrder CreateEventFromTemplate(IPurchaseOrderTemplate template);
+        void CopyEventToTemplate(IPurchaseOrder businessEvent, IPurchaseOrderTemplate template);
     }
 }

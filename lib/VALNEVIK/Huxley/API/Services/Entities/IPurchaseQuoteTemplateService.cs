@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
     public interface IPurchaseQuoteTemplateService : IEventTemplateService<IPurchaseQuoteTemplate, IPurchaseQuote>
     {
         IPurchaseQuote CreateEventFromTemplate(IPurchaseQuoteTemplate template);
+        void CopyEventToTemplate(IPurchaseQuote businessEvent, IPurchaseQuoteTemplate template);
     }
 }

@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.EventTemplates
     public interface IPurchaseEventTemplateService : IEventTemplateService<IPurchaseEventTemplate, IPurchaseEvent>
     {
         IPurchaseEvent CreateEventFromTemplate(IPurchaseEventTemplate template);
+        void CopyEventToTemplate(IPurchaseEvent businessEvent, IPurchaseEventTemplate template);
     }
 }

@@ -6,5 +6,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         string Code { get; }
         bool IsVisible { get; }
         decimal ManualExchangeRate { get; }
+        /// <summary>The rate the currency is valued at now.</summary>
+        decimal ExchangeRate { get; }
     }
 }

@@ -5,6 +5,11 @@ using System.Linq;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
+    public interface IControllerEvent
+    {
+        bool InReversalMode { get; set; }
+    }
+
     public interface IControllerEvent<TUIEntList, TUIEnt> : IControllerRootEntity<TUIEntList, TUIEnt>
     {
         bool InReversalMode { get; set; }

@@ -5,6 +5,10 @@ using System.Linq;
 
 namespace VALNEVIK.Huxley.UI.API.Base
 {
+    public interface IControllerRootEntity
+    {
+    }
+
     public interface IControllerRootEntity<TUIEntList, TUIEnt> : IControllerEntity<TUIEntList, TUIEnt>
     {
     }

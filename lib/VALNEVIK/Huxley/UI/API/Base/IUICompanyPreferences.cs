@@ -9,6 +9,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyPreferences
     {
         bool UseMultiCurrency2 { get; }
+        bool DeletePOQuote { get; }
+        bool WarnVendorHasNoABN { get; }
+        bool UseAlphaAccountIdentifier { get; }
         bool UseMultiCurrency { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }
@@ -16,6 +19,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool LockPeriods { get; }
         System.DateTime? LockDate { get; }
         bool TrackCategories { get; }
+        bool DeleteInvoiceQuote { get; }
+        bool UseCreditLimitWarning { get; }
+        bool UseHybridLayout { get; }
         bool WarnTransactionNoJobAssigned { get; }
         bool GroupUndepositedFunds { get; }
         PreferencesUseCategoryTrackingAction RequireCategory { get; }

@@ -6,6 +6,14 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         PurchaseBill,
         PurchaseOrder,
         PurchaseQuote,
-        Bill = PurchaseBill
+        ReceiveItem,
+        Bill = PurchaseBill,
+        BillForm = PurchaseBill,
+        Order = PurchaseOrder,
+        OrderForm = PurchaseOrder,
+        Quote = PurchaseQuote,
+        QuoteForm = PurchaseQuote,
+        ReceiveItems = ReceiveItem,
+        ReceiveItemForm = ReceiveItem
     }
 }

@@ -4,6 +4,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum PurchaseBillActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        EnterTransactionFromScheduledEvent,
+        EditScheduledEvent,
+        EditTemplate = EditScheduledEvent,
+        RecurringEntry = EnterTransactionFromScheduledEvent,
     }
 }

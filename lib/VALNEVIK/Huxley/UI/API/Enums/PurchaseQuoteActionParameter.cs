@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum PurchaseQuoteActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        Recurring,
+        EditTemplate,
+        RecurringEntry = Recurring,
     }
 }

@@ -57,6 +57,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         UnknownSaleEvent,
         NoObjectLoaded,
         DataOperationError,
+        BizException_UserCancelledDeleteByWarning,
+        BizException_RequestedEntityHasBeenDeleted,
+        RecordDoesNotExist = ObjectNotFound,
+        ObjectsNotFound = ObjectNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
     }

@@ -37,6 +37,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
+        public bool DeletePOQuote { get; set; }
+        public bool WarnVendorHasNoABN { get; set; }
+        public bool UseAlphaAccountIdentifier { get; set; }
         public bool UseMultiCurrency => UseMultiCurrency2;
         public bool UseAccountantLinkCode { get; set; }
         public bool UseLiveCurrencyRates { get; set; }
@@ -48,6 +51,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool PromptForDataBackupOnClose { get; set; } = true;
         public bool PromptForOldTaxTables { get; set; } = true;
         public bool TrackCategories { get; set; }
+        public bool DeleteInvoiceQuote { get; set; }
+        public bool UseCreditLimitWarning { get; set; }
+        public bool UseHybridLayout { get; set; }
+        public bool IncludeItemsonTimeBillingInvoices { get; set; }
         public bool WarnTransactionNoJobAssigned { get; set; }
         public bool GroupUndepositedFunds { get; set; }
         public PreferencesUseCategoryTrackingAction RequireCategory { get; set; }

@@ -21,6 +21,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             transaction.SetCurrency(null, null, 1m);
         }
 
+        public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int? currencyId, string currencyCode, decimal? exchangeRate)
+        {
+            transaction.SetCurrency(currencyId, currencyCode, exchangeRate ?? 1m);
+        }
+
         public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int currencyId, string currencyCode, decimal exchangeRate)
         {
             transaction.SetCurrency(currencyId, currencyCode, exchangeRate);

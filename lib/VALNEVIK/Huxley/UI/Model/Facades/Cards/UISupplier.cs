@@ -36,9 +36,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         private ISupplier Supplier => BusinessObject as ISupplier;
 
+        public new ISupplier BusinessObject => (ISupplier)base.BusinessObject;
+
         public UISupplierBuyingDetails BuyingDetails => _buyingDetails ?? (_buyingDetails = BuildUIObject<ISupplierBuyingDetails, UISupplierBuyingDetails>(Supplier?.BuyingDetails));
 
         public UIPaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.PaymentDetails));
+
+        /// <summary>The currency the supplier is dealt with in.</summary>
+        public UIAssignedCurrency AssignedCurrency { get; } = new UIAssignedCurrency();
 
         public UIPaymentDetails RefundDetails => _refundDetails ?? (_refundDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.RefundDetails));
     }

@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
@@ -81,6 +82,47 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             {
                 ITaxCodeLookup lookup;
                 return TaxCodeId.HasValue && Context != null && Context.TryGetLookupObject(TaxCodeId.Value, out lookup) ? BuildUIObject<ITaxCodeLookup, UITaxCodeLookup>(lookup) : null;
+            }
+        }
+
+        public UITaxCodeLookup FreightTaxCode
+        {
+            get
+            {
+                ITaxCodeLookup lookup;
+                return FreightTaxCodeId.HasValue && Context != null && Context.TryGetLookupObject(FreightTaxCodeId.Value, out lookup) ? BuildUIObject<ITaxCodeLookup, UITaxCodeLookup>(lookup) : null;
+            }
+        }
+
+        public string Memo
+        {
+            get { return BusinessObject.Memo; }
+            set { BusinessObject.Memo = value; OnPropertyChanged(nameof(Memo)); }
+        }
+
+        public string PrintedForm
+        {
+            get { return BusinessObject.PrintedForm; }
+            set { BusinessObject.PrintedForm = value; OnPropertyChanged(nameof(PrintedForm)); }
+        }
+
+        /// <summary>The comment the supplier's purchases take.</summary>
+        public UICommentLookup PurchaseComment
+        {
+            get
+            {
+                ICommentLookup lookup;
+                return BusinessObject.PurchaseCommentId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.PurchaseCommentId.Value, out lookup) ? BuildUIObject<ICommentLookup, UICommentLookup>(lookup) : null;
+            }
+        }
+
+        /// <summary>How the supplier's purchases are shipped.</summary>
+        public UIShippingMethodLookup ShippingMethod
+        {
+            get
+            {
+                IShippingMethodLookup lookup;
+                return BusinessObject.ShippingMethodId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.ShippingMethodId.Value, out lookup) ? BuildUIObject<IShippingMethodLookup, UIShippingMethodLookup>(lookup) : null;
             }
         }
 

@@ -16,6 +16,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
         }
 
+        public bool DeletePOQuote
+        {
+            get { return BusinessObject.DeletePOQuote; }
+            set
+            {
+                BusinessObject.DeletePOQuote = value;
+                OnPropertyChanged(nameof(DeletePOQuote));
+            }
+        }
+
+        public bool WarnVendorHasNoABN
+        {
+            get { return BusinessObject.WarnVendorHasNoABN; }
+            set
+            {
+                BusinessObject.WarnVendorHasNoABN = value;
+                OnPropertyChanged(nameof(WarnVendorHasNoABN));
+            }
+        }
+
+        public bool UseAlphaAccountIdentifier
+        {
+            get { return BusinessObject.UseAlphaAccountIdentifier; }
+            set
+            {
+                BusinessObject.UseAlphaAccountIdentifier = value;
+                OnPropertyChanged(nameof(UseAlphaAccountIdentifier));
+            }
+        }
+
         public bool UseMultiCurrency2
         {
             get { return BusinessObject.UseMultiCurrency2; }
@@ -473,6 +503,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             {
                 BusinessObject.LockPeriods = value;
                 OnPropertyChanged(nameof(LockPeriods));
+            }
+        }
+
+        public bool DeleteInvoiceQuote
+        {
+            get { return BusinessObject.DeleteInvoiceQuote; }
+            set
+            {
+                BusinessObject.DeleteInvoiceQuote = value;
+                OnPropertyChanged(nameof(DeleteInvoiceQuote));
+            }
+        }
+
+        public bool UseCreditLimitWarning
+        {
+            get { return BusinessObject.UseCreditLimitWarning; }
+            set
+            {
+                BusinessObject.UseCreditLimitWarning = value;
+                OnPropertyChanged(nameof(UseCreditLimitWarning));
+            }
+        }
+
+        public bool UseHybridLayout
+        {
+            get { return BusinessObject.UseHybridLayout; }
+            set
+            {
+                BusinessObject.UseHybridLayout = value;
+                OnPropertyChanged(nameof(UseHybridLayout));
             }
         }
 

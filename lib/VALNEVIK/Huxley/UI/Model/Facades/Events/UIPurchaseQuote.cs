@@ -1,12 +1,11 @@
-using System;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.UI.Model.Facades.Base;
-using VALNEVIK.Huxley.UI.Model.Facades.Cards;
-using VALNEVIK.Huxley.UI.Model.Interfaces;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
-    public class UIPurchaseQuote : UIEntity<IPurchaseQuote>, IUIPurchaseTerms
+    /// <summary>A purchase quote being entered, with its lines by kind: headings, subtotals, items (on an item layout, or a hybrid one) and other amounts.</summary>
+    public class UIPurchaseQuote : UIEnterPurchase<IPurchaseQuote, UIPurchaseQuoteLineBase>
     {
         public UIPurchaseQuote()
         {
@@ -16,18 +15,24 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        private UICreditTerms _creditTerms;
+        public override string PurchaseType => "Quote";
 
-        public bool IsInEditTemplateMode { get; set; }
-
-        public UICreditTerms CreditTerms => _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms));
-
-        public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
-
-        public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
-
-        public IUIAmount DiscountAmount => new UIAmount(Math.Round(BusinessObject.TotalAmount * CreditTerms.DiscountForEarlyPayment / 100, 2));
-
-        public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+        protected override UIPurchaseQuoteLineBase WrapLine(IPurchaseLineBase line)
+        {
+            switch (line.LineType)
+            {
+                case EnterPurchasesLineTypes.Header:
+                    return new UIPurchaseQuoteHeaderLine((IPurchaseQuoteHeaderLine)line);
+                case EnterPurchasesLineTypes.SubTotal:
+                    return new UIPurchaseQuoteSubTotalLine((IPurchaseQuoteSubTotalLine)line);
+                case EnterPurchasesLineTypes.Transaction:
+                    if (line is IPurchaseQuoteItemLine && (EnterPurchasesLayoutType == LayoutType.Item || line.ItemId.HasValue))
+                    {
+                        return new UIPurchaseQuoteItemLine((IPurchaseQuoteItemLine)line);
+                    }
+                    break;
+            }
+            return new UIPurchaseQuoteLine((IPurchaseQuoteFinancialLine)line);
+        }
     }
 }

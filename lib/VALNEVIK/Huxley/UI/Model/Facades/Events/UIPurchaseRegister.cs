@@ -24,6 +24,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public string PurchaseNumber => BusinessObject.PurchaseNumber;
         public string SupplierInvoiceNumber => BusinessObject.SupplierInvoiceNumber;
         public DateTime Date => BusinessObject.Date;
+        public DateTime DateOccurred => Date;
         public string SupplierName => BusinessObject.SupplierName;
         public decimal Amount => BusinessObject.Amount;
         public decimal BalanceDue => BusinessObject.BalanceDue;

@@ -482,5 +482,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
                 OnPropertyChanged(nameof(IsInventory));
             }
         }
+
+        /// <summary>The inventory account a bought inventoried item goes to.</summary>
+        public int? InventoryAccountId => BusinessObject.InventoriedAcctId;
+
+        public int? BuyAcctId => BusinessObject.BuyAcctId;
     }
 }

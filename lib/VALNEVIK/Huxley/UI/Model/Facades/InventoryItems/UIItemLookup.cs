@@ -13,6 +13,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.InventoryItems
         {
         }
 
+        /// <summary>The whole item behind the lookup row, read from the company file; none when it is not there.</summary>
+        public static implicit operator UIItem(UIItemLookup lookup)
+        {
+            VALNEVIK.Huxley.API.Entities.IItem item;
+            if (lookup?.BusinessObject == null || lookup.Context == null || !lookup.Context.TryGetReferenceObject(lookup.Id, out item))
+            {
+                return null;
+            }
+            var uiItem = new UIItem(item);
+            uiItem.SetContext(lookup.Context);
+            return uiItem;
+        }
+
         public bool IsInactive => BusinessObject.IsInactive;
 
         public int Id => BusinessObject.Id;

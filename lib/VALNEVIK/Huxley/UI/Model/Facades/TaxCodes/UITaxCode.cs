@@ -13,6 +13,22 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TaxCodes
         {
         }
 
+        /// <summary>The code as a lookup row, for lines that choose among tax codes; none when the record cannot serve as one.</summary>
+        public static implicit operator UITaxCodeLookup(UITaxCode taxCode)
+        {
+            var lookup = taxCode?.BusinessObject as VALNEVIK.Huxley.Presentation.API.PresentationEntities.ITaxCodeLookup;
+            if (lookup == null)
+            {
+                return null;
+            }
+            var uiLookup = new UITaxCodeLookup(lookup);
+            if (taxCode.Context != null)
+            {
+                uiLookup.SetContext(taxCode.Context);
+            }
+            return uiLookup;
+        }
+
         /// <summary>Whether a new code has had the screen's defaults put in.</summary>
         public bool HasAppliedDefaults { get; set; }
 

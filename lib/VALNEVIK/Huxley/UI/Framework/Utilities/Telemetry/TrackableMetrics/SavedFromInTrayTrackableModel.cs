@@ -5,7 +5,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
     {
         public enum TransactionType
         {
-            SpendMoney
+            SpendMoney,
+            BillTransaction
         }
 
         public string DocumentId { get; set; }

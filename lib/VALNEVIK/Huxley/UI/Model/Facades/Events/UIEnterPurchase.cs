@@ -1,0 +1,367 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>
+    /// A quote, order or bill being entered: the supplier and the address it is sent to, its
+    /// lines and freight, whether prices include tax, its terms and totals. The subtotal is the
+    /// lines' amounts and the freight; the total adds the tax when prices are before tax.
+    /// </summary>
+    public abstract class UIEnterPurchase<TPurchase, TLine> : UIEntity<TPurchase>, IUIEnterPurchases, IUIPurchaseTerms
+        where TPurchase : class, IPurchaseBase
+        where TLine : UIEnterPurchasesLine
+    {
+        private UIEnterPurchasesLineList<TLine> _lines;
+        private IList<IPurchaseLineBase> _store;
+        private TLine _freightLine;
+        private UICreditTerms _creditTerms;
+        private UITaxCodeLookup _supplierTaxCode;
+        private string _defaultMemo;
+
+        protected UIEnterPurchase()
+        {
+        }
+
+        protected UIEnterPurchase(TPurchase purchase) : base(purchase)
+        {
+        }
+
+        /// <summary>The line model of a stored line of the purchase.</summary>
+        protected abstract TLine WrapLine(IPurchaseLineBase line);
+
+        public abstract string PurchaseType { get; }
+
+        public override void InjectBusinessObject(TPurchase businessObject)
+        {
+            _lines = null;
+            _store = null;
+            _freightLine = null;
+            _creditTerms = null;
+            base.InjectBusinessObject(businessObject);
+        }
+
+        private IList<IPurchaseLineBase> Store => _store ?? (_store = BusinessObject.PurchaseLines);
+
+        public UIEnterPurchasesLineList<TLine> Lines
+        {
+            get
+            {
+                if (_lines == null)
+                {
+                    _lines = new UIEnterPurchasesLineList<TLine>(Store, this, () => EnterPurchasesLayoutType, WrapLine);
+                    _lines.ListChanged += (sender, args) => OnTotalsChanged();
+                }
+                return _lines;
+            }
+        }
+
+        public IEnumerable<IUIEnterPurchasesLineBase> GetLines()
+        {
+            return Lines;
+        }
+
+        public IUIEnterPurchasesLineBase GetFreightLine()
+        {
+            if (_freightLine == null)
+            {
+                var stored = Store.FirstOrDefault(l => l.LineType == EnterPurchasesLineTypes.Freight);
+                if (stored != null)
+                {
+                    _freightLine = Attach(WrapLine(stored));
+                }
+            }
+            return _freightLine;
+        }
+
+        /// <summary>Gives the purchase a freight line, the one it has already or the one given, kept after the other lines.</summary>
+        public void MakeFreightLine(IPurchaseLineBase freightLine = null)
+        {
+            if (GetFreightLine() != null)
+            {
+                return;
+            }
+            freightLine = freightLine ?? new VALNEVIK.Huxley.Data.PurchaseLine();
+            freightLine.LineType = EnterPurchasesLineTypes.Freight;
+            Store.Add(freightLine);
+            _freightLine = Attach(WrapLine(freightLine));
+            OnTotalsChanged();
+        }
+
+        public void RemoveFreightLine()
+        {
+            if (GetFreightLine() != null)
+            {
+                Store.Remove(_freightLine.BusinessObject);
+                _freightLine = null;
+                OnTotalsChanged();
+            }
+        }
+
+        /// <summary>The freight charged, in the purchase's tax basis.</summary>
+        public decimal Freight
+        {
+            get { return ((TLine)GetFreightLine())?.Amount ?? 0; }
+            set
+            {
+                var line = (TLine)GetFreightLine();
+                if (line != null)
+                {
+                    line.Amount = value;
+                    OnTotalsChanged();
+                }
+            }
+        }
+
+        public UITaxCodeLookup FreightTaxCode
+        {
+            get { return ((TLine)GetFreightLine())?.TaxCode; }
+            set
+            {
+                var line = (TLine)GetFreightLine();
+                if (line != null)
+                {
+                    line.TaxCode = value;
+                    OnPropertyChanged(nameof(FreightTaxCode));
+                    OnTotalsChanged();
+                }
+            }
+        }
+
+        private TLine Attach(TLine line)
+        {
+            line.SetContext(Context);
+            line.InjectParentUIEvent(this);
+            line.PropertyChanged += (sender, args) => OnTotalsChanged();
+            return line;
+        }
+
+        public decimal Subtotal => Lines.Sum(l => l.Amount) + Freight;
+
+        public decimal TaxTotal => Lines.Sum(l => l.TaxAmount) + (((TLine)GetFreightLine())?.TaxAmount ?? 0);
+
+        /// <summary>What the purchase is for, tax included.</summary>
+        public IUIAmount Amount => new UIAmount(IsTaxInclusive ? Subtotal : Subtotal + TaxTotal);
+
+        protected virtual void OnTotalsChanged()
+        {
+            OnPropertyChanged(nameof(Subtotal), true);
+            OnPropertyChanged(nameof(TaxTotal), true);
+            OnPropertyChanged(nameof(Amount), true);
+        }
+
+        public LayoutType EnterPurchasesLayoutType
+        {
+            get => BusinessObject.LayoutType;
+            set
+            {
+                BusinessObject.LayoutType = value;
+                OnPropertyChanged(nameof(EnterPurchasesLayoutType));
+            }
+        }
+
+        public int? CardId => BusinessObject.CardId;
+
+        public UICardLookup Card
+        {
+            get
+            {
+                ICardLookup card;
+                return BusinessObject.CardId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.CardId.Value, out card) ? BuildUIObject<ICardLookup, UICardLookup>(card) : null;
+            }
+            set
+            {
+                BusinessObject.CardId = value?.Id;
+                OnPropertyChanged(nameof(Card));
+            }
+        }
+
+        public void SetCardForAddress(UICardLookup card, bool setAddress)
+        {
+            if (setAddress && card != null)
+            {
+                SetAddress(1, card.Id);
+            }
+        }
+
+        /// <summary>Takes the address the purchase is sent to from the supplier's card: the address of that number (1 to 5).</summary>
+        public void SetAddress(int addressNumber)
+        {
+            SetAddress(addressNumber, BusinessObject.CardId);
+        }
+
+        private void SetAddress(int addressNumber, int? cardId)
+        {
+            ICard card;
+            IAddress address = null;
+            if (cardId.HasValue && Context != null && Context.TryGetReferenceObject(cardId.Value, out card) && card.Addresses != null)
+            {
+                card.Addresses.TryGetValue(addressNumber, out address);
+            }
+            Address = address == null ? string.Empty : string.Join(Environment.NewLine, new[] { address.Street, string.Join(" ", new[] { address.City, address.State, address.PostalCode }.Where(p => !string.IsNullOrEmpty(p))), address.Country }.Where(p => !string.IsNullOrEmpty(p)));
+        }
+
+        public string Address
+        {
+            get { return BusinessObject.ShipToAddress ?? string.Empty; }
+            set { BusinessObject.ShipToAddress = value; OnPropertyChanged(nameof(Address)); }
+        }
+
+        public DateTime DateOccurred
+        {
+            get { return BusinessObject.DateOccurred; }
+            set { BusinessObject.DateOccurred = value; OnPropertyChanged(nameof(DateOccurred)); }
+        }
+
+        public string EventId
+        {
+            get { return BusinessObject.PurchaseNumber; }
+            set { BusinessObject.PurchaseNumber = value; OnPropertyChanged(nameof(EventId)); }
+        }
+
+        public string SupplierInvoiceNumber
+        {
+            get { return BusinessObject.SupplierInvoiceNumber; }
+            set { BusinessObject.SupplierInvoiceNumber = value; OnPropertyChanged(nameof(SupplierInvoiceNumber)); }
+        }
+
+        public string Memo
+        {
+            get { return BusinessObject.Memo; }
+            set { BusinessObject.Memo = value; OnPropertyChanged(nameof(Memo)); }
+        }
+
+        /// <summary>Replaces the memo while it is empty or still the default it last took.</summary>
+        public string DefaultMemo
+        {
+            set
+            {
+                if (string.IsNullOrEmpty(Memo) || Memo == _defaultMemo)
+                {
+                    Memo = value;
+                }
+                _defaultMemo = value;
+            }
+        }
+
+        public string Comment
+        {
+            get { return BusinessObject.Comment; }
+            set { BusinessObject.Comment = value; OnPropertyChanged(nameof(Comment)); }
+        }
+
+        public DateTime? PromisedDate
+        {
+            get { return BusinessObject.PromisedDate; }
+            set { BusinessObject.PromisedDate = value; OnPropertyChanged(nameof(PromisedDate)); }
+        }
+
+        public string JournalMemo
+        {
+            get { return BusinessObject.JournalMemo; }
+            set { BusinessObject.JournalMemo = value; OnPropertyChanged(nameof(JournalMemo)); }
+        }
+
+        /// <summary>The supplier's own tax code, which every line takes while it is set.</summary>
+        public UITaxCodeLookup SupplierTaxCode
+        {
+            get { return _supplierTaxCode; }
+            set
+            {
+                _supplierTaxCode = value;
+                if (value != null)
+                {
+                    foreach (var line in Lines.Where(l => l is IUIFinancialLine))
+                    {
+                        line.TaxCode = value;
+                    }
+                }
+                OnPropertyChanged(nameof(SupplierTaxCode));
+            }
+        }
+
+        public UIDocumentAction DeliveryStatus
+        {
+            get { return UIDocumentActionMethods.ConvertDocumentActionToUIDocumentAction(BusinessObject.DocumentAction); }
+            set { BusinessObject.DocumentAction = UIDocumentActionMethods.ConvertUIDocumentActionToDocumentAction(value); OnPropertyChanged(nameof(DeliveryStatus)); }
+        }
+
+        public UIShippingMethodLookup ShippingMethod
+        {
+            get
+            {
+                IShippingMethodLookup method;
+                return BusinessObject.ShippingMethodId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.ShippingMethodId.Value, out method) ? BuildUIObject<IShippingMethodLookup, UIShippingMethodLookup>(method) : null;
+            }
+            set { BusinessObject.ShippingMethodId = value?.BusinessObject.Id; OnPropertyChanged(nameof(ShippingMethod)); }
+        }
+
+        /// <summary>Whether line amounts include tax; changing it keeps each line's amount before tax.</summary>
+        public bool IsTaxInclusive
+        {
+            get { return BusinessObject.IsTaxInclusive; }
+            set
+            {
+                BusinessObject.IsTaxInclusive = value;
+                foreach (var line in Lines.Concat(new[] { (TLine)GetFreightLine() }).Where(l => l != null))
+                {
+                    line.IsTaxExclusive = !value;
+                }
+                OnPropertyChanged(nameof(IsTaxInclusive));
+                OnTotalsChanged();
+            }
+        }
+
+        public bool IsCloning { get; set; }
+
+        public bool IsInEditTemplateMode { get; set; }
+
+        public int? CategoryId
+        {
+            get { return BusinessObject.CategoryId; }
+            set { BusinessObject.CategoryId = value; OnPropertyChanged(nameof(CategoryId)); }
+        }
+
+        /// <summary>The purchase's terms; setting them takes a copy of the terms given.</summary>
+        public UICreditTerms CreditTerms
+        {
+            get { return _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms)); }
+            set
+            {
+                var terms = value?.BusinessObject;
+                BusinessObject.CreditTerms = terms == null ? new Data.CreditTerms() : new Data.CreditTerms
+                {
+                    PaymentType = terms.PaymentType,
+                    NumberOfDaysForBalanceDue = terms.NumberOfDaysForBalanceDue,
+                    NumberOfDaysForDiscount = terms.NumberOfDaysForDiscount,
+                    DiscountForEarlyPayment = terms.DiscountForEarlyPayment,
+                    ChargeForLatePayment = terms.ChargeForLatePayment
+                };
+                _creditTerms = null;
+                OnPropertyChanged(nameof(CreditTerms));
+                OnPropertyChanged(nameof(DueDate));
+            }
+        }
+
+        public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
+
+        public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
+
+        public IUIAmount DiscountAmount => new UIAmount(Math.Round(Amount.Value * CreditTerms.DiscountForEarlyPayment / 100, 2));
+
+        public decimal MonthFinanceCharge => CreditTerms.ChargeForLatePayment;
+    }
+}

@@ -1,0 +1,21 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>An item line: units of an item at its price, less a discount.</summary>
+    public class UIPurchaseOrderItemLine : UIPurchaseOrderFinancialLine, IUIPurchaseItemLine, IUIObject<IPurchaseOrderItemLine>
+    {
+        public UIPurchaseOrderItemLine(IPurchaseOrderItemLine line) : base(line)
+        {
+        }
+
+        IPurchaseOrderItemLine IUIObject<IPurchaseOrderItemLine>.BusinessObject => (IPurchaseOrderItemLine)BusinessObject;
+
+        void IUIObject<IPurchaseOrderItemLine>.InjectBusinessObject(IPurchaseOrderItemLine line)
+        {
+            InjectBusinessObject(line);
+        }
+    }
+}

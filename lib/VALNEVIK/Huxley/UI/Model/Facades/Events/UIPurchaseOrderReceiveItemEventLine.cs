@@ -1,0 +1,12 @@
+using VALNEVIK.Huxley.API.Entities.Lines;
+
+namespace VALNEVIK.Huxley.UI.Model.Facades.Events
+{
+    /// <summary>An item line of an order, as received: the units received are entered against the units ordered.</summary>
+    public class UIPurchaseOrderReceiveItemEventLine : UIPurchaseOrderItemLine
+    {
+        public UIPurchaseOrderReceiveItemEventLine(IPurchaseOrderItemLine line) : base(line)
+        {
+        }
+    }
+}
