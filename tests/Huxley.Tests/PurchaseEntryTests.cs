@@ -21,6 +21,10 @@ using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Reimburse;
 using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
+using VALNEVIK.Huxley.ApplicationServices.Container;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
+using VALNEVIK.Huxley.ApplicationServices.ResetParameters;
+using VALNEVIK.Huxley.UI.API.Enums;
 using Xunit;
 
 namespace Huxley.Tests
@@ -262,5 +266,101 @@ namespace Huxley.Tests
             list.ResetData();
             return list;
         }
-    }
+    
+        /// <summary>Records what the screen's container holds through the purchase entry context, as the screen's save does.</summary>
+        private static SaveResult Record(EnterPurchaseContext context, IObjectContainer filled)
+        {
+            Action<IUISetContainerContextsArgs> fill = args =>
+            {
+                var bill = args.Container as PurchaseBillContainer;
+                var from = filled as PurchaseBillContainer;
+                if (bill != null && from != null)
+                {
+                    bill.PurchaseEvent = from.PurchaseEvent;
+                    bill.ResetParameters = from.ResetParameters;
+                    bill.PaidToday = from.PaidToday;
+                    bill.IsBankAccount = from.IsBankAccount;
+                    bill.BankAccountId = from.BankAccountId;
+                }
+                var quote = args.Container as PurchaseQuoteContainer;
+                if (quote != null)
+                {
+                    quote.PurchaseQuote = ((PurchaseQuoteContainer)filled).PurchaseQuote;
+                }
+            };
+            context.SetContainerContents += fill;
+            try
+            {
+                return context.ProcessContainerObject();
+            }
+            finally
+            {
+                context.SetContainerContents -= fill;
+            }
+        }
+
+        [Fact]
+        public void A_bill_entered_with_a_payment_made_now_is_kept_lowers_the_bank_and_is_listed_with_what_is_still_owed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var context = new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Bill };
+                var container = (PurchaseBillContainer)context.GetCompositeObjectNewPurchaseBillContainer(new PurchaseEventResetParameters { CardId = Supplier, SessionLayout = LayoutType.Service });
+                var bill = (PurchaseEvent)container.PurchaseEvent;
+                bill.DateOccurred = DateTime.Today;
+                bill.SupplierInvoiceNumber = "INV-77";
+                bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = 110m, AccountId = Expense });
+                container.PaidToday = 50m;
+                container.IsBankAccount = true;
+                container.BankAccountId = Bank;
+
+                var saved = Record(context, container);
+                Assert.True(saved.SaveSuccess);
+                Assert.NotEqual(0, context.SavedId);
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var stored = database.Table<PurchaseEvent>().Single();
+                Assert.Equal(context.SavedId, stored.Id);
+                Assert.Equal("INV-77", stored.SupplierInvoiceNumber);
+                Assert.Equal(110m, stored.TotalAmount);
+                Assert.Equal(60m, stored.BalanceDue);
+                Assert.Equal(-50m, database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(110m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+                Assert.Equal(60m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void A_quote_made_a_bill_carries_its_lines_and_supplier_and_is_deleted_when_the_preferences_say_so()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Single<CompanySettings>().DeletePOQuote = true;
+                database.Save();
+                var quotes = new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Quote };
+                var quoteContainer = (PurchaseQuoteContainer)quotes.GetCompositeObjectNewPurchaseQuoteContainer(new PurchaseQuoteResetParameters { CardId = Supplier });
+                var quote = (PurchaseQuote)quoteContainer.PurchaseQuote;
+                quote.DateOccurred = DateTime.Today;
+                quote.Lines.Add(new PurchaseLine { Description = "Pallets", Amount = 80m, AccountId = Expense });
+                Assert.True(Record(quotes, quoteContainer).SaveSuccess);
+                var quoteId = quotes.SavedId;
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+
+                var bills = new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Bill };
+                var billContainer = (PurchaseBillContainer)bills.GetCompositeObjectNewPurchaseBillContainer(new PurchaseEventResetParameters { CardId = Supplier, PurchaseBillLoadAction = PurchaseBillLoadAction.LoadFromQuote, ReferenceId = quoteId });
+                Assert.Equal(Supplier, billContainer.PurchaseEvent.CardId);
+                Assert.Equal("Pallets", ((PurchaseEvent)billContainer.PurchaseEvent).Lines.Single().Description);
+                Assert.True(Record(bills, billContainer).SaveSuccess);
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(80m, database.Table<PurchaseEvent>().Single().TotalAmount);
+                Assert.Equal(80m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+                Assert.Empty(database.Table<PurchaseQuote>());
+            }
+        }
+}
 }
