@@ -362,5 +362,27 @@ namespace Huxley.Tests
                 Assert.Empty(database.Table<PurchaseQuote>());
             }
         }
+
+        [Fact]
+        public void The_bill_screen_opens_a_new_bill_and_an_existing_one_with_its_lines()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var billId = Bill(file.Context(), 45m, DateTime.Today);
+
+                var screen = new EnterPurchasesBillController { LoadDataOnBackgroundWorker = false };
+                screen.InitializeController(new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Bill }, new EntityInfo(null, billId, EditMode.Edit));
+                for (var i = 0; i < 500 && !screen.IsDataRecordLoaded; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.NotNull(screen.DataRecord);
+                Assert.Equal(billId, screen.DataRecord.Id);
+                Assert.Equal("Freight in", screen.DataRecord.Lines.Single().Description);
+                Assert.Equal(45m, screen.DataRecord.Lines.Single().Amount);
+            }
+        }
 }
 }
