@@ -384,5 +384,40 @@ namespace Huxley.Tests
                 Assert.Equal(45m, screen.DataRecord.Lines.Single().Amount);
             }
         }
+
+        [Fact]
+        public void A_bill_entered_on_its_screen_is_kept_and_owed_to_the_supplier_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var screen = new EnterPurchasesBillController { LoadDataOnBackgroundWorker = false };
+                screen.InitializeController(new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Bill }, new EntityInfo(null, null, EditMode.New));
+                for (var i = 0; i < 500 && !screen.IsDataRecordLoaded; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                screen.DataRecord.BusinessObject.CardId = Supplier;
+                screen.SetSelectedCard(Supplier);
+                // The plain layout, chosen as on the screen (the company's default purchase layout is kept as a card layout number, which the bill screen does not read as one of its layouts).
+                screen.DataRecord.EnterPurchasesLayoutType = LayoutType.Simple;
+                screen.DataRecord.SupplierInvoiceNumber = "D-1";
+                var line = (VALNEVIK.Huxley.UI.Model.Facades.Events.UIEnterPurchasesLine)screen.AddNewLine(EnterPurchasesLineTypes.Transaction);
+                line.Description = "Crates";
+                line.BusinessObject.AccountId = Expense;
+                line.Amount = 75m;
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var bill = database.Table<PurchaseEvent>().Single();
+                Assert.Equal(Supplier, bill.CardId);
+                Assert.Equal("D-1", bill.SupplierInvoiceNumber);
+                Assert.Equal(75m, bill.TotalAmount);
+                Assert.Equal("Crates", bill.Lines.Single().Description);
+                Assert.Equal(75m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
 }
 }

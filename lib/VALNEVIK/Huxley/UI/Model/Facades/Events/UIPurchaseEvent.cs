@@ -105,7 +105,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 case EnterPurchasesLineTypes.SubTotal:
                     return new UIPurchaseEventSubTotalLine((IPurchaseEventSubTotalLine)line);
                 case EnterPurchasesLineTypes.Transaction:
-                    if (line is IPurchaseEventItemLine && (EnterPurchasesLayoutType == LayoutType.Item || line.ItemId.HasValue))
+                    if (line is IPurchaseEventItemLine && (EnterPurchasesLayoutType == LayoutType.Item || EnterPurchasesLayoutType == LayoutType.Items || line.ItemId.HasValue))
                     {
                         return new UIPurchaseEventItemLine((IPurchaseEventItemLine)line);
                     }

@@ -26,7 +26,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 case EnterPurchasesLineTypes.SubTotal:
                     return new UIPurchaseOrderSubTotalLine((IPurchaseOrderSubTotalLine)line);
                 case EnterPurchasesLineTypes.Transaction:
-                    if (line is IPurchaseOrderItemLine && (EnterPurchasesLayoutType == LayoutType.Item || line.ItemId.HasValue))
+                    if (line is IPurchaseOrderItemLine && (EnterPurchasesLayoutType == LayoutType.Item || EnterPurchasesLayoutType == LayoutType.Items || line.ItemId.HasValue))
                     {
                         return new UIPurchaseOrderItemLine((IPurchaseOrderItemLine)line);
                     }

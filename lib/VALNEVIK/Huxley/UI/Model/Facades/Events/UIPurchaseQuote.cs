@@ -26,7 +26,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 case EnterPurchasesLineTypes.SubTotal:
                     return new UIPurchaseQuoteSubTotalLine((IPurchaseQuoteSubTotalLine)line);
                 case EnterPurchasesLineTypes.Transaction:
-                    if (line is IPurchaseQuoteItemLine && (EnterPurchasesLayoutType == LayoutType.Item || line.ItemId.HasValue))
+                    if (line is IPurchaseQuoteItemLine && (EnterPurchasesLayoutType == LayoutType.Item || EnterPurchasesLayoutType == LayoutType.Items || line.ItemId.HasValue))
                     {
                         return new UIPurchaseQuoteItemLine((IPurchaseQuoteItemLine)line);
                     }
