@@ -719,7 +719,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
         private LayoutType GetSessionLayout()
         {
-            var layout = SessionStore.Get(StoreKeys.DefaultPurchaseLayout, (LayoutType)(int)CompanySettings.DefaultPurchaseLayout);
+            var layout = SessionStore.Get(StoreKeys.DefaultPurchaseLayout, ((PurchaseLayoutType)CompanySettings.DefaultPurchaseLayout).ToLayoutType());
             // A stored layout that is not a defined value falls back to Simple.
             layout = Enum.IsDefined(typeof(LayoutType), layout) ? layout : LayoutType.Simple;
             return layout;

@@ -400,8 +400,8 @@ namespace Huxley.Tests
                 }
                 screen.DataRecord.BusinessObject.CardId = Supplier;
                 screen.SetSelectedCard(Supplier);
-                // The plain layout, chosen as on the screen (the company's default purchase layout is kept as a card layout number, which the bill screen does not read as one of its layouts).
-                screen.DataRecord.EnterPurchasesLayoutType = LayoutType.Simple;
+                // A new bill takes the company's default purchase layout (Service).
+                Assert.Equal(LayoutType.Service, screen.DataRecord.EnterPurchasesLayoutType);
                 screen.DataRecord.SupplierInvoiceNumber = "D-1";
                 var line = (VALNEVIK.Huxley.UI.Model.Facades.Events.UIEnterPurchasesLine)screen.AddNewLine(EnterPurchasesLineTypes.Transaction);
                 line.Description = "Crates";
