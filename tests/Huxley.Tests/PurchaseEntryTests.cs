@@ -419,5 +419,37 @@ namespace Huxley.Tests
                 Assert.Equal(75m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
             }
         }
+
+        [Fact]
+        public void A_quote_entered_on_its_screen_is_kept_without_posting_anything()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var screen = new EnterPurchasesQuoteController { LoadDataOnBackgroundWorker = false };
+                screen.InitializeController(new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Quote }, new EntityInfo(null, null, EditMode.New));
+                for (var i = 0; i < 500 && !screen.IsDataRecordLoaded; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                screen.DataRecord.BusinessObject.CardId = Supplier;
+                screen.SetSelectedCard(Supplier);
+                screen.DataRecord.EnterPurchasesLayoutType = LayoutType.Standard;
+                var line = (VALNEVIK.Huxley.UI.Model.Facades.Events.UIEnterPurchasesLine)screen.AddNewLine(EnterPurchasesLineTypes.Transaction);
+                line.Description = "Shelving";
+                line.BusinessObject.AccountId = Expense;
+                line.Amount = 240m;
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var quote = database.Table<PurchaseQuote>().Single();
+                Assert.Equal(Supplier, quote.CardId);
+                Assert.Equal(240m, quote.TotalAmount);
+                Assert.Empty(database.Table<PurchaseEvent>());
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
 }
 }
