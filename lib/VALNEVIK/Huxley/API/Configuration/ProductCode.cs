@@ -41,5 +41,9 @@ namespace VALNEVIK.Huxley.API.Configuration
         AccountRightPlatinum,
         AccountRightBasic,
         ARL = AccountRight,
+        Unknown,
+        Retail,
+        Lagos,
+        PayrollFM,
     }
 }

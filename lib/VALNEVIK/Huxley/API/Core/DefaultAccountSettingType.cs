@@ -90,5 +90,12 @@ namespace VALNEVIK.Huxley.API.Core
         SalesGST = SalesTaxOutputTax,
         PayrollSuperAnnuationExpenseAccount = SuperannuationExpense,
         PayrollSuperAnnuationPayableAccount = SuperannuationLiability,
+        BankAccount = Electronic,
+        Freight = SalesFreightSales,
+        UndepositedFundsAccount = UndepositedFunds,
+        AccountsReceivableAccount = AccountsReceivable,
+        InvoiceAssetAccount = AccountsReceivable,
+        InvoicePaymentClearingAccount = CollectedDeposits,
+        ExchangeRateGainLossAccount = CurrencyGainLoss,
     }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool SearchAccountsByName { get; set; }
         bool SearchCustomersById { get; set; }
         bool SearchItemsByName { get; set; }
+        bool IncludeItemsonTimeBillingInvoices { get; set; }
         bool UseBillingUnitForActivitySlips { get; set; }
         bool RoundTimerCalculatedTime { get; set; }
         int RoundTimerCalculatedTimeAction { get; set; }
@@ -13,6 +14,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool PromptForDataBackupOnClose { get; set; }
         bool DefaultChequeAlreadyPrinted { get; set; }
         bool PromptForOldTaxTables { get; set; }
+        bool ShowFieldHelp { get; set; }
         bool ApplyCustomerPaymentsToOldestInvoice { get; set; }
         bool ShowCustomerPurchaseNumber { get; set; }
         bool WarnIfCustomerHasOutstandingCredit { get; set; }

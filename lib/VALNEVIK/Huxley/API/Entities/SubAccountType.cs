@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.API.Entities
         MerchantPayment,
         CashOnHand = Bank,
         Liability = OtherCurrentLiability,
+        CreditCardAccount = CreditCard,
         Checking = Bank,
     }
 }

@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.API.Enums
         Send = Email,
         MarkAsSent = Send,
         EmailAndShare = Email,
-        SendEmail = Email
+        SendEmail = Email,
+        Printing = Print,
+        Update = Send
     }
 }

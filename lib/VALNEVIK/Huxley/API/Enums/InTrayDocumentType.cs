@@ -7,5 +7,8 @@ namespace VALNEVIK.Huxley.API.Enums
         Payment,
         PurchaseOrder,
         Bill = SupplierInvoice,
+        Invoice,
+        SalesOrder,
+        SalesQuote
     }
 }

@@ -18,5 +18,8 @@ namespace VALNEVIK.Huxley.API.Enums
         Linked = LinkedToNewTransaction,
         Addition = DocumentAdded,
         Removal = DocumentRemoved,
+        RefreshInTray,
+        UnlinkRequested,
+        DocumentsReceived
     }
 }

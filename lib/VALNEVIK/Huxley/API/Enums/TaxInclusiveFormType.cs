@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.Enums
         ReceiveMoney,
         SpendMoney,
         Purchases,
+        EnterSale
     }
 }

@@ -24,6 +24,27 @@ namespace VALNEVIK.Huxley.Services.Entities
             _schedules = new ScheduleService(database);
         }
 
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, new string[0]);
+        }
+
+        /// <summary>Of one payment method; none (empty) lists them all.</summary>
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string paymentMethod)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, string.IsNullOrEmpty(paymentMethod) ? new string[0] : new[] { paymentMethod });
+        }
+
+        public IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string[] paymentMethods)
+        {
+            return BankDepositLines.Undeposited(_database, endOfDay, paymentMethods);
+        }
+
+        public IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter)
+        {
+            return BankLines.Unreconciled(_database, filter.AccountId, filter.StatementDate);
+        }
+
         public IEnumerable<ICardJob> GetCardJobs(int cardId)
         {
             return _database.Table<Job>().Where(j => j.CustomerCardId == cardId && !j.IsHeader).OrderBy(j => j.Identifier).Select(j => (ICardJob)_database.Copy(j)).ToList();
@@ -99,6 +120,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<ICustomFormSummary> GetCustomFormSummary()
         {
             return _database.Table<CustomForm>().OrderBy(f => f.Name).Select(_database.Copy).ToList();
+        }
+
+        public IEnumerable<IReportBatchSummary> GetReportBatchSummaryList()
+        {
+            return _database.Table<ReportBatch>().Select(_database.Copy).ToList();
         }
 
         public IEnumerable<IOpenEventSummary> GetOpenSaleEvents()

@@ -15,17 +15,25 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        /// <summary>The file keeps one set of preferences, which every user shares; a copy, so changes are kept only through SetPreferences.</summary>
+        public IUserPreferences GetPreferences(int userId)
+        {
+            return _database.Copy(_database.Single<CompanySettings>());
+        }
+
         public void SetPreferences(IUserPreferences preferences)
         {
             var settings = _database.Single<CompanySettings>();
             settings.SearchAccountsByName = preferences.SearchAccountsByName;
             settings.SearchCustomersById = preferences.SearchCustomersById;
             settings.SearchItemsByName = preferences.SearchItemsByName;
+            settings.IncludeItemsonTimeBillingInvoices = preferences.IncludeItemsonTimeBillingInvoices;
             settings.PromptForDataBackupOnClose = preferences.PromptForDataBackupOnClose;
             settings.DefaultChequeAlreadyPrinted = preferences.DefaultChequeAlreadyPrinted;
             settings.PromptForOldTaxTables = preferences.PromptForOldTaxTables;
             settings.ApplyPaymentsToOldestBill = preferences.ApplyPaymentsToOldestBill;
             settings.ShowSupplierInvoiceNumberInPayments = preferences.ShowSupplierInvoiceNumberInPayments;
+            settings.ShowFieldHelp = preferences.ShowFieldHelp;
             _database.Save();
         }
     }

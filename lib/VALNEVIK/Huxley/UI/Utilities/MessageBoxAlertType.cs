@@ -8,15 +8,18 @@ namespace VALNEVIK.Huxley.UI.Utilities
         Warning,
         Error,
         Question,
-        Inquery = Question,
         Message,
         Exclamation,
         Common,
+        Inquery = Question,
         IconError = Error,
         Info = Information,
         Success = Information,
         Alert = Exclamation,
         Critical = Error,
-        InformationOK = Information
+        InformationOK = Information,
+        ErrorIcon = Error,
+        WarningIcon = Warning,
+        Confirmation = Question,
     }
 }

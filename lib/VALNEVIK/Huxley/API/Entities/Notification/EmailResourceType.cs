@@ -28,5 +28,8 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         CheckedPurchasesPrint,
         CheckedPurchaseOrdersEmailSelect,
         CheckedPurchaseQuotesEmailSelect,
+        Supplier_Payment_Remittance,
+        Supplier_Payment_Cheque,
+        Unknown,
     }
 }

@@ -51,6 +51,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         Einvoice,
         PurchaseItemPrint,
         PurchaseServicePrint,
-        PurchaseEitherPrint
+        PurchaseEitherPrint,
+        PaymentCheque,
+        RemittanceAdvice,
+        BillAndPaymentAdvice
     }
 }

@@ -61,7 +61,10 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BizException_RequestedEntityHasBeenDeleted,
         RecordDoesNotExist = ObjectNotFound,
         ObjectsNotFound = ObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        ObjectDoesNotExist = ObjectNotFound
     }
 }

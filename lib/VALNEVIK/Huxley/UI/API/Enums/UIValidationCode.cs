@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BankingError,
         Required,
         ValueCannotBeBlank,
-        ControlRequired = Required
+        ControlRequired = Required,
+        RequiredField = Required
     }
 }

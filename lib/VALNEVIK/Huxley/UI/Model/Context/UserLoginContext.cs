@@ -15,10 +15,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IUserService UserService => CreateService<IUserService>();
 
-        /// <summary>The user signs in when the password matches the stored hash; refused otherwise.</summary>
+        /// <summary>The user signs in when the password matches the stored hash, and is the user of the file; refused otherwise.</summary>
         public void Login(string userName, string password)
         {
             CurrentUser = UserService.Login(userName, password);
+            Database.CurrentUser = CurrentUser;
         }
 
         /// <summary>Signs in, then links the user to the online identity signed in on this computer.</summary>
@@ -39,6 +40,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var user = UserService.GetAllUsers().FirstOrDefault(u => u.IsActive && !string.IsNullOrEmpty(myUsername)
                 && string.Equals(u.DecodedMydotIdentity, myUsername, StringComparison.OrdinalIgnoreCase));
             CurrentUser = user ?? CurrentUser;
+            Database.CurrentUser = CurrentUser;
             return user != null;
         }
 
@@ -46,6 +48,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string CreateNewUserForMydot(string userName, string password, string myUsername)
         {
             return UserService.CreateNewUser(userName, password, null, myUsername, false, true, false, null).Id.ToString();
+        }
+
+        /// <summary>The company file opened through that connection, as the screens know it.</summary>
+        public IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection)
+        {
+            return (IUICompanyFile)connection;
         }
 
         /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>

@@ -210,6 +210,23 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public void InvokeOnDecoratorFault(DecoratorFaultArgs e)
         {
             OnDecoratorFaulting?.Invoke(this, new DecoratorFaultingArgs(e.Exception));
+            OnDecoratorFault?.Invoke(this, e);
+        }
+
+        public event EventHandler<DecoratorFaultArgs> OnDecoratorFault;
+
+        /// <summary>A session no longer used tells nobody of its faults and cache changes.</summary>
+        public void Dispose()
+        {
+            OnDecoratorFaulting = null;
+            OnDecoratorFault = null;
+            OnCacheRefreshEvent = null;
+        }
+
+        /// <summary>Reads the company's setting of the feature before a screen asks for it.</summary>
+        public void RetrieveFeatureSettings(Features feature)
+        {
+            SessionStore.SetObject(feature, FeatureIsEnabledForCompany(feature));
         }
 
         /// <summary>Tells the screens a call made for them failed; the answer says whether the failing screen closes.</summary>
@@ -217,6 +234,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
             var args = new DecoratorFaultingArgs(exception);
             OnDecoratorFaulting?.Invoke(this, args);
+            OnDecoratorFault?.Invoke(this, args.FaultArgs);
             return args.FaultArgs;
         }
 
@@ -355,6 +373,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public bool TryGetReferenceObject<T>(int id, out T value) where T : class, IBusinessObject
         {
             value = Database.Copy(Database.FindById<T>(id));
+            return value != null;
+        }
+
+        /// <summary>The stored object of that id, read through its service.</summary>
+        public bool TryGetReferenceObject<T, TService>(int id, out T value) where T : class, IBusinessObject where TService : class, VALNEVIK.Huxley.API.Services.Core.IBusinessObjectService<T>
+        {
+            value = CreateService<TService>().GetItemById(id);
             return value != null;
         }
 
