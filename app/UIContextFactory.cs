@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.ToDoList: return new ToDoListContext(session);
                 case UIViewType.AccountsPayableList: return new ToDoListContext(session);
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
+                case UIViewType.SaleOrdersList: return new ToDoListContext(session);
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);

@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountPaySpendMoneyOut, "Banking.SpendMoneyController" },
             { UIViewType.AccountRegisters, "AccountRegisters.AccountRegistersController" },
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
+            { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
             { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },

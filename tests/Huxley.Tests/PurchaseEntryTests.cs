@@ -451,5 +451,48 @@ namespace Huxley.Tests
                 Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
             }
         }
+
+        [Fact]
+        public void An_open_sale_order_is_on_the_to_do_tab_and_recorded_there_becomes_an_invoice()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                const int Receivables = 10, Income = 11, Customer = 2;
+                database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+                database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Receivables });
+                database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Save();
+                var orders = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntSaleOrderService>();
+                var order = (SaleOrder)orders.GetNewItem();
+                order.CardId = Customer;
+                order.DateOccurred = DateTime.Today.AddDays(-3);
+                order.Lines.Add(new SaleLine { Description = "Catering", Amount = 150m, AccountId = Income });
+                var orderId = orders.InsertItem(order).Id;
+
+                using (var list = file.Open<SaleOrdersListController>(UIViewType.SaleOrdersList))
+                {
+                    for (var i = 0; i < 500 && list.DataList.Count == 0; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    var row = list.DataList.Single();
+                    Assert.Equal(orderId, row.Id);
+                    Assert.Equal("Harbour Cafe", row.CardName);
+                    Assert.Equal(150m, row.BalanceDue);
+                    Assert.True(list.RecordOrdersAsActual(row, DateTime.Today));
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Empty(database.Table<SaleOrder>());
+                var invoice = database.Table<SaleEvent>().Single();
+                Assert.Equal(Customer, invoice.CardId);
+                Assert.Equal(150m, invoice.TotalAmount);
+                Assert.Equal(DateTime.Today, invoice.DateOccurred.Date);
+            }
+        }
 }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums
         None,
         Warn,
         NeverAllow,
-        Nothing = None
+        Nothing = None,
+        DontLimit = None
     }
 }

@@ -558,6 +558,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string ToDoList_NoJobAssignedText => "Some lines of the order have no job. Record the order as an invoice anyway?";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";
         public static string TransferMoney_EventId_Label => "ID no.";

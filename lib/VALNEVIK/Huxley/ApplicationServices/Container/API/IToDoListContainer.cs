@@ -10,6 +10,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     {
         IEnumerable<IOpenSaleList> OpenSales { get; }
         IEnumerable<IOpenPurchaseList> OpenPurchases { get; }
+        /// <summary>Customers' sale orders still open, oldest first.</summary>
+        IEnumerable<ISaleOrderList> SaleOrders { get; }
         IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }

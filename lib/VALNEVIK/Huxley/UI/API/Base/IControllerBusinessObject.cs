@@ -11,18 +11,19 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsDataRecordLoaded { get; }
         IUIObject GetDataRecord();
         ValidationState Validate(IUIValidatable entity);
+        /// <summary>Saves the records given; a screen known only as one that saves can be asked to.</summary>
+        SaveResult SaveChanges(IEnumerable<IUIObject> entitiesToSave);
+        event SaveWarningDelegate OnSaveWarningsHandler;
     }
 
     public interface IControllerBusinessObject<TUIEntList, TUIEnt> : IControllerObjects<TUIEntList, TUIEnt>, IControllerBusinessObject
     {
         TUIEnt DataRecord { get; }
         void InvokeInjectDataRecord(IUIObject dataRecord);
-        SaveResult SaveChanges(IEnumerable<IUIObject> entitiesToSave);
         void DeleteItem(IUIObject entityToDelete);
         ValidationState ValidateDataRecord();
         event ValidationStatusChangedHandler ValidationStatusChanged;
         event ActionValidationResultHandler ActionValidationResult;
-        event SaveWarningDelegate OnSaveWarningsHandler;
         event DeleteWarningDelegate OnDeleteWarningsNotification;
     }
 }

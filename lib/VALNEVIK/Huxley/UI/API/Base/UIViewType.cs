@@ -291,6 +291,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SentEmailLog,
         AccountsPayableList,
         ExpiringDiscountsList,
+        SaleOrdersList,
         CustomerReimburse,
         PrintPurchasesEmail,
         ReportBatches,

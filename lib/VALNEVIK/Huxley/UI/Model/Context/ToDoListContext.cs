@@ -67,6 +67,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     })
                     .ToList(),
                 OpenPurchases = OpenBills(cards, today).Where(b => b.DueDate.Date <= today).OrderBy(b => b.DueDate).ToList(),
+                SaleOrders = Database.Table<SaleOrder>()
+                    .Where(o => o.CardId.HasValue)
+                    .OrderBy(o => o.DateOccurred)
+                    .Select(o => (ISaleOrderList)new SaleOrderList
+                    {
+                        Id = o.Id,
+                        CardId = o.CardId.Value,
+                        CardName = cards.ContainsKey(o.CardId.Value) ? cards[o.CardId.Value] : null,
+                        OrderNumber = o.InvoiceNumber,
+                        Date = o.DateOccurred,
+                        PromisedDate = o.PromisedDate,
+                        TotalAmount = o.TotalAmount,
+                        AmountPaid = o.AmountPaid,
+                        BalanceDue = o.BalanceDue
+                    })
+                    .ToList(),
                 ExpiringDiscounts = OpenBills(cards, today).Where(b => b.DiscountAmount > 0 && b.DiscountDate.Date >= today).OrderBy(b => b.DiscountDate).ToList(),
                 ContactAlerts = Database.Table<ContactLog>()
                     .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)
