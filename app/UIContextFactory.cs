@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.AccountsPayableList: return new ToDoListContext(session);
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.SaleOrdersList: return new ToDoListContext(session);
+                case UIViewType.PurchaseOrdersList: return new ToDoListContext(session);
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);

@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountRegisters, "AccountRegisters.AccountRegistersController" },
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
+            { UIViewType.PurchaseOrdersList, "ToDoList.PurchaseOrdersListController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
             { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },

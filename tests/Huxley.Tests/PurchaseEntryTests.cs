@@ -494,5 +494,43 @@ namespace Huxley.Tests
                 Assert.Equal(DateTime.Today, invoice.DateOccurred.Date);
             }
         }
+
+        [Fact]
+        public void An_open_purchase_order_is_on_the_to_do_tab_and_recorded_there_becomes_a_bill_owed_to_the_supplier()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var orders = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntPurchaseOrderService>();
+                var order = (PurchaseOrder)orders.GetNewItem();
+                order.CardId = Supplier;
+                order.DateOccurred = DateTime.Today.AddDays(-5);
+                order.Lines.Add(new PurchaseLine { Description = "Pallet wrap", Amount = 90m, AccountId = Expense });
+                var orderId = orders.InsertItem(order).Id;
+
+                using (var list = file.Open<PurchaseOrdersListController>(UIViewType.PurchaseOrdersList))
+                {
+                    for (var i = 0; i < 500 && list.DataList.Count == 0; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    var row = list.DataList.Single();
+                    Assert.Equal(orderId, row.Id);
+                    Assert.Equal("Dockside Supplies", row.CardName);
+                    Assert.Equal(90m, row.BalanceDue);
+                    Assert.True(list.RecordOrderAsBill(row, DateTime.Today));
+                }
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var bill = database.Table<PurchaseEvent>().Single();
+                Assert.Equal(Supplier, bill.CardId);
+                Assert.Equal(90m, bill.TotalAmount);
+                Assert.Empty(database.Table<PurchaseOrder>());
+                Assert.Equal(DateTime.Today, bill.DateOccurred.Date);
+                Assert.Equal(90m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
 }
 }

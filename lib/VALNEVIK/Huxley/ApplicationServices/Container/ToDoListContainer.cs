@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public IEnumerable<IOpenSaleList> OpenSales { get; set; }
         public IEnumerable<IOpenPurchaseList> OpenPurchases { get; set; }
         public IEnumerable<ISaleOrderList> SaleOrders { get; set; }
+        public IEnumerable<IPurchaseOrderList> PurchaseOrders { get; set; }
         public IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; set; }
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
         public IEnumerable<IScheduleList> RecurringPurchases { get; set; }

@@ -21,5 +21,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         ErrorIcon = Error,
         WarningIcon = Warning,
         Confirmation = Question,
+        YesNo = Question,
     }
 }

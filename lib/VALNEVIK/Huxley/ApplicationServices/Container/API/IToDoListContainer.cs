@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         IEnumerable<IOpenPurchaseList> OpenPurchases { get; }
         /// <summary>Customers' sale orders still open, oldest first.</summary>
         IEnumerable<ISaleOrderList> SaleOrders { get; }
+        /// <summary>Purchase orders still open, oldest first.</summary>
+        IEnumerable<IPurchaseOrderList> PurchaseOrders { get; }
         IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }

@@ -292,6 +292,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         AccountsPayableList,
         ExpiringDiscountsList,
         SaleOrdersList,
+        PurchaseOrdersList,
         CustomerReimburse,
         PrintPurchasesEmail,
         ReportBatches,

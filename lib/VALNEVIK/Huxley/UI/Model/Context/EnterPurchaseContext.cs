@@ -45,6 +45,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public EnterPurchasesFormType FormType { get; set; }
 
+        /// <summary>The order the bill started on this screen is made from, until that bill is recorded.</summary>
+        private int? _orderBeingConverted;
+
         public bool SaveWithReset { get; set; }
 
         public int SavedId { get; private set; }
@@ -139,6 +142,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     break;
                 case PurchaseBillLoadAction.LoadFromOrder:
                     container.ConvertedFromOrder = parameters.ReferenceObject as IPurchaseOrder ?? Orders.GetItemById(parameters.ReferenceId);
+                    _orderBeingConverted = container.ConvertedFromOrder?.Id;
                     container.PurchaseEvent = container.ConvertedFromOrder == null ? null : Convert(Bills.GetNewItem(), container.ConvertedFromOrder);
                     container.ReceiveItemEvent = container.ConvertedFromOrder == null ? null : Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == container.ConvertedFromOrder.Id);
                     break;
@@ -312,12 +316,15 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 return bill;
             }
             var parameters = container.ResetParameters;
-            var convertedOrder = bill.IsNew && parameters?.PurchaseBillLoadAction == PurchaseBillLoadAction.LoadFromOrder ? Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == parameters.ReferenceId) : null;
+            // The order the bill is made from: named by how the bill was started, or carried on the bill's screen.
+            var convertedOrderId = parameters?.PurchaseBillLoadAction == PurchaseBillLoadAction.LoadFromOrder ? parameters.ReferenceId : container.ConvertedFromOrder?.Id ?? _orderBeingConverted;
+            var convertedOrder = bill.IsNew && convertedOrderId.HasValue ? Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == convertedOrderId.Value) : null;
             if (convertedOrder != null)
             {
                 bill.AllocatedAmount.Value += convertedOrder.AmountPaid;
             }
             bill = bill.IsNew ? Bills.InsertItem(bill) : Bills.UpdateItem(bill);
+            _orderBeingConverted = null;
             if (convertedOrder != null)
             {
                 Database.Table<PurchaseOrder>().Remove(convertedOrder);

@@ -83,6 +83,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                         BalanceDue = o.BalanceDue
                     })
                     .ToList(),
+                PurchaseOrders = Database.Table<PurchaseOrder>()
+                    .Where(o => o.CardId.HasValue)
+                    .OrderBy(o => o.DateOccurred)
+                    .Select(o => (IPurchaseOrderList)new PurchaseOrderList
+                    {
+                        Id = o.Id,
+                        CardId = o.CardId.Value,
+                        CardName = cards.ContainsKey(o.CardId.Value) ? cards[o.CardId.Value] : null,
+                        PurchaseNumber = o.PurchaseNumber,
+                        Date = o.DateOccurred,
+                        PromisedDate = o.PromisedDate,
+                        TotalAmount = o.TotalAmount,
+                        AmountPaid = o.AmountPaid,
+                        BalanceDue = o.BalanceDue
+                    })
+                    .ToList(),
                 ExpiringDiscounts = OpenBills(cards, today).Where(b => b.DiscountAmount > 0 && b.DiscountDate.Date >= today).OrderBy(b => b.DiscountDate).ToList(),
                 ContactAlerts = Database.Table<ContactLog>()
                     .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)

@@ -1,0 +1,18 @@
+using System;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class PurchaseOrderList : IPurchaseOrderList
+    {
+        public int Id { get; set; }
+        public int CardId { get; set; }
+        public string CardName { get; set; }
+        public string PurchaseNumber { get; set; }
+        public DateTime Date { get; set; }
+        public DateTime? PromisedDate { get; set; }
+        public decimal TotalAmount { get; set; }
+        public decimal AmountPaid { get; set; }
+        public decimal BalanceDue { get; set; }
+    }
+}
