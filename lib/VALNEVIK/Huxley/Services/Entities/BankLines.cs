@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var result = new List<KeyValuePair<JournalTransaction, ClearedJournalLine>>();
             var added = false;
             var posted = new PresentationFindTransactionService(database).PostedLines().Where(l => l.AccountId == accountId && (l.Debit != 0 || l.Credit != 0));
-            foreach (var group in posted.GroupBy(l => new { Kind = l.Src + ":" + l.BusinessEventType, l.BusinessEventId }))
+            foreach (var group in posted.GroupBy(l => new { Kind = l.EventRecordType, l.BusinessEventId }))
             {
                 var number = 0;
                 foreach (var line in group)
@@ -61,6 +61,20 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Debit = p.Key.Debit,
                     Credit = p.Key.Credit
                 }).ToList();
+        }
+
+        /// <summary>Marks the general journal lines behind the rows reconciled or not, as a journal keeps it of its own lines.</summary>
+        public static void MarkJournalLines(CompanyFileDatabase database, IEnumerable<ClearedJournalLine> rows, bool reconciled)
+        {
+            foreach (var row in rows.Where(r => r.EventKind == typeof(GeneralJournal).Name))
+            {
+                var journal = database.Table<GeneralJournal>().FirstOrDefault(j => j.Id == row.BusinessEventId);
+                var line = journal?.Lines.OfType<GeneralJournalLine>().Where(l => l.AccountId == row.AccountId && l.Amount != 0).ElementAtOrDefault(row.LineNumber - 1);
+                if (line != null)
+                {
+                    line.IsReconciled = reconciled;
+                }
+            }
         }
 
         /// <summary>What the line adds to the account's balance: debits raise asset and expense accounts, credits the others.</summary>
