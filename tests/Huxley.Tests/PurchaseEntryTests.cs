@@ -532,5 +532,52 @@ namespace Huxley.Tests
                 Assert.Equal(90m, database.Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
             }
         }
+
+        private static PurchaseBillContainer NewBill(EnterPurchaseContext context, string supplierInvoiceNumber, decimal amount)
+        {
+            var container = (PurchaseBillContainer)context.GetCompositeObjectNewPurchaseBillContainer(new PurchaseEventResetParameters { CardId = Supplier, SessionLayout = LayoutType.Service });
+            var bill = (PurchaseEvent)container.PurchaseEvent;
+            bill.DateOccurred = DateTime.Today;
+            bill.SupplierInvoiceNumber = supplierInvoiceNumber;
+            bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = amount, AccountId = Expense });
+            return container;
+        }
+
+        [Fact]
+        public void A_supplier_invoice_number_already_used_asks_first_and_a_payment_now_over_the_bill_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var context = new EnterPurchaseContext(file.Context()) { FormType = EnterPurchasesFormType.Bill };
+                Assert.True(Record(context, NewBill(context, "INV-9", 40m)).SaveSuccess);
+
+                var asked = 0;
+                var proceed = false;
+                context.ProcessValidationMessages += messages =>
+                {
+                    asked++;
+                    Assert.Contains(messages.ValidationMessages, r => r.Severity == VALNEVIK.Huxley.API.Core.Validation.Severity.Warning);
+                    messages.Proceed = proceed;
+                };
+                Assert.False(Record(context, NewBill(context, "inv-9 ", 55m)).SaveSuccess);
+                Assert.Equal(1, asked);
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Single(database.Table<PurchaseEvent>());
+
+                proceed = true;
+                Assert.True(Record(context, NewBill(context, "INV-9", 55m)).SaveSuccess);
+                Assert.Equal(2, asked);
+                Assert.Equal(2, database.Table<PurchaseEvent>().Count);
+
+                var overpaid = NewBill(context, "INV-10", 30m);
+                overpaid.PaidToday = 31m;
+                overpaid.IsBankAccount = true;
+                overpaid.BankAccountId = Bank;
+                Assert.ThrowsAny<Exception>(() => Record(context, overpaid));
+                Assert.Equal(2, database.Table<PurchaseEvent>().Count);
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
 }
 }

@@ -199,6 +199,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "DateOccurred", "The date falls in a locked period.");
             }
+            if (!string.IsNullOrWhiteSpace(purchase.SupplierInvoiceNumber) && Records.Any(r => r.Id != purchase.Id && r.CardId == purchase.CardId &&
+                    string.Equals(r.SupplierInvoiceNumber?.Trim(), purchase.SupplierInvoiceNumber.Trim(), StringComparison.OrdinalIgnoreCase)))
+            {
+                yield return new ValidationResult(Severity.Warning, "SupplierInvoiceIdentifier", "The supplier already has a bill with this invoice number.");
+            }
             if (PayablesAccountId() == null && !purchase.IsHistorical)
             {
                 yield return new ValidationResult(Severity.Error, "CardId", "Link an accounts payable account first.");

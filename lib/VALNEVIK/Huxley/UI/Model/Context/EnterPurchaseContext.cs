@@ -257,6 +257,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : new PurchaseBillContainer();
             var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
+            args.ValidationResults.AddRange(Check(container));
             if (args.ValidationResults.Any(r => r.Severity == Severity.Error))
             {
                 throw new HuxleyUIValidationException(args.ValidationResults.Where(r => r.Severity == Severity.Error).ToList());
@@ -283,6 +284,33 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SavedCardId = saved.CardId ?? 0;
             ProcessContainerSuccess?.Invoke(new NotificationArgs(true));
             return new SaveResult { SavedObject = saved };
+        }
+
+        /// <summary>
+        /// The checks the purchase's service makes when it is recorded (so warnings, such as a
+        /// supplier invoice number already used, can be confirmed first), and for a bill what is
+        /// paid now against what it comes to.
+        /// </summary>
+        private IEnumerable<IUIValidationResult> Check(IPurchaseContainer container)
+        {
+            var quote = container as PurchaseQuoteContainer;
+            var bill = container as PurchaseBillContainer;
+            var template = quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
+            var purchase = (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
+            if (purchase == null || template)
+            {
+                return Enumerable.Empty<IUIValidationResult>();
+            }
+            var prepared = Database.Copy(purchase);
+            PurchaseRules.Prepare(Database, prepared, quote != null ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>().Cast<Purchase>());
+            var validator = (IValidator)(quote != null ? (object)Quotes : Bills);
+            var results = validator.Validate(prepared, Enumerable.Empty<string>()).ToList();
+            if (bill != null && bill.PaidToday != 0 && bill.PaidToday + prepared.AmountPaid > prepared.TotalAmount)
+            {
+                results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The payment of {0:N2} is more than the {1:N2} the bill comes to.", bill.PaidToday, prepared.TotalAmount - prepared.AmountPaid)));
+            }
+            bool conversionIssue;
+            return VALNEVIK.Huxley.UI.Model.Facades.Base.ModelUtils.ConvertIResultToUIResult(results, this, out conversionIssue);
         }
 
         private IPurchaseBase Record(PurchaseQuoteContainer container)
