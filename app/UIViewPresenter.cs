@@ -34,6 +34,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
             { UIViewType.PurchaseOrdersList, "ToDoList.PurchaseOrdersListController" },
+            { UIViewType.PurchaseBillView, "Purchases.EnterPurchasesBillController" },
+            { UIViewType.Purchases_EnterNewQuote, "Purchases.EnterPurchasesQuoteController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
             { UIViewType.ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.Activity, "TimeBilling.ActivityDetailController" },

@@ -293,6 +293,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ExpiringDiscountsList,
         SaleOrdersList,
         PurchaseOrdersList,
+        PurchaseBillView,
         CustomerReimburse,
         PrintPurchasesEmail,
         ReportBatches,
