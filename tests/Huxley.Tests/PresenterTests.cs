@@ -21,6 +21,7 @@ namespace Huxley.Tests
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
+            { UIViewType.BuildItemRecap, "the transaction to recap, from its screen" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "EditMode.New, from the sale's payment schedule" },
             { UIViewType.CreateCopyCashPayment, "the transaction to copy" },
@@ -37,13 +38,28 @@ namespace Huxley.Tests
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
             { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
+            { UIViewType.HistoricalPurchaseRecap, "the transaction to recap, from its screen" },
+            { UIViewType.HistoricalSaleRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
             { UIViewType.InProductMessaging, "the product message to show" },
+            { UIViewType.InventoryAdjustmentRecap, "the transaction to recap, from its screen" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
+            { UIViewType.PayBillRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayEmployeeRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayEmployeeTemplateRecapTransaction, "the transaction to recap, from its screen" },
+            { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },
             { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
+            { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.ReceiveMoneyRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceivePaymentRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceiveRefundRecap, "the transaction to recap, from its screen" },
+            { UIViewType.RecordJournalRecap, "the transaction to recap, from its screen" },
             { UIViewType.RecurringTransactionScheduleCashPaymentEvent, "the transaction to schedule" },
             { UIViewType.RecurringTransactionScheduleCashReceiptEvent, "the transaction to schedule" },
             { UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, "the transaction to schedule" },
@@ -55,7 +71,13 @@ namespace Huxley.Tests
             { UIViewType.RecurringTransactionScheduleSaleOrder, "the transaction to schedule" },
             { UIViewType.RecurringTransactionScheduleSaleQuote, "the transaction to schedule" },
             { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule" },
+            { UIViewType.SaleEventRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SaleOrderRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SettlePurchaseReturnRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SettleSaleReturnRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SpendMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
+            { UIViewType.TransferMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
             { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },
             { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
@@ -133,7 +155,9 @@ namespace Huxley.Tests
                     current = viewType;
                     alerts.Messages.Clear();
                     presenter.ShowUIView(viewType, EntityInfo.Empty);
-                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller ?? (presenter.GetOpenFormOfType(viewType) as LoadTaxTablesView)?.Controller;
+                    // A screen that holds others (enter sales) opens the one that it holds.
+                    var form = presenter.GetOpenFormOfType(viewType) ?? window.MdiChildren.LastOrDefault();
+                    var controller = (form as GenericView)?.Controller ?? (form as LoadTaxTablesView)?.Controller;
                     if (controller == null || !controller.IsInitialised)
                     {
                         failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));

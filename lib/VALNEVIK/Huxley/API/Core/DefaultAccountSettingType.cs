@@ -86,6 +86,13 @@ namespace VALNEVIK.Huxley.API.Core
         PayrollPayAsYouGoTaxPayableAccount = 118,
         PayrollPayAsYouGoTaxSettlementAccount = 119,
         PayrollExpenseControlAccount = 120,
+        DisbursementsLiabilityEft = 121,
+        DisbursementsLiabilityCheque = 122,
+        DisbursementsLiabilityDirectDeposit = 123,
+        WagesExpense = 124,
+        WagesPayable = 125,
+        PayadviceSuffix = 126,
+        SuperannuationPayableSuffix = 127,
         TradePayable = AccountsPayable,
         SalesGST = SalesTaxOutputTax,
         PayrollSuperAnnuationExpenseAccount = SuperannuationExpense,
@@ -97,5 +104,7 @@ namespace VALNEVIK.Huxley.API.Core
         InvoiceAssetAccount = AccountsReceivable,
         InvoicePaymentClearingAccount = CollectedDeposits,
         ExchangeRateGainLossAccount = CurrencyGainLoss,
+        SuperAnnuationExpense = SuperannuationExpense,
+        SuperAnnuationPayable = SuperannuationLiability,
     }
 }

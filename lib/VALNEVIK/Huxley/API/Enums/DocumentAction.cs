@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.API.Enums
         MarkAsSent = Send,
         EmailAndShare = Email,
         SendEmail = Email,
+        Printed = Print,
+        DeliveredEmail = Email,
+        EmailedPaySlip = Email,
         Printing = Print,
         Update = Send
     }

@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.MSuper;
 using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.ApplicationServices.Container
@@ -6,5 +7,6 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Container
     public interface IPaySuperannuationContainerService : IServiceBase
     {
         LiveSuperServiceRegisterStatus CheckAndUpdateLiveSuperRegistrationStatus();
+        IVerifyBankAccount VerifyBankAccount(IVerifyBankAccount verifyBankAccount);
     }
 }

@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         CheckedPurchasesPrint,
         CheckedPurchaseOrdersEmailSelect,
         CheckedPurchaseQuotesEmailSelect,
+        Printing,
         Supplier_Payment_Remittance,
         Supplier_Payment_Cheque,
         Unknown,

@@ -63,8 +63,13 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         ObjectsNotFound = ObjectNotFound,
         CantFindComment,
         ApplicationCacheNotLoaded,
+        RecordNotFound,
+        NoDataFound,
+        NoRecordsFound,
+        LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
+        EntityNotFoundException = UIObjectNotFound,
         ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         string CreateNewUserForMydot(string userName, string password, string myUsername);
         void ClearCompanyFile();
         IUICompanyFile GetCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile connection);
+        T CreateService<T>(VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase;
     }
 }

@@ -56,6 +56,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return (IUICompanyFile)connection;
         }
 
+        /// <summary>A service over the given company file.</summary>
+        public T CreateService<T>(UICompanyFile companyFile) where T : class, VALNEVIK.Huxley.API.Services.Core.IServiceBase
+        {
+            return ((VALNEVIK.Huxley.Services.Core.CompanyFileDatabase)companyFile.BusinessObject).CreateService<T>();
+        }
+
         /// <summary>Drops the sign-in of a company file that did not finish opening.</summary>
         public void ClearCompanyFile()
         {

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Cheques
     {
         Payee,
         NoStub,
-        StubTop
+        StubTop,
+        Standard,
+        BusinessStubCheque
     }
 }

@@ -1,6 +1,0 @@
-namespace VALNEVIK.Huxley.API.Services.Entities
-{
-    public interface IIntInventoryAdjustmentEventService : IInventoryAdjustmentEventService
-    {
-    }
-}
