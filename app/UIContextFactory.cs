@@ -29,6 +29,15 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.AccountsPayableList: return new ToDoListContext(session);
+                case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
+                case UIViewType.SaleOrdersList: return new ToDoListContext(session);
+                case UIViewType.PurchaseOrdersList: return new ToDoListContext(session);
+                case UIViewType.PurchaseBillView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Bill };
+                case UIViewType.Purchases_EnterNewQuote: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Quote };
+                case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
+                case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
+                case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);

@@ -46,11 +46,13 @@ namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
+namespace VALNEVIK.Huxley.API.Entities.Lines.Bases { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
 namespace VALNEVIK.Huxley.API.Entities.Offline { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
 namespace VALNEVIK.Huxley.API.Entities.ProductionLine { }
 namespace VALNEVIK.Huxley.API.Entities.PurchasesAU { }
+namespace VALNEVIK.Huxley.API.Entities.Reporting { }
 namespace VALNEVIK.Huxley.API.Entities.ReconcileAccounts { }
 namespace VALNEVIK.Huxley.API.Entities.RelationCollections { }
 namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
@@ -83,6 +85,7 @@ namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
+namespace VALNEVIK.Huxley.API.Services.Interface { }
 namespace VALNEVIK.Huxley.API.Services.InboxDocument { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
 namespace VALNEVIK.Huxley.API.Services.MultiLocation { }
@@ -94,10 +97,12 @@ namespace VALNEVIK.Huxley.API.Services.Sales { }
 namespace VALNEVIK.Huxley.API.Services.SalesAndPurchases { }
 namespace VALNEVIK.Huxley.API.Services.Shopify { }
 namespace VALNEVIK.Huxley.API.Services.SuppliersPayments { }
-namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.Tasks { }
+namespace VALNEVIK.Huxley.API.Services.Tax { }
 namespace VALNEVIK.Huxley.API.Services.TimeBilling.Filters { }
 namespace VALNEVIK.Huxley.API.Services.Utilities { }
+namespace VALNEVIK.Huxley.API.Services.ValueObjects.Dispatchers { }
+namespace VALNEVIK.Huxley.API.Services.ValueObjects.Exceptions { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
 namespace VALNEVIK.Huxley.API.ValueObjects.Messaging { }
@@ -115,6 +120,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
+namespace VALNEVIK.Huxley.ApplicationServices.Model.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
 namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
@@ -137,6 +143,7 @@ namespace VALNEVIK.Huxley.Domain.Payroll.Reporting { }
 namespace VALNEVIK.Huxley.Domain.Payroll.Reporting.Definitions { }
 namespace VALNEVIK.Huxley.Domain.Payroll.Validation { }
 namespace VALNEVIK.Huxley.Extensions { }
+namespace VALNEVIK.Huxley.Files.API { }
 namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
 namespace VALNEVIK.Huxley.Framework.Data { }
@@ -163,6 +170,7 @@ namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.AddressData { }
 namespace VALNEVIK.Huxley.RF.API.Exceptions { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Common { }
@@ -183,10 +191,12 @@ namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
+namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.FormAttributes { }
 namespace VALNEVIK.Huxley.UI.API.Base.Messages { }
+namespace VALNEVIK.Huxley.UI.API.Base.ViewInterface { }
 namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
@@ -202,6 +212,7 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
+namespace VALNEVIK.Huxley.UI.API.Security { }
 namespace VALNEVIK.Huxley.UI.API.Resources { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
@@ -226,6 +237,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
+namespace VALNEVIK.Huxley.UI.Controllers.BaseControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
@@ -260,6 +272,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales { }
 namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases.ExportHelpers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Cards { }
 namespace VALNEVIK.Huxley.UI.Controllers.Setup.Helpers { }
+namespace VALNEVIK.Huxley.UI.Controllers.ToDoList.Interface { }
+namespace VALNEVIK.Huxley.UI.Controllers.ToDo_List { }
 namespace VALNEVIK.Huxley.UI.Controllers.Spoolers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Spoolers.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.Utils.AllocatedIds { }
@@ -328,17 +342,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CreditTerms { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
-namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Reports.Facades { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Supers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Register { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.CustomerMemberships.Helpers { }
@@ -377,6 +393,7 @@ namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }
+namespace VALNEVIK.Huxley.Utilities.ARLive.Account { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
 namespace VALNEVIK.Huxley.Utilities.Common { }
 namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
@@ -389,5 +406,6 @@ namespace VALNEVIK.Huxley.Utilities.LLBLGen { }
 namespace VALNEVIK.Huxley.Utilities.Server { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }
+namespace VALNEVIK.Huxley.ValidationRule.Rules.Events { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }

@@ -142,6 +142,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
                 piContext.OnDecoratorFault += payBillContext_OnDecoratorFault;
 
                 _payBillController.InitializeController(piContext, entityInfo);
+                ((Purchases.PayBillController)_payBillController).InvokeInjectDataRecord(_payBillController.DataRecord);
 
                 _payBillController.DataRecord.DateOccurred = transactionDate;
 
@@ -182,7 +183,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
                 }
 
                 _payBillController.SetStatementText();
-                _payBillController.SaveChanges(_payBillController.DataRecord);
+                _payBillController.SaveChanges(new[] { _payBillController.DataRecord });
                 // Unhooked after the save so each new context does not keep this controller
                 // subscribed.
                 piContext.OnDecoratorFault -= payBillContext_OnDecoratorFault;

@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Local20,
         AccountRightPlatinum,
         AccountRightBasic,
+        ARL = AccountRight,
         Unknown,
         Retail,
         Lagos,

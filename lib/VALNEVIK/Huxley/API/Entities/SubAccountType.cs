@@ -35,6 +35,8 @@ namespace VALNEVIK.Huxley.API.Entities
         RegisteredAccount,
         UndepositedFundsAccount,
         MerchantPayment,
+        CashOnHand = Bank,
+        Liability = OtherCurrentLiability,
         CreditCardAccount = CreditCard,
         Checking = Bank,
     }

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.API.Enums
         Send = Email,
         MarkAsSent = Send,
         EmailAndShare = Email,
+        SendEmail = Email,
         Printed = Print,
         DeliveredEmail = Email,
         EmailedPaySlip = Email,

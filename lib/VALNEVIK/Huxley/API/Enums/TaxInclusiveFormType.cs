@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums
         Cash,
         ReceiveMoney,
         SpendMoney,
+        Purchases,
         EnterSale
     }
 }

@@ -15,9 +15,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
         IconError = Error,
         Info = Information,
         Success = Information,
+        Alert = Exclamation,
+        Critical = Error,
+        InformationOK = Information,
         ErrorIcon = Error,
         WarningIcon = Warning,
-        Alert = Exclamation,
         Confirmation = Question,
+        YesNo = Question,
     }
 }
