@@ -164,6 +164,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
+            { UIViewType.EmployeeFlareOnboarding, "FlareOnboarding.EmployeeSelfOnboardingController" },
             { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
             { UIViewType.EmployeeSelectPayCategories, "Payroll.ProcessPayroll.ARLive.LinkedCategoriesController" },
             { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },

@@ -127,7 +127,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.FlareOnboarding
                 {
                     // Settings are fetched once without a timeout and cached for the controller's
                     // lifetime.
-                    var payrollSettingsService = Context.CreateService<IPayrollSettingsService>(useTimeout: false);
+                    var payrollSettingsService = Context.CreateService<IPayrollSettingsService>(false);
                     _payrollSettings = payrollSettingsService.GetPayrollSettings();
                 }
                 return _payrollSettings;
@@ -243,7 +243,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.FlareOnboarding
         {
             var employmentBasisList = new List<KeyValuePair<StpEmploymentBasis, string>>();
             // A null IsStpPhase2 is treated like false and leaves Labour out.
-            var isStpSecondPhase = Context.CreateService<ICardContainerService>(useTimeout: false).GetCompositeObject().ObjectContainer.IsStpPhase2;
+            var isStpSecondPhase = Context.CreateService<ICardContainerService>(false).GetCompositeObject().ObjectContainer.IsStpPhase2;
 
             // These five options are always offered, in this display order; Labour is appended
             // only under STP phase 2.

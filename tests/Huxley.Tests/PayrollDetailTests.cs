@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.MSuper;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.UI.Controllers.FlareOnboarding;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
@@ -168,6 +169,29 @@ namespace Huxley.Tests
                 Assert.Equal(40m, jobs.UnallocatedAmount);
                 jobs.DataList[1].Amount = 30;
                 Assert.Equal(10m, jobs.UnallocatedAmount);
+            }
+        }
+
+        [Fact]
+        public void An_onboarding_invitation_needs_the_employees_name_and_email_and_is_not_sent_without_an_online_sign_in()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var invite = file.Open<EmployeeSelfOnboardingController>(UIViewType.EmployeeFlareOnboarding, new EntityInfo(EditMode.New));
+                invite.InitializeEmploymentBasis();
+                invite.InitializeEmploymentCategory();
+                Assert.Equal(new[] { StpEmploymentBasis.Casual, StpEmploymentBasis.FullTime, StpEmploymentBasis.NoneSelected, StpEmploymentBasis.SeasonalWorker, StpEmploymentBasis.JobKeeper }, invite.GetEmploymentBasis().Select(b => b.Key).ToArray());
+                Assert.NotEqual(ValidationState.Valid, invite.Validate());
+
+                invite.DataRecord.FirstName = "Sam";
+                invite.DataRecord.FamilyName = "Lee";
+                invite.DataRecord.EmailAddress = "sam@example.com";
+                invite.DataRecord.InvitationEmployeeEnabled = invite.DataRecord.IsBenefitEnabled = true;
+                Assert.Equal(ValidationState.Valid, invite.Validate());
+                var container = ARLiveDynamicType<VALNEVIK.Huxley.ApplicationServices.Container.API.IEmployeeSelfOnboardingContainer>.NewInstance();
+                invite.BuildOnboardingContainer(container);
+                Assert.Equal(new object[] { "Sam", "Lee", "sam@example.com", "Casual", EmploymentCategory.StandardEmployee, false }, new object[] { container.FirstName, container.FamilyName, container.EmailAddress, container.EmploymentBasis, container.EmploymentCategory, container.IsBenefitEnabled });
+                Assert.Equal((false, (int?)null), invite.SendInvitation());
             }
         }
     }

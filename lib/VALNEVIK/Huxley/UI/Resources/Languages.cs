@@ -227,6 +227,15 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmployeePaymentFrequency_Weekly => "Weekly";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
+        public static string Employee_Self_onboarding_EmailAddressRequired => "Enter the employee's e-mail address to send the invitation to.";
+        public static string Employee_Self_onboarding_FamilyNameRequired => "Enter the employee's family name.";
+        public static string Employee_Self_onboarding_FirstNameRequired => "Enter the employee's first name.";
+        public static string Employee_Self_onboarding_MessageBox_Body_Failed => "The invitation could not be sent. Try again later.";
+        public static string Employee_Self_onboarding_MessageBox_Body_Failed_Prefix => "The invitation could not be sent:";
+        public static string Employee_Self_onboarding_MessageBox_Body_Success => "The invitation has been sent. The employee's card is added once they complete their details.";
+        public static string Employee_Self_onboarding_MessageBox_Caption_Failed => "Invitation not sent";
+        public static string Employee_Self_onboarding_MessageBox_Caption_Success => "Invitation sent";
+        public static string Employee_Self_onboarding_V2_MessageBox_Body_Failed => "Something went wrong sending the invitation. Check your internet connection and try again.";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";

@@ -5,5 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         Other,
         WorkingHolidayMaker,
+        SeniorExecutive,
+        StandardEmployee = Other,
     }
 }

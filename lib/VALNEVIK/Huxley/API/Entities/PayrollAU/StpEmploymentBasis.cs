@@ -11,5 +11,9 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         Irregular,
         SeniorOffice,
         FixedTerm,
+        SeasonalWorker,
+        JobKeeper,
+        NoneSelected = None,
+        Labour = LabourHire,
     }
 }

@@ -1,7 +1,10 @@
+using VALNEVIK.Huxley.API.Enums;
+
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
-    /// <summary>Whether the company has signed up to employee benefits with the online onboarding service.</summary>
     public interface IOnboardingBenefitsStatusResult
     {
+        bool Success { get; }
+        FlareOnboardingBenefitsStatus BenefitStatus { get; }
     }
 }

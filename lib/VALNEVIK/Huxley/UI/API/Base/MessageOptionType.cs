@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         EmailPrintPreview,
         Expired,
         IsNewToInvoices,
+        NoDefaultSuperFundInviteReminder,
         NonExpired,
         NonExpiredOipSubmitted,
         PartialOnlinePaymentFeedbackMessage,
