@@ -227,6 +227,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.LocationList, "Locations.LocationListController" },
             { UIViewType.Login, "Users.UserLoginController" },
             { UIViewType.MainFormContainer, "MainFormContainerController" },
+            { UIViewType.ManageBankFeeds, "Banking.BankFeeds.ManageBankFeedsController" },
             { UIViewType.ManagePayments, "Payroll.ARLive.ManagePaymentsController" },
             { UIViewType.ManageRoleDetails, "Users.UAC.ManageRoleDetailsController" },
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },

@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Framework.Exception;
 using Xunit;
 
 namespace Huxley.Tests
@@ -233,6 +234,30 @@ namespace Huxley.Tests
                 Assert.Equal(-200m, recap.Where(l => l.AccountId == Receivables).Sum(l => l.Debit - l.Credit));
                 Assert.Equal(recap.Sum(l => l.Debit), recap.Sum(l => l.Credit));
                 Assert.Equal(200m, ((SaleEvent)sales.GetItemById(sale.Id)).BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void Bank_feeds_are_listed_by_kind_and_a_feed_linked_to_an_account_another_feed_has_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Add(new Account { Id = 20, AccountType = AccountType.Liability, SubType = SubAccountType.CreditCard, AccountNumber = "2100", Name = "Visa" });
+                database.Table<BankFeedAccount>().Add(new BankFeedAccount { Id = 1, AccountId = Bank, BankAccountType = "Cheque", RegistrationStatus = "Active" });
+                database.Table<BankFeedAccount>().Add(new BankFeedAccount { Id = 2, AccountId = 20, BankAccountType = "Credit Card", RegistrationStatus = "Active" });
+                database.Save();
+
+                var manage = file.Open<ManageBankFeedsController>(UIViewType.ManageBankFeeds, new EntityInfo(EditMode.None));
+                Assert.Equal(new[] { Bank }, manage.BankAccounts.Select(a => a.AccountId));
+                Assert.Equal(new[] { 20 }, manage.CreditCardAccounts.Select(a => a.AccountId));
+                manage.CreditCardAccounts.Single().AccountId = Bank;
+                Assert.Throws<HuxleyUIValidationException>(() => manage.SaveChanges(manage.DataList.Cast<IUIObject>()));
+                manage.CreditCardAccounts.Single().AccountId = Expense;
+                manage.SaveChanges(manage.DataList.Cast<IUIObject>());
+
+                file.Reopen();
+                Assert.Equal(Expense, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<BankFeedAccount>().Single(a => a.Id == 2).AccountId);
             }
         }
 

@@ -44,13 +44,13 @@ namespace Huxley.Tests
             { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.InventoryAdjustmentRecap, "the transaction to recap, from its screen" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
+            { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PayBillRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayEmployeeRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayEmployeeTemplateRecapTransaction, "the transaction to recap, from its screen" },
             { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
             { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },
-            { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
@@ -155,7 +155,9 @@ namespace Huxley.Tests
                     current = viewType;
                     alerts.Messages.Clear();
                     presenter.ShowUIView(viewType, EntityInfo.Empty);
-                    var controller = (presenter.GetOpenFormOfType(viewType) as GenericView)?.Controller ?? (presenter.GetOpenFormOfType(viewType) as LoadTaxTablesView)?.Controller;
+                    // A screen that holds others (enter sales) opens the one that it holds.
+                    var form = presenter.GetOpenFormOfType(viewType) ?? window.MdiChildren.LastOrDefault();
+                    var controller = (form as GenericView)?.Controller ?? (form as LoadTaxTablesView)?.Controller;
                     if (controller == null || !controller.IsInitialised)
                     {
                         failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));

@@ -315,6 +315,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ReceivePaymentRecap,
         PurchaseHelperRecap,
         PayBillHelperRecap,
+        ManageBankFeeds,
         ProcessPayroll_ProcessPayments,
         ProcessPayroll_SelectEditEmployeesPay,
         ProcessPayroll_SelectPayPeriod,
