@@ -322,6 +322,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ReceivePaymentRecap,
         PurchaseHelperRecap,
         PayBillHelperRecap,
+        ManageBankFeeds,
         ProcessPayroll_ProcessPayments,
         ProcessPayroll_SelectEditEmployeesPay,
         ProcessPayroll_SelectPayPeriod,
