@@ -269,6 +269,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PayBillRecap, "CashTransactions.PayBillRecapController" },
             { UIViewType.PayEmployeeRecap, "CashTransactions.PayEmployeeRecapController" },
             { UIViewType.PayEmployeeTemplateRecapTransaction, "CashTransactions.PayEmployeeTemplateRecapARLiveController" },
+            { UIViewType.PayEmployeeTemplateProperties, "Payroll.ProcessPayroll.ARLive.BankingDetailsTemplateController" },
             { UIViewType.PayEmployees, "Payroll.ProcessPayroll.PayEmployeeController" },
             { UIViewType.PayLeaveInAdvanceParameters, "Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController" },
             { UIViewType.PayLiabilitiesRecap, "CashTransactions.PayLiabilitiesRecapController" },

@@ -18,6 +18,7 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
+namespace LLBLGen.HuxleyBindingClasses.HelperClasses { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Email { }

@@ -20,12 +20,38 @@ using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.Utilities;
 using Xunit;
 
 namespace Huxley.Tests
 {
     public class PayrollDetailTests
     {
+        /// <summary>Answers Yes to every question and keeps what it was asked.</summary>
+        private sealed class AnsweringAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+
+            public DialogResult ShowErrorMessage(string message) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+
+            private DialogResult Answer(string message)
+            {
+                Messages.Add(message);
+                return DialogResult.Yes;
+            }
+        }
+
         private static readonly DateTime Payday = new DateTime(2025, 7, 4);
 
         /// <summary>A payroll file with one weekly salaried employee paid by salary and tax, and a deduction not linked to the employee.</summary>
@@ -192,6 +218,41 @@ namespace Huxley.Tests
                 invite.BuildOnboardingContainer(container);
                 Assert.Equal(new object[] { "Sam", "Lee", "sam@example.com", "Casual", EmploymentCategory.StandardEmployee, false }, new object[] { container.FirstName, container.FamilyName, container.EmailAddress, container.EmploymentBasis, container.EmploymentCategory, container.IsBenefitEnabled });
                 Assert.Equal((false, (int?)null), invite.SendInvitation());
+            }
+        }
+
+        [Fact]
+        public void A_pay_split_across_bank_accounts_gives_the_last_account_what_is_left_refuses_a_wrong_bsb_and_is_kept_on_the_employee_card_when_asked()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Payroll(file);
+                var template = new EmployeePaymentTemplate { EmployeeId = 1, Lines = { new EmployeePayLine { PayrollCategoryId = 1, Type = PayrollCategoryType.Wages, Amount = 1000 }, new EmployeePayTaxLine { PayrollCategoryId = 2, Type = PayrollCategoryType.Tax, Amount = 100 } } };
+                var info = new EntityInfo(typeof(IEmployeePaymentTemplate), null, EditMode.Edit, template);
+                Assert.NotNull(file.Open<BankingDetailsTemplateController>(UIViewType.PayEmployeeTemplateProperties, info));
+                var alert = new AnsweringAlert();
+                var banking = new BankingDetailsTemplateController(alert, null);
+                banking.InitializeController(UIContextFactory.ForController(file.Context(), banking.GetType()), info);
+                banking.InvokeInjectDataRecord(banking.DataRecord);
+                Assert.Equal(new object[] { 1, 100m, 900m }, new object[] { banking.DataRecord.NumberOfAllocationAccounts, banking.DataRecord.PaymentAllocation1.AllocationAmount, banking.DataRecord.PaymentAllocation1.CalculatedAmount });
+
+                banking.DataRecord.NumberOfAllocationAccounts = 2;
+                banking.DataRecord.PaymentAllocation1.AllocationAmount = 40;
+                Assert.Equal(new[] { 360m, 540m }, new[] { banking.DataRecord.PaymentAllocation1.CalculatedAmount, banking.DataRecord.PaymentAllocation2.CalculatedAmount });
+                banking.DataRecord.PaymentAllocation1.BankNumber = "062-000";
+                banking.DataRecord.PaymentAllocation1.AccountNumber = "1234";
+                banking.DataRecord.PaymentAllocation2.BankNumber = "12";
+                banking.DataRecord.PaymentAllocation2.AccountNumber = "5678";
+                Assert.Throws<HuxleyUIValidationException>(() => banking.SaveChanges(new IUIObject[] { banking.DataRecord }));
+                Assert.Empty(template.EmployeePaymentTemplateAllocations);
+
+                banking.DataRecord.PaymentAllocation2.BankNumber = "083-001";
+                banking.SaveChanges(new IUIObject[] { banking.DataRecord });
+                Assert.Equal(new[] { 40m, 0m }, template.EmployeePaymentTemplateAllocations.Values.Select(a => a.AllocationAmount));
+                file.Reopen();
+                var card = ((UIContext)file.Context()).Database.Table<Card>().Single();
+                Assert.Equal(PayMethod.Electronic, card.PaymentMethod);
+                Assert.Equal(new[] { "1234", "5678" }, card.PayAllocations.Values.Select(a => a.BankingDetails.AccountNumber));
             }
         }
     }

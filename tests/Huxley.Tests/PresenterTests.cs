@@ -50,6 +50,7 @@ namespace Huxley.Tests
             { UIViewType.PayEmployeeTemplateRecapTransaction, "the transaction to recap, from its screen" },
             { UIViewType.EmployeeSelectPayCategories, "the employee and the pay run's categories, from the employee's pay" },
             { UIViewType.LeaveTrackingInfo, "the hourly line and the pay period, from the employee's pay" },
+            { UIViewType.PayEmployeeTemplateProperties, "the employee's pay whose bank accounts are set, from the employee's pay" },
             { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
             { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
             { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },

@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 
             if (EmployeePaymentTemplate == null)
             {
-                throw new API.HuxleyApplicationException("You must provide an IEmployeePaymentTemplate object as first parameter");
+                throw new Huxley.API.HuxleyApplicationException("You must provide an IEmployeePaymentTemplate object as first parameter");
             }
         }
 
@@ -331,7 +331,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             // Single() throws unless exactly one allocations record is being saved.
             var dataRecord = uiObjects.OfType<UIEmployeePaymentTemplateAllocations>().Single();
             var referenceData = ARLiveDynamicType<IPayRunValidationReferenceData>.NewInstance();
-            var validationResult = new List<API.Core.Validation.IValidationResult>();
+            var validationResult = new List<Huxley.API.Core.Validation.IValidationResult>();
 
             // Only the active slots are validated. Values left in unused slots are ignored.
             for (int i = (int)EmployeePaymentAllocationKey.Allocation1; i <= dataRecord.NumberOfAllocationAccounts; i++)
@@ -343,7 +343,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 
             // Only errors from the total-percentage check block the save. Its warnings are dropped
             // here.
-            uiValidationResults.AddRange(dataRecord.ValidateTotalPercentage(true).Where(v => v.Severity == API.Core.Validation.Severity.Error));
+            uiValidationResults.AddRange(dataRecord.ValidateTotalPercentage(true).Where(v => v.Severity == Huxley.API.Core.Validation.Severity.Error));
 
             return uiValidationResults;
         }

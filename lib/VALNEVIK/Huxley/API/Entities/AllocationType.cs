@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         Amount,
         Formula,
-        Percent = Formula
+        Percent = Formula,
+        Percentage = Formula
     }
 }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities
         Cheque,
         Cash,
         DebitTransfer,
-        ElectronicPayment = DebitTransfer
+        ElectronicPayment = DebitTransfer,
+        Electronic = DebitTransfer,
+        DirectDeposit = DebitTransfer
     }
 }

@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Payroll
         IEnumerable<IValidationResult> Validate(IPayRunLeaveInAdvance leaveInAdvance, IPayRunValidationReferenceData referenceData);
         IEnumerable<IValidationResult> Validate(IPayRunFilter filter, IPayRunValidationReferenceData referenceData);
         IEnumerable<IValidationResult> Validate(VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePaymentTemplateHourlyWagesLine leave, IPayRunValidationReferenceData referenceData);
+        IEnumerable<IValidationResult> ValidateAggregate(VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePaymentTemplateAllocation allocation, IPayRunValidationReferenceData referenceData);
         IEnumerable<IValidationResult> ValidateAggregate(VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePaymentTemplate template, IPayRunValidationReferenceData referenceData);
     }
 }

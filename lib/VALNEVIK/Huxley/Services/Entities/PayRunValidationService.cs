@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.PayrollAU;
 using PayrollValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -67,6 +69,24 @@ namespace VALNEVIK.Huxley.Services.Entities
         private static IValidationResult Result(Severity severity, PayrollValidationCodes code, string message, IEmployeePaymentTemplate template, params object[] parameters)
         {
             return new ValidationResult(severity, nameof(IEmployeePaymentTemplate.EmployeeId), message, (int)code, template) { Parameters = parameters };
+        }
+
+        /// <summary>A part of a pay goes to a bank account given by its BSB of six digits and account number; a percentage is of 0 to 100, an amount not below nothing.</summary>
+        public IEnumerable<IValidationResult> ValidateAggregate(IEmployeePaymentTemplateAllocation allocation, IPayRunValidationReferenceData referenceData)
+        {
+            var bsb = (allocation.BankingDetails.BankNumber ?? string.Empty).Replace("-", string.Empty);
+            if (bsb.Length != 6 || !bsb.All(char.IsDigit))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IBankingDetails.BankNumber), Languages.BankingDetails_BsbInvalid, 0, allocation);
+            }
+            if (string.IsNullOrWhiteSpace(allocation.BankingDetails.AccountNumber))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IBankingDetails.AccountNumber), Languages.BankingDetails_AccountNumberRequired, 0, allocation);
+            }
+            if (allocation.AllocationAmount < 0 || (allocation.AllocationType == AllocationType.Percentage && allocation.AllocationAmount > 100))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(allocation.AllocationAmount), Languages.BankingDetails_AllocationAmountInvalid, 0, allocation);
+            }
         }
 
         /// <summary>Leave ends on or after the day it starts.</summary>

@@ -76,6 +76,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
         public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
         public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
+        public static string BankingDetails_AccountNumberRequired => "Enter the number of the bank account the pay goes to.";
+        public static string BankingDetails_AllocationAmountInvalid => "A part of the pay is a percentage from 0 to 100, or an amount of at least nothing.";
+        public static string BankingDetails_BsbInvalid => "Enter the BSB of the bank account as six digits.";
+        public static string BankingDetails_TotalPercentageOver => "The percentages of the pay going to the bank accounts add up to more than 100%.";
+        public static string BankingDetails_UpdateEmployeeCard => "Do you want to keep these bank accounts on the card of {0} for later pays too?";
         public static string Banking_CreditCard_Charges => "Charges";
         public static string Banking_CreditCard_Payments => "Payments";
         public static string Banking_Deposits => "Deposits";

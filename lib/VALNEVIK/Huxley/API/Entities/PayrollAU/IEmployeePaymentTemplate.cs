@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         int EmployeeId { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
         List<IEmployeePaymentTemplateLineBase> Lines { get; set; }
+        IDictionary<int, IEmployeePaymentTemplateAllocation> EmployeePaymentTemplateAllocations { get; }
     }
 }

@@ -106,6 +106,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         /// Raises the change of a property: bound views hear it at once, and unless changes are
         /// suppressed the model turns dirty and the controller hears it too.
         /// </summary>
+        /// <summary>Passes on a change of a model this one holds, so the controller hears which model changed.</summary>
+        protected void ForwardUIPropertyChanged(object sender, UIPropertyChangedEventArgs args)
+        {
+            UIPropertyChanged?.Invoke(sender, args);
+        }
+
         protected void OnPropertyChanged(string propertyName, bool secondaryChange = false)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

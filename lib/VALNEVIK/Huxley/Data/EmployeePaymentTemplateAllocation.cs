@@ -1,0 +1,13 @@
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.ValueObjects;
+
+namespace VALNEVIK.Huxley.Data
+{
+    public class EmployeePaymentTemplateAllocation : IEmployeePaymentTemplateAllocation
+    {
+        public decimal AllocationAmount { get; set; }
+        public AllocationType AllocationType { get; set; }
+        public IBankingDetails BankingDetails { get; set; } = new BankingDetails();
+    }
+}
