@@ -76,6 +76,7 @@ namespace VALNEVIK.Huxley.API.Resources { }
 namespace VALNEVIK.Huxley.API.Scheduling { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Security { }
+namespace VALNEVIK.Huxley.API.Security.Ports { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
@@ -234,6 +235,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Document { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
+namespace VALNEVIK.Huxley.UI.Controllers.Application.Startup { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
@@ -391,6 +393,8 @@ namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.UI.Views { }
+namespace VALNEVIK.Huxley.UI.Views.CloudFile { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }
 namespace VALNEVIK.Huxley.Utilities.ARLive.Account { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }

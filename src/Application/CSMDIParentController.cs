@@ -80,7 +80,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
     /// import. Most public members assume they run on the UI thread, because they show dialogs
     /// through _messageBoxAlert and _uiViewPresenter.
     /// </summary>
-    public class CSMDIParentController : IDisposable, ICompanyFileCloser
+    public partial class CSMDIParentController : IDisposable, ICompanyFileCloser
     {
         #region Constants
 

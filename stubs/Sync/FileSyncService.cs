@@ -29,15 +29,33 @@ namespace Huxley.Sync.Client
 
         public void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler)
         {
+            InProcess = true;
             Task.Factory.StartNew(() =>
             {
                 CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Determining));
+                InProcess = false;
                 CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Faulted, new WebException("The online file server can't be reached.")));
             }, System.Threading.CancellationToken.None, TaskCreationOptions.None, progressScheduler);
         }
 
         public void TryCancel()
         {
+        }
+
+        public bool InProcess { get; private set; }
+
+        /// <summary>A sync here ends at its first stage, so cancelling one only reports it ended.</summary>
+        public void CancelSync()
+        {
+            InProcess = false;
+            CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Cancelled));
+        }
+
+        /// <summary>The link file names a local copy of the online file and that copy is in the sync folder.</summary>
+        public bool HasLocalSyncCopy(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile, ISyncLinkCreationService syncLinkService)
+        {
+            var localFilePath = syncLinkService.GetLocalFilePathForOnlineFile(companyFile.Id);
+            return localFilePath != null && System.IO.File.Exists(localFilePath);
         }
     }
 }

@@ -14,5 +14,9 @@ namespace Huxley.Sync.Client
         Guid UploadFileToBlobStorage(VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.NewCloudCompanyFileSettings settings, string filePath);
         void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler);
         void TryCancel();
+        bool InProcess { get; }
+        void CancelSync();
+        /// <summary>Whether the online company file has a local copy linked to it in the sync folder.</summary>
+        bool HasLocalSyncCopy(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile, ISyncLinkCreationService syncLinkService);
     }
 }

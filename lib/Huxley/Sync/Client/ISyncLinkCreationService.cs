@@ -17,5 +17,9 @@ namespace Huxley.Sync.Client
         void CheckOutOnlineFile(Guid onlineCompanyFileId, int checkOutRevision);
         void CheckInOnlineFile(Guid onlineCompanyFileId);
         void UndoCheckOutOnlineFile(Guid onlineCompanyFileId);
+        Guid GetCompanyFileGuidForDataFileGuid(Guid dataFileGuid);
+        bool IsAutoSyncEnabled(Guid onlineCompanyFileId);
+        int GetIntervalForOnlineFile(Guid onlineCompanyFileId);
+        bool HasExistingSyncLinkEntry(string companyFileName);
     }
 }

@@ -5,6 +5,7 @@ namespace Huxley.Sync.Client
     {
         Export,
         Import,
-        SyncDown
+        SyncDown,
+        UploadAndDownload
     }
 }

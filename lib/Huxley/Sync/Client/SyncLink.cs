@@ -11,5 +11,8 @@ namespace Huxley.Sync.Client
         public DateTime? LastSynced { get; set; }
         public bool IsCheckedOut { get; set; }
         public int CheckOutRevision { get; set; }
+        public bool AutoSync { get; set; }
+        /// <summary>Seconds between automatic syncs.</summary>
+        public int Interval { get; set; }
     }
 }

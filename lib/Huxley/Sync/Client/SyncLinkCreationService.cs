@@ -128,6 +128,28 @@ namespace Huxley.Sync.Client
             Save(links);
         }
 
+        /// <summary>The online file the local file of that data file is a copy of; Guid.Empty for none.</summary>
+        public Guid GetCompanyFileGuidForDataFileGuid(Guid dataFileGuid)
+        {
+            return Load().FirstOrDefault(l => l.DataFileGuid == dataFileGuid)?.OnlineCompanyFileId ?? Guid.Empty;
+        }
+
+        public bool IsAutoSyncEnabled(Guid onlineCompanyFileId)
+        {
+            return Load().Any(l => l.OnlineCompanyFileId == onlineCompanyFileId && l.AutoSync);
+        }
+
+        public int GetIntervalForOnlineFile(Guid onlineCompanyFileId)
+        {
+            return Load().FirstOrDefault(l => l.OnlineCompanyFileId == onlineCompanyFileId)?.Interval ?? 0;
+        }
+
+        /// <summary>Whether a link's local file has that name (without its extension).</summary>
+        public bool HasExistingSyncLinkEntry(string companyFileName)
+        {
+            return Load().Any(l => string.Equals(Path.GetFileNameWithoutExtension(l.LocalFilePath), companyFileName, StringComparison.OrdinalIgnoreCase));
+        }
+
         private SyncLink LinkOf(string localFilePath)
         {
             return Load().FirstOrDefault(l => string.Equals(Path.GetFullPath(l.LocalFilePath), Path.GetFullPath(localFilePath), StringComparison.OrdinalIgnoreCase));

@@ -13,6 +13,18 @@ namespace VALNEVIK.Huxley.Utilities
             }
         }
 
+        /// <summary>A list of the texts; a null sequence gives an empty list.</summary>
+        public static List<string> ToListWithCheck(this IEnumerable<string> items)
+        {
+            return items == null ? new List<string>() : new List<string>(items);
+        }
+
+        /// <summary>The items' texts joined by the separator.</summary>
+        public static string ConvertToString<T>(this IEnumerable<T> items, string separator)
+        {
+            return string.Join(separator, items);
+        }
+
         public static void AddRange<T>(this ICollection<T> items, IEnumerable<T> added)
         {
             foreach (var item in added)

@@ -18,6 +18,8 @@ namespace Huxley.Sync.Client.Providers
         Cancelled,
         NoContent,
         Error = Faulted,
-        Success = Completed
+        Success = Completed,
+        SyncCancelled = Cancelled,
+        SyncSuccessful = Completed
     }
 }

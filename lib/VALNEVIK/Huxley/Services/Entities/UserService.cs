@@ -154,6 +154,17 @@ namespace VALNEVIK.Huxley.Services.Entities
             return GetUser(userName);
         }
 
+        /// <summary>
+        /// The users the online company file service lists as signed in to this file, each once,
+        /// other than the one signed in here.
+        /// </summary>
+        public IEnumerable<string> GetAllUsersLoggedIntoCompanyFile()
+        {
+            var loggedOn = Database.Application.CreateCollabService<VALNEVIK.Huxley.Collaboration.Interfaces.ICloudFileClientService>().GetCompanyFileUsersLoggedOn(Database.Id);
+            return (loggedOn ?? string.Empty).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Distinct()
+                .Where(u => !string.Equals(u, Database.CurrentUser?.UserName, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
         /// <summary>Whether the password is the administrator's own, checked against its stored hash.</summary>
         public bool IsPasswordSameAsAdmin(string adminUserName, string password)
         {

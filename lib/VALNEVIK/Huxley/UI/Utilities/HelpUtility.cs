@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
             _helpWindow = Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
         }
 
+        /// <summary>Help asked for from a message: it opens as any help does.</summary>
+        public static void LaunchHelp(string fileName, MessageBoxAlert messageBoxAlert)
+        {
+            LaunchHelp(fileName);
+        }
+
         private static Process _helpWindow;
 
         /// <summary>Closes the help the program opened, so help for the next company file starts afresh.</summary>

@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         public static DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
             string button1Text, string button2Text, string button3Text, string helpTopic, IWin32Window owner, object options, bool showButtonTexts, bool topMost)
         {
-            var results = buttons == MessageBoxAlertButtons.YesNoCancel || buttons == MessageBoxAlertButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+            var results = buttons == MessageBoxAlertButtons.YesNoCancel || buttons == MessageBoxAlertButtons.YesNo || buttons == MessageBoxAlertButtons.YesCancel ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
                 : new[] { DialogResult.OK, DialogResult.Cancel };
             var texts = new[] { button1Text, button2Text, button3Text }.Where(t => !string.IsNullOrEmpty(t)).Select(t => t.Replace("&", string.Empty));
             var legend = string.Join(Environment.NewLine, texts.Zip(results, (text, result) => result + ": " + text));
@@ -136,6 +136,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 case MessageBoxAlertButtons.OKCancel:
                     return MessageBoxButtons.OKCancel;
                 case MessageBoxAlertButtons.YesNo:
+                case MessageBoxAlertButtons.YesCancel:
                     return MessageBoxButtons.YesNo;
                 case MessageBoxAlertButtons.YesNoCancel:
                 case MessageBoxAlertButtons.OkRetryCancelHelp:

@@ -20,5 +20,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         void ChangePassword(string userName, string oldPassword, string newPassword);
         IUser Login(string userName, string password);
         bool IsPasswordSameAsAdmin(string adminUserName, string password);
+        IEnumerable<string> GetAllUsersLoggedIntoCompanyFile();
     }
 }
