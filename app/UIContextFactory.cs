@@ -29,6 +29,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.ESAPreferences: return new ESASalesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);
                 case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);

@@ -160,6 +160,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ESALinkedAccounts, "EasySetupAssistants.ESABaseLinkedAccount" },
             { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
             { UIViewType.ESAPayrollsEmployeeList, "EasySetupAssistants.ESAPayrollsEmployeeListController" },
+            { UIViewType.ESAPreferences, "EasySetupAssistants.ESAPreferencesController" },
+            { UIViewType.ESAPurchase, "EasySetupAssistants.ESAPurchaseController" },
             { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
             { UIViewType.ExpenseExemptions, "Payroll.PayrollCategories.ExpenseExemptionsController" },
             { UIViewType.ExpensePayrollCategory, "Payroll.PayrollCategories.ExpensePayrollCategoryController" },

@@ -45,6 +45,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
+namespace VALNEVIK.Huxley.API.Entities.LLBL { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
 namespace VALNEVIK.Huxley.API.Entities.Offline { }
 namespace VALNEVIK.Huxley.API.Entities.Preferences { }
@@ -58,6 +59,7 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
+namespace VALNEVIK.Huxley.API.Helpers { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Interface.Core { }
 namespace VALNEVIK.Huxley.API.Interface.Services { }
@@ -65,6 +67,7 @@ namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
+namespace VALNEVIK.Huxley.API.Monetary { }
 namespace VALNEVIK.Huxley.API.Recipes { }
 namespace VALNEVIK.Huxley.API.Reporting { }
 namespace VALNEVIK.Huxley.API.Reporting.Printing { }
@@ -78,6 +81,7 @@ namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.Core.PerformanceImprovement { }
 namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
@@ -106,6 +110,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Core { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email { }
@@ -114,6 +119,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
+namespace VALNEVIK.Huxley.Business { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
 namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
@@ -159,6 +165,8 @@ namespace VALNEVIK.Huxley.Presentation.Controllers { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Presenters { }
 namespace VALNEVIK.Huxley.Presentation.ServiceModel.Entities { }
+namespace VALNEVIK.Huxley.Presentation.WCF.Services { }
+namespace VALNEVIK.Huxley.Presentation.WCF.Services.Base { }
 namespace VALNEVIK.Huxley.PresentationDomain.Container { }
 namespace VALNEVIK.Huxley.RF.API.Core.ConcreteFactories { }
 namespace VALNEVIK.Huxley.RF.API.Exceptions { }
@@ -189,10 +197,12 @@ namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
+namespace VALNEVIK.Huxley.UI.API.DataObject { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
 namespace VALNEVIK.Huxley.UI.API.FormValidation { }
 namespace VALNEVIK.Huxley.UI.API.Framework.Utilities.Helpers { }
+namespace VALNEVIK.Huxley.UI.API.Interface { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Command { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
@@ -218,6 +228,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Business.Invoice { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Document { }
 namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
+namespace VALNEVIK.Huxley.UI.Controllers.Accounting { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
@@ -246,6 +257,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCommon.ARLive { }
+namespace VALNEVIK.Huxley.UI.Controllers.PresentationController { }
 namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Presenters { }
 namespace VALNEVIK.Huxley.UI.Controllers.PrintandEmail { }
@@ -274,6 +286,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Controller { }
 namespace VALNEVIK.Huxley.UI.Framework.ControllersManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
+namespace VALNEVIK.Huxley.UI.Framework.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
@@ -301,6 +314,7 @@ namespace VALNEVIK.Huxley.UI.Model.Constants.Reimburse { }
 namespace VALNEVIK.Huxley.UI.Model.Context.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Context.LayoutPanes { }
 namespace VALNEVIK.Huxley.UI.Model.Contracts { }
+namespace VALNEVIK.Huxley.UI.Model.Controls.Grid { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities { }
 namespace VALNEVIK.Huxley.UI.Model.Converters.Entities.Base { }
 namespace VALNEVIK.Huxley.UI.Model.EnterSales { }
@@ -308,6 +322,7 @@ namespace VALNEVIK.Huxley.UI.Model.EnterSales.AllocateTaxAmount { }
 namespace VALNEVIK.Huxley.UI.Model.Entities.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Entities.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.Entry { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Accounting { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Activities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.AllocatedIds { }
@@ -323,6 +338,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Employees { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Enums.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
@@ -346,11 +362,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
 namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
+namespace VALNEVIK.Huxley.UI.Model.Layout.LayoutRules { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Parameters { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }
+namespace VALNEVIK.Huxley.UI.Model.Selection { }
 namespace VALNEVIK.Huxley.UI.Model.Structs { }
 namespace VALNEVIK.Huxley.UI.Model.Structs.Conditions { }
 namespace VALNEVIK.Huxley.UI.Params { }
@@ -369,7 +387,9 @@ namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }
+namespace VALNEVIK.Huxley.Upgrade.LiveServices.Interfaces.Payroll.TaxTable { }
 namespace VALNEVIK.Huxley.Utilities.Collection { }
+namespace VALNEVIK.Huxley.Utilities.CollectionsAndIEnumerables { }
 namespace VALNEVIK.Huxley.Utilities.Common { }
 namespace VALNEVIK.Huxley.Utilities.ConfigManager { }
 namespace VALNEVIK.Huxley.Utilities.ExpressiveExpressionBuilder { }
@@ -378,6 +398,7 @@ namespace VALNEVIK.Huxley.Utilities.General.EventArgs { }
 namespace VALNEVIK.Huxley.Utilities.Idam { }
 namespace VALNEVIK.Huxley.Utilities.IdamHelpers { }
 namespace VALNEVIK.Huxley.Utilities.LLBLGen { }
+namespace VALNEVIK.Huxley.Utilities.Performance { }
 namespace VALNEVIK.Huxley.Utilities.Server { }
 namespace VALNEVIK.Huxley.Utilities.UISupport { }
 namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }

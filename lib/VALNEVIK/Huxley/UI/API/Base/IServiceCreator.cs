@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         T CreateService<T>() where T : class, IServiceBase;
         T CreateService<T>(bool useCache) where T : class, IServiceBase;
+        object CreateService(Type serviceType, bool useCache);
         T CreateCollabService<T>() where T : class;
     }
 }

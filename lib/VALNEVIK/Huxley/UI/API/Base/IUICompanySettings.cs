@@ -20,7 +20,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         bool IsFridayBusinessDay { get; }
         bool IsSaturdayBusinessDay { get; }
         VALNEVIK.Huxley.API.Entities.ICompanySettings BusinessObject { get; }
-        int DefaultSaleLayout { get; }
-        int DefaultPurchaseLayout { get; }
+        short DefaultSaleLayout { get; }
+        short DefaultPurchaseLayout { get; }
+        int? DefaultCustomerPaymentMethodRecordId { get; }
+        int? DefaultSupplierPaymentMethodRecordId { get; }
     }
 }

@@ -307,6 +307,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        ESAPreferences,
+        ESAPurchase,
         None = NONE,
     }
 }

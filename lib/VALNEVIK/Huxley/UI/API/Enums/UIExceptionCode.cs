@@ -59,6 +59,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         NoDataFound,
         NoRecordsFound,
         LookupNotFound,
+        API_DoubleConsumeUIRer,
+        CannotDeleteParentRecord,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,

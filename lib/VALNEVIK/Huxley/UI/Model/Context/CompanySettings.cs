@@ -89,7 +89,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public DateTime? RolloverReversalDate { get; set; }
         public int CurrentFiscalYear { get; set; } = DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
         public DateTime? PurgeDate { get; set; }
-        public int DefaultSaleLayout { get; set; } = -1;
+        public short DefaultSaleLayout { get; set; } = -1;
         public bool AllowNegativeInventory { get; set; }
         /// <summary>The names of the three item custom fields; none set means the plain numbered names.</summary>
         public List<string> ItemCustomFieldNames { get; set; }
@@ -99,7 +99,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool RoundTimerCalculatedTime { get; set; }
         public int RoundTimerCalculatedTimeAction { get; set; } = 1;
         public int RoundTimerCalculatedTimeIncrements { get; set; } = 15;
-        public int DefaultPurchaseLayout { get; set; } = 1;
+        public short DefaultPurchaseLayout { get; set; } = 1;
+        public int? DefaultCustomerPaymentMethodRecordId { get; set; }
+        public int? DefaultSupplierPaymentMethodRecordId { get; set; }
+        public int? DefaultCustomerAccountRecordId { get; set; }
+        public int? DefaultSupplierAccountRecordId { get; set; }
         public int DefaultCustomerTaxStatusTaxCodeId { get; set; }
         public int DefaultCustomerFreightTaxCodeId { get; set; }
         public int DefaultSupplierTaxStatusTaxCodeId { get; set; }

@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string GetAllUsersApplicationDataPath(bool create) => ParentContext.GetAllUsersApplicationDataPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
+        public object CreateService(Type serviceType, bool forUpdate) => ParentContext.CreateService(serviceType, forUpdate);
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
         public ComplianceRegion ComplianceRegion => ParentContext.ComplianceRegion;
         public Version Version => ParentContext.Version;

@@ -196,6 +196,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             return service as T;
         }
 
+        public object CreateService(Type serviceType, bool forUpdate)
+        {
+            return GetType().GetMethods().First(m => m.Name == nameof(CreateService) && m.IsGenericMethod && m.GetParameters().Length == 1)
+                .MakeGenericMethod(serviceType).Invoke(this, new object[] { forUpdate });
+        }
+
 
         public ILibraryService CreateLibraryService(string server, int port)
         {

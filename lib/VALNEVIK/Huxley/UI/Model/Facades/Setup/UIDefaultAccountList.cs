@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup
 {
-    public class UIDefaultAccountList : UIModelList<UIDefaultAccount, IDefaultAccountSetting>
+    public class UIDefaultAccountList : UIObjectList<UIDefaultAccount, IDefaultAccountSetting>
     {
         public UIDefaultAccountList()
         {

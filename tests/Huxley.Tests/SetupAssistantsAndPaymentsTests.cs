@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Setup;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class SetupAssistantsAndPaymentsTests
+    {
+        private static int Account(IUIContext session, AccountType type, SubAccountType subType, string number, string name)
+        {
+            return session.CreateService<IAccountService>().InsertItem(new Account { AccountType = type, AccountNumber = number, Name = name, SubType = subType }).Id;
+        }
+
+        [Fact]
+        public void The_purchases_page_lists_suppliers_and_historical_bills_and_keeps_its_defaults()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var payables = Account(session, AccountType.Liability, SubAccountType.AccountsPayable, "2200", "Trade Creditors");
+                var supplier = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Supplier, Name = "Dockside Leasing" });
+                session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Customer, Name = "Harbour Cafe" });
+                var purchases = session.CreateService<IIntPurchaseEventService>();
+                var bill = (PurchaseEvent)purchases.GetNewItem();
+                bill.CardId = supplier.Id;
+                bill.IsHistorical = true;
+                bill.DateOccurred = ((UIContext)session).Settings.ConvertDate.AddMonths(-1);
+                bill.TotalAmount = 240m;
+                purchases.InsertItem(bill);
+
+                var page = file.Open<ESAPurchaseController>(UIViewType.ESAPurchase, new EntityInfo(null, null, EditMode.View));
+                Assert.Equal(new[] { "Dockside Leasing" }, page.SupplierModelList.Select(s => s.CardName));
+                Assert.Equal(240m, page.TotalPurchasesBalance);
+                ((UICompanyPreferences)page.DataRecord.CompanyPreferences).DefaultCreditLimitSupplier = 5000m;
+                page.CompanySettings.BusinessObject.DefaultSupplierPaymentMethodRecordId = 0;
+                var link = page.PurchaseLinkedAccountModelList.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.AccountsPayable)
+                    ?? new UIDefaultAccount(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable });
+                link.BusinessObject.AccountId = payables;
+                link.Dirty = true;
+                page.LinkAccountList = new List<IUIObject> { link };
+                page.SaveChanges(new[] { page.DataRecord });
+
+                file.Reopen();
+
+                var reopened = file.Open<ESAPurchaseController>(UIViewType.ESAPurchase, new EntityInfo(null, null, EditMode.View));
+                Assert.Equal(5000m, reopened.DefaultCreditLimitSupplier);
+                Assert.Null(reopened.DefaultSupplierPaymentMethodRecordId);
+                Assert.Equal(payables, file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
+                reopened.DeleteSelectedPurchase(reopened.SupplierHistoricalPurchases.Single());
+
+                file.Reopen();
+
+                Assert.Empty(file.Open<ESAPurchaseController>(UIViewType.ESAPurchase, new EntityInfo(null, null, EditMode.View)).SupplierHistoricalPurchases);
+            }
+        }
+        [Fact]
+        public void The_sales_page_lists_customers_and_historical_sales_and_keeps_its_defaults()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var customer = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Customer, Name = "Harbour Cafe" });
+                var sales = session.CreateService<IIntSaleEventService>();
+                var invoice = (SaleEvent)sales.GetNewItem();
+                invoice.CardId = customer.Id;
+                invoice.IsHistorical = true;
+                invoice.DateOccurred = ((UIContext)session).Settings.ConvertDate.AddMonths(-1);
+                invoice.TotalAmount = 120m;
+                sales.InsertItem(invoice);
+
+                var page = file.Open<ESAPreferencesController>(UIViewType.ESAPreferences, new EntityInfo(null, null, EditMode.View));
+                Assert.Equal(new[] { "Harbour Cafe" }, page.CustomerModelList.Select(c => c.CardName));
+                Assert.Equal(120m, page.TotalSalesBalance);
+                ((UICompanyPreferences)page.DataRecord.CompanyPreferences).DefaultCreditLimitCustomer = 750m;
+                page.SaveChanges(new[] { page.DataRecord });
+
+                file.Reopen();
+
+                var reopened = file.Open<ESAPreferencesController>(UIViewType.ESAPreferences, new EntityInfo(null, null, EditMode.View));
+                Assert.Equal(750m, reopened.DefaultCreditLimitCustomer);
+                reopened.DeleteSelectedSales(reopened.CustomerHistoricalSales.Single());
+                reopened.RefreshContainer();
+                Assert.Empty(reopened.CustomerHistoricalSales);
+            }
+        }
+    }
+}
