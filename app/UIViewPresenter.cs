@@ -355,6 +355,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SpendMoneyHelperRecap, "CashTransactions.SpendMoneyHelperRecapController" },
             { UIViewType.SplitPayments, "Sales.SplitPaymentsController" },
+            { UIViewType.StatePayrollTax, "Setup.StatePayrollTaxController" },
             { UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionAfterTaxPayrollCategoryController" },
             { UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionBeforeTaxPayrollCategoryController" },
             { UIViewType.SuperannuationExpensePayrollCategory, "Payroll.PayrollCategories.SuperannuationExpensePayrollCategoryController" },

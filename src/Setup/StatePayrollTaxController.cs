@@ -223,7 +223,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
         public override IStatePayrollTax GetDataObject()
         {
             // A null Id returns null and the service is not called.
-            return this.EntInfo.Id != null ? this.ObjectService.GetItemById(this.EntInfo.Id) : null;
+            return this.EntInfo.Id != null ? this.ObjectService.GetItemById((int)this.EntInfo.Id) : null;
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
 
                 // Each fetch assumes the id exists; a null category would throw on
                 // ContributionBasis.
-                switch (superExpensePayrollCategory.ContributionBasis)
+                switch (superExpensePayrollCategory.ExpenseContributionBasis)
                 {
                     case ExpensePayrollCategoryContributionBasis.SuperStandardEmployerContributions:
                         basis = SuperannuationContributionBasis.SuperStandardEmployerContributionsFromDeductionCategory;
@@ -281,13 +281,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
                     this.Context.CreateService<IIntSuperannuationDeductionAfterTaxPayrollCategoryService>()
                         .GetItemById(payrollCategoryId);
 
-                if (superDeductionAfterTaxPayrollCategory.ContributionBasis ==
+                if (superDeductionAfterTaxPayrollCategory.DeductionAfterTaxContributionBasis ==
                     SuperDeductionAfterTaxContributionBasis.StandardEmployerContribution)
                 {
                     basis = SuperannuationContributionBasis
                         .SuperStandardEmployerContributionsFromSuperDeductionAfterTaxCategory;
                 }
-                else if (superDeductionAfterTaxPayrollCategory.ContributionBasis ==
+                else if (superDeductionAfterTaxPayrollCategory.DeductionAfterTaxContributionBasis ==
                          SuperDeductionAfterTaxContributionBasis.SuperTopUpSupportEmployerContribution)
                 {
                     basis = SuperannuationContributionBasis

@@ -7,7 +7,11 @@ using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants;
+using VALNEVIK.Huxley.UI.Controllers.Setup;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Setup;
 using Xunit;
@@ -91,6 +95,45 @@ namespace Huxley.Tests
                 reopened.DeleteSelectedSales(reopened.CustomerHistoricalSales.Single());
                 reopened.RefreshContainer();
                 Assert.Empty(reopened.CustomerHistoricalSales);
+            }
+        }
+        [Fact]
+        public void Each_states_payroll_tax_is_kept_with_its_taxable_categories_and_a_rate_over_100_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 1, Name = "Base Salary" });
+                database.Table<SuperannuationExpensePayrollCategory>().Add(new SuperannuationExpensePayrollCategory { Id = 2, Name = "Superannuation Guarantee" });
+                database.Save();
+
+                var screen = file.Open<StatePayrollTaxController>(UIViewType.StatePayrollTax);
+                screen.SetPayrollState(StateAndTerritory.Victoria);
+                var victoria = (UIStatePayrollTax)screen.DataRecord;
+                victoria.RegistrationNumber = "VIC-1234";
+                victoria.PayrollTaxRatePercentage = 104.85m;
+                Assert.Throws<HuxleyUIValidationException>(() => screen.SaveChanges(new[] { screen.DataRecord }));
+                victoria.PayrollTaxRatePercentage = 4.85m;
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+
+                screen = file.Open<StatePayrollTaxController>(UIViewType.StatePayrollTax);
+                Assert.Equal(StateAndTerritory.Victoria, screen.ActivePayrollState);
+                screen.SetPayrollState(StateAndTerritory.Victoria);
+                victoria = (UIStatePayrollTax)screen.DataRecord;
+                Assert.Equal(4.85m, victoria.PayrollTaxRatePercentage);
+                Assert.Equal(new[] { "Base Salary", "Superannuation Guarantee" }, victoria.TaxablePayrollCategories.Select(c => c.Name));
+                victoria.TaxablePayrollCategories.Single(c => c.PayrollCategoryId == 2).Selected = true;
+                screen.SetPayrollState(StateAndTerritory.Queensland);
+                Assert.Equal("VIC-1234", ((UIStatePayrollTax)screen.DataRecord).RegistrationNumber);
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+
+                var stored = file.Context().CreateService<VALNEVIK.Huxley.API.Services.PayrollAU.IIntStatePayrollTaxService>().GetAllItems().OrderBy(t => t.State).ToList();
+                Assert.Equal(new[] { StateAndTerritory.Victoria, StateAndTerritory.Queensland }, stored.Select(t => t.State).ToArray());
+                Assert.All(stored, t => Assert.Equal(new[] { 2 }, t.TaxablePayrollCategoryIds));
             }
         }
     }

@@ -615,6 +615,14 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SpendMoney_AutoStatementText => "Payment";
         public static string SpendMoney_EventId_Label => "Cheque no.";
         public static string SpendMoney_StatementText_Payment => "Payment {0}";
+        public static string StateAndTerritory_AustralianCapitalTerritory => "Australian Capital Territory";
+        public static string StateAndTerritory_NationalEmployee => "National employee";
+        public static string StateAndTerritory_NewSouthWales => "New South Wales";
+        public static string StateAndTerritory_Queensland => "Queensland";
+        public static string StateAndTerritory_SouthAustralia => "South Australia";
+        public static string StateAndTerritory_Tasmania => "Tasmania";
+        public static string StateAndTerritory_Victoria => "Victoria";
+        public static string StateAndTerritory_WesternAustralia => "Western Australia";
         public static string StatementTypeFilter_Brief => "Brief statements";
         public static string StatementTypeFilter_CusomerStatement => "Customer statement";
         public static string StatementTypeFilter_Customers => "Customers";

@@ -33,7 +33,9 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         PercentageOfWagesOffsetByTakeHomeEmployee,
         SuperGovernmentContributionFromDeductionCategory,
         SuperGuaranteeFromLumpSumPayrollCategory,
+        SuperStandardEmployerContributionsFromSuperDeductionAfterTaxCategory,
         SuperStandardEmployerContributionsFromDeductionCategory,
         SuperTopUpSupportEmployerContributionFromDeductionCategory,
+        SuperTopUpSupportEmployerContributionFromSuperDeductionAfterTaxCategory,
     }
 }

@@ -309,6 +309,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PrintAdvicesPrinting,
         ESAPreferences,
         ESAPurchase,
+        StatePayrollTax,
         None = NONE,
     }
 }
