@@ -43,6 +43,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
+namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.LLBL { }
@@ -112,6 +113,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Core { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.UIAssemblers { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
@@ -197,6 +199,7 @@ namespace VALNEVIK.Huxley.UI.API.CPLUX { }
 namespace VALNEVIK.Huxley.UI.API.Base.Top { }
 namespace VALNEVIK.Huxley.UI.API.Contracts { }
 namespace VALNEVIK.Huxley.UI.API.Controller { }
+namespace VALNEVIK.Huxley.UI.API.Controllers.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.DataObject { }
 namespace VALNEVIK.Huxley.UI.API.DataObjects { }
 namespace VALNEVIK.Huxley.UI.API.Entities { }
@@ -215,6 +218,7 @@ namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Templates { }
 namespace VALNEVIK.Huxley.UI.API.Utilities.Telemetry { }
 namespace VALNEVIK.Huxley.UI.API.Validation { }
+namespace VALNEVIK.Huxley.UI.API.View.CashTransactions { }
 namespace VALNEVIK.Huxley.UI.API.View.ControlTypes { }
 namespace VALNEVIK.Huxley.UI.API.ViewAdapters { }
 namespace VALNEVIK.Huxley.UI.API.ViewInterfaces { }
@@ -306,6 +310,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Groundhog.XM.CrossLink { }
 namespace VALNEVIK.Huxley.UI.Model.Adapters { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
+namespace VALNEVIK.Huxley.UI.Model.Assemblers.Banking { }
 namespace VALNEVIK.Huxley.UI.Model.Base { }
 namespace VALNEVIK.Huxley.UI.Model.Common { }
 namespace VALNEVIK.Huxley.UI.Model.Common.Utilities { }
@@ -352,6 +357,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.RecurringTransactions.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Reports { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.CustomerMemberships.Helpers { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Sales.Invoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.SalesInvoices { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Setup.Preferences.CompanyPreferences { }
@@ -375,6 +381,7 @@ namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }
 namespace VALNEVIK.Huxley.UI.Print { }
 namespace VALNEVIK.Huxley.UI.Resources.Display { }
+namespace VALNEVIK.Huxley.UI.Resources.Extensions { }
 namespace VALNEVIK.Huxley.UI.Resources.Finance { }
 namespace VALNEVIK.Huxley.UI.Resources.Images { }
 namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }

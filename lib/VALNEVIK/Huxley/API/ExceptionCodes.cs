@@ -74,6 +74,7 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        BankFeedRuleTypeUnknown,
         PasswordExpired,
         AccessTokenExpired,
         CurrentUserDeactivatedMessage,
