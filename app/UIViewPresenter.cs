@@ -164,6 +164,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EnterPurchasesExistingQuoteOrder, "Purchases.EnterPurchasesExistingQuoteOrderController" },
             { UIViewType.EntitlementDetail, "Payroll.PayrollCategories.EntitlementDetailController" },
             { UIViewType.EntitlementPayrollCategory, "Payroll.PayrollCategories.EntitlementPayrollCategoryController" },
+            { UIViewType.ESAAccounts, "EasySetupAssistants.ESAAccountsController" },
             { UIViewType.ESABaseCreditTerm, "EasySetupAssistants.ESABaseCreditTermController" },
             { UIViewType.ESACustomise, "EasySetupAssistants.ESACustomiseController" },
             { UIViewType.ESALinkedAccounts, "EasySetupAssistants.ESABaseLinkedAccount" },

@@ -25,6 +25,15 @@ namespace Huxley.Tests
             return session.CreateService<IAccountService>().InsertItem(new Account { AccountType = type, AccountNumber = number, Name = name, SubType = subType }).Id;
         }
 
+        private static void WaitFor(System.Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
         [Fact]
         public void The_purchases_page_lists_suppliers_and_historical_bills_and_keeps_its_defaults()
         {
@@ -134,6 +143,39 @@ namespace Huxley.Tests
                 var stored = file.Context().CreateService<VALNEVIK.Huxley.API.Services.PayrollAU.IIntStatePayrollTaxService>().GetAllItems().OrderBy(t => t.State).ToList();
                 Assert.Equal(new[] { StateAndTerritory.Victoria, StateAndTerritory.Queensland }, stored.Select(t => t.State).ToArray());
                 Assert.All(stored, t => Assert.Equal(new[] { 2 }, t.TaxablePayrollCategoryIds));
+            }
+        }
+        [Fact]
+        public void The_accounts_page_keeps_opening_balances_and_shows_what_is_out_of_balance()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var bank = Account(session, AccountType.Asset, SubAccountType.Bank, "1110", "Cheque Account");
+                var payables = Account(session, AccountType.Liability, SubAccountType.AccountsPayable, "2200", "Trade Creditors");
+                var capital = Account(session, AccountType.Equity, SubAccountType.Equity, "3100", "Owner's Capital");
+                var historical = Account(session, AccountType.Equity, SubAccountType.Equity, "3900", "Historical Balancing");
+                session.CreateService<IDefaultAccountSettingsService>().UpdateDefaultAccounts(new List<IDefaultAccountSetting>
+                {
+                    new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = payables },
+                    new DefaultAccount { SettingType = DefaultAccountSettingType.HistoricalAccount, AccountId = historical }
+                });
+
+                var page = file.Open<ESAAccountsController>(UIViewType.ESAAccounts);
+                WaitFor(() => page.DataList.Any());
+                Assert.DoesNotContain(page.OpeningList, a => a.Id == payables || a.Id == historical);
+                page.OpeningList.Single(a => a.Id == bank).CurrentYearOpeningBalance = 1500m;
+                page.OpeningList.Single(a => a.Id == capital).CurrentYearOpeningBalance = 1000m;
+                Assert.Equal(500m, page.OpeningBalanceDiff);
+                page.SaveChanges(page.DataList.Cast<IUIObject>());
+
+                file.Reopen();
+
+                Assert.Equal(1500m, file.Context().CreateService<IAccountService>().GetItemById(bank).CurrentBalance);
+                page = file.Open<ESAAccountsController>(UIViewType.ESAAccounts);
+                WaitFor(() => page.DataList.Any());
+                page.OpeningList.Single(a => a.Id == capital).CurrentYearOpeningBalance = 1500m;
+                Assert.Equal(0m, page.OpeningBalanceDiff);
             }
         }
     }

@@ -91,5 +91,7 @@ namespace VALNEVIK.Huxley.API.Core
         ExchangeRateGainLossAccount = CurrencyGainLoss,
         SuperAnnuationExpense = SuperannuationExpense,
         SuperAnnuationPayable = SuperannuationLiability,
+        OpeningBalanceEarningsAccount = HistoricalAccount,
+        AccountsPayableAccount = AccountsPayable,
     }
 }

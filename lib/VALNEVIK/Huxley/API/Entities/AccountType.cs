@@ -14,6 +14,15 @@ namespace VALNEVIK.Huxley.API.Entities
         Expense = 6,
         OtherIncome = 8,
         OtherExpense = 9,
-        Income = Revenue
+        // The retained and current earnings accounts, which the setup assistant tells apart from other equity.
+        retearn = 10,
+        prefit = 11,
+        Income = Revenue,
+        currentasset = Asset,
+        currentLiability = Liability,
+        owner = Equity,
+        income = Revenue,
+        expense = Expense,
+        oincome = OtherIncome
     }
 }

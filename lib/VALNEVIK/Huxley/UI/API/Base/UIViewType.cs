@@ -333,6 +333,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        ESAAccounts,
         ESAPreferences,
         ESAPurchase,
         StatePayrollTax,

@@ -62,6 +62,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         LookupNotFound,
         API_DoubleConsumeUIRer,
         CannotDeleteParentRecord,
+        DeleteObjectAbortted,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
