@@ -34,6 +34,55 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
         }
 
+        public string GetNextEventId()
+        {
+            return PurchaseRules.NextNumber(Records);
+        }
+
+        /// <summary>Miscellaneous purchases are numbered with the others.</summary>
+        public string GetNextMiscEventId()
+        {
+            return GetNextEventId();
+        }
+
+        public IPurchaseEventItemLine GetNewItemLine()
+        {
+            return new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseEventHeaderLine GetNewHeaderLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Header };
+        }
+
+        public IPurchaseEventSubTotalLine GetNewSubTotalLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.SubTotal };
+        }
+
+        /// <summary>The freight line, on the linked freight expense account.</summary>
+        public IPurchaseEventFreightLine GetNewFreightLine()
+        {
+            return new PurchaseLine { LineType = EnterPurchasesLineTypes.Freight, Description = "Freight", AccountId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.PurchaseFreight)?.AccountId };
+        }
+
+        public IPurchaseEventMiscellaneousLine GetNewMiscellaneousLine()
+        {
+            return new PurchaseMiscellaneousLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseEventProfessionalLine GetNewProfessionalLine()
+        {
+            return new PurchaseProfessionalLine { LineType = EnterPurchasesLineTypes.Transaction };
+        }
+
+        public IPurchaseEvent GetNewFinanceCharge()
+        {
+            var charge = (PurchaseEvent)GetNewItem();
+            charge.IsTaxInclusive = true;
+            return charge;
+        }
+
         public IPurchaseEventLine GetNewLine()
         {
             return new PurchaseLine();
@@ -59,6 +108,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             var discounts = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.DiscountsReceived)?.AccountId;
             debit.Lines.Add(new PurchaseLine { Description = "Discount", Amount = -discount, AccountId = discounts });
             return debit;
+        }
+
+        public void ReimburseExpenses(int purchaseEventId, int lineId)
+        {
+            var line = Records.First(r => r.Id == purchaseEventId).Lines[lineId];
+            line.IsReimbursed = !line.IsReimbursed;
+            Database.Save();
         }
 
         public void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction)
@@ -117,6 +173,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.DateOccurred = DateTime.Today;
             reversal.DueDate = DateTime.Today;
             reversal.Memo = "Reversal: " + businessEvent.EventId;
+            reversal.IsReversal = true;
             foreach (var line in reversal.Lines)
             {
                 line.Quantity = -line.Quantity;
@@ -141,6 +198,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (!IsFinanciallyEditable(item))
             {
                 yield return new ValidationResult(Severity.Error, "DateOccurred", "The date falls in a locked period.");
+            }
+            if (!string.IsNullOrWhiteSpace(purchase.SupplierInvoiceNumber) && Records.Any(r => r.Id != purchase.Id && r.CardId == purchase.CardId &&
+                    string.Equals(r.SupplierInvoiceNumber?.Trim(), purchase.SupplierInvoiceNumber.Trim(), StringComparison.OrdinalIgnoreCase)))
+            {
+                yield return new ValidationResult(Severity.Warning, "SupplierInvoiceIdentifier", "The supplier already has a bill with this invoice number.");
             }
             if (PayablesAccountId() == null && !purchase.IsHistorical)
             {

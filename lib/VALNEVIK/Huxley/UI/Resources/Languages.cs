@@ -73,6 +73,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
+        public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
         public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
         public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
         public static string Banking_CreditCard_Charges => "Charges";
@@ -250,6 +251,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_BankFeedRuleType_ReceiveMoney => "Receive Money";
         public static string Enum_BankFeedRuleType_SpendMoney => "Spend Money";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
+        public static string Enum_PurchaseRegisterStatus_OpenBill => "Open";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
         public static string Enum_Sales_Number_AU => "the sales team";
         public static string Enum_Sales_Number_NZ => "the sales team";
@@ -328,6 +330,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LinkedAccount_NoPurchasePayBillAccount => "No account has been set for paying bills. Choose one in the linked accounts for purchases before entering purchases.";
         public static string LiveSuper_Cannot_LaunchBrowser => "The web browser could not be opened.";
         public static string LinkedAccount_NoElectronicPaymentAccount => "Link an account for electronic payments first.";
         public static string LinkedAccount_NoUndepositedFundsAccount => "Link an account for undeposited funds first.";
@@ -441,6 +444,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
+        public static string PayBill_ApplyDebits => "The supplier's debits have been applied to their open bills.";
+        public static string PayBill_Payment_Memo => "Payment; {0}";
+        public static string PayBill_UnableToApplyDebits => "There were no debits to apply to open bills.";
         public static string PartPayment_PaymentDatesNeedToBeUpdated_ErrorText => "Some payment dates are before the invoice date. Update them.";
         public static string PartPayment_ScheduleMustMatchInvoiceBalance_ErrorText => "The payment schedule must add up to the invoice's balance due.";
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
@@ -673,6 +679,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string ToDoList_NoJobAssignedText => "Some lines of the order have no job. Record the order as an invoice anyway?";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";
         public static string TransferMoney_EventId_Label => "ID no.";

@@ -9,6 +9,12 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface IToDoListContainer : IObjectContainer
     {
         IEnumerable<IOpenSaleList> OpenSales { get; }
+        IEnumerable<IOpenPurchaseList> OpenPurchases { get; }
+        /// <summary>Customers' sale orders still open, oldest first.</summary>
+        IEnumerable<ISaleOrderList> SaleOrders { get; }
+        /// <summary>Purchase orders still open, oldest first.</summary>
+        IEnumerable<IPurchaseOrderList> PurchaseOrders { get; }
+        IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }
         IEnumerable<IContactAlertList> ContactAlerts { get; }

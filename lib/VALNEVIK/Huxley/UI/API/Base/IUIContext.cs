@@ -49,6 +49,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ILibraryService CreateLibraryService(string server, int port);
         System.Collections.Generic.IEnumerable<System.Version> GetInstalledServersVersions(string serverName, int portNumber);
         event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
+        /// <summary>Passes on to this context's listeners a failure heard from another context.</summary>
+        void InvokeOnDecoratorFault(DecoratorFaultArgs e);
         event EventHandler<DecoratorFaultArgs> OnDecoratorFault;
         void RetrieveFeatureSettings(Features feature);
         event EventHandler<CacheRefreshEventArgs> OnCacheRefreshEvent;

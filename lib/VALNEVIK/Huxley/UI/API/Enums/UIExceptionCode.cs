@@ -56,6 +56,13 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
+        DataOperationError,
+        BizException_UserCancelledDeleteByWarning,
+        BizException_RequestedEntityHasBeenDeleted,
+        RecordDoesNotExist = ObjectNotFound,
+        ObjectsNotFound = ObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
         RecordNotFound,
         NoDataFound,
         NoRecordsFound,
@@ -66,8 +73,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
-        CantFindComment,
-        ApplicationCacheNotLoaded,
         ObjectDoesNotExist = ObjectNotFound
     }
 }

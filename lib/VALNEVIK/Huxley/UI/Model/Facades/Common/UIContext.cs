@@ -213,6 +213,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public event EventHandler<DecoratorFaultingArgs> OnDecoratorFaulting;
 
+        public void InvokeOnDecoratorFault(DecoratorFaultArgs e)
+        {
+            OnDecoratorFaulting?.Invoke(this, new DecoratorFaultingArgs(e.Exception));
+            OnDecoratorFault?.Invoke(this, e);
+        }
+
         public event EventHandler<DecoratorFaultArgs> OnDecoratorFault;
 
         /// <summary>A session no longer used tells nobody of its faults and cache changes.</summary>
