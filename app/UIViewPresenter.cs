@@ -175,6 +175,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ESACustomise, "EasySetupAssistants.ESACustomiseController" },
             { UIViewType.ESALinkedAccounts, "EasySetupAssistants.ESABaseLinkedAccount" },
             { UIViewType.ESAPayrollCategories, "EasySetupAssistants.ESAPayrollsCategoryListController" },
+            { UIViewType.ESAPayrolls, "EasySetupAssistants.ESAPayrollsController" },
             { UIViewType.ESAPayrollsEmployeeList, "EasySetupAssistants.ESAPayrollsEmployeeListController" },
             { UIViewType.ESAPreferences, "EasySetupAssistants.ESAPreferencesController" },
             { UIViewType.ESAPurchase, "EasySetupAssistants.ESAPurchaseController" },

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
     using VALNEVIK.Huxley.API.Enums.Payroll;
     using VALNEVIK.Huxley.API.Services.Core;
     using VALNEVIK.Huxley.API.Services.Core.PerformanceImprovement;
+    using VALNEVIK.Huxley.API.Services.Entities;
     using VALNEVIK.Huxley.API.Services.PayrollAU;
     using VALNEVIK.Huxley.ApplicationServices.Container.API;
     using VALNEVIK.Huxley.Presentation.API.PresentationEntities;

@@ -178,5 +178,35 @@ namespace Huxley.Tests
                 Assert.Equal(0m, page.OpeningBalanceDiff);
             }
         }
+        [Fact]
+        public void The_payroll_page_sets_up_payroll_keeps_its_linked_accounts_and_deletes_an_unused_employee()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var session = file.Context();
+                var wages = Account(session, AccountType.Expense, SubAccountType.Expense, "6100", "Wages");
+                var salaries = Account(session, AccountType.Expense, SubAccountType.Expense, "6200", "Salaries");
+                session.CreateService<IDefaultAccountSettingsService>().UpdateDefaultAccounts(new List<IDefaultAccountSetting> { new DefaultAccount { SettingType = DefaultAccountSettingType.WagesExpense, AccountId = wages } });
+                var employee = session.CreateService<ICardService>().InsertItem(new Card { Type = CardType.Employee, Name = "Ada Clerk" });
+
+                var page = file.Open<ESAPayrollsController>(UIViewType.ESAPayrolls, new EntityInfo(null, null, EditMode.View));
+                WaitFor(() => page.DataRecord != null);
+                Assert.False(page.HasPayrollSetting());
+                Assert.True(page.CanDisplayConfirmationMessage(false));
+                Assert.Equal(new[] { "Ada Clerk" }, page.AllEmployees.Select(e => e.Name));
+                page.DefaultAccountsList.Single(a => a.SettingType == DefaultAccountSettingType.WagesExpense).BusinessObject.AccountId = salaries;
+                page.SaveChanges(new[] { page.DataRecord });
+
+                file.Reopen();
+
+                page = file.Open<ESAPayrollsController>(UIViewType.ESAPayrolls, new EntityInfo(null, null, EditMode.View));
+                WaitFor(() => page.DataRecord != null);
+                Assert.True(page.HasPayrollSetting());
+                Assert.NotEqual(0, page.GetCurrentPayrollYear());
+                Assert.Equal(salaries, page.DefaultAccounts.WagesExpenseAccount.Id);
+                Assert.True(page.DeleteEmployeeCard(employee.Id));
+                Assert.Empty(page.AllEmployees);
+            }
+        }
     }
 }

@@ -54,5 +54,11 @@ namespace VALNEVIK.Huxley.Data
 
         [JsonIgnore]
         public string Description => Name;
+
+        /// <summary>In the superannuation list a deduction category's kind gives its basis.</summary>
+        SuperannuationContributionBasis ISuperannuationPayrollCategorySummary.ContributionBasis =>
+            Type == PayrollCategoryType.SuperannuationDeductionBeforeTax ? SuperannuationContributionBasis.DeductionBeforeTax
+            : Type == PayrollCategoryType.SuperannuationDeductionAfterTax ? SuperannuationContributionBasis.DeductionAfterTaxEmployeeGuarantee
+            : ContributionBasis;
     }
 }

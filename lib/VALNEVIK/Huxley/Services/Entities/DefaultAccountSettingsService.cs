@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
@@ -21,6 +22,17 @@ namespace VALNEVIK.Huxley.Services.Entities
         public IEnumerable<IDefaultAccountSetting> GetDefaultAccounts()
         {
             return _database.Table<DefaultAccount>().Select(_database.Copy).ToList();
+        }
+
+        /// <summary>A linked account must be an account of the file that can be posted to (not a header).</summary>
+        public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
+        {
+            var accountId = (businessObject as IDefaultAccountSetting)?.AccountId;
+            var account = _database.Table<Account>().FirstOrDefault(a => a.Id == accountId);
+            if (accountId.HasValue && (account == null || account.IsHeader))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IDefaultAccountSetting.AccountId), "A linked account must be an account that can be posted to.");
+            }
         }
 
         /// <summary>The stored setting of that purpose, or an unsaved one with no account.</summary>

@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.API.Presentation.PresentationEntities
         int Id { get; }
         string Description { get; }
         PayrollCategoryType Type { get; }
+        VALNEVIK.Huxley.API.Enums.Payroll.SuperannuationContributionBasis ContributionBasis { get; }
     }
 }

@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.Entities
 {
     /// <summary>The company file's linked accounts.</summary>
-    public interface IDefaultAccountSettingsService : IServiceBase
+    public interface IDefaultAccountSettingsService : IServiceBase, IValidator
     {
         IEnumerable<IDefaultAccountSetting> GetDefaultAccounts();
         IDefaultAccountSetting GetDefaultAccount(DefaultAccountSettingType settingType);

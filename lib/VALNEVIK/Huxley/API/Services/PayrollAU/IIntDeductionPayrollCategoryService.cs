@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The deduction payroll categories of the company file.</summary>
-    public interface IIntDeductionPayrollCategoryService : IIntBusinessObjectService<IDeductionPayrollCategory>
+    public interface IIntDeductionPayrollCategoryService : IIntBusinessObjectService<IDeductionPayrollCategory>, IDeductionPayrollCategoryService
     {
     }
 }

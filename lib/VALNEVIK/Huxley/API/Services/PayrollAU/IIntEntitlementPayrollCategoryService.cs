@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The leave (entitlement) payroll categories of the company file.</summary>
-    public interface IIntEntitlementPayrollCategoryService : IIntBusinessObjectService<IEntitlementPayrollCategory>
+    public interface IIntEntitlementPayrollCategoryService : IIntBusinessObjectService<IEntitlementPayrollCategory>, IEntitlementPayrollCategoryService
     {
         IEnumerable<IBusinessRuleDescriptor> GetValidationRules();
     }

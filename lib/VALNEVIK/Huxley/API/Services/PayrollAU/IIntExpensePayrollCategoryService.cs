@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The employer expense payroll categories of the company file.</summary>
-    public interface IIntExpensePayrollCategoryService : IIntBusinessObjectService<IExpensePayrollCategory>
+    public interface IIntExpensePayrollCategoryService : IIntBusinessObjectService<IExpensePayrollCategory>, IExpensePayrollCategoryService
     {
         IEnumerable<IBusinessRuleDescriptor> GetValidationRules();
     }

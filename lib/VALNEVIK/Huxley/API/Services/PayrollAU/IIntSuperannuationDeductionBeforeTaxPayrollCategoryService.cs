@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The salary sacrifice superannuation payroll categories of the company file.</summary>
-    public interface IIntSuperannuationDeductionBeforeTaxPayrollCategoryService : IIntBusinessObjectService<ISuperannuationDeductionBeforeTaxPayrollCategory>
+    public interface IIntSuperannuationDeductionBeforeTaxPayrollCategoryService : IIntBusinessObjectService<ISuperannuationDeductionBeforeTaxPayrollCategory>, ISuperannuationDeductionBeforeTaxPayrollCategoryService
     {
     }
 }

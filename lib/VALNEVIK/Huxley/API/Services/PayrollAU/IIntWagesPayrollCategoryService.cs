@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The wages payroll categories of the company file.</summary>
-    public interface IIntWagesPayrollCategoryService : IIntBusinessObjectService<IWagesPayrollCategory>
+    public interface IIntWagesPayrollCategoryService : IIntBusinessObjectService<IWagesPayrollCategory>, IWagesPayrollCategoryService
     {
         IEnumerable<IValidationResult> PreUpdateValidation(IWagesPayrollCategory category);
     }

@@ -19,5 +19,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
         public string Description => BusinessObject.Description;
 
         public PayrollCategoryType Type => BusinessObject.Type;
+
+        public VALNEVIK.Huxley.API.Enums.Payroll.SuperannuationContributionBasis ContributionBasis => BusinessObject.ContributionBasis;
     }
 }
