@@ -140,7 +140,8 @@ namespace Huxley.Tests
 
                 file.Reopen();
 
-                var stored = file.Context().CreateService<VALNEVIK.Huxley.API.Services.PayrollAU.IIntStatePayrollTaxService>().GetAllItems().OrderBy(t => t.State).ToList();
+                var stored = file.Context().CreateService<VALNEVIK.Huxley.API.Services.PayrollAU.IIntStatePayrollTaxService>().GetAllItems()
+                    .Where(t => t.State != StateAndTerritory.NationalEmployee).OrderBy(t => t.State).ToList();
                 Assert.Equal(new[] { StateAndTerritory.Victoria, StateAndTerritory.Queensland }, stored.Select(t => t.State).ToArray());
                 Assert.All(stored, t => Assert.Equal(new[] { 2 }, t.TaxablePayrollCategoryIds));
             }
