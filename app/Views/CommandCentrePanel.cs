@@ -26,6 +26,9 @@ namespace VALNEVIK.Huxley.App.Views
             (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
         };
 
+        /// <summary>The screens that enter a record open on a new one.</summary>
+        private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment" };
+
         private readonly CommandCentreController _controller;
 
         public CommandCentrePanel(CommandCentreController controller)
@@ -42,7 +45,7 @@ namespace VALNEVIK.Huxley.App.Views
                     if (Enum.TryParse(name, out UIViewType viewType))
                     {
                         var button = new Button { Text = SplitWords(name), Width = 160, Height = 48, Name = name, Enabled = UIViewPresenter.GetControllerType(viewType) != null };
-                        button.Click += (s, e) => _controller.Context.Presenter.ShowUIView(viewType, EntityInfo.Empty);
+                        button.Click += (s, e) => _controller.Context.Presenter.ShowUIView(viewType, NewRecordScreens.Contains(name) ? new EntityInfo(EditMode.New) : EntityInfo.Empty);
                         buttons.Controls.Add(button);
                     }
                 }

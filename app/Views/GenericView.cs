@@ -71,7 +71,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     foreach (DataGridViewColumn column in _grid.Columns)
                     {
-                        var property = itemType.GetProperty(column.DataPropertyName);
+                        var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
                         column.Visible = property == null || IsModelProperty(property);
                     }
                 };
@@ -213,7 +213,7 @@ namespace VALNEVIK.Huxley.App.Views
         private Control CreateFields(IUIObject record)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p)))
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;
