@@ -188,6 +188,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HistoricalSale, "SalesAndPurchases.HistoricalSaleController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportExport, "ImportExport.ImportExportController" },
             { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
             { UIViewType.ImportRetailManagerErrorPage, "ImportExportForms.ImportRetailManagerErrorPageController" },
             { UIViewType.InProductMessaging, "ProductMessage.InProductMessagingNotificationController" },

@@ -11,7 +11,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
         Processing,
         Cancelled,
         Completed,
-        Failed
+        Failed,
+        Created
     }
     /// <summary>
     /// Shows how TotalCount was found: not set, a line count, counting, or a full count.

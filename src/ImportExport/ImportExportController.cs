@@ -554,7 +554,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                 foreach (var type in subTypes)
                 {
                     //Don't add ContaxCode option if PE
-                    if (type == ImportExportSubTypes.ContaxCode && ProductCode == ProductCode.MYOBPFM)
+                    if (type == ImportExportSubTypes.ContaxCode && ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         //do nothing
                     }
@@ -734,13 +734,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             var sourceJournals = new List<SourceJournal>();
             sourceJournals.Add(SourceJournal.GeneralJournal);
             sourceJournals.Add(SourceJournal.CashBook);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 sourceJournals.Add(SourceJournal.Invoices);
             }
             sourceJournals.Add(SourceJournal.CashDisbursements);
             sourceJournals.Add(SourceJournal.CashReceipts);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 sourceJournals.Add(SourceJournal.BillsAndOnlineBanking);
             }
@@ -753,12 +753,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             var productProfile = Context.ProductProfile;
             var disbursementJournalTypes = new List<DisbursementJournalType>();
             disbursementJournalTypes.Add(DisbursementJournalType.None);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 disbursementJournalTypes.Add(DisbursementJournalType.CashExpenses);
             }
             disbursementJournalTypes.Add(DisbursementJournalType.SupplierPayments);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 // Tax agency payments on their own are not offered in the ANZ region, but the
                 // combined supplier and tax agency entry is.
@@ -779,7 +779,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             receiptJournalTypes.Add(ReceiptJournalType.None);
             receiptJournalTypes.Add(ReceiptJournalType.CashSales);
             receiptJournalTypes.Add(ReceiptJournalType.CustomerReceipts);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 receiptJournalTypes.Add(ReceiptJournalType.RefundsAndInvoiceSettlements);
             }
@@ -824,7 +824,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             exportTypes.Add(ImportExportTypes.Account);
             exportTypes.Add(ImportExportTypes.Item);
             exportTypes.Add(ImportExportTypes.CustomList);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 exportTypes.Add(ImportExportTypes.Job);
                 if (productProfile.ProductCode != ProductCode.VALNEVIKRetailManager)
@@ -834,7 +834,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                 }
             }
 
-            if (productProfile.ProductCode != ProductCode.MYOBPFM && productProfile.ProductCode != ProductCode.VALNEVIKRetailManager &&
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM && productProfile.ProductCode != ProductCode.VALNEVIKRetailManager &&
                 productProfile.ComplianceRegion != ComplianceRegion.ANZ)
             {
                 exportTypes.Add(ImportExportTypes.Timesheet);
@@ -842,7 +842,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             exportTypes.Add(ImportExportTypes.Journal);
             exportTypes.Add(ImportExportTypes.CashPayment);
             exportTypes.Add(ImportExportTypes.CashReceipts);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 exportTypes.Add(ImportExportTypes.InventoryAdj);
             }
@@ -850,7 +850,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             exportTypes.Add(ImportExportTypes.Card);
             exportTypes.Add(ImportExportTypes.ContactLog);
             exportTypes.Add(ImportExportTypes.Sale);
-            if (productProfile.ProductCode != ProductCode.MYOBPFM)
+            if (productProfile.ProductCode != ProductCode.VALNEVIKPFM)
             {
                 exportTypes.Add(ImportExportTypes.Purchase);
             }
@@ -917,7 +917,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     subTypes.Add(ImportExportSubTypes.ServiceSale);
                     subTypes.Add(ImportExportSubTypes.ItemSale);
                     subTypes.Add(ImportExportSubTypes.ProfessionalSale);
-                    if (productProfile.ProductCode != ProductCode.MYOBPFM && productProfile.ProductCode != ProductCode.VALNEVIKRetailManager)
+                    if (productProfile.ProductCode != ProductCode.VALNEVIKPFM && productProfile.ProductCode != ProductCode.VALNEVIKRetailManager)
                     {
                         subTypes.Add(ImportExportSubTypes.TimeBillingSale);
                     }
@@ -931,7 +931,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     break;
                 case ImportExportTypes.TaxCode:
                     subTypes.Add(ImportExportSubTypes.NonContaxCode);
-                    if (ProductCode != ProductCode.MYOBPFM)
+                    if (ProductCode != ProductCode.VALNEVIKPFM)
                     {
                         subTypes.Add(ImportExportSubTypes.ContaxCode);
                     }
@@ -1374,9 +1374,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
 
             foreach (var result in ValidateMappings(DataRecord))
             {
-                validationCodes.Add(result.Code);
+                validationCodes.Add((ValidationCodes)result.Code);
 
-                switch (result.Code)
+                switch ((ValidationCodes)result.Code)
                 {
                     case ValidationCodes.MappedPropertiesMustBeSet:
                         if (result.Parameters != null && result.Parameters.Any(x => x is ImportExportAttributeName))
@@ -1384,20 +1384,20 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                             var p = (ImportExportAttributeName)result.Parameters.First(x => x is ImportExportAttributeName);
                             messages.Add(
                                 String.Format(
-                                    result.Code.GetLocalisedText(Context.ProductProfile), p.GetLocalisedText(Context.ProductProfile)));
+                                    ((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile), p.GetLocalisedText(Context.ProductProfile)));
                         }
                         else if (result.Parameters != null && result.Parameters.Length > 0)
                         {
                             messages.Add(
                                 string.Format(
-                                    result.Code.GetLocalisedText(Context.ProductProfile),
+                                    ((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile),
                                     result.Parameters[0]));
                         }
                         else
                         {
                             messages.Add(
                                 string.Format(
-                                    result.Code.GetLocalisedText(Context.ProductProfile),
+                                    ((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile),
                                     result.PropertyName));
                         }
 
@@ -1434,14 +1434,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                             }
 
                             messages.Add(
-                                string.Format(result.Code.GetLocalisedText(Context.ProductProfile).Trim(),
+                                string.Format(((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile).Trim(),
                                     stringBuilder.ToString()));
                         }
                         else
                         {
                             messages.Add(
                                 string.Format(
-                                    result.Code.GetLocalisedText(Context.ProductProfile),
+                                    ((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile),
                                     result.PropertyName));
                         }
 
@@ -1449,7 +1449,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
 
                     default:
                         messages.Add(
-                            result.Code.GetLocalisedText(Context.ProductProfile));
+                            ((ValidationCodes)result.Code).GetLocalisedText(Context.ProductProfile));
                         break;
                 }
             }
@@ -1477,7 +1477,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                 if (!task.IsCanceled)
                     if (task.Exception != null)
                     {
-                        var error = task.Exception;
+                        Exception error = task.Exception;
                         // Task exceptions arrive wrapped. Only the first inner exception is passed
                         // on.
                         if (error is AggregateException)
@@ -1544,7 +1544,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     break;
                 case ImportExportSubTypes.Customer:
                     result.Add(new PremierOnlyField(85, "Picture", "CardImage", true, false));
-                    if (Context.ProductProfile.ProductCode != ProductCode.MYOBPFM)
+                    if (Context.ProductProfile.ProductCode != ProductCode.VALNEVIKPFM)
                     {
                         result.Add(new PremierOnlyField(110, "Expiry Date"));
                     }
@@ -1603,7 +1603,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
             switch (DataRecord.ImportSubType)
             {
                 case ImportExportSubTypes.Account:
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("AccountType");
                         result.Add("BankingDetails.BankDetails.BankNumber");
@@ -1624,7 +1624,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     break;
                 case ImportExportSubTypes.Customer:
                     //card standard ui mode card mapping property displayed in bank tab(Tooltip for BSB and Bank account number)
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("NumberOfDaysForDiscount");
                         result.Add("DiscountForEarlyPayment");
@@ -1642,7 +1642,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     }
                     break;
                 case ImportExportSubTypes.Supplier:
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("BankNumber");
                         result.Add("AccountNumber");
@@ -1654,7 +1654,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     break;
                 case ImportExportSubTypes.EmployeeCard:
                     result.Add("Memo");
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("NumberOfBankAccounts");
                         result.Add("BankNumber");
@@ -1702,7 +1702,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     result.Add("IsYearEndAdjustment");
                     break;
                 case ImportExportSubTypes.MiscellaneousSale:
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("DiscountDays");
                         result.Add("Discount");
@@ -1710,7 +1710,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     }
                     break;
                 case ImportExportSubTypes.ProfessionalSale:
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("DiscountDays");
                         result.Add("Discount");
@@ -1721,7 +1721,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                 case ImportExportSubTypes.ServiceSale:
                     result.Add("TaxAmount");
                     result.Add("FreightTaxAmount");
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("DiscountDays");
                         result.Add("Discount");
@@ -1731,7 +1731,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                 case ImportExportSubTypes.ItemSale:
                     result.Add("TaxAmount");
                     result.Add("FreightTaxAmount");
-                    if (productProfile.ProductCode == ProductCode.MYOBPFM)
+                    if (productProfile.ProductCode == ProductCode.VALNEVIKPFM)
                     {
                         result.Add("DiscountDays");
                         result.Add("Discount");

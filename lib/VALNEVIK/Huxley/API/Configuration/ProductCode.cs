@@ -44,5 +44,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Retail,
         Lagos,
         PayrollFM,
+        VALNEVIKPFM,
+        VALNEVIKRetailManager,
     }
 }

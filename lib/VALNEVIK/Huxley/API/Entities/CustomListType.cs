@@ -23,5 +23,6 @@ namespace VALNEVIK.Huxley.API.Entities
         PersonalCustomList = Personal,
         CstEmployee = Employee,
         CstPersonal = Personal,
+        EmployeeDetails = Employee,
     }
 }

@@ -6,6 +6,12 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IIntCompanyPreferences : ICompanyPreferences
     {
         bool UseMultiCurrency2 { get; set; }
+        /// <summary>Delete a purchase quote once it is made an order or a bill.</summary>
+        bool DeletePOQuote { get; set; }
+        /// <summary>Warn when a bill is entered for a supplier with no ABN (Australian files only).</summary>
+        bool WarnVendorHasNoABN { get; set; }
+        /// <summary>Account numbers are entered as they are kept, not formatted as numbers.</summary>
+        bool UseAlphaAccountIdentifier { get; set; }
         bool ChangeableTransactions { get; set; }
         bool UseAccountantLinkCode { get; set; }
         bool UseDailyAgeing { get; set; }

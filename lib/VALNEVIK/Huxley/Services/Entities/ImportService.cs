@@ -224,7 +224,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        private class ImportRecordResult : IImportResult
+        internal class ImportRecordResult : IImportResult
         {
             public ImportRecordResult(IList<IValidationResult> results, IEnumerable<string> lines)
             {

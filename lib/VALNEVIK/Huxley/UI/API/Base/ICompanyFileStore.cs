@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T GetUpdatedIUIObject<T>(object key, T uiObject);
         void SetIUIObjectViaListOfProperties(object uiObject, object key);
         string GetString(object key, string defaultValue);
+        string GetString(object key);
         void SetString(object key, string value);
         object GetObject(object key, object defaultValue);
     }

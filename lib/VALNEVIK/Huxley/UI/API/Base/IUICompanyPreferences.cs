@@ -9,6 +9,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUICompanyPreferences
     {
         bool UseMultiCurrency2 { get; }
+        bool DeletePOQuote { get; }
+        bool WarnVendorHasNoABN { get; }
+        bool UseAlphaAccountIdentifier { get; }
         bool UseMultiCurrency { get; }
         bool ChangeableTransactions { get; }
         bool UseAccountantLinkCode { get; }

@@ -37,6 +37,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ProductCode ProductCode { get; set; } = ProductCode.Premier;
         public string CurrencyCode { get; set; } = "AUD";
         public bool UseMultiCurrency2 { get; set; }
+        public bool DeletePOQuote { get; set; }
+        public bool WarnVendorHasNoABN { get; set; }
+        public bool UseAlphaAccountIdentifier { get; set; }
         public bool UseMultiCurrency => UseMultiCurrency2;
         public bool UseAccountantLinkCode { get; set; }
         public bool UseLiveCurrencyRates { get; set; }

@@ -49,6 +49,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public string GetString(object key, string defaultValue) => Get(key, defaultValue);
 
+        public string GetString(object key) => Get(key, (string)null);
+
         public void SetString(object key, string value) => Set(key, value);
 
         public int? GetInt(object key) => Get<int?>(key, null);

@@ -33,6 +33,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
+
+        public IUICompanyPreferences HuxleyCompanyPreferences => ParentContext.HuxleyCompanyPreferences;
         public IUIUserPreferences UserPreferences => ParentContext.UserPreferences;
         public IUICompanySendEmailProfile CompanySendEmailProfile => ParentContext.CompanySendEmailProfile;
         public IUIViewPresenter Presenter => ParentContext.Presenter;

@@ -7,8 +7,9 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport
     /// <summary>Imports a data file exported by the retail point-of-sale program.</summary>
     public interface IRetailManagerImportService : IServiceBase
     {
-        object OpenData(Stream stream);
-        string GetHeader(object data);
-        IEnumerable<IImportResult> ImportData(object data, bool stopOnError);
+        event ImportRetailManagerProgress ImportRetailManagerProgress;
+        IImportExportContext OpenData(Stream stream);
+        string GetHeader(IImportExportContext data);
+        IEnumerable<IImportResult> ImportData(IImportExportContext data, bool stopOnError);
     }
 }

@@ -16,6 +16,36 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
         }
 
+        public bool DeletePOQuote
+        {
+            get { return BusinessObject.DeletePOQuote; }
+            set
+            {
+                BusinessObject.DeletePOQuote = value;
+                OnPropertyChanged(nameof(DeletePOQuote));
+            }
+        }
+
+        public bool WarnVendorHasNoABN
+        {
+            get { return BusinessObject.WarnVendorHasNoABN; }
+            set
+            {
+                BusinessObject.WarnVendorHasNoABN = value;
+                OnPropertyChanged(nameof(WarnVendorHasNoABN));
+            }
+        }
+
+        public bool UseAlphaAccountIdentifier
+        {
+            get { return BusinessObject.UseAlphaAccountIdentifier; }
+            set
+            {
+                BusinessObject.UseAlphaAccountIdentifier = value;
+                OnPropertyChanged(nameof(UseAlphaAccountIdentifier));
+            }
+        }
+
         public bool UseMultiCurrency2
         {
             get { return BusinessObject.UseMultiCurrency2; }

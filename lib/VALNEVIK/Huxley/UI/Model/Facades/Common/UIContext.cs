@@ -115,6 +115,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanyPreferences CompanyPreferences => new UICompanyPreferences(Settings);
 
+        public IUICompanyPreferences HuxleyCompanyPreferences => CompanyPreferences;
+
         public IUIUserPreferences UserPreferences => new UI.Model.Facades.Users.UIUserPreferences(Settings);
 
         public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;

@@ -9,7 +9,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
             Recorded,
             Quick,
             Recur,
-            Save
+            Save,
+            Imported
         }
 
         public enum LendingHubAction

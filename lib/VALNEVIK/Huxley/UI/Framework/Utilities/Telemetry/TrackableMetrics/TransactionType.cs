@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TrackableMetrics
     public enum TransactionType
     {
         InvoicePayment,
-        Sale
+        Sale,
+        Invoice
     }
 }

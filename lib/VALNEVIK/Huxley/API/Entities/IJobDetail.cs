@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The kind of record the export of jobs writes; no export of it is stored here.</summary>
+    public interface IJobDetail : IBusinessObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>The kind of record the export of sales writes; no export of it is stored here.</summary>
+    public interface ISaleDetail : IBusinessObject
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport
+{
+    public delegate void ExportToCeeDataProgress(object sender, ImportProgressEventArgs args);
+}
