@@ -5,8 +5,10 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport;
 using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
 using VALNEVIK.Huxley.API.Services.ImportExport;
+using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Search;
 using VALNEVIK.Huxley.UI.Utilities;
 using ValidationCodes = VALNEVIK.Huxley.UI.Controllers.ImportExport.ValidationCodes;
 
@@ -14,7 +16,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ImportExport
 {
     public class UIImportExportSettings : UIObject<IImportExportSettings>, IImportExportSettings
     {
-        public UIImportExportSettings()
+        /// <summary>Settings of a screen opened without a record: no file or kind chosen yet.</summary>
+        public UIImportExportSettings() : base(new ImportExportSettings { ExportCriteria = new ExportFilter() })
         {
         }
 

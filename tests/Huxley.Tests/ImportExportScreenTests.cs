@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.ImportExport;
+using VALNEVIK.Huxley.Utilities;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class ImportExportScreenTests
+    {
+        private static ImportExportController ImportCustomers(OpenCompanyFile file, string fileName)
+        {
+            var screen = file.Open<ImportExportController>(UIViewType.ImportExport, new EntityInfo(EditMode.New));
+            screen.DataRecord.ImportType = ImportExportTypes.Card;
+            screen.DataRecord.ImportSubType = ImportExportSubTypes.Customer;
+            screen.DataRecord.ImportFileName = fileName;
+            screen.DataRecord.ImportFileFormat = ImportExportFormat.Comma;
+            screen.DataRecord.ImportFirstLineContent = ImportExportFirstLine.Header;
+            screen.DataRecord.ImportLogFileName = Path.Combine(file.Folder, "importlog.txt");
+            screen.AutoMatchImportMappings();
+            return screen;
+        }
+
+        [Fact]
+        public void Customers_exported_from_the_screen_are_imported_again_from_its_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var cards = file.Context().CreateService<ICardService>();
+                cards.InsertItem(new Card { Type = CardType.Customer, Name = "Harbour Cafe, Pier 3", CardID = "C001" });
+                cards.InsertItem(new Card { Type = CardType.Supplier, Name = "Dockside Deli", CardID = "S001" });
+                var export = file.Open<ImportExportController>(UIViewType.ImportExport, new EntityInfo(EditMode.New));
+                export.DataRecord.ImportExportType = ImportExportTypes.Card;
+                export.DataRecord.ImportExportSubType = ImportExportSubTypes.Customer;
+                var fields = export.GetAvailableFieldsForExport();
+                var exported = Path.Combine(file.Folder, export.DataRecord.FileName);
+                export.DataRecord.FileName = exported;
+                export.DataRecord.IsCommaDelimited = true;
+                export.DataRecord.ExportFields.AddRange(fields.Where(f => f.ImportExportAttribute == ImportExportAttributeName.Card_CardID || f.ImportExportAttribute == ImportExportAttributeName.Card_Name));
+                export.ExportFile();
+                Assert.True(export.Success);
+                Assert.Equal(new[] { "Card ID,Co./Last Name", "C001,\"Harbour Cafe, Pier 3\"" }, File.ReadAllLines(exported));
+                file.Reopen();
+                cards = file.Context().CreateService<ICardService>();
+                cards.DeleteItem(cards.GetAllItems().Single(c => c.CardID == "C001").Id);
+
+                var import = ImportCustomers(file, exported);
+                var tracker = import.ImportFile();
+                tracker.WaitForImportToComplete();
+                Assert.Equal(ImportStatus.Completed, tracker.Status);
+
+                file.Reopen();
+                var customer = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Card>().Single(c => c.Type == CardType.Customer);
+                Assert.Equal(("Harbour Cafe, Pier 3", "C001"), (customer.Name, customer.CardID));
+                Assert.StartsWith("1 records imported without errors.", File.ReadAllText(import.DataRecord.ImportLogFileName));
+            }
+        }
+
+        [Fact]
+        public void A_refused_row_is_logged_and_an_unmatched_name_is_reported_before_importing()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var importFile = Path.Combine(file.Folder, "CUST.TXT");
+                File.WriteAllText(importFile, "Card ID,Co./Last Name\nC001,Harbour Cafe\nC002,\nC001,Dockside Deli\n");
+                var screen = ImportCustomers(file, importFile);
+                var tracker = screen.ImportFile();
+                tracker.WaitForImportToComplete();
+                Assert.Equal((1, 2), (screen.DataRecord.ImportRecordsWithoutError, screen.DataRecord.ImportRecordsSkipped));
+                var log = File.ReadAllText(screen.DataRecord.ImportLogFileName);
+                Assert.Contains("2 records skipped.", log);
+                Assert.Contains("C001,Dockside Deli", log);
+
+                File.WriteAllText(importFile, "Card ID,Surname\nC003,Harbour Cafe\n");
+                file.Reopen();
+                var unmatched = ImportCustomers(file, importFile);
+                Assert.Equal(new[] { "Co./Last Name must be matched to a column of the import file." }, unmatched.ValidateImportMappings(out var codes));
+                Assert.Equal(ValidationCodes.MappedPropertiesMustBeSet, codes.Single());
+            }
+        }
+    }
+}
