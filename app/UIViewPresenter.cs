@@ -4,8 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Authorisation;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.App
 {
@@ -49,7 +55,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestore, "BackupRestore.BackupController" },
             { UIViewType.BackupRestoreConfirmation, "BackupRestore.BackupAlertAdviseController" },
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
+            { UIViewType.BankFeedRule, "Banking.BankFeeds.BankFeedsTransactionRuleDetailController" },
             { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
+            { UIViewType.BankFeedsFindTransaction, "Banking.BankFeeds.BankFeedsFindTransactionController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
             { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
@@ -58,6 +66,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BASLink, "Accounts.BASLinkController" },
             { UIViewType.BASLinkFormSelection, "Accounts.BASLinkFormSelectionController" },
             { UIViewType.BuildAssemblies, "InventoryItems.BuildItemController" },
+            { UIViewType.BuildItemRecap, "CashTransactions.BuildItemRecapController" },
             { UIViewType.BusinessCalendar, "Setup.BusinessCalendarController" },
             { UIViewType.BusinessInsights, "Accounts.BusinessInsightsCashPositionController" },
             { UIViewType.BusinessInsightsAccounts, "Accounts.BusinessInsights.BusinessInsightsAccountsController" },
@@ -185,9 +194,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.GetStatementConnectBankAccount, "Banking.GetStatementConnectBankAccountController" },
             { UIViewType.GetStatementGetBankFileName, "Banking.GetStatementGetBankFileNameController" },
             { UIViewType.HistoricalPurchase, "SalesAndPurchases.HistoricalPurchaseController" },
+            { UIViewType.HistoricalPurchaseRecap, "CashTransactions.HistoricalPurchaseRecapController" },
             { UIViewType.HistoricalSale, "SalesAndPurchases.HistoricalSaleController" },
+            { UIViewType.HistoricalSaleRecap, "CashTransactions.HistoricalSaleRecapController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
+            { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
             { UIViewType.ImportExport, "ImportExport.ImportExportController" },
             { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
             { UIViewType.ImportRetailManagerErrorPage, "ImportExportForms.ImportRetailManagerErrorPageController" },
@@ -197,6 +210,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InTrayLinkToExisting, "InTray.LinkExistingBillController" },
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.InventoryAdjustment, "InventoryItems.AdjustInventoryController" },
+            { UIViewType.InventoryAdjustmentRecap, "CashTransactions.InventoryAdjustmentRecapController" },
             { UIViewType.InventoryItem, "InventoryItems.InventoryItemController" },
             { UIViewType.ItemAdvanceSearch, "InventoryItems.ItemAdvanceSearchController" },
             { UIViewType.ItemCopyFromSummary, "InventoryItems.ItemCopyFromSummaryController" },
@@ -242,8 +256,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
+            { UIViewType.PayBillHelperRecap, "CashTransactions.PayBillHelperRecapController" },
+            { UIViewType.PayBillRecap, "CashTransactions.PayBillRecapController" },
+            { UIViewType.PayEmployeeRecap, "CashTransactions.PayEmployeeRecapController" },
+            { UIViewType.PayEmployeeTemplateRecapTransaction, "CashTransactions.PayEmployeeTemplateRecapARLiveController" },
             { UIViewType.PayEmployees, "Payroll.ProcessPayroll.PayEmployeeController" },
             { UIViewType.PayLeaveInAdvanceParameters, "Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController" },
+            { UIViewType.PayLiabilitiesRecap, "CashTransactions.PayLiabilitiesRecapController" },
             { UIViewType.PaymentDetail_CardPaymentDetails, "PaymentDetail.CardPaymentDetailsController" },
             { UIViewType.PaymentDetails, "Banking.PaymentDetailsController" },
             { UIViewType.PaymentDetailsBank, "PaymentDetail.PaymentDetailsBankController" },
@@ -253,11 +272,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaymentOptions, "Sales.PaymentOptionsController" },
             { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
             { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
+            { UIViewType.PayRefundRecap, "CashTransactions.PayRefundRecapController" },
             { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },
             { UIViewType.PayRunFilterDetails, "Payroll.ProcessPayroll.ARLive.PayRunAdvancedFilterController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
+            { UIViewType.PaySuperannuationRecap, "CashTransactions.PaySuperannuationRecapController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },
             { UIViewType.PreferencesUIForm, "Setup.PreferencesController" },
@@ -295,14 +316,21 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
+            { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
+            { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
             { UIViewType.PurchasesLinkedAccounts, "Setup.PurchasesLinkedAccountsController" },
             { UIViewType.ReceivableAnalysis, "Cards.AgedReceivableAnalysisController" },
             { UIViewType.ReceiveMoney, "Banking.ReceiveMoneyController" },
             { UIViewType.ReceiveMoneyHelperRecap, "CashTransactions.ReceiveMoneyHelperRecapController" },
+            { UIViewType.ReceiveMoneyRecap, "CashTransactions.ReceiveMoneyRecapController" },
             { UIViewType.ReceivePayment, "Sales.ReceivePaymentController" },
+            { UIViewType.ReceivePaymentHelperRecap, "CashTransactions.ReceivePaymentHelperRecapController" },
+            { UIViewType.ReceivePaymentRecap, "CashTransactions.ReceivePaymentRecapController" },
+            { UIViewType.ReceiveRefundRecap, "CashTransactions.ReceiveRefundRecapController" },
             { UIViewType.Reconcile, "Banking.ReconcileAccountsController" },
             { UIViewType.RecordJournal, "RecordJournal.RecordJournalController" },
+            { UIViewType.RecordJournalRecap, "CashTransactions.RecordJournalRecapController" },
             { UIViewType.RecurringPurchasesList, "ToDoList.RecurringPurchasesListController" },
             { UIViewType.RecurringTransactions, "RecurringTransactions.RecurringTransactionsController" },
             { UIViewType.RecurringTransactionSchedule, "RecurringTransactions.RecurringTransactionScheduleController" },
@@ -332,7 +360,10 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RestorePassword, "BackupRestore.RestorePasswordController" },
             { UIViewType.ReviewPaySlips, "Payroll.ReviewPaySlipsController" },
             { UIViewType.ReviewReportableTransactions, "Purchases.ReviewReportableTransactionsController" },
+            { UIViewType.SaleEventRecap, "CashTransactions.SaleEventRecapController" },
+            { UIViewType.SaleHelperRecap, "CashTransactions.SaleHelperRecapController" },
             { UIViewType.SaleInvoice, "Sales.EnterSalesController" },
+            { UIViewType.SaleOrderRecap, "CashTransactions.SaleOrderRecapController" },
             { UIViewType.SaleInvoiceView, "Sales.EnterSalesInvoiceController" },
             { UIViewType.SaleOrderView, "Sales.EnterSalesOrderController" },
             { UIViewType.SaleQuoteView, "Sales.EnterSalesQuoteController" },
@@ -345,6 +376,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SentEmailLog, "SmartEmail.SentEmailLogController" },
             { UIViewType.SetItemPricesList, "InventoryItems.SetItemPricesListController" },
             { UIViewType.SetItemPricesShortcut, "InventoryItems.SetItemPricesShortcutController" },
+            { UIViewType.SettlePurchaseReturnRecap, "CashTransactions.SettlePurchaseReturnRecapController" },
+            { UIViewType.SettleSaleReturnRecap, "CashTransactions.SettleSaleReturnRecapController" },
             { UIViewType.ShippingMethod, "SalesAndPurchases.ShippingMethodController" },
             { UIViewType.ShippingMethodList, "SalesAndPurchases.ShippingMethodListController" },
             { UIViewType.SingleTouchPayroll, "Payroll.SingleTouchPayrollController" },
@@ -353,6 +386,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SingleTouchPayrollReadinessCheckView, "Payroll.SingleTouchPayrollReadinessCheckController" },
             { UIViewType.SpendMoney, "Banking.SpendMoneyController" },
             { UIViewType.SpendMoneyHelperRecap, "CashTransactions.SpendMoneyHelperRecapController" },
+            { UIViewType.SpendMoneyRecap, "CashTransactions.SpendMoneyRecapController" },
             { UIViewType.SplitPayments, "Sales.SplitPaymentsController" },
             { UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionAfterTaxPayrollCategoryController" },
             { UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionBeforeTaxPayrollCategoryController" },
@@ -376,6 +410,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TransactionExchangeRate, "Currency.TransactionExchangeRateController" },
             { UIViewType.TransactionJournal, "CashTransactions.TransactionJournalController" },
             { UIViewType.TransferMoney, "Accounts.TransferMoneyController" },
+            { UIViewType.TransferMoneyRecap, "CashTransactions.TransferMoneyRecapController" },
             { UIViewType.UACUserDetails, "Users.UAC.UACUserDetailsController" },
             { UIViewType.UACUserSelection, "Users.UAC.UACUserSelectionController" },
             { UIViewType.UnmatchedStatementTransactions, "Banking.UnmatchedStatementTransactionsController" },
@@ -453,6 +488,9 @@ namespace VALNEVIK.Huxley.App
             if (companyFile != null)
             {
                 IsForcedCompanyLogout = false;
+                // The onboarding helper serves the screens of the file now open.
+                var session = GetNewContext(UIViewType.CSMDIParent);
+                FlareHelper.InitializeFlareUtility(this, session, new IdamAuthenticator(IdamClient.Instance, session));
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -548,6 +586,13 @@ namespace VALNEVIK.Huxley.App
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
+                if (controller is UI.Controllers.Sales.EnterSalesController host)
+                {
+                    // The enter sales screen holds the quote, order or invoice screen that the sale asks for.
+                    var saleView = SaleView(host, entityInfo);
+                    controller.Dispose();
+                    return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
+                }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
                     // The load tax tables screen asks and tells through its own view interface.
@@ -572,6 +617,15 @@ namespace VALNEVIK.Huxley.App
             view.FormClosed += (sender, e) => _views.Remove(view);
             view.Disposed += (sender, e) => _views.Remove(view);
             return view;
+        }
+
+        private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)
+        {
+            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
+                : typeof(ISaleOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleOrder
+                : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
+                : EnterSalesFormType.SaleInvoice;
+            return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)
