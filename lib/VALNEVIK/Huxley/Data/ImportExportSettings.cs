@@ -13,6 +13,9 @@ namespace VALNEVIK.Huxley.Data
         public string ImportLogFileName { get; set; }
         public ImportFileFormat ImportFileFormat { get; set; }
         public ImportFirstLine ImportFirstLineContent { get; set; }
+        public ImportExportFormat ImportExportFormat => (ImportExportFormat)ImportFileFormat;
+        public ImportExportFirstLine ImportExportFirstLine => (ImportExportFirstLine)ImportFirstLineContent;
+        public DuplicateCheckMode ImportDuplicateCheckMode { get; set; }
         public ImportExportSubTypes ImportExportSubType { get; set; }
         public ImportExportTypes ImportExportType { get; set; }
         public ImportExportTypes ImportType { get; set; }

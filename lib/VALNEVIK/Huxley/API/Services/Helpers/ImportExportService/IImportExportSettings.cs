@@ -12,6 +12,9 @@ namespace VALNEVIK.Huxley.API.Services.Helpers.ImportExportService
         string ImportLogFileName { get; set; }
         ImportFileFormat ImportFileFormat { get; set; }
         ImportFirstLine ImportFirstLineContent { get; set; }
+        ImportExportFormat ImportExportFormat { get; }
+        ImportExportFirstLine ImportExportFirstLine { get; }
+        DuplicateCheckMode ImportDuplicateCheckMode { get; set; }
         ImportExportSubTypes ImportExportSubType { get; set; }
         ImportExportTypes ImportExportType { get; set; }
         ImportExportTypes ImportType { get; set; }

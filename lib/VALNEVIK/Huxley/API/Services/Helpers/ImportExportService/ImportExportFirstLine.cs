@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Services.Helpers.ImportExportService
     public enum ImportExportFirstLine
     {
         Data = ImportFirstLine.Data,
-        Header = ImportFirstLine.OutOrderHeader
+        Header = ImportFirstLine.OutOrderHeader,
+        HeaderLine = Header
     }
 }

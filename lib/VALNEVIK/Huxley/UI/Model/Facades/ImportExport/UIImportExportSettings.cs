@@ -57,6 +57,20 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ImportExport
             set { ImportFirstLineContent = (ImportExportFirstLine)value; }
         }
 
+        public ImportExportFormat ImportExportFormat => ImportFileFormat;
+
+        public ImportExportFirstLine ImportExportFirstLine => ImportFirstLineContent;
+
+        public DuplicateCheckMode ImportDuplicateCheckMode
+        {
+            get { return BusinessObject.ImportDuplicateCheckMode; }
+            set
+            {
+                BusinessObject.ImportDuplicateCheckMode = value;
+                OnPropertyChanged(nameof(ImportDuplicateCheckMode));
+            }
+        }
+
         public IExportJournalCriteria JournalCriteria => BusinessObject.ExportCriteria as IExportJournalCriteria;
 
         public string ImportFileName
