@@ -23,7 +23,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         public string ExportToCeeData(DateTime fromDate, DateTime toDate, string collection)
         {
             var accounts = _database.Table<Account>().ToDictionary(a => a.Id);
-            var lines = _database.Table<JournalTransaction>().Where(j => !j.IsVoid && j.Date >= fromDate.Date && j.Date <= toDate.Date).OrderBy(j => j.Date).ToList();
+            var lines = new PresentationFindTransactionService(_database).PostedLines().Where(j => !j.IsVoid && j.Date >= fromDate.Date && j.Date <= toDate.Date).OrderBy(j => j.Date).ToList();
             if (!lines.Any())
             {
                 return string.Empty;

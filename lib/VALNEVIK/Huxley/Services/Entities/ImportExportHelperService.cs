@@ -37,7 +37,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 ExportCriteria = GetNewExportCriterias(),
                 ImportService = new ImportService(_database),
-                ReceiveFromAccountantService = new ReceiveFromAccountantService(_database)
+                ReceiveFromAccountantService = new ReceiveFromAccountantService(_database),
+                ImportRetailManagerService = new RetailManagerImportService(_database)
             };
         }
 
@@ -52,7 +53,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var prefix = domainType == typeof(IAccountDetails) ? "Account_" : domainType == typeof(ICardDetail) ? "Card_"
                 : domainType == typeof(IItemDetail) ? "Item_" : domainType == typeof(ITransactionJournalDetail) ? "JournalTransaction_" : null;
             return Enum.GetValues(typeof(ImportExportAttributeName)).Cast<ImportExportAttributeName>()
-                .Where(a => prefix != null && a.ToString().StartsWith(prefix) && RecordType(a).GetProperty(FieldName(a)) != null)
+                .Where(a => prefix != null && a.ToString().StartsWith(prefix) && (RecordType(a).GetProperty(FieldName(a)) != null || a == ImportExportAttributeName.JournalTransaction_AccountNumber))
                 .Select(a => (IExportField)new ExportField(a)).ToList();
         }
 
@@ -121,16 +122,22 @@ namespace VALNEVIK.Huxley.Services.Entities
                 case ImportExportSubTypes.Item:
                     return _database.Table<Item>().OrderBy(i => i.ItemNumber);
                 case ImportExportSubTypes.JournalTransaction:
-                    return _database.Table<JournalTransaction>().Where(j => !j.IsVoid
+                    return new PresentationFindTransactionService(_database).PostedLines().Where(j => !j.IsVoid
                         && (dates?.FromDate == null || j.Date >= dates.FromDate) && (dates?.ToDate == null || j.Date <= dates.ToDate)).OrderBy(j => j.Date);
                 default:
                     return null;
             }
         }
 
-        private static string Value(object record, ImportExportAttributeName attribute)
+        /// <summary>An account number is written with its type, as "1-1100"; a journal line's account by that number.</summary>
+        private string Value(object record, ImportExportAttributeName attribute)
         {
             var value = record.GetType().GetProperty(FieldName(attribute))?.GetValue(record);
+            if (record is JournalTransaction line && attribute == ImportExportAttributeName.JournalTransaction_AccountNumber)
+            {
+                record = _database.Table<Account>().First(a => a.Id == line.AccountId);
+                attribute = ImportExportAttributeName.Account_AccountNumber;
+            }
             if (record is Account account && attribute == ImportExportAttributeName.Account_AccountNumber)
             {
                 return (int)account.AccountType + "-" + account.AccountNumber;

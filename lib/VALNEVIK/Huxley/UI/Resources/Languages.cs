@@ -311,6 +311,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ImportExportAttributeName_Item_IsSold => "Sell";
         public static string ImportExportAttributeName_Item_ItemName => "Item Name";
         public static string ImportExportAttributeName_Item_ItemNumber => "Item Number";
+        public static string ImportExportAttributeName_JournalTransaction_AccountNumber => "Account Number";
         public static string ImportExportAttributeName_JournalTransaction_Credit => "Credit";
         public static string ImportExportAttributeName_JournalTransaction_Date => "Date";
         public static string ImportExportAttributeName_JournalTransaction_Debit => "Debit";

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Services.CompanyFile.ImportExport
         event ImportRetailManagerProgress ImportRetailManagerProgress;
         IImportExportContext OpenData(Stream stream);
         string GetHeader(IImportExportContext data);
-        IEnumerable<IImportResult> ImportData(IImportExportContext data, bool stopOnError);
+        /// <summary>Suppressing changes checks the file without recording it.</summary>
+        IEnumerable<IImportResult> ImportData(IImportExportContext data, bool suppressChanges);
     }
 }

@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.API.Services.Helpers.ImportExportService
         Item_IsBought,
         Item_IsInventory,
         JournalTransaction_Date,
+        JournalTransaction_AccountNumber,
         JournalTransaction_Src,
         JournalTransaction_IdNumber,
         JournalTransaction_Memo,
