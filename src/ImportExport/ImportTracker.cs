@@ -46,7 +46,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
 
         public byte[] LogFile { get; set; }
 
-        public CancellationToken CancellationToken => _cancellationSource.Token;
+        public CancellationToken CancellationToken => _cancellationSource?.Token ?? CancellationToken.None;
 
         public void StartTracking(Task importTask, CancellationTokenSource cancellationSource)
         {
