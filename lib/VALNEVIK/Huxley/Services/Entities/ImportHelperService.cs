@@ -66,7 +66,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var metadata = ImportMetadata.TypeMetadata.FirstOrDefault(t => t.SubType == settings.SubType);
             if (metadata == null)
             {
-                return new[] { new ValidationResult(Severity.Error, "ImportType", settings.SubType + " records can't be imported.", (int)ValidationCodes.ImportTypesRequired) };
+                return settings.SubType == ImportExportSubTypes.None ? new ValidationResult[0] : new[] { new ValidationResult(Severity.Error, "ImportType", settings.SubType + " records can't be imported.", (int)ValidationCodes.ImportTypesRequired) };
             }
             var required = metadata.Identifiers.Where(i => i.IdentifyBy == settings.IdentifyBy).SelectMany(i => i.RequiredProperties);
             return metadata.Properties.Where(p => (p.IsMandatory || required.Contains(p.Label)) && headers.All(h => h.PropertyName != p.Label))
