@@ -24,8 +24,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearKey(object key);
         T GetUpdatedIUIObject<T>(object key, T uiObject);
         void SetIUIObjectViaListOfProperties(object uiObject, object key);
-        string GetString(object key, string defaultValue);
-        string GetString(object key);
+        string GetString(object key, string defaultValue = null);
         void SetString(object key, string value);
         object GetObject(object key, object defaultValue);
     }

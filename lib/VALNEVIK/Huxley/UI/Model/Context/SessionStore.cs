@@ -47,9 +47,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public object GetObject(object key) => Get<object>(key, null);
 
-        public string GetString(object key, string defaultValue) => Get(key, defaultValue);
-
-        public string GetString(object key) => Get(key, (string)null);
+        public string GetString(object key, string defaultValue = null) => Get(key, defaultValue);
 
         public void SetString(object key, string value) => Set(key, value);
 
