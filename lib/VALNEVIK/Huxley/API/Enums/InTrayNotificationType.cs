@@ -15,6 +15,9 @@ namespace VALNEVIK.Huxley.API.Enums
         LinkRequest,
         LinkConfirm,
         UnlinkAllRequest,
+        Linked = LinkedToNewTransaction,
+        Addition = DocumentAdded,
+        Removal = DocumentRemoved,
         RefreshInTray,
         UnlinkRequested,
         DocumentsReceived

@@ -6,8 +6,9 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
 {
     public interface IIntPayBillEventService : IEventService<IPayBillEvent>, IPayBillEventService
     {
-        IPayBillToPurchaseEventLine GetNewEventLine();
+        new IPayBillEvent GetNewItem();
         IPayBillToPurchaseOrderLine GetNewOrderLine();
+        IPayBillToPurchaseEventLine GetNewEventLine();
         /// <summary>The next cheque number of the account the money is paid out of.</summary>
         string GetNextEventId(int accountId);
         string GetNextReversalEventId();
