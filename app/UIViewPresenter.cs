@@ -212,6 +212,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
             { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
             { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
+            { UIViewType.ImportExport, "ImportExport.ImportExportController" },
             { UIViewType.ImportForms, "ImportExportForms.ImportFormsController" },
             { UIViewType.ImportRetailManagerErrorPage, "ImportExportForms.ImportRetailManagerErrorPageController" },
             { UIViewType.InProductMessaging, "ProductMessage.InProductMessagingNotificationController" },

@@ -346,6 +346,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ESAPreferences,
         ESAPurchase,
         StatePayrollTax,
+        ImportExport,
         None = NONE,
     }
 }
