@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
@@ -23,7 +24,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// customer's open invoices and orders (a new payment lists them all; a stored one the ones it
     /// paid), with any finance charge it also pays.
     /// </summary>
-    public class UIReceivePaymentEvent : UIEntity<IReceivePaymentEvent>, IUIForeignCurrencyTransaction, IUIBasePaymentDetail
+    public class UIReceivePaymentEvent : UIBaseTransferEvent, IUIForeignCurrencyTransaction, IUIBasePaymentDetail
     {
         private IList<IUIReceivePaymentEventLine> _lines;
         private IReceivePaymentToSaleEventLine _financeChargeLine;
@@ -128,7 +129,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
         }
 
-        public UICard CardEntity
+        public override UICard CardEntity
         {
             get
             {
@@ -153,6 +154,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         }
 
         IUIObject<IPaymentDetails> IUIBasePaymentDetail.PaymentDetails => PaymentDetails;
+
+        /// <summary>The method of the payment's details; null when none is chosen.</summary>
+        public UIPaymentMethod PaymentMethod
+        {
+            get { return PaymentDetails?.PaymentMethod; }
+            set
+            {
+                var details = PaymentDetails;
+                if (details != null)
+                {
+                    details.PaymentMethod = value;
+                }
+                OnPropertyChanged(nameof(PaymentMethod));
+            }
+        }
 
         public bool UpdateCustomerPaymentDetails { get; set; }
 
