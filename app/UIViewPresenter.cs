@@ -67,6 +67,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
+            { UIViewType.BankRegisterReceivePayment, "Banking.BankRegisterReceivePaymentController" },
             { UIViewType.BASInformation, "Accounts.BASInformationController" },
             { UIViewType.BASLink, "Accounts.BASLinkController" },
             { UIViewType.BASLinkFormSelection, "Accounts.BASLinkFormSelectionController" },

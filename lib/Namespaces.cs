@@ -18,6 +18,7 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
+namespace UpgradeUtility { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Email { }
@@ -105,9 +106,11 @@ namespace VALNEVIK.Huxley.API.Services.ValueObjects.Dispatchers { }
 namespace VALNEVIK.Huxley.API.Services.ValueObjects.Exceptions { }
 namespace VALNEVIK.Huxley.API.UseCaseModel { }
 namespace VALNEVIK.Huxley.API.Utilities { }
+namespace VALNEVIK.Huxley.API.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.API.ValueObjects.Messaging { }
 namespace VALNEVIK.Huxley.API._Internal.PersistentStore { }
 namespace VALNEVIK.Huxley.ApplicationServices.Adoption { }
+namespace VALNEVIK.Huxley.ApplicationServices.Audit { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
@@ -191,6 +194,8 @@ namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
+namespace VALNEVIK.Huxley.Services.Banking.Import { }
+namespace VALNEVIK.Huxley.Services.Core.Context { }
 namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
@@ -260,6 +265,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
+namespace VALNEVIK.Huxley.UI.Controllers.Navigation { }
+namespace VALNEVIK.Huxley.UI.Controllers.Navigation.Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCommon.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }
@@ -283,6 +290,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Decorators.Components.Banking { }
+namespace VALNEVIK.Huxley.UI.Decorators.Views.Banking { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
@@ -299,6 +308,7 @@ namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
 namespace VALNEVIK.Huxley.UI.Framework.FormTemplates { }
 namespace VALNEVIK.Huxley.UI.Framework.Helpers { }
 namespace VALNEVIK.Huxley.UI.Framework.Interactions { }
+namespace VALNEVIK.Huxley.UI.Framework.LayoutModels { }
 namespace VALNEVIK.Huxley.UI.Framework.OAuth { }
 namespace VALNEVIK.Huxley.UI.Framework.Service.Conversion { }
 namespace VALNEVIK.Huxley.UI.Framework.Setup { }
@@ -309,6 +319,9 @@ namespace VALNEVIK.Huxley.UI.Framework.View { }
 namespace VALNEVIK.Huxley.UI.Framework.WinForms { }
 namespace VALNEVIK.Huxley.UI.Framework.Workspace { }
 namespace VALNEVIK.Huxley.UI.Groundhog.XM.CrossLink { }
+namespace VALNEVIK.Huxley.UI.Helpers.Validation { }
+namespace VALNEVIK.Huxley.UI.Helpers.Validation.CheckReference { }
+namespace VALNEVIK.Huxley.UI.Helpers.Validation.Table { }
 namespace VALNEVIK.Huxley.UI.Model.Adapters { }
 namespace VALNEVIK.Huxley.UI.Model.Adoption { }
 namespace VALNEVIK.Huxley.UI.Model.Assemblers.Banking { }
@@ -336,10 +349,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CommonValues { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Company { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CompanyFile.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Compliance { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Contexts { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.ControlWrappers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Core { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CreditTerms { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Customers { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.CustomersAndSuppliers { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Customisations { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.DialogsMenus { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Email { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.EmailAssistant { }
@@ -349,6 +366,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Item { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Items { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Menu { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.Moneys { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.OtherEntities { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Reports.Facades { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.Supers { }
@@ -365,16 +383,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Strategies.Sales.LineItems { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.Tax { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.UserPreferences { }
 namespace VALNEVIK.Huxley.UI.Model.Facades.VALNEVIKUser { }
+namespace VALNEVIK.Huxley.UI.Model.Facades.ValueObjects { }
 namespace VALNEVIK.Huxley.UI.Model.Factories { }
 namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Parameters { }
+namespace VALNEVIK.Huxley.UI.Model.Policies.Views { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }
 namespace VALNEVIK.Huxley.UI.Model.Structs { }
 namespace VALNEVIK.Huxley.UI.Model.Structs.Conditions { }
+namespace VALNEVIK.Huxley.UI.Model.ViewModels.RulesModels { }
 namespace VALNEVIK.Huxley.UI.Params { }
 namespace VALNEVIK.Huxley.UI.Presenters.InventoryItems { }
 namespace VALNEVIK.Huxley.UI.Print { }
