@@ -48,8 +48,6 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 using VALNEVIK.Huxley.UI.Model.Policies.Views;
 using VALNEVIK.Huxley.UI.Model.ViewModels.RulesModels;
 using VALNEVIK.Huxley.UI.Resources;
-using UIPriority = VALNEVIK.Huxley.UI.API.Enums.UIPriority;
-using UIValidationResult = VALNEVIK.Huxley.API.Core.Validation.UIValidationResult;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.BankFeeds;
@@ -352,7 +350,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             _uiBankRegisterObject = ConstructUIModel<ISpendMoneyHelperObject, UISpendMoneyHelperObject>((ISpendMoneyHelperObject)container.NewSpendMoneyHelperObject.Clone());
             if (_uiBankRegisterObject != null)
             {
-              SetupUIModel(_uiBankRegisterObject);
+              SetupUIModel((IUIObject)_uiBankRegisterObject);
               _uiBankRegisterObject.SetValidator(SpendMoneyHelperService);
               ((UISpendMoneyHelperObject)_uiBankRegisterObject).BusinessObject.DateOccurred = DateUtility.NowForClient();
               ((UISpendMoneyHelperObject)_uiBankRegisterObject).BusinessObject.EventId = evIdToSave;
@@ -366,7 +364,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             _uiBankRegisterObject = ConstructUIModel<IReceiveMoneyHelperObject, UIReceiveMoneyHelperObject>((IReceiveMoneyHelperObject)container.NewReceiveMoneyHelperObject.Clone());
             if (_uiBankRegisterObject != null)
             {
-              SetupUIModel(_uiBankRegisterObject);
+              SetupUIModel((IUIObject)_uiBankRegisterObject);
               _uiBankRegisterObject.SetValidator(ReceiveMoneyHelperService);
               ((UIReceiveMoneyHelperObject)_uiBankRegisterObject).BusinessObject.DateOccurred = DateUtility.NowForClient();
               ((UIReceiveMoneyHelperObject)_uiBankRegisterObject).BusinessObject.EventId = evIdToSave;
@@ -381,7 +379,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             _uiBankRegisterObject = ConstructUIModel<ISaleHelperObject, UISaleHelperObject>((ISaleHelperObject)container.NewSaleHelperObject.Clone());
             if (_uiBankRegisterObject != null)
             {
-              SetupUIModel(_uiBankRegisterObject);
+              SetupUIModel((IUIObject)_uiBankRegisterObject);
               _uiBankRegisterObject.SetValidator(SaleHelperService);
               ((UISaleHelperObject)_uiBankRegisterObject).BusinessObject.DateOccurred = DateUtility.NowForClient();
               ((UISaleHelperObject)_uiBankRegisterObject).BusinessObject.EventId = evIdToSave;
@@ -395,7 +393,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             _uiBankRegisterObject = ConstructUIModel<IPurchaseHelperObject, UIPurchaseHelperObject>((IPurchaseHelperObject)container.NewPurchaseHelperObject.Clone());
             if (_uiBankRegisterObject != null)
             {
-              SetupUIModel(_uiBankRegisterObject);
+              SetupUIModel((IUIObject)_uiBankRegisterObject);
               _uiBankRegisterObject.SetValidator(PurchaseHelperService);
               ((UIPurchaseHelperObject)_uiBankRegisterObject).BusinessObject.DateOccurred = DateUtility.NowForClient();
               ((UIPurchaseHelperObject)_uiBankRegisterObject).BusinessObject.EventId = evIdToSave;

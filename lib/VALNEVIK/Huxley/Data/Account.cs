@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal OpeningBalance { get; set; }
         public decimal CurrentBalance { get; set; }
         public bool IsForeignCurrency { get; set; }
+        public int? ForeignCurrencyId { get; set; }
         public bool CreateBankFile { get; set; }
         public string BankAccountNumber { get; set; }
         public string BankAccountName { get; set; }

@@ -44,6 +44,22 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(lastMonth == 12 ? financialYear : financialYear - 1, lastMonth % 12 + 1, 1);
         }
 
+        /// <summary>
+        /// The financial year (named by the year it ends in) and period (1 for the month after the
+        /// last month, up to 12; 13 when asked for) of a date; with no date, the current year.
+        /// </summary>
+        public static void GetFinancialYearAndPeriod(DateTime? date, bool isPeriod13, int lastFiscalMonth, int currentFiscalYear, out int financialYear, out int period)
+        {
+            if (!date.HasValue)
+            {
+                financialYear = currentFiscalYear;
+                period = isPeriod13 ? 13 : 0;
+                return;
+            }
+            financialYear = date.Value.Month > lastFiscalMonth ? date.Value.Year + 1 : date.Value.Year;
+            period = isPeriod13 ? 13 : (date.Value.Month - lastFiscalMonth + 11) % 12 + 1;
+        }
+
         /// <summary>A span of the given number of days before now, for time that has run out.</summary>
         public static TimeSpan GetNegativeTimeSpan(int days)
         {

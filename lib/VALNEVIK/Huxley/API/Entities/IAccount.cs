@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsHeader { get; set; }
         int Level { get; set; }
         bool IsVisible { get; set; }
+        int? ForeignCurrencyId { get; }
         int? TaxCodeId { get; set; }
         decimal OpeningBalance { get; set; }
         decimal CurrentBalance { get; set; }

@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceDate(DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IFindTransactionChargesPayments> FindTransactionsByInvoiceNum(int? invoiceId, int? saleOrderId, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option);
         IEnumerable<IOpenEventSummary> GetOpenSaleEvents();
+        IEnumerable<IBankRegisterSummary> GetBankRegisterSummary(int accountId, DateTime fromDate, DateTime toDate);
         IEnumerable<ICustomFormSummary> GetCustomFormSummary();
         IEnumerable<IReportBatchSummary> GetReportBatchSummaryList();
         IEnumerable<IOpenEventSummary> GetOpenPurchaseEvents();

@@ -45,6 +45,36 @@ namespace VALNEVIK.Huxley.Services.Entities
             return BankLines.Unreconciled(_database, filter.AccountId, filter.StatementDate);
         }
 
+        /// <summary>
+        /// The account's journal lines between the dates, oldest first, each with the account's
+        /// balance after it (worked back from the balance now, past the lines dated later).
+        /// </summary>
+        public IEnumerable<IBankRegisterSummary> GetBankRegisterSummary(int accountId, DateTime fromDate, DateTime toDate)
+        {
+            var account = _database.Table<Account>().FirstOrDefault(a => a.Id == accountId);
+            if (account == null)
+            {
+                return new List<IBankRegisterSummary>();
+            }
+            var sign = JournalRules.IsDebitAccount(account.AccountType) ? 1 : -1;
+            var lines = _database.Table<JournalTransaction>().Where(j => j.AccountId == accountId && !j.IsVoid).ToList();
+            var balance = account.CurrentBalance - lines.Where(j => j.Date > toDate).Sum(j => sign * (j.Debit - j.Credit));
+            var cards = _database.Table<Card>().ToDictionary(c => c.Id);
+            var rows = new List<IBankRegisterSummary>();
+            foreach (var line in lines.Where(j => j.Date >= fromDate && j.Date <= toDate).OrderByDescending(j => j.Date).ThenByDescending(j => j.JournalLineId))
+            {
+                Card card;
+                rows.Insert(0, new BankRegisterSummary
+                {
+                    Uid = line.BusinessEventUid, BusinessEventId = line.BusinessEventId, SourceJournal = line.SourceJournal, Date = line.Date, IdNumber = line.IdNumber,
+                    CardName = line.CardId.HasValue && cards.TryGetValue(line.CardId.Value, out card) ? (card.IsIndividual ? card.Name2 + " " + card.Name : card.CompanyName ?? card.Name) : line.Payee,
+                    Memo = line.Memo, Deposit = line.Debit, Withdrawal = line.Credit, Balance = balance, IsReconciled = line.IsReconciled
+                });
+                balance -= sign * (line.Debit - line.Credit);
+            }
+            return rows;
+        }
+
         public IEnumerable<ICardJob> GetCardJobs(int cardId)
         {
             return _database.Table<Job>().Where(j => j.CustomerCardId == cardId && !j.IsHeader).OrderBy(j => j.Identifier).Select(j => (ICardJob)_database.Copy(j)).ToList();

@@ -56,6 +56,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankandDepositAdjustments_AdjustmentReferencePrefix => "ADJ";
         public static string BankandDepositAdjustments_FeeReferencePrefix => "FEE";
         public static string BankDepositAdjustments_Memo => "Bank Deposit";
+        public static string BankRegister_AccountLabel_ARBalance => "Balance owed";
+        public static string BankRegister_Payment_MemoText => "Payment;";
+        public static string BankRegister_Purchase_MemoText => "Purchase;";
+        public static string BankRegister_Sale_MemoText => "Sale;";
         public static string BankFeeds_EntitlementStatus_Message_Arrears => "Your bank feeds subscription is in arrears. Update your payment details to keep receiving bank feeds.";
         public static string BankFeeds_EntitlementStatus_Message_Cancelled => "Your bank feeds subscription has been cancelled.";
         public static string BankFeeds_EntitlementStatus_Message_Expired => "Your bank feeds trial has expired. Purchase a subscription to keep receiving bank feeds.";
@@ -250,6 +254,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_BankFeedRuleType_Invoice => "Invoice";
         public static string Enum_BankFeedRuleType_ReceiveMoney => "Receive Money";
         public static string Enum_BankFeedRuleType_SpendMoney => "Spend Money";
+        public static string Enum_BankRegisterType_EnterSaleDescription => "Sale entered in the bank register";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
         public static string Enum_PurchaseRegisterStatus_OpenBill => "Open";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";

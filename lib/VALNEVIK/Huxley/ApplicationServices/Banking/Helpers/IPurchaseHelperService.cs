@@ -4,8 +4,9 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers
 {
-    public interface IPurchaseHelperService : IServiceBase
+    public interface IPurchaseHelperService : IServiceBase, IValidator
     {
         IEnumerable<IJournalTransaction> PreviewJournal(IPurchaseHelperObject helperObject);
+        IPurchaseEvent ConvertHelperToEvent(IPurchaseHelperObject helperObject);
     }
 }

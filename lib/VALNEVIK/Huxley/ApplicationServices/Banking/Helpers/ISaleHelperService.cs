@@ -4,8 +4,9 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers
 {
-    public interface ISaleHelperService : IServiceBase
+    public interface ISaleHelperService : IServiceBase, IValidator
     {
         IEnumerable<IJournalTransaction> PreviewJournal(ISaleHelperObject helperObject);
+        ISaleEvent ConvertHelperToEvent(ISaleHelperObject helperObject);
     }
 }

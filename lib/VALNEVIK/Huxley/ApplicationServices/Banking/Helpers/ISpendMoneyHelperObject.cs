@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.ApplicationServices.Banking.Helpers
         int LineAccountId { get; set; }
         int? JobId { get; set; }
         int? TaxCodeId { get; set; }
+        string Text01 { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         bool IsPostable { get; }
         bool IsVisible { get; }
         string Identifier { get; }
+        int? ForeignCurrencyId { get; }
     }
 }

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
@@ -20,6 +23,12 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
 
         public IEnumerable<IJournalTransaction> PreviewJournal(IReceiveMoneyHelperObject helperObject)
         {
+            return new CashReceiptEventService(_database).PreviewEvent(ConvertHelperToEvent(helperObject));
+        }
+
+        /// <summary>The transaction the helper object describes: its amount on its account, one tax-inclusive line on the line account.</summary>
+        public ICashReceiptEvent ConvertHelperToEvent(IReceiveMoneyHelperObject helperObject)
+        {
             var transaction = new CashReceipt
             {
                 AccountId = helperObject.EventAccountId,
@@ -35,7 +44,32 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
             {
                 transaction.Lines.Add(new CashReceiptLine { AccountId = helperObject.LineAccountId, JobId = helperObject.JobId, TaxCodeId = helperObject.TaxCodeId, Amount = helperObject.EventAmount });
             }
-            return new CashReceiptEventService(_database).PreviewEvent(transaction);
+            return transaction;
+        }
+
+        /// <summary>The helper object of a recorded transaction: its first line's account, job and tax code.</summary>
+        public IReceiveMoneyHelperObject ConvertEventToHelper(ICashReceiptEvent businessEvent)
+        {
+            var line = businessEvent.Lines.OfType<CashReceiptLine>().FirstOrDefault();
+            return new ReceiveMoneyHelperObject
+            {
+                EventAccountId = businessEvent.AccountId ?? 0,
+                DateOccurred = businessEvent.DateOccurred,
+                Memo = businessEvent.Memo,
+                CardId = businessEvent.CardId,
+                CategoryId = businessEvent.CategoryId,
+                EventId = businessEvent.EventId,
+                EventAmount = businessEvent.ReceivedAmount,
+                LineAccountId = line?.AccountId ?? 0,
+                JobId = line?.JobId,
+                TaxCodeId = line?.TaxCodeId
+            };
+        }
+
+        /// <summary>The rules of the transaction the helper object describes.</summary>
+        public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
+        {
+            return ((IValidator)new CashReceiptEventService(_database)).Validate(ConvertHelperToEvent((IReceiveMoneyHelperObject)businessObject), propertyNames);
         }
     }
 }

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
@@ -20,6 +23,12 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
 
         public IEnumerable<IJournalTransaction> PreviewJournal(ISpendMoneyHelperObject helperObject)
         {
+            return new CashPaymentEventService(_database).PreviewEvent(ConvertHelperToEvent(helperObject));
+        }
+
+        /// <summary>The transaction the helper object describes: its amount on its account, one tax-inclusive line on the line account.</summary>
+        public ICashPaymentEvent ConvertHelperToEvent(ISpendMoneyHelperObject helperObject)
+        {
             var transaction = new CashPayment
             {
                 AccountId = helperObject.EventAccountId,
@@ -28,6 +37,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
                 CardId = helperObject.CardId,
                 CategoryId = helperObject.CategoryId,
                 EventId = helperObject.EventId,
+                StatementText = helperObject.Text01,
                 IsTaxInclusive = true,
                 PaidAmount = helperObject.EventAmount
             };
@@ -35,7 +45,33 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
             {
                 transaction.Lines.Add(new CashPaymentLine { AccountId = helperObject.LineAccountId, JobId = helperObject.JobId, TaxCodeId = helperObject.TaxCodeId, Amount = helperObject.EventAmount });
             }
-            return new CashPaymentEventService(_database).PreviewEvent(transaction);
+            return transaction;
+        }
+
+        /// <summary>The helper object of a recorded transaction: its first line's account, job and tax code.</summary>
+        public ISpendMoneyHelperObject ConvertEventToHelper(ICashPaymentEvent businessEvent)
+        {
+            var line = businessEvent.Lines.OfType<CashPaymentLine>().FirstOrDefault();
+            return new SpendMoneyHelperObject
+            {
+                EventAccountId = businessEvent.AccountId ?? 0,
+                DateOccurred = businessEvent.DateOccurred,
+                Memo = businessEvent.Memo,
+                CardId = businessEvent.CardId,
+                CategoryId = businessEvent.CategoryId,
+                EventId = businessEvent.EventId,
+                Text01 = businessEvent.StatementText,
+                EventAmount = businessEvent.PaidAmount,
+                LineAccountId = line?.AccountId ?? 0,
+                JobId = line?.JobId,
+                TaxCodeId = line?.TaxCodeId
+            };
+        }
+
+        /// <summary>The rules of the transaction the helper object describes.</summary>
+        public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
+        {
+            return ((IValidator)new CashPaymentEventService(_database)).Validate(ConvertHelperToEvent((ISpendMoneyHelperObject)businessObject), propertyNames);
         }
     }
 }

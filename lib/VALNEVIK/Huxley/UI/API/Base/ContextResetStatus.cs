@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
     {
         NoReset,
         ForceReset,
+        Account,
         On = ForceReset,
         Off = NoReset
     }

@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         DataOperationError,
         BizException_UserCancelledDeleteByWarning,
         BizException_RequestedEntityHasBeenDeleted,
+        RecurringTransactionNotFound,
         RecordDoesNotExist = ObjectNotFound,
         ObjectsNotFound = ObjectNotFound,
         CantFindComment,

@@ -23,6 +23,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public SubAccountType SubType => BusinessObject.SubType;
 
+        public int? ForeignCurrencyId => BusinessObject.ForeignCurrencyId;
+
         public string AccountName => BusinessObject.Name;
 
         /// <summary>The account as lists show it: its number, then its name.</summary>

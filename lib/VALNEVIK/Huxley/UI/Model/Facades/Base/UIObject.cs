@@ -95,8 +95,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             IsDirty = false;
         }
 
-        public virtual void Cleanup()
+        public override void Cleanup()
         {
+            base.Cleanup();
             HasCleanupFired = true;
             PropertyChanged = null;
             UIPropertyChanged = null;
@@ -179,6 +180,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
         public virtual IEnumerable<IUIBusinessRuleDescriptor> GetObjectRules()
         {
             return _objectContext?.GetObjectRules(GetType()) ?? Enumerable.Empty<IUIBusinessRuleDescriptor>();
+        }
+
+        /// <summary>Lets go of the views listening to the model.</summary>
+        public virtual void Cleanup()
+        {
+            ModelPropertyChanged = null;
         }
 
         protected void InvokeUIPropertyChanged(string propertyName)

@@ -106,6 +106,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         /// <summary>A person as "Surname, First name"; an organisation by its name.</summary>
         public string CardName => BusinessObject.IsIndividual ? string.Join(", ", new[] { BusinessObject.Name, BusinessObject.Name2 }.Where(n => !string.IsNullOrEmpty(n))) : BusinessObject.CompanyName ?? BusinessObject.Name;
 
+        /// <summary>The card's name as a bank prints it: a person's first name before the surname.</summary>
+        public string DefaultNameOnBankCard => BusinessObject.IsIndividual ? string.Join(" ", new[] { BusinessObject.Name2, BusinessObject.Name }.Where(n => !string.IsNullOrEmpty(n))) : CardName;
+
         /// <summary>Whether the card is of a person; a card that is not is an organisation once named, or not told yet.</summary>
         public Designation DesignationType
         {

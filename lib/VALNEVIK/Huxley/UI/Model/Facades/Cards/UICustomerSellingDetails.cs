@@ -72,6 +72,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             set { BusinessObject.InvoiceDelivery = (DocumentAction)value; OnPropertyChanged(nameof(InvoiceDelivery)); }
         }
 
+        public string Memo
+        {
+            get { return BusinessObject.Memo; }
+            set { BusinessObject.Memo = value; OnPropertyChanged(nameof(Memo)); }
+        }
+
         /// <summary>The account a receipt from the customer goes to by default; null when none is set.</summary>
         public UIAccountLookup IncomeAccount
         {

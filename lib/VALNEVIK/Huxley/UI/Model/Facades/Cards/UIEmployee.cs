@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -30,6 +31,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             base.InjectBusinessObject(businessObject);
             _payrollDetails = null;
         }
+
+        public IDictionary<int, IPayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
 
         public UIEmployeePayrollDetails PayrollDetails => _payrollDetails ?? (_payrollDetails = BuildUIObject<IEmployeePayrollDetails, UIEmployeePayrollDetails>((BusinessObject as IEmployee)?.PayrollDetails));
     }

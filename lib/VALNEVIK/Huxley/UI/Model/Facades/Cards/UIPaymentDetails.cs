@@ -55,6 +55,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             set { BusinessObject.PaymentMethodId = value; OnPropertyChanged(nameof(PaymentMethodId)); OnPropertyChanged(nameof(PaymentMethod)); }
         }
 
+        public IBankingDetails BankDetails => BusinessObject.BankDetails;
+
         private ICardPaymentDetails CardDetails => (ICardPaymentDetails)BusinessObject;
 
         /// <summary>The stored method of the details; null when none is chosen.</summary>

@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TaxCodes
         {
         }
 
+        public int Id => BusinessObject.Id;
+
         public string Code => BusinessObject.Code;
 
         public string Description => BusinessObject.Description;
