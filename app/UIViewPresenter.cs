@@ -67,6 +67,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
             { UIViewType.BankingLinkedAccounts, "Setup.BankingLinkedAccountsController" },
             { UIViewType.BankPaymentDetails, "PaymentDetail.BankPaymentDetailsController" },
+            { UIViewType.BankRegister, "Banking.BankRegisterController" },
             { UIViewType.BankRegisterReceivePayment, "Banking.BankRegisterReceivePaymentController" },
             { UIViewType.BASInformation, "Accounts.BASInformationController" },
             { UIViewType.BASLink, "Accounts.BASLinkController" },

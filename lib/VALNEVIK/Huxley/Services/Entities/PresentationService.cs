@@ -57,11 +57,11 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return new List<IBankRegisterSummary>();
             }
             var sign = JournalRules.IsDebitAccount(account.AccountType) ? 1 : -1;
-            var lines = _database.Table<JournalTransaction>().Where(j => j.AccountId == accountId && !j.IsVoid).ToList();
+            var lines = BankLines.Of(_database, accountId).Select(p => p.Key).Where(j => !j.IsVoid).ToList();
             var balance = account.CurrentBalance - lines.Where(j => j.Date > toDate).Sum(j => sign * (j.Debit - j.Credit));
             var cards = _database.Table<Card>().ToDictionary(c => c.Id);
             var rows = new List<IBankRegisterSummary>();
-            foreach (var line in lines.Where(j => j.Date >= fromDate && j.Date <= toDate).OrderByDescending(j => j.Date).ThenByDescending(j => j.JournalLineId))
+            foreach (var line in lines.Where(j => j.Date >= fromDate && j.Date <= toDate).Reverse())
             {
                 Card card;
                 rows.Insert(0, new BankRegisterSummary
