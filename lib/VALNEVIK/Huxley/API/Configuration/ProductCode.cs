@@ -45,5 +45,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         Retail,
         Lagos,
         PayrollFM,
+        VALNEVIKPFM,
+        VALNEVIKRetailManager,
     }
 }

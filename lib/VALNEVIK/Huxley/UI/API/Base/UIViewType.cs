@@ -343,6 +343,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PrintAdvicesPrinting,
         BankRegister,
         BankRegisterReceivePayment,
+        ImportExport,
         None = NONE,
     }
 }
