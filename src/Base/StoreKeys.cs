@@ -188,6 +188,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedSaleInvoiceDate,
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
-        LastUsedPaymentMethod
+        LastUsedPaymentMethod,
+        DefaultElectronicAccountIdWithLicence
     }
 }

@@ -346,6 +346,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ESAPreferences,
         ESAPurchase,
         StatePayrollTax,
+        BankRegister,
+        BankRegisterReceivePayment,
         ImportExport,
         None = NONE,
     }
