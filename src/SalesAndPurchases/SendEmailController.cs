@@ -145,9 +145,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
 
                 if (_lastSalesSaved is ISaleEvent invoice)
                 {
-                    return invoice.OnlinePaymentMethod.GetValueOrDefault(
+                    return invoice.OnlinePaymentMethod.GetValueOrDefault((int)
                         VALNEVIK.Huxley.API.Enums.OnlinePayments.OnlinePaymentMethod.Enabled) ==
-                           VALNEVIK.Huxley.API.Enums.OnlinePayments.OnlinePaymentMethod.Enabled;
+                           (int)VALNEVIK.Huxley.API.Enums.OnlinePayments.OnlinePaymentMethod.Enabled;
                 }
 
                 if (_lastSalesSaved is ISaleOrder order)

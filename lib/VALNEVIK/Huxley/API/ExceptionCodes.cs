@@ -105,5 +105,6 @@ namespace VALNEVIK.Huxley.API
         M21024_ERROR_COULD_NOT_RETRIEVE_CHECKEDIN_DETAILS,
         CannotGetAnOnlineInvoiceLink,
         ECR_OutlookEmailProviderSendingEmailDialogOpen,
+        SendEmailSelectedFormNull,
     }
 }

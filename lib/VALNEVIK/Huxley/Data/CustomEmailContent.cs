@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Data
         public int SaleId { get; set; }
         public string Subject { get; set; }
         public string Message { get; set; }
+        string ICustomEmailContent.Body => Message;
     }
 }

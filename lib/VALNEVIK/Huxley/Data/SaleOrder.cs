@@ -20,5 +20,11 @@ namespace VALNEVIK.Huxley.Data
         public MutableAmount PaidToDate => new MutableAmount(() => AmountPaid, v => AmountPaid = v);
         public decimal PaidToDateForeign => AmountPaidForeign;
         public bool IsForeignSale => ForeignCurrencyId != null;
+        [JsonIgnore]
+        public MutableAmount Amount => new MutableAmount(() => (Lines.Any() ? Lines.Sum(l => l.Amount) : Subtotal) - (IsTaxInclusive ? EffectiveTaxAmount.Value : 0), null);
+        [JsonIgnore]
+        public MutableAmount EffectiveTaxAmount => new MutableAmount(() => Lines.Any() ? Lines.Sum(l => l.TaxAmount) : TaxTotal, null);
+        public decimal? AmountForeign => CurrencyExchangeRate > 0 ? Amount.Value / CurrencyExchangeRate : null;
+        public decimal EffectiveTaxAmountForeign => CurrencyExchangeRate > 0 ? EffectiveTaxAmount.Value / CurrencyExchangeRate.Value : 0;
     }
 }

@@ -17,5 +17,9 @@ namespace VALNEVIK.Huxley.API.Entities
         MutableAmount PaidToDate { get; }
         decimal PaidToDateForeign { get; }
         bool IsForeignSale { get; }
+        MutableAmount Amount { get; }
+        MutableAmount EffectiveTaxAmount { get; }
+        decimal? AmountForeign { get; }
+        decimal EffectiveTaxAmountForeign { get; }
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums
     {
         Open,
         PartiallyPaid,
-        Paid
+        Paid,
+        Pending
     }
 }

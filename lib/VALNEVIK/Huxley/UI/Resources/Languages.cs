@@ -98,6 +98,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string ButtonTextGotIt => "Got it";
         public static string CardDetail_CreditOnHold_IsOnHoldText => "Credit on hold";
         public static string CardDetail_SellingPrice_ItemPriceLevel_Base => "Base Selling Price";
+        public static string CardEmail_EmailAddressEmpty => "Enter an e-mail address.";
         public static string CategoryDetail_DefaultName => "New Category";
         public static string ChangeSerialNumber_RegisteredForPaySuper => "The serial number cannot be changed while the company file is registered for paying super online.";
         public static string ChangeSerialNumber_SynFile => "The serial number of a company file that is synchronised with an online file can't be changed.";
@@ -585,6 +586,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SendEmail_NewOutlookIncompatible => "Your mail program could not send the e-mail. If you use the new Outlook, switch back to classic Outlook or choose another default mail program, then try again.";
         public static string SendEmail_NewOutlookIncompatible_Title => "E-mail not sent";
         public static string SendEmail_Payment_Notification_Title => "Contact e-mail address needed";
+        public static string SendEmail_RemainDaysWarningInfo => "You have {0} left to verify your identity for secure invoicing.";
+        public static string SendEmail_SecureInvoicing_VerificationDescription => "Verify your identity within {0} to keep taking online payments on your invoices.";
         public static string SendEmail_SuccessMessage_MultipleEmail => "Your e-mails have been sent.";
         public static string SendEmail_SuccessMessage_SingleEmail => "Your e-mail has been sent.";
         public static string SendEmail_SuccessTitle_MultipleEmail => "E-mails sent";

@@ -32,5 +32,9 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Supplier_Payment_Remittance,
         Supplier_Payment_Cheque,
         Unknown,
+        PurchaseQuote,
+        SalesOrder = CustomerOrder,
+        SalesQuote = CustomerQuote,
+        PurchaseBill = Purchase,
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     {
         EmailWebFlow,
         UserInterface,
-        Customer
+        Customer,
+        Email
     }
 }

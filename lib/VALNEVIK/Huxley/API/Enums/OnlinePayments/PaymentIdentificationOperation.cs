@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     {
         ActivityStatementList,
         EmailSubject,
-        GetOnlineInvoiceViewInvoiceLink
+        GetOnlineInvoiceViewInvoiceLink,
+        Identify
     }
 }

@@ -9,6 +9,9 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         EmailText,
         EmailSubject,
         Invoice,
-        SaleType
+        SaleType,
+        Document,
+        Layout,
+        Email = EmailText
     }
 }

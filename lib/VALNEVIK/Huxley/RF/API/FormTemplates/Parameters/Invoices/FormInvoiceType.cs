@@ -6,6 +6,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
         ProductInvoice,
         ServiceInvoice,
         TimeBillingInvoice,
-        ProductOrder
+        ProductOrder,
+        Professional,
+        Item = ProductInvoice,
+        Service = ServiceInvoice,
+        TimeBilling = TimeBillingInvoice
     }
 }

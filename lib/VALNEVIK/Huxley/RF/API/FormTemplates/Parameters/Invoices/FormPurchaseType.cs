@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
     {
         Item,
         Service,
-        Both
+        Both,
+        Spend
     }
 }
