@@ -163,6 +163,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.DownloadCompanyFile, "Sync.DownloadOnlineCompanyFileController" },
             { UIViewType.DuplicateFileName, "Sync.DuplicateSyncFileController" },
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
+            { UIViewType.Email, "SalesAndPurchases.SendEmailController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
             { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
             { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },

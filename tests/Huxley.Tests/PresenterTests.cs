@@ -38,6 +38,7 @@ namespace Huxley.Tests
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
             { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
+            { UIViewType.Email, "the form, card and saved sale to e-mail, from the sale or purchase screen" },
             { UIViewType.HistoricalPurchaseRecap, "the transaction to recap, from its screen" },
             { UIViewType.HistoricalSaleRecap, "the transaction to recap, from its screen" },
             { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
