@@ -59,6 +59,7 @@ namespace VALNEVIK.Huxley.API.Entities.SpecificationInfo { }
 namespace VALNEVIK.Huxley.API.Entities.Tasks { }
 namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
+namespace VALNEVIK.Huxley.API.Exceptions { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
@@ -127,7 +128,9 @@ namespace VALNEVIK.Huxley.BusinessLayer.Payroll.EmployeePaymentTemplate { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.Data { }
 namespace VALNEVIK.Huxley.Collaboration.Interfaces.SWOActivity { }
 namespace VALNEVIK.Huxley.Collaboration.Utilities.Core { }
+namespace VALNEVIK.Huxley.Common.ArmadaConnector.FaultExceptions { }
 namespace VALNEVIK.Huxley.Common.CommonServices.CtrlOptionKeyListener { }
+namespace VALNEVIK.Huxley.Common.FaultExceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Exceptions { }
 namespace VALNEVIK.Huxley.Common.Utilities.Utilities { }
 namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
@@ -146,6 +149,7 @@ namespace VALNEVIK.Huxley.Extensions { }
 namespace VALNEVIK.Huxley.Files.API { }
 namespace VALNEVIK.Huxley.Framework { }
 namespace VALNEVIK.Huxley.Framework.Annotations { }
+namespace VALNEVIK.Huxley.Framework.Base.Context.API { }
 namespace VALNEVIK.Huxley.Framework.Data { }
 namespace VALNEVIK.Huxley.Framework.Diagnostics { }
 namespace VALNEVIK.Huxley.IAPI { }
@@ -163,6 +167,8 @@ namespace VALNEVIK.Huxley.Loggers { }
 namespace VALNEVIK.Huxley.MsOffice.Integration { }
 namespace VALNEVIK.Huxley.Presentation.API.ControlServices { }
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities.Entities { }
+namespace VALNEVIK.Huxley.Presentation.API.Requests { }
+namespace VALNEVIK.Huxley.Presentation.API.Requests.Import { }
 namespace VALNEVIK.Huxley.Presentation.API.UI { }
 namespace VALNEVIK.Huxley.Presentation.Controllers { }
 namespace VALNEVIK.Huxley.Presentation.Framework.Enums { }
@@ -174,6 +180,9 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.AddressData { }
 namespace VALNEVIK.Huxley.RF.API.Exceptions { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Elements { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Common { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Miscellaneous { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Payments { }
+namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.PurchaseOrder { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Purchases { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Quotes { }
 namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Reminders { }
@@ -211,7 +220,9 @@ namespace VALNEVIK.Huxley.UI.API.Interfaces.Command { }
 namespace VALNEVIK.Huxley.UI.API.Interfaces.Controlling { }
 namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
+namespace VALNEVIK.Huxley.UI.API.Operations { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
+namespace VALNEVIK.Huxley.UI.API.ProcessingStep { }
 namespace VALNEVIK.Huxley.UI.API.Security { }
 namespace VALNEVIK.Huxley.UI.API.Resources { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
@@ -252,14 +263,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.DetailControllers.Activities { }
 namespace VALNEVIK.Huxley.UI.Controllers.Exceptions { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facade { }
+namespace VALNEVIK.Huxley.UI.Controllers.Facades.Entities.Transactions.TransferEvents { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Factories.StrategyFactories { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.EnableSaleLines { }
 namespace VALNEVIK.Huxley.UI.Controllers.Facades.Strategies.UpdateAccount { }
+namespace VALNEVIK.Huxley.UI.Controllers.Facades.ToDoList { }
+namespace VALNEVIK.Huxley.UI.Controllers.Facades.UIInvoices { }
 namespace VALNEVIK.Huxley.UI.Controllers.Helpers.Finders { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interface { }
 namespace VALNEVIK.Huxley.UI.Controllers.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Modal.ModalExport { }
+namespace VALNEVIK.Huxley.UI.Controllers.PageWithLists { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll { }
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCommon.ARLive { }
 namespace VALNEVIK.Huxley.UI.Controllers.PresentationEntities { }

@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Data
     /// What a quote, an order and an invoice have alike: the customer, number, dates, lines and
     /// totals. Totals are worked out from the lines when the sale is stored.
     /// </summary>
-    public abstract class Sale
+    public abstract class Sale : IBusinessDocument
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;

@@ -13,7 +13,8 @@ namespace VALNEVIK.Huxley.Data
     /// </summary>
     public class SaleLine : ISaleEventLine, ISaleEventFinancialLine, ISaleEventItemLine, ISaleEventTimeBillingLine, ISaleEventHeaderLine, ISaleEventSubTotalLine, ISaleEventFreightLine,
         ISaleOrderFinancialLine, ISaleOrderItemLine, ISaleOrderTimeBillingLine, ISaleOrderHeaderLine, ISaleOrderSubTotalLine, ISaleOrderFreightLine,
-        ISaleQuoteFinancialLine, ISaleQuoteItemLine, ISaleQuoteTimeBillingLine, ISaleQuoteHeaderLine, ISaleQuoteSubTotalLine, ISaleQuoteFreightLine
+        ISaleQuoteFinancialLine, ISaleQuoteItemLine, ISaleQuoteTimeBillingLine, ISaleQuoteHeaderLine, ISaleQuoteSubTotalLine, ISaleQuoteFreightLine,
+        ISaleOrderLine, ISaleQuoteLine
     {
         /// <summary>The line's number on its sale, given when the sale is stored; 0 until then.</summary>
         public int Id { get; set; }

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.Data
 {
@@ -15,5 +17,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal? AmountForeign => CurrencyExchangeRate > 0 ? Amount.Value / CurrencyExchangeRate : null;
         public decimal EffectiveTaxAmountForeign => CurrencyExchangeRate > 0 ? EffectiveTaxAmount.Value / CurrencyExchangeRate.Value : 0;
         public bool IsForeignSale => ForeignCurrencyId != null;
+        [JsonIgnore]
+        IList<ISaleLineBase> ISaleQuote.Lines => SaleLines;
     }
 }

@@ -17,5 +17,7 @@ namespace VALNEVIK.Huxley.API.Entities
         ICreditTerms CreditTerms { get; set; }
         string Memo { get; set; }
         int? IncomeAccountId { get; set; }
+        /// <summary>The form the customer's sales are printed on.</summary>
+        string PrintedForm { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -9,5 +11,6 @@ namespace VALNEVIK.Huxley.API.Entities
         decimal? AmountForeign { get; }
         decimal EffectiveTaxAmountForeign { get; }
         bool IsForeignSale { get; }
+        IList<ISaleLineBase> Lines { get; }
     }
 }

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; set; }
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
         public IEnumerable<IScheduleList> RecurringPurchases { get; set; }
+        public IEnumerable<IScheduleList> RecurringSales { get; set; }
         public IEnumerable<IContactAlertList> ContactAlerts { get; set; }
         public IList<int> ContactLogIdsToRemove { get; set; } = new List<int>();
         public IList<int> RecurringTransactionScheduleIds { get; set; } = new List<int>();

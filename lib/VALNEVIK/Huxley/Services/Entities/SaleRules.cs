@@ -117,6 +117,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 return;
             }
+            sale.Properties["Layout"] = new PropertyObject((int)sale.LayoutType);
             var taxCodes = database.Table<TaxCode>();
             foreach (var line in sale.Lines.Where(l => l.Id == 0))
             {

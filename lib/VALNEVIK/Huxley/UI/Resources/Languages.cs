@@ -215,6 +215,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmailAddressNames_Address5 => "Address 5";
         public static string EmailFail_Caption => "E-mail not sent";
         public static string EmailFail_Message => "The e-mail could not be sent. Check your internet connection and try again.";
+        public static string EmailInvoices_SecureInvoicing_RestrictedNotificationDialog_Title => "Online payments restricted";
         public static string EmailInvoices_SecureInvoicingMessageBox_UnableToEmailTheseInvoicesTitle => "Unable to e-mail these invoices";
         public static string EmailOrSmsFail_Caption => "E-mail or SMS not sent";
         public static string EmailOrSmsFail_Message => "The e-mail or SMS could not be sent. Check your internet connection and try again.";

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         EmailWebFlow,
         UserInterface,
         Customer,
-        Email
+        Email,
+        Desktop
     }
 }

@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         SaleType,
         Document,
         Layout,
+        TransactionId,
+        FormName,
         Email = EmailText
     }
 }

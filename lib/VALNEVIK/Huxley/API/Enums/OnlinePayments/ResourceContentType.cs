@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     public enum ResourceContentType
     {
         Text,
-        CustomType
+        CustomType,
+        Number
     }
 }

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; }
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }
+        IEnumerable<IScheduleList> RecurringSales { get; }
         IEnumerable<IContactAlertList> ContactAlerts { get; }
         IList<int> ContactLogIdsToRemove { get; set; }
         IList<int> RecurringTransactionScheduleIds { get; set; }

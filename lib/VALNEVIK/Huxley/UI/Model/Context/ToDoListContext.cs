@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.ApplicationServices.CustomEmailContent;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -34,6 +35,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             TemplateType.PurchaseBillSubTransaction, TemplateType.PurchaseOrderSubTransaction, TemplateType.PurchaseQuoteSubTransaction
         };
 
+        private static readonly TemplateType[] SaleTemplateTypes =
+        {
+            TemplateType.SaleInvoiceSubTransaction, TemplateType.SaleOrderSubTransaction, TemplateType.SaleQuoteSubTransaction
+        };
+
         public ToDoListContext(IUIContext session) : base(session)
         {
         }
@@ -43,6 +49,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IEnumerable<int> ProcessedRecurringTransScheduleIds { get; private set; } = new List<int>();
 
         public IEnumerable<int> RemovedContactLogIds { get; private set; } = new List<int>();
+
+        public IEnumerable<IEventCreatedFromTemplate> CreatedEvents { get; private set; } = new List<IEventCreatedFromTemplate>();
+
+        public IDictionary<string, ICustomEmailContent> CustomEmailContents { get; private set; } = new Dictionary<string, ICustomEmailContent>();
 
         /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions and purchases due by today.</summary>
         public new IToDoListContainer GetContainerObject()
@@ -120,6 +130,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 RecurringPurchases = new ScheduleService(Database).GetScheduleList(PurchaseTemplateTypes)
                     .Where(s => s.NextDueDate.Date <= today)
                     .OrderBy(s => s.NextDueDate)
+                    .ToList(),
+                RecurringSales = new ScheduleService(Database).GetScheduleList(SaleTemplateTypes)
+                    .Where(s => s.NextDueDate.Date <= today)
+                    .OrderBy(s => s.NextDueDate)
                     .ToList()
             };
             return Container;
@@ -159,6 +173,25 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     recorded.Add(scheduleId);
                 }
                 ProcessedRecurringTransScheduleIds = recorded;
+            }
+            if (ToDoContainerType == ToDoContainerType.RecurringTransactions)
+            {
+                var schedules = new ScheduleService(Database);
+                var created = container.RecurringTransactionScheduleIds.Select(id => schedules.PerformScheduleAction(id, container.RecurringTransactionDate)).Where(e => e != null).ToList();
+                CreatedEvents = created;
+                ProcessedRecurringTransScheduleIds = created.Select(e => e.ScheduleId).ToList();
+                CustomEmailContents = new Dictionary<string, ICustomEmailContent>();
+                var contents = CreateService<ICustomEmailContentService>();
+                foreach (var e in created)
+                {
+                    var emailType = e.ActionType == ActionTemplateType.CreateSaleOrderFromSaleOrderTemplate ? EmailType.SaleOrder : e.ActionType == ActionTemplateType.CreateSaleQuoteFromSaleQuoteTemplate ? EmailType.SaleQuote : EmailType.Invoice;
+                    var sales = emailType == EmailType.SaleOrder ? Database.Table<SaleOrder>() : emailType == EmailType.SaleQuote ? Database.Table<SaleQuote>() : (IEnumerable<Sale>)Database.Table<SaleEvent>();
+                    var content = contents.GetCustomEmailContent(emailType, e.EventId);
+                    if (content != null)
+                    {
+                        CustomEmailContents[sales.First(s => s.Id == e.EventId).EventId] = content;
+                    }
+                }
             }
             if (ToDoContainerType == ToDoContainerType.ContactLog)
             {

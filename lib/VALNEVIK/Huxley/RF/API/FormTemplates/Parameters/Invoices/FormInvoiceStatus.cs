@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices
         BackOrder,
         InvoiceOrder = Order,
         LastSaved = Order,
-        Recorded = Invoice
+        Recorded = Invoice,
+        PickingListOrPurchaseOrder = Order
     }
 }
