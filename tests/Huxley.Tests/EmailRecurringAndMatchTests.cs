@@ -1,15 +1,21 @@
+using System;
 using System.IO;
 using System.Linq;
+using VALNEVIK.Huxley.API.ApplicationServices.CustomEmailContent;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Notification;
+using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.RF.API.FormTemplates;
 using VALNEVIK.Huxley.RF.API.FormTemplates.Parameters.Invoices;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Controllers.ToDoList;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Resources;
 using Xunit;
@@ -100,5 +106,75 @@ namespace Huxley.Tests
                 Assert.Equal(EmailResourceType.SalesQuote, email.GetEmailResourceType());
             }
         }
-    }
+    
+        private static void RecurringSale(CompanyFileDatabase database, int id, string name, object sale, TemplateType type, DateTime due)
+        {
+            database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = id, Name = name, NextDueDate = due, Frequency = ScheduleFrequency.Monthly });
+            if (type == TemplateType.SaleOrderSubTransaction)
+            {
+                database.Table<SaleOrderTemplate>().Add(new SaleOrderTemplate { Id = id, Event = sale });
+            }
+            else
+            {
+                database.Table<SaleEventTemplate>().Add(new SaleEventTemplate { Id = id, Event = sale });
+            }
+            database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = id, ScheduleId = id, TemplateId = id, TemplateType = type });
+        }
+
+        private static RecurringSalesListController RecurringSales(OpenCompanyFile file)
+        {
+            var toDo = file.Open<ToDoListController>(UIViewType.ToDoList);
+            toDo.SetCurrentContextToDoContainerType(ToDoContainerType.RecurringTransactions);
+            var list = new RecurringSalesListController { LoadDataOnBackgroundWorker = false };
+            list.InitializeController(toDo.Context, EntityInfo.Empty);
+            return list;
+        }
+
+        [Fact]
+        public void A_due_recurring_invoice_ticked_on_the_to_do_list_is_recorded_on_the_date_chosen_with_its_layout_and_own_e_mail_text()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = 1 });
+                RecurringSale(database, 1, "Monthly catering", new SaleEvent { CardId = 1, LayoutType = LayoutType.Professional, Lines = { new SaleLine { Description = "Catering", Amount = 80m, AccountId = 2 } } }, TemplateType.SaleInvoiceSubTransaction, DateTime.Today.AddDays(-2));
+                RecurringSale(database, 2, "Next order", new SaleOrder { CardId = 1, Lines = { new SaleLine { Description = "Catering", Amount = 50m, AccountId = 2 } } }, TemplateType.SaleOrderSubTransaction, DateTime.Today.AddDays(5));
+                database.Table<CustomEmailContent>().Add(new CustomEmailContent { Id = 1, EmailType = EmailType.Invoice, SaleId = 1, Subject = "Catering this month", Message = "Thanks again." });
+                database.Save();
+                file.Reopen();
+
+                using (var list = RecurringSales(file))
+                {
+                    var row = list.DataList.Single();
+                    Assert.Equal("Monthly catering", row.Name);
+                    row.Checked = true;
+                    list.SelectedTransactionDate = DateTime.Today;
+                    list.SaveChanges(new[] { row });
+
+                    list.LastEventCreated = list.CreatedEvents.Single();
+                    Assert.Equal(new[] { 1 }, list.ProcessRecurringScheduleIds);
+                    Assert.Equal(1, list.SavedCardId);
+                    Assert.Equal(LayoutType.Professional, list.SavedLayoutType);
+                    Assert.Equal(FormInvoiceStatus.Invoice, list.FormInvoiceStatus);
+                    Assert.Equal("Catering this month", list.CustomEmailContents[list.SavedEventId].Subject);
+                    Assert.Equal("Harbour Cafe", list.GetCustomer(list.SavedCardId).Name);
+                    list.SetDocumentAction(DocumentAction.Email, list.SavedId);
+                }
+
+                file.Reopen();
+                var recorded = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single();
+                Assert.Equal(DateTime.Today, recorded.DateOccurred);
+                Assert.Equal(80m, recorded.TotalAmount);
+                Assert.Equal(DocumentAction.Email, recorded.InvoiceDelivery);
+                Assert.Equal(DateTime.Today.AddMonths(1), ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PeriodicSchedule>().Single(s => s.Id == 1).NextDueDate);
+                using (var list = RecurringSales(file))
+                {
+                    Assert.Empty(list.DataList);
+                    Assert.False(list.ShouldShowSecureInvoicingMessageBox());
+                }
+            }
+        }
+}
 }
