@@ -54,7 +54,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IDictionary<string, ICustomEmailContent> CustomEmailContents { get; private set; } = new Dictionary<string, ICustomEmailContent>();
 
-        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions and purchases due by today.</summary>
+        /// <summary>Sales past their due date with money owing, contacts due to be recontacted and recurring transactions, purchases and sales due by today.</summary>
         public new IToDoListContainer GetContainerObject()
         {
             var today = DateUtility.TodayForClient();
