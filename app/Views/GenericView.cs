@@ -56,7 +56,13 @@ namespace VALNEVIK.Huxley.App.Views
                     filter.SetValue(controller, all);
                 }
             }
-            var list = controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            if (controller is UI.Controllers.Banking.BankRegisterController register)
+            {
+                // The register opens on the account last used, or the first bank account, and lists its transactions.
+                register.InitialiseUIBankRegisterData(null);
+            }
+            var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
+                : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (DataRecord != null)
             {

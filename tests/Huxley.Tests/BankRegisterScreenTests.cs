@@ -81,6 +81,7 @@ namespace Huxley.Tests
             var register = Register(file, BankRegisterType.SpendMoney);
             register.BankRegisterFilter.FromDate = DateTime.Today.AddMonths(-1);
             register.ViewController.UseWorker = false;
+            register.RefreshSummaryList();
             return register.ViewController.DataView.OfType<UIBankRegisterSummary>().Select(r => r.BusinessObject).ToArray();
         }
 
