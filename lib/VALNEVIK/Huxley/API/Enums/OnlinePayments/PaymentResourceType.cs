@@ -9,6 +9,11 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
         EmailText,
         EmailSubject,
         Invoice,
-        SaleType
+        SaleType,
+        Document,
+        Layout,
+        TransactionId,
+        FormName,
+        Email = EmailText
     }
 }
