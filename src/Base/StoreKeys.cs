@@ -7,6 +7,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         CloseAPayrollYearWizardData,
         EmailInvoiceNamesAndFormats,
         PayrollHistoryPeriod,
+        AccountBalanceAsOfFY,
+        AccountBalanceAsOfMonth,
+        AccountThirteenPeriodOption,
+        CardExportPostcode,
+        ExportDisbursementJournalType,
+        ExportFilter,
+        ExportPurchaseStatus,
+        ExportReceiptJournalType,
+        ExportSaleStatus,
+        ExportSourceJournal,
+        FromDate,
+        ToDate,
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
         BaseSellingPrice,
@@ -176,6 +188,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedSaleInvoiceDate,
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
-        LastUsedPaymentMethod
+        LastUsedPaymentMethod,
+        DefaultElectronicAccountIdWithLicence
     }
 }

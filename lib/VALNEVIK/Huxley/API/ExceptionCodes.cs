@@ -106,5 +106,6 @@ namespace VALNEVIK.Huxley.API
         CannotGetAnOnlineInvoiceLink,
         ECR_OutlookEmailProviderSendingEmailDialogOpen,
         MSuperAuthenticationTokenMissing,
+        SendEmailSelectedFormNull,
     }
 }

@@ -63,5 +63,11 @@ namespace VALNEVIK.Huxley.Data
 
         [JsonIgnore]
         public int? ExpenseAccountId => Type == PayrollCategoryType.Superannuation || Type == PayrollCategoryType.Expense ? LinkedAccountId : null;
+
+        /// <summary>In the superannuation list a deduction category's kind gives its basis.</summary>
+        SuperannuationContributionBasis ISuperannuationPayrollCategorySummary.ContributionBasis =>
+            Type == PayrollCategoryType.SuperannuationDeductionBeforeTax ? SuperannuationContributionBasis.DeductionBeforeTax
+            : Type == PayrollCategoryType.SuperannuationDeductionAfterTax ? SuperannuationContributionBasis.DeductionAfterTaxEmployeeGuarantee
+            : ContributionBasis;
     }
 }

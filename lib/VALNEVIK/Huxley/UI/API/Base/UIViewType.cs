@@ -341,6 +341,14 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        ESAAccounts,
+        ESAPayrolls,
+        ESAPreferences,
+        ESAPurchase,
+        StatePayrollTax,
+        BankRegister,
+        BankRegisterReceivePayment,
+        ImportExport,
         None = NONE,
     }
 }

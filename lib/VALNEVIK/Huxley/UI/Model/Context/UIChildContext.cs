@@ -33,6 +33,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public ICompanyFileStore SessionStore => ParentContext.SessionStore;
         public IUICompanySettings CompanySettings => ParentContext.CompanySettings;
         public IUICompanyPreferences CompanyPreferences => ParentContext.CompanyPreferences;
+
+        public IUICompanyPreferences HuxleyCompanyPreferences => ParentContext.HuxleyCompanyPreferences;
         public IUIUserPreferences UserPreferences => ParentContext.UserPreferences;
         public IUICompanySendEmailProfile CompanySendEmailProfile => ParentContext.CompanySendEmailProfile;
         public IUIViewPresenter Presenter => ParentContext.Presenter;
@@ -70,6 +72,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string GetAllUsersApplicationDataPath(bool create) => ParentContext.GetAllUsersApplicationDataPath(create);
         public T CreateService<T>() where T : class, IServiceBase => ParentContext.CreateService<T>();
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase => ParentContext.CreateService<T>(forUpdate);
+        public object CreateService(Type serviceType, bool forUpdate) => ParentContext.CreateService(serviceType, forUpdate);
         public T CreateCollabService<T>() where T : class => ParentContext.CreateCollabService<T>();
         public ComplianceRegion ComplianceRegion => ParentContext.ComplianceRegion;
         public Version Version => ParentContext.Version;
