@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.API.Entities.Library;
 using VALNEVIK.Huxley.API.Entities.Payroll;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.API.Services.Core;
@@ -16,7 +15,6 @@ using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.API.Services.TimeBilling;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
-using VALNEVIK.Huxley.LLBLDomain.Entities.Payroll;
 using VALNEVIK.Huxley.LLBLDomain.Entities.TimeBilling;
 using VALNEVIK.Huxley.PresentationDomain.Constants;
 using VALNEVIK.Huxley.Presentation.API;
@@ -36,7 +34,6 @@ using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Reflection;
-using VALNEVIK.Huxley.VersionIndependent.Utilities.Objects;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Timesheet
 {

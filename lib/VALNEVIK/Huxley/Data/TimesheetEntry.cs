@@ -14,5 +14,11 @@ namespace VALNEVIK.Huxley.Data
         public DateTime Date { get; set; }
         public decimal Hours { get; set; }
         public bool IsProcessed { get; set; }
+        public int? ActivityId { get; set; }
+        public int? ActivitySlipId { get; set; }
+        public int? JobId { get; set; }
+        public int? CustomerId { get; set; }
+        public string Notes { get; set; }
+        public string StartStopDescription { get; set; }
     }
 }

@@ -755,6 +755,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string TimesheetEntry_Timesheet_UsedOnPayroll => "Some of these hours have already been paid on a payroll. Your changes are saved, but the recorded pays are not changed.";
         public static string ToDoList_NoJobAssignedText => "Some lines of the order have no job. Record the order as an invoice anyway?";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";

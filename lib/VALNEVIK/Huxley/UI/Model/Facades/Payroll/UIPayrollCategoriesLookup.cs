@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll
         {
         }
 
+        public int Id => BusinessObject.Id;
+
         public string Description => BusinessObject.Description;
     }
 }
