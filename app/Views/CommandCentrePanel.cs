@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.App.Views
             (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ReceivableAnalysis", "ToDoList" }),
             (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
             (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
-            (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "LeaveTrackingInfo", "PayrollCategoryList" }),
+            (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "PayrollCategoryList" }),
             (CommandCentreTabType.Inventory, new[] { "ItemList", "LocationList", "InventoryAdjustment", "BuildAssemblies", "ItemRegister" }),
             (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
         };
