@@ -176,6 +176,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedSaleInvoiceDate,
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
-        LastUsedPaymentMethod
+        LastUsedPaymentMethod,
+        PURCHASES_LAYOUT
     }
 }

@@ -59,6 +59,12 @@ namespace VALNEVIK.Huxley.Data
     {
         [JsonIgnore]
         decimal IPurchaseOrderItemLine.UnitCount => Quantity;
+        [JsonIgnore]
+        MutableAmount IPurchaseOrderItemLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
+        [JsonIgnore]
+        MutableAmount IPurchaseOrderItemLine.UnitAmount => new MutableAmount(() => UnitPrice, v => UnitPrice = v);
+        [JsonIgnore]
+        decimal IPurchaseOrderItemLine.PercentDiscount => Discount;
     }
 
     /// <summary>A line of a miscellaneous layout: an amount with a description.</summary>

@@ -45,5 +45,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Retail,
         Lagos,
         PayrollFM,
+        MAS = 1000,
     }
 }

@@ -106,5 +106,6 @@ namespace VALNEVIK.Huxley.API.Core
         ExchangeRateGainLossAccount = CurrencyGainLoss,
         SuperAnnuationExpense = SuperannuationExpense,
         SuperAnnuationPayable = SuperannuationLiability,
+        PurchaseAccount = DepositsPaid,
     }
 }

@@ -23,7 +23,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public bool IsPurchaseOrderPayment { get; set; }
         public bool IsReceiveItemReversal { get; set; }
         public bool? IsReceiveItemHasReversal { get; set; }
-        public int? ConvertedSalesCustomerId { get; set; }
+        public ICustomer ConvertedSalesCustomerId { get; set; }
         public bool IsBankAccount { get; set; }
         public int BankAccountId { get; set; }
         public int ElectronicPaymentAccountId { get; set; }

@@ -94,6 +94,34 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.UpdateItem(item, out results);
         }
 
+        public IPurchaseOrder GetDuplicatePOWithoutRI(IPurchaseOrder order)
+        {
+            var copy = (PurchaseOrder)Database.Copy(order);
+            copy.Id = 0;
+            copy.Uid = Guid.Empty;
+            copy.AmountPaid = 0;
+            copy.BackOrderedEventId = null;
+            foreach (var line in copy.Lines)
+            {
+                line.Received = 0;
+            }
+            return copy;
+        }
+
+        public void SetTax(IPurchaseOrder order, int index, VALNEVIK.Huxley.Presentation.API.PresentationEntities.ITaxCodeLookup taxCode)
+        {
+            SetTax(order, index, taxCode, order.Lines[index].Amount);
+        }
+
+        public void SetTax(IPurchaseOrder order, int index, VALNEVIK.Huxley.Presentation.API.PresentationEntities.ITaxCodeLookup taxCode, decimal amount)
+        {
+            var line = order.Lines[index];
+            var rate = Database.Table<TaxCode>().FirstOrDefault(t => t.Id == taxCode?.Id)?.Rate ?? 0;
+            line.Amount = amount;
+            line.TaxCodeId = taxCode?.Id;
+            line.TaxAmount = Math.Round(order.IsTaxInclusive ? amount * rate / (100 + rate) : amount * rate / 100, 2);
+        }
+
         /// <summary>An order is of the item layout when any of its lines is an item bought.</summary>
         public bool IsPurchaseOrderItemLayout(int id)
         {

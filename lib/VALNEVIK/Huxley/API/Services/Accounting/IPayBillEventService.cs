@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals);
         IPayBillEvent GetNewItem();
         IPayBillToPurchaseEventLine GetNewEventLine();
+        /// <summary>A line paying a deposit on an order.</summary>
+        IPayBillToPurchaseOrderLine GetNewOrderLine();
         /// <summary>The next cheque number of the account the money is paid out of.</summary>
         string GetNextEventId(int accountId);
     }

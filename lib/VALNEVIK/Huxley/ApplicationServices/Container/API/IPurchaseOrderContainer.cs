@@ -20,7 +20,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         /// <summary>Whether the items received on the order were reversed since; null when not known.</summary>
         bool? IsReceiveItemHasReversal { get; set; }
         /// <summary>The customer of the sale the order was made from.</summary>
-        int? ConvertedSalesCustomerId { get; set; }
+        ICustomer ConvertedSalesCustomerId { get; set; }
         bool IsBankAccount { get; set; }
         int BankAccountId { get; set; }
         int ElectronicPaymentAccountId { get; set; }

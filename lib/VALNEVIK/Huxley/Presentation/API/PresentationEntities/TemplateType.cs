@@ -22,6 +22,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         CashPayment = SpendMoneyAccountTransaction,
         PurchaseInvoice = PurchaseBillSubTransaction,
         PurchaseOrder = PurchaseOrderSubTransaction,
+        PurchaseOrderEvents = PurchaseOrderSubTransaction,
         PurchaseQuote = PurchaseQuoteSubTransaction,
         Order = SaleOrderSubTransaction,
         RecurringInvoice = SaleInvoiceSubTransaction

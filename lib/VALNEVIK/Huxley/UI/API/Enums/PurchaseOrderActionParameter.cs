@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum PurchaseOrderActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        ProcessWithRecurring,
+        EditTemplate
     }
 }

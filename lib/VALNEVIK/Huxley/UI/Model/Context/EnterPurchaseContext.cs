@@ -160,6 +160,72 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return Fill(container);
         }
 
+        public IPurchaseOrderContainer GetPurchaseOrderContainerById(int purchaseOrderId, bool isTemplate, int actionId)
+        {
+            if (isTemplate)
+            {
+                var templates = CreateService<IPurchaseOrderTemplateService>();
+                var template = Template(templates, actionId);
+                return template == null ? null : Fill(new PurchaseOrderContainer { TemplateSource = template, PurchaseOrder = templates.CreateEventFromTemplate(template), IsInEditTemplateMode = true, ActionId = actionId });
+            }
+            var order = Orders.GetItemById(purchaseOrderId);
+            return order == null ? null : Fill(new PurchaseOrderContainer { PurchaseOrder = order, ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id) });
+        }
+
+        /// <summary>A new order: blank for the supplier given, from a schedule, converting a quote, or of the items to buy (chosen, or that a sale needs).</summary>
+        public IPurchaseOrderContainer GetCompositeObjectNewPurchaseOrderContainer(IPurchaseOrderResetParameters parameters)
+        {
+            var container = new PurchaseOrderContainer { ResetParameters = parameters };
+            switch (parameters.PurchaseOrderLoadAction)
+            {
+                case PurchaseOrderLoadAction.PurchaseOrderScheduler:
+                    var templates = CreateService<IPurchaseOrderTemplateService>();
+                    var template = Template(templates, parameters.ReferenceId);
+                    container.PurchaseOrder = template == null ? null : templates.CreateEventFromTemplate(template);
+                    break;
+                case PurchaseOrderLoadAction.ChangeQuoteToOrder:
+                    var quote = parameters.ReferenceObject as IPurchaseQuote ?? Quotes.GetItemById(parameters.ReferenceId);
+                    container.PurchaseOrder = quote == null ? null : Convert(Orders.GetNewItem(), quote);
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromSalesOrder:
+                case PurchaseOrderLoadAction.CreateOrderFromSalesQuote:
+                    var sale = parameters.ReferenceObject as ISaleBase;
+                    container.ConvertedSalesCustomerId = sale?.CardId == null ? null : Database.Copy(Database.Table<Card>().FirstOrDefault(c => c.Id == sale.CardId.Value)) as ICustomer;
+                    container.PurchaseOrder = NewOrder(parameters, sale == null ? new Tuple<int, decimal, int?>[0] : sale.SaleLines.Where(l => l.ItemId.HasValue).Select(l => Tuple.Create(l.ItemId.Value, l.Quantity, l.LocationId)));
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromSales:
+                    container.PurchaseOrder = NewOrder(parameters, (parameters.ItemSummary ?? new List<IBuildOrBuySummary>()).Select(s => Tuple.Create(s.ItemId, s.Quantity, (int?)s.LocationId)));
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromInventoryItem:
+                    var itemIds = parameters.ReferenceObject as IEnumerable<int> ?? new[] { parameters.ReferenceId };
+                    container.PurchaseOrder = NewOrder(parameters, itemIds.Select(id => Tuple.Create(id, 1m, GetDefaultLocationId())));
+                    break;
+                default:
+                    container.PurchaseOrder = NewOrder(parameters, new Tuple<int, decimal, int?>[0]);
+                    break;
+            }
+            return Fill(container);
+        }
+
+        /// <summary>A new order for the parameters' supplier, with a line for each item, units and location given.</summary>
+        private IPurchaseOrder NewOrder(IPurchaseOrderResetParameters parameters, IEnumerable<Tuple<int, decimal, int?>> items)
+        {
+            var order = Orders.GetNewItem();
+            order.CardId = parameters.CardId;
+            order.LayoutType = parameters.SessionLayout;
+            foreach (var item in items)
+            {
+                var line = (PurchaseLine)Orders.GetNewItemLine();
+                line.ItemId = item.Item1;
+                line.Description = Database.Table<Item>().FirstOrDefault(i => i.Id == item.Item1)?.ItemName;
+                line.Quantity = item.Item2;
+                line.LocationId = item.Item3;
+                order.PurchaseLines.Add(line);
+                order.LayoutType = LayoutType.Item;
+            }
+            return order;
+        }
+
         public IPurchaseQuoteContainer GetPurchaseQuoteContainerById(int purchaseQuoteId, bool isTemplate, int actionId)
         {
             if (isTemplate)
@@ -254,7 +320,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// </summary>
         public SaveResult ProcessContainerObject()
         {
-            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : new PurchaseBillContainer();
+            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : FormType == EnterPurchasesFormType.Order ? (IPurchaseContainer)new PurchaseOrderContainer() : new PurchaseBillContainer();
             var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
             args.ValidationResults.AddRange(Check(container));
@@ -273,7 +339,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
-            IPurchaseBase saved = quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
+            var order = container as PurchaseOrderContainer;
+            IPurchaseBase saved = order != null ? (order.PurchaseOrder == null ? null : Record(order)) : quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
             if (saved == null)
             {
                 return new SaveResult { SaveSuccess = false };
@@ -295,16 +362,21 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
-            var template = quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
-            var purchase = (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
+            var order = container as PurchaseOrderContainer;
+            var template = order != null ? order.IsInEditTemplateMode : quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
+            var purchase = (Purchase)(object)order?.PurchaseOrder ?? (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
             if (purchase == null || template)
             {
                 return Enumerable.Empty<IUIValidationResult>();
             }
             var prepared = Database.Copy(purchase);
-            PurchaseRules.Prepare(Database, prepared, quote != null ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>().Cast<Purchase>());
-            var validator = (IValidator)(quote != null ? (object)Quotes : Bills);
+            PurchaseRules.Prepare(Database, prepared, order != null ? Database.Table<PurchaseOrder>().Cast<Purchase>() : quote != null ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>().Cast<Purchase>());
+            var validator = (IValidator)(order != null ? (object)Orders : quote != null ? (object)Quotes : Bills);
             var results = validator.Validate(prepared, Enumerable.Empty<string>()).ToList();
+            if (order != null && order.PaidToday != 0 && order.PaidToday + prepared.AmountPaid > prepared.TotalAmount)
+            {
+                results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The deposit of {0:N2} is more than the {1:N2} still owed on the order.", order.PaidToday, prepared.TotalAmount - prepared.AmountPaid)));
+            }
             if (bill != null && bill.PaidToday != 0 && bill.PaidToday + prepared.AmountPaid > prepared.TotalAmount)
             {
                 results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The payment of {0:N2} is more than the {1:N2} the bill comes to.", bill.PaidToday, prepared.TotalAmount - prepared.AmountPaid)));
@@ -325,6 +397,47 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 return quote;
             }
             return quote.IsNew ? Quotes.InsertItem(quote) : Quotes.UpdateItem(quote);
+        }
+
+        /// <summary>
+        /// Records the order (or its template); a converted quote is deleted when the preferences
+        /// say so, and a deposit paid now is a payment of the order.
+        /// </summary>
+        private IPurchaseBase Record(PurchaseOrderContainer container)
+        {
+            var order = container.PurchaseOrder;
+            if (container.IsInEditTemplateMode)
+            {
+                var templates = CreateService<IPurchaseOrderTemplateService>();
+                var template = Template(templates, container.ActionId);
+                templates.CopyEventToTemplate(order, template);
+                templates.UpdateItem(template);
+                return order;
+            }
+            order = order.IsNew ? Orders.InsertItem(order) : Orders.UpdateItem(order);
+            var parameters = container.ResetParameters;
+            if (parameters?.PurchaseOrderLoadAction == PurchaseOrderLoadAction.ChangeQuoteToOrder && CompanyPreferences.DeletePOQuote && Database.Table<PurchaseQuote>().Any(q => q.Id == parameters.ReferenceId))
+            {
+                Quotes.DeleteItem(parameters.ReferenceId);
+            }
+            if (container.PaidToday != 0)
+            {
+                var payments = CreateService<IIntPayBillEventService>();
+                var payment = payments.GetNewItem();
+                payment.CardId = order.CardId;
+                payment.DateOccurred = order.DateOccurred;
+                payment.AccountId = container.IsBankAccount ? container.BankAccountId : container.ElectronicPaymentAccountId;
+                payment.Memo = "Deposit; " + order.EventId;
+                payment.StatementText = container.SpendMoney_AutoStatementText;
+                payment.Amount.Value = container.PaidToday;
+                var line = payments.GetNewOrderLine();
+                line.PurchaseOrderId = order.Id;
+                line.AccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.DepositsPaid)?.AccountId;
+                line.Amount.Value = container.PaidToday;
+                payment.Lines.Add(line);
+                payments.InsertItem(payment);
+            }
+            return Orders.GetItemById(order.Id);
         }
 
         /// <summary>
@@ -415,7 +528,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         private T Fill<T>(T container) where T : IPurchaseContainer
         {
             var purchase = (container as IPurchaseQuoteContainer)?.PurchaseQuote ?? (IPurchaseBase)(container as IPurchaseBillContainer)?.PurchaseEvent;
-            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>();
+            purchase = purchase ?? (container as IPurchaseOrderContainer)?.PurchaseOrder;
+            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : container is IPurchaseOrderContainer ? Database.Table<PurchaseOrder>().Cast<Purchase>() : Database.Table<PurchaseEvent>();
             container.NextEventId = PurchaseRules.NextNumber(numbers);
             container.NextMiscEventId = container.NextEventId;
             container.SelectedSupplier = purchase?.CardId == null ? null : Supplier(purchase.CardId.Value);

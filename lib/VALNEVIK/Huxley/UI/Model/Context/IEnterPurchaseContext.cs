@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>The records of a kind kept in the company file, by id.</summary>
         IDictionary<int, T> GetCachedItemMap<T>() where T : class;
         IPurchaseBillContainer GetCompositeObjectNewPurchaseBillContainer(IPurchaseEventResetParameters parameters);
+        IPurchaseOrderContainer GetPurchaseOrderContainerById(int purchaseOrderId, bool isTemplate, int actionId);
+        IPurchaseOrderContainer GetCompositeObjectNewPurchaseOrderContainer(IPurchaseOrderResetParameters parameters);
         IPurchaseQuoteContainer GetPurchaseQuoteContainerById(int purchaseQuoteId, bool isTemplate, int actionId);
         IPurchaseQuoteContainer GetCompositeObjectNewPurchaseQuoteContainer(IPurchaseQuoteResetParameters parameters);
         /// <summary>Takes the supplier chosen (their details and currency) into the purchase being entered.</summary>

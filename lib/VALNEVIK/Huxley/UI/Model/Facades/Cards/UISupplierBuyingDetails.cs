@@ -106,6 +106,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             set { BusinessObject.PrintedForm = value; OnPropertyChanged(nameof(PrintedForm)); }
         }
 
+        public int? PurchaseCommentId
+        {
+            get { return BusinessObject.PurchaseCommentId; }
+            set { BusinessObject.PurchaseCommentId = value; OnPropertyChanged(nameof(PurchaseCommentId)); }
+        }
+
         /// <summary>The comment the supplier's purchases take.</summary>
         public UICommentLookup PurchaseComment
         {

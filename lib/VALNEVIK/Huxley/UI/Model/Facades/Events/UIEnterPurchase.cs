@@ -203,6 +203,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             SetAddress(addressNumber, BusinessObject.CardId);
         }
 
+        /// <summary>Sends the purchase to the address given, such as the company's own.</summary>
+        public void SetAddress(string address)
+        {
+            Address = address;
+        }
+
         private void SetAddress(int addressNumber, int? cardId)
         {
             ICard card;

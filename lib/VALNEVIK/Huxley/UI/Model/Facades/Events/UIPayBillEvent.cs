@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// supplier's open bills and orders (a new payment lists them all; a stored one the ones it
     /// paid), with any finance charge it also pays.
     /// </summary>
-    public class UIPayBillEvent : UIEntity<IPayBillEvent>, IUIForeignCurrencyTransaction
+    public class UIPayBillEvent : UIEntity<IPayBillEvent>, IUIForeignCurrencyTransaction, VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases.UIPurchasesEvent
     {
         private IList<IUIPayBillEventLine> _lines;
         private IPayBillToPurchaseEventLine _financeChargeLine;
@@ -159,6 +159,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 OnPropertyChanged(nameof(Lines));
             }
         }
+
+        UICard VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases.UIPurchasesEvent.Card => CardEntity;
 
         public UICard CardEntity
         {

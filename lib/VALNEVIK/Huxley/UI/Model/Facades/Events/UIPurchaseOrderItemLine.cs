@@ -11,6 +11,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
+        public new IPurchaseOrderItemLine BusinessObject => (IPurchaseOrderItemLine)base.BusinessObject;
+
+        public decimal Quantity => base.BusinessObject.Quantity;
+
+        /// <summary>The units the order was for when it was opened, before this entry changed them.</summary>
+        public decimal PurchaseOrderUnitCount { get; set; }
+
         IPurchaseOrderItemLine IUIObject<IPurchaseOrderItemLine>.BusinessObject => (IPurchaseOrderItemLine)BusinessObject;
 
         void IUIObject<IPurchaseOrderItemLine>.InjectBusinessObject(IPurchaseOrderItemLine line)
