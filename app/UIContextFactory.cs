@@ -39,7 +39,9 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);
-                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
+                case UIViewType.PurchaseRegister: return new PurchaseRegisterContext(session);
+                case UIViewType.PurchaseOrder: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Order };
+                case UIViewType.PurchaseBill: return new EnterPurchaseContext(session);
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);

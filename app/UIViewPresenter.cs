@@ -323,7 +323,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ProcessPayroll_SelectEditEmployeesPay, "Payroll.ProcessPayroll.ARLive.SelectEditEmployeesPayController" },
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
-            { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
+            { UIViewType.PurchaseBill, "Purchases.EnterPurchasesController" },
+            { UIViewType.PurchaseOrder, "Purchases.EnterPurchasesOrderController" },
+            { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
@@ -602,6 +604,13 @@ namespace VALNEVIK.Huxley.App
                     controller.Dispose();
                     return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
                 }
+                if (controller is UI.Controllers.Purchases.EnterPurchasesController purchasesHost)
+                {
+                    // The enter purchases screen holds the quote, order or bill screen that the purchase asks for.
+                    var purchaseView = PurchaseView(purchasesHost, entityInfo);
+                    controller.Dispose();
+                    return CreateView(purchaseView, entityInfo, refreshMethod, context, isDialog);
+                }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
                     // The load tax tables screen asks and tells through its own view interface.
@@ -635,6 +644,15 @@ namespace VALNEVIK.Huxley.App
                 : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
                 : EnterSalesFormType.SaleInvoice;
             return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
+        }
+
+        private static UIViewType PurchaseView(UI.Controllers.Purchases.EnterPurchasesController host, EntityInfo entityInfo)
+        {
+            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
+                : typeof(IPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Order
+                : typeof(IPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Quote
+                : EnterPurchasesFormType.Bill;
+            return kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)

@@ -177,6 +177,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
         LastUsedPaymentMethod,
-        PURCHASES_LAYOUT
+        PURCHASES_LAYOUT,
+        LastUsedDateOccurred,
+        LastUsedPaymentMethodId,
+        SelectedFormType,
+        LastSelectedLayout
     }
 }

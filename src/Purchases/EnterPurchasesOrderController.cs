@@ -345,7 +345,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
             }
 
             // Respect user's session settings... Use the session store first to retrieve the layout...
-            var sessionLayoutValue = SessionStore.Get(Base.StoreKeys.PURCHASES_LAYOUT, (int)CompanySettings.DefaultPurchaseLayout);
+            var sessionLayoutValue = SessionStore.Get(Base.StoreKeys.PURCHASES_LAYOUT, (int)((PurchaseLayoutType)CompanySettings.DefaultPurchaseLayout).ToLayoutType());
 
             // Only defined type with in the enum is supported by the PO container.
             if (!Enum.IsDefined(typeof(LayoutType), sessionLayoutValue))

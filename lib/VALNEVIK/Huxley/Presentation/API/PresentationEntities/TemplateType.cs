@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         PurchaseBillSubTransaction,
         PurchaseOrderSubTransaction,
         PurchaseQuoteSubTransaction,
+        Scheduled,
         SpendMoney = SpendMoneyAccountTransaction,
         ReceiveMoney = ReceiveMoneyAccountTransaction,
         GeneralJournal = JournalTransactionTransaction,

@@ -341,6 +341,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        PurchaseRegister,
         None = NONE,
     }
 }

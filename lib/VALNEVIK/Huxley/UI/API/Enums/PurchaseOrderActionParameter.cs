@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         None,
         TemplateScheduleEvent,
         ProcessWithRecurring,
-        EditTemplate
+        EditTemplate,
+        RecurringEntry = ProcessWithRecurring
     }
 }

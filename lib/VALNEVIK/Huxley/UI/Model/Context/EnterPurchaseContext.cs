@@ -204,6 +204,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     container.PurchaseOrder = NewOrder(parameters, new Tuple<int, decimal, int?>[0]);
                     break;
             }
+            container.BankAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseBank)?.AccountId ?? 0;
+            container.ElectronicPaymentAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.Electronic)?.AccountId ?? 0;
             return Fill(container);
         }
 

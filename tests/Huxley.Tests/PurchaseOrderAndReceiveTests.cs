@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class PurchaseOrderAndReceiveTests
+    {
+        private const int Payables = 1, Expense = 2, Bank = 3, DepositsPaid = 4, Supplier = 1;
+
+        /// <summary>Payables, an expense account, a bank account and a deposits paid account, each linked as such; a supplier.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Payables, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+            database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
+            database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+            database.Table<Account>().Add(new Account { Id = DepositsPaid, AccountType = AccountType.Asset, AccountNumber = "1400", Name = "Deposits Paid" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = Payables });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.PurchaseBank, AccountId = Bank });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.Electronic, AccountId = Bank });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.DepositsPaid, AccountId = DepositsPaid });
+            database.Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            database.Save();
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            return database;
+        }
+
+        /// <summary>The order screen as the enter purchases screen opens it for the purchase asked for.</summary>
+        private static EnterPurchasesOrderController OpenOrder(OpenCompanyFile file, EntityInfo entityInfo)
+        {
+            file.Presenter.ShowUIView(UIViewType.PurchaseBill, entityInfo);
+            var screen = (file.Presenter.GetOpenFormOfType(UIViewType.PurchaseOrder) as GenericView)?.Controller as EnterPurchasesOrderController;
+            Assert.NotNull(screen);
+            for (var i = 0; i < 500 && !screen.IsDataRecordLoaded; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return screen;
+        }
+
+        private static EnterPurchasesOrderController NewOrder(OpenCompanyFile file, decimal amount, decimal deposit)
+        {
+            var screen = OpenOrder(file, new EntityInfo(null, null, EditMode.Create, EnterPurchasesFormType.Order));
+            screen.DataRecord.BusinessObject.CardId = Supplier;
+            screen.SetSelectedCard(Supplier);
+            var line = (UIEnterPurchasesLine)screen.AddNewLine(EnterPurchasesLineTypes.Transaction);
+            line.Description = "Crates";
+            line.BusinessObject.AccountId = Expense;
+            line.Amount = amount;
+            screen.DataRecord.PaidToday = deposit;
+            return screen;
+        }
+
+        [Fact]
+        public void An_order_entered_with_a_deposit_is_kept_unposted_and_reopens_with_the_deposit_paid()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var screen = NewOrder(file, 200m, 50m);
+                Assert.Equal(150m, screen.DataRecord.BalanceDue);
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var order = database.Table<PurchaseOrder>().Single();
+                Assert.Equal(200m, order.TotalAmount);
+                Assert.Equal(50m, order.AmountPaid);
+                Assert.Equal(PurchaseOrderStatus.Open, order.Status);
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Expense).CurrentBalance);
+                Assert.Equal(-50m, database.Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(50m, database.Table<Account>().Single(a => a.Id == DepositsPaid).CurrentBalance);
+                Assert.Equal(order.Id, database.Table<PayBillEvent>().Single().Lines.OfType<PayBillToPurchaseOrderLine>().Single().PurchaseOrderId);
+
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var reopened = OpenOrder(file, new EntityInfo(typeof(IPurchaseOrder), order.Id, EditMode.Edit));
+                Assert.Equal("Crates", reopened.DataRecord.Lines.Single().Description);
+                Assert.Equal(50m, reopened.DataRecord.PaidToDate);
+                Assert.Equal(150m, reopened.DataRecord.BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void A_deposit_over_what_the_order_comes_to_is_refused_and_nothing_is_recorded()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var screen = NewOrder(file, 80m, 100m);
+                Assert.ThrowsAny<Exception>(() => screen.SaveChanges(new[] { screen.DataRecord }));
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Empty(database.Table<PurchaseOrder>());
+                Assert.Empty(database.Table<PayBillEvent>());
+            }
+        }
+    }
+}
