@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.PurchaseRegister: return new PurchaseRegisterContext(session);
                 case UIViewType.PurchaseOrder: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Order };
                 case UIViewType.PurchaseBill: return new EnterPurchaseContext(session);
+                case UIViewType.PurchaseReceiveItemsView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.ReceiveItem };
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);

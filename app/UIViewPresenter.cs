@@ -325,6 +325,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.Product_Category, "Category.CategoryController" },
             { UIViewType.PurchaseBill, "Purchases.EnterPurchasesController" },
             { UIViewType.PurchaseOrder, "Purchases.EnterPurchasesOrderController" },
+            { UIViewType.PurchaseReceiveItemsView, "Purchases.EnterReceiveItemsController" },
             { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
@@ -652,7 +653,7 @@ namespace VALNEVIK.Huxley.App
                 : typeof(IPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Order
                 : typeof(IPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Quote
                 : EnterPurchasesFormType.Bill;
-            return kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
+            return kind == EnterPurchasesFormType.ReceiveItem ? UIViewType.PurchaseReceiveItemsView : kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)

@@ -75,6 +75,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
             get { return base.Context; }
         }
 
+        public override void CopyEventToTemplate(IPurchaseOrder evt, IPurchaseOrderTemplate template) => TemplateService.CopyEventToTemplate(evt, template);
+        public override IPurchaseOrder CreateEventFromTemplate(IPurchaseOrderTemplate template) => TemplateService.CreateEventFromTemplate(template);
+        public override IPurchaseOrderTemplate CreateTemplateFromEvent(IPurchaseOrder evt) => TemplateService.CreateTemplateFromEvent(evt);
+
         public override void SetLayoutType(LayoutType layoutType, bool copyLines)
         {
             // Does nothing when no record is loaded or the layout is unchanged, so the lines are

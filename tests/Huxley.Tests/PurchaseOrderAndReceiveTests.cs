@@ -4,7 +4,9 @@ using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -19,7 +21,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class PurchaseOrderAndReceiveTests
     {
-        private const int Payables = 1, Expense = 2, Bank = 3, DepositsPaid = 4, Supplier = 1;
+        private const int Payables = 1, Expense = 2, Bank = 3, DepositsPaid = 4, Inventory = 5, Supplier = 1, Widget = 1;
 
         /// <summary>Payables, an expense account, a bank account and a deposits paid account, each linked as such; a supplier.</summary>
         private static CompanyFileDatabase Setup(OpenCompanyFile file)
@@ -33,7 +35,9 @@ namespace Huxley.Tests
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.PurchaseBank, AccountId = Bank });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.Electronic, AccountId = Bank });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.DepositsPaid, AccountId = DepositsPaid });
+            database.Table<Account>().Add(new Account { Id = Inventory, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
             database.Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget", IsInventory = true });
             database.Save();
             file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
             return database;
@@ -108,6 +112,76 @@ namespace Huxley.Tests
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 Assert.Empty(database.Table<PurchaseOrder>());
                 Assert.Empty(database.Table<PayBillEvent>());
+            }
+        }
+
+        /// <summary>An order of ten widgets at 5.00, recorded through its service.</summary>
+        private static int WidgetOrder(OpenCompanyFile file)
+        {
+            var orders = file.Context().CreateService<IIntPurchaseOrderService>();
+            var order = (PurchaseOrder)orders.GetNewItem();
+            order.CardId = Supplier;
+            order.LayoutType = LayoutType.Item;
+            order.Lines.Add(new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction, ItemId = Widget, Description = "Widget", Quantity = 10, UnitPrice = 5m, AccountId = Inventory });
+            return orders.InsertItem(order).Id;
+        }
+
+        private static EnterReceiveItemsController Receive(OpenCompanyFile file, int orderId, decimal units)
+        {
+            file.Presenter.ShowUIView(UIViewType.PurchaseBill, new EntityInfo(null, null, EditMode.Create, EnterPurchasesFormType.ReceiveItem, orderId, null, PurchaseRegisterLoadAction.ReceiveOrderItems));
+            var screen = (file.Presenter.GetOpenFormOfType(UIViewType.PurchaseReceiveItemsView) as GenericView)?.Controller as EnterReceiveItemsController;
+            Assert.NotNull(screen);
+            for (var i = 0; i < 500 && !screen.IsDataRecordLoaded; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            screen.DataRecord.Lines.Single().ReceiveUnitCount = units;
+            return screen;
+        }
+
+        [Fact]
+        public void Items_received_on_an_order_are_in_stock_and_marked_received_on_the_order_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var orderId = WidgetOrder(file);
+                var screen = Receive(file, orderId, 4);
+                Assert.Equal(10m, screen.DataRecord.Lines.Single().PurchaseOrderUnitCount);
+                screen.SaveChanges(new[] { screen.DataRecord });
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var order = database.Table<PurchaseOrder>().Single();
+                Assert.Equal(4m, order.Lines.Single().Received);
+                Assert.Equal(PurchaseOrderStatus.Partial, order.Status);
+                var movement = database.Table<ItemMovement>().Single();
+                Assert.Equal(4d, movement.Quantity);
+                Assert.Equal(20m, movement.Amount);
+                Assert.Equal(4m, database.Table<ReceiveItemEvent>().Single(r => r.PurchaseOrderId == orderId).Lines.Single().UnitCount);
+
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var next = Receive(file, orderId, 6);
+                Assert.Equal(6m, next.DataRecord.Lines.Single().PurchaseOrderUnitCount);
+            }
+        }
+
+        [Fact]
+        public void Receiving_more_than_is_still_to_come_on_the_order_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var orderId = WidgetOrder(file);
+                var screen = Receive(file, orderId, 11);
+                Assert.Equal(Severity.Error, screen.ValidateReceiveUnitCount().Severity);
+                Assert.ThrowsAny<Exception>(() => screen.SaveChanges(new[] { screen.DataRecord }));
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(0m, database.Table<PurchaseOrder>().Single().Lines.Single().Received);
+                Assert.Empty(database.Table<ItemMovement>());
             }
         }
     }

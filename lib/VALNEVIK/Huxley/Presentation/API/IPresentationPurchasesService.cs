@@ -16,5 +16,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         decimal? GetPurchaseEventDiscountAmountForeign(IEnumerable<int> purchaseEventIds);
         decimal? GetPurchaseOrderDiscountAmount(IEnumerable<int> purchaseOrderIds);
         decimal? GetPurchaseOrderDiscountAmountForeign(IEnumerable<int> purchaseOrderIds);
+        /// <summary>Units of an item at a location, as a line of what is to be bought or received.</summary>
+        IBuildOrBuySummary GetBuildOrBuySummary(int itemId, int locationId, decimal quantity);
     }
 }

@@ -6,7 +6,7 @@ using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
 {
-    public class InventoryPoolService : IInventoryPoolService
+    public class InventoryPoolService : IInventoryPoolService, IIntInventoryPoolService
     {
         private readonly CompanyFileDatabase _database;
 
@@ -18,6 +18,17 @@ namespace VALNEVIK.Huxley.Services.Entities
         public bool HasOpenInventoryPool(InventoryPoolType poolType)
         {
             return _database.Table<InventoryPool>().Any(p => p.PoolType == poolType && p.IsOpen);
+        }
+
+        public int GetLocationIdByInventoryPoolId(int inventoryPoolId)
+        {
+            return inventoryPoolId;
+        }
+
+        public decimal GetQuantityOnHandByItemAndLocation(int itemId, int locationId)
+        {
+            var primary = _database.Table<Location>().FirstOrDefault(l => l.IsPrimary)?.Id;
+            return (decimal)_database.Table<ItemMovement>().Where(m => m.ItemId == itemId && (m.LocationId ?? primary) == locationId).Sum(m => m.Quantity);
         }
 
         /// <summary>Whether any item's posted movements leave less than nothing on hand.</summary>

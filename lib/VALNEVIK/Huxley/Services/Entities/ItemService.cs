@@ -10,6 +10,11 @@ namespace VALNEVIK.Huxley.Services.Entities
 {
     public class ItemService : StoreService<IItem, Item>, IItemService, IIntItemService
     {
+        public string GetItemNumberByItemId(int itemId)
+        {
+            return Records.FirstOrDefault(i => i.Id == itemId)?.ItemNumber;
+        }
+
         public ItemService(CompanyFileDatabase database) : base(database)
         {
         }

@@ -96,5 +96,10 @@ namespace VALNEVIK.Huxley.Services.Entities
                 Memo = purchase.Memo
             };
         }
+
+        public IBuildOrBuySummary GetBuildOrBuySummary(int itemId, int locationId, decimal quantity)
+        {
+            return new BuildOrBuySummary { ItemId = itemId, LocationId = locationId, Quantity = quantity };
+        }
     }
 }

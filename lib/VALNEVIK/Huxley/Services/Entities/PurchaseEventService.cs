@@ -314,7 +314,8 @@ namespace VALNEVIK.Huxley.Services.Entities
                 }
                 return;
             }
-            foreach (var line in purchase.Lines.Where(l => l.ItemId != null && l.Quantity != 0))
+            // Units received on the order the bill is made from are in stock already.
+            foreach (var line in purchase.Lines.Where(l => l.ItemId != null && l.Quantity != 0 && l.Quantity != l.Received))
             {
                 movements.Add(new ItemMovement
                 {
@@ -323,8 +324,8 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Date = purchase.DateOccurred,
                     Reference = "PURCHASE " + purchase.PurchaseNumber,
                     Memo = line.Description ?? purchase.Memo,
-                    Quantity = (double)line.Quantity,
-                    Amount = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount
+                    Quantity = (double)(line.Quantity - line.Received),
+                    Amount = Math.Round((purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount) * (line.Quantity - line.Received) / line.Quantity, 2)
                 });
             }
         }

@@ -6,9 +6,8 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Reads what the company file keeps of items received against orders. Receiving items is
-    /// not yet a screen of the program (the receive-items controller is left out), so a file
-    /// holds none and every order answers "nothing received".
+    /// Reads what the company file keeps of items received against orders: one receipt for each
+    /// order, which receiving more adds to. A receipt is never reversed apart from its order.
     /// </summary>
     public class ReceiveItemEventService : IIntReceiveItemEventService
     {
@@ -17,6 +16,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         public ReceiveItemEventService(CompanyFileDatabase database)
         {
             _database = database;
+        }
+
+        /// <summary>The reference of the stock movements a receipt posts.</summary>
+        public static string Reference(int receiveItemEventId)
+        {
+            return "RECEIVE " + receiveItemEventId;
         }
 
         public int GetReceiveItemIdByOrderId(int purchaseOrderId)

@@ -258,6 +258,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_SystemEntitlementId_PayLiabilities => "Pay Liabilities";
         public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
         public static string Enum_Transactions_AutoIncrement => "(Auto)";
+        public static string Enum_UIValidationCode_UIPOReceiveItem_NonInventoriedItemWarning => "Items that are not inventoried are not received; they stay on the order until it becomes a bill.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplateLine_CommonRules_DecimalMinValue => "The employee's net pay is less than zero.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeInactive => "The employee's card is inactive.";
@@ -688,6 +689,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UIDocumentAction_Show => "Display";
         public static string UIPayRun_SelectEmployeePay_Individual => "Individual employee";
         public static string UIValidationCode_Required => "This field is required.";
+        public static string UIValidationCode_UIPOReceiveItemCannotReceiveNegativeAmount => "A negative number of {0} cannot be received.";
+        public static string UIValidationCode_UIPOReceiveItemEntireOrderAlreadyReceived => "Everything on this order has been received.";
+        public static string UIValidationCode_UIPOReceiveItemMustContainLineWithQuantity => "Enter the number of items received on at least one line.";
+        public static string UIValidationCode_UIPOReceiveItemMustSpecificItem => "Choose the item of each line with a quantity received.";
+        public static string UIValidationCode_UIPOReceiveItemReceiveMoreItems => "More items are received than are still to come on the order.";
+        public static string UIValidationCode_UIPOReceiveItemReceiveMoreItemsOnReversal => "More items are received than were ordered.";
         public static string UnableToConnect => "Unable to connect";
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToConnectToLocalLibraryMessage => "The library on this computer cannot be reached.";

@@ -15,9 +15,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         /// <summary>The next purchase number.</summary>
         string GetNextEventId();
         string GetNextMiscEventId();
-        IPurchaseOrderItemLine GetNewItemLine();
-        IPurchaseOrderHeaderLine GetNewHeaderLine();
-        IPurchaseOrderSubTotalLine GetNewSubTotalLine();
         IPurchaseOrderFreightLine GetNewFreightLine();
         IPurchaseOrderMiscellaneousLine GetNewMiscellaneousLine();
         IPurchaseOrderProfessionalLine GetNewProfessionalLine();

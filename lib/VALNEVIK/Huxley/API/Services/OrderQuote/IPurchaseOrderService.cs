@@ -8,5 +8,8 @@ namespace VALNEVIK.Huxley.API.Services.OrderQuote
     public interface IPurchaseOrderService : IBusinessObjectService<IPurchaseOrder>
     {
         void UpdateDocumentAction(IEnumerable<int> purchaseIds, DocumentAction documentAction);
+        VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderItemLine GetNewItemLine();
+        VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderHeaderLine GetNewHeaderLine();
+        VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderSubTotalLine GetNewSubTotalLine();
     }
 }

@@ -36,8 +36,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         }
 
         /// <summary>A result of a screen's own check, its message taken from the code when none is given.</summary>
-        public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, VALNEVIK.Huxley.UI.API.Enums.UIValidationCode code, string message, UIViewType viewType)
-            : this(uiObject, propertyName, severity, message ?? VALNEVIK.Huxley.UI.Utilities.EnumExtensions.GetLocalisedText(code), 0)
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, VALNEVIK.Huxley.UI.API.Enums.UIValidationCode code, object message, UIViewType viewType)
+            : this(uiObject, propertyName, severity, message as string ?? string.Format(VALNEVIK.Huxley.UI.Utilities.EnumExtensions.GetLocalisedText(code), message as object[] ?? new object[0]), 0)
         {
             PrimaryCode = code;
         }

@@ -342,6 +342,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
         PurchaseRegister,
+        PurchaseReceiveItemsView,
         None = NONE,
     }
 }

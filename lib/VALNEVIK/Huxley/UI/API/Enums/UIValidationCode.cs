@@ -7,6 +7,12 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BankingError,
         Required,
         ValueCannotBeBlank,
+        UIPOReceiveItemMustSpecificItem,
+        UIPOReceiveItemMustContainLineWithQuantity,
+        UIPOReceiveItemEntireOrderAlreadyReceived,
+        UIPOReceiveItemReceiveMoreItems,
+        UIPOReceiveItemReceiveMoreItemsOnReversal,
+        UIPOReceiveItemCannotReceiveNegativeAmount,
         ControlRequired = Required,
         RequiredField = Required
     }

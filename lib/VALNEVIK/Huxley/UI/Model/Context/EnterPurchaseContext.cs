@@ -48,6 +48,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>The order the bill started on this screen is made from, until that bill is recorded.</summary>
         private int? _orderBeingConverted;
 
+        /// <summary>The order whose items the receipt started on this screen takes in.</summary>
+        private int? _orderBeingReceived;
+
         public bool SaveWithReset { get; set; }
 
         public int SavedId { get; private set; }
@@ -228,6 +231,49 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return order;
         }
 
+        public IReceiveItemsContainer GetReceiveItemsContainerById(object purchaseOrderId)
+        {
+            var order = Orders.GetItemById(System.Convert.ToInt32(purchaseOrderId));
+            return order == null ? null : Fill(Accounts(new ReceiveItemsContainer { PurchaseOrder = order, ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id) }));
+        }
+
+        public IReceiveItemsContainer GetCompositeObjectNewReceiveItemsContainer(IReceiveItemsResetParameters parameters)
+        {
+            var container = new ReceiveItemsContainer { ResetParameters = parameters };
+            var order = parameters.ReferenceObject as IPurchaseOrder ?? Orders.GetItemById(parameters.ReferenceId);
+            container.PurchaseOrder = order == null ? Orders.GetNewItem() : Convert(Orders.GetNewItem(), order);
+            _orderBeingReceived = order?.Id;
+            if (order != null)
+            {
+                var lines = ((PurchaseOrder)container.PurchaseOrder).Lines;
+                container.NewFreightLine = lines.FirstOrDefault(l => l.LineType == EnterPurchasesLineTypes.Freight);
+                foreach (var line in lines.Where(l => l.ItemId.HasValue))
+                {
+                    line.Quantity -= line.Received;
+                    line.Received = 0;
+                    container.NewReceiveItemLines.Add(line);
+                }
+                lines.Clear();
+                container.HasNonInventoriedItem = container.NewReceiveItemLines.Any(l => Database.Table<Item>().FirstOrDefault(i => i.Id == l.ItemId)?.IsInventoried != true);
+                container.ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id);
+            }
+            return Fill(Accounts(container));
+        }
+
+        /// <summary>The accounts a deposit paid as items are received comes out of: the linked pay-bill bank account and the electronic payments account.</summary>
+        private ReceiveItemsContainer Accounts(ReceiveItemsContainer container)
+        {
+            IAccountLookup account;
+            var bank = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseBank)?.AccountId;
+            var electronic = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.Electronic)?.AccountId ?? bank;
+            container.BankAccount = bank.HasValue && TryGetLookupObject(bank.Value, out account) ? account : null;
+            container.ElectronicPaymentAccount = electronic.HasValue && TryGetLookupObject(electronic.Value, out account) ? account : null;
+            var currency = (container.PurchaseOrder?.CardId == null ? null : Database.Table<Card>().FirstOrDefault(c => c.Id == container.PurchaseOrder.CardId))?.ForeignCurrencyId;
+            ICurrencyLookup lookup;
+            container.SupplierAssignedCurrencyLookup = currency.HasValue && TryGetLookupObject(currency.Value, out lookup) ? lookup : null;
+            return container;
+        }
+
         public IPurchaseQuoteContainer GetPurchaseQuoteContainerById(int purchaseQuoteId, bool isTemplate, int actionId)
         {
             if (isTemplate)
@@ -322,7 +368,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// </summary>
         public SaveResult ProcessContainerObject()
         {
-            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : FormType == EnterPurchasesFormType.Order ? (IPurchaseContainer)new PurchaseOrderContainer() : new PurchaseBillContainer();
+            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : FormType == EnterPurchasesFormType.Order ? (IPurchaseContainer)new PurchaseOrderContainer() : FormType == EnterPurchasesFormType.ReceiveItem ? (IPurchaseContainer)new ReceiveItemsContainer() : new PurchaseBillContainer();
             var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
             args.ValidationResults.AddRange(Check(container));
@@ -342,7 +388,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
             var order = container as PurchaseOrderContainer;
-            IPurchaseBase saved = order != null ? (order.PurchaseOrder == null ? null : Record(order)) : quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
+            var receipt = container as ReceiveItemsContainer;
+            IPurchaseBase saved = receipt != null ? (receipt.PurchaseOrder == null ? null : Record(receipt)) : order != null ? (order.PurchaseOrder == null ? null : Record(order)) : quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
             if (saved == null)
             {
                 return new SaveResult { SaveSuccess = false };
@@ -365,6 +412,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
             var order = container as PurchaseOrderContainer;
+            if (container is ReceiveItemsContainer)
+            {
+                bool conversion;
+                return VALNEVIK.Huxley.UI.Model.Facades.Base.ModelUtils.ConvertIResultToUIResult(Check((ReceiveItemsContainer)container), this, out conversion);
+            }
             var template = order != null ? order.IsInEditTemplateMode : quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
             var purchase = (Purchase)(object)order?.PurchaseOrder ?? (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
             if (purchase == null || template)
@@ -399,6 +451,87 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 return quote;
             }
             return quote.IsNew ? Quotes.InsertItem(quote) : Quotes.UpdateItem(quote);
+        }
+
+        /// <summary>The order the receipt is of: the one it was started from, or the stored order the screen shows.</summary>
+        private PurchaseOrder OrderOf(ReceiveItemsContainer container)
+        {
+            var id = !container.PurchaseOrder.IsNew ? container.PurchaseOrder.Id : container.ResetParameters?.ReferenceId > 0 ? container.ResetParameters.ReferenceId : _orderBeingReceived ?? 0;
+            return Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == id);
+        }
+
+        /// <summary>Units received now against what is still to come on each line of the order, by the line's id.</summary>
+        private IEnumerable<Tuple<PurchaseLine, decimal>> Received(ReceiveItemsContainer container, PurchaseOrder order)
+        {
+            foreach (var line in container.PurchaseOrderReceiveItems)
+            {
+                var stored = order.Lines.FirstOrDefault(l => l.Id == line.PurchaseOrderLine.Id);
+                if (stored != null)
+                {
+                    yield return Tuple.Create(stored, container.PurchaseOrder.IsNew ? line.ReceiveUnitCount : line.ReceiveUnitCount - stored.Received);
+                }
+            }
+        }
+
+        /// <summary>A receipt needs its order, and takes no more of a line than is still to come on it.</summary>
+        private IEnumerable<IValidationResult> Check(ReceiveItemsContainer container)
+        {
+            var order = OrderOf(container);
+            if (order == null)
+            {
+                yield return new ValidationResult(Severity.Error, "PurchaseOrder", "The order the items are received on is not in the file.");
+                yield break;
+            }
+            foreach (var received in Received(container, order).Where(r => r.Item1.Received + r.Item2 > r.Item1.Quantity || r.Item1.Received + r.Item2 < 0))
+            {
+                yield return new ValidationResult(Severity.Error, "ReceiveUnitCount", string.Format("{0:0.##} of {1} are ordered and {2:0.##} received already.", received.Item1.Quantity, received.Item1.Description, received.Item1.Received));
+            }
+        }
+
+        /// <summary>
+        /// Records items received on the order: each line's units received grow, the stock is
+        /// taken in at the line's price, the receipt keeps what was received, and a deposit paid
+        /// now beyond what the order has paid is a payment of the order.
+        /// </summary>
+        private IPurchaseBase Record(ReceiveItemsContainer container)
+        {
+            var order = OrderOf(container);
+            var receipts = Database.Table<ReceiveItemEvent>();
+            var receipt = receipts.FirstOrDefault(r => r.PurchaseOrderId == order.Id);
+            if (receipt == null)
+            {
+                receipt = new ReceiveItemEvent { Id = Database.NextId<ReceiveItemEvent>(), PurchaseOrderId = order.Id, EventId = PurchaseRules.NextNumber(receipts.Select(r => new PurchaseOrder { PurchaseNumber = r.EventId })), Memo = container.PurchaseOrder.Memo };
+                receipts.Add(receipt);
+            }
+            receipt.DateOccurred = container.PurchaseOrder.DateOccurred;
+            var movements = Database.Table<ItemMovement>();
+            foreach (var received in Received(container, order).Where(r => r.Item2 != 0).ToList())
+            {
+                var line = received.Item1;
+                line.Received += received.Item2;
+                receipt.Lines.Add(new ReceiveItemEventLine { PurchaseOrderItemLineId = line.Id, UnitCount = received.Item2 });
+                var net = order.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
+                movements.Add(new ItemMovement
+                {
+                    Id = movements.Count == 0 ? 1 : movements.Max(m => m.Id) + 1,
+                    ItemId = line.ItemId.Value,
+                    LocationId = line.LocationId,
+                    Date = receipt.DateOccurred,
+                    Reference = ReceiveItemEventService.Reference(receipt.Id),
+                    Memo = line.Description ?? order.Memo,
+                    Quantity = (double)received.Item2,
+                    Amount = line.Quantity == 0 ? 0 : Math.Round(net * received.Item2 / line.Quantity, 2)
+                });
+            }
+            Database.Save();
+            var deposit = container.PaidToday - order.AmountPaid;
+            if (deposit > 0)
+            {
+                var payment = CreateService<IPurchaseContainerService>().CreatePayBillEvent(container.IsBankAccount, container.BankAccountId, container.ElectronicPaymentAccountId, order, deposit, 0, "Deposit; " + order.EventId, false);
+                payment.StatementText = container.SpendMoney_AutoStatementText;
+                CreateService<IIntPayBillEventService>().InsertItem(payment);
+            }
+            return Orders.GetItemById(order.Id);
         }
 
         /// <summary>
@@ -530,8 +663,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         private T Fill<T>(T container) where T : IPurchaseContainer
         {
             var purchase = (container as IPurchaseQuoteContainer)?.PurchaseQuote ?? (IPurchaseBase)(container as IPurchaseBillContainer)?.PurchaseEvent;
-            purchase = purchase ?? (container as IPurchaseOrderContainer)?.PurchaseOrder;
-            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : container is IPurchaseOrderContainer ? Database.Table<PurchaseOrder>().Cast<Purchase>() : Database.Table<PurchaseEvent>();
+            purchase = purchase ?? (container as IPurchaseOrderContainer)?.PurchaseOrder ?? (container as IReceiveItemsContainer)?.PurchaseOrder;
+            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : container is IPurchaseOrderContainer ? Database.Table<PurchaseOrder>().Cast<Purchase>() : container is IReceiveItemsContainer ? Database.Table<ReceiveItemEvent>().Select(r => new PurchaseOrder { PurchaseNumber = r.EventId }).Cast<Purchase>() : Database.Table<PurchaseEvent>();
             container.NextEventId = PurchaseRules.NextNumber(numbers);
             container.NextMiscEventId = container.NextEventId;
             container.SelectedSupplier = purchase?.CardId == null ? null : Supplier(purchase.CardId.Value);

@@ -23,6 +23,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         IPurchaseBillContainer GetCompositeObjectNewPurchaseBillContainer(IPurchaseEventResetParameters parameters);
         IPurchaseOrderContainer GetPurchaseOrderContainerById(int purchaseOrderId, bool isTemplate, int actionId);
         IPurchaseOrderContainer GetCompositeObjectNewPurchaseOrderContainer(IPurchaseOrderResetParameters parameters);
+        /// <summary>The order of that id as its items received so far show it.</summary>
+        IReceiveItemsContainer GetReceiveItemsContainerById(object purchaseOrderId);
+        /// <summary>A new receipt of the items still to come on the order the parameters name.</summary>
+        IReceiveItemsContainer GetCompositeObjectNewReceiveItemsContainer(IReceiveItemsResetParameters parameters);
         IPurchaseQuoteContainer GetPurchaseQuoteContainerById(int purchaseQuoteId, bool isTemplate, int actionId);
         IPurchaseQuoteContainer GetCompositeObjectNewPurchaseQuoteContainer(IPurchaseQuoteResetParameters parameters);
         /// <summary>Takes the supplier chosen (their details and currency) into the purchase being entered.</summary>

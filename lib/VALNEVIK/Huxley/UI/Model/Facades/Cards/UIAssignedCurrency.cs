@@ -7,6 +7,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
     {
         public UICurrency Currency { get; private set; }
 
+        /// <summary>The currency as the lookups list it, before its full record is injected.</summary>
+        public VALNEVIK.Huxley.UI.Model.Facades.Currency.UICurrencyLookup Lookup { get; private set; }
+
+        public static implicit operator UIAssignedCurrency(VALNEVIK.Huxley.UI.Model.Facades.Currency.UICurrencyLookup lookup)
+        {
+            return new UIAssignedCurrency { Lookup = lookup };
+        }
+
         public void InjectUICurrency(UICurrency currency)
         {
             Currency = currency;

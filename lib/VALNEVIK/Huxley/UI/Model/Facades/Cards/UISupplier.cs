@@ -43,7 +43,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public UIPaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.PaymentDetails));
 
         /// <summary>The currency the supplier is dealt with in.</summary>
-        public UIAssignedCurrency AssignedCurrency { get; } = new UIAssignedCurrency();
+        public UIAssignedCurrency AssignedCurrency { get; set; } = new UIAssignedCurrency();
 
         public UIPaymentDetails RefundDetails => _refundDetails ?? (_refundDetails = BuildUIObject<IPaymentDetails, UIPaymentDetails>(Supplier?.RefundDetails));
     }

@@ -18,8 +18,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public override string PurchaseType => "ReceiveItem";
 
         /// <summary>The item lines of the order, as lines of what is received.</summary>
-        public new IEnumerable<UIPurchaseOrderReceiveItemEventLine> Lines =>
-            base.Lines.OfType<UIPurchaseOrderReceiveItemEventLine>();
+        public new IList<UIPurchaseOrderReceiveItemEventLine> Lines =>
+            base.Lines.OfType<UIPurchaseOrderReceiveItemEventLine>().ToList();
 
         protected override UIPurchaseOrderLineBase WrapLine(VALNEVIK.Huxley.API.Entities.Lines.IPurchaseLineBase line)
         {

@@ -8,5 +8,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public UIPurchaseOrderReceiveItemEventLine(IPurchaseOrderItemLine line) : base(line)
         {
         }
+
+        /// <summary>The units of the line received.</summary>
+        public decimal ReceiveUnitCount
+        {
+            get { return base.BusinessObject.Received; }
+            set { base.BusinessObject.Received = value; OnPropertyChanged(nameof(ReceiveUnitCount)); }
+        }
+
+        public new decimal Quantity => ReceiveUnitCount;
     }
 }

@@ -14,5 +14,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Locations
         }
 
         public bool IsVisible => BusinessObject.IsVisible;
+
+        public int Id => BusinessObject.Id;
     }
 }
