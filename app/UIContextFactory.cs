@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.SaleOrdersList: return new ToDoListContext(session);
                 case UIViewType.PurchaseOrdersList: return new ToDoListContext(session);
+                case UIViewType.StockAlertsList: return new ToDoListContext(session);
                 case UIViewType.PurchaseBillView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Bill };
                 case UIViewType.Purchases_EnterNewQuote: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Quote };
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);

@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
             { UIViewType.PurchaseOrdersList, "ToDoList.PurchaseOrdersListController" },
+            { UIViewType.StockAlertsList, "ToDoList.StockAlertsListController" },
             { UIViewType.PurchaseBillView, "Purchases.EnterPurchasesBillController" },
             { UIViewType.Purchases_EnterNewQuote, "Purchases.EnterPurchasesQuoteController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.ToDoList;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using Xunit;
 
@@ -182,6 +183,43 @@ namespace Huxley.Tests
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 Assert.Equal(0m, database.Table<PurchaseOrder>().Single().Lines.Single().Received);
                 Assert.Empty(database.Table<ItemMovement>());
+            }
+        }
+
+        [Fact]
+        public void An_item_short_of_its_alert_level_is_on_the_stock_alerts_tab_and_ordered_there_from_its_supplier()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = Setup(file);
+                var widget = database.Table<Item>().Single();
+                widget.IsBought = true;
+                widget.PrimarySupplierId = Supplier;
+                widget.InventoriedAcctId = Inventory;
+                ((InventoriedItem)widget.InventoriedItem).MinimumLevelForReinventoryAlert = 5;
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = Widget, Date = DateTime.Today, Reference = "PURCHASE 00000001", Quantity = 2, Amount = 8m });
+                database.Save();
+
+                var alerts = file.Open<StockAlertsListController>(UIViewType.StockAlertsList);
+                for (var i = 0; i < 20; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                alerts.LoadDataOnBackgroundWorker = false;
+                alerts.ResetData();
+                var row = alerts.DataList.Single();
+                Assert.Equal(3d, row.ToOrder);
+                row.Checked = true;
+                Assert.True(alerts.OrderBuildItem(alerts.CheckedTransactions.ToList(), DateTime.Today, true));
+
+                file.Reopen();
+                var order = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseOrder>().Single();
+                Assert.Equal(Supplier, order.CardId);
+                Assert.Equal(Widget, order.Lines.Single().ItemId);
+                Assert.Equal(3m, order.Lines.Single().Quantity);
+                Assert.Equal(12m, order.TotalAmount);
+                Assert.Equal(Inventory, order.Lines.Single().AccountId);
             }
         }
     }

@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
         public IEnumerable<IScheduleList> RecurringPurchases { get; set; }
         public IEnumerable<IContactAlertList> ContactAlerts { get; set; }
+        public IEnumerable<IStockAlertList> StockAlerts { get; set; }
         public IList<int> ContactLogIdsToRemove { get; set; } = new List<int>();
         public IList<int> RecurringTransactionScheduleIds { get; set; } = new List<int>();
         public DateTime RecurringTransactionDate { get; set; }

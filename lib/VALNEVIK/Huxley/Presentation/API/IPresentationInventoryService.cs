@@ -18,5 +18,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         /// <summary>Each active inventoried item's stock on hand, in all and at each location.</summary>
         IEnumerable<IMoveItemSummary> GetMoveItemList();
         decimal GetItemBeginningBalance(int itemId, DateTime dateFrom);
+        /// <summary>The given items that can be built, or all such items when none are given; none to build yet, at the primary location.</summary>
+        IEnumerable<IAutoBuildItemSummary> GetAutoBuildItemSummary(IList<int> itemIds);
+        /// <summary>Active inventoried items with less on hand than their alert level, to be bought or built.</summary>
+        IEnumerable<IStockAlertList> GetStockAlertList();
     }
 }

@@ -80,5 +80,43 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return _database.Table<ItemMovement>().Any(m => m.ItemId == itemId);
         }
+
+        public IEnumerable<IAutoBuildItemSummary> GetAutoBuildItemSummary(IList<int> itemIds)
+        {
+            var primary = _database.Table<Location>().FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
+            var movements = _database.Table<ItemMovement>().ToList();
+            return _database.Table<Item>()
+                .Where(i => i.IsInventory && !i.IsInactive && (itemIds == null || itemIds.Contains(i.Id)))
+                .Where(i => i.InventoriedItem?.ItemAutoBuild != null && i.InventoriedItem.ItemAutoBuild.Components.Count > 0)
+                .Select(i => (IAutoBuildItemSummary)new AutoBuildItemSummary
+                {
+                    ItemId = i.Id,
+                    ItemNumber = i.ItemNumber,
+                    ItemName = i.ItemName,
+                    OnHand = movements.Where(m => m.ItemId == i.Id).Sum(m => m.Quantity),
+                    QuantityBuilt = i.InventoriedItem.ItemAutoBuild.QuantityBuilt,
+                    LocationId = primary
+                }).ToList();
+        }
+
+        public IEnumerable<IStockAlertList> GetStockAlertList()
+        {
+            var movements = _database.Table<ItemMovement>().ToList();
+            return _database.Table<Item>()
+                .Where(i => i.IsInventory && !i.IsInactive && i.InventoriedItem?.MinimumLevelForReinventoryAlert != null)
+                .Select(i => new StockAlertList
+                {
+                    Id = i.Id,
+                    ItemNumber = i.ItemNumber,
+                    ItemName = i.ItemName,
+                    OnHand = movements.Where(m => m.ItemId == i.Id).Sum(m => m.Quantity),
+                    MinimumLevel = i.InventoriedItem.MinimumLevelForReinventoryAlert.Value,
+                    IsOrder = i.IsBought,
+                    IsBuild = i.InventoriedItem.ItemAutoBuild != null && i.InventoriedItem.ItemAutoBuild.Components.Count > 0
+                })
+                .Where(a => a.OnHand < a.MinimumLevel)
+                .OrderBy(a => a.ItemNumber)
+                .ToList();
+        }
     }
 }

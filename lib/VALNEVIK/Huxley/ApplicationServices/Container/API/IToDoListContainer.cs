@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         IEnumerable<IScheduleList> RecurringTransactions { get; }
         IEnumerable<IScheduleList> RecurringPurchases { get; }
         IEnumerable<IContactAlertList> ContactAlerts { get; }
+        IEnumerable<IStockAlertList> StockAlerts { get; }
         IList<int> ContactLogIdsToRemove { get; set; }
         IList<int> RecurringTransactionScheduleIds { get; set; }
         DateTime RecurringTransactionDate { get; set; }

@@ -343,6 +343,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PrintAdvicesPrinting,
         PurchaseRegister,
         PurchaseReceiveItemsView,
+        StockAlertsList,
         None = NONE,
     }
 }

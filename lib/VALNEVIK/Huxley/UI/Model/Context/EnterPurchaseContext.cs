@@ -201,7 +201,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     break;
                 case PurchaseOrderLoadAction.CreateOrderFromInventoryItem:
                     var itemIds = parameters.ReferenceObject as IEnumerable<int> ?? new[] { parameters.ReferenceId };
-                    container.PurchaseOrder = NewOrder(parameters, itemIds.Select(id => Tuple.Create(id, 1m, GetDefaultLocationId())));
+                    container.PurchaseOrder = NewOrder(parameters, itemIds.Select(id => Tuple.Create(id, Shortfall(id), GetDefaultLocationId())));
+                    container.PurchaseOrder.CardId = container.PurchaseOrder.CardId ?? Database.Table<Item>().FirstOrDefault(i => i.Id == itemIds.FirstOrDefault())?.PrimarySupplierId;
                     break;
                 default:
                     container.PurchaseOrder = NewOrder(parameters, new Tuple<int, decimal, int?>[0]);
@@ -210,6 +211,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             container.BankAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseBank)?.AccountId ?? 0;
             container.ElectronicPaymentAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.Electronic)?.AccountId ?? 0;
             return Fill(container);
+        }
+
+        /// <summary>The units that bring the item back up to its alert level; one when it has none or is not short.</summary>
+        private decimal Shortfall(int itemId)
+        {
+            var level = Database.Table<Item>().FirstOrDefault(i => i.Id == itemId)?.InventoriedItem?.MinimumLevelForReinventoryAlert;
+            var shortfall = (decimal)((level ?? 0) - Database.Table<ItemMovement>().Where(m => m.ItemId == itemId).Sum(m => m.Quantity));
+            return level.HasValue && shortfall > 0 ? shortfall : 1;
         }
 
         /// <summary>A new order for the parameters' supplier, with a line for each item, units and location given.</summary>
@@ -222,7 +231,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 var line = (PurchaseLine)Orders.GetNewItemLine();
                 line.ItemId = item.Item1;
-                line.Description = Database.Table<Item>().FirstOrDefault(i => i.Id == item.Item1)?.ItemName;
+                var stored = Database.Table<Item>().FirstOrDefault(i => i.Id == item.Item1);
+                line.Description = stored?.ItemName;
+                line.AccountId = stored == null ? null : stored.IsInventory ? stored.InventoriedAcctId : stored.ExpenseAccountId;
+                // The price the item was last bought or received at.
+                var bought = Database.Table<ItemMovement>().Where(m => m.ItemId == item.Item1 && m.Quantity > 0 && m.Reference != null && (m.Reference.StartsWith("PURCHASE ") || m.Reference.StartsWith("RECEIVE "))).OrderBy(m => m.Date).ThenBy(m => m.Id).LastOrDefault();
+                line.UnitPrice = bought == null ? 0 : Math.Round(bought.Amount / (decimal)bought.Quantity, 2);
                 line.Quantity = item.Item2;
                 line.LocationId = item.Item3;
                 order.PurchaseLines.Add(line);

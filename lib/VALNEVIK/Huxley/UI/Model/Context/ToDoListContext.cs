@@ -100,6 +100,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     })
                     .ToList(),
                 ExpiringDiscounts = OpenBills(cards, today).Where(b => b.DiscountAmount > 0 && b.DiscountDate.Date >= today).OrderBy(b => b.DiscountDate).ToList(),
+                StockAlerts = CreateService<VALNEVIK.Huxley.Presentation.API.IPresentationInventoryService>().GetStockAlertList(),
                 ContactAlerts = Database.Table<ContactLog>()
                     .Where(l => l.RecontactDate.HasValue && l.RecontactDate.Value.Date <= today)
                     .OrderBy(l => l.RecontactDate)

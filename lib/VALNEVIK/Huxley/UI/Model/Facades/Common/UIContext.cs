@@ -76,7 +76,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         }
 
         /// <summary>A screen's own context over the same session: same file, services and store.</summary>
-        protected UIContext(IUIContext session)
+        public UIContext(IUIContext session)
         {
             var inner = (UIContext)session;
             Database = inner.Database;
