@@ -7,6 +7,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         CloseAPayrollYearWizardData,
         EmailInvoiceNamesAndFormats,
         PayrollHistoryPeriod,
+        AccountBalanceAsOfFY,
+        AccountBalanceAsOfMonth,
+        AccountThirteenPeriodOption,
+        CardExportPostcode,
+        ExportDisbursementJournalType,
+        ExportFilter,
+        ExportPurchaseStatus,
+        ExportReceiptJournalType,
+        ExportSaleStatus,
+        ExportSourceJournal,
+        FromDate,
+        ToDate,
         Activity_LogSummary_FromDate,
         Activity_LogSummary_ToDate,
         BaseSellingPrice,
@@ -181,6 +193,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedDateOccurred,
         LastUsedPaymentMethodId,
         SelectedFormType,
-        LastSelectedLayout
+        LastSelectedLayout,
+        DefaultElectronicAccountIdWithLicence
     }
 }

@@ -45,6 +45,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         Retail,
         Lagos,
         PayrollFM,
+        VALNEVIKPFM,
+        VALNEVIKRetailManager,
         MAS = 1000,
     }
 }

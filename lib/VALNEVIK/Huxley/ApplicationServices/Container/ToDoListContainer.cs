@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public IEnumerable<IOpenPurchaseList> ExpiringDiscounts { get; set; }
         public IEnumerable<IScheduleList> RecurringTransactions { get; set; }
         public IEnumerable<IScheduleList> RecurringPurchases { get; set; }
+        public IEnumerable<IScheduleList> RecurringSales { get; set; }
         public IEnumerable<IContactAlertList> ContactAlerts { get; set; }
         public IEnumerable<IStockAlertList> StockAlerts { get; set; }
         public IList<int> ContactLogIdsToRemove { get; set; } = new List<int>();

@@ -5,6 +5,8 @@ namespace VALNEVIK.Huxley.API.Enums.OnlinePayments
     {
         EmailWebFlow,
         UserInterface,
-        Customer
+        Customer,
+        Email,
+        Desktop
     }
 }

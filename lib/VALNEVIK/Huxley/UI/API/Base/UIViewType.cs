@@ -344,6 +344,14 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PurchaseRegister,
         PurchaseReceiveItemsView,
         StockAlertsList,
+        ESAAccounts,
+        ESAPayrolls,
+        ESAPreferences,
+        ESAPurchase,
+        StatePayrollTax,
+        BankRegister,
+        BankRegisterReceivePayment,
+        ImportExport,
         None = NONE,
     }
 }

@@ -115,6 +115,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public IUICompanyPreferences CompanyPreferences => new UICompanyPreferences(Settings);
 
+        public IUICompanyPreferences HuxleyCompanyPreferences => CompanyPreferences;
+
         public IUIUserPreferences UserPreferences => new UI.Model.Facades.Users.UIUserPreferences(Settings);
 
         public IUICompanySendEmailProfile CompanySendEmailProfile => Settings;
@@ -194,6 +196,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
                 userProperties.UserId = CurrentUser?.Id ?? 0;
             }
             return service as T;
+        }
+
+        public object CreateService(Type serviceType, bool forUpdate)
+        {
+            return GetType().GetMethods().First(m => m.Name == nameof(CreateService) && m.IsGenericMethod && m.GetParameters().Length == 1)
+                .MakeGenericMethod(serviceType).Invoke(this, new object[] { forUpdate });
         }
 
 
