@@ -165,6 +165,22 @@ namespace Huxley.Tests
                 file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
                 var next = Receive(file, orderId, 6);
                 Assert.Equal(6m, next.DataRecord.Lines.Single().PurchaseOrderUnitCount);
+                file.Presenter.CloseAllFormsExcept();
+
+                // The bill the order becomes takes in only the units not received yet.
+                using (var list = file.Open<PurchaseOrdersListController>(UIViewType.PurchaseOrdersList))
+                {
+                    for (var i = 0; i < 500 && list.DataList.Count == 0; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    Assert.True(list.RecordOrderAsBill(list.DataList.Single(), DateTime.Today));
+                }
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { 4d, 6d }, database.Table<ItemMovement>().OrderBy(m => m.Id).Select(m => m.Quantity).ToArray());
+                Assert.Equal(50m, database.Table<ItemMovement>().Sum(m => m.Amount));
             }
         }
 
