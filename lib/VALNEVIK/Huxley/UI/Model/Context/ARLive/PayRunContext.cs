@@ -213,6 +213,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return Enumerable.Empty<IValidationResult>();
         }
 
+        /// <summary>Links the payroll categories to the employee's card: each gets a line on the employee's standard pay.</summary>
+        public void AddPayrollCategories(int employeePayrollDetailId, int[] payrollCategoryIds)
+        {
+            var service = new EmployeePayrollDetailsService(Database);
+            var employeeIds = new List<int> { Database.FindById<EmployeePayrollDetails>(employeePayrollDetailId).EmployeeId };
+            foreach (var id in payrollCategoryIds)
+            {
+                service.UpdateEmployeesWithPayrollDetailLine(service.GetNewBasicPayrollCategoryRefVO(id, Database.FindById<PayrollCategory>(id).Type), new List<int>(), employeeIds);
+            }
+        }
+
         /// <summary>Reads the employees' pays of the pay run in progress afresh from the company file.</summary>
         public void RebuildEmployeePayrollTemplates()
         {
@@ -229,7 +240,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             {
                 return;
             }
-            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, Lines = t.Lines.ToList() }).ToList();
+            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, Lines = t.Lines.ToList(), EmployeePaymentTemplateAllocations = t.EmployeePaymentTemplateAllocations }).ToList();
             active.CheckedEmployeeIds = employeeIds.ToList();
             active.IsSaved = true;
             Database.Save();
@@ -334,10 +345,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                         EntitlementPayrollCategoryId = category.Id,
                         PayrollYear = year,
                         CarryOver = details.EntitlementAccruals.Where(a => a.PayrollCategoryId == category.Id && a.PayrollYear == year).Sum(a => a.CarriedOverHours),
-                        AsOfBalance = pays.Where(l => l.PayrollCategoryId == category.Id).Sum(l => l.Hours) - pays.Where(l => category.LinkedWagesCategoryIds.Contains(l.PayrollCategoryId)).Sum(l => l.Hours),
+                        AsOfBalance = pays.Where(l => l.PayrollCategoryId == category.Id).Sum(l => l.Hours) - pays.Where(l => TakenFrom(l, category)).Sum(l => l.Hours),
                     };
                 }
             }
+        }
+
+        /// <summary>Leave paid by a line is taken from the entitlement the line names, else from each entitlement linked to its wages category.</summary>
+        private static bool TakenFrom(EmployeePayLine line, EntitlementPayrollCategory category)
+        {
+            var chosen = (line as EmployeePayHourlyWagesLine)?.EntitlementPayrollCategoryId ?? 0;
+            return chosen != 0 ? chosen == category.Id : category.LinkedWagesCategoryIds.Contains(line.PayrollCategoryId);
         }
 
         private DateTime GetContainerPaymentDate()
