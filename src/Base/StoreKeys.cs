@@ -189,6 +189,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
         LastUsedPaymentMethod,
+        PURCHASES_LAYOUT,
+        LastUsedDateOccurred,
+        LastUsedPaymentMethodId,
+        SelectedFormType,
+        LastSelectedLayout,
         DefaultElectronicAccountIdWithLicence
     }
 }

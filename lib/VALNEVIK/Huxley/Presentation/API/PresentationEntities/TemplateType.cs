@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         PurchaseBillSubTransaction,
         PurchaseOrderSubTransaction,
         PurchaseQuoteSubTransaction,
+        Scheduled,
         SpendMoney = SpendMoneyAccountTransaction,
         ReceiveMoney = ReceiveMoneyAccountTransaction,
         GeneralJournal = JournalTransactionTransaction,
@@ -22,6 +23,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         CashPayment = SpendMoneyAccountTransaction,
         PurchaseInvoice = PurchaseBillSubTransaction,
         PurchaseOrder = PurchaseOrderSubTransaction,
+        PurchaseOrderEvents = PurchaseOrderSubTransaction,
         PurchaseQuote = PurchaseQuoteSubTransaction,
         Order = SaleOrderSubTransaction,
         RecurringInvoice = SaleInvoiceSubTransaction
