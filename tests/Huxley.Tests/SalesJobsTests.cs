@@ -138,7 +138,7 @@ namespace Huxley.Tests
                 database.Save();
                 var emailed = database.Table<SaleEvent>().First(s => s.InvoiceDelivery == DocumentAction.Email);
 
-                using (var invoices = new PrintInvoicesEmailController())
+                using (var invoices = new PrintInvoicesEmailController { LoadDataOnBackgroundWorker = false })
                 {
                     invoices.InitializeController(new PrintInvoicesEmailContext(file.Context()), EntityInfo.Empty);
                     invoices.CompanyDefaultFormClientService.SetStoredLastUsedFormsValue(CompanyDefaultFormType.ProductInvoice, "Plain ProductInvoice");
