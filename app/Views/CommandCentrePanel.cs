@@ -18,7 +18,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             (CommandCentreTabType.Accounts, new[] { "AccountList", "RecordJournal", "TransactionJournal", "TaxCodeList", "JobList", "CategoryList", "CurrencyList" }),
             (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankRegister", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail" }),
-            (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ReceivableAnalysis", "ToDoList" }),
+            (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ToDoList" }),
             (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
             (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
             (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "PayrollCategoryList" }),
