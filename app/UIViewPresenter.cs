@@ -238,6 +238,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OAuthAuthenticationViewDialog, "Authorisation.OAuthLoginController" },
             { UIViewType.OfflinePassword, "Users.OfflinePasswordController" },
             { UIViewType.OnlineBackup, "OnlineBackupRestore.OnlineBackupController" },
+            { UIViewType.OnlineRestore, "OnlineBackupRestore.OnlineRestoreController" },
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },

@@ -153,5 +153,21 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         {
             throw Unreachable();
         }
+
+        /// <summary>It keeps no backups of any company file.</summary>
+        public IEnumerable<OnlineBackupEntry> ListOnlineBackups(Guid dataFileGuid)
+        {
+            return Enumerable.Empty<OnlineBackupEntry>();
+        }
+
+        public Guid BeginRestoreFromBackup(Guid companyFileId, int backupId)
+        {
+            throw NotFound(companyFileId);
+        }
+
+        public bool IsOnlineRestoreFinished(Guid operationId, out Guid newCompanyFileId)
+        {
+            throw new InvalidOperationException("The online service has no restore operation " + operationId + ".");
+        }
     }
 }

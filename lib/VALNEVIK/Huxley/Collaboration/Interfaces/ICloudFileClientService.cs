@@ -34,5 +34,8 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         CheckOutDetails GetCheckOutDetails(Guid companyFileId);
         bool HasAdminRole(Guid companyFileId);
         void BeginUpgradeCompanyFile(Guid companyFileId, string myUsername, string companyFilePassword, Version version, string applicationLicenceXml);
+        IEnumerable<OnlineBackupEntry> ListOnlineBackups(Guid dataFileGuid);
+        Guid BeginRestoreFromBackup(Guid companyFileId, int backupId);
+        bool IsOnlineRestoreFinished(Guid operationId, out Guid newCompanyFileId);
     }
 }

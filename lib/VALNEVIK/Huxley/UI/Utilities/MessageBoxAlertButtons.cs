@@ -16,6 +16,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         OkRetryCancelHelp,
         RetryNoCancel,
         YesNoCancelOr,
-        ButtonOne
+        ButtonOne,
+        OkOnly = OK
     }
 }

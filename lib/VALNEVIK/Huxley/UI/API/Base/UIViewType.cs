@@ -307,6 +307,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        OnlineRestore,
         None = NONE,
     }
 }

@@ -12,6 +12,8 @@ namespace VALNEVIK.Huxley.UI.Framework.Enums
         Failed,
         Cancelled,
         Aborted,
-        SystemUnavailable
+        SystemUnavailable,
+        Completed,
+        TimedOut
     }
 }
