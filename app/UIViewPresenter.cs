@@ -342,6 +342,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SalesRegister, "Sales.SalesRegisterController" },
             { UIViewType.SaleInvoiceList, "Sales.SaleInvoiceController" },
             { UIViewType.Sales_PrintFinanceCharge, "Sales.PrintFinanceChargeController" },
+            { UIViewType.SendToAccountant, "SendToAccountant.SendToAccountantController" },
             { UIViewType.SentEmailLog, "SmartEmail.SentEmailLogController" },
             { UIViewType.SetItemPricesList, "InventoryItems.SetItemPricesListController" },
             { UIViewType.SetItemPricesShortcut, "InventoryItems.SetItemPricesShortcutController" },

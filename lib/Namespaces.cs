@@ -79,6 +79,7 @@ namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.Customers { }
+namespace VALNEVIK.Huxley.API.Services.DataServices { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
@@ -112,6 +113,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
+namespace VALNEVIK.Huxley.ApplicationServices.InventorySvcHelpers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.BusinessLayer { }
@@ -181,6 +183,7 @@ namespace VALNEVIK.Huxley.ServiceModel { }
 namespace VALNEVIK.Huxley.Services { }
 namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
+namespace VALNEVIK.Huxley.Services.Interface.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
 namespace VALNEVIK.Huxley.UI.API.Base.FormAttributes { }
@@ -225,6 +228,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
 namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.ControlParts { }

@@ -161,6 +161,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedSaleInvoiceDate,
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
-        LastUsedPaymentMethod
+        LastUsedPaymentMethod,
+        StartReportingMonth,
+        EndReportingMonth,
+        Is13Period,
+        SelectedFY,
+        InformationRequired,
+        IsNextFY
     }
 }

@@ -15,5 +15,8 @@ namespace VALNEVIK.Huxley.Data
         public BASPAYGWithholdingFreq PAYGWithholdingFreq { get; set; }
         public bool IsSimplifiedAccountingMethod { get; set; }
         public bool HasFBTObligations { get; set; }
+        public short ReportingMonth { get; set; }
+        public short ReportingYear { get; set; }
+        public bool Is13PeriodUsed { get; set; }
     }
 }

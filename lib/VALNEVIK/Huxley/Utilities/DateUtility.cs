@@ -72,6 +72,18 @@ namespace VALNEVIK.Huxley.Utilities
             return DateTime.SpecifyKind(date, kind);
         }
 
+        public static DateTime? ToKind(this DateTime? date, DateTimeKind kind)
+        {
+            return date?.ToKind(kind);
+        }
+
+        /// <summary>Whether the date falls in the financial year that ends in the given month of the given year.</summary>
+        public static bool IsInFinancialYear(DateTime date, int year, int lastFiscalMonth)
+        {
+            var end = new DateTime(year, lastFiscalMonth, 1).AddMonths(1);
+            return date >= end.AddYears(-1) && date < end;
+        }
+
         public static Func<DateTime> TodayForClient = () => DateTime.Today;
 
         public static DateTime OneWeekFromTodayForClient()

@@ -15,5 +15,8 @@ namespace VALNEVIK.Huxley.API.Core
         BASPAYGWithholdingFreq PAYGWithholdingFreq { get; set; }
         bool IsSimplifiedAccountingMethod { get; set; }
         bool HasFBTObligations { get; set; }
+        short ReportingMonth { get; set; }
+        short ReportingYear { get; set; }
+        bool Is13PeriodUsed { get; set; }
     }
 }

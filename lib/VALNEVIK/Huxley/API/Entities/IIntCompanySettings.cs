@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         string BackupDirName { get; set; }
         DateTime? LastBackupDate { get; set; }
+        int AOAccountantId { get; set; }
     }
 }

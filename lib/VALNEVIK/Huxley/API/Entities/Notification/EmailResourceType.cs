@@ -29,5 +29,6 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Supplier_Payment_Remittance,
         Supplier_Payment_Cheque,
         Unknown,
+        SendToAccountant,
     }
 }

@@ -308,6 +308,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
         OnlineRestore,
+        SendToAccountant,
         None = NONE,
     }
 }

@@ -43,6 +43,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool LockPeriods { get; set; }
         public DateTime? LockDate { get; set; }
         public string BackupDirName { get; set; }
+        public int AOAccountantId { get; set; }
+        public string AOEntityId { get; set; }
         public Guid CompanyFileId { get; set; } = Guid.NewGuid();
         public DateTime? LastBackupDate { get; set; }
         public bool PromptForDataBackupOnClose { get; set; } = true;
