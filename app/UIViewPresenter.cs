@@ -197,6 +197,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InTrayLinkToExistingSpendMoney, "InTray.LinkExistingSpendMoneyController" },
             { UIViewType.InventoryAdjustment, "InventoryItems.AdjustInventoryController" },
             { UIViewType.InventoryItem, "InventoryItems.InventoryItemController" },
+            { UIViewType.InvoiceSummaryList, "TimeBilling.TimeBillingInvoice.InvoiceSummaryListController" },
             { UIViewType.ItemAdvanceSearch, "InventoryItems.ItemAdvanceSearchController" },
             { UIViewType.ItemCopyFromSummary, "InventoryItems.ItemCopyFromSummaryController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },

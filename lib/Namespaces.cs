@@ -30,6 +30,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Constants { }
+namespace VALNEVIK.Huxley.API.Core.Cache { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales { }
@@ -43,6 +44,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { }
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
+namespace VALNEVIK.Huxley.API.Entities.IntegratedCall { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.Lookups { }
@@ -58,6 +60,7 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling.SlipJournalisation { }
 namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
+namespace VALNEVIK.Huxley.API.Factory.Common { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Interface.Core { }
 namespace VALNEVIK.Huxley.API.Interface.Services { }
@@ -76,8 +79,10 @@ namespace VALNEVIK.Huxley.API.Security { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.Configuration { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
+namespace VALNEVIK.Huxley.API.Services.Core.Settings { }
 namespace VALNEVIK.Huxley.API.Services.Customers { }
 namespace VALNEVIK.Huxley.API.Services.DataServices { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
@@ -107,6 +112,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Common.EntityHandling { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.CustomEmailContent { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email { }
@@ -128,8 +134,10 @@ namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
 namespace VALNEVIK.Huxley.Context { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
+namespace VALNEVIK.Huxley.Core.BusinessLayer.DecimalScale { }
 namespace VALNEVIK.Huxley.Core.Core { }
 namespace VALNEVIK.Huxley.Core.Extensions { }
+namespace VALNEVIK.Huxley.Core.Factory.Globalisation { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
@@ -145,6 +153,8 @@ namespace VALNEVIK.Huxley.IAPI { }
 namespace VALNEVIK.Huxley.IAPI.Container { }
 namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
+namespace VALNEVIK.Huxley.Library.API.Enums { }
+namespace VALNEVIK.Huxley.Library.API.Interfaces { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Reprint { }
 namespace VALNEVIK.Huxley.LiveServices.Services { }
@@ -203,6 +213,7 @@ namespace VALNEVIK.Huxley.UI.API.MVP.Bridges { }
 namespace VALNEVIK.Huxley.UI.API.Mapping { }
 namespace VALNEVIK.Huxley.UI.API.Print { }
 namespace VALNEVIK.Huxley.UI.API.Resources { }
+namespace VALNEVIK.Huxley.UI.API.Services.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Templates { }
@@ -271,6 +282,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
+namespace VALNEVIK.Huxley.UI.Framework.ApplicationManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
@@ -352,6 +364,7 @@ namespace VALNEVIK.Huxley.UI.Model.Framework.GeneralUXControls { }
 namespace VALNEVIK.Huxley.UI.Model.Interactions { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Parameters { }
+namespace VALNEVIK.Huxley.UI.Model.Presentation.Extensions { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }

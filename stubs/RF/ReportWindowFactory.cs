@@ -16,6 +16,12 @@ namespace VALNEVIK.Huxley.RF.Framework
     {
         public static readonly List<Form> OpenWindows = new List<Form>();
 
+        /// <summary>The report window is the same whether or not it is asked to be modal or a drill-down.</summary>
+        public void RunReport(ReportTypes reportType, RFDataParameterCollection parameters, bool isModal, bool isDrillDown)
+        {
+            RunReport(reportType, parameters);
+        }
+
         public void RunReport(ReportTypes reportType, RFDataParameterCollection parameters)
         {
             var text = new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical };

@@ -16,5 +16,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal UnitCount { get; set; }
         public decimal Rate { get; set; }
         public string Notes { get; set; }
+        public decimal AdjustmentAmount { get; set; }
+        public decimal AdjustmentCount { get; set; }
     }
 }

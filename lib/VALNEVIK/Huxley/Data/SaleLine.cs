@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.Data
     /// discount), time billed for an activity, or a service or other amount, credited to an income
     /// account, with its tax code; or a heading, subtotal or the freight charged.
     /// </summary>
-    public class SaleLine : ISaleEventLine, ISaleEventFinancialLine, ISaleEventItemLine, ISaleEventTimeBillingLine, ISaleEventHeaderLine, ISaleEventSubTotalLine, ISaleEventFreightLine,
+    public class SaleLine : ISaleEventLine, ISaleEventFinancialLine, ISaleEventNewLine, ISaleEventItemLine, ISaleEventTimeBillingLine, ISaleEventHeaderLine, ISaleEventSubTotalLine, ISaleEventFreightLine,
         ISaleOrderFinancialLine, ISaleOrderItemLine, ISaleOrderTimeBillingLine, ISaleOrderHeaderLine, ISaleOrderSubTotalLine, ISaleOrderFreightLine,
         ISaleQuoteFinancialLine, ISaleQuoteItemLine, ISaleQuoteTimeBillingLine, ISaleQuoteHeaderLine, ISaleQuoteSubTotalLine, ISaleQuoteFreightLine
     {
@@ -38,6 +38,7 @@ namespace VALNEVIK.Huxley.Data
         public int? JobId { get; set; }
         [JsonIgnore]
         MutableAmount ISaleEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
+        decimal ISaleEventLine.TaxTransaction => TaxAmount;
         [JsonIgnore]
         MutableAmount ISaleEventItemLine.UnitAmount => new MutableAmount(() => UnitPrice, v => UnitPrice = v);
         decimal ISaleEventItemLine.UnitCount { get => Quantity; set => Quantity = value; }

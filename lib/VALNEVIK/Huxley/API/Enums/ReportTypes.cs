@@ -15,6 +15,7 @@ namespace VALNEVIK.Huxley.API.Enums
         PayrunActivityReport,
         BalanceSheet,
         ProfitAndLoss,
-        TrialBalance
+        TrialBalance,
+        CustomerJobSlipDetail
     }
 }

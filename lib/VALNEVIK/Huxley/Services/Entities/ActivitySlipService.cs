@@ -20,6 +20,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new ActivitySlip { SlipID = GetNextSlipId() };
         }
 
+        /// <summary>Stores each slip given; a slip that was not found (null) is passed over.</summary>
+        public void UpdateItems(IEnumerable<IActivitySlip> items)
+        {
+            foreach (var item in items.Where(i => i != null))
+            {
+                UpdateItem(item);
+            }
+        }
+
         public string GetNextSlipId()
         {
             var numbers = Records.Select(r => { int n; return int.TryParse(r.SlipID, out n) ? n : 0; }).ToList();

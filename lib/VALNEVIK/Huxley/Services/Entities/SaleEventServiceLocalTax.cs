@@ -28,9 +28,21 @@ namespace VALNEVIK.Huxley.Services.Entities
             line.TaxAmount = Math.Round(((SaleEvent)sale).IsTaxInclusive ? amount * rate / (100 + rate) : amount * rate / 100, 2);
         }
 
-        public ISaleEventFinancialLine GetNewLine()
+        public ISaleEventNewLine GetNewLine()
         {
             return SaleRules.NewLine(_database, EnterSalesLineTypes.Normal);
+        }
+
+        public ISaleEvent GetNewItem()
+        {
+            return new SaleEvent();
+        }
+
+        /// <summary>Works out the tax of the line on its own amount and answers the sale.</summary>
+        public ISaleEvent SetTaxLocally(ISaleEvent sale, int lineNumber, ITaxCode taxCode, IDictionary<int, ITaxCode> taxCodes)
+        {
+            SetTaxLocally(sale, lineNumber, taxCode, sale.Lines[lineNumber].Amount.Value, taxCodes);
+            return sale;
         }
 
         public ISaleEventFinancialLine GetNewMiscellaneousLine()

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities.Lines
     {
         int? AccountId { get; set; }
         MutableAmount Amount { get; }
+        decimal TaxTransaction { get; }
     }
 }

@@ -15,5 +15,7 @@ namespace VALNEVIK.Huxley.API.Entities.TimeBilling
         decimal UnitCount { get; set; }
         decimal Rate { get; set; }
         string Notes { get; set; }
+        decimal AdjustmentAmount { get; set; }
+        decimal AdjustmentCount { get; set; }
     }
 }

@@ -9,7 +9,9 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
     public interface ISaleEventServiceLocalTax : IServiceBase
     {
         void SetTaxLocally(ISaleEvent sale, int lineNumber, ITaxCode taxCode, decimal amount, IDictionary<int, ITaxCode> taxCodes);
-        ISaleEventFinancialLine GetNewLine();
+        ISaleEventNewLine GetNewLine();
+        ISaleEvent GetNewItem();
+        ISaleEvent SetTaxLocally(ISaleEvent sale, int lineNumber, ITaxCode taxCode, IDictionary<int, ITaxCode> taxCodes);
         ISaleEventFinancialLine GetNewMiscellaneousLine();
         ISaleEventFinancialLine GetNewProfessionalLine();
         ISaleEventItemLine GetNewItemLine();

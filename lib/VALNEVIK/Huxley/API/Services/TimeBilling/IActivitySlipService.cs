@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.API.Services.Core;
 
@@ -5,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Services.TimeBilling
 {
     public interface IActivitySlipService : IBusinessObjectService<IActivitySlip>, IDeletingService
     {
+        void UpdateItems(IEnumerable<IActivitySlip> items);
     }
 }

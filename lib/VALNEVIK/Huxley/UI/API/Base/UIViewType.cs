@@ -309,6 +309,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PrintAdvicesPrinting,
         OnlineRestore,
         SendToAccountant,
+        InvoiceSummaryList,
         None = NONE,
     }
 }

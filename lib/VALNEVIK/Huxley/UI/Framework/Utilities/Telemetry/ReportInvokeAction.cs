@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         View,
         Run,
         RunReport,
-        Preview
+        Preview,
+        PreviewReport
     }
 }

@@ -14,5 +14,17 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
                 .Build("Report", reportName);
             TelemetrySink.Track(trackable);
         }
+
+        /// <summary>Records the report run, whether it was a customised one and how many records it covered.</summary>
+        public static void Track(string reportName, string action, bool isCustomised, int recordCount)
+        {
+            var trackable = new TrackableMetricsCollection()
+                .Include("ReportName", reportName)
+                .Include("Action", action)
+                .Include("IsCustomised", isCustomised.ToString())
+                .Include("RecordCount", recordCount.ToString())
+                .Build("Report", reportName);
+            TelemetrySink.Track(trackable);
+        }
     }
 }

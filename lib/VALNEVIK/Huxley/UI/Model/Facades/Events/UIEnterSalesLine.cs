@@ -280,7 +280,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 {
                     return null;
                 }
-                var lookups = Context.CreateService<Presentation.API.IPresentationLookupService>();
+                var lookups = Context.CreateService<VALNEVIK.Huxley.Presentation.API.IPresentationLookupService>();
                 var lookup = BusinessObject.ActivityId.HasValue ? lookups.GetTimeBillingSaleActivityLookupById(id.Value) : lookups.GetTimeBillingSaleItemLookupById(id.Value);
                 return BuildUIObject<IItemActivityLookup, UIItemActivityLookup>(lookup);
             }

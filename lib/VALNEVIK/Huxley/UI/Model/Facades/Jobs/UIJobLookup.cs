@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Jobs
         {
         }
 
+        public int Id => BusinessObject.Id;
+
         public bool IsActive => BusinessObject.IsActive;
     }
 }
