@@ -74,6 +74,8 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
+        BankFeedRuleTypeUnknown,
         PasswordExpired,
         AccessTokenExpired,
         CurrentUserDeactivatedMessage,

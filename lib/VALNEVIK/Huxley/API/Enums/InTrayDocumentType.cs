@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.API.Enums
         SupplierInvoice,
         Payment,
         PurchaseOrder,
+        Bill = SupplierInvoice,
         Invoice,
         SalesOrder,
         SalesQuote

@@ -44,6 +44,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
+        public static string BankFeedRuleCriteriaMatch_NotUsed => "(not used)";
+        public static string BankFeedRuleCriteriaMatch_NumericEquals => "equals";
+        public static string BankFeedRuleCriteriaMatch_NumericGreaterThan => "is more than";
+        public static string BankFeedRuleCriteriaMatch_NumericLessThan => "is less than";
+        public static string BankFeedRuleCriteriaMatch_StringContains => "contains";
+        public static string BankFeedRuleCriteriaMatch_StringIs => "is";
+        public static string BankFeedRuleCriteriaMatch_StringStartsWith => "starts with";
         public static string BackupRestore_WarningOpenWindowsMultiUser => "Close every window before you continue, and make sure nobody else is using the company file in {0}.";
         public static string BackupRestore_WarningOpenWindowsSingleUser => "Close every window of {0} before you continue.";
         public static string BankandDepositAdjustments_AdjustmentReferencePrefix => "ADJ";
@@ -66,6 +73,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
+        public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
+        public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
+        public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
+        public static string Banking_CreditCard_Charges => "Charges";
+        public static string Banking_CreditCard_Payments => "Payments";
+        public static string Banking_Deposits => "Deposits";
+        public static string Banking_Withdrawals => "Withdrawals";
         public static string BaseUIViewForm_ButtonGenericRecord => "Record";
         public static string BaseUIViewForm_ButtonTextCancel => "Cancel";
         public static string BaseUIViewForm_ButtonTextClose => "Close";
@@ -232,7 +246,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EnterTimesheet_AddEmployee => "There are no employee cards to enter timesheets for. Do you want to create one now?";
         public static string EnterTimesheet_EnableWarning => "Timesheets are not turned on. Do you want to turn them on in the preferences?";
         public static string Enum_ActivityDetail_UnitDescription_Hour => "Hour";
+        public static string Enum_BankFeedRuleType_Bill => "Bill";
+        public static string Enum_BankFeedRuleType_Invoice => "Invoice";
+        public static string Enum_BankFeedRuleType_ReceiveMoney => "Receive Money";
+        public static string Enum_BankFeedRuleType_SpendMoney => "Spend Money";
         public static string Enum_ExceptionCode_ProductVersionMismatch => "This company file or server belongs to a different version of the program.";
+        public static string Enum_PurchaseRegisterStatus_OpenBill => "Open";
         public static string Enum_SaleRegisterStatus_OpenInvoice => "Open";
         public static string Enum_Sales_Number_AU => "the sales team";
         public static string Enum_Sales_Number_NZ => "the sales team";
@@ -274,6 +293,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GetStatement_ReportErrors_ColumnPayee => "Payee";
         public static string GetStatement_ReportErrors_Text => "These statement lines could not be imported:";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
+        public static string ImportBankFeed_ValidateBankAccountDetails => "Enter the bank account's name, number and BSB in the account's banking details before importing.";
+        public static string ImportBankFeed_ValidateBankAccountDetails_NZ => "Enter the bank account's name and number in the account's banking details before importing.";
         public static string InvalidLoginMessage => "Your sign-in has expired. Sign in again.";
         public static string InventoryAdjustment_CountInventory_MemoText => "Inventory count adjustment";
         public static string InventoryItemDetail_DefaultName => "New Item";
@@ -309,6 +330,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string LibraryBrowser_OnlineFileUpgrading => "This company file is being upgraded.";
         public static string LicenceConfirmation_AutomaticConfirmationFailure => "The company file could not be confirmed automatically. Confirm it from the Help menu.";
         public static string LicenceConfirmation_AutomaticConfirmationFailureNonSilentPeriod => "The confirmation server could not be reached to confirm the company file. Check your internet connection.";
+        public static string LinkedAccount_NoPurchasePayBillAccount => "No account has been set for paying bills. Choose one in the linked accounts for purchases before entering purchases.";
         public static string LiveSuper_Cannot_LaunchBrowser => "The web browser could not be opened.";
         public static string LinkedAccount_NoElectronicPaymentAccount => "Link an account for electronic payments first.";
         public static string LinkedAccount_NoUndepositedFundsAccount => "Link an account for undeposited funds first.";
@@ -437,6 +459,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PartPayment_OnlinePaymentsRequiredDialog_Body => "Payment schedules need online invoice payments. Sign up to online payments to add a payment schedule.";
         public static string PartPayment_OnlinePaymentsRequiredDialog_SignUp_Button => "Sign up";
         public static string PartPayment_OnlinePaymentsRequiredDialog_Title => "Online payments required";
+        public static string PayBill_ApplyDebits => "The supplier's debits have been applied to their open bills.";
+        public static string PayBill_Payment_Memo => "Payment; {0}";
+        public static string PayBill_UnableToApplyDebits => "There were no debits to apply to open bills.";
         public static string PartPayment_PaymentDatesNeedToBeUpdated_ErrorText => "Some payment dates are before the invoice date. Update them.";
         public static string PartPayment_ScheduleMustMatchInvoiceBalance_ErrorText => "The payment schedule must add up to the invoice's balance due.";
         public static string PayDirectOnline_Registration_FinalStepsText => "Finish signing up for online payments in your browser. When you're done, come back here and continue.";
@@ -673,6 +698,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string TermsPaymentType_RelativeWeek => "Number of days after end of month";
         public static string TermsPaymentType_XthAfterCurrent => "Day of the second month after end of month";
         public static string TermsPaymentType_XthFollMonth => "Day of month after end of month";
+        public static string ToDoList_NoJobAssignedText => "Some lines of the order have no job. Record the order as an invoice anyway?";
         public static string Transaction_ReversalMemoText => "Reversal of {0} dated {1}";
         public static string TransferMoney_EmptyMemoText => "Transfer Money";
         public static string TransferMoney_EventId_Label => "ID no.";

@@ -48,6 +48,10 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         TimeBillingInvoice,
         ProductInvoice,
         ProductOrder,
+        Einvoice,
+        PurchaseItemPrint,
+        PurchaseServicePrint,
+        PurchaseEitherPrint,
         PaymentCheque,
         RemittanceAdvice,
         BillAndPaymentAdvice

@@ -56,14 +56,20 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Service_DeleteOperation_Cancelled,
         UnknownSaleEvent,
         NoObjectLoaded,
+        DataOperationError,
+        BizException_UserCancelledDeleteByWarning,
+        BizException_RequestedEntityHasBeenDeleted,
+        RecordDoesNotExist = ObjectNotFound,
+        ObjectsNotFound = ObjectNotFound,
+        CantFindComment,
+        ApplicationCacheNotLoaded,
+        RecordNotFound,
         NoDataFound,
         NoRecordsFound,
         LookupNotFound,
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
-        CantFindComment,
-        ApplicationCacheNotLoaded,
         ObjectDoesNotExist = ObjectNotFound
     }
 }

@@ -21,6 +21,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             transaction.SetCurrency(null, null, 1m);
         }
 
+        public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int? currencyId, string currencyCode, decimal? exchangeRate)
+        {
+            transaction.SetCurrency(currencyId, currencyCode, exchangeRate ?? 1m);
+        }
+
         public static void SetCurrency(IUIForeignCurrencyTransaction transaction, int currencyId, string currencyCode, decimal exchangeRate)
         {
             transaction.SetCurrency(currencyId, currencyCode, exchangeRate);
@@ -57,6 +62,18 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Base
             public IEnumerable<IUIValidationResult> ValidationResults() => Enumerable.Empty<IUIValidationResult>();
 
             public IEnumerable<IUIValidationResult> ValidationResults(IEnumerable<string> propertyNames, bool includeLocal) => Enumerable.Empty<IUIValidationResult>();
+        }
+
+        /// <summary>A copy of the record made through its stored form, in the target; false, with the target as it was, when there is no record.</summary>
+        public static bool TryToClone<T>(T source, ref T target) where T : class
+        {
+            if (source == null)
+            {
+                return false;
+            }
+            var settings = new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto };
+            target = (T)Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(source, source.GetType(), settings), source.GetType(), settings);
+            return true;
         }
     }
 }
