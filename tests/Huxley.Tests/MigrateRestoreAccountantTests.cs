@@ -7,10 +7,12 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
 using VALNEVIK.Huxley.API.Services.SendToAccountant;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Migrator;
 using VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore;
 using VALNEVIK.Huxley.UI.Controllers.SendToAccountant;
 using VALNEVIK.Huxley.UI.Controllers.TimeBilling.TimeBillingInvoice;
@@ -173,6 +175,28 @@ namespace Huxley.Tests
                 remaining.BillInDollar = 400;
                 remaining.BillInUnits = 4;
                 Assert.Contains("more units than it has", Assert.ThrowsAny<Exception>(() => open.SaveChanges(open.DataList.Cast<IUIObject>())).Message);
+            }
+        }
+
+        [Fact]
+        public void A_failed_migration_shows_the_message_of_its_fault_and_stops_validating()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new RecordingAlert();
+                var context = new MigrateMyoFileContext(file.Context());
+                var processor = new MigrateMyoFileExceptionsProcessor();
+                Func<Exception, MigrateMyoFileExceptionProcessorResult> process = e => processor.Process(e, "Could not migrate.", alert, context, null, "612345678901", 1);
+
+                var denied = process(new System.ServiceModel.FaultException<CreateCompanyFileFault>(CreateCompanyFileFault.CloudAccessDeniedForIndividual));
+                Assert.False(denied.ContinueValidating);
+                process(new TimeoutException());
+                process(new System.ServiceModel.EndpointNotFoundException());
+                process(new System.ServiceModel.FaultException<DataCenterOfflineFault>(new DataCenterOfflineFault()));
+                process(new InvalidOperationException());
+                Assert.Equal(new[] { Languages.MigrateMyoFileWizard_UserNotSubscriptionAdmin, Languages.Cloud_TimeoutError, Languages.Cloud_InternetError_UnableToConnect_NoLocalFile, Languages.MigrateMyoFileWizard_DataCenterOffline, "Could not migrate." }, alert.Messages);
+
+                Assert.Throws<InvalidOperationException>(() => process(new System.ServiceModel.FaultException<CreateCompanyFileFault>(CreateCompanyFileFault.Unauthorized)));
             }
         }
     }

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
+        public const string HelpFile_SerialNumber = "SerialNumber.htm";
         public const string LiveSuper_LearnMore = "https://help.valnevik.com/paying-super";
         public const string OutdatedTaxTablesHelp = "https://help.valnevik.com/outdated-tax-tables";
         public const string ProcessPayrollMessaging_OldPayRunSupportNoteWebsite = "https://help.valnevik.com/saved-pay-run-from-an-earlier-version";

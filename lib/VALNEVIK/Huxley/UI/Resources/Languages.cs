@@ -271,6 +271,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string FileCorruptedMessage => "The company file may be damaged and cannot be opened.";
         public static string FileLockedMessage => "The company file is being used by someone else at the moment. Try again in a little while.";
         public static string FileUpload_ChangeSerialNumber => "Change serial number";
+        public static string FileUpload_InsufficientEntitlements_SubscriptionNotActive => "The subscription of this serial number does not include online company files.";
+        public static string FileUpload_InsufficientEntitlements_SubscriptionNotActive_Title => "Subscription not active";
         public static string FileUpload_InsufficientEntitlements_SubscriptionNotActive_Title_Offline => "Subscription needed";
         public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Offline => "The serial number {0} isn't linked to your account, so this company file can't be uploaded.";
         public static string FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_TellMeMore_Link => "https://help.valnevik.com/upload-serial-number";
@@ -365,6 +367,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_Update => "Update";
         public static string MessageBoxAlert_UploadNow => "Upload now";
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
+        public static string MigrateMyoFileWizard_DataCenterOffline => "The online service is offline for maintenance. Try again later.";
+        public static string MigrateMyoFileWizard_DataCenterOffline_Title => "Online service offline";
+        public static string MigrateMyoFileWizard_InvalidSerialNumberForComplianceRegion => "This serial number is not for this country, so the company file cannot be moved online with it.";
+        public static string MigrateMyoFileWizard_SubscriptionSuspended => "Your subscription is suspended. Update your payment details to move the company file online.";
+        public static string MigrateMyoFileWizard_SubscriptionSuspended_Title => "Subscription suspended";
+        public static string MigrateMyoFileWizard_UserNotSubscriptionAdmin => "Only the subscription's administrator can move a company file online.";
+        public static string MigrateMyoFileWizard_UserNotSubscriptionAdmin_Title => "Administrator needed";
         public static string MSuperServiceDuplicateAuthorisation_Message => "These payments have already been authorised.";
         public static string MSuperServiceDuplicateAuthorisation_Title => "Already authorised";
         public static string MSuperServiceInvalidAuthorisation_Message => "These payments could not be authorised. Check that you may authorise payments for this business.";

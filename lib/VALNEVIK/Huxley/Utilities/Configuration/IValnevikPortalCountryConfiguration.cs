@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
         string PostGracePeriodUrl { get; }
         string ExpiredUrl { get; }
         string SuspendedUrl { get; }
+        string NewEntitlementUrl { get; }
         string CheckinOnInactiveSubscriptionUrl { get; }
     }
 }

@@ -23,6 +23,9 @@ namespace VALNEVIK.Huxley.Utilities.Configuration
         [ConfigurationProperty("suspendedUrl")]
         public string SuspendedUrl => (string)this["suspendedUrl"];
 
+        [ConfigurationProperty("newEntitlementUrl")]
+        public string NewEntitlementUrl => (string)this["newEntitlementUrl"];
+
         [ConfigurationProperty("checkinOnInactiveSubscriptionUrl")]
         public string CheckinOnInactiveSubscriptionUrl => (string)this["checkinOnInactiveSubscriptionUrl"];
     }

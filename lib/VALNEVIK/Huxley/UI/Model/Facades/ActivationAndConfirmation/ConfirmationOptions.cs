@@ -13,5 +13,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation
         No,
         ContinueEval,
         OfflineActivation,
+        Cancelled = Cancel,
     }
 }
