@@ -29,6 +29,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.UserLogin:
                     return presenter.SignInContext = new UserLoginContext(session);
                 case UIViewType.ToDoList: return new ToDoListContext(session);
+                case UIViewType.ESAPreferences: return new ESASalesContext(session);
                 case UIViewType.AccountsPayableList: return new ToDoListContext(session);
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.SaleOrdersList: return new ToDoListContext(session);

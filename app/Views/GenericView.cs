@@ -56,7 +56,13 @@ namespace VALNEVIK.Huxley.App.Views
                     filter.SetValue(controller, all);
                 }
             }
-            var list = controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            if (controller is UI.Controllers.Banking.BankRegisterController register)
+            {
+                // The register opens on the account last used, or the first bank account, and lists its transactions.
+                register.InitialiseUIBankRegisterData(null);
+            }
+            var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
+                : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
             if (DataRecord != null)
             {
@@ -71,7 +77,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     foreach (DataGridViewColumn column in _grid.Columns)
                     {
-                        var property = itemType.GetProperty(column.DataPropertyName);
+                        var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
                         column.Visible = property == null || IsModelProperty(property);
                     }
                 };
@@ -213,7 +219,7 @@ namespace VALNEVIK.Huxley.App.Views
         private Control CreateFields(IUIObject record)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p)))
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;

@@ -32,6 +32,10 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Supplier_Payment_Remittance,
         Supplier_Payment_Cheque,
         Unknown,
+        PurchaseQuote,
         SendToAccountant,
+        SalesOrder = CustomerOrder,
+        SalesQuote = CustomerQuote,
+        PurchaseBill = Purchase,
     }
 }
