@@ -18,6 +18,7 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
+namespace LLBLGen.HuxleyBindingClasses.HelperClasses { }
 namespace UpgradeUtility { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -30,6 +31,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
+namespace VALNEVIK.Huxley.API.Common.Filters { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.Core.Cache { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
@@ -334,6 +336,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Core.Utilities.ModelBusy { }
 namespace VALNEVIK.Huxley.UI.Decorators.Components.Banking { }
 namespace VALNEVIK.Huxley.UI.Decorators.Views.Banking { }
 namespace VALNEVIK.Huxley.UI.Error { }
@@ -348,6 +351,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
+namespace VALNEVIK.Huxley.UI.Framework.Decorators { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
@@ -459,6 +463,7 @@ namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }
 namespace VALNEVIK.Huxley.UI.Resources.LocalisedText { }
 namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
+namespace VALNEVIK.Huxley.UI.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }

@@ -106,6 +106,7 @@ namespace VALNEVIK.Huxley.API.Core
         ExchangeRateGainLossAccount = CurrencyGainLoss,
         SuperAnnuationExpense = SuperannuationExpense,
         SuperAnnuationPayable = SuperannuationLiability,
+        PurchaseAccount = DepositsPaid,
         OpeningBalanceEarningsAccount = HistoricalAccount,
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,

@@ -80,6 +80,11 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
         public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";
         public static string BankFeedsTransactionRuleDetail_New_Caption => "New {0} rule";
+        public static string BankingDetails_AccountNumberRequired => "Enter the number of the bank account the pay goes to.";
+        public static string BankingDetails_AllocationAmountInvalid => "A part of the pay is a percentage from 0 to 100, or an amount of at least nothing.";
+        public static string BankingDetails_BsbInvalid => "Enter the BSB of the bank account as six digits.";
+        public static string BankingDetails_TotalPercentageOver => "The percentages of the pay going to the bank accounts add up to more than 100%.";
+        public static string BankingDetails_UpdateEmployeeCard => "Do you want to keep these bank accounts on the card of {0} for later pays too?";
         public static string Banking_CreditCard_Charges => "Charges";
         public static string Banking_CreditCard_Payments => "Payments";
         public static string Banking_Deposits => "Deposits";
@@ -254,6 +259,15 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmployeePaymentFrequency_Weekly => "Weekly";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
+        public static string Employee_Self_onboarding_EmailAddressRequired => "Enter the employee's e-mail address to send the invitation to.";
+        public static string Employee_Self_onboarding_FamilyNameRequired => "Enter the employee's family name.";
+        public static string Employee_Self_onboarding_FirstNameRequired => "Enter the employee's first name.";
+        public static string Employee_Self_onboarding_MessageBox_Body_Failed => "The invitation could not be sent. Try again later.";
+        public static string Employee_Self_onboarding_MessageBox_Body_Failed_Prefix => "The invitation could not be sent:";
+        public static string Employee_Self_onboarding_MessageBox_Body_Success => "The invitation has been sent. The employee's card is added once they complete their details.";
+        public static string Employee_Self_onboarding_MessageBox_Caption_Failed => "Invitation not sent";
+        public static string Employee_Self_onboarding_MessageBox_Caption_Success => "Invitation sent";
+        public static string Employee_Self_onboarding_V2_MessageBox_Body_Failed => "Something went wrong sending the invitation. Check your internet connection and try again.";
         public static string EnterPurchases_EventId_Label => "Purchase no.";
         public static string EnterPurchases_ReversalMemoText => "Reversal of {0}; {1}";
         public static string EnterSales_EventId_Label => "Invoice no.";
@@ -286,6 +300,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_SystemEntitlementId_PayLiabilities => "Pay Liabilities";
         public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
         public static string Enum_Transactions_AutoIncrement => "(Auto)";
+        public static string Enum_UIValidationCode_UIPOReceiveItem_NonInventoriedItemWarning => "Items that are not inventoried are not received; they stay on the order until it becomes a bill.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplateLine_CommonRules_DecimalMinValue => "The employee's net pay is less than zero.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeInactive => "The employee's card is inactive.";
@@ -293,6 +308,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string Event_ReversalMemoText => "Reversal of {0}; {1}";
         public static string ExceptionCodes_ConnectionInformationNotAvailable => "The connection details of the company file could not be found.";
+        public static string ExceptionCodes_MSuperAuthenticationTokenMissing => "Sign in to your online account to see the status of your super payments.";
         public static string ExceptionCodes_NoConnectionInformationAvailable => "There are no connection details for the company file.";
         public static string ExceptionCodes_NoConnectionMethodAvailable => "There is no way to connect to the company file from this computer.";
         public static string ExceptionCodes_NoConnectionMethodForCompany => "There is no way to connect to this company file.";
@@ -363,6 +379,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string JobDetail_DefaultJobName => "New Job";
         public static string Latest_Payrun_STP_Error_Message => "The latest pay run reported to the tax office has errors.";
         public static string Latest_Payrun_STP_Error_Title => "Payroll reporting errors";
+        public static string LeaveTrackingInfo_EndDateBeforeStartDate => "The leave cannot end before it starts.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Message => "This company file is checked out. Check it in before opening it in {0}.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Title => "Company file checked out";
         public static string LibraryBrowser_CompanyName => "Company name: ";
@@ -792,6 +809,12 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string UIDocumentAction_Show => "Display";
         public static string UIPayRun_SelectEmployeePay_Individual => "Individual employee";
         public static string UIValidationCode_Required => "This field is required.";
+        public static string UIValidationCode_UIPOReceiveItemCannotReceiveNegativeAmount => "A negative number of {0} cannot be received.";
+        public static string UIValidationCode_UIPOReceiveItemEntireOrderAlreadyReceived => "Everything on this order has been received.";
+        public static string UIValidationCode_UIPOReceiveItemMustContainLineWithQuantity => "Enter the number of items received on at least one line.";
+        public static string UIValidationCode_UIPOReceiveItemMustSpecificItem => "Choose the item of each line with a quantity received.";
+        public static string UIValidationCode_UIPOReceiveItemReceiveMoreItems => "More items are received than are still to come on the order.";
+        public static string UIValidationCode_UIPOReceiveItemReceiveMoreItemsOnReversal => "More items are received than were ordered.";
         public static string UnableToConnect => "Unable to connect";
         public static string UnableToConnectTitle => "Unable to connect";
         public static string UnableToConnectToLocalLibraryMessage => "The library on this computer cannot be reached.";
