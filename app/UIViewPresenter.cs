@@ -107,6 +107,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CardAdvanceSearch, "Cards.CardAdvanceSearchController" },
             { UIViewType.CardBuyingDetails, "Cards.CardBuyingDetailsController" },
             { UIViewType.CardEmail, "Cards.CardEmailController" },
+            { UIViewType.CardFileDialogFlareInviteForm, "Cards.InviteEmployeeController" },
             { UIViewType.CardJob, "Cards.CardJobController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CardPaymentDetailsCustomer, "Cards.CardPaymentDetailsCustomerController" },

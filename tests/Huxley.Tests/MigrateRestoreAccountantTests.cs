@@ -12,6 +12,7 @@ using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
 using VALNEVIK.Huxley.UI.Controllers.Migrator;
 using VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore;
 using VALNEVIK.Huxley.UI.Controllers.SendToAccountant;
@@ -197,6 +198,21 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { Languages.MigrateMyoFileWizard_UserNotSubscriptionAdmin, Languages.Cloud_TimeoutError, Languages.Cloud_InternetError_UnableToConnect_NoLocalFile, Languages.MigrateMyoFileWizard_DataCenterOffline, "Could not migrate." }, alert.Messages);
 
                 Assert.Throws<InvalidOperationException>(() => process(new System.ServiceModel.FaultException<CreateCompanyFileFault>(CreateCompanyFileFault.Unauthorized)));
+            }
+        }
+
+        [Fact]
+        public void Inviting_an_employee_from_the_card_needs_a_name_and_email_and_is_not_sent_without_an_online_sign_in()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var invite = file.Open<InviteEmployeeController>(UIViewType.CardFileDialogFlareInviteForm, new EntityInfo(EditMode.New));
+                Assert.NotEqual(ValidationState.Valid, invite.Validate());
+                invite.DataRecord.FirstName = "Ana";
+                invite.DataRecord.FamilyName = "Ruiz";
+                invite.DataRecord.EmailAddress = "ana@example.com";
+                Assert.Equal(ValidationState.Valid, invite.Validate());
+                Assert.Equal((false, (int?)null), invite.SendInvitation());
             }
         }
     }
