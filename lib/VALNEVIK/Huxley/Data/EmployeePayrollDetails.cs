@@ -24,6 +24,11 @@ namespace VALNEVIK.Huxley.Data
         public EmploymentStatus EmploymentStatus { get; set; }
         public PaySlipDeliveryOptions PaySlipDelivery { get; set; }
         public string PaySlipEmail { get; set; }
+        public VALNEVIK.Huxley.API.Entities.Gender EmployeeGender { get; set; }
+        public System.DateTime? DateOfBirth { get; set; }
+        public int? SuperannuationFundId { get; set; }
+        public string SuperannuationFundMembershipNumber { get; set; }
+        public string TaxFileNumber { get; set; }
         public List<IEmployeePayrollDetailsLineBase> StandardPay { get; set; } = new List<IEmployeePayrollDetailsLineBase>();
         public List<IEmployeePayrollDetailsEntitlementAccrual> EntitlementAccruals { get; set; } = new List<IEmployeePayrollDetailsEntitlementAccrual>();
 

@@ -3,5 +3,6 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum FlareOnboardingJourneyCategory
     {
         Default,
+        StpLinked,
     }
 }

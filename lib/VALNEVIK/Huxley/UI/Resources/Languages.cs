@@ -257,6 +257,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string EmployeePaymentFrequency_Quarterly => "Quarterly";
         public static string EmployeePaymentFrequency_TwiceAMonth => "Twice a month";
         public static string EmployeePaymentFrequency_Weekly => "Weekly";
+        public static string EmployeeReviewDetails_Message_Body => "The employee has been invited to review and complete their details online.";
+        public static string EmployeeReviewDetails_Message_Caption => "Invitation sent";
+        public static string EmployeeReviewDetails_Update_Error_MessageBody => "The employee's details could not be saved. Try again.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Message => "The employee benefits portal address could not be retrieved. Try again later.";
         public static string Employee_Benefits_ErrorRetrievingPortalUrl_Title => "Employee benefits";
         public static string Employee_Self_onboarding_EmailAddressRequired => "Enter the employee's e-mail address to send the invitation to.";

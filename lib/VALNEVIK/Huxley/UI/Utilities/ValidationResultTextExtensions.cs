@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
             return string.IsNullOrEmpty(screenName) ? text : screenName + ": " + text;
         }
 
+        /// <summary>The display text of a payroll validation result's code.</summary>
+        public static string GetLocalisedText(this int code, IUIProductProfile productProfile)
+        {
+            return ((VALNEVIK.Huxley.API.Payroll.ValidationCodes)code).GetLocalisedText(productProfile);
+        }
+
         public static string GetLocalisedText(this IUIValidationResult result, IUIProductProfile productProfile, string format)
         {
             return result.Message;

@@ -18,6 +18,11 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         EmploymentStatus EmploymentStatus { get; set; }
         PaySlipDeliveryOptions PaySlipDelivery { get; set; }
         string PaySlipEmail { get; set; }
+        VALNEVIK.Huxley.API.Entities.Gender EmployeeGender { get; set; }
+        System.DateTime? DateOfBirth { get; set; }
+        int? SuperannuationFundId { get; set; }
+        string SuperannuationFundMembershipNumber { get; set; }
+        string TaxFileNumber { get; set; }
         List<IEmployeePayrollDetailsLineBase> StandardPay { get; set; }
         List<IEmployeePayrollDetailsEntitlementAccrual> EntitlementAccruals { get; set; }
     }

@@ -10,5 +10,14 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         string ContactPhoneNumber { get; set; }
         string Website { get; set; }
         string EmployerMembershipNumber { get; set; }
+        SuperannuationFundType FundType { get; set; }
+        string SuperProductName { get; set; }
+        string SuperProductAbn { get; set; }
+        string SuperFundIdentifier { get; set; }
+        bool IsPaySuperFund { get; set; }
+        string BankNumber { get; set; }
+        string AccountNumber { get; set; }
+        string ElectronicServiceAddress { get; set; }
+        string FundAddress { get; set; }
     }
 }

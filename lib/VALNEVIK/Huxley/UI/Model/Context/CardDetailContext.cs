@@ -117,6 +117,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return cardUids.Distinct().ToDictionary(uid => uid, uid => links.Count(l => l.BusinessEventUid == uid));
         }
 
+        /// <summary>Saves a loaded card container as the card screen's save does.</summary>
+        public object SaveContainerObject(ICardContainer container) => SaveContainer(container);
+
         /// <summary>
         /// Saves the card (its identifier letters taken from its tags), then under its id its
         /// registers, its picture (kept, replaced or removed) and its pay category registers

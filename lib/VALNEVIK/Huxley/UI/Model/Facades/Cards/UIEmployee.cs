@@ -34,6 +34,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         public IDictionary<int, IPayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
 
+        public PayMethod PaymentMethod => ((IEmployee)BusinessObject).PaymentMethod;
+
         public UIEmployeePayrollDetails PayrollDetails => _payrollDetails ?? (_payrollDetails = BuildUIObject<IEmployeePayrollDetails, UIEmployeePayrollDetails>((BusinessObject as IEmployee)?.PayrollDetails));
     }
 }

@@ -19,6 +19,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding
         {
         }
 
+        public int? EmployeeId
+        {
+            get { return BusinessObject.EmployeeId; }
+            set { BusinessObject.EmployeeId = value; OnPropertyChanged(nameof(EmployeeId)); }
+        }
+
         public string FirstName
         {
             get { return BusinessObject.FirstName; }
