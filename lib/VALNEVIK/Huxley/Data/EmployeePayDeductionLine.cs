@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePayDeductionLine : EmployeePayLine, IEmployeePaymentTemplateDeductionLine
     {
         [JsonIgnore]
-        public int DeductionPayrollCategoryId => PayrollCategoryId;
+        public int DeductionPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.Deduction; }
+        }
     }
 }

@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePayEntitlementLine : EmployeePayLine, IEmployeePaymentTemplateEntitlementLine
     {
         [JsonIgnore]
-        public int EntitlementPayrollCategoryId => PayrollCategoryId;
+        public int EntitlementPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.Entitlements; }
+        }
     }
 }

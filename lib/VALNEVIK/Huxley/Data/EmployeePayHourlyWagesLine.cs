@@ -8,9 +8,13 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePayHourlyWagesLine : EmployeePayLine, IEmployeePaymentTemplateHourlyWagesLine
     {
         [JsonIgnore]
-        public int HourlyWagesPayrollCategoryId => PayrollCategoryId;
+        public int HourlyWagesPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.Wages; }
+        }
 
-        public int EntitlementPayrollCategoryId { get; set; }
+        public int? EntitlementPayrollCategoryId { get; set; }
 
         public DateTime? StartDate { get; set; }
 

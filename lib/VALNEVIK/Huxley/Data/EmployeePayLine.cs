@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.Data
         public PayrollCategoryType Type { get; set; }
         public decimal Hours { get; set; }
         public decimal Amount { get; set; }
+        public int AccountId { get; set; }
         public List<IEmployeePaymentTemplateJobAllocation> JobAllocationList { get; set; } = new List<IEmployeePaymentTemplateJobAllocation>();
 
         decimal? IEmployeePaymentTemplateFinancialLine.Amount => Amount;

@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePaySuperannuationDeductionAfterTaxLine : EmployeePayLine, IEmployeePaymentTemplateSuperannuationDeductionAfterTaxLine
     {
         [JsonIgnore]
-        public int SuperannuationDeductionAfterTaxPayrollCategoryId => PayrollCategoryId;
+        public int SuperannuationDeductionAfterTaxPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.SuperannuationDeductionAfterTax; }
+        }
     }
 }

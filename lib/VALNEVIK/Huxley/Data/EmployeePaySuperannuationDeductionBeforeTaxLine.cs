@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePaySuperannuationDeductionBeforeTaxLine : EmployeePayLine, IEmployeePaymentTemplateSuperannuationDeductionBeforeTaxLine
     {
         [JsonIgnore]
-        public int SuperannuationDeductionBeforeTaxPayrollCategoryId => PayrollCategoryId;
+        public int SuperannuationDeductionBeforeTaxPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.SuperannuationDeductionBeforeTax; }
+        }
     }
 }

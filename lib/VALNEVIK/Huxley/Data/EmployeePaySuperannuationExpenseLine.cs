@@ -7,6 +7,12 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePaySuperannuationExpenseLine : EmployeePayLine, IEmployeePaymentTemplateSuperannuationExpenseLine
     {
         [JsonIgnore]
-        public int SuperannuationExpensePayrollCategoryId => PayrollCategoryId;
+        public int SuperannuationExpensePayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.Superannuation; }
+        }
+
+        public int ExpenseAccountId { get; set; }
     }
 }

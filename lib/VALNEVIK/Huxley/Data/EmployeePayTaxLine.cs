@@ -7,6 +7,10 @@ namespace VALNEVIK.Huxley.Data
     public class EmployeePayTaxLine : EmployeePayLine, IEmployeePaymentTemplateTaxLine
     {
         [JsonIgnore]
-        public int TaxPayrollCategoryId => PayrollCategoryId;
+        public int TaxPayrollCategoryId
+        {
+            get { return PayrollCategoryId; }
+            set { PayrollCategoryId = value; Type = PayrollCategoryType.Tax; }
+        }
     }
 }

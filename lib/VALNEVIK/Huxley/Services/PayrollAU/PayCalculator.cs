@@ -79,13 +79,32 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                 else if (category.Type == PayrollCategoryType.Wages)
                 {
                     line.Hours = payLine.Hours * periods;
-                    line.Amount = Math.Round(line.Hours * details.HourlyRate * (category.HourlyRateMultiplier == 0 ? 1 : category.HourlyRateMultiplier), 2);
+                    line.Amount = HourlyAmount(category, details, line.Hours);
                 }
                 lines.Add(line);
             }
+            Recalculate(database, details, payRun, lines, null);
+            return lines;
+        }
+
+        /// <summary>An hourly wages line's amount: its hours at the employee's hourly rate times the category's multiplier.</summary>
+        public static decimal HourlyAmount(PayrollCategory category, EmployeePayrollDetails details, decimal hours)
+        {
+            return Math.Round(hours * details.HourlyRate * (category.HourlyRateMultiplier == 0 ? 1 : category.HourlyRateMultiplier), 2);
+        }
+
+        /// <summary>
+        /// Works out again the lines that follow from the wages (leave accrued, superannuation,
+        /// deductions, expenses, tax) after a change to the pay, all but the line the user set.
+        /// </summary>
+        public static void Recalculate(CompanyFileDatabase database, EmployeePayrollDetails details, PayRun payRun, IList<EmployeePayLine> lines, EmployeePayLine kept)
+        {
+            var paysPerYear = PaysPerYear(payRun.PaymentFrequency);
+            var periods = Math.Max(1, payRun.StandardPayPeriod + payRun.LeaveInAdvancePeriod);
+            var categories = database.FindAll<PayrollCategory>();
             var gross = lines.Where(l => l.Type == PayrollCategoryType.Wages).Sum(l => l.Amount);
             var hours = lines.Where(l => l.Type == PayrollCategoryType.Wages).Sum(l => l.Hours);
-            foreach (var line in lines.Where(l => l.Type != PayrollCategoryType.Wages))
+            foreach (var line in lines.Where(l => l.Type != PayrollCategoryType.Wages && l != kept))
             {
                 var category = categories.First(c => c.Id == line.PayrollCategoryId);
                 var basis = gross - lines.Where(l => l.Type == PayrollCategoryType.Wages && category.ExemptPayrollCategoryIds.Contains(l.PayrollCategoryId)).Sum(l => l.Amount);
@@ -109,13 +128,12 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
             var taxable = gross - lines.Where(l => l.Type == PayrollCategoryType.SuperannuationDeductionBeforeTax).Sum(l => l.Amount);
             var card = database.FindById<Card>(details.EmployeeId);
             var table = database.FindById<TaxTable>(details.TaxTableId ?? 0);
-            foreach (var line in lines.Where(l => l.Type == PayrollCategoryType.Tax))
+            foreach (var line in lines.Where(l => l.Type == PayrollCategoryType.Tax && l != kept))
             {
                 line.Amount = string.IsNullOrWhiteSpace(card?.TaxIdNumber)
                     ? Math.Floor(taxable * NoTaxFileNumberRate)
                     : Tax(table, taxable / periods, paysPerYear) * periods;
             }
-            return lines;
         }
 
         /// <summary>A line of the kind of its category, so it is known by the interfaces of that kind only.</summary>
@@ -130,6 +148,7 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                 case PayrollCategoryType.SuperannuationDeductionBeforeTax: return new EmployeePaySuperannuationDeductionBeforeTaxLine();
                 case PayrollCategoryType.SuperannuationDeductionAfterTax: return new EmployeePaySuperannuationDeductionAfterTaxLine();
                 case PayrollCategoryType.Entitlements: return new EmployeePayEntitlementLine();
+                case PayrollCategoryType.Expense: return new EmployeePayExpenseLine();
                 default: return new EmployeePayLine();
             }
         }

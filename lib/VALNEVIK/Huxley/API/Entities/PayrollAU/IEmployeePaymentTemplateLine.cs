@@ -3,6 +3,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// <summary>A line of a pay with the payroll category it is of.</summary>
     public interface IEmployeePaymentTemplateLine : IEmployeePaymentTemplateLineBase
     {
-        int PayrollCategoryId { get; }
+        int PayrollCategoryId { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         PayrollCategoryType Type { get; }
         decimal Hours { get; set; }
         decimal Amount { get; set; }
+        int AccountId { get; set; }
     }
 }

@@ -3,6 +3,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// <summary>An employer superannuation line of a pay.</summary>
     public interface IEmployeePaymentTemplateSuperannuationExpenseLine : IEmployeePaymentTemplateLineBase
     {
-        int SuperannuationExpensePayrollCategoryId { get; }
+        int SuperannuationExpensePayrollCategoryId { get; set; }
+        int ExpenseAccountId { get; set; }
     }
 }

@@ -3,6 +3,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// <summary>A tax line of a pay.</summary>
     public interface IEmployeePaymentTemplateTaxLine : IEmployeePaymentTemplateLineBase
     {
-        int TaxPayrollCategoryId { get; }
+        int TaxPayrollCategoryId { get; set; }
     }
 }

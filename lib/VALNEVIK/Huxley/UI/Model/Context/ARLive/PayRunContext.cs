@@ -411,7 +411,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 && (filter.CustomList3ValueId == null || filter.CustomList3ValueId == card.CustomList3Id);
         }
 
-        private int? Linked(DefaultAccountSettingType type)
+        protected int? Linked(DefaultAccountSettingType type)
         {
             return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == type)?.AccountId;
         }

@@ -30,7 +30,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive
         /// <summary>The entitlement category the leave is taken from (0: none chosen).</summary>
         public int TempCategory
         {
-            get { return BusinessObject.EntitlementPayrollCategoryId; }
+            get { return BusinessObject.EntitlementPayrollCategoryId ?? 0; }
             set { BusinessObject.EntitlementPayrollCategoryId = value; OnPropertyChanged(nameof(TempCategory)); }
         }
 
