@@ -8,6 +8,8 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         int EmployeeId { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
+        string StatementText { get; set; }
+        string Address { get; set; }
         List<IEmployeePaymentTemplateLineBase> Lines { get; set; }
         IDictionary<int, IEmployeePaymentTemplateAllocation> EmployeePaymentTemplateAllocations { get; }
     }

@@ -27,5 +27,6 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         Reportable = 14,
         EmployeeSuperannuation = 15,
         TotalAdjustments = 16,
+        Financial = Wages,
     }
 }

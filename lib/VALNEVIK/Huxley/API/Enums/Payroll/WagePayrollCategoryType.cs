@@ -4,5 +4,7 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
     {
         Salary,
         Hourly,
+        OTE = Salary,
+        OTH = Hourly,
     }
 }

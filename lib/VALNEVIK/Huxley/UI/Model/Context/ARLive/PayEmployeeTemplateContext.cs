@@ -25,7 +25,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         /// <summary>An hourly wages line's hours were changed: its amount is the hours at the employee's rate, then the rest of the pay follows.</summary>
         public void RecalculateHours(IPayRun payRun, IPayRunReferenceDataContainer referenceData, IEmployeePaymentTemplate template, IEmployeePaymentTemplateLineBase line)
         {
-            var record = (EmployeePayLine)line;
+            var record = Record(template, line);
             if (record is EmployeePayHourlyWagesLine)
             {
                 record.Amount = PayCalculator.HourlyAmount(Database.FindById<PayrollCategory>(record.PayrollCategoryId), Details(template), record.Hours);
@@ -35,7 +35,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 
         public void RecalculateAmount(IPayRun payRun, IPayRunReferenceDataContainer referenceData, IEmployeePaymentTemplate template, IEmployeePaymentTemplateLineBase line)
         {
-            Recalculate(payRun, template, (EmployeePayLine)line);
+            Recalculate(payRun, template, Record(template, line));
         }
 
         /// <summary>A line added to the pay: it and the rest of the pay are worked out from the wages.</summary>
@@ -62,14 +62,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 PayPeriodEnd = container.PayRun.PayPeriodEnd,
                 PaymentMethod = template.PaymentMethod,
                 Memo = "Pay; " + Database.FindById<Card>(template.EmployeeId)?.Name,
-                Lines = template.Lines.Cast<EmployeePayLine>().ToList(),
+                Lines = EmployeePayLine.Records(template),
             };
             return new EmployeePaymentEventService(Database).PreviewEvent(payment).FirstOrDefault();
         }
 
         private void Recalculate(IPayRun payRun, IEmployeePaymentTemplate template, EmployeePayLine kept)
         {
-            PayCalculator.Recalculate(Database, Details(template), (PayRun)payRun, template.Lines.Cast<EmployeePayLine>().ToList(), kept);
+            PayCalculator.Recalculate(Database, Details(template), (PayRun)payRun, EmployeePayLine.Records(template), kept);
+        }
+
+        /// <summary>The pay's record of the line, the pay's lines all made records.</summary>
+        private static EmployeePayLine Record(IEmployeePaymentTemplate template, IEmployeePaymentTemplateLineBase line)
+        {
+            var index = template.Lines.IndexOf(line);
+            EmployeePayLine.Records(template);
+            return (EmployeePayLine)template.Lines[index];
         }
 
         private EmployeePayrollDetails Details(IEmployeePaymentTemplate template)

@@ -240,7 +240,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             {
                 return;
             }
-            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, Lines = t.Lines.ToList(), EmployeePaymentTemplateAllocations = t.EmployeePaymentTemplateAllocations }).ToList();
+            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, StatementText = t.StatementText, Address = t.Address, Lines = t.Lines.ToList(), EmployeePaymentTemplateAllocations = t.EmployeePaymentTemplateAllocations }).ToList();
             active.CheckedEmployeeIds = employeeIds.ToList();
             active.IsSaved = true;
             Database.Save();

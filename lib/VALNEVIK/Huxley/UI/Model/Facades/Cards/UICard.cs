@@ -72,6 +72,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             return BusinessObject.Addresses != null && BusinessObject.Addresses.TryGetValue(index, out address) ? address : null;
         }
 
+        public UICardAddress CardAddress => new UICardAddress(BusinessObject);
+
         /// <summary>The card's name as a payee (first name then surname for a person) and, on the next lines, its address of that index (1 for the first) when it has one.</summary>
         public string GetCardFullAddressByIndex(int addressIndex)
         {
