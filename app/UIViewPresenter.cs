@@ -331,6 +331,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintSuperannuationChoiceAdvancedFilters, "Payroll.PrintSuperannuationChoiceAdvancedFiltersController" },
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
+            { UIViewType.ProcessPayroll_PayEmployee, "Payroll.ProcessPayroll.ARLive.PayEmployeeTemplateController" },
             { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },
             { UIViewType.ProcessPayroll_SelectEditEmployeesPay, "Payroll.ProcessPayroll.ARLive.SelectEditEmployeesPayController" },
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },

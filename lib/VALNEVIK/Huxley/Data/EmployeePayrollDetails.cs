@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal HourlyRate { get; set; }
         public decimal? HoursInWeeklyPayPeriod { get; set; }
         public int? TaxTableId { get; set; }
+        public int WagesExpenseAccountId { get; set; }
         public StpEmploymentBasis StpEmploymentBasis { get; set; }
         public EmploymentCategory EmploymentCategory { get; set; }
         public EmploymentStatus EmploymentStatus { get; set; }

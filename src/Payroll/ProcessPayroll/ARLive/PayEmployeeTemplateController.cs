@@ -32,6 +32,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities.General;
 using VALNEVIK.Huxley.Utilities.Reflection;
 using Severity = VALNEVIK.Huxley.API.Core.Validation.Severity;
+using ValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 {
@@ -81,7 +82,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             // either cancels the save or breaks out, so later warnings are not asked about.
             foreach (var result in validationResults)
             {
-                if (result.SecondaryCode == ValidationCodes.Payroll_PayEmployeeTemplate_VoidPayCheque)
+                if (result.SecondaryCode == (int)ValidationCodes.Payroll_PayEmployeeTemplate_VoidPayCheque)
                 {
                     // The void-cheque prompt appears only outside Edit mode; in Edit mode the loop
                     // goes on to the next warning.
@@ -100,7 +101,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                     }
                 }
 
-                if (result.SecondaryCode == ValidationCodes.PayEmployeeTemplate_NetAmountLessThanTaxFreeThresholdAmount
+                if (result.SecondaryCode == (int)ValidationCodes.PayEmployeeTemplate_NetAmountLessThanTaxFreeThresholdAmount
                     && DirtyProperties)
                 {
                     if (_messageBoxAlert.Show(
@@ -115,7 +116,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                     break;
                 }
 
-                if (result.SecondaryCode == ValidationCodes.PayEmployeeTemplate_TransactionHasNonAllocatedJobs)
+                if (result.SecondaryCode == (int)ValidationCodes.PayEmployeeTemplate_TransactionHasNonAllocatedJobs)
                 {
                     if (_messageBoxAlert.Show(
                         MessageBoxAlertType.Information,
@@ -129,7 +130,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                     break;
                 }
 
-                if (result.SecondaryCode == ValidationCodes.EmployeePaymentTemplate_LineAmountAboveLimit)
+                if (result.SecondaryCode == (int)ValidationCodes.EmployeePaymentTemplate_LineAmountAboveLimit)
                 {
                     if (_messageBoxAlert.Show(
                         MessageBoxAlertType.Question,
@@ -148,7 +149,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                 // goes on with the new method.
                 if (this.DataRecord.PaymentMethod != PaymentMethodEmployee.PaymentCheque
                     && result.SecondaryCode
-                        == ValidationCodes.EmployeeTemplate_AllDollarAmountsMustBeZeroWhenPaymentTypeIsNone)
+                        == (int)ValidationCodes.EmployeeTemplate_AllDollarAmountsMustBeZeroWhenPaymentTypeIsNone)
                 {
                     var response = _messageBoxAlert.Show(
                         MessageBoxAlertType.Question,
@@ -238,7 +239,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             // the user can fill it in; the save is then refused.
             if (validationResults.Any(
                 protoResult => protoResult.Severity == Severity.Error
-                    && protoResult.SecondaryCode == ValidationCodes.PayEmployeeTemplate_EmployeeWillBePaidByEFT))
+                    && protoResult.SecondaryCode == (int)ValidationCodes.PayEmployeeTemplate_EmployeeWillBePaidByEFT))
             {
                 _messageBoxAlert.Show(
                         MessageBoxAlertType.Warning,
@@ -253,7 +254,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
             // message.
             if (validationResults.Any(
                 validationResult => validationResult.Severity == Severity.Error
-                    && validationResult.SecondaryCode == ValidationCodes.EmployeePaymentTemplateFinancialLineJobAllocation_JobIsAHeaderJob))
+                    && validationResult.SecondaryCode == (int)ValidationCodes.EmployeePaymentTemplateFinancialLineJobAllocation_JobIsAHeaderJob))
             {
                 _messageBoxAlert.Show(
                         MessageBoxAlertType.Warning,
@@ -1088,7 +1089,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 
                 var jobAllocation = ARLiveDynamicType<IEmployeePaymentTemplateFinancialLineJobAllocation>.NewInstance();
                 ((dynamic)jobAllocation).JobId = job.JobNumber;
-                ((dynamic)jobAllocation.Amount).Value = amount;
+                jobAllocation.Amount = amount;
                 selectedLine.JobAllocationList.Add(jobAllocation);
             }
 

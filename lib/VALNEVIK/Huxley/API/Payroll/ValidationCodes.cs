@@ -23,5 +23,10 @@ namespace VALNEVIK.Huxley.API.Payroll
         CategoryIdRequired,
         ChequeNumberExistsAlready,
         STPServicePayloadInvalidSchema,
+        Payroll_PayEmployeeTemplate_VoidPayCheque,
+        PayEmployeeTemplate_NetAmountLessThanTaxFreeThresholdAmount,
+        PayEmployeeTemplate_TransactionHasNonAllocatedJobs,
+        EmployeeTemplate_AllDollarAmountsMustBeZeroWhenPaymentTypeIsNone,
+        PayEmployeeTemplate_EmployeeWillBePaidByEFT,
     }
 }

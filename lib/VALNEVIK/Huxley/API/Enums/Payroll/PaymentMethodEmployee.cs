@@ -7,5 +7,8 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         Cash,
         DirectDeposit,
         ElectronicPayment,
+        NoPayment,
+        PaymentCheque = Cheque,
+        PayViaElectronicBankTransfer = ElectronicPayment,
     }
 }

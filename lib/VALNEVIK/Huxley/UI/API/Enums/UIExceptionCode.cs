@@ -74,6 +74,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
-        ObjectDoesNotExist = ObjectNotFound
+        ObjectDoesNotExist = ObjectNotFound,
+        UnExpectedError = InternalError,
     }
 }

@@ -1,0 +1,10 @@
+namespace VALNEVIK.Huxley.API.Enums
+{
+    /// <summary>The journal the transaction journal opens on.</summary>
+    public enum JournalTransactions
+    {
+        General,
+        Payroll,
+        PaySuperannuation,
+    }
+}
