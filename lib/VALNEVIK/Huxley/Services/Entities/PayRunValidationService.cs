@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.PayrollAU;
 using PayrollValidationCodes = VALNEVIK.Huxley.API.Payroll.ValidationCodes;
@@ -32,8 +33,9 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         /// <summary>
         /// An employee's pay is refused when the employee's card is gone or inactive, the employee
-        /// was terminated, or a line's payroll category is gone; a pay that comes to less than
-        /// nothing, or to nothing, is warned of.
+        /// was terminated, a line's payroll category is gone, or it is paid electronically to a bank
+        /// account with no account number; a pay that comes to less than nothing, or to nothing, or a
+        /// line whose job allocations do not add up to its amount, is warned of.
         /// </summary>
         public IEnumerable<IValidationResult> ValidateAggregate(IEmployeePaymentTemplate template, IPayRunValidationReferenceData referenceData)
         {
@@ -54,6 +56,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             foreach (var line in template.Lines.OfType<IEmployeePaymentTemplateLine>().Where(l => referenceData.PayrollCategories?.ContainsKey(l.PayrollCategoryId) != true))
             {
                 yield return Result(Severity.Error, PayrollValidationCodes.EmployeePaymentTemplateLinePayrollCategoryDoesNotExists, string.Format(Languages.SelectEditEmployeesPay_PayrollCategoryDoesNotExist, line.PayrollCategoryId, string.Empty), template, id, line.PayrollCategoryId);
+            }
+            if (template.PaymentMethod == PaymentMethodEmployee.ElectronicPayment && template.EmployeePaymentTemplateAllocations.Values.Any(a => string.IsNullOrWhiteSpace(a.BankingDetails?.AccountNumber)))
+            {
+                yield return Result(Severity.Error, PayrollValidationCodes.PayEmployeeTemplate_EmployeeWillBePaidByEFT, Languages.ValidationCodes_PayEmployeeTemplate_EmployeeWillBePaidByEFT, template, id);
+            }
+            if (template.Lines.OfType<IEmployeePaymentTemplateFinancialLine>().Any(l => l.JobAllocationList.Any() && l.JobAllocationList.Sum(j => j.Amount ?? 0) != l.Amount))
+            {
+                yield return Result(Severity.Warning, PayrollValidationCodes.PayEmployeeTemplate_TransactionHasNonAllocatedJobs, Languages.Transaction_NoAllJobNumbersAssigned, template, id);
             }
             var net = PayCalculator.NetPay(template.Lines);
             if (net < 0)
