@@ -47,5 +47,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollFM,
         VALNEVIKPFM,
         VALNEVIKRetailManager,
+        MAS = 1000,
     }
 }

@@ -76,5 +76,6 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         EntityNotFoundException = UIObjectNotFound,
         ObjectDoesNotExist = ObjectNotFound,
         UnExpectedError = InternalError,
+        NotSpecified = Unknown,
     }
 }
