@@ -58,6 +58,7 @@ namespace Huxley.Tests
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
+            { UIViewType.ProcessPayroll_PayEmployee, "the pay run, the employee's pay and the reference data (ProcessPayrollArgs), from the employees' pays of the pay run" },
             { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.ReceiveMoneyRecap, "the transaction to recap, from its screen" },
