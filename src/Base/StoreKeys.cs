@@ -194,6 +194,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         LastUsedPaymentMethodId,
         SelectedFormType,
         LastSelectedLayout,
-        DefaultElectronicAccountIdWithLicence
+        DefaultElectronicAccountIdWithLicence,
+        StartReportingMonth,
+        EndReportingMonth,
+        Is13Period,
+        SelectedFY,
+        InformationRequired,
+        IsNextFY
     }
 }

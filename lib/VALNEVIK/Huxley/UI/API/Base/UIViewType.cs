@@ -352,6 +352,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         BankRegister,
         BankRegisterReceivePayment,
         ImportExport,
+        OnlineRestore,
+        SendToAccountant,
+        InvoiceSummaryList,
         None = NONE,
     }
 }
