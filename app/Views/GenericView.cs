@@ -58,8 +58,9 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (controller is UI.Controllers.Banking.BankRegisterController register)
             {
-                // The register opens on the account last used, or the first bank account, and lists its transactions.
+                // The register opens on the account last used, or the first bank account, and lists its transactions as it opens.
                 register.InitialiseUIBankRegisterData(null);
+                register.ViewController.UseWorker = false;
             }
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
