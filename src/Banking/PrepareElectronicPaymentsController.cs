@@ -316,7 +316,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             // how many payments to untick and nothing is stored.
             if (!validateIfLengthIsValid(listIds, out numbersToUntick))
             {
-                MessageBoxAlert.ShowErrorMessage(string.Format("Too many payments have been selected.\r\nPlease deselect at least {0} payments, and try again.", numbersToUntick));
+                new MessageBoxAlert().ShowErrorMessage(string.Format("Too many payments have been selected.\r\nPlease deselect at least {0} payments, and try again.", numbersToUntick));
                 return false;
             }
             // The ids are stored as a single comma-separated string, for example "12,15,40".

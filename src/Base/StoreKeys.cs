@@ -189,6 +189,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
         LastUsedPaymentMethod,
-        DefaultElectronicAccountIdWithLicence
+        DefaultElectronicAccountIdWithLicence,
+        SelectedPrepareElecPaymentsType,
+        PrepareElectronicPaymentAccountId
     }
 }

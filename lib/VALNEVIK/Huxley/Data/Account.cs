@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Account : IAccount, IAccountsSummary, IAccountLookup
+    public class Account : VALNEVIK.Huxley.BusinessLayer.Entities.Account, IAccount, IAccountsSummary, IAccountLookup
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -25,6 +25,9 @@ namespace VALNEVIK.Huxley.Data
         public string BankAccountNumber { get; set; }
         public string BankAccountName { get; set; }
         public string BankNumber { get; set; }
+        public string BankCode { get; set; }
+        public string CompanyTradingName { get; set; }
+        public string DirectEntryUserId { get; set; }
         public string ABAAccountNumber { get; set; }
         public ProfitSplitStatus ProfitSplitStatus { get; set; }
         public System.DateTime? LastReconcileDate { get; set; }

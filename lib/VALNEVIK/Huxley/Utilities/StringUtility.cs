@@ -36,6 +36,11 @@ namespace VALNEVIK.Huxley.Utilities
         }
 
         /// <summary>Whether the text is null, empty or only white space.</summary>
+        public static bool IsEmpty(this string value)
+        {
+            return value.Length == 0;
+        }
+
         public static bool IsBlank(this string value)
         {
             return string.IsNullOrWhiteSpace(value);

@@ -24,5 +24,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         Nz = NZ,
         AustralianGst = AU,
         AUGeneral = 100,
+        AustralianNew = AU,
     }
 }

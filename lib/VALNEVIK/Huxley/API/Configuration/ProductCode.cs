@@ -47,5 +47,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollFM,
         VALNEVIKPFM,
         VALNEVIKRetailManager,
+        BasicAccounts = AccountRightBasic,
     }
 }

@@ -109,5 +109,6 @@ namespace VALNEVIK.Huxley.API.Core
         OpeningBalanceEarningsAccount = HistoricalAccount,
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,
+        ElectronicPayments = Electronic,
     }
 }

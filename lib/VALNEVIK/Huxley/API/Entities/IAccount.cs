@@ -22,6 +22,9 @@ namespace VALNEVIK.Huxley.API.Entities
         string BankAccountNumber { get; set; }
         string BankAccountName { get; set; }
         string BankNumber { get; set; }
+        string BankCode { get; set; }
+        string CompanyTradingName { get; set; }
+        string DirectEntryUserId { get; set; }
         string ABAAccountNumber { get; set; }
         string AccountName { get; }
         System.DateTime? LastReconcileDate { get; set; }

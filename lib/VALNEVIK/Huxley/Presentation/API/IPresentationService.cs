@@ -42,6 +42,10 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay);
         IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string paymentMethod);
         IEnumerable<IPrepareBankDepositSummary> GetPrepareBankDepositSummary(DateTime endOfDay, string[] paymentMethods);
+        /// <summary>The payments of the kind (every kind for None) still waiting in the electronic clearing account.</summary>
+        IEnumerable<IPrepareElectronicPaymentSummary> GetPrepareElectronicPaymentSummary(ElectronicPaymentTypes electronicPaymentType);
+        /// <summary>The payments the stored electronic payment clears.</summary>
+        IEnumerable<IPrepareElectronicPaymentSummary> GetPrepareElectronicPaymentSummary(int cashPaymentEventId);
         IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter);
     }
 }

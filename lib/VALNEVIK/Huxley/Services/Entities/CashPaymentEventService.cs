@@ -37,6 +37,31 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new CashPaymentLine();
         }
 
+        public ICashPaymentEventElectronicPaymentFromPayBillLine GetNewElectronicPaymentFromPayBillLine()
+        {
+            return new CashPaymentElectronicPaymentFromPayBillLine();
+        }
+
+        public ICashPaymentEventElectronicPaymentFromEmployeePaymentLine GetNewElectronicPaymentFromEmployeePaymentLine()
+        {
+            return new CashPaymentElectronicPaymentFromEmployeePaymentLine();
+        }
+
+        public ICashPaymentEventElectronicPaymentFromPayLiabilityLine GetNewElectronicPaymentFromPayLiabilityLine()
+        {
+            return new CashPaymentElectronicPaymentFromPayLiabilityLine();
+        }
+
+        public ICashPaymentEventElectronicPaymentFromCashPaymentLine GetNewElectronicPaymentFromCashPaymentLine()
+        {
+            return new CashPaymentElectronicPaymentFromCashPaymentLine();
+        }
+
+        public string GetNextElectronicPaymentEventId()
+        {
+            return CashEventRules.NextNumber("EP", Records.Select(r => r.EventId));
+        }
+
         public void ReimburseExpenses(int cashPaymentEventId, int lineId)
         {
             var line = (CashPaymentLine)Records.First(r => r.Id == cashPaymentEventId).Lines[lineId];
@@ -125,7 +150,8 @@ namespace VALNEVIK.Huxley.Services.Entities
                 StatementText = businessEvent.StatementText,
                 Address = businessEvent.Address,
                 UID = Guid.NewGuid(),
-                Lines = businessEvent.Lines.OfType<ICashPaymentEventLine>().Select(l => (ICashPaymentEventLineBase)new CashPaymentLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = -l.Amount }).ToList()
+                Lines = businessEvent.Lines.OfType<ICashPaymentEventLine>().Select(l => (ICashPaymentEventLineBase)new CashPaymentLine { AccountId = l.AccountId, JobId = l.JobId, TaxCodeId = l.TaxCodeId, Memo = l.Memo, Amount = -l.Amount })
+                    .Concat(businessEvent.Lines.OfType<ICashPaymentEventElectronicPaymentLine>().Select(l => (ICashPaymentEventLineBase)ElectronicPaymentLines.NewLine(ElectronicPaymentLines.TypeOf(l), l.LinkedEventId, l.AccountId, -l.Amount.Value))).ToList()
             };
         }
 
@@ -180,7 +206,8 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         private static IEnumerable<CashEventLine> Lines(ICashPaymentEvent payment)
         {
-            return payment.Lines.OfType<ICashPaymentEventLine>().Select(l => new CashEventLine(l.AccountId, l.TaxCodeId, l.Amount, l.Memo));
+            return payment.Lines.OfType<ICashPaymentEventLine>().Select(l => new CashEventLine(l.AccountId, l.TaxCodeId, l.Amount, l.Memo))
+                .Concat(payment.Lines.OfType<ICashPaymentEventElectronicPaymentLine>().Select(l => new CashEventLine(l.AccountId, null, l.Amount.Value, null)));
         }
     }
 }

@@ -40,6 +40,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             return BankDepositLines.Undeposited(_database, endOfDay, paymentMethods);
         }
 
+        public IEnumerable<IPrepareElectronicPaymentSummary> GetPrepareElectronicPaymentSummary(ElectronicPaymentTypes electronicPaymentType)
+        {
+            return ElectronicPaymentLines.Uncleared(_database, electronicPaymentType);
+        }
+
+        public IEnumerable<IPrepareElectronicPaymentSummary> GetPrepareElectronicPaymentSummary(int cashPaymentEventId)
+        {
+            return ElectronicPaymentLines.ClearedBy(_database, cashPaymentEventId);
+        }
+
         public IEnumerable<IReconcileTransactionJournalLineSummary> GetUnreconciledJournalTransactions(VALNEVIK.Huxley.API.PresentationEntities.IReconcileAccountsFilter filter)
         {
             return BankLines.Unreconciled(_database, filter.AccountId, filter.StatementDate);

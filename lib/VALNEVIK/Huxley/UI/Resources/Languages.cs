@@ -497,6 +497,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Preferences_OnlinePaymentsUnregistered_Button => "Set up online payments";
         public static string Preferences_OnlinePaymentsUnregistered_NZ_Text => "Let customers pay your invoices online by card.";
         public static string PreferencesSystem_EnableOfflineBackupsAndRestoreCheckbox_Warning => "Offline backups hold a copy of your online company file on this computer. Keep them somewhere safe.";
+        public static string PrepareElectronicPayments_BankStatementText => "Payment";
+        public static string PrepareElectronicPayments_MemoDefault => "Electronic payment";
         public static string ProcessPay_NotAllJobsAssigned => "Not every line of {0}'s pay has a job.";
         public static string ProcessPayrollController_MessageBox_IsStpPreviousBmsIdReadyMessage => "Payroll reporting isn't ready for this company file yet. Try again later.";
         public static string ProcessPayrollController_MessageBox_IsStpPreviousBmsIdReadyTitle => "Payroll reporting not ready";

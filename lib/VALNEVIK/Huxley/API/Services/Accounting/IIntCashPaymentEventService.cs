@@ -14,5 +14,11 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds);
         void UpdateDocumentAction(int[] ids, DocumentAction documentAction);
         ICashPaymentEventLineBase GetNewLine();
+        ICashPaymentEventElectronicPaymentFromPayBillLine GetNewElectronicPaymentFromPayBillLine();
+        ICashPaymentEventElectronicPaymentFromEmployeePaymentLine GetNewElectronicPaymentFromEmployeePaymentLine();
+        ICashPaymentEventElectronicPaymentFromPayLiabilityLine GetNewElectronicPaymentFromPayLiabilityLine();
+        ICashPaymentEventElectronicPaymentFromCashPaymentLine GetNewElectronicPaymentFromCashPaymentLine();
+        /// <summary>The next number of an electronic payment (EP000001 and on).</summary>
+        string GetNextElectronicPaymentEventId();
     }
 }

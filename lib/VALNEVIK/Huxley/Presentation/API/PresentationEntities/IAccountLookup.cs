@@ -14,5 +14,6 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         bool IsVisible { get; }
         string Identifier { get; }
         int? ForeignCurrencyId { get; }
+        decimal CurrentBalance { get; }
     }
 }

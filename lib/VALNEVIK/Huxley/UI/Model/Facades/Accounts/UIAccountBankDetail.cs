@@ -22,5 +22,38 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
                 OnPropertyChanged(nameof(CreateBankFile));
             }
         }
+
+        /// <summary>The bank's code for the account's bank files.</summary>
+        public string BankCode
+        {
+            get { return BusinessObject.BankCode; }
+            set
+            {
+                BusinessObject.BankCode = value;
+                OnPropertyChanged(nameof(BankCode));
+            }
+        }
+
+        /// <summary>The name the bank files give as the payer.</summary>
+        public string CompanyTradingName
+        {
+            get { return BusinessObject.CompanyTradingName; }
+            set
+            {
+                BusinessObject.CompanyTradingName = value;
+                OnPropertyChanged(nameof(CompanyTradingName));
+            }
+        }
+
+        /// <summary>The direct entry user id the bank issued for bank files.</summary>
+        public string DirectEntryUserId
+        {
+            get { return BusinessObject.DirectEntryUserId; }
+            set
+            {
+                BusinessObject.DirectEntryUserId = value;
+                OnPropertyChanged(nameof(DirectEntryUserId));
+            }
+        }
     }
 }

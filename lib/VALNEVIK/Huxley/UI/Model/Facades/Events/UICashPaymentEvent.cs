@@ -16,7 +16,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
     /// <summary>A spend money transaction: the account the money is paid from, who was paid, and the lines it is allocated over.</summary>
-    public class UICashPaymentEvent : UIEntity<ICashPaymentEvent>, IUIForeignCurrencyTransaction
+    public class UICashPaymentEvent : UIEntity<ICashPaymentEvent>, IUIForeignCurrencyTransaction, UIBusinessEvent
     {
         private UICashPaymentEventLineList _lines;
         private string _foreignCurrencyCode;
@@ -228,6 +228,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         }
 
         public bool IsInEditTemplateMode { get; set; }
+
+        /// <summary>The day an electronic payment's bank file is sent to the bank.</summary>
+        public DateTime TransmissionDate { get; set; } = DateTime.Today;
 
         public string LocalizedTaxLabel { get; set; }
 
