@@ -68,7 +68,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
             _presentationController = new PrepareElectronicPaymentsControllerView(this);
             // The payment type saved in the session is restored. It goes through the setter, so a
             // value different from the default also refreshes the view.
-            PaymentTypeSelected = (SelectedPaymentType)this.SessionStore.GetInt(StoreKeys.SelectedPrepareElecPaymentsType);
+            PaymentTypeSelected = (SelectedPaymentType)(this.SessionStore.GetInt(StoreKeys.SelectedPrepareElecPaymentsType) ?? 0);
         }
 
         #endregion
