@@ -18,6 +18,7 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
+namespace LLBLGen.HuxleyBindingClasses.HelperClasses { }
 namespace UpgradeUtility { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -30,6 +31,7 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
+namespace VALNEVIK.Huxley.API.Common.Filters { }
 namespace VALNEVIK.Huxley.API.Constants { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
@@ -81,6 +83,7 @@ namespace VALNEVIK.Huxley.API.Resources { }
 namespace VALNEVIK.Huxley.API.Scheduling { }
 namespace VALNEVIK.Huxley.API.SecureInvoicing { }
 namespace VALNEVIK.Huxley.API.Security { }
+namespace VALNEVIK.Huxley.API.Security.Ports { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
@@ -261,6 +264,7 @@ namespace VALNEVIK.Huxley.UI.Common.ViewInfo.Lite.Interface { }
 namespace VALNEVIK.Huxley.UI.Context { }
 namespace VALNEVIK.Huxley.UI.Controllers.Accounting { }
 namespace VALNEVIK.Huxley.UI.Controllers.AccrualAndDeferral { }
+namespace VALNEVIK.Huxley.UI.Controllers.Application.Startup { }
 namespace VALNEVIK.Huxley.UI.Controllers.Asynchronous { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Attribute { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.ControllerMode { }
@@ -317,6 +321,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Core.Utilities.ModelBusy { }
 namespace VALNEVIK.Huxley.UI.Decorators.Components.Banking { }
 namespace VALNEVIK.Huxley.UI.Decorators.Views.Banking { }
 namespace VALNEVIK.Huxley.UI.Error { }
@@ -330,6 +335,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
+namespace VALNEVIK.Huxley.UI.Framework.Decorators { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
@@ -440,11 +446,14 @@ namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }
 namespace VALNEVIK.Huxley.UI.Resources.LocalisedText { }
 namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
+namespace VALNEVIK.Huxley.UI.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }
 namespace VALNEVIK.Huxley.UI.Utilities.StateManagement { }
 namespace VALNEVIK.Huxley.UI.Utilities.Telemetry { }
+namespace VALNEVIK.Huxley.UI.Views { }
+namespace VALNEVIK.Huxley.UI.Views.CloudFile { }
 namespace VALNEVIK.Huxley.UI.Wrappers { }
 namespace VALNEVIK.Huxley.Upgrade.LiveServices.Interfaces.Payroll.TaxTable { }
 namespace VALNEVIK.Huxley.Utilities.ARLive.Account { }
