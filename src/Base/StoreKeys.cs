@@ -195,6 +195,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         SelectedFormType,
         LastSelectedLayout,
         DefaultElectronicAccountIdWithLicence,
+        StartReportingMonth,
+        EndReportingMonth,
+        Is13Period,
+        SelectedFY,
+        InformationRequired,
+        IsNextFY,
         SelectedPrepareElecPaymentsType,
         PrepareElectronicPaymentAccountId
     }
