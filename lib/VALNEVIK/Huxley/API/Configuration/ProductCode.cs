@@ -48,5 +48,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         VALNEVIKPFM,
         VALNEVIKRetailManager,
         MAS = 1000,
+        BasicAccounts = AccountRightBasic,
     }
 }
