@@ -17,7 +17,7 @@ namespace VALNEVIK.Huxley.App.Views
         private static readonly (CommandCentreTabType Tab, string[] Screens)[] Areas =
         {
             (CommandCentreTabType.Accounts, new[] { "AccountList", "RecordJournal", "TransactionJournal", "TaxCodeList", "JobList", "CategoryList", "CurrencyList" }),
-            (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankRegister", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail" }),
+            (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankRegister", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail", "TabPrepareElectronicPayments" }),
             (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ToDoList" }),
             (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
             (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
