@@ -217,6 +217,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HistoricalSaleRecap, "CashTransactions.HistoricalSaleRecapController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportAssistResults, "MPS.ImportAssist.ImportAssistResultsController" },
             { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
             { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
             { UIViewType.ImportExport, "ImportExport.ImportExportController" },

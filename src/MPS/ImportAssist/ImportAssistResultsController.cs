@@ -5,17 +5,14 @@ using System.Transactions;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.MPS.ImportAssist;
 using VALNEVIK.Huxley.UI.Controllers.Base;
-using VALNEVIK.Huxley.UI.Controllers.PurchaseController;
 using VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.API.Entities.Lines;
-using VALNEVIK.Huxley.API.Sales;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
-using VALNEVIK.Huxley.UI.Model.Facades.SaleOrderInvoices;
 using IA = VALNEVIK.Huxley.API.Enums.MPS.ImportAssist;
 
 
@@ -109,6 +106,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
                     receivePaymentEvent.CardId = item.CardId;
                     receivePaymentEvent.CategoryId = item.CategoryId;
                     receivePaymentEvent.Memo = uiPaymentStatement.LodgementReference;
+                    receivePaymentEvent.Amount.Value = item.Amount;
                     // A sales type other than invoice or order adds no line, yet the event is
                     // still inserted with an empty line list.
                     switch (item.SalesType)

@@ -111,5 +111,7 @@ namespace VALNEVIK.Huxley.API.Core
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,
         ElectronicPayments = Electronic,
+        TradeDebitorsAccount = AccountsReceivable,
+        DepositsCollectedAccount = CollectedDeposits,
     }
 }

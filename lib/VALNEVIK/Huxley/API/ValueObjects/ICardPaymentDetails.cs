@@ -5,6 +5,5 @@ namespace VALNEVIK.Huxley.API.ValueObjects
     {
         string CardName { get; set; }
         string CardNumber { get; set; }
-        string Notes { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string Email { get; set; }
         VALNEVIK.Huxley.API.Enums.DocumentAction RemittanceMethod { get; set; }
         int PaymentMethodId { get; set; }
+        string Notes { get; set; }
     }
 }

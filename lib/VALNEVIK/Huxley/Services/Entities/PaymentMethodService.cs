@@ -16,6 +16,11 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        public IPaymentMethod GetPaymentMethodByDescription(string description)
+        {
+            return GetAllItems().FirstOrDefault(m => string.Equals(m.Description, description, StringComparison.CurrentCultureIgnoreCase));
+        }
+
         protected override IEnumerable<IValidationResult> Validate(IPaymentMethod item)
         {
             if (string.IsNullOrWhiteSpace(item.Description))

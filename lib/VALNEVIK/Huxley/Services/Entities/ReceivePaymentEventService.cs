@@ -40,6 +40,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new ReceivePaymentToSaleOrderLine();
         }
 
+        public VALNEVIK.Huxley.API.ValueObjects.IPaymentDetails GetNewPaymentDetails()
+        {
+            return new CardPaymentDetails();
+        }
+
         public string GetNextEventId()
         {
             return CashEventRules.NextNumber("CR", Records.Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)));

@@ -12,5 +12,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         IReceivePaymentEvent GetNewItem();
         IReceivePaymentToSaleEventLine GetNewSaleEventLine();
         IReceivePaymentToSaleOrderLine GetNewSaleOrderLine();
+        VALNEVIK.Huxley.API.ValueObjects.IPaymentDetails GetNewPaymentDetails();
     }
 }

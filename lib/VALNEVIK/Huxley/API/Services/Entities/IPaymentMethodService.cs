@@ -5,5 +5,6 @@ namespace VALNEVIK.Huxley.API.Services.Entities
 {
     public interface IPaymentMethodService : IBusinessObjectService<IPaymentMethod>, IDeletingService, IValidator
     {
+        IPaymentMethod GetPaymentMethodByDescription(string description);
     }
 }

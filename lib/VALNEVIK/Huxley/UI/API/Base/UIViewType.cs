@@ -355,6 +355,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         OnlineRestore,
         SendToAccountant,
         InvoiceSummaryList,
+        ImportAssistFileSelect,
+        ImportAssistResults,
+        ImportAssistSettings,
         None = NONE,
     }
 }

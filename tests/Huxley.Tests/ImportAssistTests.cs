@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.MPS.ImportAssist;
+using VALNEVIK.Huxley.API.Enums.MPS.ImportAssist;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.MPS.ImportAssist;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist;
+using VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    [Collection("Company file")]
+    public class ImportAssistTests
+    {
+        private const int Receivables = 1, Income = 2, Undeposited = 3, Deposits = 4, Customer = 1;
+
+        /// <summary>Receivables, income, undeposited funds and customer deposits accounts, linked; a customer with invoice INV1 of 100 and order ORD1 of 200.</summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+            database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+            database.Table<Account>().Add(new Account { Id = Income, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Table<Account>().Add(new Account { Id = Undeposited, AccountType = AccountType.Asset, AccountNumber = "1210", Name = "Undeposited Funds" });
+            database.Table<Account>().Add(new Account { Id = Deposits, AccountType = AccountType.Liability, AccountNumber = "2400", Name = "Customer Deposits" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.UndepositedFunds, AccountId = Undeposited });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Receivables });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.CollectedDeposits, AccountId = Deposits });
+            database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+            database.Table<PaymentMethod>().Add(new PaymentMethod { Id = 1, Description = "VALNEVIK Pay Services" });
+            database.Save();
+            var session = file.Context();
+            var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
+            sale.CardId = Customer;
+            sale.InvoiceNumber = "INV1";
+            sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 100m, AccountId = Income });
+            session.CreateService<ISaleEventService>().InsertItem(sale);
+            var order = (SaleOrder)session.CreateService<ISaleOrderService>().GetNewItem();
+            order.CardId = Customer;
+            order.InvoiceNumber = "ORD1";
+            order.Lines.Add(new SaleLine { Description = "Banquet", Amount = 200m, AccountId = Income });
+            session.CreateService<ISaleOrderService>().InsertItem(order);
+            return database;
+        }
+
+        private static string StatementFile(OpenCompanyFile file, params string[] lines)
+        {
+            var path = Path.Combine(file.Folder, "statement.csv");
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        private static IPaymentStatement Read(OpenCompanyFile file, string path)
+        {
+            using (var stream = File.OpenRead(path))
+            {
+                return file.Context().CreateService<IImportAssistService>().ImportAssistStatement(stream);
+            }
+        }
+
+        [Fact]
+        public void Results_records_the_matched_payments_against_the_invoice_and_order_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var path = StatementFile(file, "LODGE 77", "2026-12-01,INV1,40.00,Card,Visa", "2026-12-02,INV1,60.00,Card,Visa",
+                    "2026-12-02,ORD1,50.00,Card,Amex", "2026-12-03,NOPE,10.00,Card,Visa", "2026-12-03,INV1,5.00,Card,Visa");
+                var statement = new UIPaymentStatement(Read(file, path));
+
+                var results = file.Open<ImportAssistResultsController>(UIViewType.ImportAssistResults, new EntityInfo(new object[] { path, statement }));
+                Assert.Same(statement, results.PaymentStatement);
+                results.ValidatePaymentFile(results.PaymentStatement);
+                Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { results.InvoiceOpenCount, results.InvoiceClosedCount, results.InvoiceManualCount, results.InvoiceUnknownCount });
+                results.ProcessImportPaymentFile(results.PaymentStatement);
+
+                file.Reopen();
+
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(0m, database.Table<SaleEvent>().Single().BalanceDue);
+                Assert.Equal(50m, database.Table<SaleOrder>().Single().AmountPaid);
+                Assert.Equal(150m, database.Table<Account>().Single(a => a.Id == Undeposited).CurrentBalance);
+                Assert.Equal(0m, database.Table<Account>().Single(a => a.Id == Receivables).CurrentBalance);
+                var payments = file.Context().CreateService<IReceivePaymentEventService>().GetAllItems().ToList();
+                Assert.Equal(new[] { 40m, 60m, 50m }, payments.Select(p => p.Amount.Value).ToArray());
+                Assert.All(payments, p => Assert.Equal("LODGE 77", p.Memo));
+                Assert.Equal("Card Amex", payments[2].PaymentBankingDetails.Notes);
+                Assert.Equal(new DateTime(2026, 12, 2), payments[2].DateOccurred);
+            }
+        }
+    }
+}
