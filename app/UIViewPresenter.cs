@@ -218,6 +218,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
             { UIViewType.ImportAssistResults, "MPS.ImportAssist.ImportAssistResultsController" },
+            { UIViewType.ImportAssistSettings, "MPS.ImportAssist.ImportAssistSettingsController" },
             { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
             { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
             { UIViewType.ImportExport, "ImportExport.ImportExportController" },

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.MPS.ImportAssist;
@@ -93,6 +94,47 @@ namespace Huxley.Tests
                 Assert.All(payments, p => Assert.Equal("LODGE 77", p.Memo));
                 Assert.Equal("Card Amex", payments[2].PaymentBankingDetails.Notes);
                 Assert.Equal(new DateTime(2026, 12, 2), payments[2].DateOccurred);
+            }
+        }
+
+        [Fact]
+        public void Settings_reads_the_statement_with_each_line_matched_and_shows_what_the_invoice_still_owes_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var path = StatementFile(file, "LODGE 78", "2026-12-01,INV1,30.00,Card,Visa", "2026-12-01,ORD1,250.00,Card,Visa");
+
+                var settings = file.Open<ImportAssistSettingsController>(UIViewType.ImportAssistSettings, new EntityInfo(new object[] { true, path }));
+                Assert.True(settings.OpenImportAssistApplication);
+                var statement = settings.ProcessPaymentFile(settings.FileName);
+                Assert.Equal(new[] { PaymentResultType.Valid, PaymentResultType.Manual }, statement.PayStatementLineSummary.Select(l => l.PaymentStatus).ToArray());
+                file.Open<ImportAssistResultsController>(UIViewType.ImportAssistResults, new EntityInfo(new object[] { path, statement })).ProcessImportPaymentFile(statement);
+
+                file.Reopen();
+
+                settings = file.Open<ImportAssistSettingsController>(UIViewType.ImportAssistSettings);
+                var summary = settings.GenerateUISaleSummaryObject(settings.GetInvoiceSummary("INV1")).Single();
+                Assert.Equal("Harbour Cafe", summary.CustomerName);
+                Assert.Equal(70m, summary.BalanceDue);
+                Assert.Equal(200m, settings.GetInvoiceSummary("ORD1").Single().BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void A_statement_that_does_not_read_gives_none_and_the_log_lists_each_processed_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var settings = file.Open<ImportAssistSettingsController>(UIViewType.ImportAssistSettings);
+                Assert.Null(settings.ProcessPaymentFile(StatementFile(file, "LODGE 79", "2026-12-01,INV1,thirty,Card,Visa")));
+                Assert.Null(settings.ProcessPaymentFile(Path.Combine(file.Folder, "missing.csv")));
+
+                var log = Path.Combine(file.Folder, "ialog.xml");
+                File.WriteAllText(log, "<ProcessedFileList><File><Filename>a.csv</Filename><ProcessedDate>12/01/2026</ProcessedDate></File><File><Filename>b.csv</Filename><ProcessedDate>12/02/2026</ProcessedDate></File></ProcessedFileList>");
+                Assert.Equal(new[] { "a.csv", "b.csv" }, settings.PaymentXmlLogReader(log).Select(l => l.Filename).ToArray());
+                Assert.Throws<HuxleyServiceException>(() => settings.PaymentXmlLogReader(Path.Combine(file.Folder, "none.xml")));
             }
         }
     }

@@ -17,7 +17,6 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities.MPS.ImportAssist;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist;
-using VALNEVIK.Huxley.UI.Model.Facades.PurchaseLine;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using System.Collections;
 using VALNEVIK.Huxley.API.Core;

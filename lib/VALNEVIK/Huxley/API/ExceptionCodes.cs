@@ -107,5 +107,6 @@ namespace VALNEVIK.Huxley.API
         ECR_OutlookEmailProviderSendingEmailDialogOpen,
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
+        ImportAssistPaymentReaderException,
     }
 }

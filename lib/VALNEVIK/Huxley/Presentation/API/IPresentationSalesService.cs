@@ -23,5 +23,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         decimal? GetSaleEventDiscountAmountForeign(IEnumerable<int> saleEventIds);
         decimal? GetSaleOrderDiscountAmount(IEnumerable<int> saleOrderIds);
         decimal? GetSaleOrderDiscountAmountForeign(IEnumerable<int> saleOrderIds);
+        /// <summary>The invoices, then the orders, numbered so, with what is still owed on each.</summary>
+        IEnumerable<VALNEVIK.Huxley.Presentation.API.PresentationEntities.MPS.ImportAssist.IImportAssistSaleSummary> GetInvoiceSummary(string eventId);
     }
 }

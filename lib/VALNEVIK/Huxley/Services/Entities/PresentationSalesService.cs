@@ -54,6 +54,15 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .OrderBy(r => r.Date).ToList();
         }
 
+        public IEnumerable<Presentation.API.PresentationEntities.MPS.ImportAssist.IImportAssistSaleSummary> GetInvoiceSummary(string eventId)
+        {
+            var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
+            return _database.Table<SaleEvent>().Where(s => s.InvoiceNumber == eventId).Select(s => new { Sale = (Sale)s, Type = SaleRegisterType.SaleInvoice })
+                .Concat(_database.Table<SaleOrder>().Where(s => s.InvoiceNumber == eventId).Select(s => new { Sale = (Sale)s, Type = SaleRegisterType.SaleOrder }))
+                .Select(s => new ImportAssistSaleSummary { RecordId = s.Sale.Id, SalesType = s.Type, InvoiceNumber = s.Sale.InvoiceNumber, CustomerName = s.Sale.CardId.HasValue && names.ContainsKey(s.Sale.CardId.Value) ? names[s.Sale.CardId.Value] : null, TotalAmount = s.Sale.TotalAmount, BalanceDue = s.Sale.BalanceDue })
+                .ToList();
+        }
+
         public IBuildOrBuySummary GetBuildOrBuySummary(int itemId, int? locationId, decimal quantity)
         {
             var location = locationId ?? _database.Table<Location>().FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
