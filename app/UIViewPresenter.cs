@@ -187,6 +187,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ESAPreferences, "EasySetupAssistants.ESAPreferencesController" },
             { UIViewType.ESAPurchase, "EasySetupAssistants.ESAPurchaseController" },
             { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
+            { UIViewType.ETPBenefitType, "Payroll.ProcessPayroll.ARLive.ETPBenefitTypeController" },
             { UIViewType.ExpenseExemptions, "Payroll.PayrollCategories.ExpenseExemptionsController" },
             { UIViewType.ExpensePayrollCategory, "Payroll.PayrollCategories.ExpensePayrollCategoryController" },
             { UIViewType.ExpensePayrollCategoryDetail, "Payroll.PayrollCategories.ExpensePayrollCategoryDetailController" },

@@ -14,6 +14,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
     using VALNEVIK.Huxley.UI.Utilities;
     using VALNEVIK.Huxley.Utilities.General;
     using VALNEVIK.Huxley.API.Entities;
+    using VALNEVIK.Huxley.API.Entities.PayrollAU;
     using System;
 
     /// <summary>

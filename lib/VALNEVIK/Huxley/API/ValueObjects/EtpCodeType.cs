@@ -11,5 +11,13 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         B,
         N,
         T,
+        Q,
+        E,
+        F,
+        G,
+        H,
+        I,
+        J,
+        K,
     }
 }

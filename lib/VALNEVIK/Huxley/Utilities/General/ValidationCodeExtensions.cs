@@ -10,6 +10,12 @@ namespace VALNEVIK.Huxley.Utilities.General
             return values.Contains(value);
         }
 
+        /// <summary>Whether the given value is one of the array's.</summary>
+        public static bool In<T>(this T[] values, T value)
+        {
+            return values.Contains(value);
+        }
+
         /// <summary>Whether a result's code is one of the given payroll check codes.</summary>
         public static bool In(this int code, params VALNEVIK.Huxley.API.Payroll.ValidationCodes[] codes)
         {

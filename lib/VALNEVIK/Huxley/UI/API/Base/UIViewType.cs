@@ -355,6 +355,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         OnlineRestore,
         SendToAccountant,
         InvoiceSummaryList,
+        CompanyDataAuditor,
+        ETPBenefitType,
         None = NONE,
     }
 }
