@@ -132,6 +132,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.Comment, "SalesAndPurchases.CommentController" },
             { UIViewType.CommentList, "SalesAndPurchases.CommentListController" },
+            { UIViewType.CompanyDataAuditor, "Accounts.CompanyDataAuditor.CompanyDataAuditorController" },
             { UIViewType.CompanyFileReadOnlyModeMessage, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
             { UIViewType.CompanyInfo, "Setup.CompanyInfoController" },
             { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },

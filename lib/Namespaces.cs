@@ -491,3 +491,6 @@ namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }
 namespace VALNEVIK.Huxley.ValidationRule.Rules.Events { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }
+namespace VALNEVIK.Huxley.API.Account { }
+namespace VALNEVIK.Huxley.API.Entities.Report { }
+namespace VALNEVIK.Huxley.ServiceModel.Commands.API.Reports { }

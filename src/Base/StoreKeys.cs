@@ -200,6 +200,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         Is13Period,
         SelectedFY,
         InformationRequired,
-        IsNextFY
+        IsNextFY,
+        CDAFromDate,
+        CDAToDate
     }
 }

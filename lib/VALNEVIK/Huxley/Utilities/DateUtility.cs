@@ -33,6 +33,13 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(year, month, DateTime.DaysInMonth(year, month));
         }
 
+        /// <summary>The last day of the date's month; at its last second when endOfDay.</summary>
+        public static DateTime GetMonthEnd(DateTime date, bool endOfDay)
+        {
+            var monthEnd = GetMonthEndDay(date.Year, date.Month);
+            return endOfDay ? monthEnd.AddDays(1).AddSeconds(-1) : monthEnd;
+        }
+
         public static DateTime GetLastDayOfThisMonth(this DateTime date)
         {
             return GetMonthEndDay(date.Year, date.Month);

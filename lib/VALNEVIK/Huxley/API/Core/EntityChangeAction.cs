@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Core
     {
         Save,
         Update,
-        Delete
+        Delete,
+        Insert
     }
 }

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Entities
     public enum AccountType
     {
         AllAccounts = -1,
+        Balance = -2,
         Undefined = 0,
         Unknown = Undefined,
         Asset = 1,

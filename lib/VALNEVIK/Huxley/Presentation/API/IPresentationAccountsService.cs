@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.Presentation.API
     public interface IPresentationAccountsService : IServiceBase
     {
         IEnumerable<IAccountWizardSummary> GetAccountWizardSummary(AccountType accountType);
+        IEnumerable<IAccountsSummary> GetAccountsSummary(AccountType accountType);
     }
 }

@@ -19,6 +19,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
+        /// <summary>The accounts of that type in account order; Balance gives the balance sheet's (asset, liability and equity) accounts, AllAccounts every account.</summary>
+        public IEnumerable<IAccountsSummary> GetAccountsSummary(AccountType accountType)
+        {
+            return _database.Table<Account>()
+                .Where(a => accountType == AccountType.AllAccounts || a.AccountType == accountType || accountType == AccountType.Balance && (a.AccountType == AccountType.Asset || a.AccountType == AccountType.Liability || a.AccountType == AccountType.Equity))
+                .OrderBy(a => a.AccountType).ThenBy(a => a.Identifier).ToList();
+        }
+
         /// <summary>The accounts of that type (of every type for AllAccounts or Undefined).</summary>
         public IEnumerable<IAccountWizardSummary> GetAccountWizardSummary(AccountType accountType)
         {

@@ -14,5 +14,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         bool IsForeignCurrency { get; }
         bool IsVisible { get; }
         decimal CurrentBalance { get; }
+        SubAccountType SubType { get; }
+        System.DateTime? LastReconcileDate { get; }
     }
 }
