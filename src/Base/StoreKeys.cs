@@ -201,6 +201,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         SelectedFY,
         InformationRequired,
         IsNextFY,
+        SelectedPrepareElecPaymentsType,
+        PrepareElectronicPaymentAccountId,
         CDAFromDate,
         CDAToDate
     }
