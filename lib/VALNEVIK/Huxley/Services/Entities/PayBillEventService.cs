@@ -17,10 +17,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// (payables for bills, deposits paid for orders), and adds each line to what has been paid
     /// on its bill or order; a change or a deletion takes the old payment off first.
     /// </summary>
-    public class PayBillEventService : StoreService<IPayBillEvent, PayBillEvent>, IIntPayBillEventService
+    public class PayBillEventService : PostingEventService<IPayBillEvent, PayBillEvent>, IIntPayBillEventService
     {
-        private PayBillEvent _replaced;
-
         public PayBillEventService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -64,28 +62,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
-        public override IPayBillEvent UpdateItem(IPayBillEvent item, out IEnumerable<IValidationResult> results)
-        {
-            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
-            try
-            {
-                return base.UpdateItem(item, out results);
-            }
-            finally
-            {
-                _replaced = null;
-            }
-        }
-
         /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
         public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals)
         {
             return PreviewEvent(payment);
-        }
-
-        public IEnumerable<IJournalTransaction> PreviewEvent(IPayBillEvent businessEvent)
-        {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CD");
         }
 
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
@@ -104,11 +84,6 @@ namespace VALNEVIK.Huxley.Services.Entities
                 line.AmountForeign = -line.AmountForeign;
             }
             return reversal;
-        }
-
-        public bool IsFinanciallyEditable(IPayBillEvent businessEvent)
-        {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }
 
         public bool IsLinkedToConvertedDeposit(IPayBillEvent payment)
@@ -149,31 +124,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        protected override IEnumerable<IValidationResult> ValidateDelete(IPayBillEvent item)
-        {
-            if (!IsFinanciallyEditable(item))
-            {
-                yield return new ValidationResult(Severity.Error, nameof(IPayBillEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
-            }
-        }
+        protected override string JournalSource => "CD";
 
-        protected override void OnSaving(PayBillEvent record)
+        protected override void Settle(IPayBillEvent payment, int sign)
         {
-            if (_replaced != null)
-            {
-                Apply(_replaced, -1);
-            }
-            Apply(record, 1);
-        }
-
-        protected override void OnDeleting(PayBillEvent record)
-        {
-            Apply(record, -1);
-        }
-
-        private void Apply(IPayBillEvent payment, int sign)
-        {
-            JournalRules.Post(Database, Postings(payment), sign, payment.DateOccurred);
             foreach (var line in payment.Lines)
             {
                 var billLine = line as IPayBillToPurchaseEventLine;
@@ -188,7 +142,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The amount credited to the account paid from; each line debited to its account.</summary>
-        private static IList<IGeneralAccountingEventLine> Postings(IPayBillEvent payment)
+        protected override IList<IGeneralAccountingEventLine> Postings(IPayBillEvent payment)
         {
             var postings = new List<IGeneralAccountingEventLine>();
             if (payment.AccountId.HasValue)

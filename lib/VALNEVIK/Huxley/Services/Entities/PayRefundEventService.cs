@@ -19,10 +19,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// paid on the credit's sale, so the sale's negative balance comes back to nothing. A change
     /// or a deletion undoes the old refund first.
     /// </summary>
-    public class PayRefundEventService : StoreService<IPayRefundEvent, PayRefund>, IIntPayRefundEventService, IPayRefundEventService
+    public class PayRefundEventService : PostingEventService<IPayRefundEvent, PayRefund>, IIntPayRefundEventService, IPayRefundEventService
     {
-        private PayRefund _replaced;
-
         public PayRefundEventService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -74,24 +72,6 @@ namespace VALNEVIK.Huxley.Services.Entities
             return Database.Table<MerchantFeePayment>().Where(f => f.PayRefundId.HasValue && refundIds.Contains(f.PayRefundId.Value)).Select(Database.Copy).ToList();
         }
 
-        public override IPayRefundEvent UpdateItem(IPayRefundEvent item, out IEnumerable<IValidationResult> results)
-        {
-            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
-            try
-            {
-                return base.UpdateItem(item, out results);
-            }
-            finally
-            {
-                _replaced = null;
-            }
-        }
-
-        public IEnumerable<IJournalTransaction> PreviewEvent(IPayRefundEvent businessEvent)
-        {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CD");
-        }
-
         /// <summary>A new, unsaved refund that undoes the given one: every line amount negated.</summary>
         public IPayRefundEvent GetReversal(IPayRefundEvent businessEvent)
         {
@@ -105,11 +85,6 @@ namespace VALNEVIK.Huxley.Services.Entities
                 line.AmountForeign = -line.AmountForeign;
             }
             return reversal;
-        }
-
-        public bool IsFinanciallyEditable(IPayRefundEvent businessEvent)
-        {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }
 
         /// <summary>A bank account and a date outside the locked period; a refund never pays out more than the credit left on its sale.</summary>
@@ -131,31 +106,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        protected override IEnumerable<IValidationResult> ValidateDelete(IPayRefundEvent item)
-        {
-            if (!IsFinanciallyEditable(item))
-            {
-                yield return new ValidationResult(Severity.Error, nameof(IPayRefundEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
-            }
-        }
+        protected override string JournalSource => "CD";
 
-        protected override void OnSaving(PayRefund record)
+        protected override void Settle(IPayRefundEvent refund, int sign)
         {
-            if (_replaced != null)
-            {
-                Apply(_replaced, -1);
-            }
-            Apply(record, 1);
-        }
-
-        protected override void OnDeleting(PayRefund record)
-        {
-            Apply(record, -1);
-        }
-
-        private void Apply(IPayRefundEvent refund, int sign)
-        {
-            JournalRules.Post(Database, Postings(refund), sign, refund.DateOccurred);
             foreach (var line in refund.Lines)
             {
                 SalePaymentRules.Apply(Database, line.SaleEventId, null, -line.Amount.Value, sign);
@@ -163,7 +117,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The refund credited to the bank account paid from; each line debited to its receivables account (the linked receivables account when the sale names none).</summary>
-        private IList<IGeneralAccountingEventLine> Postings(IPayRefundEvent refund)
+        protected override IList<IGeneralAccountingEventLine> Postings(IPayRefundEvent refund)
         {
             var receivables = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsReceivable)?.AccountId;
             var postings = new List<IGeneralAccountingEventLine>();

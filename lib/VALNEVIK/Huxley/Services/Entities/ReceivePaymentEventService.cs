@@ -17,10 +17,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// account (receivables for invoices, deposits for orders), and adds each line to what has
     /// been paid on its invoice or order; a change or a deletion takes the old payment off first.
     /// </summary>
-    public class ReceivePaymentEventService : StoreService<IReceivePaymentEvent, ReceivePaymentEvent>, IIntReceivePaymentEventService
+    public class ReceivePaymentEventService : PostingEventService<IReceivePaymentEvent, ReceivePaymentEvent>, IIntReceivePaymentEventService
     {
-        private ReceivePaymentEvent _replaced;
-
         public ReceivePaymentEventService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -54,28 +52,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
-        public override IReceivePaymentEvent UpdateItem(IReceivePaymentEvent item, out IEnumerable<IValidationResult> results)
-        {
-            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
-            try
-            {
-                return base.UpdateItem(item, out results);
-            }
-            finally
-            {
-                _replaced = null;
-            }
-        }
-
         /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
         public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals)
         {
             return PreviewEvent(payment);
-        }
-
-        public IEnumerable<IJournalTransaction> PreviewEvent(IReceivePaymentEvent businessEvent)
-        {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");
         }
 
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
@@ -94,11 +74,6 @@ namespace VALNEVIK.Huxley.Services.Entities
                 line.AmountForeign = -line.AmountForeign;
             }
             return reversal;
-        }
-
-        public bool IsFinanciallyEditable(IReceivePaymentEvent businessEvent)
-        {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }
 
         public bool IsLinkedToConvertedDeposit(IReceivePaymentEvent payment)
@@ -137,31 +112,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        protected override IEnumerable<IValidationResult> ValidateDelete(IReceivePaymentEvent item)
-        {
-            if (!IsFinanciallyEditable(item))
-            {
-                yield return new ValidationResult(Severity.Error, nameof(IReceivePaymentEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
-            }
-        }
+        protected override string JournalSource => "CR";
 
-        protected override void OnSaving(ReceivePaymentEvent record)
+        protected override void Settle(IReceivePaymentEvent payment, int sign)
         {
-            if (_replaced != null)
-            {
-                Apply(_replaced, -1);
-            }
-            Apply(record, 1);
-        }
-
-        protected override void OnDeleting(ReceivePaymentEvent record)
-        {
-            Apply(record, -1);
-        }
-
-        private void Apply(IReceivePaymentEvent payment, int sign)
-        {
-            JournalRules.Post(Database, Postings(payment), sign, payment.DateOccurred);
             foreach (var line in payment.Lines)
             {
                 SalePaymentRules.Apply(Database, (line as IReceivePaymentToSaleEventLine)?.SaleEventId, (line as IReceivePaymentToSaleOrderLine)?.SaleOrderId, line.Amount.Value, sign);
@@ -169,7 +123,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The amount debited to the account the money goes into; each line credited to its account.</summary>
-        private static IList<IGeneralAccountingEventLine> Postings(IReceivePaymentEvent payment)
+        protected override IList<IGeneralAccountingEventLine> Postings(IReceivePaymentEvent payment)
         {
             var postings = new List<IGeneralAccountingEventLine>();
             if (payment.AccountId.HasValue)

@@ -18,10 +18,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// is more than nothing and at most what the debit has left. A change or a deletion undoes
     /// the old refund first.
     /// </summary>
-    public class ReceiveRefundEventService : StoreService<IReceiveRefundEvent, ReceiveRefund>, IIntReceiveRefundEventService
+    public class ReceiveRefundEventService : PostingEventService<IReceiveRefundEvent, ReceiveRefund>, IIntReceiveRefundEventService
     {
-        private ReceiveRefund _replaced;
-
         public ReceiveRefundEventService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -51,24 +49,6 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
-        public override IReceiveRefundEvent UpdateItem(IReceiveRefundEvent item, out IEnumerable<IValidationResult> results)
-        {
-            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
-            try
-            {
-                return base.UpdateItem(item, out results);
-            }
-            finally
-            {
-                _replaced = null;
-            }
-        }
-
-        public IEnumerable<IJournalTransaction> PreviewEvent(IReceiveRefundEvent businessEvent)
-        {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "CR");
-        }
-
         /// <summary>A new, unsaved refund that undoes the given one: every line amount negated.</summary>
         public IReceiveRefundEvent GetReversal(IReceiveRefundEvent businessEvent)
         {
@@ -82,11 +62,6 @@ namespace VALNEVIK.Huxley.Services.Entities
                 line.AmountForeign = -line.AmountForeign;
             }
             return reversal;
-        }
-
-        public bool IsFinanciallyEditable(IReceiveRefundEvent businessEvent)
-        {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }
 
         protected override IEnumerable<IValidationResult> Validate(IReceiveRefundEvent item)
@@ -112,31 +87,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        protected override IEnumerable<IValidationResult> ValidateDelete(IReceiveRefundEvent item)
-        {
-            if (!IsFinanciallyEditable(item))
-            {
-                yield return new ValidationResult(Severity.Error, nameof(IReceiveRefundEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
-            }
-        }
+        protected override string JournalSource => "CR";
 
-        protected override void OnSaving(ReceiveRefund record)
+        protected override void Settle(IReceiveRefundEvent refund, int sign)
         {
-            if (_replaced != null)
-            {
-                Apply(_replaced, -1);
-            }
-            Apply(record, 1);
-        }
-
-        protected override void OnDeleting(ReceiveRefund record)
-        {
-            Apply(record, -1);
-        }
-
-        private void Apply(IReceiveRefundEvent refund, int sign)
-        {
-            JournalRules.Post(Database, Postings(refund), sign, refund.DateOccurred);
             var debit = Database.Table<PurchaseEvent>().FirstOrDefault(b => b.Id == refund.PurchaseEventId);
             if (debit != null)
             {
@@ -145,7 +99,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>The refund debited to the account the money goes into; each line credited to its account, else the linked payables account.</summary>
-        private IList<IGeneralAccountingEventLine> Postings(IReceiveRefundEvent refund)
+        protected override IList<IGeneralAccountingEventLine> Postings(IReceiveRefundEvent refund)
         {
             var payables = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.AccountsPayable)?.AccountId;
             var postings = new List<IGeneralAccountingEventLine>();

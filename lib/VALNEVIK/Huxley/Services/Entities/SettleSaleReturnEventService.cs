@@ -17,10 +17,8 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// lines move the amount from receivables to deposits. A change or a deletion undoes the old
     /// settlement first.
     /// </summary>
-    public class SettleSaleReturnEventService : StoreService<ISettleSaleReturnEvent, SettleSaleReturn>, IIntSettleSaleReturnEventService
+    public class SettleSaleReturnEventService : PostingEventService<ISettleSaleReturnEvent, SettleSaleReturn>, IIntSettleSaleReturnEventService
     {
-        private SettleSaleReturn _replaced;
-
         public SettleSaleReturnEventService(CompanyFileDatabase database) : base(database)
         {
         }
@@ -54,26 +52,13 @@ namespace VALNEVIK.Huxley.Services.Entities
         public override ISettleSaleReturnEvent UpdateItem(ISettleSaleReturnEvent item, out IEnumerable<IValidationResult> results)
         {
             item.Amount.Value = item.Lines.Sum(l => l.Amount.Value);
-            _replaced = Records.FirstOrDefault(r => r.Id == item.Id);
-            try
-            {
-                return base.UpdateItem(item, out results);
-            }
-            finally
-            {
-                _replaced = null;
-            }
+            return base.UpdateItem(item, out results);
         }
 
         /// <summary>Amounts are kept in the file's currency, so the settlement's own preview is its journal.</summary>
         public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettleSaleReturnEvent settlement, object settledJournals)
         {
             return PreviewEvent(settlement);
-        }
-
-        public IEnumerable<IJournalTransaction> PreviewEvent(ISettleSaleReturnEvent businessEvent)
-        {
-            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "SJ");
         }
 
         public ISettleSaleReturnEvent GetReversal(ISettleSaleReturnEvent businessEvent)
@@ -86,11 +71,6 @@ namespace VALNEVIK.Huxley.Services.Entities
                 line.Amount.Value = -line.Amount.Value;
             }
             return reversal;
-        }
-
-        public bool IsFinanciallyEditable(ISettleSaleReturnEvent businessEvent)
-        {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }
 
         protected override IEnumerable<IValidationResult> Validate(ISettleSaleReturnEvent item)
@@ -112,23 +92,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        protected override void OnSaving(SettleSaleReturn record)
+        /// <summary>A settlement's locked period is checked when it is saved, not when it is deleted.</summary>
+        protected override IEnumerable<IValidationResult> ValidateDelete(ISettleSaleReturnEvent item)
         {
-            if (_replaced != null)
-            {
-                Apply(_replaced, -1);
-            }
-            Apply(record, 1);
+            return Enumerable.Empty<IValidationResult>();
         }
 
-        protected override void OnDeleting(SettleSaleReturn record)
-        {
-            Apply(record, -1);
-        }
+        protected override string JournalSource => "SJ";
 
-        private void Apply(ISettleSaleReturnEvent settlement, int sign)
+        protected override void Settle(ISettleSaleReturnEvent settlement, int sign)
         {
-            JournalRules.Post(Database, Postings(settlement), sign, settlement.DateOccurred);
             foreach (var line in settlement.Lines)
             {
                 SalePaymentRules.Apply(Database, (line as ISettleSaleReturnToSaleEventLine)?.SaleEventId, (line as ISettleSaleReturnToSaleOrderLine)?.SaleOrderId, line.Amount.Value, sign);
@@ -137,7 +110,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>Credit applied to an order leaves receivables for the order's deposits; credit applied to invoices stays in receivables.</summary>
-        private static IList<IGeneralAccountingEventLine> Postings(ISettleSaleReturnEvent settlement)
+        protected override IList<IGeneralAccountingEventLine> Postings(ISettleSaleReturnEvent settlement)
         {
             var postings = new List<IGeneralAccountingEventLine>();
             foreach (var line in settlement.Lines.Where(l => l.AccountId.HasValue && l.AccountId != settlement.AccountId && settlement.AccountId.HasValue && l.Amount.Value != 0))
