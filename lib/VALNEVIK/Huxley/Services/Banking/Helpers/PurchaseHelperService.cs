@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -26,7 +25,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
 
         public IEnumerable<IJournalTransaction> PreviewJournal(IPurchaseHelperObject helperObject)
         {
-            var payment = new PayBillHelperService(_database).PreviewJournal(new Payment(helperObject));
+            var payment = new PayBillHelperService(_database).PreviewJournal(new HelperPayment(helperObject));
             return new PurchaseEventService(_database).PreviewEvent(ConvertHelperToEvent(helperObject)).Concat(payment).ToList();
         }
 
@@ -42,26 +41,6 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
         public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
         {
             return ((IValidator)new PurchaseEventService(_database)).Validate(ConvertHelperToEvent((IPurchaseHelperObject)businessObject), propertyNames);
-        }
-
-        private class Payment : IPayBillHelperObject
-        {
-            public Payment(IPurchaseHelperObject purchase)
-            {
-                EventAccountId = purchase.EventAccountId;
-                DateOccurred = purchase.DateOccurred;
-                EventId = purchase.EventId;
-                CardId = purchase.CardId;
-                Memo = purchase.Memo;
-                EventAmount = purchase.EventAmount;
-            }
-
-            public int EventAccountId { get; set; }
-            public DateTime DateOccurred { get; set; }
-            public string EventId { get; set; }
-            public int? CardId { get; set; }
-            public string Memo { get; set; }
-            public decimal EventAmount { get; set; }
         }
     }
 }

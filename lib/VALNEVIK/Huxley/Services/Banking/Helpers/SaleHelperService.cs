@@ -25,7 +25,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
 
         public IEnumerable<IJournalTransaction> PreviewJournal(ISaleHelperObject helperObject)
         {
-            var payment = new ReceivePaymentHelperService(_database).PreviewJournal(new Payment(helperObject));
+            var payment = new ReceivePaymentHelperService(_database).PreviewJournal(new HelperPayment(helperObject));
             return new SaleEventService(_database).PreviewEvent(ConvertHelperToEvent(helperObject)).Concat(payment).ToList();
         }
 
@@ -41,26 +41,6 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
         public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
         {
             return ((IValidator)new SaleEventService(_database)).Validate(ConvertHelperToEvent((ISaleHelperObject)businessObject), propertyNames);
-        }
-
-        private class Payment : IReceivePaymentHelperObject
-        {
-            public Payment(ISaleHelperObject sale)
-            {
-                EventAccountId = sale.EventAccountId;
-                DateOccurred = sale.DateOccurred;
-                EventId = sale.EventId;
-                CardId = sale.CardId;
-                Memo = sale.Memo;
-                EventAmount = sale.EventAmount;
-            }
-
-            public int EventAccountId { get; set; }
-            public System.DateTime DateOccurred { get; set; }
-            public string EventId { get; set; }
-            public int? CardId { get; set; }
-            public string Memo { get; set; }
-            public decimal EventAmount { get; set; }
         }
     }
 }
