@@ -3,7 +3,7 @@ using System;
 namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
 {
     /// <summary>A sale waiting to be e-mailed, with its customer's card addresses and its own e-mail text, if any.</summary>
-    public interface IPrintInvoicesEmailSummary
+    public interface IPrintInvoicesEmailSummary : IPrintEmailSummary
     {
         int Id { get; }
         int CardId { get; }
@@ -15,13 +15,5 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         decimal Amount { get; }
         string InvoiceStatus { get; }
         int OnlinePaymentMethod { get; }
-        string EmailSubject { get; set; }
-        string EmailBody { get; set; }
-        string EmailAddress1 { get; set; }
-        string EmailAddress2 { get; set; }
-        string EmailAddress3 { get; set; }
-        string EmailAddress4 { get; set; }
-        string EmailAddress5 { get; set; }
-        string EmailTo { get; set; }
     }
 }
