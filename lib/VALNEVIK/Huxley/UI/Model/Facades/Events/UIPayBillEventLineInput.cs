@@ -1,5 +1,4 @@
 using System;
-using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -71,27 +70,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public bool DiscountRequired => DiscountTaken != 0;
 
-        public IUIEntity PurchaseObject
-        {
-            get
-            {
-                if (_purchaseObject == null)
-                {
-                    if (LineType == PurchaseRegisterType.Order)
-                    {
-                        IPurchaseOrder order;
-                        _purchaseObject = _context.TryGetReferenceObject(PurchaseId, out order) ? new UIPurchaseOrder(order) : null;
-                    }
-                    else
-                    {
-                        IPurchaseEvent bill;
-                        _purchaseObject = _context.TryGetReferenceObject(PurchaseId, out bill) ? new UIPurchaseEvent(bill) : null;
-                    }
-                    _purchaseObject?.SetContext(_context);
-                }
-                return _purchaseObject;
-            }
-        }
+        public IUIEntity PurchaseObject => _purchaseObject ?? (_purchaseObject = PurchaseObjects.Load(_context, PurchaseId, LineType == PurchaseRegisterType.Order));
 
         public void ResetDiscount()
         {
