@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
             { UIViewType.PurchaseOrdersList, "ToDoList.PurchaseOrdersListController" },
+            { UIViewType.StockAlertsList, "ToDoList.StockAlertsListController" },
             { UIViewType.PurchaseBillView, "Purchases.EnterPurchasesBillController" },
             { UIViewType.Purchases_EnterNewQuote, "Purchases.EnterPurchasesQuoteController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
@@ -106,6 +107,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CardAdvanceSearch, "Cards.CardAdvanceSearchController" },
             { UIViewType.CardBuyingDetails, "Cards.CardBuyingDetailsController" },
             { UIViewType.CardEmail, "Cards.CardEmailController" },
+            { UIViewType.CardFileDialogFlareInviteForm, "Cards.InviteEmployeeController" },
             { UIViewType.CardJob, "Cards.CardJobController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CardPaymentDetailsCustomer, "Cards.CardPaymentDetailsCustomerController" },
@@ -167,7 +169,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EasySetupAssistantsCentre, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.Email, "SalesAndPurchases.SendEmailController" },
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
+            { UIViewType.EmployeeFlareOnboarding, "FlareOnboarding.EmployeeSelfOnboardingController" },
             { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
+            { UIViewType.EmployeeSelectPayCategories, "Payroll.ProcessPayroll.ARLive.LinkedCategoriesController" },
             { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },
             { UIViewType.EmploymentClassificationList, "Payroll.EmploymentClassificationListController" },
             { UIViewType.EnterPurchasesExistingQuoteOrder, "Purchases.EnterPurchasesExistingQuoteOrderController" },
@@ -226,6 +230,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InventoryAdjustment, "InventoryItems.AdjustInventoryController" },
             { UIViewType.InventoryAdjustmentRecap, "CashTransactions.InventoryAdjustmentRecapController" },
             { UIViewType.InventoryItem, "InventoryItems.InventoryItemController" },
+            { UIViewType.InvoiceSummaryList, "TimeBilling.TimeBillingInvoice.InvoiceSummaryListController" },
             { UIViewType.ItemAdvanceSearch, "InventoryItems.ItemAdvanceSearchController" },
             { UIViewType.ItemCopyFromSummary, "InventoryItems.ItemCopyFromSummaryController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
@@ -238,7 +243,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
             { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
-            { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.LeaveTrackingInfoController" },
+            { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.ARLive.LeaveTrackingInfoTemplateController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
             { UIViewType.LinkedEmployees, "Payroll.PayrollCategories.LinkedEmployeesController" },
             { UIViewType.LoadSavedPayRunIntro, "Payroll.ProcessPayroll.ARLive.LoadSavedPayRunController" },
@@ -268,6 +273,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OAuthAuthenticationViewDialog, "Authorisation.OAuthLoginController" },
             { UIViewType.OfflinePassword, "Users.OfflinePasswordController" },
             { UIViewType.OnlineBackup, "OnlineBackupRestore.OnlineBackupController" },
+            { UIViewType.OnlineRestore, "OnlineBackupRestore.OnlineRestoreController" },
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
@@ -275,6 +281,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PayBillRecap, "CashTransactions.PayBillRecapController" },
             { UIViewType.PayEmployeeRecap, "CashTransactions.PayEmployeeRecapController" },
             { UIViewType.PayEmployeeTemplateRecapTransaction, "CashTransactions.PayEmployeeTemplateRecapARLiveController" },
+            { UIViewType.PayEmployeeTemplateProperties, "Payroll.ProcessPayroll.ARLive.BankingDetailsTemplateController" },
             { UIViewType.PayEmployees, "Payroll.ProcessPayroll.PayEmployeeController" },
             { UIViewType.PayLeaveInAdvanceParameters, "Payroll.ProcessPayroll.ARLive.ProcessPayrollLeaveInAdvanceController" },
             { UIViewType.PayLiabilitiesRecap, "CashTransactions.PayLiabilitiesRecapController" },
@@ -288,6 +295,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
             { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
             { UIViewType.PayRefundRecap, "CashTransactions.PayRefundRecapController" },
+            { UIViewType.PayrollJobAllocationForm, "Payroll.ProcessPayroll.ARLive.JobSelectionController" },
             { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },
@@ -326,12 +334,17 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintSuperannuationChoice, "Payroll.PrintSuperannuationChoiceController" },
             { UIViewType.PrintSuperannuationChoiceAdvancedFilters, "Payroll.PrintSuperannuationChoiceAdvancedFiltersController" },
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
+            { UIViewType.ProcessPayment_PrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
+            { UIViewType.ProcessPayroll_PayEmployee, "Payroll.ProcessPayroll.ARLive.PayEmployeeTemplateController" },
             { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },
             { UIViewType.ProcessPayroll_SelectEditEmployeesPay, "Payroll.ProcessPayroll.ARLive.SelectEditEmployeesPayController" },
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
-            { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
+            { UIViewType.PurchaseBill, "Purchases.EnterPurchasesController" },
+            { UIViewType.PurchaseOrder, "Purchases.EnterPurchasesOrderController" },
+            { UIViewType.PurchaseReceiveItemsView, "Purchases.EnterReceiveItemsController" },
+            { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
@@ -390,6 +403,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SalesRegister, "Sales.SalesRegisterController" },
             { UIViewType.SaleInvoiceList, "Sales.SaleInvoiceController" },
             { UIViewType.Sales_PrintFinanceCharge, "Sales.PrintFinanceChargeController" },
+            { UIViewType.SendToAccountant, "SendToAccountant.SendToAccountantController" },
             { UIViewType.SentEmailLog, "SmartEmail.SentEmailLogController" },
             { UIViewType.SetItemPricesList, "InventoryItems.SetItemPricesListController" },
             { UIViewType.SetItemPricesShortcut, "InventoryItems.SetItemPricesShortcutController" },
@@ -417,6 +431,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
             { UIViewType.SyncDownOnlineCompanyFile, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
+            { UIViewType.TabPrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
@@ -611,6 +626,13 @@ namespace VALNEVIK.Huxley.App
                     controller.Dispose();
                     return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
                 }
+                if (controller is UI.Controllers.Purchases.EnterPurchasesController purchasesHost)
+                {
+                    // The enter purchases screen holds the quote, order or bill screen that the purchase asks for.
+                    var purchaseView = PurchaseView(purchasesHost, entityInfo);
+                    controller.Dispose();
+                    return CreateView(purchaseView, entityInfo, refreshMethod, context, isDialog);
+                }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
                     // The load tax tables screen asks and tells through its own view interface.
@@ -644,6 +666,15 @@ namespace VALNEVIK.Huxley.App
                 : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
                 : EnterSalesFormType.SaleInvoice;
             return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
+        }
+
+        private static UIViewType PurchaseView(UI.Controllers.Purchases.EnterPurchasesController host, EntityInfo entityInfo)
+        {
+            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
+                : typeof(IPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Order
+                : typeof(IPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Quote
+                : EnterPurchasesFormType.Bill;
+            return kind == EnterPurchasesFormType.ReceiveItem ? UIViewType.PurchaseReceiveItemsView : kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)

@@ -18,6 +18,7 @@ namespace Huxley.Library.API.Services.Entities { }
 namespace Huxley.Presentation.API.DomainServices { }
 namespace Huxley.PresentationDomain.Authority { }
 namespace Huxley.UI.Resources { }
+namespace LLBLGen.HuxleyBindingClasses.HelperClasses { }
 namespace UpgradeUtility { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.Adoption { }
 namespace VALNEVIK.Huxley.API.ApplicationServices.CompanySettings { }
@@ -30,7 +31,9 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.SimpleSetup { }
 namespace VALNEVIK.Huxley.API.BankFeeds { }
 namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
+namespace VALNEVIK.Huxley.API.Common.Filters { }
 namespace VALNEVIK.Huxley.API.Constants { }
+namespace VALNEVIK.Huxley.API.Core.Cache { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales { }
@@ -45,6 +48,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { 
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
+namespace VALNEVIK.Huxley.API.Entities.IntegratedCall { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.LLBL { }
@@ -64,6 +68,7 @@ namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Exceptions { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
+namespace VALNEVIK.Huxley.API.Factory.Common { }
 namespace VALNEVIK.Huxley.API.Helpers { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Interface.Core { }
@@ -85,10 +90,13 @@ namespace VALNEVIK.Huxley.API.Security.Ports { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.Configuration { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.Core.PerformanceImprovement { }
+namespace VALNEVIK.Huxley.API.Services.Core.Settings { }
 namespace VALNEVIK.Huxley.API.Services.Customers { }
+namespace VALNEVIK.Huxley.API.Services.DataServices { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
@@ -121,6 +129,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Common.EntityHandling { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Core { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.UIAssemblers { }
@@ -129,6 +138,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
+namespace VALNEVIK.Huxley.ApplicationServices.InventorySvcHelpers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.Model.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
@@ -147,8 +157,10 @@ namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
 namespace VALNEVIK.Huxley.Context { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
+namespace VALNEVIK.Huxley.Core.BusinessLayer.DecimalScale { }
 namespace VALNEVIK.Huxley.Core.Core { }
 namespace VALNEVIK.Huxley.Core.Extensions { }
+namespace VALNEVIK.Huxley.Core.Factory.Globalisation { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
@@ -166,6 +178,8 @@ namespace VALNEVIK.Huxley.IAPI { }
 namespace VALNEVIK.Huxley.IAPI.Container { }
 namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
+namespace VALNEVIK.Huxley.Library.API.Enums { }
+namespace VALNEVIK.Huxley.Library.API.Interfaces { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Reprint { }
 namespace VALNEVIK.Huxley.LiveServices.Services { }
@@ -214,6 +228,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.Services.Banking.Import { }
 namespace VALNEVIK.Huxley.Services.Core.Context { }
+namespace VALNEVIK.Huxley.Services.Interface.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
@@ -241,6 +256,7 @@ namespace VALNEVIK.Huxley.UI.API.Print { }
 namespace VALNEVIK.Huxley.UI.API.ProcessingStep { }
 namespace VALNEVIK.Huxley.UI.API.Security { }
 namespace VALNEVIK.Huxley.UI.API.Resources { }
+namespace VALNEVIK.Huxley.UI.API.Services.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Templates { }
@@ -270,6 +286,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.BaseControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
 namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.ControlParts { }
@@ -319,10 +336,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.Controllers.ValidationRules.CompanyFile { }
 namespace VALNEVIK.Huxley.UI.Controllers.VersionIndependent.Navigation { }
 namespace VALNEVIK.Huxley.UI.Controllers.ViewInterfaces { }
+namespace VALNEVIK.Huxley.UI.Core.Utilities.ModelBusy { }
 namespace VALNEVIK.Huxley.UI.Decorators.Components.Banking { }
 namespace VALNEVIK.Huxley.UI.Decorators.Views.Banking { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
+namespace VALNEVIK.Huxley.UI.Framework.ApplicationManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
@@ -332,6 +351,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Controls.Grids { }
 namespace VALNEVIK.Huxley.UI.Framework.Core { }
 namespace VALNEVIK.Huxley.UI.Framework.CrossCutting { }
 namespace VALNEVIK.Huxley.UI.Framework.CustomEventManager { }
+namespace VALNEVIK.Huxley.UI.Framework.Decorators { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI { }
 namespace VALNEVIK.Huxley.UI.Framework.EDI.Parameters { }
 namespace VALNEVIK.Huxley.UI.Framework.ExceptionReporting { }
@@ -424,6 +444,7 @@ namespace VALNEVIK.Huxley.UI.Model.Layout.LayoutRules { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Parameters { }
 namespace VALNEVIK.Huxley.UI.Model.Policies.Views { }
+namespace VALNEVIK.Huxley.UI.Model.Presentation.Extensions { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }
@@ -442,6 +463,7 @@ namespace VALNEVIK.Huxley.UI.Resources.Interactions.UserMessages { }
 namespace VALNEVIK.Huxley.UI.Resources.LocalisedText { }
 namespace VALNEVIK.Huxley.UI.Resources.Properties.WindowCaptions { }
 namespace VALNEVIK.Huxley.UI.Resources.Sales { }
+namespace VALNEVIK.Huxley.UI.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.UI.Utilities.EnumText { }
 namespace VALNEVIK.Huxley.UI.Utilities.Helpers { }
 namespace VALNEVIK.Huxley.UI.Utilities.Mapping { }

@@ -17,11 +17,11 @@ namespace VALNEVIK.Huxley.App.Views
         private static readonly (CommandCentreTabType Tab, string[] Screens)[] Areas =
         {
             (CommandCentreTabType.Accounts, new[] { "AccountList", "RecordJournal", "TransactionJournal", "TaxCodeList", "JobList", "CategoryList", "CurrencyList" }),
-            (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankRegister", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail" }),
-            (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ReceivableAnalysis", "ToDoList" }),
+            (CommandCentreTabType.Banking, new[] { "SpendMoney", "ReceiveMoney", "TransferMoney", "BankRegister", "BankDeposit", "Reconcile", "BankFeeds", "PrintAdvicesEmail", "TabPrepareElectronicPayments" }),
+            (CommandCentreTabType.Sales, new[] { "SaleInvoice", "ReceivePayment", "SalesRegister", "ToDoList" }),
             (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
             (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
-            (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "LeaveTrackingInfo", "PayrollCategoryList" }),
+            (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "PayrollCategoryList" }),
             (CommandCentreTabType.Inventory, new[] { "ItemList", "LocationList", "InventoryAdjustment", "BuildAssemblies", "ItemRegister" }),
             (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
         };

@@ -106,8 +106,10 @@ namespace VALNEVIK.Huxley.API.Core
         ExchangeRateGainLossAccount = CurrencyGainLoss,
         SuperAnnuationExpense = SuperannuationExpense,
         SuperAnnuationPayable = SuperannuationLiability,
+        PurchaseAccount = DepositsPaid,
         OpeningBalanceEarningsAccount = HistoricalAccount,
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,
+        ElectronicPayments = Electronic,
     }
 }

@@ -17,6 +17,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         RetryNoCancel,
         YesNoCancelOr,
         ButtonOne,
-        YesCancel
+        YesCancel,
+        OkOnly = OK
     }
 }

@@ -341,6 +341,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UnmatchedStatementTransactions,
         BankingAndDepositAdjustment,
         PrintAdvicesPrinting,
+        PurchaseRegister,
+        PurchaseReceiveItemsView,
+        StockAlertsList,
         ESAAccounts,
         ESAPayrolls,
         ESAPreferences,
@@ -349,6 +352,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         BankRegister,
         BankRegisterReceivePayment,
         ImportExport,
+        OnlineRestore,
+        SendToAccountant,
+        InvoiceSummaryList,
         None = NONE,
     }
 }
