@@ -62,12 +62,6 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
-        /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
-        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IPayBillEvent payment, object settledBillJournals)
-        {
-            return PreviewEvent(payment);
-        }
-
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
         public IPayBillEvent GetReversal(IPayBillEvent businessEvent)
         {

@@ -44,6 +44,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, JournalSource);
         }
 
+        /// <summary>Amounts are kept in the file's currency, so the record's own preview is its journal.</summary>
+        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(TEntity businessEvent, object settledJournals)
+        {
+            return PreviewEvent(businessEvent);
+        }
+
         public bool IsFinanciallyEditable(TEntity businessEvent)
         {
             return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);

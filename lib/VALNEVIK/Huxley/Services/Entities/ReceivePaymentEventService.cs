@@ -52,12 +52,6 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
-        /// <summary>Amounts are kept in the file's currency, so the payment's own preview is its journal.</summary>
-        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(IReceivePaymentEvent payment, object settledSaleJournals)
-        {
-            return PreviewEvent(payment);
-        }
-
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
         public IReceivePaymentEvent GetReversal(IReceivePaymentEvent businessEvent)
         {

@@ -55,12 +55,6 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.UpdateItem(item, out results);
         }
 
-        /// <summary>Amounts are kept in the file's currency, so the settlement's own preview is its journal.</summary>
-        public IEnumerable<IJournalTransaction> PreviewEventMulticurrency(ISettleSaleReturnEvent settlement, object settledJournals)
-        {
-            return PreviewEvent(settlement);
-        }
-
         public ISettleSaleReturnEvent GetReversal(ISettleSaleReturnEvent businessEvent)
         {
             var reversal = (SettleSaleReturn)Database.Copy(businessEvent);
