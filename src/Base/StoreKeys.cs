@@ -202,6 +202,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         InformationRequired,
         IsNextFY,
         SelectedPrepareElecPaymentsType,
-        PrepareElectronicPaymentAccountId
+        PrepareElectronicPaymentAccountId,
+        CDAFromDate,
+        CDAToDate
     }
 }

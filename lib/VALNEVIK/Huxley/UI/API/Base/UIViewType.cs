@@ -358,6 +358,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ImportAssistFileSelect,
         ImportAssistResults,
         ImportAssistSettings,
+        CompanyDataAuditor,
+        ETPBenefitType,
         None = NONE,
     }
 }
