@@ -219,6 +219,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HistoricalSaleRecap, "CashTransactions.HistoricalSaleRecapController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportAssistFileSelect, "MPS.ImportAssist.ImportAssistFileSelectController" },
             { UIViewType.ImportAssistResults, "MPS.ImportAssist.ImportAssistResultsController" },
             { UIViewType.ImportAssistSettings, "MPS.ImportAssist.ImportAssistSettingsController" },
             { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },

@@ -137,5 +137,46 @@ namespace Huxley.Tests
                 Assert.Throws<HuxleyServiceException>(() => settings.PaymentXmlLogReader(Path.Combine(file.Folder, "none.xml")));
             }
         }
+
+        [Fact]
+        public void File_select_logs_the_processed_statement_and_writes_its_payment_report()
+        {
+            var folder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ImportAssistFileSelectController).Assembly.CodeBase).LocalPath), "ImportAssist");
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var path = StatementFile(file, "LODGE 80,ST9,P42,2026-12-05,2026-12-06,100.00,123456,062-000,Harbour Pay,1 Quay St",
+                    "2026-12-01,INV1,40.00,Card,Visa", "2026-12-01,INV1,60.00,Card,Visa", "2026-12-01,NOPE,9.00,Card,Visa");
+
+                var select = file.Open<ImportAssistFileSelectController>(UIViewType.ImportAssistFileSelect, new EntityInfo(new object[] { true, path }));
+                select.InvoicePaymentStatement = select.ProcessPaymentFile(select.SelectedPaymentFilePath);
+                file.Open<ImportAssistResultsController>(UIViewType.ImportAssistResults, new EntityInfo(new object[] { path, select.InvoicePaymentStatement }))
+                    .ProcessImportPaymentFile(select.InvoicePaymentStatement);
+                select.CreatePaymentLogXml();
+                select.CreatePaymentLogXml();
+                var log = select.PaymentXmlLogReader(select.PaymentLogFileName);
+                Assert.Equal(new[] { "statement.csv", "statement.csv" }, log.Select(l => l.Filename).ToArray());
+                Assert.All(log, l => Assert.Equal(2, l.NumberofPaymentsReceived));
+
+                select.CreatePaymentReport();
+                Assert.Equal(Path.Combine(folder, "Reports", "Report_2026_12_05_P42.pdf"), select.PdfFilePath);
+                var report = File.ReadAllText(select.PdfFilePath);
+                Assert.StartsWith("%PDF", report);
+                Assert.Contains("Processed: 1, total 60.00", report);
+                Assert.Contains("Processed with warnings: 1, total 40.00", report);
+                Assert.Contains("INV1  Harbour Cafe", report);
+                select.GetAccountIdentifier();
+                Assert.Equal("     1-1210", select.AccountIdentifier);
+
+                file.Reopen();
+
+                Assert.Equal(0m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single().BalanceDue);
+            }
+            Directory.Delete(folder, true);
+        }
     }
 }

@@ -12,12 +12,9 @@ using System.Xml.Linq;
 using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
-using VALNEVIK.Huxley.API.Entities.Accounting;
 using VALNEVIK.Huxley.API.Entities.MPS.ImportAssist;
-using VALNEVIK.Huxley.API.Entities.TaxAdvice;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.MPS.ImportAssist;
-using VALNEVIK.Huxley.API.Integration.Core;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Services.Entities;
@@ -33,7 +30,6 @@ using VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
-using VALNEVIK.Huxley.Utilities.DbNullUtilities;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using VALNEVIK.Huxley.RF.Framework.Forms;
 namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
@@ -189,7 +185,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
             }
             catch
             {
-                MessageBoxAlert.ShowErrorMessage(VALNEVIK.Huxley.UI.Resources.Languages.Enum_ValidationCodes_ImportAssist_InvalidPaymentLog_Error);
+                MessageBoxAlert.ShowError(VALNEVIK.Huxley.UI.Resources.Languages.Enum_ValidationCodes_ImportAssist_InvalidPaymentLog_Error);
                 return null;
             }
             
@@ -214,7 +210,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
                 }
                 catch
                 {
-                    MessageBoxAlert.ShowErrorMessage(VALNEVIK.Huxley.UI.Resources.Languages.ImportAssist_Error_Badfileformat);
+                    MessageBoxAlert.ShowError(VALNEVIK.Huxley.UI.Resources.Languages.ImportAssist_Error_Badfileformat);
                     return null;
                 }
             }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Data
         public string ProviderType { get; set; }
         public string PaymentMethod { get; set; }
         public int? CardId { get; set; }
+        public string CustomerName { get; set; }
         public int? CategoryId { get; set; }
         public int RecordId { get; set; }
         public SaleRegisterType SalesType { get; set; }

@@ -113,5 +113,7 @@ namespace VALNEVIK.Huxley.API.Core
         ElectronicPayments = Electronic,
         TradeDebitorsAccount = AccountsReceivable,
         DepositsCollectedAccount = CollectedDeposits,
+        UndepositedBankAccount = UndepositedFunds,
+        DepositsCollected = CollectedDeposits,
     }
 }

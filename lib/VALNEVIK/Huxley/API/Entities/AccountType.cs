@@ -18,6 +18,8 @@ namespace VALNEVIK.Huxley.API.Entities
         // The retained and current earnings accounts, which the setup assistant tells apart from other equity.
         retearn = 10,
         prefit = 11,
+        // The company itself, at the top of the account list.
+        CompanyHeader = 12,
         Income = Revenue,
         currentasset = Asset,
         currentLiability = Liability,

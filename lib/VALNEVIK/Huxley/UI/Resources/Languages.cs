@@ -303,6 +303,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_SystemEntitlementId_PrintPaymentSummaries => "Print Payment Summaries";
         public static string Enum_Transactions_AutoIncrement => "(Auto)";
         public static string Enum_UIValidationCode_UIPOReceiveItem_NonInventoriedItemWarning => "Items that are not inventoried are not received; they stay on the order until it becomes a bill.";
+        public static string Enum_ValidationCode_ImportAssist_Pdf_Failed => "The payment report could not be created.";
         public static string Enum_ValidationCodes_CommonRules_StringRequiredNotWhitespace => "A {0} is required.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplateFinancialLineJobAllocation_JobIsAHeaderJob => "A line of this pay is allocated to a header job. Choose a detail job.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplateFinancialLineJobAllocation_JobIsAHeaderJob_Title => "Header job";
@@ -310,6 +311,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeInactive => "The employee's card is inactive.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplate_EmployeeTerminated => "The employee has been terminated.";
         public static string Enum_ValidationCodes_EmployeePaymentTemplateLine_CommonRules_DecimalMinValueError => "An employee who is not paid can have no amounts on the pay. Do you want to pay the employee by cheque?";
+        public static string Enum_ValidationCodes_ImportAssist_InvalidPaymentLog_Error => "The import log of processed statements could not be read.";
+        public static string Enum_ValidationCodes_ImportAssist_PaymentReport_Message => "The payment report {0} is open in another program. Close it and try again.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
         public static string ETP_Select_an_ETP_benefit_type => "Select an ETP benefit type";
         public static string ETP_Select_ETP_code => "Select ETP code";
@@ -364,6 +367,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string GetStatement_ReportErrors_ColumnPayee => "Payee";
         public static string GetStatement_ReportErrors_Text => "These statement lines could not be imported:";
         public static string GetTheLatestVersion_Button_Label => "Get the latest version";
+        public static string ImportAssist_Error_Badfileformat => "The file is not a payment statement this program can read.";
         public static string ImportBankFeed_ValidateBankAccountDetails => "Enter the bank account's name, number and BSB in the account's banking details before importing.";
         public static string ImportBankFeed_ValidateBankAccountDetails_NZ => "Enter the bank account's name and number in the account's banking details before importing.";
         public static string ImportExportAttributeName_Account_AccountNumber => "Account Number";

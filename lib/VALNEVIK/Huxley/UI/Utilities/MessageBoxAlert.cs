@@ -143,6 +143,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 case MessageBoxAlertButtons.RetryNoCancel:
                 case MessageBoxAlertButtons.YesNoCancelOr:
                     return MessageBoxButtons.YesNoCancel;
+                case MessageBoxAlertButtons.Retry:
                 case MessageBoxAlertButtons.RetryCancel:
                     return MessageBoxButtons.RetryCancel;
                 default:

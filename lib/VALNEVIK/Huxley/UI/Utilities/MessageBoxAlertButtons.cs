@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         YesNoCancelOr,
         ButtonOne,
         YesCancel,
+        Retry,
         OkOnly = OK
     }
 }

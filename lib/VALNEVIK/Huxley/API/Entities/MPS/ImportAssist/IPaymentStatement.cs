@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace VALNEVIK.Huxley.API.Entities.MPS.ImportAssist
@@ -7,6 +8,15 @@ namespace VALNEVIK.Huxley.API.Entities.MPS.ImportAssist
     {
         string FileName { get; set; }
         string LodgementReference { get; set; }
+        string StatementReference { get; set; }
+        string PayeeNumber { get; set; }
+        DateTime AdviceDate { get; set; }
+        DateTime DepositDate { get; set; }
+        decimal TransactionAmount { get; set; }
+        string BankAccount { get; set; }
+        string BSB { get; set; }
+        string CompanyName { get; set; }
+        string CompanyAddress { get; set; }
         IList<IPaymentStatementLine> Lines { get; }
     }
 }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.API.Entities.MPS.ImportAssist
         string ProviderType { get; set; }
         string PaymentMethod { get; set; }
         int? CardId { get; set; }
+        string CustomerName { get; set; }
         int? CategoryId { get; set; }
         int RecordId { get; set; }
         SaleRegisterType SalesType { get; set; }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.API.Enums.MPS.ImportAssist
     {
         Xml,
         Csv,
+        UnknownFileFormat,
         XmlFileFormat = Xml
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities.MPS.ImportAssist;
@@ -15,6 +16,18 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist
         public string FileName => BusinessObject.FileName;
 
         public string LodgementReference => BusinessObject.LodgementReference;
+
+        public string StatementReference => BusinessObject.StatementReference;
+        public string PayeeNumber => BusinessObject.PayeeNumber;
+        public DateTime AdviceDate => BusinessObject.AdviceDate;
+        public DateTime DepositDate => BusinessObject.DepositDate;
+        public decimal TransactionAmount => BusinessObject.TransactionAmount;
+        public string BankAccount => BusinessObject.BankAccount;
+        public string BSB => BusinessObject.BSB;
+        public string CompanyName => BusinessObject.CompanyName;
+        public string CompanyAddress => BusinessObject.CompanyAddress;
+
+        public IList<IPaymentStatementLine> Lines => BusinessObject.Lines;
 
         public IList<UIPaymentStatementLine> PayStatementLineSummary { get; private set; }
     }

@@ -22,5 +22,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.MPS.ImportAssist
         public int RecordId => BusinessObject.RecordId;
         public SaleRegisterType SalesType => BusinessObject.SalesType;
         public PaymentResultType PaymentStatus => BusinessObject.PaymentStatus;
+
+        /// <summary>Invoice and order payments the results step records: settled, or leaving a balance owing; the rest are not recorded.</summary>
+        public PaymentProcessStatusType PaymentProcessStatus =>
+            PaymentStatus == PaymentResultType.Paid ? PaymentProcessStatusType.Processed
+            : PaymentStatus == PaymentResultType.Valid ? PaymentProcessStatusType.ProcessedWithWarning : PaymentProcessStatusType.NotProcessed;
+
+        public string CustomerName
+        {
+            get { return BusinessObject.CustomerName; }
+            set { BusinessObject.CustomerName = value; OnPropertyChanged(nameof(CustomerName)); }
+        }
     }
 }
