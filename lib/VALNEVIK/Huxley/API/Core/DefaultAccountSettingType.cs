@@ -110,5 +110,10 @@ namespace VALNEVIK.Huxley.API.Core
         OpeningBalanceEarningsAccount = HistoricalAccount,
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,
+        ElectronicPayments = Electronic,
+        TradeDebitorsAccount = AccountsReceivable,
+        DepositsCollectedAccount = CollectedDeposits,
+        UndepositedBankAccount = UndepositedFunds,
+        DepositsCollected = CollectedDeposits,
     }
 }

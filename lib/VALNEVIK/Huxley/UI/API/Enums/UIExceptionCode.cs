@@ -75,6 +75,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
         ObjectDoesNotExist = ObjectNotFound,
-        NotSpecified = Unknown
+        UnExpectedError = InternalError,
+        NotSpecified = Unknown,
     }
 }

@@ -240,7 +240,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             {
                 return;
             }
-            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, Lines = t.Lines.ToList(), EmployeePaymentTemplateAllocations = t.EmployeePaymentTemplateAllocations }).ToList();
+            active.Templates = GetContainerObject().EmployeePaymentTemplates.Select(t => new EmployeePaymentTemplate { EmployeeId = t.EmployeeId, PaymentMethod = t.PaymentMethod, StatementText = t.StatementText, Address = t.Address, Lines = t.Lines.ToList(), EmployeePaymentTemplateAllocations = t.EmployeePaymentTemplateAllocations }).ToList();
             active.CheckedEmployeeIds = employeeIds.ToList();
             active.IsSaved = true;
             Database.Save();
@@ -411,7 +411,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 && (filter.CustomList3ValueId == null || filter.CustomList3ValueId == card.CustomList3Id);
         }
 
-        private int? Linked(DefaultAccountSettingType type)
+        protected int? Linked(DefaultAccountSettingType type)
         {
             return Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == type)?.AccountId;
         }
