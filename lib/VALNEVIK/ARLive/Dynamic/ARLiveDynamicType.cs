@@ -52,6 +52,16 @@ namespace VALNEVIK.ARLive.Dynamic
                     type.DefineMethodOverride(setter, property.SetMethod);
                     publicProperty?.SetSetMethod(setter);
                 }
+                else if (publicProperty != null)
+                {
+                    var setter = type.DefineMethod("set_" + property.Name, MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName, null, new[] { property.PropertyType });
+                    var il = setter.GetILGenerator();
+                    il.Emit(OpCodes.Ldarg_0);
+                    il.Emit(OpCodes.Ldarg_1);
+                    il.Emit(OpCodes.Stfld, field);
+                    il.Emit(OpCodes.Ret);
+                    publicProperty.SetSetMethod(setter);
+                }
             }
             return type.CreateType();
         }

@@ -74,6 +74,7 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        AuthenticationFailed1,
         OutlookDialogIsOpen = Snt_OutlookDialogOpen,
         BankFeedRuleTypeUnknown,
         PasswordExpired,

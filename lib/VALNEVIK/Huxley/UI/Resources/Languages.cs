@@ -808,6 +808,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string SubscriptionRequired_Title => "Subscription needed";
         public static string SuperRateChangeAssistant_ConfirmationMessage => "The new superannuation rates will be saved to the selected payroll categories. Continue?";
         public static string SuperRateChangeAssistant_UnselectedCategoryMessage => "A new rate has been entered for a payroll category that is not selected. Select it or clear its new rate.";
+        public static string SuperannuationFundDetail_LiveSuperInstruction_Default => "Choose whether super for this fund is paid online through the super payment service.";
+        public static string SuperannuationFundDetail_LiveSuperInstruction_Readonly => "This self-managed fund is registered for online super payments; that cannot be changed here.";
         public static string Sync_DownloadFailed => "The company file could not be downloaded.";
         public static string SyncCompanyFile_UnableToSyncOrCheckout => "The local copy of the company file is damaged, so it could not be synced or checked out. It has been removed; check out the file again.";
         public static string SyncCompanyFile_UnableToSyncOrCheckout_Title => "Unable to check out";

@@ -60,6 +60,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BizException_UserCancelledDeleteByWarning,
         BizException_RequestedEntityHasBeenDeleted,
         RecurringTransactionNotFound,
+        HuxleyUIExceptionNoUIModelWithIdExists,
         RecordDoesNotExist = ObjectNotFound,
         ObjectsNotFound = ObjectNotFound,
         CantFindComment,

@@ -62,5 +62,96 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ARLive
                 OnPropertyChanged(nameof(EmployerMembershipNumber));
             }
         }
+    
+
+        public SuperannuationFundType FundType
+        {
+            get { return BusinessObject.FundType; }
+            set
+            {
+                BusinessObject.FundType = value;
+                OnPropertyChanged(nameof(FundType));
+            }
+        }
+
+        public string SuperProductName
+        {
+            get { return BusinessObject.SuperProductName; }
+            set
+            {
+                BusinessObject.SuperProductName = value;
+                OnPropertyChanged(nameof(SuperProductName));
+            }
+        }
+
+        public string SuperProductAbn
+        {
+            get { return BusinessObject.SuperProductAbn; }
+            set
+            {
+                BusinessObject.SuperProductAbn = value;
+                OnPropertyChanged(nameof(SuperProductAbn));
+            }
+        }
+
+        public string SuperFundIdentifier
+        {
+            get { return BusinessObject.SuperFundIdentifier; }
+            set
+            {
+                BusinessObject.SuperFundIdentifier = value;
+                OnPropertyChanged(nameof(SuperFundIdentifier));
+            }
+        }
+
+        public bool IsPaySuperFund
+        {
+            get { return BusinessObject.IsPaySuperFund; }
+            set
+            {
+                BusinessObject.IsPaySuperFund = value;
+                OnPropertyChanged(nameof(IsPaySuperFund));
+            }
+        }
+
+        public string BankNumber
+        {
+            get { return BusinessObject.BankNumber; }
+            set
+            {
+                BusinessObject.BankNumber = value;
+                OnPropertyChanged(nameof(BankNumber));
+            }
+        }
+
+        public string AccountNumber
+        {
+            get { return BusinessObject.AccountNumber; }
+            set
+            {
+                BusinessObject.AccountNumber = value;
+                OnPropertyChanged(nameof(AccountNumber));
+            }
+        }
+
+        public string ElectronicServiceAddress
+        {
+            get { return BusinessObject.ElectronicServiceAddress; }
+            set
+            {
+                BusinessObject.ElectronicServiceAddress = value;
+                OnPropertyChanged(nameof(ElectronicServiceAddress));
+            }
+        }
+
+        public string FundAddress
+        {
+            get { return BusinessObject.FundAddress; }
+            set
+            {
+                BusinessObject.FundAddress = value;
+                OnPropertyChanged(nameof(FundAddress));
+            }
+        }
     }
 }
