@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.FlareOnboarding;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using Xunit;
@@ -83,6 +84,63 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 1, 2 }, container.BankAccounts.Select(b => b.AllocationIndex));
                 Assert.Equal(250m, container.BankAccounts[0].AllocationAmount);
                 Assert.Equal(AllocationType.WhatIsLeft, container.BankAccounts[1].AllocationType);
+            }
+        }
+    
+
+        [Fact]
+        public void A_self_managed_fund_is_kept_and_shown_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var fund = file.Open<SuperannuationFundDetailController>(UIViewType.SuperannuationFundDetail, new EntityInfo(EditMode.New));
+                Assert.True(fund.IsFundTypeChangeable);
+                fund.DataRecord.SuperProductAbn = "53004085616";
+                fund.SetFundType(false);
+                fund.DataRecord.Description = "Smith Family Super";
+                fund.DataRecord.BankNumber = "062-000";
+                fund.DataRecord.AccountNumber = "12345678";
+                fund.DataRecord.ElectronicServiceAddress = "SMSFESA";
+                Assert.True(fund.SaveChanges(new[] { fund.DataRecord }).SaveSuccess);
+                file.Reopen();
+
+                var id = ((UIContext)file.Context()).Database.Table<SuperannuationFund>().Single().Id;
+                var reopened = file.Open<SuperannuationFundDetailController>(UIViewType.SuperannuationFundDetail, new EntityInfo(null, id));
+                Assert.Equal("Smith Family Super", reopened.DataRecord.Description);
+                Assert.Equal(SuperannuationFundType.SelfManaged, reopened.DataRecord.FundType);
+                Assert.Equal("53004085616", reopened.DataRecord.SuperProductAbn);
+                Assert.Equal("12345678", reopened.DataRecord.AccountNumber);
+                Assert.False(reopened.IsFundTypeChangeable);
+            }
+        }
+
+        [Fact]
+        public void Without_the_fund_list_service_an_apra_fund_name_keeps_no_product_details_and_switching_type_clears_the_other_fields()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var fund = file.Open<SuperannuationFundDetailController>(UIViewType.SuperannuationFundDetail, new EntityInfo(EditMode.New));
+                Assert.Empty(fund.SuperFundList);
+                Assert.False(fund.IsMPoweredServiceAvailable);
+                Assert.Single(fund.ElectronicServiceAddressList);
+
+                fund.DataRecord.SuperProductId = "ABC0001AU";
+                fund.DataRecord.SuperFundIdentifier = "USI1";
+                fund.DataRecord.SuperProductName = "Unknown Fund";
+                Assert.Null(fund.DataRecord.SuperProductId);
+                Assert.Null(fund.DataRecord.SuperFundIdentifier);
+
+                fund.DataRecord.Website = "example.com";
+                fund.ResetNonFundTypeData(false);
+                Assert.Equal(string.Empty, fund.DataRecord.Website);
+                fund.DataRecord.SuperFundIdentifier = "USI2";
+                fund.DataRecord.IsPaySuperFund = true;
+                fund.SetFundType(false);
+                Assert.Null(fund.DataRecord.SuperFundIdentifier);
+                Assert.True(fund.IsPaySuperEditable);
+                Assert.Equal(VALNEVIK.Huxley.UI.Resources.Languages.SuperannuationFundDetail_LiveSuperInstruction_Readonly, fund.LiveSuperInstruction);
             }
         }
     }
