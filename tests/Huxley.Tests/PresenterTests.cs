@@ -39,6 +39,7 @@ namespace Huxley.Tests
             { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
             { UIViewType.Email, "the form, card and saved sale to e-mail, from the sale or purchase screen" },
+            { UIViewType.EmployeeReviewAndComplete, "the employee card, its payroll details and the onboarding journey category" },
             { UIViewType.HistoricalPurchaseRecap, "the transaction to recap, from its screen" },
             { UIViewType.HistoricalSaleRecap, "the transaction to recap, from its screen" },
             { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
