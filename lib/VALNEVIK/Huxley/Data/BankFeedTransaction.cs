@@ -17,6 +17,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsAllocated => BusinessEventId.HasValue;
         public BankFeedTransactionType Type { get; set; }
         public int? MatchedCardIdInRule { get; set; }
+        [Newtonsoft.Json.JsonIgnore]
+        public IBankFeedsMatchJournalLine JournalLine { get; set; }
 
         int IBankFeedStatementLine.BankFeedTransactionId => Id;
         decimal? IBankFeedStatementLine.Deposit => Amount > 0 ? Amount : (decimal?)null;

@@ -13,5 +13,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         string Description { get; }
         /// <summary>The customer a bank rule matched the line to.</summary>
         int? MatchedCardIdInRule { get; }
+        /// <summary>The journal line the line is matched to; null when unmatched.</summary>
+        IBankFeedsMatchJournalLine JournalLine { get; set; }
     }
 }

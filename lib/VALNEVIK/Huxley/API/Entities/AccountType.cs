@@ -26,6 +26,9 @@ namespace VALNEVIK.Huxley.API.Entities
         owner = Equity,
         income = Revenue,
         expense = Expense,
-        oincome = OtherIncome
+        oincome = OtherIncome,
+        // A credit card account is a liability; operating expenses are expenses.
+        CreditCard = Liability,
+        OperatingExpense = Expense
     }
 }

@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 {
     /// <summary>A line of a bank feed statement.</summary>
-    public class UIBankFeedStatementLine : UIObject<IBankFeedStatementLine>
+    public class UIBankFeedStatementLine : UIObject<IBankFeedStatementLine>, IUIBankFeedStatementLine
     {
         public UIBankFeedStatementLine()
         {
@@ -39,5 +39,35 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 
         public string DescriptionDisplay => BusinessObject.Description;
         public int? MatchedCardIdInRule => BusinessObject.MatchedCardIdInRule;
+
+        private MatchStatus? _matchStatus;
+
+        /// <summary>A line shown with a journal line is ready to approve until its match is approved.</summary>
+        public MatchStatus MatchStatus => _matchStatus ?? (BusinessObject.JournalLine != null ? MatchStatus.Approved : MatchStatus.Unmatched);
+
+        public DateTime? MatchedDate => BusinessObject.JournalLine?.JournalParent?.DateOccurred;
+
+        public bool IsApproving { get; private set; }
+
+        public void SetApprovingState(bool isApproving)
+        {
+            IsApproving = isApproving;
+            OnPropertyChanged(nameof(IsApproving));
+        }
+
+        /// <summary>Shows the line as matched to the journal line its approval recorded.</summary>
+        public void UpdateMatchInfo(IBankFeedJournalLine approved)
+        {
+            BusinessObject.JournalLine = approved.JournalLine;
+            _matchStatus = MatchStatus.Matched;
+            OnPropertyChanged(nameof(MatchStatus));
+        }
+
+        public void RemoveMatchJournalLine()
+        {
+            BusinessObject.JournalLine = null;
+            _matchStatus = MatchStatus.Unmatched;
+            OnPropertyChanged(nameof(MatchStatus));
+        }
     }
 }
