@@ -204,6 +204,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         SelectedPrepareElecPaymentsType,
         PrepareElectronicPaymentAccountId,
         CDAFromDate,
-        CDAToDate
+        CDAToDate,
+        BankFeedSavedAccount
     }
 }

@@ -92,7 +92,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
             // that way when the user changes the Filter Option through view, 
             // "ResetData" is done a second time, so no need to call base.Reset()
 
-            ResetData(suspendAutoSelect: true);
+            ResetData(repopulateOnly: true);
         }
 
         public bool IsBankClosingBalanceUnavailable

@@ -23,7 +23,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
         /// The list overload sets the approving state of several lines in one call.
         /// </summary>
         void SetApprovingStateUsingUIThread(List<UIBankFeedStatementLine> dataList, Action<Action> uiThreadHandler, bool state);
-        void GetVisibleStatementLineThenUpdateApproveState(IEnumerable<UIBankFeedStatementLine> datalist, UIBankFeedStatementLine bankFeedStatementLine, Action<Action> uiThreadHandler, bool value);
+        void GetVisibleStatementLineThenUpdateApproveState(IEnumerable<UIBankFeedStatementLine> datalist, UIBankFeedStatementLine bankFeedStatementLine, Action<Action> uiThreadHandler, bool value = false);
         /// <summary>
         /// Finds the line instance currently shown in datalist that corresponds to the given line.
         /// </summary>

@@ -17,6 +17,13 @@ namespace VALNEVIK.Huxley.Data
         public bool IsAllocated => BusinessEventId.HasValue;
         public BankFeedTransactionType Type { get; set; }
         public int? MatchedCardIdInRule { get; set; }
+        /// <summary>The cleared journal line the line was approved against.</summary>
+        public int? ClearedJournalLineId { get; set; }
+        public bool IsHidden { get; set; }
+        [Newtonsoft.Json.JsonIgnore]
+        public IBankFeedJournalLine ApprovedBankFeedJournalLine { get; set; }
+        [Newtonsoft.Json.JsonIgnore]
+        public IBankFeedProposedLine ProposedLine { get; set; }
         [Newtonsoft.Json.JsonIgnore]
         public IBankFeedsMatchJournalLine JournalLine { get; set; }
 

@@ -9,5 +9,7 @@ namespace VALNEVIK.Huxley.API.BankFeeds
         decimal AllocationValue { get; set; }
         int? TaxCodeId { get; set; }
         bool TaxInclusive { get; set; }
+        /// <summary>The share of the statement line last worked out for the line (SetAllocationAmount).</summary>
+        decimal Amount { get; set; }
     }
 }

@@ -11,6 +11,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
         public const string HuxleyServer_Name_Local = "localhost";
+        public const string BankFeedsMatchTransactionController_LearnMoreHyperlink_AU = "https://help.valnevik.com/bank-feeds";
+        public const string BankFeedsMatchTransactionController_LearnMoreHyperlink_NZ = "https://help.valnevik.com/bank-feeds-nz";
+        public const string BankFeedsMatchTransactionController_LearnMoreMessage_Learn_More = "Learn more";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";

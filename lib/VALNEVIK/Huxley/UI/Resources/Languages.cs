@@ -44,6 +44,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Backup_Complete_Title => "Backup complete";
         public static string Backup_Progress_GenericMessage => "Backing up your company file. This may take a few minutes.";
         public static string Backup_UnexpectedErrorsFound => "The backup could not be completed because of unexpected errors.";
+        public static string BankFeed_NewFeedAmount => "{0} new transactions came in on this bank feed. {1}";
         public static string BankFeedRuleCriteriaMatch_NotUsed => "(not used)";
         public static string BankFeedRuleCriteriaMatch_NumericEquals => "equals";
         public static string BankFeedRuleCriteriaMatch_NumericGreaterThan => "is more than";
@@ -76,6 +77,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BankFeeds_FeedError_Title_CannotGet => "Can't get bank feeds";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorMessage => "Some transactions could not be approved. Check them and try again.";
         public static string BankFeeds_MatchTransaction_ApproveAllExceptionErrorTitle => "Approve all";
+        public static string BankFeeds_MatchTransaction_FormClosingMessage => "Transactions are still being approved. Wait until they are done before you close this window.";
+        public static string BankFeeds_MatchTransaction_FormClosingTitle => "Approving transactions";
+        public static string BankFeeds_MatchTransaction_LastUpdatedLabel => "Last updated";
         public static string BankFeeds_Status_Title_CannotUpdate => "Can't update bank feeds";
         public static string Bankfeeds_Allocation_Remaining => "The amount of {0} is left to allocate.";
         public static string BankFeedsTransactionRuleDetail_Edit_Caption => "Edit {0} rule";

@@ -6,6 +6,12 @@ namespace VALNEVIK.Huxley.UI.Utilities
 {
     public static class MessageBoxAlertExtensions
     {
+        /// <summary>An alert with one button, named closeButtonText.</summary>
+        public static DialogResult Show(this IMessageBoxAlert alert, MessageBoxAlertType type, string message, string title, string closeButtonText)
+        {
+            return alert.Show(type, message, title, MessageBoxAlertButtons.OK, closeButtonText);
+        }
+
         /// <summary>Shows the exception's message as an error, first logging the exception when asked.</summary>
         public static DialogResult ShowErrorMessage(this IMessageBoxAlert alert, Exception exception, bool logException)
         {

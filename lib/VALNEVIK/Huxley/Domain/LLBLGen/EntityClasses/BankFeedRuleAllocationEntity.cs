@@ -11,6 +11,8 @@ namespace VALNEVIK.Huxley.Domain.LLBLGen.EntityClasses
         public decimal AllocationValue { get; set; }
         public int? TaxCodeId { get; set; }
         public bool TaxInclusive { get; set; }
+        [Newtonsoft.Json.JsonIgnore]
+        public decimal Amount { get; set; }
 
         public object Clone() => MemberwiseClone();
     }

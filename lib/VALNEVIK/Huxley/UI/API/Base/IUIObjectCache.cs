@@ -8,5 +8,6 @@ namespace VALNEVIK.Huxley.UI.API.Base
         void ClearCache(params SetType[] setTypes);
         void RefreshCache(params SetType[] setTypes);
         void SaveCacheToStorage();
+        bool TryGetLookupObject<T>(int id, out T value) where T : class, VALNEVIK.Huxley.Presentation.API.PresentationEntities.ILookupKey;
     }
 }

@@ -6,14 +6,14 @@ namespace VALNEVIK.Huxley.UI.API.Utilities
     public static class HoverHelpManager
     {
         /// <summary>
-        /// The Languages text "HoverHelp_Screen_Field" (for the region, then for any region); empty
-        /// when the field has none.
+        /// The Languages text "HoverHelp_Screen_Field" (for the region, then for any region); null
+        /// (an empty text) when the field has none.
         /// </summary>
-        public static string GetHoverHelp(string screen, string field, string region, string product)
+        public static HoverHelpEntry GetHoverHelp(string screen, string field, string region, string product)
         {
             var name = "HoverHelp_" + screen + "_" + field;
             var text = typeof(Languages).GetProperty(name + "_" + region) ?? typeof(Languages).GetProperty(name);
-            return text == null ? string.Empty : (string)text.GetValue(null);
+            return text == null ? null : new HoverHelpEntry((string)text.GetValue(null));
         }
     }
 }

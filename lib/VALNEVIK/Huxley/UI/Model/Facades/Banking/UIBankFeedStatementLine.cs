@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
@@ -40,10 +41,46 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public string DescriptionDisplay => BusinessObject.Description;
         public int? MatchedCardIdInRule => BusinessObject.MatchedCardIdInRule;
 
-        private MatchStatus? _matchStatus;
+        /// <summary>Matched once approved; ready to approve (Approved) with a journal line or a recorded rule transaction.</summary>
+        public MatchStatus MatchStatus => BusinessObject.ApprovedBankFeedJournalLine != null ? MatchStatus.Matched
+            : BusinessObject.JournalLine != null || MatchedBusinessEventId.HasValue ? MatchStatus.Approved : MatchStatus.Unmatched;
 
-        /// <summary>A line shown with a journal line is ready to approve until its match is approved.</summary>
-        public MatchStatus MatchStatus => _matchStatus ?? (BusinessObject.JournalLine != null ? MatchStatus.Approved : MatchStatus.Unmatched);
+        public int? MatchedBankFeedRuleId => BusinessObject.ProposedLine?.BankFeedRuleId;
+
+        public BankFeedRuleType? MatchedBankFeedRuleType => BusinessObject.ProposedLine?.RuleType;
+
+        public bool IsTransactionRuleMatch => BusinessObject.ProposedLine != null;
+
+        public bool IsInvoiceRuleMatch => MatchedBankFeedRuleType == BankFeedRuleType.Invoices;
+
+        public bool IsBillRuleMatch => MatchedBankFeedRuleType == BankFeedRuleType.Bills;
+
+        /// <summary>Several journal lines of the line's amount were found, so none is picked.</summary>
+        public bool IsMultipleMatches => ((BusinessObject as VALNEVIK.Huxley.Domain.LLBLGen.DTOs.BankFeedStatementLine)?.SuggestedMatches?.Count() ?? 0) > 1;
+
+        private int? _matchedBusinessEventId;
+
+        /// <summary>A transaction recorded for the line takes the place of a suggested journal line.</summary>
+        public int? MatchedJournalLineId => _matchedBusinessEventId.HasValue ? null : BusinessObject.ApprovedBankFeedJournalLine?.JournalLineId ?? BusinessObject.JournalLine?.JournalLineId;
+
+        public int? MatchedBusinessEventId => _matchedBusinessEventId ?? BusinessObject.ProposedLine?.BusinessEventId ?? BusinessObject.JournalLine?.JournalParent?.BusinessEventId;
+
+        public string MatchedEventId => BusinessObject.JournalLine?.JournalParent?.EventIdentifier ?? BusinessObject.ProposedLine?.EventId;
+
+        public string MatchedMemo => BusinessObject.JournalLine?.JournalParent?.Memo ?? BusinessObject.ProposedLine?.Memo;
+
+        public void UpdateMatchedBusinessEventId(int? businessEventId)
+        {
+            _matchedBusinessEventId = businessEventId;
+            OnPropertyChanged(nameof(MatchStatus));
+        }
+
+        public void UpdateRuleInfo(IBankFeedProposedLine proposal)
+        {
+            BusinessObject.ProposedLine = proposal;
+            OnPropertyChanged(nameof(MatchedMemo));
+            OnPropertyChanged(nameof(MatchStatus));
+        }
 
         public DateTime? MatchedDate => BusinessObject.JournalLine?.JournalParent?.DateOccurred;
 
@@ -59,14 +96,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public void UpdateMatchInfo(IBankFeedJournalLine approved)
         {
             BusinessObject.JournalLine = approved.JournalLine;
-            _matchStatus = MatchStatus.Matched;
+            BusinessObject.ApprovedBankFeedJournalLine = approved;
             OnPropertyChanged(nameof(MatchStatus));
         }
 
         public void RemoveMatchJournalLine()
         {
             BusinessObject.JournalLine = null;
-            _matchStatus = MatchStatus.Unmatched;
+            BusinessObject.ApprovedBankFeedJournalLine = null;
             OnPropertyChanged(nameof(MatchStatus));
         }
     }
