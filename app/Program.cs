@@ -12,6 +12,7 @@ namespace VALNEVIK.Huxley.App
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            new System.Windows.Application();
             var mainWindow = new MainWindow();
             var presenter = new UIViewPresenter(mainWindow, UIContextFactory.Create);
             presenter.SetApplication(new UIApplication());

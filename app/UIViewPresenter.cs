@@ -63,6 +63,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
             { UIViewType.BankFeedRule, "Banking.BankFeeds.BankFeedsTransactionRuleDetailController" },
             { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
+            { UIViewType.BankFeeds, "Banking.BankFeeds.BankFeedsMatchTransactionController" },
             { UIViewType.BankFeedsFindTransaction, "Banking.BankFeeds.BankFeedsFindTransactionController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
             { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },

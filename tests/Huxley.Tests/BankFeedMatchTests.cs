@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Threading;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
@@ -72,6 +76,49 @@ namespace Huxley.Tests
             dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() => frame.Continue = false));
             Dispatcher.PushFrame(frame);
             Assert.True(ran);
+        }
+
+        /// <summary>Opens the match screen on the account and loads its list here rather than on a worker.</summary>
+        private static BankFeedsMatchTransactionController Open(OpenCompanyFile file, int accountId)
+        {
+            var screen = file.Open<BankFeedsMatchTransactionController>(UIViewType.BankFeeds, new EntityInfo(new object[] { accountId }));
+            screen.LoadDataOnBackgroundWorker = false;
+            screen.ResetData();
+            return screen;
+        }
+
+        [Fact]
+        public void An_approved_match_stays_matched_after_reopening_and_its_journal_line_is_cleared()
+        {
+            const int Bank = 1, Expense = 2;
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+                database.Table<Account>().Add(new Account { Id = Expense, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+                database.Table<BankFeedAccount>().Add(new BankFeedAccount { Id = 1, AccountId = Bank });
+                database.Table<BankFeedTransaction>().Add(new BankFeedTransaction { Id = 1, AccountId = Bank, Date = DateTime.Today, Amount = -110m, Description = "RENT DEC" });
+                database.Save();
+                var payment = file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = Bank, PaidAmount = 110m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = Expense, Amount = 110m } } });
+
+                var screen = Open(file, Bank);
+                var line = screen.DataList.Single();
+                Assert.Equal(MatchStatus.Approved, line.MatchStatus);
+                Exception failure = null;
+                screen.ApproveTransaction(Bank, new[] { line }, BankFeedMatchingType.MatchApprove, a => a(), e => failure = e, () => { });
+                Assert.Null(failure);
+                Assert.Equal(MatchStatus.Matched, line.MatchStatus);
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.True(database.Table<ClearedJournalLine>().Single(r => r.AccountId == Bank && r.BusinessEventId == payment.Id).Cleared);
+                Assert.Equal(payment.Id, database.Table<BankFeedTransaction>().Single().BusinessEventId);
+                screen = Open(file, Bank);
+                Assert.Empty(screen.DataList);
+                screen.BankFeedsMatchTransactionFilter.SelectedTransactionType = BankFeedMatchTransactionFilterType.Approved;
+                Assert.Equal(MatchStatus.Matched, screen.DataList.Single().MatchStatus);
+            }
         }
     }
 }
