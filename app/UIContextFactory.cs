@@ -34,13 +34,17 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.SaleOrdersList: return new ToDoListContext(session);
                 case UIViewType.PurchaseOrdersList: return new ToDoListContext(session);
+                case UIViewType.StockAlertsList: return new ToDoListContext(session);
                 case UIViewType.PurchaseBillView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Bill };
                 case UIViewType.Purchases_EnterNewQuote: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Quote };
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);
-                case UIViewType.PurchaseBill: return new PurchaseRegisterContext(session);
+                case UIViewType.PurchaseRegister: return new PurchaseRegisterContext(session);
+                case UIViewType.PurchaseOrder: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Order };
+                case UIViewType.PurchaseBill: return new EnterPurchaseContext(session);
+                case UIViewType.PurchaseReceiveItemsView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.ReceiveItem };
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);

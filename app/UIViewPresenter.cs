@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
             { UIViewType.PurchaseOrdersList, "ToDoList.PurchaseOrdersListController" },
+            { UIViewType.StockAlertsList, "ToDoList.StockAlertsListController" },
             { UIViewType.PurchaseBillView, "Purchases.EnterPurchasesBillController" },
             { UIViewType.Purchases_EnterNewQuote, "Purchases.EnterPurchasesQuoteController" },
             { UIViewType.AccountsReceivableList, "ToDoList.AccountsReceivableListController" },
@@ -62,6 +63,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackupRestoreLocations, "BackupRestore.BackupRestoreLocationsController" },
             { UIViewType.BankFeedRule, "Banking.BankFeeds.BankFeedsTransactionRuleDetailController" },
             { UIViewType.BankDeposit, "Banking.PrepareBankDepositController" },
+            { UIViewType.BankFeeds, "Banking.BankFeeds.BankFeedsMatchTransactionController" },
             { UIViewType.BankFeedsFindTransaction, "Banking.BankFeeds.BankFeedsFindTransactionController" },
             { UIViewType.BankFeedsTransactionRuleList, "Banking.BankFeeds.BankFeedsTransactionRuleListController" },
             { UIViewType.BankingAndDepositAdjustment, "Banking.BankingAndDepositAdjustmentController" },
@@ -106,6 +108,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CardAdvanceSearch, "Cards.CardAdvanceSearchController" },
             { UIViewType.CardBuyingDetails, "Cards.CardBuyingDetailsController" },
             { UIViewType.CardEmail, "Cards.CardEmailController" },
+            { UIViewType.CardFileDialogFlareInviteForm, "Cards.InviteEmployeeController" },
             { UIViewType.CardJob, "Cards.CardJobController" },
             { UIViewType.CardList, "Cards.CardListController" },
             { UIViewType.CardPaymentDetailsCustomer, "Cards.CardPaymentDetailsCustomerController" },
@@ -130,6 +133,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CommandCentre, "CommandCentre.CommandCentreController" },
             { UIViewType.Comment, "SalesAndPurchases.CommentController" },
             { UIViewType.CommentList, "SalesAndPurchases.CommentListController" },
+            { UIViewType.CompanyDataAuditor, "Accounts.CompanyDataAuditor.CompanyDataAuditorController" },
             { UIViewType.CompanyFileReadOnlyModeMessage, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
             { UIViewType.CompanyInfo, "Setup.CompanyInfoController" },
             { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },
@@ -169,6 +173,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EmailAssistant, "EmailAssistant.EmailAssistantController" },
             { UIViewType.EmployeeFlareOnboarding, "FlareOnboarding.EmployeeSelfOnboardingController" },
             { UIViewType.EmployeePayrollDetails, "Cards.EmployeePayroll.EmployeePayrollDetailsController" },
+            { UIViewType.EmployeeReviewAndComplete, "FlareOnboarding.EmployeeReviewAndCompleteController" },
             { UIViewType.EmployeeSelectPayCategories, "Payroll.ProcessPayroll.ARLive.LinkedCategoriesController" },
             { UIViewType.EmploymentClassification, "Payroll.EmploymentClassificationController" },
             { UIViewType.EmploymentClassificationList, "Payroll.EmploymentClassificationListController" },
@@ -185,6 +190,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ESAPreferences, "EasySetupAssistants.ESAPreferencesController" },
             { UIViewType.ESAPurchase, "EasySetupAssistants.ESAPurchaseController" },
             { UIViewType.ESASalesHistoricalSales, "EasySetupAssistants.ESASalesHistoricalSalesController" },
+            { UIViewType.ETPBenefitType, "Payroll.ProcessPayroll.ARLive.ETPBenefitTypeController" },
             { UIViewType.ExpenseExemptions, "Payroll.PayrollCategories.ExpenseExemptionsController" },
             { UIViewType.ExpensePayrollCategory, "Payroll.PayrollCategories.ExpensePayrollCategoryController" },
             { UIViewType.ExpensePayrollCategoryDetail, "Payroll.PayrollCategories.ExpensePayrollCategoryDetailController" },
@@ -215,6 +221,9 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.HistoricalSaleRecap, "CashTransactions.HistoricalSaleRecapController" },
             { UIViewType.HourlyWagesPayrollCategory, "Payroll.PayrollCategories.HourlyWagesPayrollCategoryController" },
             { UIViewType.Identifier, "Identifiers.IdentifierController" },
+            { UIViewType.ImportAssistFileSelect, "MPS.ImportAssist.ImportAssistFileSelectController" },
+            { UIViewType.ImportAssistResults, "MPS.ImportAssist.ImportAssistResultsController" },
+            { UIViewType.ImportAssistSettings, "MPS.ImportAssist.ImportAssistSettingsController" },
             { UIViewType.ImportBankFeedEducation, "Banking.BankFeeds.Education.ImportBankFeedProgressController" },
             { UIViewType.ImportBankFeedEducationTransaction, "Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController" },
             { UIViewType.ImportExport, "ImportExport.ImportExportController" },
@@ -228,6 +237,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.InventoryAdjustment, "InventoryItems.AdjustInventoryController" },
             { UIViewType.InventoryAdjustmentRecap, "CashTransactions.InventoryAdjustmentRecapController" },
             { UIViewType.InventoryItem, "InventoryItems.InventoryItemController" },
+            { UIViewType.InvoiceSummaryList, "TimeBilling.TimeBillingInvoice.InvoiceSummaryListController" },
             { UIViewType.ItemAdvanceSearch, "InventoryItems.ItemAdvanceSearchController" },
             { UIViewType.ItemCopyFromSummary, "InventoryItems.ItemCopyFromSummaryController" },
             { UIViewType.ItemList, "InventoryItems.ItemListController" },
@@ -270,6 +280,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OAuthAuthenticationViewDialog, "Authorisation.OAuthLoginController" },
             { UIViewType.OfflinePassword, "Users.OfflinePasswordController" },
             { UIViewType.OnlineBackup, "OnlineBackupRestore.OnlineBackupController" },
+            { UIViewType.OnlineRestore, "OnlineBackupRestore.OnlineRestoreController" },
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },
@@ -331,12 +342,17 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintSuperannuationChoice, "Payroll.PrintSuperannuationChoiceController" },
             { UIViewType.PrintSuperannuationChoiceAdvancedFilters, "Payroll.PrintSuperannuationChoiceAdvancedFiltersController" },
             { UIViewType.PrintTaxablePayment, "Purchases.PrintTaxablePaymentController" },
+            { UIViewType.ProcessPayment_PrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.ProcessPayroll, "Payroll.ProcessPayroll.ARLive.ProcessPayrollController" },
+            { UIViewType.ProcessPayroll_PayEmployee, "Payroll.ProcessPayroll.ARLive.PayEmployeeTemplateController" },
             { UIViewType.ProcessPayroll_ProcessPayments, "Payroll.ProcessPayroll.ARLive.ProcessPaymentsController" },
             { UIViewType.ProcessPayroll_SelectEditEmployeesPay, "Payroll.ProcessPayroll.ARLive.SelectEditEmployeesPayController" },
             { UIViewType.ProcessPayroll_SelectPayPeriod, "Payroll.ProcessPayroll.ARLive.SelectPayPeriodController" },
             { UIViewType.Product_Category, "Category.CategoryController" },
-            { UIViewType.PurchaseBill, "Purchases.PurchaseBillController" },
+            { UIViewType.PurchaseBill, "Purchases.EnterPurchasesController" },
+            { UIViewType.PurchaseOrder, "Purchases.EnterPurchasesOrderController" },
+            { UIViewType.PurchaseReceiveItemsView, "Purchases.EnterReceiveItemsController" },
+            { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
@@ -395,6 +411,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SalesRegister, "Sales.SalesRegisterController" },
             { UIViewType.SaleInvoiceList, "Sales.SaleInvoiceController" },
             { UIViewType.Sales_PrintFinanceCharge, "Sales.PrintFinanceChargeController" },
+            { UIViewType.SendToAccountant, "SendToAccountant.SendToAccountantController" },
             { UIViewType.SentEmailLog, "SmartEmail.SentEmailLogController" },
             { UIViewType.SetItemPricesList, "InventoryItems.SetItemPricesListController" },
             { UIViewType.SetItemPricesShortcut, "InventoryItems.SetItemPricesShortcutController" },
@@ -415,6 +432,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionAfterTaxPayrollCategoryController" },
             { UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, "Payroll.PayrollCategories.SuperannuationDeductionBeforeTaxPayrollCategoryController" },
             { UIViewType.SuperannuationExpensePayrollCategory, "Payroll.PayrollCategories.SuperannuationExpensePayrollCategoryController" },
+            { UIViewType.SuperannuationFundDetail, "Payroll.ARLive.SuperannuationFundDetailController" },
             { UIViewType.SuperannuationFundList, "Payroll.SuperannuationFundListController" },
             { UIViewType.SuperannuationPayrollCategory, "Payroll.PayrollCategories.SuperannuationPayrollCategoryController" },
             { UIViewType.SuperannuationPayrollCategoryDetail, "Payroll.PayrollCategories.SuperannuationPayrollCategoryDetailController" },
@@ -423,6 +441,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SupplierHistory, "Cards.SupplierHistoryController" },
             { UIViewType.SupplierRefundDetails, "Cards.SupplierRefundDetailsController" },
             { UIViewType.SyncDownOnlineCompanyFile, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
+            { UIViewType.TabPrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
@@ -617,6 +636,13 @@ namespace VALNEVIK.Huxley.App
                     controller.Dispose();
                     return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
                 }
+                if (controller is UI.Controllers.Purchases.EnterPurchasesController purchasesHost)
+                {
+                    // The enter purchases screen holds the quote, order or bill screen that the purchase asks for.
+                    var purchaseView = PurchaseView(purchasesHost, entityInfo);
+                    controller.Dispose();
+                    return CreateView(purchaseView, entityInfo, refreshMethod, context, isDialog);
+                }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
                     // The load tax tables screen asks and tells through its own view interface.
@@ -650,6 +676,15 @@ namespace VALNEVIK.Huxley.App
                 : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
                 : EnterSalesFormType.SaleInvoice;
             return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
+        }
+
+        private static UIViewType PurchaseView(UI.Controllers.Purchases.EnterPurchasesController host, EntityInfo entityInfo)
+        {
+            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
+                : typeof(IPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Order
+                : typeof(IPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Quote
+                : EnterPurchasesFormType.Bill;
+            return kind == EnterPurchasesFormType.ReceiveItem ? UIViewType.PurchaseReceiveItemsView : kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
         }
 
         private IEnumerable<Form> OpenViews(UIViewType viewType)

@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.API.CPLUX { }
 namespace VALNEVIK.Huxley.API.Common { }
 namespace VALNEVIK.Huxley.API.Common.Filters { }
 namespace VALNEVIK.Huxley.API.Constants { }
+namespace VALNEVIK.Huxley.API.Core.Cache { }
 namespace VALNEVIK.Huxley.API.Core.Reporting { }
 namespace VALNEVIK.Huxley.API.DataAccess.Facade { }
 namespace VALNEVIK.Huxley.API.DataModel.CompanyFile.Party.Customer.Sales.Sales { }
@@ -47,6 +48,7 @@ namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Party.Customer.Sales.Sales { 
 namespace VALNEVIK.Huxley.API.Entities.CompanyFile.Purchases { }
 namespace VALNEVIK.Huxley.API.Entities.Email { }
 namespace VALNEVIK.Huxley.API.Entities.Exceptions { }
+namespace VALNEVIK.Huxley.API.Entities.IntegratedCall { }
 namespace VALNEVIK.Huxley.API.Entities.Json { }
 namespace VALNEVIK.Huxley.API.Entities.Lines { }
 namespace VALNEVIK.Huxley.API.Entities.LLBL { }
@@ -66,6 +68,7 @@ namespace VALNEVIK.Huxley.API.Enums.EmailLog { }
 namespace VALNEVIK.Huxley.API.Exceptions { }
 namespace VALNEVIK.Huxley.API.Extensions { }
 namespace VALNEVIK.Huxley.API.Factories { }
+namespace VALNEVIK.Huxley.API.Factory.Common { }
 namespace VALNEVIK.Huxley.API.Helpers { }
 namespace VALNEVIK.Huxley.API.HuxleyServices { }
 namespace VALNEVIK.Huxley.API.Interface.Core { }
@@ -87,10 +90,13 @@ namespace VALNEVIK.Huxley.API.Security.Ports { }
 namespace VALNEVIK.Huxley.API.ServiceModel { }
 namespace VALNEVIK.Huxley.API.Services.Admin { }
 namespace VALNEVIK.Huxley.API.Services.BankFeeds { }
+namespace VALNEVIK.Huxley.API.Services.Configuration { }
 namespace VALNEVIK.Huxley.API.Services.ControlServices { }
 namespace VALNEVIK.Huxley.API.Services.Core.Lookup { }
 namespace VALNEVIK.Huxley.API.Services.Core.PerformanceImprovement { }
+namespace VALNEVIK.Huxley.API.Services.Core.Settings { }
 namespace VALNEVIK.Huxley.API.Services.Customers { }
+namespace VALNEVIK.Huxley.API.Services.DataServices { }
 namespace VALNEVIK.Huxley.API.Services.EasySetupAssistant { }
 namespace VALNEVIK.Huxley.API.Services.Entities.RuleContainers { }
 namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
@@ -123,6 +129,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Base { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Exception { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API.Results { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Base { }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Common.EntityHandling { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Core { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.UIAssemblers { }
@@ -131,6 +138,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Email { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailAttachmentBuilder { }
 namespace VALNEVIK.Huxley.ApplicationServices.Email.EmailChecker { }
 namespace VALNEVIK.Huxley.ApplicationServices.Infrastructure.Refreshers { }
+namespace VALNEVIK.Huxley.ApplicationServices.InventorySvcHelpers { }
 namespace VALNEVIK.Huxley.ApplicationServices.Media { }
 namespace VALNEVIK.Huxley.ApplicationServices.Model.Entities { }
 namespace VALNEVIK.Huxley.ApplicationServices.SimpleSetup { }
@@ -149,8 +157,10 @@ namespace VALNEVIK.Huxley.Common.Utility.Diagnostics { }
 namespace VALNEVIK.Huxley.Context { }
 namespace VALNEVIK.Huxley.Contracts { }
 namespace VALNEVIK.Huxley.Contracts.Persistence { }
+namespace VALNEVIK.Huxley.Core.BusinessLayer.DecimalScale { }
 namespace VALNEVIK.Huxley.Core.Core { }
 namespace VALNEVIK.Huxley.Core.Extensions { }
+namespace VALNEVIK.Huxley.Core.Factory.Globalisation { }
 namespace VALNEVIK.Huxley.Domain.Exceptions { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.Entities.EntityClasses { }
 namespace VALNEVIK.Huxley.Domain.LLBLGen.HelperClasses { }
@@ -168,6 +178,8 @@ namespace VALNEVIK.Huxley.IAPI { }
 namespace VALNEVIK.Huxley.IAPI.Container { }
 namespace VALNEVIK.Huxley.IdentityModel { }
 namespace VALNEVIK.Huxley.Library.API { }
+namespace VALNEVIK.Huxley.Library.API.Enums { }
+namespace VALNEVIK.Huxley.Library.API.Interfaces { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Entities.Reprint { }
 namespace VALNEVIK.Huxley.LiveServices.Services { }
@@ -216,6 +228,7 @@ namespace VALNEVIK.Huxley.Services.Api.Entities { }
 namespace VALNEVIK.Huxley.Services.Api.Entities.Sales { }
 namespace VALNEVIK.Huxley.Services.Banking.Import { }
 namespace VALNEVIK.Huxley.Services.Core.Context { }
+namespace VALNEVIK.Huxley.Services.Interface.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.Services.Utilities.API { }
 namespace VALNEVIK.Huxley.UI.API.Adapters { }
 namespace VALNEVIK.Huxley.UI.API.Base.Context { }
@@ -243,6 +256,7 @@ namespace VALNEVIK.Huxley.UI.API.Print { }
 namespace VALNEVIK.Huxley.UI.API.ProcessingStep { }
 namespace VALNEVIK.Huxley.UI.API.Security { }
 namespace VALNEVIK.Huxley.UI.API.Resources { }
+namespace VALNEVIK.Huxley.UI.API.Services.TimeBilling { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Core { }
 namespace VALNEVIK.Huxley.UI.API.Services.UIServices.Entities { }
 namespace VALNEVIK.Huxley.UI.API.Templates { }
@@ -272,6 +286,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.BaseControllers { }
 namespace VALNEVIK.Huxley.UI.Controllers.Base.Interfaces { }
 namespace VALNEVIK.Huxley.UI.Controllers.Business_Events { }
 namespace VALNEVIK.Huxley.UI.Controllers.Cards.Services { }
+namespace VALNEVIK.Huxley.UI.Controllers.CompanyFile.ImportExport { }
 namespace VALNEVIK.Huxley.UI.Controllers.Compliance { }
 namespace VALNEVIK.Huxley.UI.Controllers.ContainerManager { }
 namespace VALNEVIK.Huxley.UI.Controllers.ControlParts { }
@@ -326,6 +341,7 @@ namespace VALNEVIK.Huxley.UI.Decorators.Components.Banking { }
 namespace VALNEVIK.Huxley.UI.Decorators.Views.Banking { }
 namespace VALNEVIK.Huxley.UI.Error { }
 namespace VALNEVIK.Huxley.UI.Factories { }
+namespace VALNEVIK.Huxley.UI.Framework.ApplicationManager { }
 namespace VALNEVIK.Huxley.UI.Framework.Base { }
 namespace VALNEVIK.Huxley.UI.Framework.Base.IORM { }
 namespace VALNEVIK.Huxley.UI.Framework.BusinessServices { }
@@ -428,6 +444,7 @@ namespace VALNEVIK.Huxley.UI.Model.Layout.LayoutRules { }
 namespace VALNEVIK.Huxley.UI.Model.Lookup { }
 namespace VALNEVIK.Huxley.UI.Model.Parameters { }
 namespace VALNEVIK.Huxley.UI.Model.Policies.Views { }
+namespace VALNEVIK.Huxley.UI.Model.Presentation.Extensions { }
 namespace VALNEVIK.Huxley.UI.Model.Print.Registers { }
 namespace VALNEVIK.Huxley.UI.Model.ReportPresenters.Filters { }
 namespace VALNEVIK.Huxley.UI.Model.Search { }
@@ -474,3 +491,6 @@ namespace VALNEVIK.Huxley.Utilities.UnistoreAccessor { }
 namespace VALNEVIK.Huxley.ValidationRule.Rules.Events { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Extensions { }
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Model { }
+namespace VALNEVIK.Huxley.API.Account { }
+namespace VALNEVIK.Huxley.API.Entities.Report { }
+namespace VALNEVIK.Huxley.ServiceModel.Commands.API.Reports { }

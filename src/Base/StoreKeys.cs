@@ -189,6 +189,22 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PaymentScheduleAnnouncementShown,
         LastUsedInvoiceLayout,
         LastUsedPaymentMethod,
-        DefaultElectronicAccountIdWithLicence
+        PURCHASES_LAYOUT,
+        LastUsedDateOccurred,
+        LastUsedPaymentMethodId,
+        SelectedFormType,
+        LastSelectedLayout,
+        DefaultElectronicAccountIdWithLicence,
+        StartReportingMonth,
+        EndReportingMonth,
+        Is13Period,
+        SelectedFY,
+        InformationRequired,
+        IsNextFY,
+        SelectedPrepareElecPaymentsType,
+        PrepareElectronicPaymentAccountId,
+        CDAFromDate,
+        CDAToDate,
+        BankFeedSavedAccount
     }
 }

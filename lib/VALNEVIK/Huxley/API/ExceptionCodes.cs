@@ -74,6 +74,7 @@ namespace VALNEVIK.Huxley.API
         EmptyArgument,
         InitialisationFailed,
         MailFeatureNotEnabled,
+        AuthenticationFailed1,
         OutlookDialogIsOpen = Snt_OutlookDialogOpen,
         BankFeedRuleTypeUnknown,
         PasswordExpired,
@@ -107,5 +108,6 @@ namespace VALNEVIK.Huxley.API
         ECR_OutlookEmailProviderSendingEmailDialogOpen,
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
+        ImportAssistPaymentReaderException,
     }
 }

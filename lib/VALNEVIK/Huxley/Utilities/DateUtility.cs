@@ -33,6 +33,13 @@ namespace VALNEVIK.Huxley.Utilities
             return new DateTime(year, month, DateTime.DaysInMonth(year, month));
         }
 
+        /// <summary>The last day of the date's month; at its last second when endOfDay.</summary>
+        public static DateTime GetMonthEnd(DateTime date, bool endOfDay)
+        {
+            var monthEnd = GetMonthEndDay(date.Year, date.Month);
+            return endOfDay ? monthEnd.AddDays(1).AddSeconds(-1) : monthEnd;
+        }
+
         public static DateTime GetLastDayOfThisMonth(this DateTime date)
         {
             return GetMonthEndDay(date.Year, date.Month);
@@ -86,6 +93,18 @@ namespace VALNEVIK.Huxley.Utilities
         public static DateTime ToKind(this DateTime date, DateTimeKind kind)
         {
             return DateTime.SpecifyKind(date, kind);
+        }
+
+        public static DateTime? ToKind(this DateTime? date, DateTimeKind kind)
+        {
+            return date?.ToKind(kind);
+        }
+
+        /// <summary>Whether the date falls in the financial year that ends in the given month of the given year.</summary>
+        public static bool IsInFinancialYear(DateTime date, int year, int lastFiscalMonth)
+        {
+            var end = new DateTime(year, lastFiscalMonth, 1).AddMonths(1);
+            return date >= end.AddYears(-1) && date < end;
         }
 
         public static Func<DateTime> TodayForClient = () => DateTime.Today;

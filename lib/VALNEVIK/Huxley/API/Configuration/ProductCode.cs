@@ -47,5 +47,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         PayrollFM,
         VALNEVIKPFM,
         VALNEVIKRetailManager,
+        MAS = 1000,
+        BasicAccounts = AccountRightBasic,
     }
 }

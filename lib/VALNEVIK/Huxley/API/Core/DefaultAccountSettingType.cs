@@ -106,8 +106,14 @@ namespace VALNEVIK.Huxley.API.Core
         ExchangeRateGainLossAccount = CurrencyGainLoss,
         SuperAnnuationExpense = SuperannuationExpense,
         SuperAnnuationPayable = SuperannuationLiability,
+        PurchaseAccount = DepositsPaid,
         OpeningBalanceEarningsAccount = HistoricalAccount,
         AccountsPayableAccount = AccountsPayable,
         DefaultElectronicAccount = Electronic,
+        ElectronicPayments = Electronic,
+        TradeDebitorsAccount = AccountsReceivable,
+        DepositsCollectedAccount = CollectedDeposits,
+        UndepositedBankAccount = UndepositedFunds,
+        DepositsCollected = CollectedDeposits,
     }
 }

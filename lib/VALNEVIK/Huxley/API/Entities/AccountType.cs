@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.API.Entities
     public enum AccountType
     {
         AllAccounts = -1,
+        Balance = -2,
         Undefined = 0,
         Unknown = Undefined,
         Asset = 1,
@@ -17,12 +18,17 @@ namespace VALNEVIK.Huxley.API.Entities
         // The retained and current earnings accounts, which the setup assistant tells apart from other equity.
         retearn = 10,
         prefit = 11,
+        // The company itself, at the top of the account list.
+        CompanyHeader = 12,
         Income = Revenue,
         currentasset = Asset,
         currentLiability = Liability,
         owner = Equity,
         income = Revenue,
         expense = Expense,
-        oincome = OtherIncome
+        oincome = OtherIncome,
+        // A credit card account is a liability; operating expenses are expenses.
+        CreditCard = Liability,
+        OperatingExpense = Expense
     }
 }

@@ -11,9 +11,13 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string CloudSignIn_Attribute_LockedDuration = "LockedDuration";
         public const string CloudSignIn_FailureCode_XPath = "//FailureCode";
         public const string HuxleyServer_Name_Local = "localhost";
+        public const string BankFeedsMatchTransactionController_LearnMoreHyperlink_AU = "https://help.valnevik.com/bank-feeds";
+        public const string BankFeedsMatchTransactionController_LearnMoreHyperlink_NZ = "https://help.valnevik.com/bank-feeds-nz";
+        public const string BankFeedsMatchTransactionController_LearnMoreMessage_Learn_More = "Learn more";
         public const string Cloud_InternetError_NoInternetLink = "https://help.valnevik.com/no-internet-connection";
         public const string HelpFile_ActivationConfirmationError = "ActivationConfirmationError.htm";
         public const string HelpFile_ActivationConfirmationFAQ = "ActivationConfirmationFAQ.htm";
+        public const string HelpFile_SerialNumber = "SerialNumber.htm";
         public const string LiveSuper_LearnMore = "https://help.valnevik.com/paying-super";
         public const string OutdatedTaxTablesHelp = "https://help.valnevik.com/outdated-tax-tables";
         public const string ProcessPayrollMessaging_OldPayRunSupportNoteWebsite = "https://help.valnevik.com/saved-pay-run-from-an-earlier-version";

@@ -17,6 +17,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         RetryNoCancel,
         YesNoCancelOr,
         ButtonOne,
-        YesCancel
+        YesCancel,
+        Retry,
+        OkOnly = OK
     }
 }

@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
         Supplier_Payment_Cheque,
         Unknown,
         PurchaseQuote,
+        SendToAccountant,
         SalesOrder = CustomerOrder,
         SalesQuote = CustomerQuote,
         PurchaseBill = Purchase,

@@ -4,6 +4,9 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     public enum PurchaseOrderActionParameter
     {
         None,
-        TemplateScheduleEvent
+        TemplateScheduleEvent,
+        ProcessWithRecurring,
+        EditTemplate,
+        RecurringEntry = ProcessWithRecurring
     }
 }

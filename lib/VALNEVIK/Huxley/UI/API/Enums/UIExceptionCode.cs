@@ -60,6 +60,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         BizException_UserCancelledDeleteByWarning,
         BizException_RequestedEntityHasBeenDeleted,
         RecurringTransactionNotFound,
+        HuxleyUIExceptionNoUIModelWithIdExists,
         RecordDoesNotExist = ObjectNotFound,
         ObjectsNotFound = ObjectNotFound,
         CantFindComment,
@@ -74,6 +75,8 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Unknown_Error = Unknown,
         EntityNotFound = UIObjectNotFound,
         EntityNotFoundException = UIObjectNotFound,
-        ObjectDoesNotExist = ObjectNotFound
+        ObjectDoesNotExist = ObjectNotFound,
+        UnExpectedError = InternalError,
+        NotSpecified = Unknown,
     }
 }

@@ -48,6 +48,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>The order the bill started on this screen is made from, until that bill is recorded.</summary>
         private int? _orderBeingConverted;
 
+        /// <summary>The order whose items the receipt started on this screen takes in.</summary>
+        private int? _orderBeingReceived;
+
         public bool SaveWithReset { get; set; }
 
         public int SavedId { get; private set; }
@@ -160,6 +163,131 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return Fill(container);
         }
 
+        public IPurchaseOrderContainer GetPurchaseOrderContainerById(int purchaseOrderId, bool isTemplate, int actionId)
+        {
+            if (isTemplate)
+            {
+                var templates = CreateService<IPurchaseOrderTemplateService>();
+                var template = Template(templates, actionId);
+                return template == null ? null : Fill(new PurchaseOrderContainer { TemplateSource = template, PurchaseOrder = templates.CreateEventFromTemplate(template), IsInEditTemplateMode = true, ActionId = actionId });
+            }
+            var order = Orders.GetItemById(purchaseOrderId);
+            return order == null ? null : Fill(new PurchaseOrderContainer { PurchaseOrder = order, ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id) });
+        }
+
+        /// <summary>A new order: blank for the supplier given, from a schedule, converting a quote, or of the items to buy (chosen, or that a sale needs).</summary>
+        public IPurchaseOrderContainer GetCompositeObjectNewPurchaseOrderContainer(IPurchaseOrderResetParameters parameters)
+        {
+            var container = new PurchaseOrderContainer { ResetParameters = parameters };
+            switch (parameters.PurchaseOrderLoadAction)
+            {
+                case PurchaseOrderLoadAction.PurchaseOrderScheduler:
+                    var templates = CreateService<IPurchaseOrderTemplateService>();
+                    var template = Template(templates, parameters.ReferenceId);
+                    container.PurchaseOrder = template == null ? null : templates.CreateEventFromTemplate(template);
+                    break;
+                case PurchaseOrderLoadAction.ChangeQuoteToOrder:
+                    var quote = parameters.ReferenceObject as IPurchaseQuote ?? Quotes.GetItemById(parameters.ReferenceId);
+                    container.PurchaseOrder = quote == null ? null : Convert(Orders.GetNewItem(), quote);
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromSalesOrder:
+                case PurchaseOrderLoadAction.CreateOrderFromSalesQuote:
+                    var sale = parameters.ReferenceObject as ISaleBase;
+                    container.ConvertedSalesCustomerId = sale?.CardId == null ? null : Database.Copy(Database.Table<Card>().FirstOrDefault(c => c.Id == sale.CardId.Value)) as ICustomer;
+                    container.PurchaseOrder = NewOrder(parameters, sale == null ? new Tuple<int, decimal, int?>[0] : sale.SaleLines.Where(l => l.ItemId.HasValue).Select(l => Tuple.Create(l.ItemId.Value, l.Quantity, l.LocationId)));
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromSales:
+                    container.PurchaseOrder = NewOrder(parameters, (parameters.ItemSummary ?? new List<IBuildOrBuySummary>()).Select(s => Tuple.Create(s.ItemId, s.Quantity, (int?)s.LocationId)));
+                    break;
+                case PurchaseOrderLoadAction.CreateOrderFromInventoryItem:
+                    var itemIds = parameters.ReferenceObject as IEnumerable<int> ?? new[] { parameters.ReferenceId };
+                    container.PurchaseOrder = NewOrder(parameters, itemIds.Select(id => Tuple.Create(id, Shortfall(id), GetDefaultLocationId())));
+                    container.PurchaseOrder.CardId = container.PurchaseOrder.CardId ?? Database.Table<Item>().FirstOrDefault(i => i.Id == itemIds.FirstOrDefault())?.PrimarySupplierId;
+                    break;
+                default:
+                    container.PurchaseOrder = NewOrder(parameters, new Tuple<int, decimal, int?>[0]);
+                    break;
+            }
+            container.BankAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseBank)?.AccountId ?? 0;
+            container.ElectronicPaymentAccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.Electronic)?.AccountId ?? 0;
+            return Fill(container);
+        }
+
+        /// <summary>The units that bring the item back up to its alert level; one when it has none or is not short.</summary>
+        private decimal Shortfall(int itemId)
+        {
+            var level = Database.Table<Item>().FirstOrDefault(i => i.Id == itemId)?.InventoriedItem?.MinimumLevelForReinventoryAlert;
+            var shortfall = (decimal)((level ?? 0) - Database.Table<ItemMovement>().Where(m => m.ItemId == itemId).Sum(m => m.Quantity));
+            return level.HasValue && shortfall > 0 ? shortfall : 1;
+        }
+
+        /// <summary>A new order for the parameters' supplier, with a line for each item, units and location given.</summary>
+        private IPurchaseOrder NewOrder(IPurchaseOrderResetParameters parameters, IEnumerable<Tuple<int, decimal, int?>> items)
+        {
+            var order = Orders.GetNewItem();
+            order.CardId = parameters.CardId;
+            order.LayoutType = parameters.SessionLayout;
+            foreach (var item in items)
+            {
+                var line = (PurchaseLine)Orders.GetNewItemLine();
+                line.ItemId = item.Item1;
+                var stored = Database.Table<Item>().FirstOrDefault(i => i.Id == item.Item1);
+                line.Description = stored?.ItemName;
+                line.AccountId = stored == null ? null : stored.IsInventory ? stored.InventoriedAcctId : stored.ExpenseAccountId;
+                // The price the item was last bought or received at.
+                var bought = Database.Table<ItemMovement>().Where(m => m.ItemId == item.Item1 && m.Quantity > 0 && m.Reference != null && (m.Reference.StartsWith("PURCHASE ") || m.Reference.StartsWith("RECEIVE "))).OrderBy(m => m.Date).ThenBy(m => m.Id).LastOrDefault();
+                line.UnitPrice = bought == null ? 0 : Math.Round(bought.Amount / (decimal)bought.Quantity, 2);
+                line.Quantity = item.Item2;
+                line.LocationId = item.Item3;
+                order.PurchaseLines.Add(line);
+                order.LayoutType = LayoutType.Item;
+            }
+            return order;
+        }
+
+        public IReceiveItemsContainer GetReceiveItemsContainerById(object purchaseOrderId)
+        {
+            var order = Orders.GetItemById(System.Convert.ToInt32(purchaseOrderId));
+            return order == null ? null : Fill(Accounts(new ReceiveItemsContainer { PurchaseOrder = order, ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id) }));
+        }
+
+        public IReceiveItemsContainer GetCompositeObjectNewReceiveItemsContainer(IReceiveItemsResetParameters parameters)
+        {
+            var container = new ReceiveItemsContainer { ResetParameters = parameters };
+            var order = parameters.ReferenceObject as IPurchaseOrder ?? Orders.GetItemById(parameters.ReferenceId);
+            container.PurchaseOrder = order == null ? Orders.GetNewItem() : Convert(Orders.GetNewItem(), order);
+            _orderBeingReceived = order?.Id;
+            if (order != null)
+            {
+                var lines = ((PurchaseOrder)container.PurchaseOrder).Lines;
+                container.NewFreightLine = lines.FirstOrDefault(l => l.LineType == EnterPurchasesLineTypes.Freight);
+                foreach (var line in lines.Where(l => l.ItemId.HasValue))
+                {
+                    line.Quantity -= line.Received;
+                    line.Received = 0;
+                    container.NewReceiveItemLines.Add(line);
+                }
+                lines.Clear();
+                container.HasNonInventoriedItem = container.NewReceiveItemLines.Any(l => Database.Table<Item>().FirstOrDefault(i => i.Id == l.ItemId)?.IsInventoried != true);
+                container.ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id);
+            }
+            return Fill(Accounts(container));
+        }
+
+        /// <summary>The accounts a deposit paid as items are received comes out of: the linked pay-bill bank account and the electronic payments account.</summary>
+        private ReceiveItemsContainer Accounts(ReceiveItemsContainer container)
+        {
+            IAccountLookup account;
+            var bank = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseBank)?.AccountId;
+            var electronic = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.Electronic)?.AccountId ?? bank;
+            container.BankAccount = bank.HasValue && TryGetLookupObject(bank.Value, out account) ? account : null;
+            container.ElectronicPaymentAccount = electronic.HasValue && TryGetLookupObject(electronic.Value, out account) ? account : null;
+            var currency = (container.PurchaseOrder?.CardId == null ? null : Database.Table<Card>().FirstOrDefault(c => c.Id == container.PurchaseOrder.CardId))?.ForeignCurrencyId;
+            ICurrencyLookup lookup;
+            container.SupplierAssignedCurrencyLookup = currency.HasValue && TryGetLookupObject(currency.Value, out lookup) ? lookup : null;
+            return container;
+        }
+
         public IPurchaseQuoteContainer GetPurchaseQuoteContainerById(int purchaseQuoteId, bool isTemplate, int actionId)
         {
             if (isTemplate)
@@ -254,7 +382,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// </summary>
         public SaveResult ProcessContainerObject()
         {
-            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : new PurchaseBillContainer();
+            IPurchaseContainer container = FormType == EnterPurchasesFormType.Quote ? (IPurchaseContainer)new PurchaseQuoteContainer() : FormType == EnterPurchasesFormType.Order ? (IPurchaseContainer)new PurchaseOrderContainer() : FormType == EnterPurchasesFormType.ReceiveItem ? (IPurchaseContainer)new ReceiveItemsContainer() : new PurchaseBillContainer();
             var args = new SetContainerContentsArgs(container);
             SetContainerContents?.Invoke(args);
             args.ValidationResults.AddRange(Check(container));
@@ -273,7 +401,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
-            IPurchaseBase saved = quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
+            var order = container as PurchaseOrderContainer;
+            var receipt = container as ReceiveItemsContainer;
+            IPurchaseBase saved = receipt != null ? (receipt.PurchaseOrder == null ? null : Record(receipt)) : order != null ? (order.PurchaseOrder == null ? null : Record(order)) : quote != null ? (quote.PurchaseQuote == null ? null : Record(quote)) : bill.PurchaseEvent == null ? null : Record(bill);
             if (saved == null)
             {
                 return new SaveResult { SaveSuccess = false };
@@ -295,16 +425,26 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             var quote = container as PurchaseQuoteContainer;
             var bill = container as PurchaseBillContainer;
-            var template = quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
-            var purchase = (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
+            var order = container as PurchaseOrderContainer;
+            if (container is ReceiveItemsContainer)
+            {
+                bool conversion;
+                return VALNEVIK.Huxley.UI.Model.Facades.Base.ModelUtils.ConvertIResultToUIResult(Check((ReceiveItemsContainer)container), this, out conversion);
+            }
+            var template = order != null ? order.IsInEditTemplateMode : quote != null ? quote.IsInEditTemplateMode : bill.IsInEditTemplateMode;
+            var purchase = (Purchase)(object)order?.PurchaseOrder ?? (Purchase)(object)quote?.PurchaseQuote ?? (Purchase)(object)bill?.PurchaseEvent;
             if (purchase == null || template)
             {
                 return Enumerable.Empty<IUIValidationResult>();
             }
             var prepared = Database.Copy(purchase);
-            PurchaseRules.Prepare(Database, prepared, quote != null ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>().Cast<Purchase>());
-            var validator = (IValidator)(quote != null ? (object)Quotes : Bills);
+            PurchaseRules.Prepare(Database, prepared, order != null ? Database.Table<PurchaseOrder>().Cast<Purchase>() : quote != null ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>().Cast<Purchase>());
+            var validator = (IValidator)(order != null ? (object)Orders : quote != null ? (object)Quotes : Bills);
             var results = validator.Validate(prepared, Enumerable.Empty<string>()).ToList();
+            if (order != null && order.PaidToday != 0 && order.PaidToday + prepared.AmountPaid > prepared.TotalAmount)
+            {
+                results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The deposit of {0:N2} is more than the {1:N2} still owed on the order.", order.PaidToday, prepared.TotalAmount - prepared.AmountPaid)));
+            }
             if (bill != null && bill.PaidToday != 0 && bill.PaidToday + prepared.AmountPaid > prepared.TotalAmount)
             {
                 results.Add(new ValidationResult(Severity.Error, "PaidToday", string.Format("The payment of {0:N2} is more than the {1:N2} the bill comes to.", bill.PaidToday, prepared.TotalAmount - prepared.AmountPaid)));
@@ -325,6 +465,128 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 return quote;
             }
             return quote.IsNew ? Quotes.InsertItem(quote) : Quotes.UpdateItem(quote);
+        }
+
+        /// <summary>The order the receipt is of: the one it was started from, or the stored order the screen shows.</summary>
+        private PurchaseOrder OrderOf(ReceiveItemsContainer container)
+        {
+            var id = !container.PurchaseOrder.IsNew ? container.PurchaseOrder.Id : container.ResetParameters?.ReferenceId > 0 ? container.ResetParameters.ReferenceId : _orderBeingReceived ?? 0;
+            return Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == id);
+        }
+
+        /// <summary>Units received now against what is still to come on each line of the order, by the line's id.</summary>
+        private IEnumerable<Tuple<PurchaseLine, decimal>> Received(ReceiveItemsContainer container, PurchaseOrder order)
+        {
+            foreach (var line in container.PurchaseOrderReceiveItems)
+            {
+                var stored = order.Lines.FirstOrDefault(l => l.Id == line.PurchaseOrderLine.Id);
+                if (stored != null)
+                {
+                    yield return Tuple.Create(stored, container.PurchaseOrder.IsNew ? line.ReceiveUnitCount : line.ReceiveUnitCount - stored.Received);
+                }
+            }
+        }
+
+        /// <summary>A receipt needs its order, and takes no more of a line than is still to come on it.</summary>
+        private IEnumerable<IValidationResult> Check(ReceiveItemsContainer container)
+        {
+            var order = OrderOf(container);
+            if (order == null)
+            {
+                yield return new ValidationResult(Severity.Error, "PurchaseOrder", "The order the items are received on is not in the file.");
+                yield break;
+            }
+            foreach (var received in Received(container, order).Where(r => r.Item1.Received + r.Item2 > r.Item1.Quantity || r.Item1.Received + r.Item2 < 0))
+            {
+                yield return new ValidationResult(Severity.Error, "ReceiveUnitCount", string.Format("{0:0.##} of {1} are ordered and {2:0.##} received already.", received.Item1.Quantity, received.Item1.Description, received.Item1.Received));
+            }
+        }
+
+        /// <summary>
+        /// Records items received on the order: each line's units received grow, the stock is
+        /// taken in at the line's price, the receipt keeps what was received, and a deposit paid
+        /// now beyond what the order has paid is a payment of the order.
+        /// </summary>
+        private IPurchaseBase Record(ReceiveItemsContainer container)
+        {
+            var order = OrderOf(container);
+            var receipts = Database.Table<ReceiveItemEvent>();
+            var receipt = receipts.FirstOrDefault(r => r.PurchaseOrderId == order.Id);
+            if (receipt == null)
+            {
+                receipt = new ReceiveItemEvent { Id = Database.NextId<ReceiveItemEvent>(), PurchaseOrderId = order.Id, EventId = PurchaseRules.NextNumber(receipts.Select(r => new PurchaseOrder { PurchaseNumber = r.EventId })), Memo = container.PurchaseOrder.Memo };
+                receipts.Add(receipt);
+            }
+            receipt.DateOccurred = container.PurchaseOrder.DateOccurred;
+            var movements = Database.Table<ItemMovement>();
+            foreach (var received in Received(container, order).Where(r => r.Item2 != 0).ToList())
+            {
+                var line = received.Item1;
+                line.Received += received.Item2;
+                receipt.Lines.Add(new ReceiveItemEventLine { PurchaseOrderItemLineId = line.Id, UnitCount = received.Item2 });
+                var net = order.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
+                movements.Add(new ItemMovement
+                {
+                    Id = movements.Count == 0 ? 1 : movements.Max(m => m.Id) + 1,
+                    ItemId = line.ItemId.Value,
+                    LocationId = line.LocationId,
+                    Date = receipt.DateOccurred,
+                    Reference = ReceiveItemEventService.Reference(receipt.Id),
+                    Memo = line.Description ?? order.Memo,
+                    Quantity = (double)received.Item2,
+                    Amount = line.Quantity == 0 ? 0 : Math.Round(net * received.Item2 / line.Quantity, 2)
+                });
+            }
+            Database.Save();
+            var deposit = container.PaidToday - order.AmountPaid;
+            if (deposit > 0)
+            {
+                var payment = CreateService<IPurchaseContainerService>().CreatePayBillEvent(container.IsBankAccount, container.BankAccountId, container.ElectronicPaymentAccountId, order, deposit, 0, "Deposit; " + order.EventId, false);
+                payment.StatementText = container.SpendMoney_AutoStatementText;
+                CreateService<IIntPayBillEventService>().InsertItem(payment);
+            }
+            return Orders.GetItemById(order.Id);
+        }
+
+        /// <summary>
+        /// Records the order (or its template); a converted quote is deleted when the preferences
+        /// say so, and a deposit paid now is a payment of the order.
+        /// </summary>
+        private IPurchaseBase Record(PurchaseOrderContainer container)
+        {
+            var order = container.PurchaseOrder;
+            if (container.IsInEditTemplateMode)
+            {
+                var templates = CreateService<IPurchaseOrderTemplateService>();
+                var template = Template(templates, container.ActionId);
+                templates.CopyEventToTemplate(order, template);
+                templates.UpdateItem(template);
+                return order;
+            }
+            order = order.IsNew ? Orders.InsertItem(order) : Orders.UpdateItem(order);
+            var parameters = container.ResetParameters;
+            if (parameters?.PurchaseOrderLoadAction == PurchaseOrderLoadAction.ChangeQuoteToOrder && CompanyPreferences.DeletePOQuote && Database.Table<PurchaseQuote>().Any(q => q.Id == parameters.ReferenceId))
+            {
+                Quotes.DeleteItem(parameters.ReferenceId);
+            }
+            if (container.PaidToday != 0)
+            {
+                var payments = CreateService<IIntPayBillEventService>();
+                var payment = payments.GetNewItem();
+                payment.CardId = order.CardId;
+                payment.DateOccurred = order.DateOccurred;
+                payment.AccountId = container.IsBankAccount ? container.BankAccountId : container.ElectronicPaymentAccountId;
+                payment.Memo = "Deposit; " + order.EventId;
+                payment.StatementText = container.SpendMoney_AutoStatementText;
+                payment.Amount.Value = container.PaidToday;
+                var line = payments.GetNewOrderLine();
+                line.PurchaseOrderId = order.Id;
+                line.AccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.DepositsPaid)?.AccountId;
+                line.Amount.Value = container.PaidToday;
+                payment.Lines.Add(line);
+                payments.InsertItem(payment);
+            }
+            return Orders.GetItemById(order.Id);
         }
 
         /// <summary>
@@ -415,7 +677,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         private T Fill<T>(T container) where T : IPurchaseContainer
         {
             var purchase = (container as IPurchaseQuoteContainer)?.PurchaseQuote ?? (IPurchaseBase)(container as IPurchaseBillContainer)?.PurchaseEvent;
-            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : Database.Table<PurchaseEvent>();
+            purchase = purchase ?? (container as IPurchaseOrderContainer)?.PurchaseOrder ?? (container as IReceiveItemsContainer)?.PurchaseOrder;
+            var numbers = container is IPurchaseQuoteContainer ? Database.Table<PurchaseQuote>().Cast<Purchase>() : container is IPurchaseOrderContainer ? Database.Table<PurchaseOrder>().Cast<Purchase>() : container is IReceiveItemsContainer ? Database.Table<ReceiveItemEvent>().Select(r => new PurchaseOrder { PurchaseNumber = r.EventId }).Cast<Purchase>() : Database.Table<PurchaseEvent>();
             container.NextEventId = PurchaseRules.NextNumber(numbers);
             container.NextMiscEventId = container.NextEventId;
             container.SelectedSupplier = purchase?.CardId == null ? null : Supplier(purchase.CardId.Value);
