@@ -14,7 +14,7 @@ namespace VALNEVIK.Huxley.App
         public static IUIContext Create(UIViewPresenter presenter, UIViewType viewType)
         {
             var database = presenter.ActiveCompanyFile as CompanyFileDatabase;
-            var session = new UIContext(database, presenter) { CurrentUser = presenter.SignInContext?.CurrentUser };
+            var session = new UIContext(database, presenter) { CurrentUser = presenter.SignInContext?.CurrentUser, LinkedView = viewType };
             switch (viewType)
             {
                 case UIViewType.NewCompanyFile:

@@ -205,6 +205,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         PrepareElectronicPaymentAccountId,
         CDAFromDate,
         CDAToDate,
-        BankFeedSavedAccount
+        BankFeedSavedAccount,
+        PaySuperLastUsedAccountId,
+        PaySuperLastUsedDateOccurred,
+        PaySuperLastUsedDatedFrom,
+        PaySuperLastUsedDatedTo,
+        PaySuperLastSelectedSummaryIds
     }
 }

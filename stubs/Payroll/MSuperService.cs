@@ -24,6 +24,12 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
 
         public VALNEVIK.Huxley.API.MSuper.VerifyBankAccountStatus VerifyBankAccount(string verificationCode) => throw Unreachable();
 
+        public VALNEVIK.Huxley.API.Projections.IBatchPaymentStatusProjection SubmitBatchPayment(VALNEVIK.Huxley.API.Entities.PayrollAU.IPaySuperannuationEvent paySuperannuationEvent) => throw Unreachable();
+
+        public VALNEVIK.Huxley.API.MSuper.BatchPaymentStatus AuthoriseBatchPayment(Guid batchPaymentId, string authorisationCode) => throw Unreachable();
+
+        public System.Collections.Generic.IEnumerable<VALNEVIK.Huxley.API.Core.Validation.IValidationResult> GetBatchValidationResults(Guid batchPaymentId) => throw Unreachable();
+
         private static HuxleyMPoweredServicesException Unreachable() => new HuxleyMPoweredServicesException(ExceptionCodes.NoResponseFromMpoweredServicesResponse);
     }
 }

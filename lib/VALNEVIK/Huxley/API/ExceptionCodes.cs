@@ -109,5 +109,7 @@ namespace VALNEVIK.Huxley.API
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
         ImportAssistPaymentReaderException,
+        Huxley_Security_Authentication_MSuperAuthenticationErrorGeneral,
+        Huxley_Tramline_UnhandledSystemError,
     }
 }

@@ -104,6 +104,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string BASLink_FormSelection_KD0_14203 => "Choose whether to prepare the annual GST return or the final instalment return.";
         public static string BASLink_FormSelection_KD3_14202 => "Choose whether to prepare the annual instalment activity statement or the final instalment return.";
         public static string BASLink_Pre_Conversion_Purge_Financial => "The transactions of this period were purged, so the activity statement cannot be prepared from this company file.";
+        public static string BatchPaymentStatus_NotSent => "Not sent";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingInvoiceTerms => "Days overdue, using invoice terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_DaysOverdueUsingPurchaseTerms => "Days overdue, using purchase terms";
         public static string BusinessInsights_AgedPayables_AgeingMethod_NumOfDaysSinceInvoiceDate => "Number of days since invoice date";
@@ -321,6 +322,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Enum_ValidationCodes_ImportAssist_InvalidPaymentLog_Error => "The import log of processed statements could not be read.";
         public static string Enum_ValidationCodes_ImportAssist_PaymentReport_Message => "The payment report {0} is open in another program. Close it and try again.";
         public static string Enum_ValidationCodes_SaleEvent_InvalidPaymentSchedulesTerms => "A payment schedule needs at least 2 payments; this one has {1}.";
+        public static string Enum_ValidationLineErrorCode_InactiveEsa => "The employee's super fund no longer accepts payments through this electronic service address.";
         public static string ETP_Select_an_ETP_benefit_type => "Select an ETP benefit type";
         public static string ETP_Select_ETP_code => "Select ETP code";
         public static string ETP_You_need_to_Select_the_ETP_code => "This pay has an employment termination payment. You need to select the ETP code.";
@@ -415,6 +417,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string JobDetail_DefaultJobName => "New Job";
         public static string Latest_Payrun_STP_Error_Message => "The latest pay run reported to the tax office has errors.";
         public static string Latest_Payrun_STP_Error_Title => "Payroll reporting errors";
+        public static string LearnMoreButtonText => "Learn more";
         public static string LeaveTrackingInfo_EndDateBeforeStartDate => "The leave cannot end before it starts.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Message => "This company file is checked out. Check it in before opening it in {0}.";
         public static string LibraryBrowser_CompanyFile_CheckedOut_NeedsUpgrading_Title => "Company file checked out";
@@ -484,6 +487,9 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MigrateMyoFileWizard_UserNotSubscriptionAdmin_Title => "Administrator needed";
         public static string MSuperServiceDuplicateAuthorisation_Message => "These payments have already been authorised.";
         public static string MSuperServiceDuplicateAuthorisation_Title => "Already authorised";
+        public static string MSuperServiceInactiveEsa_LinkText => "Learn more about inactive electronic service addresses";
+        public static string MSuperServiceInactiveEsa_Message => "Some super funds in this payment no longer accept payments through their electronic service address. Update the funds' details and try again.";
+        public static string MSuperServiceInactiveEsa_Title => "Inactive electronic service address";
         public static string MSuperServiceInvalidAuthorisation_Message => "These payments could not be authorised. Check that you may authorise payments for this business.";
         public static string MSuperServiceInvalidAuthorisation_Title => "Payment not authorised";
         public static string MessageBoxAlert_Workonline => "Work online";
@@ -497,6 +503,10 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MSuper_SignUp_Readonly_Title => "Read-only company file";
         public static string MSuper_SignUp_UseOnline_Body => "This company file has an online copy. Use the online copy to pay super online.";
         public static string MSuper_SignUp_UseOnline_Title => "Use the online company file";
+        public static string MSuperServiceInvalidBatch_Message => "The super payment service could not accept this payment: {0}";
+        public static string MSuperServiceInvalidBatch_Title => "Payment not accepted";
+        public static string MSuperServiceStpLodgementError_Caption => "Payment not lodged";
+        public static string MSuperServiceStpLodgementError_Message => "The super payment service could not lodge this payment. Check your payroll reporting details and try again.";
         public static string MultipleActivitySlip_Job_NotAssigned_All_Transaction => "One or more chargeable activity slips have no job. Click OK to record them anyway, or Cancel to assign a job.";
         public static string NetworkMode_ConnectionLost => "The connection to the company file was lost.";
         public static string NetworkMode_DiskFull => "There is not enough space on the disk to save the company file.";
@@ -598,6 +608,15 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PayrollPayEmployee_VoidPayCheque => "Changing this pay will void the paycheque already printed. Do you want to go on?";
         public static string PayRunLeaveInAdvance_PeriodRequired => "Enter at least one pay period of leave to pay in advance.";
         public static string PayRunLeaveInAdvance_StandardPeriodNegative => "The standard pay periods can't be fewer than zero.";
+        public static string PaySuper_AuthoriseNow_Message => "The superannuation payment has been recorded. Do you want to authorise it now?";
+        public static string PaySuper_AuthoriseNow_Title => "Authorise payment";
+        public static string PaySuper_FullyAuthorised_Message => "The superannuation payment is fully authorised and will be paid to the super funds.";
+        public static string PaySuper_FullyAuthorised_Title => "Payment authorised";
+        public static string PaySuper_PartiallyAuthorised_Message => "Your authorisation is recorded. The payment needs another authoriser before it is paid.";
+        public static string PaySuper_PartiallyAuthorised_Title => "Payment partly authorised";
+        public static string PaySuper_ReverseTransaction_Message => "A new transaction will be created to reverse this superannuation payment. Do you want to continue?";
+        public static string PaySuper_ReverseTransaction_Title => "Reverse superannuation payment";
+        public static string PaySuperannuationEvent_MemoDefault => "Superannuation payment";
         public static string Preferences_OnlinePaymentsRegistered_Button => "Manage online payments";
         public static string Preferences_OnlinePaymentsRegistered_Text => "Your customers can pay your invoices online.";
         public static string Preferences_OnlinePaymentsUnregistered_AU_Text => "Let customers pay your invoices online by card or direct debit.";

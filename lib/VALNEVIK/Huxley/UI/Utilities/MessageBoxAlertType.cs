@@ -22,5 +22,6 @@ namespace VALNEVIK.Huxley.UI.Utilities
         WarningIcon = Warning,
         Confirmation = Question,
         YesNo = Question,
+        OKError = Error,
     }
 }

@@ -13,6 +13,8 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
 
         public static IOAuthSettings MSuperLogin { get; } = new OAuthSettings(OAuthResource.MSuperService, "msuper");
 
+        public static IOAuthSettings MSuperAuthorisation { get; } = new OAuthSettings(OAuthResource.MSuperAuthorisationService, "msuper");
+
         public OAuthResource Resource { get; }
 
         public string BaseUrl => "https://identity.huxley.invalid/";

@@ -13,6 +13,9 @@ namespace VALNEVIK.Huxley.API.Core.Validation
         public const int BankFeedEducationDescriptionContainInvalidCharacter = 1106;
         public const int BankFeedEducationInvalidAmount = 1107;
         public const int BankFeedEducationInvalidIsCredit = 1108;
+        public const int BusinessRule_Validation_MSuperLineCorrespondingErrors = 4994;
+        public const int BusinessRule_Validation_MSuperBatchCorrespondingErrors = 4995;
+        public const int BusinessRule_Validation_AddressValidationError = 4998;
 
         public static class CommonRules
         {

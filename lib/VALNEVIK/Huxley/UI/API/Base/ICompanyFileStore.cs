@@ -12,8 +12,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         T Get<T>(object key);
         DateTime GetDateTime(object key, DateTime defaultValue);
         int GetInt(object key, int defaultValue);
-        void SetDateTime(object key, DateTime value);
-        void SetInt(object key, int value);
+        void SetDateTime(object key, DateTime? value);
+        void SetInt(object key, int? value);
         void SetObject(object key, object value);
         object GetObject(object key);
         int? GetInt(object key);

@@ -28,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ICompanyFileStore SessionStore { get; }
         IUICompanySettings CompanySettings { get; }
         IUICompanyPreferences CompanyPreferences { get; }
+        UIViewType LinkedView { get; }
         IUICompanyPreferences HuxleyCompanyPreferences { get; }
         IUIUserPreferences UserPreferences { get; }
         IUICompanySendEmailProfile CompanySendEmailProfile { get; }

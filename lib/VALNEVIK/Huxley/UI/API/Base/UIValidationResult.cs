@@ -42,6 +42,13 @@ namespace VALNEVIK.Huxley.UI.API.Base
             PrimaryCode = code;
         }
 
+        /// <summary>A result known by its code and the values it names; a service's message is its third value.</summary>
+        public UIValidationResult(IUIValidatable uiObject, string propertyName, Severity severity, int code, object[] parameters, UIViewType viewType)
+            : this(uiObject, propertyName, severity, parameters?.Length > 2 ? parameters[2] as string : null, code)
+        {
+            Parameters = parameters;
+        }
+
         /// <summary>Another result moved onto a property of a UI object.</summary>
         public UIValidationResult(IUIValidatable uiObject, string propertyName, IUIValidationResult result)
             : this(uiObject, propertyName, result.Severity, result.Message, result.Code)

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
         Complete,
         DoNotValidate,
         Warning,
-        SuppressValidation
+        SuppressValidation,
+        Valid
     }
 }

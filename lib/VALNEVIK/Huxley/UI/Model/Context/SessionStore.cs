@@ -39,9 +39,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public int GetInt(object key, int defaultValue) => Get(key, defaultValue);
 
-        public void SetDateTime(object key, DateTime value) => Set(key, value);
+        public void SetDateTime(object key, DateTime? value) => Set(key, value);
 
-        public void SetInt(object key, int value) => Set(key, value);
+        public void SetInt(object key, int? value) => Set(key, value);
 
         public void SetObject(object key, object value) => Set(key, value);
 

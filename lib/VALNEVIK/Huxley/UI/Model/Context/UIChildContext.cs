@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public IUIContext ParentContext { get; }
 
         public IUIProductProfile ProductProfile => ParentContext.ProductProfile;
+        public UIViewType LinkedView => ParentContext.LinkedView;
         public IUIConfig Config => ParentContext.Config;
         public System.Globalization.CultureInfo Culture => ParentContext.Culture;
         public System.Collections.Generic.IEnumerable<IUIDefaultAccount> DefaultAccounts => ParentContext.DefaultAccounts;

@@ -35,6 +35,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         public bool IsCheckingAccount => BusinessObject.SubType == SubAccountType.Bank;
 
+        /// <summary>Whether money is paid from the account: a bank or credit card account.</summary>
+        public bool IsBankingAccount => BusinessObject.SubType == SubAccountType.Bank || BusinessObject.SubType == SubAccountType.CreditCard;
+
         /// <summary>Whether credits raise the account's balance (liabilities, equity and income).</summary>
         public bool IsCredit => AccountType == AccountType.Liability || AccountType == AccountType.Equity || AccountType == AccountType.Revenue || AccountType == AccountType.OtherIncome;
 

@@ -85,6 +85,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             Validation = inner.Validation;
             IsReadOnly = inner.IsReadOnly;
             CurrentUser = inner.CurrentUser;
+            LinkedView = inner.LinkedView;
             _services = inner._services;
             _oAuthResults = inner._oAuthResults;
         }
@@ -96,6 +97,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         public ICompanyFileStore SessionStore { get; }
 
         public IUIObjectValidation Validation { get; }
+
+        /// <summary>The screen the session was made for.</summary>
+        public UIViewType LinkedView { get; set; }
 
         public CompanySettings Settings => Database.Single<CompanySettings>();
 

@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.API.Enums
+namespace VALNEVIK.Huxley.UI.API.Enums
 {
     /// <summary>The journal the transaction journal opens on.</summary>
     public enum JournalTransactions
