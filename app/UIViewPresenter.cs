@@ -250,6 +250,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
             { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
+            { UIViewType.JournalTransactions, "CashTransactions.PaySuperannuationRecapController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.ARLive.LeaveTrackingInfoTemplateController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
             { UIViewType.LinkedEmployees, "Payroll.PayrollCategories.LinkedEmployeesController" },

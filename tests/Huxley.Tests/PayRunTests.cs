@@ -55,14 +55,14 @@ namespace Huxley.Tests
             }
         }
 
-        private static readonly DateTime Payday = new DateTime(2025, 7, 4);
+        internal static readonly DateTime Payday = new DateTime(2025, 7, 4);
 
         /// <summary>
         /// A payroll file: a payroll cheque account and linked accounts, salary, tax, 12% super over
         /// a $450 a month threshold and leave accruing at 7.6923% of hours, a tax table, and one
         /// weekly employee on $52,000 a year, 38 hours a week.
         /// </summary>
-        private static CompanyFileDatabase Payroll(OpenCompanyFile file, decimal salary = 52000, string taxFileNumber = "123456782")
+        internal static CompanyFileDatabase Payroll(OpenCompanyFile file, decimal salary = 52000, string taxFileNumber = "123456782")
         {
             var db = ((UIContext)file.Context()).Database;
             var accounts = new[] { AccountType.Asset, AccountType.Expense, AccountType.Liability, AccountType.Expense, AccountType.Liability };
@@ -91,7 +91,7 @@ namespace Huxley.Tests
             return db;
         }
 
-        private static IPayRunParameters Parameters(EmployeePaymentFrequency frequency, int leaveInAdvance = 0, int standardPeriods = 0)
+        internal static IPayRunParameters Parameters(EmployeePaymentFrequency frequency, int leaveInAdvance = 0, int standardPeriods = 0)
         {
             var parameters = ARLiveDynamicType<IPayRunParameters>.NewInstance();
             parameters.Filter = ARLiveDynamicType<IPayRunFilter>.NewInstance();

@@ -45,6 +45,7 @@ namespace Huxley.Tests
             { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
             { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.InventoryAdjustmentRecap, "the transaction to recap, from its screen" },
+            { UIViewType.JournalTransactions, "the transaction to recap, from the pay superannuation screen" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
             { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
             { UIViewType.PayBillRecap, "the transaction to recap, from its screen" },

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AR.Common.oAuth;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
+using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Context.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ARLive;
+using VALNEVIK.Huxley.UI.Resources;
+using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.Utilities.OAuth;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    public class PaySuperannuationTests
+    {
+        /// <summary>Answers No to every question and keeps what it was asked.</summary>
+        private sealed class AnsweringAlert : IMessageBoxAlert
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+
+            public DialogResult ShowErrorMessage(string message) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+
+            private DialogResult Answer(string message)
+            {
+                Messages.Add(message);
+                return DialogResult.No;
+            }
+        }
+
+        private sealed class Token : IAccessToken
+        {
+            public string SessionToken { get; set; }
+            public string RefreshToken { get; set; }
+            public DateTime ExpiryUtc { get; set; }
+            public bool HasExpired => ExpiryUtc <= DateTime.UtcNow;
+        }
+
+        private static readonly DateTime Payday = PayRunTests.Payday;
+
+        /// <summary>The payroll file of the pay run tests, its employee in a super fund, with one weekly pay recorded: $120 of super.</summary>
+        private static CompanyFileDatabase PayRecorded(OpenCompanyFile file)
+        {
+            var db = PayRunTests.Payroll(file);
+            db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Good Super Fund" });
+            db.Table<EmployeePayrollDetails>().Single().SuperannuationFundId = 1;
+            db.Save();
+            var payRun = new PayRunContext(file.Context());
+            payRun.StartPayRun(PayRunTests.Parameters(EmployeePaymentFrequency.Weekly), null);
+            Assert.Empty(payRun.ExecutePayRun(payRun.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true));
+            return db;
+        }
+
+        /// <summary>A new pay superannuation screen made as the presenter makes it, signed in to the super payment service, paying from account 1 the pays of the month before payday.</summary>
+        private static PaySuperannuationController NewPayment(OpenCompanyFile file, AnsweringAlert alert)
+        {
+            var screen = (PaySuperannuationController)Activator.CreateInstance(typeof(PaySuperannuationController), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { alert, UIContext.EventPublisher }, null);
+            screen.InitializeController(UIContextFactory.ForController(file.Context(UIViewType.PaySuperannuation), typeof(PaySuperannuationController)), new EntityInfo(EditMode.New));
+            screen.InvokeInjectDataRecord(screen.DataRecord);
+            screen.Context.SetOAuthResult(OAuthResource.MSuperService, new AuthenticationResult(new Token { SessionToken = "session", ExpiryUtc = DateTime.UtcNow.AddHours(1) }));
+            screen.DataRecord.BusinessObject.AccountId = 1;
+            screen.DataRecord.DatedFrom = Payday.AddDays(-30);
+            screen.DataRecord.DatedTo = Payday;
+            screen.DateChanged = true;
+            screen.UpdatePaySuperannuationSummaries();
+            return screen;
+        }
+
+        private static decimal Balance(OpenCompanyFile file, int accountId) => ((UIContext)file.Context()).Database.Table<Account>().Single(a => a.Id == accountId).CurrentBalance;
+
+        [Fact]
+        public void Super_of_a_recorded_pay_is_paid_from_the_bank_account_posted_and_no_longer_offered_and_the_recap_shows_the_payment()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayRecorded(file);
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                Assert.NotNull(file.Open<PaySuperannuationController>(UIViewType.PaySuperannuation, new EntityInfo(EditMode.New)));
+
+                var alert = new AnsweringAlert();
+                var screen = NewPayment(file, alert);
+                var line = screen.PaySuperannuationEventLines.Single();
+                Assert.Equal(new object[] { 120m, "Good Super Fund", "Superannuation Guarantee", Payday }, new object[] { line.Amount, line.SuperannuationFundName, line.PayrollCategoryName, line.DateOccurred });
+                Assert.False(screen.IsProcessingEnabled);
+                line.Checked = true;
+                screen.PaySuperannuationSelectionChanged();
+                Assert.Equal(120m, screen.TotalAmount);
+                Assert.True(screen.IsProcessingEnabled);
+                screen.DataRecord.DateOccurred = Payday.AddDays(7);
+                screen.UpdateCheckedLines();
+                screen.SaveChanges(new IUIObject[] { screen.DataRecord });
+                Assert.Equal(Languages.PaySuper_AuthoriseNow_Message, alert.Messages.Single());
+
+                file.Reopen();
+                var payment = file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems().Single();
+                Assert.Equal(new object[] { "PS000001", 120m, Payday.AddDays(7) }, new object[] { payment.EventId, payment.Lines.Single().Amount.Value, payment.DateOccurred });
+                Assert.Equal(new[] { -1020m, 0m }, new[] { 1, 5 }.Select(id => Balance(file, id)));
+                Assert.Empty(NewPayment(file, new AnsweringAlert()).PaySuperannuationEventLines);
+
+                var saved = file.Open<PaySuperannuationController>(UIViewType.PaySuperannuation, new EntityInfo(typeof(IPaySuperannuationEvent), payment.Id, EditMode.Edit));
+                Assert.Equal("PS000001", saved.EventIdRead);
+                Assert.True(saved.PaySuperannuationEventLines.Single().Checked);
+                Assert.True(saved.IsPaySuperEventMigrated);
+                Assert.False(saved.IsProcessingEnabled);
+                saved.UpdateCheckedLines();
+                var journal = saved.Context.RecapJournalTransaction(new PaySuperannuationContainer { PaySuperannuationEvent = saved.DataRecord.BusinessObject });
+                var recap = file.Open<PaySuperannuationRecapController>(UIViewType.JournalTransactions, new EntityInfo(typeof(UIPaySuperannuationEvent), null, EditMode.View, journal, "Pay Superannuation", UIViewType.PaySuperannuation));
+                Assert.Equal(new[] { "5:120:0", "1:0:120" }, recap.JournalList.Select(j => j.AccountId + ":" + j.Debit.ToString("0") + ":" + j.Credit.ToString("0")));
+            }
+        }
+
+        [Fact]
+        public void A_payment_with_nothing_chosen_is_refused_the_dates_filter_the_pays_offered_and_a_registered_file_is_refused_by_the_unreachable_super_payment_service()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayRecorded(file);
+                var screen = NewPayment(file, new AnsweringAlert());
+                screen.UpdateCheckedLines();
+                var refused = Assert.Throws<HuxleyUIValidationException>(() => screen.SaveChanges(new IUIObject[] { screen.DataRecord }));
+                Assert.Contains(refused.ValidationResults, r => r.Message == "Choose the superannuation to pay.");
+
+                screen.PaySuperannuationEventLines.Single().Checked = true;
+                screen.DataRecord.DatedTo = Payday.AddDays(-1);
+                screen.DateChanged = true;
+                screen.UpdatePaySuperannuationSummaries();
+                Assert.Empty(screen.PaySuperannuationEventLines);
+                Assert.False(screen.IsProcessingEnabled);
+                screen.DataRecord.DatedTo = Payday;
+                screen.DateChanged = true;
+                screen.UpdatePaySuperannuationSummaries();
+                screen.PaySuperannuationEventLines.Single().Checked = true;
+
+                db.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().SuperStatus = LiveSuperServiceRegisterStatus.Registered;
+                db.Save();
+                screen.UpdateCheckedLines();
+                var unreachable = Assert.Throws<HuxleyMPoweredServicesException>(() => screen.SaveChanges(new IUIObject[] { screen.DataRecord }));
+                Assert.False(screen.HandlePerformActionException(unreachable));
+                file.Reopen();
+                Assert.Empty(file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems());
+                Assert.Empty(((UIContext)file.Context()).Database.Table<BatchPayment>());
+                Assert.Equal(120m, Balance(file, 5));
+            }
+        }
+    }
+}
