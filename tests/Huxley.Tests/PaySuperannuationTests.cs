@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
+using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
@@ -29,27 +30,29 @@ namespace Huxley.Tests
 {
     public class PaySuperannuationTests
     {
-        /// <summary>Answers No to every question and keeps what it was asked.</summary>
+        /// <summary>Gives the same answer (No unless told) to every question and keeps what it was asked.</summary>
         private sealed class AnsweringAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();
 
-            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+            public DialogResult Answer { get; set; } = DialogResult.No;
 
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Ask(message);
 
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Ask(message);
 
-            public DialogResult ShowErrorMessage(string message) => Answer(message);
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Ask(message);
 
-            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+            public DialogResult ShowErrorMessage(string message) => Ask(message);
 
-            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Ask(message);
 
-            private DialogResult Answer(string message)
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Ask(message);
+
+            private DialogResult Ask(string message)
             {
                 Messages.Add(message);
-                return DialogResult.No;
+                return Answer;
             }
         }
 
@@ -76,13 +79,20 @@ namespace Huxley.Tests
             return db;
         }
 
-        /// <summary>A new pay superannuation screen made as the presenter makes it, signed in to the super payment service, paying from account 1 the pays of the month before payday.</summary>
-        private static PaySuperannuationController NewPayment(OpenCompanyFile file, AnsweringAlert alert)
+        /// <summary>A pay superannuation screen made as the presenter makes it (with the alert given), signed in to the super payment service.</summary>
+        private static PaySuperannuationController Screen(OpenCompanyFile file, AnsweringAlert alert, EntityInfo entityInfo)
         {
             var screen = (PaySuperannuationController)Activator.CreateInstance(typeof(PaySuperannuationController), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { alert, UIContext.EventPublisher }, null);
-            screen.InitializeController(UIContextFactory.ForController(file.Context(UIViewType.PaySuperannuation), typeof(PaySuperannuationController)), new EntityInfo(EditMode.New));
+            screen.InitializeController(UIContextFactory.ForController(file.Context(UIViewType.PaySuperannuation), typeof(PaySuperannuationController)), entityInfo);
             screen.InvokeInjectDataRecord(screen.DataRecord);
             screen.Context.SetOAuthResult(OAuthResource.MSuperService, new AuthenticationResult(new Token { SessionToken = "session", ExpiryUtc = DateTime.UtcNow.AddHours(1) }));
+            return screen;
+        }
+
+        /// <summary>A new payment's screen, paying from account 1 the pays of the month before payday.</summary>
+        private static PaySuperannuationController NewPayment(OpenCompanyFile file, AnsweringAlert alert)
+        {
+            var screen = Screen(file, alert, new EntityInfo(EditMode.New));
             screen.DataRecord.BusinessObject.AccountId = 1;
             screen.DataRecord.DatedFrom = Payday.AddDays(-30);
             screen.DataRecord.DatedTo = Payday;
@@ -165,6 +175,52 @@ namespace Huxley.Tests
                 Assert.Empty(file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems());
                 Assert.Empty(((UIContext)file.Context()).Database.Table<BatchPayment>());
                 Assert.Equal(120m, Balance(file, 5));
+            }
+        }
+
+        /// <summary>The superannuation liabilities the pay liabilities screen offers for the month before payday.</summary>
+        private static PayLiabilitiesController SuperLiabilities(OpenCompanyFile file)
+        {
+            var screen = file.Open<PayLiabilitiesController>(UIViewType.PayrollLiabilities, new EntityInfo(EditMode.New));
+            screen.LastSelectedLiabilityType = PayLiabilityType.Superannuation;
+            screen.DataRecord.FromDate = Payday.AddDays(-30);
+            screen.DataRecord.ToDate = Payday;
+            screen.FilterLiabilityInformation();
+            return screen;
+        }
+
+        [Fact]
+        public void A_reversed_payment_offers_the_super_again_and_super_is_paid_once_whether_here_or_as_a_pay_liability()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayRecorded(file);
+                var screen = NewPayment(file, new AnsweringAlert());
+                screen.PaySuperannuationEventLines.Single().Checked = true;
+                screen.UpdateCheckedLines();
+                screen.SaveChanges(new IUIObject[] { screen.DataRecord });
+                Assert.Null(SuperLiabilities(file).PayLiabilityInformation);
+
+                var id = file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems().Single().Id;
+                var reverse = Screen(file, new AnsweringAlert { Answer = DialogResult.OK }, new EntityInfo(typeof(IPaySuperannuationEvent), id, EditMode.Edit));
+                Assert.True(reverse.IsReverseAvailable);
+                reverse.ReverseTransaction();
+                Assert.Equal(-120m, reverse.TotalAmount);
+                Assert.True(reverse.IsProcessingEnabled);
+                reverse.UpdateCheckedLines();
+                reverse.SaveChanges(new IUIObject[] { reverse.DataRecord });
+
+                file.Reopen();
+                var reversal = file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems().Last();
+                Assert.Equal(new object[] { "PS000002", true, -120m }, new object[] { reversal.EventId, reversal.IsReversal, reversal.Lines.Single().Amount.Value });
+                Assert.Equal(new[] { -900m, 120m }, new[] { 1, 5 }.Select(account => Balance(file, account)));
+                Assert.Equal(120m, NewPayment(file, new AnsweringAlert()).PaySuperannuationEventLines.Single().Amount);
+
+                var liabilities = SuperLiabilities(file);
+                liabilities.DataRecord.BusinessObject.AccountId = 1;
+                liabilities.DataRecord.DateOccurred = Payday.AddDays(20);
+                liabilities.SaveChanges(new IUIObject[] { liabilities.DataRecord });
+                Assert.Empty(NewPayment(file, new AnsweringAlert()).PaySuperannuationEventLines);
             }
         }
     }

@@ -26,9 +26,11 @@ namespace VALNEVIK.Huxley.Data
         public decimal Credit => _lines.Sum(l => l.Credit);
         public string Src { get; }
         public IEnumerable<IJournalTransaction> JournalLines => _lines;
-        public bool IsPostedToAccounts => false;
+        public bool IsPostedToAccounts => _lines.All(l => l.IsPostedToAccounts);
+
+        /// <summary>A transaction of several lines is reconciled line by line, not as a whole.</summary>
         public DateTime? ReconciledDate => null;
-        public bool IsCredit => false;
+        public bool IsCredit => Credit > Debit;
         public MutableAmount Amount => new MutableAmount { Value = Debit };
     }
 }

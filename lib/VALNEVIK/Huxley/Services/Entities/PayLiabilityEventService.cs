@@ -199,7 +199,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             return postings.Where(p => p.Amount != 0).ToList();
         }
 
-        /// <summary>Each pay and category paid by the payments other than the one given: paid by a payment and not undone by a reversal.</summary>
+        /// <summary>Each pay and category paid by the payments other than the one given (paid by a payment and not undone by a reversal), and each whose superannuation a superannuation payment has paid.</summary>
         private List<Tuple<int, int>> Paid(int exceptId)
         {
             var paid = new List<Tuple<int, int>>();
@@ -217,6 +217,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     }
                 }
             }
+            paid.AddRange(new PaySuperannuationEventService(Database).GetPaidPayCategories());
             return paid;
         }
 

@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
     /// <summary>
     /// The pay superannuation screen's session: reads the superannuation recorded pays accrued and
     /// no payment has paid, and records the payment the screen puts in the container. A file
-    /// registered with the super payment service sends a new payment to it as a batch first,
+    /// registered with the super payment service sends a new payment (not a reversal) to it as a batch first,
     /// signed in with the container's token, and keeps the batch; any other file records the
     /// payment only in the file (paid outside the service).
     /// </summary>
@@ -130,7 +130,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             var service = Payments;
             var payment = service.Record(container.PaySuperannuationEvent);
             IBatchPaymentStatusProjection sent = null;
-            if (payment.IsNew && Database.Single<CompanySettings>().SuperStatus == LiveSuperServiceRegisterStatus.Registered)
+            if (payment.IsNew && !payment.IsReversal && Database.Single<CompanySettings>().SuperStatus == LiveSuperServiceRegisterStatus.Registered)
             {
                 service.Check(payment);
                 sent = SuperService(container.AuthenticationToken).SubmitBatchPayment(payment);
