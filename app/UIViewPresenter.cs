@@ -266,6 +266,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
             { UIViewType.Markup, "Reimburse.MarkupController" },
             { UIViewType.MatchTransaction, "Banking.MatchTransactionController" },
+            { UIViewType.MigrateMyoFile, "Migrator.MigrateMyoFileController" },
             { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
             { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
             { UIViewType.MSuperAuthenticationViewDialog, "Authorisation.ARLive.ValnevikIdentityLoginController" },

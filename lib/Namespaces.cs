@@ -75,6 +75,7 @@ namespace VALNEVIK.Huxley.API.Interface.Core { }
 namespace VALNEVIK.Huxley.API.Interface.Services { }
 namespace VALNEVIK.Huxley.API.Interfaces.Controllers { }
 namespace VALNEVIK.Huxley.API.Libraries.BusinessObjects.BusinessObjectServices { }
+namespace VALNEVIK.Huxley.API.Library.Settings { }
 namespace VALNEVIK.Huxley.API.Localization { }
 namespace VALNEVIK.Huxley.API.Model { }
 namespace VALNEVIK.Huxley.API.Monetary { }
@@ -103,6 +104,7 @@ namespace VALNEVIK.Huxley.API.Services.GeneralLedger { }
 namespace VALNEVIK.Huxley.API.Services.Interface { }
 namespace VALNEVIK.Huxley.API.Services.InboxDocument { }
 namespace VALNEVIK.Huxley.API.Services.LiveEvents { }
+namespace VALNEVIK.Huxley.API.Services.Login { }
 namespace VALNEVIK.Huxley.API.Services.MultiLocation { }
 namespace VALNEVIK.Huxley.API.Services.Onboarding { }
 namespace VALNEVIK.Huxley.API.Services.PaymentsSystem { }
@@ -186,6 +188,9 @@ namespace VALNEVIK.Huxley.LiveServices.Services { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Entities.Notification { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Exception { }
 namespace VALNEVIK.Huxley.LiveServices.Services.Messages { }
+namespace VALNEVIK.Huxley.Ln { }
+namespace VALNEVIK.Huxley.Ln.Communication.Model { }
+namespace VALNEVIK.Huxley.LnApi { }
 namespace VALNEVIK.Huxley.Log { }
 namespace VALNEVIK.Huxley.Loggers { }
 namespace VALNEVIK.Huxley.MsOffice.Integration { }

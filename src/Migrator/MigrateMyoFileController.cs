@@ -26,6 +26,7 @@ using VALNEVIK.Huxley.Ln;
 using VALNEVIK.Huxley.Ln.Communication.Model;
 using VALNEVIK.Huxley.LnApi;
 using VALNEVIK.Huxley.ServiceModel;
+using VALNEVIK.Huxley.ServiceModel.TokenCache;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Authorisation;
@@ -49,8 +50,6 @@ using VALNEVIK.Huxley.Utilities.Cryptography;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using VALNEVIK.Huxley.Utilities.OAuth;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
-using AddressUtils = VALNEVIK.Huxley.Library.API.Utilities.AddressUtils;
-using MultiCurrencyUIConstants = VALNEVIK.Huxley.UI.Resources.Constants.MultiCurrencyConstants;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Migrator
 {
@@ -538,7 +537,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Migrator
                         if (Context.LoggedIntoCloud)
                         {
                             Context.CloudContext.CloudSignOut();
-                            UIContext.EventPublisher.Publish(new LogOutEvent(loginPage: false, caller: "MigrateMyoFileController.ValidateCanMigrate.SerialAdminMismatch"));
+                            UIContext.EventPublisher.Publish(new LogOutEvent(false, "MigrateMyoFileController.ValidateCanMigrate.SerialAdminMismatch"));
                         }
                         continue;
                     }

@@ -98,6 +98,11 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return false;
         }
 
+        public bool ValidateCompanyFileCanBeMigratedForSerialNumber(string serialNumber, int cdfId)
+        {
+            throw Unreachable();
+        }
+
         /// <summary>It keeps no company files, so there is none to rename.</summary>
         public void UpdateCompanyFileCompanyName(Guid companyFileId, string companyName)
         {

@@ -28,6 +28,8 @@ namespace VALNEVIK.Huxley.Stubs
 
         public void MoveImportedCompanyFile(string sourceFileName, string folderName) => throw Unreachable();
 
+        public void MoveMigratedCompanyFile(string fileName, string folderName) => throw Unreachable();
+
         public bool CompanyFileExistsInCache(string path) => throw Unreachable();
 
         public string GetCompanyFileUsersLoggedOn(string filePath) => throw Unreachable();

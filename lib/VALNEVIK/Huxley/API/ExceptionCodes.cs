@@ -109,5 +109,9 @@ namespace VALNEVIK.Huxley.API
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
         ImportAssistPaymentReaderException,
+        FileCopyException,
+        UnknownPathSpecified,
+        DataAccessException,
+        LegacyCompanyFileUnreadable,
     }
 }

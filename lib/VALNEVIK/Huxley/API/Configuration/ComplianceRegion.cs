@@ -25,5 +25,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         AustralianGst = AU,
         AUGeneral = 100,
         AustralianNew = AU,
+        NewZeland = NZ,
+        NotSpecified = Unknown,
     }
 }

@@ -49,5 +49,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         VALNEVIKRetailManager,
         MAS = 1000,
         BasicAccounts = AccountRightBasic,
+        AccountRight_Plus = AccountRightPlus,
     }
 }

@@ -13,6 +13,7 @@ namespace VALNEVIK.Huxley.Collaboration.Interfaces
         string GetSerialNumberForCompanyFile(Guid companyFileId);
         IEnumerable<CloudFileDisplayInfo> ListCompanyFiles();
         bool CanCreateOnlineFilesForSerialNumber(string serialNumber);
+        bool ValidateCompanyFileCanBeMigratedForSerialNumber(string serialNumber, int cdfId);
         string GetCompanyFileUsersLoggedOn(Guid companyFileId);
         string GetCompanyFileIdByDataFileGuid(Guid dataFileGuid);
         void BeginPrepareCompanyFileOnlineBackup(Guid companyFileId, string backupName, Guid requestId);

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.Library.API
         string GetLibraryContent(bool foldersOnly);
         string GetServerRootpath();
         void MoveImportedCompanyFile(string sourceFileName, string folderName);
+        void MoveMigratedCompanyFile(string fileName, string folderName);
         bool CompanyFileExistsInCache(string path);
         string GetCompanyFileUsersLoggedOn(string filePath);
         string GetCompanyFileVersionMetaData(string filePath);

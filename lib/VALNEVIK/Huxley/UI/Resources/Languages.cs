@@ -464,6 +464,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_CheckIn => "Check in";
         public static string MessageBoxAlert_CheckOut => "Check Out";
         public static string MessageBoxAlert_Close => "Close";
+        public static string MessageBoxAlert_Login => "Sign in";
         public static string MessageBoxAlert_OpenAsReadOnly => "Open read-only";
         public static string MessageBoxAlert_OpenLibraryBrowser => "Open library";
         public static string MessageBoxAlert_OpenOnlineFile => "Open online file";
@@ -477,11 +478,14 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string MessageBoxAlert_ViewReadOnlyFile => "View read-only file";
         public static string MigrateMyoFileWizard_DataCenterOffline => "The online service is offline for maintenance. Try again later.";
         public static string MigrateMyoFileWizard_DataCenterOffline_Title => "Online service offline";
+        public static string MigrateMyoFileWizard_DefaultErrorMessage => "The company file could not be checked for moving online. Try again later.";
         public static string MigrateMyoFileWizard_InvalidSerialNumberForComplianceRegion => "This serial number is not for this country, so the company file cannot be moved online with it.";
         public static string MigrateMyoFileWizard_SubscriptionSuspended => "Your subscription is suspended. Update your payment details to move the company file online.";
         public static string MigrateMyoFileWizard_SubscriptionSuspended_Title => "Subscription suspended";
         public static string MigrateMyoFileWizard_UserNotSubscriptionAdmin => "Only the subscription's administrator can move a company file online.";
         public static string MigrateMyoFileWizard_UserNotSubscriptionAdmin_Title => "Administrator needed";
+        public static string MigrateMyoFileWizard_UserSubscriptionIsNotAdmin => "You are not the administrator of the subscription this company file's serial number belongs to. Sign in as that subscription's administrator to move the file online.";
+        public static string MigrateMyoFileWizard_UserSubscriptionIsNotAdmin_Title => "Sign in as the administrator";
         public static string MSuperServiceDuplicateAuthorisation_Message => "These payments have already been authorised.";
         public static string MSuperServiceDuplicateAuthorisation_Title => "Already authorised";
         public static string MSuperServiceInvalidAuthorisation_Message => "These payments could not be authorised. Check that you may authorise payments for this business.";

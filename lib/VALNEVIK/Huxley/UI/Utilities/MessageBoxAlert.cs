@@ -134,6 +134,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
             switch (buttons)
             {
                 case MessageBoxAlertButtons.OKCancel:
+                case MessageBoxAlertButtons.ContinueAbort:
                     return MessageBoxButtons.OKCancel;
                 case MessageBoxAlertButtons.YesNo:
                 case MessageBoxAlertButtons.YesCancel:

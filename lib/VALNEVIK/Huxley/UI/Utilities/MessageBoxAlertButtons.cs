@@ -19,6 +19,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
         ButtonOne,
         YesCancel,
         Retry,
+        ContinueAbort,
         OkOnly = OK
     }
 }

@@ -11,6 +11,17 @@ namespace VALNEVIK.Huxley.Utilities.Compression
         {
             var zipPath = Path.GetTempFileName();
             File.Delete(zipPath);
+            return Zip(filePath, zipPath);
+        }
+
+        /// <summary>Zips the file into the folder as a zip of the file's name and answers its path.</summary>
+        public string Compress(string filePath, string zipFolderPath)
+        {
+            return Zip(filePath, Path.Combine(zipFolderPath, Path.GetFileName(filePath) + ".zip"));
+        }
+
+        private static string Zip(string filePath, string zipPath)
+        {
             using (var zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
             {
                 zip.CreateEntryFromFile(filePath, Path.GetFileName(filePath));

@@ -4,6 +4,7 @@ namespace VALNEVIK.Huxley.Utilities.Compression
     public interface IFileCompressor
     {
         string Compress(string filePath);
+        string Compress(string filePath, string zipFolderPath);
         string Unzip(string zipFilePath);
     }
 }

@@ -108,6 +108,12 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
 
         public string GetExtension(string path) => Path.GetExtension(path);
 
+        public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
+
+        public string GetDirectoryName(string path) => Path.GetDirectoryName(path);
+
+        public string GetFileNameWithoutExtension(string path) => Path.GetFileNameWithoutExtension(path);
+
         private class FileEntryInfo : IFileInfo, IDirectoryInfo
         {
             private readonly FileSystemInfo _info;

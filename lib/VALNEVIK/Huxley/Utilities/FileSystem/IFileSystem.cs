@@ -26,5 +26,8 @@ namespace VALNEVIK.Huxley.Utilities.FileSystem
         System.IO.DriveType DriveType(string pathRoot);
         bool HasExtension(string path);
         string GetExtension(string path);
+        System.IO.FileAttributes GetAttributes(string path);
+        string GetDirectoryName(string path);
+        string GetFileNameWithoutExtension(string path);
     }
 }

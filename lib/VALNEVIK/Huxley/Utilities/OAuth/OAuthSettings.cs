@@ -9,6 +9,8 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
             Scope = scope;
         }
 
+        public static IOAuthSettings CompanyFile { get; } = new OAuthSettings(OAuthResource.CompanyFile, "companyfile");
+
         public static IOAuthSettings BankFeed { get; } = new OAuthSettings(OAuthResource.BankFeed, "bankfeeds");
 
         public static IOAuthSettings MSuperLogin { get; } = new OAuthSettings(OAuthResource.MSuperService, "msuper");

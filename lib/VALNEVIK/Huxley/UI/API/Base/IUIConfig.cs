@@ -4,6 +4,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
     public interface IUIConfig
     {
         bool IsTelemetryEnabled { get; }
+        int FeatureSetMask { get; }
+        bool AllowV19MulticurrencyMigration { get; }
         string NZGstOnlineUrl { get; }
         string LiveSuperBrowserUrl { get; }
     }

@@ -14,6 +14,12 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities
             return Path.Combine(Path.DirectorySeparatorChar.ToString() + Path.DirectorySeparatorChar + serverAddress, "Import");
         }
 
+        /// <summary>The migration folder the library server shares, where upgraded company files are put for it to take in.</summary>
+        public static string GetMigrationSharePath(IUIContext context, string serverAddress, int port)
+        {
+            return Path.Combine(Path.DirectorySeparatorChar.ToString() + Path.DirectorySeparatorChar + serverAddress, "Migration");
+        }
+
         /// <summary>Whether a library server name is this computer's own library.</summary>
         public static bool IsLocalLibrary(string serverName)
         {

@@ -13,5 +13,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public string LiveSuperBrowserUrl => ConfigurationManager.AppSettings["LiveSuperBrowserUrl"] ?? "https://super.example/";
 
         public bool IsTelemetryEnabled => bool.TryParse(ConfigurationManager.AppSettings["IsTelemetryEnabled"], out var enabled) && enabled;
+
+        /// <summary>The features of the program's edition that the older-format upgrader may carry over.</summary>
+        public int FeatureSetMask => int.TryParse(ConfigurationManager.AppSettings["FeatureSetMask"], out var mask) ? mask : 0;
+
+        /// <summary>Whether older files that use multicurrency may be moved online.</summary>
+        public bool AllowV19MulticurrencyMigration => bool.TryParse(ConfigurationManager.AppSettings["AllowV19MulticurrencyMigration"], out var allowed) && allowed;
     }
 }

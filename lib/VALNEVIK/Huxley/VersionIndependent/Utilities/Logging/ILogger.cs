@@ -15,5 +15,6 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void WarningException(string message, Exception exception);
         void ErrorException(Exception exception);
         void LogException(LogLevel level, string message, Exception exception);
+        void Log(LogLevel level, string message);
     }
 }

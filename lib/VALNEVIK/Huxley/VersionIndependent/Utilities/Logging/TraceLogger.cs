@@ -31,6 +31,8 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 
         public void LogException(LogLevel level, string message, Exception exception) => Write(level.ToString().ToUpperInvariant(), message + Environment.NewLine + exception);
 
+        public void Log(LogLevel level, string message) => Write(level.ToString().ToUpperInvariant(), message);
+
         private void Write(string level, string message)
         {
             Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {_name}: {message}");

@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
         void TrackInvoicePayment(TrackableMetrics.InvoicePaymentTrackableModel model);
         void TrackWizardProgress(string feature, TrackableMetricValue.WizardPage page, TrackableMetricValue.WizardAction action);
         void TrackPayRunRecored(TrackableMetrics.PayrunRecordTrackableModel model);
+        void TrackUpgradeAssistantProgress(UpgradeAssistantMode mode, UpgradeAssistantStatus status, IDictionary<string, int> report, string hashedSerialNumber, int cfid);
         void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null);
     }
 }

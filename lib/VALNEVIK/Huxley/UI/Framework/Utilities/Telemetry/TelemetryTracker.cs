@@ -127,6 +127,20 @@ namespace VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry
             Send(new Trackable("PayRun", "Recorded", observations));
         }
 
+        /// <summary>An older file checked for upgrading: where to, whether it passed, the scan's counts, its hashed serial number and file id.</summary>
+        public void TrackUpgradeAssistantProgress(UpgradeAssistantMode mode, UpgradeAssistantStatus status, IDictionary<string, int> report, string hashedSerialNumber, int cfid)
+        {
+            var observations = Observations();
+            observations["Mode"] = mode.ToString();
+            observations["SerialNumber"] = hashedSerialNumber;
+            observations["CfId"] = cfid.ToString();
+            foreach (var item in report)
+            {
+                observations[item.Key] = item.Value.ToString();
+            }
+            Send(new Trackable("UpgradeAssistant", status.ToString(), observations));
+        }
+
         /// <summary>Tracks a transaction action, with how long it took when that is known.</summary>
         public void TrackTransaction(TrackableMetricValue.TransactionAction action, IDictionary<string, string> properties, long? durationInMilliseconds = null)
         {

@@ -1,4 +1,5 @@
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Collaboration
 {

@@ -1,4 +1,4 @@
-namespace VALNEVIK.Huxley.UI.Model.Facades.Collaboration
+namespace VALNEVIK.Huxley.UI.Model.Interfaces
 {
     /// <summary>The online account sign-in the user enters.</summary>
     public interface IUICloudSignOn
