@@ -21,11 +21,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public bool InNetworkMode => AreLocatorAndLibraryServersRunning;
 
-        /// <summary>The documents folder shared by all users of this computer.</summary>
+        /// <summary>The documents folder shared by all users of this computer; empty where the system has none.</summary>
         public string GetAllUsersDocumentsPath(bool create)
         {
             var path = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-            if (create)
+            if (create && path.Length > 0)
             {
                 Directory.CreateDirectory(path);
             }
