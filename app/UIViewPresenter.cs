@@ -355,6 +355,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
+            { UIViewType.PurchaseOrderRecap, "CashTransactions.PurchaseOrderRecapController" },
+            { UIViewType.PurchaseOrderReceiveItemRecap, "CashTransactions.PurchaseOrderReceiveItemRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
             { UIViewType.PurchasesLinkedAccounts, "Setup.PurchasesLinkedAccountsController" },
             { UIViewType.ReceivableAnalysis, "Cards.AgedReceivableAnalysisController" },

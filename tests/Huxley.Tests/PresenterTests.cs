@@ -61,6 +61,8 @@ namespace Huxley.Tests
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
             { UIViewType.ProcessPayroll_PayEmployee, "the pay run, the employee's pay and the reference data (ProcessPayrollArgs), from the employees' pays of the pay run" },
             { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PurchaseOrderRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PurchaseOrderReceiveItemRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.ReceiveMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.ReceivePaymentRecap, "the transaction to recap, from its screen" },

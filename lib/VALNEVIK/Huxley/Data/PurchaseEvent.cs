@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.Data
         public bool IsForeignPurchase => ForeignCurrencyId.HasValue;
         public bool TaxablePaymentsReporting { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
+        /// <summary>The clearing account the receipt of the order the bill is made from credited; what was received is debited to it.</summary>
+        public int? ClearingAccountId { get; set; }
         public bool IsOpen => BalanceDue != 0;
         public decimal? CurrencyExchangeRate { get; set; }
         public string ForeignCurrencyCode { get; set; }

@@ -38,6 +38,8 @@ namespace VALNEVIK.Huxley.Data
         public decimal? AmountForeign { get; set; }
         [JsonIgnore]
         MutableAmount IPurchaseEventLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
+        [JsonIgnore]
+        MutableAmount IPurchaseOrderFreightLine.Amount => new MutableAmount(() => Amount, v => Amount = v);
 
         /// <summary>The same line as a line of another kind, every value copied.</summary>
         public T CopyAs<T>() where T : PurchaseLine, new()

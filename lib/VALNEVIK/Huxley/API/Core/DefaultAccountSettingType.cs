@@ -68,6 +68,8 @@ namespace VALNEVIK.Huxley.API.Core
         WagesPayable = 125,
         PayadviceSuffix = 126,
         SuperannuationPayableSuffix = 127,
+        /// <summary>The clearing account items received against an order are credited to until the order's bill debits it.</summary>
+        UnclearedInterdepDepositAccount = 128,
         ElectronicAccount = Electronic,
         TradeDebtors = AccountsReceivable,
         PrimaryTradeDebtorAccount = AccountsReceivable,

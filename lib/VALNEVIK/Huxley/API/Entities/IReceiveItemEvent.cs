@@ -8,7 +8,13 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IReceiveItemEvent : IBusinessEventBase
     {
         int PurchaseOrderId { get; set; }
-        DateTime DateOccurred { get; set; }
+        new DateTime DateOccurred { get; set; }
+        new string Memo { get; set; }
+        /// <summary>The clearing account credited with what is received.</summary>
+        int? AccountId { get; set; }
+        int? ForeignCurrencyId { get; set; }
+        string ForeignCurrencyCode { get; set; }
+        decimal? CurrencyExchangeRate { get; set; }
         IList<IReceiveItemEventLine> Lines { get; }
     }
 }

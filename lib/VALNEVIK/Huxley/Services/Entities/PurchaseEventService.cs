@@ -266,7 +266,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             foreach (var line in purchase.Lines.Where(l => l.Amount != 0 && l.AccountId != null))
             {
                 var net = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
-                lines.Add(Line(line.AccountId.Value, net, false, line.Description ?? purchase.Memo));
+                // What the order's receipt took in was debited then; here it clears the account the receipt credited.
+                var cleared = purchase.ClearingAccountId == null ? 0 : ReceiveItemEventService.Share(net, line.Received, Math.Abs(line.Quantity));
+                if (net != cleared)
+                {
+                    lines.Add(Line(line.AccountId.Value, net - cleared, false, line.Description ?? purchase.Memo));
+                }
+                if (cleared != 0)
+                {
+                    lines.Add(Line(purchase.ClearingAccountId.Value, cleared, false, line.Description ?? purchase.Memo));
+                }
                 var paid = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.PaidAccountId;
                 if (line.TaxAmount != 0 && paid != null)
                 {

@@ -2,5 +2,6 @@ namespace VALNEVIK.Huxley.API.Entities.Lines
 {
     public interface IPurchaseOrderFreightLine : IPurchaseOrderFinancialLine
     {
+        new VALNEVIK.Huxley.API.Core.MutableAmount Amount { get; }
     }
 }

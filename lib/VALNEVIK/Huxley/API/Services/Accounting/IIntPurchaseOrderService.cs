@@ -15,7 +15,6 @@ namespace VALNEVIK.Huxley.API.Services.Accounting
         /// <summary>The next purchase number.</summary>
         string GetNextEventId();
         string GetNextMiscEventId();
-        IPurchaseOrderFreightLine GetNewFreightLine();
         IPurchaseOrderMiscellaneousLine GetNewMiscellaneousLine();
         IPurchaseOrderProfessionalLine GetNewProfessionalLine();
         IPurchaseOrderFinancialLine GetNewLine();

@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.API.Services.OrderQuote
         VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderItemLine GetNewItemLine();
         VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderHeaderLine GetNewHeaderLine();
         VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderSubTotalLine GetNewSubTotalLine();
+        VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderFreightLine GetNewFreightLine();
     }
 }

@@ -306,6 +306,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PayRefundRecap,
         PaySuperannuationRecap,
         PurchaseEventRecap,
+        PurchaseOrderRecap,
+        PurchaseOrderReceiveItemRecap,
         ReceiveMoneyRecap,
         ReceiveRefundRecap,
         RecordJournalRecap,

@@ -504,37 +504,63 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>
         /// Records items received on the order: each line's units received grow, the stock is
-        /// taken in at the line's price, the receipt keeps what was received, and a deposit paid
-        /// now beyond what the order has paid is a payment of the order.
+        /// taken in at the line's price, the receipt keeps what was received (its value and, the
+        /// first time, the order's freight posted against the linked clearing account for items
+        /// received), and a deposit paid now beyond what the order has paid is a payment of the order.
         /// </summary>
         private IPurchaseBase Record(ReceiveItemsContainer container)
         {
             var order = OrderOf(container);
-            var receipts = Database.Table<ReceiveItemEvent>();
-            var receipt = receipts.FirstOrDefault(r => r.PurchaseOrderId == order.Id);
-            if (receipt == null)
+            var receipts = CreateService<IReceiveItemEventService>();
+            var receipt = (ReceiveItemEvent)(receipts.GetItemByOrderId(order.Id) ?? receipts.GetNewItem());
+            if (receipt.IsNew)
             {
-                receipt = new ReceiveItemEvent { Id = Database.NextId<ReceiveItemEvent>(), PurchaseOrderId = order.Id, EventId = PurchaseRules.NextNumber(receipts.Select(r => new PurchaseOrder { PurchaseNumber = r.EventId })), Memo = container.PurchaseOrder.Memo };
-                receipts.Add(receipt);
+                receipt.PurchaseOrderId = order.Id;
+                receipt.EventId = PurchaseRules.NextNumber(Database.Table<ReceiveItemEvent>().Select(r => new PurchaseOrder { PurchaseNumber = r.EventId }));
+                receipt.Memo = container.PurchaseOrder.Memo;
+                receipt.AccountId = DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.UnclearedInterdepDepositAccount)?.AccountId;
             }
             receipt.DateOccurred = container.PurchaseOrder.DateOccurred;
-            var movements = Database.Table<ItemMovement>();
+            var taken = new List<Tuple<PurchaseLine, decimal, decimal>>();
             foreach (var received in Received(container, order).Where(r => r.Item2 != 0).ToList())
             {
                 var line = received.Item1;
-                line.Received += received.Item2;
-                receipt.Lines.Add(new ReceiveItemEventLine { PurchaseOrderItemLineId = line.Id, UnitCount = received.Item2 });
                 var net = order.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
+                var amount = ReceiveItemEventService.Share(net, line.Received + received.Item2, line.Quantity) - ReceiveItemEventService.Share(net, line.Received, line.Quantity);
+                line.Received += received.Item2;
+                var kept = receipt.Lines.FirstOrDefault(l => l.PurchaseOrderItemLineId == line.Id);
+                if (kept == null)
+                {
+                    kept = new ReceiveItemEventLine { PurchaseOrderItemLineId = line.Id, Description = line.Description, ItemId = line.ItemId, LocationId = line.LocationId, AccountId = line.AccountId, JobId = line.JobId };
+                    receipt.Lines.Add(kept);
+                }
+                kept.UnitCount += received.Item2;
+                kept.Amount.Value += amount;
+                kept.UnitAmount.Value = kept.UnitCount == 0 ? 0 : Math.Round(kept.Amount.Value / kept.UnitCount, 4);
+                taken.Add(Tuple.Create(line, received.Item2, amount));
+            }
+            // The freight is taken in once; marked received, the bill made from the order clears it too.
+            var freight = order.Lines.FirstOrDefault(l => l.LineType == EnterPurchasesLineTypes.Freight && l.Received == 0 && l.Amount != 0 && l.AccountId != null);
+            if (freight != null && receipt.AccountId != null && taken.Any())
+            {
+                receipt.Freight = order.IsTaxInclusive ? freight.Amount - freight.TaxAmount : freight.Amount;
+                receipt.FreightAccountId = freight.AccountId;
+                freight.Quantity = freight.Received = 1;
+            }
+            receipt = (ReceiveItemEvent)(receipt.IsNew ? receipts.InsertItem(receipt) : receipts.UpdateItem(receipt));
+            var movements = Database.Table<ItemMovement>();
+            foreach (var received in taken)
+            {
                 movements.Add(new ItemMovement
                 {
                     Id = movements.Count == 0 ? 1 : movements.Max(m => m.Id) + 1,
-                    ItemId = line.ItemId.Value,
-                    LocationId = line.LocationId,
+                    ItemId = received.Item1.ItemId.Value,
+                    LocationId = received.Item1.LocationId,
                     Date = receipt.DateOccurred,
                     Reference = ReceiveItemEventService.Reference(receipt.Id),
-                    Memo = line.Description ?? order.Memo,
+                    Memo = received.Item1.Description ?? order.Memo,
                     Quantity = (double)received.Item2,
-                    Amount = line.Quantity == 0 ? 0 : Math.Round(net * received.Item2 / line.Quantity, 2)
+                    Amount = received.Item3
                 });
             }
             Database.Save();
@@ -612,6 +638,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             if (convertedOrder != null)
             {
                 bill.AllocatedAmount.Value += convertedOrder.AmountPaid;
+                ((PurchaseEvent)bill).ClearingAccountId = Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == convertedOrder.Id)?.AccountId;
             }
             bill = bill.IsNew ? Bills.InsertItem(bill) : Bills.UpdateItem(bill);
             _orderBeingConverted = null;

@@ -37,6 +37,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set { BusinessObject.ForeignCurrencyId = value; OnPropertyChanged(nameof(ForeignCurrencyId)); }
         }
 
+        /// <summary>The code of the order's foreign currency; null for the file's own.</summary>
+        public string ForeignCurrencyCode
+        {
+            get
+            {
+                ICurrency currency;
+                return BusinessObject.ForeignCurrencyId.HasValue && Context != null && Context.TryGetReferenceObject(BusinessObject.ForeignCurrencyId.Value, out currency) ? currency.Code : null;
+            }
+        }
+
         public decimal? CurrencyExchangeRate
         {
             get { return BusinessObject.CurrencyExchangeRate; }
@@ -100,6 +110,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                     return new UIPurchaseOrderHeaderLine((IPurchaseOrderHeaderLine)line);
                 case EnterPurchasesLineTypes.SubTotal:
                     return new UIPurchaseOrderSubTotalLine((IPurchaseOrderSubTotalLine)line);
+                case EnterPurchasesLineTypes.Freight:
+                    return new UIPurchaseOrderFreightLine((IPurchaseOrderFreightLine)line);
                 case EnterPurchasesLineTypes.Transaction:
                     if (line is IPurchaseOrderItemLine && (EnterPurchasesLayoutType == LayoutType.Item || EnterPurchasesLayoutType == LayoutType.Items || line.ItemId.HasValue))
                     {

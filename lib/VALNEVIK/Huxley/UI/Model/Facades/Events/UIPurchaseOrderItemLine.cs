@@ -13,6 +13,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public new IPurchaseOrderItemLine BusinessObject => (IPurchaseOrderItemLine)base.BusinessObject;
 
+        /// <summary>The line's number on its order, kept by what is received of it.</summary>
+        public int Id => base.BusinessObject.Id;
+
         public decimal Quantity => base.BusinessObject.Quantity;
 
         /// <summary>The units the order was for when it was opened, before this entry changed them.</summary>

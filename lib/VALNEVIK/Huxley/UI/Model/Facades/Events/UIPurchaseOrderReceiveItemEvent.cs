@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public new IList<UIPurchaseOrderReceiveItemEventLine> Lines =>
             base.Lines.OfType<UIPurchaseOrderReceiveItemEventLine>().ToList();
 
+        public UIPurchaseOrderFreightLine FreightLine => GetFreightLine() as UIPurchaseOrderFreightLine;
+
         protected override UIPurchaseOrderLineBase WrapLine(VALNEVIK.Huxley.API.Entities.Lines.IPurchaseLineBase line)
         {
             var orderLine = line as VALNEVIK.Huxley.API.Entities.Lines.IPurchaseOrderItemLine;

@@ -9,11 +9,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         {
         }
 
-        /// <summary>The units of the line received.</summary>
+        /// <summary>The units of the line received; the line's amount is what they come to.</summary>
         public decimal ReceiveUnitCount
         {
             get { return base.BusinessObject.Received; }
-            set { base.BusinessObject.Received = value; OnPropertyChanged(nameof(ReceiveUnitCount)); }
+            set
+            {
+                base.BusinessObject.Received = value;
+                base.BusinessObject.Amount.Value = System.Math.Round(value * UnitAmount * (1 - PercentDiscount / 100), 2);
+                OnPropertyChanged(nameof(ReceiveUnitCount));
+                OnPropertyChanged(nameof(Amount));
+            }
         }
 
         public new decimal Quantity => ReceiveUnitCount;
