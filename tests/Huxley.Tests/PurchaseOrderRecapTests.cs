@@ -125,13 +125,16 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_receipt_posts_against_the_clearing_account_and_the_bill_of_its_order_clears_it_counting_the_stock_once()
+        public void Receipts_post_against_the_clearing_account_the_freight_once_and_the_bill_of_their_order_clears_it_counting_the_stock_once()
         {
             using (var file = new OpenCompanyFile())
             {
                 Setup(file);
                 var orderId = WidgetOrder(file);
-                var receive = Receive(file, orderId, 4);
+                var receive = Receive(file, orderId, 3);
+                receive.SaveChanges(new[] { receive.DataRecord });
+                file.Presenter.CloseAllFormsExcept();
+                receive = Receive(file, orderId, 1);
                 receive.SaveChanges(new[] { receive.DataRecord });
 
                 file.Reopen();
@@ -140,6 +143,7 @@ namespace Huxley.Tests
                 Assert.Equal(20m, balance(Inventory));
                 Assert.Equal(8m, balance(Freight));
                 Assert.Equal(28m, balance(Clearing));
+                Assert.Equal(4m, database.Table<ReceiveItemEvent>().Single().Lines.Single().UnitCount);
                 var posted = file.Context().CreateService<IReceiveItemEventService>().PreviewEvent(database.Table<ReceiveItemEvent>().Single()).ToList();
                 Assert.Equal(28m, posted.Single(l => l.AccountId == Clearing).Credit);
 
