@@ -109,6 +109,10 @@ namespace VALNEVIK.Huxley.API
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
         ImportAssistPaymentReaderException,
+        FileCopyException,
+        UnknownPathSpecified,
+        DataAccessException,
+        LegacyCompanyFileUnreadable,
         Huxley_Security_Authentication_MSuperAuthenticationErrorGeneral,
         Huxley_Tramline_UnhandledSystemError,
     }

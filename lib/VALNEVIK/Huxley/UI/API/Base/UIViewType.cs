@@ -306,6 +306,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PayRefundRecap,
         PaySuperannuationRecap,
         PurchaseEventRecap,
+        PurchaseOrderRecap,
+        PurchaseOrderReceiveItemRecap,
         ReceiveMoneyRecap,
         ReceiveRefundRecap,
         RecordJournalRecap,
@@ -362,6 +364,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ETPBenefitType,
         SuperannuationFundDetail,
         EmployeeReviewAndComplete,
+        MigrateMyoFile,
         None = NONE,
     }
 }
