@@ -444,6 +444,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TabPrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
+            { UIViewType.TaxInformation, "Banking.TaxInformationController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
             { UIViewType.TaxesPayrollCategoryDetail, "Payroll.PayrollCategories.TaxesPayrollCategoryDetailController" },
             { UIViewType.TerminationDetails, "Cards.EmployeePayroll.TerminationDetailsController" },

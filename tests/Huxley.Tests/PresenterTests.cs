@@ -83,6 +83,7 @@ namespace Huxley.Tests
             { UIViewType.SettleSaleReturnRecap, "the transaction to recap, from its screen" },
             { UIViewType.SpendMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.SplitPayments, "EditMode.New, from the sale" },
+            { UIViewType.TaxInformation, "the transaction whose tax it shows, from its screen" },
             { UIViewType.TransferMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.UACUserSelection, "its three selection parameters" },
             { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },

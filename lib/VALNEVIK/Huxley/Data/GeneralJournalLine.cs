@@ -9,5 +9,6 @@ namespace VALNEVIK.Huxley.Data
         public bool IsCredit { get; set; }
         public string Memo { get; set; }
         public bool IsReconciled { get; set; }
+        public int? TaxCodeId { get; set; }
     }
 }

@@ -12,8 +12,8 @@ namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
     /// General journals. A journal is numbered GJ000001 and on when saved without a number, is
-    /// refused unless it balances, and posts its lines to the account balances; a change or a
-    /// deletion takes the old lines off first.
+    /// refused unless it balances (tax included), and posts its lines and their tax to the account
+    /// balances; a change or a deletion takes the old lines off first.
     /// </summary>
     public class GeneralAccountingService : StoreService<IGeneralAccountingEvent, GeneralJournal>, IGeneralAccountingService
     {
@@ -85,7 +85,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(IGeneralAccountingEvent businessEvent)
         {
-            return businessEvent.Lines.Select(l => new JournalTransaction
+            return JournalRules.WithTax(Database, businessEvent.Lines, businessEvent.IsTaxInclusive).Select(l => new JournalTransaction
             {
                 AccountId = l.AccountId,
                 Date = businessEvent.DateOccurred,
@@ -131,7 +131,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(IGeneralAccountingEvent.DateOccurred), "The date falls in a locked period.");
             }
-            foreach (var result in JournalRules.Check(Database, item.Lines))
+            var taxCodes = Database.Table<TaxCode>();
+            if (item.Lines.Any(l => taxCodes.Any(t => t.Id == l.TaxCodeId && t.Rate != 0 && (l.IsCredit ? t.CollectedAccountId : t.PaidAccountId) == null)))
+            {
+                yield return new ValidationResult(Severity.Error, "Lines", "A line's tax code has no account for the tax it collects or pays.");
+            }
+            foreach (var result in JournalRules.Check(Database, JournalRules.WithTax(Database, item.Lines, item.IsTaxInclusive)))
             {
                 yield return result;
             }
@@ -149,14 +154,14 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (_replaced != null)
             {
-                JournalRules.Post(Database, _replaced.Lines, -1, _replaced.DateOccurred);
+                JournalRules.Post(Database, JournalRules.WithTax(Database, _replaced.Lines, _replaced.IsTaxInclusive), -1, _replaced.DateOccurred);
             }
-            JournalRules.Post(Database, record.Lines, 1, record.DateOccurred);
+            JournalRules.Post(Database, JournalRules.WithTax(Database, record.Lines, record.IsTaxInclusive), 1, record.DateOccurred);
         }
 
         protected override void OnDeleting(GeneralJournal record)
         {
-            JournalRules.Post(Database, record.Lines, -1, record.DateOccurred);
+            JournalRules.Post(Database, JournalRules.WithTax(Database, record.Lines, record.IsTaxInclusive), -1, record.DateOccurred);
         }
     }
 }

@@ -1,12 +1,14 @@
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 {
-    public class UIGeneralAccountingEvent : UIEntity<IGeneralAccountingEvent>
+    public class UIGeneralAccountingEvent : UIEntity<IGeneralAccountingEvent>, IUITaxInformationList
     {
         private UIGeneralAccountingEventLineList _lines;
 
@@ -89,5 +91,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
 
         /// <summary>The journal's lines; adding or removing one here adds or removes it in the journal.</summary>
         public UIGeneralAccountingEventLineList Lines => _lines ?? (_lines = new UIGeneralAccountingEventLineList(BusinessObject.Lines));
+
+        /// <summary>The lines, each told the journal's tax setting and session so it works out its tax.</summary>
+        public IEnumerable<IUITaxInfomationListItem> GetListItems()
+        {
+            Lines.SetContext(Context);
+            foreach (var line in Lines)
+            {
+                line.IsTaxInclusive = IsTaxInclusive;
+            }
+            return Lines;
+        }
     }
 }
