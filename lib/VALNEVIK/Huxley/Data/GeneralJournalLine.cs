@@ -10,5 +10,6 @@ namespace VALNEVIK.Huxley.Data
         public string Memo { get; set; }
         public bool IsReconciled { get; set; }
         public int? TaxCodeId { get; set; }
+        public decimal? TaxAmount { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsCredit { get; set; }
         string Memo { get; set; }
         int? TaxCodeId { get; set; }
+        /// <summary>The line's tax when set by hand; worked out from the tax code's rate when null.</summary>
+        decimal? TaxAmount { get; set; }
     }
 }

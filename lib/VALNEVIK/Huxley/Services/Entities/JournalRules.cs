@@ -46,13 +46,13 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>Plain stored lines made from any lines.</summary>
         public static IList<IGeneralAccountingEventLine> Copy(IEnumerable<IGeneralAccountingEventLine> lines, bool reverse = false)
         {
-            return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo, TaxCodeId = l.TaxCodeId }).ToList();
+            return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo, TaxCodeId = l.TaxCodeId, TaxAmount = l.TaxAmount }).ToList();
         }
 
         /// <summary>
-        /// The lines as posted: the tax of a line with a tax code goes on the same side to the code's
-        /// account for tax collected (a credit) or paid (a debit), taken out of the line's amount
-        /// when amounts include tax.
+        /// The lines as posted: the tax of a line with a tax code (its own, or else at the code's rate)
+        /// goes on the same side to the code's account for tax collected (a credit) or paid (a
+        /// debit), taken out of the line's amount when amounts include tax.
         /// </summary>
         public static IList<IGeneralAccountingEventLine> WithTax(CompanyFileDatabase database, IEnumerable<IGeneralAccountingEventLine> lines, bool isTaxInclusive)
         {
@@ -61,7 +61,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 var taxCode = database.Table<TaxCode>().FirstOrDefault(t => t.Id == line.TaxCodeId);
                 var taxAccountId = line.IsCredit ? taxCode?.CollectedAccountId : taxCode?.PaidAccountId;
-                var tax = taxAccountId.HasValue ? CashEventRules.Tax(database, line.TaxCodeId, line.Amount, isTaxInclusive) : 0;
+                var tax = taxAccountId.HasValue ? line.TaxAmount ?? CashEventRules.Tax(database, line.TaxCodeId, line.Amount, isTaxInclusive) : 0;
                 postings.Add(new GeneralJournalLine { AccountId = line.AccountId, Amount = isTaxInclusive ? line.Amount - tax : line.Amount, IsCredit = line.IsCredit, Memo = line.Memo, TaxCodeId = line.TaxCodeId });
                 if (tax != 0)
                 {

@@ -36,7 +36,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set
             {
                 BusinessObject.Amount = value;
-                _taxTransaction = null;
+                CalculateTaxAmount();
                 OnPropertyChanged(nameof(Amount));
             }
         }
@@ -67,7 +67,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set
             {
                 BusinessObject.TaxCodeId = value;
-                _taxTransaction = null;
+                CalculateTaxAmount();
                 OnPropertyChanged(nameof(TaxCodeId));
             }
         }
@@ -86,14 +86,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
         }
 
-        /// <summary>The line's tax: one component, for its tax code (codes keep no components of their own).</summary>
+        /// <summary>
+        /// The line's tax: one component, for its tax code (codes keep no components of their own),
+        /// of the tax kept on the line or else the tax at the code's rate, as the journal posts it.
+        /// </summary>
         public UITaxTransaction TaxTransaction
         {
             get
             {
-                if (_taxTransaction == null)
+                ITaxCode taxCode;
+                if (_taxTransaction == null && TaxCodeId.HasValue && Context != null && Context.TryGetReferenceObject(TaxCodeId.Value, out taxCode))
                 {
-                    CalculateTaxAmount();
+                    var tax = BusinessObject.TaxAmount ?? System.Math.Round(IsTaxInclusive ? Amount * taxCode.Rate / (100 + taxCode.Rate) : Amount * taxCode.Rate / 100, 2);
+                    _taxTransaction = new UITaxTransaction(new UITaxTransactionComponent(BuildUIObject<ITaxCode, UITaxCode>(taxCode), tax, IsTaxInclusive ? Amount - tax : Amount));
                 }
                 return _taxTransaction;
             }
@@ -103,27 +108,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public decimal TaxableAmount => (IsCredit ? -1 : 1) * (TaxComponents?.Sum(c => c.TaxBasisAmount) ?? 0);
 
-        /// <summary>Works the tax out again from the tax code's rate, as the journal posts it.</summary>
+        /// <summary>Drops a tax set by hand, so the tax is worked out again at the code's rate.</summary>
         public void CalculateTaxAmount()
         {
-            ITaxCode taxCode;
+            BusinessObject.TaxAmount = null;
             _taxTransaction = null;
-            if (TaxCodeId.HasValue && Context != null && Context.TryGetReferenceObject(TaxCodeId.Value, out taxCode))
-            {
-                var tax = System.Math.Round(IsTaxInclusive ? Amount * taxCode.Rate / (100 + taxCode.Rate) : Amount * taxCode.Rate / 100, 2);
-                _taxTransaction = new UITaxTransaction(new UITaxTransactionComponent(BuildUIObject<ITaxCode, UITaxCode>(taxCode), tax, 0));
-                CalculateTaxableAmount();
-            }
         }
 
-        /// <summary>The amount taxed, from the line's amount less the tax of its components when amounts include tax.</summary>
+        /// <summary>Keeps the tax of the components on the line, and the amount taxed that follows from it.</summary>
         public void CalculateTaxableAmount()
         {
-            var tax = TaxComponents?.Sum(c => c.Amount) ?? 0;
-            foreach (var component in TaxComponents ?? Enumerable.Empty<UITaxTransactionComponent>())
+            if (TaxComponents == null)
             {
-                component.TaxBasisAmount = IsTaxInclusive ? Amount - tax : Amount;
+                return;
             }
+            BusinessObject.TaxAmount = TaxComponents.Sum(c => c.Amount);
+            foreach (var component in TaxComponents)
+            {
+                component.TaxBasisAmount = IsTaxInclusive ? Amount - BusinessObject.TaxAmount.Value : Amount;
+            }
+            OnPropertyChanged(nameof(TaxTransaction));
         }
     }
 }
