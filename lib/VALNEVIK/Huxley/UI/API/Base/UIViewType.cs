@@ -365,6 +365,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         SuperannuationFundDetail,
         EmployeeReviewAndComplete,
         MigrateMyoFile,
+        TaxInformation,
         None = NONE,
     }
 }
