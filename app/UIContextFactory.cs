@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);
+                case UIViewType.PrintInvoicesAdvancedFilters: return new PrintInvoicesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);
                 case UIViewType.PurchaseRegister: return new PurchaseRegisterContext(session);
                 case UIViewType.PurchaseOrder: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Order };

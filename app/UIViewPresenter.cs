@@ -321,6 +321,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
             { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
             { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },
+            { UIViewType.PrintInvoicesAdvancedFilters, "Sales.PrintInvoicesAdvancedFiltersController" },
             { UIViewType.PrintInvoicesEmail, "Sales.PrintInvoicesEmailController" },
             { UIViewType.PrintInvoicesPrinting, "Sales.PrintInvoicesPrintingController" },
             { UIViewType.PrintMailingLabels, "Cards.PrintMailingLabelsController" },

@@ -12,9 +12,9 @@ namespace VALNEVIK.Huxley.RF.Framework
             return new ReportWindowFactory();
         }
 
-        public static IFormsFactory GetFormsFactory()
+        public static FormsFactory GetFormsFactory()
         {
-            return new PlainFormsFactory();
+            return new FormsFactory();
         }
     }
 }

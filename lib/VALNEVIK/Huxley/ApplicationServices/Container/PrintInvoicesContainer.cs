@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -12,5 +13,9 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public DocumentAction PrintingDocumentAction { get; set; }
         public int CurrentSalesTypes { get; set; }
         public IList<IPrintInvoicesEmailSummary> EmailSummaryForInvoicesList { get; set; }
+        public IEnumerable<IUserProperty> CurrentUserPropertyList { get; set; }
+        public bool IsUpdateUserProperty { get; set; }
+        public string CurrentUserPropertyName { get; set; }
+        public string CurrentUserPropertyValue { get; set; }
     }
 }

@@ -17,6 +17,17 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.CashSalePackingSlip,
             CompanyDefaultFormType.InvoiceLabel,
             CompanyDefaultFormType.InvoicePackingSlip,
+            CompanyDefaultFormType.LastUsedARDirectInvoicesForm,
+            CompanyDefaultFormType.LastUsedARInvoicesForm,
+            CompanyDefaultFormType.LastUsedBackOrdersForm,
+            CompanyDefaultFormType.LastUsedInvoiceTimeBillingTimesheetForm,
+            CompanyDefaultFormType.LastUsedNonTimeBilledsForm,
+            CompanyDefaultFormType.LastUsedNonTimeBillingsForm,
+            CompanyDefaultFormType.LastUsedOrdersForm,
+            CompanyDefaultFormType.LastUsedPacksForm,
+            CompanyDefaultFormType.LastUsedPicksForm,
+            CompanyDefaultFormType.LastUsedQuotesForm,
+            CompanyDefaultFormType.LastUsedTimeBillingForm,
             CompanyDefaultFormType.Order,
             CompanyDefaultFormType.OrderLabel,
             CompanyDefaultFormType.OrderPackingSlip,
@@ -51,7 +62,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, purchases to print, remittance advices) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, the sale kinds of the advanced print filters, purchases to print, remittance advices) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
@@ -13,5 +14,9 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         DocumentAction PrintingDocumentAction { get; set; }
         int CurrentSalesTypes { get; }
         IList<IPrintInvoicesEmailSummary> EmailSummaryForInvoicesList { get; set; }
+        IEnumerable<IUserProperty> CurrentUserPropertyList { get; }
+        bool IsUpdateUserProperty { get; set; }
+        string CurrentUserPropertyName { get; set; }
+        string CurrentUserPropertyValue { get; set; }
     }
 }

@@ -5,6 +5,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
     {
         Invoice,
         Label,
-        PackingSlip
+        PackingSlip,
+        MailLabel = Label
     }
 }

@@ -6,6 +6,7 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         ProductSales,
         ServiceSales,
         TimeBilling,
-        StockAdjustment
+        StockAdjustment,
+        Arinvoice
     }
 }

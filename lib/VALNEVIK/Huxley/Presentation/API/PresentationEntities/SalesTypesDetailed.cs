@@ -17,6 +17,15 @@ namespace VALNEVIK.Huxley.Presentation.API.PresentationEntities
         ServiceInvoice,
         TimeBillingInvoice,
         ProductInvoice,
-        ProductOrder
+        ProductOrder,
+        NonTimeBilled,
+        BackOrder,
+        Pick,
+        Pack,
+        ARInvoice,
+        ARDirectInvoice,
+        InvoiceTimeBillingTimesheet,
+        NonTimeBilling,
+        TimeBilling = TimeBillingInvoice
     }
 }

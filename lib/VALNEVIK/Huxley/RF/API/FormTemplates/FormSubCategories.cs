@@ -54,6 +54,17 @@ namespace VALNEVIK.Huxley.RF.API.FormTemplates
         PurchaseEitherPrint,
         PaymentCheque,
         RemittanceAdvice,
-        BillAndPaymentAdvice
+        BillAndPaymentAdvice,
+        Invoices,
+        Quotes,
+        BackOrders,
+        Picks,
+        Packs,
+        ARInvoices,
+        ARDirectInvoices,
+        InvoiceTimeBillingTimesheet,
+        TimeBillings,
+        NonTimeBillings,
+        Orders
     }
 }

@@ -362,6 +362,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ETPBenefitType,
         SuperannuationFundDetail,
         EmployeeReviewAndComplete,
+        PrintInvoicesAdvancedFilters,
         None = NONE,
     }
 }

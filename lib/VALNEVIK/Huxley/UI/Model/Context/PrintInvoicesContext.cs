@@ -24,11 +24,27 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// </summary>
     public class PrintInvoicesContext : ContainerProcessContext<IPrintInvoicesContainer>, IPrintInvoicesContext
     {
+        /// <summary>The last used form kept for each form kind the advanced filters choose a form for.</summary>
+        private static readonly Dictionary<FormSubCategories, CompanyDefaultFormType> LastUsedForms = new Dictionary<FormSubCategories, CompanyDefaultFormType>
+        {
+            { FormSubCategories.Invoices, CompanyDefaultFormType.LastUsedNonTimeBilledsForm },
+            { FormSubCategories.Quotes, CompanyDefaultFormType.LastUsedQuotesForm },
+            { FormSubCategories.BackOrders, CompanyDefaultFormType.LastUsedBackOrdersForm },
+            { FormSubCategories.Picks, CompanyDefaultFormType.LastUsedPicksForm },
+            { FormSubCategories.Packs, CompanyDefaultFormType.LastUsedPacksForm },
+            { FormSubCategories.ARInvoices, CompanyDefaultFormType.LastUsedARInvoicesForm },
+            { FormSubCategories.ARDirectInvoices, CompanyDefaultFormType.LastUsedARDirectInvoicesForm },
+            { FormSubCategories.InvoiceTimeBillingTimesheet, CompanyDefaultFormType.LastUsedInvoiceTimeBillingTimesheetForm },
+            { FormSubCategories.TimeBillings, CompanyDefaultFormType.LastUsedTimeBillingForm },
+            { FormSubCategories.NonTimeBillings, CompanyDefaultFormType.LastUsedNonTimeBillingsForm },
+            { FormSubCategories.Orders, CompanyDefaultFormType.LastUsedOrdersForm }
+        };
+
         private IInvoiceSummaryFilter _printFilter;
 
         public PrintInvoicesContext(IUIContext session) : base(session)
         {
-            Container = new PrintInvoicesContainer();
+            Container = new PrintInvoicesContainer { CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList() };
         }
 
         public virtual bool IsPrintInvoiceEmailContext => false;
@@ -48,7 +64,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             var kind = SessionStore.GetInt(StoreKeys.PrintInvoicesType, (int)SalesTypesDetailed.Invoice);
             // The screens list the container answered; the one saved starts with nothing to print.
-            Container = new PrintInvoicesContainer { CurrentSalesTypesDetailed = kind };
+            Container = new PrintInvoicesContainer { CurrentSalesTypesDetailed = kind, CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList() };
             return new PrintInvoicesContainer
             {
                 CurrentSalesTypesDetailed = kind,
@@ -163,6 +179,24 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         protected override object SaveContainer(IPrintInvoicesContainer container)
         {
+            if (container.IsUpdateUserProperty && container.CurrentUserPropertyName != null && container.CurrentUserPropertyValue != null)
+            {
+                // The form chosen is kept as the user's for its form kind, and as that kind's last used form.
+                var properties = Database.Table<UserPropertyString>();
+                var property = properties.FirstOrDefault(p => p.Name == container.CurrentUserPropertyName);
+                if (property == null)
+                {
+                    property = new UserPropertyString { Id = Database.NextId<UserPropertyString>(), Name = container.CurrentUserPropertyName, UserId = CurrentUser?.Id ?? 0 };
+                    properties.Add(property);
+                }
+                property.Value = container.CurrentUserPropertyValue;
+                container.IsUpdateUserProperty = false;
+                Database.Save();
+                if (Enum.TryParse(container.CurrentUserPropertyName, out FormSubCategories formKind) && LastUsedForms.TryGetValue(formKind, out var lastUsed))
+                {
+                    CreateService<ICompanyDefaultFormContainerService>().SetStoredLastUsedFormsValue(lastUsed, container.CurrentUserPropertyValue);
+                }
+            }
             if (container.PrintingDocumentAction == DocumentAction.Email && container.EmailSummaryForInvoicesList != null)
             {
                 var sent = container.EmailSummaryForInvoicesList.ToList();

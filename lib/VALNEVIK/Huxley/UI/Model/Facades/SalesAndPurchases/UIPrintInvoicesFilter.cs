@@ -10,10 +10,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
     /// <summary>The sales to print: the kind of document, label or packing slip, their period, the forms and copies.</summary>
     public class UIPrintInvoicesFilter : UIObject<IInvoiceSummaryFilter>
     {
-        private static readonly SalesTypesDetailed[] LabelsAndPackingSlips =
+        private static readonly SalesTypesDetailed[] ShippingDocuments =
         {
             SalesTypesDetailed.ItemLabel, SalesTypesDetailed.OrderLabel, SalesTypesDetailed.CashSaleLabel, SalesTypesDetailed.QuoteLabel,
-            SalesTypesDetailed.InvoicePackingSlip, SalesTypesDetailed.InvoiceOrderPackingSlip, SalesTypesDetailed.CashSalePackingSlip
+            SalesTypesDetailed.InvoicePackingSlip, SalesTypesDetailed.InvoiceOrderPackingSlip, SalesTypesDetailed.CashSalePackingSlip,
+            SalesTypesDetailed.Pick, SalesTypesDetailed.Pack
         };
 
         private SalesTypesDetailed _salesTypesDetailed;
@@ -88,12 +89,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
             set { _printNCopiesOfEachPackingSlip = value; OnPropertyChanged(nameof(PrintNCopiesOfEachPackingSlip)); }
         }
 
-        /// <summary>Kinds a product without item shipping does not print.</summary>
-        public IEnumerable<SalesTypesDetailed> BaseAccountProductSalesTypeExclusionList => LabelsAndPackingSlips;
+        /// <summary>Kinds a product without item shipping (labels, packing slips, picks and packs) does not print.</summary>
+        public IEnumerable<SalesTypesDetailed> BaseAccountProductSalesTypeExclusionList => ShippingDocuments;
 
         /// <summary>Kinds a product without orders or item shipping does not print.</summary>
         public IEnumerable<SalesTypesDetailed> BaseBasicProductSalesTypeExclusionList =>
-            new List<SalesTypesDetailed>(LabelsAndPackingSlips) { SalesTypesDetailed.Order };
+            new List<SalesTypesDetailed>(ShippingDocuments) { SalesTypesDetailed.Order, SalesTypesDetailed.BackOrder };
 
         public void UpdateFilter(UIPrintInvoicesFilter filter)
         {

@@ -12,7 +12,7 @@ using VALNEVIK.Huxley.RF.API.FormTemplates;
 
 namespace VALNEVIK.Huxley.RF.Framework
 {
-    public class PlainFormsFactory : IFormsFactory
+    public class FormsFactory : IFormsFactory
     {
         public IEnumerable<FormTemplateDefinition> GetFormTemplateDefinitions(FormCategories category)
         {
