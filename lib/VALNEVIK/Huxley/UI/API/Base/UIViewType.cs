@@ -366,6 +366,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         EmployeeReviewAndComplete,
         MigrateMyoFile,
         TaxInformation,
+        PrintInvoicesAdvancedFilters,
         None = NONE,
     }
 }
