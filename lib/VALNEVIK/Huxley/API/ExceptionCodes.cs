@@ -75,7 +75,6 @@ namespace VALNEVIK.Huxley.API
         InitialisationFailed,
         MailFeatureNotEnabled,
         AuthenticationFailed1,
-        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
         BankFeedRuleTypeUnknown,
         PasswordExpired,
         AccessTokenExpired,
@@ -115,5 +114,6 @@ namespace VALNEVIK.Huxley.API
         LegacyCompanyFileUnreadable,
         Huxley_Security_Authentication_MSuperAuthenticationErrorGeneral,
         Huxley_Tramline_UnhandledSystemError,
+        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
     }
 }

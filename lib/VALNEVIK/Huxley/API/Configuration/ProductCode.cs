@@ -43,7 +43,6 @@ namespace VALNEVIK.Huxley.API.Configuration
         BasicPlus,
         PlatinumLive,
         KoaLive,
-        ARL = AccountRight,
         Unknown,
         Retail,
         Lagos,
@@ -51,6 +50,7 @@ namespace VALNEVIK.Huxley.API.Configuration
         VALNEVIKPFM,
         VALNEVIKRetailManager,
         MAS = 1000,
+        ARL = AccountRight,
         BasicAccounts = AccountRightBasic,
         AccountRight_Plus = AccountRightPlus,
     }

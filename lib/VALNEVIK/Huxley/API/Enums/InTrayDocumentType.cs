@@ -6,9 +6,9 @@ namespace VALNEVIK.Huxley.API.Enums
         SupplierInvoice,
         Payment,
         PurchaseOrder,
-        Bill = SupplierInvoice,
         Invoice,
         SalesOrder,
-        SalesQuote
+        SalesQuote,
+        Bill = SupplierInvoice,
     }
 }
