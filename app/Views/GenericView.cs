@@ -28,6 +28,43 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly PropertyGrid _propertyGrid;
         private readonly IMessageBoxAlert _alert;
 
+        /// <summary>The recap of each transaction screen: the journal its record would post.</summary>
+        private static readonly Dictionary<Type, UIViewType> Recaps = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Controllers.Accounts.TransferMoneyController), UIViewType.TransferMoneyRecap },
+            { typeof(UI.Controllers.Banking.ReceiveMoneyController), UIViewType.ReceiveMoneyRecap },
+            { typeof(UI.Controllers.Banking.SpendMoneyController), UIViewType.SpendMoneyRecap },
+            { typeof(UI.Controllers.InventoryItems.AdjustInventoryController), UIViewType.InventoryAdjustmentRecap },
+            { typeof(UI.Controllers.InventoryItems.BuildItemController), UIViewType.BuildItemRecap },
+            { typeof(UI.Controllers.Payroll.PayLiabilitiesController), UIViewType.PayLiabilitiesRecap },
+            { typeof(UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController), UIViewType.PayEmployeeRecap },
+            { typeof(UI.Controllers.Purchases.ApplyToPurchaseController), UIViewType.SettlePurchaseReturnRecap },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesBillController), UIViewType.PurchaseEventRecap },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesOrderController), UIViewType.PurchaseOrderRecap },
+            { typeof(UI.Controllers.Purchases.EnterReceiveItemsController), UIViewType.PurchaseOrderReceiveItemRecap },
+            { typeof(UI.Controllers.Purchases.PayBillController), UIViewType.PayBillRecap },
+            { typeof(UI.Controllers.Purchases.SettleReturnsAndDebitsController), UIViewType.ReceiveRefundRecap },
+            { typeof(UI.Controllers.RecordJournal.RecordJournalController), UIViewType.RecordJournalRecap },
+            { typeof(UI.Controllers.Sales.ApplyToSaleController), UIViewType.SettleSaleReturnRecap },
+            { typeof(UI.Controllers.Sales.EnterSalesInvoiceController), UIViewType.SaleEventRecap },
+            { typeof(UI.Controllers.Sales.EnterSalesOrderController), UIViewType.SaleOrderRecap },
+            { typeof(UI.Controllers.Sales.PayRefundController), UIViewType.PayRefundRecap },
+            { typeof(UI.Controllers.Sales.ReceivePaymentController), UIViewType.ReceivePaymentRecap },
+            { typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), UIViewType.HistoricalPurchaseRecap },
+            { typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), UIViewType.HistoricalSaleRecap },
+        };
+
+        /// <summary>The bank register's recap follows the kind of transaction entered in it.</summary>
+        private static readonly Dictionary<Type, UIViewType> HelperRecaps = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Model.Facades.Banking.UIPayBillHelperObject), UIViewType.PayBillHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIPurchaseHelperObject), UIViewType.PurchaseHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIReceiveMoneyHelperObject), UIViewType.ReceiveMoneyHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIReceivePaymentHelperObject), UIViewType.ReceivePaymentHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UISaleHelperObject), UIViewType.SaleHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UISpendMoneyHelperObject), UIViewType.SpendMoneyHelperRecap },
+        };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -125,6 +162,10 @@ namespace VALNEVIK.Huxley.App.Views
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
+            }
+            if (Recaps.ContainsKey(type) || controller is UI.Controllers.Banking.BankRegisterController)
+            {
+                AddButton(buttons, "Recap", () => Perform(ShowRecap));
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
@@ -374,6 +415,25 @@ namespace VALNEVIK.Huxley.App.Views
                 DialogResult = DialogResult.OK;
                 Close();
             }
+        }
+
+        /// <summary>
+        /// Opens the recap of the record on screen: sales and purchases give their own parameters (with
+        /// the payment made today), payments add their finance charge and discounts, others the record.
+        /// </summary>
+        private void ShowRecap()
+        {
+            var record = Controller is UI.Controllers.Banking.BankRegisterController register ? register.BankRegisterObject : (object)DataRecord;
+            if (record == null || !Recaps.TryGetValue(Controller.GetType(), out var recap) && !HelperRecaps.TryGetValue(record.GetType(), out recap))
+            {
+                return;
+            }
+            var discounts = Controller.GetType().GetMethod("CreateDiscounts", Type.EmptyTypes);
+            var parameters = Controller is UI.Controllers.Sales.ISalesControllerBase sale ? sale.GetRecapParameters()
+                : Controller is UI.Controllers.Purchases.IPurchasesControllerBase purchase ? purchase.GetRecapParameters(Text)
+                : discounts != null ? new[] { record, null, Controller.GetType().GetMethod("CreateFinanceChargeEvent").Invoke(Controller, null), discounts.Invoke(Controller, null) }
+                : new object[] { record };
+            Controller.Context.Presenter.ShowUIView(recap, new EntityInfo(record.GetType(), null, EditMode.Preview, parameters));
         }
 
         private void Delete()

@@ -127,7 +127,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             var postings = new List<IGeneralAccountingEventLine>();
             if (payment.AccountId.HasValue)
             {
-                postings.Add(new GeneralJournalLine { AccountId = payment.AccountId.Value, Amount = payment.Amount.Value, IsCredit = false, Memo = payment.Memo });
+                // A payment built without its amount (the one a sale or purchase screen takes today) pays what its lines apply.
+                postings.Add(new GeneralJournalLine { AccountId = payment.AccountId.Value, Amount = payment.Amount.Value != 0 ? payment.Amount.Value : payment.Lines.Sum(l => l.Amount.Value), IsCredit = false, Memo = payment.Memo });
             }
             postings.AddRange(payment.Lines.Where(l => l.AccountId.HasValue && l.Amount.Value != 0).Select(l => new GeneralJournalLine { AccountId = l.AccountId.Value, Amount = l.Amount.Value, IsCredit = true, Memo = payment.Memo }));
             return postings;
