@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public override IPurchaseEvent GetNewItem()
         {
-            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid(), AccountId = PayablesAccountId() };
         }
 
         public string GetNextEventId()
