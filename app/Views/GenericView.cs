@@ -428,6 +428,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return;
             }
+            if (Controller is UI.Controllers.Payroll.PayLiabilitiesController liabilities && liabilities.DataRecord.IsNew)
+            {
+                // The liabilities ticked become the payment's lines, as recording it does.
+                liabilities.AddLinesToEvent();
+            }
             var discounts = Controller.GetType().GetMethod("CreateDiscounts", Type.EmptyTypes);
             var parameters = Controller is UI.Controllers.Sales.ISalesControllerBase sale ? sale.GetRecapParameters()
                 : Controller is UI.Controllers.Purchases.IPurchasesControllerBase purchase ? purchase.GetRecapParameters(Text)

@@ -151,7 +151,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var purchase = (PurchaseEvent)Database.Copy(businessEvent);
             PurchaseRules.Prepare(Database, purchase, Records);
-            return JournalLines(purchase).Select(l => new JournalTransaction
+            // A historical purchase posts nothing, so it previews nothing.
+            return (purchase.IsHistorical ? new List<GeneralJournalLine>() : JournalLines(purchase)).Select(l => new JournalTransaction
             {
                 AccountId = l.AccountId,
                 Date = purchase.DateOccurred,

@@ -127,7 +127,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var sale = (SaleEvent)Database.Copy(businessEvent);
             SaleRules.Prepare(Database, sale, Records);
-            return JournalLines(sale).Select(l => new JournalTransaction
+            // A historical sale posts nothing, so it previews nothing.
+            return (sale.IsHistorical ? new List<GeneralJournalLine>() : JournalLines(sale)).Select(l => new JournalTransaction
             {
                 AccountId = l.AccountId,
                 Date = sale.DateOccurred,
