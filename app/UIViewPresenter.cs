@@ -311,6 +311,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },
             { UIViewType.PayRunFilterDetails, "Payroll.ProcessPayroll.ARLive.PayRunAdvancedFilterController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
+            { UIViewType.PaySuperannuationModal, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.PaySuperannuationRecap, "CashTransactions.PaySuperannuationRecapController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },
@@ -631,6 +632,8 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
+            // The pay superannuation popup of a pay run opens as a new payment.
+            entityInfo = viewType == UIViewType.PaySuperannuationModal && entityInfo?.Mode == EditMode.AddSilent ? new EntityInfo(EditMode.New) : entityInfo;
             Form view;
             try
             {

@@ -72,17 +72,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (list != null)
             {
-                _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
-                var itemType = ListBindingHelper.GetListItemType(list);
-                _grid.DataBindingComplete += (sender, e) =>
-                {
-                    foreach (DataGridViewColumn column in _grid.Columns)
-                    {
-                        var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                        column.Visible = property == null || IsModelProperty(property);
-                    }
-                };
-                Controls.Add(_grid);
+                _grid = CreateGrid(list);
                 if (isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => ChooseItem();
@@ -91,6 +81,14 @@ namespace VALNEVIK.Huxley.App.Views
             else if (DataRecord != null)
             {
                 Controls.Add(CreateFields(DataRecord));
+                // Lines the controller offers beside its record (such as the unpaid super to pay) show under its fields, ticked in place.
+                var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                if (lines != null)
+                {
+                    _grid = CreateGrid((IList)lines);
+                    _grid.Dock = DockStyle.Bottom;
+                    _grid.CurrentCellDirtyStateChanged += (sender, e) => _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                }
             }
             else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
             {
@@ -113,7 +111,7 @@ namespace VALNEVIK.Huxley.App.Views
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
             AddButton(buttons, "Close", Close);
-            if (isDialog && _grid != null)
+            if (isDialog && list != null)
             {
                 AddButton(buttons, "OK", ChooseItem);
             }
@@ -214,6 +212,23 @@ namespace VALNEVIK.Huxley.App.Views
         private static bool IsModelProperty(PropertyInfo property)
         {
             return property.DeclaringType.Namespace != typeof(UIObject<>).Namespace;
+        }
+
+        /// <summary>A grid of the list, showing the columns of the list items' own model.</summary>
+        private DataGridView CreateGrid(IList list)
+        {
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+            var itemType = ListBindingHelper.GetListItemType(list);
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (DataGridViewColumn column in grid.Columns)
+                {
+                    var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
+                    column.Visible = property == null || IsModelProperty(property);
+                }
+            };
+            Controls.Add(grid);
+            return grid;
         }
 
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
@@ -357,6 +372,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private bool InvokeSave()
         {
+            // A controller that puts the ticked lines into its record on demand does so before the record is saved.
+            Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {

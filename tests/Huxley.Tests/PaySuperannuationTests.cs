@@ -11,12 +11,14 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.CashTransactions;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -175,6 +177,53 @@ namespace Huxley.Tests
                 Assert.Empty(file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems());
                 Assert.Empty(((UIContext)file.Context()).Database.Table<BatchPayment>());
                 Assert.Equal(120m, Balance(file, 5));
+            }
+        }
+
+        [Fact]
+        public void Super_is_ticked_in_the_screens_grid_and_paid_by_its_Record_button_nothing_ticked_being_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayRecorded(file);
+                file.Window.Show();
+                var alert = new AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                var screen = file.Open<PaySuperannuationController>(UIViewType.PaySuperannuation, new EntityInfo(EditMode.New));
+                typeof(PaySuperannuationController).GetField("_messageBoxAlert", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, alert);
+                screen.Context.SetOAuthResult(OAuthResource.MSuperService, new AuthenticationResult(new Token { SessionToken = "session", ExpiryUtc = DateTime.UtcNow.AddHours(1) }));
+                screen.DataRecord.BusinessObject.AccountId = 1;
+                screen.DataRecord.DatedFrom = Payday.AddDays(-30);
+                screen.DataRecord.DatedTo = Payday;
+                screen.DateChanged = true;
+                screen.UpdatePaySuperannuationSummaries();
+                var view = (GenericView)file.Presenter.GetOpenFormOfType(UIViewType.PaySuperannuation);
+                var grid = view.Controls.OfType<DataGridView>().Single();
+                var record = view.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "Record");
+                Assert.Equal(120m, grid.Rows.Cast<DataGridViewRow>().Single().Cells["Amount"].Value);
+
+                record.PerformClick();
+                Assert.Equal("Choose the superannuation to pay.", alert.Messages.Single());
+                grid.Rows[0].Cells["Checked"].Value = true;
+                record.PerformClick();
+                Assert.True(view.IsDisposed);
+
+                file.Reopen();
+                var payment = file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems().Single();
+                Assert.Equal(120m, payment.Lines.Single().Amount.Value);
+                Assert.Equal(new[] { -1020m, 0m }, new[] { 1, 5 }.Select(id => Balance(file, id)));
+            }
+        }
+
+        [Fact]
+        public void The_pay_runs_Pay_Superannuation_action_opens_a_new_payment()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayRecorded(file);
+                file.Open<ProcessPayrollController>(UIViewType.ProcessPayroll, new EntityInfo(EditMode.Edit)).LaunchPaySuperannuation();
+                var screen = (PaySuperannuationController)((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.PaySuperannuationModal)).Controller;
+                Assert.Equal(new object[] { EditMode.New, true, "PS000001" }, new object[] { screen.EntInfo.Mode, screen.DataRecord.IsNew, screen.EventIdRead });
             }
         }
 
