@@ -165,6 +165,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Recap", () => Perform(ShowRecap));
             }
+            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList)
+            {
+                // The tax of the record's lines, per tax code; editable while the record is.
+                AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
+            }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))

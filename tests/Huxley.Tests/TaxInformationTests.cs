@@ -70,14 +70,17 @@ namespace Huxley.Tests
                 var id = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<GeneralJournal>().Single().Id;
 
                 file.Reopen();
-                var recorded = file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, id, EditMode.Edit));
-                var info = file.Open<TaxInformationController>(UIViewType.TaxInformation, new EntityInfo(null, null, EditMode.None, recorded.DataRecord));
+                file.Window.Show();
+                file.Open<RecordJournalController>(UIViewType.RecordJournal, new EntityInfo(null, id, EditMode.Edit));
+                var view = (VALNEVIK.Huxley.App.Views.GenericView)file.Presenter.GetOpenFormOfType(UIViewType.RecordJournal);
+                view.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "Tax").PerformClick();
+                var info = (TaxInformationController)((VALNEVIK.Huxley.App.Views.GenericView)file.Presenter.GetOpenFormOfType(UIViewType.TaxInformation)).Controller;
                 var gst = Assert.Single(info.DataList);
                 Assert.Equal("GST", gst.Code);
                 Assert.Equal(300m, gst.TaxableAmount);
                 Assert.Equal(30m, gst.TaxAmount);
                 Assert.Equal(30m, info.TaxTotal);
-                Assert.True(info.IsDisplayOnly);
+                Assert.False(info.IsDisplayOnly);
                 Assert.Equal(300m, Stored(file, Sales).CurrentBalance);
                 Assert.Equal(30m, Stored(file, Collected).CurrentBalance);
             }
