@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
@@ -65,6 +66,51 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Banking.UISpendMoneyHelperObject), UIViewType.SpendMoneyHelperRecap },
         };
 
+        /// <summary>The advanced filters screen of each print screen's filter, found by the type of the filter it holds.</summary>
+        private static readonly Dictionary<Type, UIViewType> AdvancedFilters = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Model.Facades.Banking.UIPrintAdvicesEmailFilter), UIViewType.PrintAdvicesAdvancedFilters },
+            { typeof(UI.Model.Facades.Banking.UIPrintAdvicesFilter), UIViewType.PrintAdvicesPrintAdvancedFilters },
+            { typeof(UI.Model.Facades.Banking.UIPrintChequesFilter), UIViewType.PrintingChequesAdvancedFilters },
+            { typeof(UI.Model.Facades.Payroll.UIPrintEmailPaySlipsFilter), UIViewType.PrintPaySlipsAdvancedFilters },
+            { typeof(UI.Model.Facades.Payroll.UIPrintSuperChoiceFilter), UIViewType.PrintSuperannuationChoiceAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintInvoicesFilter), UIViewType.PrintInvoicesAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintPurchasesFilter), UIViewType.PrintPurchasesAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintReceiptsFilter), UIViewType.PrintReceiptsAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintStatementsFilter), UIViewType.PrintStatementsAdvancedFilters },
+        };
+
+        /// <summary>The schedule screen that saves each transaction screen's record as recurring, and the entity it schedules.</summary>
+        private static readonly Dictionary<Type, (UIViewType View, Type Entity)> Schedules = new Dictionary<Type, (UIViewType, Type)>
+        {
+            { typeof(UI.Controllers.Accounts.TransferMoneyController), (UIViewType.RecurringTransactionScheduleTransferMoney, typeof(API.Entities.ITransferMoneyEvent)) },
+            { typeof(UI.Controllers.Banking.ReceiveMoneyController), (UIViewType.RecurringTransactionScheduleCashReceiptEvent, typeof(API.Entities.ICashReceiptEvent)) },
+            { typeof(UI.Controllers.Banking.SpendMoneyController), (UIViewType.RecurringTransactionScheduleCashPaymentEvent, typeof(API.Entities.ICashPaymentEvent)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesBillController), (UIViewType.RecurringTransactionSchedulePurchaseEvent, typeof(API.Entities.IPurchaseEvent)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesOrderController), (UIViewType.RecurringTransactionSchedulePurchaseOrder, typeof(API.Entities.IPurchaseOrder)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesQuoteController), (UIViewType.RecurringTransactionSchedulePurchaseQuote, typeof(API.Entities.IPurchaseQuote)) },
+            { typeof(UI.Controllers.RecordJournal.RecordJournalController), (UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, typeof(API.Entities.IGeneralAccountingEvent)) },
+            { typeof(UI.Controllers.Sales.EnterSalesInvoiceController), (UIViewType.RecurringTransactionScheduleSaleEvent, typeof(API.Entities.ISaleEvent)) },
+            { typeof(UI.Controllers.Sales.EnterSalesOrderController), (UIViewType.RecurringTransactionScheduleSaleOrder, typeof(API.Entities.ISaleOrder)) },
+            { typeof(UI.Controllers.Sales.EnterSalesQuoteController), (UIViewType.RecurringTransactionScheduleSaleQuote, typeof(API.Entities.ISaleQuote)) },
+        };
+
+        /// <summary>The screen that copies a recurring transaction of each kind.</summary>
+        private static readonly Dictionary<TemplateType, UIViewType> Copies = new Dictionary<TemplateType, UIViewType>
+        {
+            { TemplateType.JournalTransactionTransaction, UIViewType.CreateCopyGeneralAccounting },
+            { TemplateType.PurchaseBillSubTransaction, UIViewType.CreateCopyPurchase },
+            { TemplateType.PurchaseOrderSubTransaction, UIViewType.CreateCopyPurchaseOrder },
+            { TemplateType.PurchaseQuoteSubTransaction, UIViewType.CreateCopyPurchaseQuote },
+            { TemplateType.ReceiveMoneyAccountTransaction, UIViewType.CreateCopyCashReceipt },
+            { TemplateType.SaleInvoiceSubTransaction, UIViewType.CreateCopySale },
+            { TemplateType.SaleOrderSubTransaction, UIViewType.CreateCopySaleOrder },
+            { TemplateType.SaleQuoteSubTransaction, UIViewType.CreateCopySaleQuote },
+            { TemplateType.SpendMoneyAccountTransaction, UIViewType.CreateCopyCashPayment },
+            { TemplateType.TransferMoneyEvent, UIViewType.CreateCopyTransferMoney },
+            { TemplateType.TransferMoneyTransaction, UIViewType.CreateCopyTransferMoney },
+        };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -101,7 +147,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
-            DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
+            // An advanced filters screen edits the filter of the print screen that opened it.
+            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
@@ -169,6 +216,21 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The tax of the record's lines, per tax code; editable while the record is.
                 AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
+            }
+            foreach (var filter in type.GetProperties().Where(p => AdvancedFilters.ContainsKey(p.PropertyType) && !AdvancedFilters.ContainsValue(viewType)))
+            {
+                // A print screen lists by the filter it makes on first reading it, so it lists again once the view has read it.
+                filter.GetValue(controller);
+                type.GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(controller, new object[] { true });
+                AddButton(buttons, "Advanced Filters", () => Perform(() => ShowAdvancedFilters(filter)));
+            }
+            if (Schedules.ContainsKey(type) && DataRecord != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Save as Recurring", () => Perform(SaveAsRecurring));
+            }
+            if (controller is UI.Controllers.RecurringTransactions.RecurringTransactionsController)
+            {
+                AddButton(buttons, "Create Copy", () => Perform(CreateCopy));
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
@@ -461,6 +523,58 @@ namespace VALNEVIK.Huxley.App.Views
                 : discounts != null ? new[] { record, null, Controller.GetType().GetMethod("CreateFinanceChargeEvent").Invoke(Controller, null), discounts.Invoke(Controller, null) }
                 : new object[] { record };
             Controller.Context.Presenter.ShowUIView(recap, new EntityInfo(record.GetType(), null, EditMode.Preview, parameters));
+        }
+
+        /// <summary>
+        /// Opens a screen on what this one holds; once it closes, this screen takes back what it
+        /// changed (the controller's way, when it offers one) and lists again.
+        /// </summary>
+        private void ShowAndTakeBack(UIViewType viewType, EntityInfo entityInfo, Action takeBack)
+        {
+            Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
+            if (view != null)
+            {
+                view.FormClosed += (sender, e) => Perform(() =>
+                {
+                    takeBack?.Invoke();
+                    Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+                    // A controller that dropped its list on the change (told of the save) lists anew into another.
+                    _grid.DataSource = ReadProperty("DataList");
+                    RefreshData();
+                });
+            }
+        }
+
+        /// <summary>The print screen's filter is edited on its advanced filters screen and taken back through the controller's UpdateFilter.</summary>
+        private void ShowAdvancedFilters(PropertyInfo property)
+        {
+            var filter = property.GetValue(Controller);
+            var update = Controller.GetType().GetMethod("UpdateFilter", new[] { property.PropertyType });
+            ShowAndTakeBack(AdvancedFilters[property.PropertyType], new EntityInfo(property.PropertyType, null, EditMode.Edit, filter), () => update?.Invoke(Controller, new[] { filter }));
+        }
+
+        /// <summary>The record on screen becomes a recurring transaction on its schedule screen, once it is valid as a template.</summary>
+        private void SaveAsRecurring()
+        {
+            var errors = (Controller.GetType().GetMethod("GetTemplateValidationResults", Type.EmptyTypes)?.Invoke(Controller, null) as IEnumerable<API.Core.Validation.IValidationResult>)?
+                .Where(r => r.Severity == API.Core.Validation.Severity.Error).ToList();
+            if (errors?.Count > 0)
+            {
+                _alert.Show(MessageBoxAlertType.Error, string.Join(Environment.NewLine, errors.Select(r => r.Message)), Text);
+                return;
+            }
+            var schedule = Schedules[Controller.GetType()];
+            Controller.Context.Presenter.ShowUIView(schedule.View, new EntityInfo(schedule.Entity, null, EditMode.New, null, DataRecord.BusinessObject, null));
+        }
+
+        /// <summary>The recurring transaction chosen is copied on the copy screen of its kind; the list then shows the copy.</summary>
+        private void CreateCopy()
+        {
+            if (SelectedItem is IUIObject row && Copies.TryGetValue(((IScheduleList)row.BusinessObject).TemplateType, out var copy))
+            {
+                ShowAndTakeBack(copy, new EntityInfo(null, null, EditMode.New, row.BusinessObject), null);
+            }
         }
 
         private void Delete()
