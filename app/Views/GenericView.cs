@@ -217,6 +217,11 @@ namespace VALNEVIK.Huxley.App.Views
                 // The tax of the record's lines, per tax code; editable while the record is.
                 AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
             }
+            if (DataRecord is UI.Model.Interfaces.IUICreditTerms)
+            {
+                // The sale's or purchase's credit terms, changed in place.
+                AddButton(buttons, "Terms", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.CreditTerms, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord))));
+            }
             foreach (var filter in type.GetProperties().Where(p => AdvancedFilters.ContainsKey(p.PropertyType) && !AdvancedFilters.ContainsValue(viewType)))
             {
                 // A print screen lists by the filter it makes on first reading it, so it lists again once the view has read it.

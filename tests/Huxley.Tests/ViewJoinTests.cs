@@ -5,11 +5,13 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.CreditTerms;
 using VALNEVIK.Huxley.UI.Controllers.RecordJournal;
 using VALNEVIK.Huxley.UI.Controllers.RecurringTransactions;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
@@ -82,6 +84,26 @@ namespace Huxley.Tests
                 var quote = Rows(print).Cast<UIPrintInvoicesSummary>().Single();
                 Assert.Equal("00000002", quote.InvoiceNumber);
                 Assert.Equal(40m, quote.Amount);
+            }
+        }
+
+        [Fact]
+        public void The_credit_terms_changed_from_a_sale_screen_set_the_sale_due_date()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var invoice = file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(EditMode.New));
+                WaitFor(() => invoice.GetDataRecord() != null);
+                invoice.DataRecord.DateOccurred = new DateTime(2026, 12, 1);
+
+                Press(View(file, UIViewType.SaleInvoiceView), "Terms");
+                var terms = ((CreditTermsController)View(file, UIViewType.CreditTerms).Controller).CreditTerms.CreditTerms;
+                terms.PaymentType = PaymentTermsType.InAGivenNumberOfDays;
+                terms.NumberOfDaysForBalanceDue = 30;
+
+                Assert.Equal(new DateTime(2026, 12, 31), invoice.DataRecord.DueDate);
             }
         }
 
