@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
+using VALNEVIK.Huxley.UI.Controllers.LookupControls;
 using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
@@ -27,6 +28,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly DataGridView _grid;
         private readonly PropertyGrid _propertyGrid;
         private readonly IMessageBoxAlert _alert;
+        private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
 
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
@@ -252,8 +254,21 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 else if (type == typeof(DateTime))
                 {
-                    field = new DateTimePicker { Format = DateTimePickerFormat.Short };
+                    var picker = new DateTimePicker { Format = DateTimePickerFormat.Short };
+                    // A controller that rebuilds its lines only once told the dates changed (DateChanged) is told of the user's change before the record hears it.
+                    var dateChanged = Controller.GetType().GetProperty("DateChanged", typeof(bool));
+                    if (dateChanged?.GetSetMethod() != null)
+                    {
+                        picker.ValueChanged += (sender, e) => { if (!Equals(picker.Value, property.GetValue(record))) dateChanged.SetValue(Controller, true); };
+                    }
+                    field = picker;
                     boundProperty = "Value";
+                }
+                else if (typeof(IUIObject).IsAssignableFrom(type) && property.GetSetMethod() != null && LookupFor(type) != null)
+                {
+                    panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                    panel.Controls.Add(CreateChoice(record, property, LookupFor(type)));
+                    continue;
                 }
                 else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
                 {
@@ -272,6 +287,105 @@ namespace VALNEVIK.Huxley.App.Views
             var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
             scroller.Controls.Add(panel);
             return scroller;
+        }
+
+        /// <summary>
+        /// The lookup controller that offers the choices of a facade type: the one whose rows are of
+        /// that type, or whose rows stand for the record the facade shows. Opened as src opens its
+        /// lookups (ConstructController), on the screen's context, once for each type.
+        /// </summary>
+        private IBaseLookupController LookupFor(Type facadeType)
+        {
+            if (!_lookups.TryGetValue(facadeType, out var lookup))
+            {
+                var record = FacadeRecordType(facadeType);
+                var controllerType = typeof(IBaseLookupController).Assembly.GetTypes().Where(t => !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null).OrderBy(t => t.Name)
+                    .FirstOrDefault(t => LookupArguments(t) is Type[] arguments && (arguments[2] == facadeType || arguments[3] == record));
+                if (controllerType != null)
+                {
+                    var controller = (IController)Activator.CreateInstance(controllerType);
+                    controller.InitializeController(Controller.Context, EntityInfo.Empty);
+                    lookup = (IBaseLookupController)controller;
+                }
+                _lookups[facadeType] = lookup;
+            }
+            return lookup;
+        }
+
+        /// <summary>The record (business object) type a facade is made over.</summary>
+        private static Type FacadeRecordType(Type facadeType)
+        {
+            return facadeType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IUIObject<>))?.GetGenericArguments()[0];
+        }
+
+        /// <summary>The service, row, row facade and record types of a lookup controller; null for other types.</summary>
+        private static Type[] LookupArguments(Type type)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BaseLookupController<,,,>))
+                {
+                    return type.GetGenericArguments();
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A drop-down of the rows the lookup offers, showing the record's value; a choice sets the
+        /// property to the row, or to the record the row stands for when the property is of the record's facade.
+        /// </summary>
+        private Control CreateChoice(IUIObject record, PropertyInfo property, IBaseLookupController lookup)
+        {
+            var rows = ((IEnumerable)lookup.DataList).Cast<IUIObject>().ToList();
+            var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300, Enabled = !IsReadOnly };
+            choice.Items.AddRange(rows.Select(r => (object)new Choice(r)).ToArray());
+            Func<int?> chosen = () => (property.GetValue(record) as IUIObject)?.GetIdentity();
+            Action show = () => choice.SelectedIndex = rows.FindIndex(r => r.GetIdentity() == chosen());
+            show();
+            record.PropertyChanged += (sender, e) => { if (e.PropertyName == property.Name || string.IsNullOrEmpty(e.PropertyName)) show(); };
+            choice.SelectedIndexChanged += (sender, e) =>
+            {
+                var row = (choice.SelectedItem as Choice)?.Row;
+                if (row != null && row.GetIdentity() != chosen())
+                {
+                    Perform(() => property.SetValue(record, ValueOf(row, property.PropertyType)));
+                }
+            };
+            return choice;
+        }
+
+        /// <summary>The row itself, or the facade of the record it stands for, read from the file as the facades read theirs.</summary>
+        private object ValueOf(IUIObject row, Type facadeType)
+        {
+            if (facadeType.IsInstanceOfType(row))
+            {
+                return row;
+            }
+            var find = typeof(IUIContext).GetMethods().Single(m => m.Name == nameof(IUIContext.TryGetReferenceObject) && m.GetGenericArguments().Length == 1).MakeGenericMethod(FacadeRecordType(facadeType));
+            var arguments = new object[] { row.GetIdentity().Value, null };
+            find.Invoke(Controller.Context, arguments);
+            var value = (IUIObject)Activator.CreateInstance(facadeType, arguments[1]);
+            value.SetContext(Controller.Context);
+            return value;
+        }
+
+        /// <summary>A row of a drop-down, shown by the first two texts of its record (such as number and name).</summary>
+        private sealed class Choice
+        {
+            public Choice(IUIObject row)
+            {
+                Row = row;
+            }
+
+            public IUIObject Row { get; }
+
+            public override string ToString()
+            {
+                var texts = FacadeRecordType(Row.GetType()).GetProperties().Where(p => p.PropertyType == typeof(string)).OrderBy(p => p.Name == "Identifier" || p.Name == "Code" ? 0 : 1)
+                    .Select(p => p.GetValue(Row.BusinessObject) as string).Where(t => !string.IsNullOrEmpty(t));
+                return string.Join("  ", texts.Take(2));
+            }
         }
 
         /// <summary>A choice for each filter the list controller offers (an enum property); a change reloads the list.</summary>
@@ -452,6 +566,10 @@ namespace VALNEVIK.Huxley.App.Views
                 // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
                 (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();
+                foreach (var lookup in _lookups.Values.OfType<IDisposable>())
+                {
+                    lookup.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

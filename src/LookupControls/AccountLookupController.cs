@@ -319,6 +319,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
             return null;
         }
 
+        protected override IEnumerable<IAccountLookup> GetDataObjectList() => Context.TryGetLookupData(out IEnumerable<IAccountLookup> accounts) ? accounts : ObjectService.GetAllLookups(VALNEVIK.Huxley.API.Enums.SetType.Account).OfType<IAccountLookup>();
+
         /// <summary>
         /// The extra lookup arguments are ignored, and the call goes straight to the service by id.
         /// </summary>
