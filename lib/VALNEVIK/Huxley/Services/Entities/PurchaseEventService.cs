@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public override IPurchaseEvent GetNewItem()
         {
-            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid(), AccountId = PayablesAccountId() };
         }
 
         public string GetNextEventId()
@@ -151,7 +151,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var purchase = (PurchaseEvent)Database.Copy(businessEvent);
             PurchaseRules.Prepare(Database, purchase, Records);
-            return JournalLines(purchase).Select(l => new JournalTransaction
+            // A historical purchase posts nothing, so it previews nothing.
+            return (purchase.IsHistorical ? new List<GeneralJournalLine>() : JournalLines(purchase)).Select(l => new JournalTransaction
             {
                 AccountId = l.AccountId,
                 Date = purchase.DateOccurred,
