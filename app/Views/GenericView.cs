@@ -30,6 +30,10 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly IMessageBoxAlert _alert;
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
 
+        /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
+        private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
+            .Where(t => !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && LookupArguments(t) != null).OrderBy(t => t.Name).ToList());
+
         /// <summary>The recap of each transaction screen: the journal its record would post.</summary>
         private static readonly Dictionary<Type, UIViewType> Recaps = new Dictionary<Type, UIViewType>
         {
@@ -345,8 +349,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (!_lookups.TryGetValue(facadeType, out var lookup))
             {
                 var record = FacadeRecordType(facadeType);
-                var controllerType = typeof(IBaseLookupController).Assembly.GetTypes().Where(t => !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null).OrderBy(t => t.Name)
-                    .FirstOrDefault(t => LookupArguments(t) is Type[] arguments && (arguments[2] == facadeType || arguments[3] == record));
+                var controllerType = LookupControllers.Value.FirstOrDefault(t => LookupArguments(t)[2] == facadeType || LookupArguments(t)[3] == record);
                 if (controllerType != null)
                 {
                     var controller = (IController)Activator.CreateInstance(controllerType);
