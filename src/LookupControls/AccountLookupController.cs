@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
     /// Lookup controller for accounts, combining the shared lookup base with filters for list type,
     /// inactive status, currency and parent accounts.
     /// </summary>
-    public class AccountLookupController : BaseLookupController<IPresentationLookupService, IAccountLookup,
+    public partial class AccountLookupController : BaseLookupController<IPresentationLookupService, IAccountLookup,
         UIAccountLookup, VALNEVIK.Huxley.API.Entities.IAccount, VALNEVIK.Huxley.API.Services.Entities.IAccountService>
     {
         private UIAccount _account;
@@ -318,8 +318,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
             }
             return null;
         }
-
-        protected override IEnumerable<IAccountLookup> GetDataObjectList() => Context.TryGetLookupData(out IEnumerable<IAccountLookup> accounts) ? accounts : ObjectService.GetAllLookups(VALNEVIK.Huxley.API.Enums.SetType.Account).OfType<IAccountLookup>();
 
         /// <summary>
         /// The extra lookup arguments are ignored, and the call goes straight to the service by id.
