@@ -281,6 +281,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.OfflinePassword, "Users.OfflinePasswordController" },
             { UIViewType.OnlineBackup, "OnlineBackupRestore.OnlineBackupController" },
             { UIViewType.OnlineRestore, "OnlineBackupRestore.OnlineRestoreController" },
+            { UIViewType.OutlookSynchronisation, "Integration.OutlookSync.OutlookSynchronisationController" },
             { UIViewType.OutlookSynchronisationWarning, "Integration.OutlookSync.OutlookSynchronisationWarningController" },
             { UIViewType.OutlookSyncSettings, "Integration.OutlookSync.OutlookSynchronisationSettingsController" },
             { UIViewType.PayBill, "Purchases.PayBillController" },

@@ -698,7 +698,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                     fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
                     // The slot's value is overwritten with contact data, so the field name stored
                     // in it is replaced by that data after this runs.
-                    _cardFieldValue.Value = ignoreBlankFields ? this.IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
+                    _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
 
@@ -709,7 +709,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                 if (_cardFieldValue != null)
                 {
                     fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
-                    _cardFieldValue.Value = ignoreBlankFields ? this.IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
+                    _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
 
@@ -720,7 +720,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                 if (_cardFieldValue != null)
                 {
                     fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
-                    _cardFieldValue.Value = ignoreBlankFields ? this.IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
+                    _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
         }

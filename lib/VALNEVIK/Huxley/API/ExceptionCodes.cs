@@ -60,6 +60,8 @@ namespace VALNEVIK.Huxley.API
         HUXLEY_100115_ContactLiteInternetCafeMessage,
         OutlookNotFound,
         WordNotFound,
+        MSOffice_AccessDenied,
+        OutlookSynchronise,
         EntitlementProcessingException,
         TokenProvisionFailed,
         TokenRevokedOffline,

@@ -8,5 +8,12 @@ namespace VALNEVIK.Huxley.API
         public HuxleyIntegrationException(string message) : base(message)
         {
         }
+
+        public HuxleyIntegrationException(ExceptionCodes code, Exception innerException, string message) : base(message, innerException)
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
     }
 }

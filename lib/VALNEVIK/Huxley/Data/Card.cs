@@ -7,7 +7,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee, IPersonal
+    public class Card : ICard, ICardSummary, ICardLookup, ICustomer, ISupplier, IEmployee, IPersonal, VALNEVIK.Huxley.MsOffice.Integration.OutlookSync.IIntCard
     {
         public int Id { get; set; }
         public bool IsNew => Id == 0;
@@ -33,6 +33,10 @@ namespace VALNEVIK.Huxley.Data
         public int? CustomList3Id { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public string Identifier => CardID;
+        /// <summary>The card ID; the placeholder for no card ID leaves the card without one.</summary>
+        string ICard.Identifier { get => CardID; set => CardID = value == VALNEVIK.Huxley.UI.Resources.Languages.DEFAULT_CARD_ID ? null : value; }
+        public string Notes { get; set; }
+        public IList<ICardCustomFieldValue> CustomFieldValues { get; set; } = new List<ICardCustomFieldValue>();
         public IDictionary<int, IAddress> Addresses { get; set; } = new Dictionary<int, IAddress>();
         public IPaymentDetails PaymentDetails { get; set; } = new CardPaymentDetails();
         public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();

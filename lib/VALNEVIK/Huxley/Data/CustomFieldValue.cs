@@ -2,7 +2,7 @@ using VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class CustomFieldValue : ICustomFieldValue
+    public class CustomFieldValue : ICustomFieldValue, ICardCustomFieldValue
     {
         public int Index { get; set; }
         public string Value { get; set; }

@@ -27,6 +27,7 @@ namespace VALNEVIK.Huxley.Data
         public string PaySlipEmail { get; set; }
         public VALNEVIK.Huxley.API.Entities.Gender EmployeeGender { get; set; }
         public System.DateTime? DateOfBirth { get; set; }
+        public int? EmploymentClassificationId { get; set; }
         public int? SuperannuationFundId { get; set; }
         public string SuperannuationFundMembershipNumber { get; set; }
         public string TaxFileNumber { get; set; }

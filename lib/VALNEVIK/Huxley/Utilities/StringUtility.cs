@@ -2,6 +2,12 @@ namespace VALNEVIK.Huxley.Utilities
 {
     public static class StringUtility
     {
+        /// <summary>The text; an empty one for null.</summary>
+        public static string IsNullReturnEmpty(this string text)
+        {
+            return text ?? string.Empty;
+        }
+
         /// <summary>The text with only its letters and digits, e.g. "12 345-678" gives "12345678"; null stays null.</summary>
         public static string RemoveAllNonAlphanumericCharacters(this string text)
         {

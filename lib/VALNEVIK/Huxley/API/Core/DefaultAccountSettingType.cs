@@ -68,6 +68,7 @@ namespace VALNEVIK.Huxley.API.Core
         WagesPayable = 125,
         PayadviceSuffix = 126,
         SuperannuationPayableSuffix = 127,
+        Employee_Payroll_Year_End_Adjustments,
         ElectronicAccount = Electronic,
         TradeDebtors = AccountsReceivable,
         PrimaryTradeDebtorAccount = AccountsReceivable,

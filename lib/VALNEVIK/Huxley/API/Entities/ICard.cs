@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.API.Entities
         bool IsIndividual { get; set; }
         bool IsVisible { get; set; }
         string Identifiers { get; set; }
+        /// <summary>The card ID; null when the card has none.</summary>
+        string Identifier { get; set; }
+        string Notes { get; set; }
         DateTime? LastContactedDate { get; set; }
         DateTime? RecontactDate { get; set; }
         int? CustomList1Id { get; set; }

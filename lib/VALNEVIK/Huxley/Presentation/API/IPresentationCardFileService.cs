@@ -25,6 +25,8 @@ namespace VALNEVIK.Huxley.Presentation.API
         /// not checked.
         /// </summary>
         /// <summary>The card rows chosen as for GetPersonalisedLettersCardSummary.</summary>
+        /// <summary>The cards of that kind (0 for all) of those names: an individual by last and first name, a company by its name.</summary>
+        IEnumerable<ICardSummary> GetCardSummary(short cardType, string lastName, string firstName, string companyName);
         IEnumerable<ICardSummary> GetCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         IEnumerable<IPersonalisedLettersCardSummary> GetPersonalisedLettersCardSummary(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id);
         /// <summary>The card's address at the given place (1 to 5); null when it has none there.</summary>

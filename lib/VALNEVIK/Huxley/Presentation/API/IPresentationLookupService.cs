@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.Presentation.API
         int GetCustomListId(CustomListType listType, int index);
         IEmploymentClassificationLookup GetEmploymentClassificationLookupById(int id);
         IEnumerable<IEmploymentClassificationLookup> GetAllEmploymentClassificationLookups();
-        IEnumerable<ICardLookup> GetAllEmployeeLookups();
+        IList<ICardLookup> GetAllEmployeeLookups();
         IEnumerable<IInvoiceLookup> GetAllInvoiceLookups();
         IEnumerable<IBillLookup> GetAllBillLookups();
         IItemLookup GetItemLookupById(int id);
@@ -60,7 +60,9 @@ namespace VALNEVIK.Huxley.Presentation.API
         IEnumerable<IActivityLookup> GetAllActivityLookups(bool activeOnly);
         ICardLookup GetCardLookupById(int id);
         IEnumerable<ICardLookup> GetAllCardLookups();
-        IEnumerable<ICardLookup> GetAllCustomerLookups();
+        IList<ICardLookup> GetAllCustomerLookups();
+        IList<ICardLookup> GetAllPersonalLookups();
+        IList<ICardLookup> GetAllSupplierLookups();
         IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups();
         IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesLookups();
         IEnumerable<IPayrollCategoriesLookup> GetAllPayrollCategoriesExceptGroupsLookups();

@@ -52,6 +52,21 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new Card { Type = CardType.Supplier };
         }
 
+        public IEmployee GetNewEmployee()
+        {
+            return new Card { Type = CardType.Employee };
+        }
+
+        public IPersonal GetNewPersonal()
+        {
+            return new Card { Type = CardType.Personal };
+        }
+
+        public ICard GetCardByIdentifier(string identifier)
+        {
+            return Database.Copy(Records.FirstOrDefault(r => !string.IsNullOrEmpty(identifier) && r.CardID == identifier));
+        }
+
         public ICustomer CopyToCustomer(ICard card)
         {
             return CopyAs(card, CardType.Customer);

@@ -120,6 +120,13 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .Select(c => (ICardSummary)c).OrderBy(c => c.CardName).ToList();
         }
 
+        public IEnumerable<ICardSummary> GetCardSummary(short cardType, string lastName, string firstName, string companyName)
+        {
+            return Cards(cardType, null, null, null, null, null, null, null, null)
+                .Where(c => c.IsIndividual ? !string.IsNullOrEmpty(lastName) && c.Name == lastName && (c.Name2 ?? string.Empty) == (firstName ?? string.Empty) : !string.IsNullOrEmpty(companyName) && (c.CompanyName ?? c.Name) == companyName)
+                .Select(c => (ICardSummary)c).ToList();
+        }
+
         private IEnumerable<Card> Cards(short cardType, string postcodeFrom, string postcodeTo, DateTime? lastContactBefore, DateTime? recontactOnOrBefore, string identifiers, int? customListValue1Id, int? customListValue2Id, int? customListValue3Id)
         {
             var types = CardTypes((CardSearchType)cardType);

@@ -75,9 +75,13 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<ICardLookup> GetAllCardLookups() => All<ICardLookup>();
 
-        public IEnumerable<ICardLookup> GetAllCustomerLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Customer).ToList();
+        public IList<ICardLookup> GetAllCustomerLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Customer).ToList();
 
-        public IEnumerable<ICardLookup> GetAllEmployeeLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee).ToList();
+        public IList<ICardLookup> GetAllEmployeeLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee).ToList();
+
+        public IList<ICardLookup> GetAllPersonalLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Personal).ToList();
+
+        public IList<ICardLookup> GetAllSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Supplier).ToList();
 
         public IEnumerable<ICardLookup> GetAllEmployeeSupplierLookups() => All<ICardLookup>().Where(c => c.Type == CardType.Employee || c.Type == CardType.Supplier).ToList();
 

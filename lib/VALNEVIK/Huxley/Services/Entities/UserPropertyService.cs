@@ -55,14 +55,14 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .ToList();
         }
 
-        public void InsertProperty(IBusinessObject property)
+        public IBusinessObject InsertProperty(IBusinessObject property)
         {
-            Store((dynamic)property);
+            return Store((dynamic)property);
         }
 
-        public void UpdateProperty(IBusinessObject property)
+        public IBusinessObject UpdateProperty(IBusinessObject property)
         {
-            Store((dynamic)property);
+            return Store((dynamic)property);
         }
 
         private T Find<T>(string name) where T : class
@@ -72,7 +72,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>Writes the setting over the stored one of the same id, or adds it under a new id.</summary>
-        private void Store<T>(T property) where T : class, IBusinessObject
+        private T Store<T>(T property) where T : class, IBusinessObject
         {
             var table = _database.Table<T>();
             var copy = _database.Copy(property);
@@ -87,6 +87,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 table[index] = copy;
             }
             _database.Save();
+            return _database.Copy(copy);
         }
     }
 }

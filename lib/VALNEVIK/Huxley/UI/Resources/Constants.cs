@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public const string LiveSuper_LearnMore = "https://help.valnevik.com/paying-super";
         public const string OutdatedTaxTablesHelp = "https://help.valnevik.com/outdated-tax-tables";
         public const string ProcessPayrollMessaging_OldPayRunSupportNoteWebsite = "https://help.valnevik.com/saved-pay-run-from-an-earlier-version";
+        public const string OutlookSync_ExportInactiveCardUserProperty_Constant = "OutlookSyncExportInactiveCards";
+        public const string OutlookSync_UpdateRulesUserProperty_Constant = "OutlookSyncUpdateRule";
         public const string PromptAssignUserRoles_UserProperty = "PromptAssignUserRoles";
         public const string SelectPayPeriod_FinalPayCheck_OfflineFile_LearnMoreUrl = "https://help.valnevik.com/online-files";
         public const string SelectPayPeriod_FinalPayCheck_ProcessFinalPayUrl = "https://help.valnevik.com/process-a-final-pay";

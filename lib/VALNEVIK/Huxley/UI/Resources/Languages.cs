@@ -233,6 +233,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string CSMDIParent_UndoCheckoutWarningOtherUser => "This company file is checked out by another user. Undoing the check out discards their changes. Continue?";
         public static string CSMDIParent_UndoCheckoutWarningOtherUserTitle => "Checked out by another user";
         public static string CSMDIParent_UndoCheckoutWarningTitle => "Undo check out";
+        public static string DEFAULT_CARD_ID => "*None";
         public static string DeleteCategory_MessageBox_Caption_Error => "Cannot Delete Category";
         public static string DeleteCategory_MessageBox_Caption_Warning => "Delete Category";
         public static string DeleteCategory_MessageBox_MultipleWarningsText_FormatString => "\r\n{0}\r\nDo you want to continue?";

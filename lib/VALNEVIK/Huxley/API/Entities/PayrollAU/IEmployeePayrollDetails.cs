@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         string PaySlipEmail { get; set; }
         VALNEVIK.Huxley.API.Entities.Gender EmployeeGender { get; set; }
         System.DateTime? DateOfBirth { get; set; }
+        int? EmploymentClassificationId { get; set; }
         int? SuperannuationFundId { get; set; }
         string SuperannuationFundMembershipNumber { get; set; }
         string TaxFileNumber { get; set; }

@@ -11,7 +11,8 @@ namespace VALNEVIK.Huxley.API.Services.Core
         IUserPropertyInt GetNewUserPropertyInt(string name, int userId, int value);
         IUserPropertyBool GetNewUserPropertyBool(string name, int userId, bool value);
         System.Collections.Generic.IEnumerable<IUserProperty> GetAllProperties(int userId);
-        void InsertProperty(IBusinessObject property);
-        void UpdateProperty(IBusinessObject property);
+        /// <summary>Stores the setting and answers it as stored.</summary>
+        IBusinessObject InsertProperty(IBusinessObject property);
+        IBusinessObject UpdateProperty(IBusinessObject property);
     }
 }

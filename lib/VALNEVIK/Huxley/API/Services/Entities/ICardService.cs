@@ -15,6 +15,10 @@ namespace VALNEVIK.Huxley.API.Services.Entities
         IAddress GetNewAddress();
         ICustomer GetNewCustomer();
         ISupplier GetNewSupplier();
+        IEmployee GetNewEmployee();
+        IPersonal GetNewPersonal();
+        /// <summary>The card of that card ID; null when there is none.</summary>
+        ICard GetCardByIdentifier(string identifier);
         /// <summary>The card made a customer: the same card, of the other kind, ready to save.</summary>
         ICustomer CopyToCustomer(ICard card);
         ISupplier CopyToSupplier(ICard card);

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.API.Services.PayrollAU
     /// <summary>The payroll details of employees: how each is paid and the standard pay lines.</summary>
     public interface IIntEmployeePayrollDetailsService : IIntBusinessObjectService<IEmployeePayrollDetails>
     {
+        IEmployeePayrollDetails GetEmployeePayrollDetailsByEmployee(int employeeId);
         IBasicPayrollCategoryRef GetNewBasicPayrollCategoryRefVO(int payrollCategoryId, PayrollCategoryType payrollCategoryType);
         void UpdateEmployeesWithPayrollDetailLine(IBasicPayrollCategoryRef payrollCategory, List<int> employeesToRemove, List<int> employeesToAdd);
         IEmployeePayrollDetailsEntitlementAccrual GetNewEntitlementAccrual(int payrollCategoryId, int payrollYear);

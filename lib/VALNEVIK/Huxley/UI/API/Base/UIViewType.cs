@@ -264,6 +264,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         FindOnlineFiles,
         CreditTerms,
         OutlookSynchronisationWarning,
+        OutlookSynchronisation,
         AutoBuildItem,
         CountInventory,
         InventoryItem,
