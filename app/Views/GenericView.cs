@@ -151,6 +151,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddActivationAnswers(buttons, activation, later);
             }
+            if (controller is UI.Controllers.Integration.OutlookSync.OutlookSynchronisationController outlookSync)
+            {
+                AddButton(buttons, "Synchronise", () => Perform(() => { OutlookSynchronisationRun.Run(outlookSync); RefreshData(); }));
+            }
             if (controller is UI.Controllers.Upload.UploadLocalCompanyFileController upload)
             {
                 upload.UploadCompleted += (sender, e) => Answer(e.Item);
