@@ -250,6 +250,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.JobList, "Jobs.JobListController" },
             { UIViewType.JobReimburse, "Reimburse.JobReimburseController" },
             { UIViewType.JournalTransaction, "RecordJournal.RecordJournalController" },
+            { UIViewType.JournalTransactions, "CashTransactions.PaySuperannuationRecapController" },
             { UIViewType.LeaveTrackingInfo, "Payroll.ProcessPayroll.ARLive.LeaveTrackingInfoTemplateController" },
             { UIViewType.LibraryBrowser, "Library.LibraryBrowserController" },
             { UIViewType.LinkedEmployees, "Payroll.PayrollCategories.LinkedEmployeesController" },
@@ -266,6 +267,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ManageRoles, "Users.UAC.ManageRolesController" },
             { UIViewType.Markup, "Reimburse.MarkupController" },
             { UIViewType.MatchTransaction, "Banking.MatchTransactionController" },
+            { UIViewType.MigrateMyoFile, "Migrator.MigrateMyoFileController" },
             { UIViewType.MoveItem, "InventoryItems.MoveItemController" },
             { UIViewType.MoveItemSummary, "InventoryItems.MoveItemSummaryController" },
             { UIViewType.MSuperAuthenticationViewDialog, "Authorisation.ARLive.ValnevikIdentityLoginController" },
@@ -310,6 +312,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PayRun_PayslipOptionsView, "Payroll.PrintPaySlipsController" },
             { UIViewType.PayRunFilterDetails, "Payroll.ProcessPayroll.ARLive.PayRunAdvancedFilterController" },
             { UIViewType.PaySuperannuation, "Payroll.ARLive.PaySuperannuationController" },
+            { UIViewType.PaySuperannuationModal, "Payroll.ARLive.PaySuperannuationController" },
             { UIViewType.PaySuperannuationRecap, "CashTransactions.PaySuperannuationRecapController" },
             { UIViewType.Preferences, "Setup.PreferencesController" },
             { UIViewType.PreferencesEmail, "Setup.PreferencesEmailController" },
@@ -322,6 +325,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PrintingCheques, "Banking.PrintingChequesController" },
             { UIViewType.PrintingChequesAdvancedFilters, "Banking.PrintingChequesAdvancedFiltersController" },
             { UIViewType.PrintInvoices, "Sales.PrintInvoicesController" },
+            { UIViewType.PrintInvoicesAdvancedFilters, "Sales.PrintInvoicesAdvancedFiltersController" },
             { UIViewType.PrintInvoicesEmail, "Sales.PrintInvoicesEmailController" },
             { UIViewType.PrintInvoicesPrinting, "Sales.PrintInvoicesPrintingController" },
             { UIViewType.PrintMailingLabels, "Cards.PrintMailingLabelsController" },
@@ -356,6 +360,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PurchaseRegister, "Purchases.PurchaseBillController" },
             { UIViewType.PurchaseEventRecap, "CashTransactions.PurchaseEventRecapController" },
             { UIViewType.PurchaseHelperRecap, "CashTransactions.PurchaseHelperRecapController" },
+            { UIViewType.PurchaseOrderRecap, "CashTransactions.PurchaseOrderRecapController" },
+            { UIViewType.PurchaseOrderReceiveItemRecap, "CashTransactions.PurchaseOrderReceiveItemRecapController" },
             { UIViewType.Purchases_PrintFinanceCharge, "Purchases.PrintFinanceChargeController" },
             { UIViewType.PurchasesLinkedAccounts, "Setup.PurchasesLinkedAccountsController" },
             { UIViewType.ReceivableAnalysis, "Cards.AgedReceivableAnalysisController" },
@@ -445,6 +451,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.TabPrepareElectronicPayments, "Banking.PrepareElectronicPaymentsController" },
             { UIViewType.TaxCode, "TaxCodes.TaxCodeController" },
             { UIViewType.TaxCodeList, "TaxCodes.TaxCodeListController" },
+            { UIViewType.TaxInformation, "Banking.TaxInformationController" },
             { UIViewType.TaxesPayrollCategory, "Payroll.PayrollCategories.TaxesPayrollCategoryController" },
             { UIViewType.TaxesPayrollCategoryDetail, "Payroll.PayrollCategories.TaxesPayrollCategoryDetailController" },
             { UIViewType.TerminationDetails, "Cards.EmployeePayroll.TerminationDetailsController" },
@@ -626,6 +633,8 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
+            // The pay superannuation popup of a pay run opens as a new payment.
+            entityInfo = viewType == UIViewType.PaySuperannuationModal && entityInfo?.Mode == EditMode.AddSilent ? new EntityInfo(EditMode.New) : entityInfo;
             Form view;
             try
             {

@@ -28,6 +28,43 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly PropertyGrid _propertyGrid;
         private readonly IMessageBoxAlert _alert;
 
+        /// <summary>The recap of each transaction screen: the journal its record would post.</summary>
+        private static readonly Dictionary<Type, UIViewType> Recaps = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Controllers.Accounts.TransferMoneyController), UIViewType.TransferMoneyRecap },
+            { typeof(UI.Controllers.Banking.ReceiveMoneyController), UIViewType.ReceiveMoneyRecap },
+            { typeof(UI.Controllers.Banking.SpendMoneyController), UIViewType.SpendMoneyRecap },
+            { typeof(UI.Controllers.InventoryItems.AdjustInventoryController), UIViewType.InventoryAdjustmentRecap },
+            { typeof(UI.Controllers.InventoryItems.BuildItemController), UIViewType.BuildItemRecap },
+            { typeof(UI.Controllers.Payroll.PayLiabilitiesController), UIViewType.PayLiabilitiesRecap },
+            { typeof(UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController), UIViewType.PayEmployeeRecap },
+            { typeof(UI.Controllers.Purchases.ApplyToPurchaseController), UIViewType.SettlePurchaseReturnRecap },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesBillController), UIViewType.PurchaseEventRecap },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesOrderController), UIViewType.PurchaseOrderRecap },
+            { typeof(UI.Controllers.Purchases.EnterReceiveItemsController), UIViewType.PurchaseOrderReceiveItemRecap },
+            { typeof(UI.Controllers.Purchases.PayBillController), UIViewType.PayBillRecap },
+            { typeof(UI.Controllers.Purchases.SettleReturnsAndDebitsController), UIViewType.ReceiveRefundRecap },
+            { typeof(UI.Controllers.RecordJournal.RecordJournalController), UIViewType.RecordJournalRecap },
+            { typeof(UI.Controllers.Sales.ApplyToSaleController), UIViewType.SettleSaleReturnRecap },
+            { typeof(UI.Controllers.Sales.EnterSalesInvoiceController), UIViewType.SaleEventRecap },
+            { typeof(UI.Controllers.Sales.EnterSalesOrderController), UIViewType.SaleOrderRecap },
+            { typeof(UI.Controllers.Sales.PayRefundController), UIViewType.PayRefundRecap },
+            { typeof(UI.Controllers.Sales.ReceivePaymentController), UIViewType.ReceivePaymentRecap },
+            { typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), UIViewType.HistoricalPurchaseRecap },
+            { typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), UIViewType.HistoricalSaleRecap },
+        };
+
+        /// <summary>The bank register's recap follows the kind of transaction entered in it.</summary>
+        private static readonly Dictionary<Type, UIViewType> HelperRecaps = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Model.Facades.Banking.UIPayBillHelperObject), UIViewType.PayBillHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIPurchaseHelperObject), UIViewType.PurchaseHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIReceiveMoneyHelperObject), UIViewType.ReceiveMoneyHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UIReceivePaymentHelperObject), UIViewType.ReceivePaymentHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UISaleHelperObject), UIViewType.SaleHelperRecap },
+            { typeof(UI.Model.Facades.Banking.UISpendMoneyHelperObject), UIViewType.SpendMoneyHelperRecap },
+        };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -72,17 +109,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (list != null)
             {
-                _grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
-                var itemType = ListBindingHelper.GetListItemType(list);
-                _grid.DataBindingComplete += (sender, e) =>
-                {
-                    foreach (DataGridViewColumn column in _grid.Columns)
-                    {
-                        var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                        column.Visible = property == null || IsModelProperty(property);
-                    }
-                };
-                Controls.Add(_grid);
+                _grid = CreateGrid(list);
                 if (isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => ChooseItem();
@@ -91,6 +118,14 @@ namespace VALNEVIK.Huxley.App.Views
             else if (DataRecord != null)
             {
                 Controls.Add(CreateFields(DataRecord));
+                // Lines the controller offers beside its record (such as the unpaid super to pay) show under its fields, ticked in place.
+                var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                if (lines != null)
+                {
+                    _grid = CreateGrid((IList)lines);
+                    _grid.Dock = DockStyle.Bottom;
+                    _grid.CurrentCellDirtyStateChanged += (sender, e) => _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                }
             }
             else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
             {
@@ -113,7 +148,7 @@ namespace VALNEVIK.Huxley.App.Views
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
             AddButton(buttons, "Close", Close);
-            if (isDialog && _grid != null)
+            if (isDialog && list != null)
             {
                 AddButton(buttons, "OK", ChooseItem);
             }
@@ -125,6 +160,15 @@ namespace VALNEVIK.Huxley.App.Views
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
+            }
+            if (Recaps.ContainsKey(type) || controller is UI.Controllers.Banking.BankRegisterController)
+            {
+                AddButton(buttons, "Recap", () => Perform(ShowRecap));
+            }
+            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList)
+            {
+                // The tax of the record's lines, per tax code; editable while the record is.
+                AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
@@ -218,6 +262,23 @@ namespace VALNEVIK.Huxley.App.Views
         private static bool IsModelProperty(PropertyInfo property)
         {
             return property.DeclaringType.Namespace != typeof(UIObject<>).Namespace;
+        }
+
+        /// <summary>A grid of the list, showing the columns of the list items' own model.</summary>
+        private DataGridView CreateGrid(IList list)
+        {
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+            var itemType = ListBindingHelper.GetListItemType(list);
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (DataGridViewColumn column in grid.Columns)
+                {
+                    var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
+                    column.Visible = property == null || IsModelProperty(property);
+                }
+            };
+            Controls.Add(grid);
+            return grid;
         }
 
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
@@ -361,6 +422,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private bool InvokeSave()
         {
+            // A controller that puts the ticked lines into its record on demand does so before the record is saved.
+            Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {
@@ -378,6 +441,30 @@ namespace VALNEVIK.Huxley.App.Views
                 DialogResult = DialogResult.OK;
                 Close();
             }
+        }
+
+        /// <summary>
+        /// Opens the recap of the record on screen: sales and purchases give their own parameters (with
+        /// the payment made today), payments add their finance charge and discounts, others the record.
+        /// </summary>
+        private void ShowRecap()
+        {
+            var record = Controller is UI.Controllers.Banking.BankRegisterController register ? register.BankRegisterObject : (object)DataRecord;
+            if (record == null || !Recaps.TryGetValue(Controller.GetType(), out var recap) && !HelperRecaps.TryGetValue(record.GetType(), out recap))
+            {
+                return;
+            }
+            if (Controller is UI.Controllers.Payroll.PayLiabilitiesController liabilities && liabilities.DataRecord.IsNew)
+            {
+                // The liabilities ticked become the payment's lines, as recording it does.
+                liabilities.AddLinesToEvent();
+            }
+            var discounts = Controller.GetType().GetMethod("CreateDiscounts", Type.EmptyTypes);
+            var parameters = Controller is UI.Controllers.Sales.ISalesControllerBase sale ? sale.GetRecapParameters()
+                : Controller is UI.Controllers.Purchases.IPurchasesControllerBase purchase ? purchase.GetRecapParameters(Text)
+                : discounts != null ? new[] { record, null, Controller.GetType().GetMethod("CreateFinanceChargeEvent").Invoke(Controller, null), discounts.Invoke(Controller, null) }
+                : new object[] { record };
+            Controller.Context.Presenter.ShowUIView(recap, new EntityInfo(record.GetType(), null, EditMode.Preview, parameters));
         }
 
         private void Delete()

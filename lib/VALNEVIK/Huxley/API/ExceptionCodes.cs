@@ -77,7 +77,6 @@ namespace VALNEVIK.Huxley.API
         InitialisationFailed,
         MailFeatureNotEnabled,
         AuthenticationFailed1,
-        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
         BankFeedRuleTypeUnknown,
         PasswordExpired,
         AccessTokenExpired,
@@ -111,5 +110,12 @@ namespace VALNEVIK.Huxley.API
         MSuperAuthenticationTokenMissing,
         SendEmailSelectedFormNull,
         ImportAssistPaymentReaderException,
+        FileCopyException,
+        UnknownPathSpecified,
+        DataAccessException,
+        LegacyCompanyFileUnreadable,
+        Huxley_Security_Authentication_MSuperAuthenticationErrorGeneral,
+        Huxley_Tramline_UnhandledSystemError,
+        OutlookDialogIsOpen = Snt_OutlookDialogOpen,
     }
 }

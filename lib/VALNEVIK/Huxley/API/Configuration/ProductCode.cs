@@ -40,7 +40,9 @@ namespace VALNEVIK.Huxley.API.Configuration
         Local20,
         AccountRightPlatinum,
         AccountRightBasic,
-        ARL = AccountRight,
+        BasicPlus,
+        PlatinumLive,
+        KoaLive,
         Unknown,
         Retail,
         Lagos,
@@ -48,6 +50,8 @@ namespace VALNEVIK.Huxley.API.Configuration
         VALNEVIKPFM,
         VALNEVIKRetailManager,
         MAS = 1000,
+        ARL = AccountRight,
         BasicAccounts = AccountRightBasic,
+        AccountRight_Plus = AccountRightPlus,
     }
 }

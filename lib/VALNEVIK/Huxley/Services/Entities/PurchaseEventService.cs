@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public override IPurchaseEvent GetNewItem()
         {
-            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid() };
+            return new PurchaseEvent { DateOccurred = DateTime.Today, DueDate = DateTime.Today, Uid = Guid.NewGuid(), AccountId = PayablesAccountId() };
         }
 
         public string GetNextEventId()
@@ -151,7 +151,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var purchase = (PurchaseEvent)Database.Copy(businessEvent);
             PurchaseRules.Prepare(Database, purchase, Records);
-            return JournalLines(purchase).Select(l => new JournalTransaction
+            // A historical purchase posts nothing, so it previews nothing.
+            return (purchase.IsHistorical ? new List<GeneralJournalLine>() : JournalLines(purchase)).Select(l => new JournalTransaction
             {
                 AccountId = l.AccountId,
                 Date = purchase.DateOccurred,
@@ -266,7 +267,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             foreach (var line in purchase.Lines.Where(l => l.Amount != 0 && l.AccountId != null))
             {
                 var net = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
-                lines.Add(Line(line.AccountId.Value, net, false, line.Description ?? purchase.Memo));
+                // What the order's receipt took in was debited then; here it clears the account the receipt credited.
+                var cleared = purchase.ClearingAccountId == null ? 0 : ReceiveItemEventService.Share(net, line.Received, Math.Abs(line.Quantity));
+                if (net != cleared)
+                {
+                    lines.Add(Line(line.AccountId.Value, net - cleared, false, line.Description ?? purchase.Memo));
+                }
+                if (cleared != 0)
+                {
+                    lines.Add(Line(purchase.ClearingAccountId.Value, cleared, false, line.Description ?? purchase.Memo));
+                }
                 var paid = taxCodes.FirstOrDefault(t => t.Id == line.TaxCodeId)?.PaidAccountId;
                 if (line.TaxAmount != 0 && paid != null)
                 {

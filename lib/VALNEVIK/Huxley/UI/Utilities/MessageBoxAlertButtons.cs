@@ -19,6 +19,8 @@ namespace VALNEVIK.Huxley.UI.Utilities
         ButtonOne,
         YesCancel,
         Retry,
+        ContinueAbort,
+        LearnMoreCancelClose,
         OkOnly = OK
     }
 }

@@ -9,9 +9,13 @@ namespace VALNEVIK.Huxley.Utilities.OAuth
             Scope = scope;
         }
 
+        public static IOAuthSettings CompanyFile { get; } = new OAuthSettings(OAuthResource.CompanyFile, "companyfile");
+
         public static IOAuthSettings BankFeed { get; } = new OAuthSettings(OAuthResource.BankFeed, "bankfeeds");
 
         public static IOAuthSettings MSuperLogin { get; } = new OAuthSettings(OAuthResource.MSuperService, "msuper");
+
+        public static IOAuthSettings MSuperAuthorisation { get; } = new OAuthSettings(OAuthResource.MSuperAuthorisationService, "msuper");
 
         public OAuthResource Resource { get; }
 

@@ -307,6 +307,8 @@ namespace VALNEVIK.Huxley.UI.API.Base
         PayRefundRecap,
         PaySuperannuationRecap,
         PurchaseEventRecap,
+        PurchaseOrderRecap,
+        PurchaseOrderReceiveItemRecap,
         ReceiveMoneyRecap,
         ReceiveRefundRecap,
         RecordJournalRecap,
@@ -363,6 +365,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         ETPBenefitType,
         SuperannuationFundDetail,
         EmployeeReviewAndComplete,
+        MigrateMyoFile,
+        TaxInformation,
+        PrintInvoicesAdvancedFilters,
         None = NONE,
     }
 }
