@@ -195,6 +195,21 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddActivationAnswers(buttons, activation, later);
             }
+            if (controller is UI.Controllers.Integration.OutlookSync.OutlookSynchronisationSettingsController outlookSettings)
+            {
+                // Each setting shown is written back and kept, then the synchronisation opens for the kind of card the settings were opened for.
+                AddButton(buttons, "Synchronise", () => Perform(() =>
+                {
+                    outlookSettings.UserSettings1 = outlookSettings.UserSettings1;
+                    outlookSettings.UserSettings2 = outlookSettings.UserSettings2;
+                    outlookSettings.UserSettings3 = outlookSettings.UserSettings3;
+                    outlookSettings.UserSettings4 = outlookSettings.UserSettings4;
+                    if (outlookSettings.SaveSettings())
+                    {
+                        controller.Context.Presenter.ShowUIView(UIViewType.OutlookSynchronisation, controller.EntInfo);
+                    }
+                }));
+            }
             if (controller is UI.Controllers.Integration.OutlookSync.OutlookSynchronisationController outlookSync)
             {
                 AddButton(buttons, "Synchronise", () => Perform(() => { OutlookSynchronisationRun.Run(outlookSync); RefreshData(); }));

@@ -34,6 +34,7 @@ namespace VALNEVIK.Huxley.MsOffice.Integration.ExOutlook
             var contacts = Read(contact.File);
             contacts.RemoveAll(c => c.EntryID == contact.EntryID);
             contacts.Add(contact);
+            Directory.CreateDirectory(Path.GetDirectoryName(contact.File));
             File.WriteAllText(contact.File, JsonConvert.SerializeObject(contacts, Formatting.Indented));
         }
     }

@@ -20,7 +20,6 @@ namespace VALNEVIK.Huxley.MsOffice.Integration.ExOutlook
         private ExMAPIFolder(string path)
         {
             _path = path;
-            Directory.CreateDirectory(path);
         }
 
         public string Name => Path.GetFileName(_path);
@@ -29,6 +28,6 @@ namespace VALNEVIK.Huxley.MsOffice.Integration.ExOutlook
 
         public IExMAPIFolder GetFolder(string name) => Directory.Exists(Path.Combine(_path, name)) ? new ExMAPIFolder(Path.Combine(_path, name)) : null;
 
-        public IExMAPIFolder AddFolder(string name) => new ExMAPIFolder(Path.Combine(_path, name));
+        public IExMAPIFolder AddFolder(string name) => new ExMAPIFolder(Directory.CreateDirectory(Path.Combine(_path, name)).FullName);
     }
 }

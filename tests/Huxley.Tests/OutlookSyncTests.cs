@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.App;
@@ -46,6 +47,9 @@ namespace Huxley.Tests
             return sync;
         }
 
+        private static void Click(OpenCompanyFile file, UIViewType viewType) =>
+            ((Form)file.Presenter.GetOpenFormOfType(viewType)).Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).Single(b => b.Text == "Synchronise").PerformClick();
+
         private static List<IExContactItem> Customers() => new ExMAPIFolder().GetFolder("Customers").Items.ToList();
 
         [Fact]
@@ -53,7 +57,13 @@ namespace Huxley.Tests
         {
             using (var file = FileWithCustomer())
             {
-                Assert.Equal(1, Synchronise(file, SyncUpdateRules.AtoO).TotalCardsAdded);
+                file.Window.Show();
+                file.Open<OutlookSynchronisationSettingsController>(UIViewType.OutlookSyncSettings, new EntityInfo(null, null, new object[] { null, CardType.Customer }));
+                Click(file, UIViewType.OutlookSyncSettings);
+                var sync = (OutlookSynchronisationController)((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.OutlookSynchronisation)).Controller;
+                sync.IsImport = false;
+                Click(file, UIViewType.OutlookSynchronisation);
+                Assert.Equal(1, sync.TotalCardsAdded);
                 var contact = Customers().Single();
                 Assert.Equal(new[] { "Smith", "Jo", "CUS001", "Perth", "555 1000" }, new[] { contact.LastName, contact.FirstName, contact.User1, contact.BusinessAddressCity, contact.BusinessTelephoneNumber });
                 Assert.EndsWith("Pays late", contact.Body);
