@@ -151,6 +151,8 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InitialiseUIBankRegisterData(null);
                 register.ViewController.UseWorker = false;
             }
+            // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
+            var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             // An advanced filters screen edits the filter of the print screen that opened it.
@@ -228,11 +230,8 @@ namespace VALNEVIK.Huxley.App.Views
                 // The sale's or purchase's credit terms, changed in place.
                 AddButton(buttons, "Terms", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.CreditTerms, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord))));
             }
-            foreach (var filter in type.GetProperties().Where(p => AdvancedFilters.ContainsKey(p.PropertyType) && !AdvancedFilters.ContainsValue(viewType)))
+            foreach (var filter in advancedFilters)
             {
-                // A print screen lists by the filter it makes on first reading it, so it lists again once the view has read it.
-                filter.GetValue(controller);
-                type.GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(controller, new object[] { true });
                 AddButton(buttons, "Advanced Filters", () => Perform(() => ShowAdvancedFilters(filter)));
             }
             if (Schedules.ContainsKey(type) && DataRecord != null && !IsReadOnly)
