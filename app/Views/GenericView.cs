@@ -669,7 +669,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// Opens a screen on what this one holds; once it closes, this screen takes back what it
         /// changed (the controller's way, when it offers one) and lists again.
         /// </summary>
-        private void ShowAndTakeBack(UIViewType viewType, EntityInfo entityInfo, Action takeBack)
+        private GenericView ShowAndTakeBack(UIViewType viewType, EntityInfo entityInfo, Action takeBack)
         {
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
             var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
@@ -684,6 +684,7 @@ namespace VALNEVIK.Huxley.App.Views
                     RefreshData();
                 });
             }
+            return view;
         }
 
         /// <summary>The print screen's filter is edited on its advanced filters screen and taken back through the controller's UpdateFilter.</summary>
@@ -713,7 +714,12 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (SelectedItem is IUIObject row && Copies.TryGetValue(((IScheduleList)row.BusinessObject).TemplateType, out var copy))
             {
-                ShowAndTakeBack(copy, new EntityInfo(null, null, EditMode.New, row.BusinessObject), null);
+                var view = ShowAndTakeBack(copy, new EntityInfo(null, null, EditMode.New, row.BusinessObject), null);
+                if (view?.Controller is UI.Controllers.RecurringTransactions.ICreateCopyControllerBase copier)
+                {
+                    // No cards are chosen to copy it to, so it is copied once, keeping its own card.
+                    copier.SelectedCards = new List<IUIObject>();
+                }
             }
         }
 
