@@ -620,12 +620,19 @@ namespace VALNEVIK.Huxley.App
             {
                 view.Result = cancel;
                 var result = view.ShowDialog(owner ?? _mainWindow);
-                return result == DialogResult.OK ? view.Result ?? (object)view.DataRecord ?? view.SelectedItem ?? result : CancelAnswers.ContainsKey(viewType) ? cancel : result;
+                // A record asked for by its business type answers that business object.
+                var record = view.DataRecord != null && view.Controller.EntInfo?.EntityType?.IsInterface == true && !view.Controller.EntInfo.EntityType.IsInstanceOfType(view.DataRecord) && view.Controller.EntInfo.EntityType.IsInstanceOfType(view.DataRecord.BusinessObject) ? view.DataRecord.BusinessObject : view.DataRecord;
+                return result == DialogResult.OK ? view.Result ?? record ?? view.SelectedItem ?? result : CancelAnswers.ContainsKey(viewType) ? cancel : result;
             }
         }
 
         private Form CreateView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context, bool isDialog)
         {
+            if (viewType == UIViewType.ReceivableAnalysis && entityInfo?.Parameters?.FirstOrDefault() is API.Entities.CardType cardType && cardType == API.Entities.CardType.Supplier)
+            {
+                // The analysis of a supplier's card is the payables analysis.
+                return CreateView(UIViewType.AgedPayableAnalysis, entityInfo, refreshMethod, context, isDialog);
+            }
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
             {

@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -128,6 +129,24 @@ namespace Huxley.Tests
             {
                 System.Windows.Forms.Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
+            }
+        }
+    
+        [Fact]
+        public void The_aged_analysis_of_a_card_opens_as_receivables_for_a_customer_and_payables_for_a_supplier()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                database.Save();
+                file.Open<CardDetailController>(UIViewType.Card, new EntityInfo(null, 1, EditMode.Edit, CardType.Customer)).LaunchAgedAnalysis();
+                Assert.IsType<AgedReceivableAnalysisController>(((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.ReceivableAnalysis)).Controller);
+                file.Presenter.CloseAllFormsExcept();
+                file.Open<CardDetailController>(UIViewType.Card, new EntityInfo(null, 2, EditMode.Edit, CardType.Supplier)).LaunchAgedAnalysis();
+                Assert.IsType<AgedPayableAnalysisController>(((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.AgedPayableAnalysis)).Controller);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base.Command
         public override void Execute()
         {
             // Until Execute(int) has been called, _entInfo is null.
-            Presenter.ShowUIView(UIViewType.AgedPayableAnalysis, _entInfo);
+            Presenter.ShowUIView(UIViewType.ReceivableAnalysis, _entInfo);
         }
 
         #endregion
