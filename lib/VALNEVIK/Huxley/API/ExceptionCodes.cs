@@ -116,6 +116,7 @@ namespace VALNEVIK.Huxley.API
         LegacyCompanyFileUnreadable,
         Huxley_Security_Authentication_MSuperAuthenticationErrorGeneral,
         Huxley_Tramline_UnhandledSystemError,
+        TransactionRowNotFound,
         OutlookDialogIsOpen = Snt_OutlookDialogOpen,
     }
 }

@@ -42,7 +42,7 @@ namespace VALNEVIK.Huxley.Data
         public IPaymentDetails RefundDetails { get; set; } = new CardPaymentDetails();
         public ICustomerSellingDetails SellingDetails { get; set; } = new CustomerSellingDetails();
         public ISupplierBuyingDetails BuyingDetails { get; set; } = new SupplierBuyingDetails();
-        public IDictionary<int, IPayAllocation> PayAllocations { get; set; } = new Dictionary<int, IPayAllocation>();
+        public IDictionary<int, IEmployeePayAllocation> PayAllocations { get; set; } = new Dictionary<int, IEmployeePayAllocation>();
         public PayMethod PaymentMethod { get; set; }
         public Guid Uid { get; set; } = Guid.NewGuid();
         public IList<int> Tags { get; set; } = new List<int>();

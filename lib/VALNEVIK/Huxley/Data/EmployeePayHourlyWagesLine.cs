@@ -5,7 +5,7 @@ using VALNEVIK.Huxley.API.Entities.PayrollAU;
 namespace VALNEVIK.Huxley.Data
 {
     /// <summary>An hourly wages line of a pay; leave paid by it is taken from the entitlement it names (none: the entitlements linked to its category).</summary>
-    public class EmployeePayHourlyWagesLine : EmployeePayLine, IEmployeePaymentTemplateHourlyWagesLine
+    public class EmployeePayHourlyWagesLine : EmployeePayLine, IEmployeePaymentEventHourlyWagesLine
     {
         [JsonIgnore]
         public int HourlyWagesPayrollCategoryId

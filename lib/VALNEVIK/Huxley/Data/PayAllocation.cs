@@ -3,7 +3,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.Data
 {
-    public class PayAllocation : IPayAllocation
+    public class PayAllocation : IEmployeePayAllocation
     {
         public decimal AllocationAmount { get; set; }
         public AllocationType AllocationType { get; set; }

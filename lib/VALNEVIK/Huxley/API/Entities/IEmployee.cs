@@ -4,8 +4,8 @@ namespace VALNEVIK.Huxley.API.Entities
 {
     public interface IEmployee : ICard
     {
-        IDictionary<int, IPayAllocation> PayAllocations { get; }
-        PayMethod PaymentMethod { get; }
+        IDictionary<int, IEmployeePayAllocation> PayAllocations { get; }
+        PayMethod PaymentMethod { get; set; }
         VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; }
     }
 }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.Entities
         DebitTransfer,
         ElectronicPayment = DebitTransfer,
         Electronic = DebitTransfer,
-        DirectDeposit = DebitTransfer
+        DirectDeposit = DebitTransfer,
+        SplitOrManual = DebitTransfer
     }
 }

@@ -42,6 +42,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new Address();
         }
 
+        public IEmployeePayAllocation GetNewEmployeePayAllocation()
+        {
+            return new PayAllocation();
+        }
+
         public ICustomer GetNewCustomer()
         {
             return new Card { Type = CardType.Customer };

@@ -535,6 +535,8 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string NumberOfAllocationAccounts_Many => "Many accounts";
         public static string NumberOfAllocationAccounts_One => "One account";
         public static string NumberOfAllocationAccounts_Percentage => "Percentage";
+        public static string NumberOfAllocationAccounts_Three => "Three accounts";
+        public static string NumberOfAllocationAccounts_Two => "Two accounts";
         public static string OAuthLogin_CantLoadPasswordResetUrl => "The page for resetting your password could not be opened.";
         public static string OauthLogin_InvalidUserCredentials => "The email address or password is not right. Check them and try again.";
         public static string OKButtonText => "OK";

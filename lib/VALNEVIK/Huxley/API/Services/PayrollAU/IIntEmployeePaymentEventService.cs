@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 namespace VALNEVIK.Huxley.API.Services.PayrollAU
 {
     /// <summary>The employees' recorded pays, as the payroll screens work with them: numbering, reversing and printing their cheques.</summary>
-    public interface IIntEmployeePaymentEventService : IEmployeePaymentEventService, IEventService<IEmployeePaymentEvent>
+    public interface IIntEmployeePaymentEventService : IEmployeePaymentEventService, IEventService<IEmployeePaymentEvent>, IValidator
     {
         string GetNextReversalEventId();
         string GetNextEventId(int accountId);

@@ -20,7 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         {
             var card = Database.FindById<Card>(employeeId);
             card.PaymentMethod = payMethod;
-            card.PayAllocations = allocations.ToDictionary(a => a.Key, a => (IPayAllocation)new PayAllocation
+            card.PayAllocations = allocations.ToDictionary(a => a.Key, a => (IEmployeePayAllocation)new PayAllocation
             {
                 AllocationAmount = a.Value.AllocationAmount,
                 AllocationType = a.Value.AllocationType,

@@ -32,7 +32,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             _payrollDetails = null;
         }
 
-        public IDictionary<int, IPayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
+        public IDictionary<int, IEmployeePayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
 
         public PayMethod PaymentMethod => ((IEmployee)BusinessObject).PaymentMethod;
 

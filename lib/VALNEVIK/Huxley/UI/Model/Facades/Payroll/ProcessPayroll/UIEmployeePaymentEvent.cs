@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums.Payroll;
@@ -12,6 +13,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll
     public class UIEmployeePaymentEvent : UIEntity<IEmployeePaymentEvent>
     {
         private IEmployee _employee;
+        private List<UIEmployeePaymentEventFinancialLine> _lines;
 
         public UIEmployeePaymentEvent()
         {
@@ -78,6 +80,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll
             _employee = employee as IEmployee;
             OnPropertyChanged(nameof(Employee));
         }
+
+        /// <summary>The pay's lines; a change to one (the jobs it is allocated to) is a change to the pay.</summary>
+        public IList<UIEmployeePaymentEventFinancialLine> Lines => _lines ?? (_lines = ((Data.EmployeePaymentEvent)BusinessObject).Lines.Select(l =>
+        {
+            var line = new UIEmployeePaymentEventFinancialLine(l);
+            line.UIPropertyChanged += ForwardUIPropertyChanged;
+            return line;
+        }).ToList());
 
         public IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations => BusinessObject.EmployeePaymentEventAllocations;
 

@@ -38,5 +38,21 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll
         }
 
         public IBankingDetails BankingDetails => BusinessObject.BankingDetails;
+
+        /// <summary>Takes the split and bank account of another part, and whether it is in use.</summary>
+        public void Clone(UIEmployeePaymentEventAllocation source)
+        {
+            AllocationAmount = source.AllocationAmount;
+            CalculatedAmount = source.CalculatedAmount;
+            AllocationType = source.AllocationType;
+            BankingDetails.AccountName = source.BankingDetails.AccountName;
+            BankingDetails.ABAAccountNumber = source.BankingDetails.ABAAccountNumber;
+            BankingDetails.AccountNumber = source.BankingDetails.AccountNumber;
+            BankingDetails.BankNumber = source.BankingDetails.BankNumber;
+            BankingDetails.Detail1 = source.BankingDetails.Detail1;
+            BankingDetails.Detail2 = source.BankingDetails.Detail2;
+            BankingDetails.Detail3 = source.BankingDetails.Detail3;
+            IsEmpty = source.IsEmpty;
+        }
     }
 }

@@ -1,0 +1,3 @@
+namespace VALNEVIK.Huxley.UI.API.MessageContainer
+{
+}
