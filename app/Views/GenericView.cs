@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.Model.Context;
 using VALNEVIK.Huxley.UI.Model.Facades.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll;
 using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -71,6 +72,14 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Banking.UISpendMoneyHelperObject), UIViewType.SpendMoneyHelperRecap },
         };
 
+        /// <summary>The older pay screen's dialogs, opened on its pay or its line chosen, with the parameters each controller reads (the last: read-only).</summary>
+        private static readonly Dictionary<UIViewType, Func<UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController, UIEmployeePaymentEventFinancialLine, bool, object[]>> PayDialogs = new Dictionary<UIViewType, Func<UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController, UIEmployeePaymentEventFinancialLine, bool, object[]>>
+        {
+            { UIViewType.PayEmployeeBankingDetails, (pay, line, readOnly) => new object[] { pay.SetEmployeePaymentEventAllocations(pay.CreateUiEmployeePaymentEventAllocations(pay.DataRecord.EmployeePaymentEventAllocations)), new UIAmount(pay.DataRecord.Amount ?? 0), pay.DataRecord.Employee.Id, pay.DataRecord.EmployeeName, readOnly } },
+            { UIViewType.PayEmployeeJobSelection, (pay, line, readOnly) => new object[] { line, readOnly, pay.InReversalMode } },
+            { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
+        };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -113,6 +122,10 @@ namespace VALNEVIK.Huxley.App.Views
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
             }
+            if (controller is UI.Controllers.Payroll.JobSelectionController jobs && jobs.SelectedLine is UIEmployeePaymentEventFinancialLine jobsLine)
+            {
+                jobsLine.ShowAllocations(jobs.DataList);
+            }
             if (list != null)
             {
                 _grid = CreateGrid(list);
@@ -126,6 +139,7 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(CreateFields(DataRecord));
                 // Lines the controller offers beside its record (such as the unpaid super to pay) show under its fields, ticked in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                lines = lines ?? (DataRecord as UIEmployeePaymentEvent)?.Lines;
                 if (lines != null)
                 {
                     _grid = CreateGrid((IList)lines);
@@ -228,6 +242,21 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 download.DownloadCompleted += () => Answer(UI.Controllers.Sync.CheckoutFault.Success);
                 download.DownloadFailed += fault => Answer(fault);
+            }
+            if (controller is UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController pay)
+            {
+                foreach (var dialog in PayDialogs)
+                {
+                    AddButton(buttons, SplitWords(dialog.Key.ToString().Substring("PayEmployee".Length)), () => Perform(() =>
+                    {
+                        // The pay takes the split across bank accounts back as recorded in its dialog; jobs and leave are edited on the line itself.
+                        var split = controller.Context.Presenter.ShowUIViewDialog(dialog.Key, new EntityInfo(null, null, EditMode.Edit, dialog.Value(pay, SelectedItem as UIEmployeePaymentEventFinancialLine, IsReadOnly))) as UIEmployeePaymentEventAllocations;
+                        if (split != null)
+                        {
+                            pay.UpdateEmployeePaymentEventAllocations(split);
+                        }
+                    }));
+                }
             }
             Controls.Add(buttons);
         }

@@ -612,6 +612,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string PayMethod_Cash => "Cash";
         public static string PayMethod_Cheque => "Cheque";
         public static string PayMethod_DebitTransfer => "Electronic";
+        public static string PayMethod_ElectronicPayment => "Electronic";
         public static string PayrollPayEmployee_VoidPayCheque => "Changing this pay will void the paycheque already printed. Do you want to go on?";
         public static string PayRunLeaveInAdvance_PeriodRequired => "Enter at least one pay period of leave to pay in advance.";
         public static string PayRunLeaveInAdvance_StandardPeriodNegative => "The standard pay periods can't be fewer than zero.";

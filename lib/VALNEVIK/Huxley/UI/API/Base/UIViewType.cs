@@ -368,6 +368,9 @@ namespace VALNEVIK.Huxley.UI.API.Base
         MigrateMyoFile,
         TaxInformation,
         PrintInvoicesAdvancedFilters,
+        PayEmployeeJobSelection,
+        PayEmployeeBankingDetails,
+        PayEmployeeLeaveTrackingInfo,
         None = NONE,
     }
 }
