@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
@@ -72,6 +73,51 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Banking.UISpendMoneyHelperObject), UIViewType.SpendMoneyHelperRecap },
         };
 
+        /// <summary>The advanced filters screen of each print screen's filter, found by the type of the filter it holds.</summary>
+        private static readonly Dictionary<Type, UIViewType> AdvancedFilters = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Model.Facades.Banking.UIPrintAdvicesEmailFilter), UIViewType.PrintAdvicesAdvancedFilters },
+            { typeof(UI.Model.Facades.Banking.UIPrintAdvicesFilter), UIViewType.PrintAdvicesPrintAdvancedFilters },
+            { typeof(UI.Model.Facades.Banking.UIPrintChequesFilter), UIViewType.PrintingChequesAdvancedFilters },
+            { typeof(UI.Model.Facades.Payroll.UIPrintEmailPaySlipsFilter), UIViewType.PrintPaySlipsAdvancedFilters },
+            { typeof(UI.Model.Facades.Payroll.UIPrintSuperChoiceFilter), UIViewType.PrintSuperannuationChoiceAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintInvoicesFilter), UIViewType.PrintInvoicesAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintPurchasesFilter), UIViewType.PrintPurchasesAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintReceiptsFilter), UIViewType.PrintReceiptsAdvancedFilters },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintStatementsFilter), UIViewType.PrintStatementsAdvancedFilters },
+        };
+
+        /// <summary>The schedule screen that saves each transaction screen's record as recurring, and the entity it schedules.</summary>
+        private static readonly Dictionary<Type, (UIViewType View, Type Entity)> Schedules = new Dictionary<Type, (UIViewType, Type)>
+        {
+            { typeof(UI.Controllers.Accounts.TransferMoneyController), (UIViewType.RecurringTransactionScheduleTransferMoney, typeof(API.Entities.ITransferMoneyEvent)) },
+            { typeof(UI.Controllers.Banking.ReceiveMoneyController), (UIViewType.RecurringTransactionScheduleCashReceiptEvent, typeof(API.Entities.ICashReceiptEvent)) },
+            { typeof(UI.Controllers.Banking.SpendMoneyController), (UIViewType.RecurringTransactionScheduleCashPaymentEvent, typeof(API.Entities.ICashPaymentEvent)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesBillController), (UIViewType.RecurringTransactionSchedulePurchaseEvent, typeof(API.Entities.IPurchaseEvent)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesOrderController), (UIViewType.RecurringTransactionSchedulePurchaseOrder, typeof(API.Entities.IPurchaseOrder)) },
+            { typeof(UI.Controllers.Purchases.EnterPurchasesQuoteController), (UIViewType.RecurringTransactionSchedulePurchaseQuote, typeof(API.Entities.IPurchaseQuote)) },
+            { typeof(UI.Controllers.RecordJournal.RecordJournalController), (UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, typeof(API.Entities.IGeneralAccountingEvent)) },
+            { typeof(UI.Controllers.Sales.EnterSalesInvoiceController), (UIViewType.RecurringTransactionScheduleSaleEvent, typeof(API.Entities.ISaleEvent)) },
+            { typeof(UI.Controllers.Sales.EnterSalesOrderController), (UIViewType.RecurringTransactionScheduleSaleOrder, typeof(API.Entities.ISaleOrder)) },
+            { typeof(UI.Controllers.Sales.EnterSalesQuoteController), (UIViewType.RecurringTransactionScheduleSaleQuote, typeof(API.Entities.ISaleQuote)) },
+        };
+
+        /// <summary>The screen that copies a recurring transaction of each kind.</summary>
+        private static readonly Dictionary<TemplateType, UIViewType> Copies = new Dictionary<TemplateType, UIViewType>
+        {
+            { TemplateType.JournalTransactionTransaction, UIViewType.CreateCopyGeneralAccounting },
+            { TemplateType.PurchaseBillSubTransaction, UIViewType.CreateCopyPurchase },
+            { TemplateType.PurchaseOrderSubTransaction, UIViewType.CreateCopyPurchaseOrder },
+            { TemplateType.PurchaseQuoteSubTransaction, UIViewType.CreateCopyPurchaseQuote },
+            { TemplateType.ReceiveMoneyAccountTransaction, UIViewType.CreateCopyCashReceipt },
+            { TemplateType.SaleInvoiceSubTransaction, UIViewType.CreateCopySale },
+            { TemplateType.SaleOrderSubTransaction, UIViewType.CreateCopySaleOrder },
+            { TemplateType.SaleQuoteSubTransaction, UIViewType.CreateCopySaleQuote },
+            { TemplateType.SpendMoneyAccountTransaction, UIViewType.CreateCopyCashPayment },
+            { TemplateType.TransferMoneyEvent, UIViewType.CreateCopyTransferMoney },
+            { TemplateType.TransferMoneyTransaction, UIViewType.CreateCopyTransferMoney },
+        };
+
         /// <summary>The older pay screen's dialogs, opened on its pay or its line chosen, with the parameters each controller reads (the last: read-only).</summary>
         private static readonly Dictionary<UIViewType, Func<UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController, UIEmployeePaymentEventFinancialLine, bool, object[]>> PayDialogs = new Dictionary<UIViewType, Func<UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController, UIEmployeePaymentEventFinancialLine, bool, object[]>>
         {
@@ -114,9 +160,12 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InitialiseUIBankRegisterData(null);
                 register.ViewController.UseWorker = false;
             }
+            // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
+            var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
-            DataRecord = list == null ? ReadProperty("DataRecord") as IUIObject : null;
+            // An advanced filters screen edits the filter of the print screen that opened it.
+            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
@@ -190,6 +239,23 @@ namespace VALNEVIK.Huxley.App.Views
                 // The tax of the record's lines, per tax code; editable while the record is.
                 AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
             }
+            if (DataRecord is UI.Model.Interfaces.IUICreditTerms)
+            {
+                // The sale's or purchase's credit terms, changed in place.
+                AddButton(buttons, "Terms", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.CreditTerms, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord))));
+            }
+            foreach (var filter in advancedFilters)
+            {
+                AddButton(buttons, "Advanced Filters", () => Perform(() => ShowAdvancedFilters(filter)));
+            }
+            if (Schedules.ContainsKey(type) && DataRecord != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Save as Recurring", () => Perform(SaveAsRecurring));
+            }
+            if (controller is UI.Controllers.RecurringTransactions.RecurringTransactionsController)
+            {
+                AddButton(buttons, "Create Copy", () => Perform(CreateCopy));
+            }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
@@ -249,11 +315,12 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     AddButton(buttons, SplitWords(dialog.Key.ToString().Substring("PayEmployee".Length)), () => Perform(() =>
                     {
-                        // The pay takes the split across bank accounts back as recorded in its dialog; jobs and leave are edited on the line itself.
-                        var split = controller.Context.Presenter.ShowUIViewDialog(dialog.Key, new EntityInfo(null, null, EditMode.Edit, dialog.Value(pay, SelectedItem as UIEmployeePaymentEventFinancialLine, IsReadOnly))) as UIEmployeePaymentEventAllocations;
-                        if (split != null)
+                        controller.Context.Presenter.ShowUIView(dialog.Key, new EntityInfo(null, null, EditMode.Edit, dialog.Value(pay, SelectedItem as UIEmployeePaymentEventFinancialLine, IsReadOnly)));
+                        var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == dialog.Key);
+                        if (view != null)
                         {
-                            pay.UpdateEmployeePaymentEventAllocations(split);
+                            // The pay takes back the split across bank accounts recorded in its dialog; jobs and leave are edited on the line itself.
+                            view.FormClosed += (sender, e) => Perform(() => { if (view.DialogResult == DialogResult.OK && view.DataRecord is UIEmployeePaymentEventAllocations split) pay.UpdateEmployeePaymentEventAllocations(split); });
                         }
                     }));
                 }
@@ -626,6 +693,64 @@ namespace VALNEVIK.Huxley.App.Views
                 : discounts != null ? new[] { record, null, Controller.GetType().GetMethod("CreateFinanceChargeEvent").Invoke(Controller, null), discounts.Invoke(Controller, null) }
                 : new object[] { record };
             Controller.Context.Presenter.ShowUIView(recap, new EntityInfo(record.GetType(), null, EditMode.Preview, parameters));
+        }
+
+        /// <summary>
+        /// Opens a screen on what this one holds; once it closes, this screen takes back what it
+        /// changed (the controller's way, when it offers one) and lists again.
+        /// </summary>
+        private GenericView ShowAndTakeBack(UIViewType viewType, EntityInfo entityInfo, Action takeBack)
+        {
+            Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
+            if (view != null)
+            {
+                view.FormClosed += (sender, e) => Perform(() =>
+                {
+                    takeBack?.Invoke();
+                    Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+                    // A controller that dropped its list on the change (told of the save) lists anew into another.
+                    _grid.DataSource = ReadProperty("DataList");
+                    RefreshData();
+                });
+            }
+            return view;
+        }
+
+        /// <summary>The print screen's filter is edited on its advanced filters screen and taken back through the controller's UpdateFilter.</summary>
+        private void ShowAdvancedFilters(PropertyInfo property)
+        {
+            var filter = property.GetValue(Controller);
+            var update = Controller.GetType().GetMethod("UpdateFilter", new[] { property.PropertyType });
+            ShowAndTakeBack(AdvancedFilters[property.PropertyType], new EntityInfo(property.PropertyType, null, EditMode.Edit, filter), () => update?.Invoke(Controller, new[] { filter }));
+        }
+
+        /// <summary>The record on screen becomes a recurring transaction on its schedule screen, once it is valid as a template.</summary>
+        private void SaveAsRecurring()
+        {
+            var errors = (Controller.GetType().GetMethod("GetTemplateValidationResults", Type.EmptyTypes)?.Invoke(Controller, null) as IEnumerable<API.Core.Validation.IValidationResult>)?
+                .Where(r => r.Severity == API.Core.Validation.Severity.Error).ToList();
+            if (errors?.Count > 0)
+            {
+                _alert.Show(MessageBoxAlertType.Error, string.Join(Environment.NewLine, errors.Select(r => r.Message)), Text);
+                return;
+            }
+            var schedule = Schedules[Controller.GetType()];
+            Controller.Context.Presenter.ShowUIView(schedule.View, new EntityInfo(schedule.Entity, null, EditMode.New, null, DataRecord.BusinessObject, null));
+        }
+
+        /// <summary>The recurring transaction chosen is copied on the copy screen of its kind; the list then shows the copy.</summary>
+        private void CreateCopy()
+        {
+            if (SelectedItem is IUIObject row && Copies.TryGetValue(((IScheduleList)row.BusinessObject).TemplateType, out var copy))
+            {
+                var view = ShowAndTakeBack(copy, new EntityInfo(null, null, EditMode.New, row.BusinessObject), null);
+                if (view?.Controller is UI.Controllers.RecurringTransactions.ICreateCopyControllerBase copier)
+                {
+                    // No cards are chosen to copy it to, so it is copied once, keeping its own card.
+                    copier.SelectedCards = new List<IUIObject>();
+                }
+            }
         }
 
         private void Delete()

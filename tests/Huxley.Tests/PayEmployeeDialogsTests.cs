@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -14,11 +15,13 @@ using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Huxley.Tests
 {
     /// <summary>The older pay employee screen's dialogs, opened on a recorded pay or its line as its view opens them.</summary>
+    [Collection("Company file")]
     public class PayEmployeeDialogsTests
     {
         /// <summary>A recorded pay of 1000 hourly wages (8 hours) less 100 tax, paid from a bank account to Jo Smith; jobs 2 (hidden) and 3.</summary>
@@ -179,6 +182,50 @@ namespace Huxley.Tests
                 var noLine = new LeaveTrackingInfoController();
                 noLine.InitializeController(VALNEVIK.Huxley.App.UIContextFactory.ForController(file.Context(), noLine.GetType()), new EntityInfo(null, null, EditMode.Edit, Pay(file).DataRecord, Pay(file).DataRecord.Lines[1], true));
                 Assert.Equal(ExceptionCodes.TransactionRowNotFound, Assert.Throws<HuxleyApplicationException>(() => noLine.GetDataObject()).ExceptionCode);
+            }
+        }
+    
+        private static void Press(OpenCompanyFile file, UIViewType viewType, string text)
+        {
+            var view = (GenericView)file.Presenter.GetOpenFormOfType(viewType);
+            Buttons(view).Single(b => b.Text == text).PerformClick();
+        }
+
+        private static IEnumerable<Button> Buttons(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
+        }
+
+        [Fact]
+        public void The_pay_screen_opens_each_dialog_on_its_pay_or_its_line_chosen_and_records_what_they_changed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                RecordedPay(file);
+                var pay = Pay(file);
+
+                Press(file, UIViewType.PayEmployees, "Leave Tracking Info");
+                var leave = (LeaveTrackingInfoController)((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.PayEmployeeLeaveTrackingInfo)).Controller;
+                leave.DataRecord.StartDate = leave.DataRecord.EndDate = DateTime.Today;
+                Press(file, UIViewType.PayEmployeeLeaveTrackingInfo, "Record");
+
+                Press(file, UIViewType.PayEmployees, "Job Selection");
+                var jobs = (JobSelectionController)((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.PayEmployeeJobSelection)).Controller;
+                jobs.DataList.Single().Checked = true;
+
+                Press(file, UIViewType.PayEmployees, "Banking Details");
+                var banking = (BankingDetailsController)((GenericView)file.Presenter.GetOpenFormOfType(UIViewType.PayEmployeeBankingDetails)).Controller;
+                banking.UpdateThisPaymentAllocation(banking.DataRecord.PaymentAllocation1);
+                banking.DataRecord.PaymentAllocation1.BankingDetails.AccountNumber = "1234";
+                Press(file, UIViewType.PayEmployeeBankingDetails, "Record");
+                Assert.Null(file.Presenter.GetOpenFormOfType(UIViewType.PayEmployeeBankingDetails));
+                Press(file, UIViewType.PayEmployees, "Record");
+
+                file.Reopen();
+                var stored = Stored(file);
+                Assert.Equal(new object[] { DateTime.Today, 3, "1234" }, new object[] { ((EmployeePayHourlyWagesLine)stored.Lines[0]).EndDate, stored.Lines[0].JobAllocationList.Single().JobId, stored.EmployeePaymentEventAllocations[1].BankingDetails.AccountNumber });
             }
         }
     }

@@ -17,11 +17,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll
         {
         }
 
-        public int JobNumber => BusinessObject.Id;
+        /// <summary>The job's id; a row the grid makes up for a new entry has no job.</summary>
+        public int JobNumber => BusinessObject?.Id ?? 0;
 
-        public string Identifier => BusinessObject.Identifier;
+        public string Identifier => BusinessObject?.Identifier;
 
-        public string Name => BusinessObject.Name;
+        public string Name => BusinessObject?.Name;
 
         public bool Checked
         {
