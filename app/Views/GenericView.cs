@@ -325,7 +325,117 @@ namespace VALNEVIK.Huxley.App.Views
                     }));
                 }
             }
+            if (controller is UI.Controllers.Banking.ReconcileAccountsController reconcile && reconcile.GetFirstBankOrCreditCardAccount(UI.API.Enums.AccountListType.All) != null)
+            {
+                _grid = ShowReconcile(buttons, reconcile);
+            }
+            if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
+            {
+                AddButton(buttons, "Match Transaction", () => Perform(() => MatchStatementLine(unmatched)));
+            }
+            if (controller is UI.Controllers.Banking.MatchTransactionController)
+            {
+                AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
+            }
             Controls.Add(buttons);
+        }
+
+        /// <summary>
+        /// The reconciliation shows its header (account, statement date and statement balance, entered here)
+        /// over the account's lines to the statement date, ticked in place; a change of account or date keeps
+        /// the ticks and lists the lines anew, as do reconciling, undoing, adjustments and a statement.
+        /// </summary>
+        private DataGridView ShowReconcile(FlowLayoutPanel buttons, UI.Controllers.Banking.ReconcileAccountsController reconcile)
+        {
+            Controls.Remove(_propertyGrid);
+            reconcile.CalculateReconcileAccountHeader(true, null);
+            var header = reconcile.ReconcileAccountHeader;
+            header.BankStatementDate = header.BankStatementDate ?? Utilities.DateUtility.TodayForClient();
+            reconcile.DataList = reconcile.DataList ?? new UI.Model.Facades.Banking.UIReconcileTransactionJournalLineSummaryList();
+            RefreshReconcile();
+            reconcile.OnWarningsConfirmation += args => args.Proceed = _alert.Show(MessageBoxAlertType.Question, string.Join(Environment.NewLine, args.Warnings.Select(w => w.Message)), Text, MessageBoxAlertButtons.YesNo) == DialogResult.Yes;
+            ((UI.Model.Facades.Base.UIObject)header).ModelPropertyChanged += (sender, e) => { if (e.PropertyName == nameof(header.CanReconcile)) Perform(RefreshReconcile); };
+            var fields = CreateFields(header);
+            Controls.Add(fields);
+            foreach (var choice in fields.Controls[0].Controls.OfType<ComboBox>())
+            {
+                choice.SelectedIndexChanged += (sender, e) => Perform(RefreshReconcile);
+            }
+            var grid = CreateGrid(reconcile.DataList);
+            grid.Dock = DockStyle.Bottom;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            FormClosed += (sender, e) => Perform(reconcile.UpdateJournalLinesClearStatus);
+            AddButton(buttons, "Calculate", () => Perform(() => { reconcile.CalculateReconcileAccountHeader(false, header.NewStatementBalance); RefreshData(); }));
+            AddButton(buttons, "Reconcile", () => Perform(() => { reconcile.Reconcile(header.BankStatementDate.Value); RefreshReconcile(); }));
+            AddButton(buttons, "Undo Reconciliation", () => Perform(() => { reconcile.UndoReconciliation(header.Account); RefreshReconcile(); }));
+            AddButton(buttons, "Bank Adjustments", () => Perform(() => ShowThenRefresh(UIViewType.BankingAndDepositAdjustment, new EntityInfo(new object[] { UIViewType.Reconcile, header }))));
+            AddButton(buttons, "Get Statement", () => Perform(() =>
+            {
+                using (var dialog = new OpenFileDialog { Filter = "Bank statements (*.qif)|*.qif|All files (*.*)|*.*" })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                    {
+                        GetStatement(dialog.FileName);
+                    }
+                }
+            }));
+            return grid;
+        }
+
+        /// <summary>The ticks are kept, the account's lines to the statement date listed anew and the balances worked out.</summary>
+        private void RefreshReconcile()
+        {
+            var reconcile = (UI.Controllers.Banking.ReconcileAccountsController)Controller;
+            reconcile.UpdateJournalLinesClearStatus();
+            reconcile.ResetContainer();
+            reconcile.DataListRefresh(false, reconcile.ReconcileAccountHeader.Account, reconcile.ReconcileAccountHeader.BankStatementDate, null);
+            reconcile.CalculateReconcileAccountHeader(false, null);
+            RefreshData();
+        }
+
+        /// <summary>The reconciliation's statement file clears the lines it matches; the lines it could not match are listed to be matched by hand.</summary>
+        public void GetStatement(string fileName)
+        {
+            var reconcile = (UI.Controllers.Banking.ReconcileAccountsController)Controller;
+            IEnumerable<API.Services.Banking.IStatementImportResult> results = null;
+            var lines = reconcile.ImportStatement(fileName, ref results).ToList();
+            RefreshReconcile();
+            var header = reconcile.ReconcileAccountHeader;
+            ShowThenRefresh(UIViewType.UnmatchedStatementTransactions, new EntityInfo(null, null, EditMode.None, header.Account, lines, header.LastReconciledDate, null, reconcile.IsShowConnectBankFeed));
+        }
+
+        /// <summary>Opens a screen on the reconciliation; once it closes, the reconciliation lists its lines anew.</summary>
+        private void ShowThenRefresh(UIViewType viewType, EntityInfo entityInfo)
+        {
+            Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
+            if (view != null)
+            {
+                view.FormClosed += (sender, e) => Perform(RefreshReconcile);
+            }
+        }
+
+        /// <summary>The statement line chosen is matched on the match screen to a transaction dated up to it, which is cleared; the line leaves the list.</summary>
+        private void MatchStatementLine(UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
+        {
+            if (!(SelectedItem is UI.Model.Facades.Banking.UIBankStatementLine line))
+            {
+                return;
+            }
+            unmatched.SessionStore.SetDateTime(UI.Controllers.Base.StoreKeys.UnmodifiedStatementLineTransactionDate, line.Date);
+            Controller.Context.Presenter.ShowUIView(UIViewType.MatchTransaction, new EntityInfo(null, null, EditMode.None, unmatched.Account, line, null));
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == UIViewType.MatchTransaction);
+            if (view != null)
+            {
+                view.FormClosed += (sender, e) => Perform(() =>
+                {
+                    if (view.Result is UI.Model.Facades.CashTransactions.UIJournalTransactionLine chosen && unmatched.ClearForReconciliation(chosen))
+                    {
+                        unmatched.MatchBankStatementLine(line);
+                        _grid.DataSource = unmatched.BankStatementLinesUnMatchedList;
+                    }
+                });
+            }
         }
 
         /// <summary>
@@ -399,7 +509,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
-        private Control CreateFields(IUIObject record)
+        private Control CreateFields(object record)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
             foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
@@ -499,7 +609,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// A drop-down of the rows the lookup offers, showing the record's value; a choice sets the
         /// property to the row, or to the record the row stands for when the property is of the record's facade.
         /// </summary>
-        private Control CreateChoice(IUIObject record, PropertyInfo property, IBaseLookupController lookup)
+        private Control CreateChoice(object record, PropertyInfo property, IBaseLookupController lookup)
         {
             var rows = ((IEnumerable)lookup.DataList).Cast<IUIObject>().ToList();
             var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300, Enabled = !IsReadOnly };
@@ -507,7 +617,10 @@ namespace VALNEVIK.Huxley.App.Views
             Func<int?> chosen = () => (property.GetValue(record) as IUIObject)?.GetIdentity();
             Action show = () => choice.SelectedIndex = rows.FindIndex(r => r.GetIdentity() == chosen());
             show();
-            record.PropertyChanged += (sender, e) => { if (e.PropertyName == property.Name || string.IsNullOrEmpty(e.PropertyName)) show(); };
+            if (record is System.ComponentModel.INotifyPropertyChanged notifying)
+            {
+                notifying.PropertyChanged += (sender, e) => { if (e.PropertyName == property.Name || string.IsNullOrEmpty(e.PropertyName)) show(); };
+            }
             choice.SelectedIndexChanged += (sender, e) =>
             {
                 var row = (choice.SelectedItem as Choice)?.Row;
