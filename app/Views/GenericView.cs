@@ -677,7 +677,8 @@ namespace VALNEVIK.Huxley.App.Views
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>
                 {
                     filter.SetValue(Controller, choice.SelectedItem);
-                    Controller.GetType().GetMethod("ResetData", Type.EmptyTypes)?.Invoke(Controller, null);
+                    // The list is filled again in place, so the grid bound to it shows the new choice.
+                    Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
                     RefreshData();
                 });
                 panel.Controls.Add(new Label { Text = SplitWords(filter.Name), AutoSize = true, Anchor = AnchorStyles.Left });
