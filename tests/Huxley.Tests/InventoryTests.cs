@@ -180,5 +180,27 @@ namespace Huxley.Tests
                 System.Threading.Thread.Sleep(10);
             }
         }
+
+        [Fact]
+        public void The_item_list_view_lists_the_items_of_the_kind_chosen_in_its_filter()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "B1", ItemName = "Bought", IsBought = true });
+                database.Table<Item>().Add(new Item { Id = 2, ItemNumber = "S1", ItemName = "Sold", IsSold = true });
+                database.Save();
+                file.Window.Show();
+                file.Open<ItemListController>(UIViewType.ItemList);
+                var view = (VALNEVIK.Huxley.App.Views.GenericView)file.Presenter.GetOpenFormOfType(UIViewType.ItemList);
+                var grid = view.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                Func<string[]> rows = () => ((System.Collections.IEnumerable)grid.DataSource).Cast<UIItemSummary>().Select(i => i.ItemNumber).ToArray();
+                for (var i = 0; i < 300 && rows().Length < 2; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                Assert.Equal(new[] { "B1", "S1" }, rows());
+                view.Controls.OfType<System.Windows.Forms.FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<System.Windows.Forms.ComboBox>()).Single().SelectedItem = VALNEVIK.Huxley.Presentation.API.PresentationEntities.ItemType.Sold;
+                for (var i = 0; i < 300 && rows().Length != 1; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                Assert.Equal(new[] { "S1" }, rows());
+            }
+        }
     }
 }

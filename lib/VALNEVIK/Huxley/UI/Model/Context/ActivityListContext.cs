@@ -10,7 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>The session of the activities list: reads the activities as list rows.</summary>
     public class ActivityListContext : UIContext
     {
-        public ActivityListContext(CompanyFileDatabase database, IUIViewPresenter presenter) : base(database, presenter)
+        public ActivityListContext(IUIContext session) : base(session)
         {
         }
 

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>The session of the items list: reads the items with their advanced search criteria.</summary>
     public class ItemListContext : UIContext
     {
-        public ItemListContext(CompanyFileDatabase database, IUIViewPresenter presenter) : base(database, presenter)
+        public ItemListContext(IUIContext session) : base(session)
         {
         }
 
