@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.ToDoList: return new ToDoListContext(session);
                 case UIViewType.ESAPreferences: return new ESASalesContext(session);
                 case UIViewType.AccountsPayableList: return new ToDoListContext(session);
+                case UIViewType.AccountsReceivableList: return new ToDoListContext(session);
                 case UIViewType.ExpiringDiscountsList: return new ToDoListContext(session);
                 case UIViewType.SaleOrdersList: return new ToDoListContext(session);
                 case UIViewType.PurchaseOrdersList: return new ToDoListContext(session);

@@ -160,6 +160,16 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InitialiseUIBankRegisterData(null);
                 register.ViewController.UseWorker = false;
             }
+            if (controller is UI.Controllers.CashTransactions.TransactionJournalController journal)
+            {
+                // The journal lists from the first of this month to today, as its filter starts.
+                journal.JournalFilter = new UI.Controllers.CashTransactions.TransactionJournalFilter();
+            }
+            if (controller is UI.Controllers.InventoryItems.ItemLocationSummaryController locations)
+            {
+                // The locations of the item screen that opens it; none for no item.
+                locations.SetParentController(entityInfo);
+            }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView

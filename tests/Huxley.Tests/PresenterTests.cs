@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.App.Views;
@@ -35,6 +38,7 @@ namespace Huxley.Tests
             { UIViewType.CreateCopySaleQuote, "the recurring transaction to copy, from the recurring transactions list" },
             { UIViewType.CreateCopyTransferMoney, "the recurring transaction to copy, from the recurring transactions list" },
             { UIViewType.CreditTerms, "the sale's or purchase's credit terms, from its screen" },
+            { UIViewType.CustomerReimburse, "the customer's card id, from the sale that reimburses its expenses" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules" },
             { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
             { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
@@ -45,6 +49,8 @@ namespace Huxley.Tests
             { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
             { UIViewType.InProductMessaging, "the product message to show" },
             { UIViewType.InventoryAdjustmentRecap, "the transaction to recap, from its screen" },
+            { UIViewType.InvoiceSummaryList, "the customer (its slip summary or id), as chosen on the time billing customers list" },
+            { UIViewType.JobReimburse, "the customer's card id, from the sale that reimburses its jobs" },
             { UIViewType.JournalTransactions, "the transaction to recap, from the pay superannuation screen" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
             { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
@@ -63,6 +69,7 @@ namespace Huxley.Tests
             { UIViewType.PaymentDetails, "the payment details action" },
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
+            { UIViewType.PayrollJobAllocationForm, "the pay line whose jobs are allocated, from the employee's pay" },
             { UIViewType.ProcessPayroll_PayEmployee, "the pay run, the employee's pay and the reference data (ProcessPayrollArgs), from the employees' pays of the pay run" },
             { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
             { UIViewType.PurchaseOrderRecap, "the transaction to recap, from its screen" },
@@ -139,6 +146,45 @@ namespace Huxley.Tests
         [Fact]
         public void EveryMappedViewTypeOpensItsScreenOnANewCompanyFile()
         {
+            OpenEachMappedScreen((viewType, controller, failures) => { });
+        }
+
+        /// <summary>A list screen opened on a new file loads its list (an empty one) without an error, which its view would only show as an empty list.</summary>
+        [Fact]
+        public void EveryMappedListScreenLoadsItsListOnANewCompanyFile()
+        {
+            OpenEachMappedScreen((viewType, controller, failures) =>
+            {
+                var load = controller.GetType().GetMethod("GetDataObjectList", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (load == null || load.DeclaringType.Namespace == "VALNEVIK.Huxley.UI.Controllers.Base")
+                {
+                    return;
+                }
+                // A list the screen loads in the background is waited for, so the two loads don't read the file at once.
+                FieldInfo worker = null;
+                for (var type = controller.GetType(); type != null && worker == null; type = type.BaseType)
+                {
+                    worker = type.GetField("_backGroundWorker", BindingFlags.Instance | BindingFlags.NonPublic);
+                }
+                for (var waited = 0; (worker?.GetValue(controller) as BackgroundWorker)?.IsBusy == true && waited < 200; waited++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                try
+                {
+                    (load.Invoke(controller, null) as IEnumerable)?.Cast<object>().ToList();
+                }
+                catch (TargetInvocationException ex)
+                {
+                    failures.Add(viewType + ": list failed to load: " + ex.InnerException);
+                }
+            });
+        }
+
+        /// <summary>Opens each mapped screen that needs no parameters through the presenter on a new file, checks it, and fails with what did not open or failed the check.</summary>
+        private static void OpenEachMappedScreen(Action<UIViewType, IController, List<string>> check)
+        {
             var folder = Path.Combine(Path.GetTempPath(), "huxley-" + Guid.NewGuid().ToString("N"));
             var failures = new List<string>();
             var current = UIViewType.None;
@@ -174,6 +220,10 @@ namespace Huxley.Tests
                     if (controller == null || !controller.IsInitialised)
                     {
                         failures.Add(viewType + ": did not open" + string.Concat(alerts.Messages.Select(m => "; " + m)));
+                    }
+                    else
+                    {
+                        check(viewType, controller, failures);
                     }
                     presenter.HideConfirmationMessageOnOpenWindows();
                     presenter.CloseAllFormsExcept();

@@ -15,6 +15,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.CashSale,
             CompanyDefaultFormType.CashSaleLabel,
             CompanyDefaultFormType.CashSalePackingSlip,
+            CompanyDefaultFormType.Cheque,
+            CompanyDefaultFormType.CustomerOrder,
+            CompanyDefaultFormType.EmailedPaySlips,
+            CompanyDefaultFormType.FSMailingLabel,
             CompanyDefaultFormType.InvoiceLabel,
             CompanyDefaultFormType.InvoicePackingSlip,
             CompanyDefaultFormType.LastUsedARDirectInvoicesForm,
@@ -32,10 +36,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             CompanyDefaultFormType.OrderLabel,
             CompanyDefaultFormType.OrderPackingSlip,
             CompanyDefaultFormType.OverDueStatement,
+            CompanyDefaultFormType.PayCheque,
+            CompanyDefaultFormType.PaySlip,
+            CompanyDefaultFormType.PaymentAdviceSuperannuation,
+            CompanyDefaultFormType.PaymentAdviceSuppliers,
+            CompanyDefaultFormType.PaymentAdviceTaxAgencies,
             CompanyDefaultFormType.PrintReceipt,
+            CompanyDefaultFormType.ProductInvoice,
             CompanyDefaultFormType.QuoteLabel,
             CompanyDefaultFormType.Sales_CustomerStatementLayout,
             CompanyDefaultFormType.Sales_StatementLayout,
+            CompanyDefaultFormType.ServiceInvoice,
+            CompanyDefaultFormType.TimeBillingInvoice,
             CompanyDefaultFormType.PurchaseOrderOutstanding,
             CompanyDefaultFormType.PurchaseTobeBilled,
             CompanyDefaultFormType.PurchaseTobeDelivered,
@@ -62,7 +74,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, the sale kinds of the advanced print filters, purchases to print, remittance advices) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, the sale kinds of the advanced print filters, purchases to print, remittance advices, cheques, pay slips, mailing labels) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }
