@@ -186,14 +186,12 @@ namespace VALNEVIK.Huxley.App.Views
             else if (DataRecord != null)
             {
                 Controls.Add(CreateFields(DataRecord));
-                // Lines the controller offers beside its record (such as the unpaid super to pay) show under its fields, ticked in place.
+                // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
-                lines = lines ?? (DataRecord as UIEmployeePaymentEvent)?.Lines;
+                lines = lines ?? LinesProperty(DataRecord.GetType())?.GetValue(DataRecord);
                 if (lines != null)
                 {
-                    _grid = CreateGrid((IList)lines);
-                    _grid.Dock = DockStyle.Bottom;
-                    _grid.CurrentCellDirtyStateChanged += (sender, e) => _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                    _grid = CreateLinesGrid((IList)lines);
                 }
             }
             else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
@@ -396,6 +394,101 @@ namespace VALNEVIK.Huxley.App.Views
             };
             Controls.Add(grid);
             return grid;
+        }
+
+        /// <summary>The record's lines: its Lines, or else its first list of UI model lines.</summary>
+        private static PropertyInfo LinesProperty(Type recordType)
+        {
+            var lists = recordType.GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p) && p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
+                .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(i.GetGenericArguments()[0]))).ToList();
+            return lists.FirstOrDefault(p => p.Name == "Lines") ?? lists.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// A grid of lines under the record's fields, edited in place, with buttons that add a line
+        /// (the list's AddNew) and delete the line chosen where the list allows; a line's
+        /// lookup-typed column is a drop-down of the lookup's rows.
+        /// </summary>
+        private DataGridView CreateLinesGrid(IList lines)
+        {
+            // Lines added in the grid read the file as the record's lines do.
+            (lines as IUIModelList)?.SetContext(Controller.Context);
+            var grid = CreateGrid(lines);
+            var bindingList = lines as System.ComponentModel.IBindingList;
+            grid.Dock = DockStyle.Bottom;
+            grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
+            if (!IsReadOnly && bindingList?.AllowNew == true)
+            {
+                AddButton(buttons, "Add Line", () => Perform(() =>
+                {
+                    var line = bindingList.AddNew();
+                    (lines as System.ComponentModel.ICancelAddNew)?.EndNew(lines.IndexOf(line));
+                    grid.CurrentCell = grid.Rows[lines.IndexOf(line)].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                }));
+            }
+            if (grid.AllowUserToDeleteRows)
+            {
+                AddButton(buttons, "Delete Line", () => Perform(() => lines.Remove(grid.CurrentRow?.DataBoundItem)));
+            }
+            if (buttons.Controls.Count > 0)
+            {
+                Controls.Add(buttons);
+            }
+            foreach (var property in ListBindingHelper.GetListItemType(lines).GetProperties().Where(p => p.GetSetMethod() != null && IsModelProperty(p)))
+            {
+                var rowType = LookupRowType(property);
+                if (rowType != null && LookupFor(rowType) != null)
+                {
+                    AddChoiceColumn(grid, property, LookupFor(rowType));
+                }
+            }
+            return grid;
+        }
+
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId), the rows of the lookup of records of that name.</summary>
+        private static Type LookupRowType(PropertyInfo property)
+        {
+            if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
+            {
+                return property.PropertyType;
+            }
+            var isId = property.Name.EndsWith("Id") && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int);
+            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + property.Name.Substring(0, property.Name.Length - 2))?[2] : null;
+        }
+
+        /// <summary>
+        /// A drop-down column of the rows the lookup offers in place of the line's own column; a choice
+        /// sets the line's property to the row's record (or its id), as the record's drop-downs do.
+        /// </summary>
+        private void AddChoiceColumn(DataGridView grid, PropertyInfo property, IBaseLookupController lookup)
+        {
+            var choices = ((IEnumerable)lookup.DataList).Cast<IUIObject>().Select(r => new Choice(r)).ToList();
+            var column = new DataGridViewComboBoxColumn { Name = property.Name, HeaderText = SplitWords(Regex.Replace(property.Name, "Id$", "")), ReadOnly = IsReadOnly };
+            column.Items.AddRange(choices.Select(c => (object)c.ToString()).ToArray());
+            grid.Columns.Add(column);
+            Func<object, int?> chosen = line => property.GetValue(line) as int? ?? (property.GetValue(line) as IUIObject)?.GetIdentity();
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (DataGridViewColumn own in grid.Columns)
+                {
+                    own.Visible &= own.DataPropertyName != property.Name;
+                }
+                foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.DataBoundItem != null))
+                {
+                    row.Cells[column.Index].Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(row.DataBoundItem))?.ToString();
+                }
+            };
+            grid.CellValueChanged += (sender, e) =>
+            {
+                var line = e.RowIndex >= 0 && e.ColumnIndex == column.Index ? grid.Rows[e.RowIndex].DataBoundItem : null;
+                var row = line == null ? null : choices.FirstOrDefault(c => c.ToString() == grid.Rows[e.RowIndex].Cells[column.Index].Value as string)?.Row;
+                if (row != null && row.GetIdentity() != chosen(line))
+                {
+                    Perform(() => property.SetValue(line, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)));
+                }
+            };
         }
 
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>

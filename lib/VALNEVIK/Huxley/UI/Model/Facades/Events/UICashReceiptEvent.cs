@@ -197,6 +197,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                         line.SetContext(Context);
                         line.InjectParentUIEvent(this);
                     }
+                    // A line added later (such as a new row of the screen's grid) belongs to the receipt too.
+                    _lines.ListChanged += (sender, e) => { if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemAdded) _lines[e.NewIndex].InjectParentUIEvent(this); };
                 }
                 return _lines;
             }
