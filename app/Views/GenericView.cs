@@ -418,14 +418,24 @@ namespace VALNEVIK.Huxley.App.Views
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
+            var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
+            var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })
+                : bindingList?.AllowNew == true ? bindingList.AddNew : (Func<object>)null;
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
-            if (!IsReadOnly && bindingList?.AllowNew == true)
+            if (!IsReadOnly && addLine != null)
             {
                 AddButton(buttons, "Add Line", () => Perform(() =>
                 {
-                    var line = bindingList.AddNew();
-                    (lines as System.ComponentModel.ICancelAddNew)?.EndNew(lines.IndexOf(line));
-                    grid.CurrentCell = grid.Rows[lines.IndexOf(line)].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                    var index = lines.IndexOf(addLine());
+                    (lines as System.ComponentModel.ICancelAddNew)?.EndNew(index);
+                    // The grid binds the lines anew, so its columns are those of the lines now in it.
+                    grid.DataSource = null;
+                    grid.DataSource = lines;
+                    if (index >= 0)
+                    {
+                        grid.CurrentCell = grid.Rows[index].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                    }
                 }));
             }
             if (grid.AllowUserToDeleteRows)
@@ -447,15 +457,16 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
-        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId), the rows of the lookup of records of that name.</summary>
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id without a facade beside it (AccountId), the rows of the lookup of records of that name.</summary>
         private static Type LookupRowType(PropertyInfo property)
         {
             if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
             {
                 return property.PropertyType;
             }
-            var isId = property.Name.EndsWith("Id") && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int);
-            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + property.Name.Substring(0, property.Name.Length - 2))?[2] : null;
+            var name = Regex.Replace(property.Name, "Id$", "");
+            var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name);
+            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
         }
 
         /// <summary>

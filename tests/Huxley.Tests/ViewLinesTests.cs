@@ -1,13 +1,18 @@
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking;
 using VALNEVIK.Huxley.UI.Controllers.RecordJournal;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using Xunit;
 
 namespace Huxley.Tests
@@ -15,7 +20,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class ViewLinesTests
     {
-        private const int Bank = 1, Rent = 2, Sales = 3;
+        private const int Bank = 1, Rent = 2, Sales = 3, Receivables = 4, Customer = 1;
 
         private static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
@@ -23,6 +28,9 @@ namespace Huxley.Tests
             database.Table<Account>().Add(new Account { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
             database.Table<Account>().Add(new Account { Id = Rent, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
             database.Table<Account>().Add(new Account { Id = Sales, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+            database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Receivables });
+            database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
             database.Save();
             file.Window.Show();
             file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
@@ -112,6 +120,33 @@ namespace Huxley.Tests
                 var journal = database.Table<GeneralJournal>().Single();
                 Assert.Equal(new[] { (Bank, 200m, false), (Sales, 200m, true) }, journal.Lines.Select(l => (l.AccountId, l.Amount, l.IsCredit)));
                 Assert.Equal(new[] { 200m, 200m }, new[] { Bank, Sales }.Select(id => database.Table<Account>().Single(a => a.Id == id).CurrentBalance));
+            }
+        }
+
+        [Fact]
+        public void A_sale_line_added_in_the_grid_is_the_invoice_own_kind_of_line_and_is_recorded()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var invoice = file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(EditMode.New));
+                for (var i = 0; i < 500 && invoice.GetDataRecord() == null; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                invoice.Context.TryGetLookupObject(Customer, out ICardLookup card);
+                invoice.DataRecord.Card = new UICardLookup(card);
+                invoice.SetDefaultValuesForCard();
+                var view = View(file, UIViewType.SaleInvoiceView);
+                EnterLine(view, ("Account", "4-4100  Sales"), ("Amount", "200"));
+                Press(view, "Record");
+                Assert.True(view.IsDisposed);
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(200m, database.Table<SaleEvent>().Single().TotalAmount);
+                Assert.Equal(new[] { 200m, 200m }, new[] { Receivables, Sales }.Select(id => database.Table<Account>().Single(a => a.Id == id).CurrentBalance));
             }
         }
     }
