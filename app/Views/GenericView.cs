@@ -683,6 +683,13 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var controller = (IController)Activator.CreateInstance(controllerType);
                     controller.InitializeController(Controller.Context, EntityInfo.Empty);
+                    if (controller is UI.Controllers.LookupControls.CardLookupController cards)
+                    {
+                        // A screen offers the cards of its kind: customers on sales, suppliers on purchases, else every card.
+                        var kind = Controller is UI.Controllers.Sales.ISalesControllerBase || Controller is UI.Controllers.Sales.ReceivePaymentController ? UI.API.Enums.CardSearchType.Customers
+                            : Controller is UI.Controllers.Purchases.IPurchasesControllerBase || Controller is UI.Controllers.Purchases.PayBillController ? UI.API.Enums.CardSearchType.Suppliers : UI.API.Enums.CardSearchType.All;
+                        cards.SetFilterType(new UI.Controllers.LookupControls.CardLookupFilter { CardType = kind, CardLookUpType = UI.API.Enums.CardLookupSearchType.Accounts });
+                    }
                     lookup = (IBaseLookupController)controller;
                 }
                 _lookups[facadeType] = lookup;

@@ -124,7 +124,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_sale_line_added_in_the_grid_is_the_invoice_own_kind_of_line_and_is_recorded()
+        public void A_sale_for_a_customer_chosen_in_its_card_field_with_a_line_added_in_the_grid_is_recorded()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -135,10 +135,8 @@ namespace Huxley.Tests
                     Application.DoEvents();
                     Thread.Sleep(10);
                 }
-                invoice.Context.TryGetLookupObject(Customer, out ICardLookup card);
-                invoice.DataRecord.Card = new UICardLookup(card);
-                invoice.SetDefaultValuesForCard();
                 var view = View(file, UIViewType.SaleInvoiceView);
+                Choose((ComboBox)Field(view, "Card"), "C1  Harbour Cafe");
                 EnterLine(view, ("Account", "4-4100  Sales"), ("Amount", "200"));
                 Press(view, "Record");
                 Assert.True(view.IsDisposed);
