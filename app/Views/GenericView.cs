@@ -196,14 +196,12 @@ namespace VALNEVIK.Huxley.App.Views
             else if (DataRecord != null)
             {
                 Controls.Add(CreateFields(DataRecord));
-                // Lines the controller offers beside its record (such as the unpaid super to pay) show under its fields, ticked in place.
+                // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
-                lines = lines ?? (DataRecord as UIEmployeePaymentEvent)?.Lines;
+                lines = lines ?? LinesProperty(DataRecord.GetType())?.GetValue(DataRecord);
                 if (lines != null)
                 {
-                    _grid = CreateGrid((IList)lines);
-                    _grid.Dock = DockStyle.Bottom;
-                    _grid.CurrentCellDirtyStateChanged += (sender, e) => _grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+                    _grid = CreateLinesGrid((IList)lines);
                 }
             }
             else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
@@ -518,6 +516,112 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
+        /// <summary>The record's lines: its Lines, or else its first list of UI model lines.</summary>
+        private static PropertyInfo LinesProperty(Type recordType)
+        {
+            var lists = recordType.GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p) && p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
+                .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(i.GetGenericArguments()[0]))).ToList();
+            return lists.FirstOrDefault(p => p.Name == "Lines") ?? lists.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// A grid of lines under the record's fields, edited in place, with buttons that add a line
+        /// (the list's AddNew) and delete the line chosen where the list allows; a line's
+        /// lookup-typed column is a drop-down of the lookup's rows.
+        /// </summary>
+        private DataGridView CreateLinesGrid(IList lines)
+        {
+            // Lines added in the grid read the file as the record's lines do.
+            (lines as IUIModelList)?.SetContext(Controller.Context);
+            var grid = CreateGrid(lines);
+            var bindingList = lines as System.ComponentModel.IBindingList;
+            grid.Dock = DockStyle.Bottom;
+            grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
+            var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
+            var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })
+                : bindingList?.AllowNew == true ? bindingList.AddNew : (Func<object>)null;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
+            if (!IsReadOnly && addLine != null)
+            {
+                AddButton(buttons, "Add Line", () => Perform(() =>
+                {
+                    var index = lines.IndexOf(addLine());
+                    (lines as System.ComponentModel.ICancelAddNew)?.EndNew(index);
+                    // The grid binds the lines anew, so its columns are those of the lines now in it.
+                    grid.DataSource = null;
+                    grid.DataSource = lines;
+                    if (index >= 0)
+                    {
+                        grid.CurrentCell = grid.Rows[index].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                    }
+                }));
+            }
+            if (grid.AllowUserToDeleteRows)
+            {
+                AddButton(buttons, "Delete Line", () => Perform(() => lines.Remove(grid.CurrentRow?.DataBoundItem)));
+            }
+            if (buttons.Controls.Count > 0)
+            {
+                Controls.Add(buttons);
+            }
+            foreach (var property in ListBindingHelper.GetListItemType(lines).GetProperties().Where(p => p.GetSetMethod() != null && IsModelProperty(p)))
+            {
+                var rowType = LookupRowType(property);
+                if (rowType != null && LookupFor(rowType) != null)
+                {
+                    AddChoiceColumn(grid, property, LookupFor(rowType));
+                }
+            }
+            return grid;
+        }
+
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id without a facade beside it (AccountId), the rows of the lookup of records of that name.</summary>
+        private static Type LookupRowType(PropertyInfo property)
+        {
+            if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
+            {
+                return property.PropertyType;
+            }
+            var name = Regex.Replace(property.Name, "Id$", "");
+            var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name);
+            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
+        }
+
+        /// <summary>
+        /// A drop-down column of the rows the lookup offers in place of the line's own column; a choice
+        /// sets the line's property to the row's record (or its id), as the record's drop-downs do.
+        /// </summary>
+        private void AddChoiceColumn(DataGridView grid, PropertyInfo property, IBaseLookupController lookup)
+        {
+            var choices = ((IEnumerable)lookup.DataList).Cast<IUIObject>().Select(r => new Choice(r)).ToList();
+            var column = new DataGridViewComboBoxColumn { Name = property.Name, HeaderText = SplitWords(Regex.Replace(property.Name, "Id$", "")), ReadOnly = IsReadOnly };
+            column.Items.AddRange(choices.Select(c => (object)c.ToString()).ToArray());
+            grid.Columns.Add(column);
+            Func<object, int?> chosen = line => property.GetValue(line) as int? ?? (property.GetValue(line) as IUIObject)?.GetIdentity();
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (DataGridViewColumn own in grid.Columns)
+                {
+                    own.Visible &= own.DataPropertyName != property.Name;
+                }
+                foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.DataBoundItem != null))
+                {
+                    row.Cells[column.Index].Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(row.DataBoundItem))?.ToString();
+                }
+            };
+            grid.CellValueChanged += (sender, e) =>
+            {
+                var line = e.RowIndex >= 0 && e.ColumnIndex == column.Index ? grid.Rows[e.RowIndex].DataBoundItem : null;
+                var row = line == null ? null : choices.FirstOrDefault(c => c.ToString() == grid.Rows[e.RowIndex].Cells[column.Index].Value as string)?.Row;
+                if (row != null && row.GetIdentity() != chosen(line))
+                {
+                    Perform(() => property.SetValue(line, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)));
+                }
+            };
+        }
+
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
         private Control CreateFields(object record)
         {
@@ -589,6 +693,13 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var controller = (IController)Activator.CreateInstance(controllerType);
                     controller.InitializeController(Controller.Context, EntityInfo.Empty);
+                    if (controller is UI.Controllers.LookupControls.CardLookupController cards)
+                    {
+                        // A screen offers the cards of its kind: customers on sales, suppliers on purchases, else every card.
+                        var kind = Controller is UI.Controllers.Sales.ISalesControllerBase || Controller is UI.Controllers.Sales.ReceivePaymentController ? UI.API.Enums.CardSearchType.Customers
+                            : Controller is UI.Controllers.Purchases.IPurchasesControllerBase || Controller is UI.Controllers.Purchases.PayBillController ? UI.API.Enums.CardSearchType.Suppliers : UI.API.Enums.CardSearchType.All;
+                        cards.SetFilterType(new UI.Controllers.LookupControls.CardLookupFilter { CardType = kind, CardLookUpType = UI.API.Enums.CardLookupSearchType.Accounts });
+                    }
                     lookup = (IBaseLookupController)controller;
                 }
                 _lookups[facadeType] = lookup;
