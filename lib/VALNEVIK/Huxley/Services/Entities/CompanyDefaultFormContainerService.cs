@@ -74,7 +74,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetStoredLastUsedFormsValue(CompanyDefaultFormType formType)
         {
-            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, the sale kinds of the advanced print filters, purchases to print, remittance advices, cheques, pay slips, mailing labels) fall back to the company's default form.
+            // Kinds the session keeps no last used form for (statements, receipts, sales labels and packing slips, orders, cash sales, the sale kinds of the advanced print filters, purchases to print, remittance advices) fall back to the company's default form.
             return _database.Table<LastUsedForm>().FirstOrDefault(f => f.FormType == formType)?.FormName
                 ?? (NotKeptInSession.Contains(formType) ? CompanyDefaultForms.GetCompanyDefaultFormNameByType(formType) : null);
         }
