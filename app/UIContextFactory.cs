@@ -48,6 +48,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.PurchaseBill: return new EnterPurchaseContext(session);
                 case UIViewType.PurchaseReceiveItemsView: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.ReceiveItem };
                 case UIViewType.ActivityHistory: return new ActivityDetailContext(session);
+                case UIViewType.ItemLocationSummary: return new ItemContext(session);
                 case UIViewType.ContactLog: return new ContactLogListContext(session);
                 case UIViewType.SalesRegister: return new SalesRegisterContext(session);
                 case UIViewType.EmailAssistant: return new CompanySendEmailProfileContext(session);

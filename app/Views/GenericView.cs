@@ -126,6 +126,9 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
+        /// <summary>List screens opened on the record whose rows they list: a customer's reimbursable expenses or jobs, an item's locations.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -143,7 +146,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
-            var showsRecord = entityInfo.Id != null || entityInfo.Mode != EditMode.None;
+            var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
             foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
@@ -169,6 +172,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The locations of the item screen that opens it; none for no item.
                 locations.SetParentController(entityInfo);
+                if (entityInfo.Id != null)
+                {
+                    // Its item session holds the item as the item screen's does.
+                    ((ItemContext)controller.Context).GetContainerObject((int)entityInfo.Id);
+                }
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
@@ -333,6 +341,19 @@ namespace VALNEVIK.Huxley.App.Views
                     }));
                 }
             }
+            if (controller is UI.Controllers.Sales.ISalesControllerBase sale && DataRecord is UI.Model.Interfaces.IUIEnterSales saleRecord && !IsReadOnly)
+            {
+                AddButton(buttons, "Reimburse", () => Perform(() => Reimburse(sale, saleRecord)));
+            }
+            if (controller is UI.Controllers.TimeBilling.TimeBillingInvoice.TimeBillingCustomersList)
+            {
+                // The customer chosen opens on the slips to bill it.
+                AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem != null) controller.Context.Presenter.ShowUIView(UIViewType.InvoiceSummaryList, new EntityInfo(null, null, EditMode.None, SelectedItem)); }));
+            }
+            if (controller is UI.Controllers.InventoryItems.InventoryItemController)
+            {
+                AddButton(buttons, "Locations", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ItemLocationSummary, controller.EntInfo)));
+            }
             if (controller is UI.Controllers.Banking.ReconcileAccountsController reconcile && reconcile.GetFirstBankOrCreditCardAccount(UI.API.Enums.AccountListType.All) != null)
             {
                 _grid = ShowReconcile(buttons, reconcile);
@@ -420,6 +441,35 @@ namespace VALNEVIK.Huxley.App.Views
             if (view != null)
             {
                 view.FormClosed += (sender, e) => Perform(RefreshReconcile);
+            }
+        }
+
+        /// <summary>
+        /// The sale's customer reimburses the expenses spent on its jobs: those ticked on the reimburse screen
+        /// become lines of the sale, and are kept as reimbursed, when that screen closes. While none of the
+        /// customer's jobs tracks reimbursements, the jobs to track are chosen first.
+        /// </summary>
+        private void Reimburse(UI.Controllers.Sales.ISalesControllerBase sale, UI.Model.Interfaces.IUIEnterSales record)
+        {
+            var state = record.Card == null ? UI.Controllers.Sales.ReimburseState.NoJobs : sale.GetReimburseState(record.Card.Id);
+            if (state == UI.Controllers.Sales.ReimburseState.NoJobs)
+            {
+                _alert.Show(MessageBoxAlertType.Information, "The sale's customer has no jobs to reimburse.", Text);
+                return;
+            }
+            var viewType = state == UI.Controllers.Sales.ReimburseState.CanReimburse ? UIViewType.CustomerReimburse : UIViewType.JobReimburse;
+            Controller.Context.Presenter.ShowUIView(viewType, new EntityInfo(null, record.Card.Id, EditMode.Edit));
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
+            if (view?.Controller is UI.Controllers.Reimburse.CustomerReimburseController reimburse)
+            {
+                // Taken back as the screen closes, while its controller still holds the list.
+                view.FormClosing += (sender, e) => Perform(() =>
+                {
+                    var ticked = reimburse.DataList.Where(r => r.Checked).ToList();
+                    ticked.ForEach(sale.AddReimbursementLine);
+                    reimburse.SaveChanges(ticked);
+                    RefreshData();
+                });
             }
         }
 
