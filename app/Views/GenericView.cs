@@ -164,6 +164,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The journal lists from the first of this month to today, as its filter starts.
                 journal.JournalFilter = new UI.Controllers.CashTransactions.TransactionJournalFilter();
+                journal.LoadDataOnBackgroundWorker = false;
             }
             if (controller is UI.Controllers.InventoryItems.ItemLocationSummaryController locations)
             {
@@ -218,9 +219,14 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(_propertyGrid);
             }
 
-            if (list != null && filters.Any())
+            if (list != null || DataRecord != null)
             {
-                Controls.Add(CreateFilters(filters));
+                // A list screen's filters reload its list; a record screen's controller settings (such as its number of accounts) only refresh its fields.
+                var settings = CreateFilters(list != null ? filters : ControllerProperties().Where(p => p.PropertyType.IsEnum), list != null);
+                if (settings.Controls.Count > 0)
+                {
+                    Controls.Add(settings);
+                }
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
@@ -625,6 +631,14 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>A labelled field bound to each plain property of the record, read-only where it cannot be set.</summary>
         private Control CreateFields(object record)
         {
+            var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
+            scroller.Controls.Add(CreateFieldTable(record, 0));
+            return scroller;
+        }
+
+        /// <summary>The record's fields; a nested model object (such as a pay's bank account) shows its own fields in a group, two levels down at most.</summary>
+        private TableLayoutPanel CreateFieldTable(object record, int depth)
+        {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
             foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
             {
@@ -664,6 +678,14 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
+                else if (depth < 2 && IsNestedModel(type) && HasEditableFields(property.GetValue(record)))
+                {
+                    var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
+                    group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
+                    panel.Controls.Add(group);
+                    panel.SetColumnSpan(group, 2);
+                    continue;
+                }
                 else
                 {
                     continue;
@@ -673,9 +695,30 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
             }
-            var scroller = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
-            scroller.Controls.Add(panel);
-            return scroller;
+            return panel;
+        }
+
+        /// <summary>A model object of its own, not a lookup's row or a list: a facade, or a value object such as bank details.</summary>
+        private bool IsNestedModel(Type type)
+        {
+            return !typeof(IEnumerable).IsAssignableFrom(type) && (typeof(IUIObject).IsAssignableFrom(type) ? LookupFor(type) == null : type.Namespace == typeof(API.ValueObjects.IBankingDetails).Namespace);
+        }
+
+        /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
+        private static bool HasEditableFields(object value)
+        {
+            return value != null && value.GetType().GetProperties().Any(p => p.GetIndexParameters().Length == 0 && p.GetSetMethod() != null && IsModelProperty(p) && IsPlain(Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType));
+        }
+
+        private static bool IsPlain(Type type)
+        {
+            return type.IsEnum || type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime);
+        }
+
+        /// <summary>The values the screen's controller holds for the user to set: its own public settable properties.</summary>
+        private IEnumerable<PropertyInfo> ControllerProperties()
+        {
+            return Controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(p => p.CanRead && p.GetSetMethod() != null && p.GetIndexParameters().Length == 0);
         }
 
         /// <summary>
@@ -786,10 +829,34 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>A choice for each filter the list controller offers (an enum property); a change reloads the list.</summary>
-        private Control CreateFilters(IEnumerable<PropertyInfo> filters)
+        /// <summary>
+        /// A choice for each filter the controller offers (an enum property), and the fields of each filter
+        /// object it holds (such as the journal's date range); a change reloads the list, or on a record
+        /// screen refreshes its fields.
+        /// </summary>
+        private Control CreateFilters(IEnumerable<PropertyInfo> filters, bool reload)
         {
             var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            Action changed = () =>
+            {
+                if (reload)
+                {
+                    // The list is filled again in place, so the grid bound to it shows the new choice.
+                    Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+                }
+                RefreshData();
+            };
+            foreach (var holder in ControllerProperties().Where(p => typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IUIObject).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType)))
+            {
+                var value = (System.ComponentModel.INotifyPropertyChanged)holder.GetValue(Controller);
+                if (HasEditableFields(value))
+                {
+                    var group = new GroupBox { Text = SplitWords(holder.Name), AutoSize = true };
+                    group.Controls.Add(CreateFieldTable(value, 1));
+                    value.PropertyChanged += (sender, e) => Perform(changed);
+                    panel.Controls.Add(group);
+                }
+            }
             foreach (var filter in filters)
             {
                 var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
@@ -798,9 +865,7 @@ namespace VALNEVIK.Huxley.App.Views
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>
                 {
                     filter.SetValue(Controller, choice.SelectedItem);
-                    // The list is filled again in place, so the grid bound to it shows the new choice.
-                    Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
-                    RefreshData();
+                    changed();
                 });
                 panel.Controls.Add(new Label { Text = SplitWords(filter.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(choice);
@@ -1008,10 +1073,15 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         private void RefreshData()
         {
             _propertyGrid?.Refresh();
-            foreach (Control field in Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<TableLayoutPanel>()).SelectMany(p => p.Controls.Cast<Control>()))
+            foreach (Control field in Controls.OfType<Panel>().SelectMany(Descendants))
             {
                 foreach (Binding binding in field.DataBindings)
                 {
