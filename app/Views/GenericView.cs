@@ -477,6 +477,15 @@ namespace VALNEVIK.Huxley.App.Views
                     RefreshData();
                 });
             }
+            else if (view?.Controller is UI.Controllers.Reimburse.JobReimburseController jobs)
+            {
+                // The jobs ticked are kept as the screen closes.
+                view.FormClosing += (sender, e) => Perform(() =>
+                {
+                    jobs.PerformSave = true;
+                    jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
+                });
+            }
         }
 
         /// <summary>The statement line chosen is matched on the match screen to a transaction dated up to it, which is cleared; the line leaves the list.</summary>

@@ -207,7 +207,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_sale_to_a_customer_whose_jobs_track_no_reimbursements_opens_the_jobs_to_reimburse()
+        public void A_sale_to_a_customer_whose_jobs_track_no_reimbursements_opens_the_jobs_to_reimburse_and_a_job_ticked_there_reimburses_next()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -219,6 +219,11 @@ namespace Huxley.Tests
                 var job = Rows(jobs).Cast<UIJobReimburseSummary>().Single();
                 Assert.Equal("J1", job.JobNumber);
                 Assert.Equal(80m, job.ReimbursableAmount);
+                job.Checked = true;
+                jobs.Close();
+
+                Press(View(file, UIViewType.SaleInvoiceView), "Reimburse");
+                Assert.NotNull(View(file, UIViewType.CustomerReimburse));
             }
         }
 
