@@ -207,10 +207,12 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(CreateFields(DataRecord));
                 // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
-                lines = lines ?? LinesProperty(DataRecord.GetType())?.GetValue(DataRecord);
+                var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
+                lines = lines ?? ownLines?.GetValue(DataRecord);
                 if (lines != null)
                 {
                     _grid = CreateLinesGrid((IList)lines);
+                    RebindOnChange(ownLines);
                 }
             }
             else if (controller is UI.Controllers.CommandCentre.CommandCentreController commandCentre)
@@ -368,6 +370,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match Transaction", () => Perform(() => MatchStatementLine(unmatched)));
             }
+            Action<Action> performAndRefresh = action => Perform(() => { action(); RefreshData(); });
+            SalesJobs.AddButtons(this, (text, action) => AddButton(buttons, text, () => performAndRefresh(action)), performAndRefresh, _alert);
             if (controller is UI.Controllers.Banking.MatchTransactionController)
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
@@ -585,7 +589,7 @@ namespace VALNEVIK.Huxley.App.Views
         private static PropertyInfo LinesProperty(Type recordType)
         {
             var lists = recordType.GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p) && p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
-                .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(i.GetGenericArguments()[0]))).ToList();
+                .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && (typeof(IUIObject).IsAssignableFrom(i.GetGenericArguments()[0]) || i.GetGenericArguments()[0].IsInterface && i.GetGenericArguments()[0].Name.StartsWith("IUI")))).ToList();
             return lists.FirstOrDefault(p => p.Name == "Lines") ?? lists.FirstOrDefault();
         }
 
@@ -640,6 +644,15 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             }
             return grid;
+        }
+
+        /// <summary>A record that lists its lines afresh (a payment's bills, once its supplier is chosen) shows the new list.</summary>
+        private void RebindOnChange(PropertyInfo linesProperty)
+        {
+            if (linesProperty != null && DataRecord is System.ComponentModel.INotifyPropertyChanged record)
+            {
+                record.PropertyChanged += (sender, e) => { if (e.PropertyName == linesProperty.Name && linesProperty.GetValue(DataRecord) != _grid.DataSource) _grid.DataSource = linesProperty.GetValue(DataRecord); };
+            }
         }
 
         /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id without a facade beside it (AccountId), the rows of the lookup of records of that name.</summary>

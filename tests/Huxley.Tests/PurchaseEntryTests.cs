@@ -35,7 +35,7 @@ namespace Huxley.Tests
         private const int Payables = 1, Expense = 2, Bank = 3, Supplier = 1;
 
         /// <summary>Payables, an expense account and a bank account, payables linked; a supplier.</summary>
-        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
             database.Table<Account>().Add(new Account { Id = Payables, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });

@@ -31,7 +31,7 @@ namespace Huxley.Tests
         private const int Receivables = 1, Income = 2, Bank = 3, Undeposited = 4, GstCollected = 5, Freight = 6, Customer = 1, Gst = 1, Widget = 1;
 
         /// <summary>Receivables, income, bank, undeposited funds, GST collected and freight accounts, linked; GST at 10%; a customer.</summary>
-        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             file.Presenter.MessageBoxAlert = new FailingAlert();
             var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;

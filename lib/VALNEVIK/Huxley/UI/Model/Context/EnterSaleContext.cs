@@ -257,6 +257,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 }
             }
 
+            // Freight not charged is no line of the sale.
+            (SaleOf(container) as Sale)?.Lines.RemoveAll(l => l.LineType == EnterSalesLineTypes.Freight && l.Amount == 0 && l.TaxAmount == 0);
             ISaleBase saved;
             switch (container)
             {
@@ -287,7 +289,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         private IEnumerable<IUIValidationResult> Check(ISaleContainer container)
         {
             var template = container is SaleQuoteContainer q ? q.IsInEditTemplateMode : container is SaleOrderContainer o ? o.IsInEditTemplateMode : ((SaleEventContainer)container).IsInEditTemplateMode;
-            var sale = (container as SaleQuoteContainer)?.SaleQuote ?? (container as SaleOrderContainer)?.SaleOrder ?? (ISaleBase)((container as SaleEventContainer)?.SaleEvent);
+            var sale = SaleOf(container);
             if (sale == null || template)
             {
                 return Enumerable.Empty<IUIValidationResult>();
@@ -302,6 +304,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             bool conversionIssue;
             return ModelUtils.ConvertIResultToUIResult(results, this, out conversionIssue);
+        }
+
+        private static ISaleBase SaleOf(ISaleContainer container)
+        {
+            return (container as SaleQuoteContainer)?.SaleQuote ?? (container as SaleOrderContainer)?.SaleOrder ?? (ISaleBase)((container as SaleEventContainer)?.SaleEvent);
         }
 
         private ISaleBase Record(SaleQuoteContainer container)
@@ -517,6 +524,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var undeposited = LinkedAccountId(DefaultAccountSettingType.UndepositedFundsAccount);
             var accounts = Database.Table<Account>();
             var activities = Database.Table<Activity>();
+            if (SaleOf(container) is Sale stored && !stored.IsNew && (stored.LayoutType == LayoutType.Service || stored.LayoutType == LayoutType.Item) && stored.Lines.All(l => l.LineType != EnterSalesLineTypes.Freight))
+            {
+                // A sale recorded without freight takes freight again as a new one does.
+                stored.Lines.Add(Services.Entities.SaleRules.NewLine(Database, EnterSalesLineTypes.Freight));
+            }
             switch ((ISaleContainer)container)
             {
                 case SaleEventContainer invoice:

@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Sales and purchases jobs run from their screens' buttons on a new company file, read back after reopening.</summary>
+    [Collection("Company file")]
+    public class SalesPurchasesJobsTests
+    {
+        private const int Income = 2, Customer = 1, Widget = 1;
+
+        /// <summary>A sale of that kind opened new for the customer, with lines on the income account of those amounts.</summary>
+        private static GenericView NewSale(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
+        {
+            file.Presenter.ShowUIView(viewType, new EntityInfo(EditMode.New));
+            var view = View(file, viewType);
+            var sale = (ISalesControllerBase)view.Controller;
+            WaitFor(() => ((IControllerBusinessObject)sale).GetDataRecord() != null);
+            var record = (IUIEnterSales)((IControllerBusinessObject)sale).GetDataRecord();
+            ICardLookup card;
+            view.Controller.Context.TryGetLookupObject(Customer, out card);
+            record.Card = new UICardLookup(card);
+            record.Card.SetContext(view.Controller.Context);
+            sale.SetDefaultValuesForCard();
+            foreach (var amount in amounts)
+            {
+                var line = (UIEnterSalesLine)sale.AddNewLine(EnterSalesLineTypes.Normal);
+                line.Description = "Catering " + amount;
+                line.GetType().GetProperty("Account").SetValue(line, Reference<UIAccount, IAccount>(file, Income));
+                line.Amount = amount;
+            }
+            return view;
+        }
+
+        private static T Reference<T, TEntity>(OpenCompanyFile file, int id) where T : UIEntity<TEntity> where TEntity : class, IBusinessObject
+        {
+            TEntity entity;
+            file.Context().TryGetReferenceObject(id, out entity);
+            return (T)Activator.CreateInstance(typeof(T), entity);
+        }
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        [Fact]
+        public void A_quote_recorded_without_freight_keeps_its_lines_and_converted_from_the_register_becomes_an_invoice()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                file.Window.Show();
+                Press(NewSale(file, UIViewType.SaleQuoteView, 120m, 80m), "Record");
+                file.Reopen();
+                Assert.Equal(new[] { 120m, 80m }, Database(file).Table<SaleQuote>().Single().Lines.Select(l => l.Amount));
+
+                file.Presenter.ShowUIView(UIViewType.SalesRegister, EntityInfo.Empty);
+                var register = View(file, UIViewType.SalesRegister);
+                WaitFor(() => Rows(register).Count > 0);
+                var quote = Rows(register).Cast<IUISalesRegister>().Single();
+                Assert.Equal("Quote", quote.SaleType);
+                Press(register, "Convert to Invoice");
+                var invoice = View(file, UIViewType.SaleInvoiceView);
+                WaitFor(() => ((IControllerBusinessObject)invoice.Controller).GetDataRecord() != null);
+                Assert.Equal(2, ((EnterSalesInvoiceController)invoice.Controller).DataRecord.Lines.Count);
+                Press(invoice, "Record");
+                file.Reopen();
+
+                var sale = Database(file).Table<SaleEvent>().Single();
+                Assert.Equal(200m, sale.TotalAmount);
+                Assert.Equal(2, sale.Lines.Count);
+                var reopened = file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(null, sale.Id, EditMode.Edit));
+                WaitFor(() => reopened.GetDataRecord() != null);
+                Assert.Equal(2, reopened.DataRecord.Lines.Count);
+                reopened.DataRecord.Freight = 15m;
+                Press(View(file, UIViewType.SaleInvoiceView), "Record");
+                file.Reopen();
+                Assert.Equal(215m, Database(file).Table<SaleEvent>().Single().TotalAmount);
+            }
+        }
+    }
+}
