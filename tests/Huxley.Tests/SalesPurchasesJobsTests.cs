@@ -94,5 +94,40 @@ namespace Huxley.Tests
                 Assert.Equal(215m, Database(file).Table<SaleEvent>().Single().TotalAmount);
             }
         }
+        [Fact]
+        public void Items_sold_beyond_what_is_on_hand_are_back_ordered_from_the_invoices_back_order_screen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                file.Window.Show();
+                var view = NewSale(file, UIViewType.SaleInvoiceView);
+                var invoice = (EnterSalesInvoiceController)view.Controller;
+                invoice.IsInitialisingLayout = false;
+                invoice.SetLayoutType(LayoutType.Item, false);
+                Assert.Equal("No item on the invoice is short.", Assert.Throws<InvalidOperationException>(() => Press(view, "Back Order")).Message);
+                foreach (var count in new[] { 8m, 4m })
+                {
+                    var line = (UISaleEventItemLine)invoice.AddNewLine(EnterSalesLineTypes.Normal);
+                    line.ItemId = Widget;
+                    line.UnitCount = count;
+                }
+                // A local file offers no payment schedule: the controller says none is available.
+                Assert.DoesNotContain(Buttons(view), b => b.Text == "Payment Schedule");
+
+                Press(view, "Back Order");
+                var backOrders = View(file, UIViewType.BackOrderList);
+                Assert.Equal(2m, Rows(backOrders).Cast<UIBackOrderList>().Single().Quantity);
+                backOrders.Close();
+                Assert.Equal(new[] { 8m, 2m }, invoice.DataRecord.Lines.Cast<UISaleEventItemLine>().Select(l => l.UnitCount));
+                Press(view, "Record");
+                file.Reopen();
+
+                var order = Database(file).Table<SaleOrder>().Single();
+                Assert.Equal(SaleOrderStatus.Pending, order.Status);
+                Assert.Equal(2m, order.Lines.Single().Quantity);
+                Assert.Equal(550m, Database(file).Table<SaleEvent>().Single().TotalAmount);
+            }
+        }
     }
 }

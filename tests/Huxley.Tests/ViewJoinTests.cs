@@ -43,7 +43,7 @@ namespace Huxley.Tests
             Buttons(view).Single(b => b.Text == text).PerformClick();
         }
 
-        private static IEnumerable<Button> Buttons(Control control)
+        internal static IEnumerable<Button> Buttons(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
         }
