@@ -47,7 +47,7 @@ namespace Huxley.Tests
             return database;
         }
 
-        private static int Bill(IUIContext session, decimal amount, DateTime date)
+        internal static int Bill(IUIContext session, decimal amount, DateTime date)
         {
             var bills = session.CreateService<IIntPurchaseEventService>();
             var bill = (PurchaseEvent)bills.GetNewItem();

@@ -10,6 +10,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
@@ -25,7 +26,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class SalesPurchasesJobsTests
     {
-        private const int Income = 2, Customer = 1, Widget = 1;
+        private const int Income = 2, Customer = 1, Widget = 1, Payables = 1, Bank = 3, Supplier = 1;
 
         /// <summary>A sale of that kind opened new for the customer, with lines on the income account of those amounts.</summary>
         private static GenericView NewSale(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
@@ -127,6 +128,37 @@ namespace Huxley.Tests
                 Assert.Equal(SaleOrderStatus.Pending, order.Status);
                 Assert.Equal(2m, order.Lines.Single().Quantity);
                 Assert.Equal(550m, Database(file).Table<SaleEvent>().Single().TotalAmount);
+            }
+        }
+        [Fact]
+        public void A_bill_payment_applied_on_its_lines_grid_pays_the_supplier_off_and_is_refused_over_the_amount_owed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchaseEntryTests.Setup(file);
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var bills = new[] { PurchaseEntryTests.Bill(file.Context(), 60m, DateTime.Today.AddDays(-2)), PurchaseEntryTests.Bill(file.Context(), 40m, DateTime.Today.AddDays(-1)) };
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.PayBill, new EntityInfo(null, null, EditMode.New));
+                var view = View(file, UIViewType.PayBill);
+                var payment = (PayBillController)view.Controller;
+                WaitFor(() => payment.IsDataRecordLoaded);
+                payment.DataRecord.Card = payment.DataRecord.BuildLookup<UICardLookup, ICardLookup>(Supplier);
+                payment.DataRecord.BusinessObject.AccountId = Bank;
+                payment.DataRecord.AmountPaid = 100m;
+                var grid = view.Controls.OfType<DataGridView>().Single();
+                Assert.Equal(new decimal?[] { 60m, 40m }, Rows(view).Cast<IUIPayBillEventLine>().Select(l => l.TotalOwed));
+
+                grid.Rows[0].Cells["AppliedAmount"].Value = 100m;
+                Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
+                grid.Rows[0].Cells["AppliedAmount"].Value = 60m;
+                grid.Rows[1].Cells["AppliedAmount"].Value = 40m;
+                Press(view, "Record");
+                file.Reopen();
+
+                Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
+                Assert.Equal(-100m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
             }
         }
     }
