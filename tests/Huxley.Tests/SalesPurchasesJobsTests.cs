@@ -26,7 +26,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class SalesPurchasesJobsTests
     {
-        private const int Income = 2, Customer = 1, Widget = 1, Payables = 1, Bank = 3, Supplier = 1;
+        private const int Income = 2, Customer = 1, Widget = 1, Payables = 1, Expense = 2, Bank = 3, Supplier = 1;
 
         /// <summary>A sale of that kind opened new for the customer, with lines on the income account of those amounts.</summary>
         private static GenericView NewSale(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
@@ -36,10 +36,7 @@ namespace Huxley.Tests
             var sale = (ISalesControllerBase)view.Controller;
             WaitFor(() => ((IControllerBusinessObject)sale).GetDataRecord() != null);
             var record = (IUIEnterSales)((IControllerBusinessObject)sale).GetDataRecord();
-            ICardLookup card;
-            view.Controller.Context.TryGetLookupObject(Customer, out card);
-            record.Card = new UICardLookup(card);
-            record.Card.SetContext(view.Controller.Context);
+            record.Card = Card(view.Controller.Context, Customer);
             sale.SetDefaultValuesForCard();
             foreach (var amount in amounts)
             {
@@ -49,6 +46,15 @@ namespace Huxley.Tests
                 line.Amount = amount;
             }
             return view;
+        }
+
+        private static UICardLookup Card(IUIContext context, int id)
+        {
+            ICardLookup card;
+            context.TryGetLookupObject(id, out card);
+            var lookup = new UICardLookup(card);
+            lookup.SetContext(context);
+            return lookup;
         }
 
         private static T Reference<T, TEntity>(OpenCompanyFile file, int id) where T : UIEntity<TEntity> where TEntity : class, IBusinessObject
@@ -159,6 +165,34 @@ namespace Huxley.Tests
                 Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
                 Assert.Equal(-100m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
                 Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
+        [Fact]
+        public void A_new_purchase_quote_takes_lines_from_add_line_and_is_kept_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchaseEntryTests.Setup(file);
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var quote = file.Open<EnterPurchasesQuoteController>(UIViewType.Purchases_EnterNewQuote, new EntityInfo(EditMode.New));
+                WaitFor(() => quote.GetDataRecord() != null);
+                var view = View(file, UIViewType.Purchases_EnterNewQuote);
+                foreach (var amount in new[] { 30m, 45m })
+                {
+                    Press(view, "Add Line");
+                    var line = (UIEnterPurchasesLine)Rows(view)[Rows(view).Count - 1];
+                    line.Account = Reference<UIAccount, IAccount>(file, Expense);
+                    line.Amount = amount;
+                }
+                Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
+                quote.DataRecord.Card = Card(quote.Context, Supplier);
+                Press(view, "Record");
+                file.Reopen();
+
+                var stored = Database(file).Table<PurchaseQuote>().Single();
+                Assert.Equal(Supplier, stored.CardId);
+                Assert.Equal(new[] { 30m, 45m }, stored.Lines.Select(l => l.Amount));
             }
         }
     }
