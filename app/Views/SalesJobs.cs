@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Utilities;
@@ -36,6 +38,11 @@ namespace VALNEVIK.Huxley.App.Views
                 add("Convert to Order", () => Convert(view, register, UIViewType.SaleOrderView));
                 add("Convert to Invoice", () => Convert(view, register, UIViewType.SaleInvoiceView));
             }
+            var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
+            if (sendLocal != null)
+            {
+                add("Send E-mail", () => SendEmails(view.Controller, sendLocal));
+            }
             if (view.Controller is EnterSalesInvoiceController invoice && view.DataRecord != null && !view.Controller.Context.IsReadOnly)
             {
                 add("Back Order", () => BackOrder(view, invoice, perform, alert));
@@ -43,6 +50,24 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     add("Payment Schedule", () => invoice.ExecutePaymentScheduleAction());
                 }
+            }
+        }
+
+        /// <summary>
+        /// The rows ticked are e-mailed: an online file through the online notification service
+        /// (SendEmails), a file on this computer through the mail program, by the path that takes
+        /// a notification helper.
+        /// </summary>
+        private static void SendEmails(IController controller, MethodInfo sendLocal)
+        {
+            var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes);
+            if (controller.Context.IsOnlineFile && sendOnline != null)
+            {
+                sendOnline.Invoke(controller, null);
+            }
+            else
+            {
+                sendLocal.Invoke(controller, new object[] { new NotificationHelper(controller.Context) });
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Core;
@@ -16,6 +17,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
@@ -193,6 +195,39 @@ namespace Huxley.Tests
                 var stored = Database(file).Table<PurchaseQuote>().Single();
                 Assert.Equal(Supplier, stored.CardId);
                 Assert.Equal(new[] { 30m, 45m }, stored.Lines.Select(l => l.Amount));
+            }
+        }
+        [Fact]
+        public void Invoices_to_be_e_mailed_are_sent_from_the_e_mail_screen_into_the_outbox_of_a_local_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = SaleEntryTests.Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                database.Save();
+                file.Window.Show();
+                foreach (var amount in new[] { 70m, 90m })
+                {
+                    var sale = NewSale(file, UIViewType.SaleInvoiceView, amount);
+                    ((EnterSalesInvoiceController)sale.Controller).DataRecord.DeliveryStatus = UIDocumentAction.Email;
+                    Press(sale, "Record");
+                }
+
+                file.Presenter.ShowUIView(UIViewType.PrintInvoicesEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintInvoicesEmail);
+                ((PrintInvoicesEmailController)email.Controller).PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
+                Press(email, "Set Print Parameters Filter");
+                WaitFor(() => Rows(email).Count == 2);
+                foreach (UIPrintInvoicesEmailSummary row in Rows(email))
+                {
+                    row.Checked = true;
+                    row.Message = "Please find your invoice attached.";
+                }
+                Press(email, "Send E-mail");
+                file.Reopen();
+
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
+                Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }
     }

@@ -49,6 +49,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public virtual bool IsPrintInvoiceEmailContext => false;
 
+        /// <summary>Once the list was loaded anew (which resets the container), what is printed or e-mailed is saved in a new one.</summary>
+        protected override IPrintInvoicesContainer ContainerToProcess()
+        {
+            return Container ?? (Container = new PrintInvoicesContainer { CurrentUserPropertyList = Database.Table<UserPropertyString>().ToList() });
+        }
+
         /// <summary>Reads the cards and other cached rows again, so addresses changed elsewhere are used.</summary>
         public void ResetCachedObjects()
         {
