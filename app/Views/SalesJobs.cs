@@ -41,6 +41,8 @@ namespace VALNEVIK.Huxley.App.Views
             var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
             if (sendLocal != null)
             {
+                // The e-mail screen shown is the e-mail tab of its print screen, made active.
+                view.Controller.GetType().GetProperty("isTabActivated")?.SetValue(view.Controller, true);
                 add("Send E-mail", () => SendEmails(view.Controller, sendLocal));
             }
             if (view.Controller is EnterSalesInvoiceController invoice && view.DataRecord != null && !view.Controller.Context.IsReadOnly)
@@ -55,12 +57,12 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The rows ticked are e-mailed: an online file through the online notification service
-        /// (SendEmails), a file on this computer through the mail program, by the path that takes
+        /// (SendEmails, SendOnlineEmails), a file on this computer through the mail program, by the path that takes
         /// a notification helper.
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
-            var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes);
+            var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
             if (controller.Context.IsOnlineFile && sendOnline != null)
             {
                 sendOnline.Invoke(controller, null);

@@ -230,5 +230,33 @@ namespace Huxley.Tests
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }
+        [Fact]
+        public void A_statement_is_e_mailed_from_the_statements_e_mail_screen_into_the_outbox_of_a_local_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = SaleEntryTests.Setup(file);
+                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                database.Save();
+                file.Window.Show();
+                Press(NewSale(file, UIViewType.SaleInvoiceView, 70m, 30m), "Record");
+
+                file.Presenter.ShowUIView(UIViewType.PrintStatementsEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintStatementsEmail);
+                Press(email, "Set Default Form For Type");
+                Press(email, "Set Print Statements Filter");
+                WaitFor(() => Rows(email).Count == 1);
+                var row = Rows(email).Cast<UIPrintStatementsEmailSummary>().Single();
+                row.Checked = true;
+                row.Subject = "Your statement";
+                row.Message = "Please find your statement attached.";
+                Press(email, "Send E-mail");
+                file.Reopen();
+
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+                Assert.Contains("Your statement", sent);
+            }
+        }
     }
 }
