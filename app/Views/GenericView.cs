@@ -371,7 +371,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Match Transaction", () => Perform(() => MatchStatementLine(unmatched)));
             }
             Action<Action> performAndRefresh = action => Perform(() => { action(); RefreshData(); });
-            SalesJobs.AddButtons(this, (text, action) => AddButton(buttons, text, () => performAndRefresh(action)), performAndRefresh, _alert);
+            SalesPurchasesJobs.AddButtons(this, (text, action) => AddButton(buttons, text, () => performAndRefresh(action)), performAndRefresh, _alert);
             if (controller is UI.Controllers.Banking.MatchTransactionController)
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });

@@ -258,5 +258,91 @@ namespace Huxley.Tests
                 Assert.Contains("Your statement", sent);
             }
         }
+        /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
+        private static void PurchasesSetup(OpenCompanyFile file)
+        {
+            var database = PurchaseEntryTests.Setup(file);
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankPayAccount, AccountId = Bank });
+            database.Save();
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+        }
+
+        /// <summary>A supplier debit entered on the bill screen, its lines on the expense account of those (negative) amounts.</summary>
+        private static int SupplierDebit(OpenCompanyFile file, params decimal[] amounts)
+        {
+            var bill = file.Open<EnterPurchasesBillController>(UIViewType.PurchaseBillView, new EntityInfo(EditMode.New));
+            WaitFor(() => bill.GetDataRecord() != null);
+            var view = View(file, UIViewType.PurchaseBillView);
+            bill.DataRecord.Card = Card(bill.Context, Supplier);
+            foreach (var amount in amounts)
+            {
+                Press(view, "Add Line");
+                var line = (UIEnterPurchasesLine)Rows(view)[Rows(view).Count - 1];
+                line.Account = Reference<UIAccount, IAccount>(file, Expense);
+                line.Amount = amount;
+            }
+            Press(view, "Record");
+            return Database(file).Table<PurchaseEvent>().Max(b => b.Id);
+        }
+
+        /// <summary>The purchases register listing this month's purchases, on the row of that purchase.</summary>
+        private static GenericView RegisterOn(OpenCompanyFile file, int purchaseId)
+        {
+            file.Presenter.ShowUIView(UIViewType.PurchaseRegister, EntityInfo.Empty);
+            var register = View(file, UIViewType.PurchaseRegister);
+            var purchases = (PurchaseBillController)register.Controller;
+            purchases.ListType = PurchaseRegisterTypes.Refunds;
+            purchases.SetSearchFilter(new PurchaseRegisterFilter());
+            purchases.InvokeUIRefresh();
+            WaitFor(() => Rows(register).Cast<IUIPurchaseRegister>().Any(r => r.Id == purchaseId));
+            var grid = register.Controls.OfType<DataGridView>().Single();
+            var row = grid.Rows.Cast<DataGridViewRow>().Single(r => ((IUIPurchaseRegister)r.DataBoundItem).Id == purchaseId);
+            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            return register;
+        }
+
+        [Fact]
+        public void A_supplier_debit_entered_on_the_bill_screen_is_applied_to_the_suppliers_bill_from_the_purchases_register()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                var bill = PurchaseEntryTests.Bill(file.Context(), 60m, DateTime.Today.AddDays(-1));
+                var debit = SupplierDebit(file, -30m, -20m);
+                Assert.Equal(-50m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+
+                Press(RegisterOn(file, debit), "Apply to Purchase");
+                var apply = View(file, UIViewType.ApplyPurchaseReturn);
+                Assert.Equal(50m, Rows(apply).Cast<IUISettlePurchaseReturnEventLine>().Single().AppliedAmount);
+                Press(apply, "Record");
+                file.Reopen();
+
+                Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+                Assert.Equal(10m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == bill).BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void A_supplier_debit_is_refunded_from_the_purchases_register_and_no_more_than_the_debit_is_taken()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                var debit = SupplierDebit(file, -15m, -10m);
+
+                Press(RegisterOn(file, debit), "Receive Refund");
+                var refund = (SettleReturnsAndDebitsController)View(file, UIViewType.RefundFromSupplier).Controller;
+                refund.DataRecord.BusinessObject.AccountId = Bank;
+                refund.DataRecord.ReceivedAmount = 26m;
+                Assert.Throws<InvalidOperationException>(() => Press(View(file, UIViewType.RefundFromSupplier), "Record"));
+                refund.DataRecord.ReceivedAmount = 25m;
+                Press(View(file, UIViewType.RefundFromSupplier), "Record");
+                file.Reopen();
+
+                Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+                Assert.Equal(25m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
     }
 }

@@ -13,12 +13,13 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
-    /// The sale jobs that a controller offers through its methods and a second screen: the sales
-    /// register converts the quote or order chosen into an order or invoice; an invoice back
-    /// orders the items it sells beyond what is on hand, and opens its payment schedule where the
-    /// controller says one is available.
+    /// The sale and purchase jobs that a screen reaches through its controller and a second screen:
+    /// the sales register converts the quote or order chosen into an order or invoice; the purchases
+    /// register settles the supplier debit chosen; an invoice back orders the items it sells beyond
+    /// what is on hand, and opens its payment schedule where the controller says one is available;
+    /// e-mail screens send the rows ticked.
     /// </summary>
-    internal static class SalesJobs
+    internal static class SalesPurchasesJobs
     {
         /// <summary>Each conversion the sale screens load: the kind of sale converted, the screen, its form type and load action.</summary>
         private static readonly (string SaleType, UIViewType View, EnterSalesFormType Form, SaleRegisterLoadAction Action)[] Conversions =
@@ -37,6 +38,12 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InvokeUIRefresh();
                 add("Convert to Order", () => Convert(view, register, UIViewType.SaleOrderView));
                 add("Convert to Invoice", () => Convert(view, register, UIViewType.SaleInvoiceView));
+            }
+            if (view.Controller is UI.Controllers.Purchases.PurchaseBillController purchases)
+            {
+                // The supplier debit chosen is settled: applied to the supplier's bills, or refunded by the supplier.
+                add("Apply to Purchase", () => Settle(view, purchases, UIViewType.ApplyPurchaseReturn));
+                add("Receive Refund", () => Settle(view, purchases, UIViewType.RefundFromSupplier));
             }
             var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
             if (sendLocal != null)
@@ -84,6 +91,15 @@ namespace VALNEVIK.Huxley.App.Views
             }
             object sale = conversion.Action == SaleRegisterLoadAction.ConvertOrderToInvoice ? register.GetOrder(row.Id).BusinessObject : (object)register.GetQuote(row.Id).BusinessObject;
             register.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, sale), args => register.InvokeUIRefresh());
+        }
+
+        /// <summary>The bill chosen (a supplier debit) opens on the screen that settles it; once that is recorded, the register lists anew.</summary>
+        private static void Settle(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, UIViewType settle)
+        {
+            if (view.SelectedItem is IUIPurchaseRegister row && row.PurchaseType == "Bill")
+            {
+                purchases.Context.Presenter.ShowUIView(settle, new EntityInfo(null, null, EditMode.New, row.Id), args => purchases.InvokeUIRefresh());
+            }
         }
 
         /// <summary>
