@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
@@ -174,19 +175,10 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                PurchaseEntryTests.Setup(file);
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var quote = file.Open<EnterPurchasesQuoteController>(UIViewType.Purchases_EnterNewQuote, new EntityInfo(EditMode.New));
-                WaitFor(() => quote.GetDataRecord() != null);
-                var view = View(file, UIViewType.Purchases_EnterNewQuote);
-                foreach (var amount in new[] { 30m, 45m })
-                {
-                    Press(view, "Add Line");
-                    var line = (UIEnterPurchasesLine)Rows(view)[Rows(view).Count - 1];
-                    line.Account = Reference<UIAccount, IAccount>(file, Expense);
-                    line.Amount = amount;
-                }
+                PurchasesSetup(file);
+                var view = NewPurchase(file, UIViewType.Purchases_EnterNewQuote, 30m, 45m);
+                var quote = (EnterPurchasesQuoteController)view.Controller;
+                quote.DataRecord.Card = null;
                 Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
                 quote.DataRecord.Card = Card(quote.Context, Supplier);
                 Press(view, "Record");
@@ -268,13 +260,15 @@ namespace Huxley.Tests
             file.Window.Show();
         }
 
-        /// <summary>A supplier debit entered on the bill screen, its lines on the expense account of those (negative) amounts.</summary>
-        private static int SupplierDebit(OpenCompanyFile file, params decimal[] amounts)
+        /// <summary>A purchase of that kind opened new for the supplier, its lines added with Add Line on the expense account of those amounts.</summary>
+        private static GenericView NewPurchase(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
         {
-            var bill = file.Open<EnterPurchasesBillController>(UIViewType.PurchaseBillView, new EntityInfo(EditMode.New));
-            WaitFor(() => bill.GetDataRecord() != null);
-            var view = View(file, UIViewType.PurchaseBillView);
-            bill.DataRecord.Card = Card(bill.Context, Supplier);
+            file.Presenter.ShowUIView(viewType, new EntityInfo(EditMode.New));
+            var view = View(file, viewType);
+            var purchase = (IControllerBusinessObject)view.Controller;
+            WaitFor(() => purchase.GetDataRecord() != null);
+            object record = purchase.GetDataRecord();
+            record.GetType().GetProperty("Card").SetValue(record, Card(view.Controller.Context, Supplier));
             foreach (var amount in amounts)
             {
                 Press(view, "Add Line");
@@ -282,7 +276,13 @@ namespace Huxley.Tests
                 line.Account = Reference<UIAccount, IAccount>(file, Expense);
                 line.Amount = amount;
             }
-            Press(view, "Record");
+            return view;
+        }
+
+        /// <summary>A supplier debit entered on the bill screen: a bill of negative amounts.</summary>
+        private static int SupplierDebit(OpenCompanyFile file, params decimal[] amounts)
+        {
+            Press(NewPurchase(file, UIViewType.PurchaseBillView, amounts), "Record");
             return Database(file).Table<PurchaseEvent>().Max(b => b.Id);
         }
 
@@ -342,6 +342,36 @@ namespace Huxley.Tests
 
                 Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
                 Assert.Equal(25m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
+        [Fact]
+        public void A_purchase_order_to_be_e_mailed_is_sent_from_the_purchases_e_mail_screen_into_the_outbox()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                Database(file).Table<Card>().Single().Addresses[1] = new Address { Email = "orders@dockside.example" };
+                Database(file).Save();
+                var order = NewPurchase(file, UIViewType.PurchaseOrder, 12m, 18m);
+                ((EnterPurchasesOrderController)order.Controller).DataRecord.DeliveryStatus = UIDocumentAction.Email;
+                Press(order, "Record");
+
+                file.Presenter.ShowUIView(UIViewType.PrintPurchasesEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintPurchasesEmail);
+                ((PrintPurchasesEmailController)email.Controller).PrintPurchasesFilter.PurchaseType = PurchaseType.Both;
+                Press(email, "Reset Form Template Type");
+                Press(email, "Set Form Template");
+                WaitFor(() => Rows(email).Count == 1);
+                var row = Rows(email).Cast<UIPrintPurchaseEmailSummary>().Single();
+                row.Checked = true;
+                row.Message = "Please find our order attached.";
+                Press(email, "Send E-mail");
+                file.Reopen();
+
+                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                Assert.Contains("orders@dockside.example", sent);
+                Assert.Contains("Please find our order attached.", sent);
+                Assert.Equal(DocumentAction.None, Database(file).Table<PurchaseOrder>().Single().DocumentAction);
             }
         }
     }

@@ -54,6 +54,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Container = NewContainer();
         }
 
+        /// <summary>Once the list was loaded anew (which resets the container), what is printed or e-mailed is saved in a new one.</summary>
+        protected override IPrintPurchasesContainer ContainerToProcess()
+        {
+            return Container ?? (Container = NewContainer());
+        }
+
         private PrintPurchasesContainer NewContainer()
         {
             return new PrintPurchasesContainer
