@@ -63,7 +63,7 @@ namespace Huxley.Tests
             return controller;
         }
 
-        private static UICardLookup CustomerLookup(IUIContext session)
+        internal static UICardLookup CustomerLookup(IUIContext session)
         {
             ICardLookup card;
             session.TryGetLookupObject(Customer, out card);
@@ -72,7 +72,7 @@ namespace Huxley.Tests
             return lookup;
         }
 
-        private static T Reference<T, TEntity>(IUIContext session, int id) where T : UIEntity<TEntity> where TEntity : class, IBusinessObject
+        internal static T Reference<T, TEntity>(IUIContext session, int id) where T : UIEntity<TEntity> where TEntity : class, IBusinessObject
         {
             TEntity entity;
             session.TryGetReferenceObject(id, out entity);

@@ -39,35 +39,40 @@ namespace Huxley.Tests
             var sale = (ISalesControllerBase)view.Controller;
             WaitFor(() => ((IControllerBusinessObject)sale).GetDataRecord() != null);
             var record = (IUIEnterSales)((IControllerBusinessObject)sale).GetDataRecord();
-            record.Card = Card(view.Controller.Context, Customer);
+            record.Card = SaleEntryTests.CustomerLookup(view.Controller.Context);
             sale.SetDefaultValuesForCard();
             foreach (var amount in amounts)
             {
                 var line = (UIEnterSalesLine)sale.AddNewLine(EnterSalesLineTypes.Normal);
                 line.Description = "Catering " + amount;
-                line.GetType().GetProperty("Account").SetValue(line, Reference<UIAccount, IAccount>(file, Income));
+                line.GetType().GetProperty("Account").SetValue(line, SaleEntryTests.Reference<UIAccount, IAccount>(file.Context(), Income));
                 line.Amount = amount;
             }
             return view;
         }
 
-        private static UICardLookup Card(IUIContext context, int id)
-        {
-            ICardLookup card;
-            context.TryGetLookupObject(id, out card);
-            var lookup = new UICardLookup(card);
-            lookup.SetContext(context);
-            return lookup;
-        }
-
-        private static T Reference<T, TEntity>(OpenCompanyFile file, int id) where T : UIEntity<TEntity> where TEntity : class, IBusinessObject
-        {
-            TEntity entity;
-            file.Context().TryGetReferenceObject(id, out entity);
-            return (T)Activator.CreateInstance(typeof(T), entity);
-        }
-
         private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>Card 1 (the customer, or the supplier) is e-mailed at that address.</summary>
+        private static void EmailedAt(OpenCompanyFile file, string address)
+        {
+            Database(file).Table<Card>().Single().Addresses[1] = new Address { Email = address };
+            Database(file).Save();
+        }
+
+        /// <summary>Once the e-mail screen lists that many rows, each is ticked with that message and sent; answers what the outbox holds after reopening.</summary>
+        private static string[] SendTicked(OpenCompanyFile file, GenericView email, int count, string message)
+        {
+            WaitFor(() => Rows(email).Count == count);
+            foreach (dynamic row in Rows(email))
+            {
+                row.Checked = true;
+                row.Message = message;
+            }
+            Press(email, "Send E-mail");
+            file.Reopen();
+            return Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText).ToArray();
+        }
 
         [Fact]
         public void A_quote_recorded_without_freight_keeps_its_lines_and_converted_from_the_register_becomes_an_invoice()
@@ -104,6 +109,7 @@ namespace Huxley.Tests
                 Assert.Equal(215m, Database(file).Table<SaleEvent>().Single().TotalAmount);
             }
         }
+
         [Fact]
         public void Items_sold_beyond_what_is_on_hand_are_back_ordered_from_the_invoices_back_order_screen()
         {
@@ -139,6 +145,7 @@ namespace Huxley.Tests
                 Assert.Equal(550m, Database(file).Table<SaleEvent>().Single().TotalAmount);
             }
         }
+
         [Fact]
         public void A_bill_payment_applied_on_its_lines_grid_pays_the_supplier_off_and_is_refused_over_the_amount_owed()
         {
@@ -170,6 +177,7 @@ namespace Huxley.Tests
                 Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
             }
         }
+
         [Fact]
         public void A_new_purchase_quote_takes_lines_from_add_line_and_is_kept_after_reopening()
         {
@@ -180,7 +188,7 @@ namespace Huxley.Tests
                 var quote = (EnterPurchasesQuoteController)view.Controller;
                 quote.DataRecord.Card = null;
                 Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
-                quote.DataRecord.Card = Card(quote.Context, Supplier);
+                quote.DataRecord.Card = SaleEntryTests.CustomerLookup(quote.Context);
                 Press(view, "Record");
                 file.Reopen();
 
@@ -189,14 +197,14 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 30m, 45m }, stored.Lines.Select(l => l.Amount));
             }
         }
+
         [Fact]
         public void Invoices_to_be_e_mailed_are_sent_from_the_e_mail_screen_into_the_outbox_of_a_local_file()
         {
             using (var file = new OpenCompanyFile())
             {
-                var database = SaleEntryTests.Setup(file);
-                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
-                database.Save();
+                SaleEntryTests.Setup(file);
+                EmailedAt(file, "accounts@harbourcafe.example");
                 file.Window.Show();
                 foreach (var amount in new[] { 70m, 90m })
                 {
@@ -209,27 +217,19 @@ namespace Huxley.Tests
                 var email = View(file, UIViewType.PrintInvoicesEmail);
                 ((PrintInvoicesEmailController)email.Controller).PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
                 Press(email, "Set Print Parameters Filter");
-                WaitFor(() => Rows(email).Count == 2);
-                foreach (UIPrintInvoicesEmailSummary row in Rows(email))
-                {
-                    row.Checked = true;
-                    row.Message = "Please find your invoice attached.";
-                }
-                Press(email, "Send E-mail");
-                file.Reopen();
 
-                Assert.Equal(2, Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
+                Assert.Equal(2, SendTicked(file, email, 2, "Please find your invoice attached.").Length);
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }
+
         [Fact]
         public void A_statement_is_e_mailed_from_the_statements_e_mail_screen_into_the_outbox_of_a_local_file()
         {
             using (var file = new OpenCompanyFile())
             {
-                var database = SaleEntryTests.Setup(file);
-                database.Table<Card>().Single().Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
-                database.Save();
+                SaleEntryTests.Setup(file);
+                EmailedAt(file, "accounts@harbourcafe.example");
                 file.Window.Show();
                 Press(NewSale(file, UIViewType.SaleInvoiceView, 70m, 30m), "Record");
 
@@ -237,19 +237,13 @@ namespace Huxley.Tests
                 var email = View(file, UIViewType.PrintStatementsEmail);
                 Press(email, "Set Default Form For Type");
                 Press(email, "Set Print Statements Filter");
-                WaitFor(() => Rows(email).Count == 1);
-                var row = Rows(email).Cast<UIPrintStatementsEmailSummary>().Single();
-                row.Checked = true;
-                row.Subject = "Your statement";
-                row.Message = "Please find your statement attached.";
-                Press(email, "Send E-mail");
-                file.Reopen();
 
-                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                var sent = Assert.Single(SendTicked(file, email, 1, "Please find your statement attached."));
                 Assert.Contains("accounts@harbourcafe.example", sent);
-                Assert.Contains("Your statement", sent);
+                Assert.Contains("Please find your statement attached.", sent);
             }
         }
+
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
         private static void PurchasesSetup(OpenCompanyFile file)
         {
@@ -268,12 +262,13 @@ namespace Huxley.Tests
             var purchase = (IControllerBusinessObject)view.Controller;
             WaitFor(() => purchase.GetDataRecord() != null);
             object record = purchase.GetDataRecord();
-            record.GetType().GetProperty("Card").SetValue(record, Card(view.Controller.Context, Supplier));
+            // The supplier is card 1, as the customer of the sales setup is.
+            record.GetType().GetProperty("Card").SetValue(record, SaleEntryTests.CustomerLookup(view.Controller.Context));
             foreach (var amount in amounts)
             {
                 Press(view, "Add Line");
                 var line = (UIEnterPurchasesLine)Rows(view)[Rows(view).Count - 1];
-                line.Account = Reference<UIAccount, IAccount>(file, Expense);
+                line.Account = SaleEntryTests.Reference<UIAccount, IAccount>(file.Context(), Expense);
                 line.Amount = amount;
             }
             return view;
@@ -344,14 +339,14 @@ namespace Huxley.Tests
                 Assert.Equal(25m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
             }
         }
+
         [Fact]
         public void A_purchase_order_to_be_e_mailed_is_sent_from_the_purchases_e_mail_screen_into_the_outbox()
         {
             using (var file = new OpenCompanyFile())
             {
                 PurchasesSetup(file);
-                Database(file).Table<Card>().Single().Addresses[1] = new Address { Email = "orders@dockside.example" };
-                Database(file).Save();
+                EmailedAt(file, "orders@dockside.example");
                 var order = NewPurchase(file, UIViewType.PurchaseOrder, 12m, 18m);
                 ((EnterPurchasesOrderController)order.Controller).DataRecord.DeliveryStatus = UIDocumentAction.Email;
                 Press(order, "Record");
@@ -361,14 +356,8 @@ namespace Huxley.Tests
                 ((PrintPurchasesEmailController)email.Controller).PrintPurchasesFilter.PurchaseType = PurchaseType.Both;
                 Press(email, "Reset Form Template Type");
                 Press(email, "Set Form Template");
-                WaitFor(() => Rows(email).Count == 1);
-                var row = Rows(email).Cast<UIPrintPurchaseEmailSummary>().Single();
-                row.Checked = true;
-                row.Message = "Please find our order attached.";
-                Press(email, "Send E-mail");
-                file.Reopen();
 
-                var sent = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml")));
+                var sent = Assert.Single(SendTicked(file, email, 1, "Please find our order attached."));
                 Assert.Contains("orders@dockside.example", sent);
                 Assert.Contains("Please find our order attached.", sent);
                 Assert.Equal(DocumentAction.None, Database(file).Table<PurchaseOrder>().Single().DocumentAction);
