@@ -195,6 +195,13 @@ namespace Huxley.Tests
                 var stored = Database(file).Table<PurchaseQuote>().Single();
                 Assert.Equal(Supplier, stored.CardId);
                 Assert.Equal(new[] { 30m, 45m }, stored.Lines.Select(l => l.Amount));
+                // Made an order, it takes a line on the order's plain layout.
+                var quoted = file.Open<PurchaseBillController>(UIViewType.PurchaseRegister).GetQuote(stored.Id);
+                file.Presenter.ShowUIView(UIViewType.PurchaseOrder, new EntityInfo(null, null, EditMode.New, EnterPurchasesFormType.Order, stored.Id, null, PurchaseRegisterLoadAction.ChangeQuoteToOrder, quoted));
+                var order = View(file, UIViewType.PurchaseOrder);
+                WaitFor(() => ((IControllerBusinessObject)order.Controller).GetDataRecord() != null);
+                Press(order, "Add Line");
+                Assert.Equal(3, Rows(order).Count);
             }
         }
 

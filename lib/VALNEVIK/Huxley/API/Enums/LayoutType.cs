@@ -28,10 +28,11 @@ namespace VALNEVIK.Huxley.API.Enums
         ServiceSales,
         Simple,
         Spend,
-        Standard,
         StockAdjustment,
         TimeBilling,
         Timesheet,
+        /// <summary>A purchase quote's name for the Service layout: an order made of the quote keeps its layout.</summary>
+        Standard = Service,
         Misc = Miscellaneous,
         Some = Miscellaneous,
         Timebilling = TimeBilling

@@ -314,8 +314,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 container.PurchaseQuote = Quotes.GetNewItem();
                 container.PurchaseQuote.CardId = parameters.CardId;
-                // A quote's lines are entered on its own layouts (Standard, Professional, Miscellaneous); it starts on the plain one.
-                container.PurchaseQuote.LayoutType = LayoutType.Standard;
             }
             return Fill(container);
         }
