@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.App.Views
             (CommandCentreTabType.TimeBilling, new[] { "ActivityList", "ActivityLog", "Activity" }),
             (CommandCentreTabType.Purchases, new[] { "PurchaseBill", "PayBill", "PurchaseRegister", "ToDoList" }),
             (CommandCentreTabType.Payroll, new[] { "ProcessPayroll", "PaySuperannuation", "ManagePayments", "PayrollCategoryList" }),
-            (CommandCentreTabType.Inventory, new[] { "ItemList", "LocationList", "InventoryAdjustment", "BuildAssemblies", "ItemRegister" }),
+            (CommandCentreTabType.Inventory, new[] { "ItemList", "LocationList", "InventoryAdjustment", "BuildAssemblies", "ItemsRegister" }),
             (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
         };
 

@@ -360,6 +360,12 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Locations", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ItemLocationSummary, controller.EntInfo)));
             }
+            if (controller is UI.Controllers.InventoryItems.CountInventoryController)
+            {
+                // The rows counted other than on hand open a new inventory adjustment of the differences.
+                AddButton(buttons, "Adjust Inventory", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.InventoryAdjustment,
+                    new EntityInfo(typeof(UI.Model.Facades.InventoryItems.UICountInventory), null, EditMode.New, list.Cast<UI.Model.Facades.InventoryItems.UICountInventory>().Where(r => r.Difference != 0).ToList()))));
+            }
             if (controller is UI.Controllers.Banking.ReconcileAccountsController reconcile && reconcile.GetFirstBankOrCreditCardAccount(UI.API.Enums.AccountListType.All) != null)
             {
                 _grid = ShowReconcile(buttons, reconcile);

@@ -5,7 +5,14 @@ using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.RF.Framework;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
+using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -34,6 +41,57 @@ namespace Huxley.Tests
                 var row = Rows(analysis).Cast<UIAgedTransactionItem>().Single();
                 Assert.Equal("00000001", row.Number);
                 Assert.Equal(100m, row.BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void The_command_centres_inventory_tab_opens_the_items_register()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Inventory, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
+                View(file, UIViewType.CommandCentre).Controls.Find("ItemsRegister", true).OfType<System.Windows.Forms.Button>().Single().PerformClick();
+                Assert.IsType<ItemsRegisterController>(View(file, UIViewType.ItemsRegister).Controller);
+            }
+        }
+
+        [Fact]
+        public void Counted_quantities_at_each_location_become_an_inventory_adjustment()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Expense, AccountNumber = "6200", Name = "Stock adjustments" });
+                database.Table<Location>().Add(new Location { Id = 1, Identifier = "MAIN", Name = "Main store", IsPrimary = true });
+                database.Table<Location>().Add(new Location { Id = 2, Identifier = "BACK", Name = "Back room" });
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "W1", ItemName = "Widget", IsInventory = true, InventoriedAcctId = 1 });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = 1, Date = DateTime.Today, Quantity = 10, Amount = 20 });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 2, ItemId = 1, LocationId = 2, Date = DateTime.Today, Quantity = 6, Amount = 12 });
+                database.Save();
+                file.Presenter.ShowUIView(UIViewType.CountInventory, EntityInfo.Empty);
+                var count = View(file, UIViewType.CountInventory);
+                WaitFor(() => Rows(count).Count == 2);
+                var rows = Rows(count).Cast<UICountInventory>().OrderBy(r => r.LocationId).ToList();
+                Assert.Equal(new[] { 10d, 6d }, rows.Select(r => r.OnHand));
+
+                rows[0].Counted = 8;
+                rows[0].InventoryAdjustmentAccountId = 2;
+                rows[1].Counted = 6;
+                Press(count, "Adjust Inventory");
+                var adjustment = View(file, UIViewType.InventoryAdjustment);
+                Assert.Equal(-2m, ((UIInventoryAdjustmentEvent)adjustment.DataRecord).Lines.Single().UnitCount);
+                Press(adjustment, "Record");
+
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.CountInventory, EntityInfo.Empty);
+                count = View(file, UIViewType.CountInventory);
+                WaitFor(() => Rows(count).Count == 2);
+                Assert.Equal(new[] { 8d, 6d }, Rows(count).Cast<UICountInventory>().OrderBy(r => r.LocationId).Select(r => r.OnHand));
             }
         }
     }

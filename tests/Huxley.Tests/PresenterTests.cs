@@ -117,7 +117,7 @@ namespace Huxley.Tests
             public override object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod) => DialogResult.Cancel;
         }
 
-        private sealed class RecordingAlert : IMessageBoxAlert
+        internal sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();
 

@@ -24,8 +24,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         /// <summary>
-        /// One row per active inventoried item at the primary location (stock is not kept by location),
-        /// with its quantity on hand; items with nothing on hand only when asked for.
+        /// One row per active inventoried item at each location of the file (at the primary location
+        /// only while the file has no locations), with its quantity on hand there; items with nothing
+        /// on hand only when asked for.
         /// </summary>
         public ICountInventoryContainer GetContainerObject()
         {
@@ -33,16 +34,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var itemFilter = SessionStore.GetObject(ItemFilterKey) as IList<int>;
             var locationFilter = SessionStore.GetObject(LocationFilterKey) as IList<int>;
             var includeZero = SessionStore.Get(IncludeZeroOnHandQtyKey, false);
-            var primary = database.Table<Location>().FirstOrDefault(l => l.IsPrimary);
-            var locationId = primary?.Id ?? 0;
-            var onHand = database.Table<ItemMovement>().GroupBy(m => m.ItemId).ToDictionary(g => g.Key, g => g.Sum(m => m.Quantity));
+            var locations = database.Table<Location>().OrderBy(l => l.Identifier).Select(l => l.Id).ToList();
+            var primary = database.Table<Location>().FirstOrDefault(l => l.IsPrimary)?.Id ?? 0;
+            var movements = database.Table<ItemMovement>().ToList();
             var rows = new List<ICountInventorySummary>();
-            if (locationFilter == null || locationFilter.Count == 0 || locationFilter.Contains(locationId))
+            foreach (var locationId in locations.Count == 0 ? new List<int> { primary } : locations)
             {
+                if (locationFilter != null && locationFilter.Count > 0 && !locationFilter.Contains(locationId))
+                {
+                    continue;
+                }
                 foreach (var item in database.Table<Item>().Where(i => i.IsInventory && !i.IsInactive && (itemFilter == null || itemFilter.Count == 0 || itemFilter.Contains(i.Id))))
                 {
-                    double quantity;
-                    onHand.TryGetValue(item.Id, out quantity);
+                    var quantity = movements.Where(m => m.ItemId == item.Id && (m.LocationId ?? primary) == locationId).Sum(m => m.Quantity);
                     if (quantity == 0 && !includeZero)
                     {
                         continue;
