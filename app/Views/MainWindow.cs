@@ -50,6 +50,9 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(_closeItem);
             _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
+            // Backing up and restoring go online where the file's preferences choose online backups.
+            fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
+            fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");

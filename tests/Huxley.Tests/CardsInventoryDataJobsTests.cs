@@ -94,5 +94,52 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 8d, 6d }, Rows(count).Cast<UICountInventory>().OrderBy(r => r.LocationId).Select(r => r.OnHand));
             }
         }
+
+        private static void Choose(OpenCompanyFile file, string menuItem)
+        {
+            ((System.Windows.Forms.ToolStripMenuItem)file.Window.MainMenuStrip.Items[0]).DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menuItem).PerformClick();
+        }
+
+        private static void Enter(GenericView view, string field, string text)
+        {
+            view.Controls.Find(field, true).Single().Text = text;
+        }
+
+        [Fact]
+        public void A_backup_made_from_the_file_menu_is_restored_from_it_with_its_cards_and_a_file_not_backed_up_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new PresenterTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "S1", CompanyName = "Dockside Supplies" });
+                database.Save();
+                Choose(file, "&Back Up...");
+                var backup = View(file, UIViewType.BackupRestore);
+                Enter(backup, "Back up to folder", System.IO.Path.Combine(file.Folder, "Backups"));
+                Press(backup, "Back Up");
+                var zip = alert.Messages.Single().Substring("Backed up to ".Length);
+
+                file.Reopen();
+                Assert.Equal(System.IO.Path.Combine(file.Folder, "Backups"), file.Context().CompanySettings.BackupDirName);
+                Choose(file, "&Restore...");
+                var restore = View(file, UIViewType.Restore);
+                var target = System.IO.Path.Combine(file.Folder, "Restored", "Company.myox");
+                Enter(restore, "Backup file", file.Path);
+                Enter(restore, "Restore as company file", target);
+                Press(restore, "Restore");
+                Assert.Contains("is no backup", alert.Messages.Last());
+                Assert.False(System.IO.File.Exists(target));
+                Enter(restore, "Backup file", zip);
+                Press(restore, "Restore");
+
+                file.Presenter.CloseAllFormsExcept();
+                file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(target));
+                Assert.Equal(new[] { "Dockside Supplies", "Harbour Cafe" }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Card>().Select(c => c.CompanyName).OrderBy(n => n));
+            }
+        }
     }
 }
