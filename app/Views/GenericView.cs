@@ -366,6 +366,11 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Adjust Inventory", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.InventoryAdjustment,
                     new EntityInfo(typeof(UI.Model.Facades.InventoryItems.UICountInventory), null, EditMode.New, list.Cast<UI.Model.Facades.InventoryItems.UICountInventory>().Where(r => r.Difference != 0).ToList()))));
             }
+            if (controller is UI.Controllers.SendToAccountant.SendToAccountantController send && DataRecord != null)
+            {
+                // The file and the reports are packed where the screen's action keeps them, then sent.
+                AddButton(buttons, "Send", () => Perform(() => { send.CompressFiles(send, true); send.CompressReports(send, true); send.PerformAction(new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null }), null, send); }));
+            }
             if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController)
             {
                 Controls.Add(new BackupRestorePanel((UI.Controllers.BackupRestore.IReportProgressController)controller, Perform, _alert));

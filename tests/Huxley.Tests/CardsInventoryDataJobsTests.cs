@@ -13,6 +13,8 @@ using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
+using VALNEVIK.Huxley.UI.Model.Facades.SendToAccountant;
+using VALNEVIK.Huxley.API.Services.SendToAccountant;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -139,6 +141,33 @@ namespace Huxley.Tests
                 file.Presenter.CloseAllFormsExcept();
                 file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(target));
                 Assert.Equal(new[] { "Dockside Supplies", "Harbour Cafe" }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Card>().Select(c => c.CompanyName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void Sending_to_the_accountant_packs_the_file_where_the_screen_keeps_it_and_tells_that_the_portal_cannot_be_reached()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new PresenterTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.SendToAccountant, new EntityInfo(EditMode.Edit));
+                var send = View(file, UIViewType.SendToAccountant);
+                var settings = (UISendToAccountantSettings)send.DataRecord;
+                settings.Action = SendToAccountantAction.Email;
+                settings.MyeFileName = "Send-" + Guid.NewGuid().ToString("N");
+                var zip = System.IO.Path.Combine(System.IO.Path.GetTempPath(), settings.MyeFileName + ".zip");
+                try
+                {
+                    Press(send, "Send");
+                    Assert.Contains("cannot be reached", alert.Messages.Single());
+                    Assert.True(System.IO.File.Exists(zip));
+                }
+                finally
+                {
+                    System.IO.File.Delete(zip);
+                }
             }
         }
     }
