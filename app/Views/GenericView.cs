@@ -366,6 +366,17 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Adjust Inventory", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.InventoryAdjustment,
                     new EntityInfo(typeof(UI.Model.Facades.InventoryItems.UICountInventory), null, EditMode.New, list.Cast<UI.Model.Facades.InventoryItems.UICountInventory>().Where(r => r.Difference != 0).ToList()))));
             }
+            if (controller is UI.Controllers.ImportExport.ImportExportController importExport && DataRecord != null)
+            {
+                // The export takes every field of the kind of record chosen, in their order (the file name starts as that kind's).
+                AddButton(buttons, "Match All Export Fields", () => Perform(() =>
+                {
+                    var fields = importExport.GetAvailableFieldsForExport();
+                    importExport.DataRecord.ExportFields.Clear();
+                    fields.ToList().ForEach(importExport.DataRecord.ExportFields.Add);
+                    RefreshData();
+                }));
+            }
             if (controller is UI.Controllers.SendToAccountant.SendToAccountantController send && DataRecord != null)
             {
                 // The file and the reports are packed where the screen's action keeps them, then sent.

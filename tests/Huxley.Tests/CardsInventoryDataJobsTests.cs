@@ -10,10 +10,16 @@ using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using VALNEVIK.Huxley.UI.Model.Facades.SendToAccountant;
+using VALNEVIK.Huxley.UI.Model.Facades.ImportExport;
+using VALNEVIK.Huxley.UI.Controllers.ImportExport;
+using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
+using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.API.Services.SendToAccountant;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
@@ -168,6 +174,68 @@ namespace Huxley.Tests
                 {
                     System.IO.File.Delete(zip);
                 }
+            }
+        }
+
+        /// <summary>Exports every field of the kind of record from the import and export screen into a comma-separated file with headings.</summary>
+        private static void Export(OpenCompanyFile file, ImportExportTypes type, ImportExportSubTypes subType, string path)
+        {
+            file.Presenter.ShowUIView(UIViewType.ImportExport, new EntityInfo(EditMode.New));
+            var screen = View(file, UIViewType.ImportExport);
+            var settings = (UIImportExportSettings)screen.DataRecord;
+            settings.ImportExportType = type;
+            settings.ImportExportSubType = subType;
+            Press(screen, "Match All Export Fields");
+            settings.FileName = path;
+            settings.IsCommaDelimited = true;
+            settings.IsFirstLineHeader = true;
+            Press(screen, "Export File");
+            screen.ConfirmOnClose = false;
+            screen.Close();
+        }
+
+        /// <summary>Imports the comma-separated file with headings from the import and export screen, its columns matched by name; answers the import log.</summary>
+        private static string Import(OpenCompanyFile file, ImportExportTypes type, ImportExportSubTypes subType, string path)
+        {
+            file.Presenter.ShowUIView(UIViewType.ImportExport, new EntityInfo(EditMode.New));
+            var screen = View(file, UIViewType.ImportExport);
+            var settings = (UIImportExportSettings)screen.DataRecord;
+            settings.ImportType = type;
+            settings.ImportSubType = subType;
+            settings.ImportFileName = path;
+            settings.ImportFileFormat = ImportExportFormat.Comma;
+            settings.ImportFirstLineContent = ImportExportFirstLine.Header;
+            settings.ImportLogFileName = path + ".log";
+            Press(screen, "Auto Match Import Mappings");
+            Press(screen, "Import File Async");
+            WaitFor(() => System.IO.File.Exists(settings.ImportLogFileName) && ((ImportExportController)screen.Controller).Model.IsImporting == false);
+            screen.ConfirmOnClose = false;
+            screen.Close();
+            return System.IO.File.ReadAllText(settings.ImportLogFileName);
+        }
+
+        [Fact]
+        public void Cards_exported_with_their_organisation_names_import_into_another_file()
+        {
+            using (var file = new OpenCompanyFile())
+            using (var other = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", IsIndividual = true, Name = "Quay", Name2 = "Ann" });
+                database.Save();
+                var path = System.IO.Path.Combine(file.Folder, "customers.txt");
+                Export(file, ImportExportTypes.Card, ImportExportSubTypes.Customer, path);
+                Assert.Contains("C1,Harbour Cafe,", System.IO.File.ReadAllText(path));
+
+                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                other.Window.Show();
+                Assert.StartsWith("2 records imported without errors.", Import(other, ImportExportTypes.Card, ImportExportSubTypes.Customer, path));
+                other.Reopen();
+                var cards = ((CompanyFileDatabase)other.Presenter.ActiveCompanyFile).Table<Card>().OrderBy(c => c.CardID).ToList();
+                Assert.Equal(new[] { "Harbour Cafe", "Quay, Ann" }, cards.Select(c => ((ICardSummary)c).CardName));
             }
         }
     }

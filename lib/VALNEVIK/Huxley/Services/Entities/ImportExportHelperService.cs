@@ -129,10 +129,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        /// <summary>An account number is written with its type, as "1-1100"; a journal line's account by that number.</summary>
+        /// <summary>An account number is written with its type, as "1-1100"; a journal line's account by that number; an organisation's card by its company name.</summary>
         private string Value(object record, ImportExportAttributeName attribute)
         {
             var value = record.GetType().GetProperty(FieldName(attribute))?.GetValue(record);
+            if (record is Card card && attribute == ImportExportAttributeName.Card_Name && !card.IsIndividual)
+            {
+                // An organisation's "Co./Last Name" is the name the card screen keeps as its company name.
+                value = card.CompanyName ?? card.Name;
+            }
             if (record is JournalTransaction line && attribute == ImportExportAttributeName.JournalTransaction_AccountNumber)
             {
                 record = _database.Table<Account>().First(a => a.Id == line.AccountId);
