@@ -238,5 +238,40 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "Harbour Cafe", "Quay, Ann" }, cards.Select(c => ((ICardSummary)c).CardName));
             }
         }
+
+        [Fact]
+        public void Items_and_accounts_exported_import_into_another_file_and_an_account_number_already_there_is_refused()
+        {
+            using (var file = new OpenCompanyFile())
+            using (var other = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "W1", ItemName = "Widget", IsSold = true });
+                database.Table<Item>().Add(new Item { Id = 2, ItemNumber = "G1", ItemName = "Gadget", IsBought = true });
+                database.Save();
+                var items = System.IO.Path.Combine(file.Folder, "items.txt");
+                var accounts = System.IO.Path.Combine(file.Folder, "accounts.txt");
+                Export(file, ImportExportTypes.Item, ImportExportSubTypes.Item, items);
+                Export(file, ImportExportTypes.Account, ImportExportSubTypes.Account, accounts);
+
+                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                other.Window.Show();
+                var otherDatabase = (CompanyFileDatabase)other.Presenter.ActiveCompanyFile;
+                otherDatabase.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Income" });
+                otherDatabase.Save();
+                Assert.StartsWith("2 records imported without errors.", Import(other, ImportExportTypes.Item, ImportExportSubTypes.Item, items));
+                var log = Import(other, ImportExportTypes.Account, ImportExportSubTypes.Account, accounts);
+                Assert.StartsWith("1 records imported without errors.", log);
+                Assert.Contains("1 records skipped.", log);
+                other.Reopen();
+                otherDatabase = (CompanyFileDatabase)other.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { "Gadget", "Widget" }, otherDatabase.Table<Item>().Select(i => i.ItemName).OrderBy(n => n));
+                Assert.Equal(new[] { "Income", "Inventory" }, otherDatabase.Table<Account>().Select(a => a.Name).OrderBy(n => n));
+            }
+        }
     }
 }
