@@ -377,6 +377,15 @@ namespace VALNEVIK.Huxley.App.Views
                     RefreshData();
                 }));
             }
+            if (controller is UI.Controllers.ImportExportForms.ExportFormsController exportForms && DataRecord != null)
+            {
+                // The forms chosen (selected) in the list are the ones exported.
+                _grid.CellStateChanged += (sender, e) => Perform(() =>
+                {
+                    exportForms.DataRecord.SelectedForms.Clear();
+                    _grid.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow.DataBoundItem).OfType<UI.Model.Facades.CustomForms.UICustomFormSummary>().Distinct().ToList().ForEach(exportForms.DataRecord.SelectedForms.Add);
+                });
+            }
             if (controller is UI.Controllers.SendToAccountant.SendToAccountantController send && DataRecord != null)
             {
                 // The file and the reports are packed where the screen's action keeps them, then sent.

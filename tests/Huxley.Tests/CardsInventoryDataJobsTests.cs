@@ -10,6 +10,8 @@ using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
 using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
+using VALNEVIK.Huxley.UI.Model.Facades.ImportExportForms;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -271,6 +273,43 @@ namespace Huxley.Tests
                 otherDatabase = (CompanyFileDatabase)other.Presenter.ActiveCompanyFile;
                 Assert.Equal(new[] { "Gadget", "Widget" }, otherDatabase.Table<Item>().Select(i => i.ItemName).OrderBy(n => n));
                 Assert.Equal(new[] { "Income", "Inventory" }, otherDatabase.Table<Account>().Select(a => a.Name).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void Form_templates_chosen_on_the_export_forms_screen_import_into_another_file()
+        {
+            using (var file = new OpenCompanyFile())
+            using (var other = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<CustomForm>().Add(new CustomForm { Id = 1, Name = "Service invoice", Description = "Service invoice", FormCategory = FormCategories.Invoice, Template = "<form/>" });
+                database.Table<CustomForm>().Add(new CustomForm { Id = 2, Name = "Plain cheque", Description = "Plain cheque", FormCategory = FormCategories.Cheque, Template = "<form/>" });
+                database.Table<CustomForm>().Add(new CustomForm { Id = 3, Name = "Old invoice", Description = "Old invoice", FormCategory = FormCategories.Invoice, Template = "<form/>" });
+                database.Save();
+                var folder = System.IO.Path.Combine(file.Folder, "Forms");
+                file.Presenter.ShowUIView(UIViewType.ExportForms, new EntityInfo(EditMode.Edit));
+                var export = View(file, UIViewType.ExportForms);
+                ((UIExportFormsSettings)export.DataRecord).FolderPath = folder;
+                var grid = export.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                grid.ClearSelection();
+                foreach (var row in grid.Rows.Cast<System.Windows.Forms.DataGridViewRow>().Where(r => (string)r.Cells["Name"].Value != "Old invoice"))
+                {
+                    row.Cells["Name"].Selected = true;
+                }
+                Press(export, "Export Forms");
+                Assert.Equal(2, System.IO.Directory.GetFiles(folder, "*.frm").Length);
+
+                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                other.Window.Show();
+                other.Presenter.ShowUIView(UIViewType.ImportForms, new EntityInfo(EditMode.Edit));
+                var import = View(other, UIViewType.ImportForms);
+                ((UIImportFormsSettings)import.DataRecord).FolderPath = folder;
+                Press(import, "Import Forms");
+                other.Reopen();
+                Assert.Equal(new[] { "Plain cheque", "Service invoice" }, ((CompanyFileDatabase)other.Presenter.ActiveCompanyFile).Table<CustomForm>().Select(f => f.Name).OrderBy(n => n));
             }
         }
     }
