@@ -1,28 +1,26 @@
 using System;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
+using VALNEVIK.Huxley.API.Services.SendToAccountant;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.RF.API.FormTemplates;
+using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
-using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Controllers.ImportExport;
 using VALNEVIK.Huxley.UI.Controllers.InventoryItems;
-using VALNEVIK.Huxley.Utilities;
-using VALNEVIK.Huxley.RF.API.FormTemplates;
-using VALNEVIK.Huxley.UI.Model.Facades.ImportExportForms;
-using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.ImportExport;
+using VALNEVIK.Huxley.UI.Model.Facades.ImportExportForms;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using VALNEVIK.Huxley.UI.Model.Facades.SendToAccountant;
-using VALNEVIK.Huxley.UI.Model.Facades.ImportExport;
-using VALNEVIK.Huxley.UI.Controllers.ImportExport;
-using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
 using VALNEVIK.Huxley.Utilities;
-using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
-using VALNEVIK.Huxley.API.Services.SendToAccountant;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -32,14 +30,20 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class CardsInventoryDataJobsTests
     {
+        /// <summary>The main window shown over the file, any message failing the test; answers the file's store.</summary>
+        private static CompanyFileDatabase Shown(OpenCompanyFile file)
+        {
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+            return (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+        }
+
         [Fact]
         public void A_customers_aged_analysis_lists_what_it_owes_from_its_card()
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Harbour Cafe" });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 1, InvoiceNumber = "00000001", DateOccurred = DateTime.Today, DueDate = DateTime.Today, TotalAmount = 110m, AmountPaid = 10m });
                 database.Save();
@@ -59,8 +63,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
+                Shown(file);
                 file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Inventory, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
                 View(file, UIViewType.CommandCentre).Controls.Find("ItemsRegister", true).OfType<System.Windows.Forms.Button>().Single().PerformClick();
                 Assert.IsType<ItemsRegisterController>(View(file, UIViewType.ItemsRegister).Controller);
@@ -72,9 +75,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
                 database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Expense, AccountNumber = "6200", Name = "Stock adjustments" });
                 database.Table<Location>().Add(new Location { Id = 1, Identifier = "MAIN", Name = "Main store", IsPrimary = true });
@@ -179,11 +180,16 @@ namespace Huxley.Tests
             }
         }
 
+        private static GenericView ImportExportScreen(OpenCompanyFile file)
+        {
+            file.Presenter.ShowUIView(UIViewType.ImportExport, new EntityInfo(EditMode.New));
+            return View(file, UIViewType.ImportExport);
+        }
+
         /// <summary>Exports every field of the kind of record from the import and export screen into a comma-separated file with headings.</summary>
         private static void Export(OpenCompanyFile file, ImportExportTypes type, ImportExportSubTypes subType, string path)
         {
-            file.Presenter.ShowUIView(UIViewType.ImportExport, new EntityInfo(EditMode.New));
-            var screen = View(file, UIViewType.ImportExport);
+            var screen = ImportExportScreen(file);
             var settings = (UIImportExportSettings)screen.DataRecord;
             settings.ImportExportType = type;
             settings.ImportExportSubType = subType;
@@ -199,8 +205,7 @@ namespace Huxley.Tests
         /// <summary>Imports the comma-separated file with headings from the import and export screen, its columns matched by name; answers the import log.</summary>
         private static string Import(OpenCompanyFile file, ImportExportTypes type, ImportExportSubTypes subType, string path)
         {
-            file.Presenter.ShowUIView(UIViewType.ImportExport, new EntityInfo(EditMode.New));
-            var screen = View(file, UIViewType.ImportExport);
+            var screen = ImportExportScreen(file);
             var settings = (UIImportExportSettings)screen.DataRecord;
             settings.ImportType = type;
             settings.ImportSubType = subType;
@@ -222,9 +227,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             using (var other = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", CompanyName = "Harbour Cafe" });
                 database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", IsIndividual = true, Name = "Quay", Name2 = "Ann" });
                 database.Save();
@@ -232,8 +235,7 @@ namespace Huxley.Tests
                 Export(file, ImportExportTypes.Card, ImportExportSubTypes.Customer, path);
                 Assert.Contains("C1,Harbour Cafe,", System.IO.File.ReadAllText(path));
 
-                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                other.Window.Show();
+                Shown(other);
                 Assert.StartsWith("2 records imported without errors.", Import(other, ImportExportTypes.Card, ImportExportSubTypes.Customer, path));
                 other.Reopen();
                 var cards = ((CompanyFileDatabase)other.Presenter.ActiveCompanyFile).Table<Card>().OrderBy(c => c.CardID).ToList();
@@ -247,9 +249,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             using (var other = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, AccountNumber = "1300", Name = "Inventory" });
                 database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
                 database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "W1", ItemName = "Widget", IsSold = true });
@@ -260,9 +260,7 @@ namespace Huxley.Tests
                 Export(file, ImportExportTypes.Item, ImportExportSubTypes.Item, items);
                 Export(file, ImportExportTypes.Account, ImportExportSubTypes.Account, accounts);
 
-                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                other.Window.Show();
-                var otherDatabase = (CompanyFileDatabase)other.Presenter.ActiveCompanyFile;
+                var otherDatabase = Shown(other);
                 otherDatabase.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Income" });
                 otherDatabase.Save();
                 Assert.StartsWith("2 records imported without errors.", Import(other, ImportExportTypes.Item, ImportExportSubTypes.Item, items));
@@ -282,9 +280,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             using (var other = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<CustomForm>().Add(new CustomForm { Id = 1, Name = "Service invoice", Description = "Service invoice", FormCategory = FormCategories.Invoice, Template = "<form/>" });
                 database.Table<CustomForm>().Add(new CustomForm { Id = 2, Name = "Plain cheque", Description = "Plain cheque", FormCategory = FormCategories.Cheque, Template = "<form/>" });
                 database.Table<CustomForm>().Add(new CustomForm { Id = 3, Name = "Old invoice", Description = "Old invoice", FormCategory = FormCategories.Invoice, Template = "<form/>" });
@@ -302,8 +298,7 @@ namespace Huxley.Tests
                 Press(export, "Export Forms");
                 Assert.Equal(2, System.IO.Directory.GetFiles(folder, "*.frm").Length);
 
-                other.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                other.Window.Show();
+                Shown(other);
                 other.Presenter.ShowUIView(UIViewType.ImportForms, new EntityInfo(EditMode.Edit));
                 var import = View(other, UIViewType.ImportForms);
                 ((UIImportFormsSettings)import.DataRecord).FolderPath = folder;
