@@ -120,6 +120,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CardSellingDetails, "Cards.CardSellingDetailsController" },
             { UIViewType.CardSummaryList, "Cards.CardSummaryListController" },
             { UIViewType.CategoryList, "Category.CategoryListController" },
+            { UIViewType.ChangePassword, "Users.ChangePasswordController" },
             { UIViewType.ChangeProductLevel, "ActivationAndConfirmation.ChangeProductLevelController" },
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.ChangeSerialNumberSingleStep, "ActivationAndConfirmation.ChangeSerialNumberSingleStepController" },
@@ -643,6 +644,12 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
+            UseProgramAlerts(controller);
+            if ((viewType == UIViewType.UserAccess || viewType == UIViewType.UACUserSelection) && entityInfo?.Parameters == null)
+            {
+                // User access opens on the file's serial number, as the reminder to give users roles opens it.
+                entityInfo = new EntityInfo(null, null, EditMode.Edit, ActiveCompanyFile?.Licence?.SerialNumber, Guid.Empty, false);
+            }
             // The pay superannuation popup of a pay run opens as a new payment.
             entityInfo = viewType == UIViewType.PaySuperannuationModal && entityInfo?.Mode == EditMode.AddSilent ? new EntityInfo(EditMode.New) : entityInfo;
             Form view;
@@ -687,6 +694,18 @@ namespace VALNEVIK.Huxley.App
             view.FormClosed += (sender, e) => _views.Remove(view);
             view.Disposed += (sender, e) => _views.Remove(view);
             return view;
+        }
+
+        /// <summary>A controller that tells the user things through alerts of its own tells them through the program's.</summary>
+        private void UseProgramAlerts(IController controller)
+        {
+            for (var type = controller.GetType(); type != null; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(IMessageBoxAlert) && f.GetValue(controller) is MessageBoxAlert))
+                {
+                    field.SetValue(controller, MessageBoxAlert);
+                }
+            }
         }
 
         private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)

@@ -221,6 +221,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(new LibraryBrowserPanel(libraryBrowser));
             }
+            else if (ScreenPanels.For(controller, alert) is Control screenPanel)
+            {
+                Controls.Add(screenPanel);
+            }
             else
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
@@ -280,6 +284,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+            methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));

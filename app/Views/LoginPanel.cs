@@ -32,6 +32,9 @@ namespace VALNEVIK.Huxley.App.Views
                 password.Clear();
             };
             var cancel = new Button { Text = "Cancel", AutoSize = true, DialogResult = DialogResult.Cancel };
+            // The user ID's password is changed in the file being signed in to, then signed in with.
+            var changePassword = new Button { Text = "Change Password", AutoSize = true };
+            changePassword.Click += (s, e) => controller.Context.Presenter.ShowUIViewDialog(UI.API.Base.UIViewType.ChangePassword, new UI.API.Base.EntityInfo(null, null, UI.API.Base.EditMode.None, controller.CompanyFileInfo, userName.Text));
             var fields = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
             fields.Controls.Add(new Label { Text = "Company file", AutoSize = true });
             fields.Controls.Add(new Label { Text = controller.CompanyFileDisplayName, AutoSize = true });
@@ -41,6 +44,7 @@ namespace VALNEVIK.Huxley.App.Views
             fields.Controls.Add(password);
             fields.Controls.Add(signIn);
             fields.Controls.Add(cancel);
+            fields.Controls.Add(changePassword);
             fields.Controls.Add(message);
             Controls.Add(fields);
         }

@@ -88,10 +88,19 @@ namespace VALNEVIK.Huxley.App.Views
             base.OnShown(e);
             if (CompanyFile == null && UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
             {
-                var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application)) as CompanyFileInformation;
-                if (chosen != null)
+                // The welcome screen answers the file chosen, or the screen that makes or finds one.
+                var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application));
+                if (chosen is CompanyFileInformation file)
                 {
-                    Open(chosen.CompanyFileName);
+                    Open(file.CompanyFileName);
+                }
+                else if (Equals(chosen, UIViewType.NewCompanyFile))
+                {
+                    NewCompanyFile();
+                }
+                else if (Equals(chosen, UIViewType.LibraryBrowser))
+                {
+                    OpenFromLibrary();
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace Huxley.Tests
 {
     public class SetupUsersImportTests
     {
-        private sealed class RecordingAlert : IMessageBoxAlert
+        internal sealed class RecordingAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();
 

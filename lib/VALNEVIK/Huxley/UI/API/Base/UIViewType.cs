@@ -239,6 +239,7 @@ namespace VALNEVIK.Huxley.UI.API.Base
         UACUserSelection,
         User,
         UserLogin,
+        ChangePassword,
         AccountOpeningBalances,
         CustomerBalances,
         ESASalesHistoricalSales,

@@ -1,0 +1,41 @@
+using System.Windows.Forms;
+using VALNEVIK.Huxley.BusinessLayer.Framework.Utilities;
+using VALNEVIK.Huxley.UI.Controllers.Users;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// Change password: opened from the sign-in on a company file (its path and the user ID given)
+    /// it changes that user's password in the file; opened otherwise, the signed-in user's. The
+    /// controller refuses a wrong current password or a confirmation that does not match.
+    /// </summary>
+    public class ChangePasswordPanel : Panel
+    {
+        public ChangePasswordPanel(ChangePasswordController controller)
+        {
+            Dock = DockStyle.Fill;
+            var path = controller.EntInfo?.GetParameter<string>(0);
+            var userName = new TextBox { Width = 250, Name = "UserId", Text = controller.EntInfo?.GetParameter<string>(1) ?? controller.Context.CurrentUser?.UserName, Enabled = path != null };
+            var current = new TextBox { Width = 250, Name = "CurrentPassword", UseSystemPasswordChar = true };
+            var password = new TextBox { Width = 250, Name = "NewPassword", UseSystemPasswordChar = true };
+            var confirm = new TextBox { Width = 250, Name = "ConfirmPassword", UseSystemPasswordChar = true };
+            var fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true };
+            foreach (var field in new[] { ("User ID", userName), ("Current password", current), ("New password", password), ("Confirm new password", confirm) })
+            {
+                fields.Controls.Add(new Label { Text = field.Item1, AutoSize = true });
+                fields.Controls.Add(field.Item2);
+            }
+            ScreenPanels.AddButton(fields, "Change Password", () =>
+            {
+                var changed = path != null
+                    ? controller.ChangePassword(DatabaseInformationHelper.GetDatabaseInformation(path), userName.Text, current.Text, password.Text, confirm.Text)
+                    : controller.ChangeCurrentUserPassword(current.Text, password.Text, confirm.Text);
+                if (changed)
+                {
+                    ScreenPanels.Answer(this, true);
+                }
+            });
+            Controls.Add(fields);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.Controllers.Users.UAC;
+using VALNEVIK.Huxley.UI.Model.Facades.Users.UAC;
+using VALNEVIK.Huxley.UI.Utilities;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// Manage roles: the file's roles, and the details of the one chosen; Copy Role adds a role
+    /// named after the chosen one, Delete Role takes a role users made away.
+    /// </summary>
+    public class RolesPanel : Panel
+    {
+        public RolesPanel(ManageRolesController manage, IMessageBoxAlert alert)
+        {
+            Dock = DockStyle.Fill;
+            var details = new ManageRoleDetailsController(alert);
+            details.InitializeController(UIContextFactory.ForController(manage.Context, typeof(ManageRoleDetailsController)), manage.EntInfo);
+            Disposed += (s, e) => details.Dispose();
+            var roles = new ListBox { Dock = DockStyle.Left, Width = 180, Name = "Roles", DisplayMember = "Role", DataSource = manage.Model.Roles };
+            var panel = new RoleDetailsPanel(details, alert, () => roles.Refresh());
+            roles.SelectedIndexChanged += (s, e) =>
+            {
+                manage.Model.SelectedRole = roles.SelectedItem as UIUACUserRole;
+                panel.ShowRole(manage.Model.SelectedRole);
+            };
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
+            ScreenPanels.AddButton(buttons, "Copy Role", () =>
+            {
+                manage.CreateCopyOfSelectedRole();
+                roles.SelectedItem = manage.Model.SelectedRole;
+            });
+            ScreenPanels.AddButton(buttons, "Delete Role", () => ScreenPanels.Perform(alert, "Manage Roles", () =>
+            {
+                manage.DeleteSelectedRole();
+                roles.SelectedItem = manage.Model.SelectedRole;
+                panel.ShowRole(manage.Model.SelectedRole);
+            }));
+            Controls.Add(panel);
+            Controls.Add(roles);
+            Controls.Add(buttons);
+            panel.ShowRole(manage.Model.SelectedRole);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Users.UAC;
+using VALNEVIK.Huxley.UI.Utilities;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// The panels of the screens that show their controller's job in a panel of their own (the
+    /// welcome screen, the to-do list, users, roles, passwords), and the screens that show what
+    /// their controller offers as plain fields; such a screen's actions are its panel's buttons.
+    /// </summary>
+    public static class ScreenPanels
+    {
+        private static readonly Dictionary<Type, Func<IController, IMessageBoxAlert, Control>> Panels = new Dictionary<Type, Func<IController, IMessageBoxAlert, Control>>
+        {
+            { typeof(UI.Controllers.Welcome.WelcomeController), (c, alert) => new WelcomePanel((UI.Controllers.Welcome.WelcomeController)c) },
+            { typeof(UI.Controllers.ToDoList.ToDoListController), (c, alert) => new ToDoListPanel((UI.Controllers.ToDoList.ToDoListController)c, alert) },
+            { typeof(UACUserSelectionController), (c, alert) => new UserAccessPanel((UACUserSelectionController)c, alert) },
+            { typeof(UACUserDetailsController), (c, alert) => new UserDetailsPanel((UACUserDetailsController)c, alert, null) },
+            { typeof(ManageRolesController), (c, alert) => new RolesPanel((ManageRolesController)c, alert) },
+            { typeof(ManageRoleDetailsController), (c, alert) => new RoleDetailsPanel((ManageRoleDetailsController)c, alert, null) },
+            { typeof(UI.Controllers.Users.ChangePasswordController), (c, alert) => new ChangePasswordPanel((UI.Controllers.Users.ChangePasswordController)c) },
+        };
+
+        /// <summary>Methods a screen's view calls for itself, offered by no button.</summary>
+        private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord" };
+
+        /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
+        public static Control For(IController controller, IMessageBoxAlert alert)
+        {
+            return Panels.TryGetValue(controller.GetType(), out var create) ? create(controller, alert) : null;
+        }
+
+        /// <summary>A method no button offers: the screen's panel offers its actions, or the view calls it for itself.</summary>
+        public static bool IsNoButton(IController controller, MethodInfo method)
+        {
+            return Panels.ContainsKey(controller.GetType()) || ViewsOwnMethods.Contains(method.Name);
+        }
+
+        /// <summary>Answers the dialog the panel is on.</summary>
+        public static void Answer(Control panel, object result)
+        {
+            if (panel.FindForm() is GenericView view)
+            {
+                view.Result = result;
+                view.ConfirmOnClose = false;
+                view.DialogResult = DialogResult.OK;
+            }
+        }
+
+        public static Button AddButton(Control buttons, string text, Action action)
+        {
+            var button = new Button { Text = text, AutoSize = true };
+            button.Click += (s, e) => action();
+            buttons.Controls.Add(button);
+            return button;
+        }
+
+        /// <summary>Runs an action of the panel; what the file refuses is told to the user.</summary>
+        public static void Perform(IMessageBoxAlert alert, string title, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                alert.Show(MessageBoxAlertType.Error, error.Message, title);
+            }
+        }
+    }
+}

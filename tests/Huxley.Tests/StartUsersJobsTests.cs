@@ -1,0 +1,192 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
+using VALNEVIK.Huxley.UI.Resources;
+using VALNEVIK.Huxley.UI.Utilities;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    /// <summary>The welcome screen, the to-do list, users, roles and passwords, worked from the program's screens.</summary>
+    [Collection("Company file")]
+    public class StartUsersJobsTests
+    {
+        private static GenericView View(OpenCompanyFile file, UIViewType viewType) => (GenericView)file.Presenter.GetOpenFormOfType(viewType);
+
+        private static T Find<T>(Control control, string name) where T : Control => Descendants(control).OfType<T>().First(c => c.Name == name);
+
+        private static IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static void Press(Control control, string text) => Descendants(control).OfType<Button>().First(b => b.Text == text).PerformClick();
+
+        private static void Tick(CheckedListBox list, string item) => list.SetItemChecked(list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf(item), true);
+
+        /// <summary>Signs in on the sign-in screen as the program opens it on the file; answers the message it shows.</summary>
+        private static string SignIn(OpenCompanyFile file, string user, string password)
+        {
+            file.Presenter.ShowUIView(UIViewType.Login, new EntityInfo(null, null, EditMode.None, file.Path, "Company"));
+            var login = View(file, UIViewType.Login);
+            Descendants(login).OfType<ComboBox>().Single().Text = user;
+            Descendants(login).OfType<TextBox>().Single().Text = password;
+            Press(login, "Sign In");
+            var message = Descendants(login).OfType<Label>().Last().Text;
+            login.Close();
+            return message;
+        }
+
+        [Fact]
+        public void The_welcome_screen_opens_a_recent_file_takes_one_off_its_list_and_hands_on_a_new_file()
+        {
+            var kept = File.Exists(MRUManager.ListPath) ? File.ReadAllText(MRUManager.ListPath) : null;
+            using (var file = new OpenCompanyFile())
+            {
+                try
+                {
+                    MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = file.Path, CompanyFileDisplayName = "Harbour Traders" });
+                    MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = Path.Combine(file.Folder, "Old.hux"), CompanyFileDisplayName = "Old Books" });
+                    file.Window.Show();
+                    Func<GenericView> welcome = () =>
+                    {
+                        file.Presenter.ShowUIView(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), file.Presenter.Application));
+                        return View(file, UIViewType.Welcome);
+                    };
+                    var first = welcome();
+                    var files = Find<ListBox>(first, "RecentFiles");
+                    files.SelectedIndex = 0;
+                    Assert.Equal("Old Books", ((CompanyFileInformation)files.SelectedItem).CompanyFileDisplayName);
+                    Press(first, "Remove");
+                    first.Close();
+
+                    var again = welcome();
+                    files = Find<ListBox>(again, "RecentFiles");
+                    Assert.Equal(new[] { "Harbour Traders" }, files.Items.Cast<CompanyFileInformation>().Where(f => f.CompanyFileName.StartsWith(file.Folder)).Select(f => f.CompanyFileDisplayName));
+                    files.SelectedItem = files.Items.Cast<CompanyFileInformation>().First(f => f.CompanyFileName == file.Path);
+                    Press(again, "Open");
+                    Assert.Equal(file.Path, ((CompanyFileInformation)again.Result).CompanyFileName);
+                    Press(again, "New Company File");
+                    Assert.Equal(UIViewType.NewCompanyFile, again.Result);
+                }
+                finally
+                {
+                    if (kept == null) File.Delete(MRUManager.ListPath); else File.WriteAllText(MRUManager.ListPath, kept);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_role_with_an_entitlement_and_a_user_in_it_are_made_on_user_access_and_the_user_then_signs_in_with_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.UserAccess, EntityInfo.Empty);
+                var access = View(file, UIViewType.UserAccess);
+                Press(access, "Manage Roles");
+                var roles = View(file, UIViewType.ManageRoles);
+                Press(roles, "Copy Role");
+                Find<TextBox>(roles, "RoleName").Text = " ";
+                Press(roles, "Save Role");
+                Assert.Contains("role name", alert.Messages.Last());
+                Find<TextBox>(roles, "RoleName").Text = "Card clerk";
+                Find<ComboBox>(roles, "EntitlementGroup").SelectedItem = EntitlementGroup.Cards;
+                Tick(Find<CheckedListBox>(roles, "Entitlements"), SystemEntitlementId.AllCardMaintenance.GetLocalisedText());
+                Press(roles, "Save Role");
+                roles.Close();
+
+                Press(access, "New User");
+                Find<TextBox>(access, "UserId").Text = "Clerk";
+                Find<TextBox>(access, "Password").Text = "secret";
+                Press(access, "Save User");
+                Assert.Equal("An active user needs at least one role.", alert.Messages.Last());
+                Tick(Find<CheckedListBox>(access, "Roles"), "Card clerk");
+                Press(access, "Save User");
+                Assert.Contains("Clerk", Find<ListBox>(access, "Users").Items.Cast<VALNEVIK.Huxley.UI.Model.Facades.Users.UAC.UIUACUser>().Select(u => u.UserName));
+
+                file.Reopen();
+                Assert.Equal("The user name or password is incorrect.", SignIn(file, "Clerk", "wrong"));
+                Assert.Equal(LoginResult.LoginSuccessful.ToString(), SignIn(file, "Clerk", "secret"));
+                var user = file.Context().CurrentUser;
+                Assert.Equal(HasEntitlement.Yes, user.HasEntitlement(SystemEntitlementId.AllCardMaintenance));
+                Assert.Equal(HasEntitlement.No, user.HasEntitlement(SystemEntitlementId.SeeHistoryRecords));
+            }
+        }
+
+        [Fact]
+        public void A_password_is_changed_from_the_sign_in_screen_only_with_the_current_one_and_signed_in_with()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Context().CreateService<IUserService>().CreateNewUser("Clerk", "old", null, null, false, true, false, new List<int>());
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.Login, new EntityInfo(null, null, EditMode.None, file.Path, "Company"));
+                var login = View(file, UIViewType.Login);
+                Descendants(login).OfType<ComboBox>().Single().Text = "Clerk";
+                var timer = new System.Windows.Forms.Timer { Interval = 20 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = View(file, UIViewType.ChangePassword);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    Find<TextBox>(dialog, "CurrentPassword").Text = "wrong";
+                    Find<TextBox>(dialog, "NewPassword").Text = Find<TextBox>(dialog, "ConfirmPassword").Text = "new";
+                    Press(dialog, "Change Password");
+                    Assert.Equal(Languages.UserLogin_UsernameOrPasswordInvalid, alert.Messages.Last());
+                    Find<TextBox>(dialog, "CurrentPassword").Text = "old";
+                    Press(dialog, "Change Password");
+                    dialog.Close();
+                };
+                timer.Start();
+                Press(login, "Change Password");
+                Assert.Equal(Languages.UserLogin_PasswordChangeSuccess, alert.Messages.Last());
+                login.Close();
+
+                file.Reopen();
+                Assert.Equal("The user name or password is incorrect.", SignIn(file, "Clerk", "old"));
+                Assert.Equal(LoginResult.LoginSuccessful.ToString(), SignIn(file, "Clerk", "new"));
+            }
+        }
+
+        [Fact]
+        public void The_to_do_list_opened_from_the_command_centre_shows_its_lists_as_tabs()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 7, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 7, InvoiceNumber = "00000001", DueDate = DateTime.Today.AddDays(-5), TotalAmount = 100 });
+                database.Save();
+                file.Reopen();
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, EntityInfo.Empty);
+                var centre = Descendants(View(file, UIViewType.CommandCentre)).OfType<TabControl>().Single();
+                centre.SelectedTab = centre.TabPages.Cast<TabPage>().Single(p => p.Text == "Sales");
+                Press(centre.SelectedTab, "To Do List");
+                var toDo = View(file, UIViewType.ToDoList);
+                var tabs = Find<TabControl>(toDo, "Tabs");
+                var receivables = (GenericView)tabs.SelectedTab.Controls[0];
+                Assert.Equal(UIViewType.AccountsReceivableList, receivables.ViewType);
+                var rows = (IList)receivables.Controls.OfType<DataGridView>().Single().DataSource;
+                Assert.Equal("00000001", rows.Cast<VALNEVIK.Huxley.UI.Model.Facades.ToDoList.UIOpenSaleItem>().Single().InvoiceNumber);
+                tabs.SelectedIndex = tabs.TabPages.Count - 1;
+                Assert.Equal(UIViewType.ExpiringDiscountsList, ((GenericView)tabs.SelectedTab.Controls[0]).ViewType);
+            }
+        }
+    }
+}
