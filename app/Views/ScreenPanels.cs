@@ -27,13 +27,21 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.Users.ChangePasswordController), (c, alert) => new ChangePasswordPanel((UI.Controllers.Users.ChangePasswordController)c) },
         };
 
+        /// <summary>The screens that show what their controller offers as plain fields.</summary>
+        private static readonly Type[] InfoScreens =
+        {
+            typeof(UI.Controllers.EasySetupAssistants.EasySetupAssistantsCentreController), typeof(UI.Controllers.Users.OfflinePasswordController), typeof(UI.Controllers.Users.RemindAssignUserRolesController),
+            typeof(UI.Controllers.LockScreen.LockScreenController), typeof(UI.Controllers.InTray.InTrayEmailInController), typeof(UI.Controllers.BusinessInsights.BusinessInsightsCustomiseController),
+            typeof(UI.Controllers.Collaboration.CloudRegistrationController), typeof(UI.Controllers.Help.AboutPremierController), typeof(UI.Controllers.DatabaseSelection.DatabaseSelectionController),
+        };
+
         /// <summary>Methods a screen's view calls for itself, offered by no button.</summary>
         private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord" };
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
         {
-            return Panels.TryGetValue(controller.GetType(), out var create) ? create(controller, alert) : null;
+            return Panels.TryGetValue(controller.GetType(), out var create) ? create(controller, alert) : InfoScreens.Contains(controller.GetType()) ? new InfoPanel(controller, alert) : null;
         }
 
         /// <summary>A method no button offers: the screen's panel offers its actions, or the view calls it for itself.</summary>

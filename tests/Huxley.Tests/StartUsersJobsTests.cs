@@ -188,5 +188,28 @@ namespace Huxley.Tests
                 Assert.Equal(UIViewType.ExpiringDiscountsList, ((GenericView)tabs.SelectedTab.Controls[0]).ViewType);
             }
         }
+
+        [Fact]
+        public void An_administrator_who_asks_not_to_be_reminded_to_give_roles_is_not_reminded_after_signing_in_again()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SetupUsersImportTests.RecordingAlert();
+                file.Context().CreateService<IUserService>().CreateNewUser("Clerk", "secret", null, null, false, true, false, new List<int>());
+                file.Window.Show();
+                SignIn(file, "Administrator", "");
+                file.Presenter.ShowUIView(UIViewType.RemindAssignUserRoles, EntityInfo.Empty);
+                var remind = View(file, UIViewType.RemindAssignUserRoles);
+                Press(remind, "User Access");
+                Assert.NotNull(View(file, UIViewType.UserAccess));
+                Find<CheckBox>(remind, "prompt").Checked = false;
+                Press(remind, "Set Prompt Assign User Roles");
+
+                file.Reopen();
+                Assert.Equal(LoginResult.LoginSuccessful.ToString(), SignIn(file, "Administrator", ""));
+                file.Window.Controller.ShowRemindAssignUserRoles();
+                Assert.Null(View(file, UIViewType.UserAccess));
+            }
+        }
     }
 }

@@ -14,13 +14,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
         }
 
-        /// <summary>An administrator is asked to give roles while some active user of the file has none.</summary>
+        /// <summary>An administrator is asked to give roles while some active user of the file has none, unless they asked not to be.</summary>
         public IPostLoginContainer GetContainerObject()
         {
             var isAdministrator = CurrentUser != null && Database.Table<Data.Role>().Any(r => r.SystemRoleId == SystemRoleId.Administrator && CurrentUser.RoleIds.Contains(r.Id));
             return new PostLoginContainer
             {
                 PromptAssignUserRoles = isAdministrator && Database.Table<Data.User>().Any(u => u.IsActive && !u.IsSystem && u.RoleIds.Count == 0)
+                    && (CreateService<VALNEVIK.Huxley.API.Services.Core.IUserPropertyService>().GetPropertyByName(Resources.Constants.PromptAssignUserRoles_UserProperty) as VALNEVIK.Huxley.API.Entities.IUserPropertyBool)?.Value != false
             };
         }
     }
