@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
@@ -209,6 +210,62 @@ namespace Huxley.Tests
                 Assert.Equal(LoginResult.LoginSuccessful.ToString(), SignIn(file, "Administrator", ""));
                 file.Window.Controller.ShowRemindAssignUserRoles();
                 Assert.Null(View(file, UIViewType.UserAccess));
+            }
+        }
+
+        [Fact]
+        public void Business_insights_give_the_cash_position_top_customers_and_income_and_expenses_of_the_posted_transactions()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+                database.Table<Account>().Add(new Account { Id = 3, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+                database.Table<Account>().Add(new Account { Id = 4, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<Account>().Add(new Account { Id = 5, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = 2 });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = 3 });
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", Name = "Hill Bakery" });
+                database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                database.Save();
+                var session = file.Context();
+                foreach (var (card, amount) in new[] { (1, 100m), (2, 300m) })
+                {
+                    var sale = (SaleEvent)session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService>().GetNewItem();
+                    sale.CardId = card;
+                    sale.DateOccurred = DateTime.Today;
+                    sale.Lines.Add(new SaleLine { Description = "Catering", Amount = amount, AccountId = 4 });
+                    session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService>().InsertItem(sale, out _);
+                }
+                var bill = (PurchaseEvent)session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntPurchaseEventService>().GetNewItem();
+                bill.CardId = 3;
+                bill.DateOccurred = DateTime.Today;
+                bill.Lines.Add(new PurchaseLine { Description = "Rent", Amount = 80m, AccountId = 5 });
+                session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntPurchaseEventService>().InsertItem(bill, out _);
+                session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = 1, PaidAmount = 50m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = 5, Amount = 50m } } });
+                file.Reopen();
+                file.Window.Show();
+
+                Func<UIViewType, IList> rows = viewType =>
+                {
+                    file.Presenter.ShowUIView(viewType, EntityInfo.Empty);
+                    var controller = View(file, viewType).Controller;
+                    var list = (IList)controller.GetType().GetProperty("DataList").GetValue(controller);
+                    for (var i = 0; i < 300 && list.Count == 0; i++) { Application.DoEvents(); Thread.Sleep(10); }
+                    return list;
+                };
+                var cash = rows(UIViewType.BusinessInsights).Cast<VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIBusinessInsightsCashPositionSummary>().Single();
+                Assert.Equal(-50m, cash.Balance);
+                var top = rows(UIViewType.BusinessInsightsTopCustomers).Cast<VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIBusinessInsightsTopCustomersSummary>().ToList();
+                Assert.Equal(new[] { "Hill Bakery", "Harbour Cafe" }, top.Select(c => c.CardName));
+                Assert.Equal(new[] { 300m, 100m }, top.Select(c => c.Amount));
+                rows(UIViewType.BusinessInsightsIncomeExpenses);
+                var incomeExpenses = (VALNEVIK.Huxley.UI.Controllers.Accounts.BusinessInsightsIncomeExpensesController)View(file, UIViewType.BusinessInsightsIncomeExpenses).Controller;
+                Assert.Equal(400m, incomeExpenses.Income.Sum(m => m.Amount));
+                Assert.Equal(130m, incomeExpenses.Expenses.Sum(m => m.Amount));
             }
         }
     }
