@@ -163,6 +163,12 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InitialiseUIBankRegisterData(null);
                 register.ViewController.UseWorker = false;
             }
+            if (controller is UI.Controllers.Banking.PrintingChequesController cheques)
+            {
+                // The cheques are printed on the form last used, and listed from the linked cheque account or else the first bank account.
+                cheques.SetFormTemplate();
+                cheques.PrintChequesFilter.AccountId = cheques.PrintChequesFilter.AccountId ?? controller.Context.CreateService<API.Services.Entities.IAccountService>().GetAllItems().FirstOrDefault(a => a.SubType == API.Entities.SubAccountType.Bank && !a.IsHeader)?.Id;
+            }
             if (controller is UI.Controllers.CashTransactions.TransactionJournalController journal)
             {
                 // The journal lists from the first of this month to today, as its filter starts.
@@ -363,6 +369,18 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.Banking.ReconcileAccountsController reconcile && reconcile.GetFirstBankOrCreditCardAccount(UI.API.Enums.AccountListType.All) != null)
             {
                 _grid = ShowReconcile(buttons, reconcile);
+            }
+            if (controller is UI.Controllers.AccountRegisters.AccountRegistersController registers && entityInfo.Id != null)
+            {
+                // The account chosen shows its registers: each period of the last and of this financial year.
+                registers.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)registers.Context).GetContainerObject((int)entityInfo.Id).Account);
+                Controls.Remove(_propertyGrid);
+                _grid = CreateGrid(registers.AccountRegistersFlat.ToList());
+            }
+            if (controller is UI.Controllers.Accounts.AccountController account && controller.EntInfo?.Mode == EditMode.Edit && (controller.Context.CurrentUser == null || account.UserHasAccessToHistoryTab()))
+            {
+                // The account's history tab: its registers.
+                AddButton(buttons, "History", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.AccountRegisters, new EntityInfo(null, controller.EntInfo.Id, EditMode.Edit))));
             }
             if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
             {
