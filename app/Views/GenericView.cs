@@ -382,6 +382,14 @@ namespace VALNEVIK.Huxley.App.Views
                 // The account's history tab: its registers.
                 AddButton(buttons, "History", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.AccountRegisters, new EntityInfo(null, controller.EntInfo.Id, EditMode.Edit))));
             }
+            if (controller is UI.Controllers.Banking.PrepareBankDepositController deposit && DataRecord is UI.Model.Facades.Events.UICashReceiptEvent receipt && !IsReadOnly)
+            {
+                _grid = ShowDeposits(deposit, receipt);
+            }
+            if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
+            {
+                AddButton(buttons, "Approve", () => Perform(() => ApproveFeedLine(feeds)));
+            }
             if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
             {
                 AddButton(buttons, "Match Transaction", () => Perform(() => MatchStatementLine(unmatched)));
@@ -432,6 +440,40 @@ namespace VALNEVIK.Huxley.App.Views
                     }
                 }
             }));
+            return grid;
+        }
+
+        /// <summary>
+        /// The undeposited payments, listed under the deposit (in place of its lines) to be ticked: a row ticked goes into the
+        /// deposit as the controller puts in a row ticked before, a row unticked leaves it, and the deposit's amount is the total ticked.
+        /// </summary>
+        private DataGridView ShowDeposits(UI.Controllers.Banking.PrepareBankDepositController deposit, UI.Model.Facades.Events.UICashReceiptEvent receipt)
+        {
+            deposit.ViewController.UseWorker = false;
+            var rows = deposit.ViewController.DataView;
+            rows.ListChanged += (sender, e) =>
+            {
+                if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UI.Model.Facades.Banking.UIPrepareBankDepositSummary.DepositCheckState) && rows[e.NewIndex] is UI.Model.Facades.Banking.UIPrepareBankDepositSummary row)
+                {
+                    Perform(() =>
+                    {
+                        if (row.DepositCheckState)
+                        {
+                            receipt.Lines.Add(row.LinkedCashReceiptLine);
+                        }
+                        else
+                        {
+                            receipt.Lines.Remove(row.LinkedCashReceiptLine);
+                        }
+                        receipt.ReceivedAmount = rows.Cast<UI.Model.Facades.Banking.UIPrepareBankDepositSummary>().Where(r => r.DepositCheckState).Sum(r => r.Amount);
+                        RefreshData();
+                    });
+                }
+            };
+            Controls.Remove(_grid);
+            var grid = CreateGrid(rows);
+            grid.Dock = DockStyle.Bottom;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             return grid;
         }
 
@@ -503,6 +545,21 @@ namespace VALNEVIK.Huxley.App.Views
                     jobs.PerformSave = true;
                     jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
                 });
+            }
+        }
+
+        /// <summary>The feed line chosen is approved: matched to the transaction it was matched with, or, proposed by a rule, turned into the rule's transaction.</summary>
+        private void ApproveFeedLine(UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
+        {
+            if (SelectedItem is UI.Model.Facades.Banking.UIBankFeedStatementLine line && line.MatchStatus == API.BankFeeds.MatchStatus.Approved)
+            {
+                Exception failure = null;
+                feeds.ApproveTransaction(feeds.BankFeedsMatchTransactionFilter.SelectedBankFeedAccount.Id, new[] { line }, line.MatchedBankFeedRuleId != null ? API.BankFeeds.BankFeedMatchingType.TransactionRuleApprove : API.BankFeeds.BankFeedMatchingType.MatchApprove, a => a(), e => failure = e, () => { });
+                if (failure != null)
+                {
+                    throw failure;
+                }
+                RefreshData();
             }
         }
 

@@ -35,10 +35,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public CancellationTokenSource CancellationCompanyFileCancellationTokenSource { get; } = new CancellationTokenSource();
 
-        /// <summary>With no account in the filter, the one last chosen, else the first linked to a feed; it is kept as the chosen account.</summary>
+        /// <summary>With no account in the filter, the one last chosen, else the first linked to a feed, else the first whose feed has lines (imported from a file); it is kept as the chosen account.</summary>
         public IBankFeedsMatchTransactionContainer GetMatchTransactionsByAccountId(IBankFeedsMatchTransactionFilter filter, bool ignoreCachedTransactions = false)
         {
-            var accountId = filter.AccountId ?? GetSelectedBankFeedAccount() ?? Database.Table<BankFeedAccount>().Where(a => a.AccountId != 0).Select(a => (int?)a.AccountId).FirstOrDefault();
+            var accountId = filter.AccountId ?? GetSelectedBankFeedAccount() ?? Database.Table<BankFeedAccount>().Where(a => a.AccountId != 0).Select(a => (int?)a.AccountId).FirstOrDefault() ?? Database.Table<BankFeedTransaction>().Select(t => (int?)t.AccountId).FirstOrDefault();
             if (accountId == null)
             {
                 return null;

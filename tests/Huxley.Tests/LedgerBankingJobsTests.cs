@@ -1,0 +1,235 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.BankFeeds;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Accounts;
+using VALNEVIK.Huxley.UI.Controllers.Banking;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.AccountRegisters;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
+using Xunit;
+
+namespace Huxley.Tests
+{
+    /// <summary>Ledger and banking jobs on a company file made by the new company file assistant.</summary>
+    [Collection("Company file")]
+    public class LedgerBankingJobsTests
+    {
+        /// <summary>The open file made anew by the assistant, with a service business's starting accounts.</summary>
+        private static OpenCompanyFile NewFile()
+        {
+            var file = new OpenCompanyFile();
+            file.Presenter.SetActiveCompanyFile(null);
+            var assistant = file.Presenter.GetNewContext(UIViewType.NewCompanyFile).CreateService<INewCompanyFileServiceHelper>();
+            var settings = assistant.GetNewCompanyFileSettings();
+            settings.CompanyName = "Harbour Cafe";
+            settings.DatabaseName = "Harbour Cafe";
+            settings.Folder = file.Folder;
+            settings.CurrentFinancialYear = (short)(DateTime.Today.Month > 6 ? DateTime.Today.Year + 1 : DateTime.Today.Year);
+            settings.AccountsListType = 1;
+            File.Copy(assistant.CreateCompanyFile(settings), file.Path, true);
+            file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(file.Path));
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+            return file;
+        }
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        private static int AccountId(OpenCompanyFile file, AccountType type, string number) => Database(file).Table<Account>().Single(a => a.AccountType == type && a.AccountNumber == number).Id;
+
+        private static GenericView View(OpenCompanyFile file, UIViewType viewType) => (GenericView)file.Presenter.GetOpenFormOfType(viewType);
+
+        private static void Press(GenericView view, string text) => Buttons(view).Single(b => b.Text == text).PerformClick();
+
+        private static IEnumerable<Button> Buttons(Control control) => control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
+
+        private static IList Rows(GenericView view) => (IList)view.Controls.OfType<DataGridView>().First().DataSource;
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static void Choose(GenericView view, int row)
+        {
+            var grid = view.Controls.OfType<DataGridView>().First();
+            grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        private static T Open<T>(OpenCompanyFile file, UIViewType viewType, EntityInfo entityInfo) where T : class, IController
+        {
+            file.Presenter.ShowUIView(viewType, entityInfo);
+            return (T)View(file, viewType).Controller;
+        }
+
+        [Fact]
+        public void A_new_file_s_payroll_liabilities_account_has_its_own_number_and_is_edited_while_a_used_number_is_refused()
+        {
+            using (var file = NewFile())
+            {
+                var payroll = Database(file).Table<Account>().Single(a => a.Name == "Payroll Liabilities");
+                Assert.Single(Database(file).Table<Account>(), a => a.AccountType == AccountType.Liability && a.AccountNumber == payroll.AccountNumber);
+                var account = Open<AccountController>(file, UIViewType.Account, new EntityInfo(null, payroll.Id, EditMode.Edit));
+                account.DataRecord.AccountNumber = "1400";
+                Assert.Contains("already used", Assert.Throws<InvalidOperationException>(() => Press(View(file, UIViewType.Account), "Record")).Message);
+                account.DataRecord.AccountNumber = payroll.AccountNumber;
+                account.DataRecord.AccountName = "Payroll Payable";
+                Press(View(file, UIViewType.Account), "Record");
+
+                file.Reopen();
+                Assert.Equal("Payroll Payable", Database(file).Table<Account>().Single(a => a.Id == payroll.Id).Name);
+                var linked = Database(file).Table<DefaultAccount>().Single(d => d.SettingType == VALNEVIK.Huxley.API.Core.DefaultAccountSettingType.UnclearedInterdepDepositAccount).AccountId;
+                Assert.Equal("Items Received Not Billed", Database(file).Table<Account>().Single(a => a.Id == linked).Name);
+            }
+        }
+
+        [Fact]
+        public void A_new_file_lists_its_goods_and_services_and_no_tax_codes_and_a_new_customer_takes_the_default_code()
+        {
+            using (var file = NewFile())
+            {
+                file.Presenter.ShowUIView(UIViewType.TaxCodeList, EntityInfo.Empty);
+                var list = View(file, UIViewType.TaxCodeList);
+                WaitFor(() => Rows(list).Count > 1);
+                Assert.Equal(new[] { "GST", "N-T" }, Rows(list).Cast<IUIObject>().Select(r => ((ITaxCode)r.BusinessObject).Code).OrderBy(c => c));
+                var gst = Database(file).Table<TaxCode>().Single(t => t.Code == "GST");
+                Assert.Equal(new int?[] { AccountId(file, AccountType.Liability, "1300"), AccountId(file, AccountType.Liability, "1330") }, new[] { gst.CollectedAccountId, gst.PaidAccountId });
+                var customer = Open<CardSellingDetailsController>(file, UIViewType.CardSellingDetails, new EntityInfo(EditMode.New));
+                Assert.Equal(gst.Id, customer.DataRecord.SellingDetails.TaxCodeId);
+            }
+        }
+
+        [Fact]
+        public void The_account_screen_s_history_shows_the_account_s_registers_with_this_month_s_payments()
+        {
+            using (var file = NewFile())
+            {
+                var bank = AccountId(file, AccountType.Asset, "1110");
+                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
+                var payments = file.Context().CreateService<IIntCashPaymentEventService>();
+                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 55m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 55m } } });
+                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 20m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 20m } } });
+
+                file.Reopen();
+                Open<AccountController>(file, UIViewType.Account, new EntityInfo(null, bank, EditMode.Edit));
+                Press(View(file, UIViewType.Account), "History");
+                var months = Rows(View(file, UIViewType.AccountRegisters)).Cast<UIAccountRegisterFlat>().ToList();
+                Assert.Equal(13, months.Count);
+                Assert.Equal(-75m, months.Single(m => !m.ThisYear.IsPeriod13 && m.ThisYear.Month == DateTime.Today.Month).ThisYearActivity);
+            }
+        }
+
+        [Fact]
+        public void Print_cheques_lists_the_unprinted_cheques_of_the_first_bank_account_and_keeps_them_after_its_advanced_filters()
+        {
+            using (var file = NewFile())
+            {
+                var bank = AccountId(file, AccountType.Asset, "1110");
+                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
+                var payments = file.Context().CreateService<IIntCashPaymentEventService>();
+                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 55m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 55m } } });
+                payments.InsertItem(new CashPayment { AccountId = AccountId(file, AccountType.Asset, "1120"), PaidAmount = 9m, DateOccurred = DateTime.Today, Memo = "Petty", Lines = { new CashPaymentLine { AccountId = rent, Amount = 9m } } });
+
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.PrintingCheques, EntityInfo.Empty);
+                var cheques = View(file, UIViewType.PrintingCheques);
+                WaitFor(() => Rows(cheques).Count > 0);
+                Assert.Equal(new[] { 55m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
+                Press(cheques, "Advanced Filters");
+                View(file, UIViewType.PrintingChequesAdvancedFilters).Close();
+                WaitFor(() => Rows(cheques).Count > 0);
+                Assert.Equal(new[] { 55m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
+            }
+        }
+
+        [Fact]
+        public void A_payment_ticked_on_the_bank_deposit_goes_into_the_bank_and_the_one_left_unticked_waits()
+        {
+            using (var file = NewFile())
+            {
+                var bank = AccountId(file, AccountType.Asset, "1110");
+                var undeposited = AccountId(file, AccountType.Asset, "1210");
+                var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
+                var receipts = file.Context().CreateService<IIntCashReceiptEventService>();
+                receipts.InsertItem(new CashReceipt { AccountId = undeposited, ReceivedAmount = 100m, DateOccurred = DateTime.Today, Lines = { new CashReceiptLine { AccountId = income, Amount = 100m } } });
+                receipts.InsertItem(new CashReceipt { AccountId = undeposited, ReceivedAmount = 50m, DateOccurred = DateTime.Today, Lines = { new CashReceiptLine { AccountId = income, Amount = 50m } } });
+
+                var deposit = Open<PrepareBankDepositController>(file, UIViewType.BankDeposit, new EntityInfo(EditMode.New));
+                var view = View(file, UIViewType.BankDeposit);
+                var grid = view.Controls.OfType<DataGridView>().First();
+                Assert.Equal(new[] { 100m, 50m }, Rows(view).Cast<UIPrepareBankDepositSummary>().Select(r => r.Amount));
+                grid.Rows[0].Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+                Assert.Equal(100m, deposit.DataRecord.ReceivedAmount);
+                Assert.Single(deposit.DataRecord.Lines);
+                Press(view, "Record");
+
+                file.Reopen();
+                Assert.Equal(100m, Database(file).Table<Account>().Single(a => a.Id == bank).CurrentBalance);
+                Assert.Equal(50m, Database(file).Table<Account>().Single(a => a.Id == undeposited).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void Imported_feed_lines_are_listed_and_approved_one_matched_to_a_payment_and_one_made_a_receipt_by_a_recorded_rule()
+        {
+            using (var file = NewFile())
+            {
+                var bank = AccountId(file, AccountType.Asset, "1110");
+                var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
+                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
+                var payment = file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, PaidAmount = 45.50m, DateOccurred = DateTime.Today, Memo = "Beans", Lines = { new CashPaymentLine { AccountId = rent, Amount = 45.50m } } });
+                var rule = Open<BankFeedsTransactionRuleDetailController>(file, UIViewType.BankFeedRule, new EntityInfo(typeof(UIBankFeedRule), null, EditMode.AddNew, new object[] { null, null, BankFeedRuleType.ReceiveMoney }));
+                rule.DataRecord.Name = "Takings";
+                rule.DataRecord.BusinessObject.BankFeedRuleConditions.Single(c => c.CriteriaMatch == (int)BankFeedRuleCriteriaMatch.StringContains).CriteriaValue = "Harbour";
+                rule.DataRecord.BusinessObject.BankFeedRuleAllocations[0].AccountId = income;
+                Press(View(file, UIViewType.BankFeedRule), "Record");
+                var csv = Path.Combine(file.Folder, "feed.csv");
+                var today = DateTime.Today.ToString("d/M/yyyy");
+                File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + today + ",45.50,false,Coffee Beans Co\n" + today + ",200,true,Harbour Markets\n");
+                var import = Open<ImportBankFeedProgressController>(file, UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, new UIAccountLookup(Database(file).Table<Account>().Single(a => a.Id == bank)), csv));
+                Press(View(file, UIViewType.ImportBankFeedEducation), "Import");
+                WaitFor(() => import.ProgressMessage == "Import completed.");
+
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.BankFeedsTransactionRuleList, EntityInfo.Empty);
+                var rules = View(file, UIViewType.BankFeedsTransactionRuleList);
+                WaitFor(() => Rows(rules).Count > 0);
+                Assert.Equal("Takings", Rows(rules).Cast<UIBankFeedRule>().Single().Name);
+                file.Presenter.ShowUIView(UIViewType.BankFeeds, EntityInfo.Empty);
+                var feeds = View(file, UIViewType.BankFeeds);
+                WaitFor(() => Rows(feeds).Count > 1);
+                Assert.Equal(new decimal?[] { -45.50m, 200m }, Rows(feeds).Cast<UIBankFeedStatementLine>().Select(l => l.Deposit ?? -l.Withdrawal));
+                Choose(feeds, 0);
+                Press(feeds, "Approve");
+                Choose(feeds, 1);
+                Press(feeds, "Approve");
+
+                file.Reopen();
+                var lines = Database(file).Table<BankFeedTransaction>().OrderBy(t => t.Amount).ToList();
+                Assert.Equal(payment.Id, lines[0].BusinessEventId);
+                var receipt = Database(file).Table<CashReceipt>().Single();
+                Assert.Equal(new[] { 200m, 200m }, new[] { receipt.ReceivedAmount, receipt.Lines.Single(l => l.AccountId == income).Amount });
+                Assert.Equal(receipt.Id, lines[1].BusinessEventId);
+            }
+        }
+    }
+}
