@@ -196,6 +196,11 @@ namespace VALNEVIK.Huxley.App.Views
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
             }
+            if (controller is UI.Controllers.Banking.PrintingChequesAdvancedFiltersController chequeFilters)
+            {
+                // The cheque filters screen edits the filter the print screen handed it.
+                chequeFilters.ChequesFilter = DataRecord as UI.Model.Facades.Banking.UIPrintChequesFilter;
+            }
             if (controller is UI.Controllers.Payroll.JobSelectionController jobs && jobs.SelectedLine is UIEmployeePaymentEventFinancialLine jobsLine)
             {
                 jobsLine.ShowAllocations(jobs.DataList);
@@ -551,7 +556,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The feed line chosen is approved: matched to the transaction it was matched with, or, proposed by a rule, turned into the rule's transaction.</summary>
         private void ApproveFeedLine(UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
         {
-            if (SelectedItem is UI.Model.Facades.Banking.UIBankFeedStatementLine line && line.MatchStatus == API.BankFeeds.MatchStatus.Approved)
+            if (SelectedItem is UI.Model.Facades.Banking.UIBankFeedStatementLine line && (line.MatchStatus == API.BankFeeds.MatchStatus.Approved || line.IsTransactionRuleMatch))
             {
                 Exception failure = null;
                 feeds.ApproveTransaction(feeds.BankFeedsMatchTransactionFilter.SelectedBankFeedAccount.Id, new[] { line }, line.MatchedBankFeedRuleId != null ? API.BankFeeds.BankFeedMatchingType.TransactionRuleApprove : API.BankFeeds.BankFeedMatchingType.MatchApprove, a => a(), e => failure = e, () => { });

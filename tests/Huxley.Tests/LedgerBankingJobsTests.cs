@@ -113,8 +113,14 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "GST", "N-T" }, Rows(list).Cast<IUIObject>().Select(r => ((ITaxCode)r.BusinessObject).Code).OrderBy(c => c));
                 var gst = Database(file).Table<TaxCode>().Single(t => t.Code == "GST");
                 Assert.Equal(new int?[] { AccountId(file, AccountType.Liability, "1300"), AccountId(file, AccountType.Liability, "1330") }, new[] { gst.CollectedAccountId, gst.PaidAccountId });
-                var customer = Open<CardSellingDetailsController>(file, UIViewType.CardSellingDetails, new EntityInfo(EditMode.New));
-                Assert.Equal(gst.Id, customer.DataRecord.SellingDetails.TaxCodeId);
+                var customer = Open<CardDetailController>(file, UIViewType.Card, new EntityInfo(null, null, EditMode.New, CardType.Customer));
+                customer.DataRecord.CardID = "CUS001";
+                customer.DataRecord.CompanyName = "Harbour Traders";
+                Press(View(file, UIViewType.Card), "Record");
+
+                file.Reopen();
+                var selling = Database(file).Table<Card>().Single().SellingDetails;
+                Assert.Equal(new int?[] { gst.Id, gst.Id }, new[] { selling.TaxCodeId, selling.FreightTaxCodeId });
             }
         }
 
@@ -155,7 +161,7 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(cheques).Count > 0);
                 Assert.Equal(new[] { 55m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
                 Press(cheques, "Advanced Filters");
-                View(file, UIViewType.PrintingChequesAdvancedFilters).Close();
+                Press(View(file, UIViewType.PrintingChequesAdvancedFilters), "Record");
                 WaitFor(() => Rows(cheques).Count > 0);
                 Assert.Equal(new[] { 55m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
             }

@@ -224,14 +224,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// </summary>
         public IBankFeedsMatchTransactionContainer ApproveTransaction(int accountId, IList<IBankFeedApproveJournalLine> approveJournalLines)
         {
+            // A line that a rule of money spent or received proposes is first recorded as the rule's transaction, and approved against it.
+            var recorded = approveJournalLines.Where(r => r.MatchingType == BankFeedMatchingType.TransactionRuleApprove && r.JournalLineId == null && r.BusinessEventId == null).ToDictionary(r => r, r => RecordRuleTransaction(accountId, r));
             var bankLines = BankLines.Of(Database, accountId);
             var results = new List<IValidationResult>();
             var found = new List<KeyValuePair<BankFeedTransaction, KeyValuePair<JournalTransaction, ClearedJournalLine>>>();
             foreach (var request in approveJournalLines)
             {
                 var line = Database.Table<BankFeedTransaction>().FirstOrDefault(t => t.Id == request.BankFeedTransactionId && t.AccountId == accountId);
-                var pairs = line == null || (request.JournalLineId == null && request.BusinessEventId == null) ? new List<KeyValuePair<JournalTransaction, ClearedJournalLine>>() : bankLines
-                    .Where(p => request.JournalLineId.HasValue ? p.Value.Id == request.JournalLineId : p.Key.BusinessEventId == request.BusinessEventId)
+                var businessEventId = request.BusinessEventId ?? (recorded.ContainsKey(request) ? recorded[request] : null);
+                var pairs = line == null || (request.JournalLineId == null && businessEventId == null) ? new List<KeyValuePair<JournalTransaction, ClearedJournalLine>>() : bankLines
+                    .Where(p => request.JournalLineId.HasValue ? p.Value.Id == request.JournalLineId : p.Key.BusinessEventId == businessEventId)
                     .Where(p => !p.Value.Cleared && !p.Value.ReconciledDate.HasValue && found.All(f => f.Value.Value != p.Value) && BankLines.Effect(Database, accountId, p.Key) == line.Amount)
                     .ToList();
                 if (line == null || line.ClearedJournalLineId.HasValue || !pairs.Any())
@@ -257,6 +260,34 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             Database.Save();
             _matches.Clear();
             return new BankFeedsMatchTransactionContainer { BankFeedJournalLines = approved };
+        }
+
+        /// <summary>
+        /// The spend or receive money of the line's rule: the line's amount to or from the account, on its date, for the rule's
+        /// card and memo (else the line's description), shared among the rule's allocation lines by their percentages
+        /// (the last takes what rounding leaves); null for a rule of another kind.
+        /// </summary>
+        private int? RecordRuleTransaction(int accountId, IBankFeedApproveJournalLine request)
+        {
+            var line = Database.Table<BankFeedTransaction>().FirstOrDefault(t => t.Id == request.BankFeedTransactionId && t.AccountId == accountId);
+            var rule = Database.Table<BankFeedRule>().FirstOrDefault(r => r.Id == request.BankFeedRuleId);
+            if (line == null || rule == null || !rule.BankFeedRuleAllocations.Any() || (rule.RuleType != BankFeedRuleType.SpendMoney && rule.RuleType != BankFeedRuleType.ReceiveMoney))
+            {
+                return null;
+            }
+            var total = Math.Abs(line.Amount);
+            var amounts = rule.BankFeedRuleAllocations.Select(a => Math.Round(total * a.AllocationValue / 100m, 2)).ToList();
+            amounts[amounts.Count - 1] += total - amounts.Sum();
+            var allocations = rule.BankFeedRuleAllocations.Select((a, i) => new { a.AccountId, a.TaxCodeId, Amount = amounts[i] }).ToList();
+            if (rule.RuleType == BankFeedRuleType.ReceiveMoney)
+            {
+                var receipt = new CashReceipt { AccountId = accountId, CardId = rule.CardId, DateOccurred = line.Date, Memo = rule.Memo ?? line.Description, IsTaxInclusive = true, ReceivedAmount = total };
+                allocations.ForEach(a => receipt.Lines.Add(new CashReceiptLine { AccountId = a.AccountId, TaxCodeId = a.TaxCodeId, Amount = a.Amount }));
+                return CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntCashReceiptEventService>().InsertItem(receipt).Id;
+            }
+            var payment = new CashPayment { AccountId = accountId, CardId = rule.CardId, DateOccurred = line.Date, Memo = rule.Memo ?? line.Description, IsTaxInclusive = true, PaidAmount = total };
+            allocations.ForEach(a => payment.Lines.Add(new CashPaymentLine { AccountId = a.AccountId, TaxCodeId = a.TaxCodeId, Amount = a.Amount }));
+            return CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntCashPaymentEventService>().InsertItem(payment).Id;
         }
 
         /// <summary>Undoes approvals: the feed lines are open again and their journal lines, unless reconciled since, no longer cleared.</summary>
