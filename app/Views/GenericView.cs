@@ -238,6 +238,12 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(_propertyGrid);
             }
 
+            if (DataRecord is UI.Model.Facades.Banking.UIBankFeedRule rule)
+            {
+                // A bank feed rule's conditions on the statement line and its allocation lines, edited in place.
+                CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions);
+                _grid = CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleAllocations);
+            }
             if (list != null || DataRecord != null)
             {
                 // A list screen's filters reload its list; a record screen's controller settings (such as its number of accounts) only refresh its fields.

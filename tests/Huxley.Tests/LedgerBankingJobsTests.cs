@@ -203,10 +203,13 @@ namespace Huxley.Tests
                 var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
                 var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
                 var payment = file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, PaidAmount = 45.50m, DateOccurred = DateTime.Today, Memo = "Beans", Lines = { new CashPaymentLine { AccountId = rent, Amount = 45.50m } } });
-                var rule = Open<BankFeedsTransactionRuleDetailController>(file, UIViewType.BankFeedRule, new EntityInfo(typeof(UIBankFeedRule), null, EditMode.AddNew, new object[] { null, null, BankFeedRuleType.ReceiveMoney }));
+                Open<BankFeedsTransactionRuleListController>(file, UIViewType.BankFeedsTransactionRuleList, EntityInfo.Empty).LaunchBankFeedsRuleDetail(null, BankFeedRuleType.ReceiveMoney, null);
+                var rule = (BankFeedsTransactionRuleDetailController)View(file, UIViewType.BankFeedRule).Controller;
                 rule.DataRecord.Name = "Takings";
-                rule.DataRecord.BusinessObject.BankFeedRuleConditions.Single(c => c.CriteriaMatch == (int)BankFeedRuleCriteriaMatch.StringContains).CriteriaValue = "Harbour";
-                rule.DataRecord.BusinessObject.BankFeedRuleAllocations[0].AccountId = income;
+                var grids = View(file, UIViewType.BankFeedRule).Controls.OfType<DataGridView>().ToList();
+                grids[0].Rows.Cast<DataGridViewRow>().Single(r => (int)r.Cells["CriteriaMatch"].Value == (int)BankFeedRuleCriteriaMatch.StringContains).Cells["CriteriaValue"].Value = "Harbour";
+                var accountCell = grids[1].Rows[0].Cells["AccountId"];
+                accountCell.Value = ((DataGridViewComboBoxCell)accountCell).Items.Cast<string>().Single(c => c.EndsWith(Database(file).Table<Account>().Single(a => a.Id == income).Name));
                 Press(View(file, UIViewType.BankFeedRule), "Record");
                 var csv = Path.Combine(file.Folder, "feed.csv");
                 var today = DateTime.Today.ToString("d/M/yyyy");
