@@ -1,9 +1,6 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.BankFeeds;
 using VALNEVIK.Huxley.API.Entities;
@@ -22,6 +19,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.AccountRegisters;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using Xunit;
+using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
@@ -52,21 +50,11 @@ namespace Huxley.Tests
 
         private static int AccountId(OpenCompanyFile file, AccountType type, string number) => Database(file).Table<Account>().Single(a => a.AccountType == type && a.AccountNumber == number).Id;
 
-        private static GenericView View(OpenCompanyFile file, UIViewType viewType) => (GenericView)file.Presenter.GetOpenFormOfType(viewType);
-
-        private static void Press(GenericView view, string text) => Buttons(view).Single(b => b.Text == text).PerformClick();
-
-        private static IEnumerable<Button> Buttons(Control control) => control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
-
-        private static IList Rows(GenericView view) => (IList)view.Controls.OfType<DataGridView>().First().DataSource;
-
-        private static void WaitFor(Func<bool> done)
+        /// <summary>Rent paid today from the account.</summary>
+        private static ICashPaymentEvent PayRent(OpenCompanyFile file, int accountId, decimal amount)
         {
-            for (var i = 0; i < 500 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
+            var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
+            return file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = accountId, PaidAmount = amount, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = amount } } });
         }
 
         private static void Choose(GenericView view, int row)
@@ -130,10 +118,8 @@ namespace Huxley.Tests
             using (var file = NewFile())
             {
                 var bank = AccountId(file, AccountType.Asset, "1110");
-                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
-                var payments = file.Context().CreateService<IIntCashPaymentEventService>();
-                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 55m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 55m } } });
-                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 20m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 20m } } });
+                PayRent(file, bank, 55m);
+                PayRent(file, bank, 20m);
 
                 file.Reopen();
                 Open<AccountController>(file, UIViewType.Account, new EntityInfo(null, bank, EditMode.Edit));
@@ -150,10 +136,8 @@ namespace Huxley.Tests
             using (var file = NewFile())
             {
                 var bank = AccountId(file, AccountType.Asset, "1110");
-                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
-                var payments = file.Context().CreateService<IIntCashPaymentEventService>();
-                payments.InsertItem(new CashPayment { AccountId = bank, PaidAmount = 55m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 55m } } });
-                payments.InsertItem(new CashPayment { AccountId = AccountId(file, AccountType.Asset, "1120"), PaidAmount = 9m, DateOccurred = DateTime.Today, Memo = "Petty", Lines = { new CashPaymentLine { AccountId = rent, Amount = 9m } } });
+                PayRent(file, bank, 55m);
+                PayRent(file, AccountId(file, AccountType.Asset, "1120"), 9m);
 
                 file.Reopen();
                 file.Presenter.ShowUIView(UIViewType.PrintingCheques, EntityInfo.Empty);
@@ -201,8 +185,7 @@ namespace Huxley.Tests
             {
                 var bank = AccountId(file, AccountType.Asset, "1110");
                 var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
-                var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
-                var payment = file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, PaidAmount = 45.50m, DateOccurred = DateTime.Today, Memo = "Beans", Lines = { new CashPaymentLine { AccountId = rent, Amount = 45.50m } } });
+                var payment = PayRent(file, bank, 45.50m);
                 Open<BankFeedsTransactionRuleListController>(file, UIViewType.BankFeedsTransactionRuleList, EntityInfo.Empty).LaunchBankFeedsRuleDetail(null, BankFeedRuleType.ReceiveMoney, null);
                 var rule = (BankFeedsTransactionRuleDetailController)View(file, UIViewType.BankFeedRule).Controller;
                 rule.DataRecord.Name = "Takings";
