@@ -63,12 +63,6 @@ namespace Huxley.Tests
             grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
         }
 
-        private static T Open<T>(OpenCompanyFile file, UIViewType viewType, EntityInfo entityInfo) where T : class, IController
-        {
-            file.Presenter.ShowUIView(viewType, entityInfo);
-            return (T)View(file, viewType).Controller;
-        }
-
         [Fact]
         public void A_new_file_s_payroll_liabilities_account_has_its_own_number_and_is_edited_while_a_used_number_is_refused()
         {
@@ -76,7 +70,7 @@ namespace Huxley.Tests
             {
                 var payroll = Database(file).Table<Account>().Single(a => a.Name == "Payroll Liabilities");
                 Assert.Single(Database(file).Table<Account>(), a => a.AccountType == AccountType.Liability && a.AccountNumber == payroll.AccountNumber);
-                var account = Open<AccountController>(file, UIViewType.Account, new EntityInfo(null, payroll.Id, EditMode.Edit));
+                var account = file.Open<AccountController>(UIViewType.Account, new EntityInfo(null, payroll.Id, EditMode.Edit));
                 account.DataRecord.AccountNumber = "1400";
                 Assert.Contains("already used", Assert.Throws<InvalidOperationException>(() => Press(View(file, UIViewType.Account), "Record")).Message);
                 account.DataRecord.AccountNumber = payroll.AccountNumber;
@@ -101,7 +95,7 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "GST", "N-T" }, Rows(list).Cast<IUIObject>().Select(r => ((ITaxCode)r.BusinessObject).Code).OrderBy(c => c));
                 var gst = Database(file).Table<TaxCode>().Single(t => t.Code == "GST");
                 Assert.Equal(new int?[] { AccountId(file, AccountType.Liability, "1300"), AccountId(file, AccountType.Liability, "1330") }, new[] { gst.CollectedAccountId, gst.PaidAccountId });
-                var customer = Open<CardDetailController>(file, UIViewType.Card, new EntityInfo(null, null, EditMode.New, CardType.Customer));
+                var customer = file.Open<CardDetailController>(UIViewType.Card, new EntityInfo(null, null, EditMode.New, CardType.Customer));
                 customer.DataRecord.CardID = "CUS001";
                 customer.DataRecord.CompanyName = "Harbour Traders";
                 Press(View(file, UIViewType.Card), "Record");
@@ -122,7 +116,7 @@ namespace Huxley.Tests
                 PayRent(file, bank, 20m);
 
                 file.Reopen();
-                Open<AccountController>(file, UIViewType.Account, new EntityInfo(null, bank, EditMode.Edit));
+                file.Open<AccountController>(UIViewType.Account, new EntityInfo(null, bank, EditMode.Edit));
                 Press(View(file, UIViewType.Account), "History");
                 var months = Rows(View(file, UIViewType.AccountRegisters)).Cast<UIAccountRegisterFlat>().ToList();
                 Assert.Equal(13, months.Count);
@@ -163,7 +157,7 @@ namespace Huxley.Tests
                 receipts.InsertItem(new CashReceipt { AccountId = undeposited, ReceivedAmount = 100m, DateOccurred = DateTime.Today, Lines = { new CashReceiptLine { AccountId = income, Amount = 100m } } });
                 receipts.InsertItem(new CashReceipt { AccountId = undeposited, ReceivedAmount = 50m, DateOccurred = DateTime.Today, Lines = { new CashReceiptLine { AccountId = income, Amount = 50m } } });
 
-                var deposit = Open<PrepareBankDepositController>(file, UIViewType.BankDeposit, new EntityInfo(EditMode.New));
+                var deposit = file.Open<PrepareBankDepositController>(UIViewType.BankDeposit, new EntityInfo(EditMode.New));
                 var view = View(file, UIViewType.BankDeposit);
                 var grid = view.Controls.OfType<DataGridView>().First();
                 Assert.Equal(new[] { 100m, 50m }, Rows(view).Cast<UIPrepareBankDepositSummary>().Select(r => r.Amount));
@@ -186,7 +180,7 @@ namespace Huxley.Tests
                 var bank = AccountId(file, AccountType.Asset, "1110");
                 var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
                 var payment = PayRent(file, bank, 45.50m);
-                Open<BankFeedsTransactionRuleListController>(file, UIViewType.BankFeedsTransactionRuleList, EntityInfo.Empty).LaunchBankFeedsRuleDetail(null, BankFeedRuleType.ReceiveMoney, null);
+                file.Open<BankFeedsTransactionRuleListController>(UIViewType.BankFeedsTransactionRuleList, EntityInfo.Empty).LaunchBankFeedsRuleDetail(null, BankFeedRuleType.ReceiveMoney, null);
                 var rule = (BankFeedsTransactionRuleDetailController)View(file, UIViewType.BankFeedRule).Controller;
                 rule.DataRecord.Name = "Takings";
                 var grids = View(file, UIViewType.BankFeedRule).Controls.OfType<DataGridView>().ToList();
@@ -197,7 +191,7 @@ namespace Huxley.Tests
                 var csv = Path.Combine(file.Folder, "feed.csv");
                 var today = DateTime.Today.ToString("d/M/yyyy");
                 File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + today + ",45.50,false,Coffee Beans Co\n" + today + ",200,true,Harbour Markets\n");
-                var import = Open<ImportBankFeedProgressController>(file, UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, new UIAccountLookup(Database(file).Table<Account>().Single(a => a.Id == bank)), csv));
+                var import = file.Open<ImportBankFeedProgressController>(UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, new UIAccountLookup(Database(file).Table<Account>().Single(a => a.Id == bank)), csv));
                 Press(View(file, UIViewType.ImportBankFeedEducation), "Import");
                 WaitFor(() => import.ProgressMessage == "Import completed.");
 
