@@ -455,7 +455,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// The undeposited payments, listed under the deposit (in place of its lines) to be ticked: a row ticked goes into the
+        /// The undeposited payments, listed under the deposit (in place of its lines and their buttons) to be ticked: a row ticked goes into the
         /// deposit as the controller puts in a row ticked before, a row unticked leaves it, and the deposit's amount is the total ticked.
         /// </summary>
         private DataGridView ShowDeposits(UI.Controllers.Banking.PrepareBankDepositController deposit, UI.Model.Facades.Events.UICashReceiptEvent receipt)
@@ -482,6 +482,7 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             };
             Controls.Remove(_grid);
+            Controls.Remove(Controls.OfType<FlowLayoutPanel>().FirstOrDefault(p => p.Controls.OfType<Button>().Any(b => b.Text == "Add Line")));
             var grid = CreateGrid(rows);
             grid.Dock = DockStyle.Bottom;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);

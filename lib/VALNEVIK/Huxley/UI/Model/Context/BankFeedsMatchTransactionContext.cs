@@ -220,11 +220,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>
         /// Approves each line against its journal line, or the line of its business event on the account,
         /// when that is unreconciled, not cleared and of the line's amount: the journal line is cleared and
-        /// the feed line allocated to the event. Nothing is kept when any line fails.
+        /// the feed line allocated to the event. Nothing is kept when any line fails, but for the transactions
+        /// recorded first for the lines that rules propose.
         /// </summary>
         public IBankFeedsMatchTransactionContainer ApproveTransaction(int accountId, IList<IBankFeedApproveJournalLine> approveJournalLines)
         {
-            // A line that a rule of money spent or received proposes is first recorded as the rule's transaction, and approved against it.
+            // A line that a rule of money spent or received proposes is approved against the rule's transaction, recorded first.
             var recorded = approveJournalLines.Where(r => r.MatchingType == BankFeedMatchingType.TransactionRuleApprove && r.JournalLineId == null && r.BusinessEventId == null).ToDictionary(r => r, r => RecordRuleTransaction(accountId, r));
             var bankLines = BankLines.Of(Database, accountId);
             var results = new List<IValidationResult>();
