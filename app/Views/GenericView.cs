@@ -126,8 +126,8 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
-        /// <summary>List screens opened on the record whose rows they list: a customer's reimbursable expenses or jobs, an item's locations.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse };
+        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.ReceivableAnalysis };
 
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
@@ -163,6 +163,12 @@ namespace VALNEVIK.Huxley.App.Views
                 register.InitialiseUIBankRegisterData(null);
                 register.ViewController.UseWorker = false;
             }
+            if (controller is UI.Controllers.Banking.PrintingChequesController cheques)
+            {
+                // The cheques are printed on the form last used, and listed from the linked cheque account or else the first bank account.
+                cheques.SetFormTemplate();
+                cheques.PrintChequesFilter.AccountId = cheques.PrintChequesFilter.AccountId ?? controller.Context.CreateService<API.Services.Entities.IAccountService>().GetAllItems().FirstOrDefault(a => a.SubType == API.Entities.SubAccountType.Bank && !a.IsHeader)?.Id;
+            }
             if (controller is UI.Controllers.CashTransactions.TransactionJournalController journal)
             {
                 // The journal lists from the first of this month to today, as its filter starts.
@@ -189,6 +195,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
+            }
+            if (controller is UI.Controllers.Banking.PrintingChequesAdvancedFiltersController chequeFilters)
+            {
+                // The cheque filters screen edits the filter the print screen handed it.
+                chequeFilters.ChequesFilter = DataRecord as UI.Model.Facades.Banking.UIPrintChequesFilter;
             }
             if (controller is UI.Controllers.Payroll.JobSelectionController jobs && jobs.SelectedLine is UIEmployeePaymentEventFinancialLine jobsLine)
             {
@@ -223,12 +234,22 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(new LibraryBrowserPanel(libraryBrowser));
             }
+            else if (ScreenPanels.For(controller, alert) is Control screenPanel)
+            {
+                Controls.Add(screenPanel);
+            }
             else
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
             }
 
+            if (DataRecord is UI.Model.Facades.Banking.UIBankFeedRule rule)
+            {
+                // A bank feed rule's conditions on the statement line and its allocation lines, edited in place.
+                CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions);
+                _grid = CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleAllocations);
+            }
             if (list != null || DataRecord != null)
             {
                 // A list screen's filters reload its list; a record screen's controller settings (such as its number of accounts) only refresh its fields.
@@ -282,6 +303,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+            methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
@@ -362,9 +384,64 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Locations", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ItemLocationSummary, controller.EntInfo)));
             }
+            if (controller is UI.Controllers.InventoryItems.CountInventoryController)
+            {
+                // The rows counted other than on hand open a new inventory adjustment of the differences.
+                AddButton(buttons, "Adjust Inventory", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.InventoryAdjustment,
+                    new EntityInfo(typeof(UI.Model.Facades.InventoryItems.UICountInventory), null, EditMode.New, list.Cast<UI.Model.Facades.InventoryItems.UICountInventory>().Where(r => r.Difference != 0).ToList()))));
+            }
+            if (controller is UI.Controllers.ImportExport.ImportExportController importExport && DataRecord != null)
+            {
+                // The export takes every field of the kind of record chosen, in their order (the file name starts as that kind's).
+                AddButton(buttons, "Match All Export Fields", () => Perform(() =>
+                {
+                    var fields = importExport.GetAvailableFieldsForExport();
+                    importExport.DataRecord.ExportFields.Clear();
+                    fields.ToList().ForEach(importExport.DataRecord.ExportFields.Add);
+                    RefreshData();
+                }));
+            }
+            if (controller is UI.Controllers.ImportExportForms.ExportFormsController exportForms && DataRecord != null)
+            {
+                // The forms chosen (selected) in the list are the ones exported.
+                _grid.CellStateChanged += (sender, e) => Perform(() =>
+                {
+                    exportForms.DataRecord.SelectedForms.Clear();
+                    _grid.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow.DataBoundItem).OfType<UI.Model.Facades.CustomForms.UICustomFormSummary>().Distinct().ToList().ForEach(exportForms.DataRecord.SelectedForms.Add);
+                });
+            }
+            if (controller is UI.Controllers.SendToAccountant.SendToAccountantController send && DataRecord != null)
+            {
+                // The file and the reports are packed where the screen's action keeps them, then sent.
+                AddButton(buttons, "Send", () => Perform(() => { send.CompressFiles(send, true); send.CompressReports(send, true); send.PerformAction(new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null }), null, send); }));
+            }
+            if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController)
+            {
+                Controls.Add(new BackupRestorePanel((UI.Controllers.BackupRestore.IReportProgressController)controller, Perform, _alert));
+            }
             if (controller is UI.Controllers.Banking.ReconcileAccountsController reconcile && reconcile.GetFirstBankOrCreditCardAccount(UI.API.Enums.AccountListType.All) != null)
             {
                 _grid = ShowReconcile(buttons, reconcile);
+            }
+            if (controller is UI.Controllers.AccountRegisters.AccountRegistersController registers && entityInfo.Id != null)
+            {
+                // The account chosen shows its registers: each period of the last and of this financial year.
+                registers.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)registers.Context).GetContainerObject((int)entityInfo.Id).Account);
+                Controls.Remove(_propertyGrid);
+                _grid = CreateGrid(registers.AccountRegistersFlat.ToList());
+            }
+            if (controller is UI.Controllers.Accounts.AccountController account && controller.EntInfo?.Mode == EditMode.Edit && (controller.Context.CurrentUser == null || account.UserHasAccessToHistoryTab()))
+            {
+                // The account's history tab: its registers.
+                AddButton(buttons, "History", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.AccountRegisters, new EntityInfo(null, controller.EntInfo.Id, EditMode.Edit))));
+            }
+            if (controller is UI.Controllers.Banking.PrepareBankDepositController deposit && DataRecord is UI.Model.Facades.Events.UICashReceiptEvent receipt && !IsReadOnly)
+            {
+                _grid = ShowDeposits(deposit, receipt);
+            }
+            if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
+            {
+                AddButton(buttons, "Approve", () => Perform(() => ApproveFeedLine(feeds)));
             }
             if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
             {
@@ -418,6 +495,41 @@ namespace VALNEVIK.Huxley.App.Views
                     }
                 }
             }));
+            return grid;
+        }
+
+        /// <summary>
+        /// The undeposited payments, listed under the deposit (in place of its lines and their buttons) to be ticked: a row ticked goes into the
+        /// deposit as the controller puts in a row ticked before, a row unticked leaves it, and the deposit's amount is the total ticked.
+        /// </summary>
+        private DataGridView ShowDeposits(UI.Controllers.Banking.PrepareBankDepositController deposit, UI.Model.Facades.Events.UICashReceiptEvent receipt)
+        {
+            deposit.ViewController.UseWorker = false;
+            var rows = deposit.ViewController.DataView;
+            rows.ListChanged += (sender, e) =>
+            {
+                if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UI.Model.Facades.Banking.UIPrepareBankDepositSummary.DepositCheckState) && rows[e.NewIndex] is UI.Model.Facades.Banking.UIPrepareBankDepositSummary row)
+                {
+                    Perform(() =>
+                    {
+                        if (row.DepositCheckState)
+                        {
+                            receipt.Lines.Add(row.LinkedCashReceiptLine);
+                        }
+                        else
+                        {
+                            receipt.Lines.Remove(row.LinkedCashReceiptLine);
+                        }
+                        receipt.ReceivedAmount = rows.Cast<UI.Model.Facades.Banking.UIPrepareBankDepositSummary>().Where(r => r.DepositCheckState).Sum(r => r.Amount);
+                        RefreshData();
+                    });
+                }
+            };
+            Controls.Remove(_grid);
+            Controls.Remove(Controls.OfType<FlowLayoutPanel>().FirstOrDefault(p => p.Controls.OfType<Button>().Any(b => b.Text == "Add Line")));
+            var grid = CreateGrid(rows);
+            grid.Dock = DockStyle.Bottom;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             return grid;
         }
 
@@ -489,6 +601,21 @@ namespace VALNEVIK.Huxley.App.Views
                     jobs.PerformSave = true;
                     jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
                 });
+            }
+        }
+
+        /// <summary>The feed line chosen is approved: matched to the transaction it was matched with, or, proposed by a rule, turned into the rule's transaction.</summary>
+        private void ApproveFeedLine(UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
+        {
+            if (SelectedItem is UI.Model.Facades.Banking.UIBankFeedStatementLine line && (line.MatchStatus == API.BankFeeds.MatchStatus.Approved || line.IsTransactionRuleMatch))
+            {
+                Exception failure = null;
+                feeds.ApproveTransaction(feeds.BankFeedsMatchTransactionFilter.SelectedBankFeedAccount.Id, new[] { line }, line.MatchedBankFeedRuleId != null ? API.BankFeeds.BankFeedMatchingType.TransactionRuleApprove : API.BankFeeds.BankFeedMatchingType.MatchApprove, a => a(), e => failure = e, () => { });
+                if (failure != null)
+                {
+                    throw failure;
+                }
+                RefreshData();
             }
         }
 
