@@ -751,6 +751,11 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 field.Enabled = property.CanWrite && property.GetSetMethod() != null && !IsReadOnly;
                 field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
+                if (field is ComboBox choice)
+                {
+                    // A drop-down tells its binding of no change of its SelectedItem, so the value chosen is written to the record once the record's own value is shown.
+                    choice.BindingContextChanged += (sender, e) => choice.SelectedIndexChanged += (s, a) => { if (!Equals(choice.SelectedItem, property.GetValue(record))) Perform(choice.DataBindings[0].WriteValue); };
+                }
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
             }

@@ -28,13 +28,13 @@ namespace Huxley.Tests
             return (GenericView)file.Presenter.GetOpenFormOfType(viewType);
         }
 
-        private static IEnumerable<Control> All(Control control)
+        internal static IEnumerable<Control> All(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         /// <summary>The field beside the first label of the text within the group (or screen) of the given title.</summary>
-        private static Control Field(Control view, string group, string label)
+        internal static Control Field(Control view, string group, string label)
         {
             var scope = group == null ? view : All(view).OfType<GroupBox>().First(g => g.Text == group);
             var caption = All(scope).OfType<Label>().First(l => l.Text == label);
