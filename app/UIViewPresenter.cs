@@ -494,6 +494,19 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
+        /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
+        private static readonly UIViewType[] NewRecordScreens =
+        {
+            UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
+        };
+
+        /// <summary>Screens of the company's one record (its details, preferences, settings and the setup assistant's pages, wizards over them) that open on it when nothing is chosen.</summary>
+        private static readonly UIViewType[] CompanyRecordScreens =
+        {
+            UIViewType.BusinessCalendar, UIViewType.ChangeSerialNumber, UIViewType.CompanyInfo, UIViewType.ESABaseCreditTerm, UIViewType.ESACustomise, UIViewType.ESAPayrolls, UIViewType.ESAPreferences, UIViewType.ESAPurchase,
+            UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering,
+        };
+
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
         private readonly List<Form> _views = new List<Form>();
@@ -643,6 +656,7 @@ namespace VALNEVIK.Huxley.App
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);
+            entityInfo = WhenNothingChosen(viewType, entityInfo);
             // The pay superannuation popup of a pay run opens as a new payment.
             entityInfo = viewType == UIViewType.PaySuperannuationModal && entityInfo?.Mode == EditMode.AddSilent ? new EntityInfo(EditMode.New) : entityInfo;
             Form view;
@@ -687,6 +701,18 @@ namespace VALNEVIK.Huxley.App
             view.FormClosed += (sender, e) => _views.Remove(view);
             view.Disposed += (sender, e) => _views.Remove(view);
             return view;
+        }
+
+        /// <summary>A record screen opened on nothing chosen opens on a new record; a screen of the company's one record, on that record.</summary>
+        private EntityInfo WhenNothingChosen(UIViewType viewType, EntityInfo entityInfo)
+        {
+            if (entityInfo != null && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || entityInfo.Parameters?.Length > 0))
+            {
+                return entityInfo;
+            }
+            return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
+                : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
+                : entityInfo;
         }
 
         private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)

@@ -129,6 +129,38 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a customer's reimbursable expenses or jobs, an item's locations.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse };
 
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts and the setup assistant's accounts.</summary>
+        private static readonly UIViewType[] SettingsLists =
+        {
+            UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+        };
+
+        /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
+        private static readonly Dictionary<Type, (UIViewType View, Func<IUIObject, object[]> Parameters)> RowScreens = new Dictionary<Type, (UIViewType, Func<IUIObject, object[]>)>
+        {
+            { typeof(UI.Model.Facades.Accounts.UIAccountSummary), (UIViewType.Account, null) },
+            { typeof(UI.Model.Facades.Cards.UICard), (UIViewType.Card, row => new object[] { ((UI.Model.Facades.Cards.UICard)row).Type }) },
+            { typeof(UI.Model.Facades.Currency.UICurrency), (UIViewType.Currency, null) },
+            { typeof(UI.Model.Facades.Events.UIPurchaseRegister), (UIViewType.PurchaseBill, null) },
+            { typeof(UI.Model.Facades.Events.UISaleRegister), (UIViewType.SaleInvoice, null) },
+            { typeof(UI.Model.Facades.InventoryItems.UIItemSummary), (UIViewType.InventoryItem, null) },
+            { typeof(UI.Model.Facades.Jobs.UIJobSummary), (UIViewType.Job, null) },
+            { typeof(UI.Model.Facades.Locations.UILocationSummary), (UIViewType.Location, null) },
+            { typeof(UI.Model.Facades.TaxCodes.UITaxCodeSummary), (UIViewType.TaxCode, null) },
+            { typeof(UI.Model.Facades.TimeBilling.UIActivitySummary), (UIViewType.Activity, null) },
+        };
+
+        /// <summary>The record a sale's or purchase's register row stands for, by its kind: the enter sales or purchases screen opens the screen of that record.</summary>
+        private static readonly Dictionary<object, Type> RowKinds = new Dictionary<object, Type>
+        {
+            { SaleRegisterType.Order, typeof(API.Entities.ISaleOrder) },
+            { SaleRegisterType.Quote, typeof(API.Entities.ISaleQuote) },
+            { SaleRegisterType.Sales, typeof(API.Entities.ISaleEvent) },
+            { PurchaseRegisterType.Bill, typeof(API.Entities.IPurchaseEvent) },
+            { PurchaseRegisterType.Order, typeof(API.Entities.IPurchaseOrder) },
+            { PurchaseRegisterType.Quote, typeof(API.Entities.IPurchaseQuote) },
+        };
+
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
             _alert = alert;
@@ -146,7 +178,9 @@ namespace VALNEVIK.Huxley.App.Views
             }
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
-            var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None);
+            // A wizard's controller works on its WizardData, the record it shows and records.
+            var wizardData = controller.GetType().GetProperty("WizardData");
+            var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
             foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
@@ -184,7 +218,7 @@ namespace VALNEVIK.Huxley.App.Views
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             // An advanced filters screen edits the filter of the print screen that opened it.
-            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : ReadProperty("DataRecord")) as IUIObject : null;
+            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
@@ -248,6 +282,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(Save));
             }
+            if (SettingsLists.Contains(viewType) && list != null && !IsReadOnly)
+            {
+                AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
+            }
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
@@ -297,6 +335,15 @@ namespace VALNEVIK.Huxley.App.Views
                 if (!isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
+                }
+            }
+            if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
+            {
+                AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); }));
+                AddButton(buttons, "New", () => Perform(() => OpenRow(rowScreen.View, null, null)));
+                if (!isDialog)
+                {
+                    _grid.CellDoubleClick += (sender, e) => Perform(() => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); });
                 }
             }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
@@ -753,8 +800,8 @@ namespace VALNEVIK.Huxley.App.Views
                 field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
                 if (field is ComboBox choice)
                 {
-                    // A drop-down tells its binding of no change of its SelectedItem, so the value chosen is written to the record once the record's own value is shown.
-                    choice.BindingContextChanged += (sender, e) => choice.SelectedIndexChanged += (s, a) => { if (!Equals(choice.SelectedItem, property.GetValue(record))) Perform(choice.DataBindings[0].WriteValue); };
+                    // A drop-down tells its binding of no change of its SelectedItem, so the value the user chooses is written to the record as it is chosen.
+                    choice.SelectionChangeCommitted += (sender, e) => Perform(choice.DataBindings[0].WriteValue);
                 }
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
@@ -1028,6 +1075,36 @@ namespace VALNEVIK.Huxley.App.Views
         private void Save()
         {
             if (InvokeSave())
+            {
+                ConfirmOnClose = false;
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// Opens the list's row on its record screen to change it (a register's row as the record of its kind), or
+        /// a new record for no row; once that is recorded, the list lists anew.
+        /// </summary>
+        private void OpenRow(UIViewType viewType, IUIObject row, Func<IUIObject, object[]> parameters)
+        {
+            var kind = row?.GetType().GetProperty("Type")?.GetValue(row);
+            var id = row?.GetIdentity() ?? row?.BusinessObject.GetType().GetProperty("Id")?.GetValue(row.BusinessObject);
+            var entityInfo = row == null ? new EntityInfo(EditMode.New) : new EntityInfo(kind != null && RowKinds.TryGetValue(kind, out var entityType) ? entityType : null, id, EditMode.Edit, parameters?.Invoke(row));
+            Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(() =>
+            {
+                Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+                _grid.DataSource = ReadProperty("DataList") ?? _grid.DataSource;
+                RefreshData();
+            }));
+        }
+
+        /// <summary>The rows of a settings list are recorded together, and the screen closes once they are.</summary>
+        private void SaveRows(IList rows)
+        {
+            _grid.EndEdit();
+            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
+            if (result == null || result.SaveSuccess)
             {
                 ConfirmOnClose = false;
                 DialogResult = DialogResult.OK;

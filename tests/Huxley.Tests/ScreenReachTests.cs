@@ -1,11 +1,20 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.API.Services.PayrollAU;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Company;
+using VALNEVIK.Huxley.UI.Model.Facades.ClosePayrollYear;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -23,6 +32,111 @@ namespace Huxley.Tests
             return file;
         }
 
+        /// <summary>Opens the screen from the main window's Screens menu, as the user does, and answers its view.</summary>
+        private static GenericView FromScreensMenu(OpenCompanyFile file, UIViewType viewType)
+        {
+            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == viewType.ToString()).PerformClick();
+            return View(file, viewType);
+        }
+
+        private static void Choose(GenericView list, int row)
+        {
+            var grid = list.Controls.OfType<DataGridView>().Single();
+            grid.CurrentCell = grid.Rows[row].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        /// <summary>Waits until the list's first loading (in the background) is done.</summary>
+        private static void Loaded(GenericView list)
+        {
+            var done = false;
+            list.Controller.GetType().GetEvent("OnDataListLoadCompleted").AddEventHandler(list.Controller, (EventHandler)((sender, e) => done = true));
+            WaitFor(() => done);
+        }
+
+        [Fact]
+        public void Screens_opened_on_nothing_chosen_make_a_new_record_or_change_the_companys_one()
+        {
+            using (var file = Start())
+            {
+                var account = (UIAccount)FromScreensMenu(file, UIViewType.Account).DataRecord;
+                account.AccountType = AccountType.Expense;
+                account.AccountNumber = "6200";
+                account.AccountName = "Rent";
+                Press(View(file, UIViewType.Account), "Record");
+                var company = (UICompany)FromScreensMenu(file, UIViewType.CompanyInfo).DataRecord;
+                company.CompanyName = "Harbour Traders";
+                Press(View(file, UIViewType.CompanyInfo), "Record");
+
+                file.Reopen();
+                var session = file.Context();
+                Assert.Equal("Rent", session.CreateService<IAccountService>().GetAllItems().Single().Name);
+                Assert.Equal("Harbour Traders", session.CreateService<ICompanyService>().GetCompany().CompanyName);
+            }
+        }
+
+        [Fact]
+        public void A_list_opens_its_rows_on_their_record_screen_and_adds_new_ones()
+        {
+            using (var file = Start())
+            {
+                var list = FromScreensMenu(file, UIViewType.AccountList);
+                Loaded(list);
+                Press(list, "New");
+                var account = (UIAccount)View(file, UIViewType.Account).DataRecord;
+                account.AccountType = AccountType.Expense;
+                account.AccountNumber = "6200";
+                account.AccountName = "Rent";
+                Press(View(file, UIViewType.Account), "Record");
+                WaitFor(() => Rows(list).Count == 1);
+                Choose(list, 0);
+                Press(list, "Open");
+                ((UIAccount)View(file, UIViewType.Account).DataRecord).AccountName = "Office Rent";
+                Press(View(file, UIViewType.Account), "Record");
+
+                file.Reopen();
+                Assert.Equal("Office Rent", file.Context().CreateService<IAccountService>().GetAllItems().Single().Name);
+            }
+        }
+
+        [Fact]
+        public void A_sales_register_row_opens_on_the_screen_of_its_kind()
+        {
+            using (var file = Start())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<SaleQuote>().Add(new SaleQuote { Id = 1, CardId = 1, InvoiceNumber = "00000002", DateOccurred = DateTime.Today, TotalAmount = 40m });
+                database.Save();
+                var register = FromScreensMenu(file, UIViewType.SalesRegister);
+                ViewFieldsTests.All(register).OfType<ComboBox>().Single(c => c.Items.Contains(SalesRegisterTypes.Quotes)).SelectedItem = SalesRegisterTypes.Quotes;
+                // The register's dates are set on the controller: its filter fields are not this test's.
+                ((SalesRegisterController)register.Controller).SetSearchFilter(new SaleRegisterFilter { FromDate = DateTime.Today, ToDate = DateTime.Today });
+                ((SalesRegisterController)register.Controller).InvokeUIRefresh();
+                WaitFor(() => Rows(register).Count > 0);
+                Choose(register, 0);
+                Press(register, "Open");
+                Assert.Equal("00000002", ((EnterSalesQuoteController)View(file, UIViewType.SaleQuoteView).Controller).DataRecord.EventId);
+            }
+        }
+
+        [Fact]
+        public void The_payroll_year_is_closed_from_the_screens_menu()
+        {
+            using (var file = Start())
+            {
+                var settings = file.Context().CreateService<IPayrollSettingsService>();
+                var current = settings.GetPayrollSettings();
+                current.CurrentYear = 2026;
+                settings.UpdateItem(current);
+                var close = FromScreensMenu(file, UIViewType.CloseAPayrollYear);
+                Assert.Equal(2027, ((UICloseAPayrollYear)close.DataRecord).NewYear);
+                Press(close, "Record");
+
+                file.Reopen();
+                Assert.Equal(2027, file.Context().CreateService<IPayrollSettingsService>().GetPayrollSettings().CurrentYear);
+            }
+        }
+
         [Fact]
         public void The_layout_chosen_on_a_purchase_quote_is_the_quotes_layout()
         {
@@ -34,6 +148,7 @@ namespace Huxley.Tests
                 var record = ((EnterPurchasesQuoteController)quote.Controller).DataRecord;
                 Assert.Equal(LayoutType.Service, layout.SelectedItem);
                 layout.SelectedIndex = layout.Items.IndexOf(LayoutType.Item);
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layout, new object[] { EventArgs.Empty });
                 Assert.Equal(LayoutType.Item, record.EnterPurchasesLayoutType);
             }
         }
