@@ -590,7 +590,16 @@ namespace VALNEVIK.Huxley.App
                 return;
             }
             view.MdiParent = _mainWindow;
-            view.Show();
+            try
+            {
+                view.Show();
+            }
+            catch (Exception ex)
+            {
+                // A screen that fails as it opens (binding its record or list) is closed, so the next one opens.
+                view.Dispose();
+                MessageBoxAlert.Show(MessageBoxAlertType.Error, ex.Message, _mainWindow.Text);
+            }
         }
 
         public object ShowUIViewDialog(UIViewType viewType)

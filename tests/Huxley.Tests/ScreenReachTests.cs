@@ -99,6 +99,18 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void After_the_print_advices_open_on_a_kind_of_payment_the_next_screen_opens()
+        {
+            using (var file = Start())
+            {
+                file.Presenter.ShowUIView(UIViewType.PrintAdvicesPrinting, new EntityInfo(null, "Cheque", EditMode.Edit));
+                Assert.NotNull(View(file, UIViewType.PrintAdvicesPrinting));
+
+                Assert.NotNull(FromScreensMenu(file, UIViewType.TaxCode).DataRecord);
+            }
+        }
+
+        [Fact]
         public void A_sales_register_row_opens_on_the_screen_of_its_kind()
         {
             using (var file = Start())

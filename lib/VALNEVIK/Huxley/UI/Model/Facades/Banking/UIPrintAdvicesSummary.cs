@@ -25,14 +25,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 
         public bool ReadOnly { get; set; }
 
-        public int Id => BusinessObject.Id;
+        public int Id => BusinessObject?.Id ?? 0;
 
-        public string ChequeNumber => BusinessObject.ChequeNumber;
+        public string ChequeNumber => BusinessObject?.ChequeNumber;
 
-        public DateTime Date => BusinessObject.Date;
+        public DateTime Date => BusinessObject?.Date ?? default(DateTime);
 
-        public string Payee => BusinessObject.Payee;
+        public string Payee => BusinessObject?.Payee;
 
-        public decimal Amount => BusinessObject.Amount;
+        public decimal Amount => BusinessObject?.Amount ?? 0;
     }
 }
