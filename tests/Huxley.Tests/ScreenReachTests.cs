@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -14,6 +16,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Company;
+using VALNEVIK.Huxley.UI.Model.Facades.Setup;
 using VALNEVIK.Huxley.UI.Model.Facades.ClosePayrollYear;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
@@ -71,6 +74,21 @@ namespace Huxley.Tests
                 var session = file.Context();
                 Assert.Equal("Rent", session.CreateService<IAccountService>().GetAllItems().Single().Name);
                 Assert.Equal("Harbour Traders", session.CreateService<ICompanyService>().GetCompany().CompanyName);
+            }
+        }
+
+        [Fact]
+        public void The_linked_accounts_changed_on_their_screen_are_recorded()
+        {
+            using (var file = Start())
+            {
+                var payables = file.Context().CreateService<IAccountService>().InsertItem(new Account { AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" }).Id;
+                var screen = FromScreensMenu(file, UIViewType.PurchasesLinkedAccounts);
+                Rows(screen).Cast<UIDefaultAccount>().Single(a => a.SettingType == DefaultAccountSettingType.TradePayable).AccountId = payables;
+                Press(screen, "Record");
+
+                file.Reopen();
+                Assert.Equal(payables, file.Context().CreateService<IDefaultAccountSettingsService>().GetDefaultAccount(DefaultAccountSettingType.AccountsPayable).AccountId);
             }
         }
 
