@@ -361,11 +361,12 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
             {
-                AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); }));
+                Action openRow = () => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); };
+                AddButton(buttons, "Open", () => Perform(openRow));
                 AddButton(buttons, "New", () => Perform(() => OpenRow(rowScreen.View, null, null)));
                 if (!isDialog)
                 {
-                    _grid.CellDoubleClick += (sender, e) => Perform(() => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); });
+                    _grid.CellDoubleClick += (sender, e) => Perform(openRow);
                 }
             }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
