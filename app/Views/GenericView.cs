@@ -24,7 +24,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// The one view of every screen: the controller's record in a property grid bound to it, or
     /// its list in a grid, and a button for each thing the controller offers, found by reflection.
     /// </summary>
-    public class GenericView : Form
+    public partial class GenericView : Form
     {
         private readonly BeginNotificationRefreshMethod _refreshMethod;
         private readonly DataGridView _grid;
@@ -126,8 +126,8 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
-        /// <summary>List screens opened on the record whose rows they list: a customer's reimbursable expenses or jobs, an item's locations.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse };
+        /// <summary>List screens opened on the record whose rows they list: a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView };
 
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
         {
@@ -183,6 +183,7 @@ namespace VALNEVIK.Huxley.App.Views
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            list = list ?? (showsRecord ? null : ViewControllerRows(controller));
             // An advanced filters screen edits the filter of the print screen that opened it.
             DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
@@ -277,6 +278,10 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.RecurringTransactions.RecurringTransactionsController)
             {
                 AddButton(buttons, "Create Copy", () => Perform(CreateCopy));
+            }
+            if (list != null)
+            {
+                AddListActions(buttons, list);
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.RF.API.Core.ViewModels;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
+using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
+using VALNEVIK.Huxley.UI.Utilities;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// What list screens do with their rows as their own views did: act on the ticked rows (print,
+    /// save, record), take the date an action needs, and show the rows a controller keeps in its
+    /// view controller.
+    /// </summary>
+    public partial class GenericView
+    {
+        /// <summary>The action each list screen takes on its ticked (or changed) rows.</summary>
+        private static readonly Dictionary<Type, string> ListActions = new Dictionary<Type, string>
+        {
+            { typeof(UI.Controllers.Banking.PrintAdvicesPrintingController), "Print" },
+            { typeof(UI.Controllers.Banking.PrintingChequesController), "Print" },
+            { typeof(UI.Controllers.Payroll.PrintPaySlipsController), "Print" },
+            { typeof(UI.Controllers.Sales.PrintInvoicesPrintingController), "Print" },
+            { typeof(UI.Controllers.Sales.PrintReceiptsPrintingController), "Print" },
+            { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), "Print" },
+            { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesPrintingController), "Print" },
+            { typeof(UI.Controllers.InventoryItems.SetItemPricesListController), "Save" },
+            { typeof(UI.Controllers.ToDoList.RecurringPurchasesListController), "Record" },
+            { typeof(UI.Controllers.ToDoList.RecurringSalesListController), "Record" },
+            { typeof(UI.Controllers.ToDoList.RecurringTransactionsListController), "Record" },
+        };
+
+        /// <summary>
+        /// The print screens whose view printed the ticked rows itself, on the form the controller
+        /// chooses for its filter, before the controller marks them printed; the other print
+        /// screens' sessions print the rows as they are saved.
+        /// </summary>
+        private static readonly Dictionary<Type, Func<IController, UIFormTemplateDefinition>> ViewPrintedForms = new Dictionary<Type, Func<IController, UIFormTemplateDefinition>>
+        {
+            { typeof(UI.Controllers.Banking.PrintingChequesController), c => { var cheques = (UI.Controllers.Banking.PrintingChequesController)c; cheques.SetFormTemplate(); return cheques.PrintChequesFilter.SelectedFormforCheque; } },
+            { typeof(UI.Controllers.Payroll.PrintPaySlipsController), c => { var slips = (UI.Controllers.Payroll.PrintPaySlipsController)c; slips.SetFilterParameter(); return slips.PrintEmailPaySlipsFilter.FormTemplateDefinition; } },
+        };
+
+        /// <summary>The rows a controller keeps in its view controller (the payroll category lists, Find Transactions).</summary>
+        private static IList ViewControllerRows(IController controller)
+        {
+            return (controller as UI.Controllers.Base.BaseController)?.ViewController?.DataView;
+        }
+
+        /// <summary>Buttons for what the list does with its ticked rows, and for its actions that take a date with the row chosen or the ticked rows.</summary>
+        private void AddListActions(FlowLayoutPanel buttons, IList list)
+        {
+            if (ListActions.TryGetValue(Controller.GetType(), out var action))
+            {
+                AddButton(buttons, action, () => Perform(() => ActOnTicked(list)));
+            }
+            var itemType = ListBindingHelper.GetListItemType(list);
+            foreach (var method in Controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => TakesDate(m, itemType)))
+            {
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithDate(method, list, itemType)));
+            }
+        }
+
+        /// <summary>
+        /// The ticked rows are printed, saved or recorded through the controller's SaveChanges (on the
+        /// date asked for, where the list records on a date); a print screen whose view printed them
+        /// prints them on its form first, and one that marks them printed itself does so.
+        /// </summary>
+        private void ActOnTicked(IList list)
+        {
+            var type = Controller.GetType();
+            var date = type.GetProperty("SelectedTransactionDate", typeof(DateTime));
+            if (date != null)
+            {
+                var chosen = AskDate();
+                if (chosen == null)
+                {
+                    return;
+                }
+                date.SetValue(Controller, chosen.Value);
+            }
+            if (ViewPrintedForms.TryGetValue(type, out var form))
+            {
+                var ticked = list.OfType<IUICheckable>().Where(r => r.Checked).Select(r => new FormPrintingParams((int)r.GetType().GetProperty("Id").GetValue(r))).ToList();
+                var context = Controller.Context;
+                while (context is UIChildContext child)
+                {
+                    context = child.ParentContext;
+                }
+                Printer.Print(((UIContext)context).Database.FilePath, form(Controller).BusinessObject, ticked);
+            }
+            // The statements' printing tab queues its rows only while it is the tab shown, as it is here.
+            type.GetProperty("isTabActivated")?.SetValue(Controller, true);
+            var mark = type.GetMethod("SaveSelectedDocumentActions", Type.EmptyTypes);
+            if (mark != null)
+            {
+                mark.Invoke(Controller, null);
+            }
+            else
+            {
+                type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { list.Cast<IUIObject>().ToList() });
+            }
+            type.GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+            RefreshData();
+        }
+
+        /// <summary>A list's action that takes a date with one row or with the rows ticked (paying bills, recording orders or reminders).</summary>
+        private static bool TakesDate(MethodInfo method, Type itemType)
+        {
+            var types = method.GetParameters().Select(p => p.ParameterType).ToList();
+            return types.Count == 2 && types.Contains(typeof(DateTime)) && types.Any(t => t != typeof(object) && t.IsAssignableFrom(itemType) || t == typeof(IEnumerable<>).MakeGenericType(itemType));
+        }
+
+        /// <summary>Asks the date and calls the action with the row chosen, or the rows ticked; then lists again.</summary>
+        private void InvokeWithDate(MethodInfo method, IList list, Type itemType)
+        {
+            var date = AskDate();
+            if (date == null)
+            {
+                return;
+            }
+            var ticked = list.OfType<IUICheckable>().Where(r => r.Checked).ToArray();
+            var rows = Array.CreateInstance(itemType, ticked.Length);
+            ticked.CopyTo(rows, 0);
+            method.Invoke(Controller, method.GetParameters().Select(p => p.ParameterType == typeof(DateTime) ? date.Value : p.ParameterType.IsArray || p.ParameterType.IsGenericType ? rows : SelectedItem).ToArray());
+            Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+            RefreshData();
+        }
+
+        /// <summary>The date an action takes, asked on the transaction date screen (today unless changed); none when it is closed.</summary>
+        private DateTime? AskDate()
+        {
+            return (Controller.Context.Presenter.ShowUIViewDialog(UIViewType.TransactionDate, new EntityInfo(EditMode.New)) as UITransactionDate)?.TransactionDate;
+        }
+    }
+}
