@@ -1,13 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -46,5 +50,45 @@ namespace Huxley.Tests
             }
         }
 
+
+        [Fact]
+        public void A_due_recurring_bill_is_recorded_from_its_list_on_the_date_asked()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = 1 });
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                database.Table<PeriodicSchedule>().Add(new PeriodicSchedule { Id = 1, Name = "Monthly freight", NextDueDate = DateTime.Today.AddDays(-2), Frequency = ScheduleFrequency.Monthly });
+                database.Table<PurchaseEventTemplate>().Add(new PurchaseEventTemplate { Id = 1, Event = new PurchaseEvent { CardId = 1, Lines = { new PurchaseLine { Description = "Freight in", Amount = 120m, AccountId = 2 } } } });
+                database.Table<CreateFromTemplateAction>().Add(new CreateFromTemplateAction { Id = 1, ScheduleId = 1, TemplateId = 1, TemplateType = TemplateType.PurchaseBillSubTransaction });
+                database.Save();
+                file.Reopen();
+
+                file.Presenter.ShowUIView(UIViewType.RecurringPurchasesList, EntityInfo.Empty);
+                var list = View(file, UIViewType.RecurringPurchasesList);
+                WaitFor(() => Rows(list).Count == 1);
+                var answer = new Timer { Interval = 50 };
+                answer.Tick += (sender, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<GenericView>().FirstOrDefault(v => v.ViewType == UIViewType.TransactionDate);
+                    if (dialog != null)
+                    {
+                        answer.Stop();
+                        ((UITransactionDate)dialog.DataRecord).TransactionDate = DateTime.Today.AddDays(-1);
+                        Press(dialog, "Record");
+                    }
+                };
+                answer.Start();
+                Press(list, "Record Transactions");
+
+                file.Reopen();
+                Assert.Equal(DateTime.Today.AddDays(-1), ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseEvent>().Single().DateOccurred);
+            }
+        }
     }
 }
