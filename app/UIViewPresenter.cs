@@ -490,6 +490,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
             { UIViewType.DownloadCompanyFile, UI.Controllers.Sync.CheckoutFault.None },
             { UIViewType.UploadFileToCloud, null },
+            { UIViewType.ImportBankFeedEducation, null },
             { UIViewType.UserActivation, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };

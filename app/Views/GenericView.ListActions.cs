@@ -132,6 +132,21 @@ namespace VALNEVIK.Huxley.App.Views
             RefreshData();
         }
 
+        /// <summary>
+        /// A dialog whose controller closes it with the result of its work (the bank feed import's
+        /// progress) starts that work, its one action, as it opens, and answers that result.
+        /// </summary>
+        private void AnswerWhatTheControllerCloses()
+        {
+            var close = Controller.GetType().GetProperty("CloseForm", typeof(Action<object>));
+            if (close != null)
+            {
+                close.SetValue(Controller, (Action<object>)(result => { Answer(result); Close(); }));
+                var work = Controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).First(m => !m.IsSpecialName && m.ReturnType == typeof(void) && m.GetParameters().Length == 0);
+                Shown += (sender, e) => Perform(() => { if (Modal) work.Invoke(Controller, null); });
+            }
+        }
+
         /// <summary>The date an action takes, asked on the transaction date screen (today unless changed); none when it is closed.</summary>
         private DateTime? AskDate()
         {

@@ -377,6 +377,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
+            AnswerWhatTheControllerCloses();
             Controls.Add(buttons);
         }
 

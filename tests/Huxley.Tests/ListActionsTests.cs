@@ -10,6 +10,8 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
 using Xunit;
@@ -88,6 +90,30 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(DateTime.Today.AddDays(-1), ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseEvent>().Single().DateOccurred);
+            }
+        }
+
+        [Fact]
+        public void The_bank_feed_import_takes_back_the_result_its_progress_dialog_closes_with()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+                database.Save();
+                var feed = Path.Combine(file.Folder, "feed.csv");
+                File.WriteAllText(feed, "Date,Amount,IsCredit,Description\n3/12/2026,45.50,false,Coffee Beans Co\n");
+
+                file.Presenter.ShowUIView(UIViewType.ImportBankFeedEducationTransaction, EntityInfo.Empty);
+                var screen = View(file, UIViewType.ImportBankFeedEducationTransaction);
+                var import = (ImportBankFeedEducationTransactionController)screen.Controller;
+                import.Account = new UIAccountLookup(database.Table<Account>().Single());
+                import.FilePath = feed;
+                Press(screen, "Import");
+
+                Assert.Equal("Import successful.", import.ImportMessage);
             }
         }
     }
