@@ -52,9 +52,97 @@ namespace VALNEVIK.Huxley.App.Views
             return (controller as UI.Controllers.Base.BaseController)?.ViewController?.DataView;
         }
 
-        /// <summary>Buttons for what the list does with its ticked rows, and for its actions that take a date with the row chosen or the ticked rows.</summary>
-        private void AddListActions(FlowLayoutPanel buttons, IList list)
+        /// <summary>
+        /// A list screen whose controller takes its filter from its view (Set…Filter of a filter
+        /// object) is given the filter it was opened with, or the one the controller keeps or
+        /// offers, or a new one, before its list is read.
+        /// </summary>
+        private static object GiveSearchFilter(IController controller, EntityInfo entityInfo)
         {
+            var set = SearchFilterSetter(controller);
+            if (set == null)
+            {
+                return null;
+            }
+            var type = set.GetParameters()[0].ParameterType;
+            var offered = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == type && p.GetIndexParameters().Length == 0)?.GetValue(controller)
+                ?? controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.ReturnType == type && m.GetParameters().Length == 0)?.Invoke(controller, null);
+            var filter = entityInfo.Parameters?.FirstOrDefault(type.IsInstanceOfType) ?? offered ?? Activator.CreateInstance(type);
+            set.Invoke(controller, new[] { filter });
+            return filter;
+        }
+
+        private static MethodInfo SearchFilterSetter(IController controller)
+        {
+            return controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length == 1
+                && m.GetParameters()[0].ParameterType.IsClass && !typeof(IUIObject).IsAssignableFrom(m.GetParameters()[0].ParameterType) && m.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null);
+        }
+
+        /// <summary>
+        /// The filter's fields over the list and a Search button that gives it to the controller again
+        /// and lists anew; a filter of plain choices (Set…Filter of enums, such as the budget's year and
+        /// kind of account) is a drop-down for each, given to the controller on each change.
+        /// </summary>
+        private void AddSearchFields(FlowLayoutPanel buttons, object filter)
+        {
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            if (filter != null)
+            {
+                var group = new GroupBox { Text = SplitWords(filter.GetType().Name), AutoSize = true };
+                group.Controls.Add(CreateFieldTable(filter, 1));
+                panel.Controls.Add(group);
+                AddButton(buttons, "Search", () => Perform(() => { SearchFilterSetter(Controller).Invoke(Controller, new[] { filter }); Relist(); }));
+            }
+            var choose = Controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length > 1 && m.GetParameters().All(p => p.ParameterType.IsEnum));
+            if (choose != null)
+            {
+                var choices = choose.GetParameters().Select(p => new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(p.ParameterType), BindingContext = new BindingContext() }).ToList();
+                foreach (var (parameter, choice) in choose.GetParameters().Zip(choices, (p, c) => (p, c)))
+                {
+                    choice.SelectedIndexChanged += (sender, e) => Perform(() => { choose.Invoke(Controller, choices.Select(c => c.SelectedItem).ToArray()); Relist(); });
+                    panel.Controls.Add(new Label { Text = SplitWords(parameter.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                    panel.Controls.Add(choice);
+                }
+            }
+            if (panel.Controls.Count > 0)
+            {
+                Controls.Add(panel);
+            }
+        }
+
+        /// <summary>The list read again from the controller (which may have made a new one) and shown.</summary>
+        private void Relist()
+        {
+            var view = (Controller as UI.Controllers.Base.BaseController)?.ViewController;
+            if (view != null)
+            {
+                view.RefreshDataView();
+            }
+            else
+            {
+                Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
+            }
+            ShowList();
+        }
+
+        /// <summary>The grid shows the controller's list as it is now: anew where the controller made another.</summary>
+        private void ShowList()
+        {
+            var list = ViewControllerRows(Controller) ?? ReadProperty("DataList");
+            if (list != null && _grid != null && !ReferenceEquals(list, _grid.DataSource))
+            {
+                _grid.DataSource = list;
+            }
+            RefreshData();
+        }
+
+        /// <summary>Buttons for what the list does with its ticked rows, and for its actions that take a date with the row chosen or the ticked rows.</summary>
+        private void AddListActions(FlowLayoutPanel buttons, IList list, object searchFilter)
+        {
+            AddSearchFields(buttons, searchFilter);
+            // A list loaded in the background is shown once its load ends.
+            var loaded = ReferenceEquals(list, ReadProperty("DataList")) ? Controller.GetType().GetEvent("OnDataListLoadCompleted") : null;
+            loaded?.AddEventHandler(Controller, (EventHandler)((sender, e) => { if (!IsDisposed) Perform(ShowList); }));
             if (ListActions.TryGetValue(Controller.GetType(), out var action))
             {
                 AddButton(buttons, action, () => Perform(() => ActOnTicked(list)));

@@ -181,6 +181,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
+            var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             list = list ?? (showsRecord ? null : ViewControllerRows(controller));
@@ -281,7 +282,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (list != null)
             {
-                AddListActions(buttons, list);
+                AddListActions(buttons, list, searchFilter);
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();

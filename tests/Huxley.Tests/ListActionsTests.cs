@@ -11,7 +11,9 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
 using Xunit;
@@ -115,6 +117,50 @@ namespace Huxley.Tests
 
                 Assert.Equal("Import successful.", import.ImportMessage);
             }
+        }
+
+        [Fact]
+        public void Find_transactions_lists_the_journals_of_the_account_and_dates_entered_on_its_filter()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Equity, AccountNumber = "3100", Name = "Capital" });
+                database.Save();
+                foreach (var date in new[] { new DateTime(2026, 3, 10), new DateTime(2026, 5, 10) })
+                {
+                    var journal = new GeneralJournal { DateOccurred = date, Memo = "Capital in" };
+                    journal.Lines.Add(new GeneralJournalLine { AccountId = 1, Amount = 1000m });
+                    journal.Lines.Add(new GeneralJournalLine { AccountId = 2, Amount = 1000m, IsCredit = true });
+                    file.Context().CreateService<IGeneralAccountingService>().InsertItem(journal);
+                }
+                file.Reopen();
+
+                file.Presenter.ShowUIView(UIViewType.FindTransactions, EntityInfo.Empty);
+                var find = View(file, UIViewType.FindTransactions);
+                Field(find, "Account ID").Text = "1";
+                ((DateTimePicker)Field(find, "From Date")).Value = new DateTime(2026, 3, 1);
+                ((DateTimePicker)Field(find, "To Date")).Value = new DateTime(2026, 3, 31);
+                Press(find, "Search");
+
+                WaitFor(() => Rows(find).Count > 0);
+                Assert.Equal(new DateTime(2026, 3, 10), Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Single().Date);
+            }
+        }
+
+        /// <summary>The field beside the label of that text on the screen.</summary>
+        private static Control Field(Control view, string label)
+        {
+            var panel = Descendants(view).OfType<TableLayoutPanel>().First(t => t.Controls.OfType<Label>().Any(l => l.Text == label));
+            return panel.Controls[panel.Controls.IndexOf(panel.Controls.OfType<Label>().First(l => l.Text == label)) + 1];
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
     }
 }
