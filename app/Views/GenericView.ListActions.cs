@@ -220,6 +220,27 @@ namespace VALNEVIK.Huxley.App.Views
             RefreshData();
         }
 
+        /// <summary>The record fields whose change the view hands, with the value entered, to the controller: the amount received is applied to the customer's oldest invoices.</summary>
+        private static readonly Dictionary<string, string> FieldActions = new Dictionary<string, string>
+        {
+            { "AmountReceived", "AutoApplyPaymentsOnInvoice" },
+        };
+
+        /// <summary>What the screen's own view did beside its buttons: hand field changes to the controller, answer the result the controller closes with.</summary>
+        private void JoinControllerHooks()
+        {
+            foreach (var action in FieldActions)
+            {
+                var field = DataRecord?.GetType().GetProperty(action.Key);
+                var method = Controller.GetType().GetMethod(action.Value, new[] { typeof(decimal) });
+                if (field != null && method != null)
+                {
+                    DataRecord.PropertyChanged += (sender, e) => { if (e.PropertyName == action.Key) Perform(() => { method.Invoke(Controller, new[] { field.GetValue(DataRecord) }); RefreshData(); }); };
+                }
+            }
+            AnswerWhatTheControllerCloses();
+        }
+
         /// <summary>
         /// A dialog whose controller closes it with the result of its work (the bank feed import's
         /// progress) starts that work, its one action, as it opens, and answers that result.

@@ -378,7 +378,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
-            AnswerWhatTheControllerCloses();
+            JoinControllerHooks();
             Controls.Add(buttons);
         }
 

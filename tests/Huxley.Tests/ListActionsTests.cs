@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
@@ -148,6 +149,29 @@ namespace Huxley.Tests
 
                 WaitFor(() => Rows(find).Count > 0);
                 Assert.Equal(new DateTime(2026, 3, 10), Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Single().Date);
+            }
+        }
+
+        [Fact]
+        public void The_amount_received_entered_on_a_payment_is_applied_to_the_oldest_invoices()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                ReceivePaymentTests.Setup(file);
+                ReceivePaymentTests.Invoice(file.Context(), 50m, DateTime.Today.AddDays(-10));
+                ReceivePaymentTests.Invoice(file.Context(), 100m, DateTime.Today);
+
+                file.Presenter.ShowUIView(UIViewType.ReceivePayment, new EntityInfo(EditMode.New));
+                var payment = View(file, UIViewType.ReceivePayment);
+                var controller = (ReceivePaymentController)payment.Controller;
+                WaitFor(() => controller.IsDataRecordLoaded);
+                var customer = (ComboBox)Field(payment, "Card");
+                customer.SelectedIndex = customer.Items.Cast<object>().ToList().FindIndex(c => c.ToString().Contains("Harbour Cafe"));
+                Field(payment, "Amount Received").Text = "80";
+
+                Assert.Equal(new[] { 50m, 30m }, controller.DataRecord.Lines.Select(l => l.AppliedAmount));
             }
         }
 

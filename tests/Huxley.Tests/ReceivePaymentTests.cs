@@ -27,7 +27,7 @@ namespace Huxley.Tests
         private const int Receivables = 1, Income = 2, Bank = 3, Discounts = 4, Charges = 5, Undeposited = 6, Customer = 1, Free = 1;
 
         /// <summary>Receivables, income, bank, undeposited funds, discounts given and finance charge accounts, linked; a customer.</summary>
-        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
             database.Table<Account>().Add(new Account { Id = Receivables, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
@@ -46,7 +46,7 @@ namespace Huxley.Tests
             return database;
         }
 
-        private static int Invoice(IUIContext session, decimal amount, DateTime date)
+        internal static int Invoice(IUIContext session, decimal amount, DateTime date)
         {
             var sale = (SaleEvent)session.CreateService<ISaleEventService>().GetNewItem();
             sale.CardId = Customer;
