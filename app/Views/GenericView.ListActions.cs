@@ -180,7 +180,10 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     context = child.ParentContext;
                 }
-                Printer.Print(((UIContext)context).Database.FilePath, form(Controller).BusinessObject, ticked);
+                if (ticked.Any())
+                {
+                    Printer.Print(((UIContext)context).Database.FilePath, form(Controller).BusinessObject, ticked);
+                }
             }
             // The statements' printing tab queues its rows only while it is the tab shown, as it is here.
             type.GetProperty("isTabActivated")?.SetValue(Controller, true);
