@@ -15,9 +15,10 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
-    /// What list screens do with their rows as their own views did: act on the ticked rows (print,
-    /// save, record), take the date an action needs, and show the rows a controller keeps in its
-    /// view controller.
+    /// What screens' own views did around their lists and records: show the rows a controller keeps
+    /// in its view controller, once loaded; give a list its filter; act on the ticked rows (print,
+    /// save, record) and ask the date an action takes; hand a field's change to the controller; and
+    /// answer what a dialog's controller closes it with.
     /// </summary>
     public partial class GenericView
     {

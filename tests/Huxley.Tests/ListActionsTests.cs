@@ -26,14 +26,20 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class ListActionsTests
     {
+        /// <summary>The file's main window shown (buttons press only on shown forms), failing on any message; answers the file's data.</summary>
+        private static CompanyFileDatabase Shown(OpenCompanyFile file)
+        {
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+            return (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+        }
+
         [Fact]
         public void Print_pay_slips_lists_the_recorded_pays_once_loaded_and_prints_the_ticked_ones()
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, CardID = "E1", Name = "Ada Lane" });
                 database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, CardID = "E2", Name = "Ben Moss" });
                 database.Table<EmployeePaymentEvent>().Add(new EmployeePaymentEvent { Id = 1, EmployeeId = 1, EventId = "1", PaymentDate = DateTime.Today, Amount = 900m, PaySlipStatus = DocumentAction.None });
@@ -61,9 +67,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
                 database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Freight" });
                 database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = 1 });
@@ -101,9 +105,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
                 database.Save();
                 var feed = Path.Combine(file.Folder, "feed.csv");
@@ -125,9 +127,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var database = Shown(file);
                 database.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
                 database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Equity, AccountNumber = "3100", Name = "Capital" });
                 database.Save();
@@ -157,8 +157,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
-                file.Window.Show();
+                Shown(file);
                 ReceivePaymentTests.Setup(file);
                 ReceivePaymentTests.Invoice(file.Context(), 50m, DateTime.Today.AddDays(-10));
                 ReceivePaymentTests.Invoice(file.Context(), 100m, DateTime.Today);
