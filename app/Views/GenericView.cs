@@ -24,7 +24,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// The one view of every screen: the controller's record in a property grid bound to it, or
     /// its list in a grid, and a button for each thing the controller offers, found by reflection.
     /// </summary>
-    public class GenericView : Form
+    public partial class GenericView : Form
     {
         private readonly BeginNotificationRefreshMethod _refreshMethod;
         private readonly DataGridView _grid;
@@ -126,8 +126,8 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
-        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.ReceivableAnalysis };
+        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
         /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts and the setup assistant's accounts.</summary>
         private static readonly UIViewType[] SettingsLists =
@@ -221,8 +221,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
+            var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+            list = list ?? (showsRecord ? null : ViewControllerRows(controller));
             // An advanced filters screen edits the filter of the print screen that opened it.
             DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
@@ -338,6 +340,10 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.RecurringTransactions.RecurringTransactionsController)
             {
                 AddButton(buttons, "Create Copy", () => Perform(CreateCopy));
+            }
+            if (list != null)
+            {
+                AddListActions(buttons, list, searchFilter);
             }
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
@@ -501,6 +507,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
+            JoinControllerHooks();
             Controls.Add(buttons);
         }
 
