@@ -499,14 +499,14 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
         private static readonly UIViewType[] NewRecordScreens =
         {
-            UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
+            UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
         };
 
         /// <summary>Screens of the company's one record (its details, preferences, settings and the setup assistant's pages, wizards over them) that open on it when nothing is chosen.</summary>
         private static readonly UIViewType[] CompanyRecordScreens =
         {
             UIViewType.BusinessCalendar, UIViewType.ChangeSerialNumber, UIViewType.CompanyInfo, UIViewType.ESABaseCreditTerm, UIViewType.ESACustomise, UIViewType.ESAPayrolls, UIViewType.ESAPreferences, UIViewType.ESAPurchase,
-            UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering,
+            UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering, UIViewType.SendToAccountant,
         };
 
         private readonly Form _mainWindow;
