@@ -41,13 +41,14 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
         {
-            return Panels.TryGetValue(controller.GetType(), out var create) ? create(controller, alert) : InfoScreens.Contains(controller.GetType()) ? new InfoPanel(controller, alert) : null;
+            return Panels.TryGetValue(controller.GetType(), out var create) ? create(controller, alert) : InfoScreens.Contains(controller.GetType()) ? new InfoPanel(controller, alert)
+                : PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) ? new PrintTabsPanel(controller, alert) : null;
         }
 
         /// <summary>A method no button offers: the screen's panel offers its actions, or the view calls it for itself.</summary>
         public static bool IsNoButton(IController controller, MethodInfo method)
         {
-            return Panels.ContainsKey(controller.GetType()) || ViewsOwnMethods.Contains(method.Name);
+            return Panels.ContainsKey(controller.GetType()) || PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) || ViewsOwnMethods.Contains(method.Name);
         }
 
         /// <summary>Answers the dialog the panel is on.</summary>
