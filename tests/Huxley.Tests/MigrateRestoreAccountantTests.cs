@@ -136,7 +136,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Billing_slips_on_the_invoice_summary_moves_a_slip_billed_in_full_to_completed_and_keeps_adjustments()
+        public void Billing_slips_on_the_invoice_summary_leaves_a_slip_billed_in_full_off_both_lists_and_keeps_adjustments()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -168,10 +168,10 @@ namespace Huxley.Tests
                 Assert.Equal(2, remaining.Id);
                 Assert.Equal(-50, remaining.AdjustmentAmount);
                 Assert.Equal(-0.5m, remaining.AdjustmentUnits);
-                var completed = InvoiceSummary(file, UIInvoiceList.Service, 2);
-                Assert.Equal(200, Assert.Single(completed.DataList).Billed);
-                Assert.Equal(200, completed.ActuaHourTotal);
-                Assert.Equal(2, completed.BilledHourTotalinUnits);
+                var service = InvoiceSummary(file, UIInvoiceList.Service, 2);
+                Assert.Equal(2, Assert.Single(service.DataList).Id);
+                Assert.Equal(300, service.ActuaHourTotal);
+                Assert.Equal(-50, service.AdjustmentHourTotal);
 
                 remaining.BillInDollar = 400;
                 remaining.BillInUnits = 4;

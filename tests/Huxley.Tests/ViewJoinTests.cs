@@ -228,7 +228,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_customer_chosen_on_the_time_billing_customers_list_opens_on_its_billed_slips()
+        public void A_customer_chosen_on_the_time_billing_customers_list_opens_on_its_slips_left_to_bill()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -239,6 +239,8 @@ namespace Huxley.Tests
                 database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Client" });
                 database.Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONSULT", Name = "Consulting", Rate = 100, UnitType = ActivityUnit.Hour, IsChargeable = true });
                 database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 1, SlipID = "00000001", ProviderCardId = 1, CardId = 2, ActivityId = 1, UnitCount = 2, Rate = 100, Date = new DateTime(2026, 12, 1) });
+                database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 2, SlipID = "00000002", ProviderCardId = 1, CardId = 2, ActivityId = 1, UnitCount = 3, Rate = 100, Date = new DateTime(2026, 12, 3) });
+                database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 3, SlipID = "00000003", ProviderCardId = 1, CardId = 2, ActivityId = 1, UnitCount = 1, Rate = 100, Date = new DateTime(2026, 12, 4) });
                 var billed = new ActivitySlipTransaction { Id = 1, CustomerId = 2, ActivitySlipTransactionDate = new DateTime(2026, 12, 2) };
                 billed.TransactionLines.Add(new ActivitySlipTransactionLine { ActivitySlipTransactionId = 1, ActivitySlipId = 1, ActivityId = 1, Units = 2, Amount = 200m });
                 database.Table<ActivitySlipTransaction>().Add(billed);
@@ -250,9 +252,7 @@ namespace Huxley.Tests
                 Press(customers, "Open");
                 var slips = View(file, UIViewType.InvoiceSummaryList);
                 WaitFor(() => Rows(slips).Count > 0);
-                var slip = Rows(slips).Cast<UIActivitySlipSummary>().Single();
-                Assert.Equal(2, slip.CustomerId);
-                Assert.Equal(200m, slip.Billed);
+                Assert.Equal(new[] { 2, 3 }, Rows(slips).Cast<UIActivitySlipSummary>().Select(s => s.Id));
             }
         }
 

@@ -33,8 +33,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>
         /// The customer's slips of chargeable activities, of one provider unless all employees are
-        /// asked for and of one job unless all jobs are: those with something left to bill (their
-        /// value and adjustment less what is billed) are work in progress, the others completed.
+        /// asked for and of one job unless all jobs are, that have something left to bill (their
+        /// value and adjustment less what is billed): the slips either invoice type lists to bill.
         /// </summary>
         public ITimeBillingInvoiceContainer GetFilteredActivitySummaries(int customerId, int? cardId, int? jobId, bool allJobs, bool allEmployees)
         {
@@ -73,10 +73,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     };
                 })
                 .ToList();
+            var toBill = summaries.Where(s => s.Actual + s.AdjustmentAmount - s.Billed != 0).ToList<IActivitySlipSummary>();
             Container = new TimeBillingInvoiceContainer
             {
-                WorkInProgressActivitySlips = summaries.Where(s => s.Actual + s.AdjustmentAmount - s.Billed != 0).ToList<IActivitySlipSummary>(),
-                CompletedActivitySlips = summaries.Where(s => s.Actual + s.AdjustmentAmount - s.Billed == 0).ToList<IActivitySlipSummary>()
+                WorkInProgressActivitySlips = toBill,
+                CompletedActivitySlips = toBill
             };
             return Container;
         }
