@@ -76,7 +76,8 @@ namespace VALNEVIK.Huxley.App.Views
         private static MethodInfo SearchFilterSetter(IController controller)
         {
             return controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length == 1
-                && m.GetParameters()[0].ParameterType.IsClass && !typeof(IUIObject).IsAssignableFrom(m.GetParameters()[0].ParameterType) && m.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null);
+                && m.GetParameters()[0].ParameterType.IsClass && !typeof(IUIObject).IsAssignableFrom(m.GetParameters()[0].ParameterType)
+                && (m.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null || controller.GetType().GetProperties().Any(p => p.PropertyType == m.GetParameters()[0].ParameterType)));
         }
 
         /// <summary>

@@ -377,6 +377,11 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(openRow);
                 }
             }
+            if (controller is UI.Controllers.Cards.ContactLogController contactLog && list != null)
+            {
+                // A new log is for the card chosen on the list's filter, which the log's screen is opened on.
+                AddButton(buttons, "New", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ContactLog, new EntityInfo(null, null, EditMode.New, contactLog.ListFilter.Card?.Id), args => Perform(Relist))));
+            }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
             {
                 AddActivationAnswers(buttons, activation, later);
