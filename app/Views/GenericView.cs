@@ -911,7 +911,7 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 else if (type.IsEnum)
                 {
-                    field = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DataSource = Enum.GetValues(type) };
+                    field = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, BindingContext = new BindingContext(), DataSource = Enum.GetValues(type) };
                     boundProperty = "SelectedItem";
                 }
                 else if (type == typeof(DateTime))

@@ -108,6 +108,8 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(list).Count == 1);
                 Choose(list, 0);
                 Press(list, "Open");
+                // The record's kind shows in its drop-down as the record has it.
+                Assert.Equal(AccountType.Expense, ((ComboBox)ViewFieldsTests.Field(View(file, UIViewType.Account), null, "Account Type")).SelectedItem);
                 ((UIAccount)View(file, UIViewType.Account).DataRecord).AccountName = "Office Rent";
                 Press(View(file, UIViewType.Account), "Record");
 
