@@ -308,6 +308,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.PaymentScheduleEdit, "Sales.PaymentScheduleEditController" },
             { UIViewType.PaymentScheduleFeedback, "Sales.PaymentScheduleFeedbackController" },
             { UIViewType.PayRefundRecap, "CashTransactions.PayRefundRecapController" },
+            { UIViewType.PayrollCategoryList, "Payroll.PayrollCategories.WagesPayrollCategoryController" },
             { UIViewType.PayrollJobAllocationForm, "Payroll.ProcessPayroll.ARLive.JobSelectionController" },
             { UIViewType.PayrollLiabilities, "Payroll.PayLiabilitiesController" },
             { UIViewType.PayrollLinkedAccounts, "Setup.PayrollLinkedAccountsController" },

@@ -356,6 +356,10 @@ namespace VALNEVIK.Huxley.App.Views
                 // The customer chosen opens on the slips to bill it.
                 AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem != null) controller.Context.Presenter.ShowUIView(UIViewType.InvoiceSummaryList, new EntityInfo(null, null, EditMode.None, SelectedItem)); }));
             }
+            if (controller is UI.Controllers.Payroll.PayrollCategories.SuperannuationPayrollCategoryController)
+            {
+                AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem is UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary row) controller.Context.Presenter.ShowUIView(UIViewType.SuperannuationPayrollCategoryDetail, SuperannuationCategory(row)); }));
+            }
             if (controller is UI.Controllers.InventoryItems.InventoryItemController)
             {
                 AddButton(buttons, "Locations", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ItemLocationSummary, controller.EntInfo)));
@@ -486,6 +490,15 @@ namespace VALNEVIK.Huxley.App.Views
                     jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
                 });
             }
+        }
+
+        /// <summary>A superannuation category opens on the screen as its kind, with the contribution basis that screen reads first.</summary>
+        private static EntityInfo SuperannuationCategory(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary row)
+        {
+            var kind = row.Type == API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax ? typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionBeforeTaxPayrollCategory)
+                : row.Type == API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax ? typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionAfterTaxPayrollCategory)
+                : typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationExpensePayrollCategory);
+            return new EntityInfo(kind, row.Id, EditMode.Edit, row.ContributionBasis);
         }
 
         /// <summary>The statement line chosen is matched on the match screen to a transaction dated up to it, which is cleared; the line leaves the list.</summary>
@@ -737,7 +750,7 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
-                else if (depth < 2 && IsNestedModel(type) && HasEditableFields(property.GetValue(record)))
+                else if (depth < 2 && IsNestedModel(type.IsInterface ? property.GetValue(record)?.GetType() ?? type : type) && HasEditableFields(property.GetValue(record)))
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
@@ -757,7 +770,7 @@ namespace VALNEVIK.Huxley.App.Views
             return panel;
         }
 
-        /// <summary>A model object of its own, not a lookup's row or a list: a facade, or a value object such as bank details.</summary>
+        /// <summary>A model object of its own, not a lookup's row or a list: a facade (one held as an interface, such as the preferences' company preferences, by the facade it is), or a value object such as bank details.</summary>
         private bool IsNestedModel(Type type)
         {
             return !typeof(IEnumerable).IsAssignableFrom(type) && (typeof(IUIObject).IsAssignableFrom(type) ? LookupFor(type) == null : type.Namespace == typeof(API.ValueObjects.IBankingDetails).Namespace);

@@ -32,7 +32,7 @@ namespace Huxley.Tests
     public class PayRunTests
     {
         /// <summary>Answers Yes to every question and keeps what it was asked.</summary>
-        private sealed class AnsweringAlert : IMessageBoxAlert
+        internal sealed class AnsweringAlert : IMessageBoxAlert
         {
             public List<string> Messages { get; } = new List<string>();
 

@@ -33,27 +33,27 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class ViewJoinTests
     {
-        private static GenericView View(OpenCompanyFile file, UIViewType viewType)
+        internal static GenericView View(OpenCompanyFile file, UIViewType viewType)
         {
             return (GenericView)file.Presenter.GetOpenFormOfType(viewType);
         }
 
-        private static void Press(GenericView view, string text)
+        internal static void Press(GenericView view, string text)
         {
             Buttons(view).Single(b => b.Text == text).PerformClick();
         }
 
-        private static IEnumerable<Button> Buttons(Control control)
+        internal static IEnumerable<Button> Buttons(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => c is Button b ? new[] { b } : Buttons(c));
         }
 
-        private static IList Rows(GenericView view)
+        internal static IList Rows(GenericView view)
         {
             return (IList)view.Controls.OfType<DataGridView>().Single().DataSource;
         }
 
-        private static void WaitFor(Func<bool> done)
+        internal static void WaitFor(Func<bool> done)
         {
             for (var i = 0; i < 500 && !done(); i++)
             {

@@ -29,7 +29,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories
     /// Detail controller for hourly wages categories, covering STP categories, linked employees and
     /// backfill payroll years.
     /// </summary>
-    public class HourlyWagesPayrollCategoryController : BaseControllerRootEntity<IIntWagesPayrollCategoryService, IWagesPayrollCategory, UIHourlyWagesPayrollCategoryList, UIHourlyWagesPayrollCategory>
+    public partial class HourlyWagesPayrollCategoryController : BaseControllerRootEntity<IIntWagesPayrollCategoryService, IWagesPayrollCategory, UIHourlyWagesPayrollCategoryList, UIHourlyWagesPayrollCategory>
     {
         private readonly StpCategoryUiHelper _stpCategoryUiHelper;
         private IIntEmployeePayrollDetailsService _empPayrollService;

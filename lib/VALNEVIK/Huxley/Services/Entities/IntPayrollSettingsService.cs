@@ -36,7 +36,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var hourly = AddCategory(new WagesPayrollCategory { Name = "Base Hourly", WageType = WagePayrollCategoryType.Hourly, HourlyRateMultiplier = 1 });
             AddCategory(new WagesPayrollCategory { Name = "Base Salary", WageType = WagePayrollCategoryType.Salary });
             AddCategory(new TaxPayrollCategory { Name = "PAYG Withholding" });
-            AddCategory(new SuperannuationExpensePayrollCategory { Name = "Superannuation Guarantee", CalculationBasisPercentage = 11.5m, PrintOnPayAdvice = true });
+            AddCategory(new SuperannuationExpensePayrollCategory { Name = "Superannuation Guarantee", CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 11.5m, PrintOnPayAdvice = true });
             settings.DefaultHourlyWagesPayrollCategoryId = hourly;
             if (GetPayrollSettings() == null)
             {

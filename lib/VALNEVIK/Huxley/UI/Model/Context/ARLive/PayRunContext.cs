@@ -174,7 +174,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return new PayRunStartResult { ValidationResults = results };
         }
 
-        /// <summary>Records a pay for each employee's pay given, paid from the payroll cheque account, and ends the pay run; nothing is recorded when a pay is refused.</summary>
+        /// <summary>Records a pay for each employee's pay given, paid from the payroll cheque account, and ends the pay run once a pay is recorded; nothing is recorded when a pay is refused.</summary>
         public IEnumerable<IValidationResult> ExecutePayRun(IEnumerable<IEmployeePaymentTemplate> templates, DateTime recordedAt, string memo, Guid payRunId, bool isNotAdjustment)
         {
             var payRun = ActivePayRun();
@@ -209,7 +209,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 recorded.ForEach(service.DeleteItem);
                 return e.ValidationResults;
             }
-            DeletePayRunDocument();
+            if (recorded.Count > 0)
+            {
+                DeletePayRunDocument();
+            }
             return Enumerable.Empty<IValidationResult>();
         }
 

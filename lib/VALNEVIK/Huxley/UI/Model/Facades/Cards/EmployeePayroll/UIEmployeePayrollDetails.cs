@@ -36,9 +36,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll
 
         public bool IsPayHistoryDataLoaded { get; private set; }
 
-        public List<UIEmployeePayrollCategoryRegisters> EmployeePayrollCategoryRegistersUIList { get; private set; } = new List<UIEmployeePayrollCategoryRegisters>();
-
+        /// <summary>The record's lines: the standard pay (listed before the pay history, so a screen shows it as the record's lines).</summary>
         public UIEmployeePayrollDetailsLineList StandardPayList => _standardPayList ?? (_standardPayList = BuildStandardPayList());
+
+        public List<UIEmployeePayrollCategoryRegisters> EmployeePayrollCategoryRegistersUIList { get; private set; } = new List<UIEmployeePayrollCategoryRegisters>();
 
         /// <summary>The wages category of the employee's base hourly rate: the file's default, else its first hourly category at the plain rate.</summary>
         public IWagesPayrollCategory BaseHourlyWages

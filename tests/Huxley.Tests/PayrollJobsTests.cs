@@ -1,0 +1,202 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.App;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Controllers.Timesheet;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Timesheet;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Payroll jobs done on their screens: setup, categories, employees' details, timesheets and pay runs.</summary>
+    [Collection("Company file")]
+    public class PayrollJobsTests
+    {
+        private static readonly DateTime Payday = PayRunTests.Payday;
+
+        /// <summary>
+        /// Payroll set up on its screen (which makes the super guarantee and base hourly categories)
+        /// over the pay run tests' accounts, tax table and salaried Jo Smith (card 1), and Ann (card 2)
+        /// paid $30 an hour for 38 hours a week; both are paid tax and the super guarantee.
+        /// </summary>
+        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        {
+            var db = PayRunTests.Payroll(file);
+            db.Table<SuperannuationExpensePayrollCategory>().Clear();
+            db.Table<PayrollSettings>().Clear();
+            db.Save();
+            file.Window.Show();
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Presenter.ShowUIView(UIViewType.NewGeneralPayrollInfo, new EntityInfo(EditMode.Edit));
+            var setup = View(file, UIViewType.NewGeneralPayrollInfo);
+            ((UIPayrollSettings)setup.DataRecord).CurrentYear = 2026;
+            Press(setup, "Record");
+
+            int Id(string name) => db.FindAll<PayrollCategory>().Single(c => c.Name == name).Id;
+            db.Table<EmployeePayrollDetails>().Single().StandardPay[2].PayrollCategoryId = Id("Superannuation Guarantee");
+            db.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, Name = "Ann Hour", TaxIdNumber = "123456782" });
+            db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
+            {
+                Id = 2, EmployeeId = 2, PayBasis = EmployeePayBasis.Hourly, PayFrequency = FrequencyOfPay.Weekly, HourlyRate = 30, TaxTableId = 1,
+                StandardPay = new[] { Id("Base Hourly"), Id("PAYG Withholding"), Id("Superannuation Guarantee") }
+                    .Select((id, i) => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = 10 + i, PayrollCategoryId = id, Hours = i == 0 ? 38 : 0 }).ToList(),
+            });
+            db.Save();
+            return db;
+        }
+
+        /// <summary>The pay period screen of the pay run, on the week to the payday.</summary>
+        private static GenericView PayPeriod(OpenCompanyFile file)
+        {
+            file.Presenter.ShowUIView(UIViewType.ProcessPayroll_SelectPayPeriod, new EntityInfo(EditMode.Edit));
+            var period = View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+            var parameters = (UIPayRunParameters)period.DataRecord;
+            parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
+            parameters.PayPeriodStart = Payday.AddDays(-6);
+            return period;
+        }
+
+        /// <summary>The pay run's employees screen with their pays listed, its questions answered Yes.</summary>
+        private static GenericView Employees(OpenCompanyFile file, PayRunTests.AnsweringAlert alert)
+        {
+            file.Presenter.ShowUIView(UIViewType.ProcessPayroll_SelectEditEmployeesPay, new EntityInfo(EditMode.Edit));
+            var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
+            typeof(SelectEditEmployeesPayController).GetField("_messageBoxAlert", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(employees.Controller, alert);
+            Press(employees, "Build Employee Payment Template Summaries");
+            return employees;
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static EmployeePaymentEvent Pay(OpenCompanyFile file, int employeeId) =>
+            ((UIContext)file.Context()).Database.Table<EmployeePaymentEvent>().Single(p => p.EmployeeId == employeeId);
+
+        [Fact]
+        public void A_pay_run_of_a_file_set_up_on_the_payroll_screen_accrues_the_super_guarantee_on_gross_wages()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                Press(PayPeriod(file), "Record");
+                Press(Employees(file, new PayRunTests.AnsweringAlert()), "Record");
+
+                file.Reopen();
+                Assert.Equal(115m, Pay(file, 1).Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
+                Assert.Equal(131.1m, Pay(file, 2).Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
+                Assert.Equal(246.1m, ((UIContext)file.Context()).Database.Table<Account>().Single(a => a.Id == 4).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void Recording_no_pays_keeps_the_pay_run_so_the_employees_ticked_next_are_paid()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                Press(PayPeriod(file), "Record");
+                var alert = new PayRunTests.AnsweringAlert();
+                var employees = Employees(file, alert);
+                foreach (var row in ((SelectEditEmployeesPayController)employees.Controller).EmployeePaymentTemplateSummaries)
+                {
+                    row.Checked = false;
+                }
+                Press(employees, "Record");
+                Assert.StartsWith("Record 0 pay", alert.Messages.Single());
+                Assert.Empty(((UIContext)file.Context()).Database.Table<EmployeePaymentEvent>());
+
+                Press(Employees(file, alert), "Record");
+                file.Reopen();
+                Assert.Equal(900m, Pay(file, 1).Amount);
+                Assert.Equal(2, ((UIContext)file.Context()).Database.Table<EmployeePaymentEvent>().Count);
+            }
+        }
+
+        [Fact]
+        public void A_category_made_on_the_hourly_wages_screen_is_hourly_and_offered_on_timesheets()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                file.Presenter.ShowUIView(UIViewType.HourlyWagesPayrollCategory, new EntityInfo(EditMode.New));
+                var screen = View(file, UIViewType.HourlyWagesPayrollCategory);
+                var overtime = (VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UIHourlyWagesPayrollCategory)screen.DataRecord;
+                overtime.Name = "Overtime";
+                overtime.HourlyRateMultiplier = 1.5m;
+                overtime.AddLinkedEmployees = new[] { 2 };
+                overtime.RemoveLinkedEmployees = new int[0];
+                Press(screen, "Record");
+
+                file.Reopen();
+                var stored = ((UIContext)file.Context()).Database.Table<WagesPayrollCategory>().Single(c => c.Name == "Overtime");
+                Assert.Equal(WagePayrollCategoryType.Hourly, stored.WageType);
+                Assert.Contains("Overtime", file.Context().CreateService<IPresentationLookupService>().GetHourlyWagesPayrollCategoryLookupByEmployeeCard(2).Select(c => c.Description));
+            }
+        }
+
+        [Fact]
+        public void Employee_payroll_details_reopened_show_their_standard_pay_lines()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.EmployeePayrollDetails, new EntityInfo(null, 1, EditMode.Edit));
+                Assert.Equal(4, Rows(View(file, UIViewType.EmployeePayrollDetails)).Count);
+            }
+        }
+
+        [Fact]
+        public void Timesheets_turned_on_in_the_preferences_give_the_pay_run_the_hours_entered()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                var monday = Payday.AddDays(-4);
+                var week = new TimesheetEntryController();
+                week.InitializeController(UIContextFactory.ForController(file.Context(), typeof(TimesheetEntryController)), new EntityInfo(typeof(UIPayrollTimesheetSummary), null, EditMode.Edit, 2, monday));
+                week.StartDate = monday;
+                week.EndDate = monday.AddDays(6);
+                week.ResetData();
+                var hourly = new UIPayrollCategoriesLookup(file.Context().CreateService<IPresentationLookupService>().GetHourlyWagesPayrollCategoryLookupByEmployeeCard(2).Single());
+                week.TimesheetRowList.Add(new UITimesheetRow { PayrollCategory = hourly, Day1 = 8, IsDay1Dirty = true, Day2 = 8, IsDay2Dirty = true, Day3 = 8, IsDay3Dirty = true, Day4 = 6, IsDay4Dirty = true, IsDirty = true });
+                week.SaveChanges(week.TimesheetRowList.Cast<IUIObject>().ToList());
+
+                file.Presenter.ShowUIView(UIViewType.Preferences, new EntityInfo(EditMode.View));
+                var preferences = View(file, UIViewType.Preferences);
+                var useTimesheets = (CheckBox)Descendants(preferences).Single(c => c is CheckBox && c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "UseTimesheets");
+                useTimesheets.Checked = true;
+                Press(preferences, "Record");
+                Assert.True(file.Context().CompanyPreferences.UseTimesheets);
+                Assert.True(preferences.IsDisposed);
+
+                var period = PayPeriod(file);
+                var controller = (SelectPayPeriodController)period.Controller;
+                Assert.True(controller.ShowTimeSheets);
+                Press(period, "Reload Payroll Timesheet Summaries");
+                WaitFor(() => Rows(period).Count > 0);
+                ((UIPayrollTimesheetSummary)Rows(period)[0]).Checked = true;
+                Press(period, "Record");
+                Press(Employees(file, new PayRunTests.AnsweringAlert()), "Record");
+
+                file.Reopen();
+                var wages = Pay(file, 2).Lines.First();
+                Assert.Equal(new[] { 30m, 900m }, new[] { wages.Hours, wages.Amount });
+            }
+        }
+    }
+}
