@@ -750,7 +750,7 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
-                else if (depth < 2 && IsNestedModel(type.IsInterface ? property.GetValue(record)?.GetType() ?? type : type) && HasEditableFields(property.GetValue(record)))
+                else if (depth < 2 && (IsNestedModel(type) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
