@@ -15,7 +15,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.FlareOnboarding
 {
-    public class EmployeeSelfOnboardingController : EmployeeSelfOnboardingControllerBase
+    public partial class EmployeeSelfOnboardingController : EmployeeSelfOnboardingControllerBase
     {
         public EmployeeSelfOnboardingController() : base(new MessageBoxAlert())
         {

@@ -198,5 +198,42 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 30m, 900m }, new[] { wages.Hours, wages.Amount });
             }
         }
+
+        [Fact]
+        public void The_onboarding_screen_opened_on_an_employee_invites_that_employee_once_it_has_an_e_mail()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Setup(file);
+                db.Table<Card>().Single(c => c.Id == 1).Name2 = "Jo";
+                db.Save();
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Presenter.ShowUIView(UIViewType.EmployeeFlareOnboarding, new EntityInfo(typeof(VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard), 1, EditMode.Edit));
+                var screen = View(file, UIViewType.EmployeeFlareOnboarding);
+                var invitation = (VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding.UIEmployeeSelfOnboardingDetails)screen.DataRecord;
+                Assert.Equal(new object[] { 1, "Jo", "Jo Smith" }, new object[] { invitation.EmployeeId, invitation.FirstName, invitation.FamilyName });
+
+                Press(screen, "Record");
+                Assert.Contains("mail", alert.Messages.Single());
+                invitation.EmailAddress = "jo@example.com";
+                Press(screen, "Record");
+                Assert.False(screen.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void The_command_centres_payroll_category_list_opens_the_category_lists()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                Setup(file);
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+                var button = Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "PayrollCategoryList");
+                Assert.True(button.Enabled);
+                button.PerformClick();
+                Assert.IsType<WagesPayrollCategoryController>(View(file, UIViewType.PayrollCategoryList).Controller);
+            }
+        }
     }
 }
