@@ -99,6 +99,7 @@ namespace Huxley.Tests
                 Assert.Equal(115m, Pay(file, 1).Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
                 Assert.Equal(131.1m, Pay(file, 2).Lines.Single(l => l.Type == PayrollCategoryType.Superannuation).Amount);
                 Assert.Equal(246.1m, ((UIContext)file.Context()).Database.Table<Account>().Single(a => a.Id == 4).CurrentBalance);
+                Assert.Equal(11.5m, file.Context().CreateService<VALNEVIK.Huxley.API.Services.PayrollAU.ISuperannuationExpensePayrollCategoryService>().GetSuperannuationGuaranteeCategories().Single().CalculationBasisPercentage);
             }
         }
 

@@ -30,13 +30,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             return GetPayrollSettings();
         }
 
-        /// <summary>Stores the settings and adds the base wages, tax and superannuation categories that are missing.</summary>
+        /// <summary>Stores the settings and adds the base wages, tax and superannuation categories that are missing (the super guarantee a percentage of gross wages, whose rate the super rate change assistant changes).</summary>
         public void InsertPayrollSettingsAndSystemPayrollCategories(IPayrollSettings settings)
         {
             var hourly = AddCategory(new WagesPayrollCategory { Name = "Base Hourly", WageType = WagePayrollCategoryType.Hourly, HourlyRateMultiplier = 1 });
             AddCategory(new WagesPayrollCategory { Name = "Base Salary", WageType = WagePayrollCategoryType.Salary });
             AddCategory(new TaxPayrollCategory { Name = "PAYG Withholding" });
-            AddCategory(new SuperannuationExpensePayrollCategory { Name = "Superannuation Guarantee", CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 11.5m, PrintOnPayAdvice = true });
+            AddCategory(new SuperannuationExpensePayrollCategory { Name = "Superannuation Guarantee", ContributionBasis = SuperannuationContributionBasis.SuperGuarantee, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 11.5m, PrintOnPayAdvice = true });
             settings.DefaultHourlyWagesPayrollCategoryId = hourly;
             if (GetPayrollSettings() == null)
             {
