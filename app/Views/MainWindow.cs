@@ -50,6 +50,9 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(_closeItem);
             _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
+            // Backing up and restoring go online where the file's preferences choose online backups.
+            fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
+            fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");
@@ -88,10 +91,19 @@ namespace VALNEVIK.Huxley.App.Views
             base.OnShown(e);
             if (CompanyFile == null && UIViewPresenter.GetControllerType(UIViewType.Welcome) != null)
             {
-                var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application)) as CompanyFileInformation;
-                if (chosen != null)
+                // The welcome screen answers the file chosen, or the screen that makes or finds one.
+                var chosen = Presenter.ShowUIViewDialog(UIViewType.Welcome, new EntityInfo(null, null, MRUManager.GetInstance(), Presenter.Application));
+                if (chosen is CompanyFileInformation file)
                 {
-                    Open(chosen.CompanyFileName);
+                    Open(file.CompanyFileName);
+                }
+                else if (Equals(chosen, UIViewType.NewCompanyFile))
+                {
+                    NewCompanyFile();
+                }
+                else if (Equals(chosen, UIViewType.LibraryBrowser))
+                {
+                    OpenFromLibrary();
                 }
             }
         }
