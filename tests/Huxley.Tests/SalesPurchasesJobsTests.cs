@@ -1,0 +1,374 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Sales and purchases jobs run from their screens' buttons on a new company file, read back after reopening.</summary>
+    [Collection("Company file")]
+    public class SalesPurchasesJobsTests
+    {
+        private const int Income = 2, Customer = 1, Widget = 1, Payables = 1, Expense = 2, Bank = 3, Supplier = 1;
+
+        /// <summary>A sale of that kind opened new for the customer, with lines on the income account of those amounts.</summary>
+        private static GenericView NewSale(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
+        {
+            file.Presenter.ShowUIView(viewType, new EntityInfo(EditMode.New));
+            var view = View(file, viewType);
+            var sale = (ISalesControllerBase)view.Controller;
+            WaitFor(() => ((IControllerBusinessObject)sale).GetDataRecord() != null);
+            var record = (IUIEnterSales)((IControllerBusinessObject)sale).GetDataRecord();
+            record.Card = SaleEntryTests.CustomerLookup(view.Controller.Context);
+            sale.SetDefaultValuesForCard();
+            foreach (var amount in amounts)
+            {
+                var line = (UIEnterSalesLine)sale.AddNewLine(EnterSalesLineTypes.Normal);
+                line.Description = "Catering " + amount;
+                line.GetType().GetProperty("Account").SetValue(line, SaleEntryTests.Reference<UIAccount, IAccount>(file.Context(), Income));
+                line.Amount = amount;
+            }
+            return view;
+        }
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>Card 1 (the customer, or the supplier) is e-mailed at that address.</summary>
+        private static void EmailedAt(OpenCompanyFile file, string address)
+        {
+            Database(file).Table<Card>().Single().Addresses[1] = new Address { Email = address };
+            Database(file).Save();
+        }
+
+        /// <summary>Once the e-mail screen lists that many rows, each is ticked with that message and sent; answers what the outbox holds after reopening.</summary>
+        private static string[] SendTicked(OpenCompanyFile file, GenericView email, int count, string message)
+        {
+            WaitFor(() => Rows(email).Count == count);
+            foreach (dynamic row in Rows(email))
+            {
+                row.Checked = true;
+                row.Message = message;
+            }
+            Press(email, "Send E-mail");
+            file.Reopen();
+            return Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText).ToArray();
+        }
+
+        [Fact]
+        public void A_quote_recorded_without_freight_keeps_its_lines_and_converted_from_the_register_becomes_an_invoice()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                file.Window.Show();
+                Press(NewSale(file, UIViewType.SaleQuoteView, 120m, 80m), "Record");
+                file.Reopen();
+                Assert.Equal(new[] { 120m, 80m }, Database(file).Table<SaleQuote>().Single().Lines.Select(l => l.Amount));
+
+                file.Presenter.ShowUIView(UIViewType.SalesRegister, EntityInfo.Empty);
+                var register = View(file, UIViewType.SalesRegister);
+                WaitFor(() => Rows(register).Count > 0);
+                var quote = Rows(register).Cast<IUISalesRegister>().Single();
+                Assert.Equal("Quote", quote.SaleType);
+                Press(register, "Convert to Invoice");
+                var invoice = View(file, UIViewType.SaleInvoiceView);
+                WaitFor(() => ((IControllerBusinessObject)invoice.Controller).GetDataRecord() != null);
+                Assert.Equal(2, ((EnterSalesInvoiceController)invoice.Controller).DataRecord.Lines.Count);
+                Press(invoice, "Record");
+                file.Reopen();
+
+                var sale = Database(file).Table<SaleEvent>().Single();
+                Assert.Equal(200m, sale.TotalAmount);
+                Assert.Equal(2, sale.Lines.Count);
+                var reopened = file.Open<EnterSalesInvoiceController>(UIViewType.SaleInvoiceView, new EntityInfo(null, sale.Id, EditMode.Edit));
+                WaitFor(() => reopened.GetDataRecord() != null);
+                Assert.Equal(2, reopened.DataRecord.Lines.Count);
+                reopened.DataRecord.Freight = 15m;
+                Press(View(file, UIViewType.SaleInvoiceView), "Record");
+                file.Reopen();
+                Assert.Equal(215m, Database(file).Table<SaleEvent>().Single().TotalAmount);
+            }
+        }
+
+        [Fact]
+        public void Items_sold_beyond_what_is_on_hand_are_back_ordered_from_the_invoices_back_order_screen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                file.Window.Show();
+                var view = NewSale(file, UIViewType.SaleInvoiceView);
+                var invoice = (EnterSalesInvoiceController)view.Controller;
+                invoice.IsInitialisingLayout = false;
+                invoice.SetLayoutType(LayoutType.Item, false);
+                Assert.Equal("No item on the invoice is short.", Assert.Throws<InvalidOperationException>(() => Press(view, "Back Order")).Message);
+                foreach (var count in new[] { 8m, 4m })
+                {
+                    var line = (UISaleEventItemLine)invoice.AddNewLine(EnterSalesLineTypes.Normal);
+                    line.ItemId = Widget;
+                    line.UnitCount = count;
+                }
+                // A local file offers no payment schedule: the controller says none is available.
+                Assert.DoesNotContain(Buttons(view), b => b.Text == "Payment Schedule");
+
+                Press(view, "Back Order");
+                var backOrders = View(file, UIViewType.BackOrderList);
+                Assert.Equal(2m, Rows(backOrders).Cast<UIBackOrderList>().Single().Quantity);
+                backOrders.Close();
+                Assert.Equal(new[] { 8m, 2m }, invoice.DataRecord.Lines.Cast<UISaleEventItemLine>().Select(l => l.UnitCount));
+                Press(view, "Record");
+                file.Reopen();
+
+                var order = Database(file).Table<SaleOrder>().Single();
+                Assert.Equal(SaleOrderStatus.Pending, order.Status);
+                Assert.Equal(2m, order.Lines.Single().Quantity);
+                Assert.Equal(550m, Database(file).Table<SaleEvent>().Single().TotalAmount);
+            }
+        }
+
+        [Fact]
+        public void A_bill_payment_applied_on_its_lines_grid_pays_the_supplier_off_and_is_refused_over_the_amount_owed()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchaseEntryTests.Setup(file);
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                var bills = new[] { PurchaseEntryTests.Bill(file.Context(), 60m, DateTime.Today.AddDays(-2)), PurchaseEntryTests.Bill(file.Context(), 40m, DateTime.Today.AddDays(-1)) };
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.PayBill, new EntityInfo(null, null, EditMode.New));
+                var view = View(file, UIViewType.PayBill);
+                var payment = (PayBillController)view.Controller;
+                WaitFor(() => payment.IsDataRecordLoaded);
+                payment.DataRecord.Card = payment.DataRecord.BuildLookup<UICardLookup, ICardLookup>(Supplier);
+                payment.DataRecord.BusinessObject.AccountId = Bank;
+                payment.DataRecord.AmountPaid = 100m;
+                var grid = view.Controls.OfType<DataGridView>().Single();
+                Assert.Equal(new decimal?[] { 60m, 40m }, Rows(view).Cast<IUIPayBillEventLine>().Select(l => l.TotalOwed));
+
+                grid.Rows[0].Cells["AppliedAmount"].Value = 100m;
+                Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
+                grid.Rows[0].Cells["AppliedAmount"].Value = 60m;
+                grid.Rows[1].Cells["AppliedAmount"].Value = 40m;
+                Press(view, "Record");
+                file.Reopen();
+
+                Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
+                Assert.Equal(-100m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+                Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Id == Payables).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void A_new_purchase_quote_takes_lines_from_add_line_and_is_kept_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                var view = NewPurchase(file, UIViewType.Purchases_EnterNewQuote, 30m, 45m);
+                var quote = (EnterPurchasesQuoteController)view.Controller;
+                quote.DataRecord.Card = null;
+                Assert.Throws<InvalidOperationException>(() => Press(view, "Record"));
+                quote.DataRecord.Card = SaleEntryTests.CustomerLookup(quote.Context);
+                Press(view, "Record");
+                file.Reopen();
+
+                var stored = Database(file).Table<PurchaseQuote>().Single();
+                Assert.Equal(Supplier, stored.CardId);
+                Assert.Equal(new[] { 30m, 45m }, stored.Lines.Select(l => l.Amount));
+                // Made an order, it takes a line on the order's plain layout.
+                var quoted = file.Open<PurchaseBillController>(UIViewType.PurchaseRegister).GetQuote(stored.Id);
+                file.Presenter.ShowUIView(UIViewType.PurchaseOrder, new EntityInfo(null, null, EditMode.New, EnterPurchasesFormType.Order, stored.Id, null, PurchaseRegisterLoadAction.ChangeQuoteToOrder, quoted));
+                var order = View(file, UIViewType.PurchaseOrder);
+                WaitFor(() => ((IControllerBusinessObject)order.Controller).GetDataRecord() != null);
+                Press(order, "Add Line");
+                Assert.Equal(3, Rows(order).Count);
+            }
+        }
+
+        [Fact]
+        public void Invoices_to_be_e_mailed_are_sent_from_the_e_mail_screen_into_the_outbox_of_a_local_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                EmailedAt(file, "accounts@harbourcafe.example");
+                file.Window.Show();
+                foreach (var amount in new[] { 70m, 90m })
+                {
+                    var sale = NewSale(file, UIViewType.SaleInvoiceView, amount);
+                    ((EnterSalesInvoiceController)sale.Controller).DataRecord.DeliveryStatus = UIDocumentAction.Email;
+                    Press(sale, "Record");
+                }
+
+                file.Presenter.ShowUIView(UIViewType.PrintInvoicesEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintInvoicesEmail);
+                ((PrintInvoicesEmailController)email.Controller).PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
+                Press(email, "Set Print Parameters Filter");
+
+                Assert.Equal(2, SendTicked(file, email, 2, "Please find your invoice attached.").Length);
+                Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
+            }
+        }
+
+        [Fact]
+        public void A_statement_is_e_mailed_from_the_statements_e_mail_screen_into_the_outbox_of_a_local_file()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                SaleEntryTests.Setup(file);
+                EmailedAt(file, "accounts@harbourcafe.example");
+                file.Window.Show();
+                Press(NewSale(file, UIViewType.SaleInvoiceView, 70m, 30m), "Record");
+
+                file.Presenter.ShowUIView(UIViewType.PrintStatementsEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintStatementsEmail);
+                Press(email, "Set Default Form For Type");
+                Press(email, "Set Print Statements Filter");
+
+                var sent = Assert.Single(SendTicked(file, email, 1, "Please find your statement attached."));
+                Assert.Contains("accounts@harbourcafe.example", sent);
+                Assert.Contains("Please find your statement attached.", sent);
+            }
+        }
+
+        /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
+        private static void PurchasesSetup(OpenCompanyFile file)
+        {
+            var database = PurchaseEntryTests.Setup(file);
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankPayAccount, AccountId = Bank });
+            database.Save();
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+        }
+
+        /// <summary>A purchase of that kind opened new for the supplier, its lines added with Add Line on the expense account of those amounts.</summary>
+        private static GenericView NewPurchase(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
+        {
+            file.Presenter.ShowUIView(viewType, new EntityInfo(EditMode.New));
+            var view = View(file, viewType);
+            var purchase = (IControllerBusinessObject)view.Controller;
+            WaitFor(() => purchase.GetDataRecord() != null);
+            object record = purchase.GetDataRecord();
+            // The supplier is card 1, as the customer of the sales setup is.
+            record.GetType().GetProperty("Card").SetValue(record, SaleEntryTests.CustomerLookup(view.Controller.Context));
+            foreach (var amount in amounts)
+            {
+                Press(view, "Add Line");
+                var line = (UIEnterPurchasesLine)Rows(view)[Rows(view).Count - 1];
+                line.Account = SaleEntryTests.Reference<UIAccount, IAccount>(file.Context(), Expense);
+                line.Amount = amount;
+            }
+            return view;
+        }
+
+        /// <summary>A supplier debit entered on the bill screen: a bill of negative amounts.</summary>
+        private static int SupplierDebit(OpenCompanyFile file, params decimal[] amounts)
+        {
+            Press(NewPurchase(file, UIViewType.PurchaseBillView, amounts), "Record");
+            return Database(file).Table<PurchaseEvent>().Max(b => b.Id);
+        }
+
+        /// <summary>The purchases register listing this month's purchases, on the row of that purchase.</summary>
+        private static GenericView RegisterOn(OpenCompanyFile file, int purchaseId)
+        {
+            file.Presenter.ShowUIView(UIViewType.PurchaseRegister, EntityInfo.Empty);
+            var register = View(file, UIViewType.PurchaseRegister);
+            var purchases = (PurchaseBillController)register.Controller;
+            purchases.ListType = PurchaseRegisterTypes.Refunds;
+            purchases.SetSearchFilter(new PurchaseRegisterFilter());
+            purchases.InvokeUIRefresh();
+            WaitFor(() => Rows(register).Cast<IUIPurchaseRegister>().Any(r => r.Id == purchaseId));
+            var grid = register.Controls.OfType<DataGridView>().Single();
+            var row = grid.Rows.Cast<DataGridViewRow>().Single(r => ((IUIPurchaseRegister)r.DataBoundItem).Id == purchaseId);
+            grid.CurrentCell = row.Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            return register;
+        }
+
+        [Fact]
+        public void A_supplier_debit_entered_on_the_bill_screen_is_applied_to_the_suppliers_bill_from_the_purchases_register()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                var bill = PurchaseEntryTests.Bill(file.Context(), 60m, DateTime.Today.AddDays(-1));
+                var debit = SupplierDebit(file, -30m, -20m);
+                Assert.Equal(-50m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+
+                Press(RegisterOn(file, debit), "Apply to Purchase");
+                var apply = View(file, UIViewType.ApplyPurchaseReturn);
+                Assert.Equal(50m, Rows(apply).Cast<IUISettlePurchaseReturnEventLine>().Single().AppliedAmount);
+                Press(apply, "Record");
+                file.Reopen();
+
+                Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+                Assert.Equal(10m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == bill).BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void A_supplier_debit_is_refunded_from_the_purchases_register_and_no_more_than_the_debit_is_taken()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                var debit = SupplierDebit(file, -15m, -10m);
+
+                Press(RegisterOn(file, debit), "Receive Refund");
+                var refund = (SettleReturnsAndDebitsController)View(file, UIViewType.RefundFromSupplier).Controller;
+                refund.DataRecord.BusinessObject.AccountId = Bank;
+                refund.DataRecord.ReceivedAmount = 26m;
+                Assert.Throws<InvalidOperationException>(() => Press(View(file, UIViewType.RefundFromSupplier), "Record"));
+                refund.DataRecord.ReceivedAmount = 25m;
+                Press(View(file, UIViewType.RefundFromSupplier), "Record");
+                file.Reopen();
+
+                Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
+                Assert.Equal(25m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void A_purchase_order_to_be_e_mailed_is_sent_from_the_purchases_e_mail_screen_into_the_outbox()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PurchasesSetup(file);
+                EmailedAt(file, "orders@dockside.example");
+                var order = NewPurchase(file, UIViewType.PurchaseOrder, 12m, 18m);
+                ((EnterPurchasesOrderController)order.Controller).DataRecord.DeliveryStatus = UIDocumentAction.Email;
+                Press(order, "Record");
+
+                file.Presenter.ShowUIView(UIViewType.PrintPurchasesEmail, EntityInfo.Empty);
+                var email = View(file, UIViewType.PrintPurchasesEmail);
+                ((PrintPurchasesEmailController)email.Controller).PrintPurchasesFilter.PurchaseType = PurchaseType.Both;
+                Press(email, "Reset Form Template Type");
+                Press(email, "Set Form Template");
+
+                var sent = Assert.Single(SendTicked(file, email, 1, "Please find our order attached."));
+                Assert.Contains("orders@dockside.example", sent);
+                Assert.Contains("Please find our order attached.", sent);
+                Assert.Equal(DocumentAction.None, Database(file).Table<PurchaseOrder>().Single().DocumentAction);
+            }
+        }
+    }
+}
