@@ -224,7 +224,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_command_centres_payroll_category_list_opens_the_category_lists()
+        public void The_command_centres_payroll_category_list_opens_the_category_lists_and_a_super_category_opens_from_its_list()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -234,6 +234,18 @@ namespace Huxley.Tests
                 Assert.True(button.Enabled);
                 button.PerformClick();
                 Assert.IsType<WagesPayrollCategoryController>(View(file, UIViewType.PayrollCategoryList).Controller);
+
+                file.Presenter.ShowUIView(UIViewType.SuperannuationPayrollCategory, EntityInfo.Empty);
+                var list = View(file, UIViewType.SuperannuationPayrollCategory);
+                var grid = Descendants(list).OfType<DataGridView>().Single();
+                WaitFor(() => grid.Rows.Count > 0);
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary)r.DataBoundItem).Description == "Superannuation Guarantee").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(list, "Open");
+                var detail = View(file, UIViewType.SuperannuationPayrollCategoryDetail);
+                ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategory)detail.DataRecord).CalculationBasisPercentage = 12m;
+                Press(detail, "Record");
+                file.Reopen();
+                Assert.Equal(12m, ((UIContext)file.Context()).Database.Table<SuperannuationExpensePayrollCategory>().Single().CalculationBasisPercentage);
             }
         }
     }
