@@ -81,8 +81,6 @@ namespace Huxley.Tests
             return employees;
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
-
         private static EmployeePaymentEvent Pay(OpenCompanyFile file, int employeeId) =>
             ((UIContext)file.Context()).Database.Table<EmployeePaymentEvent>().Single(p => p.EmployeeId == employeeId);
 
@@ -179,7 +177,7 @@ namespace Huxley.Tests
 
                 file.Presenter.ShowUIView(UIViewType.Preferences, new EntityInfo(EditMode.View));
                 var preferences = View(file, UIViewType.Preferences);
-                var useTimesheets = (CheckBox)Descendants(preferences).Single(c => c is CheckBox && c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "UseTimesheets");
+                var useTimesheets = (CheckBox)ViewFieldsTests.All(preferences).Single(c => c is CheckBox && c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "UseTimesheets");
                 useTimesheets.Checked = true;
                 Press(preferences, "Record");
                 Assert.True(file.Context().CompanyPreferences.UseTimesheets);
@@ -237,7 +235,7 @@ namespace Huxley.Tests
 
                 file.Presenter.ShowUIView(UIViewType.SuperannuationPayrollCategory, EntityInfo.Empty);
                 var list = View(file, UIViewType.SuperannuationPayrollCategory);
-                var grid = Descendants(list).OfType<DataGridView>().Single();
+                var grid = ViewFieldsTests.All(list).OfType<DataGridView>().Single();
                 WaitFor(() => grid.Rows.Count > 0);
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary)r.DataBoundItem).Description == "Superannuation Guarantee").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
                 Press(list, "Open");
