@@ -924,7 +924,10 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 else if (type.IsEnum)
                 {
-                    field = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, BindingContext = new BindingContext(), DataSource = Enum.GetValues(type) };
+                    var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                    // Its values are there before its binding shows the record's.
+                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().ToArray());
+                    field = values;
                     boundProperty = "SelectedItem";
                 }
                 else if (type == typeof(DateTime))
