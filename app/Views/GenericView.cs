@@ -176,6 +176,11 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(new LoginPanel(login));
                 return;
             }
+            if (controller is UI.Controllers.Timesheet.TimesheetEntryController timesheet)
+            {
+                Controls.Add(new TimesheetPanel(timesheet, alert, () => _refreshMethod?.Invoke(new UINotificationArgs(controller.EntInfo))));
+                return;
+            }
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.

@@ -13,11 +13,9 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
-using VALNEVIK.Huxley.UI.Controllers.Timesheet;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
-using VALNEVIK.Huxley.UI.Model.Facades.Timesheet;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -165,16 +163,6 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             {
                 Setup(file);
-                var monday = Payday.AddDays(-4);
-                var week = new TimesheetEntryController();
-                week.InitializeController(UIContextFactory.ForController(file.Context(), typeof(TimesheetEntryController)), new EntityInfo(typeof(UIPayrollTimesheetSummary), null, EditMode.Edit, 2, monday));
-                week.StartDate = monday;
-                week.EndDate = monday.AddDays(6);
-                week.ResetData();
-                var hourly = new UIPayrollCategoriesLookup(file.Context().CreateService<IPresentationLookupService>().GetHourlyWagesPayrollCategoryLookupByEmployeeCard(2).Single());
-                week.TimesheetRowList.Add(new UITimesheetRow { PayrollCategory = hourly, Day1 = 8, IsDay1Dirty = true, Day2 = 8, IsDay2Dirty = true, Day3 = 8, IsDay3Dirty = true, Day4 = 6, IsDay4Dirty = true, IsDirty = true });
-                week.SaveChanges(week.TimesheetRowList.Cast<IUIObject>().ToList());
-
                 file.Presenter.ShowUIView(UIViewType.Preferences, new EntityInfo(EditMode.View));
                 var preferences = View(file, UIViewType.Preferences);
                 var useTimesheets = (CheckBox)ViewFieldsTests.All(preferences).Single(c => c is CheckBox && c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "UseTimesheets");
@@ -182,6 +170,19 @@ namespace Huxley.Tests
                 Press(preferences, "Record");
                 Assert.True(file.Context().CompanyPreferences.UseTimesheets);
                 Assert.True(preferences.IsDisposed);
+
+                // Ann's (hourly) hours of the week entered on the timesheet screen, opened from the Screens menu.
+                var week = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollTimesheet);
+                ((ComboBox)ViewFieldsTests.All(week).Single(c => c.Name == "Employee")).SelectedIndex = 1;
+                ((DateTimePicker)ViewFieldsTests.All(week).Single(c => c.Name == "Week")).Value = Payday.AddDays(-4);
+                Press(week, "Add Line");
+                var line = ViewFieldsTests.All(week).OfType<DataGridView>().Single().Rows[0];
+                line.Cells["PayrollCategory"].Value = "Base Hourly";
+                foreach (var (day, hours) in new[] { (1, 8m), (2, 8m), (3, 8m), (4, 6m) })
+                {
+                    line.Cells["Day" + day].Value = hours;
+                }
+                Press(week, "Record");
 
                 var period = PayPeriod(file);
                 var controller = (SelectPayPeriodController)period.Controller;

@@ -36,7 +36,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Opens the screen from the main window's Screens menu, as the user does, and answers its view.</summary>
-        private static GenericView FromScreensMenu(OpenCompanyFile file, UIViewType viewType)
+        internal static GenericView FromScreensMenu(OpenCompanyFile file, UIViewType viewType)
         {
             file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == viewType.ToString()).PerformClick();
             return View(file, viewType);
