@@ -252,7 +252,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
-        private static void PurchasesSetup(OpenCompanyFile file)
+        internal static void PurchasesSetup(OpenCompanyFile file)
         {
             var database = PurchaseEntryTests.Setup(file);
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankPayAccount, AccountId = Bank });
@@ -262,7 +262,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>A purchase of that kind opened new for the supplier, its lines added with Add Line on the expense account of those amounts.</summary>
-        private static GenericView NewPurchase(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
+        internal static GenericView NewPurchase(OpenCompanyFile file, UIViewType viewType, params decimal[] amounts)
         {
             file.Presenter.ShowUIView(viewType, new EntityInfo(EditMode.New));
             var view = View(file, viewType);

@@ -18,7 +18,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// The session of the print purchases screens. Purchases are listed by the kind asked for (open
     /// orders: every one still to be billed, those still to be delivered or those behind their due
     /// date; or bills still owed, orders, quotes); saving keeps the forms chosen as the user's and
-    /// prints the ticked purchases on the chosen form, the copies asked for of each. The kind last
+    /// prints the ticked purchases on the chosen form, the copies asked for of each, marking them no
+    /// longer to be printed. The kind last
     /// asked for is kept for the session.
     /// </summary>
     public class PrintPurchasesContext : ContainerProcessContext<IPrintPurchasesContainer>
@@ -71,6 +72,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IEnumerable<IPrintPurchasesSummary> Orders(PurchaseType type)
         {
+            var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
+            string name;
+            return Purchases(type).OrderBy(p => p.PurchaseNumber).Select(p => new PrintPurchasesSummary
+            {
+                Id = p.Id,
+                PurchaseNumber = p.PurchaseNumber,
+                SupplierName = p.CardId != null && names.TryGetValue(p.CardId.Value, out name) ? name : null,
+                Date = p.DateOccurred,
+                DueDate = p.DueDate,
+                Amount = p.TotalAmount
+            });
+        }
+
+        /// <summary>The purchases of the kind asked for.</summary>
+        private IEnumerable<Purchase> Purchases(PurchaseType type)
+        {
             var today = DateTime.Today;
             IEnumerable<Purchase> purchases;
             switch (type)
@@ -91,17 +108,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     purchases = Database.Table<PurchaseOrder>();
                     break;
             }
-            var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
-            string name;
-            return purchases.OrderBy(p => p.PurchaseNumber).Select(p => new PrintPurchasesSummary
-            {
-                Id = p.Id,
-                PurchaseNumber = p.PurchaseNumber,
-                SupplierName = p.CardId != null && names.TryGetValue(p.CardId.Value, out name) ? name : null,
-                Date = p.DateOccurred,
-                DueDate = p.DueDate,
-                Amount = p.TotalAmount
-            });
+            return purchases;
         }
 
         protected override object SaveContainer(IPrintPurchasesContainer container)
@@ -127,6 +134,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 var form = new FormTemplateDefinition { FormTemplateName = _printFilter?.FormTemplateName ?? "Purchase order" };
                 Printer.Print(Database.FilePath, form, printed.Select(o => new FormPrintingParams(o.Id) { NoOfCopies = _printFilter?.NoOfCopies ?? 1 }).ToList());
                 container.PrintSummaryForPurchaseOrders.Clear();
+                // The purchases printed are no longer to be printed.
+                foreach (var purchase in Purchases(_printFilter?.PurchaseType ?? container.CurrentPrintPurchaseType).Where(p => printed.Any(o => o.Id == p.Id)))
+                {
+                    purchase.DocumentAction = DocumentAction.None;
+                }
+                Database.Save();
             }
             return printed;
         }
