@@ -19,8 +19,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// orders: every one still to be billed, those still to be delivered or those behind their due
     /// date; or bills still owed, orders, quotes); saving keeps the forms chosen as the user's and
     /// prints the ticked purchases on the chosen form, the copies asked for of each, marking them no
-    /// longer to be printed. The kind last
-    /// asked for is kept for the session.
+    /// longer to be printed. The kind last asked for is kept for the session.
     /// </summary>
     public class PrintPurchasesContext : ContainerProcessContext<IPrintPurchasesContainer>
     {
