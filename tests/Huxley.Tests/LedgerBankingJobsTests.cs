@@ -28,7 +28,7 @@ namespace Huxley.Tests
     public class LedgerBankingJobsTests
     {
         /// <summary>The open file made anew by the assistant, with a service business's starting accounts.</summary>
-        private static OpenCompanyFile NewFile()
+        internal static OpenCompanyFile NewFile()
         {
             var file = new OpenCompanyFile();
             file.Presenter.SetActiveCompanyFile(null);
@@ -48,10 +48,10 @@ namespace Huxley.Tests
 
         private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
 
-        private static int AccountId(OpenCompanyFile file, AccountType type, string number) => Database(file).Table<Account>().Single(a => a.AccountType == type && a.AccountNumber == number).Id;
+        internal static int AccountId(OpenCompanyFile file, AccountType type, string number) => Database(file).Table<Account>().Single(a => a.AccountType == type && a.AccountNumber == number).Id;
 
         /// <summary>Rent paid today from the account.</summary>
-        private static ICashPaymentEvent PayRent(OpenCompanyFile file, int accountId, decimal amount)
+        internal static ICashPaymentEvent PayRent(OpenCompanyFile file, int accountId, decimal amount)
         {
             var rent = Database(file).Table<Account>().Single(a => a.Name == "Rent").Id;
             return file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = accountId, PaidAmount = amount, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = amount } } });

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
@@ -8,6 +9,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
@@ -42,6 +44,24 @@ namespace Huxley.Tests
                 Assert.Single(Printed(file));
                 file.Reopen();
                 Assert.Equal(DocumentAction.None, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PurchaseOrder>().Single().DocumentAction);
+            }
+        }
+
+        [Fact]
+        public void An_unprinted_cheque_of_the_first_bank_account_is_printed_from_the_print_cheques_screen_and_marked_printed()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                LedgerBankingJobsTests.PayRent(file, LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1110"), 55m);
+
+                var cheques = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintingCheques);
+                WaitFor(() => Rows(cheques).Count > 0);
+                Rows(cheques).Cast<UIPrintingChequesSummary>().Single().Checked = true;
+                Press(cheques, "Print");
+
+                Assert.Single(Printed(file));
+                file.Reopen();
+                Assert.True(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>().Single().ChequeAlreadyPrinted);
             }
         }
     }

@@ -1,11 +1,12 @@
 using System;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 {
     /// <summary>A row of the cheques to print; ticked rows are printed.</summary>
-    public class UIPrintingChequesSummary : UIObject<IPrintingChequeSummary>
+    public class UIPrintingChequesSummary : UIObject<IPrintingChequeSummary>, IUICheckable
     {
         private bool _checked;
 
@@ -36,5 +37,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             get { return _checked; }
             set { _checked = value; OnPropertyChanged(nameof(Checked)); }
         }
+
+        public bool ReadOnly { get; set; }
     }
 }
