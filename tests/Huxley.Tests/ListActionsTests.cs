@@ -43,7 +43,7 @@ namespace Huxley.Tests
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, CardID = "E1", Name = "Ada Lane" });
                 database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, CardID = "E2", Name = "Ben Moss" });
                 database.Table<EmployeePaymentEvent>().Add(new EmployeePaymentEvent { Id = 1, EmployeeId = 1, EventId = "1", PaymentDate = DateTime.Today, Amount = 900m, PaySlipStatus = DocumentAction.None });
-                database.Table<EmployeePaymentEvent>().Add(new EmployeePaymentEvent { Id = 2, EmployeeId = 2, EventId = "2", PaymentDate = DateTime.Today, Amount = 700m, PaySlipStatus = DocumentAction.None });
+                database.Table<EmployeePaymentEvent>().Add(new EmployeePaymentEvent { Id = 2, EmployeeId = 2, EventId = "2", PaymentDate = DateTime.Today, Amount = 700m, PaySlipStatus = DocumentAction.Print });
                 database.Save();
                 file.Reopen();
 

@@ -47,7 +47,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// </summary>
         public IEnumerable<IEmployeePaymentEventSummary> GetEmployeePaySlipsToBePrinted(int? cardId, string chequeFromId, string chequeToId, int? customList1ValueId, int? customList2ValueId, int? customList3ValueId, DateTime? fromDate, DateTime? toDate, string identifiers, bool selectUnprintedOnly)
         {
-            return PaySlips(cardId, chequeFromId, chequeToId, customList1ValueId, customList2ValueId, customList3ValueId, fromDate, toDate, identifiers, selectUnprintedOnly ? DocumentAction.Print : (DocumentAction?)null, false);
+            return PaySlips(cardId, chequeFromId, chequeToId, customList1ValueId, customList2ValueId, customList3ValueId, fromDate, toDate, identifiers, selectUnprintedOnly ? DocumentAction.Printed : (DocumentAction?)null, false);
         }
 
         /// <summary>As the pays to print, of employees whose pay slips are e-mailed, with the e-mail address and the company's pay slip subject and message; only those not sent yet when asked.</summary>
