@@ -67,7 +67,8 @@ namespace Huxley.Tests
             foreach (dynamic row in Rows(email))
             {
                 row.Checked = true;
-                row.Message = message;
+                // With no message typed, the company's default message is sent.
+                row.Message = message ?? row.Message;
             }
             Press(email, "Send E-mail");
             file.Reopen();
@@ -225,7 +226,7 @@ namespace Huxley.Tests
                 ((PrintInvoicesEmailController)email.Controller).PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
                 Press(email, "Set Print Parameters Filter");
 
-                Assert.Equal(2, SendTicked(file, email, 2, "Please find your invoice attached.").Length);
+                Assert.Equal(2, SendTicked(file, email, 2, null).Length);
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }
@@ -245,7 +246,7 @@ namespace Huxley.Tests
                 Press(email, "Set Default Form For Type");
                 Press(email, "Set Print Statements Filter");
 
-                var sent = Assert.Single(SendTicked(file, email, 1, "Please find your statement attached."));
+                var sent = Assert.Single(SendTicked(file, email, 1, null));
                 Assert.Contains("accounts@harbourcafe.example", sent);
                 Assert.Contains("Please find your statement attached.", sent);
             }
