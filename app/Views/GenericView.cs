@@ -31,6 +31,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly PropertyGrid _propertyGrid;
         private readonly IMessageBoxAlert _alert;
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
+        private readonly bool _openedUnchanged;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -523,6 +524,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             JoinControllerHooks();
             Controls.Add(buttons);
+            _openedUnchanged = DataRecord?.IsDirty == false;
         }
 
         /// <summary>
@@ -1405,6 +1407,16 @@ namespace VALNEVIK.Huxley.App.Views
             }
             (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (_openedUnchanged)
+            {
+                // The fields' bindings write back the values they were shown as the screen opens, which changes nothing.
+                DataRecord.ResetIsDirty();
+            }
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)

@@ -108,8 +108,9 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(list).Count == 1);
                 Choose(list, 0);
                 Press(list, "Open");
-                // The record's kind shows in its drop-down as the record has it.
+                // The record's kind shows in its drop-down as the record has it; shown as it is, the record is unchanged (closing it asks nothing).
                 Assert.Equal(AccountType.Expense, ((ComboBox)ViewFieldsTests.Field(View(file, UIViewType.Account), null, "Account Type")).SelectedItem);
+                Assert.False(View(file, UIViewType.Account).DataRecord.IsDirty);
                 ((UIAccount)View(file, UIViewType.Account).DataRecord).AccountName = "Office Rent";
                 Press(View(file, UIViewType.Account), "Record");
 
