@@ -32,6 +32,23 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_message_turned_off_for_one_file_stays_on_for_another()
+        {
+            using (var first = new OpenCompanyFile())
+            using (var second = new OpenCompanyFile())
+            {
+                var id = first.Context().CompanyLicence.DataFileGuid.ToString();
+                UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, id);
+
+                first.Reopen();
+                // The file keeps its own id, under which the message stays off; the other file's message is still on.
+                Assert.Equal(id, first.Context().CompanyLicence.DataFileGuid.ToString());
+                Assert.True(UserSettingsStorageHelper.GetShowMessageSetting(MessageOptionType.EmailPrintPreview, id));
+                Assert.False(UserSettingsStorageHelper.GetShowMessageSetting(MessageOptionType.EmailPrintPreview, second.Context().CompanyLicence.DataFileGuid.ToString()));
+            }
+        }
+
+        [Fact]
         public void A_company_file_is_not_made_over_an_existing_one_nor_opened_when_missing()
         {
             var folder = Path.Combine(Path.GetTempPath(), "huxley-" + System.Guid.NewGuid().ToString("N"));

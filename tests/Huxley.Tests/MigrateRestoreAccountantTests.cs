@@ -67,8 +67,9 @@ namespace Huxley.Tests
                 var restore = new OnlineRestoreController(alert, null, null);
                 restore.InitializeController(UIContextFactory.ForController(file.Context(), typeof(OnlineRestoreController)), EntityInfo.Empty);
 
+                // The online service keeps no backup of the file's id.
                 restore.RefreshBackupEntries();
-                Assert.Equal(new[] { Languages.RestoreOnlineFile_GetBackupListFailure }, alert.Messages);
+                Assert.Empty(alert.Messages);
                 Assert.Empty(restore.OnlineBackupList);
 
                 var entry = new UIOnlineBackupEntry(new OnlineBackupEntry { Id = 3, Name = "Month end", BlobSize = 1024, CreatedDate = new DateTime(2026, 11, 30, 17, 5, 0) }, "Month end");

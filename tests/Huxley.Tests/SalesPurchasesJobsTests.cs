@@ -70,6 +70,8 @@ namespace Huxley.Tests
                 // With no message typed, the company's default message is sent.
                 row.Message = message ?? row.Message;
             }
+            // The "e-mails sent" message is turned off for this file, as the user may, so no message box waits.
+            UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, email.Controller.Context.CompanyLicence.DataFileGuid.ToString());
             Press(email, "Send E-mail");
             file.Reopen();
             return Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText).ToArray();

@@ -190,6 +190,8 @@ namespace VALNEVIK.Huxley.Services.Core
             var directory = Path.GetDirectoryName(Path.GetFullPath(path));
             Directory.CreateDirectory(directory);
             var database = new CompanyFileDatabase(path, new JObject());
+            // The new file keeps its settings, and so its own id, from the start.
+            database.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>();
             database.Save();
             return database;
         }

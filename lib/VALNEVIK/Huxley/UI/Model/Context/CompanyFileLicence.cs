@@ -5,7 +5,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
     /// The licence state of an open company file. The program makes no tutorial files, so no file
-    /// is one; this is not read from the file, so no stored value can change a licence check.
+    /// is one; its licence state is not read from the file, so no stored value can change a licence check.
     /// </summary>
     public class CompanyFileLicence : IUICompanyFileLicence
     {
@@ -17,8 +17,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         public bool IsTutorialFile => false;
-        /// <summary>Only an activated file is registered under an id and a serial number; no file here is activated.</summary>
-        public System.Guid? DataFileGuid => null;
+        /// <summary>The file's own id, kept in the file (per-file settings are keyed by it); a serial number comes only with activation.</summary>
+        public System.Guid? DataFileGuid => _settings?.CompanyFileId;
         public string SerialNumber => null;
 
         /// <summary>Only the activation server can activate a file, and it refuses every file; nothing stored changes that.</summary>
