@@ -510,6 +510,9 @@ namespace VALNEVIK.Huxley.App
             UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering, UIViewType.SendToAccountant,
         };
 
+        /// <summary>The company's setup screens, refused to a user whose one role is Restricted (the main window controller's check).</summary>
+        private static readonly UIViewType[] RestrictedScreens = { UIViewType.CompanyInfo, UIViewType.ManageRoles, UIViewType.UACUserSelection, UIViewType.UserAccess };
+
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
         private readonly List<Form> _views = new List<Form>();
@@ -665,6 +668,11 @@ namespace VALNEVIK.Huxley.App
             if (controllerType == null)
             {
                 MessageBoxAlert.Show(MessageBoxAlertType.Information, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text);
+                return null;
+            }
+            if (RestrictedScreens.Contains(viewType) && _mainWindow is MainWindow main && main.Controller.UserHasRestrictedAccess(SignInContext?.CurrentUser))
+            {
+                MessageBoxAlert.Show(MessageBoxAlertType.Information, "Your role does not give you access to the screen \"" + viewType + "\".", _mainWindow.Text);
                 return null;
             }
             var controller = (IController)Activator.CreateInstance(controllerType);

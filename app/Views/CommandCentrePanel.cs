@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 
@@ -26,6 +28,13 @@ namespace VALNEVIK.Huxley.App.Views
             (CommandCentreTabType.CardFile, new[] { "CardList", "Card", "ContactLog", "ToDoList" }),
         };
 
+        /// <summary>The entitlement a user's roles must grant for the area's buttons to open its screens.</summary>
+        private static readonly Dictionary<CommandCentreTabType, SystemEntitlementId> AreaEntitlements = new Dictionary<CommandCentreTabType, SystemEntitlementId>
+        {
+            { CommandCentreTabType.Sales, SystemEntitlementId.CanViewSales }, { CommandCentreTabType.Purchases, SystemEntitlementId.CanAccessPurchases },
+            { CommandCentreTabType.Payroll, SystemEntitlementId.CanAccessPayroll }, { CommandCentreTabType.TimeBilling, SystemEntitlementId.CanAccessTimeBilling },
+        };
+
         /// <summary>The screens that enter a record open on a new one.</summary>
         private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation" };
 
@@ -44,7 +53,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     if (Enum.TryParse(name, out UIViewType viewType))
                     {
-                        var button = new Button { Text = SplitWords(name), Width = 160, Height = 48, Name = name, Enabled = UIViewPresenter.GetControllerType(viewType) != null };
+                        var button = new Button { Text = SplitWords(name), Width = 160, Height = 48, Name = name, Enabled = UIViewPresenter.GetControllerType(viewType) != null && IsPermitted(area.Tab) };
                         button.Click += (s, e) => _controller.Context.Presenter.ShowUIView(viewType, NewRecordScreens.Contains(name) ? new EntityInfo(EditMode.New) : EntityInfo.Empty);
                         buttons.Controls.Add(button);
                     }
@@ -62,12 +71,12 @@ namespace VALNEVIK.Huxley.App.Views
             Controls.Add(tiles);
         }
 
-        /// <summary>A tile shows its count once loaded; nothing to count shows as none.</summary>
+        /// <summary>A tile loads once it is on the screen and shows its count when loaded (a count told before that was lost); nothing to count shows as none.</summary>
         private void AddTile(FlowLayoutPanel tiles, string caption, Func<Task<object>> load)
         {
             var label = new Label { AutoSize = true, Margin = new Padding(8), Text = caption + ": ..." };
             tiles.Controls.Add(label);
-            load().ContinueWith(t =>
+            label.HandleCreated += (s, e) => load().ContinueWith(t =>
             {
                 var text = caption + ": " + (t.IsFaulted ? "unavailable" : t.Result?.ToString() ?? "none");
                 if (!label.IsDisposed)
@@ -75,6 +84,12 @@ namespace VALNEVIK.Huxley.App.Views
                     label.BeginInvoke((Action)(() => label.Text = text));
                 }
             });
+        }
+
+        /// <summary>An area its entitlement guards is open to the signed-in user whose roles grant it (with nobody signed in, nothing is checked).</summary>
+        private bool IsPermitted(CommandCentreTabType area)
+        {
+            return !AreaEntitlements.TryGetValue(area, out var entitlement) || _controller.Context.CurrentUser == null || _controller.HasPermission(entitlement);
         }
 
         private static string SplitWords(string name)

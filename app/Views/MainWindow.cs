@@ -198,10 +198,16 @@ namespace VALNEVIK.Huxley.App.Views
                 Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Error, ex.Message, ProductTitle);
                 return;
             }
-            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
+            ShowCommandCentre();
             Controller.ShowToDoList();
             Controller.ResetPostLoginProcessing();
             Controller.ShowRemindAssignUserRoles();
+        }
+
+        /// <summary>The Command Centre of the file opened, on its first tab, with the clock, reports and browser its tiles and links use.</summary>
+        public void ShowCommandCentre()
+        {
+            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
         }
 
         /// <summary>The controller closes the file: every screen is asked to close first; false when one stayed open.</summary>

@@ -35,7 +35,7 @@ namespace Huxley.Tests
         private static void Tick(CheckedListBox list, string item) => list.SetItemChecked(list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf(item), true);
 
         /// <summary>Signs in on the sign-in screen as the program opens it on the file; answers the message it shows.</summary>
-        private static string SignIn(OpenCompanyFile file, string user, string password)
+        internal static string SignIn(OpenCompanyFile file, string user, string password)
         {
             file.Presenter.ShowUIView(UIViewType.Login, new EntityInfo(null, null, EditMode.None, file.Path, "Company"));
             var login = View(file, UIViewType.Login);
