@@ -513,6 +513,12 @@ namespace VALNEVIK.Huxley.App
         /// <summary>The company's setup screens, refused to a user whose one role is Restricted (the main window controller's check).</summary>
         private static readonly UIViewType[] RestrictedScreens = { UIViewType.CompanyInfo, UIViewType.ManageRoles, UIViewType.UACUserSelection, UIViewType.UserAccess };
 
+        /// <summary>The helpers a screen takes as its parameters, given when it is opened with none (the lock screen's sign-in, report windows and telemetry tracker).</summary>
+        private static readonly Dictionary<UIViewType, Func<IUIContext, object[]>> ScreenHelpers = new Dictionary<UIViewType, Func<IUIContext, object[]>>
+        {
+            { UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN, c => new object[] { new IdamAuthenticator(IdamClient.Instance, c), new RF.Framework.ReportFactoryWrapper(), new UI.Framework.Utilities.Telemetry.TelemetryTracker(c.CloudContext.HuxleyVersion, c.Config.IsTelemetryEnabled) } },
+        };
+
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
         private readonly List<Form> _views = new List<Form>();
@@ -683,6 +689,7 @@ namespace VALNEVIK.Huxley.App
                 entityInfo = new EntityInfo(null, null, EditMode.Edit, ActiveCompanyFile?.Licence?.SerialNumber, Guid.Empty, false);
             }
             entityInfo = WhenNothingChosen(viewType, entityInfo);
+            entityInfo = entityInfo?.Parameters == null && ScreenHelpers.TryGetValue(viewType, out var helpers) ? new EntityInfo(null, null, helpers(MainContext)) : entityInfo;
             // The pay superannuation popup of a pay run opens as a new payment.
             entityInfo = viewType == UIViewType.PaySuperannuationModal && entityInfo?.Mode == EditMode.AddSilent ? new EntityInfo(EditMode.New) : entityInfo;
             Form view;

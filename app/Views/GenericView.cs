@@ -282,7 +282,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             else
             {
-                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = controller, HelpVisible = false };
+                _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = OwnSetting(controller) ?? controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
             }
 
@@ -351,6 +351,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddListActions(buttons, list, searchFilter);
             }
+            AddStartUsersDataActions(buttons);
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));

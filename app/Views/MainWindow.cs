@@ -50,6 +50,7 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(_closeItem);
             _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
+            fileMenu.DropDownItems.Add("&Upload Company File...", null, (s, e) => UploadCompanyFile());
             // Backing up and restoring go online where the file's preferences choose online backups.
             fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
@@ -146,6 +147,34 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     Open(dialog.FileName);
                 }
+            }
+        }
+
+        private void UploadCompanyFile()
+        {
+            using (var dialog = new OpenFileDialog { Filter = FileFilter, Title = "Upload Company File" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    UploadCompanyFile(dialog.FileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The controller uploads the offline company file chosen to an online file (signing in online first), which is then opened;
+        /// an upload that could not sign in is told to the user.
+        /// </summary>
+        public void UploadCompanyFile(string path)
+        {
+            var online = Controller.UploadOfflineCompanyFile(path);
+            if (online != null)
+            {
+                Open(online.CompanyFileName);
+            }
+            else if (!Presenter.Application.LoggedIntoCloud)
+            {
+                Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Information, "The company file was not uploaded: nobody is signed in online.", ProductTitle);
             }
         }
 

@@ -35,8 +35,9 @@ namespace VALNEVIK.Huxley.App.Views
             typeof(UI.Controllers.Collaboration.CloudRegistrationController), typeof(UI.Controllers.Help.AboutPremierController), typeof(UI.Controllers.DatabaseSelection.DatabaseSelectionController),
         };
 
-        /// <summary>Methods a screen's view calls for itself, offered by no button.</summary>
-        private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord" };
+        /// <summary>Methods a screen's view calls for itself (those whose names begin so), offered by no button; a migration's steps are led by its Migrate.</summary>
+        private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord", "StopTimerIfNecessary", "RedirectToResetPasswordSite", "CancelPendingLogin",
+            "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps" };
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
@@ -48,7 +49,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>A method no button offers: the screen's panel offers its actions, or the view calls it for itself.</summary>
         public static bool IsNoButton(IController controller, MethodInfo method)
         {
-            return Panels.ContainsKey(controller.GetType()) || PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) || ViewsOwnMethods.Contains(method.Name);
+            return Panels.ContainsKey(controller.GetType()) || PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) || ViewsOwnMethods.Any(method.Name.StartsWith);
         }
 
         /// <summary>Answers the dialog the panel is on.</summary>
