@@ -113,7 +113,7 @@ namespace VALNEVIK.Huxley.App.Views
                     }
                     return;
                 }
-                // The upgrader upgrades the copy the first steps make, between them.
+                // Between these steps the upgrader's engine, outside this program, writes the upgraded copy that the last step puts in place.
                 migrate.DoPreMigrateSteps();
                 migrate.DoPostMigrateSteps();
             });

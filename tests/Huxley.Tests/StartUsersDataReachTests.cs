@@ -49,8 +49,6 @@ namespace Huxley.Tests
         [Fact]
         public void The_command_centre_tiles_show_the_counts_of_overdue_invoices_and_bills()
         {
-            var testContext = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             using (var file = new OpenCompanyFile())
             {
                 file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
@@ -66,7 +64,6 @@ namespace Huxley.Tests
                 ViewJoinTests.WaitFor(() => tiles.All(t => !t.Text.EndsWith("...")));
                 Assert.Equal(new[] { "Overdue invoices: 2", "Overdue bills: none", "In Tray documents: none" }, tiles.Select(t => t.Text));
             }
-            System.Threading.SynchronizationContext.SetSynchronizationContext(testContext);
         }
 
         [Fact]
