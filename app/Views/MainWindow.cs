@@ -50,6 +50,7 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(_closeItem);
             _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
+            fileMenu.DropDownItems.Add("&Upload Company File...", null, (s, e) => UploadCompanyFile());
             // Backing up and restoring go online where the file's preferences choose online backups.
             fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
@@ -149,6 +150,34 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        private void UploadCompanyFile()
+        {
+            using (var dialog = new OpenFileDialog { Filter = FileFilter, Title = "Upload Company File" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    UploadCompanyFile(dialog.FileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The controller uploads the offline company file chosen to an online file (signing in online first), which is then opened;
+        /// an upload that could not sign in is told to the user.
+        /// </summary>
+        public void UploadCompanyFile(string path)
+        {
+            var online = Controller.UploadOfflineCompanyFile(path);
+            if (online != null)
+            {
+                Open(online.CompanyFileName);
+            }
+            else if (!Presenter.Application.LoggedIntoCloud)
+            {
+                Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Information, "The company file was not uploaded: nobody is signed in online.", ProductTitle);
+            }
+        }
+
         /// <summary>The library browser, opened to choose a company file, answers its name.</summary>
         private void OpenFromLibrary()
         {
@@ -198,10 +227,16 @@ namespace VALNEVIK.Huxley.App.Views
                 Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Error, ex.Message, ProductTitle);
                 return;
             }
-            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
+            ShowCommandCentre();
             Controller.ShowToDoList();
             Controller.ResetPostLoginProcessing();
             Controller.ShowRemindAssignUserRoles();
+        }
+
+        /// <summary>The Command Centre of the file opened, on its first tab, with the clock, reports and browser its tiles and links use.</summary>
+        public void ShowCommandCentre()
+        {
+            Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.Accounts, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
         }
 
         /// <summary>The controller closes the file: every screen is asked to close first; false when one stayed open.</summary>
