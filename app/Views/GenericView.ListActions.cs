@@ -217,7 +217,9 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return;
             }
-            var ticked = list.OfType<IUICheckable>().Where(r => r.Checked).ToArray();
+            // A row is ticked by its Checked: a checkable row's, or its own (a bill on the to-do list).
+            var tick = itemType.GetProperty("Checked", typeof(bool));
+            var ticked = list.Cast<object>().Where(r => r is IUICheckable row ? row.Checked : (bool?)tick?.GetValue(r) == true).ToArray();
             var rows = Array.CreateInstance(itemType, ticked.Length);
             ticked.CopyTo(rows, 0);
             method.Invoke(Controller, method.GetParameters().Select(p => p.ParameterType == typeof(DateTime) ? date.Value : p.ParameterType.IsArray || p.ParameterType.IsGenericType ? rows : SelectedItem).ToArray());

@@ -814,6 +814,15 @@ namespace VALNEVIK.Huxley.App.Views
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // Lines of a plain list (not a binding list, such as a payment's bills) bind read-only; a line's value that can be set is typed in all the same.
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                var properties = ListBindingHelper.GetListItemProperties(grid.DataSource);
+                foreach (DataGridViewColumn column in grid.Columns)
+                {
+                    column.ReadOnly = properties.Find(column.DataPropertyName, false)?.IsReadOnly ?? column.ReadOnly;
+                }
+            };
             // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
             var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
             var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })

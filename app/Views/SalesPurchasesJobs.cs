@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Helpers;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Utilities;
@@ -14,10 +15,11 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// The sale and purchase jobs that a screen reaches through its controller and a second screen:
-    /// the sales register converts the quote or order chosen into an order or invoice; the purchases
-    /// register settles the supplier debit chosen; an invoice back orders the items it sells beyond
+    /// the sales register converts the quote or order chosen into an order or invoice, the purchases register
+    /// into an order, bill or items received; the sales and purchases
+    /// registers settle the customer credit or supplier debit chosen; an invoice back orders the items it sells beyond
     /// what is on hand, and opens its payment schedule where the controller says one is available;
-    /// e-mail screens send the rows ticked.
+    /// a customer's slips become a time billing invoice; e-mail screens send the rows ticked.
     /// </summary>
     internal static class SalesPurchasesJobs
     {
@@ -27,6 +29,23 @@ namespace VALNEVIK.Huxley.App.Views
             ("Quote", UIViewType.SaleOrderView, EnterSalesFormType.SaleOrder, SaleRegisterLoadAction.ConvertQuoteToOrder),
             ("Quote", UIViewType.SaleInvoiceView, EnterSalesFormType.SaleInvoice, SaleRegisterLoadAction.ConvertQuoteToInvoice),
             ("Order", UIViewType.SaleInvoiceView, EnterSalesFormType.SaleInvoice, SaleRegisterLoadAction.ConvertOrderToInvoice),
+        };
+
+        /// <summary>Each conversion the purchase screens load from the purchases register: the kind of purchase converted, the button, the screen, its form type and load action.</summary>
+        private static readonly (string PurchaseType, string Text, UIViewType View, EnterPurchasesFormType Form, PurchaseRegisterLoadAction Action)[] PurchaseConversions =
+        {
+            ("Quote", "Convert to Order", UIViewType.PurchaseOrder, EnterPurchasesFormType.Order, PurchaseRegisterLoadAction.ChangeQuoteToOrder),
+            ("Quote", "Convert to Bill", UIViewType.PurchaseBillView, EnterPurchasesFormType.Bill, PurchaseRegisterLoadAction.ChangeQuoteToBill),
+            ("Order", "Receive Items", UIViewType.PurchaseReceiveItemsView, EnterPurchasesFormType.ReceiveItem, PurchaseRegisterLoadAction.ReceiveOrderItems),
+        };
+
+        /// <summary>Each settlement a register offers for the credit chosen (a sale or bill of negative amount): the register, the kind of row, the button and the screen that settles it.</summary>
+        private static readonly (Type Register, string Kind, string Text, UIViewType View)[] Settlements =
+        {
+            (typeof(SalesRegisterController), "Invoice", "Apply to Sale", UIViewType.ApplySaleReturn),
+            (typeof(SalesRegisterController), "Invoice", "Pay Refund", UIViewType.RefundToCustomer),
+            (typeof(UI.Controllers.Purchases.PurchaseBillController), "Bill", "Apply to Purchase", UIViewType.ApplyPurchaseReturn),
+            (typeof(UI.Controllers.Purchases.PurchaseBillController), "Bill", "Receive Refund", UIViewType.RefundFromSupplier),
         };
 
         public static void AddButtons(GenericView view, Action<string, Action> add, Action<Action> perform, IMessageBoxAlert alert)
@@ -41,9 +60,19 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (view.Controller is UI.Controllers.Purchases.PurchaseBillController purchases)
             {
-                // The supplier debit chosen is settled: applied to the supplier's bills, or refunded by the supplier.
-                add("Apply to Purchase", () => Settle(view, purchases, UIViewType.ApplyPurchaseReturn));
-                add("Receive Refund", () => Settle(view, purchases, UIViewType.RefundFromSupplier));
+                foreach (var conversion in PurchaseConversions)
+                {
+                    add(conversion.Text, () => Convert(view, purchases, conversion));
+                }
+            }
+            foreach (var settlement in Settlements.Where(s => s.Register == view.Controller.GetType()))
+            {
+                // The credit chosen is settled: applied to the card's sales or bills, or refunded.
+                add(settlement.Text, () => Settle(view, settlement.Kind, settlement.View));
+            }
+            if (view.Controller is UI.Controllers.TimeBilling.TimeBillingInvoice.InvoiceSummaryListController slips)
+            {
+                add("Prepare Invoice", () => PrepareInvoice(view, slips));
             }
             var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
             if (sendLocal != null)
@@ -69,6 +98,9 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
+            // A screen that chooses the form for the kind of purchases it lists (the last used, or the first) does so before sending, as its view did.
+            controller.GetType().GetMethod("ResetFormTemplateType", Type.EmptyTypes)?.Invoke(controller, null);
+            controller.GetType().GetMethod("SetFormTemplate", Type.EmptyTypes)?.Invoke(controller, null);
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
             if (controller.Context.IsOnlineFile && sendOnline != null)
             {
@@ -93,12 +125,48 @@ namespace VALNEVIK.Huxley.App.Views
             register.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, sale), args => register.InvokeUIRefresh());
         }
 
-        /// <summary>The bill chosen (a supplier debit) opens on the screen that settles it; once that is recorded, the register lists anew.</summary>
-        private static void Settle(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, UIViewType settle)
+        /// <summary>The quote or order chosen opens as a new order, bill or receipt of items made from it; once that is recorded, the register lists anew.</summary>
+        private static void Convert(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, (string PurchaseType, string Text, UIViewType View, EnterPurchasesFormType Form, PurchaseRegisterLoadAction Action) conversion)
         {
-            if (view.SelectedItem is IUIPurchaseRegister row && row.PurchaseType == "Bill")
+            if (view.SelectedItem is IUIPurchaseRegister row && row.PurchaseType == conversion.PurchaseType)
             {
-                purchases.Context.Presenter.ShowUIView(settle, new EntityInfo(null, null, EditMode.New, row.Id), args => purchases.InvokeUIRefresh());
+                object purchase = row.PurchaseType == "Order" ? purchases.GetOrder(row.Id) : (object)purchases.GetQuote(row.Id);
+                purchases.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, purchase), args => purchases.InvokeUIRefresh());
+            }
+        }
+
+        /// <summary>The sale or bill chosen (a customer credit or supplier debit) opens on the screen that settles it; once that is recorded, the register lists anew.</summary>
+        private static void Settle(GenericView view, string kind, UIViewType settle)
+        {
+            var row = view.SelectedItem as IUIPurchaseRegister;
+            var sale = view.SelectedItem as IUISalesRegister;
+            if ((row?.PurchaseType ?? sale?.SaleType) == kind)
+            {
+                var refresh = view.Controller.GetType().GetMethod("InvokeUIRefresh", Type.EmptyTypes);
+                view.Controller.Context.Presenter.ShowUIView(settle, new EntityInfo(null, null, EditMode.New, row?.Id ?? sale.Id), args => refresh.Invoke(view.Controller, null));
+            }
+        }
+
+        /// <summary>
+        /// The customer's slips to bill (those with an amount billed, or ticked), their adjustments kept, open as the
+        /// lines of a new time billing invoice; recording the invoice bills them, and the slips screen closes with it.
+        /// </summary>
+        private static void PrepareInvoice(GenericView view, UI.Controllers.TimeBilling.TimeBillingInvoice.InvoiceSummaryListController slips)
+        {
+            var toBill = slips.GetActivitySlipsToInvoice().ToList();
+            if (toBill.Count == 0)
+            {
+                return;
+            }
+            slips.UpdateActivitySlipList(slips.DataList);
+            var transaction = slips.GetActivitySlipTranscation(toBill);
+            slips.Context.Presenter.ShowUIView(UIViewType.SaleInvoiceView, new EntityInfo(null, null, EditMode.New, API.Enums.LayoutType.TimeBilling, toBill[0].CustomerId, transaction, null, false, false));
+            var invoice = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == UIViewType.SaleInvoiceView);
+            if (invoice?.Controller is EnterSalesInvoiceController sale)
+            {
+                // The invoice keeps the slips it bills, which its new record's hook (run as its view shows the record) let go.
+                sale.ActivitySlipTransaction = transaction;
+                invoice.FormClosed += (sender, e) => view.Close();
             }
         }
 

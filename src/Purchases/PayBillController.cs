@@ -2037,12 +2037,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                 if (items.TotalOwed.HasValue)
                 {
                     items.AppliedAmount = items.TotalOwed.Value;
-                    DataRecord.AmountPaid = items.TotalOwed ?? 0m;
+                    DataRecord.AmountPaid += items.TotalOwed ?? 0m;
 
                     if (items.IsForeignPayment)
                     {
                         items.AppliedAmountForeign = items.TotalOwedForeign ?? 0m;
-                        DataRecord.AmountPaidForeign = items.TotalOwedForeign ?? 0m;
+                        DataRecord.AmountPaidForeign += items.TotalOwedForeign ?? 0m;
                     }
                 }
             }

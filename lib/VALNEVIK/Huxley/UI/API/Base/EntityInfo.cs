@@ -51,9 +51,10 @@ namespace VALNEVIK.Huxley.UI.API.Base
             return GetParameter(index)?.GetType();
         }
 
+        /// <summary>The parameter at index as a T: the business object given, or the one of the UI object given (a quote or order chosen).</summary>
         public T GetBusinessObject<T>(int index) where T : class
         {
-            return GetParameter(index) as T;
+            return GetParameter(index) as T ?? (GetParameter(index) as IUIObject)?.BusinessObject as T;
         }
     }
 }

@@ -15,7 +15,7 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The session of the print purchases screens. Purchases are listed by the kind asked for (open
+    /// The session of the print purchases screens. Purchases marked to print are listed by the kind asked for (open
     /// orders: every one still to be billed, those still to be delivered or those behind their due
     /// date; or bills still owed, orders, quotes); saving keeps the forms chosen as the user's and
     /// prints the ticked purchases on the chosen form, the copies asked for of each, marking them no
@@ -73,7 +73,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             var names = Database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
             string name;
-            return Purchases(type).OrderBy(p => p.PurchaseNumber).Select(p => new PrintPurchasesSummary
+            return Purchases(type).Where(p => p.DocumentAction == DocumentAction.Print).OrderBy(p => p.PurchaseNumber).Select(p => new PrintPurchasesSummary
             {
                 Id = p.Id,
                 PurchaseNumber = p.PurchaseNumber,

@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
+using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
+using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Sales and purchases jobs done by clicks from the Command Centre or the Screens menu on a file made by the new company file assistant, read back after reopening.</summary>
+    [Collection("Company file")]
+    public class SalesPurchasesReachTests
+    {
+        private const int Customer = 1, Supplier = 2;
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>A new file with a customer and a supplier.</summary>
+        private static OpenCompanyFile NewFile()
+        {
+            var file = LedgerBankingJobsTests.NewFile();
+            Database(file).Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+            Database(file).Table<Card>().Add(new Card { Id = Supplier, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+            Database(file).Save();
+            return file;
+        }
+
+        private static int Account(OpenCompanyFile file, AccountType type) => Database(file).Table<Account>().First(a => a.AccountType == type && !a.IsHeader).Id;
+
+        private static int Sale(OpenCompanyFile file, decimal amount)
+        {
+            var sales = file.Context().CreateService<ISaleEventService>();
+            var sale = (SaleEvent)sales.GetNewItem();
+            sale.CardId = Customer;
+            sale.Lines.Add(new SaleLine { Description = "Catering", Amount = amount, AccountId = Account(file, AccountType.Revenue) });
+            return sales.InsertItem(sale).Id;
+        }
+
+        private static int Bill(OpenCompanyFile file, decimal amount)
+        {
+            var bills = file.Context().CreateService<IIntPurchaseEventService>();
+            var bill = (PurchaseEvent)bills.GetNewItem();
+            bill.CardId = Supplier;
+            bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = amount, AccountId = Account(file, AccountType.Expense) });
+            return bills.InsertItem(bill).Id;
+        }
+
+        /// <summary>Opens the screen from its button on that tab of the Command Centre.</summary>
+        private static GenericView FromCommandCentre(OpenCompanyFile file, CommandCentreTabType tab, UIViewType viewType)
+        {
+            file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, tab));
+            Buttons(ViewFieldsTests.All(View(file, UIViewType.CommandCentre)).OfType<TabControl>().Single().SelectedTab).Single(b => b.Name == viewType.ToString()).PerformClick();
+            return View(file, viewType);
+        }
+
+        /// <summary>The list's row that answers the condition is made the current one, as a click on it does.</summary>
+        private static void Choose<T>(GenericView list, Func<T, bool> row)
+        {
+            var grid = list.Controls.OfType<DataGridView>().Single();
+            WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => r.DataBoundItem is T item && row(item)));
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem is T item && row(item)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        /// <summary>The text typed into the cell of the grid's row and column.</summary>
+        private static void Type(DataGridView grid, int row, string column, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void A_customer_credit_is_applied_to_an_invoice_and_another_refunded_from_the_sales_register()
+        {
+            using (var file = NewFile())
+            {
+                var invoice = Sale(file, 50m);
+                var applied = Sale(file, -30m);
+                var refunded = Sale(file, -20m);
+
+                var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+                Choose<IUISalesRegister>(register, r => r.Id == applied && r.SaleType == "Invoice");
+                Press(register, "Apply to Sale");
+                Press(View(file, UIViewType.ApplySaleReturn), "Record");
+                Choose<IUISalesRegister>(register, r => r.Id == refunded && r.SaleType == "Invoice");
+                Press(register, "Pay Refund");
+                Press(View(file, UIViewType.RefundToCustomer), "Record");
+                file.Reopen();
+
+                var sales = Database(file).Table<SaleEvent>();
+                Assert.Equal(new[] { 20m, 0m, 0m }, new[] { invoice, applied, refunded }.Select(id => sales.Single(s => s.Id == id).BalanceDue));
+                Assert.Equal(-20m, Database(file).Table<Account>().Single(a => a.AccountNumber == "1110" && a.AccountType == AccountType.Asset).CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void Two_bills_are_paid_on_pay_bill_by_the_amounts_typed_in_its_lines()
+        {
+            using (var file = NewFile())
+            {
+                var bills = new[] { Bill(file, 173m), Bill(file, 255m) };
+                var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
+                WaitFor(() => payment.DataRecord != null);
+                ((ComboBox)ViewFieldsTests.Field(payment, null, "Card")).SelectedIndex = 0;
+                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "428";
+                var grid = payment.Controls.OfType<DataGridView>().Single();
+                var owed = Rows(payment).Cast<IUIPayBillEventLine>().Select(l => l.TotalOwed).ToList();
+                Type(grid, owed.IndexOf(173m), "AppliedAmount", "173");
+                Type(grid, owed.IndexOf(255m), "AppliedAmount", "255");
+                Press(payment, "Record");
+                file.Reopen();
+
+                Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
+            }
+        }
+        /// <summary>The tab's screen of a screen that holds its screens as tabs (the To Do List, the print screens), that tab chosen.</summary>
+        private static GenericView Tab(GenericView holder, string text)
+        {
+            var tabs = ViewFieldsTests.All(holder).OfType<TabControl>().Single();
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == text);
+            return (GenericView)tabs.SelectedTab.Controls[0];
+        }
+
+        [Fact]
+        public void Two_bills_ticked_on_the_to_do_lists_accounts_payable_are_paid_on_the_date_asked()
+        {
+            using (var file = NewFile())
+            {
+                var bills = new[] { Bill(file, 60m), Bill(file, 40m) };
+                var payables = Tab(FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.ToDoList), "Accounts Payable");
+                WaitFor(() => Rows(payables).Count == 2);
+                foreach (UIOpenPurchaseItem row in Rows(payables))
+                {
+                    row.Checked = true;
+                }
+                AnswerDate(DateTime.Today.AddDays(-1));
+                Press(payables, "Pay Checked Bills");
+                file.Reopen();
+
+                Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
+                Assert.Equal(DateTime.Today.AddDays(-1), Database(file).Table<PayBillEvent>().Single().DateOccurred);
+                Assert.Equal(-100m, Database(file).Table<Account>().Single(a => a.AccountNumber == "1110" && a.AccountType == AccountType.Asset).CurrentBalance);
+            }
+        }
+
+        /// <summary>The transaction date screen, once it opens, is answered with that date.</summary>
+        private static void AnswerDate(DateTime date)
+        {
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<GenericView>().FirstOrDefault(v => v.ViewType == UIViewType.TransactionDate);
+                if (dialog != null)
+                {
+                    answer.Stop();
+                    ((UITransactionDate)dialog.DataRecord).TransactionDate = date;
+                    Press(dialog, "Record");
+                }
+            };
+            answer.Start();
+        }
+
+        [Fact]
+        public void Print_purchases_lists_only_the_orders_marked_to_print_and_an_order_to_e_mail_keeps_its_mark()
+        {
+            using (var file = NewFile())
+            {
+                var orders = file.Context().CreateService<IIntPurchaseOrderService>();
+                foreach (var action in new[] { DocumentAction.Print, DocumentAction.Email })
+                {
+                    var order = (PurchaseOrder)orders.GetNewItem();
+                    order.CardId = Supplier;
+                    order.DocumentAction = action;
+                    order.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = 25m, AccountId = Account(file, AccountType.Expense) });
+                    orders.InsertItem(order, out _);
+                }
+
+                var printing = Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.PrintPurchases), "Print Purchases Printing");
+                WaitFor(() => Rows(printing).Count > 0);
+                var row = Rows(printing).Cast<UIPrintPurchasesSummary>().Single();
+                row.Checked = true;
+                Press(printing, "Print");
+                file.Reopen();
+
+                Assert.Equal(new[] { DocumentAction.None, DocumentAction.Email }, Database(file).Table<PurchaseOrder>().OrderBy(o => o.Id).Select(o => o.DocumentAction).ToArray());
+            }
+        }
+
+        [Fact]
+        public void Send_e_mail_on_the_purchases_e_mail_tab_with_nothing_listed_sends_nothing_and_keeps_the_screen_open()
+        {
+            using (var file = NewFile())
+            {
+                var print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintPurchases);
+                var email = Tab(print, "Print Purchases Email");
+                Press(email, "Send E-mail");
+                Assert.False(print.IsDisposed);
+            }
+        }
+        [Fact]
+        public void Two_purchase_quotes_are_made_into_an_order_and_a_bill_from_the_purchases_register()
+        {
+            using (var file = NewFile())
+            {
+                var quotes = file.Context().CreateService<IIntPurchaseQuoteService>();
+                var ids = new[] { 30m, 45m }.Select(amount =>
+                {
+                    var quote = (PurchaseQuote)quotes.GetNewItem();
+                    quote.CardId = Supplier;
+                    quote.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = amount, AccountId = Account(file, AccountType.Expense) });
+                    return quotes.InsertItem(quote, out _).Id;
+                }).ToList();
+
+                var register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                Choose<IUIPurchaseRegister>(register, r => r.Id == ids[0] && r.PurchaseType == "Quote");
+                Press(register, "Convert to Order");
+                Press(View(file, UIViewType.PurchaseOrder), "Record");
+                Choose<IUIPurchaseRegister>(register, r => r.Id == ids[1] && r.PurchaseType == "Quote");
+                Press(register, "Convert to Bill");
+                Press(View(file, UIViewType.PurchaseBillView), "Record");
+                file.Reopen();
+
+                Assert.Equal(30m, Database(file).Table<PurchaseOrder>().Single().TotalAmount);
+                Assert.Equal(45m, Database(file).Table<PurchaseEvent>().Single().BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void Items_are_received_on_an_order_chosen_in_the_purchases_register()
+        {
+            using (var file = NewFile())
+            {
+                var inventory = Database(file).Table<Account>().Single(a => a.Name == "Inventory").Id;
+                Database(file).Table<Item>().Add(new Item { Id = 1, ItemNumber = "W1", ItemName = "Widget", IsBought = true, IsInventory = true, InventoriedAcctId = inventory });
+                Database(file).Save();
+                var orders = file.Context().CreateService<IIntPurchaseOrderService>();
+                var order = (PurchaseOrder)orders.GetNewItem();
+                order.CardId = Supplier;
+                order.LayoutType = LayoutType.Item;
+                order.Lines.Add(new PurchaseItemLine { LineType = EnterPurchasesLineTypes.Transaction, ItemId = 1, Description = "Widget", Quantity = 10, UnitPrice = 5m, AccountId = inventory });
+                var id = orders.InsertItem(order).Id;
+
+                var register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                Choose<IUIPurchaseRegister>(register, r => r.Id == id && r.PurchaseType == "Order");
+                Press(register, "Receive Items");
+                var receive = View(file, UIViewType.PurchaseReceiveItemsView);
+                Type(receive.Controls.OfType<DataGridView>().Single(), 0, "ReceiveUnitCount", "4");
+                Press(receive, "Record");
+                file.Reopen();
+
+                Assert.Equal(4m, Database(file).Table<PurchaseOrder>().Single().Lines.Single().Received);
+                Assert.Equal(4d, Database(file).Table<ItemMovement>().Single().Quantity);
+            }
+        }
+        [Fact]
+        public void Two_slips_billed_on_the_customers_slips_become_a_time_billing_invoice_that_bills_them_once_recorded()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E1", Name = "Provider" });
+                Database(file).Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONSULT", Name = "Consulting", Rate = 100, UnitType = ActivityUnit.Hour, IncomeAccountId = Account(file, AccountType.Revenue), SoldTaxCodeId = Database(file).Table<TaxCode>().First().Id });
+                foreach (var id in new[] { 1, 2 })
+                {
+                    Database(file).Table<ActivitySlip>().Add(new ActivitySlip { Id = id, SlipID = "0000000" + id, ProviderCardId = 3, CardId = Customer, ActivityId = 1, UnitCount = id + 1, Rate = 100, Date = DateTime.Today });
+                }
+                Database(file).Save();
+
+                var customers = ScreenReachTests.FromScreensMenu(file, UIViewType.TimeBillingCustomersList);
+                WaitFor(() => Rows(customers).Count > 0);
+                Press(customers, "Open");
+                var slips = View(file, UIViewType.InvoiceSummaryList);
+                WaitFor(() => Rows(slips).Count == 2);
+                var grid = slips.Controls.OfType<DataGridView>().Single();
+                foreach (var row in new[] { 0, 1 })
+                {
+                    Type(grid, row, "BillInDollar", (200 + 100 * row).ToString());
+                    Type(grid, row, "BillInUnits", (2 + row).ToString());
+                }
+                Press(slips, "Prepare Invoice");
+                Press(View(file, UIViewType.SaleInvoiceView), "Record");
+                file.Reopen();
+
+                var sale = Database(file).Table<SaleEvent>().Single();
+                Assert.Equal(2, sale.Lines.Count);
+                var billed = Database(file).Table<ActivitySlipTransaction>().Single(t => t.SaleEventId == sale.Id).TransactionLines;
+                Assert.Equal(new[] { 1, 2 }, billed.Select(l => l.ActivitySlipId).ToArray());
+                Assert.Equal(new[] { 200m, 300m }, billed.Select(l => l.Amount).ToArray());
+            }
+        }
+    }
+}
