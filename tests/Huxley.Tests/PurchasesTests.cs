@@ -459,6 +459,7 @@ namespace Huxley.Tests
                     var order = (PurchaseOrder)session.CreateService<IIntPurchaseOrderService>().GetNewItem();
                     order.CardId = Supplier;
                     order.DueDate = due;
+                    order.DocumentAction = DocumentAction.Print;
                     order.Lines.Add(new PurchaseLine { Amount = 25m, AccountId = Expense });
                     session.CreateService<IIntPurchaseOrderService>().InsertItem(order, out _);
                 }
