@@ -2026,8 +2026,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
         }
 
         /// <summary>
-        /// Pays the line in full and sets the payment amount to that single line's total. Any
-        /// amount already applied elsewhere is not included.
+        /// Pays the line in full and adds that line's total to the payment amount, so a payment of
+        /// several bills pays their sum.
         /// </summary>
         public void ApplyPaymentToLine(UIOpenPurchaseItem openPurchaseItem)
         {
