@@ -497,17 +497,24 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
+        /// <summary>The dialogs that only ask a question: what each asks, and what it answers for Yes and for No.</summary>
+        private static readonly Dictionary<UIViewType, (string Text, DialogResult Yes, DialogResult No)> Questions = new Dictionary<UIViewType, (string, DialogResult, DialogResult)>
+        {
+            { UIViewType.SuperRateChangeDialog, ("The superannuation guarantee rate has changed. Update the rates of the superannuation categories now? (No: keep them and do not ask again)", DialogResult.OK, DialogResult.Ignore) },
+        };
+
         /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
         private static readonly UIViewType[] NewRecordScreens =
         {
             UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
         };
 
-        /// <summary>Screens of the company's one record (its details, preferences, settings and the setup assistant's pages, wizards over them) that open on it when nothing is chosen.</summary>
+        /// <summary>Screens of the company's one record (its details, preferences, payroll settings and the setup assistant's pages, wizards over them; the steps of its one pay run) that open on it when nothing is chosen.</summary>
         private static readonly UIViewType[] CompanyRecordScreens =
         {
             UIViewType.BusinessCalendar, UIViewType.ChangeSerialNumber, UIViewType.CompanyInfo, UIViewType.ESABaseCreditTerm, UIViewType.ESACustomise, UIViewType.ESAPayrolls, UIViewType.ESAPreferences, UIViewType.ESAPurchase,
             UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering, UIViewType.SendToAccountant,
+            UIViewType.GeneralPayrollInfo, UIViewType.NewGeneralPayrollInfo, UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments,
         };
 
         private readonly Form _mainWindow;
@@ -558,9 +565,10 @@ namespace VALNEVIK.Huxley.App
             if (companyFile != null)
             {
                 IsForcedCompanyLogout = false;
-                // The onboarding helper serves the screens of the file now open.
+                // The onboarding and payroll launch helpers serve the screens of the file now open.
                 var session = GetNewContext(UIViewType.CSMDIParent);
                 FlareHelper.InitializeFlareUtility(this, session, new IdamAuthenticator(IdamClient.Instance, session));
+                UI.Controllers.Payroll.PayrollLaunchUtility.InitializePayrollLaunchUtility(this, session);
             }
             ActiveCompanyFileChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -627,6 +635,12 @@ namespace VALNEVIK.Huxley.App
 
         public virtual object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, object owner, BeginNotificationRefreshMethod refreshMethod)
         {
+            if (Questions.TryGetValue(viewType, out var question))
+            {
+                // A dialog that only asks a question (no controller) is asked through the program's alerts: Yes, No and Cancel give its answers.
+                var answer = MessageBoxAlert.Show(MessageBoxAlertType.Question, question.Text, _mainWindow.Text, MessageBoxAlertButtons.YesNoCancel);
+                return answer == DialogResult.Yes ? question.Yes : answer == DialogResult.No ? question.No : DialogResult.Cancel;
+            }
             return ShowDialog(viewType, CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
         }
 
@@ -681,6 +695,12 @@ namespace VALNEVIK.Huxley.App
             try
             {
                 controller.InitializeController(context ?? UIContextFactory.ForController(GetNewContext(viewType), controllerType), entityInfo ?? EntityInfo.Empty);
+                if (controllerType.GetMethod("CanLoad" + controllerType.Name.Replace("Controller", ""), Type.EmptyTypes)?.Invoke(controller, null) is false)
+                {
+                    // A screen whose controller checks first that it can open (Process Payroll's setup checks) opens only once they pass.
+                    controller.Dispose();
+                    return null;
+                }
                 if (controller is UI.Controllers.Sales.EnterSalesController host)
                 {
                     // The enter sales screen holds the quote, order or invoice screen that the sale asks for.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -29,6 +30,12 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The screens that enter a record open on a new one.</summary>
         private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation" };
 
+        /// <summary>The screens the Command Centre opens through src's launcher of them (Process Payroll: its setup checks, or the pay run already open).</summary>
+        private static readonly Dictionary<string, Action> Launchers = new Dictionary<string, Action>
+        {
+            { "ProcessPayroll", UI.Controllers.Payroll.PayrollLaunchUtility.LaunchProcessPayroll },
+        };
+
         private readonly CommandCentreController _controller;
 
         public CommandCentrePanel(CommandCentreController controller)
@@ -45,7 +52,7 @@ namespace VALNEVIK.Huxley.App.Views
                     if (Enum.TryParse(name, out UIViewType viewType))
                     {
                         var button = new Button { Text = SplitWords(name), Width = 160, Height = 48, Name = name, Enabled = UIViewPresenter.GetControllerType(viewType) != null };
-                        button.Click += (s, e) => _controller.Context.Presenter.ShowUIView(viewType, NewRecordScreens.Contains(name) ? new EntityInfo(EditMode.New) : EntityInfo.Empty);
+                        button.Click += (s, e) => { if (Launchers.TryGetValue(name, out var launch)) launch(); else _controller.Context.Presenter.ShowUIView(viewType, NewRecordScreens.Contains(name) ? new EntityInfo(EditMode.New) : EntityInfo.Empty); };
                         buttons.Controls.Add(button);
                     }
                 }

@@ -127,6 +127,12 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
+        /// <summary>The steps a screen leads its job through, each a screen of its own (Process Payroll: pay period, employees' pay, payments); the first opens with it, and a step recorded opens the next.</summary>
+        private static readonly Dictionary<UIViewType, UIViewType[]> Steps = new Dictionary<UIViewType, UIViewType[]>
+        {
+            { UIViewType.ProcessPayroll, new[] { UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments } },
+        };
+
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
@@ -309,7 +315,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "OK", ChooseItem);
             }
             var type = controller.GetType();
-            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly)
+            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly && !Steps.ContainsKey(viewType))
             {
                 AddButton(buttons, "Record", () => Perform(Save));
             }
@@ -317,7 +323,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -435,6 +441,14 @@ namespace VALNEVIK.Huxley.App.Views
                         }
                     }));
                 }
+            }
+            if (Steps.TryGetValue(viewType, out var steps))
+            {
+                foreach (var step in steps.Reverse())
+                {
+                    AddButton(buttons, SplitWords(step.ToString().Substring(step.ToString().IndexOf('_') + 1)), () => Perform(() => ShowStep(steps, step)));
+                }
+                Shown += (sender, e) => Perform(() => ShowStep(steps, steps[0]));
             }
             if (controller is UI.Controllers.Sales.ISalesControllerBase sale && DataRecord is UI.Model.Interfaces.IUIEnterSales saleRecord && !IsReadOnly)
             {
@@ -672,6 +686,18 @@ namespace VALNEVIK.Huxley.App.Views
                     jobs.PerformSave = true;
                     jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
                 });
+            }
+        }
+
+        /// <summary>Opens a step of the screen's job; once it is recorded, the next step opens.</summary>
+        private void ShowStep(UIViewType[] steps, UIViewType step)
+        {
+            Controller.Context.Presenter.ShowUIView(step, EntityInfo.Empty);
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == step);
+            var next = Array.IndexOf(steps, step) + 1;
+            if (view != null && next < steps.Length)
+            {
+                view.FormClosed += (sender, e) => { if (view.DialogResult == DialogResult.OK && !IsDisposed) Perform(() => ShowStep(steps, steps[next])); };
             }
         }
 

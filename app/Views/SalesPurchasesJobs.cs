@@ -45,7 +45,7 @@ namespace VALNEVIK.Huxley.App.Views
                 add("Apply to Purchase", () => Settle(view, purchases, UIViewType.ApplyPurchaseReturn));
                 add("Receive Refund", () => Settle(view, purchases, UIViewType.RefundFromSupplier));
             }
-            var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
+            var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", Type.EmptyTypes);
             if (sendLocal != null)
             {
                 // The e-mail screen shown is the e-mail tab of its print screen, made active.
@@ -65,12 +65,12 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>
         /// The rows ticked are e-mailed: an online file through the online notification service
         /// (SendEmails, SendOnlineEmails), a file on this computer through the mail program, by the path that takes
-        /// a notification helper.
+        /// a notification helper, or by the one path that makes its own helper (the pay slips, receipts and advices).
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
-            if (controller.Context.IsOnlineFile && sendOnline != null)
+            if (controller.Context.IsOnlineFile && sendOnline != null || sendLocal.GetParameters().Length == 0)
             {
                 sendOnline.Invoke(controller, null);
             }

@@ -35,8 +35,8 @@ namespace VALNEVIK.Huxley.App.Views
             typeof(UI.Controllers.Collaboration.CloudRegistrationController), typeof(UI.Controllers.Help.AboutPremierController), typeof(UI.Controllers.DatabaseSelection.DatabaseSelectionController),
         };
 
-        /// <summary>Methods a screen's view calls for itself, offered by no button.</summary>
-        private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord" };
+        /// <summary>Methods a screen's view calls for itself, or its save calls (the payroll settings'), offered by no button.</summary>
+        private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord", "SendFairWorkInfoSetting", "InsertPayrollSettingsAndSystemPayrollCategories" };
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
