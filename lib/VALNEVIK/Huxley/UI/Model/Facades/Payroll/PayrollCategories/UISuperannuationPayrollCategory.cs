@@ -57,7 +57,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories
         public SuperannuationContributionBasis SuperContributionBasis
         {
             get { return BusinessObject.ContributionBasis; }
-            set { BusinessObject.ContributionBasis = value; OnPropertyChanged(nameof(SuperContributionBasis)); }
+            set { if (BusinessObject.ContributionBasis != value) { BusinessObject.ContributionBasis = value; OnPropertyChanged(nameof(SuperContributionBasis)); } }
         }
 
         public SuperannuationCalculationBasis CalculationBasis
