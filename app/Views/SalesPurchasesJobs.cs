@@ -70,6 +70,8 @@ namespace VALNEVIK.Huxley.App.Views
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
+            // A screen that takes its form from the filter (the pay slips: the form last used) has it chosen first, as its view did.
+            controller.GetType().GetMethod("SetFilterParameter", Type.EmptyTypes)?.Invoke(controller, null);
             if (controller.Context.IsOnlineFile && sendOnline != null || sendLocal.GetParameters().Length == 0)
             {
                 sendOnline.Invoke(controller, null);

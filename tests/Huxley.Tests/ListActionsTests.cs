@@ -47,9 +47,7 @@ namespace Huxley.Tests
                 database.Save();
                 file.Reopen();
 
-                file.Presenter.ShowUIView(UIViewType.ProcessPayroll, EntityInfo.Empty);
-                Press(View(file, UIViewType.ProcessPayroll), "Launch Print Email Pay Slips");
-                var slips = View(file, UIViewType.PayRun_PayslipOptionsView);
+                var slips = ScreenReachTests.FromScreensMenu(file, UIViewType.PayRun_PayslipOptionsView);
                 WaitFor(() => Rows(slips).Count == 2);
                 Assert.Equal(2, Rows(slips).Count);
                 Rows(slips).Cast<UIEmployeePaymentEventSummary>().ToList().ForEach(r => r.Checked = true);

@@ -32,7 +32,7 @@ namespace Huxley.Tests
         /// over the pay run tests' accounts, tax table and salaried Jo Smith (card 1), and Ann (card 2)
         /// paid $30 an hour for 38 hours a week; both are paid tax and the super guarantee.
         /// </summary>
-        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             var db = PayRunTests.Payroll(file);
             db.Table<SuperannuationExpensePayrollCategory>().Clear();

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Utilities;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Payroll reached from the program's start: Process Payroll's steps, the payroll settings, employees' payroll details, pay slips by e-mail, timesheets.</summary>
+    [Collection("Company file")]
+    public class PayrollReachTests
+    {
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>Process Payroll pressed on the Command Centre's payroll tab; the question to update the super rates is answered No (keep them).</summary>
+        private static Answers ProcessPayroll(OpenCompanyFile file)
+        {
+            var alert = new Answers(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
+            file.Presenter.MessageBoxAlert = alert;
+            file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+            Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ProcessPayroll").PerformClick();
+            if (View(file, UIViewType.ProcessPayroll) == null)
+            {
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ProcessPayroll").PerformClick();
+            }
+            WaitFor(() => View(file, UIViewType.ProcessPayroll_SelectPayPeriod) != null);
+            return alert;
+        }
+
+        [Fact]
+        public void The_payroll_settings_are_set_on_their_screen_from_the_screens_menu()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+                ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2027;
+                Press(settings, "Record");
+
+                file.Reopen();
+                Assert.Equal(2027, Database(file).Single<PayrollSettings>().CurrentYear);
+                Assert.Contains(Database(file).FindAll<PayrollCategory>(), c => c.Name == "Superannuation Guarantee");
+            }
+        }
+
+        [Fact]
+        public void Process_payroll_from_the_command_centre_leads_a_pay_run_of_two_employees_to_their_recorded_pays()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                ProcessPayroll(file);
+                var period = View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+                var parameters = (UIPayRunParameters)period.DataRecord;
+                parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
+                parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                Press(period, "Record");
+                var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
+                Press(employees, "Build Employee Payment Template Summaries");
+                Press(employees, "Record");
+                Assert.NotNull(View(file, UIViewType.ProcessPayroll_ProcessPayments));
+
+                file.Reopen();
+                Assert.Equal(new[] { 900m, 1012m }, Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Amount));
+            }
+        }
+
+        [Fact]
+        public void The_pay_slips_of_a_pay_run_are_printed_from_process_payroll_and_e_mailed_to_the_outbox()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                db.Table<EmployeePayrollDetails>().ToList().ForEach(d => { d.PaySlipDelivery = PaySlipDeliveryOptions.Email; d.PaySlipEmail = "pay" + d.EmployeeId + "@example.com"; });
+                db.Save();
+                var context = new VALNEVIK.Huxley.UI.Model.Context.ARLive.PayRunContext(file.Context());
+                context.StartPayRun(PayRunTests.Parameters(VALNEVIK.Huxley.API.Enums.Payroll.EmployeePaymentFrequency.Weekly), null);
+                context.ExecutePayRun(context.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true);
+                ProcessPayroll(file);
+
+                Press(View(file, UIViewType.ProcessPayroll), "Launch Print Email Pay Slips");
+                var slips = View(file, UIViewType.PayRun_PayslipOptionsView);
+                WaitFor(() => Rows(slips).Count == 2);
+                Rows(slips).Cast<UIEmployeePaymentEventSummary>().ToList().ForEach(r => r.Checked = true);
+                Press(slips, "Print");
+                var email = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintPaySlipsEmail);
+                WaitFor(() => Rows(email).Count == 2);
+                Rows(email).Cast<UIEmployeePaymentEventSummary>().ToList().ForEach(r => r.Checked = true);
+                Press(email, "Send E-mail");
+
+                file.Reopen();
+                Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                Assert.Contains(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText), t => t.Contains("pay2@example.com"));
+                Assert.All(Database(file).Table<EmployeePaymentEvent>(), p => Assert.Equal(DocumentAction.EmailedPaySlip, p.PaySlipStatus));
+            }
+        }
+        /// <summary>Answers each question as the test needs and keeps what it was asked.</summary>
+        internal sealed class Answers : IMessageBoxAlert
+        {
+            private readonly Func<string, DialogResult> _answer;
+
+            public Answers(Func<string, DialogResult> answer)
+            {
+                _answer = answer;
+            }
+
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+
+            public DialogResult ShowErrorMessage(string message) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+
+            private DialogResult Answer(string message)
+            {
+                Messages.Add(message);
+                return _answer(message ?? "");
+            }
+        }
+    }
+}
