@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>
     /// The timesheet: an employee and a week (from the timesheets' first day of the week) chosen,
     /// the employee's hours on each day of the week per hourly payroll category, entered in the
-    /// grid, and recorded. Opened by the pay run, it shows the employee and week it was opened on.
+    /// grid, and recorded; a line deleted, the week before copied, the week cleared. Opened by the pay run, it shows the employee and week it was opened on.
     /// </summary>
     public class TimesheetPanel : Panel
     {
@@ -54,11 +54,29 @@ namespace VALNEVIK.Huxley.App.Views
             ScreenPanels.AddButton(buttons, "Close", () => FindForm()?.Close());
             ScreenPanels.AddButton(buttons, "Record", () => ScreenPanels.Perform(alert, "Timesheet", () =>
             {
+                if (controller.TimesheetFirstLineWithoutHours is UITimesheetRow empty)
+                {
+                    // A line without hours would record nothing: the user is told, on the line, before anything is recorded.
+                    _grid.CurrentCell = _grid.Rows[controller.TimesheetRowList.IndexOf(empty)].Cells[_category.Index];
+                    alert.Show(MessageBoxAlertType.Warning, "A line has no hours. Enter its hours or delete the line.", "Timesheet");
+                    return;
+                }
                 controller.SaveChanges(controller.TimesheetRowList.Cast<IUIObject>().ToList());
                 recorded();
                 show();
             }));
             ScreenPanels.AddButton(buttons, "Add Line", () => ScreenPanels.Perform(alert, "Timesheet", () => { controller.TimesheetRowList.Add(new UITimesheetRow()); Rebind(); }));
+            ScreenPanels.AddButton(buttons, "Delete Line", () => ScreenPanels.Perform(alert, "Timesheet", () =>
+            {
+                if (_grid.CurrentRow?.DataBoundItem is UITimesheetRow line)
+                {
+                    controller.DeleteLine(line);
+                    controller.TimesheetRowList.Remove(line);
+                    Rebind();
+                }
+            }));
+            ScreenPanels.AddButton(buttons, "Copy From Previous", () => ScreenPanels.Perform(alert, "Timesheet", () => { controller.CopyFromPrevious(); Rebind(); }));
+            ScreenPanels.AddButton(buttons, "Clear", () => ScreenPanels.Perform(alert, "Timesheet", () => { controller.ClearTimesheets(); recorded(); show(); }));
             Controls.Add(_grid);
             Controls.Add(top);
             Controls.Add(buttons);

@@ -106,6 +106,46 @@ namespace Huxley.Tests
                 Assert.All(Database(file).Table<EmployeePaymentEvent>(), p => Assert.Equal(DocumentAction.EmailedPaySlip, p.PaySlipStatus));
             }
         }
+        [Fact]
+        public void A_timesheet_week_is_copied_to_the_next_a_line_deleted_and_the_week_cleared_on_its_screen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                var alert = new Answers(m => DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var week = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollTimesheet);
+                var grid = ViewFieldsTests.All(week).OfType<DataGridView>().Single();
+                var monday = (DateTimePicker)ViewFieldsTests.All(week).Single(c => c.Name == "Week");
+                ((ComboBox)ViewFieldsTests.All(week).Single(c => c.Name == "Employee")).SelectedIndex = 1;
+                void Week(int n) => monday.Value = PayRunTests.Payday.AddDays(-4 + 7 * n);
+                Week(0);
+                Press(week, "Add Line");
+                grid.Rows[0].Cells["PayrollCategory"].Value = "Base Hourly";
+                grid.Rows[0].Cells["Day1"].Value = 8m;
+                Press(week, "Add Line");
+                grid.Rows[1].Cells["PayrollCategory"].Value = "Base Hourly";
+                Press(week, "Record");
+                Assert.Equal("A line has no hours. Enter its hours or delete the line.", alert.Messages.Single());
+                Press(week, "Delete Line");
+                Press(week, "Record");
+                foreach (var n in new[] { 1, 2 })
+                {
+                    Week(n);
+                    Press(week, "Copy From Previous");
+                    Press(week, "Record");
+                }
+                Week(1);
+                Press(week, "Delete Line");
+                Week(0);
+                Press(week, "Clear");
+
+                file.Reopen();
+                var entry = Database(file).Table<TimesheetEntry>().Single();
+                Assert.Equal(new object[] { 2, PayRunTests.Payday.AddDays(10), 8m }, new object[] { entry.EmployeeId, entry.Date, entry.Hours });
+            }
+        }
+
         /// <summary>Answers each question as the test needs and keeps what it was asked.</summary>
         internal sealed class Answers : IMessageBoxAlert
         {
