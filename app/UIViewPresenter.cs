@@ -701,6 +701,12 @@ namespace VALNEVIK.Huxley.App
                     controller.Dispose();
                     return null;
                 }
+                // A screen whose record its opener hands over (the employees to link to a category, a deduction's exemptions) is given it.
+                var handed = controllerType.GetProperties().FirstOrDefault(p => p.Name == "DataRecord" && p.DeclaringType == controllerType && p.GetSetMethod() != null);
+                if (handed != null && entityInfo?.Parameters?.FirstOrDefault() is object part && handed.PropertyType.IsInstanceOfType(part))
+                {
+                    handed.SetValue(controller, part);
+                }
                 if (controller is UI.Controllers.Sales.EnterSalesController host)
                 {
                     // The enter sales screen holds the quote, order or invoice screen that the sale asks for.

@@ -536,6 +536,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
+            AddPayrollButtons(buttons);
             JoinControllerHooks();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
@@ -835,7 +836,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             // Lines added in the grid read the file as the record's lines do.
             (lines as IUIModelList)?.SetContext(Controller.Context);
-            var grid = CreateGrid(lines);
+            var grid = CreateGrid(MixedLines.Of(lines));
             var bindingList = lines as System.ComponentModel.IBindingList;
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
@@ -853,7 +854,7 @@ namespace VALNEVIK.Huxley.App.Views
                     (lines as System.ComponentModel.ICancelAddNew)?.EndNew(index);
                     // The grid binds the lines anew, so its columns are those of the lines now in it.
                     grid.DataSource = null;
-                    grid.DataSource = lines;
+                    grid.DataSource = MixedLines.Of(lines);
                     if (index >= 0)
                     {
                         grid.CurrentCell = grid.Rows[index].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
@@ -862,7 +863,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (grid.AllowUserToDeleteRows)
             {
-                AddButton(buttons, "Delete Line", () => Perform(() => lines.Remove(grid.CurrentRow?.DataBoundItem)));
+                AddButton(buttons, "Delete Line", () => Perform(() => { lines.Remove(grid.CurrentRow?.DataBoundItem); grid.DataSource = MixedLines.Of(lines); }));
             }
             if (buttons.Controls.Count > 0)
             {
@@ -1197,11 +1198,13 @@ namespace VALNEVIK.Huxley.App.Views
             return property?.GetValue(Controller);
         }
 
-        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen.</summary>
+        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen; one handed a record that is no model (the employees to link to a category), that record's first list.</summary>
         private object FirstListProperty()
         {
-            var property = Controller.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
-            return property?.GetValue(Controller);
+            var handed = ReadProperty("DataRecord");
+            var owner = handed != null && !(handed is IUIObject) ? handed : Controller;
+            var property = owner.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(owner);
         }
 
         /// <summary>A controller method that acts on one item of its list; one that also takes the refresh to call after opens the item's screen.</summary>

@@ -10,6 +10,9 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Utilities;
 using Xunit;
@@ -143,6 +146,82 @@ namespace Huxley.Tests
                 file.Reopen();
                 var entry = Database(file).Table<TimesheetEntry>().Single();
                 Assert.Equal(new object[] { 2, PayRunTests.Payday.AddDays(10), 8m }, new object[] { entry.EmployeeId, entry.Date, entry.Hours });
+            }
+        }
+
+        /// <summary>The payroll setup, and Kim (card 3), an employee with no payroll details yet, or with none on standard pay.</summary>
+        private static CompanyFileDatabase WithKim(OpenCompanyFile file, bool details)
+        {
+            var db = PayrollJobsTests.Setup(file);
+            db.Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E3", Name = "Kim New" });
+            if (details)
+            {
+                db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails { Id = 3, EmployeeId = 3, PayFrequency = FrequencyOfPay.Weekly });
+            }
+            db.Save();
+            return db;
+        }
+
+        private static GenericView Open(OpenCompanyFile file, UIViewType list, Func<object, bool> row, UIViewType screen)
+        {
+            var rows = ScreenReachTests.FromScreensMenu(file, list);
+            var grid = ViewFieldsTests.All(rows).OfType<DataGridView>().Single();
+            WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => row(r.DataBoundItem)));
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => row(r.DataBoundItem)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Press(rows, "Open");
+            return View(file, screen);
+        }
+
+        [Fact]
+        public void An_employees_payroll_details_are_entered_from_the_card_with_a_line_of_each_category_chosen_and_reopened()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                WithKim(file, false);
+                Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
+                var details = View(file, UIViewType.EmployeePayrollDetails);
+                var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
+                record.PayBasis = EmployeePayBasis.Hourly;
+                record.HourlyRate = 25m;
+                var category = (ComboBox)ViewFieldsTests.All(details).Single(c => c.Name == "PayrollCategory");
+                foreach (var name in new[] { "Base Hourly", "PAYG Withholding", "Superannuation Guarantee" })
+                {
+                    category.SelectedItem = category.Items.Cast<object>().Single(c => category.GetItemText(c) == name);
+                    Press(details, "Add Category Line");
+                }
+                Press(details, "Record");
+                Assert.True(details.IsDisposed);
+
+                file.Reopen();
+                Assert.Equal(25m, Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).HourlyRate);
+                Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
+                Application.DoEvents();
+                var reopened = View(file, UIViewType.EmployeePayrollDetails);
+                Assert.NotNull(reopened);
+                Assert.Equal(3, reopened.Controls.OfType<DataGridView>().Single().Rows.Count);
+                var stored = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3);
+                Assert.Equal(25m, stored.HourlyRate);
+                Assert.Equal(new[] { "Base Hourly", "PAYG Withholding", "Superannuation Guarantee" }, stored.StandardPay.Select(l => Database(file).FindAll<PayrollCategory>().Single(c => c.Id == l.PayrollCategoryId).Name));
+            }
+        }
+
+        [Fact]
+        public void An_employee_ticked_on_the_linked_employees_of_the_super_guarantee_is_paid_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                WithKim(file, true);
+                var guarantee = Open(file, UIViewType.SuperannuationPayrollCategory, r => ((UISuperannuationPayrollCategorySummary)r).Description == "Superannuation Guarantee", UIViewType.SuperannuationPayrollCategoryDetail);
+                Press(guarantee, "Linked Employees");
+                var employees = View(file, UIViewType.LinkedEmployees);
+                Assert.Equal(new[] { true, true, false }, Rows(employees).Cast<UILinkedEmployee>().Select(e => e.Selected));
+                Rows(employees).Cast<UILinkedEmployee>().Single(e => e.EmployeeName == "Kim New").Selected = true;
+                employees.Close();
+                Press(guarantee, "Record");
+
+                file.Reopen();
+                var guaranteeId = Database(file).FindAll<PayrollCategory>().Single(c => c.Name == "Superannuation Guarantee").Id;
+                Assert.Contains(guaranteeId, Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).PayrollCategoryIds);
             }
         }
 
