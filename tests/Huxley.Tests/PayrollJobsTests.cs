@@ -223,7 +223,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_command_centres_payroll_category_list_opens_the_category_lists_and_a_super_category_opens_from_its_list()
+        public void The_command_centres_payroll_category_list_opens_the_category_lists_and_a_super_category_opens_from_its_list_closing_unchanged_without_asking()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -241,6 +241,11 @@ namespace Huxley.Tests
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary)r.DataBoundItem).Description == "Superannuation Guarantee").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
                 Press(list, "Open");
                 var detail = View(file, UIViewType.SuperannuationPayrollCategoryDetail);
+                // Closed unchanged, it asks nothing (the failing alert would throw).
+                detail.Close();
+                Assert.True(detail.IsDisposed);
+                Press(list, "Open");
+                detail = View(file, UIViewType.SuperannuationPayrollCategoryDetail);
                 ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategory)detail.DataRecord).CalculationBasisPercentage = 12m;
                 Press(detail, "Record");
                 file.Reopen();
