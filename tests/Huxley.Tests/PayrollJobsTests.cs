@@ -200,7 +200,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_onboarding_screen_opened_on_an_employee_invites_that_employee_once_it_has_an_e_mail()
+        public void The_onboarding_screen_opened_from_an_employee_card_invites_that_employee_once_it_has_an_e_mail()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -209,7 +209,7 @@ namespace Huxley.Tests
                 db.Save();
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
-                file.Presenter.ShowUIView(UIViewType.EmployeeFlareOnboarding, new EntityInfo(typeof(VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard), 1, EditMode.Edit));
+                Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Id == 1, UIViewType.Card), "Onboarding");
                 var screen = View(file, UIViewType.EmployeeFlareOnboarding);
                 var invitation = (VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding.UIEmployeeSelfOnboardingDetails)screen.DataRecord;
                 Assert.Equal(new object[] { 1, "Jo", "Jo Smith" }, new object[] { invitation.EmployeeId, invitation.FirstName, invitation.FamilyName });

@@ -162,7 +162,8 @@ namespace Huxley.Tests
             return db;
         }
 
-        private static GenericView Open(OpenCompanyFile file, UIViewType list, Func<object, bool> row, UIViewType screen)
+        /// <summary>The row of the list (from the Screens menu) opened on its screen.</summary>
+        internal static GenericView Open(OpenCompanyFile file, UIViewType list, Func<object, bool> row, UIViewType screen)
         {
             var rows = ScreenReachTests.FromScreensMenu(file, list);
             var grid = ViewFieldsTests.All(rows).OfType<DataGridView>().Single();

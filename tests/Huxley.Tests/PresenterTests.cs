@@ -70,6 +70,7 @@ namespace Huxley.Tests
             { UIViewType.PaymentOptions, "the payment options and template mode, from the sale" },
             { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates" },
             { UIViewType.PayrollJobAllocationForm, "the pay line whose jobs are allocated, from the employee's pay" },
+            { UIViewType.ProcessPayroll, "payroll set up (its setup checks pass before it opens), from the payroll settings, linked accounts and tax tables" },
             { UIViewType.ProcessPayroll_PayEmployee, "the pay run, the employee's pay and the reference data (ProcessPayrollArgs), from the employees' pays of the pay run" },
             { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
             { UIViewType.PurchaseOrderRecap, "the transaction to recap, from its screen" },
