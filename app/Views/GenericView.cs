@@ -127,6 +127,12 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.PayEmployeeLeaveTrackingInfo, (pay, line, readOnly) => new object[] { pay.DataRecord, line?.BusinessObject is API.Entities.PayrollAU.IEmployeePaymentEventHourlyWagesLine hourly ? new UIEmployeePaymentEventHourlyWagesLine(hourly) : null, readOnly } },
         };
 
+        /// <summary>The steps a screen leads its job through, each a screen of its own (Process Payroll: pay period, employees' pay, payments); the first opens with it, and a step recorded opens the next.</summary>
+        private static readonly Dictionary<UIViewType, UIViewType[]> Steps = new Dictionary<UIViewType, UIViewType[]>
+        {
+            { UIViewType.ProcessPayroll, new[] { UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments } },
+        };
+
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
@@ -309,7 +315,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "OK", ChooseItem);
             }
             var type = controller.GetType();
-            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly)
+            if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly && !Steps.ContainsKey(viewType))
             {
                 AddButton(buttons, "Record", () => Perform(Save));
             }
@@ -317,7 +323,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly)
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -437,6 +443,14 @@ namespace VALNEVIK.Huxley.App.Views
                     }));
                 }
             }
+            if (Steps.TryGetValue(viewType, out var steps))
+            {
+                foreach (var step in steps.Reverse())
+                {
+                    AddButton(buttons, SplitWords(step.ToString().Substring(step.ToString().IndexOf('_') + 1)), () => Perform(() => ShowStep(steps, step)));
+                }
+                Shown += (sender, e) => Perform(() => ShowStep(steps, steps[0]));
+            }
             if (controller is UI.Controllers.Sales.ISalesControllerBase sale && DataRecord is UI.Model.Interfaces.IUIEnterSales saleRecord && !IsReadOnly)
             {
                 AddButton(buttons, "Reimburse", () => Perform(() => Reimburse(sale, saleRecord)));
@@ -523,6 +537,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
+            AddPayrollButtons(buttons);
             JoinControllerHooks();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
@@ -676,6 +691,18 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>Opens a step of the screen's job; once it is recorded, the next step opens.</summary>
+        private void ShowStep(UIViewType[] steps, UIViewType step)
+        {
+            Controller.Context.Presenter.ShowUIView(step, EntityInfo.Empty);
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == step);
+            var next = Array.IndexOf(steps, step) + 1;
+            if (view != null && next < steps.Length)
+            {
+                view.FormClosed += (sender, e) => { if (view.DialogResult == DialogResult.OK && !IsDisposed) Perform(() => ShowStep(steps, steps[next])); };
+            }
+        }
+
         /// <summary>A superannuation category opens on the screen as its kind, with the contribution basis that screen reads first.</summary>
         private static EntityInfo SuperannuationCategory(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary row)
         {
@@ -810,7 +837,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             // Lines added in the grid read the file as the record's lines do.
             (lines as IUIModelList)?.SetContext(Controller.Context);
-            var grid = CreateGrid(lines);
+            var grid = CreateGrid(MixedLines.Of(lines));
             var bindingList = lines as System.ComponentModel.IBindingList;
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
@@ -837,7 +864,7 @@ namespace VALNEVIK.Huxley.App.Views
                     (lines as System.ComponentModel.ICancelAddNew)?.EndNew(index);
                     // The grid binds the lines anew, so its columns are those of the lines now in it.
                     grid.DataSource = null;
-                    grid.DataSource = lines;
+                    grid.DataSource = MixedLines.Of(lines);
                     if (index >= 0)
                     {
                         grid.CurrentCell = grid.Rows[index].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
@@ -846,7 +873,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (grid.AllowUserToDeleteRows)
             {
-                AddButton(buttons, "Delete Line", () => Perform(() => lines.Remove(grid.CurrentRow?.DataBoundItem)));
+                AddButton(buttons, "Delete Line", () => Perform(() => { lines.Remove(grid.CurrentRow?.DataBoundItem); grid.DataSource = MixedLines.Of(lines); }));
             }
             if (buttons.Controls.Count > 0)
             {
@@ -1181,11 +1208,13 @@ namespace VALNEVIK.Huxley.App.Views
             return property?.GetValue(Controller);
         }
 
-        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen.</summary>
+        /// <summary>A controller without a record or list shows its first list, such as the recent files of the welcome screen; one handed a record that is no model (the employees to link to a category), that record's first list.</summary>
         private object FirstListProperty()
         {
-            var property = Controller.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
-            return property?.GetValue(Controller);
+            var handed = ReadProperty("DataRecord");
+            var owner = handed != null && !(handed is IUIObject) ? handed : Controller;
+            var property = owner.GetType().GetProperties().FirstOrDefault(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0);
+            return property?.GetValue(owner);
         }
 
         /// <summary>A controller method that acts on one item of its list; one that also takes the refresh to call after opens the item's screen.</summary>

@@ -74,7 +74,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 add("Prepare Invoice", () => PrepareInvoice(view, slips));
             }
-            var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) });
+            var sendLocal = view.Controller.GetType().GetMethod("SendEmailsOld", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", new[] { typeof(NotificationHelper) }) ?? view.Controller.GetType().GetMethod("SendEmails", Type.EmptyTypes);
             if (sendLocal != null)
             {
                 // The e-mail screen shown is the e-mail tab of its print screen, made active.
@@ -94,7 +94,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>
         /// The rows ticked are e-mailed: an online file through the online notification service
         /// (SendEmails, SendOnlineEmails), a file on this computer through the mail program, by the path that takes
-        /// a notification helper.
+        /// a notification helper, or by the one path that makes its own helper (the pay slips, receipts and advices).
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
@@ -102,7 +102,9 @@ namespace VALNEVIK.Huxley.App.Views
             controller.GetType().GetMethod("ResetFormTemplateType", Type.EmptyTypes)?.Invoke(controller, null);
             controller.GetType().GetMethod("SetFormTemplate", Type.EmptyTypes)?.Invoke(controller, null);
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
-            if (controller.Context.IsOnlineFile && sendOnline != null)
+            // A screen that takes its form from the filter (the pay slips: the form last used) has it chosen first, as its view did.
+            controller.GetType().GetMethod("SetFilterParameter", Type.EmptyTypes)?.Invoke(controller, null);
+            if (controller.Context.IsOnlineFile && sendOnline != null || sendLocal.GetParameters().Length == 0)
             {
                 sendOnline.Invoke(controller, null);
             }

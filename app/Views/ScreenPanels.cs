@@ -35,9 +35,9 @@ namespace VALNEVIK.Huxley.App.Views
             typeof(UI.Controllers.Collaboration.CloudRegistrationController), typeof(UI.Controllers.Help.AboutPremierController), typeof(UI.Controllers.DatabaseSelection.DatabaseSelectionController),
         };
 
-        /// <summary>Methods a screen's view calls for itself (those whose names begin so), offered by no button; a migration's steps are led by its Migrate.</summary>
+        /// <summary>Methods a screen's view calls for itself (those whose names begin so), or its save calls (the payroll settings'), offered by no button; a migration's steps are led by its Migrate.</summary>
         private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord", "StopTimerIfNecessary", "RedirectToResetPasswordSite", "CancelPendingLogin",
-            "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps" };
+            "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps", "SendFairWorkInfoSetting", "InsertPayrollSettingsAndSystemPayrollCategories" };
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)

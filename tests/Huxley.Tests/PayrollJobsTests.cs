@@ -32,7 +32,7 @@ namespace Huxley.Tests
         /// over the pay run tests' accounts, tax table and salaried Jo Smith (card 1), and Ann (card 2)
         /// paid $30 an hour for 38 hours a week; both are paid tax and the super guarantee.
         /// </summary>
-        private static CompanyFileDatabase Setup(OpenCompanyFile file)
+        internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             var db = PayRunTests.Payroll(file);
             db.Table<SuperannuationExpensePayrollCategory>().Clear();
@@ -200,7 +200,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_onboarding_screen_opened_on_an_employee_invites_that_employee_once_it_has_an_e_mail()
+        public void The_onboarding_screen_opened_from_an_employee_card_invites_that_employee_once_it_has_an_e_mail()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -209,7 +209,7 @@ namespace Huxley.Tests
                 db.Save();
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
-                file.Presenter.ShowUIView(UIViewType.EmployeeFlareOnboarding, new EntityInfo(typeof(VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard), 1, EditMode.Edit));
+                Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Id == 1, UIViewType.Card), "Onboarding");
                 var screen = View(file, UIViewType.EmployeeFlareOnboarding);
                 var invitation = (VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding.UIEmployeeSelfOnboardingDetails)screen.DataRecord;
                 Assert.Equal(new object[] { 1, "Jo", "Jo Smith" }, new object[] { invitation.EmployeeId, invitation.FirstName, invitation.FamilyName });
@@ -223,7 +223,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_command_centres_payroll_category_list_opens_the_category_lists_and_a_super_category_opens_from_its_list()
+        public void The_command_centres_payroll_category_list_opens_the_category_lists_and_a_super_category_opens_from_its_list_closing_unchanged_without_asking()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -241,6 +241,11 @@ namespace Huxley.Tests
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary)r.DataBoundItem).Description == "Superannuation Guarantee").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
                 Press(list, "Open");
                 var detail = View(file, UIViewType.SuperannuationPayrollCategoryDetail);
+                // Closed unchanged, it asks nothing (the failing alert would throw).
+                detail.Close();
+                Assert.True(detail.IsDisposed);
+                Press(list, "Open");
+                detail = View(file, UIViewType.SuperannuationPayrollCategoryDetail);
                 ((VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategory)detail.DataRecord).CalculationBasisPercentage = 12m;
                 Press(detail, "Record");
                 file.Reopen();

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
+using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Utilities;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Payroll reached from the program's start: Process Payroll's steps, the payroll settings, employees' payroll details, pay slips by e-mail, timesheets.</summary>
+    [Collection("Company file")]
+    public class PayrollReachTests
+    {
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>Process Payroll pressed on the Command Centre's payroll tab; the question to update the super rates is answered No (keep them).</summary>
+        private static Answers ProcessPayroll(OpenCompanyFile file)
+        {
+            var alert = new Answers(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
+            file.Presenter.MessageBoxAlert = alert;
+            file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+            Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ProcessPayroll").PerformClick();
+            if (View(file, UIViewType.ProcessPayroll) == null)
+            {
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ProcessPayroll").PerformClick();
+            }
+            WaitFor(() => View(file, UIViewType.ProcessPayroll_SelectPayPeriod) != null);
+            return alert;
+        }
+
+        [Fact]
+        public void The_payroll_settings_are_set_on_their_screen_from_the_screens_menu()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+                ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2027;
+                Press(settings, "Record");
+
+                file.Reopen();
+                Assert.Equal(2027, Database(file).Single<PayrollSettings>().CurrentYear);
+                Assert.Contains(Database(file).FindAll<PayrollCategory>(), c => c.Name == "Superannuation Guarantee");
+            }
+        }
+
+        [Fact]
+        public void Process_payroll_from_the_command_centre_leads_a_pay_run_of_two_employees_to_their_recorded_pays()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                ProcessPayroll(file);
+                var period = View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+                var parameters = (UIPayRunParameters)period.DataRecord;
+                parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
+                parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                Press(period, "Record");
+                var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
+                Press(employees, "Build Employee Payment Template Summaries");
+                Press(employees, "Record");
+                Assert.NotNull(View(file, UIViewType.ProcessPayroll_ProcessPayments));
+
+                file.Reopen();
+                Assert.Equal(new[] { 900m, 1012m }, Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Amount));
+            }
+        }
+
+        [Fact]
+        public void The_pay_slips_of_a_pay_run_are_printed_from_process_payroll_and_e_mailed_to_the_outbox()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                db.Table<EmployeePayrollDetails>().ToList().ForEach(d => { d.PaySlipDelivery = PaySlipDeliveryOptions.Email; d.PaySlipEmail = "pay" + d.EmployeeId + "@example.com"; });
+                db.Save();
+                var context = new VALNEVIK.Huxley.UI.Model.Context.ARLive.PayRunContext(file.Context());
+                context.StartPayRun(PayRunTests.Parameters(VALNEVIK.Huxley.API.Enums.Payroll.EmployeePaymentFrequency.Weekly), null);
+                context.ExecutePayRun(context.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true);
+                ProcessPayroll(file);
+
+                Press(View(file, UIViewType.ProcessPayroll), "Launch Print Email Pay Slips");
+                var slips = View(file, UIViewType.PayRun_PayslipOptionsView);
+                WaitFor(() => Rows(slips).Count == 2);
+                Rows(slips).Cast<UIEmployeePaymentEventSummary>().ToList().ForEach(r => r.Checked = true);
+                Press(slips, "Print");
+                var email = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintPaySlipsEmail);
+                WaitFor(() => Rows(email).Count == 2);
+                Rows(email).Cast<UIEmployeePaymentEventSummary>().ToList().ForEach(r => r.Checked = true);
+                Press(email, "Send E-mail");
+
+                file.Reopen();
+                Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                Assert.Contains(Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText), t => t.Contains("pay2@example.com"));
+                Assert.All(Database(file).Table<EmployeePaymentEvent>(), p => Assert.Equal(DocumentAction.EmailedPaySlip, p.PaySlipStatus));
+            }
+        }
+        [Fact]
+        public void A_timesheet_week_is_copied_to_the_next_a_line_deleted_and_the_week_cleared_on_its_screen()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                var alert = new Answers(m => DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var week = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollTimesheet);
+                var grid = ViewFieldsTests.All(week).OfType<DataGridView>().Single();
+                var monday = (DateTimePicker)ViewFieldsTests.All(week).Single(c => c.Name == "Week");
+                ((ComboBox)ViewFieldsTests.All(week).Single(c => c.Name == "Employee")).SelectedIndex = 1;
+                void Week(int n) => monday.Value = PayRunTests.Payday.AddDays(-4 + 7 * n);
+                Week(0);
+                Press(week, "Add Line");
+                grid.Rows[0].Cells["PayrollCategory"].Value = "Base Hourly";
+                grid.Rows[0].Cells["Day1"].Value = 8m;
+                Press(week, "Add Line");
+                grid.Rows[1].Cells["PayrollCategory"].Value = "Base Hourly";
+                Press(week, "Record");
+                Assert.Equal("A line has no hours. Enter its hours or delete the line.", alert.Messages.Single());
+                Press(week, "Delete Line");
+                Press(week, "Record");
+                foreach (var n in new[] { 1, 2 })
+                {
+                    Week(n);
+                    Press(week, "Copy From Previous");
+                    Press(week, "Record");
+                }
+                Week(1);
+                Press(week, "Delete Line");
+                Week(0);
+                Press(week, "Clear");
+
+                file.Reopen();
+                var entry = Database(file).Table<TimesheetEntry>().Single();
+                Assert.Equal(new object[] { 2, PayRunTests.Payday.AddDays(10), 8m }, new object[] { entry.EmployeeId, entry.Date, entry.Hours });
+            }
+        }
+
+        /// <summary>The payroll setup, and Kim (card 3), an employee with no payroll details yet, or with none on standard pay.</summary>
+        private static CompanyFileDatabase WithKim(OpenCompanyFile file, bool details)
+        {
+            var db = PayrollJobsTests.Setup(file);
+            db.Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E3", Name = "Kim New" });
+            if (details)
+            {
+                db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails { Id = 3, EmployeeId = 3, PayFrequency = FrequencyOfPay.Weekly });
+            }
+            db.Save();
+            return db;
+        }
+
+        /// <summary>The row of the list (from the Screens menu) opened on its screen.</summary>
+        internal static GenericView Open(OpenCompanyFile file, UIViewType list, Func<object, bool> row, UIViewType screen)
+        {
+            var rows = ScreenReachTests.FromScreensMenu(file, list);
+            var grid = ViewFieldsTests.All(rows).OfType<DataGridView>().Single();
+            WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => row(r.DataBoundItem)));
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => row(r.DataBoundItem)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Press(rows, "Open");
+            return View(file, screen);
+        }
+
+        [Fact]
+        public void An_employees_payroll_details_are_entered_from_the_card_with_a_line_of_each_category_chosen_and_reopened()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                WithKim(file, false);
+                Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
+                var details = View(file, UIViewType.EmployeePayrollDetails);
+                var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
+                record.PayBasis = EmployeePayBasis.Hourly;
+                record.HourlyRate = 25m;
+                var category = (ComboBox)ViewFieldsTests.All(details).Single(c => c.Name == "PayrollCategory");
+                foreach (var name in new[] { "Base Hourly", "PAYG Withholding", "Superannuation Guarantee" })
+                {
+                    category.SelectedItem = category.Items.Cast<object>().Single(c => category.GetItemText(c) == name);
+                    Press(details, "Add Category Line");
+                }
+                Press(details, "Record");
+                Assert.True(details.IsDisposed);
+
+                file.Reopen();
+                Assert.Equal(25m, Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).HourlyRate);
+                Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
+                Application.DoEvents();
+                var reopened = View(file, UIViewType.EmployeePayrollDetails);
+                Assert.NotNull(reopened);
+                Assert.Equal(3, reopened.Controls.OfType<DataGridView>().Single().Rows.Count);
+                var stored = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3);
+                Assert.Equal(25m, stored.HourlyRate);
+                Assert.Equal(new[] { "Base Hourly", "PAYG Withholding", "Superannuation Guarantee" }, stored.StandardPay.Select(l => Database(file).FindAll<PayrollCategory>().Single(c => c.Id == l.PayrollCategoryId).Name));
+            }
+        }
+
+        [Fact]
+        public void An_employee_ticked_on_the_linked_employees_of_the_super_guarantee_is_paid_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                WithKim(file, true);
+                var guarantee = Open(file, UIViewType.SuperannuationPayrollCategory, r => ((UISuperannuationPayrollCategorySummary)r).Description == "Superannuation Guarantee", UIViewType.SuperannuationPayrollCategoryDetail);
+                Press(guarantee, "Linked Employees");
+                var employees = View(file, UIViewType.LinkedEmployees);
+                Assert.Equal(new[] { true, true, false }, Rows(employees).Cast<UILinkedEmployee>().Select(e => e.Selected));
+                Rows(employees).Cast<UILinkedEmployee>().Single(e => e.EmployeeName == "Kim New").Selected = true;
+                employees.Close();
+                Press(guarantee, "Record");
+
+                file.Reopen();
+                var guaranteeId = Database(file).FindAll<PayrollCategory>().Single(c => c.Name == "Superannuation Guarantee").Id;
+                Assert.Contains(guaranteeId, Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).PayrollCategoryIds);
+            }
+        }
+
+        /// <summary>Answers each question as the test needs and keeps what it was asked.</summary>
+        internal sealed class Answers : IMessageBoxAlert
+        {
+            private readonly Func<string, DialogResult> _answer;
+
+            public Answers(Func<string, DialogResult> answer)
+            {
+                _answer = answer;
+            }
+
+            public List<string> Messages { get; } = new List<string>();
+
+            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
+
+            public DialogResult ShowErrorMessage(string message) => Answer(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
+
+            private DialogResult Answer(string message)
+            {
+                Messages.Add(message);
+                return _answer(message ?? "");
+            }
+        }
+    }
+}
