@@ -149,6 +149,33 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Locations.UILocationSummary), (UIViewType.Location, null) },
             { typeof(UI.Model.Facades.TaxCodes.UITaxCodeSummary), (UIViewType.TaxCode, null) },
             { typeof(UI.Model.Facades.TimeBilling.UIActivitySummary), (UIViewType.Activity, null) },
+            { typeof(UI.Model.Facades.Cards.UIContactLog), (UIViewType.ContactLog, null) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIDeductionPayrollCategorySummary), (UIViewType.DeductionPayrollCategoryDetail, null) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIEntitlementPayrollCategorySummary), (UIViewType.EntitlementDetail, null) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIExpensePayrollCategorySummary), (UIViewType.ExpensePayrollCategoryDetail, null) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary), (UIViewType.SuperannuationPayrollCategoryDetail, row => new object[] { ((UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary)row).ContributionBasis }) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UITaxesPayrollCategorySummary), (UIViewType.TaxesPayrollCategoryDetail, null) },
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIWagesPayrollCategorySummary), (UIViewType.HourlyWagesPayrollCategory, null) },
+            { typeof(UI.Model.Facades.Payroll.UIEmploymentClassificationSummary), (UIViewType.EmploymentClassification, null) },
+            { typeof(UI.Model.Facades.Payroll.UISuperannuationFundSummary), (UIViewType.SuperannuationFundDetail, null) },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UICommentSummary), (UIViewType.Comment, null) },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIPaymentMethodSummary), (UIViewType.PaymentMethod, null) },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIReferralSourceSummary), (UIViewType.ReferralSource, null) },
+            { typeof(UI.Model.Facades.SalesAndPurchases.UIShippingMethodSummary), (UIViewType.ShippingMethod, null) },
+            { typeof(UI.Model.Facades.TimeBilling.UIActivityLogSummary), (UIViewType.ActivitySlip, null) },
+        };
+
+        /// <summary>The kinds of record a list's New makes, a New button each, opened as the record RowKinds gives the kind: the super categories' three kinds.</summary>
+        private static readonly Dictionary<Type, (string Text, object Kind)[]> NewKinds = new Dictionary<Type, (string, object)[]>
+        {
+            { typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary), new (string, object)[] { ("Superannuation Expense", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationExpense), ("Superannuation Deduction Before Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax), ("Superannuation Deduction After Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax) } },
+        };
+
+        /// <summary>The parameters a list's filter gives the record screens of its rows (Open and New): the card chosen on the contact log's and the activity log's filters.</summary>
+        private static readonly Dictionary<Type, Func<IController, object[]>> ListParameters = new Dictionary<Type, Func<IController, object[]>>
+        {
+            { typeof(UI.Controllers.Cards.ContactLogController), list => new object[] { ((UI.Controllers.Cards.ContactLogController)list).ListFilter.Card?.Id } },
+            { typeof(UI.Controllers.TimeBilling.ActivityLogController), list => new object[] { ((UI.Controllers.TimeBilling.ActivityLogController)list).ActivityLogSummaryFilter.ProviderCardId } },
         };
 
         /// <summary>The record a sale's or purchase's register row stands for, by its kind: the enter sales or purchases screen opens the screen of that record.</summary>
@@ -160,6 +187,9 @@ namespace VALNEVIK.Huxley.App.Views
             { PurchaseRegisterType.Bill, typeof(API.Entities.IPurchaseEvent) },
             { PurchaseRegisterType.Order, typeof(API.Entities.IPurchaseOrder) },
             { PurchaseRegisterType.Quote, typeof(API.Entities.IPurchaseQuote) },
+            { API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax, typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionAfterTaxPayrollCategory) },
+            { API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax, typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionBeforeTaxPayrollCategory) },
+            { API.Entities.PayrollAU.PayrollCategoryType.SuperannuationExpense, typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationExpensePayrollCategory) },
         };
 
         public GenericView(UIViewType viewType, IController controller, BeginNotificationRefreshMethod refreshMethod, bool isDialog, IMessageBoxAlert alert)
@@ -359,7 +389,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
             }
             var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).ToList();
-            var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length == 2);
+            var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length >= 2);
             foreach (var method in itemMethods.Where(m => m.Name != open?.Name))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
@@ -367,7 +397,13 @@ namespace VALNEVIK.Huxley.App.Views
             if (open != null)
             {
                 AddButton(buttons, "Open", () => Perform(() => InvokeWithItem(open, SelectedItem)));
-                AddButton(buttons, "New", () => Perform(() => InvokeWithItem(open, null)));
+                // An open that takes a kind (a bank feed rule's) opens a row as its own kind and offers a New of each kind.
+                var kinds = open.GetParameters().Length == 3 ? Enum.GetValues(open.GetParameters()[1].ParameterType).Cast<object>().Distinct() : new object[] { null };
+                foreach (var kind in kinds)
+                {
+                    // A kind is named as first declared (the later names of its value are aliases).
+                    AddButton(buttons, kind == null ? "New" : "New " + SplitWords(kind.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).First(f => Equals(f.GetValue(null), kind)).Name), () => Perform(() => InvokeWithItem(open, null, kind)));
+                }
                 if (!isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
@@ -377,16 +413,14 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Action openRow = () => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); };
                 AddButton(buttons, "Open", () => Perform(openRow));
-                AddButton(buttons, "New", () => Perform(() => OpenRow(rowScreen.View, null, null)));
+                foreach (var (text, kind) in NewKinds.TryGetValue(ListBindingHelper.GetListItemType(list), out var kinds) ? kinds : new (string, object)[] { (null, null) })
+                {
+                    AddButton(buttons, text == null ? "New" : "New " + text, () => Perform(() => OpenRow(rowScreen.View, null, null, kind)));
+                }
                 if (!isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => Perform(openRow);
                 }
-            }
-            if (controller is UI.Controllers.Cards.ContactLogController contactLog && list != null)
-            {
-                // A new log is for the card chosen on the list's filter, which the log's screen is opened on.
-                AddButton(buttons, "New", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.ContactLog, new EntityInfo(null, null, EditMode.New, contactLog.ListFilter.Card?.Id), args => Perform(Relist))));
             }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
             {
@@ -444,10 +478,6 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The customer chosen opens on the slips to bill it.
                 AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem != null) controller.Context.Presenter.ShowUIView(UIViewType.InvoiceSummaryList, new EntityInfo(null, null, EditMode.None, SelectedItem)); }));
-            }
-            if (controller is UI.Controllers.Payroll.PayrollCategories.SuperannuationPayrollCategoryController)
-            {
-                AddButton(buttons, "Open", () => Perform(() => { if (SelectedItem is UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary row) controller.Context.Presenter.ShowUIView(UIViewType.SuperannuationPayrollCategoryDetail, SuperannuationCategory(row)); }));
             }
             if (controller is UI.Controllers.InventoryItems.InventoryItemController)
             {
@@ -673,15 +703,6 @@ namespace VALNEVIK.Huxley.App.Views
                     jobs.SaveChanges(jobs.DataList.Where(j => j.Checked).ToList());
                 });
             }
-        }
-
-        /// <summary>A superannuation category opens on the screen as its kind, with the contribution basis that screen reads first.</summary>
-        private static EntityInfo SuperannuationCategory(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary row)
-        {
-            var kind = row.Type == API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax ? typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionBeforeTaxPayrollCategory)
-                : row.Type == API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax ? typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationDeductionAfterTaxPayrollCategory)
-                : typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationExpensePayrollCategory);
-            return new EntityInfo(kind, row.Id, EditMode.Edit, row.ContributionBasis);
         }
 
         /// <summary>The feed line chosen is approved: matched to the transaction it was matched with, or, proposed by a rule, turned into the rule's transaction.</summary>
@@ -1182,14 +1203,17 @@ namespace VALNEVIK.Huxley.App.Views
         private static bool TakesItem(MethodInfo method, Type itemType)
         {
             var parameters = method.GetParameters();
-            return parameters.Length >= 1 && parameters.Length <= 2 && parameters[0].ParameterType.IsAssignableFrom(itemType)
-                && (parameters.Length == 1 || parameters[1].ParameterType == typeof(BeginNotificationRefreshMethod));
+            return parameters.Length >= 1 && parameters.Length <= 3 && parameters[0].ParameterType.IsAssignableFrom(itemType)
+                && (parameters.Length == 1 || parameters.Last().ParameterType == typeof(BeginNotificationRefreshMethod)) && (parameters.Length < 3 || parameters[1].ParameterType.IsEnum);
         }
 
-        private void InvokeWithItem(MethodInfo method, object item)
+        /// <summary>Calls the controller's method on the row (or on none, for a new record), with the row's kind or the kind chosen where it takes one, and a refresh of the list.</summary>
+        private void InvokeWithItem(MethodInfo method, object item, object kind = null)
         {
-            BeginNotificationRefreshMethod refresh = args => { Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true }); RefreshData(); };
-            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : new[] { item, refresh });
+            BeginNotificationRefreshMethod refresh = args => Perform(Relist);
+            var kindType = method.GetParameters().Length == 3 ? method.GetParameters()[1].ParameterType : null;
+            kind = item == null || kindType == null ? kind : item.GetType().GetProperties().First(p => p.PropertyType == kindType).GetValue(item);
+            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh });
             RefreshData();
         }
 
@@ -1260,19 +1284,16 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// Opens the list's row on its record screen to change it (a register's row as the record of its kind), or
-        /// a new record for no row; once that is recorded, the list lists anew.
+        /// a new record (of the kind chosen) for no row, with what the list's filter gives; once that is recorded, the list lists anew.
         /// </summary>
-        private void OpenRow(UIViewType viewType, IUIObject row, Func<IUIObject, object[]> parameters)
+        private void OpenRow(UIViewType viewType, IUIObject row, Func<IUIObject, object[]> parameters, object newKind = null)
         {
-            var kind = row?.GetType().GetProperty("Type")?.GetValue(row);
+            var kind = row == null ? newKind : row.GetType().GetProperty("Type")?.GetValue(row);
             var id = row?.GetIdentity() ?? row?.BusinessObject.GetType().GetProperty("Id")?.GetValue(row.BusinessObject);
-            var entityInfo = row == null ? new EntityInfo(EditMode.New) : new EntityInfo(kind != null && RowKinds.TryGetValue(kind, out var entityType) ? entityType : null, id, EditMode.Edit, parameters?.Invoke(row));
-            Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(() =>
-            {
-                Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
-                _grid.DataSource = ReadProperty("DataList") ?? _grid.DataSource;
-                RefreshData();
-            }));
+            var entityType = kind != null && RowKinds.TryGetValue(kind, out var kindType) ? kindType : null;
+            var fromList = ListParameters.TryGetValue(Controller.GetType(), out var listParameters) ? listParameters(Controller) : null;
+            var entityInfo = row == null ? new EntityInfo(entityType, null, EditMode.New, fromList) : new EntityInfo(entityType, id, EditMode.Edit, parameters?.Invoke(row) ?? fromList);
+            Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(Relist));
         }
 
         /// <summary>The rows of a settings list are recorded together, and the screen closes once they are.</summary>

@@ -49,7 +49,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Waits until the list's first loading (in the background) is done.</summary>
-        private static void Loaded(GenericView list)
+        internal static void Loaded(GenericView list)
         {
             var done = false;
             list.Controller.GetType().GetEvent("OnDataListLoadCompleted").AddEventHandler(list.Controller, (EventHandler)((sender, e) => done = true));

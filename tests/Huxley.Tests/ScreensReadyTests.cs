@@ -50,7 +50,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The Contact Log from the Command Centre's Card File tab, on the card chosen on its filter.</summary>
-        private static GenericView ContactLogOf(OpenCompanyFile file, string card)
+        internal static GenericView ContactLogOf(OpenCompanyFile file, string card)
         {
             file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, CommandCentreTabType.CardFile, new DateTimeProvider(), new ReportFactoryWrapper(), new BrowserUtility()));
             View(file, UIViewType.CommandCentre).Controls.Find("ContactLog", true).OfType<Button>().Single().PerformClick();
