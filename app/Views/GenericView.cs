@@ -150,6 +150,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.TaxCodes.UITaxCodeSummary), (UIViewType.TaxCode, null) },
             { typeof(UI.Model.Facades.TimeBilling.UIActivitySummary), (UIViewType.Activity, null) },
             { typeof(UI.Model.Facades.Cards.UIContactLog), (UIViewType.ContactLog, null) },
+            { typeof(UI.Model.Facades.CustomLists.UICustomListValue), (UIViewType.CustomListsValue, null) },
             { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIDeductionPayrollCategorySummary), (UIViewType.DeductionPayrollCategoryDetail, null) },
             { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIEntitlementPayrollCategorySummary), (UIViewType.EntitlementDetail, null) },
             { typeof(UI.Model.Facades.Payroll.PayrollCategories.UIExpensePayrollCategorySummary), (UIViewType.ExpensePayrollCategoryDetail, null) },
@@ -171,10 +172,11 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary), new (string, object)[] { ("Superannuation Expense", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationExpense), ("Superannuation Deduction Before Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax), ("Superannuation Deduction After Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax) } },
         };
 
-        /// <summary>The parameters a list's filter gives the record screens of its rows (Open and New): the card chosen on the contact log's and the activity log's filters.</summary>
+        /// <summary>The parameters a list's filter gives the record screens of its rows (Open and New): the card chosen on the contact log's and the activity log's filters, the custom list whose values are listed.</summary>
         private static readonly Dictionary<Type, Func<IController, object[]>> ListParameters = new Dictionary<Type, Func<IController, object[]>>
         {
             { typeof(UI.Controllers.Cards.ContactLogController), list => new object[] { ((UI.Controllers.Cards.ContactLogController)list).ListFilter.Card?.Id } },
+            { typeof(UI.Controllers.CustomLists.CustomListsValueController), list => new object[] { ((UI.Controllers.CustomLists.CustomListsValueController)list).FilterCustomList?.Id } },
             { typeof(UI.Controllers.TimeBilling.ActivityLogController), list => new object[] { ((UI.Controllers.TimeBilling.ActivityLogController)list).ActivityLogSummaryFilter.ProviderCardId } },
         };
 
@@ -1165,6 +1167,16 @@ namespace VALNEVIK.Huxley.App.Views
                     panel.Controls.Add(group);
                 }
             }
+            foreach (var (record, byKind) in reload ? RecordsByKind() : Enumerable.Empty<(PropertyInfo, MethodInfo)>())
+            {
+                // A list of the values of one record the controller offers by kind (the custom list whose values are listed): the kind chosen, then its record.
+                var kinds = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 150 };
+                kinds.Items.AddRange(Enum.GetValues(byKind.GetParameters()[0].ParameterType).Cast<object>().Distinct().ToArray());
+                var records = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200 };
+                kinds.SelectedIndexChanged += (sender, e) => Perform(() => { records.Items.Clear(); records.Items.AddRange(((IEnumerable)byKind.Invoke(Controller, new[] { kinds.SelectedItem })).Cast<IUIObject>().Select(r => (object)new Choice(r)).ToArray()); });
+                records.SelectedIndexChanged += (sender, e) => Perform(() => { record.SetValue(Controller, ((Choice)records.SelectedItem).Row); changed(); });
+                panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(record.Name), AutoSize = true, Anchor = AnchorStyles.Left }, kinds, records });
+            }
             foreach (var filter in filters)
             {
                 var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
@@ -1179,6 +1191,14 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.Add(choice);
             }
             return panel;
+        }
+
+        /// <summary>The records a list's controller is set to (a settable facade of its own) and the method that offers them by kind.</summary>
+        private IEnumerable<(PropertyInfo, MethodInfo)> RecordsByKind()
+        {
+            return from record in ControllerProperties().Where(p => typeof(IUIObject).IsAssignableFrom(p.PropertyType))
+                   from byKind in Controller.GetType().GetMethods().Where(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum && typeof(IEnumerable<>).MakeGenericType(record.PropertyType).IsAssignableFrom(m.ReturnType)).Take(1)
+                   select (record, byKind);
         }
 
         private static string SplitWords(string name)

@@ -339,7 +339,7 @@ namespace Huxley.Tests
                 Assert.Contains(currencies.DataList, c => c.BusinessObject.Code == "NZD");
                 using (var values = OpenScreen<CustomListsValueController>(file, new EntityInfo(null, null, EditMode.New, 1, "North")))
                 {
-                    values.FilterCustomList = values.GetCustomListsByType(CustomListType.Customer).Single();
+                    values.FilterCustomList = values.GetCustomListsByType(CustomListType.Customer).Single(l => l.Name == "Region");
                     Assert.Equal(new[] { "North" }, values.DataList.Select(v => v.Name));
                     Assert.ThrowsAny<Exception>(() => values.SaveChanges(new[] { values.DataRecord }));
                 }

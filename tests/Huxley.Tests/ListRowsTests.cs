@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.CustomLists;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
@@ -75,6 +76,29 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal("Salary Sacrifice Super", file.Context().CreateService<IIntSuperannuationDeductionBeforeTaxPayrollCategoryService>().GetAllItems().Single().Name);
+            }
+        }
+
+        [Fact]
+        public void The_custom_list_chosen_adds_a_value_and_changes_it()
+        {
+            using (var file = Start())
+            {
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsValue);
+                var choices = list.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<ComboBox>()).ToList();
+                choices[0].SelectedItem = CustomListType.Supplier;
+                choices[1].SelectedIndex = 1;
+                Press(list, "New");
+                var value = file.Window.MdiChildren.OfType<GenericView>().Single(v => v.ViewType == UIViewType.CustomListsValue && v.DataRecord != null);
+                ((UICustomListValue)value.DataRecord).Name = "North";
+                Press(value, "Record");
+                value = Open(file, list, 0, UIViewType.CustomListsValue);
+                ((UICustomListValue)value.DataRecord).Name = "North Coast";
+                Press(value, "Record");
+
+                file.Reopen();
+                var lists = file.Context().CreateService<ICustomListService>();
+                Assert.Equal("North Coast", file.Context().CreateService<ICustomListValueService>().GetAllItems().Single(v => v.CustomListId == lists.GetCustomListByTypeIndex(CustomListType.Supplier, 1).Id).Value);
             }
         }
 

@@ -44,7 +44,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
             return new CustomListFieldsAndNamesContainer
             {
-                CustomLists = listTypes.SelectMany(type => Enumerable.Range(1, Slots).Select(index =>
+                CustomLists = listTypes.SelectMany(type => Enumerable.Range(0, Slots).Select(index =>
                     storedLists.FirstOrDefault(l => l.Type == type && l.Index == index) ?? NewList(lists.GetNewItem(), type, index))).ToList(),
                 CustomFields = ((CustomFieldType[])Enum.GetValues(typeof(CustomFieldType))).SelectMany(type => Enumerable.Range(1, Slots).Select(index =>
                     storedFields.FirstOrDefault(f => f.Type == type && f.Index == index) ?? NewField(fields.GetNewItem(), type, index))).ToList(),
@@ -106,7 +106,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             list.Type = type;
             list.Index = index;
-            list.Name = "Custom List #" + index;
+            list.Name = "Custom List #" + (index + 1);
             return list;
         }
 

@@ -11,8 +11,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
     /// The custom list values screen's context. It keeps one container until it is reset; the
-    /// custom lists are read once, the values again whenever they are gone through, so saved
-    /// values show on the next reload.
+    /// custom lists (the three of each kind, as the custom list service keeps them) are read once,
+    /// the values again whenever they are gone through, so saved values show on the next reload.
     /// </summary>
     public class CustomListsValueContext : UIContext, IUIContainerContext
     {
@@ -26,7 +26,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             return _container ?? (_container = new CustomListValueContainer
             {
-                CustomList = Database.Table<Data.CustomList>().Select(Database.Copy).ToList(),
+                CustomList = new[] { CustomListType.Customer, CustomListType.Supplier, CustomListType.Employee, CustomListType.Personal, CustomListType.Item }.SelectMany(CreateService<ICustomListService>(false).GetCustomListByType).ToList(),
                 CustomListValue = StoredValues()
             });
         }
