@@ -130,7 +130,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The grid shows the controller's list as it is now: anew where the controller made another.</summary>
         private void ShowList()
         {
-            var list = ViewControllerRows(Controller) ?? ReadProperty("DataList");
+            var list = ViewControllerRows(Controller) ?? ReadProperty(ShownLists.TryGetValue(Controller.GetType(), out var shown) ? shown.List : "DataList");
             if (list != null && _grid != null && !ReferenceEquals(list, _grid.DataSource))
             {
                 _grid.DataSource = list;

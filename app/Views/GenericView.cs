@@ -130,10 +130,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
-        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts and the setup assistant's accounts.</summary>
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
         {
-            UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+            UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
         };
 
         /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
@@ -249,7 +249,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (list != null)
             {
-                _grid = CreateGrid(list);
+                _grid = SettingsLists.Contains(viewType) ? CreateSettingsGrid(list) : CreateGrid(list);
                 if (isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => ChooseItem();
@@ -508,6 +508,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _grid = ShowDeposits(deposit, receipt);
             }
+            if (controller is UI.Controllers.Banking.PrepareElectronicPaymentsController payments && DataRecord is UI.Model.Facades.Events.UICashPaymentEvent payment && payment.IsNew && !IsReadOnly)
+            {
+                _grid = ShowElectronicPayments(payments, payment);
+            }
             if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
             {
                 AddButton(buttons, "Approve", () => Perform(() => ApproveFeedLine(feeds)));
@@ -554,7 +558,14 @@ namespace VALNEVIK.Huxley.App.Views
             FormClosed += (sender, e) => Perform(reconcile.UpdateJournalLinesClearStatus);
             AddButton(buttons, "Calculate", () => Perform(() => { reconcile.CalculateReconcileAccountHeader(false, header.NewStatementBalance); RefreshData(); }));
             AddButton(buttons, "Reconcile", () => Perform(() => { reconcile.Reconcile(header.BankStatementDate.Value); RefreshReconcile(); }));
-            AddButton(buttons, "Undo Reconciliation", () => Perform(() => { reconcile.UndoReconciliation(header.Account); RefreshReconcile(); }));
+            AddButton(buttons, "Undo Reconciliation", () => Perform(() =>
+            {
+                // The lines taken back are listed anew unticked, and kept uncleared, by the controller's refresh that unticks all.
+                reconcile.UndoReconciliation(header.Account);
+                reconcile.ResetContainer();
+                reconcile.DataListRefresh(true, header.Account, header.BankStatementDate, null);
+                RefreshReconcile();
+            }));
             AddButton(buttons, "Bank Adjustments", () => Perform(() => ShowThenRefresh(UIViewType.BankingAndDepositAdjustment, new EntityInfo(new object[] { UIViewType.Reconcile, header }))));
             AddButton(buttons, "Get Statement", () => Perform(() =>
             {
@@ -842,7 +853,14 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Controls.Add(buttons);
             }
-            foreach (var property in ListBindingHelper.GetListItemType(lines).GetProperties().Where(p => p.GetSetMethod() != null && IsModelProperty(p)))
+            AddChoiceColumns(grid, ListBindingHelper.GetListItemType(lines));
+            return grid;
+        }
+
+        /// <summary>Each lookup-typed column of the rows (an account, tax code, job or item) a drop-down of the lookup's rows.</summary>
+        private void AddChoiceColumns(DataGridView grid, Type rowsType)
+        {
+            foreach (var property in rowsType.GetProperties().Where(p => p.GetSetMethod() != null && IsModelProperty(p)))
             {
                 var rowType = LookupRowType(property);
                 if (rowType != null && LookupFor(rowType) != null)
@@ -850,7 +868,6 @@ namespace VALNEVIK.Huxley.App.Views
                     AddChoiceColumn(grid, property, LookupFor(rowType));
                 }
             }
-            return grid;
         }
 
         /// <summary>A record that lists its lines afresh (a payment's bills, once its supplier is chosen) shows the new list.</summary>
@@ -862,15 +879,15 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id without a facade beside it (AccountId), the rows of the lookup of records of that name.</summary>
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId, AccountID) without a settable facade beside it, the rows of the lookup of records of that name.</summary>
         private static Type LookupRowType(PropertyInfo property)
         {
             if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
             {
                 return property.PropertyType;
             }
-            var name = Regex.Replace(property.Name, "Id$", "");
-            var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name);
+            var name = Regex.Replace(property.Name, "I[dD]$", "");
+            var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name || p.GetSetMethod() == null);
             return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
         }
 
@@ -889,7 +906,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 foreach (DataGridViewColumn own in grid.Columns)
                 {
-                    own.Visible &= own.DataPropertyName != property.Name;
+                    // The id's own column, and the facade beside it that the choice shows, give way to the choice.
+                    own.Visible &= own.DataPropertyName != property.Name && own.DataPropertyName != Regex.Replace(property.Name, "I[dD]$", "");
                 }
                 foreach (var row in grid.Rows.Cast<DataGridViewRow>().Where(r => r.DataBoundItem != null))
                 {
@@ -949,10 +967,10 @@ namespace VALNEVIK.Huxley.App.Views
                     field = picker;
                     boundProperty = "Value";
                 }
-                else if (typeof(IUIObject).IsAssignableFrom(type) && property.GetSetMethod() != null && LookupFor(type) != null)
+                else if (property.GetSetMethod() != null && LookupRowType(property) is Type rowType && LookupFor(rowType) != null)
                 {
                     panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
-                    panel.Controls.Add(CreateChoice(record, property, LookupFor(type)));
+                    panel.Controls.Add(CreateChoice(record, property, LookupFor(rowType)));
                     continue;
                 }
                 else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
@@ -1058,14 +1076,14 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// A drop-down of the rows the lookup offers, showing the record's value; a choice sets the
-        /// property to the row, or to the record the row stands for when the property is of the record's facade.
+        /// property to the row, or to the record the row stands for when the property is of the record's facade, or to its id.
         /// </summary>
         private Control CreateChoice(object record, PropertyInfo property, IBaseLookupController lookup)
         {
             var rows = ((IEnumerable)lookup.DataList).Cast<IUIObject>().ToList();
             var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300, Enabled = !IsReadOnly };
             choice.Items.AddRange(rows.Select(r => (object)new Choice(r)).ToArray());
-            Func<int?> chosen = () => (property.GetValue(record) as IUIObject)?.GetIdentity();
+            Func<int?> chosen = () => property.GetValue(record) as int? ?? (property.GetValue(record) as IUIObject)?.GetIdentity();
             Action show = () => choice.SelectedIndex = rows.FindIndex(r => r.GetIdentity() == chosen());
             show();
             if (record is System.ComponentModel.INotifyPropertyChanged notifying)
@@ -1077,7 +1095,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var row = (choice.SelectedItem as Choice)?.Row;
                 if (row != null && row.GetIdentity() != chosen())
                 {
-                    Perform(() => property.SetValue(record, ValueOf(row, property.PropertyType)));
+                    Perform(() => property.SetValue(record, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)));
                 }
             };
             return choice;

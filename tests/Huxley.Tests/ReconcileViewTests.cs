@@ -72,7 +72,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Lines_ticked_on_the_reconcile_screen_are_reconciled_at_the_statement_date_and_undone_by_its_buttons()
+        public void Lines_ticked_on_the_reconcile_screen_are_reconciled_at_the_statement_date_and_undone_uncleared_by_its_buttons()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -100,8 +100,11 @@ namespace Huxley.Tests
 
                 Press(view, "Undo Reconciliation");
                 Assert.Null(Reconcile(view).ReconcileAccountHeader.LastReconciledDate);
-                Assert.Equal(new[] { true, true }, Reconcile(view).DataList.Select(l => l.ClearedCheckState));
                 Assert.Equal(2, Grid(view).Rows.Count);
+
+                file.Reopen();
+                view = OpenReconcile(file, -55m);
+                Assert.Equal(new[] { false, false }, Reconcile(view).DataList.Select(l => l.ClearedCheckState));
             }
         }
 

@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.Data
         public int Id { get; set; }
         public bool IsNew => Id == 0;
         public string Name { get; set; }
+        public string Description { get; set; }
         public bool IsSystem { get; set; }
     }
 }

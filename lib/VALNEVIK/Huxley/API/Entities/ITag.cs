@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ITag : IAggregateRoot
     {
         string Name { get; set; }
+        /// <summary>What the company uses the letter for.</summary>
+        string Description { get; set; }
         /// <summary>Whether the tag is one of the letters every company file has.</summary>
         bool IsSystem { get; }
     }

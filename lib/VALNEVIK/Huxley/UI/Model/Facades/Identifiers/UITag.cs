@@ -3,6 +3,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Identifiers
 {
+    /// <summary>A contact identifier: its letter, and the description the company gives it.</summary>
     public class UITag : UIEntity<ITag>
     {
         public UITag()
@@ -11,6 +12,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Identifiers
 
         public UITag(ITag businessObject) : base(businessObject)
         {
+        }
+
+        public string Name => BusinessObject.Name;
+
+        public string Description
+        {
+            get { return BusinessObject.Description; }
+            set { BusinessObject.Description = value; OnPropertyChanged(nameof(Description)); }
         }
     }
 }

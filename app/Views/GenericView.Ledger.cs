@@ -1,0 +1,96 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// What the ledger and banking screens' own views did: a linked accounts screen shows the settings it
+    /// records, each account chosen from the accounts; an electronic payment is made of the waiting payments ticked.
+    /// </summary>
+    public partial class GenericView
+    {
+        /// <summary>The rows a list screen's own view listed, once loaded, in place of its whole list, and the figure it showed over them: the setup assistant's accounts that take opening balances, and what they are out of balance by.</summary>
+        private static readonly Dictionary<Type, (string List, string Figure)> ShownLists = new Dictionary<Type, (string, string)>
+        {
+            { typeof(UI.Controllers.EasySetupAssistants.ESAAccountsController), ("OpeningList", "OpeningBalanceDiff") },
+        };
+
+        /// <summary>The figure over a shown list, worked out anew as its rows change.</summary>
+        private void AddListFigure(DataGridView grid)
+        {
+            if (ShownLists.TryGetValue(Controller.GetType(), out var shown))
+            {
+                var figure = new Label { Dock = DockStyle.Top, AutoSize = true };
+                System.Action show = () => figure.Text = SplitWords(shown.Figure) + ": " + ReadProperty(shown.Figure);
+                grid.DataSourceChanged += (sender, e) => Perform(show);
+                grid.CellValueChanged += (sender, e) => Perform(show);
+                Controls.Add(figure);
+            }
+        }
+
+        /// <summary>
+        /// The settings rows a screen shows: a linked accounts screen of the setup shows those its controller
+        /// records (SaveChangesFilterObjectsToSave), other settings screens all (or, once loaded, the rows their view listed);
+        /// an account is chosen in place of its id.
+        /// </summary>
+        private DataGridView CreateSettingsGrid(IList list)
+        {
+            var own = Controller.GetType().Namespace == typeof(UI.Controllers.Setup.LinkedAccountsController).Namespace
+                ? Controller.GetType().GetMethod("SaveChangesFilterObjectsToSave", BindingFlags.NonPublic | BindingFlags.Instance) : null;
+            var grid = CreateGrid(own == null ? list : ((IEnumerable)own.Invoke(Controller, new object[] { list.Cast<IUIObject>().ToList() })).Cast<object>().ToList());
+            AddChoiceColumns(grid, ListBindingHelper.GetListItemType(list));
+            AddListFigure(grid);
+            return grid;
+        }
+
+        /// <summary>
+        /// The payments waiting in the electronic clearing account, listed under the electronic payment (in place of its lines and their buttons)
+        /// to be ticked: a row ticked becomes a line of the payment as the controller makes it, a row unticked leaves it; the bank file is
+        /// written, once the payment is recorded, to the file named in the Bank File field.
+        /// </summary>
+        private DataGridView ShowElectronicPayments(UI.Controllers.Banking.PrepareElectronicPaymentsController payments, UI.Model.Facades.Events.UICashPaymentEvent payment)
+        {
+            payments.ViewController.UseWorker = false;
+            payments.ViewController.RefreshDataView();
+            var rows = payments.ViewController.DataView;
+            rows.ListChanged += (sender, e) =>
+            {
+                if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UIPrepareElectronicPaymentSummary.RemittanceCheckState) && rows[e.NewIndex] is UIPrepareElectronicPaymentSummary row && row.RemittanceCheckState == (row.LinkedLine == null))
+                {
+                    Perform(() =>
+                    {
+                        if (row.RemittanceCheckState)
+                        {
+                            row.LinkedLine = payments.GetNewElectronicPaymentLine(row);
+                            payment.Lines.Add(row.LinkedLine);
+                        }
+                        else
+                        {
+                            payment.Lines.Remove(row.LinkedLine);
+                            row.LinkedLine = null;
+                        }
+                        RefreshData();
+                    });
+                }
+            };
+            Controls.Remove(_grid);
+            Controls.Remove(Controls.OfType<FlowLayoutPanel>().FirstOrDefault(p => p.Controls.OfType<Button>().Any(b => b.Text == "Add Line")));
+            var bankFile = new TextBox { Width = 400 };
+            bankFile.TextChanged += (sender, e) => payments.BankFilePath = bankFile.Text.Length == 0 ? null : bankFile.Text;
+            var fields = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
+            fields.Controls.Add(new Label { Text = "Bank File", AutoSize = true, Anchor = AnchorStyles.Left });
+            fields.Controls.Add(bankFile);
+            Controls.Add(fields);
+            var grid = CreateGrid(rows);
+            grid.Dock = DockStyle.Bottom;
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            return grid;
+        }
+    }
+}
