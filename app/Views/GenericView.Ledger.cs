@@ -43,8 +43,14 @@ namespace VALNEVIK.Huxley.App.Views
         {
             var own = Controller.GetType().Namespace == typeof(UI.Controllers.Setup.LinkedAccountsController).Namespace
                 ? Controller.GetType().GetMethod("SaveChangesFilterObjectsToSave", BindingFlags.NonPublic | BindingFlags.Instance) : null;
-            var grid = CreateGrid(own == null ? list : ((IEnumerable)own.Invoke(Controller, new object[] { list.Cast<IUIObject>().ToList() })).Cast<object>().ToList());
-            AddChoiceColumns(grid, ListBindingHelper.GetListItemType(list));
+            var rowType = ListBindingHelper.GetListItemType(list);
+            var rows = own == null ? list : (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(rowType));
+            foreach (var row in own == null ? Enumerable.Empty<object>() : (IEnumerable<object>)own.Invoke(Controller, new object[] { list.Cast<IUIObject>().ToList() }))
+            {
+                rows.Add(row);
+            }
+            var grid = CreateGrid(rows);
+            AddChoiceColumns(grid, rowType);
             AddListFigure(grid);
             return grid;
         }

@@ -85,6 +85,7 @@ namespace Huxley.Tests
                     var rows = Rows(view).Cast<UIDefaultAccount>().ToList();
                     Assert.InRange(rows.Count, 4, 7);
                     var row = Grid(view).Rows.Cast<DataGridViewRow>().First(r => ((UIDefaultAccount)r.DataBoundItem).AccountId == null);
+                    Assert.True(row.Cells[nameof(UIDefaultAccount.SettingType)].Visible && !row.Cells[nameof(UIDefaultAccount.Account)].Visible);
                     Choose(row.Cells["AccountId"], "Office Supplies");
                     var type = ((UIDefaultAccount)row.DataBoundItem).SettingType;
                     Press(view, "Record");
