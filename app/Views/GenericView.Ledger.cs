@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (ShownLists.TryGetValue(Controller.GetType(), out var shown))
             {
                 var figure = new Label { Dock = DockStyle.Top, AutoSize = true };
-                System.Action show = () => figure.Text = SplitWords(shown.Figure) + ": " + ReadProperty(shown.Figure);
+                Action show = () => figure.Text = SplitWords(shown.Figure) + ": " + ReadProperty(shown.Figure);
                 grid.DataSourceChanged += (sender, e) => Perform(show);
                 grid.CellValueChanged += (sender, e) => Perform(show);
                 Controls.Add(figure);

@@ -142,10 +142,10 @@ namespace Huxley.Tests
 
                 file.Presenter.ShowUIView(UIViewType.FindTransactions, EntityInfo.Empty);
                 var find = View(file, UIViewType.FindTransactions);
-                var account = (ComboBox)Field(find, "Account ID");
-                account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().Contains("1110"));
                 ((DateTimePicker)Field(find, "From Date")).Value = new DateTime(2026, 3, 1);
                 ((DateTimePicker)Field(find, "To Date")).Value = new DateTime(2026, 3, 31);
+                var account = (ComboBox)Field(find, "Account ID");
+                account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().Contains("1110"));
                 Press(find, "Search");
 
                 WaitFor(() => Rows(find).Count > 0);
