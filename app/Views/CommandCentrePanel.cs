@@ -36,7 +36,7 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>The screens that enter a record open on a new one.</summary>
-        private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation" };
+        private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation", "TabPrepareElectronicPayments" };
 
         /// <summary>The screens the Command Centre opens through src's launcher of them (Process Payroll: its setup checks, or the pay run already open).</summary>
         private static readonly Dictionary<string, Action> Launchers = new Dictionary<string, Action>
