@@ -501,6 +501,7 @@ namespace VALNEVIK.Huxley.App
         private static readonly UIViewType[] NewRecordScreens =
         {
             UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
+            UIViewType.ActivitySlip, UIViewType.BankDeposit, UIViewType.PayrollLiabilities, UIViewType.PurchaseOrder, UIViewType.PurchaseReceiveItemsView, UIViewType.Purchases_EnterNewQuote, UIViewType.SaleOrderView, UIViewType.SaleQuoteView,
         };
 
         /// <summary>Screens of the company's one record (its details, preferences, settings and the setup assistant's pages, wizards over them) that open on it when nothing is chosen.</summary>
@@ -686,14 +687,14 @@ namespace VALNEVIK.Huxley.App
                     // The enter sales screen holds the quote, order or invoice screen that the sale asks for.
                     var saleView = SaleView(host, entityInfo);
                     controller.Dispose();
-                    return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
+                    return CreateView(saleView, NewOfKindChosen(entityInfo), refreshMethod, context, isDialog);
                 }
                 if (controller is UI.Controllers.Purchases.EnterPurchasesController purchasesHost)
                 {
                     // The enter purchases screen holds the quote, order or bill screen that the purchase asks for.
                     var purchaseView = PurchaseView(purchasesHost, entityInfo);
                     controller.Dispose();
-                    return CreateView(purchaseView, entityInfo, refreshMethod, context, isDialog);
+                    return CreateView(purchaseView, NewOfKindChosen(entityInfo), refreshMethod, context, isDialog);
                 }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
@@ -743,6 +744,12 @@ namespace VALNEVIK.Huxley.App
             return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
                 : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
                 : entityInfo;
+        }
+
+        /// <summary>A sale or purchase made of the kind chosen (the enter screen's Create mode, which only it reads) is a new record on the screen of that kind.</summary>
+        private static EntityInfo NewOfKindChosen(EntityInfo entityInfo)
+        {
+            return entityInfo?.Mode == EditMode.Create ? new EntityInfo(EditMode.New) : entityInfo;
         }
 
         private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)

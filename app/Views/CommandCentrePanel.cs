@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>The screens that enter a record open on a new one.</summary>
-        private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation" };
+        private static readonly string[] NewRecordScreens = { "SpendMoney", "ReceiveMoney", "TransferMoney", "RecordJournal", "SaleInvoice", "ReceivePayment", "PurchaseBill", "PayBill", "Activity", "Card", "InventoryAdjustment", "PaySuperannuation", "BankDeposit" };
 
         private readonly CommandCentreController _controller;
 

@@ -300,6 +300,10 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     Controls.Add(settings);
                 }
+                if (CreateKindChoice(viewType) is Control kind)
+                {
+                    Controls.Add(kind);
+                }
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
@@ -1266,7 +1270,9 @@ namespace VALNEVIK.Huxley.App.Views
         {
             var kind = row?.GetType().GetProperty("Type")?.GetValue(row);
             var id = row?.GetIdentity() ?? row?.BusinessObject.GetType().GetProperty("Id")?.GetValue(row.BusinessObject);
-            var entityInfo = row == null ? new EntityInfo(EditMode.New) : new EntityInfo(kind != null && RowKinds.TryGetValue(kind, out var entityType) ? entityType : null, id, EditMode.Edit, parameters?.Invoke(row));
+            var entityInfo = row == null ? null : new EntityInfo(kind != null && RowKinds.TryGetValue(kind, out var entityType) ? entityType : null, id, EditMode.Edit, parameters?.Invoke(row));
+            // A new record is of the kind chosen on the list.
+            (viewType, entityInfo) = row == null ? NewOfKind(viewType, ListKinds.TryGetValue(Controller.GetType(), out var listKind) ? listKind(this) : null) : (viewType, entityInfo);
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(() =>
             {
                 Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });

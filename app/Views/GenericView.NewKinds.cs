@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
+using VALNEVIK.Huxley.UI.Controllers.Purchases;
+using VALNEVIK.Huxley.UI.Controllers.Sales;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// A new record of the kind chosen: a list's New makes one of the kind the list shows, and a new
+    /// record's Kind makes one of the kind picked, as src's screens read the kind (the enter sales and
+    /// purchases screens' form type in their Create mode, a card's type in its first parameter).
+    /// </summary>
+    public partial class GenericView
+    {
+        /// <summary>The kind each new sale, purchase or card screen makes, of the kinds src offers (GetSaleTypes that have a screen, GetEnterPurchasesFormTypeList, the card types).</summary>
+        private static readonly Dictionary<UIViewType, object[]> RecordKinds = new Dictionary<UIViewType, object[]>
+        {
+            { UIViewType.SaleQuoteView, new object[] { EnterSalesFormType.SaleQuote, EnterSalesFormType.SaleOrder, EnterSalesFormType.SaleInvoice } },
+            { UIViewType.SaleOrderView, new object[] { EnterSalesFormType.SaleOrder, EnterSalesFormType.SaleQuote, EnterSalesFormType.SaleInvoice } },
+            { UIViewType.SaleInvoiceView, new object[] { EnterSalesFormType.SaleInvoice, EnterSalesFormType.SaleQuote, EnterSalesFormType.SaleOrder } },
+            { UIViewType.Purchases_EnterNewQuote, new object[] { EnterPurchasesFormType.Quote, EnterPurchasesFormType.Order, EnterPurchasesFormType.ReceiveItem, EnterPurchasesFormType.Bill } },
+            { UIViewType.PurchaseOrder, new object[] { EnterPurchasesFormType.Order, EnterPurchasesFormType.Quote, EnterPurchasesFormType.ReceiveItem, EnterPurchasesFormType.Bill } },
+            { UIViewType.PurchaseReceiveItemsView, new object[] { EnterPurchasesFormType.ReceiveItem, EnterPurchasesFormType.Quote, EnterPurchasesFormType.Order, EnterPurchasesFormType.Bill } },
+            { UIViewType.PurchaseBillView, new object[] { EnterPurchasesFormType.Bill, EnterPurchasesFormType.Quote, EnterPurchasesFormType.Order, EnterPurchasesFormType.ReceiveItem } },
+            { UIViewType.Card, new object[] { CardType.Customer, CardType.Supplier, CardType.Employee, CardType.Personal } },
+        };
+
+        /// <summary>The card list's kinds (those its search tells apart, set through SetFilterType) and the card type a new card of each takes.</summary>
+        private static readonly Dictionary<CardSearchType, object> CardListKinds = new Dictionary<CardSearchType, object>
+        {
+            { CardSearchType.All, null }, { CardSearchType.Customer, CardType.Customer }, { CardSearchType.Supplier, CardType.Supplier }, { CardSearchType.Employee, CardType.Employee }, { CardSearchType.OtherContact, CardType.Personal },
+        };
+
+        /// <summary>The kind chosen on a list that its New makes: a register's kind of sale or purchase, the card list's card type.</summary>
+        private static readonly Dictionary<Type, Func<GenericView, object>> ListKinds = new Dictionary<Type, Func<GenericView, object>>
+        {
+            { typeof(SalesRegisterController), view => ((SalesRegisterController)view.Controller).ListType == SalesRegisterTypes.Quotes ? EnterSalesFormType.SaleQuote : ((SalesRegisterController)view.Controller).ListType == SalesRegisterTypes.Orders ? EnterSalesFormType.SaleOrder : EnterSalesFormType.SaleInvoice },
+            { typeof(PurchaseBillController), view => ((PurchaseBillController)view.Controller).ListType == PurchaseRegisterTypes.Quotes ? EnterPurchasesFormType.Quote : ((PurchaseBillController)view.Controller).ListType == PurchaseRegisterTypes.Orders ? EnterPurchasesFormType.Order : EnterPurchasesFormType.Bill },
+            { typeof(CardListController), view => view._cardKind },
+        };
+
+        private object _cardKind;
+
+        /// <summary>The screen and entity info of a new record of that kind: a sale or purchase through its enter screen in Create mode, a card of that type.</summary>
+        private static (UIViewType View, EntityInfo Info) NewOfKind(UIViewType viewType, object kind)
+        {
+            return kind is EnterSalesFormType ? (UIViewType.SaleInvoice, new EntityInfo(null, null, EditMode.Create, kind))
+                : kind is EnterPurchasesFormType ? (UIViewType.PurchaseBill, new EntityInfo(null, null, EditMode.Create, kind))
+                : (viewType, kind == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, null, EditMode.New, kind));
+        }
+
+        /// <summary>The card list's Kind, which lists the cards of that kind; and a new record's Kind, which makes a new one of the kind picked in its place.</summary>
+        private Control CreateKindChoice(UIViewType viewType)
+        {
+            var kinds = Controller is CardListController ? CardListKinds.Keys.Cast<object>().ToArray() : DataRecord != null && Controller.EntInfo?.Mode == EditMode.New && RecordKinds.TryGetValue(viewType, out var recordKinds) ? recordKinds : null;
+            if (kinds == null)
+            {
+                return null;
+            }
+            var current = Controller is CardDetailController card ? card.CurrentCardType : kinds[0];
+            var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = kinds.Contains(current) ? kinds : new[] { current }.Concat(kinds).ToArray() };
+            choice.BindingContext = new BindingContext();
+            choice.SelectedItem = current;
+            choice.SelectedIndexChanged += (sender, e) => Perform(() =>
+            {
+                if (Controller is CardListController cards)
+                {
+                    cards.SetFilterType((CardSearchType)choice.SelectedItem);
+                    _cardKind = CardListKinds[(CardSearchType)choice.SelectedItem];
+                    _grid.DataSource = ReadProperty("DataList") ?? _grid.DataSource;
+                    RefreshData();
+                    return;
+                }
+                var open = NewOfKind(viewType, choice.SelectedItem);
+                Controller.Context.Presenter.ShowUIView(open.View, open.Info, _refreshMethod);
+                ConfirmOnClose = false;
+                Close();
+            });
+            var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            panel.Controls.Add(new Label { Text = "Kind", AutoSize = true, Anchor = AnchorStyles.Left });
+            panel.Controls.Add(choice);
+            return panel;
+        }
+    }
+}
