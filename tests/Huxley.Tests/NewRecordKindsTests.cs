@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
@@ -51,7 +53,28 @@ namespace Huxley.Tests
             return View(file, viewType);
         }
 
-        private static T Stored<T>(OpenCompanyFile file) where T : class => ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<T>().Single();
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>The new sale or purchase of that screen for card C1, with a line of that amount on the first account of that type; recorded.</summary>
+        private static void Record(OpenCompanyFile file, UIViewType viewType, AccountType accountType, decimal amount)
+        {
+            var view = Loaded(file, viewType);
+            Choose(view, "Card", "C1  Harbour Cafe");
+            Press(view, "Add Line");
+            var line = view.Controls.OfType<DataGridView>().Single().Rows[0];
+            var account = Database(file).Table<Account>().First(a => a.AccountType == accountType && !a.IsHeader).Name;
+            line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(account));
+            line.Cells["Amount"].Value = amount;
+            Press(view, "Record");
+        }
+
+        private static OpenCompanyFile WithCard(CardType type)
+        {
+            var file = Start();
+            Database(file).Table<Card>().Add(new Card { Id = 1, Type = type, CardID = "C1", Name = "Harbour Cafe" });
+            Database(file).Save();
+            return file;
+        }
 
         [Fact]
         public void A_card_is_made_of_the_kind_chosen_on_the_card_list_or_picked_on_a_new_card()
@@ -77,29 +100,60 @@ namespace Huxley.Tests
         [Fact]
         public void A_new_sale_picked_as_an_order_is_recorded_as_one_and_the_registers_quotes_make_a_quote()
         {
-            using (var file = Start())
+            using (var file = WithCard(CardType.Customer))
             {
-                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
-                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
-                database.Save();
-                var income = database.Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader);
                 Click(file, "SaleInvoice");
-                Choose(Loaded(file, UIViewType.SaleInvoiceView), "Kind", "Order");
+                Choose(Loaded(file, UIViewType.SaleInvoiceView), "Kind", EnterSalesFormType.SaleOrder.ToString());
                 Assert.Null(View(file, UIViewType.SaleInvoiceView));
-                var order = Loaded(file, UIViewType.SaleOrderView);
-                Choose(order, "Card", "C1  Harbour Cafe");
-                Press(order, "Add Line");
-                var line = order.Controls.OfType<DataGridView>().Single().Rows[0];
-                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(income.Name));
-                line.Cells["Amount"].Value = 80m;
-                Press(order, "Record");
-
+                Record(file, UIViewType.SaleOrderView, AccountType.Revenue, 80m);
                 Click(file, "SalesRegister");
                 Choose(View(file, UIViewType.SalesRegister), "List Type", "Quotes");
                 Press(View(file, UIViewType.SalesRegister), "New");
                 Assert.Equal(EditMode.New, Loaded(file, UIViewType.SaleQuoteView).Controller.EntInfo.Mode);
+
                 file.Reopen();
-                Assert.Equal(80m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleOrder>().Single().Lines.Single().Amount);
+                Assert.Equal(80m, Database(file).Table<SaleOrder>().Single().Lines.Single().Amount);
+            }
+        }
+
+        [Fact]
+        public void The_purchase_registers_orders_make_an_order_and_a_new_bill_picked_as_received_items_opens_them()
+        {
+            using (var file = WithCard(CardType.Supplier))
+            {
+                Click(file, "PurchaseRegister");
+                Choose(View(file, UIViewType.PurchaseRegister), "List Type", "Orders");
+                Press(View(file, UIViewType.PurchaseRegister), "New");
+                Record(file, UIViewType.PurchaseOrder, AccountType.Expense, 45m);
+                Click(file, "PurchaseBill");
+                Choose(Loaded(file, UIViewType.PurchaseBillView), "Kind", EnterPurchasesFormType.ReceiveItem.ToString());
+                Assert.Equal(EditMode.New, Loaded(file, UIViewType.PurchaseReceiveItemsView).Controller.EntInfo.Mode);
+
+                file.Reopen();
+                Assert.Equal(45m, Database(file).Table<PurchaseOrder>().Single().Lines.Single().Amount);
+            }
+        }
+
+        [Fact]
+        public void The_bank_deposit_opens_on_a_new_deposit_from_the_command_centre_as_slips_and_pay_liabilities_do_from_the_screens_menu()
+        {
+            using (var file = Start())
+            {
+                var undeposited = LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1210");
+                var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Id;
+                file.Context().CreateService<IIntCashReceiptEventService>().InsertItem(new CashReceipt { AccountId = undeposited, ReceivedAmount = 100m, DateOccurred = DateTime.Today, Lines = { new CashReceiptLine { AccountId = income, Amount = 100m } } });
+                Click(file, "BankDeposit");
+                var deposit = Loaded(file, UIViewType.BankDeposit);
+                deposit.Controls.OfType<DataGridView>().First().Rows[0].Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+                Press(deposit, "Record");
+                foreach (var screen in new[] { UIViewType.ActivitySlip, UIViewType.PayrollLiabilities })
+                {
+                    Assert.Contains("Record", Buttons(ScreenReachTests.FromScreensMenu(file, screen)).Select(b => b.Text));
+                    Assert.Equal(EditMode.New, Loaded(file, screen).Controller.EntInfo.Mode);
+                }
+
+                file.Reopen();
+                Assert.Equal(100m, Database(file).Table<CashReceipt>().Single(r => r.AccountId != undeposited).ReceivedAmount);
             }
         }
     }
