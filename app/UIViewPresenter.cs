@@ -687,14 +687,14 @@ namespace VALNEVIK.Huxley.App
                     // The enter sales screen holds the quote, order or invoice screen that the sale asks for.
                     var saleView = SaleView(host, entityInfo);
                     controller.Dispose();
-                    return CreateView(saleView, NewOfKindChosen(entityInfo), refreshMethod, context, isDialog);
+                    return CreateView(saleView, entityInfo, refreshMethod, context, isDialog);
                 }
                 if (controller is UI.Controllers.Purchases.EnterPurchasesController purchasesHost)
                 {
                     // The enter purchases screen holds the quote, order or bill screen that the purchase asks for.
                     var purchaseView = PurchaseView(purchasesHost, entityInfo);
                     controller.Dispose();
-                    return CreateView(purchaseView, NewOfKindChosen(entityInfo), refreshMethod, context, isDialog);
+                    return CreateView(purchaseView, entityInfo, refreshMethod, context, isDialog);
                 }
                 if (controller is UI.Controllers.Setup.LoadTaxTablesController loadTaxTables)
                 {
@@ -744,12 +744,6 @@ namespace VALNEVIK.Huxley.App
             return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
                 : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
                 : entityInfo;
-        }
-
-        /// <summary>A sale or purchase made of the kind chosen (the enter screen's Create mode, which only it reads) is a new record on the screen of that kind.</summary>
-        private static EntityInfo NewOfKindChosen(EntityInfo entityInfo)
-        {
-            return entityInfo?.Mode == EditMode.Create ? new EntityInfo(EditMode.New) : entityInfo;
         }
 
         private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)

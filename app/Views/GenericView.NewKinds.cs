@@ -14,7 +14,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>
     /// A new record of the kind chosen: a list's New makes one of the kind the list shows, and a new
     /// record's Kind makes one of the kind picked, as src's screens read the kind (the enter sales and
-    /// purchases screens' form type in their Create mode, a card's type in its first parameter).
+    /// purchases screens' form type and a card's type, each in the first parameter of a new record).
     /// </summary>
     public partial class GenericView
     {
@@ -47,28 +47,32 @@ namespace VALNEVIK.Huxley.App.Views
 
         private object _cardKind;
 
-        /// <summary>The screen and entity info of a new record of that kind: a sale or purchase through its enter screen in Create mode, a card of that type.</summary>
+        /// <summary>The screen and entity info of a new record of that kind: a sale or purchase through its enter screen, which opens the screen of the form type given first; a card of the type given first.</summary>
         private static (UIViewType View, EntityInfo Info) NewOfKind(UIViewType viewType, object kind)
         {
-            return kind is EnterSalesFormType ? (UIViewType.SaleInvoice, new EntityInfo(null, null, EditMode.Create, kind))
-                : kind is EnterPurchasesFormType ? (UIViewType.PurchaseBill, new EntityInfo(null, null, EditMode.Create, kind))
-                : (viewType, kind == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, null, EditMode.New, kind));
+            var view = kind is EnterSalesFormType ? UIViewType.SaleInvoice : kind is EnterPurchasesFormType ? UIViewType.PurchaseBill : viewType;
+            return (view, kind == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, null, EditMode.New, kind));
         }
 
-        /// <summary>The card list's Kind, which lists the cards of that kind; and a new record's Kind, which makes a new one of the kind picked in its place.</summary>
+        /// <summary>The card list's Kind, which lists the cards of that kind; and the Kind of a plain new record (given nothing but its kind), which makes a new one of the kind picked in its place.</summary>
         private Control CreateKindChoice(UIViewType viewType)
         {
-            var kinds = Controller is CardListController ? CardListKinds.Keys.Cast<object>().ToArray() : DataRecord != null && Controller.EntInfo?.Mode == EditMode.New && RecordKinds.TryGetValue(viewType, out var recordKinds) ? recordKinds : null;
+            var kinds = Controller is CardListController ? CardListKinds.Keys.Cast<object>().ToArray() : DataRecord != null && Controller.EntInfo?.Mode == EditMode.New && !(Controller.EntInfo.Parameters?.Length > 1) && RecordKinds.TryGetValue(viewType, out var recordKinds) ? recordKinds : null;
             if (kinds == null)
             {
                 return null;
             }
-            var current = Controller is CardDetailController card ? card.CurrentCardType : kinds[0];
+            object current = Controller is CardDetailController card ? card.CurrentCardType : kinds[0];
             var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = kinds.Contains(current) ? kinds : new[] { current }.Concat(kinds).ToArray() };
             choice.BindingContext = new BindingContext();
             choice.SelectedItem = current;
             choice.SelectedIndexChanged += (sender, e) => Perform(() =>
             {
+                if (Equals(choice.SelectedItem, current))
+                {
+                    return;
+                }
+                current = choice.SelectedItem;
                 if (Controller is CardListController cards)
                 {
                     cards.SetFilterType((CardSearchType)choice.SelectedItem);

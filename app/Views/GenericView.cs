@@ -1264,15 +1264,17 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// Opens the list's row on its record screen to change it (a register's row as the record of its kind), or
-        /// a new record for no row; once that is recorded, the list lists anew.
+        /// a new record of the kind chosen on the list for no row; once that is recorded, the list lists anew.
         /// </summary>
         private void OpenRow(UIViewType viewType, IUIObject row, Func<IUIObject, object[]> parameters)
         {
             var kind = row?.GetType().GetProperty("Type")?.GetValue(row);
             var id = row?.GetIdentity() ?? row?.BusinessObject.GetType().GetProperty("Id")?.GetValue(row.BusinessObject);
             var entityInfo = row == null ? null : new EntityInfo(kind != null && RowKinds.TryGetValue(kind, out var entityType) ? entityType : null, id, EditMode.Edit, parameters?.Invoke(row));
-            // A new record is of the kind chosen on the list.
-            (viewType, entityInfo) = row == null ? NewOfKind(viewType, ListKinds.TryGetValue(Controller.GetType(), out var listKind) ? listKind(this) : null) : (viewType, entityInfo);
+            if (row == null)
+            {
+                (viewType, entityInfo) = NewOfKind(viewType, ListKinds.TryGetValue(Controller.GetType(), out var listKind) ? listKind(this) : null);
+            }
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(() =>
             {
                 Controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(Controller, new object[] { true });
