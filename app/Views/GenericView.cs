@@ -338,6 +338,10 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     Controls.Add(settings);
                 }
+                if (CreateKindChoice(viewType) is Control kind)
+                {
+                    Controls.Add(kind);
+                }
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true };
@@ -1361,7 +1365,7 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// Opens the list's row on its record screen to change it (a register's row as the record of its kind), or
-        /// a new record (of the kind chosen) for no row, with what the list's filter gives; once that is recorded, the list lists anew.
+        /// a new record of the kind chosen on the list for no row, with what the list's filter gives; once that is recorded, the list lists anew.
         /// </summary>
         private void OpenRow(UIViewType viewType, IUIObject row, Func<IUIObject, object[]> parameters, object newKind = null)
         {
@@ -1370,6 +1374,10 @@ namespace VALNEVIK.Huxley.App.Views
             var entityType = kind != null && RowKinds.TryGetValue(kind, out var kindType) ? kindType : null;
             var fromList = ListParameters.TryGetValue(Controller.GetType(), out var listParameters) ? listParameters(Controller) : null;
             var entityInfo = row == null ? new EntityInfo(entityType, null, EditMode.New, fromList) : new EntityInfo(entityType, id, EditMode.Edit, parameters?.Invoke(row) ?? fromList);
+            if (row == null && ListKinds.TryGetValue(Controller.GetType(), out var listKind))
+            {
+                (viewType, entityInfo) = NewOfKind(viewType, listKind(this));
+            }
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo, args => Perform(Relist));
         }
 
