@@ -507,7 +507,7 @@ namespace VALNEVIK.Huxley.App
         private static readonly UIViewType[] NewRecordScreens =
         {
             UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
-            UIViewType.ActivitySlip, UIViewType.BankDeposit, UIViewType.PayrollLiabilities, UIViewType.PurchaseOrder, UIViewType.PurchaseReceiveItemsView, UIViewType.Purchases_EnterNewQuote, UIViewType.SaleOrderView, UIViewType.SaleQuoteView,
+            UIViewType.ActivitySlip, UIViewType.BankDeposit, UIViewType.PayrollLiabilities, UIViewType.PurchaseOrder, UIViewType.PurchaseReceiveItemsView, UIViewType.Purchases_EnterNewQuote, UIViewType.SaleOrderView, UIViewType.SaleQuoteView, UIViewType.TabPrepareElectronicPayments,
         };
 
         /// <summary>Screens of the company's one record (its details, preferences, payroll settings and the setup assistant's pages, wizards over them; the steps of its one pay run) that open on it when nothing is chosen.</summary>
