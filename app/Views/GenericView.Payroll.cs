@@ -19,7 +19,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>
     /// What the payroll screens' own views did to reach their parts: an employee's card opens its
     /// payroll details and onboarding; the payroll details add a line of the category chosen; a
-    /// payroll category opens the employees linked to it, a deduction its exemptions.
+    /// payroll category opens the employees linked to it, a deduction its exemptions; the payroll details
+    /// open the employee's termination details.
     /// </summary>
     public partial class GenericView
     {
@@ -58,6 +59,37 @@ namespace VALNEVIK.Huxley.App.Views
             if (Controller is UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController details && DataRecord is UIEmployeePayrollDetails record && !IsReadOnly)
             {
                 AddCategoryLine(details, record);
+                AddButton(buttons, "Termination Details", () => Perform(() => ShowTerminationDetails(record)));
+            }
+            if (Controller is UI.Controllers.Cards.EmployeePayroll.TerminationDetailsController && DataRecord != null && !IsReadOnly)
+            {
+                // The termination details only hold their record: OK keeps the changes, Close drops them.
+                ConfirmOnClose = false;
+                AddButton(buttons, "OK", () => { Answer(DataRecord); Close(); });
+            }
+        }
+
+        /// <summary>
+        /// The employee's termination details (stored, or new) open on their screen; closed by OK, they are stored and
+        /// the payroll details link them, or link none when the employee is not terminated.
+        /// </summary>
+        private void ShowTerminationDetails(UIEmployeePayrollDetails record)
+        {
+            var payroll = (Data.EmployeePayrollDetails)record.BusinessObject;
+            var service = Controller.Context.CreateService<API.Services.Core.IBusinessObjectService<ITerminationDetails>>(false);
+            var handed = new UITerminationDetails(payroll.TerminationDetailsId is int id ? service.GetItemById(id) ?? service.GetNewItem() : service.GetNewItem());
+            Controller.Context.Presenter.ShowUIView(UIViewType.TerminationDetails, new EntityInfo(null, null, EditMode.None, handed));
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == UIViewType.TerminationDetails);
+            if (view != null)
+            {
+                view.FormClosed += (sender, e) => Perform(() =>
+                {
+                    if (view.DialogResult == DialogResult.OK)
+                    {
+                        payroll.TerminationDetailsId = handed.TerminationMethod == EmployeeTerminationMethod.NotTerminated ? (int?)null
+                            : (handed.IsNew ? service.InsertItem(handed.BusinessObject) : service.UpdateItem(handed.BusinessObject)).Id;
+                    }
+                });
             }
         }
 

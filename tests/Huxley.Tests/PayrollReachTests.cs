@@ -226,6 +226,29 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void An_employees_termination_details_kept_from_the_payroll_details_are_linked_to_them()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                WithKim(file, true);
+                Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
+                var details = View(file, UIViewType.EmployeePayrollDetails);
+                Press(details, "Termination Details");
+                var termination = View(file, UIViewType.TerminationDetails);
+                var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UITerminationDetails)termination.DataRecord;
+                record.TerminationDate = PayRunTests.Payday;
+                record.TerminationMethod = EmployeeTerminationMethod.Resigned;
+                Press(termination, "OK");
+                Press(details, "Record");
+
+                file.Reopen();
+                var id = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).TerminationDetailsId;
+                var stored = Database(file).Table<TerminationDetails>().Single(t => t.Id == id);
+                Assert.Equal(new object[] { PayRunTests.Payday, EmployeeTerminationMethod.Resigned }, new object[] { stored.TerminationDate, stored.TerminationMethod });
+            }
+        }
+
         /// <summary>Answers each question as the test needs and keeps what it was asked.</summary>
         internal sealed class Answers : IMessageBoxAlert
         {
