@@ -31,9 +31,16 @@ namespace Huxley.Tests
 {
     public class PayRunTests
     {
-        /// <summary>Answers Yes to every question and keeps what it was asked.</summary>
+        /// <summary>Answers Yes to every question, or as the test needs, and keeps what it was asked.</summary>
         internal sealed class AnsweringAlert : IMessageBoxAlert
         {
+            private readonly Func<string, DialogResult> _answer;
+
+            public AnsweringAlert(Func<string, DialogResult> answer = null)
+            {
+                _answer = answer;
+            }
+
             public List<string> Messages { get; } = new List<string>();
 
             public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
@@ -51,7 +58,7 @@ namespace Huxley.Tests
             private DialogResult Answer(string message)
             {
                 Messages.Add(message);
-                return DialogResult.Yes;
+                return _answer?.Invoke(message ?? "") ?? DialogResult.Yes;
             }
         }
 

@@ -27,9 +27,9 @@ namespace Huxley.Tests
         private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
 
         /// <summary>Process Payroll pressed on the Command Centre's payroll tab; the question to update the super rates is answered No (keep them).</summary>
-        private static Answers ProcessPayroll(OpenCompanyFile file)
+        private static PayRunTests.AnsweringAlert ProcessPayroll(OpenCompanyFile file)
         {
-            var alert = new Answers(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
+            var alert = new PayRunTests.AnsweringAlert(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
             file.Presenter.MessageBoxAlert = alert;
             file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
             Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ProcessPayroll").PerformClick();
@@ -115,7 +115,7 @@ namespace Huxley.Tests
             using (var file = new OpenCompanyFile())
             {
                 PayrollJobsTests.Setup(file);
-                var alert = new Answers(m => DialogResult.OK);
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
                 var week = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollTimesheet);
                 var grid = ViewFieldsTests.All(week).OfType<DataGridView>().Single();
@@ -246,37 +246,6 @@ namespace Huxley.Tests
                 var id = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).TerminationDetailsId;
                 var stored = Database(file).Table<TerminationDetails>().Single(t => t.Id == id);
                 Assert.Equal(new object[] { PayRunTests.Payday, EmployeeTerminationMethod.Resigned }, new object[] { stored.TerminationDate, stored.TerminationMethod });
-            }
-        }
-
-        /// <summary>Answers each question as the test needs and keeps what it was asked.</summary>
-        internal sealed class Answers : IMessageBoxAlert
-        {
-            private readonly Func<string, DialogResult> _answer;
-
-            public Answers(Func<string, DialogResult> answer)
-            {
-                _answer = answer;
-            }
-
-            public List<string> Messages { get; } = new List<string>();
-
-            public DialogResult Show(MessageBoxAlertType messageType = MessageBoxAlertType.Information, string message = null, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK, string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Answer(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Answer(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons, string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Answer(message);
-
-            public DialogResult ShowErrorMessage(string message) => Answer(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Answer(message);
-
-            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Answer(message);
-
-            private DialogResult Answer(string message)
-            {
-                Messages.Add(message);
-                return _answer(message ?? "");
             }
         }
     }
