@@ -510,6 +510,102 @@ namespace VALNEVIK.Huxley.App
             UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering, UIViewType.SendToAccountant,
         };
 
+        /// <summary>Screens that open only on what the screen opening them passes, with what each needs and where from; the Screens menu does not offer them.</summary>
+        public static readonly IReadOnlyDictionary<UIViewType, string> OpenedFromParent = new Dictionary<UIViewType, string>
+        {
+            { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
+            { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
+            { UIViewType.BuildItemRecap, "the transaction to recap, from its screen" },
+            { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
+            { UIViewType.ChooseSchedulePayments, "the kind of schedule chosen, from an online file's invoice" },
+            { UIViewType.CreateCopyCashPayment, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyCashReceipt, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyGeneralAccounting, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyPurchase, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyPurchaseOrder, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyPurchaseQuote, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopySale, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopySaleOrder, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopySaleQuote, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreateCopyTransferMoney, "the recurring transaction to copy, from the recurring transactions list" },
+            { UIViewType.CreditTerms, "the sale's or purchase's credit terms, from its screen" },
+            { UIViewType.CustomerReimburse, "the customer's card id, from the sale that reimburses its expenses" },
+            { UIViewType.DepositSchedule, "the invoice's total, dates and schedules, from an online file's invoice" },
+            { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
+            { UIViewType.DuplicateFileName, "the proposed company file name, from the check-out" },
+            { UIViewType.Email, "the form, card and saved sale to e-mail, from the sale or purchase screen" },
+            { UIViewType.EmployeeReviewAndComplete, "the employee card, its payroll details and the onboarding journey category" },
+            { UIViewType.EmployeeSelectPayCategories, "the employee and the pay run's categories, from the employee's pay" },
+            { UIViewType.HistoricalPurchaseRecap, "the transaction to recap, from its screen" },
+            { UIViewType.HistoricalSaleRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ImportBankFeedEducation, "the account and the file chosen on the import screen" },
+            { UIViewType.InProductMessaging, "the product message to show" },
+            { UIViewType.InventoryAdjustmentRecap, "the transaction to recap, from its screen" },
+            { UIViewType.InvoiceSummaryList, "the customer (its slip summary or id), as chosen on the time billing customers list" },
+            { UIViewType.JobReimburse, "the customer's card id, from the sale that reimburses its jobs" },
+            { UIViewType.JournalTransactions, "the transaction to recap, from the pay superannuation screen" },
+            { UIViewType.LeaveTrackingInfo, "the hourly line and the pay period, from the employee's pay" },
+            { UIViewType.LibraryBrowser, "what to do with the file chosen" },
+            { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
+            { UIViewType.NewCompanyFile, "the new file's settings, answered to the File menu" },
+            { UIViewType.OutlookSyncSettings, "the card type to synchronise, from the Outlook synchronisation warning" },
+            { UIViewType.OutlookSynchronisation, "the settings screen and the card type, from the Outlook synchronisation settings" },
+            { UIViewType.PayBillRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayEmployeeBankingDetails, "the recorded pay's split, net pay, employee and read-only flag, from the older pay employee screen" },
+            { UIViewType.PayEmployeeJobSelection, "the line of the recorded pay, from the older pay employee screen" },
+            { UIViewType.PayEmployeeLeaveTrackingInfo, "the recorded pay and its hourly line, from the older pay employee screen" },
+            { UIViewType.PayEmployeeRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayEmployeeTemplateProperties, "the employee's pay whose bank accounts are set, from the employee's pay" },
+            { UIViewType.PayEmployeeTemplateRecapTransaction, "the transaction to recap, from its screen" },
+            { UIViewType.PayLiabilitiesRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PayRefundRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PaySuperannuationRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PaymentDetails, "the payment details action" },
+            { UIViewType.PaymentOptions, "the payment options and template mode, from an invoice's online payments" },
+            { UIViewType.PaymentScheduleEdit, "the invoice's schedules, total and dates, from an online file's invoice" },
+            { UIViewType.PayrollJobAllocationForm, "the pay line whose jobs are allocated, from the employee's pay" },
+            { UIViewType.ProcessPayroll_PayEmployee, "the pay run, the employee's pay and the reference data (ProcessPayrollArgs), from the employees' pays of the pay run" },
+            { UIViewType.PurchaseEventRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PurchaseOrderRecap, "the transaction to recap, from its screen" },
+            { UIViewType.PurchaseOrderReceiveItemRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceivableAnalysis, "the card's id, from the card it analyses" },
+            { UIViewType.ReceiveMoneyRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceivePaymentRecap, "the transaction to recap, from its screen" },
+            { UIViewType.ReceiveRefundRecap, "the transaction to recap, from its screen" },
+            { UIViewType.RecordJournalRecap, "the transaction to recap, from its screen" },
+            { UIViewType.RecurringTransactionScheduleCashPaymentEvent, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleCashReceiptEvent, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleGeneralAccountingEvent, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleList, "the template type to list" },
+            { UIViewType.RecurringTransactionSchedulePurchaseEvent, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionSchedulePurchaseOrder, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionSchedulePurchaseQuote, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleSaleEvent, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleSaleOrder, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleSaleQuote, "the transaction to schedule, from its screen" },
+            { UIViewType.RecurringTransactionScheduleTransferMoney, "the transaction to schedule, from its screen" },
+            { UIViewType.SaleEventRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SaleOrderRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SettlePurchaseReturnRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SettleSaleReturnRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SpendMoneyRecap, "the transaction to recap, from its screen" },
+            { UIViewType.SplitPayments, "the part payments survey, from an invoice's online payments" },
+            { UIViewType.TaxInformation, "the transaction whose tax it shows, from its screen" },
+            { UIViewType.TransferMoneyRecap, "the transaction to recap, from its screen" },
+            { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },
+            { UIViewType.UpdateDownload, "the update on offer and its download manager, from the update check" },
+            { UIViewType.UpdateNotify, "the update on offer and the company file's update context, from the update check" },
+            { UIViewType.UploadFileToCloud, "the company file to upload, from the main window" },
+            { UIViewType.Welcome, "the recent files list and the application, from the main window" },
+        };
+
+        /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation).</summary>
+        private static readonly Dictionary<UIViewType, object[]> NothingChosenParameters = new Dictionary<UIViewType, object[]>
+        {
+            { UIViewType.OutlookSynchronisationWarning, new object[] { null, API.Entities.CardType.Customer } },
+        };
+
         private readonly Form _mainWindow;
         private readonly Func<UIViewPresenter, UIViewType, IUIContext> _contextFactory;
         private readonly List<Form> _views = new List<Form>();
@@ -742,6 +838,7 @@ namespace VALNEVIK.Huxley.App
             }
             return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
                 : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
+                : NothingChosenParameters.TryGetValue(viewType, out var parameters) ? new EntityInfo(null, null, EditMode.None, parameters)
                 : entityInfo;
         }
 

@@ -342,6 +342,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (Schedules.ContainsKey(type) && DataRecord != null && !IsReadOnly)
             {
                 AddButton(buttons, "Save as Recurring", () => Perform(SaveAsRecurring));
+                AddButton(buttons, "Use Recurring", () => Perform(UseRecurring));
             }
             if (controller is UI.Controllers.RecurringTransactions.RecurringTransactionsController)
             {
@@ -406,6 +407,11 @@ namespace VALNEVIK.Huxley.App.Views
                         controller.Context.Presenter.ShowUIView(UIViewType.OutlookSynchronisation, controller.EntInfo);
                     }
                 }));
+            }
+            if (controller is UI.Controllers.Integration.OutlookSync.OutlookSynchronisationWarningController outlookWarning)
+            {
+                // Past the warning, the synchronisation settings open for the kind of card the warning was opened for.
+                AddButton(buttons, "Continue", () => Perform(() => { var args = new ButtonClickedArgs(BaseFormButtons.Save); outlookWarning.OpenSyncView(args, controller.Context.Presenter); if (args.CloseForm) Close(); }));
             }
             if (controller is UI.Controllers.Integration.OutlookSync.OutlookSynchronisationController outlookSync)
             {
@@ -1354,6 +1360,17 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var schedule = Schedules[Controller.GetType()];
             Controller.Context.Presenter.ShowUIView(schedule.View, new EntityInfo(schedule.Entity, null, EditMode.New, null, DataRecord.BusinessObject, null));
+        }
+
+        /// <summary>A recurring transaction of the screen's kind (its template, by name), chosen on the schedule list, opens as a new transaction made from it.</summary>
+        private void UseRecurring()
+        {
+            var entity = Schedules[Controller.GetType()].Entity;
+            var chosen = Controller.Context.Presenter.ShowUIViewDialog(UIViewType.RecurringTransactionScheduleList, new EntityInfo(null, null, EditMode.None, entity.Assembly.GetType(entity.FullName + "Template"))) as IUIObject;
+            if (chosen?.BusinessObject is IScheduleList row)
+            {
+                UI.Controllers.Utils.BusinessEvents.BusinessEventsExtensionMethods.ShowUIViewForTemplate(Controller.Context.Presenter, row, _refreshMethod);
+            }
         }
 
         /// <summary>The recurring transaction chosen is copied on the copy screen of its kind; the list then shows the copy.</summary>

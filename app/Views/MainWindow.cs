@@ -56,7 +56,7 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");
-            foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => v != UIViewType.Welcome && v != UIViewType.LibraryBrowser && v != UIViewType.NewCompanyFile).OrderBy(v => v.ToString()))
+            foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => !UIViewPresenter.OpenedFromParent.ContainsKey(v)).OrderBy(v => v.ToString()))
             {
                 _screensMenu.DropDownItems.Add(viewType.ToString(), null, (s, e) => Presenter.ShowUIView(viewType, EntityInfo.Empty));
             }

@@ -5,7 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         None,
         TemplateScheduleEvent,
-        EnterTransactionFromScheduledEvent,
+        EnterTransactionFromScheduledEvent = TemplateScheduleEvent,
         EditScheduledEvent,
         EditTemplate = EditScheduledEvent,
         RecurringEntry = EnterTransactionFromScheduledEvent,

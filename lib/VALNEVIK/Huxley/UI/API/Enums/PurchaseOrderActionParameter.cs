@@ -5,7 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         None,
         TemplateScheduleEvent,
-        ProcessWithRecurring,
+        ProcessWithRecurring = TemplateScheduleEvent,
         EditTemplate,
         RecurringEntry = ProcessWithRecurring
     }

@@ -5,7 +5,7 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     {
         None,
         TemplateScheduleEvent,
-        Recurring,
+        Recurring = TemplateScheduleEvent,
         Edit
     }
 }
