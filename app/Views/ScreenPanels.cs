@@ -38,7 +38,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>Methods a screen's view calls for itself (those whose names begin so), or its save calls (the payroll settings'), offered by no button; a migration's steps are led by its Migrate.</summary>
         private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord", "StopTimerIfNecessary", "RedirectToResetPasswordSite", "CancelPendingLogin",
             "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps", "SendFairWorkInfoSetting", "InsertPayrollSettingsAndSystemPayrollCategories",
-            "ResetEventId", "RefreshAccountBalance", "RetreiveSelectedRowsFromCompanyPropertyService" };
+            "ResetEventId", "RefreshAccountBalance", "RetreiveSelectedRowsFromCompanyPropertyService", "ShowT2pOnboardingMessageBox", "ShowSecureInvoicingMessageBox" };
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
