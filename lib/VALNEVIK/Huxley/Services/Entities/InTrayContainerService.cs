@@ -17,7 +17,8 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>The documents still waiting in the In Tray.</summary>
         public int GetInTrayDocumentsCount()
         {
-            return _database.Table<InTrayDocument>().Count(d => d.LinkedBusinessEventId == null);
+            var linked = _database.Table<LinkedDocument>().Where(l => l.BusinessEventUid != null).Select(l => l.DocumentId.ToString()).ToList();
+            return _database.Table<Document>().Count(d => !linked.Contains(d.DocumentId));
         }
     }
 }
