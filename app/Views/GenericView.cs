@@ -515,6 +515,8 @@ namespace VALNEVIK.Huxley.App.Views
                 // The rows counted other than on hand open a new inventory adjustment of the differences.
                 AddButton(buttons, "Adjust Inventory", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.InventoryAdjustment,
                     new EntityInfo(typeof(UI.Model.Facades.InventoryItems.UICountInventory), null, EditMode.New, list.Cast<UI.Model.Facades.InventoryItems.UICountInventory>().Where(r => r.Difference != 0).ToList()))));
+                // Each row's adjustment account is chosen from the accounts, in place of its id.
+                AddChoiceColumn(_grid, typeof(UI.Model.Facades.InventoryItems.UICountInventory).GetProperty(nameof(UI.Model.Facades.InventoryItems.UICountInventory.InventoryAdjustmentAccountId)), LookupFor(typeof(UI.Model.Facades.Accounts.UIAccountLookup)));
             }
             if (controller is UI.Controllers.ImportExport.ImportExportController importExport && DataRecord != null)
             {

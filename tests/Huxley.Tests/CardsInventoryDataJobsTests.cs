@@ -91,7 +91,9 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 10d, 6d }, rows.Select(r => r.OnHand));
 
                 rows[0].Counted = 8;
-                rows[0].InventoryAdjustmentAccountId = 2;
+                var row = count.Controls.OfType<System.Windows.Forms.DataGridView>().Single().Rows.Cast<System.Windows.Forms.DataGridViewRow>().Single(r => r.DataBoundItem == rows[0]);
+                var account = (System.Windows.Forms.DataGridViewComboBoxCell)row.Cells[nameof(UICountInventory.InventoryAdjustmentAccountId)];
+                account.Value = account.Items.Cast<string>().Single(c => c.EndsWith("Stock adjustments"));
                 rows[1].Counted = 6;
                 Press(count, "Adjust Inventory");
                 var adjustment = View(file, UIViewType.InventoryAdjustment);
@@ -103,6 +105,7 @@ namespace Huxley.Tests
                 count = View(file, UIViewType.CountInventory);
                 WaitFor(() => Rows(count).Count == 2);
                 Assert.Equal(new[] { 8d, 6d }, Rows(count).Cast<UICountInventory>().OrderBy(r => r.LocationId).Select(r => r.OnHand));
+                Assert.Equal(2, database.Table<InventoryAdjustment>().Single().Lines.Single().AccountId);
             }
         }
 

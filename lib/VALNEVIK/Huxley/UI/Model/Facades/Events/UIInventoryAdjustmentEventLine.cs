@@ -58,6 +58,20 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set { BusinessObject.Amount = value; OnPropertyChanged(nameof(Amount)); }
         }
 
+        /// <summary>The account the line's amount is posted against, the item's asset account on the other side.</summary>
+        public int AccountId
+        {
+            get { return BusinessObject.AccountId; }
+            set { BusinessObject.AccountId = value; OnPropertyChanged(nameof(AccountId)); }
+        }
+
+        /// <summary>The location whose stock the line moves; 0 for the primary location.</summary>
+        public int LocationId
+        {
+            get { return BusinessObject.LocationId; }
+            set { BusinessObject.LocationId = value; OnPropertyChanged(nameof(LocationId)); }
+        }
+
         public string Memo
         {
             get { return BusinessObject.Memo; }
