@@ -3,10 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.InTray;
 using Xunit;
@@ -64,6 +66,66 @@ namespace Huxley.Tests
             Assert.True(grid.BeginEdit(true));
             grid.EditingControl.Text = text;
             grid.EndEdit();
+        }
+
+        [Fact]
+        public void Items_of_two_kinds_received_without_an_order_are_in_stock_at_their_value_after_reopening()
+        {
+            using (var file = WithItems())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                Database(file).Save();
+                FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseBill);
+                var bill = View(file, UIViewType.PurchaseBillView);
+                WaitFor(() => bill.DataRecord != null);
+                var kind = (ComboBox)ViewFieldsTests.Field(bill, null, "Kind");
+                kind.SelectedIndex = kind.Items.Cast<object>().ToList().FindIndex(k => k.ToString() == EnterPurchasesFormType.ReceiveItem.ToString());
+                var receive = View(file, UIViewType.PurchaseReceiveItemsView);
+                WaitFor(() => receive.DataRecord != null);
+                var card = (ComboBox)ViewFieldsTests.Field(receive, null, "Card");
+                card.SelectedIndex = card.Items.Cast<object>().ToList().FindIndex(c => c.ToString() == "S1  Dockside Supplies");
+                var grid = Grid(receive);
+                foreach (var (row, item, units, price) in new[] { (0, "Widget", "5", "2"), (1, "Gadget", "3", "4") })
+                {
+                    Press(receive, "Add Line");
+                    Assert.Equal(row + 1, grid.Rows.Count);
+                    Choose(grid.Rows[row].Cells["Item"], item);
+                    Type(grid, row, "UnitAmount", price);
+                    Type(grid, row, "ReceiveUnitCount", units);
+                }
+                Press(receive, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { 5d, 3d }, Database(file).Table<ItemMovement>().OrderBy(m => m.ItemId).Select(m => m.Quantity));
+                Assert.Equal(22m, Database(file).Table<Account>().Single(a => a.Name == "Inventory").CurrentBalance);
+                Assert.Equal(new[] { 5m, 3m }, Database(file).Table<PurchaseOrder>().Single().Lines.Select(l => l.Received));
+            }
+        }
+
+        [Fact]
+        public void Items_received_on_an_order_taken_off_the_file_meanwhile_are_refused_and_make_no_order_of_their_own()
+        {
+            using (var file = WithItems())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                Database(file).Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 1, PurchaseNumber = "00000001", DateOccurred = System.DateTime.Today, LayoutType = LayoutType.Item, Lines = { new PurchaseLine { Id = 1, ItemId = 1, Description = "Widget", Quantity = 10, UnitPrice = 2m, Amount = 20m } } });
+                Database(file).Save();
+                var register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                var rows = Grid(register);
+                WaitFor(() => rows.Rows.Count > 0);
+                rows.CurrentCell = rows.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(register, "Receive Items");
+                var receive = View(file, UIViewType.PurchaseReceiveItemsView);
+                Type(Grid(receive), 0, "ReceiveUnitCount", "4");
+                Database(file).Table<PurchaseOrder>().Clear();
+                Press(receive, "Record");
+
+                Assert.Contains("The order the items are received on is not in the file.", alert.Messages.Last());
+                Assert.Empty(Database(file).Table<PurchaseOrder>());
+                Assert.Empty(Database(file).Table<ItemMovement>());
+            }
         }
 
         [Fact]

@@ -467,11 +467,32 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return quote.IsNew ? Quotes.InsertItem(quote) : Quotes.UpdateItem(quote);
         }
 
-        /// <summary>The order the receipt is of: the one it was started from, or the stored order the screen shows.</summary>
+        /// <summary>The id of the order the receipt is of: the one it was started from, or the stored order the screen shows; 0 for a receipt of no order.</summary>
+        private int OrderIdOf(ReceiveItemsContainer container)
+        {
+            return !container.PurchaseOrder.IsNew ? container.PurchaseOrder.Id : container.ResetParameters?.ReferenceId > 0 ? container.ResetParameters.ReferenceId : _orderBeingReceived ?? 0;
+        }
+
         private PurchaseOrder OrderOf(ReceiveItemsContainer container)
         {
-            var id = !container.PurchaseOrder.IsNew ? container.PurchaseOrder.Id : container.ResetParameters?.ReferenceId > 0 ? container.ResetParameters.ReferenceId : _orderBeingReceived ?? 0;
+            var id = OrderIdOf(container);
             return Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == id);
+        }
+
+        /// <summary>
+        /// A receipt of no order is of an order of its own, for the units received on each item line:
+        /// the new order the screen holds is recorded (nothing received on it yet) and answered as stored.
+        /// </summary>
+        private PurchaseOrder OwnOrder(ReceiveItemsContainer container)
+        {
+            var order = (PurchaseOrder)container.PurchaseOrder;
+            foreach (var line in order.Lines.Where(l => l.ItemId.HasValue))
+            {
+                line.Quantity = line.Received;
+                line.Received = 0;
+            }
+            Orders.InsertItem(order);
+            return Database.Table<PurchaseOrder>().First(o => o.Id == order.Id);
         }
 
         /// <summary>Units received now against what is still to come on each line of the order, by the line's id.</summary>
@@ -487,13 +508,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        /// <summary>A receipt needs its order, and takes no more of a line than is still to come on it.</summary>
+        /// <summary>A receipt of an order needs the order in the file, and takes no more of a line than is still to come on it.</summary>
         private IEnumerable<IValidationResult> Check(ReceiveItemsContainer container)
         {
             var order = OrderOf(container);
             if (order == null)
             {
-                yield return new ValidationResult(Severity.Error, "PurchaseOrder", "The order the items are received on is not in the file.");
+                if (OrderIdOf(container) != 0)
+                {
+                    yield return new ValidationResult(Severity.Error, "PurchaseOrder", "The order the items are received on is not in the file.");
+                }
                 yield break;
             }
             foreach (var received in Received(container, order).Where(r => r.Item1.Received + r.Item2 > r.Item1.Quantity || r.Item1.Received + r.Item2 < 0))
@@ -503,14 +527,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         }
 
         /// <summary>
-        /// Records items received on the order: each line's units received grow, the stock is
+        /// Records items received on the order (a receipt of no order, on its own): each line's units received grow, the stock is
         /// taken in at the line's price, the receipt keeps what was received (its value and, the
         /// first time, the order's freight posted against the linked clearing account for items
         /// received), and a deposit paid now beyond what the order has paid is a payment of the order.
         /// </summary>
         private IPurchaseBase Record(ReceiveItemsContainer container)
         {
-            var order = OrderOf(container);
+            var order = OrderOf(container) ?? OwnOrder(container);
             var receipts = CreateService<IReceiveItemEventService>();
             var receipt = (ReceiveItemEvent)(receipts.GetItemByOrderId(order.Id) ?? receipts.GetNewItem());
             if (receipt.IsNew)
