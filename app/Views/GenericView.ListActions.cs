@@ -88,6 +88,7 @@ namespace VALNEVIK.Huxley.App.Views
         private void AddSearchFields(FlowLayoutPanel buttons, object filter)
         {
             var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+            _searchFilter = filter;
             if (filter != null)
             {
                 var group = new GroupBox { Text = SplitWords(filter.GetType().Name), AutoSize = true };
@@ -111,6 +112,9 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(panel);
             }
         }
+
+        /// <summary>The filter the Search button gives the controller; a list type chosen gives it again, as the list learns its type with it (the registers).</summary>
+        private object _searchFilter;
 
         /// <summary>The list read again from the controller (which may have made a new one) and shown.</summary>
         private void Relist()

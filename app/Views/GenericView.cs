@@ -1250,6 +1250,12 @@ namespace VALNEVIK.Huxley.App.Views
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>
                 {
                     filter.SetValue(Controller, choice.SelectedItem);
+                    if (reload && _searchFilter != null)
+                    {
+                        SearchFilterSetter(Controller).Invoke(Controller, new[] { _searchFilter });
+                        Relist();
+                        return;
+                    }
                     changed();
                 });
                 panel.Controls.Add(new Label { Text = SplitWords(filter.Name), AutoSize = true, Anchor = AnchorStyles.Left });

@@ -51,7 +51,7 @@ namespace VALNEVIK.Huxley.Data
         public VALNEVIK.Huxley.API.Entities.PayrollAU.IEmployeePayrollDetails PayrollDetails { get; set; } = new EmployeePayrollDetails();
 
         /// <summary>An individual as "Surname, First name"; a company by its name.</summary>
-        string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : CompanyName ?? Name;
+        string ICardSummary.CardName => IsIndividual ? string.Join(", ", new[] { Name, Name2 }.Where(n => !string.IsNullOrEmpty(n))) : string.IsNullOrEmpty(CompanyName) ? Name : CompanyName;
         string ICardSummary.PostalCode => Addresses != null && Addresses.ContainsKey(1) ? Addresses[1]?.PostalCode : null;
         DateTime? ICardSummary.NextContactDate => RecontactDate;
         IEnumerable<string> ICardSummary.Tags => (Identifiers ?? string.Empty).Select(c => c.ToString()).ToList();

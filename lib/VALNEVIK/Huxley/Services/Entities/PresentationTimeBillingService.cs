@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.Data;
@@ -17,13 +18,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             _database = database;
         }
 
-        /// <summary>The customers with slips of chargeable activities, by name, with the slips' units and value at their rates.</summary>
+        /// <summary>The customers with slips of chargeable activities left to bill (value and adjustment less what is billed), by name, with those slips' units and value at their rates.</summary>
         public IEnumerable<IActivitySlipSummary> GetCustomerSummary()
         {
             var chargeable = _database.Table<Activity>().Where(a => a.IsChargeable).Select(a => a.Id).ToList();
             var cards = _database.Table<Card>();
+            var billed = _database.Table<ActivitySlipTransaction>().SelectMany(t => t.TransactionLines).ToList();
             return _database.Table<ActivitySlip>()
-                .Where(s => s.CardId.HasValue && chargeable.Contains(s.ActivityId))
+                .Where(s => s.CardId.HasValue && chargeable.Contains(s.ActivityId)
+                            && Math.Round(s.UnitCount * s.Rate, 2) + s.AdjustmentAmount - billed.Where(l => l.ActivitySlipId == s.Id).Sum(l => l.Amount) != 0)
                 .GroupBy(s => s.CardId.Value)
                 .Select(g =>
                 {

@@ -13,7 +13,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
     /// The session of the sales register. The rows read are kept until the container is reset, so
-    /// a refresh after a reset reads the file again.
+    /// a refresh after a reset reads the file again; the returns are read anew each time.
     /// </summary>
     public class SalesRegisterContext : UIContext
     {
@@ -39,7 +39,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public ISalesRegisterContainer GetSaleReturnsSummary(int? cardId)
         {
-            return _container ?? (_container = new SalesRegisterContainer { SaleRegisters = CreateService<IPresentationSalesService>().GetSaleReturnsSummary(cardId) });
+            return _container = new SalesRegisterContainer { SaleRegisters = CreateService<IPresentationSalesService>().GetSaleReturnsSummary(cardId) };
         }
 
         /// <summary>How many documents are linked to each record uid asked for; the key names the kind of record.</summary>
