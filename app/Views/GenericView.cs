@@ -730,6 +730,9 @@ namespace VALNEVIK.Huxley.App.Views
                     var ticked = reimburse.DataList.Where(r => r.Checked).ToList();
                     ticked.ForEach(sale.AddReimbursementLine);
                     reimburse.SaveChanges(ticked);
+                    // The grid binds the lines anew, as Add Line does, so its columns are those of the lines now in it.
+                    _grid.DataSource = null;
+                    _grid.DataSource = MixedLines.Of((IList)LinesProperty(record.GetType()).GetValue(record));
                     RefreshData();
                 });
             }

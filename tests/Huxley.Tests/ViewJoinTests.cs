@@ -201,6 +201,10 @@ namespace Huxley.Tests
                 var line = sale.DataRecord.Lines.Cast<UISaleEventLine>().Single(l => l.Amount != 0);
                 Assert.Equal("Timber for the fit-out", line.Description);
                 Assert.Equal(80m, line.Amount);
+                // The lines grid shows the line's values under their own columns.
+                var row = View(file, UIViewType.SaleInvoiceView).Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == line);
+                Assert.Equal("Timber for the fit-out", row.Cells["Description"].Value);
+                Assert.Equal(80m, row.Cells["Amount"].Value);
                 file.Reopen();
                 Assert.True(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>().Single().Lines.Cast<CashPaymentLine>().Single().IsReimbursed);
             }
