@@ -395,6 +395,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddListActions(buttons, list, searchFilter);
             }
             AddStartUsersDataActions(buttons);
+            AddTimeBillingActions(buttons, list);
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));

@@ -3,12 +3,14 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.TimeBilling;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
 using Xunit;
@@ -45,6 +47,105 @@ namespace Huxley.Tests
 
         /// <summary>The drop-down beside the label of that text.</summary>
         private static ComboBox Choice(Control view, string label) => (ComboBox)ViewFieldsTests.Field(view, null, label);
+
+        /// <summary>Opens the screen from its button on that tab of the Command Centre.</summary>
+        private static GenericView FromCommandCentre(OpenCompanyFile file, CommandCentreTabType tab, UIViewType viewType)
+        {
+            file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, tab));
+            Buttons(ViewFieldsTests.All(View(file, UIViewType.CommandCentre)).OfType<TabControl>().Single().SelectedTab).Single(b => b.Name == viewType.ToString()).PerformClick();
+            return View(file, viewType);
+        }
+
+        /// <summary>The drop-down's row whose text has that in it is chosen.</summary>
+        private static void Choose(ComboBox choice, string text) => choice.SelectedIndex = choice.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains(text));
+
+        /// <summary>The text typed into the cell of the grid's row and column.</summary>
+        private static void Type(DataGridView grid, int row, string column, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+        }
+
+        /// <summary>The row of the drop-down column whose text has that in it is chosen in the grid's row.</summary>
+        private static void Pick(DataGridView grid, int row, string column, string text)
+        {
+            var choices = grid.Columns.OfType<DataGridViewComboBoxColumn>().Single(c => c.Name == column);
+            grid.Rows[row].Cells[choices.Index].Value = choices.Items.Cast<string>().First(i => i.Contains(text));
+        }
+
+        [Fact]
+        public void Two_activities_and_a_slip_from_each_slip_screen_are_billed_on_a_time_billing_invoice_after_which_the_customer_leaves_the_list()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E1", Name = "Provider" });
+                // The card screen keeps a company's name as its name, with an empty company name.
+                Database(file).Table<Card>().Single(c => c.Id == Customer).CompanyName = "";
+                Database(file).Save();
+                var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Name;
+                foreach (var (id, rate) in new[] { ("CONSULT", "100"), ("TRAVEL", "50") })
+                {
+                    var activity = FromCommandCentre(file, CommandCentreTabType.TimeBilling, UIViewType.Activity);
+                    ViewFieldsTests.Field(activity, null, "Activity Id").Text = id;
+                    ViewFieldsTests.Field(activity, null, "Activity Name").Text = id.ToLower();
+                    ViewFieldsTests.Field(activity, null, "Rate").Text = rate;
+                    Choose(Choice(activity, "Income Account"), income);
+                    Choice(activity, "Sold Tax Code").SelectedIndex = 0;
+                    Press(activity, "Record");
+                }
+
+                var log = FromCommandCentre(file, CommandCentreTabType.TimeBilling, UIViewType.ActivityLog);
+                Press(log, "New");
+                var slip = file.Window.MdiChildren.OfType<GenericView>().Single(v => v.ViewType == UIViewType.ActivitySlip);
+                Choose(Choice(slip, "Card"), "Provider");
+                Choose(Choice(slip, "Customer"), "Harbour Cafe");
+                Choose(Choice(slip, "Activity"), "CONSULT");
+                ViewFieldsTests.Field(slip, null, "Unit Count").Text = "2";
+                ViewFieldsTests.Field(slip, null, "Notes").Text = "Menu review";
+                Press(slip, "Record");
+                Assert.Single(Database(file).Table<ActivitySlip>());
+
+                var slips = ScreenReachTests.FromScreensMenu(file, UIViewType.MultipleActivitySlipList);
+                ScreenReachTests.Loaded(slips);
+                Choose(Choice(slips, "Card"), "Provider");
+                WaitFor(() => Rows(slips).Count == 1);
+                Press(slips, "Add Line");
+                var grid = slips.Controls.OfType<DataGridView>().Single();
+                Pick(grid, 1, "Activity", "TRAVEL");
+                Pick(grid, 1, "Customer", "Harbour Cafe");
+                Type(grid, 1, "UnitCount", "3");
+                Press(slips, "Record");
+                file.Reopen();
+
+                Assert.Equal(new[] { 100m, 50m }, Database(file).Table<Activity>().OrderBy(a => a.Id).Select(a => a.Rate));
+                var stored = Database(file).Table<ActivitySlip>().OrderBy(s => s.Id).ToList();
+                Assert.Equal(new[] { (2m, 100m, "Menu review"), (3m, 50m, (string)null) }, stored.Select(s => (s.UnitCount, s.Rate, s.Notes)));
+                Assert.All(stored, s => Assert.Equal((3, (int?)Customer), (s.ProviderCardId, s.CardId)));
+
+                var customers = ScreenReachTests.FromScreensMenu(file, UIViewType.TimeBillingCustomersList);
+                WaitFor(() => Rows(customers).Count > 0);
+                var summary = Rows(customers).Cast<UIActivitySlipSummary>().Single();
+                Assert.Equal(("Harbour Cafe", 5m, 350m), (summary.CustomerName, summary.Units, summary.Amount));
+                Press(customers, "Open");
+                var bill = View(file, UIViewType.InvoiceSummaryList);
+                WaitFor(() => Rows(bill).Count == 2);
+                var billGrid = bill.Controls.OfType<DataGridView>().Single();
+                Type(billGrid, 0, "BillInDollar", "200");
+                Type(billGrid, 0, "BillInUnits", "2");
+                Type(billGrid, 1, "BillInDollar", "150");
+                Type(billGrid, 1, "BillInUnits", "3");
+                Press(bill, "Prepare Invoice");
+                Press(View(file, UIViewType.SaleInvoiceView), "Record");
+                file.Reopen();
+
+                Assert.Equal(new[] { 200m, 150m }, Database(file).Table<ActivitySlipTransaction>().Single().TransactionLines.Select(l => l.Amount));
+                customers = ScreenReachTests.FromScreensMenu(file, UIViewType.TimeBillingCustomersList);
+                ScreenReachTests.Loaded(customers);
+                Assert.Empty(Rows(customers));
+            }
+        }
 
         [Fact]
         public void The_sales_registers_list_type_lists_its_own_kind_as_soon_as_chosen_and_returns_only_the_open_credits()

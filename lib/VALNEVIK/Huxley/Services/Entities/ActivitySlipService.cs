@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
@@ -17,7 +18,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>A new slip takes the next free slip number.</summary>
         public override IActivitySlip GetNewItem()
         {
-            return new ActivitySlip { SlipID = GetNextSlipId() };
+            return new ActivitySlip { SlipID = GetNextSlipId(), Date = DateTime.Today };
         }
 
         /// <summary>Stores each slip given; a slip that was not found (null) is passed over.</summary>

@@ -38,6 +38,18 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
             set { BusinessObject.Name = value; OnPropertyChanged(nameof(ActivityName)); }
         }
 
+        public ActivityUnit UnitType
+        {
+            get { return BusinessObject.UnitType; }
+            set { BusinessObject.UnitType = value; OnPropertyChanged(nameof(UnitType)); }
+        }
+
+        public decimal Rate
+        {
+            get { return BusinessObject.Rate; }
+            set { BusinessObject.Rate = value; OnPropertyChanged(nameof(Rate)); }
+        }
+
         public string Description => BusinessObject.Description;
 
         public bool UseDescription => BusinessObject.UseDescription;

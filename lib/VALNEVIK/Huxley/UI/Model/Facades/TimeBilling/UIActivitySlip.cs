@@ -1,6 +1,7 @@
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
+using VALNEVIK.Huxley.API.Services.TimeBilling;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
@@ -60,12 +61,50 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.TimeBilling
                 ICard card;
                 return Context != null && Context.TryGetReferenceObject(BusinessObject.ProviderCardId, out card) ? new UICard(card) : null;
             }
+            set { BusinessObject.ProviderCardId = value?.Id ?? 0; OnPropertyChanged(nameof(Card)); }
+        }
+
+        /// <summary>The customer the activity was provided for; null for the business itself.</summary>
+        public UICardLookup Customer
+        {
+            get
+            {
+                ICardLookup card;
+                return BusinessObject.CardId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.CardId.Value, out card) ? BuildUIObject<ICardLookup, UICardLookup>(card) : null;
+            }
+            set { BusinessObject.CardId = value?.BusinessObject.Id; OnPropertyChanged(nameof(Customer)); }
+        }
+
+        public System.DateTime Date
+        {
+            get { return BusinessObject.Date; }
+            set { BusinessObject.Date = value; OnPropertyChanged(nameof(Date)); }
+        }
+
+        public string Notes
+        {
+            get { return BusinessObject.Notes; }
+            set { BusinessObject.Notes = value; OnPropertyChanged(nameof(Notes)); }
         }
 
         /// <summary>The minutes in one billing unit, from the company's preferences.</summary>
         public int PerferenceUseTimeBillAction => Context.CompanyPreferences.TimeBillingUnitMinutes;
 
-        public UIActivity Activity => _activity;
+        /// <summary>The activity provided; choosing one starts the slip at the activity's rate.</summary>
+        public UIActivity Activity
+        {
+            get { return _activity; }
+            set
+            {
+                _activity = value;
+                BusinessObject.ActivityId = value?.Id ?? 0;
+                OnPropertyChanged(nameof(Activity));
+                if (value != null && Context != null)
+                {
+                    Rate = Context.CreateService<IActivityService>().GetDefaultRate(value.Id, BusinessObject.ProviderCardId, BusinessObject.CardId ?? 0);
+                }
+            }
+        }
 
         public IWagesPayrollCategory PayrollCategory { get; private set; }
 
