@@ -91,6 +91,9 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>The steps an e-mail screen takes to choose its form, in order: the purchases', advices' and statements' kind of form, then the form; the invoices' both at once.</summary>
+        private static readonly string[] FormSteps = { "ResetFormTemplateType", "SetDefaultFormForType", "SetFormTemplate", "SetPrintStatementsFilter", "SetPrintParametersFilter" };
+
         /// <summary>
         /// The rows ticked are e-mailed: an online file through the online notification service
         /// (SendEmails, SendOnlineEmails), a file on this computer through the mail program, by the path that takes
@@ -98,9 +101,11 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
-            // A screen that chooses the form for the kind of purchases it lists (the last used, or the first) does so before sending, as its view did.
-            controller.GetType().GetMethod("ResetFormTemplateType", Type.EmptyTypes)?.Invoke(controller, null);
-            controller.GetType().GetMethod("SetFormTemplate", Type.EmptyTypes)?.Invoke(controller, null);
+            // A screen that chooses the form for the kind of documents it lists (the last used, or the first) does so before sending, as its view did: the kind's forms, then the form.
+            foreach (var step in FormSteps)
+            {
+                controller.GetType().GetMethod(step, Type.EmptyTypes)?.Invoke(controller, null);
+            }
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
             // A screen that takes its form from the filter (the pay slips: the form last used) has it chosen first, as its view did.
             controller.GetType().GetMethod("SetFilterParameter", Type.EmptyTypes)?.Invoke(controller, null);

@@ -148,6 +148,40 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Two_invoices_ticked_on_the_print_invoices_e_mail_tab_are_sent_into_the_outbox_with_their_form()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Single(c => c.Id == Customer).Addresses[1] = new Address { Email = "accounts@harbourcafe.example" };
+                Database(file).Save();
+                var invoices = new[] { Sale(file, 70m), Sale(file, 90m) };
+                foreach (var sale in Database(file).Table<SaleEvent>())
+                {
+                    sale.InvoiceDelivery = DocumentAction.Email;
+                }
+                Database(file).Save();
+
+                var print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintInvoices);
+                var tabs = ViewFieldsTests.All(print).OfType<TabControl>().Single();
+                tabs.SelectedIndex = 1;
+                var email = ViewFieldsTests.All(tabs.SelectedTab).OfType<GenericView>().Single();
+                Choose(Choice(email, "Sale Type"), "Service");
+                WaitFor(() => Rows(email).Count == 2);
+                foreach (dynamic row in Rows(email))
+                {
+                    row.Checked = true;
+                }
+                // The "e-mails sent" message is turned off for this file, as the user may, so no message box waits.
+                UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, email.Controller.Context.CompanyLicence.DataFileGuid.ToString());
+                Press(email, "Send E-mail");
+                file.Reopen();
+
+                Assert.Equal(2, System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
+                Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
+            }
+        }
+
+        [Fact]
         public void The_sales_registers_list_type_lists_its_own_kind_as_soon_as_chosen_and_returns_only_the_open_credits()
         {
             using (var file = NewFile())

@@ -17,7 +17,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
             SalesTypesDetailed.Pick, SalesTypesDetailed.Pack
         };
 
+        /// <summary>The invoices of each layout of sales.</summary>
+        private static readonly Dictionary<SaleType, SalesTypesDetailed> InvoiceKinds = new Dictionary<SaleType, SalesTypesDetailed>
+        {
+            { SaleType.ProductSales, SalesTypesDetailed.ProductInvoice }, { SaleType.ServiceSales, SalesTypesDetailed.ServiceInvoice }, { SaleType.TimeBilling, SalesTypesDetailed.TimeBillingInvoice },
+        };
+
         private SalesTypesDetailed _salesTypesDetailed;
+        private SaleType _saleType;
         private DateTime _fromDate = DateTime.Today.AddMonths(-1);
         private DateTime _toDate = DateTime.Today;
         private UIFormTemplateDefinition _selectedTemplateDefinition;
@@ -39,7 +46,19 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         public InvoiceType InvoiceType => SalesTypesDetailed.ToString().EndsWith("Label") ? InvoiceType.Label
             : SalesTypesDetailed.ToString().EndsWith("PackingSlip") ? InvoiceType.PackingSlip : InvoiceType.Invoice;
 
-        public SaleType SaleType { get; set; }
+        /// <summary>The layout of the sales e-mailed; choosing one e-mails the invoices of that layout (the kind its forms are chosen for).</summary>
+        public SaleType SaleType
+        {
+            get => _saleType;
+            set
+            {
+                _saleType = value;
+                if (InvoiceKinds.TryGetValue(value, out var kind))
+                {
+                    SalesTypesDetailed = kind;
+                }
+            }
+        }
 
         /// <summary>The kind chosen, as a number for the view's choice list.</summary>
         public int PropertyValue { get; set; }

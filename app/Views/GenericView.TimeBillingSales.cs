@@ -17,8 +17,14 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(MultipleActivitySlipListController), nameof(MultipleActivitySlipListController.Card) },
         };
 
+        /// <summary>A list screen's filter value chosen from the key and text pairs its controller offers: the layout of the sales an e-mail tab lists and sends.</summary>
+        private static readonly Dictionary<Type, (string Filter, string Value, string Offered)> OfferedChoices = new Dictionary<Type, (string, string, string)>
+        {
+            { typeof(UI.Controllers.Sales.PrintInvoicesEmailController), ("PrintStatementsFilter", "SaleType", "GetSaleTypeList") },
+        };
+
         /// <summary>
-        /// The record a list is of, chosen above it; the activity slips entered as rows (Add Line, each
+        /// The record a list is of, or a value of its filter, chosen above it; the activity slips entered as rows (Add Line, each
         /// activity, card, customer and job chosen in place) and recorded together through the
         /// controller's save, which checks them first and saves the changed ones.
         /// </summary>
@@ -30,6 +36,20 @@ namespace VALNEVIK.Huxley.App.Views
                 var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
                 panel.Controls.Add(new Label { Text = SplitWords(name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(CreateChoice(Controller, property, LookupFor(property.PropertyType)));
+                Controls.Add(panel);
+            }
+            if (list != null && OfferedChoices.TryGetValue(Controller.GetType(), out var offered))
+            {
+                var filter = Controller.GetType().GetProperty(offered.Filter).GetValue(Controller);
+                var value = filter.GetType().GetProperty(offered.Value);
+                var pairs = ((IEnumerable)Controller.GetType().GetMethod(offered.Offered, Type.EmptyTypes).Invoke(Controller, null)).Cast<object>().ToList();
+                Func<object, string, object> part = (pair, name) => pair.GetType().GetProperty(name).GetValue(pair);
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200 };
+                choice.Items.AddRange(pairs.Select(p => part(p, "Value")).ToArray());
+                choice.SelectedIndex = pairs.FindIndex(p => Equals(part(p, "Key"), value.GetValue(filter)));
+                choice.SelectedIndexChanged += (sender, e) => Perform(() => value.SetValue(filter, part(pairs[choice.SelectedIndex], "Key")));
+                var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+                panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(offered.Value), AutoSize = true, Anchor = AnchorStyles.Left }, choice });
                 Controls.Add(panel);
             }
             if (Controller is MultipleActivitySlipListController slips && list != null && !IsReadOnly)
