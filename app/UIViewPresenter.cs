@@ -534,6 +534,10 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
             { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BuildItemRecap, "the transaction to recap, from its screen" },
+            { UIViewType.CardBuyingDetails, "the supplier's card, from the card" },
+            { UIViewType.CardJob, "the customer's card whose jobs it lists, from the card" },
+            { UIViewType.CardPaymentDetailsCustomer, "the customer's card, from the card" },
+            { UIViewType.CardSellingDetails, "the customer's card, from the card" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "the kind of schedule chosen, from an online file's invoice" },
             { UIViewType.CreateCopyCashPayment, "the recurring transaction to copy, from the recurring transactions list" },
@@ -547,6 +551,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CreateCopySaleQuote, "the recurring transaction to copy, from the recurring transactions list" },
             { UIViewType.CreateCopyTransferMoney, "the recurring transaction to copy, from the recurring transactions list" },
             { UIViewType.CreditTerms, "the sale's or purchase's credit terms, from its screen" },
+            { UIViewType.CustomerCreditAndHold, "the customer's card whose credit limit and hold it sets, from the card" },
+            { UIViewType.CustomerHistory, "the customer's card, from the card" },
             { UIViewType.CustomerReimburse, "the customer's card id, from the sale that reimburses its expenses" },
             { UIViewType.DepositSchedule, "the invoice's total, dates and schedules, from an online file's invoice" },
             { UIViewType.DownloadCompanyFile, "the online company file, the local file name and whether to check it out, from the check-out" },
@@ -608,6 +614,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SettleSaleReturnRecap, "the transaction to recap, from its screen" },
             { UIViewType.SpendMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.SplitPayments, "the part payments survey, from an invoice's online payments" },
+            { UIViewType.SupplierHistory, "the supplier's card, from the card" },
             { UIViewType.TaxInformation, "the transaction whose tax it shows, from its screen" },
             { UIViewType.TransferMoneyRecap, "the transaction to recap, from its screen" },
             { UIViewType.UnmatchedStatementTransactions, "the account and the imported statement lines, from the reconciliation" },
@@ -704,7 +711,13 @@ namespace VALNEVIK.Huxley.App
 
         public void ShowUIView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod)
         {
-            var view = CreateView(viewType, entityInfo, refreshMethod, null, false);
+            ShowUIView(viewType, entityInfo, refreshMethod, null);
+        }
+
+        /// <summary>A screen shown in the session given (a card's part in its card's session), or in a new one for none.</summary>
+        public void ShowUIView(UIViewType viewType, EntityInfo entityInfo, BeginNotificationRefreshMethod refreshMethod, IUIContext context)
+        {
+            var view = CreateView(viewType, entityInfo, refreshMethod, context, false);
             if (view == null)
             {
                 return;

@@ -3,8 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
 using VALNEVIK.Huxley.UI.Controllers.TimeBilling;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.TimeBilling;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -24,12 +27,87 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>
+        /// The parts of a customer's or supplier's card: a button each on the stored card, opening the part's screen on the card.
+        /// A part of the card's own record works in the card's session, so what it records is the card; the jobs are a list.
+        /// </summary>
+        private static readonly (CardType Type, string Text, UIViewType View, bool OfRecord, bool IsList)[] CardParts =
+        {
+            (CardType.Customer, "Selling Details", UIViewType.CardSellingDetails, true, false),
+            (CardType.Customer, "Credit Limit and Hold", UIViewType.CustomerCreditAndHold, false, false),
+            (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false),
+            (CardType.Customer, "History", UIViewType.CustomerHistory, true, false),
+            (CardType.Customer, "Jobs", UIViewType.CardJob, false, true),
+            (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false),
+            (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false),
+        };
+
+        /// <summary>The customer's amount past due, shown on its credit limit and hold screen.</summary>
+        private decimal? _pastDue;
+
+        /// <summary>
+        /// A card's part opens handed the card's own record as a customer or supplier, so what the part changes the card keeps:
+        /// a part of that record shows it, the jobs list lists the card's jobs, and the credit limit and hold start from the
+        /// customer's (read with its amount past due, before its record is shown).
+        /// </summary>
+        private void OpenOnCard(UIViewType viewType, IController controller, EntityInfo entityInfo)
+        {
+            var handed = entityInfo?.Parameters?.FirstOrDefault() as UICard;
+            if (handed == null || !CardParts.Any(p => p.View == viewType))
+            {
+                return;
+            }
+            if (controller.GetType().GetProperty("DataRecord")?.PropertyType.IsInstanceOfType(handed) == true)
+            {
+                controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) }).Invoke(controller, new object[] { handed });
+            }
+            if (controller is CardJobController jobs)
+            {
+                jobs.LinkedCard = handed;
+            }
+            if (controller is CustomerCreditAndHoldController credit && credit.CustomerParameter != null)
+            {
+                _pastDue = credit.GetCurrentlyPastDue();
+            }
+        }
+
+        private void AddCardPartActions(FlowLayoutPanel buttons)
+        {
+            if (Controller is CardDetailController && DataRecord is UICard card && Controller.EntInfo?.Id != null)
+            {
+                foreach (var part in CardParts.Where(p => p.Type == card.Type))
+                {
+                    AddButton(buttons, part.Text, () => Perform(() =>
+                    {
+                        var handed = card.Type == CardType.Customer ? (UICard)new UICustomer((ICustomer)card.BusinessObject) : new UISupplier((ISupplier)card.BusinessObject);
+                        handed.InjectPaymentHistory(card.PaymentHistory);
+                        var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
+                        ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, null, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
+                    }));
+                }
+            }
+            if (Controller is CustomerCreditAndHoldController credit && DataRecord is UICustomerSellingDetails limits && credit.CustomerParameter != null)
+            {
+                Controls.Add(new Label { Text = "Currently Past Due: " + _pastDue, Dock = DockStyle.Top, AutoSize = true });
+                // Recorded, the limit and hold go back to the customer, which its card keeps when recorded.
+                FormClosed += (sender, e) =>
+                {
+                    if (DialogResult == DialogResult.OK)
+                    {
+                        credit.CustomerParameter.SellingDetails.CreditLimit = limits.CreditLimit;
+                        credit.CustomerParameter.SellingDetails.IsOnHold = limits.IsOnHold;
+                    }
+                };
+            }
+        }
+
+        /// <summary>
         /// The record a list is of, or a value of its filter, chosen above it; the activity slips entered as rows (Add Line, each
         /// activity, card, customer and job chosen in place) and recorded together through the
         /// controller's save, which checks them first and saves the changed ones.
         /// </summary>
         private void AddTimeBillingActions(FlowLayoutPanel buttons, IList list)
         {
+            AddCardPartActions(buttons);
             if (list != null && ListRecordChoices.TryGetValue(Controller.GetType(), out var name))
             {
                 var property = Controller.GetType().GetProperty(name);

@@ -170,6 +170,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.SalesAndPurchases.UIReferralSourceSummary), (UIViewType.ReferralSource, null) },
             { typeof(UI.Model.Facades.SalesAndPurchases.UIShippingMethodSummary), (UIViewType.ShippingMethod, null) },
             { typeof(UI.Model.Facades.TimeBilling.UIActivityLogSummary), (UIViewType.ActivitySlip, null) },
+            { typeof(UI.Model.Facades.Cards.UICardJob), (UIViewType.Job, null) },
         };
 
         /// <summary>The kinds of record a list's New makes, a New button each, opened as the record RowKinds gives the kind: the super categories' three kinds.</summary>
@@ -178,12 +179,13 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Payroll.PayrollCategories.UISuperannuationPayrollCategorySummary), new (string, object)[] { ("Superannuation Expense", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationExpense), ("Superannuation Deduction Before Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionBeforeTax), ("Superannuation Deduction After Tax", API.Entities.PayrollAU.PayrollCategoryType.SuperannuationDeductionAfterTax) } },
         };
 
-        /// <summary>The parameters a list's filter gives the record screens of its rows (Open and New): the card chosen on the contact log's and the activity log's filters, the custom list whose values are listed.</summary>
+        /// <summary>The parameters a list's filter gives the record screens of its rows (Open and New): the card chosen on the contact log's and the activity log's filters, the custom list whose values are listed, the card whose jobs are listed.</summary>
         private static readonly Dictionary<Type, Func<IController, object[]>> ListParameters = new Dictionary<Type, Func<IController, object[]>>
         {
             { typeof(UI.Controllers.Cards.ContactLogController), list => new object[] { ((UI.Controllers.Cards.ContactLogController)list).ListFilter.Card?.Id } },
             { typeof(UI.Controllers.CustomLists.CustomListsValueController), list => new object[] { ((UI.Controllers.CustomLists.CustomListsValueController)list).FilterCustomList?.Id } },
             { typeof(UI.Controllers.TimeBilling.ActivityLogController), list => new object[] { ((UI.Controllers.TimeBilling.ActivityLogController)list).ActivityLogSummaryFilter.ProviderCardId } },
+            { typeof(UI.Controllers.Cards.CardJobController), list => new object[] { ((UI.Controllers.Cards.CardJobController)list).LinkedCard } },
         };
 
         /// <summary>The record a sale's or purchase's register row stands for, by its kind: the enter sales or purchases screen opens the screen of that record.</summary>
@@ -265,6 +267,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
+            OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.TimeBilling;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App.Views;
@@ -178,6 +179,54 @@ namespace Huxley.Tests
 
                 Assert.Equal(2, System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
+            }
+        }
+
+        /// <summary>The card of that name opened from the card list.</summary>
+        private static GenericView OpenCard(OpenCompanyFile file, string name)
+        {
+            var cards = ScreenReachTests.FromScreensMenu(file, UIViewType.CardList);
+            var grid = cards.Controls.OfType<DataGridView>().Single();
+            WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => ((UICard)r.DataBoundItem).Name == name));
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((UICard)r.DataBoundItem).Name == name).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+            Press(cards, "Open");
+            return View(file, UIViewType.Card);
+        }
+
+        [Fact]
+        public void A_customers_credit_limit_selling_details_and_job_and_a_suppliers_buying_details_are_set_from_their_cards_which_show_their_history()
+        {
+            using (var file = NewFile())
+            {
+                var customer = OpenCard(file, "Harbour Cafe");
+                Press(customer, "Credit Limit and Hold");
+                ViewFieldsTests.Field(View(file, UIViewType.CustomerCreditAndHold), null, "Credit Limit").Text = "5000";
+                Press(View(file, UIViewType.CustomerCreditAndHold), "Record");
+                Press(customer, "Selling Details");
+                ViewFieldsTests.Field(View(file, UIViewType.CardSellingDetails), null, "Memo").Text = "Deliver before nine";
+                Press(View(file, UIViewType.CardSellingDetails), "Record");
+                Press(customer, "Jobs");
+                Press(View(file, UIViewType.CardJob), "New");
+                var job = View(file, UIViewType.Job);
+                ViewFieldsTests.Field(job, null, "Identifier").Text = "FIT";
+                ViewFieldsTests.Field(job, null, "Name").Text = "Fit-out";
+                Press(job, "Record");
+                Press(customer, "History");
+                Assert.Equal("Harbour Cafe", ((UICard)View(file, UIViewType.CustomerHistory).DataRecord).Name);
+                Press(customer, "Record");
+
+                var supplier = OpenCard(file, "Dockside Supplies");
+                Press(supplier, "Buying Details");
+                ViewFieldsTests.Field(View(file, UIViewType.CardBuyingDetails), null, "Memo").Text = "Net 30";
+                Press(View(file, UIViewType.CardBuyingDetails), "Record");
+                Press(supplier, "History");
+                Assert.Equal("Dockside Supplies", ((UICard)View(file, UIViewType.SupplierHistory).DataRecord).Name);
+                file.Reopen();
+
+                var cards = Database(file).Table<Card>();
+                Assert.Equal((5000m, "Deliver before nine"), (cards.Single(c => c.Id == Customer).SellingDetails.CreditLimit, cards.Single(c => c.Id == Customer).SellingDetails.Memo));
+                Assert.Equal("Net 30", cards.Single(c => c.Id == Supplier).BuyingDetails.Memo);
+                Assert.Equal(Customer, Database(file).Table<Job>().Single(j => j.Identifier == "FIT").CustomerCardId);
             }
         }
 
