@@ -70,6 +70,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>The card's part buttons; the credit limit and hold's amount past due, and its limit and hold taken back to the customer.</summary>
         private void AddCardPartActions(FlowLayoutPanel buttons)
         {
             if (Controller is CardDetailController && DataRecord is UICard card && Controller.EntInfo?.Id != null)
@@ -101,7 +102,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// The record a list is of, or a value of its filter, chosen above it; the activity slips entered as rows (Add Line, each
+        /// A card's parts; the record a list is of, or a value of its filter, chosen above it; the activity slips entered as rows (Add Line, each
         /// activity, card, customer and job chosen in place) and recorded together through the
         /// controller's save, which checks them first and saves the changed ones.
         /// </summary>
@@ -133,7 +134,8 @@ namespace VALNEVIK.Huxley.App.Views
             if (Controller is MultipleActivitySlipListController slips && list != null && !IsReadOnly)
             {
                 slips.PerformSave = rows => slips.SaveChanges(rows);
-                slips.FocusCell = (column, row) => _grid.CurrentCell = _grid.Rows[row].Cells[column];
+                // The cell shown for the value (its drop-down, where the value is chosen) is the one focused.
+                slips.FocusCell = (column, row) => _grid.CurrentCell = _grid.Rows[row].Cells[_grid.Columns.Cast<DataGridViewColumn>().First(c => c.Name == column && c.Visible).Index];
                 AddChoiceColumns(_grid, typeof(UIActivitySlip));
                 AddButton(buttons, "Add Line", () => Perform(() =>
                 {
