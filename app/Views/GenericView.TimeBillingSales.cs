@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Cards;
+using VALNEVIK.Huxley.UI.Controllers.TimeBilling;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.TimeBilling;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    public partial class GenericView
+    {
+        /// <summary>List screens that list the rows of a record chosen above the list (a settable facade of the controller), listed anew on each choice: the activity slips of the employee or supplier chosen.</summary>
+        private static readonly Dictionary<Type, string> ListRecordChoices = new Dictionary<Type, string>
+        {
+            { typeof(MultipleActivitySlipListController), nameof(MultipleActivitySlipListController.Card) },
+        };
+
+        /// <summary>A list screen's filter value chosen from the key and text pairs its controller offers: the layout of the sales an e-mail tab lists and sends.</summary>
+        private static readonly Dictionary<Type, (string Filter, string Value, string Offered)> OfferedChoices = new Dictionary<Type, (string, string, string)>
+        {
+            { typeof(UI.Controllers.Sales.PrintInvoicesEmailController), ("PrintStatementsFilter", "SaleType", "GetSaleTypeList") },
+        };
+
+        /// <summary>
+        /// The parts of a customer's or supplier's card: a button each on the stored card, opening the part's screen on the card.
+        /// A part of the card's own record works in the card's session, so what it records is the card; the jobs are a list.
+        /// </summary>
+        private static readonly (CardType Type, string Text, UIViewType View, bool OfRecord, bool IsList)[] CardParts =
+        {
+            (CardType.Customer, "Selling Details", UIViewType.CardSellingDetails, true, false),
+            (CardType.Customer, "Credit Limit and Hold", UIViewType.CustomerCreditAndHold, false, false),
+            (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false),
+            (CardType.Customer, "History", UIViewType.CustomerHistory, true, false),
+            (CardType.Customer, "Jobs", UIViewType.CardJob, false, true),
+            (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false),
+            (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false),
+        };
+
+        /// <summary>The customer's amount past due, shown on its credit limit and hold screen.</summary>
+        private decimal? _pastDue;
+
+        /// <summary>
+        /// A card's part opens handed the card's own record as a customer or supplier, so what the part changes the card keeps:
+        /// a part of that record shows it, the jobs list lists the card's jobs, and the credit limit and hold start from the
+        /// customer's (read with its amount past due, before its record is shown).
+        /// </summary>
+        private void OpenOnCard(UIViewType viewType, IController controller, EntityInfo entityInfo)
+        {
+            var handed = entityInfo?.Parameters?.FirstOrDefault() as UICard;
+            if (handed == null || !CardParts.Any(p => p.View == viewType))
+            {
+                return;
+            }
+            if (controller.GetType().GetProperty("DataRecord")?.PropertyType.IsInstanceOfType(handed) == true)
+            {
+                controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) }).Invoke(controller, new object[] { handed });
+            }
+            if (controller is CardJobController jobs)
+            {
+                jobs.LinkedCard = handed;
+            }
+            if (controller is CustomerCreditAndHoldController credit && credit.CustomerParameter != null)
+            {
+                _pastDue = credit.GetCurrentlyPastDue();
+            }
+        }
+
+        /// <summary>The card's part buttons; the credit limit and hold's amount past due, and its limit and hold taken back to the customer.</summary>
+        private void AddCardPartActions(FlowLayoutPanel buttons)
+        {
+            if (Controller is CardDetailController && DataRecord is UICard card && Controller.EntInfo?.Id != null)
+            {
+                foreach (var part in CardParts.Where(p => p.Type == card.Type))
+                {
+                    AddButton(buttons, part.Text, () => Perform(() =>
+                    {
+                        var handed = card.Type == CardType.Customer ? (UICard)new UICustomer((ICustomer)card.BusinessObject) : new UISupplier((ISupplier)card.BusinessObject);
+                        handed.InjectPaymentHistory(card.PaymentHistory);
+                        var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
+                        ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, null, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
+                    }));
+                }
+            }
+            if (Controller is CustomerCreditAndHoldController credit && DataRecord is UICustomerSellingDetails limits && credit.CustomerParameter != null)
+            {
+                Controls.Add(new Label { Text = "Currently Past Due: " + _pastDue, Dock = DockStyle.Top, AutoSize = true });
+                // Recorded, the limit and hold go back to the customer, which its card keeps when recorded.
+                FormClosed += (sender, e) =>
+                {
+                    if (DialogResult == DialogResult.OK)
+                    {
+                        credit.CustomerParameter.SellingDetails.CreditLimit = limits.CreditLimit;
+                        credit.CustomerParameter.SellingDetails.IsOnHold = limits.IsOnHold;
+                    }
+                };
+            }
+        }
+
+        /// <summary>
+        /// A card's parts; the record a list is of, or a value of its filter, chosen above it; the activity slips entered as rows (Add Line, each
+        /// activity, card, customer and job chosen in place) and recorded together through the
+        /// controller's save, which checks them first and saves the changed ones.
+        /// </summary>
+        private void AddTimeBillingActions(FlowLayoutPanel buttons, IList list)
+        {
+            AddCardPartActions(buttons);
+            if (list != null && ListRecordChoices.TryGetValue(Controller.GetType(), out var name))
+            {
+                var property = Controller.GetType().GetProperty(name);
+                var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+                panel.Controls.Add(new Label { Text = SplitWords(name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(CreateChoice(Controller, property, LookupFor(property.PropertyType)));
+                Controls.Add(panel);
+            }
+            if (list != null && OfferedChoices.TryGetValue(Controller.GetType(), out var offered))
+            {
+                var filter = Controller.GetType().GetProperty(offered.Filter).GetValue(Controller);
+                var value = filter.GetType().GetProperty(offered.Value);
+                var pairs = ((IEnumerable)Controller.GetType().GetMethod(offered.Offered, Type.EmptyTypes).Invoke(Controller, null)).Cast<object>().ToList();
+                Func<object, string, object> part = (pair, name) => pair.GetType().GetProperty(name).GetValue(pair);
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200 };
+                choice.Items.AddRange(pairs.Select(p => part(p, "Value")).ToArray());
+                choice.SelectedIndex = pairs.FindIndex(p => Equals(part(p, "Key"), value.GetValue(filter)));
+                choice.SelectedIndexChanged += (sender, e) => Perform(() => value.SetValue(filter, part(pairs[choice.SelectedIndex], "Key")));
+                var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
+                panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(offered.Value), AutoSize = true, Anchor = AnchorStyles.Left }, choice });
+                Controls.Add(panel);
+            }
+            if (Controller is MultipleActivitySlipListController slips && list != null && !IsReadOnly)
+            {
+                slips.PerformSave = rows => slips.SaveChanges(rows);
+                // The cell shown for the value (its drop-down, where the value is chosen) is the one focused.
+                slips.FocusCell = (column, row) => _grid.CurrentCell = _grid.Rows[row].Cells[_grid.Columns.Cast<DataGridViewColumn>().First(c => c.Name == column && c.Visible).Index];
+                AddChoiceColumns(_grid, typeof(UIActivitySlip));
+                AddButton(buttons, "Add Line", () => Perform(() =>
+                {
+                    var rows = (System.ComponentModel.IBindingList)_grid.DataSource;
+                    var index = rows.IndexOf(rows.AddNew());
+                    _grid.CurrentCell = _grid.Rows[index].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                }));
+                AddButton(buttons, "Record", () => Perform(() =>
+                {
+                    _grid.EndEdit();
+                    var args = new ButtonClickedArgs(BaseFormButtons.Save);
+                    if (slips.SaveChanges(args) && args.CloseForm)
+                    {
+                        ConfirmOnClose = false;
+                        Close();
+                    }
+                }));
+            }
+        }
+    }
+}
