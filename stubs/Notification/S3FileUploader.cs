@@ -1,10 +1,11 @@
-// Stand-in for the online file store that e-mail attachments of online company files are uploaded
-// to. It cannot be reached here, so every upload fails; the key a file would be stored under is
-// worked out as the store names it.
+// Working replacement of the online file store that e-mail attachments of online company files are
+// uploaded to, which can't be had here: each file is copied into its folder of this machine
+// (OnlineServerFolder.For("Files")) under the key the store names it by (the credential's path and
+// the file's name).
 using System.IO;
 using System.Threading.Tasks;
-using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.ApplicationServices.Notification;
+using VALNEVIK.Huxley.Utilities.Online;
 
 namespace VALNEVIK.Huxley.Core.Utilities
 {
@@ -17,9 +18,12 @@ namespace VALNEVIK.Huxley.Core.Utilities
 
         public Task UploadFile(IFileUploadCredential credential, string filePath)
         {
-            var upload = new TaskCompletionSource<bool>();
-            upload.SetException(new HuxleyLiveServicesException(ExceptionCodes.NotificationServiceUnavailable));
-            return upload.Task;
+            return Task.Run(() =>
+            {
+                var target = Path.Combine(OnlineServerFolder.For("Files"), GetKeyName(credential.Path, filePath).Replace('/', Path.DirectorySeparatorChar));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(filePath, target, true);
+            });
         }
     }
 }

@@ -1,8 +1,21 @@
-// Stands in for the online super payment service, which cannot be reached here: every call to it
-// fails as an unanswered request would.
+// Working replacement of the online super payment service (the superannuation clearing house),
+// which can't be had here: it keeps each batch of superannuation payments sent to it, the code
+// that authorises it and its status, in its folder of this machine (OnlineServerFolder.For("MSuper"),
+// batches.json), and answers from them. It takes only tokens the sign-in stand-in issued. Signing
+// up a file and agreeing to its terms is done on the service's web pages, which can't be had, so it
+// answers as for a file that has not signed up (no registration, no agreement, no verification code asked for its bank account).
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.MSuper;
+using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.Utilities.Online;
 
 namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
 {
@@ -16,20 +29,109 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
 
         public Guid? CdfId { get; set; }
 
-        public bool GetIsAgreementApproved() => throw Unreachable();
+        /// <summary>A batch as the service keeps it: the file that sent it, its payments, the code sent to authorise it and its status.</summary>
+        public class Batch
+        {
+            public Guid BatchPaymentId { get; set; }
+            public Guid? CdfId { get; set; }
+            public string EventId { get; set; }
+            public DateTime DateOccurred { get; set; }
+            public string SentBy { get; set; }
+            public List<BatchLine> Lines { get; set; } = new List<BatchLine>();
+            public string AuthorisationCode { get; set; }
+            public BatchPaymentStatus Status { get; set; }
+        }
 
-        public LiveSuperServiceRegisterStatus GetRegistrationStatus() => throw Unreachable();
+        public class BatchLine
+        {
+            public int EmployeePaymentEventId { get; set; }
+            public int? SuperannuationFundId { get; set; }
+            public decimal Amount { get; set; }
+        }
 
-        public VALNEVIK.Huxley.API.Projections.IBatchPaymentStatusProjection GetBatchPaymentStatus(Guid batchPaymentId) => throw Unreachable();
+        public bool GetIsAgreementApproved() => false;
 
-        public VALNEVIK.Huxley.API.MSuper.VerifyBankAccountStatus VerifyBankAccount(string verificationCode) => throw Unreachable();
+        public LiveSuperServiceRegisterStatus GetRegistrationStatus() => LiveSuperServiceRegisterStatus.NotRegistered;
 
-        public VALNEVIK.Huxley.API.Projections.IBatchPaymentStatusProjection SubmitBatchPayment(VALNEVIK.Huxley.API.Entities.PayrollAU.IPaySuperannuationEvent paySuperannuationEvent) => throw Unreachable();
+        public VerifyBankAccountStatus VerifyBankAccount(string verificationCode)
+        {
+            SignedIn();
+            throw new HuxleyMPoweredServicesException(ExceptionCodes.SU_VericationCodeNotRequested);
+        }
 
-        public VALNEVIK.Huxley.API.MSuper.BatchPaymentStatus AuthoriseBatchPayment(Guid batchPaymentId, string authorisationCode) => throw Unreachable();
+        /// <summary>Keeps the payment as a new batch awaiting authorisation.</summary>
+        public IBatchPaymentStatusProjection SubmitBatchPayment(IPaySuperannuationEvent paySuperannuationEvent)
+        {
+            var batches = Read();
+            var batch = new Batch
+            {
+                BatchPaymentId = Guid.NewGuid(), CdfId = CdfId, EventId = paySuperannuationEvent.EventId, DateOccurred = paySuperannuationEvent.DateOccurred, SentBy = SignedIn(),
+                Lines = paySuperannuationEvent.Lines.Select(l => new BatchLine { EmployeePaymentEventId = l.EmployeePaymentEventId, SuperannuationFundId = l.SuperannuationFundId, Amount = l.Amount.Value }).ToList(),
+                Status = Status(1, "Awaiting authorisation", false),
+            };
+            batches.Add(batch);
+            Write(batches);
+            return new StatusProjection { BatchPaymentId = batch.BatchPaymentId, Status = batch.Status };
+        }
 
-        public System.Collections.Generic.IEnumerable<VALNEVIK.Huxley.API.Core.Validation.IValidationResult> GetBatchValidationResults(Guid batchPaymentId) => throw Unreachable();
+        public IBatchPaymentStatusProjection GetBatchPaymentStatus(Guid batchPaymentId)
+        {
+            return new StatusProjection { BatchPaymentId = batchPaymentId, Status = Find(Read(), batchPaymentId).Status };
+        }
 
-        private static HuxleyMPoweredServicesException Unreachable() => new HuxleyMPoweredServicesException(ExceptionCodes.NoResponseFromMpoweredServicesResponse);
+        /// <summary>Without a code, sends a new code to the user (kept with the batch); with the code sent, authorises the batch.</summary>
+        public BatchPaymentStatus AuthoriseBatchPayment(Guid batchPaymentId, string authorisationCode)
+        {
+            var batches = Read();
+            var batch = Find(batches, batchPaymentId);
+            if (batch.Status.IsPendingAuthorisation)
+            {
+                if (string.IsNullOrEmpty(authorisationCode))
+                {
+                    batch.AuthorisationCode = new Random().Next(100000, 1000000).ToString();
+                }
+                else if (authorisationCode == batch.AuthorisationCode)
+                {
+                    batch.Status = Status(3, "Authorised", true);
+                    batch.AuthorisationCode = null;
+                }
+                Write(batches);
+            }
+            return batch.Status;
+        }
+
+        /// <summary>What the service finds wrong with a batch: a payment to no fund, or of nothing.</summary>
+        public IEnumerable<IValidationResult> GetBatchValidationResults(Guid batchPaymentId)
+        {
+            var batch = Find(Read(), batchPaymentId);
+            return batch.Lines.Where(l => l.SuperannuationFundId == null || l.Amount <= 0)
+                .Select(l => (IValidationResult)new ValidationResult(Severity.Error, "Lines", l.SuperannuationFundId == null ? "A payment names no superannuation fund." : "A payment is of no amount.")).ToList();
+        }
+
+        /// <summary>The batch of this file, to a signed-in user.</summary>
+        private Batch Find(List<Batch> batches, Guid batchPaymentId)
+        {
+            SignedIn();
+            return batches.FirstOrDefault(b => b.BatchPaymentId == batchPaymentId && b.CdfId == CdfId) ?? throw new HuxleyMPoweredServicesException(ExceptionCodes.NoResponseFromMpoweredServicesResponse);
+        }
+
+        private string SignedIn()
+        {
+            return OnlineServerFolder.UserOf(AuthenticationToken) ?? throw new HuxleyMPoweredServicesException(ExceptionCodes.MSuperAuthenticationTokenMissing);
+        }
+
+        private static BatchPaymentStatus Status(int code, string description, bool isComplete) => new BatchPaymentStatus { Code = code, Description = description, IsComplete = isComplete };
+
+        private static string File => Path.Combine(OnlineServerFolder.For("MSuper"), "batches.json");
+
+        private static List<Batch> Read() => System.IO.File.Exists(File) ? JsonConvert.DeserializeObject<List<Batch>>(System.IO.File.ReadAllText(File)) : new List<Batch>();
+
+        private static void Write(List<Batch> batches) => System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(batches, Formatting.Indented));
+
+        private class StatusProjection : IBatchPaymentStatusProjection
+        {
+            public Guid BatchPaymentId { get; set; }
+            public BatchPaymentStatus Status { get; set; }
+        }
     }
 }

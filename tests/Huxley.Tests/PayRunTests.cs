@@ -309,16 +309,17 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_bank_account_verification_code_is_refused_while_the_clearing_house_cannot_be_reached()
+        public void A_bank_account_verification_code_is_refused_by_the_clearing_house_which_sent_no_code()
         {
             using (var file = new OpenCompanyFile())
             {
-                var verify = file.Open<VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive.VerifyBankAccountController>(UIViewType.VerifyBankAccount, new EntityInfo(null, null, EditMode.Edit, "token"));
+                var verify = file.Open<VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive.VerifyBankAccountController>(UIViewType.VerifyBankAccount, new EntityInfo(null, null, EditMode.Edit, VALNEVIK.Huxley.Utilities.Online.OnlineServerFolder.SignIn("Administrator")));
                 Assert.False(verify.VerifyCode(e => true));
                 verify.DataRecord.VerificationCode = "123456";
                 Exception fault = null;
-                Assert.False(verify.VerifyCode(e => { fault = e; return true; }));
-                Assert.Equal(ExceptionCodes.NoResponseFromMpoweredServicesResponse, ((HuxleyApplicationException)fault).ExceptionCode);
+                var verified = verify.VerifyCode(e => { fault = e; return true; });
+                Assert.Equal(ExceptionCodes.SU_VericationCodeNotRequested, ((HuxleyApplicationException)fault).ExceptionCode);
+                Assert.True(verified);
             }
         }
 

@@ -147,7 +147,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_payment_with_nothing_chosen_is_refused_the_dates_filter_the_pays_offered_and_a_registered_file_is_refused_by_the_unreachable_super_payment_service()
+        public void A_payment_with_nothing_chosen_is_refused_the_dates_filter_the_pays_offered_and_a_registered_file_is_refused_by_the_super_payment_service_without_a_sign_in_it_issued()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -171,8 +171,8 @@ namespace Huxley.Tests
                 db.Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().SuperStatus = LiveSuperServiceRegisterStatus.Registered;
                 db.Save();
                 screen.UpdateCheckedLines();
-                var unreachable = Assert.Throws<HuxleyMPoweredServicesException>(() => screen.SaveChanges(new IUIObject[] { screen.DataRecord }));
-                Assert.False(screen.HandlePerformActionException(unreachable));
+                var refusedSignIn = Assert.Throws<HuxleyMPoweredServicesException>(() => screen.SaveChanges(new IUIObject[] { screen.DataRecord }));
+                Assert.False(screen.HandlePerformActionException(refusedSignIn));
                 file.Reopen();
                 Assert.Empty(file.Context().CreateService<IIntPaySuperannuationEventService>().GetAllItems());
                 Assert.Empty(((UIContext)file.Context()).Database.Table<BatchPayment>());

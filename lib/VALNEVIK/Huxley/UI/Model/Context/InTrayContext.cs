@@ -29,8 +29,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public void DeleteDocument(string documentId) => Documents.DeleteDocument(documentId);
 
-        public string GetUniqueEmailAddress() => new Stubs.InTrayEmailService().GetAddress(Database.FileName);
+        public string GetUniqueEmailAddress() => new Stubs.InTrayEmailService().GetAddress(Database.Id, Database.FileName);
 
-        public string RegenerateUniqueEmailAddress() => new Stubs.InTrayEmailService().RenewAddress(Database.FileName);
+        public string RegenerateUniqueEmailAddress() => new Stubs.InTrayEmailService().RenewAddress(Database.Id, Database.FileName);
     }
 }

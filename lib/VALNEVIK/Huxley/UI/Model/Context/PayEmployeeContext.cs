@@ -64,7 +64,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public SendPayEventsResult SendAllPayEvents(string authToken)
         {
-            SingleTouchPayrollReportingServer.Lodge(authToken, Database.FindAll<IEmployeePaymentEvent>().Select(e => e.Id).ToList());
+            SingleTouchPayrollReportingServer.Lodge(authToken, Database.Id, Database.FindAll<IEmployeePaymentEvent>().ToList());
             return new SendPayEventsResult { IsSuccess = true };
         }
 

@@ -48,12 +48,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public void SendAllPayEvents(string authToken)
         {
-            SingleTouchPayrollReportingServer.Lodge(authToken, Database.FindAll<IEmployeePaymentEvent>().Select(e => e.Id).ToList());
+            SingleTouchPayrollReportingServer.Lodge(authToken, Database.Id, Database.FindAll<IEmployeePaymentEvent>().ToList());
         }
 
         public void SendToStp(DateTime paymentDate, string authToken)
         {
-            SingleTouchPayrollReportingServer.Lodge(authToken, Database.FindAll<IEmployeePaymentEvent>().Where(e => e.PaymentDate.Date == paymentDate.Date).Select(e => e.Id).ToList());
+            SingleTouchPayrollReportingServer.Lodge(authToken, Database.Id, Database.FindAll<IEmployeePaymentEvent>().Where(e => e.PaymentDate.Date == paymentDate.Date).ToList());
         }
 
         /// <summary>What stops reporting: the company's ABN, loaded tax tables, and payroll details for every employee.</summary>
