@@ -14,7 +14,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Whether this installation offers online company files ("IsOnlineProduct" in the program's settings).</summary>
         public bool IsOnlineProduct => bool.TryParse(System.Configuration.ConfigurationManager.AppSettings["IsOnlineProduct"], out var online) && online;
 
-        public VALNEVIK.Huxley.Utilities.ServiceContext.ICloudContext CloudContext { get; } = new VALNEVIK.Huxley.Utilities.ServiceContext.CloudContext();
+        public VALNEVIK.Huxley.Utilities.ServiceContext.ICloudContext CloudContext => VALNEVIK.Huxley.Utilities.ServiceContext.CloudContext.Current;
 
         /// <summary>Signed in to the online services once the sign-in named the user.</summary>
         public bool LoggedIntoCloud => !string.IsNullOrEmpty(CloudContext.LoggedInMyUsername);

@@ -5,14 +5,23 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
+using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.Utilities.Online;
 
 namespace VALNEVIK.Huxley.Collaboration.Services
 {
     public class CloudFileClientService : ICloudFileClientService
     {
+        /// <summary>The user whose sign-in token the session holds; null when nobody is signed in.</summary>
         public ValnevikUser GetLoggedOnUser(Guid[] companyFileIds)
         {
-            return null;
+            var user = OnlineServerFolder.UserOf(IdamClient.Instance.GetTokenInfo()?.AccessToken.SessionToken);
+            if (user == null)
+            {
+                return null;
+            }
+            var id = new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(user.ToLowerInvariant())));
+            return new ValnevikUser { Username = user, UserIdentifier = id, CompanyFileAvailability = companyFileIds.Distinct().ToDictionary(f => f, f => CompanyFileAvailability.Present) };
         }
 
         public bool IsClientVersionSupported(string clientVersion)
@@ -66,10 +75,10 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             throw NotFound(companyFileId);
         }
 
-        /// <summary>It entitles no serial number to online files, so none can be made.</summary>
+        /// <summary>No serial number is activated (the licence server refuses every activation), so none is a signed-in user's to make online files with.</summary>
         public void ValidateCompanyFileCanBeCreated(NewCloudCompanyFileSettings settings)
         {
-            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made for serial number " + settings.SerialNumber + ".");
+            throw new System.ServiceModel.FaultException<CreateCompanyFileFault>(CreateCompanyFileFault.InvalidSerialNumber, "Serial number " + settings.SerialNumber + " is not activated.");
         }
 
         public CompanyFileSubscriptionInfo GetSubscriptionInfoForCompanyFile(Guid companyFileId)

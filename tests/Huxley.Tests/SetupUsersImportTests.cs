@@ -125,6 +125,7 @@ namespace Huxley.Tests
 
                 lockScreen.LockSession();
                 Assert.False(window.Visible);
+                OnlineSignInAndFilesTests.AnswerSignIn("");
                 Assert.False(lockScreen.ReAuthenticate());
                 Assert.False(window.Visible);
                 Assert.Equal(Languages.LockScreen_SignIn, lockScreen.SignInText);
@@ -138,7 +139,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Online_sign_in_is_refused_while_the_identity_server_cannot_be_reached_but_a_token_still_valid_is_used()
+        public void Online_sign_in_gives_a_token_the_online_services_accept_and_a_token_still_valid_is_used()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -146,10 +147,8 @@ namespace Huxley.Tests
                 login.DataRecord.UserName = "owner@example.com";
                 Assert.False(login.AllowedToClickOk());
                 login.DataRecord.Password = "secret";
-                Exception fault = null;
-                Assert.False(login.ProcessCredentials(e => { fault = e; return true; }));
-                Assert.Equal(OAuthErrorCode.AuthorisationExceptionNetworking, ((OAuthException)fault).ErrorCode);
-                Assert.Null(login.FormReturnValue);
+                Assert.True(login.ProcessCredentials(e => throw e));
+                Assert.Equal("owner@example.com", VALNEVIK.Huxley.Utilities.Online.OnlineServerFolder.UserOf(((AuthenticationResult)login.FormReturnValue).Token.SessionToken));
 
                 var context = file.Context();
                 var token = new AuthenticationResult(new Token { SessionToken = "session", ExpiryUtc = DateTime.UtcNow.AddHours(1) });

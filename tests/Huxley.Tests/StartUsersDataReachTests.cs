@@ -67,7 +67,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void An_offline_file_uploaded_from_the_file_menu_is_not_uploaded_as_nobody_can_sign_in_online()
+        public void An_offline_file_uploaded_from_the_file_menu_is_not_uploaded_when_the_online_sign_in_is_cancelled()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -78,6 +78,7 @@ namespace Huxley.Tests
                 CompanyFileDatabase.Create(offline).Dispose();
                 Assert.Contains(file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>(), i => i.Text == "&Upload Company File...");
 
+                OnlineSignInAndFilesTests.AnswerSignIn(null);
                 file.Window.UploadCompanyFile(offline);
                 Assert.Equal(new[] { "The company file was not uploaded: nobody is signed in online." }, alert.Messages);
                 Assert.False(file.Window.Controller.IsUploadFileFailed);
@@ -128,13 +129,14 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Signing_in_again_on_the_lock_screen_is_refused_by_the_online_sign_in()
+        public void Signing_in_again_on_the_lock_screen_with_an_empty_name_is_refused()
         {
             using (var file = new OpenCompanyFile())
             {
                 file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
                 file.Window.Show();
                 var lockScreen = ScreenReachTests.FromScreensMenu(file, UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN);
+                OnlineSignInAndFilesTests.AnswerSignIn("");
                 ViewJoinTests.Press(lockScreen, "Re Authenticate");
                 Assert.Equal("False", Descendants(lockScreen).Single(c => c.Name == "ReAuthenticateAnswer").Text);
             }

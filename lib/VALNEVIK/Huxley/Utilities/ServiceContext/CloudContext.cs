@@ -5,6 +5,9 @@ namespace VALNEVIK.Huxley.Utilities.ServiceContext
     /// <summary>The session's state with the online services; signing out clears it.</summary>
     public class CloudContext : ICloudContext
     {
+        /// <summary>The program's one session with the online services, which every screen's context and the application share.</summary>
+        public static ICloudContext Current { get; } = new CloudContext();
+
         public string HuxleyVersion => typeof(CloudContext).Assembly.GetName().Version.ToString();
         public string LoggedInMyUsername { get; set; }
         public string MyUsername { get; set; }

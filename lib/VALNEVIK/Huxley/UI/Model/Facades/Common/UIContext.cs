@@ -295,7 +295,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// <summary>The user signed in to the company file; set by the sign-in.</summary>
         public IUser CurrentUser { get; set; }
 
-        public ICloudContext CloudContext { get; } = new CloudContext();
+        public ICloudContext CloudContext => VALNEVIK.Huxley.Utilities.ServiceContext.CloudContext.Current;
 
         public bool LoggedIntoCloud { get; set; }
 
