@@ -400,7 +400,7 @@ namespace VALNEVIK.Huxley.App.Views
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
             {
-                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { method.Invoke(controller, null); RefreshData(); }));
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (HasDateParameter(method)) method.Invoke(controller, null); RefreshData(); }));
             }
             var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).ToList();
             var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length >= 2);
@@ -584,6 +584,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Match", () => { Answer(SelectedItem); Close(); });
             }
             AddPayrollButtons(buttons);
+            AddOnlineButtons(buttons);
             JoinControllerHooks();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;

@@ -4,6 +4,8 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Services.PayrollAU;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Authorisation;
+using VALNEVIK.Huxley.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.FlareOnboarding
 {
@@ -30,9 +32,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.FlareOnboarding
             DataRecord.MobilePhone = new[] { address?.Phone01, address?.Phone02, address?.Phone03 }.FirstOrDefault(a => !string.IsNullOrWhiteSpace(a)) ?? string.Empty;
         }
 
-        /// <summary>Recording the screen sends the invitation; the screen stays open unless it was sent.</summary>
+        /// <summary>Recording the screen sends the invitation as the user signed in online (asked to sign in first); the screen stays open unless it was sent.</summary>
         protected override bool SaveChangesProcessAllObjects(IEnumerable<IUIObject> filteredObjectsToSave)
         {
+            new IdamAuthenticator(IdamClient.Instance, Context).LogInAndGetAuthToken(new CompanyFileInformation { CompanyFileName = Context.Company.CompanyName });
             return SendInvitation().success;
         }
     }

@@ -159,7 +159,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The transaction date screen, once it opens, is answered with that date.</summary>
-        private static void AnswerDate(DateTime date)
+        internal static void AnswerDate(DateTime date)
         {
             var answer = new Timer { Interval = 50 };
             answer.Tick += (sender, e) =>

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.UI.Controllers.Authorisation;
+using VALNEVIK.Huxley.UI.Controllers.Payroll;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
+using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// What the online services' screens' own views did to reach them: reporting the pays of a
+    /// payment date asks the date where the screen was opened on none; a recorded pay of a file
+    /// that reports its pays reads its pay run's reporting status and takes the pay run's
+    /// declaration; the online sign-in dialog signs in with the name and password typed and answers
+    /// the sign-in; the super batch payments list asks their status as it opens.
+    /// </summary>
+    public partial class GenericView
+    {
+        /// <summary>The actions that work on the payment date their screen is opened on (its first parameter).</summary>
+        private static readonly Dictionary<Type, string> DateParameterActions = new Dictionary<Type, string>
+        {
+            { typeof(SingleTouchPayrollController), nameof(SingleTouchPayrollController.SendToStp) },
+        };
+
+        /// <summary>Whether the action can go on: one that works on a payment date has it, asked on the transaction date screen when the screen was opened on none.</summary>
+        private bool HasDateParameter(MethodInfo method)
+        {
+            if (!DateParameterActions.TryGetValue(Controller.GetType(), out var action) || action != method.Name || Controller.EntInfo.GetParameter(0) is DateTime)
+            {
+                return true;
+            }
+            var date = AskDate();
+            if (date != null)
+            {
+                Controller.EntInfo.Parameters = new object[] { date.Value };
+            }
+            return date != null;
+        }
+
+        private void AddOnlineButtons(FlowLayoutPanel buttons)
+        {
+            if (Controller is PayEmployeeController cheque && Controller.EntInfo?.Id != null && cheque.IsStpEnabled)
+            {
+                var status = new Label { AutoSize = true, Name = "StpPayRunStatus" };
+                AddButton(buttons, "Reporting Status", () => Perform(() => status.Text = cheque.GetStpPayRunStatus(cheque.GetAuthToken(), true).ToString()));
+                buttons.Controls.Add(status);
+                var declarer = new TextBox { Name = "DeclarerName", Width = 160 };
+                var role = new TextBox { Name = "UserRole", Width = 120 };
+                buttons.Controls.AddRange(new Control[] { new Label { Text = "Declarer Name", AutoSize = true }, declarer, new Label { Text = "Role", AutoSize = true }, role });
+                AddButton(buttons, "Declare", () => Perform(() =>
+                {
+                    var results = cheque.DeclareStpPayRun(declarer.Text, role.Text).ToList();
+                    if (results.Any())
+                    {
+                        throw new HuxleyValidationException(results);
+                    }
+                    status.Text = cheque.GetStpPayRunStatus(cheque.GetAuthToken(), true).ToString();
+                }));
+            }
+            if (Controller is OAuthLoginController login)
+            {
+                AddButton(buttons, "Sign In", () => Perform(() =>
+                {
+                    if (login.ProcessCredentials(e => { _alert.Show(UI.Utilities.MessageBoxAlertType.Warning, e.Message, Text); return true; }))
+                    {
+                        Answer(login.FormReturnValue);
+                        Close();
+                    }
+                }));
+            }
+            if (Controller is ManagePaymentsController payments)
+            {
+                Shown += (sender, e) => Perform(payments.RefreshBatchStatus);
+            }
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using VALNEVIK.ARLive.BusinessLayer.Implementation.Services;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.Services.Entities;
+using VALNEVIK.Huxley.Services.Onboarding;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Context.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Authorisation;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ARLive;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll;
+using VALNEVIK.Huxley.Utilities.Online;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>The online services' working replacements reached from the program's screens: single touch payroll, the super clearing house and onboarding.</summary>
+    [Collection("Company file")]
+    public class OnlineServicesTests
+    {
+        private static readonly DateTime Payday = PayRunTests.Payday;
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>The two employees of the payroll jobs, paid into one super fund, their weekly pays to payday recorded.</summary>
+        private static CompanyFileDatabase PaysRecorded(OpenCompanyFile file)
+        {
+            var db = PayrollJobsTests.Setup(file);
+            db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Good Super Fund" });
+            db.Table<EmployeePayrollDetails>().ToList().ForEach(d => d.SuperannuationFundId = 1);
+            db.Save();
+            var payRun = new PayRunContext(file.Context());
+            payRun.StartPayRun(PayRunTests.Parameters(VALNEVIK.Huxley.API.Enums.Payroll.EmployeePaymentFrequency.Weekly), null);
+            Assert.Empty(payRun.ExecutePayRun(payRun.GetContainerObject().EmployeePaymentTemplates, DateTime.Now, null, Guid.Empty, true));
+            return db;
+        }
+
+        /// <summary>Answers the next online account sign-in dialogs with the name and password typed and Sign In.</summary>
+        private static void AnswerAccountSignIn(string name, int times)
+        {
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<GenericView>().FirstOrDefault(v => v.ViewType == UIViewType.OAuthAuthenticationViewDialog && v.Visible);
+                if (dialog == null) return;
+                ((UIOAuthCredentials)dialog.DataRecord).UserName = name;
+                ((UIOAuthCredentials)dialog.DataRecord).Password = "secret";
+                Press(dialog, "Sign In");
+                if (--times == 0) timer.Stop();
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void A_pay_run_sent_to_stp_is_lodged_its_status_read_back_as_lodged_and_its_declaration_recorded_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PaysRecorded(file);
+                new SingleTouchPayrollContext(file.Context()).ProcessStpOnboardingResult(true);
+                file.Window.Show();
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
+                OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com", 10);
+
+                var stp = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayroll);
+                SalesPurchasesReachTests.AnswerDate(Payday);
+                Press(stp, "Send To Stp");
+                WaitFor(() => SingleTouchPayrollReportingServer.Lodgements().Count == 2);
+                Assert.Equal(2, SingleTouchPayrollReportingServer.Lodgements().Count);
+
+                file.Reopen();
+                var payRunId = Database(file).Table<EmployeePaymentEvent>().First().PayRunId;
+                file.Presenter.ShowUIView(UIViewType.PayEmployees, new EntityInfo(typeof(UIEmployeePaymentEvent), Database(file).Table<EmployeePaymentEvent>().First().Id, EditMode.Read));
+                var cheque = View(file, UIViewType.PayEmployees);
+                var status = ViewFieldsTests.All(cheque).OfType<Label>().Single(l => l.Name == "StpPayRunStatus");
+                Press(cheque, "Reporting Status");
+                Assert.Equal("Sent", status.Text);
+                Press(cheque, "Declare");
+                Assert.Empty(SingleTouchPayrollReportingServer.Declarations());
+                ViewFieldsTests.All(cheque).OfType<TextBox>().Single(t => t.Name == "DeclarerName").Text = "Alex Admin";
+                ViewFieldsTests.All(cheque).OfType<TextBox>().Single(t => t.Name == "UserRole").Text = "Owner";
+                Press(cheque, "Declare");
+                Assert.Equal("Accepted", status.Text);
+
+                file.Reopen();
+                var declaration = SingleTouchPayrollReportingServer.Declarations().Single();
+                Assert.Equal(new object[] { payRunId, "Alex Admin", "Owner", "alex@example.com" }, new object[] { declaration.PayRunId, declaration.DeclarerName, declaration.UserRole, declaration.DeclaredBy });
+                Assert.All(SingleTouchPayrollReportingServer.Lodgements(), l => Assert.Equal(payRunId, l.PayRunId));
+                OnlineSignInAndFilesTests.SignOut();
+            }
+        }
+
+        [Fact]
+        public void A_super_batch_of_two_employees_is_sent_to_the_clearing_house_and_its_status_read_on_manage_payments_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PaysRecorded(file);
+                db.Single<CompanySettings>().SuperStatus = LiveSuperServiceRegisterStatus.Registered;
+                db.Save();
+                var folder = OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
+                file.Window.Show();
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
+                AnswerAccountSignIn("alex@example.com", 2);
+
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "PaySuperannuation").PerformClick();
+                var view = View(file, UIViewType.PaySuperannuation);
+                var screen = (VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive.PaySuperannuationController)view.Controller;
+                screen.DataRecord.BusinessObject.AccountId = 1;
+                screen.DataRecord.DatedFrom = Payday.AddDays(-30);
+                screen.DataRecord.DatedTo = Payday;
+                screen.DateChanged = true;
+                screen.UpdatePaySuperannuationSummaries();
+                var grid = view.Controls.OfType<DataGridView>().Single();
+                Assert.Equal(2, grid.Rows.Count);
+                grid.Rows.Cast<DataGridViewRow>().ToList().ForEach(r => r.Cells["Checked"].Value = true);
+                Press(view, "Record");
+
+                var batch = JsonConvert.DeserializeObject<MSuperService.Batch[]>(File.ReadAllText(Path.Combine(folder, "MSuper", "batches.json"))).Single();
+                Assert.Equal(new object[] { 2, "alex@example.com", 1 }, new object[] { batch.Lines.Count, batch.SentBy, batch.Status.Code });
+                Assert.Equal(batch.BatchPaymentId, Database(file).Table<BatchPayment>().Single().BatchPaymentId);
+                batch.Status = new VALNEVIK.Huxley.API.MSuper.BatchPaymentStatus { Code = 3, Description = "Authorised", IsComplete = true };
+                File.WriteAllText(Path.Combine(folder, "MSuper", "batches.json"), JsonConvert.SerializeObject(new[] { batch }));
+
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ManagePayments").PerformClick();
+                WaitFor(() => Database(file).Table<BatchPayment>().Single().Status.Code == 3);
+                Assert.Equal("Authorised", Database(file).Table<BatchPayment>().Single().Status.Description);
+            }
+        }
+
+        [Fact]
+        public void An_onboarding_invitation_sent_from_an_employee_card_is_kept_by_the_onboarding_service_and_listed_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                db.Table<Card>().Single(c => c.Id == 1).Name2 = "Jo";
+                db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 2, Description = "Good Super Fund" });
+                db.Single<PayrollSettings>().DefaultSuperannuationFundId = 2;
+                db.Save();
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com");
+                Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Id == 1, UIViewType.Card), "Onboarding");
+                var screen = View(file, UIViewType.EmployeeFlareOnboarding);
+                ((VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding.UIEmployeeSelfOnboardingDetails)screen.DataRecord).EmailAddress = "jo@example.com";
+                Press(screen, "Record");
+                WaitFor(() => screen.IsDisposed);
+                Assert.StartsWith("The invitation has been sent.", alert.Messages.Single());
+
+                file.Reopen();
+                var token = VALNEVIK.Huxley.Utilities.IdamClient.Instance.GetTokenInfo().AccessToken.SessionToken;
+                var invitation = (EmployeeSelfOnboardingContainerService.Invitation)new EmployeeSelfOnboardingContainerService(Database(file))
+                    .RetrieveOnboardingInvite(new VALNEVIK.Huxley.ApplicationServices.Container.API.EmployeeSelfOnboardedContainer { EmployeeId = 1, UserToken = token });
+                Assert.Equal(new object[] { "jo@example.com", "Jo", "alex@example.com" }, new object[] { invitation.EmailAddress, invitation.FirstName, invitation.InvitedBy });
+                Assert.Equal(2, Database(file).Table<Card>().Count(c => c.Type == VALNEVIK.Huxley.API.Entities.CardType.Employee));
+                OnlineSignInAndFilesTests.SignOut();
+            }
+        }
+    }
+}
