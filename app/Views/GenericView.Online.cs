@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.UI.Controllers.Authorisation;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
-using VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -16,7 +15,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// payment date asks the date where the screen was opened on none; a recorded pay of a file
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
     /// declaration; the online sign-in dialog signs in with the name and password typed and answers
-    /// the sign-in; the super batch payments list asks their status as it opens.
+    /// the sign-in; a recorded electronic payment is sent to the online payments service, which
+    /// answers with the payment's page.
     /// </summary>
     public partial class GenericView
     {
@@ -72,9 +72,19 @@ namespace VALNEVIK.Huxley.App.Views
                     }
                 }));
             }
-            if (Controller is ManagePaymentsController payments)
+            if (Controller is UI.Controllers.Banking.PrepareElectronicPaymentsController electronic && DataRecord is UI.Model.Facades.Events.UICashPaymentEvent sent && !sent.IsNew && electronic.PurplePayAvailable())
             {
-                Shown += (sender, e) => Perform(payments.RefreshBatchStatus);
+                var page = new LinkLabel { AutoSize = true, Name = "OnlinePaymentPage" };
+                var response = default(API.Services.Banking.PurplePayResponse);
+                page.LinkClicked += (sender, e) => Perform(() => UI.Controllers.Banking.PrepareElectronicPaymentsController.NavigateViaBrowser(response));
+                AddButton(buttons, "Send Online", () => Perform(() =>
+                {
+                    // The payment goes as the user signed in online, who is asked to sign in first.
+                    new IdamAuthenticator(Utilities.IdamClient.Instance, electronic.Context).LogIn(new UI.API.Base.CompanyFileInformation { CompanyFileName = electronic.Context.Company.CompanyName });
+                    response = electronic.OnlineProcess(sent.BusinessObject, electronic.BankProcessingDate == default(DateTime) ? sent.BusinessObject.DateOccurred : electronic.BankProcessingDate, DateTime.Today);
+                    page.Text = response.StatusCode + " " + response.Url;
+                }));
+                buttons.Controls.Add(page);
             }
         }
     }

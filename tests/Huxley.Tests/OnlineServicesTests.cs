@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using VALNEVIK.ARLive.BusinessLayer.Implementation.Services;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
@@ -73,7 +74,6 @@ namespace Huxley.Tests
                 var stp = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayroll);
                 SalesPurchasesReachTests.AnswerDate(Payday);
                 Press(stp, "Send To Stp");
-                WaitFor(() => SingleTouchPayrollReportingServer.Lodgements().Count == 2);
                 Assert.Equal(2, SingleTouchPayrollReportingServer.Lodgements().Count);
 
                 file.Reopen();
@@ -134,6 +134,7 @@ namespace Huxley.Tests
                 file.Reopen();
                 file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
                 Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ManagePayments").PerformClick();
+                Press(View(file, UIViewType.ManagePayments), "Refresh Batch Status");
                 WaitFor(() => Database(file).Table<BatchPayment>().Single().Status.Code == 3);
                 Assert.Equal("Authorised", Database(file).Table<BatchPayment>().Single().Status.Description);
             }
@@ -165,6 +166,33 @@ namespace Huxley.Tests
                     .RetrieveOnboardingInvite(new VALNEVIK.Huxley.ApplicationServices.Container.API.EmployeeSelfOnboardedContainer { EmployeeId = 1, UserToken = token });
                 Assert.Equal(new object[] { "jo@example.com", "Jo", "alex@example.com" }, new object[] { invitation.EmailAddress, invitation.FirstName, invitation.InvitedBy });
                 Assert.Equal(2, Database(file).Table<Card>().Count(c => c.Type == VALNEVIK.Huxley.API.Entities.CardType.Employee));
+                OnlineSignInAndFilesTests.SignOut();
+            }
+        }
+        [Fact]
+        public void A_recorded_electronic_payment_is_sent_online_and_its_status_read_on_its_page_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = Database(file);
+                db.Table<Account>().Add(new Account { Id = 1, AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1110", Name = "Cheque Account" });
+                db.Table<Account>().Add(new Account { Id = 3, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+                db.Save();
+                file.Context().CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = 1, EventId = "EP000001", PaidAmount = 110m, DateOccurred = Payday, IsTaxInclusive = true, Lines = { new CashPaymentLine { AccountId = 3, Amount = 110m } } }, out _);
+                var payment = db.Table<CashPayment>().Single();
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com");
+                file.Presenter.ShowUIView(UIViewType.ProcessPayment_PrepareElectronicPayments, new EntityInfo(null, payment.Id, EditMode.OpenExistingEntity));
+                var screen = View(file, UIViewType.ProcessPayment_PrepareElectronicPayments);
+                var page = ViewFieldsTests.All(screen).OfType<LinkLabel>().Single(l => l.Name == "OnlinePaymentPage");
+                Press(screen, "Send Online");
+                Assert.StartsWith("OK file:", page.Text);
+
+                file.Reopen();
+                var kept = Directory.GetFiles(Path.Combine(OnlineServerFolder.Path, "ElectronicPayments")).Single();
+                var sent = JsonConvert.DeserializeObject<VALNEVIK.Huxley.Services.OnlinePayments.ElectronicPaymentsOnlineClient.SentPayment>(File.ReadAllText(kept));
+                Assert.Equal(new object[] { "EP000001", 110m, "alex@example.com", "Awaiting approval" }, new object[] { sent.EventId, sent.Amount, sent.SentBy, sent.Status });
                 OnlineSignInAndFilesTests.SignOut();
             }
         }

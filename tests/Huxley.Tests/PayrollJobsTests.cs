@@ -217,6 +217,7 @@ namespace Huxley.Tests
                 Press(screen, "Record");
                 Assert.Contains("mail", alert.Messages.Single());
                 invitation.EmailAddress = "jo@example.com";
+                OnlineSignInAndFilesTests.AnswerSignIn(null);
                 Press(screen, "Record");
                 Assert.False(screen.IsDisposed);
             }
