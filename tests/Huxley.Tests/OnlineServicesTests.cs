@@ -196,5 +196,27 @@ namespace Huxley.Tests
                 OnlineSignInAndFilesTests.SignOut();
             }
         }
+        [Fact]
+        public void The_in_trays_e_mail_address_is_renewed_on_its_screen_and_kept_for_the_file_after_reopening()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var folder = OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.InTrayEmailIn);
+                var answer = ViewFieldsTests.All(screen).OfType<Label>().Single(l => l.Name == "RegenerateUniqueEmailAddressAnswer");
+                Press(screen, "Regenerate Unique Email Address");
+                var first = answer.Text;
+                Assert.EndsWith("@intray.huxley.invalid", first);
+
+                file.Reopen();
+                var kept = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<Guid, string>>(File.ReadAllText(Path.Combine(folder, "InTray", "addresses.json")));
+                Assert.Equal(first, kept[Database(file).Id]);
+                screen = ScreenReachTests.FromScreensMenu(file, UIViewType.InTrayEmailIn);
+                Press(screen, "Regenerate Unique Email Address");
+                Assert.NotEqual(first, ViewFieldsTests.All(screen).OfType<Label>().Single(l => l.Name == "RegenerateUniqueEmailAddressAnswer").Text);
+            }
+        }
     }
 }
