@@ -120,6 +120,10 @@ namespace VALNEVIK.Huxley.App.Views
         private void Relist()
         {
             var view = (Controller as UI.Controllers.Base.BaseController)?.ViewController;
+            if (ReadAnew.TryGetValue(Controller.GetType(), out var readAnew))
+            {
+                readAnew(Controller);
+            }
             if (view != null)
             {
                 view.RefreshDataView();

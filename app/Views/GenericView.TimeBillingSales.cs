@@ -28,17 +28,31 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The parts of a customer's or supplier's card: a button each on the stored card, opening the part's screen on the card.
-        /// A part of the card's own record works in the card's session, so what it records is the card; the jobs are a list.
+        /// A part of the card's own record works in the card's session, so what it records is the card, and shows the part of the record
+        /// its controller reads (none named: the card, read by the history's controllers as it is); the jobs are a list. A part deletes no card.
         /// </summary>
-        private static readonly (CardType Type, string Text, UIViewType View, bool OfRecord, bool IsList)[] CardParts =
+        private static readonly (CardType Type, string Text, UIViewType View, bool OfRecord, bool IsList, string Shows)[] CardParts =
         {
-            (CardType.Customer, "Selling Details", UIViewType.CardSellingDetails, true, false),
-            (CardType.Customer, "Credit Limit and Hold", UIViewType.CustomerCreditAndHold, false, false),
-            (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false),
-            (CardType.Customer, "History", UIViewType.CustomerHistory, true, false),
-            (CardType.Customer, "Jobs", UIViewType.CardJob, false, true),
-            (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false),
-            (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false),
+            (CardType.Customer, "Selling Details", UIViewType.CardSellingDetails, true, false, nameof(UICustomer.SellingDetails)),
+            (CardType.Customer, "Credit Limit and Hold", UIViewType.CustomerCreditAndHold, false, false, null),
+            (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false, nameof(UICustomer.PaymentDetails)),
+            (CardType.Customer, "History", UIViewType.CustomerHistory, true, false, null),
+            (CardType.Customer, "Jobs", UIViewType.CardJob, false, true, null),
+            (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false, nameof(UISupplier.BuyingDetails)),
+            (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false, null),
+        };
+
+        /// <summary>The part of the record a card's part shows, or the record itself.</summary>
+        private object CardPartShown(UIViewType viewType)
+        {
+            var shows = CardParts.FirstOrDefault(p => p.View == viewType).Shows;
+            return shows == null ? DataRecord : DataRecord.GetType().GetProperty(shows).GetValue(DataRecord);
+        }
+
+        /// <summary>Lists that keep the rows they read, read anew before they relist: the card's jobs, once a job is recorded.</summary>
+        private static readonly Dictionary<Type, Action<IController>> ReadAnew = new Dictionary<Type, Action<IController>>
+        {
+            { typeof(CardJobController), list => ((CardJobController)list).ResetCardJobs() },
         };
 
         /// <summary>The customer's amount past due, shown on its credit limit and hold screen.</summary>

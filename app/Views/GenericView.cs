@@ -298,7 +298,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             else if (DataRecord != null)
             {
-                Controls.Add(CreateFields(DataRecord));
+                Controls.Add(CreateFields(CardPartShown(viewType)));
                 // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
                 var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
@@ -362,7 +362,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType))
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }

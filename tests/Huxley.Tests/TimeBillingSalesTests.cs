@@ -203,6 +203,9 @@ namespace Huxley.Tests
                 ViewFieldsTests.Field(View(file, UIViewType.CustomerCreditAndHold), null, "Credit Limit").Text = "5000";
                 Press(View(file, UIViewType.CustomerCreditAndHold), "Record");
                 Press(customer, "Selling Details");
+                // The part shows the card's selling details, not the whole card, and offers no deleting of the card.
+                Assert.DoesNotContain(ViewFieldsTests.All(View(file, UIViewType.CardSellingDetails)).OfType<Label>(), l => l.Text == "Card ID");
+                Assert.DoesNotContain(Buttons(View(file, UIViewType.CardSellingDetails)), b => b.Text == "Delete");
                 ViewFieldsTests.Field(View(file, UIViewType.CardSellingDetails), null, "Memo").Text = "Deliver before nine";
                 Press(View(file, UIViewType.CardSellingDetails), "Record");
                 Press(customer, "Jobs");
@@ -211,6 +214,7 @@ namespace Huxley.Tests
                 ViewFieldsTests.Field(job, null, "Identifier").Text = "FIT";
                 ViewFieldsTests.Field(job, null, "Name").Text = "Fit-out";
                 Press(job, "Record");
+                Assert.Contains(Rows(View(file, UIViewType.CardJob)).Cast<UICardJob>(), j => j.Identifier == "FIT");
                 Press(customer, "History");
                 Assert.Equal("Harbour Cafe", ((UICard)View(file, UIViewType.CustomerHistory).DataRecord).Name);
                 Press(customer, "Record");
