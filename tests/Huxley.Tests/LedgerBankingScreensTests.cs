@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.EasySetupAssistant;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Ledger and banking jobs done through the screens' buttons on a file made by the new company file assistant: the month to convert, opening balances, bank files, bank feeds and reconciling.</summary>
+    [Collection("Company file")]
+    public class LedgerBankingScreensTests
+    {
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        [Fact]
+        public void A_file_made_with_month_to_convert_9_converts_in_september_of_its_financial_year_and_its_assistant_lists_that_month_s_accounts()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                short year = 0;
+                var timer = new Timer { Interval = 20 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<Form>().LastOrDefault(f => f.Modal);
+                    if (!(dialog is GenericView view && view.ViewType == UIViewType.NewCompanyFile))
+                    {
+                        // The sign-in asked as the new file opens is left unanswered.
+                        dialog?.Close();
+                        timer.Enabled = dialog == null;
+                        return;
+                    }
+                    ViewFieldsTests.Field(view, null, "Company Name").Text = "Harbour Cafe";
+                    ViewFieldsTests.Field(view, null, "Database Name").Text = "Harbour Cafe";
+                    ViewFieldsTests.Field(view, null, "Folder").Text = file.Folder;
+                    ViewFieldsTests.Field(view, null, "Month To Convert").Text = "9";
+                    year = short.Parse(ViewFieldsTests.Field(view, null, "Current Financial Year").Text);
+                    Press(view, "Record");
+                };
+                timer.Start();
+                file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&New Company File...").PerformClick();
+                timer.Stop();
+
+                var made = Directory.GetFiles(file.Folder).Single(f => f != file.Path);
+                file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open(made));
+                Assert.Equal(new DateTime(year - 1, 9, 1), Database(file).Single<CompanySettings>().ConvertDate);
+                var accounts = ScreenReachTests.FromScreensMenu(file, UIViewType.ESAAccounts);
+                WaitFor(() => Rows(accounts).Count > 0);
+                var names = Rows(accounts).Cast<UIAccountWizardSummary>().Select(a => a.Name).ToList();
+                Assert.Contains("Rent", names);
+                Assert.Contains("Cheque Account", names);
+                Assert.DoesNotContain("Historical Balancing", names);
+            }
+        }
+    }
+}
