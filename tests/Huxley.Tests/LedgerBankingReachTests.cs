@@ -46,9 +46,7 @@ namespace Huxley.Tests
                 bank.BankAccountNumber = "123456";
                 bank.BankNumber = "062-000";
                 bank.DirectEntryUserId = "301500";
-                var clearing = new Account { Id = Database(file).NextId<Account>(), AccountType = AccountType.Asset, SubType = SubAccountType.Bank, AccountNumber = "1180", Name = "Electronic Clearing Account" };
-                Database(file).Table<Account>().Add(clearing);
-                Database(file).Table<DefaultAccount>().Single(d => d.SettingType == DefaultAccountSettingType.Electronic).AccountId = clearing.Id;
+                var clearing = Database(file).Table<Account>().Single(a => a.Name == "Electronic Clearing Account");
                 Database(file).Save();
                 PayRent(file, clearing.Id, 77m);
                 PayRent(file, clearing.Id, 23m);

@@ -62,5 +62,22 @@ namespace Huxley.Tests
                 Assert.DoesNotContain("Historical Balancing", names);
             }
         }
+
+        [Fact]
+        public void On_a_new_file_an_ordinary_cheque_payment_is_not_listed_as_waiting_to_be_paid_electronically()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var clearing = Database(file).Table<Account>().Single(a => a.Name == "Electronic Clearing Account");
+                Assert.Equal(clearing.Id, Database(file).Table<DefaultAccount>().Single(d => d.SettingType == DefaultAccountSettingType.Electronic).AccountId);
+                LedgerBankingJobsTests.PayRent(file, LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1110"), 40m);
+                LedgerBankingJobsTests.PayRent(file, clearing.Id, 60m);
+
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Banking));
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "TabPrepareElectronicPayments").PerformClick();
+                var waiting = file.Window.MdiChildren.OfType<GenericView>().Single(v => v.ViewType == UIViewType.TabPrepareElectronicPayments).Controls.OfType<DataGridView>().Single();
+                Assert.Equal(new[] { 60m }, waiting.Rows.Cast<DataGridViewRow>().Select(r => ((VALNEVIK.Huxley.UI.Model.Facades.Banking.UIPrepareElectronicPaymentSummary)r.DataBoundItem).Amount));
+            }
+        }
     }
 }
