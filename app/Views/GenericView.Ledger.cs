@@ -55,6 +55,27 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
+        /// <summary>A bank feed rule's conditions, one row for each field and kind of match the rule screen makes, show the field and kind by name; they are no values to type.</summary>
+        private static void NameRuleConditions(DataGridView grid)
+        {
+            var kinds = new Dictionary<string, Type> { { "CriteriaField", typeof(API.BankFeeds.BankFeedRuleCriteriaField) }, { "CriteriaMatch", typeof(API.BankFeeds.BankFeedRuleCriteriaMatch) } };
+            grid.CellFormatting += (sender, e) =>
+            {
+                if (e.Value is int value && kinds.TryGetValue(grid.Columns[e.ColumnIndex].DataPropertyName, out var kind))
+                {
+                    e.Value = SplitWords(Enum.GetName(kind, value));
+                    e.FormattingApplied = true;
+                }
+            };
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (var column in grid.Columns.Cast<DataGridViewColumn>().Where(c => kinds.ContainsKey(c.DataPropertyName)))
+                {
+                    column.ReadOnly = true;
+                }
+            };
+        }
+
         /// <summary>
         /// The payments waiting in the electronic clearing account, listed under the electronic payment (in place of its lines and their buttons)
         /// to be ticked: a row ticked becomes a line of the payment as the controller makes it, a row unticked leaves it; the bank file is

@@ -327,7 +327,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (DataRecord is UI.Model.Facades.Banking.UIBankFeedRule rule)
             {
                 // A bank feed rule's conditions on the statement line and its allocation lines, edited in place.
-                CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions);
+                NameRuleConditions(CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions));
                 _grid = CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleAllocations);
             }
             if (list != null || DataRecord != null)

@@ -79,5 +79,42 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 60m }, waiting.Rows.Cast<DataGridViewRow>().Select(r => ((VALNEVIK.Huxley.UI.Model.Facades.Banking.UIPrepareElectronicPaymentSummary)r.DataBoundItem).Amount));
             }
         }
+
+        [Fact]
+        public void A_rule_whose_contains_condition_is_read_by_name_is_made_on_its_screen_and_makes_the_receipt_of_a_feed_line()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var bank = Database(file).Table<Account>().Single(a => a.Name == "Cheque Account");
+                var rules = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeedsTransactionRuleList);
+                Press(rules, "New Receive Money");
+                var rule = View(file, UIViewType.BankFeedRule);
+                ViewFieldsTests.Field(rule, null, "Name").Text = "Takings";
+                var grids = rule.Controls.OfType<DataGridView>().ToList();
+                var contains = grids[0].Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["CriteriaMatch"].FormattedValue == "String Contains");
+                Assert.Equal("Statement Line Description", contains.Cells["CriteriaField"].FormattedValue);
+                contains.Cells["CriteriaValue"].Value = "Harbour";
+                var account = grids[1].Rows[0].Cells["AccountId"];
+                account.Value = ((DataGridViewComboBoxCell)account).Items.Cast<string>().Single(c => c.EndsWith("Interest Income"));
+                Press(rule, "Record");
+                var csv = Path.Combine(file.Folder, "feed.csv");
+                File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + DateTime.Today.ToString("d/M/yyyy") + ",200,true,Harbour Markets\n");
+                var import = file.Open<VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education.ImportBankFeedProgressController>(UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, new VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccountLookup(bank), csv));
+                Press(View(file, UIViewType.ImportBankFeedEducation), "Import");
+                WaitFor(() => import.ProgressMessage == "Import completed.");
+
+                file.Reopen();
+                file.Presenter.ShowUIView(UIViewType.BankFeeds, EntityInfo.Empty);
+                var feeds = View(file, UIViewType.BankFeeds);
+                WaitFor(() => Rows(feeds).Count > 0);
+                var grid = feeds.Controls.OfType<DataGridView>().First();
+                grid.CurrentCell = grid.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(feeds, "Approve");
+
+                file.Reopen();
+                var income = Database(file).Table<Account>().Single(a => a.Name == "Interest Income").Id;
+                Assert.Equal(200m, Database(file).Table<CashReceipt>().Single().Lines.Single(l => l.AccountId == income).Amount);
+            }
+        }
     }
 }
