@@ -695,14 +695,16 @@ namespace VALNEVIK.Huxley.App.Views
             ShowThenRefresh(UIViewType.UnmatchedStatementTransactions, new EntityInfo(null, null, EditMode.None, header.Account, lines, header.LastReconciledDate, null, reconcile.IsShowConnectBankFeed));
         }
 
-        /// <summary>Opens a screen on the reconciliation; once it closes, the reconciliation lists its lines anew.</summary>
+        /// <summary>Opens a screen on the reconciliation; once it closes, the reconciliation lists its lines anew. The reconciliation closed closes it too.</summary>
         private void ShowThenRefresh(UIViewType viewType, EntityInfo entityInfo)
         {
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
             var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
             if (view != null)
             {
-                view.FormClosed += (sender, e) => Perform(RefreshReconcile);
+                FormClosedEventHandler refresh = (sender, e) => Perform(RefreshReconcile);
+                view.FormClosed += refresh;
+                FormClosed += (sender, e) => { view.FormClosed -= refresh; if (!view.IsDisposed) view.Close(); };
             }
         }
 

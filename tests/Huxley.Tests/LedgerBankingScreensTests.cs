@@ -116,5 +116,39 @@ namespace Huxley.Tests
                 Assert.Equal(200m, Database(file).Table<CashReceipt>().Single().Lines.Single(l => l.AccountId == income).Amount);
             }
         }
+
+        [Fact]
+        public void Reconcile_closed_while_its_unmatched_statement_lines_are_open_closes_both_without_an_error()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                LedgerBankingJobsTests.PayRent(file, LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1110"), 110m);
+                var errors = new System.Collections.Generic.List<Exception>();
+                System.Threading.ThreadExceptionEventHandler failed = (sender, e) => errors.Add(e.Exception);
+                Application.ThreadException += failed;
+                try
+                {
+                    file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Banking));
+                    Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "Reconcile").PerformClick();
+                    var reconcile = View(file, UIViewType.Reconcile);
+                    var account = (ComboBox)ViewFieldsTests.Field(reconcile, null, "Account");
+                    account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith("Cheque Account"));
+                    var statement = Path.Combine(file.Folder, "statement.qif");
+                    File.WriteAllText(statement, "!Type:Bank\nD" + DateTime.Today.ToString("dd/MM/yyyy") + "\nT-110.00\nPRent\n^\nD" + DateTime.Today.ToString("dd/MM/yyyy") + "\nT55.05\nPDeposit\n^\n");
+                    reconcile.GetStatement(statement);
+                    var unmatched = View(file, UIViewType.UnmatchedStatementTransactions);
+                    Assert.NotEmpty(Rows(unmatched));
+
+                    Press(reconcile, "Close");
+                    Application.DoEvents();
+                    Assert.Equal((true, true), (reconcile.IsDisposed, unmatched.IsDisposed));
+                    Assert.Empty(errors);
+                }
+                finally
+                {
+                    Application.ThreadException -= failed;
+                }
+            }
+        }
     }
 }
