@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -55,6 +56,41 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
+        /// <summary>
+        /// A controller that checks its record before it is recorded (ProcessValidationWarnings: the electronic payment's ticked payments,
+        /// its account's bank file details and its dates) is asked first: an error is shown and refuses the record, warnings are asked.
+        /// </summary>
+        private bool PassesChecks()
+        {
+            var checks = (Controller.GetType().GetMethod("ProcessValidationWarnings", Type.EmptyTypes)?.Invoke(Controller, null) as IEnumerable<API.Core.Validation.IValidationResult>)?.ToList();
+            if (checks == null || checks.Count == 0)
+            {
+                return true;
+            }
+            var errors = checks.Where(c => c.Severity == API.Core.Validation.Severity.Error).ToList();
+            if (errors.Count > 0)
+            {
+                _alert.Show(MessageBoxAlertType.Error, string.Join(Environment.NewLine, errors.Select(c => c.Message)), Text);
+                return false;
+            }
+            return _alert.Show(MessageBoxAlertType.Question, string.Join(Environment.NewLine, checks.Select(c => c.Message)), Text, MessageBoxAlertButtons.YesNo) == DialogResult.Yes;
+        }
+
+        /// <summary>A screen shown by its controller's values chooses each lookup value of the controller (the bank feed import's account) from the lookup's rows, as a record's lookup field does.</summary>
+        private void AddLookupChoices()
+        {
+            var fields = new TableLayoutPanel { Dock = DockStyle.Top, AutoSize = true, ColumnCount = 2 };
+            foreach (var property in ControllerProperties().Where(p => LookupRowType(p) is Type rowType && LookupFor(rowType) != null))
+            {
+                fields.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                fields.Controls.Add(CreateChoice(Controller, property, LookupFor(LookupRowType(property))));
+            }
+            if (fields.Controls.Count > 0)
+            {
+                Controls.Add(fields);
+            }
+        }
+
         /// <summary>A bank feed rule's conditions, one row for each field and kind of match the rule screen makes, show the field and kind by name; they are no values to type.</summary>
         private static void NameRuleConditions(DataGridView grid)
         {
@@ -102,6 +138,7 @@ namespace VALNEVIK.Huxley.App.Views
                             payment.Lines.Remove(row.LinkedLine);
                             row.LinkedLine = null;
                         }
+                        payment.PaidAmount = rows.Cast<UIPrepareElectronicPaymentSummary>().Where(r => r.RemittanceCheckState).Sum(r => r.Amount);
                         RefreshData();
                     });
                 }

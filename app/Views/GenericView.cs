@@ -136,10 +136,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
-        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the setup assistant's accounts and the identifiers.</summary>
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' opening balances, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
         {
-            UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
         };
 
         /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
@@ -322,6 +322,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = OwnSetting(controller) ?? controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
+                AddLookupChoices();
             }
 
             if (DataRecord is UI.Model.Facades.Banking.UIBankFeedRule rule)
@@ -859,7 +860,7 @@ namespace VALNEVIK.Huxley.App.Views
                 foreach (DataGridViewColumn column in grid.Columns)
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                    column.Visible = property == null || IsModelProperty(property);
+                    column.Visible = property == null || IsModelProperty(property) && !IsPart(property);
                 }
             };
             Controls.Add(grid);
@@ -1050,7 +1051,7 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
-                else if (depth < 2 && (IsNestedModel(type) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
+                else if (depth < 2 && (IsPart(property) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
@@ -1079,6 +1080,12 @@ namespace VALNEVIK.Huxley.App.Views
         private bool IsNestedModel(Type type)
         {
             return !typeof(IEnumerable).IsAssignableFrom(type) && (typeof(IUIObject).IsAssignableFrom(type) ? LookupFor(type) == null : type.Namespace == typeof(API.ValueObjects.IBankingDetails).Namespace);
+        }
+
+        /// <summary>A part the record holds: a nested model, or a facade it holds with no setter (such as an account's banking details, made over the account itself), which no lookup's row replaces.</summary>
+        private bool IsPart(PropertyInfo property)
+        {
+            return IsNestedModel(property.PropertyType) || property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
         }
 
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
@@ -1352,6 +1359,10 @@ namespace VALNEVIK.Huxley.App.Views
         {
             // A controller that puts the ticked lines into its record on demand does so before the record is saved.
             Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
+            if (!PassesChecks())
+            {
+                return false;
+            }
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {

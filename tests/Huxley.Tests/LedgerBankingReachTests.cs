@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.EasySetupAssistant;
 using VALNEVIK.Huxley.UI.Model.Facades.Identifiers;
@@ -40,14 +41,20 @@ namespace Huxley.Tests
             using (var file = NewFile())
             {
                 var bank = Database(file).Table<Account>().Single(a => a.Name == "Cheque Account");
-                bank.CreateBankFile = true;
-                bank.BankCode = "BNK";
-                bank.CompanyTradingName = bank.BankAccountName = "Harbour Cafe";
-                bank.BankAccountNumber = "123456";
-                bank.BankNumber = "062-000";
-                bank.DirectEntryUserId = "301500";
                 var clearing = Database(file).Table<Account>().Single(a => a.Name == "Electronic Clearing Account");
-                Database(file).Save();
+                var accounts = FromScreensMenu(file, UIViewType.AccountList);
+                WaitFor(() => Rows(accounts).Count > 0);
+                Grid(accounts).CurrentCell = Grid(accounts).Rows.Cast<DataGridViewRow>().Single(r => ((UIAccountSummary)r.DataBoundItem).AccountName == "Cheque Account").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(accounts, "Open");
+                var details = View(file, UIViewType.Account);
+                ((CheckBox)ViewFieldsTests.Field(details, "Banking Details", "Create Bank File")).Checked = true;
+                ViewFieldsTests.Field(details, "Banking Details", "Bank Code").Text = "BNK";
+                ViewFieldsTests.Field(details, "Banking Details", "Company Trading Name").Text = "Harbour Cafe";
+                ViewFieldsTests.Field(details, "Banking Details", "Direct Entry User Id").Text = "301500";
+                ViewFieldsTests.Field(details, "Bank", "Account Name").Text = "Harbour Cafe";
+                ViewFieldsTests.Field(details, "Bank", "Account Number").Text = "123456";
+                ViewFieldsTests.Field(details, "Bank", "Bank Number").Text = "062-000";
+                Press(details, "Record");
                 PayRent(file, clearing.Id, 77m);
                 PayRent(file, clearing.Id, 23m);
 

@@ -150,5 +150,74 @@ namespace Huxley.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Opening_balances_of_two_accounts_typed_on_account_opening_balances_are_recorded()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var view = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountOpeningBalances);
+                WaitFor(() => Rows(view).Count > 0);
+                var grid = view.Controls.OfType<DataGridView>().Single();
+                Assert.False(grid.Columns["BankingDetails"].Visible);
+                foreach (var (name, balance) in new[] { ("Cash on Hand", 300m), ("Loan", 1200m) })
+                {
+                    grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccount)r.DataBoundItem).AccountName == name).Cells["OpeningBalance"].Value = balance;
+                }
+                Press(view, "Record");
+
+                file.Reopen();
+                Assert.Equal(300m, Database(file).Table<Account>().Single(a => a.Name == "Cash on Hand").OpeningBalance);
+                Assert.Equal(1200m, Database(file).Table<Account>().Single(a => a.Name == "Loan").OpeningBalance);
+            }
+        }
+
+        [Fact]
+        public void Prepare_electronic_payments_refuses_a_record_with_nothing_ticked_and_asks_before_paying_from_an_account_without_bank_files()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.No);
+                file.Presenter.MessageBoxAlert = alert;
+                LedgerBankingJobsTests.PayRent(file, Database(file).Table<Account>().Single(a => a.Name == "Electronic Clearing Account").Id, 60m);
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Banking));
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "TabPrepareElectronicPayments").PerformClick();
+                var view = View(file, UIViewType.TabPrepareElectronicPayments);
+                var account = (ComboBox)ViewFieldsTests.Field(view, null, "Account");
+                account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith("Cheque Account"));
+                Press(view, "Record");
+                Assert.Equal("Select at least one payment to pay.", alert.Messages.Last());
+
+                view.Controls.OfType<DataGridView>().Single().Rows[0].Cells["RemittanceCheckState"].Value = true;
+                Assert.Equal(60m, decimal.Parse(ViewFieldsTests.Field(view, null, "Paid Amount").Text));
+                Press(view, "Record");
+                Assert.Contains("not set to create bank files", alert.Messages.Last());
+
+                file.Reopen();
+                Assert.Equal(new[] { "Rent" }, Database(file).Table<CashPayment>().Select(p => p.Memo));
+            }
+        }
+
+        [Fact]
+        public void A_bank_feed_is_imported_into_the_account_chosen_on_the_import_screen()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var csv = Path.Combine(file.Folder, "feed.csv");
+                File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + DateTime.Today.ToString("d/M/yyyy") + ",45.50,false,Coffee Beans Co\n");
+                var view = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportBankFeedEducationTransaction);
+                var account = view.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ComboBox>().Single();
+                account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith("Cash on Hand"));
+                var import = (VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController)view.Controller;
+                // The file's path, typed in the screen's values.
+                import.FilePath = csv;
+                Press(view, "Import");
+                Assert.Equal("Import successful.", import.ImportMessage);
+
+                file.Reopen();
+                var cash = Database(file).Table<Account>().Single(a => a.Name == "Cash on Hand").Id;
+                Assert.Equal(new[] { (cash, -45.50m) }, Database(file).Table<BankFeedTransaction>().Select(t => (t.AccountId, t.Amount)));
+            }
+        }
     }
 }
