@@ -860,7 +860,7 @@ namespace VALNEVIK.Huxley.App.Views
                 foreach (DataGridViewColumn column in grid.Columns)
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                    column.Visible = property == null || IsModelProperty(property) && !IsPart(property);
+                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property);
                 }
             };
             Controls.Add(grid);
@@ -1051,7 +1051,7 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
-                else if (depth < 2 && (IsPart(property) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
+                else if (depth < 2 && (IsNestedModel(type) || IsHeldFacade(property) && property.GetValue(record) is IUIObject part && record is IUIObject owner && ReferenceEquals(part.GetBusinessObject(), owner.GetBusinessObject()) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
@@ -1082,10 +1082,10 @@ namespace VALNEVIK.Huxley.App.Views
             return !typeof(IEnumerable).IsAssignableFrom(type) && (typeof(IUIObject).IsAssignableFrom(type) ? LookupFor(type) == null : type.Namespace == typeof(API.ValueObjects.IBankingDetails).Namespace);
         }
 
-        /// <summary>A part the record holds: a nested model, or a facade it holds with no setter (such as an account's banking details, made over the account itself), which no lookup's row replaces.</summary>
-        private bool IsPart(PropertyInfo property)
+        /// <summary>A facade the record holds with no setter, which no lookup's row replaces: a grid shows no column of it, and one made over the record's own business object (an account's banking details) is a part of the record.</summary>
+        private static bool IsHeldFacade(PropertyInfo property)
         {
-            return IsNestedModel(property.PropertyType) || property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
+            return property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
         }
 
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
