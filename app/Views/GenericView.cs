@@ -136,10 +136,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
-        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the setup assistant's accounts and the identifiers.</summary>
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' opening balances, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
         {
-            UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
         };
 
         /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
@@ -325,12 +325,13 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _propertyGrid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = OwnSetting(controller) ?? controller, HelpVisible = false };
                 Controls.Add(_propertyGrid);
+                AddLookupChoices();
             }
 
             if (DataRecord is UI.Model.Facades.Banking.UIBankFeedRule rule)
             {
                 // A bank feed rule's conditions on the statement line and its allocation lines, edited in place.
-                CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions);
+                NameRuleConditions(CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleConditions));
                 _grid = CreateLinesGrid((IList)rule.BusinessObject.BankFeedRuleAllocations);
             }
             if (list != null || DataRecord != null)
@@ -702,14 +703,16 @@ namespace VALNEVIK.Huxley.App.Views
             ShowThenRefresh(UIViewType.UnmatchedStatementTransactions, new EntityInfo(null, null, EditMode.None, header.Account, lines, header.LastReconciledDate, null, reconcile.IsShowConnectBankFeed));
         }
 
-        /// <summary>Opens a screen on the reconciliation; once it closes, the reconciliation lists its lines anew.</summary>
+        /// <summary>Opens a screen on the reconciliation; once it closes, the reconciliation lists its lines anew. The reconciliation closed closes it too.</summary>
         private void ShowThenRefresh(UIViewType viewType, EntityInfo entityInfo)
         {
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
             var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
             if (view != null)
             {
-                view.FormClosed += (sender, e) => Perform(RefreshReconcile);
+                FormClosedEventHandler refresh = (sender, e) => Perform(RefreshReconcile);
+                view.FormClosed += refresh;
+                FormClosed += (sender, e) => { view.FormClosed -= refresh; if (!view.IsDisposed) view.Close(); };
             }
         }
 
@@ -867,7 +870,7 @@ namespace VALNEVIK.Huxley.App.Views
                 foreach (DataGridViewColumn column in grid.Columns)
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                    column.Visible = property == null || IsModelProperty(property);
+                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property);
                 }
             };
             Controls.Add(grid);
@@ -1058,7 +1061,7 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new TextBox { Width = 300 };
                     boundProperty = "Text";
                 }
-                else if (depth < 2 && (IsNestedModel(type) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
+                else if (depth < 2 && (IsNestedModel(type) || IsHeldFacade(property) && property.GetValue(record) is IUIObject part && record is IUIObject owner && ReferenceEquals(part.GetBusinessObject(), owner.GetBusinessObject()) || type.IsInterface && property.GetValue(record) is IUIObject held && IsNestedModel(held.GetType())) && HasEditableFields(property.GetValue(record)))
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
@@ -1087,6 +1090,12 @@ namespace VALNEVIK.Huxley.App.Views
         private bool IsNestedModel(Type type)
         {
             return !typeof(IEnumerable).IsAssignableFrom(type) && (typeof(IUIObject).IsAssignableFrom(type) ? LookupFor(type) == null : type.Namespace == typeof(API.ValueObjects.IBankingDetails).Namespace);
+        }
+
+        /// <summary>A facade the record holds with no setter, which no lookup's row replaces: a grid shows no column of it, and one made over the record's own business object (an account's banking details) is a part of the record.</summary>
+        private static bool IsHeldFacade(PropertyInfo property)
+        {
+            return property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
         }
 
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
@@ -1366,6 +1375,10 @@ namespace VALNEVIK.Huxley.App.Views
         {
             // A controller that puts the ticked lines into its record on demand does so before the record is saved.
             Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
+            if (!PassesChecks())
+            {
+                return false;
+            }
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {
