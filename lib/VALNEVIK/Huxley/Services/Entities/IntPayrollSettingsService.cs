@@ -8,8 +8,9 @@ using VALNEVIK.Huxley.Utilities;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// The payroll settings record as payroll setup sees it: absent until payroll is set up, and made
-    /// together with the payroll categories every payroll needs.
+    /// The payroll settings record as payroll setup sees it: absent until payroll is set up (a record
+    /// another service made on first use, of no payroll year, is none), and made together with the
+    /// payroll categories every payroll needs.
     /// </summary>
     public class IntPayrollSettingsService : StoreService<IPayrollSettings, PayrollSettings>, IIntPayrollSettingsService
     {
@@ -19,7 +20,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IPayrollSettings GetPayrollSettings()
         {
-            return GetAllItems().FirstOrDefault();
+            return GetAllItems().FirstOrDefault(s => s.CurrentYear != 0);
         }
 
         public IPayrollSettings InsertDefaultPayrollSettings()
@@ -38,12 +39,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             AddCategory(new TaxPayrollCategory { Name = "PAYG Withholding" });
             AddCategory(new SuperannuationExpensePayrollCategory { Name = "Superannuation Guarantee", ContributionBasis = SuperannuationContributionBasis.SuperGuarantee, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 11.5m, PrintOnPayAdvice = true });
             settings.DefaultHourlyWagesPayrollCategoryId = hourly;
-            if (GetPayrollSettings() == null)
+            if (Records.Count == 0)
             {
                 InsertItem(settings);
             }
             else
             {
+                settings.Id = Records[0].Id;
                 UpdateItem(settings);
             }
         }

@@ -27,8 +27,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 _database.Table<PayRun>().Remove(payRun);
             }
-            var settings = _database.Single<PayrollSettings>();
-            if (settings.ActivePayRunId == payRunId)
+            var settings = _database.Table<PayrollSettings>().FirstOrDefault();
+            if (settings?.ActivePayRunId == payRunId)
             {
                 settings.ActivePayRunId = null;
             }

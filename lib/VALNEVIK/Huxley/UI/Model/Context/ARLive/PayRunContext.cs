@@ -264,13 +264,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 
         public void DeletePayRunDocument()
         {
-            var settings = Database.Single<PayrollSettings>();
+            var settings = Database.Table<PayrollSettings>().FirstOrDefault();
             var active = ActivePayRun();
             if (active != null)
             {
                 Database.Table<PayRun>().Remove(active);
             }
-            settings.ActivePayRunId = null;
+            if (settings != null)
+            {
+                settings.ActivePayRunId = null;
+            }
             Database.Save();
             _container = null;
             _templates = null;
@@ -316,7 +319,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         {
             return new PayRunReferenceDataContainer
             {
-                PayrollSettings = Database.Single<PayrollSettings>(),
+                PayrollSettings = Database.Table<PayrollSettings>().FirstOrDefault() ?? new PayrollSettings(),
                 EmployeePayrollCategoryRegisters = Database.Table<EmployeePayrollCategoryRegisters>().ToList(),
                 EmployeePayrollDetails = Database.Table<EmployeePayrollDetails>().ToDictionary(d => d.Id, d => (IEmployeePayrollDetailProjection)d),
                 PayrollCategories = Database.FindAll<PayrollCategory>().ToDictionary(c => c.Id, c => (IPayrollCategoryProjection)c),
