@@ -858,8 +858,11 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
                     column.Visible = property == null || IsModelProperty(property);
+                    // A row's tick that can be set (the employees linked, the exemptions) is ticked in the grid.
+                    column.ReadOnly = property?.PropertyType == typeof(bool) && property.GetSetMethod() != null ? grid.ReadOnly : column.ReadOnly;
                 }
             };
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             Controls.Add(grid);
             return grid;
         }

@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -63,6 +64,44 @@ namespace Huxley.Tests
                 Assert.Contains(Database(file).FindAll<PayrollCategory>(), c => c.Name == "Superannuation Guarantee");
                 ProcessPayroll(file);
                 WaitFor(() => View(file, UIViewType.ProcessPayroll_SelectPayPeriod) != null);
+            }
+        }
+
+        /// <summary>The row's tick clicked in the list's grid: the cell takes an edit and is ticked.</summary>
+        private static void Tick(GenericView list, Func<DataGridViewRow, bool> row)
+        {
+            var grid = ViewFieldsTests.All(list).OfType<DataGridView>().Single();
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(row).Cells["Selected"];
+            Assert.True(grid.BeginEdit(false));
+            ((DataGridViewCheckBoxCell)grid.CurrentCell).EditingCellFormattedValue = true;
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void An_employee_linked_to_a_deduction_and_an_exemption_are_ticked_in_their_grids()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.DeductionPayrollCategory);
+                Press(list, "New");
+                var detail = View(file, UIViewType.DeductionPayrollCategoryDetail);
+                ((UIDeductionPayrollCategory)detail.DataRecord).Name = "Union Fees";
+                Press(detail, "Linked Employees");
+                var employees = View(file, UIViewType.LinkedEmployees);
+                Tick(employees, r => ((UILinkedEmployee)r.DataBoundItem).EmployeeName == "Ann Hour");
+                employees.Close();
+                Press(detail, "Exemptions");
+                var exemptions = View(file, UIViewType.ExpenseExemptions);
+                Tick(exemptions, r => ((UIExemptPayrollCategory)r.DataBoundItem).Description == "Base Hourly");
+                exemptions.Close();
+                Press(detail, "Record");
+
+                file.Reopen();
+                var fees = Database(file).Table<DeductionPayrollCategory>().Single();
+                Assert.Equal(new[] { Database(file).FindAll<PayrollCategory>().Single(c => c.Name == "Base Hourly").Id }, fees.ExemptPayrollCategoryIds);
+                Assert.Equal(new[] { 2 }, Database(file).Table<EmployeePayrollDetails>().Where(d => d.StandardPay.Any(l => l.PayrollCategoryId == fees.Id)).Select(d => d.EmployeeId));
             }
         }
     }
