@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -102,6 +103,56 @@ namespace Huxley.Tests
                 var fees = Database(file).Table<DeductionPayrollCategory>().Single();
                 Assert.Equal(new[] { Database(file).FindAll<PayrollCategory>().Single(c => c.Name == "Base Hourly").Id }, fees.ExemptPayrollCategoryIds);
                 Assert.Equal(new[] { 2 }, Database(file).Table<EmployeePayrollDetails>().Where(d => d.StandardPay.Any(l => l.PayrollCategoryId == fees.Id)).Select(d => d.EmployeeId));
+            }
+        }
+
+        /// <summary>A pay run from Process Payroll (the super rate question answered No) of the week to the payday, its employees' pays recorded.</summary>
+        private static void PayRun(OpenCompanyFile file)
+        {
+            file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
+            ProcessPayroll(file);
+            if (View(file, UIViewType.ProcessPayroll) == null)
+            {
+                ProcessPayroll(file);
+            }
+            WaitFor(() => View(file, UIViewType.ProcessPayroll_SelectPayPeriod) != null);
+            var period = View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+            var parameters = (VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive.UIPayRunParameters)period.DataRecord;
+            parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
+            parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+            Press(period, "Record");
+            var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
+            Press(employees, "Build Employee Payment Template Summaries");
+            Press(employees, "Record");
+        }
+
+        [Fact]
+        public void A_percentage_expense_of_one_wages_category_is_charged_only_on_that_categorys_wages()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.ExpensePayrollCategory);
+                Press(list, "New");
+                var detail = View(file, UIViewType.ExpensePayrollCategoryDetail);
+                var expense = (UIExpensePayrollCategory)detail.DataRecord;
+                expense.Name = "Workers Compensation";
+                expense.LinkedAccountId = 2;
+                expense.PayableAccountId = 3;
+                expense.IsCalculationBasisPercentage = true;
+                expense.CalculationBasisPercentage = 1.5m;
+                expense.CalculationBasisPayrollCategoryId = db.FindAll<PayrollCategory>().Single(c => c.Name == "Base Salary").Id;
+                Press(detail, "Linked Employees");
+                var employees = View(file, UIViewType.LinkedEmployees);
+                Tick(employees, r => ((UILinkedEmployee)r.DataBoundItem).EmployeeName == "Jo Smith");
+                Tick(employees, r => ((UILinkedEmployee)r.DataBoundItem).EmployeeName == "Ann Hour");
+                employees.Close();
+                Press(detail, "Record");
+                PayRun(file);
+
+                file.Reopen();
+                var pays = Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Lines.SingleOrDefault(l => l.Type == PayrollCategoryType.Expense)?.Amount);
+                Assert.Equal(new decimal?[] { 15m, 0m }, pays);
             }
         }
     }

@@ -107,7 +107,9 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
             foreach (var line in lines.Where(l => l.Type != PayrollCategoryType.Wages && l != kept))
             {
                 var category = categories.First(c => c.Id == line.PayrollCategoryId);
-                var basis = gross - lines.Where(l => l.Type == PayrollCategoryType.Wages && category.ExemptPayrollCategoryIds.Contains(l.PayrollCategoryId)).Sum(l => l.Amount);
+                // A percentage of one wages category is of that category's wages; of a group of wages (or none named), of all wages.
+                var ofWages = categories.FirstOrDefault(c => c.Id == category.CalculationBasisPayrollCategoryId)?.Type == PayrollCategoryType.Wages;
+                var basis = lines.Where(l => l.Type == PayrollCategoryType.Wages && !category.ExemptPayrollCategoryIds.Contains(l.PayrollCategoryId) && (!ofWages || l.PayrollCategoryId == category.CalculationBasisPayrollCategoryId)).Sum(l => l.Amount);
                 switch (line.Type)
                 {
                     case PayrollCategoryType.Superannuation:
