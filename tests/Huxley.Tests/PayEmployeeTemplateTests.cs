@@ -70,10 +70,10 @@ namespace Huxley.Tests
             db.Table<TaxPayrollCategory>().Add(new TaxPayrollCategory { Id = 2, Name = "PAYG Withholding", Type = PayrollCategoryType.Tax });
             db.Table<SuperannuationExpensePayrollCategory>().Add(new SuperannuationExpensePayrollCategory { Id = 3, Name = "Superannuation Guarantee", Type = PayrollCategoryType.Superannuation, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 12 });
             db.Table<TaxTable>().Add(new TaxTable { Id = 1, Description = "Tax Free Threshold", Lines = new List<TaxTableLine> { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 } } });
-            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Smith", Name2 = "Jo", IsIndividual = true, TaxIdNumber = "123456782" });
+            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Smith", Name2 = "Jo", IsIndividual = true });
             db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
             {
-                Id = 1, EmployeeId = 1, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = 52000, HourlyRate = 30, HoursInWeeklyPayPeriod = 38, TaxTableId = 1,
+                Id = 1, EmployeeId = 1, TaxFileNumber = "123456782", PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = 52000, HourlyRate = 30, HoursInWeeklyPayPeriod = 38, TaxTableId = 1,
                 StandardPay = new[] { 1, 2, 3 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id, Hours = id == 1 ? 38 : 0 }).ToList(),
             });
             db.Single<PayrollSettings>().CurrentYear = 2026;

@@ -87,10 +87,10 @@ namespace Huxley.Tests
             db.Table<SuperannuationExpensePayrollCategory>().Add(new SuperannuationExpensePayrollCategory { Id = 3, Name = "Superannuation Guarantee", Type = PayrollCategoryType.Superannuation, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 12, Threshold = 450 });
             db.Table<EntitlementPayrollCategory>().Add(new EntitlementPayrollCategory { Id = 4, Name = "Annual Leave Accrual", Type = PayrollCategoryType.Entitlements, IsCalculationBasisPercentage = true, CalculationBasisPercentage = 7.6923m });
             db.Table<TaxTable>().Add(new TaxTable { Id = 1, Description = "Tax Free Threshold", Lines = new List<TaxTableLine> { new TaxTableLine { EarningsLessThan = 500 }, new TaxTableLine { EarningsLessThan = 2000, CoefficientA = 0.2m, CoefficientB = 100 }, new TaxTableLine { EarningsLessThan = 99999, CoefficientA = 0.4m, CoefficientB = 500 } } });
-            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith", TaxIdNumber = taxFileNumber });
+            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith" });
             db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
             {
-                Id = 1, EmployeeId = 1, PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = salary, HoursInWeeklyPayPeriod = 38, TaxTableId = 1,
+                Id = 1, EmployeeId = 1, TaxFileNumber = taxFileNumber, PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = salary, HoursInWeeklyPayPeriod = 38, TaxTableId = 1,
                 StandardPay = new[] { 1, 2, 3, 4 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id }).ToList(),
             });
             db.Single<PayrollSettings>().CurrentYear = 2026;

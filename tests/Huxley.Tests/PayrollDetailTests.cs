@@ -61,10 +61,10 @@ namespace Huxley.Tests
             db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 1, Name = "Base Salary", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Salary });
             db.Table<TaxPayrollCategory>().Add(new TaxPayrollCategory { Id = 2, Name = "PAYG Withholding", Type = PayrollCategoryType.Tax });
             db.Table<DeductionPayrollCategory>().Add(new DeductionPayrollCategory { Id = 3, Name = "Union Fees", Type = PayrollCategoryType.Deduction });
-            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith", TaxIdNumber = "123456782" });
+            db.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, Name = "Jo Smith" });
             db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
             {
-                Id = 1, EmployeeId = 1, PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = 52000, HoursInWeeklyPayPeriod = 38,
+                Id = 1, EmployeeId = 1, TaxFileNumber = "123456782", PayBasis = EmployeePayBasis.Salary, PayFrequency = FrequencyOfPay.Weekly, AnnualSalary = 52000, HoursInWeeklyPayPeriod = 38,
                 StandardPay = new[] { 1, 2 }.Select(id => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = id, PayrollCategoryId = id }).ToList(),
             });
             db.Single<PayrollSettings>().CurrentYear = 2026;

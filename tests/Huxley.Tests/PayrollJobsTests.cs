@@ -47,10 +47,10 @@ namespace Huxley.Tests
 
             int Id(string name) => db.FindAll<PayrollCategory>().Single(c => c.Name == name).Id;
             db.Table<EmployeePayrollDetails>().Single().StandardPay[2].PayrollCategoryId = Id("Superannuation Guarantee");
-            db.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, Name = "Ann Hour", TaxIdNumber = "123456782" });
+            db.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, Name = "Ann Hour" });
             db.Table<EmployeePayrollDetails>().Add(new EmployeePayrollDetails
             {
-                Id = 2, EmployeeId = 2, PayBasis = EmployeePayBasis.Hourly, PayFrequency = FrequencyOfPay.Weekly, HourlyRate = 30, TaxTableId = 1,
+                Id = 2, EmployeeId = 2, TaxFileNumber = "123456782", PayBasis = EmployeePayBasis.Hourly, PayFrequency = FrequencyOfPay.Weekly, HourlyRate = 30, TaxTableId = 1,
                 StandardPay = new[] { Id("Base Hourly"), Id("PAYG Withholding"), Id("Superannuation Guarantee") }
                     .Select((id, i) => (IEmployeePayrollDetailsLineBase)new EmployeePayrollDetailsLine { Id = 10 + i, PayrollCategoryId = id, Hours = i == 0 ? 38 : 0 }).ToList(),
             });

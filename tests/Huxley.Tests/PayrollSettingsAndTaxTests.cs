@@ -155,5 +155,30 @@ namespace Huxley.Tests
                 Assert.Equal(new decimal?[] { 15m, 0m }, pays);
             }
         }
+
+        [Fact]
+        public void Tax_file_numbers_entered_on_the_payroll_details_give_the_pay_run_the_tax_of_the_table()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                db.Table<EmployeePayrollDetails>().ToList().ForEach(d => d.TaxFileNumber = null);
+                db.Save();
+                foreach (var name in new[] { "Jo Smith", "Ann Hour" })
+                {
+                    Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
+                    var details = View(file, UIViewType.EmployeePayrollDetails);
+                    ViewFieldsTests.All(details).OfType<TextBox>().Single(c => c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "TaxFileNumber").Text = "123456782";
+                    Press(details, "Record");
+                    file.Presenter.CloseAllFormsExcept();
+                }
+                PayRun(file);
+
+                file.Reopen();
+                // Jo's weekly 1000 on the table's line of 0.2 less 100: 0.2 x 1000.99 - 100 = 100.
+                var tax = Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Lines.Single(l => l.Type == PayrollCategoryType.Tax).Amount);
+                Assert.Equal(new[] { 100m, 128m }, tax);
+            }
+        }
     }
 }

@@ -128,11 +128,10 @@ namespace VALNEVIK.Huxley.Services.PayrollAU
                 }
             }
             var taxable = gross - lines.Where(l => l.Type == PayrollCategoryType.SuperannuationDeductionBeforeTax).Sum(l => l.Amount);
-            var card = database.FindById<Card>(details.EmployeeId);
             var table = database.FindById<TaxTable>(details.TaxTableId ?? 0);
             foreach (var line in lines.Where(l => l.Type == PayrollCategoryType.Tax && l != kept))
             {
-                line.Amount = string.IsNullOrWhiteSpace(card?.TaxIdNumber)
+                line.Amount = string.IsNullOrWhiteSpace(details.TaxFileNumber)
                     ? Math.Floor(taxable * NoTaxFileNumberRate)
                     : Tax(table, taxable / periods, paysPerYear) * periods;
             }

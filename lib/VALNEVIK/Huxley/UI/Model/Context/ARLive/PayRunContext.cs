@@ -140,9 +140,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             foreach (var details in employees)
             {
                 var card = Database.FindById<Card>(details.EmployeeId);
-                if (string.IsNullOrWhiteSpace(card?.TaxIdNumber))
+                if (string.IsNullOrWhiteSpace(details.TaxFileNumber))
                 {
-                    results.Add(new ValidationResult(Severity.Warning, "TaxIdNumber", string.Format("{0} has no tax file number; tax is withheld at the top rate.", card?.Name)));
+                    results.Add(new ValidationResult(Severity.Warning, nameof(details.TaxFileNumber), string.Format("{0} has no tax file number; tax is withheld at the top rate.", card?.Name)));
                 }
                 var withHours = Database.Copy(details);
                 foreach (var group in (timesheets ?? new List<ITimesheetEntryCalculationProjection>()).Where(t => t.EmployeeId == details.EmployeeId).GroupBy(t => t.PayrollCategoryId))

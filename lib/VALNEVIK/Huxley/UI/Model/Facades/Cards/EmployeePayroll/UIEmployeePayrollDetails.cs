@@ -110,6 +110,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll
             }
         }
 
+        /// <summary>The employee's tax file number, which the pay's tax is worked out by.</summary>
+        public string TaxFileNumber
+        {
+            get { return BusinessObject.TaxFileNumber; }
+            set
+            {
+                BusinessObject.TaxFileNumber = value;
+                OnPropertyChanged(nameof(TaxFileNumber));
+            }
+        }
+
         public int? TaxTableId
         {
             get { return BusinessObject.TaxTableId; }
