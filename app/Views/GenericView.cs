@@ -276,6 +276,11 @@ namespace VALNEVIK.Huxley.App.Views
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
             }
+            if (controller is UI.Controllers.Payroll.ProcessPayroll.ARLive.ISelectEditEmployeesPayController employeesPay)
+            {
+                // The pay run's employees step lists the employees' pays as it opens, through its view's interface.
+                employeesPay.BuildEmployeePaymentTemplateSummaries();
+            }
             if (controller is UI.Controllers.Banking.PrintingChequesAdvancedFiltersController chequeFilters)
             {
                 // The cheque filters screen edits the filter the print screen handed it.

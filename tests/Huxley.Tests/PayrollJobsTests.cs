@@ -75,7 +75,6 @@ namespace Huxley.Tests
             file.Presenter.ShowUIView(UIViewType.ProcessPayroll_SelectEditEmployeesPay, new EntityInfo(EditMode.Edit));
             var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
             typeof(SelectEditEmployeesPayController).GetField("_messageBoxAlert", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(employees.Controller, alert);
-            Press(employees, "Build Employee Payment Template Summaries");
             return employees;
         }
 

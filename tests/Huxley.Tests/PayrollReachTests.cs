@@ -71,7 +71,6 @@ namespace Huxley.Tests
                 parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
                 Press(period, "Record");
                 var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
-                Press(employees, "Build Employee Payment Template Summaries");
                 Press(employees, "Record");
                 Assert.NotNull(View(file, UIViewType.ProcessPayroll_ProcessPayments));
 

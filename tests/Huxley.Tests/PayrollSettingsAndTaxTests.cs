@@ -122,7 +122,6 @@ namespace Huxley.Tests
             parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
             Press(period, "Record");
             var employees = View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay);
-            Press(employees, "Build Employee Payment Template Summaries");
             Press(employees, "Record");
         }
 
