@@ -353,7 +353,9 @@ namespace VALNEVIK.Huxley.App.Views
             AddButton(buttons, "Close", Close);
             if (isDialog && list != null)
             {
-                AddButton(buttons, "OK", ChooseItem);
+                // A dialog of rows to change (the super rates) saves them by its SaveChanges, and closes once it saved.
+                var saveRows = controller.GetType().GetMethod("SaveChanges", Type.EmptyTypes);
+                AddButton(buttons, "OK", saveRows?.ReturnType == typeof(bool) ? () => Perform(() => DialogResult = (bool)saveRows.Invoke(controller, null) ? DialogResult.OK : DialogResult.None) : (Action)ChooseItem);
             }
             var type = controller.GetType();
             if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly && !Steps.ContainsKey(viewType))

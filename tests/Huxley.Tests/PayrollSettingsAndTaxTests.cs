@@ -179,5 +179,43 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 100m, 128m }, tax);
             }
         }
+
+        [Fact]
+        public void Yes_to_the_super_rate_question_updates_the_rate_of_the_category_ticked()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
+                var answer = new Timer { Interval = 50 };
+                answer.Tick += (sender, e) =>
+                {
+                    var assistant = Application.OpenForms.OfType<GenericView>().FirstOrDefault(v => v.ViewType == UIViewType.SuperRateChangeAssistant);
+                    if (assistant != null)
+                    {
+                        answer.Stop();
+                        typeof(VALNEVIK.Huxley.UI.Controllers.Payroll.SuperRateChangeAssistant.SuperRateChangeAssistantController).GetField("_messageBoxAlert", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .SetValue(assistant.Controller, new PayRunTests.AnsweringAlert(m => DialogResult.OK));
+                        var grid = ViewFieldsTests.All(assistant).OfType<DataGridView>().Single();
+                        grid.CurrentCell = grid.Rows[0].Cells["NewRate"];
+                        Assert.True(grid.BeginEdit(true));
+                        grid.EditingControl.Text = "12";
+                        grid.EndEdit();
+                        grid.CurrentCell = grid.Rows[0].Cells["Checked"];
+                        Assert.True(grid.BeginEdit(false));
+                        ((DataGridViewCheckBoxCell)grid.CurrentCell).EditingCellFormattedValue = true;
+                        grid.NotifyCurrentCellDirty(true);
+                        grid.EndEdit();
+                        Press(assistant, "OK");
+                    }
+                };
+                answer.Start();
+                ProcessPayroll(file);
+                Assert.False(answer.Enabled);
+
+                file.Reopen();
+                Assert.Equal(12m, Database(file).Table<SuperannuationExpensePayrollCategory>().Single().CalculationBasisPercentage);
+            }
+        }
     }
 }
