@@ -61,6 +61,10 @@ namespace VALNEVIK.Huxley.App.Views
                 AddCategoryLine(details, record);
                 AddButton(buttons, "Termination Details", () => Perform(() => ShowTerminationDetails(record)));
             }
+            if (Controller is UI.Controllers.Payroll.PayLiabilitiesController liabilities && DataRecord is UI.Model.Facades.Payroll.UIPayLiabilityEvent payment && !IsReadOnly)
+            {
+                ShowLiabilities(liabilities, payment);
+            }
             if (Controller is UI.Controllers.Cards.EmployeePayroll.TerminationDetailsController && DataRecord != null && !IsReadOnly)
             {
                 // The termination details only hold their record: OK keeps the changes, Close drops them.
@@ -91,6 +95,32 @@ namespace VALNEVIK.Huxley.App.Views
                     }
                 });
             }
+        }
+
+        /// <summary>
+        /// The pay liabilities of the kind and dates chosen, filtered again (FilterLiabilityInformation) as the kind or
+        /// dates change and listed to tick, with the total of those ticked.
+        /// </summary>
+        private void ShowLiabilities(UI.Controllers.Payroll.PayLiabilitiesController liabilities, UI.Model.Facades.Payroll.UIPayLiabilityEvent payment)
+        {
+            var total = new Label { Name = "CheckedLiabilityAmounts", AutoSize = true, Dock = DockStyle.Bottom };
+            var grid = CreateGrid(new List<UI.Model.Facades.Payroll.UIPayLiabilityInformation>());
+            grid.Dock = DockStyle.Bottom;
+            Action showTotal = () => total.Text = "Total: " + liabilities.CheckedLiabilityAmounts.ToString("N2");
+            Action filter = () => Perform(() =>
+            {
+                liabilities.FilterLiabilityInformation();
+                grid.DataSource = liabilities.PayLiabilityInformation ?? new List<UI.Model.Facades.Payroll.UIPayLiabilityInformation>();
+                showTotal();
+            });
+            payment.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(payment.FromDate) || e.PropertyName == nameof(payment.ToDate)) filter(); };
+            foreach (var kind in Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<ComboBox>()).Where(c => c.DataSource is PayLiabilityType[]))
+            {
+                kind.SelectedIndexChanged += (sender, e) => filter();
+            }
+            grid.CellValueChanged += (sender, e) => showTotal();
+            Controls.Add(total);
+            filter();
         }
 
         private void ShowEmployeeScreen(UIViewType viewType, int cardId)

@@ -40,6 +40,13 @@ namespace Huxley.Tests
             return boxes;
         }
 
+        /// <summary>The first drop-down of the screen offering the row named is set to it.</summary>
+        private static void Choose(GenericView screen, string name)
+        {
+            var choice = ViewFieldsTests.All(screen).OfType<ComboBox>().First(c => c.Items.Cast<object>().Any(i => i.ToString().EndsWith(name)));
+            choice.SelectedItem = choice.Items.Cast<object>().First(i => i.ToString().EndsWith(name));
+        }
+
         [Fact]
         public void Payroll_settings_entered_where_process_payrolls_check_sends_the_user_are_kept_and_the_pay_run_starts()
         {
@@ -215,6 +222,32 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(12m, Database(file).Table<SuperannuationExpensePayrollCategory>().Single().CalculationBasisPercentage);
+            }
+        }
+
+        [Fact]
+        public void A_pay_liability_of_two_lines_is_paid_from_the_liabilities_listed_with_their_total()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                PayRun(file);
+                file.Presenter.CloseAllFormsExcept();
+                var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
+                var payment = (UIPayLiabilityEvent)screen.DataRecord;
+                var kind = ViewFieldsTests.All(screen).OfType<ComboBox>().Single(c => c.DataSource is PayLiabilityType[]);
+                kind.SelectedItem = PayLiabilityType.Superannuation;
+                payment.FromDate = PayRunTests.Payday.AddDays(-30);
+                payment.ToDate = PayRunTests.Payday;
+                var grid = ViewFieldsTests.All(screen).OfType<DataGridView>().Single(g => g.DataSource is System.Collections.Generic.IList<UIPayLiabilityInformation>);
+                Assert.Equal(new[] { 115m, 131.1m }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((UIPayLiabilityInformation)r.DataBoundItem).Amount).OrderBy(a => a));
+                Assert.Equal("Total: 246.10", ViewFieldsTests.All(screen).Single(c => c.Name == "CheckedLiabilityAmounts").Text);
+                Choose(screen, "Account 1");
+                payment.DateOccurred = PayRunTests.Payday.AddDays(7);
+                Press(screen, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { 115m, 131.1m }, Database(file).Table<PayLiability>().Single().Lines.Select(l => l.Amount).OrderBy(a => a));
             }
         }
     }
