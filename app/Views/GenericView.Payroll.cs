@@ -173,6 +173,21 @@ namespace VALNEVIK.Huxley.App.Views
             var categories = details.GetType().GetProperties().Where(p => p.DeclaringType == details.GetType() && p.Name.EndsWith("ViewController") && p.PropertyType.GetProperty("DataView") != null)
                 .SelectMany(p => ((IEnumerable)p.PropertyType.GetProperty("DataView").GetValue(p.GetValue(details))).Cast<IUIObject>())
                 .Select(c => new KeyValuePair<string, IUIObject>((string)c.GetType().GetProperty("Description").GetValue(c), c)).ToList();
+            // The lines show their category by its name in place of its id.
+            var names = categories.GroupBy(c => (int)c.Value.GetType().GetProperty("Id").GetValue(c.Value)).ToDictionary(g => g.Key, g => g.First().Key);
+            var named = new DataGridViewTextBoxColumn { Name = "PayrollCategoryName", HeaderText = "Payroll Category", ReadOnly = true };
+            _grid.Columns.Insert(0, named);
+            _grid.DataBindingComplete += (sender, e) =>
+            {
+                foreach (DataGridViewColumn own in _grid.Columns)
+                {
+                    own.Visible &= own.DataPropertyName != "PayrollCategoryId";
+                }
+                foreach (var row in _grid.Rows.Cast<DataGridViewRow>().Where(r => r.DataBoundItem != null))
+                {
+                    row.Cells[named.Index].Value = row.DataBoundItem.GetType().GetProperty("PayrollCategoryId")?.GetValue(row.DataBoundItem) is int id && names.TryGetValue(id, out var name) ? name : null;
+                }
+            };
             var choice = new ComboBox { Name = "PayrollCategory", DropDownStyle = ComboBoxStyle.DropDownList, Width = 250, DisplayMember = "Key", ValueMember = "Value", DataSource = categories, BindingContext = new BindingContext() };
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             panel.Controls.Add(choice);

@@ -959,7 +959,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId, AccountID) without a settable facade beside it, the rows of the lookup of records of that name.</summary>
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId, AccountID, LinkedAccountId) without a settable facade beside it, the rows of the lookup of records of that name.</summary>
         private static Type LookupRowType(PropertyInfo property)
         {
             if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
@@ -968,7 +968,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var name = Regex.Replace(property.Name, "I[dD]$", "");
             var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name || p.GetSetMethod() == null);
-            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
+            // An id named for its use (LinkedAccountId, CalculationBasisPayrollCategoryId) is of the records its name ends with, the longest such.
+            return isId ? LookupControllers.Value.Select(LookupArguments).Where(a => ("I" + name).EndsWith(a[3].Name.Substring(1))).OrderByDescending(a => a[3].Name.Length).FirstOrDefault()?[2] : null;
         }
 
         /// <summary>

@@ -47,6 +47,14 @@ namespace Huxley.Tests
             choice.SelectedItem = choice.Items.Cast<object>().First(i => i.ToString().EndsWith(name));
         }
 
+        /// <summary>The drop-down of the record's field (beside its label) is set to the row named.</summary>
+        private static void ChooseField(GenericView screen, string field, string name)
+        {
+            var label = ViewFieldsTests.All(screen).OfType<Label>().Single(l => l.Text == field);
+            var choice = (ComboBox)label.Parent.Controls[label.Parent.Controls.IndexOf(label) + 1];
+            choice.SelectedItem = choice.Items.Cast<object>().First(i => i.ToString().EndsWith(name));
+        }
+
         [Fact]
         public void Payroll_settings_entered_where_process_payrolls_check_sends_the_user_are_kept_and_the_pay_run_starts()
         {
@@ -133,7 +141,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_percentage_expense_of_one_wages_category_is_charged_only_on_that_categorys_wages()
+        public void A_percentage_expense_with_its_accounts_and_wages_category_chosen_by_name_is_charged_only_on_that_categorys_wages()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -143,11 +151,11 @@ namespace Huxley.Tests
                 var detail = View(file, UIViewType.ExpensePayrollCategoryDetail);
                 var expense = (UIExpensePayrollCategory)detail.DataRecord;
                 expense.Name = "Workers Compensation";
-                expense.LinkedAccountId = 2;
-                expense.PayableAccountId = 3;
                 expense.IsCalculationBasisPercentage = true;
                 expense.CalculationBasisPercentage = 1.5m;
-                expense.CalculationBasisPayrollCategoryId = db.FindAll<PayrollCategory>().Single(c => c.Name == "Base Salary").Id;
+                ChooseField(detail, "Linked Account Id", "Account 2");
+                ChooseField(detail, "Payable Account Id", "Account 3");
+                ChooseField(detail, "Calculation Basis Payroll Category Id", "Base Salary");
                 Press(detail, "Linked Employees");
                 var employees = View(file, UIViewType.LinkedEmployees);
                 Tick(employees, r => ((UILinkedEmployee)r.DataBoundItem).EmployeeName == "Jo Smith");
@@ -157,6 +165,8 @@ namespace Huxley.Tests
                 PayRun(file);
 
                 file.Reopen();
+                var stored = Database(file).Table<ExpensePayrollCategory>().Single();
+                Assert.Equal(new int?[] { 2, 3, db.FindAll<PayrollCategory>().Single(c => c.Name == "Base Salary").Id }, new[] { stored.LinkedAccountId, stored.PayableAccountId, stored.CalculationBasisPayrollCategoryId });
                 var pays = Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Lines.SingleOrDefault(l => l.Type == PayrollCategoryType.Expense)?.Amount);
                 Assert.Equal(new decimal?[] { 15m, 0m }, pays);
             }
@@ -175,6 +185,7 @@ namespace Huxley.Tests
                     Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
                     var details = View(file, UIViewType.EmployeePayrollDetails);
                     ViewFieldsTests.All(details).OfType<TextBox>().Single(c => c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "TaxFileNumber").Text = "123456782";
+                    Assert.Contains("PAYG Withholding", ViewFieldsTests.All(details).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PayrollCategoryName"].Value));
                     Press(details, "Record");
                     file.Presenter.CloseAllFormsExcept();
                 }
