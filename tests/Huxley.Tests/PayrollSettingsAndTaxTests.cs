@@ -72,6 +72,8 @@ namespace Huxley.Tests
 
                 Assert.Equal(1, ProcessPayroll(file));
                 var settings = View(file, UIViewType.GeneralPayrollInfo);
+                var fund = ViewFieldsTests.All(settings).OfType<Label>().Single(l => l.Text == "Default Superannuation Fund Id");
+                Assert.IsType<ComboBox>(fund.Parent.Controls[fund.Parent.Controls.IndexOf(fund) + 1]);
                 ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2027;
                 Press(settings, "Record");
 
