@@ -279,6 +279,11 @@ namespace VALNEVIK.Huxley.App.Views
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
             }
+            if (controller is UI.Controllers.Payroll.ProcessPayroll.ARLive.ISelectEditEmployeesPayController employeesPay)
+            {
+                // The pay run's employees step lists the employees' pays as it opens, through its view's interface.
+                employeesPay.BuildEmployeePaymentTemplateSummaries();
+            }
             if (controller is UI.Controllers.Banking.PrintingChequesAdvancedFiltersController chequeFilters)
             {
                 // The cheque filters screen edits the filter the print screen handed it.
@@ -352,7 +357,9 @@ namespace VALNEVIK.Huxley.App.Views
             AddButton(buttons, "Close", Close);
             if (isDialog && list != null)
             {
-                AddButton(buttons, "OK", ChooseItem);
+                // A dialog of rows to change (the super rates) saves them by its SaveChanges, and closes once it saved.
+                var saveRows = controller.GetType().GetMethod("SaveChanges", Type.EmptyTypes);
+                AddButton(buttons, "OK", saveRows?.ReturnType == typeof(bool) ? () => Perform(() => DialogResult = (bool)saveRows.Invoke(controller, null) ? DialogResult.OK : DialogResult.None) : (Action)ChooseItem);
             }
             var type = controller.GetType();
             if (type.GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null && DataRecord != null && !IsReadOnly && !Steps.ContainsKey(viewType))
@@ -871,8 +878,11 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
                     column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property);
+                    // A row's tick that can be set (the employees linked, the exemptions) is ticked in the grid.
+                    column.ReadOnly = property?.PropertyType == typeof(bool) && property.GetSetMethod() != null ? grid.ReadOnly : column.ReadOnly;
                 }
             };
+            grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             Controls.Add(grid);
             return grid;
         }
@@ -962,7 +972,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId, AccountID) without a settable facade beside it, the rows of the lookup of records of that name.</summary>
+        /// <summary>The lookup row type a line's property is chosen from: its facade type, or, for an id (AccountId, AccountID, LinkedAccountId) without a settable facade beside it, the rows of the lookup of records of that name.</summary>
         private static Type LookupRowType(PropertyInfo property)
         {
             if (typeof(IUIObject).IsAssignableFrom(property.PropertyType))
@@ -971,7 +981,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var name = Regex.Replace(property.Name, "I[dD]$", "");
             var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name || p.GetSetMethod() == null);
-            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
+            // An id named for its use (LinkedAccountId, CalculationBasisPayrollCategoryId) is of the records its name ends with, the longest such.
+            return isId ? LookupControllers.Value.Select(LookupArguments).Where(a => ("I" + name).EndsWith(a[3].Name.Substring(1))).OrderByDescending(a => a[3].Name.Length).FirstOrDefault()?[2] : null;
         }
 
         /// <summary>

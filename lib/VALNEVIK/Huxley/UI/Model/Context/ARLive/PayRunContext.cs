@@ -140,9 +140,9 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             foreach (var details in employees)
             {
                 var card = Database.FindById<Card>(details.EmployeeId);
-                if (string.IsNullOrWhiteSpace(card?.TaxIdNumber))
+                if (string.IsNullOrWhiteSpace(details.TaxFileNumber))
                 {
-                    results.Add(new ValidationResult(Severity.Warning, "TaxIdNumber", string.Format("{0} has no tax file number; tax is withheld at the top rate.", card?.Name)));
+                    results.Add(new ValidationResult(Severity.Warning, nameof(details.TaxFileNumber), string.Format("{0} has no tax file number; tax is withheld at the top rate.", card?.Name)));
                 }
                 var withHours = Database.Copy(details);
                 foreach (var group in (timesheets ?? new List<ITimesheetEntryCalculationProjection>()).Where(t => t.EmployeeId == details.EmployeeId).GroupBy(t => t.PayrollCategoryId))
@@ -264,13 +264,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 
         public void DeletePayRunDocument()
         {
-            var settings = Database.Single<PayrollSettings>();
+            var settings = Database.Table<PayrollSettings>().FirstOrDefault();
             var active = ActivePayRun();
             if (active != null)
             {
                 Database.Table<PayRun>().Remove(active);
             }
-            settings.ActivePayRunId = null;
+            if (settings != null)
+            {
+                settings.ActivePayRunId = null;
+            }
             Database.Save();
             _container = null;
             _templates = null;
@@ -316,7 +319,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         {
             return new PayRunReferenceDataContainer
             {
-                PayrollSettings = Database.Single<PayrollSettings>(),
+                PayrollSettings = Database.Table<PayrollSettings>().FirstOrDefault() ?? new PayrollSettings(),
                 EmployeePayrollCategoryRegisters = Database.Table<EmployeePayrollCategoryRegisters>().ToList(),
                 EmployeePayrollDetails = Database.Table<EmployeePayrollDetails>().ToDictionary(d => d.Id, d => (IEmployeePayrollDetailProjection)d),
                 PayrollCategories = Database.FindAll<PayrollCategory>().ToDictionary(c => c.Id, c => (IPayrollCategoryProjection)c),
