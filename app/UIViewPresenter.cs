@@ -199,6 +199,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ExportForms, "ImportExportForms.ExportFormsController" },
             { UIViewType.FileApplication_ActivationWizard, "ActivationAndConfirmation.ActivationController" },
             { UIViewType.FileApplication_ConfirmationWizard, "ActivationAndConfirmation.ConfirmationController" },
+            { UIViewType.FileApplication_ReadOnlyLicensingSummary, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
             { UIViewType.FindOnlineFiles, "Collaboration.FindOnlineFilesController" },
             { UIViewType.FindTransactions, "FindTransactions.FindTransactionsAccountController" },
             { UIViewType.FindTransactionsBill, "FindTransactions.FindTransactionsBillController" },
@@ -790,7 +791,7 @@ namespace VALNEVIK.Huxley.App
                 MessageBoxAlert.Show(MessageBoxAlertType.Information, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text);
                 return null;
             }
-            if (RestrictedScreens.Contains(viewType) && _mainWindow is MainWindow main && main.Controller.UserHasRestrictedAccess(SignInContext?.CurrentUser))
+            if (RestrictedScreens.Contains(viewType) && _mainWindow is MainWindow main && main.Controller.UserHasRestrictedAccess(SignInContext?.CurrentUser) || CommandCentrePanel.IsDenied(viewType, this))
             {
                 MessageBoxAlert.Show(MessageBoxAlertType.Information, "Your role does not give you access to the screen \"" + viewType + "\".", _mainWindow.Text);
                 return null;

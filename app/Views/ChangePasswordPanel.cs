@@ -1,5 +1,8 @@
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Server;
 using VALNEVIK.Huxley.BusinessLayer.Framework.Utilities;
+using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Controllers.Users;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -28,7 +31,7 @@ namespace VALNEVIK.Huxley.App.Views
             ScreenPanels.AddButton(fields, "Change Password", () =>
             {
                 var changed = path != null
-                    ? controller.ChangePassword(DatabaseInformationHelper.GetDatabaseInformation(path), userName.Text, current.Text, password.Text, confirm.Text)
+                    ? controller.ChangePassword(FileSignedInTo(controller, path), userName.Text, current.Text, password.Text, confirm.Text)
                     : controller.ChangeCurrentUserPassword(current.Text, password.Text, confirm.Text);
                 if (changed)
                 {
@@ -36,6 +39,26 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             });
             Controls.Add(fields);
+        }
+
+        /// <summary>The file at that path: the one open for the sign-in where it is that one, so the sign-in reads the password changed; else the file on disk.</summary>
+        private static IHuxleyConnectionInformation FileSignedInTo(ChangePasswordController controller, string path)
+        {
+            return controller.Context.Presenter.ActiveCompanyFile is CompanyFileDatabase open && open.FilePath == path ? new OpenFile(open) : DatabaseInformationHelper.GetDatabaseInformation(path);
+        }
+
+        private sealed class OpenFile : IHuxleyConnectionInformation
+        {
+            private readonly CompanyFileDatabase _file;
+
+            public OpenFile(CompanyFileDatabase file)
+            {
+                _file = file;
+            }
+
+            public string FilePath => _file.FilePath;
+
+            public ICompanyFile CreateConnection() => _file;
         }
     }
 }

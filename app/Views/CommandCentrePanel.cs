@@ -95,7 +95,27 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>An area its entitlement guards is open to the signed-in user whose roles grant it (with nobody signed in, nothing is checked).</summary>
         private bool IsPermitted(CommandCentreTabType area)
         {
-            return !AreaEntitlements.TryGetValue(area, out var entitlement) || _controller.Context.CurrentUser == null || _controller.HasPermission(entitlement);
+            return IsPermitted(_controller, area);
+        }
+
+        private static bool IsPermitted(CommandCentreController controller, CommandCentreTabType area)
+        {
+            return !AreaEntitlements.TryGetValue(area, out var entitlement) || controller.Context.CurrentUser == null || controller.HasPermission(entitlement);
+        }
+
+        /// <summary>A screen the Command Centre offers only in areas the signed-in user's roles deny is refused to that user wherever it is opened from (the Screens menu).</summary>
+        public static bool IsDenied(UIViewType viewType, UIViewPresenter presenter)
+        {
+            var areas = Areas.Where(a => a.Screens.Contains(viewType.ToString())).ToList();
+            if (presenter.SignInContext?.CurrentUser == null || areas.Count == 0)
+            {
+                return false;
+            }
+            using (var controller = new CommandCentreController())
+            {
+                controller.InitializeController(presenter.GetNewContext(UIViewType.CommandCentre));
+                return areas.All(a => !IsPermitted(controller, a.Tab));
+            }
         }
 
         private static string SplitWords(string name)

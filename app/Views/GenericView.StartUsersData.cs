@@ -13,7 +13,8 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// What the start, users and data screens' own views did: open a dialog on their own session to change what it keeps there, show and
-    /// keep settings the controller reads and keeps by its own pair of methods, add the files chosen to the in tray, and lead a migration.
+    /// keep settings the controller reads and keeps by its own pair of methods, show a record's rows of a plain class as its lines, add the
+    /// files chosen to the in tray, and lead a migration.
     /// </summary>
     public partial class GenericView
     {
@@ -27,6 +28,12 @@ namespace VALNEVIK.Huxley.App.Views
         private static readonly Dictionary<Type, (string Read, string Keep)> OwnSettings = new Dictionary<Type, (string, string)>
         {
             { typeof(UI.Controllers.InventoryItems.SetItemPricesShortcutController), ("RetriveParameterSetting", "SaveParameterSetting") },
+        };
+
+        /// <summary>Records whose lines are rows of a plain class, shown under their fields as lines (sales numbering's next numbers).</summary>
+        private static readonly Dictionary<Type, string> PlainLines = new Dictionary<Type, string>
+        {
+            { typeof(UI.Model.Facades.Setup.UISalesNumbering), nameof(UI.Model.Facades.Setup.UISalesNumbering.Sequences) },
         };
 
         /// <summary>The settings the controller reads by its own method; null for a screen without such settings.</summary>

@@ -864,12 +864,12 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
-        /// <summary>The record's lines: its Lines, or else its first list of UI model lines.</summary>
+        /// <summary>The record's lines: its Lines, or else its first list of UI model lines, or else its rows of a plain class.</summary>
         private static PropertyInfo LinesProperty(Type recordType)
         {
             var lists = recordType.GetProperties().Where(p => p.GetIndexParameters().Length == 0 && IsModelProperty(p) && p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
                 .Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && (typeof(IUIObject).IsAssignableFrom(i.GetGenericArguments()[0]) || i.GetGenericArguments()[0].IsInterface && i.GetGenericArguments()[0].Name.StartsWith("IUI")))).ToList();
-            return lists.FirstOrDefault(p => p.Name == "Lines") ?? lists.FirstOrDefault();
+            return lists.FirstOrDefault(p => p.Name == "Lines") ?? lists.FirstOrDefault() ?? (PlainLines.TryGetValue(recordType, out var plain) ? recordType.GetProperty(plain) : null);
         }
 
         /// <summary>

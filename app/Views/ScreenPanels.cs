@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// The panels of the screens that show their controller's job in a panel of their own (the
-    /// welcome screen, the to-do list, users, roles, passwords), and the screens that show what
+    /// welcome screen, the to-do list, users, roles, passwords, the read-only summary), and the screens that show what
     /// their controller offers as plain fields; such a screen's actions are its panel's buttons.
     /// </summary>
     public static class ScreenPanels
@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(ManageRolesController), (c, alert) => new RolesPanel((ManageRolesController)c, alert) },
             { typeof(ManageRoleDetailsController), (c, alert) => new RoleDetailsPanel((ManageRoleDetailsController)c, alert, null) },
             { typeof(UI.Controllers.Users.ChangePasswordController), (c, alert) => new ChangePasswordPanel((UI.Controllers.Users.ChangePasswordController)c) },
+            { typeof(UI.Controllers.ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController), (c, alert) => new ReadOnlyModeMessagePanel((UI.Controllers.ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController)c) },
         };
 
         /// <summary>The screens that show what their controller offers as plain fields.</summary>

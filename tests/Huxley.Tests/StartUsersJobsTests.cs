@@ -127,7 +127,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_password_is_changed_from_the_sign_in_screen_only_with_the_current_one_and_signed_in_with()
+        public void A_password_is_changed_from_the_sign_in_screen_only_with_the_current_one_and_signed_in_with_at_once()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -155,6 +155,12 @@ namespace Huxley.Tests
                 timer.Start();
                 Press(login, "Change Password");
                 Assert.Equal(Languages.UserLogin_PasswordChangeSuccess, alert.Messages.Last());
+                Descendants(login).OfType<TextBox>().Single().Text = "old";
+                Press(login, "Sign In");
+                Assert.Equal("The user name or password is incorrect.", Descendants(login).OfType<Label>().Last().Text);
+                Descendants(login).OfType<TextBox>().Single().Text = "new";
+                Press(login, "Sign In");
+                Assert.Equal(LoginResult.LoginSuccessful.ToString(), Descendants(login).OfType<Label>().Last().Text);
                 login.Close();
 
                 file.Reopen();

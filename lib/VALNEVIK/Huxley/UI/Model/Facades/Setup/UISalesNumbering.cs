@@ -20,7 +20,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Setup
             set
             {
                 _useSeparateNumbering = value;
-                OnPropertyChanged(nameof(UseSeparateNumbering));
+                // The value the controller builds the record with, before the record has its session, is the stored one, no change of it.
+                if (Context != null)
+                {
+                    OnPropertyChanged(nameof(UseSeparateNumbering));
+                }
             }
         }
 
