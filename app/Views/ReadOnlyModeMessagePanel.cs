@@ -13,8 +13,10 @@ namespace VALNEVIK.Huxley.App.Views
         public ReadOnlyModeMessagePanel(CompanyFileReadOnlyModeMessageController controller)
         {
             Dock = DockStyle.Fill;
-            Controls.Add(new Label { Name = "Content", Text = controller.GetContentText(), Dock = DockStyle.Top, AutoSize = true, MaximumSize = new Size(600, 0), Padding = new Padding(12) });
-            Controls.Add(new Label { Name = "Title", Text = controller.GetTitleText(), Dock = DockStyle.Top, AutoSize = true, Font = new Font(Font, FontStyle.Bold), Padding = new Padding(12) });
+            var text = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(12) };
+            text.Controls.Add(new Label { Name = "Title", Text = controller.GetTitleText(), AutoSize = true, Font = new Font(Font, FontStyle.Bold), Margin = new Padding(0, 0, 0, 12) });
+            text.Controls.Add(new Label { Name = "Content", Text = controller.GetContentText(), AutoSize = true, MaximumSize = new Size(540, 0) });
+            Controls.Add(text);
             ParentChanged += (s, e) =>
             {
                 if (FindForm() is Form form)
