@@ -791,7 +791,7 @@ namespace VALNEVIK.Huxley.App
                 MessageBoxAlert.Show(MessageBoxAlertType.Information, "The screen \"" + viewType + "\" is not available in this version.", _mainWindow.Text);
                 return null;
             }
-            if (RestrictedScreens.Contains(viewType) && _mainWindow is MainWindow main && main.Controller.UserHasRestrictedAccess(SignInContext?.CurrentUser) || CommandCentrePanel.IsDenied(viewType, this))
+            if ((RestrictedScreens.Contains(viewType) && _mainWindow is MainWindow main && main.Controller.UserHasRestrictedAccess(SignInContext?.CurrentUser)) || CommandCentrePanel.IsDenied(viewType, this))
             {
                 MessageBoxAlert.Show(MessageBoxAlertType.Information, "Your role does not give you access to the screen \"" + viewType + "\".", _mainWindow.Text);
                 return null;

@@ -111,9 +111,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
+            var context = presenter.GetNewContext(UIViewType.CommandCentre);
+            using (context as IDisposable)
             using (var controller = new CommandCentreController())
             {
-                controller.InitializeController(presenter.GetNewContext(UIViewType.CommandCentre));
+                controller.InitializeController(context);
                 return areas.All(a => !IsPermitted(controller, a.Tab));
             }
         }
