@@ -508,6 +508,11 @@ namespace VALNEVIK.Huxley.App
         {
             UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
             UIViewType.ActivitySlip, UIViewType.BankDeposit, UIViewType.PayrollLiabilities, UIViewType.PurchaseOrder, UIViewType.PurchaseReceiveItemsView, UIViewType.Purchases_EnterNewQuote, UIViewType.SaleOrderView, UIViewType.SaleQuoteView, UIViewType.TabPrepareElectronicPayments,
+            UIViewType.AccountPaySpendMoneyOut, UIViewType.Activity, UIViewType.Card, UIViewType.Comment, UIViewType.DeductionPayrollCategoryDetail, UIViewType.EmploymentClassification, UIViewType.EntitlementDetail,
+            UIViewType.ExpensePayrollCategoryDetail, UIViewType.HourlyWagesPayrollCategory, UIViewType.InventoryAdjustment, UIViewType.InventoryItem, UIViewType.JournalTransaction, UIViewType.PayBill, UIViewType.PaySuperannuation, UIViewType.PaymentMethod,
+            UIViewType.PurchaseBill, UIViewType.PurchaseBillView, UIViewType.ReceiveMoney, UIViewType.ReceivePayment, UIViewType.RecordJournal, UIViewType.ReferralSource, UIViewType.SaleInvoice, UIViewType.SaleInvoiceView,
+            UIViewType.ShippingMethod, UIViewType.SpendMoney, UIViewType.SuperannuationFundDetail, UIViewType.TransferMoney, UIViewType.HistoricalSale, UIViewType.HistoricalPurchase,
+            UIViewType.Product_Category, UIViewType.PaySuperannuationModal, UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, UIViewType.SuperannuationExpensePayrollCategory,
         };
 
         /// <summary>Screens of the company's one record (its details, preferences, payroll settings and the setup assistant's pages, wizards over them; the steps of its one pay run) that open on it when nothing is chosen.</summary>
@@ -618,6 +623,11 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ExpenseExemptions, "the deduction's exempt categories, from the deduction category" },
             { UIViewType.LinkedEmployees, "the category's linked employees, from the payroll category" },
             { UIViewType.TerminationDetails, "the employee's termination details, from the employee's payroll details" },
+            { UIViewType.ApplySaleReturn, "the customer credit to apply, from the sales register" },
+            { UIViewType.RefundToCustomer, "the customer credit to refund, from the sales register" },
+            { UIViewType.ApplyPurchaseReturn, "the supplier debit to apply, from the purchases register" },
+            { UIViewType.RefundFromSupplier, "the supplier debit to refund, from the purchases register" },
+            { UIViewType.EmployeePayrollDetails, "the employee, from the employee's card" },
         };
 
         /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation).</summary>

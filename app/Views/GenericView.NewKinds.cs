@@ -54,6 +54,13 @@ namespace VALNEVIK.Huxley.App.Views
             return (view, kind == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, null, EditMode.New, kind));
         }
 
+        /// <summary>A drop-down of kinds names each kind as first declared (the later names of its value, such as a supplier's Vendor, are aliases).</summary>
+        private static void ShowKindNames(ComboBox choice)
+        {
+            choice.FormattingEnabled = true;
+            choice.Format += (sender, e) => e.Value = e.ListItem is Enum kind ? kind.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), kind))?.Name ?? kind.ToString() : e.Value;
+        }
+
         /// <summary>The card list's Kind, which lists the cards of that kind; and the Kind of a plain new record (given nothing but its kind), which makes a new one of the kind picked in its place.</summary>
         private Control CreateKindChoice(UIViewType viewType)
         {
@@ -64,6 +71,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             object current = Controller is CardDetailController card ? card.CurrentCardType : kinds[0];
             var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = kinds.Contains(current) ? kinds : new[] { current }.Concat(kinds).ToArray() };
+            ShowKindNames(choice);
             choice.BindingContext = new BindingContext();
             choice.SelectedItem = current;
             choice.SelectedIndexChanged += (sender, e) => Perform(() =>

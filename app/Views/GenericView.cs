@@ -585,6 +585,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddPayrollButtons(buttons);
             JoinControllerHooks();
+            JoinFieldSteps();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
         }
@@ -958,7 +959,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             var name = Regex.Replace(property.Name, "I[dD]$", "");
             var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name || p.GetSetMethod() == null);
-            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name)?[2] : null;
+            IdRecords.TryGetValue(property.Name, out var record);
+            return isId ? LookupControllers.Value.Select(LookupArguments).FirstOrDefault(a => a[3].Name == "I" + name || a[3] == record)?[2] : null;
         }
 
         /// <summary>
@@ -1021,7 +1023,8 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
                     // Its values are there before its binding shows the record's.
-                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().ToArray());
+                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().Distinct().ToArray());
+                    ShowKindNames(values);
                     field = values;
                     boundProperty = "SelectedItem";
                 }
@@ -1221,7 +1224,9 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 RefreshData();
             };
-            foreach (var holder in ControllerProperties().Where(p => typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IUIObject).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType)))
+            // A filter the list's search fields show (the activity log's) is shown there only.
+            var searched = SearchFilterSetter(Controller)?.GetParameters()[0].ParameterType;
+            foreach (var holder in ControllerProperties().Where(p => typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IUIObject).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType != searched))
             {
                 var value = (System.ComponentModel.INotifyPropertyChanged)holder.GetValue(Controller);
                 if (HasEditableFields(value))
@@ -1244,7 +1249,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             foreach (var filter in filters)
             {
-                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType).Cast<object>().Distinct().ToArray() };
+                ShowKindNames(choice);
                 choice.BindingContext = new BindingContext();
                 choice.SelectedItem = filter.GetValue(Controller);
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>

@@ -98,9 +98,11 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
-            // A screen that chooses the form for the kind of purchases it lists (the last used, or the first) does so before sending, as its view did.
-            controller.GetType().GetMethod("ResetFormTemplateType", Type.EmptyTypes)?.Invoke(controller, null);
-            controller.GetType().GetMethod("SetFormTemplate", Type.EmptyTypes)?.Invoke(controller, null);
+            // A screen that chooses the form for the kind of sales, statements or purchases it lists (the last used, or the first) does so before sending, as its view did.
+            foreach (var step in new[] { "ResetFormTemplateType", "SetDefaultFormForType", "SetFormTemplate", "SetPrintParametersFilter", "SetPrintStatementsFilter" })
+            {
+                controller.GetType().GetMethod(step, Type.EmptyTypes)?.Invoke(controller, null);
+            }
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
             // A screen that takes its form from the filter (the pay slips: the form last used) has it chosen first, as its view did.
             controller.GetType().GetMethod("SetFilterParameter", Type.EmptyTypes)?.Invoke(controller, null);

@@ -40,6 +40,16 @@ namespace VALNEVIK.Huxley.App.Views
             "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps", "SendFairWorkInfoSetting", "InsertPayrollSettingsAndSystemPayrollCategories",
             "ResetEventId", "RefreshAccountBalance", "RetreiveSelectedRowsFromCompanyPropertyService", "ShowT2pOnboardingMessageBox", "ShowSecureInvoicingMessageBox" };
 
+        /// <summary>
+        /// Steps a screen's code takes for itself (as it opens, when a field changes, on save), by the words their names begin or end with: its resets,
+        /// refreshes, reloads, defaults, trackings, handlers and notices, a field changed, the to-do list's or a save's own steps; the user's own
+        /// Reset, Reset To Defaults, Refresh Batch Status and Refresh Backup Entries stay buttons.
+        /// </summary>
+        private static readonly System.Text.RegularExpressions.Regex OwnSteps = new System.Text.RegularExpressions.Regex("^(Reset(?!ToDefaults$|$)|Refresh(?!BatchStatus$|BackupEntries$)|Reload|Reinject|Initiali[sz]e|(Un)?[Ss]ubscribe|Notify|Track|Handle|Display|Show|TryShow|Redirect|Paint|LoadTemplate"
+            + "|Set(Default|Last|First|New|Filter|Form|Selected|Statement|Warn|Payment|Card|Attachment|Print)|Update(Checked|Journal|Memo|New|Pay|Selected|Statement)|(Save|Restore)CheckStates|Save(Last|Selected)|AddLines|RemoveLines|RemoveZero"
+            + "|CancelLoad|CleanUp|Clear(Document|NewFeed)|CompleteNew|DataListClear|Fetch|GetNewItem|GetSingleTouch|GetAccountIdentifier$|MarkPaymentSchedule|OpenUnable|Reactivate|StoreUIData|SyncPayment|Checking$|ConstructEvent$|FilterLiability"
+            + "|AutoApplyPaymentToDefault|CalculateGainOrLoss|SecondarySave)|(Changed|Invoked|Updated)$");
+
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>
         public static Control For(IController controller, IMessageBoxAlert alert)
         {
@@ -50,7 +60,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>A method no button offers: the screen's panel offers its actions, or the view calls it for itself.</summary>
         public static bool IsNoButton(IController controller, MethodInfo method)
         {
-            return Panels.ContainsKey(controller.GetType()) || PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) || ViewsOwnMethods.Any(method.Name.StartsWith);
+            return Panels.ContainsKey(controller.GetType()) || PrintTabsPanel.Tabs.ContainsKey(controller.GetType()) || ViewsOwnMethods.Any(method.Name.StartsWith) || OwnSteps.IsMatch(method.Name);
         }
 
         /// <summary>Answers the dialog the panel is on.</summary>

@@ -187,7 +187,6 @@ namespace Huxley.Tests
                 var period = PayPeriod(file);
                 var controller = (SelectPayPeriodController)period.Controller;
                 Assert.True(controller.ShowTimeSheets);
-                Press(period, "Reload Payroll Timesheet Summaries");
                 WaitFor(() => Rows(period).Count > 0);
                 ((UIPayrollTimesheetSummary)Rows(period)[0]).Checked = true;
                 Press(period, "Record");

@@ -19,7 +19,7 @@ namespace Huxley.Tests
     public class PresenterTests
     {
         /// <summary>Screens that open on what a file made by New Company File has and the test's bare file lacks: payroll set up, a linked bank account.</summary>
-        private static readonly UIViewType[] NeedFileSetup = { UIViewType.ProcessPayroll, UIViewType.PurchaseReceiveItemsView, UIViewType.SaleOrderView };
+        private static readonly UIViewType[] NeedFileSetup = { UIViewType.ProcessPayroll, UIViewType.PurchaseReceiveItemsView, UIViewType.SaleOrderView, UIViewType.ReceivePayment };
 
         /// <summary>Dialogs a screen opens while it starts are answered as cancelled instead of shown.</summary>
         private sealed class CancellingPresenter : UIViewPresenter

@@ -226,7 +226,6 @@ namespace Huxley.Tests
                 file.Presenter.ShowUIView(UIViewType.PrintInvoicesEmail, EntityInfo.Empty);
                 var email = View(file, UIViewType.PrintInvoicesEmail);
                 ((PrintInvoicesEmailController)email.Controller).PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
-                Press(email, "Set Print Parameters Filter");
 
                 Assert.Equal(2, SendTicked(file, email, 2, null).Length);
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
@@ -245,8 +244,6 @@ namespace Huxley.Tests
 
                 file.Presenter.ShowUIView(UIViewType.PrintStatementsEmail, EntityInfo.Empty);
                 var email = View(file, UIViewType.PrintStatementsEmail);
-                Press(email, "Set Default Form For Type");
-                Press(email, "Set Print Statements Filter");
 
                 var sent = Assert.Single(SendTicked(file, email, 1, null));
                 Assert.Contains("accounts@harbourcafe.example", sent);
@@ -364,8 +361,6 @@ namespace Huxley.Tests
                 file.Presenter.ShowUIView(UIViewType.PrintPurchasesEmail, EntityInfo.Empty);
                 var email = View(file, UIViewType.PrintPurchasesEmail);
                 ((PrintPurchasesEmailController)email.Controller).PrintPurchasesFilter.PurchaseType = PurchaseType.Both;
-                Press(email, "Reset Form Template Type");
-                Press(email, "Set Form Template");
 
                 var sent = Assert.Single(SendTicked(file, email, 1, "Please find our order attached."));
                 Assert.Contains("orders@dockside.example", sent);

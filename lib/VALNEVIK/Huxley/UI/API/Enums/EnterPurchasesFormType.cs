@@ -3,16 +3,16 @@ namespace VALNEVIK.Huxley.UI.API.Enums
     /// <summary>The kind of document the purchases screen opens on.</summary>
     public enum EnterPurchasesFormType
     {
-        PurchaseBill,
-        PurchaseOrder,
-        PurchaseQuote,
+        Bill,
+        Order,
+        Quote,
         ReceiveItem,
-        Bill = PurchaseBill,
-        BillForm = PurchaseBill,
-        Order = PurchaseOrder,
-        OrderForm = PurchaseOrder,
-        Quote = PurchaseQuote,
-        QuoteForm = PurchaseQuote,
+        PurchaseBill = Bill,
+        BillForm = Bill,
+        PurchaseOrder = Order,
+        OrderForm = Order,
+        PurchaseQuote = Quote,
+        QuoteForm = Quote,
         ReceiveItems = ReceiveItem,
         ReceiveItemForm = ReceiveItem
     }

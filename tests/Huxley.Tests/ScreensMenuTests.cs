@@ -1,0 +1,132 @@
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.Accounts;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Screens of the Screens menu: record screens open new, the kinds and id fields they offer, and no internal method as a button.</summary>
+    [Collection("Company file")]
+    public class ScreensMenuTests
+    {
+        private static OpenCompanyFile Start()
+        {
+            var file = LedgerBankingJobsTests.NewFile();
+            file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+            file.Window.Show();
+            return file;
+        }
+
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        /// <summary>Picks the item of that text in the drop-down beside the label.</summary>
+        private static void Choose(Control view, string label, string text)
+        {
+            var choice = (ComboBox)ViewFieldsTests.Field(view, null, label);
+            choice.SelectedIndex = choice.Items.Cast<object>().ToList().FindIndex(i => choice.GetItemText(i).EndsWith(text));
+            choice.SelectedItem = choice.Items[choice.SelectedIndex];
+        }
+
+        [Fact]
+        public void Record_screens_of_the_screens_menu_open_on_a_new_record_and_a_spend_money_and_a_card_are_recorded_from_there()
+        {
+            using (var file = Start())
+            {
+                foreach (var screen in new[] { UIViewType.Activity, UIViewType.Comment, UIViewType.EmploymentClassification, UIViewType.InventoryItem, UIViewType.PaymentMethod, UIViewType.ReceiveMoney, UIViewType.RecordJournal, UIViewType.TransferMoney })
+                {
+                    var view = ScreenReachTests.FromScreensMenu(file, screen);
+                    Assert.True(view.DataRecord != null && Buttons(view).Any(b => b.Text == "Record"), screen.ToString());
+                    view.ConfirmOnClose = false;
+                    view.Close();
+                }
+                Assert.DoesNotContain(file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>(), i => i.Text == "ApplySaleReturn" || i.Text == "EmployeePayrollDetails");
+                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                var bank = Database(file).Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Name;
+                var expense = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name;
+                Choose(spend, "Account", bank);
+                ViewFieldsTests.Field(spend, null, "Paid Amount").Text = "80";
+                Press(spend, "Add Line");
+                var line = spend.Controls.OfType<DataGridView>().Single().Rows[0];
+                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(expense));
+                line.Cells["Amount"].Value = 80m;
+                Press(spend, "Record");
+                var card = ScreenReachTests.FromScreensMenu(file, UIViewType.Card);
+                ViewFieldsTests.Field(card, null, "Name").Text = "Harbour Cafe";
+                Press(card, "Record");
+
+                file.Reopen();
+                Assert.Equal(80m, Database(file).Table<CashPayment>().Single().Lines.Single().Amount);
+                Assert.Equal("Harbour Cafe", Database(file).Table<Card>().Single().Name);
+            }
+        }
+
+        [Fact]
+        public void The_kind_drop_downs_name_each_kind_once_as_the_code_does()
+        {
+            using (var file = Start())
+            {
+                var card = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), null, "Kind");
+                Assert.Equal(new[] { "Unknown", "Customer", "Supplier", "Employee", "Personal" }, card.Items.Cast<object>().Select(card.GetItemText));
+                var purchase = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseBillView), null, "Kind");
+                Assert.Equal(new[] { "Bill", "Quote", "Order", "ReceiveItem" }, purchase.Items.Cast<object>().Select(purchase.GetItemText));
+                var type = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Account), null, "Account Type");
+                var names = type.Items.Cast<object>().Select(type.GetItemText).ToList();
+                Assert.Equal(names.Distinct(), names);
+                Assert.Contains("Liability", names);
+            }
+        }
+
+        [Fact]
+        public void Find_transactions_and_the_activity_log_filter_by_a_record_chosen_by_name()
+        {
+            using (var file = Start())
+            {
+                var database = Database(file);
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Employee, CardID = "E1", Name = "Ann Lee" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Employee, CardID = "E2", Name = "Bo Park" });
+                database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 1, SlipID = "00000001", Date = System.DateTime.Today, ProviderCardId = 1, CardId = 3, UnitCount = 1, Rate = 10 });
+                database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 2, SlipID = "00000002", Date = System.DateTime.Today, ProviderCardId = 2, CardId = 3, UnitCount = 2, Rate = 10 });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 3, InvoiceNumber = "00000007", DateOccurred = System.DateTime.Today, TotalAmount = 110m });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 3, InvoiceNumber = "00000008", DateOccurred = System.DateTime.Today, TotalAmount = 40m });
+                database.Save();
+
+                var log = ScreenReachTests.FromScreensMenu(file, UIViewType.ActivityLog);
+                WaitFor(() => Rows(log).Count == 2);
+                Assert.Single(ViewFieldsTests.All(log).OfType<Label>(), l => l.Text == "Provider Card Id");
+                Choose(log, "Provider Card Id", "Bo Park");
+                Press(log, "Search");
+                WaitFor(() => Rows(log).Count == 1);
+                Assert.Equal("00000002", Rows(log).Cast<VALNEVIK.Huxley.UI.Model.Facades.TimeBilling.UIActivityLogSummary>().Single().SlipID);
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsInvoice);
+                Choose(find, "Invoice ID", "00000008");
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Count > 0);
+                Assert.Equal(40m, Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Sum(r => r.Charge));
+                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
+            }
+        }
+
+        [Fact]
+        public void Screens_offer_no_step_their_code_takes_for_itself_and_keep_the_users_own_actions()
+        {
+            using (var file = Start())
+            {
+                var screens = new[] { UIViewType.Reconcile, UIViewType.BankDeposit, UIViewType.SaleInvoiceView, UIViewType.InTray, UIViewType.SpendMoney, UIViewType.Card, UIViewType.InventoryItem, UIViewType.PrintStatementsEmail };
+                var offered = screens.SelectMany(screen => Buttons(ScreenReachTests.FromScreensMenu(file, screen)).Select(b => b.Text)).ToList();
+                Assert.Empty(offered.Intersect(new[] { "Reset Container", "Reset Container Delta", "Reset Reconcile Header", "Data List Clear", "Update Journal Lines Clear Status", "Reset Data", "Store UIData Input", "Sync Payment Schedule",
+                    "Subscribe Notification Handlers", "Paint Animated Cogs Images", "Update Memo", "Set Default Customer Selling Details", "Track Employee Card Creation", "Reset Accounts", "Analyse Report Drill Down Invoked", "Set Print Statements Filter", "Set Default Form For Type" }));
+                Assert.Contains("Get Statement", offered);
+                Assert.Contains("Unlink Document", offered);
+                Assert.Contains("Remove Card Image", offered);
+            }
+        }
+    }
+}
