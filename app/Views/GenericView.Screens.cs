@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -17,6 +18,13 @@ namespace VALNEVIK.Huxley.App.Views
             { "ProviderCardId", typeof(API.Entities.ICard) }, { "EmployeeID", typeof(API.Entities.ICard) }, { "InvoiceID", typeof(API.Entities.ISaleEvent) }, { "BillID", typeof(API.Entities.IPurchaseEvent) },
         };
 
+        /// <summary>The lists of sales and purchases made before the company's conversion date (the setup's customer and supplier balances, the setup assistant's historical sales), whose rows open, and New makes, a historical sale or purchase.</summary>
+        private static readonly Dictionary<Type, UIViewType> HistoricalLists = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Controllers.Setup.CustomerBalancesController), UIViewType.HistoricalSale }, { typeof(UI.Controllers.EasySetupAssistants.ESASalesHistoricalSalesController), UIViewType.HistoricalSale },
+            { typeof(UI.Controllers.Setup.SupplierBalancesController), UIViewType.HistoricalPurchase },
+        };
+
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
         /// a historical sale's or purchase's terms and accounts taken from the card chosen.
@@ -28,9 +36,18 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), (new[] { "Card" }, "SetCardDefaults") },
         };
 
-        /// <summary>Runs the screen's step each time one of its fields changes.</summary>
-        private void JoinFieldSteps()
+        /// <summary>
+        /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
+        /// </summary>
+        private void AddScreenJoins(System.Windows.Forms.FlowLayoutPanel buttons)
         {
+            var details = (DataRecord as UI.Model.Facades.Events.UICashReceiptEvent)?.PaymentDetails ?? (DataRecord as UI.Model.Facades.Events.UIReceivePaymentEvent)?.PaymentDetails;
+            if (details != null)
+            {
+                var action = Controller.GetType().GetMethod("GetPaymentDetailsActionParameter", Type.EmptyTypes)?.Invoke(Controller, null) ?? UI.API.Enums.PaymentDetailsActionParameter.None;
+                AddButton(buttons, "Payment Details", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action))));
+            }
             if (DataRecord is INotifyPropertyChanged record && FieldSteps.TryGetValue(Controller.GetType(), out var step))
             {
                 var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes);

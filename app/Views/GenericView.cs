@@ -425,6 +425,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
             {
+                rowScreen = HistoricalLists.TryGetValue(type, out var historical) ? (historical, null) : rowScreen;
                 Action openRow = () => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); };
                 AddButton(buttons, "Open", () => Perform(openRow));
                 foreach (var (text, kind) in NewKinds.TryGetValue(ListBindingHelper.GetListItemType(list), out var kinds) ? kinds : new (string, object)[] { (null, null) })
@@ -479,6 +480,12 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     AddButton(buttons, SplitWords(dialog.Key.ToString().Substring("PayEmployee".Length)), () => Perform(() =>
                     {
+                        if (pay.DataRecord?.Employee == null)
+                        {
+                            // Each dialog is of the pay of an employee; none is listed yet.
+                            _alert.Show(MessageBoxAlertType.Information, "Choose the employee whose pay it is first.", Text);
+                            return;
+                        }
                         controller.Context.Presenter.ShowUIView(dialog.Key, new EntityInfo(null, null, EditMode.Edit, dialog.Value(pay, SelectedItem as UIEmployeePaymentEventFinancialLine, IsReadOnly)));
                         var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == dialog.Key);
                         if (view != null)
@@ -585,7 +592,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddPayrollButtons(buttons);
             JoinControllerHooks();
-            JoinFieldSteps();
+            AddScreenJoins(buttons);
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
         }
@@ -1550,7 +1557,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
+            // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)

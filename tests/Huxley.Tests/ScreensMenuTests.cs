@@ -128,5 +128,57 @@ namespace Huxley.Tests
                 Assert.Contains("Remove Card Image", offered);
             }
         }
+
+        [Fact]
+        public void A_receipts_payment_details_are_entered_from_receive_money_and_kept_with_it()
+        {
+            using (var file = Start())
+            {
+                var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                var bank = Database(file).Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Name;
+                var income = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Revenue && !a.IsHeader).Name;
+                Choose(receipt, "Account", bank);
+                ViewFieldsTests.Field(receipt, null, "Received Amount").Text = "55";
+                Press(receipt, "Add Line");
+                var line = receipt.Controls.OfType<DataGridView>().Single().Rows[0];
+                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(income));
+                line.Cells["Amount"].Value = 55m;
+                Press(receipt, "Payment Details");
+                var details = View(file, UIViewType.PaymentDetails);
+                ViewFieldsTests.Field(details, null, "Notes").Text = "Cheque 1042";
+                details.Close();
+                Press(receipt, "Record");
+
+                var pay = ScreenReachTests.FromScreensMenu(file, UIViewType.PayEmployees);
+                Assert.Equal("Choose the employee whose pay it is first.", Assert.Throws<System.InvalidOperationException>(() => Press(pay, "Banking Details")).Message);
+
+                file.Reopen();
+                Assert.Equal("Cheque 1042", Database(file).Table<CashReceipt>().Single().PaymentBankingDetails.Notes);
+            }
+        }
+
+        [Fact]
+        public void A_historical_sale_is_entered_on_its_own_screen_from_the_setup_assistants_list_with_its_recap()
+        {
+            using (var file = Start())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                Database(file).Save();
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.ESASalesHistoricalSales);
+                Press(list, "New");
+                var sale = View(file, UIViewType.HistoricalSale);
+                Choose(sale, "Card", "Harbour Cafe");
+                ViewFieldsTests.Field(sale, null, "Total Amount").Text = "80";
+                Press(sale, "Recap");
+                // A sale made before the conversion date posts nothing: its recap opens on no journal lines.
+                Assert.Empty(Rows(View(file, UIViewType.HistoricalSaleRecap)));
+                Press(sale, "Record");
+
+                file.Reopen();
+                var invoice = Database(file).Table<SaleEvent>().Single();
+                Assert.True(invoice.IsHistorical);
+                Assert.Equal(80m, invoice.BalanceDue);
+            }
+        }
     }
 }
