@@ -627,6 +627,8 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.RefundToCustomer, "the customer credit to refund, from the sales register" },
             { UIViewType.ApplyPurchaseReturn, "the supplier debit to apply, from the purchases register" },
             { UIViewType.RefundFromSupplier, "the supplier debit to refund, from the purchases register" },
+            { UIViewType.SuperannuationPayrollCategoryDetail, "the kind of super category (its contribution basis), from the superannuation categories list" },
+            { UIViewType.BankFeedRule, "the kind of rule, from the bank feed rules list" },
             { UIViewType.EmployeePayrollDetails, "the employee, from the employee's card" },
         };
 

@@ -27,13 +27,15 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
-        /// a historical sale's or purchase's terms and accounts taken from the card chosen.
+        /// a historical sale's or purchase's terms and a purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer.
         /// </summary>
-        private static readonly Dictionary<Type, (string[] Fields, string Step)> FieldSteps = new Dictionary<Type, (string[], string)>
+        private static readonly (Type Screen, string[] Fields, string Step)[] FieldSteps =
         {
-            { typeof(UI.Controllers.Payroll.ProcessPayroll.ARLive.SelectPayPeriodController), (new[] { "PayPeriodStart", "PayPeriodEnd" }, "ReloadPayrollTimesheetSummaries") },
-            { typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), (new[] { "Card" }, "SetCardDefaults") },
-            { typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), (new[] { "Card" }, "SetCardDefaults") },
+            (typeof(UI.Controllers.Payroll.ProcessPayroll.ARLive.SelectPayPeriodController), new[] { "PayPeriodStart", "PayPeriodEnd" }, "ReloadPayrollTimesheetSummaries"),
+            (typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), new[] { "Card" }, "SetCardDefaults"),
+            (typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), new[] { "Card" }, "SetCardDefaults"),
+            (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
+            (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
         };
 
         /// <summary>
@@ -48,10 +50,10 @@ namespace VALNEVIK.Huxley.App.Views
                 var action = Controller.GetType().GetMethod("GetPaymentDetailsActionParameter", Type.EmptyTypes)?.Invoke(Controller, null) ?? UI.API.Enums.PaymentDetailsActionParameter.None;
                 AddButton(buttons, "Payment Details", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action))));
             }
-            if (DataRecord is INotifyPropertyChanged record && FieldSteps.TryGetValue(Controller.GetType(), out var step))
+            foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {
                 var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes);
-                record.PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, null); RefreshData(); }); };
+                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, null); RefreshData(); }); };
             }
         }
     }
