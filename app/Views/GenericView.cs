@@ -437,6 +437,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
             {
+                rowScreen = HistoricalLists.TryGetValue(type, out var historical) ? (historical, null) : rowScreen;
                 Action openRow = () => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); };
                 AddButton(buttons, "Open", () => Perform(openRow));
                 foreach (var (text, kind) in NewKinds.TryGetValue(ListBindingHelper.GetListItemType(list), out var kinds) ? kinds : new (string, object)[] { (null, null) })
@@ -491,6 +492,12 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     AddButton(buttons, SplitWords(dialog.Key.ToString().Substring("PayEmployee".Length)), () => Perform(() =>
                     {
+                        if (pay.DataRecord?.Employee == null)
+                        {
+                            // Each dialog is of the pay of an employee; none is listed yet.
+                            _alert.Show(MessageBoxAlertType.Information, "Choose the employee whose pay it is first.", Text);
+                            return;
+                        }
                         controller.Context.Presenter.ShowUIView(dialog.Key, new EntityInfo(null, null, EditMode.Edit, dialog.Value(pay, SelectedItem as UIEmployeePaymentEventFinancialLine, IsReadOnly)));
                         var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == dialog.Key);
                         if (view != null)
@@ -600,6 +607,7 @@ namespace VALNEVIK.Huxley.App.Views
             AddPayrollButtons(buttons);
             AddOnlineButtons(buttons);
             JoinControllerHooks();
+            AddScreenJoins(buttons);
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
         }
@@ -982,7 +990,9 @@ namespace VALNEVIK.Huxley.App.Views
             var name = Regex.Replace(property.Name, "I[dD]$", "");
             var isId = name != property.Name && (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(int) && property.ReflectedType.GetProperties().All(p => p.Name != name || p.GetSetMethod() == null);
             // An id named for its use (LinkedAccountId, CalculationBasisPayrollCategoryId) is of the records its name ends with, the longest such.
-            return isId ? LookupControllers.Value.Select(LookupArguments).Where(a => ("I" + name).EndsWith(a[3].Name.Substring(1))).OrderByDescending(a => a[3].Name.Length).FirstOrDefault()?[2] : null;
+            IdRecords.TryGetValue(property.Name, out var record);
+            return isId ? LookupControllers.Value.Select(LookupArguments).Where(a => a[3] == record || ("I" + name).EndsWith(a[3].Name.Substring(1)))
+                .OrderByDescending(a => a[3] == record).ThenByDescending(a => a[3].Name.Length).FirstOrDefault()?[2] : null;
         }
 
         /// <summary>
@@ -1045,7 +1055,8 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
                     // Its values are there before its binding shows the record's.
-                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().ToArray());
+                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().Distinct().ToArray());
+                    ShowKindNames(values);
                     field = values;
                     boundProperty = "SelectedItem";
                 }
@@ -1251,7 +1262,9 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 RefreshData();
             };
-            foreach (var holder in ControllerProperties().Where(p => typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IUIObject).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType)))
+            // A filter the list's search fields show (the activity log's) is shown there only.
+            var searched = SearchFilterSetter(Controller)?.GetParameters()[0].ParameterType;
+            foreach (var holder in ControllerProperties().Where(p => typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IUIObject).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType != searched))
             {
                 var value = (System.ComponentModel.INotifyPropertyChanged)holder.GetValue(Controller);
                 if (HasEditableFields(value))
@@ -1274,7 +1287,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             foreach (var filter in filters)
             {
-                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType) };
+                var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType).Cast<object>().Distinct().ToArray() };
+                ShowKindNames(choice);
                 choice.BindingContext = new BindingContext();
                 choice.SelectedItem = filter.GetValue(Controller);
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>
@@ -1584,7 +1598,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly)
+            // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)

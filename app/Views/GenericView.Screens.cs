@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using VALNEVIK.Huxley.UI.API.Base;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// Screens of the Screens menu and what they offer: id fields named for another record than the one they choose, and the steps
+    /// a screen's code takes for itself (as it opens, when a field changes) run then rather than from a button.
+    /// </summary>
+    public partial class GenericView
+    {
+        /// <summary>The record an id field chooses where its name does not name it: the activity log's provider card, Find Transactions' employee, invoice and bill.</summary>
+        private static readonly Dictionary<string, Type> IdRecords = new Dictionary<string, Type>
+        {
+            { "ProviderCardId", typeof(API.Entities.ICard) }, { "EmployeeID", typeof(API.Entities.ICard) }, { "InvoiceID", typeof(API.Entities.ISaleEvent) }, { "BillID", typeof(API.Entities.IPurchaseEvent) },
+        };
+
+        /// <summary>The lists of sales and purchases made before the company's conversion date (the setup's customer and supplier balances, the setup assistant's historical sales), whose rows open, and New makes, a historical sale or purchase.</summary>
+        private static readonly Dictionary<Type, UIViewType> HistoricalLists = new Dictionary<Type, UIViewType>
+        {
+            { typeof(UI.Controllers.Setup.CustomerBalancesController), UIViewType.HistoricalSale }, { typeof(UI.Controllers.EasySetupAssistants.ESASalesHistoricalSalesController), UIViewType.HistoricalSale },
+            { typeof(UI.Controllers.Setup.SupplierBalancesController), UIViewType.HistoricalPurchase },
+        };
+
+        /// <summary>
+        /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
+        /// a historical sale's or purchase's terms and a purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer.
+        /// </summary>
+        private static readonly (Type Screen, string[] Fields, string Step)[] FieldSteps =
+        {
+            (typeof(UI.Controllers.Payroll.ProcessPayroll.ARLive.SelectPayPeriodController), new[] { "PayPeriodStart", "PayPeriodEnd" }, "ReloadPayrollTimesheetSummaries"),
+            (typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), new[] { "Card" }, "SetCardDefaults"),
+            (typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), new[] { "Card" }, "SetCardDefaults"),
+            (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
+            (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
+        };
+
+        /// <summary>
+        /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
+        /// </summary>
+        private void AddScreenJoins(System.Windows.Forms.FlowLayoutPanel buttons)
+        {
+            var details = (DataRecord as UI.Model.Facades.Events.UICashReceiptEvent)?.PaymentDetails ?? (DataRecord as UI.Model.Facades.Events.UIReceivePaymentEvent)?.PaymentDetails;
+            if (details != null)
+            {
+                var action = Controller.GetType().GetMethod("GetPaymentDetailsActionParameter", Type.EmptyTypes)?.Invoke(Controller, null) ?? UI.API.Enums.PaymentDetailsActionParameter.None;
+                AddButton(buttons, "Payment Details", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action))));
+            }
+            foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
+            {
+                var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes);
+                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, null); RefreshData(); }); };
+            }
+        }
+    }
+}
