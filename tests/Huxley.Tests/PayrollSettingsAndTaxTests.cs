@@ -248,7 +248,7 @@ namespace Huxley.Tests
                 file.Presenter.CloseAllFormsExcept();
                 var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
                 var payment = (UIPayLiabilityEvent)screen.DataRecord;
-                var kind = ViewFieldsTests.All(screen).OfType<ComboBox>().Single(c => c.DataSource is PayLiabilityType[]);
+                var kind = ViewFieldsTests.All(screen).OfType<ComboBox>().Single(c => c.DataSource is object[] kinds && kinds.FirstOrDefault() is PayLiabilityType);
                 kind.SelectedItem = PayLiabilityType.Superannuation;
                 payment.FromDate = PayRunTests.Payday.AddDays(-30);
                 payment.ToDate = PayRunTests.Payday;
