@@ -979,13 +979,15 @@ namespace VALNEVIK.Huxley.App
             }
         }
 
+        /// <summary>Hides every open window but the given ones, and the main window's menu, so no other screen opens until they are shown again.</summary>
         public void HideAllModalsExcept(params Form[] forms)
         {
-            foreach (var view in _views.Where(v => v.Modal && v.Visible && !forms.Contains(v)))
+            foreach (var view in _views.Where(v => v.Visible && !forms.Contains(v)).ToList())
             {
                 view.Hide();
                 _hiddenModals.Add(view);
             }
+            if (_mainWindow.MainMenuStrip != null) _mainWindow.MainMenuStrip.Enabled = false;
         }
 
         public void ShowHiddenModals()
@@ -995,6 +997,7 @@ namespace VALNEVIK.Huxley.App
                 form.Show();
             }
             _hiddenModals.Clear();
+            if (_mainWindow.MainMenuStrip != null) _mainWindow.MainMenuStrip.Enabled = true;
         }
 
         /// <summary>Closes every open screen but the given ones; true when all of them closed.</summary>

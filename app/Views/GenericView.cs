@@ -464,6 +464,11 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Synchronise", () => Perform(() => { OutlookSynchronisationRun.Run(outlookSync); RefreshData(); }));
             }
+            if (controller is UI.Controllers.LockScreen.LockScreenController lockScreen)
+            {
+                // The lock screen locks the session as it opens; the windows it hides come back when signing in again succeeds.
+                Load += (sender, e) => Perform(() => { lockScreen.LockSession(); lockScreen.HideAllModalsExcept(this); });
+            }
             if (controller is UI.Controllers.Upload.UploadLocalCompanyFileController upload)
             {
                 upload.UploadCompleted += (sender, e) => Answer(e.Item);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Online;
@@ -59,6 +60,29 @@ namespace Huxley.Tests
                 Assert.Equal("alex@example.com", IdamClient.Instance.GetTokenInfo().UserId);
                 Assert.Equal(new[] { string.Format(Languages.FileUpload_InvalidSerialNumber_SerialNumberNotAssociatedWithUser_Offline, "") }, alert.Messages);
                 Assert.Equal(file.Path, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).FilePath);
+                SignOut();
+            }
+        }
+
+        [Fact]
+        public void The_lock_screen_hides_the_other_windows_until_signing_in_again_with_a_name()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var accounts = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountList);
+                var lockScreen = ScreenReachTests.FromScreensMenu(file, UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN);
+                Assert.False(accounts.Visible);
+                Assert.False(file.Window.MainMenuStrip.Enabled);
+
+                AnswerSignIn("");
+                ViewJoinTests.Press(lockScreen, "Re Authenticate");
+                Assert.False(accounts.Visible);
+                AnswerSignIn("alex@example.com");
+                ViewJoinTests.Press(lockScreen, "Re Authenticate");
+                Assert.True(accounts.Visible && file.Window.MainMenuStrip.Enabled);
+                Assert.Equal("alex@example.com", file.Presenter.Application.CloudContext.LoggedInMyUsername);
                 SignOut();
             }
         }
