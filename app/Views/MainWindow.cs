@@ -80,7 +80,8 @@ namespace VALNEVIK.Huxley.App.Views
             set
             {
                 _controller = value;
-                _controller.CloseAllChildFormsRequest += (s, e) => e.Handled = Presenter.CloseAllFormsExcept().Result;
+                // The file's child windows close with it; a dialog open over them (the upload's, which closes the file) stays.
+                _controller.CloseAllChildFormsRequest += (s, e) => e.Handled = Presenter.CloseAllFormsExcept(Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()).Result;
             }
         }
 

@@ -3,7 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Company;
+using VALNEVIK.Huxley.UI.Model.Facades.Library;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Online;
@@ -42,6 +46,68 @@ namespace Huxley.Tests
         {
             IdamClient.Instance.EndSession();
             CloudContext.Current.CloudSignOut();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        /// <summary>Once the dialog of that screen shows, acts on it as the user would (on its view).</summary>
+        public static void WhenShown(OpenCompanyFile file, UIViewType viewType, Action<GenericView> act)
+        {
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                var view = ViewJoinTests.View(file, viewType);
+                if (view == null || !view.Visible) return;
+                timer.Stop();
+                act(view);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Signs in online as the upload does first, then uploads the open file through the upload dialog (its serial number given in the company information first).</summary>
+        private static CloudFileDisplayInfo Upload(OpenCompanyFile file)
+        {
+            var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
+            ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe";
+            ((UICompany)company.DataRecord).SerialNumber = "612345678901";
+            ViewJoinTests.Press(company, "Record");
+            file.Reopen();
+            AnswerSignIn("alex@example.com");
+            Assert.True(file.Window.Controller.LogIntoCloud());
+            WhenShown(file, UIViewType.UploadFileToCloud, view => ViewJoinTests.Press(view, "Start Company File Up Load"));
+            return (CloudFileDisplayInfo)file.Presenter.ShowUIViewDialog(UIViewType.UploadFileToCloud, new EntityInfo(typeof(IUICompanyFile), null, file.Presenter.ActiveCompanyFile));
+        }
+
+        /// <summary>The files File > Library lists in its online library.</summary>
+        private static string[] OnlineLibrary(OpenCompanyFile file)
+        {
+            var names = new string[0];
+            WhenShown(file, UIViewType.LibraryBrowser, view =>
+            {
+                Descendants(view).OfType<ComboBox>().Single().SelectedItem = SelectedLibrary.Online;
+                var list = Descendants(view).OfType<ListView>().Single();
+                ViewJoinTests.WaitFor(() => list.Items.Count > 0);
+                names = list.Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray();
+                view.Close();
+            });
+            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Library...").PerformClick();
+            return names;
+        }
+
+        [Fact]
+        public void A_file_uploaded_through_the_upload_dialog_is_listed_in_the_online_library()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                Assert.Equal("Company", online.DisplayName);
+                Assert.Equal(new[] { "Harbour Cafe/Harbour Cafe" }, OnlineLibrary(file));
+                Assert.True(File.Exists(Path.Combine(OnlineServerFolder.Path, "CompanyFiles", online.Id.ToString("N"), "data.zip")));
+                SignOut();
+            }
         }
 
         [Fact]

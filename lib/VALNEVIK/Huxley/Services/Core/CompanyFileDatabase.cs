@@ -28,7 +28,11 @@ namespace VALNEVIK.Huxley.Services.Core
         {
             FilePath = path;
             _stored = stored;
+            _serialNumber = (string)(stored[typeof(VALNEVIK.Huxley.UI.Model.Context.CompanySettings).FullName] as JArray)?.FirstOrDefault()?["SerialNumber"];
         }
+
+        /// <summary>The serial number the licence service had kept for the file when it was opened.</summary>
+        private readonly string _serialNumber;
 
         public string FilePath { get; }
 
@@ -39,7 +43,7 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
 
-        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>()));
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>(), _serialNumber));
 
         private VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence _licence;
 

@@ -11,15 +11,18 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     {
         private readonly CompanySettings _settings;
 
-        public CompanyFileLicence(CompanySettings settings = null)
+        public CompanyFileLicence(CompanySettings settings = null, string serialNumber = null)
         {
             _settings = settings;
+            SerialNumber = serialNumber;
         }
 
         public bool IsTutorialFile => false;
-        /// <summary>The file's own id, kept in the file (per-file settings are keyed by it); a serial number comes only with activation.</summary>
+        /// <summary>The file's own id, kept in the file (per-file settings are keyed by it).</summary>
         public System.Guid? DataFileGuid => _settings?.CompanyFileId;
-        public string SerialNumber => null;
+
+        /// <summary>The serial number the licence service kept for the file (as the file was opened with); only activation, which is refused, would make it an activated one.</summary>
+        public string SerialNumber { get; }
 
         /// <summary>Only the activation server can activate a file, and it refuses every file; nothing stored changes that.</summary>
         public bool IsActivated => false;

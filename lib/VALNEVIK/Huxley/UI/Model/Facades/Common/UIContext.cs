@@ -297,7 +297,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public ICloudContext CloudContext => VALNEVIK.Huxley.Utilities.ServiceContext.CloudContext.Current;
 
-        public bool LoggedIntoCloud { get; set; }
+        /// <summary>Signed in online while the program's online session names a user (as for the application); signing in sets that name, false ends it.</summary>
+        public bool LoggedIntoCloud
+        {
+            get { return !string.IsNullOrEmpty(CloudContext.LoggedInMyUsername); }
+            set { if (!value) CloudContext.LoggedInMyUsername = null; }
+        }
 
         public ComplianceRegion ComplianceRegion => Settings.ComplianceRegion;
 
