@@ -739,6 +739,19 @@ namespace VALNEVIK.Huxley.App
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, IUIContext context)
         {
+            if ((viewType == UIViewType.BackupProgressView || viewType == UIViewType.ReportProgressPopup) && entityInfo?.Parameters?.FirstOrDefault() is UI.Controllers.BackupRestore.IReportProgressController action)
+            {
+                // A progress dialog runs the action of the screen that opened it and answers how it ended: done, or what failed.
+                try
+                {
+                    action.PerformAction(entityInfo, null);
+                    return UI.Framework.Enums.BackupRestoreResult.Succeeded;
+                }
+                catch (Exception ex)
+                {
+                    return ex;
+                }
+            }
             return ShowDialog(viewType, CreateView(viewType, entityInfo, null, context, true), null);
         }
 

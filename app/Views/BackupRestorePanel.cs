@@ -11,7 +11,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>
     /// The backup screen's folder and Back Up, or the restore screen's backup file, the company file to
     /// restore it as, and Restore: each runs its controller's action (a zip of the open file named for it,
-    /// or the backup's file written where asked) with the parameters the action reads.
+    /// or the backup's file written where asked) with the parameters the action reads. The online backup
+    /// screen takes a backup's name; the online restore screen lists the backups kept online to restore one.
     /// </summary>
     public class BackupRestorePanel : FlowLayoutPanel
     {
@@ -28,6 +29,19 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 var folder = AddField("Back up to folder", backup.GetLastBackupDirectory(true));
                 AddButton("Back Up", () => Backup(backup, folder.Text));
+            }
+            else if (controller is UI.Controllers.OnlineBackupRestore.OnlineBackupController onlineBackup)
+            {
+                var name = AddField("Backup name", string.Empty);
+                AddButton("Back Up", () => onlineBackup.ProcessOnlineBackupRequest(name.Text));
+            }
+            else if (controller is UI.Controllers.OnlineBackupRestore.OnlineRestoreController onlineRestore)
+            {
+                // The backups kept online are listed as the screen opens; Restore restores the one chosen.
+                onlineRestore.RefreshBackupEntries();
+                var backups = new ListBox { Name = "Backups", Width = 400, Height = 120, DataSource = onlineRestore.OnlineBackupList, DisplayMember = "BackupName" };
+                Controls.Add(backups);
+                AddButton("Restore", () => { if (backups.SelectedItem is UI.Model.Facades.OnlineBackupRestore.UIOnlineBackupEntry entry) onlineRestore.RestoreBackupEntry(entry); });
             }
             else if (controller is RestoreController restore)
             {

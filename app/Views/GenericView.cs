@@ -546,7 +546,7 @@ namespace VALNEVIK.Huxley.App.Views
                 // The file and the reports are packed where the screen's action keeps them, then sent.
                 AddButton(buttons, "Send", () => Perform(() => { send.CompressFiles(send, true); send.CompressReports(send, true); send.PerformAction(new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null }), null, send); }));
             }
-            if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController)
+            if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController || controller is UI.Controllers.OnlineBackupRestore.OnlineBackupController || controller is UI.Controllers.OnlineBackupRestore.OnlineRestoreController)
             {
                 Controls.Add(new BackupRestorePanel((UI.Controllers.BackupRestore.IReportProgressController)controller, Perform, _alert));
             }

@@ -49,11 +49,11 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return OnlineServerFolder.Accepts(Store.SessionToken()) ? Store.All().Where(r => r.UploadFinished).Select(r => r.Info).ToList() : new List<CloudFileDisplayInfo>();
         }
 
-        /// <summary>The users who opened the file and are still signed in.</summary>
+        /// <summary>The file's users who signed in to it and are still signed in online, a line each.</summary>
         public string GetCompanyFileUsersLoggedOn(Guid companyFileId)
         {
             var users = Store.Get(companyFileId).Users.Where(u => OnlineServerFolder.Accepts(u.Value)).Select(u => u.Key).ToList();
-            return users.Count == 0 ? null : string.Join(", ", users);
+            return users.Count == 0 ? null : string.Join("\n", users);
         }
 
         public string GetCompanyFileIdByDataFileGuid(Guid dataFileGuid)
@@ -94,7 +94,7 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             var others = record.Users.Where(u => u.Key != user && OnlineServerFolder.Accepts(u.Value)).Select(u => u.Key).ToList();
             return new CompanyFileRestoreValidationInfo
             {
-                LoggedOnUsers = others.Count == 0 ? null : string.Join(", ", others),
+                LoggedOnUsers = others.Count == 0 ? null : string.Join("\n", others),
                 HasAnyAdminRole = true,
                 IsAdminToCompanyFile = record.Owner == user,
                 CompanyFileStatus = CompanyFileStatus.Active,
@@ -251,6 +251,7 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             record.Revision++;
             Store.Save(record);
             File.Copy(Store.PathOf(Store.BackupBlob(newId, backupId)), Store.PathOf(Store.DataBlob(newId)), true);
+            File.Delete(Path.Combine(Store.Folder(newId), "online.hux"));
             var operationId = Guid.NewGuid();
             Request(operationId, newId.ToString());
             return operationId;

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.IO.Compression;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
 using VALNEVIK.Huxley.Utilities;
@@ -23,7 +24,7 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         public int Revision { get; set; }
         public string CheckedOutBy { get; set; }
         public int CheckOutRevision { get; set; }
-        /// <summary>The users who opened the file, with the token of the session they opened it in.</summary>
+        /// <summary>The file's users who signed in to it, with the token of the online session they did it in.</summary>
         public Dictionary<string, string> Users { get; set; } = new Dictionary<string, string>();
         public List<OnlineBackupEntry> Backups { get; set; } = new List<OnlineBackupEntry>();
     }
@@ -71,6 +72,40 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             var record = Get(id);
             change(record);
             Save(record);
+        }
+
+        /// <summary>The online file's working copy, which a user opening it works on (made from its content when missing).</summary>
+        public static string OpenOnline(Guid id)
+        {
+            SignedInUser();
+            Get(id);
+            var working = Path.Combine(Folder(id), "online.hux");
+            if (!File.Exists(working))
+            {
+                using (var zip = ZipFile.OpenRead(PathOf(DataBlob(id))))
+                {
+                    zip.Entries.Single().ExtractToFile(working, true);
+                }
+            }
+            return working;
+        }
+
+        /// <summary>The file's user who signed in to it, for the session they signed in online with.</summary>
+        public static void SignedIn(Guid id, string fileUserName)
+        {
+            Change(id, r => r.Users[fileUserName] = SessionToken());
+        }
+
+        /// <summary>The working copy, changed online, becomes the file's content.</summary>
+        public static void Keep(Guid id)
+        {
+            var data = PathOf(DataBlob(id));
+            File.Delete(data);
+            using (var zip = ZipFile.Open(data, ZipArchiveMode.Create))
+            {
+                zip.CreateEntryFromFile(Path.Combine(Folder(id), "online.hux"), "online.hux");
+            }
+            Change(id, r => r.Revision++);
         }
 
         public static IEnumerable<OnlineCompanyFileRecord> All()

@@ -5,9 +5,11 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
+using VALNEVIK.Huxley.Collaboration.Services;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Company;
 using VALNEVIK.Huxley.UI.Model.Facades.Library;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Online;
@@ -76,6 +78,14 @@ namespace Huxley.Tests
             Assert.True(file.Window.Controller.LogIntoCloud());
             WhenShown(file, UIViewType.UploadFileToCloud, view => ViewJoinTests.Press(view, "Start Company File Up Load"));
             return (CloudFileDisplayInfo)file.Presenter.ShowUIViewDialog(UIViewType.UploadFileToCloud, new EntityInfo(typeof(IUICompanyFile), null, file.Presenter.ActiveCompanyFile));
+        }
+
+        /// <summary>Opens the online file as the library's Open does, its user (Administrator) signed in to it on the sign-in screen.</summary>
+        private static void OpenOnline(OpenCompanyFile file, Guid id)
+        {
+            file.Presenter.SetActiveCompanyFile(null);
+            file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open("CLOUD:" + id));
+            Assert.Equal(LoginResult.LoginSuccessful.ToString(), StartUsersJobsTests.SignIn(file, "Administrator", ""));
         }
 
         /// <summary>The files File > Library lists in its online library.</summary>
@@ -149,6 +159,35 @@ namespace Huxley.Tests
                 ViewJoinTests.Press(lockScreen, "Re Authenticate");
                 Assert.True(accounts.Visible && file.Window.MainMenuStrip.Enabled);
                 Assert.Equal("alex@example.com", file.Presenter.Application.CloudContext.LoggedInMyUsername);
+                SignOut();
+            }
+        }
+            [Fact]
+        public void An_online_backup_of_an_online_file_is_kept_and_restored()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                var backup = ScreenReachTests.FromScreensMenu(file, UIViewType.OnlineBackup);
+                Descendants(backup).OfType<TextBox>().Single(t => t.Name == "Backup name").Text = "MonthEnd";
+                ViewJoinTests.Press(backup, "Back Up");
+                Assert.Equal(Languages.Backup_Complete_Message, alert.Messages.Last());
+                var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
+                ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe Renamed";
+                ViewJoinTests.Press(company, "Record");
+
+                var restore = ScreenReachTests.FromScreensMenu(file, UIViewType.OnlineRestore);
+                Descendants(restore).OfType<ListBox>().Single().SelectedIndex = 0;
+                ViewJoinTests.Press(restore, "Restore");
+                Assert.Equal(Languages.Restore_CloudCompanyFileRestoreSuccess_Text, alert.Messages.Last());
+                var restored = new CloudFileClientService().ListCompanyFiles().Single();
+                Assert.NotEqual(online.Id, restored.Id);
+                OpenOnline(file, restored.Id);
+                Assert.Equal("Harbour Cafe", ((UICompany)ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo).DataRecord).CompanyName);
                 SignOut();
             }
         }

@@ -38,10 +38,13 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public string FileName => Path.GetFileNameWithoutExtension(FilePath);
 
-        /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
-        public bool IsOnlineFile => false;
+        /// <summary>A file the online service keeps ("CLOUD:" and its id), opened there; else a file on disk.</summary>
+        public bool IsOnlineFile => OnlineId.HasValue;
 
-        public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
+        /// <summary>The online file's id, for a file the online service keeps.</summary>
+        public Guid? OnlineId { get; private set; }
+
+        public Guid Id => OnlineId ?? Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
 
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>(), _serialNumber));
 
@@ -139,7 +142,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyPreferences Preferences => new VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyPreferences(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
         /// <summary>The file is opened straight from disk, not through a library server.</summary>
-        public bool IsLocalFileAccess => true;
+        public bool IsLocalFileAccess => !IsOnlineFile;
 
         public string LibraryPath => FilePath;
 
@@ -151,6 +154,11 @@ namespace VALNEVIK.Huxley.Services.Core
             try
             {
                 CurrentUser = new VALNEVIK.Huxley.Services.Entities.UserService(this).Login(userName, password);
+                if (OnlineId.HasValue)
+                {
+                    // The online service knows who is signed in to the files it keeps.
+                    Collaboration.Services.OnlineCompanyFileStore.SignedIn(OnlineId.Value, CurrentUser.UserName);
+                }
                 return true;
             }
             catch (VALNEVIK.Huxley.API.HuxleySecurityException)
@@ -202,6 +210,13 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public static CompanyFileDatabase Open(string path)
         {
+            if (VALNEVIK.Huxley.Utilities.Context.CompanyFileConstants.IsCloudFile(path))
+            {
+                // The online service's copy is worked on where the service keeps it.
+                var id = Guid.Parse(path.Substring("CLOUD:".Length));
+                var working = Collaboration.Services.OnlineCompanyFileStore.OpenOnline(id);
+                return new CompanyFileDatabase(working, JObject.Parse(File.ReadAllText(working))) { OnlineId = id };
+            }
             if (!File.Exists(path))
             {
                 throw new FileNotFoundException($"The company file {path} cannot be found.", path);
@@ -293,6 +308,10 @@ namespace VALNEVIK.Huxley.Services.Core
                     File.Delete(FilePath);
                 }
                 File.Move(temp, FilePath);
+            }
+            if (OnlineId.HasValue)
+            {
+                Collaboration.Services.OnlineCompanyFileStore.Keep(OnlineId.Value);
             }
         }
 

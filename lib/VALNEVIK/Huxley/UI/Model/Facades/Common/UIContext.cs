@@ -127,7 +127,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
 
         public bool IsReadOnly { get; set; }
 
-        public bool IsOnlineFile => false;
+        public bool IsOnlineFile => Database?.IsOnlineFile ?? false;
 
         /// <summary>Whether a screen session that keeps a container reads it afresh the next time.</summary>
         public ContextResetStatus ResetContainerStatus { get; set; }
