@@ -51,6 +51,7 @@ namespace VALNEVIK.Huxley.App.Views
             _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
             fileMenu.DropDownItems.Add("&Upload Company File...", null, (s, e) => UploadCompanyFile());
+            fileMenu.DropDownItems.Add("Check &Out Company File...", null, (s, e) => CheckOutCompanyFile());
             // Backing up and restoring go online where the file's preferences choose online backups.
             fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
@@ -176,6 +177,29 @@ namespace VALNEVIK.Huxley.App.Views
             else if (!Presenter.Application.LoggedIntoCloud)
             {
                 Presenter.MessageBoxAlert.Show(MessageBoxAlertType.Information, "The company file was not uploaded: nobody is signed in online.", ProductTitle);
+            }
+        }
+
+        /// <summary>
+        /// The online file open is checked out: the coordinator downloads a local copy and marks the online file
+        /// checked out; the copy is opened when the user asks.
+        /// </summary>
+        public void CheckOutCompanyFile()
+        {
+            if (CompanyFile?.IsOnlineFile != true)
+            {
+                return;
+            }
+            var context = Presenter.MainContext;
+            var links = new global::Huxley.Sync.Client.SyncLinkCreationService();
+            var checkout = new CheckoutCompanyFileCoordinator(Presenter, Presenter.MessageBoxAlert, context.CreateService<VALNEVIK.Huxley.API.Services.Entities.IUserService>(), Presenter.Application,
+                new global::Huxley.Sync.Client.FileSyncService(), links, new global::Huxley.Sync.Client.SyncFileOperations(), context.CreateService<VALNEVIK.Huxley.API.Services.CompanyFile.ILicenceService>(),
+                new WritableCompanyFileHelper(Presenter, Presenter.Application, new OnlineCompanyFileHelper()), Presenter.Application.CreateCollabService<VALNEVIK.Huxley.Collaboration.Interfaces.ICloudFileClientService>(), CompanyFile.Preferences);
+            var id = CompanyFile.Id;
+            checkout.Checkout(CompanyFile);
+            if (checkout.OpenOfflineFile)
+            {
+                Open(links.GetLocalFilePathForOnlineFile(id));
             }
         }
 

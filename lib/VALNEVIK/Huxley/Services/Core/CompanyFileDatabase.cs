@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
+    public partial class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
@@ -154,11 +154,7 @@ namespace VALNEVIK.Huxley.Services.Core
             try
             {
                 CurrentUser = new VALNEVIK.Huxley.Services.Entities.UserService(this).Login(userName, password);
-                if (OnlineId.HasValue)
-                {
-                    // The online service knows who is signed in to the files it keeps.
-                    Collaboration.Services.OnlineCompanyFileStore.SignedIn(OnlineId.Value, CurrentUser.UserName);
-                }
+                SignedIn(userName, password);
                 return true;
             }
             catch (VALNEVIK.Huxley.API.HuxleySecurityException)

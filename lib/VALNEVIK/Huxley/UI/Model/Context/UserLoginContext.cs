@@ -20,6 +20,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
             CurrentUser = UserService.Login(userName, password);
             Database.CurrentUser = CurrentUser;
+            Database.SignedIn(userName, password);
         }
 
         /// <summary>Signs in, then links the user to the online identity signed in on this computer.</summary>
