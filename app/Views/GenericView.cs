@@ -473,6 +473,10 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 upload.UploadCompleted += (sender, e) => Answer(e.Item);
             }
+            if (controller is UI.Controllers.Sync.CheckInCompanyFileController checkIn)
+            {
+                checkIn.CloseDialogRequested += (sender, e) => Answer(new UI.Model.Facades.Sync.CheckInCompanyFileFormResults { Result = e.SyncSuccessful ? DialogResult.OK : DialogResult.Cancel, Exception = e.Exception });
+            }
             if (controller is UI.Controllers.Sync.DownloadOnlineCompanyFileController download)
             {
                 download.DownloadCompleted += () => Answer(UI.Controllers.Sync.CheckoutFault.Success);

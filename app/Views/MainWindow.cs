@@ -52,6 +52,7 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(_activateItem);
             fileMenu.DropDownItems.Add("&Upload Company File...", null, (s, e) => UploadCompanyFile());
             fileMenu.DropDownItems.Add("Check &Out Company File...", null, (s, e) => CheckOutCompanyFile());
+            fileMenu.DropDownItems.Add("Check &In Company File...", null, (s, e) => CheckInCompanyFile());
             // Backing up and restoring go online where the file's preferences choose online backups.
             fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
             fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
@@ -201,6 +202,27 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 Open(links.GetLocalFilePathForOnlineFile(id));
             }
+        }
+
+        /// <summary>
+        /// The local copy open of an online file is checked in through src's check-in helper: its checks (the online
+        /// file's subscription among them), then the check-in dialog puts the copy's changes online.
+        /// </summary>
+        public void CheckInCompanyFile()
+        {
+            var links = new global::Huxley.Sync.Client.SyncLinkCreationService();
+            var onlineId = CompanyFile == null || CompanyFile.IsOnlineFile ? Guid.Empty : links.GetCompanyFileGuidForLocalFile(CompanyFile.FilePath);
+            var context = onlineId == Guid.Empty ? null : Presenter.GetNewContext(UIViewType.CSMDIParent);
+            if (context == null || !CloseCompanyFile())
+            {
+                return;
+            }
+            var scheduler = System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext();
+            var collab = Presenter.Application.CreateCollabService<VALNEVIK.Huxley.Collaboration.Interfaces.ICloudFileClientService>();
+            CheckInCompanyFileHelper.CheckInCompanyFile(Presenter, context, (files, syncLinks) => new DiscardLocalChangesHelper(files, syncLinks),
+                (alert, application, syncLinks, files, presenter, discard, ui) => new CheckInCompanyFileCoordinator(alert, syncLinks, files, collab, presenter,
+                    new CheckoutRevisionValidator(alert, syncLinks, discard, collab, ui), path => new global::Huxley.Sync.Provision.MyoxSyncProvisionService(path), new ValnevikPortalSettingsHelper(), ui),
+                Presenter.MessageBoxAlert, Presenter.Application, scheduler, new global::Huxley.Sync.Client.SyncFileOperations(), onlineId);
         }
 
         /// <summary>The library browser, opened to choose a company file, answers its name.</summary>

@@ -108,6 +108,39 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             Change(id, r => r.Revision++);
         }
 
+        /// <summary>The local copy's content becomes the file's, for the user who checked it out, and the file is checked in.</summary>
+        public static void CheckIn(Guid id, string localFilePath)
+        {
+            var user = SignedInUser();
+            Change(id, r =>
+            {
+                if (r.CheckedOutBy != user)
+                {
+                    throw new InvalidOperationException("The company file is not checked out to " + user + ".");
+                }
+                var data = PathOf(DataBlob(id));
+                File.Delete(data);
+                using (var zip = ZipFile.Open(data, ZipArchiveMode.Create))
+                {
+                    zip.CreateEntryFromFile(localFilePath, Path.GetFileName(localFilePath));
+                }
+                File.Delete(Path.Combine(Folder(id), "online.hux"));
+                r.CheckedOutBy = null;
+                r.Revision++;
+            });
+        }
+
+        /// <summary>Writes the file's content over a local copy.</summary>
+        public static void CopyTo(Guid id, string localFilePath)
+        {
+            SignedInUser();
+            Get(id);
+            using (var zip = ZipFile.OpenRead(PathOf(DataBlob(id))))
+            {
+                zip.Entries.Single().ExtractToFile(localFilePath, true);
+            }
+        }
+
         public static IEnumerable<OnlineCompanyFileRecord> All()
         {
             return Directory.GetDirectories(OnlineServerFolder.For(Server)).Select(d => Find(Guid.ParseExact(Path.GetFileName(d), "N"))).Where(r => r != null);

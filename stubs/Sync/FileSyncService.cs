@@ -1,7 +1,8 @@
-// Stands in for the online file server that local company files are checked in to, which can't be
-// reached here: every sync ends faulted at its first stage, so the program's offline path runs.
+// Working replacement of the sync client's service that local copies of online company files sync
+// with the online file service through, which can't be had here: a check-in (export) puts the local
+// copy's content online (see OnlineCompanyFileStore) and clears the file's check-out mark; a sync down
+// (import) writes the online content over the local copy; an upload goes to the online file service.
 using System;
-using System.Net;
 using System.Threading.Tasks;
 using Huxley.Sync.Client.Providers;
 
@@ -13,10 +14,10 @@ namespace Huxley.Sync.Client
 
         public SyncDetails DetermineSyncDetailsFromCompanyFile(Guid onlineCompanyFileId, ISyncLinkCreationService syncLinkService)
         {
-            return new SyncDetails { CompanyFileId = onlineCompanyFileId };
+            return new SyncDetails { CompanyFileId = onlineCompanyFileId, LocalFilePath = syncLinkService.GetLocalFilePathForOnlineFile(onlineCompanyFileId) };
         }
 
-        /// <summary>The server can't be asked, so nothing is known of the file's online copy.</summary>
+        /// <summary>No sync state is kept of a local copy, so none is answered and a copy checked out again is downloaded afresh.</summary>
         public SyncDetails DetermineSyncDetailsFromCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile)
         {
             return null;
@@ -24,7 +25,7 @@ namespace Huxley.Sync.Client
 
         public Guid UploadFileToBlobStorage(VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.NewCloudCompanyFileSettings settings, string filePath)
         {
-            throw new WebException("The online file server can't be reached.");
+            return new VALNEVIK.Huxley.UI.Controllers.Upload.FileUploadManager(new VALNEVIK.Huxley.Collaboration.Services.CloudFileClientService()).ManageUpload(settings, filePath);
         }
 
         public void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler)
@@ -33,8 +34,26 @@ namespace Huxley.Sync.Client
             Task.Factory.StartNew(() =>
             {
                 CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Determining));
-                InProcess = false;
-                CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Faulted, new WebException("The online file server can't be reached.")));
+                try
+                {
+                    VALNEVIK.Huxley.Collaboration.Services.OnlineCompanyFileStore.Get(details.CompanyFileId);
+                    CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(direction == SyncDirection.Export ? SyncStatus.Uploading : SyncStatus.Applying));
+                    if (direction == SyncDirection.Export)
+                    {
+                        VALNEVIK.Huxley.Collaboration.Services.OnlineCompanyFileStore.CheckIn(details.CompanyFileId, details.LocalFilePath);
+                    }
+                    else
+                    {
+                        VALNEVIK.Huxley.Collaboration.Services.OnlineCompanyFileStore.CopyTo(details.CompanyFileId, details.LocalFilePath);
+                    }
+                    InProcess = false;
+                    CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Completed));
+                }
+                catch (Exception ex)
+                {
+                    InProcess = false;
+                    CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Faulted, ex));
+                }
             }, System.Threading.CancellationToken.None, TaskCreationOptions.None, progressScheduler);
         }
 

@@ -139,7 +139,7 @@ namespace Huxley.Tests
         }
     
         [Fact]
-        public void Checking_a_file_in_while_the_online_file_server_cannot_be_reached_closes_as_failed_with_the_reason()
+        public void Checking_in_a_file_the_online_service_does_not_keep_closes_as_failed_with_the_reason()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -151,7 +151,7 @@ namespace Huxley.Tests
                 checkIn.StartSync();
                 WaitFor(() => closed != null);
                 Assert.False(closed.SyncSuccessful);
-                Assert.IsType<System.Net.WebException>(closed.Exception);
+                Assert.IsType<System.ServiceModel.FaultException<VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.CompanyFileNotFoundFault>>(closed.Exception);
                 Assert.Equal(new[] { true }, cancelStates);
                 Assert.Equal(1, checkIn.DataRecord.CurrentProgress);
                 Assert.Equal(10, checkIn.DataRecord.TotalProgress);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
@@ -242,6 +243,44 @@ namespace Huxley.Tests
                 }
                 SignOut();
             }
+        }
+            [Fact]
+        public void A_sale_recorded_in_the_copy_checked_out_is_online_once_checked_in_behind_the_subscription_check()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new CheckoutAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+                FileMenu(file, "Check &Out Company File...");
+                var copy = CompanyFileDatabase.Open(new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(online.Id));
+                file.Presenter.SetActiveCompanyFile(copy);
+                copy.Table<SaleEvent>().Add(new SaleEvent { Id = 1, InvoiceNumber = "00000001", DateOccurred = DateTime.Today, TotalAmount = 110 });
+                copy.Save();
+
+                // The online file's subscription answers as for an unactivated serial number, so the check-in stops at its check.
+                FileMenu(file, "Check &In Company File...");
+                ViewJoinTests.WaitFor(() => alert.Messages.Last() == Languages.CheckInCompanyFile_AuthorizationFailed);
+                ViewJoinTests.WaitFor(() => alert.Messages.Last() == Languages.CheckInCompanyFile_AuthorizationFailed);
+                Assert.Equal(Languages.CheckInCompanyFile_AuthorizationFailed, alert.Messages.Last());
+                Assert.True(new CloudFileClientService().GetCheckOutDetails(online.Id).IsCheckedOut);
+
+                WhenShown(file, UIViewType.CheckInCompanyFile, view => ViewJoinTests.Press(view, "Start Sync"));
+                var synced = (VALNEVIK.Huxley.UI.Model.Facades.Sync.CheckInCompanyFileFormResults)file.Presenter.ShowUIViewDialog(UIViewType.CheckInCompanyFile, new EntityInfo(null, null, online.Id));
+                Assert.Equal(DialogResult.OK, synced.Result);
+                Assert.False(new CloudFileClientService().GetCheckOutDetails(online.Id).IsCheckedOut);
+                OpenOnline(file, online.Id);
+                Assert.Equal("00000001", ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single().InvoiceNumber);
+                SignOut();
+            }
+        }
+
+        private static void FileMenu(OpenCompanyFile file, string item)
+        {
+            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
         }
     }
 }

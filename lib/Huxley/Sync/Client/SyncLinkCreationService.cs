@@ -35,10 +35,10 @@ namespace Huxley.Sync.Client
             File.WriteAllText(_linkFilePath, JsonConvert.SerializeObject(links, Formatting.Indented));
         }
 
-        /// <summary>A new link for the online file replaces any earlier one.</summary>
+        /// <summary>A new link for the online file replaces any earlier one of that file or of that copy.</summary>
         public void AddSyncLinkEntry(Guid onlineCompanyFileId, Guid dataFileGuid, string localFilePath)
         {
-            var links = Load().Where(l => l.OnlineCompanyFileId != onlineCompanyFileId).ToList();
+            var links = Load().Where(l => l.OnlineCompanyFileId != onlineCompanyFileId && !string.Equals(l.LocalFilePath, localFilePath, StringComparison.OrdinalIgnoreCase)).ToList();
             links.Add(new SyncLink { OnlineCompanyFileId = onlineCompanyFileId, DataFileGuid = dataFileGuid, LocalFilePath = localFilePath });
             Save(links);
         }
