@@ -1,6 +1,9 @@
-// Stands in for the online service that makes online company files. It cannot be reached here,
-// so making an online file fails with that message.
+// Part of the working replacement of the online company file service (see CloudFileClientService): it makes
+// new online company files for a serial number entitled to them, and none is (the licence server activates
+// no serial), so making one is refused as for a serial not linked to the account; upgrading an online file
+// it keeps leaves it at its schema, there being no newer one here.
 using System;
+using System.ServiceModel;
 using VALNEVIK.Huxley.API.Services.Helpers.NewCompanyFileService;
 using VALNEVIK.Huxley.BusinessLayer.Framework.Core;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
@@ -19,12 +22,13 @@ namespace VALNEVIK.Huxley.Collaboration.Services
 
         public INewCompanyFileSettings CreateDatabase(INewCompanyFileSettings settings, NewCompanyFileSettingsHelperProxy helper)
         {
-            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be made.");
+            OnlineCompanyFileStore.SignedInUser();
+            throw new FaultException<CreateCompanyFileFault>(CreateCompanyFileFault.InvalidSerialNumber, "Serial number " + settings.SerialNumber + " is not activated.");
         }
 
         public void UpgradeDatabase(Guid companyFileId, string userName, string password, int majorVersion, int minorVersion)
         {
-            throw new InvalidOperationException("The online service cannot be reached, so no online company file can be upgraded.");
+            OnlineCompanyFileStore.Get(companyFileId);
         }
     }
 }

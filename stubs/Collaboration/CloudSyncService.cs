@@ -1,5 +1,6 @@
-// Stands in for the online sync service that local copies of online company files sync with. It
-// cannot be reached here, so no online file can be set up to sync.
+// Part of the working replacement of the online company file service (see CloudFileClientService): the
+// sync service sets up an online file it keeps for its local copies to sync with; the replacement keeps
+// no more sync state than the file's record (see FileSyncService), so it only finds the file.
 using System;
 using VALNEVIK.Huxley.Collaboration.Interfaces;
 
@@ -9,7 +10,8 @@ namespace VALNEVIK.Huxley.Collaboration.Services
     {
         public void ProvisionForSync(Guid companyFileId, bool reprovision)
         {
-            throw new System.ServiceModel.EndpointNotFoundException("The online sync service cannot be reached.");
+            OnlineCompanyFileStore.SignedInUser();
+            OnlineCompanyFileStore.Get(companyFileId);
         }
     }
 }
