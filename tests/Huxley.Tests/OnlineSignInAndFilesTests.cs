@@ -25,10 +25,10 @@ namespace Huxley.Tests
     public class OnlineSignInAndFilesTests
     {
         /// <summary>
-        /// Ends any online session and answers the next online sign-in dialogs as a user would: types the
+        /// Ends any online session and answers the next online sign-in dialog as a user would: types the
         /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
         /// </summary>
-        public static string AnswerSignIn(string name, int times = 1)
+        public static string AnswerSignIn(string name)
         {
             SignOut();
             OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
@@ -37,9 +37,9 @@ namespace Huxley.Tests
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "OnlineSignIn" && f.Visible);
                 if (form == null) return;
+                timer.Stop();
                 form.Controls["UserName"].Text = name;
                 ((Button)(name == null ? form.CancelButton : form.AcceptButton)).PerformClick();
-                if (--times == 0) timer.Stop();
             };
             timer.Start();
             return OnlineServerFolder.Path;
@@ -102,7 +102,7 @@ namespace Huxley.Tests
                 names = list.Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray();
                 view.Close();
             });
-            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Library...").PerformClick();
+            FileMenu(file, "&Library...");
             return names;
         }
 
@@ -231,7 +231,7 @@ namespace Huxley.Tests
                 var online = Upload(file);
                 OpenOnline(file, online.Id);
                 WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
-                file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Check &Out Company File...").PerformClick();
+                FileMenu(file, "Check &Out Company File...");
 
                 Assert.Equal(Languages.CSMDIParent_CheckoutCompleted, alert.Messages.Last());
                 Assert.Equal("alex@example.com", new CloudFileClientService().GetCheckOutDetails(online.Id).CheckedInOutUser);
