@@ -765,6 +765,19 @@ namespace VALNEVIK.Huxley.App
 
         public object ShowUIViewDialog(UIViewType viewType, EntityInfo entityInfo, IUIContext context)
         {
+            if ((viewType == UIViewType.BackupProgressView || viewType == UIViewType.ReportProgressPopup) && entityInfo?.Parameters?.FirstOrDefault() is UI.Controllers.BackupRestore.IReportProgressController action)
+            {
+                // A progress dialog runs the action of the screen that opened it and answers how it ended: done, or what failed.
+                try
+                {
+                    action.PerformAction(entityInfo, null);
+                    return UI.Framework.Enums.BackupRestoreResult.Succeeded;
+                }
+                catch (Exception ex)
+                {
+                    return ex;
+                }
+            }
             return ShowDialog(viewType, CreateView(viewType, entityInfo, null, context, true), null);
         }
 
@@ -1005,13 +1018,15 @@ namespace VALNEVIK.Huxley.App
             }
         }
 
+        /// <summary>Hides every open window but the given ones, and the main window's menu, so no other screen opens until they are shown again.</summary>
         public void HideAllModalsExcept(params Form[] forms)
         {
-            foreach (var view in _views.Where(v => v.Modal && v.Visible && !forms.Contains(v)))
+            foreach (var view in _views.Where(v => v.Visible && !forms.Contains(v)).ToList())
             {
                 view.Hide();
                 _hiddenModals.Add(view);
             }
+            if (_mainWindow.MainMenuStrip != null) _mainWindow.MainMenuStrip.Enabled = false;
         }
 
         public void ShowHiddenModals()
@@ -1021,6 +1036,7 @@ namespace VALNEVIK.Huxley.App
                 form.Show();
             }
             _hiddenModals.Clear();
+            if (_mainWindow.MainMenuStrip != null) _mainWindow.MainMenuStrip.Enabled = true;
         }
 
         /// <summary>Closes every open screen but the given ones; true when all of them closed.</summary>

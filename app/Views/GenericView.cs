@@ -477,9 +477,18 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Synchronise", () => Perform(() => { OutlookSynchronisationRun.Run(outlookSync); RefreshData(); }));
             }
+            if (controller is UI.Controllers.LockScreen.LockScreenController lockScreen)
+            {
+                // The lock screen locks the session as it opens; the windows it hides come back when signing in again succeeds.
+                Load += (sender, e) => Perform(() => { lockScreen.LockSession(); lockScreen.HideAllModalsExcept(this); });
+            }
             if (controller is UI.Controllers.Upload.UploadLocalCompanyFileController upload)
             {
                 upload.UploadCompleted += (sender, e) => Answer(e.Item);
+            }
+            if (controller is UI.Controllers.Sync.CheckInCompanyFileController checkIn)
+            {
+                checkIn.CloseDialogRequested += (sender, e) => Answer(new UI.Model.Facades.Sync.CheckInCompanyFileFormResults { Result = e.SyncSuccessful ? DialogResult.OK : DialogResult.Cancel, Exception = e.Exception });
             }
             if (controller is UI.Controllers.Sync.DownloadOnlineCompanyFileController download)
             {
@@ -562,7 +571,7 @@ namespace VALNEVIK.Huxley.App.Views
                 // The file and the reports are packed where the screen's action keeps them, then sent.
                 AddButton(buttons, "Send", () => Perform(() => { send.CompressFiles(send, true); send.CompressReports(send, true); send.PerformAction(new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null }), null, send); }));
             }
-            if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController)
+            if (controller is UI.Controllers.BackupRestore.BackupController || controller is UI.Controllers.BackupRestore.RestoreController || controller is UI.Controllers.OnlineBackupRestore.OnlineBackupController || controller is UI.Controllers.OnlineBackupRestore.OnlineRestoreController)
             {
                 Controls.Add(new BackupRestorePanel((UI.Controllers.BackupRestore.IReportProgressController)controller, Perform, _alert));
             }

@@ -2,8 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts;
+using VALNEVIK.Huxley.Collaboration.Services;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Company;
+using VALNEVIK.Huxley.UI.Model.Facades.Library;
+using VALNEVIK.Huxley.UI.Model.Facades.Users;
 using VALNEVIK.Huxley.UI.Resources;
+using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Online;
 using VALNEVIK.Huxley.Utilities.ServiceContext;
@@ -16,10 +25,10 @@ namespace Huxley.Tests
     public class OnlineSignInAndFilesTests
     {
         /// <summary>
-        /// Ends any online session and answers the next online sign-in dialogs as a user would: types the
+        /// Ends any online session and answers the next online sign-in dialog as a user would: types the
         /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
         /// </summary>
-        public static string AnswerSignIn(string name, int times = 1)
+        public static string AnswerSignIn(string name)
         {
             SignOut();
             OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
@@ -28,9 +37,9 @@ namespace Huxley.Tests
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "OnlineSignIn" && f.Visible);
                 if (form == null) return;
+                timer.Stop();
                 form.Controls["UserName"].Text = name;
                 ((Button)(name == null ? form.CancelButton : form.AcceptButton)).PerformClick();
-                if (--times == 0) timer.Stop();
             };
             timer.Start();
             return OnlineServerFolder.Path;
@@ -41,6 +50,76 @@ namespace Huxley.Tests
         {
             IdamClient.Instance.EndSession();
             CloudContext.Current.CloudSignOut();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        /// <summary>Once the dialog of that screen shows, acts on it as the user would (on its view).</summary>
+        public static void WhenShown(OpenCompanyFile file, UIViewType viewType, Action<GenericView> act)
+        {
+            var timer = new Timer { Interval = 20 };
+            timer.Tick += (s, e) =>
+            {
+                var view = ViewJoinTests.View(file, viewType);
+                if (view == null || !view.Visible) return;
+                timer.Stop();
+                act(view);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Signs in online as the upload does first, then uploads the open file through the upload dialog (its serial number given in the company information first).</summary>
+        private static CloudFileDisplayInfo Upload(OpenCompanyFile file)
+        {
+            var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
+            ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe";
+            ((UICompany)company.DataRecord).SerialNumber = "612345678901";
+            ViewJoinTests.Press(company, "Record");
+            file.Reopen();
+            AnswerSignIn("alex@example.com");
+            Assert.True(file.Window.Controller.LogIntoCloud());
+            WhenShown(file, UIViewType.UploadFileToCloud, view => ViewJoinTests.Press(view, "Start Company File Up Load"));
+            return (CloudFileDisplayInfo)file.Presenter.ShowUIViewDialog(UIViewType.UploadFileToCloud, new EntityInfo(typeof(IUICompanyFile), null, file.Presenter.ActiveCompanyFile));
+        }
+
+        /// <summary>Opens the online file as the library's Open does, its user (Administrator) signed in to it on the sign-in screen.</summary>
+        private static void OpenOnline(OpenCompanyFile file, Guid id)
+        {
+            file.Presenter.SetActiveCompanyFile(null);
+            file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open("CLOUD:" + id));
+            Assert.Equal(LoginResult.LoginSuccessful.ToString(), StartUsersJobsTests.SignIn(file, "Administrator", ""));
+        }
+
+        /// <summary>The files File > Library lists in its online library.</summary>
+        private static string[] OnlineLibrary(OpenCompanyFile file)
+        {
+            var names = new string[0];
+            WhenShown(file, UIViewType.LibraryBrowser, view =>
+            {
+                Descendants(view).OfType<ComboBox>().Single().SelectedItem = SelectedLibrary.Online;
+                var list = Descendants(view).OfType<ListView>().Single();
+                ViewJoinTests.WaitFor(() => list.Items.Count > 0);
+                names = list.Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray();
+                view.Close();
+            });
+            FileMenu(file, "&Library...");
+            return names;
+        }
+
+        [Fact]
+        public void A_file_uploaded_through_the_upload_dialog_is_listed_in_the_online_library()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                Assert.Equal("Company", online.DisplayName);
+                Assert.Equal(new[] { "Harbour Cafe/Harbour Cafe" }, OnlineLibrary(file));
+                Assert.True(File.Exists(Path.Combine(OnlineServerFolder.Path, "CompanyFiles", online.Id.ToString("N"), "data.zip")));
+                SignOut();
+            }
         }
 
         [Fact]
@@ -61,6 +140,147 @@ namespace Huxley.Tests
                 Assert.Equal(file.Path, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).FilePath);
                 SignOut();
             }
+        }
+
+        [Fact]
+        public void The_lock_screen_hides_the_other_windows_until_signing_in_again_with_a_name()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                var accounts = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountList);
+                var lockScreen = ScreenReachTests.FromScreensMenu(file, UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN);
+                Assert.False(accounts.Visible);
+                Assert.False(file.Window.MainMenuStrip.Enabled);
+
+                AnswerSignIn("");
+                ViewJoinTests.Press(lockScreen, "Re Authenticate");
+                Assert.False(accounts.Visible);
+                AnswerSignIn("alex@example.com");
+                ViewJoinTests.Press(lockScreen, "Re Authenticate");
+                Assert.True(accounts.Visible && file.Window.MainMenuStrip.Enabled);
+                Assert.Equal("alex@example.com", file.Presenter.Application.CloudContext.LoggedInMyUsername);
+                SignOut();
+            }
+        }
+            [Fact]
+        public void An_online_backup_of_an_online_file_is_kept_and_restored()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                var backup = ScreenReachTests.FromScreensMenu(file, UIViewType.OnlineBackup);
+                Descendants(backup).OfType<TextBox>().Single(t => t.Name == "Backup name").Text = "MonthEnd";
+                ViewJoinTests.Press(backup, "Back Up");
+                Assert.Equal(Languages.Backup_Complete_Message, alert.Messages.Last());
+                var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
+                ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe Renamed";
+                ViewJoinTests.Press(company, "Record");
+
+                var restore = ScreenReachTests.FromScreensMenu(file, UIViewType.OnlineRestore);
+                Descendants(restore).OfType<ListBox>().Single().SelectedIndex = 0;
+                ViewJoinTests.Press(restore, "Restore");
+                Assert.Equal(Languages.Restore_CloudCompanyFileRestoreSuccess_Text, alert.Messages.Last());
+                var restored = new CloudFileClientService().ListCompanyFiles().Single();
+                Assert.NotEqual(online.Id, restored.Id);
+                OpenOnline(file, restored.Id);
+                Assert.Equal("Harbour Cafe", ((UICompany)ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo).DataRecord).CompanyName);
+                SignOut();
+            }
+        }
+            /// <summary>Answers every alert OK but the one offering to open the copy checked out, which it declines.</summary>
+        private sealed class CheckoutAlert : IMessageBoxAlert
+        {
+            public System.Collections.Generic.List<string> Messages { get; } = new System.Collections.Generic.List<string>();
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
+                string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
+                string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
+
+            public DialogResult ShowErrorMessage(string message) => Record(message);
+
+            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
+
+            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
+
+            private DialogResult Record(string message)
+            {
+                Messages.Add(message);
+                return message == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK;
+            }
+        }
+
+        [Fact]
+        public void An_online_file_checked_out_is_downloaded_to_a_local_copy_that_opens_and_is_marked_checked_out()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new CheckoutAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+                FileMenu(file, "Check &Out Company File...");
+
+                Assert.Equal(Languages.CSMDIParent_CheckoutCompleted, alert.Messages.Last());
+                Assert.Equal("alex@example.com", new CloudFileClientService().GetCheckOutDetails(online.Id).CheckedInOutUser);
+                var copy = new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(online.Id);
+                using (var local = CompanyFileDatabase.Open(copy))
+                {
+                    Assert.False(local.IsOnlineFile);
+                    Assert.Equal("Harbour Cafe", local.Company.CompanyName);
+                }
+                SignOut();
+            }
+        }
+            [Fact]
+        public void A_sale_recorded_in_the_copy_checked_out_is_online_once_checked_in_behind_the_subscription_check()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new CheckoutAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+                FileMenu(file, "Check &Out Company File...");
+                var copy = CompanyFileDatabase.Open(new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(online.Id));
+                file.Presenter.SetActiveCompanyFile(copy);
+                copy.Table<SaleEvent>().Add(new SaleEvent { Id = 1, InvoiceNumber = "00000001", DateOccurred = DateTime.Today, TotalAmount = 110 });
+                copy.Save();
+
+                // The online file's subscription answers as for an unactivated serial number, so the check-in stops at its check.
+                FileMenu(file, "Check &In Company File...");
+                ViewJoinTests.WaitFor(() => alert.Messages.Last() == Languages.CheckInCompanyFile_AuthorizationFailed);
+                ViewJoinTests.WaitFor(() => alert.Messages.Last() == Languages.CheckInCompanyFile_AuthorizationFailed);
+                Assert.Equal(Languages.CheckInCompanyFile_AuthorizationFailed, alert.Messages.Last());
+                Assert.True(new CloudFileClientService().GetCheckOutDetails(online.Id).IsCheckedOut);
+
+                WhenShown(file, UIViewType.CheckInCompanyFile, view => ViewJoinTests.Press(view, "Start Sync"));
+                var synced = (VALNEVIK.Huxley.UI.Model.Facades.Sync.CheckInCompanyFileFormResults)file.Presenter.ShowUIViewDialog(UIViewType.CheckInCompanyFile, new EntityInfo(null, null, online.Id));
+                Assert.Equal(DialogResult.OK, synced.Result);
+                Assert.False(new CloudFileClientService().GetCheckOutDetails(online.Id).IsCheckedOut);
+                OpenOnline(file, online.Id);
+                Assert.Equal("00000001", ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single().InvoiceNumber);
+                SignOut();
+            }
+        }
+
+        private static void FileMenu(OpenCompanyFile file, string item)
+        {
+            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
         }
     }
 }

@@ -12,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Core
     /// One company file: a JSON file on disk holding a table of records for each record type.
     /// Tables are read when first asked for and the whole file is written by Save.
     /// </summary>
-    public class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
+    public partial class CompanyFileDatabase : VALNEVIK.Huxley.UI.API.Base.IUICompanyFile, VALNEVIK.Huxley.API.Core.ICompanyFile
     {
         private static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
@@ -28,18 +28,25 @@ namespace VALNEVIK.Huxley.Services.Core
         {
             FilePath = path;
             _stored = stored;
+            _serialNumber = (string)(stored[typeof(VALNEVIK.Huxley.UI.Model.Context.CompanySettings).FullName] as JArray)?.FirstOrDefault()?["SerialNumber"];
         }
+
+        /// <summary>The serial number the licence service had kept for the file when it was opened.</summary>
+        private readonly string _serialNumber;
 
         public string FilePath { get; }
 
         public string FileName => Path.GetFileNameWithoutExtension(FilePath);
 
-        /// <summary>A company file here is always a file on disk, never one kept by the online service.</summary>
-        public bool IsOnlineFile => false;
+        /// <summary>A file the online service keeps ("CLOUD:" and its id), opened there; else a file on disk.</summary>
+        public bool IsOnlineFile => OnlineId.HasValue;
 
-        public Guid Id => Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
+        /// <summary>The online file's id, for a file the online service keeps.</summary>
+        public Guid? OnlineId { get; private set; }
 
-        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>()));
+        public Guid Id => OnlineId ?? Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().CompanyFileId;
+
+        public VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence Licence => _licence ?? (_licence = new VALNEVIK.Huxley.UI.Model.Context.CompanyFileLicence(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>(), _serialNumber));
 
         private VALNEVIK.Huxley.UI.API.Base.IUICompanyFileLicence _licence;
 
@@ -135,7 +142,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public VALNEVIK.Huxley.UI.API.Base.IUICompanyPreferences Preferences => new VALNEVIK.Huxley.UI.Model.Facades.Common.UICompanyPreferences(Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>());
 
         /// <summary>The file is opened straight from disk, not through a library server.</summary>
-        public bool IsLocalFileAccess => true;
+        public bool IsLocalFileAccess => !IsOnlineFile;
 
         public string LibraryPath => FilePath;
 
@@ -147,6 +154,7 @@ namespace VALNEVIK.Huxley.Services.Core
             try
             {
                 CurrentUser = new VALNEVIK.Huxley.Services.Entities.UserService(this).Login(userName, password);
+                SignedIn(userName, password);
                 return true;
             }
             catch (VALNEVIK.Huxley.API.HuxleySecurityException)
@@ -198,6 +206,13 @@ namespace VALNEVIK.Huxley.Services.Core
 
         public static CompanyFileDatabase Open(string path)
         {
+            if (VALNEVIK.Huxley.Utilities.Context.CompanyFileConstants.IsCloudFile(path))
+            {
+                // The online service's copy is worked on where the service keeps it.
+                var id = Guid.Parse(path.Substring("CLOUD:".Length));
+                var working = Collaboration.Services.OnlineCompanyFileStore.OpenOnline(id);
+                return new CompanyFileDatabase(working, JObject.Parse(File.ReadAllText(working))) { OnlineId = id };
+            }
             if (!File.Exists(path))
             {
                 throw new FileNotFoundException($"The company file {path} cannot be found.", path);
@@ -289,6 +304,10 @@ namespace VALNEVIK.Huxley.Services.Core
                     File.Delete(FilePath);
                 }
                 File.Move(temp, FilePath);
+            }
+            if (OnlineId.HasValue)
+            {
+                Collaboration.Services.OnlineCompanyFileStore.Keep(OnlineId.Value);
             }
         }
 
