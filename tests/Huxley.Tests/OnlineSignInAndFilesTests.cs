@@ -28,7 +28,7 @@ namespace Huxley.Tests
         /// Ends any online session and answers the next online sign-in dialog as a user would: types the
         /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
         /// </summary>
-        public static string AnswerSignIn(string name)
+        public static string AnswerSignIn(string name, int times = 1)
         {
             SignOut();
             OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
@@ -37,7 +37,7 @@ namespace Huxley.Tests
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "OnlineSignIn" && f.Visible);
                 if (form == null) return;
-                timer.Stop();
+                if (--times == 0) timer.Stop();
                 form.Controls["UserName"].Text = name;
                 ((Button)(name == null ? form.CancelButton : form.AcceptButton)).PerformClick();
             };
