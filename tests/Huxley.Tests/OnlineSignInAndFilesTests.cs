@@ -193,39 +193,13 @@ namespace Huxley.Tests
                 SignOut();
             }
         }
-            /// <summary>Answers every alert OK but the one offering to open the copy checked out, which it declines.</summary>
-        private sealed class CheckoutAlert : IMessageBoxAlert
-        {
-            public System.Collections.Generic.List<string> Messages { get; } = new System.Collections.Generic.List<string>();
-
-            public DialogResult Show(MessageBoxAlertType type, string message, string title = null, MessageBoxAlertButtons buttons = MessageBoxAlertButtons.OK,
-                string button1Text = null, string button2Text = null, string button3Text = null, string linkText = null, int linkX = 0, int linkY = 0, Action linkAction = null) => Record(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
-                string button1Text, string button2Text, string button3Text, string linkText, int linkX, int linkY, string linkUrl) => Record(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, string title, MessageBoxAlertButtons buttons,
-                string helpTopic, string okText, string cancelText, IWin32Window owner, object options = null) => Record(message);
-
-            public DialogResult ShowErrorMessage(string message) => Record(message);
-
-            public DialogResult Show(MessageBoxAlertType type, string message, MessageBoxAlertButtons buttons) => Record(message);
-
-            public DialogResult Show(string caption, string message, MessageBoxAlertButtons buttons, MessageBoxAlertType type) => Record(message);
-
-            private DialogResult Record(string message)
-            {
-                Messages.Add(message);
-                return message == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK;
-            }
-        }
 
         [Fact]
         public void An_online_file_checked_out_is_downloaded_to_a_local_copy_that_opens_and_is_marked_checked_out()
         {
             using (var file = new OpenCompanyFile())
             {
-                var alert = new CheckoutAlert();
+                var alert = new PayRunTests.AnsweringAlert(m => m == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
                 file.Window.Show();
                 var online = Upload(file);
@@ -249,7 +223,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                var alert = new CheckoutAlert();
+                var alert = new PayRunTests.AnsweringAlert(m => m == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
                 file.Window.Show();
                 var online = Upload(file);
