@@ -292,10 +292,14 @@ namespace VALNEVIK.Huxley.Services.Core
             }
         }
 
+        /// <summary>The types of the loaded and stored tables, read under the lock as another thread may be loading a table.</summary>
         private IEnumerable<Type> RecordTypes()
         {
-            var stored = _stored.Properties().Select(p => typeof(CompanyFileDatabase).Assembly.GetType(p.Name)).Where(t => t != null);
-            return _tables.Keys.Concat(stored).Distinct().ToList();
+            lock (_lock)
+            {
+                var stored = _stored.Properties().Select(p => typeof(CompanyFileDatabase).Assembly.GetType(p.Name)).Where(t => t != null);
+                return _tables.Keys.Concat(stored).Distinct().ToList();
+            }
         }
     }
 }
