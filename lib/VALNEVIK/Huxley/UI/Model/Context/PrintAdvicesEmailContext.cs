@@ -31,6 +31,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public virtual bool IsPrintAdvicesEmailContext => true;
 
+        /// <summary>Once the list was loaded anew (which resets the container), what is printed or e-mailed is saved in a new one.</summary>
+        protected override IPrintAdvicesEmailContainer ContainerToProcess()
+        {
+            return Container ?? (Container = new PrintAdvicesEmailContainer());
+        }
+
         /// <summary>Reads the cards and other cached rows again, so addresses changed elsewhere are used.</summary>
         public void ResetCachedObjects()
         {
