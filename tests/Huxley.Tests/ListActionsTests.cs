@@ -144,9 +144,12 @@ namespace Huxley.Tests
                 ((DateTimePicker)Field(find, "To Date")).Value = new DateTime(2026, 3, 31);
                 var account = (ComboBox)Field(find, "Account ID");
                 account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().Contains("1110"));
+                // The list the screen loads as it opens may still be loading; the search's own load ends last.
+                var searched = false;
+                ((VALNEVIK.Huxley.UI.Controllers.FindTransactions.FindTransactionsAccountController)find.Controller).ViewController.LoadCompleted += (sender, e) => searched = true;
                 Press(find, "Search");
 
-                WaitFor(() => Rows(find).Count > 0);
+                WaitFor(() => searched);
                 Assert.Equal(new DateTime(2026, 3, 10), Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Single().Date);
             }
         }
