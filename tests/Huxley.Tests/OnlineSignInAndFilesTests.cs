@@ -15,6 +15,9 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class OnlineSignInAndFilesTests
     {
+        /// <summary>The answerer of the sign-in dialogs started last; the test's file stops it as it closes, so it answers no later test's dialog.</summary>
+        internal static Timer Answering;
+
         /// <summary>
         /// Ends any online session and answers the next online sign-in dialogs as a user would: types the
         /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
@@ -23,7 +26,7 @@ namespace Huxley.Tests
         {
             SignOut();
             OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
-            var timer = new Timer { Interval = 20 };
+            var timer = Answering = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "OnlineSignIn" && f.Visible);
