@@ -512,7 +512,7 @@ namespace VALNEVIK.Huxley.App
             UIViewType.AccountPaySpendMoneyOut, UIViewType.Activity, UIViewType.Card, UIViewType.Comment, UIViewType.DeductionPayrollCategoryDetail, UIViewType.EmploymentClassification, UIViewType.EntitlementDetail,
             UIViewType.ExpensePayrollCategoryDetail, UIViewType.HourlyWagesPayrollCategory, UIViewType.InventoryAdjustment, UIViewType.InventoryItem, UIViewType.JournalTransaction, UIViewType.PayBill, UIViewType.PaySuperannuation, UIViewType.PaymentMethod,
             UIViewType.PurchaseBill, UIViewType.PurchaseBillView, UIViewType.ReceiveMoney, UIViewType.ReceivePayment, UIViewType.RecordJournal, UIViewType.ReferralSource, UIViewType.SaleInvoice, UIViewType.SaleInvoiceView,
-            UIViewType.ShippingMethod, UIViewType.SpendMoney, UIViewType.SuperannuationFundDetail, UIViewType.TransferMoney, UIViewType.HistoricalSale, UIViewType.HistoricalPurchase,
+            UIViewType.ShippingMethod, UIViewType.SpendMoney, UIViewType.SuperannuationFundDetail, UIViewType.TaxesPayrollCategoryDetail, UIViewType.TransferMoney, UIViewType.HistoricalSale, UIViewType.HistoricalPurchase,
             UIViewType.Product_Category, UIViewType.PaySuperannuationModal, UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, UIViewType.SuperannuationExpensePayrollCategory,
         };
 

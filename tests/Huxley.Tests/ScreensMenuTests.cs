@@ -39,7 +39,7 @@ namespace Huxley.Tests
         {
             using (var file = Start())
             {
-                foreach (var screen in new[] { UIViewType.Activity, UIViewType.Comment, UIViewType.EmploymentClassification, UIViewType.InventoryItem, UIViewType.PaymentMethod, UIViewType.ReceiveMoney, UIViewType.RecordJournal, UIViewType.TransferMoney })
+                foreach (var screen in new[] { UIViewType.Activity, UIViewType.Comment, UIViewType.EmploymentClassification, UIViewType.InventoryItem, UIViewType.PaymentMethod, UIViewType.ReceiveMoney, UIViewType.RecordJournal, UIViewType.TaxesPayrollCategoryDetail, UIViewType.TransferMoney })
                 {
                     var view = ScreenReachTests.FromScreensMenu(file, screen);
                     Assert.True(view.DataRecord != null && Buttons(view).Any(b => b.Text == "Record"), screen.ToString());
