@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -16,6 +18,13 @@ namespace VALNEVIK.Huxley.App.Views
         private static readonly Dictionary<string, Type> IdRecords = new Dictionary<string, Type>
         {
             { "ProviderCardId", typeof(API.Entities.ICard) }, { "EmployeeID", typeof(API.Entities.ICard) }, { "InvoiceID", typeof(API.Entities.ISaleEvent) }, { "BillID", typeof(API.Entities.IPurchaseEvent) },
+        };
+
+        /// <summary>The records an id field chooses that no lookup lists, from their service, each shown as the sale or purchase it is (by its number): Find Transactions' sale order and purchase order.</summary>
+        private static readonly Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>> IdLists = new Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>>
+        {
+            { "SaleOrderID", c => c.CreateService<API.Services.Accounting.ISaleOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.ISaleBase>(o)) },
+            { "PurchaseOrderID", c => c.CreateService<API.Services.OrderQuote.IPurchaseOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.IPurchaseBase>(o)) },
         };
 
         /// <summary>The lists of sales and purchases made before the company's conversion date (the setup's customer and supplier balances, the setup assistant's historical sales), whose rows open, and New makes, a historical sale or purchase.</summary>
@@ -37,6 +46,12 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
             (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
         };
+
+        /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>
+        private IEnumerable ChoicesFor(PropertyInfo property)
+        {
+            return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null;
+        }
 
         /// <summary>
         /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the

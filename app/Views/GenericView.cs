@@ -1081,10 +1081,10 @@ namespace VALNEVIK.Huxley.App.Views
                     field = picker;
                     boundProperty = "Value";
                 }
-                else if (property.GetSetMethod() != null && LookupRowType(property) is Type rowType && LookupFor(rowType) != null)
+                else if (property.GetSetMethod() != null && ChoicesFor(property) is IEnumerable rows)
                 {
                     panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
-                    panel.Controls.Add(CreateChoice(record, property, LookupFor(rowType)));
+                    panel.Controls.Add(CreateChoice(record, property, rows));
                     continue;
                 }
                 else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
@@ -1195,12 +1195,14 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// A drop-down of the rows the lookup offers, showing the record's value; a choice sets the
+        /// A drop-down of the rows the lookup offers (or the rows given), showing the record's value; a choice sets the
         /// property to the row, or to the record the row stands for when the property is of the record's facade, or to its id.
         /// </summary>
-        private Control CreateChoice(object record, PropertyInfo property, IBaseLookupController lookup)
+        private Control CreateChoice(object record, PropertyInfo property, IBaseLookupController lookup) => CreateChoice(record, property, (IEnumerable)lookup.DataList);
+
+        private Control CreateChoice(object record, PropertyInfo property, IEnumerable choices)
         {
-            var rows = ((IEnumerable)lookup.DataList).Cast<IUIObject>().ToList();
+            var rows = choices.Cast<IUIObject>().ToList();
             var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300, Enabled = !IsReadOnly };
             choice.Items.AddRange(rows.Select(r => (object)new Choice(r)).ToArray());
             Func<int?> chosen = () => property.GetValue(record) as int? ?? (property.GetValue(record) as IUIObject)?.GetIdentity();

@@ -96,6 +96,8 @@ namespace Huxley.Tests
                 database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 2, SlipID = "00000002", Date = System.DateTime.Today, ProviderCardId = 2, CardId = 3, UnitCount = 2, Rate = 10 });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 3, InvoiceNumber = "00000007", DateOccurred = System.DateTime.Today, TotalAmount = 110m });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 3, InvoiceNumber = "00000008", DateOccurred = System.DateTime.Today, TotalAmount = 40m });
+                database.Table<SaleOrder>().Add(new SaleOrder { Id = 1, CardId = 3, InvoiceNumber = "00000009", DateOccurred = System.DateTime.Today });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 3, PurchaseNumber = "PO000004", DateOccurred = System.DateTime.Today });
                 database.Save();
 
                 var log = ScreenReachTests.FromScreensMenu(file, UIViewType.ActivityLog);
@@ -110,6 +112,9 @@ namespace Huxley.Tests
                 Press(find, "Search");
                 WaitFor(() => Rows(find).Count > 0);
                 Assert.Equal(40m, Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Sum(r => r.Charge));
+                Choose(find, "Sale Order ID", "00000009");
+                Assert.Equal(1, ((VALNEVIK.Huxley.UI.Controllers.FindTransactions.FindTransactionsBaseController)find.Controller).SearchFilter.SaleOrderID);
+                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsBill), null, "Purchase Order ID")).Items.Cast<object>(), i => i.ToString().StartsWith("PO000004"));
                 Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
             }
         }
