@@ -1060,6 +1060,11 @@ namespace VALNEVIK.Huxley.App.Views
                     field = new CheckBox();
                     boundProperty = "Checked";
                 }
+                else if (type.IsEnum && property.GetSetMethod() == null && record == DataRecord && ControllerProperties().Any(p => p.PropertyType == type))
+                {
+                    // A kind of the record that a setting of its screen chooses (the pay liabilities' kind) is shown by that setting alone.
+                    continue;
+                }
                 else if (type.IsEnum)
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };

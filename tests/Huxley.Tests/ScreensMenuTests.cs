@@ -103,6 +103,7 @@ namespace Huxley.Tests
                 var log = ScreenReachTests.FromScreensMenu(file, UIViewType.ActivityLog);
                 WaitFor(() => Rows(log).Count == 2);
                 Assert.Single(ViewFieldsTests.All(log).OfType<Label>(), l => l.Text == "Provider Card Id");
+                Assert.Single(ViewFieldsTests.All(ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities)).OfType<ComboBox>(), c => c.Items.Count > 0 && c.Items[0] is VALNEVIK.Huxley.API.Enums.Payroll.PayLiabilityType);
                 Choose(log, "Provider Card Id", "Bo Park");
                 Press(log, "Search");
                 WaitFor(() => Rows(log).Count == 1);
