@@ -39,7 +39,7 @@ namespace Huxley.Tests
         {
             using (var file = Start())
             {
-                foreach (var screen in new[] { UIViewType.Activity, UIViewType.Comment, UIViewType.EmploymentClassification, UIViewType.InventoryItem, UIViewType.PaymentMethod, UIViewType.ReceiveMoney, UIViewType.RecordJournal, UIViewType.TransferMoney })
+                foreach (var screen in new[] { UIViewType.Activity, UIViewType.Comment, UIViewType.EmploymentClassification, UIViewType.InventoryItem, UIViewType.PaymentMethod, UIViewType.ReceiveMoney, UIViewType.RecordJournal, UIViewType.TaxesPayrollCategoryDetail, UIViewType.TransferMoney })
                 {
                     var view = ScreenReachTests.FromScreensMenu(file, screen);
                     Assert.True(view.DataRecord != null && Buttons(view).Any(b => b.Text == "Record"), screen.ToString());
@@ -96,11 +96,14 @@ namespace Huxley.Tests
                 database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 2, SlipID = "00000002", Date = System.DateTime.Today, ProviderCardId = 2, CardId = 3, UnitCount = 2, Rate = 10 });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 3, InvoiceNumber = "00000007", DateOccurred = System.DateTime.Today, TotalAmount = 110m });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 3, InvoiceNumber = "00000008", DateOccurred = System.DateTime.Today, TotalAmount = 40m });
+                database.Table<SaleOrder>().Add(new SaleOrder { Id = 1, CardId = 3, InvoiceNumber = "00000009", DateOccurred = System.DateTime.Today });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 3, PurchaseNumber = "PO000004", DateOccurred = System.DateTime.Today });
                 database.Save();
 
                 var log = ScreenReachTests.FromScreensMenu(file, UIViewType.ActivityLog);
                 WaitFor(() => Rows(log).Count == 2);
                 Assert.Single(ViewFieldsTests.All(log).OfType<Label>(), l => l.Text == "Provider Card Id");
+                Assert.Single(ViewFieldsTests.All(ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities)).OfType<ComboBox>(), c => c.Items.Count > 0 && c.Items[0] is VALNEVIK.Huxley.API.Enums.Payroll.PayLiabilityType);
                 Choose(log, "Provider Card Id", "Bo Park");
                 Press(log, "Search");
                 WaitFor(() => Rows(log).Count == 1);
@@ -110,6 +113,9 @@ namespace Huxley.Tests
                 Press(find, "Search");
                 WaitFor(() => Rows(find).Count > 0);
                 Assert.Equal(40m, Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Sum(r => r.Charge));
+                Choose(find, "Sale Order ID", "00000009");
+                Assert.Equal(1, ((VALNEVIK.Huxley.UI.Controllers.FindTransactions.FindTransactionsBaseController)find.Controller).SearchFilter.SaleOrderID);
+                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsBill), null, "Purchase Order ID")).Items.Cast<object>(), i => i.ToString().StartsWith("PO000004"));
                 Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
             }
         }
