@@ -85,16 +85,20 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 throw new FileNotFoundException("The document was not uploaded.", fileName);
             }
-            var name = Path.GetFileName(fileName);
-            for (var i = 2; File.Exists(Path.Combine(Folder, name)) || Records.Any(r => r.Name == name); i++)
+            // Documents added together end their uploads on threads of their own, so one at a time.
+            lock (_database)
             {
-                name = Path.GetFileNameWithoutExtension(fileName) + " (" + i + ")" + Path.GetExtension(fileName);
+                var name = Path.GetFileName(fileName);
+                for (var i = 2; File.Exists(Path.Combine(Folder, name)) || Records.Any(r => r.Name == name); i++)
+                {
+                    name = Path.GetFileNameWithoutExtension(fileName) + " (" + i + ")" + Path.GetExtension(fileName);
+                }
+                File.Move(uploaded, Path.Combine(Folder, name));
+                var record = NewRecord(key, Path.GetFileName(fileName), name, DateTime.Now);
+                Records.Add(record);
+                _database.Save();
+                return WithStatus(record);
             }
-            File.Move(uploaded, Path.Combine(Folder, name));
-            var record = NewRecord(key, Path.GetFileName(fileName), name, DateTime.Now);
-            Records.Add(record);
-            _database.Save();
-            return WithStatus(record);
         }
 
         /// <summary>Lists the document among the company file's documents, not yet linked to a transaction.</summary>

@@ -189,11 +189,16 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         /// </summary>
         public T CreateService<T>(bool forUpdate) where T : class, IServiceBase
         {
-            if (!_services.TryGetValue(typeof(T), out var service))
+            object service;
+            // Services are asked for on background threads too (documents added to the in tray together).
+            lock (_services)
             {
-                var type = ServiceTypes.Value.FirstOrDefault(typeof(T).IsAssignableFrom);
-                service = type == null ? null : Activator.CreateInstance(type, Database);
-                _services[typeof(T)] = service;
+                if (!_services.TryGetValue(typeof(T), out service))
+                {
+                    var type = ServiceTypes.Value.FirstOrDefault(typeof(T).IsAssignableFrom);
+                    service = type == null ? null : Activator.CreateInstance(type, Database);
+                    _services[typeof(T)] = service;
+                }
             }
             if (service is Services.Entities.UserPropertyService userProperties)
             {
