@@ -24,6 +24,9 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class OnlineSignInAndFilesTests
     {
+        /// <summary>The sign-in answer last given; it stops with its test's company file, so it types no name into a later test's dialog.</summary>
+        internal static Timer Answering;
+
         /// <summary>
         /// Ends any online session and answers the next online sign-in dialog as a user would: types the
         /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
@@ -32,7 +35,7 @@ namespace Huxley.Tests
         {
             SignOut();
             OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
-            var timer = new Timer { Interval = 20 };
+            var timer = Answering = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
                 var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "OnlineSignIn" && f.Visible);

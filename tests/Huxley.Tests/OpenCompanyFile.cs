@@ -52,6 +52,7 @@ namespace Huxley.Tests
 
         public void Dispose()
         {
+            OnlineSignInAndFilesTests.Answering?.Stop();
             Presenter.HideConfirmationMessageOnOpenWindows();
             Presenter.CloseAllFormsExcept();
             Presenter.SetActiveCompanyFile(null);

@@ -203,6 +203,7 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
+                OnlineSignInAndFilesTests.SignOut();
                 var invite = file.Open<EmployeeSelfOnboardingController>(UIViewType.EmployeeFlareOnboarding, new EntityInfo(EditMode.New));
                 invite.InitializeEmploymentBasis();
                 invite.InitializeEmploymentCategory();
