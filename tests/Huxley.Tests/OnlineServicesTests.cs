@@ -47,7 +47,7 @@ namespace Huxley.Tests
         /// <summary>Answers the next online account sign-in dialogs with the name and password typed and Sign In.</summary>
         private static void AnswerAccountSignIn(string name, int times)
         {
-            var timer = new Timer { Interval = 20 };
+            var timer = OnlineSignInAndFilesTests.Answering = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
                 var dialog = Application.OpenForms.OfType<GenericView>().FirstOrDefault(v => v.ViewType == UIViewType.OAuthAuthenticationViewDialog && v.Visible);
