@@ -1418,6 +1418,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
+            // The payroll settings' view sends the choices the onboarding service keeps once the record is saved.
+            Controller.GetType().GetMethod("SendFairWorkInfoSetting", Type.EmptyTypes)?.Invoke(Controller, null);
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             return true;
         }

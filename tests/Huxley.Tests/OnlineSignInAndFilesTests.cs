@@ -69,7 +69,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Signs in online as the upload does first, then uploads the open file through the upload dialog (its serial number given in the company information first).</summary>
-        private static CloudFileDisplayInfo Upload(OpenCompanyFile file)
+        internal static CloudFileDisplayInfo Upload(OpenCompanyFile file)
         {
             var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
             ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe";
@@ -83,7 +83,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Opens the online file as the library's Open does, its user (Administrator) signed in to it on the sign-in screen.</summary>
-        private static void OpenOnline(OpenCompanyFile file, Guid id)
+        internal static void OpenOnline(OpenCompanyFile file, Guid id)
         {
             file.Presenter.SetActiveCompanyFile(null);
             file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open("CLOUD:" + id));

@@ -263,5 +263,34 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 115m, 131.1m }, Database(file).Table<PayLiability>().Single().Lines.Select(l => l.Amount).OrderBy(a => a));
             }
         }
+
+        [Fact]
+        public void The_fair_work_and_share_scheme_choices_of_an_online_file_are_kept_by_the_onboarding_service()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SetupUsersImportTests.RecordingAlert();
+                file.Window.Show();
+                var online = OnlineSignInAndFilesTests.Upload(file);
+                OnlineSignInAndFilesTests.OpenOnline(file, online.Id);
+                var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+                Field<CheckBox>(settings, "Has Fair Work Information Statement Setting").Checked = true;
+                Field<Control>(settings, "Eso Options Settings").Text = "Always, send every time";
+                Press(settings, "Record");
+
+                OnlineSignInAndFilesTests.OpenOnline(file, online.Id);
+                var reopened = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+                Assert.True(Field<CheckBox>(reopened, "Has Fair Work Information Statement Setting").Checked);
+                Assert.Equal("Always, send every time", Field<Control>(reopened, "Eso Options Settings").Text);
+                OnlineSignInAndFilesTests.SignOut();
+            }
+        }
+
+        /// <summary>The control of the record's field (beside its label).</summary>
+        private static T Field<T>(GenericView screen, string field) where T : Control
+        {
+            var label = ViewFieldsTests.All(screen).OfType<Label>().Single(l => l.Text == field);
+            return (T)label.Parent.Controls[label.Parent.Controls.IndexOf(label) + 1];
+        }
     }
 }
