@@ -154,6 +154,7 @@ namespace Huxley.Tests
                 var token = new AuthenticationResult(new Token { SessionToken = "session", ExpiryUtc = DateTime.UtcNow.AddHours(1) });
                 context.SetOAuthResult(OAuthResource.BankFeed, token);
                 Assert.Same(token, new AuthenticationLauncher(context, file.Presenter, OAuthSettings.BankFeed).Authenticate());
+                OnlineSignInAndFilesTests.SignOut();
             }
         }
 
