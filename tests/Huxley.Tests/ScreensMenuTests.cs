@@ -96,8 +96,8 @@ namespace Huxley.Tests
                 database.Table<ActivitySlip>().Add(new ActivitySlip { Id = 2, SlipID = "00000002", Date = System.DateTime.Today, ProviderCardId = 2, CardId = 3, UnitCount = 2, Rate = 10 });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 3, InvoiceNumber = "00000007", DateOccurred = System.DateTime.Today, TotalAmount = 110m });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 3, InvoiceNumber = "00000008", DateOccurred = System.DateTime.Today, TotalAmount = 40m });
-                database.Table<SaleOrder>().Add(new SaleOrder { Id = 1, CardId = 3, InvoiceNumber = "00000009", DateOccurred = System.DateTime.Today });
-                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 3, PurchaseNumber = "PO000004", DateOccurred = System.DateTime.Today });
+                database.Table<SaleOrder>().Add(new SaleOrder { Id = 1, CardId = 3, InvoiceNumber = "00000009", DateOccurred = System.DateTime.Today, TotalAmount = 70m, AmountPaid = 20m });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 3, PurchaseNumber = "PO000004", DateOccurred = System.DateTime.Today, TotalAmount = 90m });
                 database.Save();
 
                 var log = ScreenReachTests.FromScreensMenu(file, UIViewType.ActivityLog);
@@ -109,13 +109,21 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(log).Count == 1);
                 Assert.Equal("00000002", Rows(log).Cast<VALNEVIK.Huxley.UI.Model.Facades.TimeBilling.UIActivityLogSummary>().Single().SlipID);
                 var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsInvoice);
-                Choose(find, "Invoice ID", "00000008");
-                Press(find, "Search");
-                WaitFor(() => Rows(find).Count > 0);
-                Assert.Equal(40m, Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Sum(r => r.Charge));
                 Choose(find, "Sale Order ID", "00000009");
                 Assert.Equal(1, ((VALNEVIK.Huxley.UI.Controllers.FindTransactions.FindTransactionsBaseController)find.Controller).SearchFilter.SaleOrderID);
-                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsBill), null, "Purchase Order ID")).Items.Cast<object>(), i => i.ToString().StartsWith("PO000004"));
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Count > 0);
+                var order = Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Single();
+                Assert.Equal(("00000009", 70m, 20m), (order.IdNumber, order.Charge, order.Payment));
+                Choose(find, "Invoice ID", "00000008");
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Count > 0 && Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().All(r => r.IdNumber == "00000008"));
+                Assert.Equal(40m, Rows(find).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Sum(r => r.Charge));
+                var bills = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsBill);
+                Choose(bills, "Purchase Order ID", "PO000004");
+                Press(bills, "Search");
+                WaitFor(() => Rows(bills).Count > 0);
+                Assert.Equal("PO000004", Rows(bills).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Single().IdNumber);
                 Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
             }
         }

@@ -63,12 +63,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>
-        /// Each stored sale (or purchase) of the match as a row: charged its amount, paid what no
-        /// longer stands owing.
+        /// Each stored sale (or purchase, or order) of the match as a row: charged its amount, paid
+        /// what no longer stands owing (on an order, the deposits paid on it).
         /// </summary>
         internal IEnumerable<IFindTransactionChargesPayments> ChargesPayments<TEvent>(Func<IAgedTransactionItem, bool> match, DateTime? fromDate, DateTime? toDate, string fromId, string toId, decimal? fromAmount, decimal? toAmount) where TEvent : class
         {
-            return _database.FindAll<TEvent>().OfType<IAgedTransactionItem>()
+            return _database.FindAll<TEvent>().Select(Owing)
                 .Where(t => match(t)
                             && (fromDate == null || t.Date >= fromDate) && (toDate == null || t.Date <= toDate)
                             && (string.IsNullOrEmpty(fromId) || string.Compare(t.Number, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
@@ -85,6 +85,27 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Payment = t.Amount - t.BalanceDue
                 })
                 .ToList();
+        }
+
+        /// <summary>A sale or purchase as it stands owing; an order, owing nothing on the file, by its number, amount and deposits.</summary>
+        private static IAgedTransactionItem Owing(object record)
+        {
+            var sale = record as Sale;
+            var purchase = record as Purchase;
+            return record as IAgedTransactionItem ?? (sale != null
+                ? new OrderItem { RecordId = sale.Id, CardId = sale.CardId ?? 0, Number = sale.InvoiceNumber, Date = sale.DateOccurred, DueDate = sale.DueDate, Amount = sale.TotalAmount, BalanceDue = sale.BalanceDue }
+                : new OrderItem { RecordId = purchase.Id, CardId = purchase.CardId ?? 0, Number = purchase.PurchaseNumber, Date = purchase.DateOccurred, DueDate = purchase.DueDate, Amount = purchase.TotalAmount, BalanceDue = purchase.BalanceDue });
+        }
+
+        private class OrderItem : IAgedTransactionItem
+        {
+            public int RecordId { get; set; }
+            public int CardId { get; set; }
+            public string Number { get; set; }
+            public DateTime Date { get; set; }
+            public DateTime DueDate { get; set; }
+            public decimal Amount { get; set; }
+            public decimal BalanceDue { get; set; }
         }
 
         /// <summary>The lines every stored business event posts.</summary>
