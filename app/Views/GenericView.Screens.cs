@@ -36,7 +36,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
-        /// a historical sale's or purchase's terms and a purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer.
+        /// a historical sale's or purchase's terms and a purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer;
+        /// a payment's next number for the account chosen (numbered per account), its statement text for the electronic payments account, its memo from the card.
         /// </summary>
         private static readonly (Type Screen, string[] Fields, string Step)[] FieldSteps =
         {
@@ -45,6 +46,15 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), new[] { "Card" }, "SetCardDefaults"),
             (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
             (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
+            (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "AccountChanged"),
+            (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "SetStatementText"),
+            (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "AccountChanged"),
+            (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "SetStatementText"),
+            (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateStatementText"),
+            (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Card" }, "UpdateMemo"),
+            (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateMemo"),
+            (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "UpdateMemo"),
+            (typeof(UI.Controllers.Sales.ReceivePaymentController), new[] { "Card" }, "UpdateMemo"),
         };
 
         /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>

@@ -82,6 +82,7 @@ namespace Huxley.Tests
             {
                 db.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = linked[i], AccountId = i + 1 });
             }
+            db.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankAccountElectronicPayments });
             db.Table<WagesPayrollCategory>().Add(new WagesPayrollCategory { Id = 1, Name = "Base Salary", Type = PayrollCategoryType.Wages, WageType = WagePayrollCategoryType.Salary });
             db.Table<TaxPayrollCategory>().Add(new TaxPayrollCategory { Id = 2, Name = "PAYG Withholding", Type = PayrollCategoryType.Tax });
             db.Table<SuperannuationExpensePayrollCategory>().Add(new SuperannuationExpensePayrollCategory { Id = 3, Name = "Superannuation Guarantee", Type = PayrollCategoryType.Superannuation, CalculationBasis = SuperannuationCalculationBasis.PercentageOfPayrollCategory, CalculationBasisPercentage = 12, Threshold = 450 });

@@ -128,6 +128,34 @@ namespace Huxley.Tests
                 Assert.All(bills, id => Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == id).BalanceDue));
             }
         }
+
+        [Fact]
+        public void Pay_bill_numbers_a_payment_anew_for_another_account_and_fills_the_statement_text_of_the_electronic_payments_account()
+        {
+            using (var file = NewFile())
+            {
+                Bill(file, 80m);
+                var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
+                WaitFor(() => payment.DataRecord != null);
+                ((ComboBox)ViewFieldsTests.Field(payment, null, "Card")).SelectedIndex = 0;
+                var account = (ComboBox)ViewFieldsTests.Field(payment, null, "Account");
+                foreach (var name in new[] { "Cheque Account", "Electronic Clearing Account" })
+                {
+                    ViewFieldsTests.Field(payment, null, "Event Id").Text = "900";
+                    account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith(name));
+                }
+                var record = (UIPayBillEvent)payment.DataRecord;
+                Assert.Equal("", ViewFieldsTests.Field(payment, null, "Event Id").Text);
+                Assert.StartsWith("Payment", record.StatementText);
+                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "80";
+                Type(payment.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", "80");
+                Press(payment, "Record");
+                file.Reopen();
+                var stored = Database(file).Table<PayBillEvent>().Single();
+                Assert.Equal("CP000001", stored.EventId);
+                Assert.StartsWith("Payment", stored.StatementText);
+            }
+        }
         /// <summary>The tab's screen of a screen that holds its screens as tabs (the To Do List, the print screens), that tab chosen.</summary>
         private static GenericView Tab(GenericView holder, string text)
         {

@@ -17,6 +17,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Accounts
         {
         }
 
+        /// <summary>Two accounts are the same when they are one object or both stand for the same saved account (each read of a record's account builds a new one).</summary>
+        public static bool operator ==(UIAccount left, UIAccount right)
+        {
+            return ReferenceEquals(left, right) || (!ReferenceEquals(left, null) && !ReferenceEquals(right, null) && left.Id != 0 && left.Id == right.Id);
+        }
+
+        public static bool operator !=(UIAccount left, UIAccount right)
+        {
+            return !(left == right);
+        }
+
         public AccountType AccountType
         {
             get { return BusinessObject.AccountType; }
