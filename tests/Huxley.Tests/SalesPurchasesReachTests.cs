@@ -156,6 +156,19 @@ namespace Huxley.Tests
                 Assert.StartsWith("Payment", stored.StatementText);
             }
         }
+        [Fact]
+        public void Receive_payment_takes_its_memo_from_the_customer_chosen()
+        {
+            using (var file = NewFile())
+            {
+                var receipt = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.ReceivePayment);
+                WaitFor(() => receipt.DataRecord != null);
+                var card = (ComboBox)ViewFieldsTests.Field(receipt, null, "Card");
+                card.SelectedIndex = card.Items.Cast<object>().ToList().FindIndex(c => c.ToString().Contains("Harbour Cafe"));
+                Assert.Contains("Harbour Cafe", ViewFieldsTests.Field(receipt, null, "Memo").Text);
+            }
+        }
+
         /// <summary>The tab's screen of a screen that holds its screens as tabs (the To Do List, the print screens), that tab chosen.</summary>
         private static GenericView Tab(GenericView holder, string text)
         {
