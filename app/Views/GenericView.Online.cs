@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Authorisation;
 using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll;
@@ -16,7 +17,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
     /// declaration; the online sign-in dialog signs in with the name and password typed and answers
     /// the sign-in; a recorded electronic payment is sent to the online payments service, which
-    /// answers with the payment's page.
+    /// answers with the payment's page; the in tray deletes the document chosen by its id.
     /// </summary>
     public partial class GenericView
     {
@@ -24,6 +25,12 @@ namespace VALNEVIK.Huxley.App.Views
         private static readonly Dictionary<Type, string> DateParameterActions = new Dictionary<Type, string>
         {
             { typeof(SingleTouchPayrollController), nameof(SingleTouchPayrollController.SendToStp) },
+        };
+
+        /// <summary>Lists whose controller deletes a row by its own method in place of DeleteItem: the in tray's documents, by their id.</summary>
+        private static readonly Dictionary<Type, Action<IController, IUIObject>> RowDeletes = new Dictionary<Type, Action<IController, IUIObject>>
+        {
+            { typeof(UI.Controllers.InTray.InTrayController), (list, row) => ((UI.Controllers.InTray.InTrayController)list).DeleteDocument(((UI.Model.Facades.InTray.UIDocument)row).DocumentId) },
         };
 
         /// <summary>Whether the action can go on: one that works on a payment date has it, asked on the transaction date screen when the screen was opened on none.</summary>

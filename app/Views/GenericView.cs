@@ -1572,7 +1572,14 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return;
             }
-            Controller.GetType().GetMethod("DeleteItem", new[] { typeof(IUIObject) }).Invoke(Controller, new object[] { item });
+            if (RowDeletes.TryGetValue(Controller.GetType(), out var delete))
+            {
+                delete(Controller, item);
+            }
+            else
+            {
+                Controller.GetType().GetMethod("DeleteItem", new[] { typeof(IUIObject) }).Invoke(Controller, new object[] { item });
+            }
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             if (DataRecord != null)
             {

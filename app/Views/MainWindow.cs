@@ -211,7 +211,7 @@ namespace VALNEVIK.Huxley.App.Views
         public void CheckInCompanyFile()
         {
             var links = new global::Huxley.Sync.Client.SyncLinkCreationService();
-            var onlineId = CompanyFile == null || CompanyFile.IsOnlineFile ? Guid.Empty : links.GetCompanyFileGuidForLocalFile(CompanyFile.FilePath);
+            var onlineId = CompanyFile == null || CompanyFile.IsOnlineFile || !links.IsSyncEnabled(CompanyFile.FilePath) ? Guid.Empty : links.GetCompanyFileGuidForLocalFile(CompanyFile.FilePath);
             var context = onlineId == Guid.Empty ? null : Presenter.GetNewContext(UIViewType.CSMDIParent);
             if (context == null || !CloseCompanyFile())
             {

@@ -2,10 +2,11 @@
 // signed in through the sign-in stand-in (IdamClient) and keeps online company files in the folder
 // OnlineServerFolder names (see OnlineCompanyFileStore): an upload makes an online file of what the blob
 // store was sent, it lists the files it keeps, marks one checked out and back, prepares it for download,
-// keeps and restores its backups, and knows who opened it. The licence server activates no serial
-// number, so no serial is entitled to online files: making one for a serial is refused, a file's
-// subscription answers as for none, and registering an uploaded file's entitlement is refused (src then
-// leaves the file in its migrating state).
+// keeps and restores its backups (a restore's checks answered from the file kept and the signed-in
+// user), and knows who opened it. The licence server activates no serial number, so no serial is
+// entitled to online files: making one for a serial is refused, a file's subscription (and so a
+// restore's entitlement check) answers as for none, and registering an uploaded file's entitlement is
+// refused (src then leaves the file in its migrating state).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,6 +88,7 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             Store.Get(companyFileId);
         }
 
+        /// <summary>From the file kept and the user signed in: whether they administer any file and this one, whether its upload finished, and its entitlement as its subscription answers (none).</summary>
         public CompanyFileRestoreValidationInfo GetCompanyFileRestoreValidationInfo(Guid companyFileId)
         {
             var record = Store.Get(companyFileId);
@@ -95,11 +97,11 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             return new CompanyFileRestoreValidationInfo
             {
                 LoggedOnUsers = others.Count == 0 ? null : string.Join("\n", others),
-                HasAnyAdminRole = true,
+                HasAnyAdminRole = Store.All().Any(r => r.Owner == user),
                 IsAdminToCompanyFile = record.Owner == user,
-                CompanyFileStatus = CompanyFileStatus.Active,
-                IsCompanyFileActive = true,
-                IsEntitlementActive = true
+                CompanyFileStatus = record.UploadFinished ? CompanyFileStatus.Active : CompanyFileStatus.Inactive,
+                IsCompanyFileActive = record.UploadFinished,
+                IsEntitlementActive = GetSubscriptionInfoForCompanyFile(companyFileId).EntitlementStatus == EntitlementStatus.Active
             };
         }
 

@@ -157,29 +157,27 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Sending_to_the_accountant_packs_the_file_where_the_screen_keeps_it_and_tells_that_the_portal_cannot_be_reached()
+        public void A_file_sent_to_the_accountant_is_packed_where_the_screen_keeps_it_and_kept_by_the_portal()
         {
             using (var file = new OpenCompanyFile())
             {
                 var alert = new PresenterTests.RecordingAlert();
                 file.Presenter.MessageBoxAlert = alert;
                 file.Window.Show();
+                var portal = VALNEVIK.Huxley.Utilities.Online.OnlineServerFolder.Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
                 file.Presenter.ShowUIView(UIViewType.SendToAccountant, new EntityInfo(EditMode.Edit));
                 var send = View(file, UIViewType.SendToAccountant);
                 var settings = (UISendToAccountantSettings)send.DataRecord;
                 settings.Action = SendToAccountantAction.Email;
                 settings.MyeFileName = "Send-" + Guid.NewGuid().ToString("N");
                 var zip = System.IO.Path.Combine(System.IO.Path.GetTempPath(), settings.MyeFileName + ".zip");
-                try
-                {
-                    Press(send, "Send");
-                    Assert.Contains("cannot be reached", alert.Messages.Single());
-                    Assert.True(System.IO.File.Exists(zip));
-                }
-                finally
-                {
-                    System.IO.File.Delete(zip);
-                }
+                Press(send, "Send");
+                Assert.Empty(alert.Messages);
+                System.IO.File.Delete(zip);
+
+                file.Reopen();
+                var entity = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Single<VALNEVIK.Huxley.UI.Model.Context.CompanySettings>().AOEntityId;
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(portal, "AccountantPortal", entity, "0", System.IO.Path.GetFileName(zip))));
             }
         }
 

@@ -81,7 +81,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Send_to_accountant_keeps_the_linked_accountant_packs_the_file_and_fails_while_the_portal_cannot_be_reached()
+        public void Send_to_accountant_keeps_the_linked_accountant_packs_the_file_and_sends_it()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -110,14 +110,13 @@ namespace Huxley.Tests
                     var bytes = File.ReadAllBytes(zip);
                     Assert.Equal("PK", System.Text.Encoding.ASCII.GetString(bytes, 0, 2));
                     Assert.Contains(send.DataRecord.MyeFileName + ".hux", System.Text.Encoding.ASCII.GetString(bytes));
+                    send.PerformAction(new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null }), null, send);
                 }
                 finally
                 {
                     File.Delete(zip);
                 }
 
-                var info = new EntityInfo(null, null, EditMode.AddNew, new object[] { null, null, null });
-                Assert.Contains("cannot be reached", Assert.ThrowsAny<Exception>(() => send.PerformAction(info, null, send)).Message);
                 Assert.False(send.CheckAOEntityId());
 
                 var earliest = database.AccountingProperties.ConvertDate;

@@ -72,15 +72,18 @@ namespace Huxley.Tests
         }
 
         /// <summary>Signs in online as the upload does first, then uploads the open file through the upload dialog (its serial number given in the company information first).</summary>
-        internal static CloudFileDisplayInfo Upload(OpenCompanyFile file)
+        internal static CloudFileDisplayInfo Upload(OpenCompanyFile file, string companyName = "Harbour Cafe", bool signIn = true)
         {
             var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
-            ((UICompany)company.DataRecord).CompanyName = "Harbour Cafe";
+            ((UICompany)company.DataRecord).CompanyName = companyName;
             ((UICompany)company.DataRecord).SerialNumber = "612345678901";
             ViewJoinTests.Press(company, "Record");
             file.Reopen();
-            AnswerSignIn("alex@example.com");
-            Assert.True(file.Window.Controller.LogIntoCloud());
+            if (signIn)
+            {
+                AnswerSignIn("alex@example.com");
+                Assert.True(file.Window.Controller.LogIntoCloud());
+            }
             WhenShown(file, UIViewType.UploadFileToCloud, view => ViewJoinTests.Press(view, "Start Company File Up Load"));
             return (CloudFileDisplayInfo)file.Presenter.ShowUIViewDialog(UIViewType.UploadFileToCloud, new EntityInfo(typeof(IUICompanyFile), null, file.Presenter.ActiveCompanyFile));
         }
@@ -91,6 +94,18 @@ namespace Huxley.Tests
             file.Presenter.SetActiveCompanyFile(null);
             file.Presenter.SetActiveCompanyFile(CompanyFileDatabase.Open("CLOUD:" + id));
             Assert.Equal(LoginResult.LoginSuccessful.ToString(), StartUsersJobsTests.SignIn(file, "Administrator", ""));
+        }
+
+        /// <summary>Opens the online file and checks it out by File > Check Out (Start in the download dialog), no copy of its name left from before; answers the copy's path.</summary>
+        internal static string CheckOut(OpenCompanyFile file, Guid id)
+        {
+            OpenOnline(file, id);
+            var earlier = new global::Huxley.Sync.Client.SyncFileOperations().EnsureSyncFolderPath(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Company.CompanyName + ".myox");
+            File.Delete(earlier);
+            new global::Huxley.Sync.Client.SyncLinkCreationService().RemoveSyncLinkEntry(Guid.Empty, earlier);
+            WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+            FileMenu(file, "Check &Out Company File...");
+            return new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(id);
         }
 
         /// <summary>The files File > Library lists in its online library.</summary>
@@ -168,7 +183,7 @@ namespace Huxley.Tests
             }
         }
             [Fact]
-        public void An_online_backup_of_an_online_file_is_kept_and_restored()
+        public void An_online_backup_of_an_online_file_is_kept_and_its_restore_refused_as_for_a_file_with_no_entitlement_and_restored_behind_that_check()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -188,6 +203,10 @@ namespace Huxley.Tests
                 var restore = ScreenReachTests.FromScreensMenu(file, UIViewType.OnlineRestore);
                 Descendants(restore).OfType<ListBox>().Single().SelectedIndex = 0;
                 ViewJoinTests.Press(restore, "Restore");
+                Assert.Equal(Languages.Restore_InActiveOnlineFile_Content, alert.Messages.Last());
+
+                // No file is entitled to online files, so the restore stops at that check; the test goes on behind it.
+                ((VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore.OnlineRestoreController)restore.Controller).PerformOnlineRestore(online.Id.ToString(), 1);
                 Assert.Equal(Languages.Restore_CloudCompanyFileRestoreSuccess_Text, alert.Messages.Last());
                 var restored = new CloudFileClientService().ListCompanyFiles().Single();
                 Assert.NotEqual(online.Id, restored.Id);
@@ -206,13 +225,10 @@ namespace Huxley.Tests
                 file.Presenter.MessageBoxAlert = alert;
                 file.Window.Show();
                 var online = Upload(file);
-                OpenOnline(file, online.Id);
-                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
-                FileMenu(file, "Check &Out Company File...");
+                var copy = CheckOut(file, online.Id);
 
                 Assert.Equal(Languages.CSMDIParent_CheckoutCompleted, alert.Messages.Last());
                 Assert.Equal("alex@example.com", new CloudFileClientService().GetCheckOutDetails(online.Id).CheckedInOutUser);
-                var copy = new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(online.Id);
                 using (var local = CompanyFileDatabase.Open(copy))
                 {
                     Assert.False(local.IsOnlineFile);
@@ -230,10 +246,7 @@ namespace Huxley.Tests
                 file.Presenter.MessageBoxAlert = alert;
                 file.Window.Show();
                 var online = Upload(file);
-                OpenOnline(file, online.Id);
-                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
-                FileMenu(file, "Check &Out Company File...");
-                var copy = CompanyFileDatabase.Open(new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(online.Id));
+                var copy = CompanyFileDatabase.Open(CheckOut(file, online.Id));
                 file.Presenter.SetActiveCompanyFile(copy);
                 copy.Table<SaleEvent>().Add(new SaleEvent { Id = 1, InvoiceNumber = "00000001", DateOccurred = DateTime.Today, TotalAmount = 110 });
                 copy.Save();
@@ -252,6 +265,64 @@ namespace Huxley.Tests
                 OpenOnline(file, online.Id);
                 Assert.Equal("00000001", ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<SaleEvent>().Single().InvoiceNumber);
                 SignOut();
+            }
+        }
+
+        [Fact]
+        public void Two_online_files_checked_out_each_get_a_copy_named_after_their_company_and_both_open()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK);
+                file.Window.Show();
+                var cafe = Upload(file);
+                file.Reopen();
+                var bakery = Upload(file, "Bayside Bakery", false);
+                var copies = new[] { CheckOut(file, cafe.Id), CheckOut(file, bakery.Id) };
+
+                Assert.Equal(new[] { "Harbour Cafe.myox", "Bayside Bakery.myox" }, copies.Select(Path.GetFileName));
+                Assert.Equal(new[] { "Harbour Cafe", "Bayside Bakery" }, copies.Select(c => { using (var local = CompanyFileDatabase.Open(c)) return local.Company.CompanyName; }));
+                SignOut();
+            }
+        }
+
+        [Fact]
+        public void Check_in_with_an_ordinary_local_file_open_does_nothing_and_the_program_stays_open()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Window.Show();
+                FileMenu(file, "Check &In Company File...");
+                Assert.True(file.Window.Visible);
+                file.Reopen();
+                Assert.Equal(file.Path, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).FilePath);
+            }
+        }
+
+        [Fact]
+        public void A_password_change_for_a_user_name_the_file_does_not_have_is_refused_with_the_user_id_or_password_message()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                file.Presenter.ShowUIView(UIViewType.Login, new EntityInfo(null, null, EditMode.None, file.Path, "Company"));
+                var login = ViewJoinTests.View(file, UIViewType.Login);
+                Descendants(login).OfType<ComboBox>().Single().Text = "Nobody";
+                WhenShown(file, UIViewType.ChangePassword, dialog =>
+                {
+                    Descendants(dialog).OfType<TextBox>().ToList().ForEach(t => t.Text = "new");
+                    ViewJoinTests.Press(dialog, "Change Password");
+                    dialog.Close();
+                });
+                ViewJoinTests.Press(login, "Change Password");
+                Assert.Equal(Languages.UserLogin_UsernameOrPasswordInvalid, alert.Messages.Last());
+                login.Close();
+
+                file.Reopen();
+                Assert.Equal("The user name or password is incorrect.", StartUsersJobsTests.SignIn(file, "Nobody", "new"));
             }
         }
 

@@ -87,11 +87,11 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Two_documents_added_to_the_in_tray_are_listed_after_reopening()
+        public void Two_documents_added_to_the_in_tray_are_listed_after_reopening_and_one_deleted_is_gone()
         {
             using (var file = new OpenCompanyFile())
             {
-                file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.Abort);
                 file.Window.Show();
                 var receipt = System.IO.Path.Combine(file.Folder, "Receipt.pdf");
                 var scan = System.IO.Path.Combine(file.Folder, "Scan.png");
@@ -106,6 +106,14 @@ namespace Huxley.Tests
                 inTray = ScreenReachTests.FromScreensMenu(file, UIViewType.InTray);
                 ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(inTray).Count == 2);
                 Assert.Equal(new[] { "Receipt.pdf", "Scan.png" }, ViewJoinTests.Rows(inTray).Cast<UIDocument>().Select(d => d.Name).OrderBy(n => n));
+
+                var grid = inTray.Controls.OfType<DataGridView>().Single();
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((UIDocument)r.DataBoundItem).Name == "Receipt.pdf").Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                ViewJoinTests.Press(inTray, "Delete");
+                file.Reopen();
+                inTray = ScreenReachTests.FromScreensMenu(file, UIViewType.InTray);
+                ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(inTray).Count == 1);
+                Assert.Equal("Scan.png", ViewJoinTests.Rows(inTray).Cast<UIDocument>().Single().Name);
             }
         }
 

@@ -8,7 +8,7 @@ using VALNEVIK.Huxley.VersionIndependent.Utilities;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Sends the packed company file to the accountant's online portal under the company's entity id
+    /// Sends the packed company file (packed where the screen's action keeps it) to the accountant's online portal under the company's entity id
     /// there, which is made and kept in the company settings the first time it is needed.
     /// </summary>
     public class SendToAccountantService : ISendToAccountantService
@@ -27,7 +27,9 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             SendToAccountantProgress?.Invoke(this, new PercentCompleteEventArgs(0));
             CheckAndGenerateAoEntityId();
-            new AccountantPortalClient().Send(_database.Single<CompanySettings>().AOEntityId, accountantCardId, myeFileName);
+            // The file is packed where the screen's action keeps it: the AOLink folder in the user's documents, or the temporary folder to e-mail it.
+            var folder = action == SendToAccountantAction.Email ? System.IO.Path.GetTempPath() : System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "AOLink");
+            new AccountantPortalClient().Send(_database.Single<CompanySettings>().AOEntityId, accountantCardId, System.IO.Path.Combine(folder, myeFileName + ".zip"));
             SendToAccountantProgress?.Invoke(this, new PercentCompleteEventArgs(100));
         }
 

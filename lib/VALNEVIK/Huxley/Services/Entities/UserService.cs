@@ -122,7 +122,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public void ChangePassword(string userName, string oldPassword, string newPassword)
         {
-            var user = FindOrThrow(userName);
+            var user = Find(userName) ?? throw new HuxleySecurityException(ExceptionCodes.USERNAME_OR_PASSWORD_INVALID);
             if (!user.IsActive)
             {
                 throw new HuxleySecurityException(ExceptionCodes.USER_INACTIVE);

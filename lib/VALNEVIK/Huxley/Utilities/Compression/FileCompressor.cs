@@ -29,13 +29,13 @@ namespace VALNEVIK.Huxley.Utilities.Compression
             return zipPath;
         }
 
-        /// <summary>Unzips the one file in the zip beside it, over any file of that name, and answers its path.</summary>
+        /// <summary>Unzips the one file in the zip (a company file) beside it, named as the zip with a company file's extension, over any file of that name, and answers its path.</summary>
         public string Unzip(string zipFilePath)
         {
             using (var zip = ZipFile.OpenRead(zipFilePath))
             {
                 var entry = zip.Entries.Single();
-                var path = Path.Combine(Path.GetDirectoryName(zipFilePath), entry.Name);
+                var path = zipFilePath + VALNEVIK.Huxley.Data.NewCompanyFileSettings.FileExtension;
                 entry.ExtractToFile(path, true);
                 return path;
             }
