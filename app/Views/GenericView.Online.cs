@@ -17,7 +17,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
     /// declaration; the online sign-in dialog signs in with the name and password typed and answers
     /// the sign-in; a recorded electronic payment is sent to the online payments service, which
-    /// answers with the payment's page; the in tray deletes the document chosen by its id.
+    /// answers with the payment's page; the in tray deletes the document chosen by its id; a
+    /// check-out whose local copy's name is taken answers the other name typed.
     /// </summary>
     public partial class GenericView
     {
@@ -50,6 +51,12 @@ namespace VALNEVIK.Huxley.App.Views
 
         private void AddOnlineButtons(FlowLayoutPanel buttons)
         {
+            if (Controller is UI.Controllers.Sync.DuplicateSyncFileController duplicate)
+            {
+                // A check-out whose local copy's name is taken asks another: the name proposed, typed over, is the answer.
+                _propertyGrid.SelectedObject = duplicate.Model;
+                AddButton(buttons, "OK", () => { Answer(duplicate.Model.ProposedFileName); Close(); });
+            }
             if (Controller is PayEmployeeController cheque && Controller.EntInfo?.Id != null && cheque.IsStpEnabled)
             {
                 var status = new Label { AutoSize = true, Name = "StpPayRunStatus" };

@@ -269,7 +269,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Two_online_files_checked_out_each_get_a_copy_named_after_their_company_and_both_open()
+        public void Two_online_files_checked_out_each_get_a_copy_named_after_their_company_and_both_open_and_a_name_taken_is_asked_again()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -282,6 +282,16 @@ namespace Huxley.Tests
 
                 Assert.Equal(new[] { "Harbour Cafe.myox", "Bayside Bakery.myox" }, copies.Select(Path.GetFileName));
                 Assert.Equal(new[] { "Harbour Cafe", "Bayside Bakery" }, copies.Select(c => { using (var local = CompanyFileDatabase.Open(c)) return local.Company.CompanyName; }));
+
+                // Another of a company whose copy is there is asked another name for its copy.
+                file.Reopen();
+                var again = Upload(file, "Harbour Cafe", false);
+                OpenOnline(file, again.Id);
+                var other = "Harbour Cafe " + Guid.NewGuid().ToString("N");
+                WhenShown(file, UIViewType.DuplicateFileName, view => { ((VALNEVIK.Huxley.UI.Controllers.Sync.DuplicateSyncFileController)view.Controller).Model.ProposedFileName = other; ViewJoinTests.Press(view, "OK"); });
+                WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+                FileMenu(file, "Check &Out Company File...");
+                Assert.Equal(other + ".myox", Path.GetFileName(new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(again.Id)));
                 SignOut();
             }
         }
