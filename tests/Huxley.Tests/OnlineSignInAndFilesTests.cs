@@ -323,7 +323,7 @@ namespace Huxley.Tests
                 Descendants(login).OfType<ComboBox>().Single().Text = "Nobody";
                 WhenShown(file, UIViewType.ChangePassword, dialog =>
                 {
-                    Descendants(dialog).OfType<TextBox>().ToList().ForEach(t => t.Text = "new");
+                    Descendants(dialog).OfType<TextBox>().Where(t => t.Name.EndsWith("Password")).ToList().ForEach(t => t.Text = "new");
                     ViewJoinTests.Press(dialog, "Change Password");
                     dialog.Close();
                 });
