@@ -640,10 +640,11 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EmployeePayrollDetails, "the employee, from the employee's card" },
         };
 
-        /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation).</summary>
+        /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation); a new card, a customer (another kind is picked on it).</summary>
         private static readonly Dictionary<UIViewType, object[]> NothingChosenParameters = new Dictionary<UIViewType, object[]>
         {
             { UIViewType.OutlookSynchronisationWarning, new object[] { null, API.Entities.CardType.Customer } },
+            { UIViewType.Card, new object[] { API.Entities.CardType.Customer } },
         };
 
         private readonly Form _mainWindow;
@@ -920,7 +921,7 @@ namespace VALNEVIK.Huxley.App
             {
                 return entityInfo;
             }
-            return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
+            return NewRecordScreens.Contains(viewType) ? new EntityInfo(null, null, EditMode.New, NothingChosenParameters.TryGetValue(viewType, out var kind) ? kind : null)
                 : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
                 : NothingChosenParameters.TryGetValue(viewType, out var parameters) ? new EntityInfo(null, null, EditMode.None, parameters)
                 : entityInfo;

@@ -58,7 +58,23 @@ namespace VALNEVIK.Huxley.App.Views
         private static void ShowKindNames(ComboBox choice)
         {
             choice.FormattingEnabled = true;
-            choice.Format += (sender, e) => e.Value = e.ListItem is Enum kind ? kind.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), kind))?.Name ?? kind.ToString() : e.Value;
+            choice.Format += (sender, e) => e.Value = e.ListItem is Enum kind ? KindName(kind) : e.Value;
+        }
+
+        private static string KindName(Enum kind)
+        {
+            return kind.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), kind))?.Name ?? kind.ToString();
+        }
+
+        /// <summary>
+        /// The kinds a record's kind field offers, each once: a card's, the card types a card is made of; else those its controller lists
+        /// (the account's GetAccountTypesList, GetSubAccountsTypeList); else every value.
+        /// </summary>
+        private object[] KindsOf(Type type)
+        {
+            var listed = Controller.GetType().GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && m.ReturnType == typeof(List<>).MakeGenericType(typeof(KeyValuePair<,>).MakeGenericType(type, typeof(string))));
+            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : (listed?.Invoke(Controller, null) as System.Collections.IEnumerable)?.Cast<object>().Select(k => k.GetType().GetProperty("Key").GetValue(k));
+            return (kinds ?? Enum.GetValues(type).Cast<object>()).Distinct().ToArray();
         }
 
         /// <summary>The card list's Kind, which lists the cards of that kind; and the Kind of a plain new record (given nothing but its kind), which makes a new one of the kind picked in its place.</summary>

@@ -342,7 +342,8 @@ namespace VALNEVIK.Huxley.App.Views
             if (list != null || DataRecord != null)
             {
                 // A list screen's filters reload its list; a record screen's controller settings (such as its number of accounts) only refresh its fields.
-                var settings = CreateFilters(list != null ? filters : ControllerProperties().Where(p => p.PropertyType.IsEnum), list != null);
+                // A setting of the kind the record itself takes (the account list's account type on an account) is the record's field alone.
+                var settings = CreateFilters(list != null ? filters : ControllerProperties().Where(p => p.PropertyType.IsEnum && !DataRecord.GetType().GetProperties().Any(r => r.PropertyType == p.PropertyType && r.GetSetMethod() != null)), list != null);
                 if (settings.Controls.Count > 0)
                 {
                     Controls.Add(settings);
@@ -900,6 +901,8 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             };
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // A kind reads as it is first named (a supplier, not Vendor).
+            grid.CellFormatting += (sender, e) => { if (e.Value is Enum kind) e.Value = KindName(kind); };
             Controls.Add(grid);
             return grid;
         }
@@ -1069,7 +1072,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
                     // Its values are there before its binding shows the record's.
-                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().Distinct().ToArray());
+                    values.Items.AddRange(KindsOf(type));
                     ShowKindNames(values);
                     field = values;
                     boundProperty = "SelectedItem";

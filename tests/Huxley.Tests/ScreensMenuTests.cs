@@ -73,7 +73,7 @@ namespace Huxley.Tests
             using (var file = Start())
             {
                 var card = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), null, "Kind");
-                Assert.Equal(new[] { "Unknown", "Customer", "Supplier", "Employee", "Personal" }, card.Items.Cast<object>().Select(card.GetItemText));
+                Assert.Equal(new[] { "Customer", "Supplier", "Employee", "Personal" }, card.Items.Cast<object>().Select(card.GetItemText));
                 var purchase = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseBillView), null, "Kind");
                 Assert.Equal(new[] { "Bill", "Quote", "Order", "ReceiveItem" }, purchase.Items.Cast<object>().Select(purchase.GetItemText));
                 var type = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Account), null, "Account Type");

@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>Ledger and banking kinds, payment methods, transactions opened from their lists and the bank feeds' account, by clicks on a new file, read back after reopening.</summary>
+    [Collection("Company file")]
+    public class LedgerKindsTests
+    {
+        private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+
+        private static ComboBox Choice(Control view, string label) => (ComboBox)ViewFieldsTests.Field(view, null, label);
+
+        private static string[] Texts(ComboBox choice) => choice.Items.Cast<object>().Select(choice.GetItemText).ToArray();
+
+        /// <summary>Picks the item of that text as the user does (the drop-down's change committed).</summary>
+        private static void Pick(ComboBox choice, string text)
+        {
+            choice.SelectedIndex = Array.FindIndex(Texts(choice), t => t.EndsWith(text));
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(choice, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void An_account_of_each_kind_offered_and_a_card_of_the_kind_chosen_are_recorded()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var kinds = new[] { "Asset", "Liability", "Equity", "Revenue", "CostOfSales", "Expense", "OtherIncome", "OtherExpense" };
+                foreach (var kind in kinds)
+                {
+                    var account = ScreenReachTests.FromScreensMenu(file, UIViewType.Account);
+                    Assert.Equal(kinds, Texts(Choice(account, "Account Type")));
+                    Pick(Choice(account, "Account Type"), kind);
+                    ViewFieldsTests.Field(account, null, "Account Number").Text = "1977";
+                    ViewFieldsTests.Field(account, null, "Account Name").Text = "Odd " + kind;
+                    Press(account, "Record");
+                }
+                var card = ScreenReachTests.FromScreensMenu(file, UIViewType.Card);
+                Assert.Equal(new[] { "Customer", "Supplier", "Employee", "Personal" }, Texts(Choice(card, "Type")));
+                Pick(Choice(card, "Kind"), "Supplier");
+                card = View(file, UIViewType.Card);
+                ViewFieldsTests.Field(card, null, "Name").Text = "Dockside Supplies";
+                Press(card, "Record");
+
+                file.Reopen();
+                Assert.Equal(kinds.Select(k => Enum.Parse(typeof(AccountType), k)), kinds.Select(k => (object)Database(file).Table<Account>().Single(a => a.Name == "Odd " + k).AccountType));
+                Assert.Equal(CardType.Supplier, Database(file).Table<Card>().Single().Type);
+                file.Presenter.ShowUIView(UIViewType.CardList, EntityInfo.Empty);
+                var list = View(file, UIViewType.CardList);
+                WaitFor(() => Rows(list).Count > 0);
+                Assert.Equal("Supplier", list.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Type"].FormattedValue);
+            }
+        }
+    }
+}
