@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
 
 namespace VALNEVIK.Huxley.App.Views
@@ -20,9 +21,10 @@ namespace VALNEVIK.Huxley.App.Views
             { "ProviderCardId", typeof(API.Entities.ICard) }, { "EmployeeID", typeof(API.Entities.ICard) }, { "InvoiceID", typeof(API.Entities.ISaleEvent) }, { "BillID", typeof(API.Entities.IPurchaseEvent) },
         };
 
-        /// <summary>The records an id field chooses that no lookup lists, from their service, each shown as the sale or purchase it is (by its number): Find Transactions' sale order and purchase order.</summary>
+        /// <summary>The records an id field chooses that no lookup lists, from their service, each shown as the sale or purchase it is (by its number): Find Transactions' employee (the employees' cards), sale order and purchase order.</summary>
         private static readonly Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>> IdLists = new Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>>
         {
+            { "EmployeeID", c => c.CreateService<Presentation.API.IPresentationLookupService>().GetAllEmployeeLookups().Select(e => new UI.Model.Facades.Base.UIObject<Presentation.API.PresentationEntities.ICardLookup>(e)) },
             { "SaleOrderID", c => c.CreateService<API.Services.Accounting.ISaleOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.ISaleBase>(o)) },
             { "PurchaseOrderID", c => c.CreateService<API.Services.OrderQuote.IPurchaseOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.IPurchaseBase>(o)) },
         };
@@ -67,13 +69,22 @@ namespace VALNEVIK.Huxley.App.Views
         /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
         /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
         /// </summary>
-        private void AddScreenJoins(System.Windows.Forms.FlowLayoutPanel buttons)
+        private void AddScreenJoins(FlowLayoutPanel buttons)
         {
             var details = (DataRecord as UI.Model.Facades.Events.UICashReceiptEvent)?.PaymentDetails ?? (DataRecord as UI.Model.Facades.Events.UIReceivePaymentEvent)?.PaymentDetails;
             if (details != null)
             {
                 var action = Controller.GetType().GetMethod("GetPaymentDetailsActionParameter", Type.EmptyTypes)?.Invoke(Controller, null) ?? UI.API.Enums.PaymentDetailsActionParameter.None;
-                AddButton(buttons, "Payment Details", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action))));
+                AddButton(buttons, "Payment Details", () => Perform(() =>
+                {
+                    Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action));
+                    // The receipt shows the method and notes they were given once they close.
+                    var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == UIViewType.PaymentDetails);
+                    if (view != null)
+                    {
+                        view.FormClosed += (sender, e) => RefreshData();
+                    }
+                }));
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {

@@ -1095,6 +1095,11 @@ namespace VALNEVIK.Huxley.App.Views
                     panel.Controls.Add(CreateChoice(record, property, rows));
                     continue;
                 }
+                else if (property.Name.EndsWith("Id") && record.GetType().GetProperties().FirstOrDefault(p => p.Name == property.Name.Substring(0, property.Name.Length - 2)) is PropertyInfo chosenBy && chosenBy.GetSetMethod() != null && ChoicesFor(chosenBy) != null)
+                {
+                    // An id beside the record it chooses (a payment method's) is chosen by that record's drop-down alone.
+                    continue;
+                }
                 else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
                 {
                     field = new TextBox { Width = 300 };
@@ -1216,6 +1221,8 @@ namespace VALNEVIK.Huxley.App.Views
             Func<int?> chosen = () => property.GetValue(record) as int? ?? (property.GetValue(record) as IUIObject)?.GetIdentity();
             Action show = () => choice.SelectedIndex = rows.FindIndex(r => r.GetIdentity() == chosen());
             show();
+            // A refresh shows the record's value as the fields' bindings do.
+            choice.Tag = show;
             if (record is System.ComponentModel.INotifyPropertyChanged notifying)
             {
                 notifying.PropertyChanged += (sender, e) => { if (e.PropertyName == property.Name || string.IsNullOrEmpty(e.PropertyName)) show(); };
@@ -1602,6 +1609,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     binding.ReadValue();
                 }
+                (field.Tag as Action)?.Invoke();
             }
             (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();

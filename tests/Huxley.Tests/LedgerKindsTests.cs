@@ -60,5 +60,34 @@ namespace Huxley.Tests
                 Assert.Equal("Supplier", list.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Type"].FormattedValue);
             }
         }
+
+        [Fact]
+        public void A_receipt_by_a_payment_method_of_the_new_file_s_list_shows_it_on_receive_money()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                Pick(Choice(receipt, "Account"), "Cash on Hand");
+                ViewFieldsTests.Field(receipt, null, "Received Amount").Text = "55";
+                Press(receipt, "Add Line");
+                var line = receipt.Controls.OfType<DataGridView>().Single().Rows[0];
+                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith("Interest Income"));
+                line.Cells["Amount"].Value = 55m;
+                Press(receipt, "Payment Details");
+                var details = View(file, UIViewType.PaymentDetails);
+                Assert.Equal(new[] { "Cash", "Cheque", "Credit Card", "Debit Card", "Direct Transfer", "Other" }, Texts(Choice(details, "Payment Method")));
+                Assert.DoesNotContain(ViewFieldsTests.All(details).OfType<Label>(), l => l.Text == "Payment Method Id");
+                Pick(Choice(details, "Payment Method"), "Cheque");
+                ViewFieldsTests.Field(details, null, "Notes").Text = "Cheque 1042";
+                details.Close();
+                Assert.Equal(new[] { "Cheque", "Cheque 1042" }, new[] { Choice(receipt, "Payment Method").Text, ViewFieldsTests.Field(receipt, "Payment Details", "Notes").Text });
+                Press(receipt, "Record");
+
+                file.Reopen();
+                var cheque = Database(file).Table<PaymentMethod>().Single(m => m.Description == "Cheque");
+                Assert.Equal(PaymentType.Cheque, cheque.MethodType);
+                Assert.Equal(cheque.Id, Database(file).Table<CashReceipt>().Single().PaymentBankingDetails.PaymentMethodId);
+            }
+        }
     }
 }

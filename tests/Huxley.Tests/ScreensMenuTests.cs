@@ -124,7 +124,7 @@ namespace Huxley.Tests
                 Press(bills, "Search");
                 WaitFor(() => Rows(bills).Count > 0);
                 Assert.Equal("PO000004", Rows(bills).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Single().IdNumber);
-                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
+                Assert.Equal(new[] { "E1  Ann Lee", "E2  Bo Park" }, ((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>().Select(i => i.ToString()));
             }
         }
 
