@@ -824,6 +824,11 @@ namespace VALNEVIK.Huxley.App
                 // The analysis of a supplier's card is the payables analysis.
                 return CreateView(UIViewType.AgedPayableAnalysis, entityInfo, refreshMethod, context, isDialog);
             }
+            if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
+            {
+                // A recorded electronic payment opens on the screen that records them (the screen its controller records it as created by).
+                return CreateView(UIViewType.TabPrepareElectronicPayments, entityInfo, refreshMethod, context, isDialog);
+            }
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
             {

@@ -450,6 +450,10 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(openRow);
                 }
             }
+            if (list != null)
+            {
+                AddTransactionOpen(buttons, list, isDialog);
+            }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
             {
                 AddActivationAnswers(buttons, activation, later);

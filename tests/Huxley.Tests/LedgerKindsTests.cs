@@ -1,10 +1,17 @@
 using System;
+using System.IO;
+using Newtonsoft.Json;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.OnlinePayments;
+using VALNEVIK.Huxley.UI.Model.Facades.CashTransactions;
+using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using Xunit;
@@ -87,6 +94,57 @@ namespace Huxley.Tests
                 var cheque = Database(file).Table<PaymentMethod>().Single(m => m.Description == "Cheque");
                 Assert.Equal(PaymentType.Cheque, cheque.MethodType);
                 Assert.Equal(cheque.Id, Database(file).Table<CashReceipt>().Single().PaymentBankingDetails.PaymentMethodId);
+            }
+        }
+
+        private static void ChooseRow(GenericView list, Func<object, bool> row)
+        {
+            var grid = list.Controls.OfType<DataGridView>().Single();
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => row(r.DataBoundItem)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        [Fact]
+        public void A_recorded_electronic_payment_opened_from_the_bank_register_is_sent_online_and_its_status_read()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                int bank = LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1110"), clearing = LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1180");
+                var rent = LedgerBankingJobsTests.PayRent(file, clearing, 110m);
+                file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, EventId = "EP000001", PaidAmount = 110m, DateOccurred = DateTime.Today, Lines = { new CashPaymentElectronicPaymentFromCashPaymentLine { AccountId = clearing, CashPaymentEventId = rent.Id, Amount = { Value = 110m } } } }, out _);
+
+                file.Reopen();
+                var folder = OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com");
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                ChooseRow(register, r => ((UIBankRegisterSummary)r).IdNumber == "EP000001");
+                Press(register, "Open");
+                var payment = View(file, UIViewType.TabPrepareElectronicPayments);
+                Press(payment, "Send Online");
+                Assert.StartsWith("OK file:", ViewFieldsTests.All(payment).OfType<LinkLabel>().Single(l => l.Name == "OnlinePaymentPage").Text);
+
+                file.Reopen();
+                var sent = JsonConvert.DeserializeObject<ElectronicPaymentsOnlineClient.SentPayment>(File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "ElectronicPayments")).Single()));
+                Assert.Equal(new object[] { "EP000001", 110m, "Awaiting approval" }, new object[] { sent.EventId, sent.Amount, sent.Status });
+                OnlineSignInAndFilesTests.SignOut();
+            }
+        }
+
+        [Fact]
+        public void A_journal_found_in_find_transactions_opens_on_its_journal_screen()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                int bank = LedgerBankingJobsTests.AccountId(file, AccountType.Asset, "1110"), interest = LedgerBankingJobsTests.AccountId(file, AccountType.OtherIncome, "1000");
+                file.Context().CreateService<IGeneralAccountingService>().InsertItem(new GeneralJournal { DateOccurred = DateTime.Today, Memo = "Interest", Lines = { new GeneralJournalLine { AccountId = bank, Amount = 30m }, new GeneralJournalLine { AccountId = interest, Amount = 30m, IsCredit = true } } }, out _);
+
+                file.Reopen();
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+                Pick(Choice(find, "Account ID"), "Cheque Account");
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Count > 0);
+                ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).Memo == "Interest");
+                Press(find, "Open");
+                var journal = (UIGeneralAccountingEvent)View(file, UIViewType.JournalTransaction).DataRecord;
+                Assert.Equal(("Interest", 2), (journal.Memo, journal.Lines.Count));
             }
         }
     }

@@ -1,0 +1,36 @@
+using System.Collections;
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Utils.BusinessEvents;
+
+namespace VALNEVIK.Huxley.App.Views
+{
+    /// <summary>
+    /// A list of recorded transactions (the bank register, Find Transactions, the transaction journal): a row opens its
+    /// transaction by its business event id, as src opens one (ShowUIViewBusinessEvent), on the screen of its kind.
+    /// </summary>
+    public partial class GenericView
+    {
+        private void AddTransactionOpen(FlowLayoutPanel buttons, IList list, bool isDialog)
+        {
+            var record = FacadeRecordType(ListBindingHelper.GetListItemType(list));
+            if (record?.GetProperty("BusinessEventId") == null || buttons.Controls.OfType<Button>().Any(b => b.Text == "Open"))
+            {
+                return;
+            }
+            void OpenEvent() => Perform(() =>
+            {
+                if ((SelectedItem as IUIObject)?.BusinessObject is object row && record.GetProperty("BusinessEventId").GetValue(row) is int id && id > 0)
+                {
+                    Controller.Context.Presenter.ShowUIViewBusinessEvent(Controller.Context, id, args => Perform(Relist));
+                }
+            });
+            AddButton(buttons, "Open", OpenEvent);
+            if (!isDialog)
+            {
+                _grid.CellDoubleClick += (sender, e) => OpenEvent();
+            }
+        }
+    }
+}
