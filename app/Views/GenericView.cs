@@ -606,6 +606,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
             {
+                AddFeedAccountChoice(feeds);
                 AddButton(buttons, "Approve", () => Perform(() => ApproveFeedLine(feeds)));
             }
             if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
@@ -1184,6 +1185,10 @@ namespace VALNEVIK.Huxley.App.Views
                         var kind = Controller is UI.Controllers.Sales.ISalesControllerBase || Controller is UI.Controllers.Sales.ReceivePaymentController ? UI.API.Enums.CardSearchType.Customers
                             : Controller is UI.Controllers.Purchases.IPurchasesControllerBase || Controller is UI.Controllers.Purchases.PayBillController ? UI.API.Enums.CardSearchType.Suppliers : UI.API.Enums.CardSearchType.All;
                         cards.SetFilterType(new UI.Controllers.LookupControls.CardLookupFilter { CardType = kind, CardLookUpType = UI.API.Enums.CardLookupSearchType.Accounts });
+                    }
+                    if (controller is AccountLookupController accounts && BankAccountScreens.Contains(Controller.GetType()))
+                    {
+                        accounts.AccListType = UI.API.Enums.AccountListType.BankAccount;
                     }
                     lookup = (IBaseLookupController)controller;
                 }

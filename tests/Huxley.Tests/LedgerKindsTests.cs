@@ -10,7 +10,9 @@ using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.OnlinePayments;
 using VALNEVIK.Huxley.UI.Model.Facades.CashTransactions;
+using VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds.Education;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -145,6 +147,41 @@ namespace Huxley.Tests
                 Press(find, "Open");
                 var journal = (UIGeneralAccountingEvent)View(file, UIViewType.JournalTransaction).DataRecord;
                 Assert.Equal(("Interest", 2), (journal.Memo, journal.Lines.Count));
+            }
+        }
+
+        [Fact]
+        public void Feed_lines_of_two_accounts_are_each_matched_in_bank_feeds_with_their_account_chosen()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var import = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportBankFeedEducationTransaction);
+                Assert.Equal(new[] { "Cheque Account", "Cash on Hand", "Electronic Clearing Account", "Undeposited Funds", "Credit Card" }, Texts(ViewFieldsTests.All(import).OfType<ComboBox>().Single(c => c.Parent is TableLayoutPanel)).Select(t => t.Substring(t.IndexOf("  ") + 2)));
+                import.Close();
+                var payments = new[] { "1110", "1120" }.Select((number, i) =>
+                {
+                    var account = Database(file).Table<Account>().Single(a => a.AccountType == AccountType.Asset && a.AccountNumber == number);
+                    var csv = Path.Combine(file.Folder, number + ".csv");
+                    File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + DateTime.Today.ToString("d/M/yyyy") + "," + (40 + i) + ",false,Rent\n");
+                    var progress = file.Open<ImportBankFeedProgressController>(UIViewType.ImportBankFeedEducation, new EntityInfo(null, null, new UIAccountLookup(account), csv));
+                    Press(View(file, UIViewType.ImportBankFeedEducation), "Import");
+                    WaitFor(() => progress.ProgressMessage == "Import completed.");
+                    View(file, UIViewType.ImportBankFeedEducation)?.Close();
+                    return LedgerBankingJobsTests.PayRent(file, account.Id, 40 + i).Id;
+                }).ToList();
+
+                file.Reopen();
+                var feeds = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeeds);
+                foreach (var account in new[] { "Cheque Account", "Cash on Hand" })
+                {
+                    Pick(Choice(feeds, "Bank Feed Account"), account);
+                    WaitFor(() => Rows(feeds).Count == 1 && ((UIBankFeedStatementLine)Rows(feeds)[0]).MatchStatus == VALNEVIK.Huxley.API.BankFeeds.MatchStatus.Approved);
+                    ChooseRow(feeds, r => true);
+                    Press(feeds, "Approve");
+                }
+
+                file.Reopen();
+                Assert.Equal(payments.Cast<int?>(), Database(file).Table<BankFeedTransaction>().OrderBy(t => Math.Abs(t.Amount)).Select(t => t.BusinessEventId));
             }
         }
     }
