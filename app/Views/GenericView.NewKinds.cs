@@ -77,6 +77,15 @@ namespace VALNEVIK.Huxley.App.Views
             return (kinds ?? Enum.GetValues(type).Cast<object>()).Distinct().ToArray();
         }
 
+        /// <summary>An account's type chosen by itself (not through its sub-type) gives the account the sub-type src defaults that type to (GetDefaultSubAccountsType).</summary>
+        private void JoinAccountType()
+        {
+            if (Controller is UI.Controllers.Accounts.AccountController account && DataRecord is UI.Model.Facades.Accounts.UIAccount record)
+            {
+                record.UIPropertyChanged += (sender, e) => { if (e.PropertyName == nameof(record.AccountType) && !e.SecondaryChange) Perform(() => { record.SubType = account.GetDefaultSubAccountsType(record.AccountType); RefreshData(); }); };
+            }
+        }
+
         /// <summary>The card list's Kind, which lists the cards of that kind; and the Kind of a plain new record (given nothing but its kind), which makes a new one of the kind picked in its place.</summary>
         private Control CreateKindChoice(UIViewType viewType)
         {

@@ -623,6 +623,7 @@ namespace VALNEVIK.Huxley.App.Views
             AddOnlineButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
+            JoinAccountType();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
         }

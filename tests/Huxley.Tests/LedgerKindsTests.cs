@@ -62,6 +62,7 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(kinds.Select(k => Enum.Parse(typeof(AccountType), k)), kinds.Select(k => (object)Database(file).Table<Account>().Single(a => a.Name == "Odd " + k).AccountType));
+                Assert.Equal(SubAccountType.Income, Database(file).Table<Account>().Single(a => a.Name == "Odd Revenue").SubType);
                 Assert.Equal(CardType.Supplier, Database(file).Table<Card>().Single().Type);
                 file.Presenter.ShowUIView(UIViewType.CardList, EntityInfo.Empty);
                 var list = View(file, UIViewType.CardList);
