@@ -148,6 +148,10 @@ namespace Huxley.Tests
                 Press(find, "Open");
                 var journal = (UIGeneralAccountingEvent)View(file, UIViewType.JournalTransaction).DataRecord;
                 Assert.Equal(("Interest", 2), (journal.Memo, journal.Lines.Count));
+                var transactions = ScreenReachTests.FromScreensMenu(file, UIViewType.TransactionJournal);
+                WaitFor(() => Rows(transactions).Count > 0);
+                Press(transactions, "Open");
+                Assert.Equal(2, Application.OpenForms.OfType<GenericView>().Count(v => v.ViewType == UIViewType.JournalTransaction));
             }
         }
 
