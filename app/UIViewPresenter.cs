@@ -640,10 +640,11 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.EmployeePayrollDetails, "the employee, from the employee's card" },
         };
 
-        /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation).</summary>
+        /// <summary>What a screen opened on nothing chosen takes in place of its opener's parameters: the Outlook synchronisation warning, the customers (another kind is chosen on the synchronisation); a new card, a customer (another kind is picked on it).</summary>
         private static readonly Dictionary<UIViewType, object[]> NothingChosenParameters = new Dictionary<UIViewType, object[]>
         {
             { UIViewType.OutlookSynchronisationWarning, new object[] { null, API.Entities.CardType.Customer } },
+            { UIViewType.Card, new object[] { API.Entities.CardType.Customer } },
         };
 
         private readonly Form _mainWindow;
@@ -823,6 +824,11 @@ namespace VALNEVIK.Huxley.App
                 // The analysis of a supplier's card is the payables analysis.
                 return CreateView(UIViewType.AgedPayableAnalysis, entityInfo, refreshMethod, context, isDialog);
             }
+            if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
+            {
+                // A recorded electronic payment opens on the screen that records them (the screen its controller records it as created by).
+                return CreateView(UIViewType.TabPrepareElectronicPayments, entityInfo, refreshMethod, context, isDialog);
+            }
             var controllerType = GetControllerType(viewType);
             if (controllerType == null)
             {
@@ -920,7 +926,7 @@ namespace VALNEVIK.Huxley.App
             {
                 return entityInfo;
             }
-            return NewRecordScreens.Contains(viewType) ? new EntityInfo(EditMode.New)
+            return NewRecordScreens.Contains(viewType) ? new EntityInfo(null, null, EditMode.New, NothingChosenParameters.TryGetValue(viewType, out var kind) ? kind : null)
                 : CompanyRecordScreens.Contains(viewType) ? new EntityInfo(null, viewType == UIViewType.CompanyInfo ? MainContext.CreateService<API.Services.Entities.ICompanyService>().GetCompany().Id : (object)null, EditMode.Edit)
                 : NothingChosenParameters.TryGetValue(viewType, out var parameters) ? new EntityInfo(null, null, EditMode.None, parameters)
                 : entityInfo;

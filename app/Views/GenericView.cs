@@ -342,7 +342,8 @@ namespace VALNEVIK.Huxley.App.Views
             if (list != null || DataRecord != null)
             {
                 // A list screen's filters reload its list; a record screen's controller settings (such as its number of accounts) only refresh its fields.
-                var settings = CreateFilters(list != null ? filters : ControllerProperties().Where(p => p.PropertyType.IsEnum), list != null);
+                // A setting of the kind the record itself takes (the account list's account type on an account) is the record's field alone.
+                var settings = CreateFilters(list != null ? filters : ControllerProperties().Where(p => p.PropertyType.IsEnum && !DataRecord.GetType().GetProperties().Any(r => r.PropertyType == p.PropertyType && r.GetSetMethod() != null)), list != null);
                 if (settings.Controls.Count > 0)
                 {
                     Controls.Add(settings);
@@ -448,6 +449,10 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     _grid.CellDoubleClick += (sender, e) => Perform(openRow);
                 }
+            }
+            if (list != null)
+            {
+                AddTransactionOpen(buttons, list, isDialog);
             }
             if (controller is ActivationController activation && entityInfo.Parameters?.FirstOrDefault() is ActivateLaterOptions later)
             {
@@ -601,6 +606,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
             {
+                AddFeedAccountChoice(feeds);
                 AddButton(buttons, "Approve", () => Perform(() => ApproveFeedLine(feeds)));
             }
             if (controller is UI.Controllers.Banking.UnmatchedStatementTransactionsController unmatched)
@@ -617,6 +623,7 @@ namespace VALNEVIK.Huxley.App.Views
             AddOnlineButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
+            JoinAccountType();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
         }
@@ -900,6 +907,8 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             };
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // A kind reads as it is first named (a supplier, not Vendor).
+            grid.CellFormatting += (sender, e) => { if (e.Value is Enum kind) e.Value = KindName(kind); };
             Controls.Add(grid);
             return grid;
         }
@@ -1069,7 +1078,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
                     // Its values are there before its binding shows the record's.
-                    values.Items.AddRange(Enum.GetValues(type).Cast<object>().Distinct().ToArray());
+                    values.Items.AddRange(KindsOf(type));
                     ShowKindNames(values);
                     field = values;
                     boundProperty = "SelectedItem";
@@ -1090,6 +1099,11 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                     panel.Controls.Add(CreateChoice(record, property, rows));
+                    continue;
+                }
+                else if (property.Name.EndsWith("Id") && record.GetType().GetProperties().FirstOrDefault(p => p.Name == property.Name.Substring(0, property.Name.Length - 2)) is PropertyInfo chosenBy && chosenBy.GetSetMethod() != null && ChoicesFor(chosenBy) != null)
+                {
+                    // An id beside the record it chooses (a payment method's) is chosen by that record's drop-down alone.
                     continue;
                 }
                 else if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
@@ -1173,6 +1187,10 @@ namespace VALNEVIK.Huxley.App.Views
                             : Controller is UI.Controllers.Purchases.IPurchasesControllerBase || Controller is UI.Controllers.Purchases.PayBillController ? UI.API.Enums.CardSearchType.Suppliers : UI.API.Enums.CardSearchType.All;
                         cards.SetFilterType(new UI.Controllers.LookupControls.CardLookupFilter { CardType = kind, CardLookUpType = UI.API.Enums.CardLookupSearchType.Accounts });
                     }
+                    if (controller is AccountLookupController accounts && BankAccountScreens.Contains(Controller.GetType()))
+                    {
+                        accounts.AccListType = UI.API.Enums.AccountListType.BankAccount;
+                    }
                     lookup = (IBaseLookupController)controller;
                 }
                 _lookups[facadeType] = lookup;
@@ -1213,6 +1231,8 @@ namespace VALNEVIK.Huxley.App.Views
             Func<int?> chosen = () => property.GetValue(record) as int? ?? (property.GetValue(record) as IUIObject)?.GetIdentity();
             Action show = () => choice.SelectedIndex = rows.FindIndex(r => r.GetIdentity() == chosen());
             show();
+            // A refresh shows the record's value as the fields' bindings do.
+            choice.Tag = show;
             if (record is System.ComponentModel.INotifyPropertyChanged notifying)
             {
                 notifying.PropertyChanged += (sender, e) => { if (e.PropertyName == property.Name || string.IsNullOrEmpty(e.PropertyName)) show(); };
@@ -1606,6 +1626,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     binding.ReadValue();
                 }
+                (field.Tag as Action)?.Invoke();
             }
             (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();

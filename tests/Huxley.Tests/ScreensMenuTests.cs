@@ -73,7 +73,7 @@ namespace Huxley.Tests
             using (var file = Start())
             {
                 var card = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), null, "Kind");
-                Assert.Equal(new[] { "Unknown", "Customer", "Supplier", "Employee", "Personal" }, card.Items.Cast<object>().Select(card.GetItemText));
+                Assert.Equal(new[] { "Customer", "Supplier", "Employee", "Personal" }, card.Items.Cast<object>().Select(card.GetItemText));
                 var purchase = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseBillView), null, "Kind");
                 Assert.Equal(new[] { "Bill", "Quote", "Order", "ReceiveItem" }, purchase.Items.Cast<object>().Select(purchase.GetItemText));
                 var type = (ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.Account), null, "Account Type");
@@ -124,7 +124,7 @@ namespace Huxley.Tests
                 Press(bills, "Search");
                 WaitFor(() => Rows(bills).Count > 0);
                 Assert.Equal("PO000004", Rows(bills).Cast<VALNEVIK.Huxley.UI.Model.Facades.FindTransactions.UIFindTransactionChargesPaymentsSummary>().Single().IdNumber);
-                Assert.Contains(((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>(), i => i.ToString().EndsWith("Ann Lee"));
+                Assert.Equal(new[] { "E1  Ann Lee", "E2  Bo Park" }, ((ComboBox)ViewFieldsTests.Field(ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory), null, "Employee ID")).Items.Cast<object>().Select(i => i.ToString()));
             }
         }
 
