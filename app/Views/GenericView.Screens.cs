@@ -57,6 +57,12 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Sales.ReceivePaymentController), new[] { "Card" }, "UpdateMemo"),
         };
 
+        /// <summary>Texts a screen's controller reads from its record and sets on it, a field each: a card's identifiers (a letter each, set as the letters typed and shown as the card keeps them).</summary>
+        private static readonly (Type Screen, string Text, string Read, string Write)[] RecordTexts =
+        {
+            (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
+        };
+
         /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
@@ -64,7 +70,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// The screen's own joins: its texts read from and set on its record (RecordTexts); its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
         /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
         /// </summary>
         private void AddScreenJoins(System.Windows.Forms.FlowLayoutPanel buttons)
@@ -74,6 +80,16 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 var action = Controller.GetType().GetMethod("GetPaymentDetailsActionParameter", Type.EmptyTypes)?.Invoke(Controller, null) ?? UI.API.Enums.PaymentDetailsActionParameter.None;
                 AddButton(buttons, "Payment Details", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.PaymentDetails, new EntityInfo(null, null, IsReadOnly ? EditMode.View : EditMode.Edit, details, action))));
+            }
+            foreach (var text in RecordTexts.Where(t => t.Screen.IsInstanceOfType(Controller) && DataRecord != null))
+            {
+                var field = new System.Windows.Forms.TextBox { Width = 300, Enabled = !IsReadOnly, Text = (string)Controller.GetType().GetMethod(text.Read).Invoke(Controller, new object[] { DataRecord }) };
+                var write = Controller.GetType().GetMethod(text.Write);
+                field.TextChanged += (sender, e) => Perform(() => write.Invoke(Controller, new object[] { DataRecord, field.Text }));
+                field.Validated += (sender, e) => Perform(() => field.Text = (string)write.Invoke(Controller, new object[] { DataRecord, field.Text }));
+                var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
+                row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = text.Text, AutoSize = true }, field });
+                Controls.Add(row);
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {

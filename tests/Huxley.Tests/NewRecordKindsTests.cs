@@ -22,7 +22,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class NewRecordKindsTests
     {
-        private static OpenCompanyFile Start()
+        internal static OpenCompanyFile Start()
         {
             var file = LedgerBankingJobsTests.NewFile();
             file.Presenter.MessageBoxAlert = new SaleEntryTests.FailingAlert();
@@ -32,7 +32,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Clicks the Command Centre's button on the first tab that has it.</summary>
-        private static void Click(OpenCompanyFile file, string name)
+        internal static void Click(OpenCompanyFile file, string name)
         {
             var button = View(file, UIViewType.CommandCentre).Controls.Find(name, true).OfType<Button>().First();
             var page = (TabPage)button.Parent.Parent;
@@ -41,13 +41,13 @@ namespace Huxley.Tests
         }
 
         /// <summary>Picks the item of that text in the drop-down beside the label.</summary>
-        private static void Choose(GenericView view, string label, string text)
+        internal static void Choose(GenericView view, string label, string text)
         {
             var choice = (ComboBox)ViewFieldsTests.Field(view, null, label);
             choice.SelectedIndex = choice.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == text);
         }
 
-        private static GenericView Loaded(OpenCompanyFile file, UIViewType viewType)
+        internal static GenericView Loaded(OpenCompanyFile file, UIViewType viewType)
         {
             WaitFor(() => ((IControllerBusinessObject)View(file, viewType)?.Controller)?.GetDataRecord() != null);
             return View(file, viewType);
