@@ -63,6 +63,19 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
         };
 
+        /// <summary>The steps a screen's save takes once its record is saved: the payroll assistant's linked accounts (all six chosen), the accountant's period and linked accountant kept.</summary>
+        private static readonly Dictionary<Type, Action<IController>> SaveSteps = new Dictionary<Type, Action<IController>>
+        {
+            { typeof(UI.Controllers.EasySetupAssistants.ESAPayrollsController), c => { var payroll = (UI.Controllers.EasySetupAssistants.ESAPayrollsController)c; if (payroll.HasLinkAccountSetup()) payroll.SaveLinkAccount(); } },
+            { typeof(UI.Controllers.SendToAccountant.SendToAccountantController), c => ((UI.Controllers.SendToAccountant.SendToAccountantController)c).SaveSessionSetting() },
+        };
+
+        /// <summary>The steps a screen's code takes when one of its own values changes: the import's statement cleared once another file is chosen.</summary>
+        private static readonly (Type Screen, string Value, Action<IController> Step)[] ValueSteps =
+        {
+            (typeof(UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController), "SelectedPaymentFilePath", c => { var select = (UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController)c; if (select.InvoicePaymentStatement != null) select.ClearCount(); }),
+        };
+
         /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
@@ -70,7 +83,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// The screen's own joins: its texts read from and set on its record (RecordTexts); its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// The screen's own joins: its texts read from and set on its record (RecordTexts); its step run each time one of its fields (or its own values) changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
         /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
         /// </summary>
         private void AddScreenJoins(System.Windows.Forms.FlowLayoutPanel buttons)
@@ -90,6 +103,10 @@ namespace VALNEVIK.Huxley.App.Views
                 var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
                 row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = text.Text, AutoSize = true }, field });
                 Controls.Add(row);
+            }
+            foreach (var step in ValueSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && _propertyGrid != null))
+            {
+                _propertyGrid.PropertyValueChanged += (sender, e) => { if (e.ChangedItem.PropertyDescriptor?.Name == step.Value) Perform(() => step.Step(Controller)); };
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {

@@ -1427,6 +1427,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             // The payroll settings' view sends the choices the onboarding service keeps once the record is saved.
             Controller.GetType().GetMethod("SendFairWorkInfoSetting", Type.EmptyTypes)?.Invoke(Controller, null);
+            if (SaveSteps.TryGetValue(Controller.GetType(), out var saveStep))
+            {
+                saveStep(Controller);
+            }
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             return true;
         }

@@ -54,6 +54,13 @@ namespace VALNEVIK.Huxley.App.Views
             foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(m => !m.IsSpecialName && (m.ReturnType != typeof(void) || m.GetParameters().Length > 0) && (m.ReturnType == typeof(void) || IsPlain(m.ReturnType)) && m.GetParameters().All(p => IsPlain(p.ParameterType)) && !ScreenPanels.IsNoButton(controller, m)))
             {
+                if (IsRead(method))
+                {
+                    // A value the controller reads for the screen (the in tray's e-mail address) is shown as the screen opens.
+                    fields.Controls.Add(new Label { Text = SplitWords(method.Name.Substring(3)), AutoSize = true });
+                    fields.Controls.Add(Field(method.ReturnType, Read(() => method.Invoke(controller, null)), null));
+                    continue;
+                }
                 AddMethod(fields, controller, method, alert);
             }
             if (Opens.TryGetValue(type, out var opens))
@@ -101,6 +108,12 @@ namespace VALNEVIK.Huxley.App.Views
             ScreenPanels.AddButton(fields, SplitWords(char.ToUpper(method.Name[0]) + method.Name.Substring(1)), () => ScreenPanels.Perform(alert, method.Name, () =>
                 answer.Text = Convert.ToString(method.Invoke(controller, inputs.Select(i => i.Value()).ToArray()))));
             fields.Controls.Add(answer);
+        }
+
+        /// <summary>A method that reads a value, taking nothing: its name begins with Get.</summary>
+        private static bool IsRead(MethodInfo method)
+        {
+            return method.Name.StartsWith("Get") && method.GetParameters().Length == 0 && method.ReturnType != typeof(void);
         }
 
         private static Control Field(Type type, object value, Action<object> set)

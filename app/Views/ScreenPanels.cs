@@ -43,12 +43,12 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// Steps a screen's code takes for itself (as it opens, when a field changes, on save), by the words their names begin or end with: its resets,
-        /// refreshes, reloads, defaults, trackings, handlers and notices, a field changed, the to-do list's or a save's own steps; the user's own
+        /// refreshes, reloads, defaults, trackings, handlers and notices, a field changed, the to-do list's or a save's own steps (the payroll assistant's linked accounts, the accountant's period kept for the session), an import's statement cleared for another file; the user's own
         /// Reset, Reset To Defaults, Refresh Batch Status and Refresh Backup Entries stay buttons.
         /// </summary>
         private static readonly System.Text.RegularExpressions.Regex OwnSteps = new System.Text.RegularExpressions.Regex("^(Reset(?!ToDefaults$|$)|Refresh(?!BatchStatus$|BackupEntries$)|Reload|Reinject|Initiali[sz]e|(Un)?[Ss]ubscribe|Notify|Track|Handle|Display|Show|TryShow|Redirect|Paint|LoadTemplate"
-            + "|Set(Default|Last|First|New|Filter|Form|Selected|Statement|Warn|Payment|Card|Attachment|Print)|Update(Checked|Journal|Memo|New|Pay|Selected|Statement)|(Save|Restore)CheckStates|Save(Last|Selected)|AddLines|RemoveLines|RemoveZero"
-            + "|CancelLoad|CleanUp|Clear(Document|NewFeed)|CompleteNew|DataListClear|Fetch|GetNewItem|GetSingleTouch|GetAccountIdentifier$|MarkPaymentSchedule|OpenUnable|Reactivate|StoreUIData|SyncPayment|Checking$|ConstructEvent$|FilterLiability"
+            + "|Set(Default|Last|First|New|Filter|Form|Selected|Statement|Warn|Payment|Card|Attachment|Print)|Update(Checked|Journal|Memo|New|Pay|Selected|Statement)|(Save|Restore)CheckStates|Save(Last|Selected|LinkAccount|SessionSetting)|AddLines|RemoveLines|RemoveZero"
+            + "|CancelLoad|CleanUp|Clear(Document|NewFeed|Count)|CompleteNew|DataListClear|Fetch|GetNewItem|GetSingleTouch|GetAccountIdentifier$|MarkPaymentSchedule|OpenUnable|Reactivate|StoreUIData|SyncPayment|Checking$|ConstructEvent$|FilterLiability"
             + "|AutoApplyPaymentToDefault|CalculateGainOrLoss|SecondarySave|BuildEmployeePaymentTemplateSummaries)|(Changed|Invoked|Updated)$");
 
         /// <summary>The panel of the controller's screen; null for a screen without one.</summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using Xunit;
@@ -26,6 +27,28 @@ namespace Huxley.Tests
                 file.Reopen();
                 var reopened = PayrollReachTests.Open(file, UIViewType.CardList, r => ((UICard)r).Name == "Harbour Cafe", UIViewType.Card);
                 Assert.Equal("AB", Field(reopened, null, "Identifiers").Text);
+            }
+        }
+
+        [Fact]
+        public void The_steps_screens_take_for_themselves_are_no_buttons_and_the_accountant_chosen_is_kept_as_its_screen_records()
+        {
+            using (var file = Start())
+            {
+                Click(file, "Card");
+                Field(Loaded(file, UIViewType.Card), null, "Name").Text = "Ledger and Co";
+                Press(View(file, UIViewType.Card), "Record");
+                foreach (var (screen, step) in new[] { (UIViewType.ImportAssistFileSelect, "Clear Count"), (UIViewType.InTrayEmailIn, "Get Unique Email Address"), (UIViewType.ESAPayrolls, "Save Link Account"), (UIViewType.SendToAccountant, "Save Session Setting") })
+                {
+                    Assert.DoesNotContain(Buttons(ScreenReachTests.FromScreensMenu(file, screen)), b => b.Text == step);
+                }
+                Assert.Contains("@", Field(View(file, UIViewType.InTrayEmailIn), null, "Unique Email Address").Text);
+                var accountant = (ComboBox)Field(View(file, UIViewType.SendToAccountant), null, "Link Accountant Card Id");
+                accountant.SelectedIndex = accountant.Items.Cast<object>().ToList().FindIndex(i => i.ToString().Contains("Ledger and Co"));
+                Press(View(file, UIViewType.SendToAccountant), "Record");
+
+                file.Reopen();
+                Assert.Contains("Ledger and Co", Field(ScreenReachTests.FromScreensMenu(file, UIViewType.SendToAccountant), null, "Link Accountant Card Id").Text);
             }
         }
     }
