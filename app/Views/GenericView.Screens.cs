@@ -63,6 +63,12 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
         };
 
+        /// <summary>Records a controller keeps beside its own record, shown and recorded in its place by the controller's own save: the custom lists', custom fields' and price levels' names.</summary>
+        private static readonly Dictionary<Type, (string Record, string Save)> OwnRecords = new Dictionary<Type, (string, string)>
+        {
+            { typeof(UI.Controllers.CustomLists.CustomListsFieldsandNamesController), ("FlatDataRecord", "SaveAll") },
+        };
+
         /// <summary>The steps a screen's save takes once its record is saved: the payroll assistant's linked accounts (all six chosen), the accountant's period and linked accountant kept.</summary>
         private static readonly Dictionary<Type, Action<IController>> SaveSteps = new Dictionary<Type, Action<IController>>
         {
@@ -80,6 +86,28 @@ namespace VALNEVIK.Huxley.App.Views
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
             return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null;
+        }
+
+        /// <summary>An own record of several lists of names (OwnRecords) shows the list chosen (the first as it opens) in its lines, its names changed in place (a list's rows are its fixed slots).</summary>
+        private void AddListsChoice()
+        {
+            if (!OwnRecords.ContainsKey(Controller.GetType()))
+            {
+                return;
+            }
+            var lists = DataRecord.GetType().GetProperties().Where(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.DeclaringType == DataRecord.GetType()).ToList();
+            foreach (var names in lists.Select(p => p.GetValue(DataRecord)))
+            {
+                names.GetType().GetProperty("AllowNew").SetValue(names, false);
+                names.GetType().GetProperty("AllowRemove").SetValue(names, false);
+            }
+            var choice = new System.Windows.Forms.ComboBox { DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Width = 300 };
+            choice.Items.AddRange(lists.Select(p => (object)SplitWords(p.Name)).ToArray());
+            choice.SelectedIndex = 0;
+            choice.SelectedIndexChanged += (sender, e) => Perform(() => _grid.DataSource = lists[choice.SelectedIndex].GetValue(DataRecord));
+            var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
+            row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = "Names", AutoSize = true }, choice });
+            Controls.Add(row);
         }
 
         /// <summary>

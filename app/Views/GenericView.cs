@@ -225,7 +225,7 @@ namespace VALNEVIK.Huxley.App.Views
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.
-            var wizardData = controller.GetType().GetProperty("WizardData");
+            var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) ? controller.GetType().GetProperty(ownRecord.Record) : null);
             var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
@@ -306,6 +306,7 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(CreateFields(CardPartShown(viewType)));
                 // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                AddListsChoice();
                 var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
                 lines = lines ?? ownLines?.GetValue(DataRecord);
                 if (lines != null)
@@ -370,7 +371,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType))
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -1420,7 +1421,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
-            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
+            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = (bool)Controller.GetType().GetMethod(own.Save).Invoke(Controller, null) }
+                : (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {
                 return false;

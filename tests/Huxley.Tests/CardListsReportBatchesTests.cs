@@ -51,5 +51,34 @@ namespace Huxley.Tests
                 Assert.Contains("Ledger and Co", Field(ScreenReachTests.FromScreensMenu(file, UIViewType.SendToAccountant), null, "Link Accountant Card Id").Text);
             }
         }
+
+        [Fact]
+        public void A_custom_list_and_a_price_level_named_are_kept_and_the_price_level_is_chosen_on_a_customers_selling_details()
+        {
+            using (var file = Start())
+            {
+                var names = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsFieldsandNames);
+                var grid = names.Controls.OfType<DataGridView>().Single();
+                grid.Rows[0].Cells["Name"].Value = "Region";
+                Choose(names, "Names", "Price Levels");
+                grid.Rows[0].Cells["Name"].Value = "Trade";
+                Press(names, "Record");
+                Click(file, "Card");
+                Choose(Loaded(file, UIViewType.Card), "Kind", "Customer");
+                Field(Loaded(file, UIViewType.Card), null, "Name").Text = "Harbour Cafe";
+                Press(View(file, UIViewType.Card), "Record");
+                var card = PayrollReachTests.Open(file, UIViewType.CardList, r => ((UICard)r).Name == "Harbour Cafe", UIViewType.Card);
+                Press(card, "Selling Details");
+                Choose(View(file, UIViewType.CardSellingDetails), "Price Level Id", "Trade");
+                Press(View(file, UIViewType.CardSellingDetails), "Record");
+                Press(card, "Record");
+
+                file.Reopen();
+                grid = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsFieldsandNames).Controls.OfType<DataGridView>().Single();
+                Assert.Equal("Region", grid.Rows[0].Cells["Name"].Value);
+                Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((UICard)r).Name == "Harbour Cafe", UIViewType.Card), "Selling Details");
+                Assert.Equal("Trade", Field(View(file, UIViewType.CardSellingDetails), null, "Price Level Id").Text);
+            }
+        }
     }
 }
