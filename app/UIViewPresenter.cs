@@ -514,6 +514,7 @@ namespace VALNEVIK.Huxley.App
             UIViewType.PurchaseBill, UIViewType.PurchaseBillView, UIViewType.ReceiveMoney, UIViewType.ReceivePayment, UIViewType.RecordJournal, UIViewType.ReferralSource, UIViewType.SaleInvoice, UIViewType.SaleInvoiceView,
             UIViewType.ShippingMethod, UIViewType.SpendMoney, UIViewType.SuperannuationFundDetail, UIViewType.TaxesPayrollCategoryDetail, UIViewType.TransferMoney, UIViewType.HistoricalSale, UIViewType.HistoricalPurchase,
             UIViewType.Product_Category, UIViewType.PaySuperannuationModal, UIViewType.SuperannuationDeductionAfterTaxPayrollCategory, UIViewType.SuperannuationDeductionBeforeTaxPayrollCategory, UIViewType.SuperannuationExpensePayrollCategory,
+            UIViewType.ReportBatches,
         };
 
         /// <summary>Screens of the company's one record (its details, preferences, payroll settings and the setup assistant's pages, wizards over them; the steps of its one pay run) that open on it when nothing is chosen.</summary>

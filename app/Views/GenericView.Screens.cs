@@ -63,10 +63,14 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
         };
 
-        /// <summary>Records a controller keeps beside its own record, shown and recorded in its place by the controller's own save: the custom lists', custom fields' and price levels' names.</summary>
-        private static readonly Dictionary<Type, (string Record, string Save)> OwnRecords = new Dictionary<Type, (string, string)>
+        /// <summary>
+        /// Screens recorded by their controller's own save, and the record a controller keeps beside its own, shown in its place: the custom lists', custom fields' and
+        /// price levels' names (SaveAll), a report batch of the reports ticked (InsertItem, UpdateItem).
+        /// </summary>
+        private static readonly Dictionary<Type, (string Record, Func<GenericView, bool> Save)> OwnRecords = new Dictionary<Type, (string, Func<GenericView, bool>)>
         {
-            { typeof(UI.Controllers.CustomLists.CustomListsFieldsandNamesController), ("FlatDataRecord", "SaveAll") },
+            { typeof(UI.Controllers.CustomLists.CustomListsFieldsandNamesController), ("FlatDataRecord", v => ((UI.Controllers.CustomLists.CustomListsFieldsandNamesController)v.Controller).SaveAll()) },
+            { typeof(UI.Controllers.Reporting.ReportBatchesController), (null, v => v.SaveReportBatch()) },
         };
 
         /// <summary>The steps a screen's save takes once its record is saved: the payroll assistant's linked accounts (all six chosen), the accountant's period and linked accountant kept.</summary>
@@ -91,7 +95,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>An own record of several lists of names (OwnRecords) shows the list chosen (the first as it opens) in its lines, its names changed in place (a list's rows are its fixed slots).</summary>
         private void AddListsChoice()
         {
-            if (!OwnRecords.ContainsKey(Controller.GetType()))
+            if (!OwnRecords.TryGetValue(Controller.GetType(), out var own) || own.Record == null)
             {
                 return;
             }

@@ -171,6 +171,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.SalesAndPurchases.UIShippingMethodSummary), (UIViewType.ShippingMethod, null) },
             { typeof(UI.Model.Facades.TimeBilling.UIActivityLogSummary), (UIViewType.ActivitySlip, null) },
             { typeof(UI.Model.Facades.Cards.UICardJob), (UIViewType.Job, null) },
+            { typeof(UI.Model.Facades.Reporting.UIReportBatchSummary), (UIViewType.ReportBatches, null) },
         };
 
         /// <summary>The kinds of record a list's New makes, a New button each, opened as the record RowKinds gives the kind: the super categories' three kinds.</summary>
@@ -225,7 +226,7 @@ namespace VALNEVIK.Huxley.App.Views
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.
-            var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) ? controller.GetType().GetProperty(ownRecord.Record) : null);
+            var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) && ownRecord.Record != null ? controller.GetType().GetProperty(ownRecord.Record) : null);
             var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
@@ -599,6 +600,14 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.Banking.PrepareElectronicPaymentsController payments && DataRecord is UI.Model.Facades.Events.UICashPaymentEvent payment && payment.IsNew && !IsReadOnly)
             {
                 _grid = ShowElectronicPayments(payments, payment);
+            }
+            if (controller is UI.Controllers.Reporting.ReportBatchesController batches && DataRecord != null)
+            {
+                _grid = ShowReportBatch(batches);
+            }
+            if (controller is UI.Controllers.Reporting.ReportBatchesListController batchList)
+            {
+                AddReportBatchPrint(buttons, batchList);
             }
             if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
             {
@@ -1421,7 +1430,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
-            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = (bool)Controller.GetType().GetMethod(own.Save).Invoke(Controller, null) }
+            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = own.Save(this) }
                 : (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {

@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
+using VALNEVIK.Huxley.UI.Model.Facades.Reporting;
 using Xunit;
 using static Huxley.Tests.NewRecordKindsTests;
 using static Huxley.Tests.ViewFieldsTests;
@@ -78,6 +80,35 @@ namespace Huxley.Tests
                 Assert.Equal("Region", grid.Rows[0].Cells["Name"].Value);
                 Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((UICard)r).Name == "Harbour Cafe", UIViewType.Card), "Selling Details");
                 Assert.Equal("Trade", Field(View(file, UIViewType.CardSellingDetails), null, "Price Level Id").Text);
+            }
+        }
+
+        [Fact]
+        public void A_report_batch_of_two_reports_is_made_listed_and_its_reports_run_for_the_print_period_chosen()
+        {
+            using (var file = Start())
+            {
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.ReportBatchesList);
+                Press(list, "New");
+                var batch = View(file, UIViewType.ReportBatches);
+                Field(batch, null, "Batch Name").Text = "Month end";
+                foreach (var row in batch.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Where(r => new[] { "Balance Sheet", "Profit & Loss" }.Contains(((UIReportBatchLine)r.DataBoundItem).Name)))
+                {
+                    row.Cells["Batch"].Value = true;
+                }
+                Press(batch, "Record");
+                WaitFor(() => Rows(list).Count == 1);
+
+                file.Reopen();
+                list = ScreenReachTests.FromScreensMenu(file, UIViewType.ReportBatchesList);
+                WaitFor(() => Rows(list).Count == 1);
+                Choose(list, "Print Period", "Last month");
+                Press(list, "Print");
+                var windows = ReportWindowFactory.OpenWindows.ToDictionary(w => w.Text, w => ((TextBox)w.Controls[0]).Lines);
+                ReportWindowFactory.OpenWindows.ToList().ForEach(w => w.Close());
+                Assert.Equal(new[] { "BalanceSheet", "ProfitAndLoss" }, windows.Keys.OrderBy(t => t));
+                var month = new System.DateTime(System.DateTime.Today.Year, System.DateTime.Today.Month, 1);
+                Assert.All(windows.Values, lines => Assert.Equal(new[] { "FROMDATE = " + month.AddMonths(-1), "TODATE = " + month.AddDays(-1) }, lines.Skip(2)));
             }
         }
     }
