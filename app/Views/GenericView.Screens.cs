@@ -59,14 +59,65 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Sales.ReceivePaymentController), new[] { "Card" }, "UpdateMemo"),
         };
 
+        /// <summary>Texts a screen's controller reads from its record and sets on it, a field each: a card's identifiers (a letter each, set as the letters typed and shown as the card keeps them).</summary>
+        private static readonly (Type Screen, string Text, string Read, string Write)[] RecordTexts =
+        {
+            (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
+        };
+
+        /// <summary>
+        /// Screens recorded by their controller's own save, and the record a controller keeps beside its own, shown in its place: the custom lists', custom fields' and
+        /// price levels' names (SaveAll), a report batch of the reports ticked (InsertItem, UpdateItem).
+        /// </summary>
+        private static readonly Dictionary<Type, (string Record, Func<GenericView, bool> Save)> OwnRecords = new Dictionary<Type, (string, Func<GenericView, bool>)>
+        {
+            { typeof(UI.Controllers.CustomLists.CustomListsFieldsandNamesController), ("FlatDataRecord", v => ((UI.Controllers.CustomLists.CustomListsFieldsandNamesController)v.Controller).SaveAll()) },
+            { typeof(UI.Controllers.Reporting.ReportBatchesController), (null, v => v.SaveReportBatch()) },
+        };
+
+        /// <summary>The steps a screen's save takes once its record is saved: the payroll assistant's linked accounts (all six chosen), the accountant's period and linked accountant kept.</summary>
+        private static readonly Dictionary<Type, Action<IController>> SaveSteps = new Dictionary<Type, Action<IController>>
+        {
+            { typeof(UI.Controllers.EasySetupAssistants.ESAPayrollsController), c => { var payroll = (UI.Controllers.EasySetupAssistants.ESAPayrollsController)c; if (payroll.HasLinkAccountSetup()) payroll.SaveLinkAccount(); } },
+            { typeof(UI.Controllers.SendToAccountant.SendToAccountantController), c => ((UI.Controllers.SendToAccountant.SendToAccountantController)c).SaveSessionSetting() },
+        };
+
+        /// <summary>The steps a screen's code takes when one of its own values changes: the import's statement cleared once another file is chosen.</summary>
+        private static readonly (Type Screen, string Value, Action<IController> Step)[] ValueSteps =
+        {
+            (typeof(UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController), "SelectedPaymentFilePath", c => { var select = (UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController)c; if (select.InvoicePaymentStatement != null) select.ClearCount(); }),
+        };
+
         /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
             return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null;
         }
 
+        /// <summary>An own record of several lists of names (OwnRecords) shows the list chosen (the first as it opens) in its lines, its names changed in place (a list's rows are its fixed slots).</summary>
+        private void AddListsChoice()
+        {
+            if (!OwnRecords.TryGetValue(Controller.GetType(), out var own) || own.Record == null)
+            {
+                return;
+            }
+            var lists = DataRecord.GetType().GetProperties().Where(p => typeof(IList).IsAssignableFrom(p.PropertyType) && p.DeclaringType == DataRecord.GetType()).ToList();
+            foreach (var names in lists.Select(p => p.GetValue(DataRecord)))
+            {
+                names.GetType().GetProperty("AllowNew").SetValue(names, false);
+                names.GetType().GetProperty("AllowRemove").SetValue(names, false);
+            }
+            var choice = new System.Windows.Forms.ComboBox { DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Width = 300 };
+            choice.Items.AddRange(lists.Select(p => (object)SplitWords(p.Name)).ToArray());
+            choice.SelectedIndex = 0;
+            choice.SelectedIndexChanged += (sender, e) => Perform(() => _grid.DataSource = lists[choice.SelectedIndex].GetValue(DataRecord));
+            var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
+            row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = "Names", AutoSize = true }, choice });
+            Controls.Add(row);
+        }
+
         /// <summary>
-        /// The screen's own joins: its step run each time one of its fields changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// The screen's own joins: its texts read from and set on its record (RecordTexts); its step run each time one of its fields (or its own values) changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
         /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
         /// </summary>
         private void AddScreenJoins(FlowLayoutPanel buttons)
@@ -85,6 +136,20 @@ namespace VALNEVIK.Huxley.App.Views
                         view.FormClosed += (sender, e) => RefreshData();
                     }
                 }));
+            }
+            foreach (var text in RecordTexts.Where(t => t.Screen.IsInstanceOfType(Controller) && DataRecord != null))
+            {
+                var field = new System.Windows.Forms.TextBox { Width = 300, Enabled = !IsReadOnly, Text = (string)Controller.GetType().GetMethod(text.Read).Invoke(Controller, new object[] { DataRecord }) };
+                var write = Controller.GetType().GetMethod(text.Write);
+                field.TextChanged += (sender, e) => Perform(() => write.Invoke(Controller, new object[] { DataRecord, field.Text }));
+                field.Validated += (sender, e) => Perform(() => field.Text = (string)write.Invoke(Controller, new object[] { DataRecord, field.Text }));
+                var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
+                row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = text.Text, AutoSize = true }, field });
+                Controls.Add(row);
+            }
+            foreach (var step in ValueSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && _propertyGrid != null))
+            {
+                _propertyGrid.PropertyValueChanged += (sender, e) => { if (e.ChangedItem.PropertyDescriptor?.Name == step.Value) Perform(() => step.Step(Controller)); };
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {

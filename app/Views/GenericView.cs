@@ -171,6 +171,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.SalesAndPurchases.UIShippingMethodSummary), (UIViewType.ShippingMethod, null) },
             { typeof(UI.Model.Facades.TimeBilling.UIActivityLogSummary), (UIViewType.ActivitySlip, null) },
             { typeof(UI.Model.Facades.Cards.UICardJob), (UIViewType.Job, null) },
+            { typeof(UI.Model.Facades.Reporting.UIReportBatchSummary), (UIViewType.ReportBatches, null) },
         };
 
         /// <summary>The kinds of record a list's New makes, a New button each, opened as the record RowKinds gives the kind: the super categories' three kinds.</summary>
@@ -225,7 +226,7 @@ namespace VALNEVIK.Huxley.App.Views
 
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.
-            var wizardData = controller.GetType().GetProperty("WizardData");
+            var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) && ownRecord.Record != null ? controller.GetType().GetProperty(ownRecord.Record) : null);
             var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
@@ -306,6 +307,7 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(CreateFields(CardPartShown(viewType)));
                 // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                AddListsChoice();
                 var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
                 lines = lines ?? ownLines?.GetValue(DataRecord);
                 if (lines != null)
@@ -371,7 +373,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType))
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -603,6 +605,14 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.Banking.PrepareElectronicPaymentsController payments && DataRecord is UI.Model.Facades.Events.UICashPaymentEvent payment && payment.IsNew && !IsReadOnly)
             {
                 _grid = ShowElectronicPayments(payments, payment);
+            }
+            if (controller is UI.Controllers.Reporting.ReportBatchesController batches && DataRecord != null)
+            {
+                _grid = ShowReportBatch(batches);
+            }
+            if (controller is UI.Controllers.Reporting.ReportBatchesListController batchList)
+            {
+                AddReportBatchPrint(buttons, batchList);
             }
             if (controller is UI.Controllers.Banking.BankFeeds.BankFeedsMatchTransactionController feeds)
             {
@@ -1440,13 +1450,18 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
-            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
+            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = own.Save(this) }
+                : (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {
                 return false;
             }
             // The payroll settings' view sends the choices the onboarding service keeps once the record is saved.
             Controller.GetType().GetMethod("SendFairWorkInfoSetting", Type.EmptyTypes)?.Invoke(Controller, null);
+            if (SaveSteps.TryGetValue(Controller.GetType(), out var saveStep))
+            {
+                saveStep(Controller);
+            }
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
             return true;
         }
