@@ -504,6 +504,12 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.SuperRateChangeDialog, ("The superannuation guarantee rate has changed. Update the rates of the superannuation categories now? (No: keep them and do not ask again)", DialogResult.OK, DialogResult.Ignore) },
         };
 
+        /// <summary>The dialogs that only tell the user something: what each tells.</summary>
+        private static readonly Dictionary<UIViewType, string> Notices = new Dictionary<UIViewType, string>
+        {
+            { UIViewType.FlareInformSetDefaultSuperFundModal, "The business has no default superannuation fund. Choose one in the payroll settings, so that an employee who names no fund while onboarding is paid into it." },
+        };
+
         /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
         private static readonly UIViewType[] NewRecordScreens =
         {
@@ -788,6 +794,11 @@ namespace VALNEVIK.Huxley.App
                 // A dialog that only asks a question (no controller) is asked through the program's alerts: Yes, No and Cancel give its answers.
                 var answer = MessageBoxAlert.Show(MessageBoxAlertType.Question, question.Text, _mainWindow.Text, MessageBoxAlertButtons.YesNoCancel);
                 return answer == DialogResult.Yes ? question.Yes : answer == DialogResult.No ? question.No : DialogResult.Cancel;
+            }
+            if (Notices.TryGetValue(viewType, out var notice))
+            {
+                MessageBoxAlert.Show(MessageBoxAlertType.Information, notice, _mainWindow.Text);
+                return DialogResult.OK;
             }
             return ShowDialog(viewType, CreateView(viewType, entityInfo, refreshMethod, null, true), owner as IWin32Window);
         }

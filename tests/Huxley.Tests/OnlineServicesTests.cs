@@ -141,14 +141,12 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void An_onboarding_invitation_sent_from_an_employee_card_is_kept_by_the_onboarding_service_and_listed_after_reopening()
+        public void An_onboarding_invitation_sent_from_an_employee_card_tells_of_no_default_super_fund_and_is_kept_by_the_onboarding_service_after_reopening()
         {
             using (var file = new OpenCompanyFile())
             {
                 var db = PayrollJobsTests.Setup(file);
                 db.Table<Card>().Single(c => c.Id == 1).Name2 = "Jo";
-                db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 2, Description = "Good Super Fund" });
-                db.Single<PayrollSettings>().DefaultSuperannuationFundId = 2;
                 db.Save();
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
@@ -158,7 +156,9 @@ namespace Huxley.Tests
                 ((VALNEVIK.Huxley.UI.Model.Facades.FlareOnboarding.UIEmployeeSelfOnboardingDetails)screen.DataRecord).EmailAddress = "jo@example.com";
                 Press(screen, "Record");
                 WaitFor(() => screen.IsDisposed);
-                Assert.StartsWith("The invitation has been sent.", alert.Messages.Single());
+                // The business has no default super fund: the user is told so before the invitation is sent.
+                Assert.StartsWith("The business has no default superannuation fund.", alert.Messages[0]);
+                Assert.StartsWith("The invitation has been sent.", alert.Messages.Skip(1).Single());
 
                 file.Reopen();
                 var token = VALNEVIK.Huxley.Utilities.IdamClient.Instance.GetTokenInfo().AccessToken.SessionToken;

@@ -175,19 +175,22 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Tax_file_numbers_entered_on_the_payroll_details_give_the_pay_run_the_tax_of_the_table()
+        public void Tax_file_numbers_and_super_funds_chosen_on_the_payroll_details_give_the_pay_run_the_tax_of_the_table_and_name_the_funds_on_pay_superannuation()
         {
             using (var file = new OpenCompanyFile())
             {
                 var db = PayrollJobsTests.Setup(file);
                 db.Table<EmployeePayrollDetails>().ToList().ForEach(d => d.TaxFileNumber = null);
+                db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Good Super Fund" });
+                db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 2, Description = "Harbour Super" });
                 db.Save();
-                foreach (var name in new[] { "Jo Smith", "Ann Hour" })
+                foreach (var (name, fund) in new[] { ("Jo Smith", "Good Super Fund"), ("Ann Hour", "Harbour Super") })
                 {
                     Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
                     var details = View(file, UIViewType.EmployeePayrollDetails);
                     ViewFieldsTests.All(details).OfType<TextBox>().Single(c => c.DataBindings.Count > 0 && c.DataBindings[0].BindingMemberInfo.BindingField == "TaxFileNumber").Text = "123456782";
                     Assert.Contains("PAYG Withholding", ViewFieldsTests.All(details).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PayrollCategoryName"].Value));
+                    ChooseField(details, "Superannuation Fund Id", fund);
                     Press(details, "Record");
                     file.Presenter.CloseAllFormsExcept();
                 }
@@ -197,6 +200,13 @@ namespace Huxley.Tests
                 // Jo's weekly 1000 on the table's line of 0.2 less 100: 0.2 x 1000.99 - 100 = 100.
                 var tax = Database(file).Table<EmployeePaymentEvent>().OrderBy(p => p.EmployeeId).Select(p => p.Lines.Single(l => l.Type == PayrollCategoryType.Tax).Amount);
                 Assert.Equal(new[] { 100m, 128m }, tax);
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "PaySuperannuation").PerformClick();
+                var super = View(file, UIViewType.PaySuperannuation);
+                Field<DateTimePicker>(super, "Dated From").Value = PayRunTests.Payday.AddDays(-30);
+                Field<DateTimePicker>(super, "Dated To").Value = PayRunTests.Payday;
+                var rows = ViewFieldsTests.All(super).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>();
+                Assert.Equal(new[] { "Good Super Fund", "Harbour Super" }, rows.Select(r => r.Cells["SuperannuationFundName"].Value).OrderBy(n => n));
             }
         }
 

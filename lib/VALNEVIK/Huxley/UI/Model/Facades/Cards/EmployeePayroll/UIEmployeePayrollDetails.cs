@@ -131,6 +131,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll
             }
         }
 
+        /// <summary>The superannuation fund the employee's super is paid into.</summary>
+        public int? SuperannuationFundId
+        {
+            get { return BusinessObject.SuperannuationFundId; }
+            set
+            {
+                BusinessObject.SuperannuationFundId = value;
+                OnPropertyChanged(nameof(SuperannuationFundId));
+            }
+        }
+
         public StpEmploymentBasis StpEmploymentBasis
         {
             get { return BusinessObject.StpEmploymentBasis; }
