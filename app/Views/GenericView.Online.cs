@@ -14,7 +14,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// What the online services' screens' own views did to reach them: reporting the pays of a
     /// payment date asks the date where the screen was opened on none; a recorded pay of a file
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
-    /// declaration; the online sign-in dialog signs in with the name and password typed and answers
+    /// declaration; the single touch payroll landing screen launches the payroll reporting portal,
+    /// which registers the file; the online sign-in dialog signs in with the name and password typed and answers
     /// the sign-in; a recorded electronic payment is sent to the online payments service, which
     /// answers with the payment's page.
     /// </summary>
@@ -59,6 +60,18 @@ namespace VALNEVIK.Huxley.App.Views
                         throw new HuxleyValidationException(results);
                     }
                     status.Text = cheque.GetStpPayRunStatus(cheque.GetAuthToken(), true).ToString();
+                }));
+            }
+            if (Controller is SingleTouchPayrollLandingController landing)
+            {
+                // The payroll reporting portal opens once the landing screen's check passes; its stand-in signs the file up for the user signed in online and answers whether it did.
+                AddButton(buttons, "Launch Payroll Reporting Portal", () => Perform(() =>
+                {
+                    if (landing.CanLaunchPayrollReportingPortal())
+                    {
+                        landing.ProcessStpOnboardingResult(Services.Entities.SingleTouchPayrollReportingServer.SignUp(landing.GetAuthToken(), ((UI.Model.Facades.Common.UIContext)landing.Context).Database.Id));
+                        RefreshData();
+                    }
                 }));
             }
             if (Controller is OAuthLoginController login)

@@ -1,7 +1,10 @@
 // Working replacement of the tax office's single touch payroll reporting server, which can't be
 // had here: it keeps the pay events lodged and the declarations made in its folder of this machine
 // (OnlineServerFolder.For("Stp"), lodgements.json and declarations.json) and answers a pay run's
-// status from them. It takes only tokens the sign-in stand-in issued.
+// status from them. It takes only tokens the sign-in stand-in issued. Signing a file up for reporting
+// is done on the service's payroll reporting portal (its own web page), which can't be had: treated as
+// a sign-in, its stand-in (SignUp) registers the file for the user signed in online, kept in
+// registrations.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +42,30 @@ namespace VALNEVIK.Huxley.Services.Entities
             public string DeclaredBy { get; set; }
             public DateTime Declared { get; set; }
         }
+
+        /// <summary>A file signed up for reporting on the payroll reporting portal: by whom and when.</summary>
+        public class Registration
+        {
+            public Guid DataFileId { get; set; }
+            public string RegisteredBy { get; set; }
+            public DateTime Registered { get; set; }
+        }
+
+        /// <summary>The payroll reporting portal's sign-up: the file is registered (once) for the token's user; a token not issued registers nothing.</summary>
+        public static bool SignUp(string authToken, Guid dataFileId)
+        {
+            var user = OnlineServerFolder.UserOf(authToken);
+            var registrations = Read<Registration>("registrations.json");
+            if (user != null && !registrations.Any(r => r.DataFileId == dataFileId))
+            {
+                registrations.Add(new Registration { DataFileId = dataFileId, RegisteredBy = user, Registered = DateTime.Now });
+                Write("registrations.json", registrations);
+            }
+            return user != null;
+        }
+
+        /// <summary>The files signed up.</summary>
+        public static List<Registration> Registrations() => Read<Registration>("registrations.json");
 
         /// <summary>Keeps each pay event not lodged before, as the token's user.</summary>
         public static void Lodge(string authToken, Guid dataFileId, IEnumerable<IEmployeePaymentEvent> payEvents)

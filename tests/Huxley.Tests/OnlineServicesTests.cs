@@ -61,15 +61,28 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_pay_run_sent_to_stp_is_lodged_its_status_read_back_as_lodged_and_its_declaration_recorded_after_reopening()
+        public void A_file_registered_from_the_stp_landing_screen_lodges_a_pay_run_its_status_read_back_as_lodged_and_its_declaration_recorded_after_reopening()
         {
             using (var file = new OpenCompanyFile())
             {
                 PaysRecorded(file);
-                new SingleTouchPayrollContext(file.Context()).ProcessStpOnboardingResult(true);
+                OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
                 file.Window.Show();
-                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
                 OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com", 10);
+
+                // The readiness check stops a file with no ABN; with one, the portal registers the file.
+                var landing = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayrollLanding);
+                Press(landing, "Launch Payroll Reporting Portal");
+                Assert.Equal(VALNEVIK.Huxley.UI.Resources.Languages.SingleTouchPayroll_NotReadyForOnboarding_Message, alert.Messages.Single());
+                var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
+                ViewFieldsTests.Field(company, null, "Company Name").Text = "Harbour Traders";
+                ViewFieldsTests.Field(company, null, "ABN").Text = "53 004 085 616";
+                Press(company, "Record");
+                Press(landing, "Launch Payroll Reporting Portal");
+                Assert.True(new SingleTouchPayrollContext(file.Context()).IsStpRegistered);
+                Assert.Equal("alex@example.com", SingleTouchPayrollReportingServer.Registrations().Single().RegisteredBy);
 
                 var stp = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayroll);
                 SalesPurchasesReachTests.AnswerDate(Payday);
