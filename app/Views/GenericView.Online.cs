@@ -15,7 +15,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// payment date asks the date where the screen was opened on none; a recorded pay of a file
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
     /// declaration; the single touch payroll landing screen launches the payroll reporting portal,
-    /// which registers the file; the online sign-in dialog signs in with the name and password typed and answers
+    /// which registers the file; a super batch awaiting authorisation is authorised on its dialog (sign in,
+    /// then the code sent); the online sign-in dialog signs in with the name and password typed and answers
     /// the sign-in; a recorded electronic payment is sent to the online payments service, which
     /// answers with the payment's page.
     /// </summary>
@@ -71,6 +72,24 @@ namespace VALNEVIK.Huxley.App.Views
                     {
                         landing.ProcessStpOnboardingResult(Services.Entities.SingleTouchPayrollReportingServer.SignUp(landing.GetAuthToken(), ((UI.Model.Facades.Common.UIContext)landing.Context).Database.Id));
                         RefreshData();
+                    }
+                }));
+            }
+            if (Controller is UI.Controllers.Payroll.ARLive.PaySuperannuationController super && super.PaymentStatus.IsPendingAuthorisation)
+            {
+                // A batch sent to the clearing house and awaiting authorisation is authorised on its authorisation dialog.
+                AddButton(buttons, "Authorise Payment", () => Perform(() => { super.AuthorisePayment(); RefreshData(); }));
+            }
+            if (Controller is UI.Controllers.Authorisation.ARLive.AuthorisePaymentController authorise)
+            {
+                // Signed in, the user is sent a code; the code typed authorises the payment.
+                AddButton(buttons, "Sign In", () => Perform(() => authorise.AuthenticateUser()));
+                AddButton(buttons, "Authorise", () => Perform(() =>
+                {
+                    if (authorise.Authorise())
+                    {
+                        Answer(DataRecord);
+                        Close();
                     }
                 }));
             }

@@ -2,8 +2,11 @@
 // which can't be had here: it keeps each batch of superannuation payments sent to it, the code
 // that authorises it and its status, in its folder of this machine (OnlineServerFolder.For("MSuper"),
 // batches.json), and answers from them. It takes only tokens the sign-in stand-in issued. Signing
-// up a file and agreeing to its terms is done on the service's web pages, which can't be had, so it
-// answers as for a file that has not signed up (no registration, no agreement, no verification code asked for its bank account).
+// up a file and agreeing to its terms is done on the service's web page (the pay super settings),
+// which can't be had: treated as a sign-in, its stand-in (SignUp, opened through
+// stubs/Online/WebAppPages.cs) signs the file up and agrees to the terms for the user signed in
+// online, kept in registrations.json, and the file's registration and agreement are answered from
+// that (no verification code is asked for its bank account).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,9 +52,33 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
             public decimal Amount { get; set; }
         }
 
-        public bool GetIsAgreementApproved() => false;
+        /// <summary>A file signed up on the pay super settings page: by whom, and whether its terms are agreed to.</summary>
+        public class Registration
+        {
+            public Guid? CdfId { get; set; }
+            public string SignedUpBy { get; set; }
+            public bool IsAgreementApproved { get; set; }
+        }
 
-        public LiveSuperServiceRegisterStatus GetRegistrationStatus() => LiveSuperServiceRegisterStatus.NotRegistered;
+        /// <summary>The pay super settings page's sign-up: the file is signed up (once) and agrees to the terms as the token's user; a token not issued signs up nothing.</summary>
+        public static bool SignUp(string authToken, Guid? cdfId)
+        {
+            var user = OnlineServerFolder.UserOf(authToken);
+            var registrations = Registrations();
+            if (user != null && !registrations.Any(r => r.CdfId == cdfId))
+            {
+                registrations.Add(new Registration { CdfId = cdfId, SignedUpBy = user, IsAgreementApproved = true });
+                System.IO.File.WriteAllText(RegistrationsFile, JsonConvert.SerializeObject(registrations, Formatting.Indented));
+            }
+            return user != null;
+        }
+
+        /// <summary>The files signed up.</summary>
+        public static List<Registration> Registrations() => System.IO.File.Exists(RegistrationsFile) ? JsonConvert.DeserializeObject<List<Registration>>(System.IO.File.ReadAllText(RegistrationsFile)) : new List<Registration>();
+
+        public bool GetIsAgreementApproved() => Registrations().Any(r => r.CdfId == CdfId && r.IsAgreementApproved);
+
+        public LiveSuperServiceRegisterStatus GetRegistrationStatus() => Registrations().Any(r => r.CdfId == CdfId) ? LiveSuperServiceRegisterStatus.Registered : LiveSuperServiceRegisterStatus.NotRegistered;
 
         public VerifyBankAccountStatus VerifyBankAccount(string verificationCode)
         {
@@ -123,6 +150,8 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
         private static BatchPaymentStatus Status(int code, string description, bool isComplete) => new BatchPaymentStatus { Code = code, Description = description, IsComplete = isComplete };
 
         private static string File => Path.Combine(OnlineServerFolder.For("MSuper"), "batches.json");
+
+        private static string RegistrationsFile => Path.Combine(OnlineServerFolder.For("MSuper"), "registrations.json");
 
         private static List<Batch> Read() => System.IO.File.Exists(File) ? JsonConvert.DeserializeObject<List<Batch>>(System.IO.File.ReadAllText(File)) : new List<Batch>();
 

@@ -112,44 +112,52 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_super_batch_of_two_employees_is_sent_to_the_clearing_house_and_its_status_read_on_manage_payments_after_reopening()
+        public void A_file_signed_up_by_launch_pay_super_settings_sends_a_batch_of_two_employees_super_authorised_with_the_code_sent_and_read_on_manage_payments_after_reopening()
         {
             using (var file = new OpenCompanyFile())
             {
-                var db = PaysRecorded(file);
-                db.Single<CompanySettings>().SuperStatus = LiveSuperServiceRegisterStatus.Registered;
-                db.Save();
-                var folder = OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
+                PaysRecorded(file);
                 file.Window.Show();
                 file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
-                AnswerAccountSignIn("alex@example.com", 2);
+                var folder = OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com");
 
                 file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
                 Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "PaySuperannuation").PerformClick();
                 var view = View(file, UIViewType.PaySuperannuation);
-                var screen = (VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive.PaySuperannuationController)view.Controller;
-                screen.DataRecord.BusinessObject.AccountId = 1;
-                screen.DataRecord.DatedFrom = Payday.AddDays(-30);
-                screen.DataRecord.DatedTo = Payday;
-                screen.DateChanged = true;
-                screen.UpdatePaySuperannuationSummaries();
+                Press(view, "Launch Pay Super Settings");
+                Assert.Equal("alex@example.com", MSuperService.Registrations().Single().SignedUpBy);
+                AnswerAccountSignIn("alex@example.com", 2);
+                var account = (ComboBox)ViewFieldsTests.Field(view, null, "Account");
+                account.SelectedItem = account.Items.Cast<object>().First(i => i.ToString().EndsWith("Account 1"));
+                ((DateTimePicker)ViewFieldsTests.Field(view, null, "Dated From")).Value = Payday.AddDays(-30);
+                ((DateTimePicker)ViewFieldsTests.Field(view, null, "Dated To")).Value = Payday;
                 var grid = view.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(2, grid.Rows.Count);
                 grid.Rows.Cast<DataGridViewRow>().ToList().ForEach(r => r.Cells["Checked"].Value = true);
                 Press(view, "Record");
 
-                var batch = JsonConvert.DeserializeObject<MSuperService.Batch[]>(File.ReadAllText(Path.Combine(folder, "MSuper", "batches.json"))).Single();
-                Assert.Equal(new object[] { 2, "alex@example.com", 1 }, new object[] { batch.Lines.Count, batch.SentBy, batch.Status.Code });
-                Assert.Equal(batch.BatchPaymentId, Database(file).Table<BatchPayment>().Single().BatchPaymentId);
-                batch.Status = new VALNEVIK.Huxley.API.MSuper.BatchPaymentStatus { Code = 3, Description = "Authorised", IsComplete = true };
-                File.WriteAllText(Path.Combine(folder, "MSuper", "batches.json"), JsonConvert.SerializeObject(new[] { batch }));
+                // Yes to "authorise it now?" opens the payment; its authorisation takes the sign-in, then the code sent.
+                Func<MSuperService.Batch> batch = () => JsonConvert.DeserializeObject<MSuperService.Batch[]>(File.ReadAllText(Path.Combine(folder, "MSuper", "batches.json"))).Single();
+                Assert.Equal(new object[] { 2, "alex@example.com", 1 }, new object[] { batch().Lines.Count, batch().SentBy, batch().Status.Code });
+                OnlineSignInAndFilesTests.WhenShown(file, UIViewType.MSuperAuthorisation, dialog =>
+                {
+                    var login = (VALNEVIK.Huxley.UI.Model.Facades.Authorisation.ARLive.UIAuthorisePayment)dialog.DataRecord;
+                    login.UserName = "alex@example.com";
+                    login.Password = "secret";
+                    Press(dialog, "Sign In");
+                    login.AuthorisationCode = batch().AuthorisationCode;
+                    Press(dialog, "Authorise");
+                });
+                Press(View(file, UIViewType.PaySuperannuation), "Authorise Payment");
 
                 file.Reopen();
+                Assert.Equal(3, batch().Status.Code);
                 file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
                 Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "ManagePayments").PerformClick();
                 Press(View(file, UIViewType.ManagePayments), "Refresh Batch Status");
                 WaitFor(() => Database(file).Table<BatchPayment>().Single().Status.Code == 3);
                 Assert.Equal("Authorised", Database(file).Table<BatchPayment>().Single().Status.Description);
+                OnlineSignInAndFilesTests.SignOut();
             }
         }
 

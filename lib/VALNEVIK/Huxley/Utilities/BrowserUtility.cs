@@ -10,6 +10,11 @@ namespace VALNEVIK.Huxley.Utilities
 
         public void LaunchWebBrowser(string url)
         {
+            // The online web application's pages can't be had here: their stand-in serves those it can (stubs/Online/WebAppPages.cs).
+            if (Online.WebAppPages.Open(url))
+            {
+                return;
+            }
             _process = Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
 

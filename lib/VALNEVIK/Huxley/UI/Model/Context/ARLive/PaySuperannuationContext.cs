@@ -104,7 +104,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             }
         }
 
-        /// <summary>Has the screen put its payment in a container, stops at errors, lets listeners refuse warnings, sends a new payment as a batch when the file is registered for it, and records it.</summary>
+        /// <summary>Has the screen put its payment in a container, stops at errors, lets listeners refuse warnings, sends a new payment as a batch when the file is registered for it (asked of the super payment service while its settings say not), and records it.</summary>
         public SaveResult ProcessContainerObject()
         {
             var container = new PaySuperannuationContainer();
@@ -130,7 +130,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             var service = Payments;
             var payment = service.Record(container.PaySuperannuationEvent);
             IBatchPaymentStatusProjection sent = null;
-            if (payment.IsNew && !payment.IsReversal && Database.Single<CompanySettings>().SuperStatus == LiveSuperServiceRegisterStatus.Registered)
+            if (payment.IsNew && !payment.IsReversal && (Database.Single<CompanySettings>().SuperStatus == LiveSuperServiceRegisterStatus.Registered || CreateService<IPaySuperannuationContainerService>(false).CheckAndUpdateLiveSuperRegistrationStatus() == LiveSuperServiceRegisterStatus.Registered))
             {
                 service.Check(payment);
                 sent = SuperService(container.AuthenticationToken).SubmitBatchPayment(payment);
