@@ -583,6 +583,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.LeaveTrackingInfo, "the hourly line and the pay period, from the employee's pay" },
             { UIViewType.LibraryBrowser, "what to do with the file chosen" },
             { UIViewType.MatchTransaction, "the account and the statement line, from the unmatched statement lines" },
+            { UIViewType.MSuperAuthorisation, "the sign-in settings and the super batch to authorise, from the payment's Authorise Payment" },
             { UIViewType.NewCompanyFile, "the new file's settings, answered to the File menu" },
             { UIViewType.OutlookSyncSettings, "the card type to synchronise, from the Outlook synchronisation warning" },
             { UIViewType.OutlookSynchronisation, "the settings screen and the card type, from the Outlook synchronisation settings" },
