@@ -51,6 +51,7 @@ namespace VALNEVIK.Huxley.App.Views
                 rows.Add(row);
             }
             var grid = CreateGrid(rows);
+            TypeInPlace(grid);
             AddChoiceColumns(grid, rowType);
             AddListFigure(grid);
             return grid;

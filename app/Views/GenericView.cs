@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly IMessageBoxAlert _alert;
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
         private readonly bool _openedUnchanged;
+        private readonly IList _settingsRows;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -368,6 +369,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (SettingsLists.Contains(viewType) && list != null && !IsReadOnly)
             {
+                _settingsRows = list;
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType))
@@ -904,6 +906,19 @@ namespace VALNEVIK.Huxley.App.Views
             return grid;
         }
 
+        /// <summary>Rows of a plain list (not a binding list, such as a payment's bills) bind read-only; a row's value that can be set is typed in all the same.</summary>
+        private static void TypeInPlace(DataGridView grid)
+        {
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                var properties = ListBindingHelper.GetListItemProperties(grid.DataSource);
+                foreach (DataGridViewColumn column in grid.Columns)
+                {
+                    column.ReadOnly = properties.Find(column.DataPropertyName, false)?.IsReadOnly ?? column.ReadOnly;
+                }
+            };
+        }
+
         /// <summary>The record's lines: its Lines, or else its first list of UI model lines, or else its rows of a plain class.</summary>
         private static PropertyInfo LinesProperty(Type recordType)
         {
@@ -926,15 +941,7 @@ namespace VALNEVIK.Huxley.App.Views
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            // Lines of a plain list (not a binding list, such as a payment's bills) bind read-only; a line's value that can be set is typed in all the same.
-            grid.DataBindingComplete += (sender, e) =>
-            {
-                var properties = ListBindingHelper.GetListItemProperties(grid.DataSource);
-                foreach (DataGridViewColumn column in grid.Columns)
-                {
-                    column.ReadOnly = properties.Find(column.DataPropertyName, false)?.IsReadOnly ?? column.ReadOnly;
-                }
-            };
+            TypeInPlace(grid);
             // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
             var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
             var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })
@@ -1462,14 +1469,19 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The rows of a settings list are recorded together, and the screen closes once they are.</summary>
         private void SaveRows(IList rows)
         {
-            _grid.EndEdit();
-            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
-            if (result == null || result.SaveSuccess)
+            if (InvokeSaveRows(rows))
             {
                 ConfirmOnClose = false;
                 DialogResult = DialogResult.OK;
                 Close();
             }
+        }
+
+        private bool InvokeSaveRows(IList rows)
+        {
+            _grid.EndEdit();
+            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
+            return result == null || result.SaveSuccess;
         }
 
         /// <summary>
@@ -1617,7 +1629,8 @@ namespace VALNEVIK.Huxley.App.Views
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
+            // A settings list asks for its rows changed.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
@@ -1627,7 +1640,7 @@ namespace VALNEVIK.Huxley.App.Views
                 else if (answer == DialogResult.Yes)
                 {
                     e.Cancel = true;
-                    Perform(() => e.Cancel = !InvokeSave());
+                    Perform(() => e.Cancel = !(DataRecord != null ? InvokeSave() : InvokeSaveRows(_settingsRows)));
                 }
             }
             base.OnFormClosing(e);

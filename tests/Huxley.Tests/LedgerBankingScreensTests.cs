@@ -152,23 +152,25 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Opening_balances_of_two_accounts_typed_on_account_opening_balances_are_recorded()
+        public void Opening_balances_of_two_accounts_typed_on_account_opening_balances_are_recorded_on_closing_with_their_difference_in_historical_balancing()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.Yes);
+                file.Presenter.MessageBoxAlert = alert;
                 var view = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountOpeningBalances);
                 WaitFor(() => Rows(view).Count > 0);
                 var grid = view.Controls.OfType<DataGridView>().Single();
                 Assert.False(grid.Columns["BankingDetails"].Visible);
-                foreach (var (name, balance) in new[] { ("Cash on Hand", 300m), ("Loan", 1200m) })
+                foreach (var (name, balance) in new[] { ("Cash on Hand", "2600"), ("Loan", "1850") })
                 {
-                    grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccount)r.DataBoundItem).AccountName == name).Cells["OpeningBalance"].Value = balance;
+                    PurchasesInventoryTests.Type(grid, grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccount)r.DataBoundItem).AccountName == name).Index, "OpeningBalance", balance);
                 }
-                Press(view, "Record");
+                Press(view, "Close");
+                Assert.Equal("Save the changes to this record?", alert.Messages.Single());
 
                 file.Reopen();
-                Assert.Equal(300m, Database(file).Table<Account>().Single(a => a.Name == "Cash on Hand").OpeningBalance);
-                Assert.Equal(1200m, Database(file).Table<Account>().Single(a => a.Name == "Loan").OpeningBalance);
+                Assert.Equal(new[] { 2600m, 1850m, 750m }, new[] { "Cash on Hand", "Loan", "Historical Balancing" }.Select(n => Database(file).Table<Account>().Single(a => a.Name == n).OpeningBalance));
             }
         }
 

@@ -60,7 +60,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The text typed into the cell of the grid's row and column.</summary>
-        private static void Type(DataGridView grid, int row, string column, string text)
+        internal static void Type(DataGridView grid, int row, string column, string text)
         {
             grid.CurrentCell = grid.Rows[row].Cells[column];
             Assert.True(grid.BeginEdit(true));

@@ -91,6 +91,19 @@ namespace VALNEVIK.Huxley.Services.Entities
             return base.InsertItem(item, out results);
         }
 
+        /// <summary>The historical balancing account takes what the other accounts' opening balances are out of balance by.</summary>
+        protected override void OnSaving(Account record)
+        {
+            var historicalId = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == API.Core.DefaultAccountSettingType.HistoricalAccount)?.AccountId;
+            var historical = Records.FirstOrDefault(r => r.Id == historicalId && r.Id != record.Id);
+            if (historical != null)
+            {
+                var difference = Records.Where(r => r != historical && !r.IsHeader).Sum(r => JournalRules.IsDebitAccount(r.AccountType) ? r.OpeningBalance : -r.OpeningBalance);
+                historical.CurrentBalance += difference - historical.OpeningBalance;
+                historical.OpeningBalance = difference;
+            }
+        }
+
         /// <summary>The balance is kept by postings; a changed opening balance moves it by the difference.</summary>
         public override IAccount UpdateItem(IAccount item, out IEnumerable<IValidationResult> results)
         {
