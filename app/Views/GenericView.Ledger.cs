@@ -22,6 +22,21 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.EasySetupAssistants.ESAAccountsController), ("OpeningList", "OpeningBalanceDiff") },
         };
 
+        /// <summary>List screens of the rows of one record chosen on them: a job's budgets and its opening balances.</summary>
+        private static readonly UIViewType[] ListsOfChosenRecord = { UIViewType.JobBudgets, UIViewType.JobBalances };
+
+        /// <summary>The record whose rows the list shows (the controller's own facade, such as its current job), chosen from its lookup's rows; the list shows that record's rows.</summary>
+        private void AddRecordChoice(FlowLayoutPanel panel)
+        {
+            foreach (var property in ListsOfChosenRecord.Contains(ViewType) ? ControllerProperties().Where(p => typeof(IUIObject).IsAssignableFrom(p.PropertyType) && LookupFor(p.PropertyType) != null) : Enumerable.Empty<PropertyInfo>())
+            {
+                var choice = CreateChoice(Controller, property, LookupFor(property.PropertyType));
+                ((ComboBox)choice).SelectedIndexChanged += (sender, e) => Perform(ShowList);
+                panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(choice);
+            }
+        }
+
         /// <summary>The figure over a shown list, worked out anew as its rows change.</summary>
         private void AddListFigure(DataGridView grid)
         {

@@ -137,10 +137,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
-        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' opening balances, the setup assistant's accounts and the identifiers.</summary>
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' and a job's opening balances, a job's budgets, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
         {
-            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.JobBalances, UIViewType.JobBudgets, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
         };
 
         /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
@@ -1308,6 +1308,7 @@ namespace VALNEVIK.Huxley.App.Views
                 records.SelectedIndexChanged += (sender, e) => Perform(() => { record.SetValue(Controller, ((Choice)records.SelectedItem).Row); changed(); });
                 panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(record.Name), AutoSize = true, Anchor = AnchorStyles.Left }, kinds, records });
             }
+            AddRecordChoice(panel);
             foreach (var filter in filters)
             {
                 var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType).Cast<object>().Distinct().ToArray() };

@@ -175,6 +175,29 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_job_chosen_on_job_budgets_and_job_balances_keeps_the_budget_and_opening_balance_typed_for_it()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IJobService>().InsertItem(new Job { Identifier = "J100", Name = "Harbour fit-out" });
+                foreach (var (screen, column, amount) in new[] { (UIViewType.JobBudgets, "Budget", "2000"), (UIViewType.JobBalances, "OpeningBalance", "1500") })
+                {
+                    var view = ScreenReachTests.FromScreensMenu(file, screen);
+                    var job = (ComboBox)ViewFieldsTests.Field(view, null, "Current Job");
+                    job.SelectedIndex = job.Items.Cast<object>().ToList().FindIndex(j => j.ToString().Contains("Harbour fit-out"));
+                    WaitFor(() => Rows(view).Count > 0);
+                    var grid = view.Controls.OfType<DataGridView>().Single();
+                    PurchasesInventoryTests.Type(grid, grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["AccountName"].Value == "Service Income").Index, column, amount);
+                    Press(view, "Record");
+                }
+
+                file.Reopen();
+                Assert.Equal(2000m, Database(file).Table<JobBudget>().Single(b => b.Budget != 0 && b.AccountName == "Service Income").Budget);
+                Assert.Equal(1500m, Database(file).Table<JobBalance>().Single(b => b.AccountName == "Service Income").OpeningBalance);
+            }
+        }
+
+        [Fact]
         public void Prepare_electronic_payments_refuses_a_record_with_nothing_ticked_and_asks_before_paying_from_an_account_without_bank_files()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
