@@ -267,6 +267,11 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
+            if (controller is UI.Controllers.AccountRegisters.AccountRegistersController accountRegisters && entityInfo.Id != null)
+            {
+                // The registers are of the account the screen opens on, shown as its Account.
+                accountRegisters.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)accountRegisters.Context).GetContainerObject((int)entityInfo.Id).Account);
+            }
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
@@ -584,7 +589,6 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.AccountRegisters.AccountRegistersController registers && entityInfo.Id != null)
             {
                 // The account chosen shows its registers: each period of the last and of this financial year.
-                registers.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)registers.Context).GetContainerObject((int)entityInfo.Id).Account);
                 Controls.Remove(_propertyGrid);
                 _grid = CreateGrid(registers.AccountRegistersFlat.ToList());
             }
@@ -896,7 +900,7 @@ namespace VALNEVIK.Huxley.App.Views
                 foreach (DataGridViewColumn column in grid.Columns)
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property);
+                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property) && !ShowsTypeName(property.PropertyType);
                     // A row's tick that can be set (the employees linked, the exemptions) is ticked in the grid.
                     column.ReadOnly = property?.PropertyType == typeof(bool) && property.GetSetMethod() != null ? grid.ReadOnly : column.ReadOnly;
                 }
@@ -1139,6 +1143,12 @@ namespace VALNEVIK.Huxley.App.Views
         private static bool IsHeldFacade(PropertyInfo property)
         {
             return property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
+        }
+
+        /// <summary>An object other than a facade that shows as no more than its type's name (a register row the row's own columns show the figures of).</summary>
+        private static bool ShowsTypeName(Type type)
+        {
+            return type.IsClass && type != typeof(string) && !typeof(IUIObject).IsAssignableFrom(type) && type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object);
         }
 
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>

@@ -116,11 +116,18 @@ namespace Huxley.Tests
                 PayRent(file, bank, 20m);
 
                 file.Reopen();
-                file.Open<AccountController>(UIViewType.Account, new EntityInfo(null, bank, EditMode.Edit));
+                var accounts = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountList);
+                WaitFor(() => Rows(accounts).Count > 0);
+                Choose(accounts, Rows(accounts).Cast<UIAccountSummary>().ToList().FindIndex(a => a.AccountName == "Cheque Account"));
+                Press(accounts, "Open");
                 Press(View(file, UIViewType.Account), "History");
-                var months = Rows(View(file, UIViewType.AccountRegisters)).Cast<UIAccountRegisterFlat>().ToList();
+                var history = View(file, UIViewType.AccountRegisters);
+                var grid = history.Controls.OfType<DataGridView>().Single();
+                Assert.Equal(new[] { "Period", "LastYearActivity", "LastYearBalance", "ThisYearActivity", "ThisYearBalance" }, grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.DataPropertyName));
+                Assert.EndsWith("Cheque Account", ViewFieldsTests.Field(history, null, "Account").Text);
+                var months = Rows(history).Cast<UIAccountRegisterFlat>().ToList();
                 Assert.Equal(13, months.Count);
-                Assert.Equal(-75m, months.Single(m => !m.ThisYear.IsPeriod13 && m.ThisYear.Month == DateTime.Today.Month).ThisYearActivity);
+                Assert.Equal(-75m, grid.Rows[months.FindIndex(m => !m.ThisYear.IsPeriod13 && m.ThisYear.Month == DateTime.Today.Month)].Cells["ThisYearActivity"].Value);
             }
         }
 
