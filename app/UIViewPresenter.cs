@@ -519,7 +519,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Screens of the company's one record (its details, preferences, payroll settings and the setup assistant's pages, wizards over them; the steps of its one pay run) that open on it when nothing is chosen.</summary>
         private static readonly UIViewType[] CompanyRecordScreens =
         {
-            UIViewType.BusinessCalendar, UIViewType.ChangeSerialNumber, UIViewType.CompanyInfo, UIViewType.ESABaseCreditTerm, UIViewType.ESACustomise, UIViewType.ESAPayrolls, UIViewType.ESAPreferences, UIViewType.ESAPurchase,
+            UIViewType.BASInformation, UIViewType.BusinessCalendar, UIViewType.ChangeSerialNumber, UIViewType.CompanyInfo, UIViewType.ESABaseCreditTerm, UIViewType.ESACustomise, UIViewType.ESAPayrolls, UIViewType.ESAPreferences, UIViewType.ESAPurchase,
             UIViewType.ExportForms, UIViewType.GeneralPreferences, UIViewType.ImportForms, UIViewType.Preferences, UIViewType.PreferencesEmail, UIViewType.SalesNumbering, UIViewType.SendToAccountant,
             UIViewType.GeneralPayrollInfo, UIViewType.NewGeneralPayrollInfo, UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments,
         };
@@ -538,6 +538,7 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
+            { UIViewType.BASLinkFormSelection, "the activity statement forms to choose from, from BAS Link" },
             { UIViewType.BankingAndDepositAdjustment, "the calling screen and its reconciliation header or deposit, from either" },
             { UIViewType.BuildItemRecap, "the transaction to recap, from its screen" },
             { UIViewType.CardBuyingDetails, "the supplier's card, from the card" },

@@ -37,6 +37,36 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
+        /// <summary>
+        /// BAS Link prepares the activity statement of the GST settings recorded, on the form chosen where they leave a choice
+        /// (BAS Link Form Selection: what the forms are for, and a button for each form, which answers it).
+        /// </summary>
+        private void AddGstReturnButtons(FlowLayoutPanel buttons)
+        {
+            if (Controller is UI.Controllers.Accounts.BASLinkController link)
+            {
+                AddButton(buttons, "Process BAS Link", () => Perform(() =>
+                {
+                    var options = link.GetOptions();
+                    var forms = link.GetFormSelectionChoices(options);
+                    var form = forms.Length == 0 ? 0 : Controller.Context.Presenter.ShowUIViewDialog(UIViewType.BASLinkFormSelection, new EntityInfo(null, null, EditMode.None, forms)) as int?;
+                    if (form != null)
+                    {
+                        link.ProcessBASLink(options, form.Value);
+                    }
+                }));
+            }
+            if (Controller is UI.Controllers.Accounts.BASLinkFormSelectionController selection && Controller.EntInfo?.Parameters?.FirstOrDefault() is int[] choices)
+            {
+                Controls.Remove(_propertyGrid);
+                Controls.Add(new Label { Text = selection.GetChoicesExplanation(choices), Dock = DockStyle.Top, AutoSize = true });
+                foreach (var choice in selection.GetChoicesDescription(choices))
+                {
+                    AddButton(buttons, choice.Value, () => { Answer(choice.Key); Close(); });
+                }
+            }
+        }
+
         /// <summary>The figure over a shown list, worked out anew as its rows change.</summary>
         private void AddListFigure(DataGridView grid)
         {

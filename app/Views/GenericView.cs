@@ -621,6 +621,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddPayrollButtons(buttons);
             AddOnlineButtons(buttons);
+            AddGstReturnButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
             Controls.Add(buttons);

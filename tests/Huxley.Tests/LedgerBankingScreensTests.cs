@@ -198,6 +198,24 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Gst_settings_chosen_on_bas_information_are_recorded()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var view = ScreenReachTests.FromScreensMenu(file, UIViewType.BASInformation);
+                var frequency = (ComboBox)ViewFieldsTests.Field(view, null, "GSTReporting Freq");
+                frequency.SelectedIndex = frequency.Items.IndexOf(VALNEVIK.Huxley.API.Enums.BASGSTReportinFreq.Quarterly);
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(frequency, new object[] { EventArgs.Empty });
+                ((CheckBox)ViewFieldsTests.Field(view, null, "Has FBTObligations")).Checked = true;
+                Press(view, "Record");
+
+                file.Reopen();
+                var options = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IBASLinkOptionsService>().GetBASLinkOptions();
+                Assert.Equal((VALNEVIK.Huxley.API.Enums.BASGSTReportinFreq.Quarterly, true), (options.GSTReportingFreq, options.HasFBTObligations));
+            }
+        }
+
+        [Fact]
         public void Prepare_electronic_payments_refuses_a_record_with_nothing_ticked_and_asks_before_paying_from_an_account_without_bank_files()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
