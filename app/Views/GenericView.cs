@@ -266,12 +266,12 @@ namespace VALNEVIK.Huxley.App.Views
                     ((ItemContext)controller.Context).GetContainerObject((int)entityInfo.Id);
                 }
             }
-            // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             if (controller is UI.Controllers.AccountRegisters.AccountRegistersController accountRegisters && entityInfo.Id != null)
             {
                 // The registers are of the account the screen opens on, shown as its Account.
                 accountRegisters.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)accountRegisters.Context).GetContainerObject((int)entityInfo.Id).Account);
             }
+            // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
