@@ -22,14 +22,23 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.EasySetupAssistants.ESAAccountsController), ("OpeningList", "OpeningBalanceDiff") },
         };
 
-        /// <summary>List screens of the rows of one record chosen on them: a job's budgets and its opening balances.</summary>
+        /// <summary>List screens of the rows of one record chosen on them: a job's budgets (opened on the job screen's job) and its opening balances.</summary>
         private static readonly UIViewType[] ListsOfChosenRecord = { UIViewType.JobBudgets, UIViewType.JobBalances };
 
-        /// <summary>The record whose rows the list shows (the controller's own facade, such as its current job), chosen from its lookup's rows; the list shows that record's rows.</summary>
+        /// <summary>
+        /// The record whose rows the list shows (the controller's own facade, such as its current job), chosen from its lookup's rows; the list shows that record's rows,
+        /// first those of the record the screen was opened with (the controller's Get…Parameter).
+        /// </summary>
         private void AddRecordChoice(FlowLayoutPanel panel)
         {
             foreach (var property in ListsOfChosenRecord.Contains(ViewType) ? ControllerProperties().Where(p => typeof(IUIObject).IsAssignableFrom(p.PropertyType) && LookupFor(p.PropertyType) != null) : Enumerable.Empty<PropertyInfo>())
             {
+                var handed = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name.StartsWith("Get") && m.Name.EndsWith("Parameter") && m.ReturnType == property.PropertyType && m.GetParameters().Length == 0)?.Invoke(Controller, null);
+                if (handed != null)
+                {
+                    property.SetValue(Controller, handed);
+                    ShowList();
+                }
                 var choice = CreateChoice(Controller, property, LookupFor(property.PropertyType));
                 ((ComboBox)choice).SelectedIndexChanged += (sender, e) => Perform(ShowList);
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
@@ -38,11 +47,15 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// BAS Link prepares the activity statement of the GST settings recorded, on the form chosen where they leave a choice
+        /// A job recorded opens its budgets (Budgets). BAS Link prepares the activity statement of the GST settings recorded, on the form chosen where they leave a choice
         /// (BAS Link Form Selection: what the forms are for, and a button for each form, which answers it).
         /// </summary>
-        private void AddGstReturnButtons(FlowLayoutPanel buttons)
+        private void AddLedgerButtons(FlowLayoutPanel buttons)
         {
+            if (Controller is UI.Controllers.Jobs.JobController && Controller.EntInfo?.Mode == EditMode.Edit && Controller.EntInfo.Id != null)
+            {
+                AddButton(buttons, "Budgets", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.JobBudgets, new EntityInfo(null, null, EditMode.None, Controller.EntInfo.Id))));
+            }
             if (Controller is UI.Controllers.Accounts.BASLinkController link)
             {
                 AddButton(buttons, "Process BAS Link", () => Perform(() =>

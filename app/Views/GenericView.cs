@@ -621,7 +621,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddPayrollButtons(buttons);
             AddOnlineButtons(buttons);
-            AddGstReturnButtons(buttons);
+            AddLedgerButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
             Controls.Add(buttons);

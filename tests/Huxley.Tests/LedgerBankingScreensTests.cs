@@ -175,16 +175,22 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_job_chosen_on_job_budgets_and_job_balances_keeps_the_budget_and_opening_balance_typed_for_it()
+        public void A_job_s_budget_from_its_job_screen_and_its_opening_balance_for_the_job_chosen_are_kept()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IJobService>().InsertItem(new Job { Identifier = "J100", Name = "Harbour fit-out" });
-                foreach (var (screen, column, amount) in new[] { (UIViewType.JobBudgets, "Budget", "2000"), (UIViewType.JobBalances, "OpeningBalance", "1500") })
+                var jobs = ScreenReachTests.FromScreensMenu(file, UIViewType.JobList);
+                WaitFor(() => Rows(jobs).Count > 0);
+                Press(jobs, "Open");
+                Press(View(file, UIViewType.Job), "Budgets");
+                var budgets = View(file, UIViewType.JobBudgets);
+                Assert.Contains("Harbour fit-out", ViewFieldsTests.Field(budgets, null, "Current Job").Text);
+                var balances = ScreenReachTests.FromScreensMenu(file, UIViewType.JobBalances);
+                var job = (ComboBox)ViewFieldsTests.Field(balances, null, "Current Job");
+                job.SelectedIndex = job.Items.Cast<object>().ToList().FindIndex(j => j.ToString().Contains("Harbour fit-out"));
+                foreach (var (view, column, amount) in new[] { (budgets, "Budget", "2000"), (balances, "OpeningBalance", "1500") })
                 {
-                    var view = ScreenReachTests.FromScreensMenu(file, screen);
-                    var job = (ComboBox)ViewFieldsTests.Field(view, null, "Current Job");
-                    job.SelectedIndex = job.Items.Cast<object>().ToList().FindIndex(j => j.ToString().Contains("Harbour fit-out"));
                     WaitFor(() => Rows(view).Count > 0);
                     var grid = view.Controls.OfType<DataGridView>().Single();
                     PurchasesInventoryTests.Type(grid, grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["AccountName"].Value == "Service Income").Index, column, amount);
