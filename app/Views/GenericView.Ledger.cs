@@ -22,6 +22,64 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.EasySetupAssistants.ESAAccountsController), ("OpeningList", "OpeningBalanceDiff") },
         };
 
+        /// <summary>List screens of the rows of one record chosen on them: a job's budgets (opened on the job screen's job) and its opening balances.</summary>
+        private static readonly UIViewType[] ListsOfChosenRecord = { UIViewType.JobBudgets, UIViewType.JobBalances };
+
+        /// <summary>
+        /// The record whose rows the list shows (the controller's own facade, such as its current job), chosen from its lookup's rows; the list shows that record's rows,
+        /// first those of the record the screen was opened with (the controller's Get…Parameter).
+        /// </summary>
+        private void AddRecordChoice(FlowLayoutPanel panel)
+        {
+            foreach (var property in ListsOfChosenRecord.Contains(ViewType) ? ControllerProperties().Where(p => typeof(IUIObject).IsAssignableFrom(p.PropertyType) && LookupFor(p.PropertyType) != null) : Enumerable.Empty<PropertyInfo>())
+            {
+                var handed = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name.StartsWith("Get") && m.Name.EndsWith("Parameter") && m.ReturnType == property.PropertyType && m.GetParameters().Length == 0)?.Invoke(Controller, null);
+                if (handed != null)
+                {
+                    property.SetValue(Controller, handed);
+                    ShowList();
+                }
+                var choice = CreateChoice(Controller, property, LookupFor(property.PropertyType));
+                ((ComboBox)choice).SelectedIndexChanged += (sender, e) => Perform(ShowList);
+                panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
+                panel.Controls.Add(choice);
+            }
+        }
+
+        /// <summary>
+        /// A job recorded opens its budgets (Budgets). BAS Link prepares the activity statement of the GST settings recorded, on the form chosen where they leave a choice
+        /// (BAS Link Form Selection: what the forms are for, and a button for each form, which answers it).
+        /// </summary>
+        private void AddLedgerButtons(FlowLayoutPanel buttons)
+        {
+            if (Controller is UI.Controllers.Jobs.JobController && Controller.EntInfo?.Mode == EditMode.Edit && Controller.EntInfo.Id != null)
+            {
+                AddButton(buttons, "Budgets", () => Perform(() => Controller.Context.Presenter.ShowUIView(UIViewType.JobBudgets, new EntityInfo(null, null, EditMode.None, Controller.EntInfo.Id))));
+            }
+            if (Controller is UI.Controllers.Accounts.BASLinkController link)
+            {
+                AddButton(buttons, "Process BAS Link", () => Perform(() =>
+                {
+                    var options = link.GetOptions();
+                    var forms = link.GetFormSelectionChoices(options);
+                    var form = forms.Length == 0 ? 0 : Controller.Context.Presenter.ShowUIViewDialog(UIViewType.BASLinkFormSelection, new EntityInfo(null, null, EditMode.None, forms)) as int?;
+                    if (form != null)
+                    {
+                        link.ProcessBASLink(options, form.Value);
+                    }
+                }));
+            }
+            if (Controller is UI.Controllers.Accounts.BASLinkFormSelectionController selection && Controller.EntInfo?.Parameters?.FirstOrDefault() is int[] choices)
+            {
+                Controls.Remove(_propertyGrid);
+                Controls.Add(new Label { Text = selection.GetChoicesExplanation(choices), Dock = DockStyle.Top, AutoSize = true });
+                foreach (var choice in selection.GetChoicesDescription(choices))
+                {
+                    AddButton(buttons, choice.Value, () => { Answer(choice.Key); Close(); });
+                }
+            }
+        }
+
         /// <summary>The figure over a shown list, worked out anew as its rows change.</summary>
         private void AddListFigure(DataGridView grid)
         {
@@ -51,6 +109,7 @@ namespace VALNEVIK.Huxley.App.Views
                 rows.Add(row);
             }
             var grid = CreateGrid(rows);
+            TypeInPlace(grid);
             AddChoiceColumns(grid, rowType);
             AddListFigure(grid);
             return grid;

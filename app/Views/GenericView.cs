@@ -32,6 +32,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly IMessageBoxAlert _alert;
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
         private readonly bool _openedUnchanged;
+        private readonly IList _settingsRows;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -136,10 +137,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
         private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
-        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' opening balances, the setup assistant's accounts and the identifiers.</summary>
+        /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' and a job's opening balances, a job's budgets, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
         {
-            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
+            UIViewType.AccountOpeningBalances, UIViewType.BankingLinkedAccounts, UIViewType.ESAAccounts, UIViewType.ESALinkedAccounts, UIViewType.Identifier, UIViewType.JobBalances, UIViewType.JobBudgets, UIViewType.PayrollLinkedAccounts, UIViewType.PurchasesLinkedAccounts, UIViewType.SalesLinkedAccounts,
         };
 
         /// <summary>The record screen that each list's rows open on (Open, and New for a new record), with the parameters a row gives it.</summary>
@@ -266,6 +267,11 @@ namespace VALNEVIK.Huxley.App.Views
                     ((ItemContext)controller.Context).GetContainerObject((int)entityInfo.Id);
                 }
             }
+            if (controller is UI.Controllers.AccountRegisters.AccountRegistersController accountRegisters && entityInfo.Id != null)
+            {
+                // The registers are of the account the screen opens on, shown as its Account.
+                accountRegisters.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)accountRegisters.Context).GetContainerObject((int)entityInfo.Id).Account);
+            }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             OpenOnCard(viewType, controller, entityInfo);
@@ -371,6 +377,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (SettingsLists.Contains(viewType) && list != null && !IsReadOnly)
             {
+                _settingsRows = list;
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type))
@@ -589,7 +596,6 @@ namespace VALNEVIK.Huxley.App.Views
             if (controller is UI.Controllers.AccountRegisters.AccountRegistersController registers && entityInfo.Id != null)
             {
                 // The account chosen shows its registers: each period of the last and of this financial year.
-                registers.Account = new UI.Model.Facades.Accounts.UIAccount(((AccountContext)registers.Context).GetContainerObject((int)entityInfo.Id).Account);
                 Controls.Remove(_propertyGrid);
                 _grid = CreateGrid(registers.AccountRegistersFlat.ToList());
             }
@@ -631,6 +637,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddPayrollButtons(buttons);
             AddOnlineButtons(buttons);
+            AddLedgerButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
             JoinAccountType();
@@ -911,7 +918,7 @@ namespace VALNEVIK.Huxley.App.Views
                 foreach (DataGridViewColumn column in grid.Columns)
                 {
                     var property = itemType.GetProperties().FirstOrDefault(p => p.Name == column.DataPropertyName);
-                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property);
+                    column.Visible = property == null || IsModelProperty(property) && !IsNestedModel(property.PropertyType) && !IsHeldFacade(property) && !ShowsTypeName(property.PropertyType);
                     // A row's tick that can be set (the employees linked, the exemptions) is ticked in the grid.
                     column.ReadOnly = property?.PropertyType == typeof(bool) && property.GetSetMethod() != null ? grid.ReadOnly : column.ReadOnly;
                 }
@@ -921,6 +928,19 @@ namespace VALNEVIK.Huxley.App.Views
             grid.CellFormatting += (sender, e) => { if (e.Value is Enum kind) e.Value = KindName(kind); };
             Controls.Add(grid);
             return grid;
+        }
+
+        /// <summary>Rows of a plain list (not a binding list, such as a payment's bills) bind read-only; a row's value that can be set is typed in all the same.</summary>
+        private static void TypeInPlace(DataGridView grid)
+        {
+            grid.DataBindingComplete += (sender, e) =>
+            {
+                var properties = ListBindingHelper.GetListItemProperties(grid.DataSource);
+                foreach (DataGridViewColumn column in grid.Columns)
+                {
+                    column.ReadOnly = properties.Find(column.DataPropertyName, false)?.IsReadOnly ?? column.ReadOnly;
+                }
+            };
         }
 
         /// <summary>The record's lines: its Lines, or else its first list of UI model lines, or else its rows of a plain class.</summary>
@@ -945,15 +965,7 @@ namespace VALNEVIK.Huxley.App.Views
             grid.Dock = DockStyle.Bottom;
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            // Lines of a plain list (not a binding list, such as a payment's bills) bind read-only; a line's value that can be set is typed in all the same.
-            grid.DataBindingComplete += (sender, e) =>
-            {
-                var properties = ListBindingHelper.GetListItemProperties(grid.DataSource);
-                foreach (DataGridViewColumn column in grid.Columns)
-                {
-                    column.ReadOnly = properties.Find(column.DataPropertyName, false)?.IsReadOnly ?? column.ReadOnly;
-                }
-            };
+            TypeInPlace(grid);
             // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
             var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
             var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })
@@ -1158,6 +1170,12 @@ namespace VALNEVIK.Huxley.App.Views
             return property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
         }
 
+        /// <summary>An object other than a facade that shows as no more than its type's name (a register row the row's own columns show the figures of).</summary>
+        private static bool ShowsTypeName(Type type)
+        {
+            return type.IsClass && type != typeof(string) && !typeof(IUIObject).IsAssignableFrom(type) && type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object);
+        }
+
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
         private static bool HasEditableFields(object value)
         {
@@ -1331,6 +1349,7 @@ namespace VALNEVIK.Huxley.App.Views
                 records.SelectedIndexChanged += (sender, e) => Perform(() => { record.SetValue(Controller, ((Choice)records.SelectedItem).Row); changed(); });
                 panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(record.Name), AutoSize = true, Anchor = AnchorStyles.Left }, kinds, records });
             }
+            AddRecordChoice(panel);
             foreach (var filter in filters)
             {
                 var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType).Cast<object>().Distinct().ToArray() };
@@ -1497,14 +1516,19 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The rows of a settings list are recorded together, and the screen closes once they are.</summary>
         private void SaveRows(IList rows)
         {
-            _grid.EndEdit();
-            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
-            if (result == null || result.SaveSuccess)
+            if (InvokeSaveRows(rows))
             {
                 ConfirmOnClose = false;
                 DialogResult = DialogResult.OK;
                 Close();
             }
+        }
+
+        private bool InvokeSaveRows(IList rows)
+        {
+            _grid.EndEdit();
+            var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
+            return result == null || result.SaveSuccess;
         }
 
         /// <summary>
@@ -1660,7 +1684,8 @@ namespace VALNEVIK.Huxley.App.Views
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && DataRecord != null && DataRecord.IsDirty && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
+            // A settings list asks for its rows changed.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
@@ -1670,7 +1695,7 @@ namespace VALNEVIK.Huxley.App.Views
                 else if (answer == DialogResult.Yes)
                 {
                     e.Cancel = true;
-                    Perform(() => e.Cancel = !InvokeSave());
+                    Perform(() => e.Cancel = !(DataRecord != null ? InvokeSave() : InvokeSaveRows(_settingsRows)));
                 }
             }
             base.OnFormClosing(e);

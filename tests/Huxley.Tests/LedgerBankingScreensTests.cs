@@ -152,23 +152,72 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Opening_balances_of_two_accounts_typed_on_account_opening_balances_are_recorded()
+        public void Opening_balances_of_two_accounts_typed_on_account_opening_balances_are_recorded_on_closing_with_their_difference_in_historical_balancing()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.Yes);
+                file.Presenter.MessageBoxAlert = alert;
                 var view = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountOpeningBalances);
                 WaitFor(() => Rows(view).Count > 0);
                 var grid = view.Controls.OfType<DataGridView>().Single();
                 Assert.False(grid.Columns["BankingDetails"].Visible);
-                foreach (var (name, balance) in new[] { ("Cash on Hand", 300m), ("Loan", 1200m) })
+                foreach (var (name, balance) in new[] { ("Cash on Hand", "2600"), ("Loan", "1850") })
                 {
-                    grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccount)r.DataBoundItem).AccountName == name).Cells["OpeningBalance"].Value = balance;
+                    PurchasesInventoryTests.Type(grid, grid.Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Accounts.UIAccount)r.DataBoundItem).AccountName == name).Index, "OpeningBalance", balance);
                 }
+                Press(view, "Close");
+                Assert.Equal("Save the changes to this record?", alert.Messages.Single());
+
+                file.Reopen();
+                Assert.Equal(new[] { 2600m, 1850m, 750m }, new[] { "Cash on Hand", "Loan", "Historical Balancing" }.Select(n => Database(file).Table<Account>().Single(a => a.Name == n).OpeningBalance));
+            }
+        }
+
+        [Fact]
+        public void A_job_s_budget_from_its_job_screen_and_its_opening_balance_for_the_job_chosen_are_kept()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IJobService>().InsertItem(new Job { Identifier = "J100", Name = "Harbour fit-out" });
+                var jobs = ScreenReachTests.FromScreensMenu(file, UIViewType.JobList);
+                WaitFor(() => Rows(jobs).Count > 0);
+                Press(jobs, "Open");
+                Press(View(file, UIViewType.Job), "Budgets");
+                var budgets = View(file, UIViewType.JobBudgets);
+                Assert.Contains("Harbour fit-out", ViewFieldsTests.Field(budgets, null, "Current Job").Text);
+                var balances = ScreenReachTests.FromScreensMenu(file, UIViewType.JobBalances);
+                var job = (ComboBox)ViewFieldsTests.Field(balances, null, "Current Job");
+                job.SelectedIndex = job.Items.Cast<object>().ToList().FindIndex(j => j.ToString().Contains("Harbour fit-out"));
+                foreach (var (view, column, amount) in new[] { (budgets, "Budget", "2000"), (balances, "OpeningBalance", "1500") })
+                {
+                    WaitFor(() => Rows(view).Count > 0);
+                    var grid = view.Controls.OfType<DataGridView>().Single();
+                    PurchasesInventoryTests.Type(grid, grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["AccountName"].Value == "Service Income").Index, column, amount);
+                    Press(view, "Record");
+                }
+
+                file.Reopen();
+                Assert.Equal(2000m, Database(file).Table<JobBudget>().Single(b => b.Budget != 0 && b.AccountName == "Service Income").Budget);
+                Assert.Equal(1500m, Database(file).Table<JobBalance>().Single(b => b.AccountName == "Service Income").OpeningBalance);
+            }
+        }
+
+        [Fact]
+        public void Gst_settings_chosen_on_bas_information_are_recorded()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var view = ScreenReachTests.FromScreensMenu(file, UIViewType.BASInformation);
+                var frequency = (ComboBox)ViewFieldsTests.Field(view, null, "GSTReporting Freq");
+                frequency.SelectedIndex = frequency.Items.IndexOf(VALNEVIK.Huxley.API.Enums.BASGSTReportinFreq.Quarterly);
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(frequency, new object[] { EventArgs.Empty });
+                ((CheckBox)ViewFieldsTests.Field(view, null, "Has FBTObligations")).Checked = true;
                 Press(view, "Record");
 
                 file.Reopen();
-                Assert.Equal(300m, Database(file).Table<Account>().Single(a => a.Name == "Cash on Hand").OpeningBalance);
-                Assert.Equal(1200m, Database(file).Table<Account>().Single(a => a.Name == "Loan").OpeningBalance);
+                var options = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IBASLinkOptionsService>().GetBASLinkOptions();
+                Assert.Equal((VALNEVIK.Huxley.API.Enums.BASGSTReportinFreq.Quarterly, true), (options.GSTReportingFreq, options.HasFBTObligations));
             }
         }
 
