@@ -69,10 +69,12 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Items_of_two_kinds_received_without_an_order_are_in_stock_at_their_value_after_reopening()
+        public void Items_of_two_kinds_received_without_an_order_once_refused_for_want_of_a_supplier_are_in_stock_at_their_value_after_reopening()
         {
             using (var file = WithItems())
             {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
                 Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
                 Database(file).Save();
                 FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseBill);
@@ -82,8 +84,6 @@ namespace Huxley.Tests
                 kind.SelectedIndex = kind.Items.Cast<object>().ToList().FindIndex(k => k.ToString() == EnterPurchasesFormType.ReceiveItem.ToString());
                 var receive = View(file, UIViewType.PurchaseReceiveItemsView);
                 WaitFor(() => receive.DataRecord != null);
-                var card = (ComboBox)ViewFieldsTests.Field(receive, null, "Card");
-                card.SelectedIndex = card.Items.Cast<object>().ToList().FindIndex(c => c.ToString() == "S1  Dockside Supplies");
                 var grid = Grid(receive);
                 foreach (var (row, item, units, price) in new[] { (0, "Widget", "5", "2"), (1, "Gadget", "3", "4") })
                 {
@@ -93,6 +93,10 @@ namespace Huxley.Tests
                     Type(grid, row, "UnitAmount", price);
                     Type(grid, row, "ReceiveUnitCount", units);
                 }
+                Press(receive, "Record");
+                Assert.Contains("Choose a supplier.", alert.Messages.Last());
+                var card = (ComboBox)ViewFieldsTests.Field(receive, null, "Card");
+                card.SelectedIndex = card.Items.Cast<object>().ToList().FindIndex(c => c.ToString() == "S1  Dockside Supplies");
                 Press(receive, "Record");
 
                 file.Reopen();

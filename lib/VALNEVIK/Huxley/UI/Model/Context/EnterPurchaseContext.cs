@@ -485,14 +485,20 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// </summary>
         private PurchaseOrder OwnOrder(ReceiveItemsContainer container)
         {
-            var order = (PurchaseOrder)container.PurchaseOrder;
+            var order = Own((PurchaseOrder)container.PurchaseOrder);
+            Orders.InsertItem(order);
+            return Database.Table<PurchaseOrder>().First(o => o.Id == order.Id);
+        }
+
+        /// <summary>The order of a receipt of no order: each item line ordered the units received on it, none received yet.</summary>
+        private static PurchaseOrder Own(PurchaseOrder order)
+        {
             foreach (var line in order.Lines.Where(l => l.ItemId.HasValue))
             {
                 line.Quantity = line.Received;
                 line.Received = 0;
             }
-            Orders.InsertItem(order);
-            return Database.Table<PurchaseOrder>().First(o => o.Id == order.Id);
+            return order;
         }
 
         /// <summary>Units received now against what is still to come on each line of the order, by the line's id.</summary>
@@ -517,6 +523,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 if (OrderIdOf(container) != 0)
                 {
                     yield return new ValidationResult(Severity.Error, "PurchaseOrder", "The order the items are received on is not in the file.");
+                    yield break;
+                }
+                // The order of its own is checked as it will be recorded, so a refused receipt leaves the screen as it was.
+                var own = Own(Database.Copy((PurchaseOrder)container.PurchaseOrder));
+                PurchaseRules.Prepare(Database, own, Database.Table<PurchaseOrder>());
+                foreach (var result in ((IValidator)Orders).Validate(own, Enumerable.Empty<string>()).Where(r => r.Severity == Severity.Error))
+                {
+                    yield return result;
                 }
                 yield break;
             }
