@@ -53,6 +53,19 @@ namespace Huxley.Tests
             return View(file, viewType);
         }
 
+        /// <summary>Command Centre > Purchases > Enter Purchases, its Kind set to receive items.</summary>
+        private static GenericView ReceiveItems(OpenCompanyFile file)
+        {
+            FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseBill);
+            var bill = View(file, UIViewType.PurchaseBillView);
+            WaitFor(() => bill.DataRecord != null);
+            var kind = (ComboBox)ViewFieldsTests.Field(bill, null, "Kind");
+            kind.SelectedIndex = kind.Items.Cast<object>().ToList().FindIndex(k => k.ToString() == EnterPurchasesFormType.ReceiveItem.ToString());
+            var receive = View(file, UIViewType.PurchaseReceiveItemsView);
+            WaitFor(() => receive.DataRecord != null);
+            return receive;
+        }
+
         /// <summary>The cell of a drop-down column is set to the choice that ends with the text, as the user picks it.</summary>
         private static void Choose(DataGridViewCell cell, string text)
         {
@@ -77,13 +90,7 @@ namespace Huxley.Tests
                 file.Presenter.MessageBoxAlert = alert;
                 Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
                 Database(file).Save();
-                FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseBill);
-                var bill = View(file, UIViewType.PurchaseBillView);
-                WaitFor(() => bill.DataRecord != null);
-                var kind = (ComboBox)ViewFieldsTests.Field(bill, null, "Kind");
-                kind.SelectedIndex = kind.Items.Cast<object>().ToList().FindIndex(k => k.ToString() == EnterPurchasesFormType.ReceiveItem.ToString());
-                var receive = View(file, UIViewType.PurchaseReceiveItemsView);
-                WaitFor(() => receive.DataRecord != null);
+                var receive = ReceiveItems(file);
                 var grid = Grid(receive);
                 foreach (var (row, item, units, price) in new[] { (0, "Widget", "5", "2"), (1, "Gadget", "3", "4") })
                 {
@@ -103,6 +110,31 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 5d, 3d }, Database(file).Table<ItemMovement>().OrderBy(m => m.ItemId).Select(m => m.Quantity));
                 Assert.Equal(22m, Database(file).Table<Account>().Single(a => a.Name == "Inventory").CurrentBalance);
                 Assert.Equal(new[] { 5m, 3m }, Database(file).Table<PurchaseOrder>().Single().Lines.Select(l => l.Received));
+            }
+        }
+
+        [Fact]
+        public void A_receipt_line_shows_the_units_received_times_the_price_and_its_tax_as_recorded()
+        {
+            using (var file = WithItems())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                Database(file).Save();
+                var receive = ReceiveItems(file);
+                var card = (ComboBox)ViewFieldsTests.Field(receive, null, "Card");
+                card.SelectedIndex = card.Items.Cast<object>().ToList().FindIndex(c => c.ToString() == "S1  Dockside Supplies");
+                var grid = Grid(receive);
+                Press(receive, "Add Line");
+                Choose(grid.Rows[0].Cells["Item"], "Gadget");
+                Choose(grid.Rows[0].Cells["TaxCode"], "Goods and services tax");
+                Type(grid, 0, "ReceiveUnitCount", "12");
+                Type(grid, 0, "UnitAmount", "3.2");
+                Assert.Equal(new object[] { 38.40m, 3.49m }, new[] { grid.Rows[0].Cells["Amount"].Value, grid.Rows[0].Cells["TaxAmount"].Value });
+                Press(receive, "Record");
+
+                file.Reopen();
+                var order = Database(file).Table<PurchaseOrder>().Single();
+                Assert.Equal(new[] { 38.40m, 3.49m }, new[] { order.Subtotal, order.TaxTotal });
             }
         }
 

@@ -147,9 +147,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 var net = NetAmount;
                 _isTaxExclusive = value;
                 BusinessObject.Amount = value ? net : net + Tax(net, false);
-                if (BusinessObject.Quantity != 0 && BusinessObject.Discount != 100)
+                if (AmountUnits != 0 && BusinessObject.Discount != 100)
                 {
-                    BusinessObject.UnitPrice = Math.Round(BusinessObject.Amount / BusinessObject.Quantity / (1 - BusinessObject.Discount / 100), 4);
+                    BusinessObject.UnitPrice = Math.Round(BusinessObject.Amount / AmountUnits / (1 - BusinessObject.Discount / 100), 4);
                 }
                 CalculateTax();
                 OnPropertyChanged(nameof(IsTaxExclusive));
@@ -271,11 +271,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set { BusinessObject.LocationId = value?.BusinessObject.Id; OnPropertyChanged(nameof(Location)); }
         }
 
-        private void CalculateAmount()
+        /// <summary>The units the line's amount is of: the units ordered or billed.</summary>
+        protected virtual decimal AmountUnits => BusinessObject.Quantity;
+
+        protected void CalculateAmount()
         {
-            if (BusinessObject.Quantity != 0 || BusinessObject.UnitPrice != 0)
+            if (AmountUnits != 0 || BusinessObject.UnitPrice != 0)
             {
-                BusinessObject.Amount = Math.Round(BusinessObject.Quantity * BusinessObject.UnitPrice * (1 - BusinessObject.Discount / 100), 2);
+                BusinessObject.Amount = Math.Round(AmountUnits * BusinessObject.UnitPrice * (1 - BusinessObject.Discount / 100), 2);
                 CalculateTax();
                 OnPropertyChanged(nameof(Amount));
             }

@@ -7,7 +7,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     {
         public UIPurchaseOrderReceiveItemEventLine(IPurchaseOrderItemLine line) : base(line)
         {
+            CalculateAmount();
         }
+
+        /// <summary>The line's amount and tax are of the units received.</summary>
+        protected override decimal AmountUnits => ReceiveUnitCount;
 
         /// <summary>The units of the line received; the line's amount is what they come to.</summary>
         public decimal ReceiveUnitCount
@@ -16,9 +20,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set
             {
                 base.BusinessObject.Received = value;
-                base.BusinessObject.Amount.Value = System.Math.Round(value * UnitAmount * (1 - PercentDiscount / 100), 2);
+                CalculateAmount();
                 OnPropertyChanged(nameof(ReceiveUnitCount));
-                OnPropertyChanged(nameof(Amount));
             }
         }
 
