@@ -37,6 +37,7 @@ namespace VALNEVIK.Huxley.App.Views
             ("Quote", "Convert to Order", UIViewType.PurchaseOrder, EnterPurchasesFormType.Order, PurchaseRegisterLoadAction.ChangeQuoteToOrder),
             ("Quote", "Convert to Bill", UIViewType.PurchaseBillView, EnterPurchasesFormType.Bill, PurchaseRegisterLoadAction.ChangeQuoteToBill),
             ("Order", "Receive Items", UIViewType.PurchaseReceiveItemsView, EnterPurchasesFormType.ReceiveItem, PurchaseRegisterLoadAction.ReceiveOrderItems),
+            ("Order", "Convert to Bill", UIViewType.PurchaseBillView, EnterPurchasesFormType.Bill, PurchaseRegisterLoadAction.ChangeOrderToBill),
         };
 
         /// <summary>Each settlement a register offers for the credit chosen (a sale or bill of negative amount): the register, the kind of row, the button and the screen that settles it.</summary>
@@ -60,9 +61,9 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (view.Controller is UI.Controllers.Purchases.PurchaseBillController purchases)
             {
-                foreach (var conversion in PurchaseConversions)
+                foreach (var text in PurchaseConversions.Select(c => c.Text).Distinct())
                 {
-                    add(conversion.Text, () => Convert(view, purchases, conversion));
+                    add(text, () => Convert(view, purchases, text));
                 }
             }
             foreach (var settlement in Settlements.Where(s => s.Register == view.Controller.GetType()))
@@ -133,9 +134,10 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>The quote or order chosen opens as a new order, bill or receipt of items made from it; once that is recorded, the register lists anew.</summary>
-        private static void Convert(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, (string PurchaseType, string Text, UIViewType View, EnterPurchasesFormType Form, PurchaseRegisterLoadAction Action) conversion)
+        private static void Convert(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, string text)
         {
-            if (view.SelectedItem is IUIPurchaseRegister row && row.PurchaseType == conversion.PurchaseType)
+            var row = view.SelectedItem as IUIPurchaseRegister;
+            foreach (var conversion in PurchaseConversions.Where(c => c.Text == text && c.PurchaseType == row?.PurchaseType))
             {
                 object purchase = row.PurchaseType == "Order" ? purchases.GetOrder(row.Id) : (object)purchases.GetQuote(row.Id);
                 purchases.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, purchase), args => purchases.InvokeUIRefresh());

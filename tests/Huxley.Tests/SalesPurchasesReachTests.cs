@@ -254,7 +254,7 @@ namespace Huxley.Tests
             }
         }
         [Fact]
-        public void Two_purchase_quotes_are_made_into_an_order_and_a_bill_from_the_purchases_register()
+        public void Two_purchase_quotes_are_made_into_an_order_and_a_bill_and_the_order_into_its_bill_from_the_purchases_register()
         {
             using (var file = NewFile())
             {
@@ -274,10 +274,13 @@ namespace Huxley.Tests
                 Choose<IUIPurchaseRegister>(register, r => r.Id == ids[1] && r.PurchaseType == "Quote");
                 Press(register, "Convert to Bill");
                 Press(View(file, UIViewType.PurchaseBillView), "Record");
+                Choose<IUIPurchaseRegister>(register, r => r.PurchaseType == "Order");
+                Press(register, "Convert to Bill");
+                Press(View(file, UIViewType.PurchaseBillView), "Record");
                 file.Reopen();
 
-                Assert.Equal(30m, Database(file).Table<PurchaseOrder>().Single().TotalAmount);
-                Assert.Equal(45m, Database(file).Table<PurchaseEvent>().Single().BalanceDue);
+                Assert.Empty(Database(file).Table<PurchaseOrder>());
+                Assert.Equal(new[] { 30m, 45m }, Database(file).Table<PurchaseEvent>().Select(b => b.BalanceDue).OrderBy(b => b));
             }
         }
 
