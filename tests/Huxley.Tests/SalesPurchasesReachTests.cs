@@ -254,6 +254,24 @@ namespace Huxley.Tests
             }
         }
         [Fact]
+        public void The_purchases_register_shows_an_order_received_in_full_as_such_and_one_partly_received_as_open()
+        {
+            using (var file = NewFile())
+            {
+                foreach (var (id, received) in new[] { (1, 10m), (2, 4m) })
+                {
+                    Database(file).Table<PurchaseOrder>().Add(new PurchaseOrder { Id = id, CardId = Supplier, PurchaseNumber = "0000000" + id, DateOccurred = DateTime.Today, LayoutType = LayoutType.Item, Lines = { new PurchaseLine { Id = 1, ItemId = 1, Description = "Widget", Quantity = 10, Received = received, UnitPrice = 2m, Amount = 20m } } });
+                }
+                Database(file).Save();
+                file.Reopen();
+
+                var register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                WaitFor(() => Rows(register).Count == 2);
+                Assert.Equal(new[] { "ReceivedInFull", "Open" }, Rows(register).Cast<UIPurchaseRegister>().OrderBy(r => r.Id).Select(r => r.Status.ToString()));
+            }
+        }
+
+        [Fact]
         public void Two_purchase_quotes_are_made_into_an_order_and_a_bill_and_the_order_into_its_bill_from_the_purchases_register()
         {
             using (var file = NewFile())

@@ -70,7 +70,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var names = _database.Table<Card>().ToDictionary(c => c.Id, c => c.Name);
             var currencies = _database.Table<Currency>().ToDictionary(c => c.Id, c => c.Code);
             var rows = _database.Table<PurchaseEvent>().Select(p => Row(p, PurchaseRegisterType.Bill, p.IsOpen ? PurchaseRegisterStatus.Open : PurchaseRegisterStatus.Closed, names, currencies))
-                .Concat(_database.Table<PurchaseOrder>().Select(p => Row(p, PurchaseRegisterType.Order, PurchaseRegisterStatus.Open, names, currencies)))
+                .Concat(_database.Table<PurchaseOrder>().Select(p => Row(p, PurchaseRegisterType.Order, p.Status == VALNEVIK.Huxley.API.Enums.PurchaseOrderStatus.Received ? PurchaseRegisterStatus.ReceivedInFull : PurchaseRegisterStatus.Open, names, currencies)))
                 .Concat(_database.Table<PurchaseQuote>().Select(p => Row(p, PurchaseRegisterType.Quote, PurchaseRegisterStatus.Open, names, currencies)));
             return rows.Where(r => cardId == null || r.CardId == cardId).OrderByDescending(r => r.Date).ThenByDescending(r => r.PurchaseNumber);
         }

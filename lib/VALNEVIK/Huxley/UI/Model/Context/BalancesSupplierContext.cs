@@ -32,7 +32,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return _container = new BalancesSupplierContainer
             {
                 PurchaseRegisterSummary = CreateService<IPresentationPurchasesService>().GetAllPurchaseRegisterSummary(null, null, DateTime.MaxValue)
-                    .Where(p => p.Status == PurchaseRegisterStatus.Open && (p.PurchaseType == PurchaseRegisterType.Order || p.BalanceDue != 0)).OrderBy(p => p.Date).ToList(),
+                    .Where(p => p.PurchaseType == PurchaseRegisterType.Order || p.Status == PurchaseRegisterStatus.Open && p.BalanceDue != 0).OrderBy(p => p.Date).ToList(),
                 SupplierLookups = CreateService<IPresentationLookupService>().GetAllCardLookups().Where(c => c.Type == CardType.Supplier).ToList(),
                 LinkedAccountBalance = Database.Table<Data.Account>().FirstOrDefault(a => a.Id == accountId)?.CurrentBalance ?? 0
             };
