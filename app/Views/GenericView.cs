@@ -1111,6 +1111,11 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 field.Enabled = property.CanWrite && property.GetSetMethod() != null && !IsReadOnly;
                 field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
+                if (type == typeof(string))
+                {
+                    // A box left empty over a field that holds nothing leaves it nothing (null, which the code reads as not yet given), as a payment number cleared for a new account.
+                    field.DataBindings[0].Parse += (sender, e) => { if ("".Equals(e.Value) && property.GetValue(record) == null) e.Value = null; };
+                }
                 if (field is ComboBox choice)
                 {
                     // A drop-down tells its binding of no change of its SelectedItem, so the value the user chooses is written to the record as it is chosen.

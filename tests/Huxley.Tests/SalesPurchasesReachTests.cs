@@ -135,6 +135,7 @@ namespace Huxley.Tests
             using (var file = NewFile())
             {
                 Bill(file, 80m);
+                Bill(file, 45m);
                 var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
                 WaitFor(() => payment.DataRecord != null);
                 ((ComboBox)ViewFieldsTests.Field(payment, null, "Card")).SelectedIndex = 0;
@@ -147,13 +148,14 @@ namespace Huxley.Tests
                 var record = (UIPayBillEvent)payment.DataRecord;
                 Assert.Equal("", ViewFieldsTests.Field(payment, null, "Event Id").Text);
                 Assert.StartsWith("Payment", record.StatementText);
-                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "80";
-                Type(payment.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", "80");
+                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "125";
+                Type(payment.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", "45");
+                Type(payment.Controls.OfType<DataGridView>().Single(), 1, "AppliedAmount", "80");
                 Press(payment, "Record");
                 file.Reopen();
                 var stored = Database(file).Table<PayBillEvent>().Single();
                 Assert.Equal("CP000001", stored.EventId);
-                Assert.StartsWith("Payment", stored.StatementText);
+                Assert.Equal("Payment CP000001", stored.StatementText);
             }
         }
         [Fact]
