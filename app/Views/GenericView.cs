@@ -1027,6 +1027,14 @@ namespace VALNEVIK.Huxley.App.Views
                     row.Cells[column.Index].Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(row.DataBoundItem))?.ToString();
                 }
             };
+            // A row the list adds once bound (a stored slip, read anew for the card chosen) shows the choice it holds.
+            grid.CellFormatting += (sender, e) =>
+            {
+                if (e.ColumnIndex == column.Index && e.RowIndex >= 0 && e.Value == null && grid.Rows[e.RowIndex].DataBoundItem is object line)
+                {
+                    e.Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(line))?.ToString();
+                }
+            };
             grid.CellValueChanged += (sender, e) =>
             {
                 var line = e.RowIndex >= 0 && e.ColumnIndex == column.Index ? grid.Rows[e.RowIndex].DataBoundItem : null;
@@ -1227,7 +1235,8 @@ namespace VALNEVIK.Huxley.App.Views
                 var row = (choice.SelectedItem as Choice)?.Row;
                 if (row != null && row.GetIdentity() != chosen())
                 {
-                    Perform(() => property.SetValue(record, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)));
+                    // What the choice sets beside itself (a slip's rate from its activity) is shown anew.
+                    Perform(() => { property.SetValue(record, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)); RefreshData(); });
                 }
             };
             return choice;

@@ -149,6 +149,33 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_slip_shows_its_activitys_rate_and_the_stored_slip_is_listed_with_its_card_customer_and_activity()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E1", Name = "Provider" });
+                Database(file).Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONSULT", Name = "consult", Rate = 120m });
+                Database(file).Save();
+                Press(FromCommandCentre(file, CommandCentreTabType.TimeBilling, UIViewType.ActivityLog), "New");
+                var slip = View(file, UIViewType.ActivitySlip);
+                Choose(Choice(slip, "Card"), "Provider");
+                Choose(Choice(slip, "Customer"), "Harbour Cafe");
+                Choose(Choice(slip, "Activity"), "CONSULT");
+                Assert.Equal(120m, decimal.Parse(ViewFieldsTests.Field(slip, null, "Rate").Text));
+                ViewFieldsTests.Field(slip, null, "Unit Count").Text = "2";
+                Press(slip, "Record");
+                file.Reopen();
+
+                var slips = ScreenReachTests.FromScreensMenu(file, UIViewType.MultipleActivitySlipList);
+                ScreenReachTests.Loaded(slips);
+                Choose(Choice(slips, "Card"), "Provider");
+                WaitFor(() => Rows(slips).Count == 1);
+                var row = slips.Controls.OfType<DataGridView>().Single().Rows[0];
+                Assert.All(new[] { ("Card", "Provider"), ("Customer", "Harbour Cafe"), ("Activity", "CONSULT") }, c => Assert.Contains(c.Item2, row.Cells[c.Item1].FormattedValue as string));
+            }
+        }
+
+        [Fact]
         public void Two_invoices_ticked_on_the_print_invoices_e_mail_tab_are_sent_into_the_outbox_with_their_form()
         {
             using (var file = NewFile())
