@@ -204,7 +204,9 @@ namespace Huxley.Tests
                 Press(email, "Send E-mail");
                 file.Reopen();
 
-                Assert.Equal(2, System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
+                var sent = System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml");
+                Assert.Equal(2, sent.Length);
+                Assert.All(sent, m => Assert.Contains("Subject: Invoice", System.IO.File.ReadAllText(m)));
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }

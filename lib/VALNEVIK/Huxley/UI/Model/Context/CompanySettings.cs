@@ -130,23 +130,23 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public bool IncludePurchaseNumberInEmail { get; set; }
         public bool IncludePurchaseOrderNumberInEmail { get; set; }
         public bool IncludePurchaseQuoteNumberInEmail { get; set; }
-        public string DefaultSaleInvoiceEmailSubject { get; set; }
+        public string DefaultSaleInvoiceEmailSubject { get; set; } = "Invoice";
         public string DefaultSaleInvoiceEmailBody { get; set; } = "Please find your invoice attached.";
-        public string DefaultSaleOrderEmailSubject { get; set; }
+        public string DefaultSaleOrderEmailSubject { get; set; } = "Order";
         public string DefaultSaleOrderEmailBody { get; set; } = "Please find your order attached.";
-        public string DefaultSaleQuoteEmailSubject { get; set; }
+        public string DefaultSaleQuoteEmailSubject { get; set; } = "Quote";
         public string DefaultSaleQuoteEmailBody { get; set; } = "Please find your quote attached.";
-        public string DefaultPurchaseInvoiceEmailSubject { get; set; }
+        public string DefaultPurchaseInvoiceEmailSubject { get; set; } = "Purchase";
         public string DefaultPurchaseInvoiceEmailBody { get; set; } = "Please find our purchase attached.";
-        public string DefaultPurchaseOrderEmailSubject { get; set; }
+        public string DefaultPurchaseOrderEmailSubject { get; set; } = "Purchase Order";
         public string DefaultPurchaseOrderEmailBody { get; set; } = "Please find our purchase order attached.";
-        public string DefaultPurchaseQuoteEmailSubject { get; set; }
+        public string DefaultPurchaseQuoteEmailSubject { get; set; } = "Request for Quote";
         public string DefaultPurchaseQuoteEmailBody { get; set; } = "Please find our request for a quote attached.";
-        public string DefaultStatementEmailSubject { get; set; }
+        public string DefaultStatementEmailSubject { get; set; } = "Statement";
         public string DefaultStatementEmailBody { get; set; } = "Please find your statement attached.";
         public string DefaultReceiptEmailSubject { get; set; }
         public string DefaultReceiptEmailBody { get; set; }
-        public string DefaultRemitEmailSubject { get; set; }
+        public string DefaultRemitEmailSubject { get; set; } = "Remittance Advice";
         public string DefaultRemitEmailBody { get; set; } = "Please find the remittance advice of our payment attached.";
         public string DefaultPaySlipEmailSubject { get; set; }
         public string DefaultPaySlipEmailBody { get; set; } = "Please find your pay slip attached.";
