@@ -176,6 +176,40 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_spend_money_line_charged_to_a_job_is_reimbursed_on_a_sale_to_the_jobs_customer()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Job>().Add(new Job { Id = 1, Identifier = "J1", Name = "Fit-out", CustomerCardId = Customer, IsReimbursed = true });
+                Database(file).Save();
+                var spend = FromCommandCentre(file, CommandCentreTabType.Banking, UIViewType.SpendMoney);
+                Choose(Choice(spend, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(spend, null, "Paid Amount").Text = "80";
+                Press(spend, "Add Line");
+                var lines = spend.Controls.OfType<DataGridView>().Single();
+                Pick(lines, 0, "Account", "Rent");
+                Type(lines, 0, "Amount", "80");
+                Pick(lines, 0, "Job", "J1");
+                Press(spend, "Record");
+                file.Reopen();
+                Assert.Equal(1, Database(file).Table<CashPayment>().Single().Lines.Cast<CashPaymentLine>().Single().JobId);
+
+                FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SaleInvoice);
+                var sale = View(file, UIViewType.SaleInvoiceView);
+                Choose(Choice(sale, "Card"), "Harbour Cafe");
+                Press(sale, "Reimburse");
+                var reimburse = View(file, UIViewType.CustomerReimburse);
+                WaitFor(() => Rows(reimburse).Count == 1);
+                reimburse.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Checked"].Value = true;
+                reimburse.Close();
+                Press(sale, "Record");
+                file.Reopen();
+                Assert.True(Database(file).Table<CashPayment>().Single().Lines.Cast<CashPaymentLine>().Single().IsReimbursed);
+                Assert.Equal(80m, Database(file).Table<SaleEvent>().Single().Lines.Sum(l => l.Amount));
+            }
+        }
+
+        [Fact]
         public void Two_invoices_ticked_on_the_print_invoices_e_mail_tab_are_sent_into_the_outbox_with_their_form()
         {
             using (var file = NewFile())

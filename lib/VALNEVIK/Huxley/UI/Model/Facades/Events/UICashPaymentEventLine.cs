@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
 using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
@@ -79,6 +80,17 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 OnPropertyChanged(nameof(TaxAmount));
                 _parent?.OnLinesChanged();
             }
+        }
+
+        /// <summary>The job the money is spent on, which its customer may be charged for on a sale.</summary>
+        public UIJobLookup Job
+        {
+            get
+            {
+                IJobLookup job;
+                return BusinessObject.JobId.HasValue && Context != null && Context.TryGetLookupObject(BusinessObject.JobId.Value, out job) ? BuildUIObject<IJobLookup, UIJobLookup>(job) : null;
+            }
+            set { BusinessObject.JobId = value?.BusinessObject.Id; OnPropertyChanged(nameof(Job)); }
         }
 
         public UITaxCodeLookup TaxCode
