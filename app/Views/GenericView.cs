@@ -1058,6 +1058,14 @@ namespace VALNEVIK.Huxley.App.Views
                     row.Cells[column.Index].Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(row.DataBoundItem))?.ToString();
                 }
             };
+            // A row the list adds once bound (a stored slip, read anew for the card chosen) shows the choice it holds.
+            grid.CellFormatting += (sender, e) =>
+            {
+                if (e.ColumnIndex == column.Index && e.RowIndex >= 0 && e.Value == null && grid.Rows[e.RowIndex].DataBoundItem is object line)
+                {
+                    e.Value = choices.FirstOrDefault(c => c.Row.GetIdentity() == chosen(line))?.ToString();
+                }
+            };
             grid.CellValueChanged += (sender, e) =>
             {
                 var line = e.RowIndex >= 0 && e.ColumnIndex == column.Index ? grid.Rows[e.RowIndex].DataBoundItem : null;
@@ -1147,6 +1155,11 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 field.Enabled = property.CanWrite && property.GetSetMethod() != null && !IsReadOnly;
                 field.DataBindings.Add(boundProperty, record, property.Name, true, DataSourceUpdateMode.OnPropertyChanged);
+                if (type == typeof(string))
+                {
+                    // A box left empty over a field that holds nothing leaves it nothing (null, which the code reads as not yet given), as a payment number cleared for a new account.
+                    field.DataBindings[0].Parse += (sender, e) => { if ("".Equals(e.Value) && property.GetValue(record) == null) e.Value = null; };
+                }
                 if (field is ComboBox choice)
                 {
                     // A drop-down tells its binding of no change of its SelectedItem, so the value the user chooses is written to the record as it is chosen.
@@ -1270,7 +1283,8 @@ namespace VALNEVIK.Huxley.App.Views
                 var row = (choice.SelectedItem as Choice)?.Row;
                 if (row != null && row.GetIdentity() != chosen())
                 {
-                    Perform(() => property.SetValue(record, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)));
+                    // What the choice sets beside itself (a slip's rate from its activity) is shown anew.
+                    Perform(() => { property.SetValue(record, property.PropertyType == typeof(int) || property.PropertyType == typeof(int?) ? row.GetIdentity() : ValueOf(row, property.PropertyType)); RefreshData(); });
                 }
             };
             return choice;

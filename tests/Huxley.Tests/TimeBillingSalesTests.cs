@@ -149,6 +149,67 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_slip_shows_its_activitys_rate_and_the_stored_slip_is_listed_with_its_card_customer_and_activity()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E1", Name = "Provider" });
+                Database(file).Table<Activity>().Add(new Activity { Id = 1, Identifier = "CONSULT", Name = "consult", Rate = 120m });
+                Database(file).Save();
+                Press(FromCommandCentre(file, CommandCentreTabType.TimeBilling, UIViewType.ActivityLog), "New");
+                var slip = View(file, UIViewType.ActivitySlip);
+                Choose(Choice(slip, "Card"), "Provider");
+                Choose(Choice(slip, "Customer"), "Harbour Cafe");
+                Choose(Choice(slip, "Activity"), "CONSULT");
+                Assert.Equal(120m, decimal.Parse(ViewFieldsTests.Field(slip, null, "Rate").Text));
+                ViewFieldsTests.Field(slip, null, "Unit Count").Text = "2";
+                Press(slip, "Record");
+                file.Reopen();
+
+                var slips = ScreenReachTests.FromScreensMenu(file, UIViewType.MultipleActivitySlipList);
+                ScreenReachTests.Loaded(slips);
+                Choose(Choice(slips, "Card"), "Provider");
+                WaitFor(() => Rows(slips).Count == 1);
+                var row = slips.Controls.OfType<DataGridView>().Single().Rows[0];
+                Assert.All(new[] { ("Card", "Provider"), ("Customer", "Harbour Cafe"), ("Activity", "CONSULT") }, c => Assert.Contains(c.Item2, row.Cells[c.Item1].FormattedValue as string));
+            }
+        }
+
+        [Fact]
+        public void A_spend_money_line_charged_to_a_job_is_reimbursed_on_a_sale_to_the_jobs_customer()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Job>().Add(new Job { Id = 1, Identifier = "J1", Name = "Fit-out", CustomerCardId = Customer, IsReimbursed = true });
+                Database(file).Save();
+                var spend = FromCommandCentre(file, CommandCentreTabType.Banking, UIViewType.SpendMoney);
+                Choose(Choice(spend, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(spend, null, "Paid Amount").Text = "80";
+                Press(spend, "Add Line");
+                var lines = spend.Controls.OfType<DataGridView>().Single();
+                Pick(lines, 0, "Account", "Rent");
+                Type(lines, 0, "Amount", "80");
+                Pick(lines, 0, "Job", "J1");
+                Press(spend, "Record");
+                file.Reopen();
+                Assert.Equal(1, Database(file).Table<CashPayment>().Single().Lines.Cast<CashPaymentLine>().Single().JobId);
+
+                FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SaleInvoice);
+                var sale = View(file, UIViewType.SaleInvoiceView);
+                Choose(Choice(sale, "Card"), "Harbour Cafe");
+                Press(sale, "Reimburse");
+                var reimburse = View(file, UIViewType.CustomerReimburse);
+                WaitFor(() => Rows(reimburse).Count == 1);
+                reimburse.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Checked"].Value = true;
+                reimburse.Close();
+                Press(sale, "Record");
+                file.Reopen();
+                Assert.True(Database(file).Table<CashPayment>().Single().Lines.Cast<CashPaymentLine>().Single().IsReimbursed);
+                Assert.Equal(80m, Database(file).Table<SaleEvent>().Single().Lines.Sum(l => l.Amount));
+            }
+        }
+
+        [Fact]
         public void Two_invoices_ticked_on_the_print_invoices_e_mail_tab_are_sent_into_the_outbox_with_their_form()
         {
             using (var file = NewFile())
@@ -177,7 +238,9 @@ namespace Huxley.Tests
                 Press(email, "Send E-mail");
                 file.Reopen();
 
-                Assert.Equal(2, System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml").Length);
+                var sent = System.IO.Directory.GetFiles(System.IO.Path.Combine(file.Folder, "Company Outbox"), "*.eml");
+                Assert.Equal(2, sent.Length);
+                Assert.All(sent, m => Assert.Contains("Subject: Invoice", System.IO.File.ReadAllText(m)));
                 Assert.All(Database(file).Table<SaleEvent>(), s => Assert.Equal(DocumentAction.None, s.InvoiceDelivery));
             }
         }
