@@ -9,8 +9,8 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>The bank feeds' account: the screens of a bank feed choose from the accounts a feed takes, and the bank feeds screen lists the lines of the account chosen on it.</summary>
     public partial class GenericView
     {
-        /// <summary>The screens whose accounts are those a bank feed takes (AccountListType.BankAccount: bank and credit card accounts, no headers): the feed import's and the bank feeds screen's.</summary>
-        private static readonly Type[] BankAccountScreens = { typeof(UI.Controllers.Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController), typeof(BankFeedsMatchTransactionController) };
+        /// <summary>The screens whose accounts are those a bank feed takes (AccountListType.BankAccount: bank and credit card accounts, no headers): the feed import's, the bank feeds screen's and the bank register's (its accounts, as GetDefaultAccount takes them).</summary>
+        private static readonly Type[] BankAccountScreens = { typeof(UI.Controllers.Banking.BankFeeds.Education.ImportBankFeedEducationTransactionController), typeof(BankFeedsMatchTransactionController), typeof(UI.Controllers.Banking.BankRegisterController) };
 
         /// <summary>The account whose lines are listed, chosen on the screen into its filter's SelectedBankFeedAccount (which src keeps as the account last chosen); a choice lists that account's lines.</summary>
         private void AddFeedAccountChoice(BankFeedsMatchTransactionController feeds)

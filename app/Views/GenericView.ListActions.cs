@@ -73,8 +73,18 @@ namespace VALNEVIK.Huxley.App.Views
             return filter;
         }
 
+        /// <summary>The filter a list's controller holds as a property of its own (no Set…Filter), given back to it by Search: the bank register's account and dates.</summary>
+        private static readonly Dictionary<Type, string> HeldFilters = new Dictionary<Type, string>
+        {
+            { typeof(UI.Controllers.Banking.BankRegisterController), nameof(UI.Controllers.Banking.BankRegisterController.BankRegisterFilter) },
+        };
+
         private static MethodInfo SearchFilterSetter(IController controller)
         {
+            if (HeldFilters.TryGetValue(controller.GetType(), out var held))
+            {
+                return controller.GetType().GetProperty(held).GetSetMethod();
+            }
             return controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length == 1
                 && m.GetParameters()[0].ParameterType.IsClass && !typeof(IUIObject).IsAssignableFrom(m.GetParameters()[0].ParameterType)
                 && (m.GetParameters()[0].ParameterType.GetConstructor(Type.EmptyTypes) != null || controller.GetType().GetProperties().Any(p => p.PropertyType == m.GetParameters()[0].ParameterType)));

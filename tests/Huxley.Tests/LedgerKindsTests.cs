@@ -100,6 +100,34 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void The_bank_register_lists_a_receipt_into_cash_on_hand_of_last_month_for_the_account_and_dates_chosen()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var lastMonth = DateTime.Today.AddMonths(-1);
+                var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                Pick(Choice(receipt, "Account"), "Cash on Hand");
+                ((DateTimePicker)ViewFieldsTests.Field(receipt, null, "Date Occurred")).Value = lastMonth;
+                ViewFieldsTests.Field(receipt, null, "Received Amount").Text = "55";
+                Press(receipt, "Add Line");
+                var line = receipt.Controls.OfType<DataGridView>().Single().Rows[0];
+                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith("Interest Income"));
+                line.Cells["Amount"].Value = 55m;
+                Press(receipt, "Record");
+
+                file.Reopen();
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                Assert.Empty(Rows(register));
+                Pick(Choice(register, "Account"), "Cash on Hand");
+                ((DateTimePicker)ViewFieldsTests.Field(register, null, "From Date")).Value = lastMonth.AddDays(-1);
+                ((DateTimePicker)ViewFieldsTests.Field(register, null, "To Date")).Value = lastMonth.AddDays(1);
+                Press(register, "Search");
+                var row = (UIBankRegisterSummary)Rows(register).Cast<object>().Single();
+                Assert.Equal((lastMonth.Date, 55m), (row.BusinessObject.Date.Date, row.BusinessObject.Deposit));
+            }
+        }
+
         private static void ChooseRow(GenericView list, Func<object, bool> row)
         {
             var grid = list.Controls.OfType<DataGridView>().Single();
