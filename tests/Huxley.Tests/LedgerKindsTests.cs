@@ -217,5 +217,33 @@ namespace Huxley.Tests
                 Assert.Equal(payments.Cast<int?>(), Database(file).Table<BankFeedTransaction>().OrderBy(t => Math.Abs(t.Amount)).Select(t => t.BusinessEventId));
             }
         }
+
+        [Fact]
+        public void Bank_feeds_opens_again_on_the_account_last_chosen_once_the_file_is_reopened()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                foreach (var (account, amount) in new[] { ("Cheque Account", 40), ("Cash on Hand", 41) })
+                {
+                    var csv = Path.Combine(file.Folder, amount + ".csv");
+                    File.WriteAllText(csv, "Date,Amount,IsCredit,Description\n" + DateTime.Today.ToString("d/M/yyyy") + "," + amount + ",false,Rent\n");
+                    var import = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportBankFeedEducationTransaction);
+                    Pick(ViewFieldsTests.All(import).OfType<ComboBox>().Single(c => c.Parent is TableLayoutPanel), account);
+                    // The file's path, typed in the screen's values.
+                    ((ImportBankFeedEducationTransactionController)import.Controller).FilePath = csv;
+                    Press(import, "Import");
+                    import.Close();
+                }
+                var feeds = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeeds);
+                WaitFor(() => Rows(feeds).Count == 1);
+                Pick(Choice(feeds, "Bank Feed Account"), "Cash on Hand");
+                WaitFor(() => Rows(feeds).Count == 1 && ((UIBankFeedStatementLine)Rows(feeds)[0]).Amount == 41m);
+
+                file.Reopen();
+                feeds = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeeds);
+                WaitFor(() => Rows(feeds).Count == 1);
+                Assert.Equal((41m, "1-1120  Cash on Hand"), (((UIBankFeedStatementLine)Rows(feeds)[0]).Amount, Choice(feeds, "Bank Feed Account").Text));
+            }
+        }
     }
 }

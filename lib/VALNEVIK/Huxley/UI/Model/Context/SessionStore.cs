@@ -2,17 +2,39 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Base;
 
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
-    /// <summary>Values kept for the length of a company file session, by key.</summary>
+    /// <summary>Values kept for the length of a company file session, by key; those of KeptInFile are kept in the company file too, and read from it in a later session.</summary>
     public class SessionStore : ICompanyFileStore
     {
+        /// <summary>The keys whose values (ids) the company file keeps: the bank feeds' account last chosen, which the screen opens on again (src's GetAccountForFirstLoad).</summary>
+        private static readonly object[] KeptInFile = { StoreKeys.BankFeedSavedAccount };
+
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private readonly CompanyFileDatabase _file;
+
+        public SessionStore(CompanyFileDatabase file = null)
+        {
+            _file = file;
+        }
+
+        /// <summary>The company file's kept value of the key, if the key is one it keeps.</summary>
+        private KeptStoreValue Kept(object key)
+        {
+            return _file != null && KeptInFile.Contains(key) ? _file.Table<KeptStoreValue>().FirstOrDefault(v => v.Key == key.ToString()) : null;
+        }
 
         protected bool TryGet<T>(object key, out T value)
         {
+            if (!_values.ContainsKey(key.ToString()) && Kept(key) is KeptStoreValue kept)
+            {
+                _values[key.ToString()] = kept.Value;
+            }
             if (_values.TryGetValue(key.ToString(), out var stored) && stored is T typed)
             {
                 value = typed;
@@ -25,6 +47,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         protected void Set(object key, object value)
         {
             _values[key.ToString()] = value;
+            var kept = Kept(key);
+            if (_file != null && !_file.IsReadOnly && KeptInFile.Contains(key) && value is int id && kept?.Value != id)
+            {
+                if (kept == null)
+                {
+                    _file.Table<KeptStoreValue>().Add(kept = new KeptStoreValue { Key = key.ToString() });
+                }
+                kept.Value = id;
+                _file.Save();
+            }
         }
 
         public T Get<T>(object key, T defaultValue)

@@ -64,7 +64,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
             Database = database;
             Presenter = presenter;
-            SessionStore = new SessionStore();
+            SessionStore = new SessionStore(database);
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
             if (database != null)
