@@ -142,7 +142,7 @@ namespace VALNEVIK.Huxley.App.Views
             foreach (var property in ControllerProperties().Where(p => LookupRowType(p) is Type rowType && LookupFor(rowType) != null))
             {
                 fields.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
-                fields.Controls.Add(CreateChoice(Controller, property, LookupFor(LookupRowType(property))));
+                fields.Controls.Add(CreateChoice(Controller, property, ChoicesFor(property)));
             }
             if (fields.Controls.Count > 0)
             {

@@ -65,6 +65,12 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Cards.CardDetailController), "Identifiers", "GetIdentifierStringByCard", "SetIdentiferStringForCard"),
         };
 
+        /// <summary>A property of the record that a text of RecordTexts shows (a card's identifiers) is shown by that text's field alone.</summary>
+        private bool IsRecordText(object record, PropertyInfo property)
+        {
+            return record == DataRecord && RecordTexts.Any(t => t.Screen.IsInstanceOfType(Controller) && t.Text == property.Name);
+        }
+
         /// <summary>
         /// Screens recorded by their controller's own save, and the record a controller keeps beside its own, shown in its place: the custom lists', custom fields' and
         /// price levels' names (SaveAll), a report batch of the reports ticked (InsertItem, UpdateItem).
@@ -75,11 +81,28 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.Reporting.ReportBatchesController), (null, v => v.SaveReportBatch()) },
         };
 
+        /// <summary>A record kept beside the controller's own (OwnRecords) is checked before its save as SaveChanges checks the controller's record: its errors (a name too long) are told and stop it.</summary>
+        private bool PassesOwnChecks(string record)
+        {
+            var errors = record == null ? new List<IUIValidationResult>() : DataRecord.ValidationResults().Where(r => r.Severity == API.Core.Validation.Severity.Error).ToList();
+            if (errors.Count > 0)
+            {
+                _alert.Show(UI.Utilities.MessageBoxAlertType.Error, string.Join(Environment.NewLine, errors.Select(r => r.Message)), Text);
+            }
+            return errors.Count == 0;
+        }
+
         /// <summary>The steps a screen's save takes once its record is saved: the payroll assistant's linked accounts (all six chosen), the accountant's period and linked accountant kept.</summary>
         private static readonly Dictionary<Type, Action<IController>> SaveSteps = new Dictionary<Type, Action<IController>>
         {
             { typeof(UI.Controllers.EasySetupAssistants.ESAPayrollsController), c => { var payroll = (UI.Controllers.EasySetupAssistants.ESAPayrollsController)c; if (payroll.HasLinkAccountSetup()) payroll.SaveLinkAccount(); } },
             { typeof(UI.Controllers.SendToAccountant.SendToAccountantController), c => ((UI.Controllers.SendToAccountant.SendToAccountantController)c).SaveSessionSetting() },
+        };
+
+        /// <summary>The search a list opens on its filter (a property of that name on both): the card list's Advanced Search, given the list's settings and, once searched, giving back its own.</summary>
+        private static readonly Dictionary<Type, (UIViewType View, string Filter)> Searches = new Dictionary<Type, (UIViewType, string)>
+        {
+            { typeof(UI.Controllers.Cards.CardListController), (UIViewType.CardAdvanceSearch, "CardAdvanceFilterSettings") },
         };
 
         /// <summary>The steps a screen's code takes when one of its own values changes: the import's statement cleared once another file is chosen.</summary>
@@ -88,10 +111,26 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController), "SelectedPaymentFilePath", c => { var select = (UI.Controllers.MPS.ImportAssist.ImportAssistFileSelectController)c; if (select.InvoicePaymentStatement != null) select.ClearCount(); }),
         };
 
-        /// <summary>The rows a field is chosen from: the records its service lists (IdLists), else its lookup's rows; null for a field chosen from none.</summary>
+        /// <summary>The rows a field is chosen from: the records its service lists (IdLists), a custom list's values, else its lookup's rows; null for a field chosen from none.</summary>
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
-            return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null;
+            return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : CustomListValues(property) ?? (LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null);
+        }
+
+        /// <summary>
+        /// A custom list value (CustomListValue1 to 3, CustomerCustomListValue1, ...) is chosen from the values of the list of its number, as the values' lookup offers them
+        /// (by the list's kind and number): of the kind its name begins with (the card advanced search's), else of the custom lists src injects on the record (an item's, a card's).
+        /// </summary>
+        private IEnumerable CustomListValues(PropertyInfo property)
+        {
+            if (property.PropertyType != typeof(UI.Model.Facades.CustomLists.UICustomListValue))
+            {
+                return null;
+            }
+            var named = Enum.GetNames(typeof(API.Entities.CustomListType)).FirstOrDefault(property.Name.StartsWith);
+            var kind = named != null ? (API.Entities.CustomListType?)Enum.Parse(typeof(API.Entities.CustomListType), named) : (DataRecord?.GetType().GetProperty("CustomLists")?.GetValue(DataRecord) as IEnumerable<UI.Model.Facades.CustomLists.UICustomList>)?.FirstOrDefault()?.Type;
+            return kind == null ? null : Controller.Context.CreateService<Presentation.API.IPresentationLookupService>().GetCustomListValueLookupsByTypeIndex(kind.Value, property.Name.FirstOrDefault(char.IsDigit) - '1')
+                .Select(v => new UI.Model.Facades.Base.UIObject<Presentation.API.PresentationEntities.ICustomListValueLookup>(v)).ToList();
         }
 
         /// <summary>An own record of several lists of names (OwnRecords) shows the list chosen (the first as it opens) in its lines, its names changed in place (a list's rows are its fixed slots).</summary>
@@ -117,7 +156,7 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// The screen's own joins: its texts read from and set on its record (RecordTexts); its step run each time one of its fields (or its own values) changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
+        /// The screen's own joins: its texts read from and set on its record (RecordTexts); a list's search (Searches) and the search's Search; its step run each time one of its fields (or its own values) changes; a receipt's Payment Details (Receive Money's, Receive Payment's), opened on the
         /// receipt's payment details with the action its controller gives (GetPaymentDetailsActionParameter: a recurring template's), which it edits in place.
         /// </summary>
         private void AddScreenJoins(FlowLayoutPanel buttons)
@@ -146,6 +185,19 @@ namespace VALNEVIK.Huxley.App.Views
                 var row = new System.Windows.Forms.FlowLayoutPanel { Dock = System.Windows.Forms.DockStyle.Top, AutoSize = true };
                 row.Controls.AddRange(new System.Windows.Forms.Control[] { new System.Windows.Forms.Label { Text = text.Text, AutoSize = true }, field });
                 Controls.Add(row);
+            }
+            if (Searches.TryGetValue(Controller.GetType(), out var search) && _grid != null)
+            {
+                var filter = Controller.GetType().GetProperty(search.Filter);
+                AddButton(buttons, "Advanced Search", () => Perform(() =>
+                {
+                    GenericView view = null;
+                    view = ShowAndTakeBack(search.View, new EntityInfo(null, null, EditMode.None, filter.GetValue(Controller)), () => { if (view.DialogResult == DialogResult.OK) filter.SetValue(Controller, view.Controller.GetType().GetProperty(search.Filter).GetValue(view.Controller)); });
+                }));
+            }
+            if (Searches.Values.Any(s => s.View == ViewType))
+            {
+                AddButton(buttons, "Search", () => { Answer(null); Close(); });
             }
             foreach (var step in ValueSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && _propertyGrid != null))
             {

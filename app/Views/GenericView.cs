@@ -1089,7 +1089,7 @@ namespace VALNEVIK.Huxley.App.Views
         private TableLayoutPanel CreateFieldTable(object record, int depth)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;
@@ -1483,7 +1483,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return false;
             }
-            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = own.Save(this) }
+            var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = PassesOwnChecks(own.Record) && own.Save(this) }
                 : (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });
             if (result != null && !result.SaveSuccess)
             {

@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.RF.Framework;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
@@ -15,6 +17,106 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class CardListsReportBatchesTests
     {
+        /// <summary>A value of the custom list of that kind and number (from 0), added on the custom list values screen.</summary>
+        private static void AddListValue(OpenCompanyFile file, CustomListType kind, int list, string name)
+        {
+            var values = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsValue);
+            var choices = values.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<ComboBox>()).ToList();
+            choices[0].SelectedItem = kind;
+            choices[1].SelectedIndex = list;
+            Press(values, "New");
+            var value = file.Window.MdiChildren.OfType<GenericView>().Single(v => v.ViewType == UIViewType.CustomListsValue && v.DataRecord != null);
+            // The value's own name, under its list's.
+            var caption = All(value).OfType<Label>().Last(l => l.Text == "Name");
+            caption.Parent.Controls[caption.Parent.Controls.GetChildIndex(caption) + 1].Text = name;
+            Press(value, "Record");
+            values.Close();
+        }
+
+        /// <summary>A new customer's card of that name and identifiers (letters typed), with a value chosen of its first custom list unless none is given; recorded.</summary>
+        private static void RecordCustomer(OpenCompanyFile file, string name, string identifiers, string listValue)
+        {
+            Click(file, "Card");
+            Choose(Loaded(file, UIViewType.Card), "Kind", "Customer");
+            var card = Loaded(file, UIViewType.Card);
+            Field(card, null, "Name").Text = name;
+            Field(card, null, "Identifiers").Text = identifiers;
+            if (listValue != null)
+            {
+                Choose(card, "Custom List Value1", listValue);
+            }
+            Press(card, "Record");
+        }
+
+        [Fact]
+        public void A_customer_and_an_item_are_each_given_a_value_of_their_custom_lists()
+        {
+            using (var file = Start())
+            {
+                AddListValue(file, CustomListType.Customer, 0, "North pontoon");
+                AddListValue(file, CustomListType.Item, 1, "Grade A braid");
+                RecordCustomer(file, "Harbour Cafe", "", "North pontoon");
+                Click(file, "ItemList");
+                Press(View(file, UIViewType.ItemList), "New");
+                var item = View(file, UIViewType.InventoryItem);
+                Field(item, null, "Item Number").Text = "R1";
+                Field(item, null, "Item Name").Text = "Mooring rope";
+                ((CheckBox)Field(item, null, "Is Sold")).Checked = true;
+                Choose(item, "Custom List Value2", "Grade A braid");
+                Press(item, "Record");
+
+                file.Reopen();
+                Assert.Equal("North pontoon", Field(PayrollReachTests.Open(file, UIViewType.CardList, r => ((UICard)r).Name == "Harbour Cafe", UIViewType.Card), null, "Custom List Value1").Text);
+                Assert.Equal("Grade A braid", Field(PayrollReachTests.Open(file, UIViewType.ItemList, r => ((VALNEVIK.Huxley.UI.Model.Facades.InventoryItems.UIItemSummary)r).ItemNumber == "R1", UIViewType.InventoryItem), null, "Custom List Value2").Text);
+            }
+        }
+
+        [Fact]
+        public void The_card_lists_advanced_search_finds_cards_by_an_identifier_and_by_a_custom_list_value_and_the_list_shows_identifiers()
+        {
+            using (var file = Start())
+            {
+                AddListValue(file, CustomListType.Customer, 0, "North pontoon");
+                RecordCustomer(file, "Harbour Cafe", "ba", null);
+                RecordCustomer(file, "Pier Chandlery", "", "North pontoon");
+
+                file.Reopen();
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.CardList);
+                var grid = list.Controls.OfType<DataGridView>().Single();
+                WaitFor(() => grid.Rows.Count == 2);
+                Assert.Equal("AB", grid.Rows.Cast<DataGridViewRow>().Single(r => ((UICard)r.DataBoundItem).Name == "Harbour Cafe").Cells["Identifiers"].FormattedValue);
+                Press(list, "Advanced Search");
+                var search = View(file, UIViewType.CardAdvanceSearch);
+                ((VALNEVIK.Huxley.UI.Controllers.Cards.CardAdvanceSearchController)ViewFieldsTests.All(search).OfType<PropertyGrid>().Single().SelectedObject).Identifiers = "A";
+                Press(search, "Search");
+                Assert.Equal(new[] { "Harbour Cafe" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((UICard)r.DataBoundItem).Name));
+                Choose(list, "Kind", "Customer");
+                Press(list, "Advanced Search");
+                search = View(file, UIViewType.CardAdvanceSearch);
+                ((VALNEVIK.Huxley.UI.Controllers.Cards.CardAdvanceSearchController)ViewFieldsTests.All(search).OfType<PropertyGrid>().Single().SelectedObject).Identifiers = "";
+                Choose(search, "Customer Custom List Value1", "North pontoon");
+                Press(search, "Search");
+                Assert.Equal(new[] { "Pier Chandlery" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((UICard)r.DataBoundItem).Name));
+            }
+        }
+
+        [Fact]
+        public void A_price_level_name_longer_than_thirty_letters_is_refused_with_the_length_message()
+        {
+            using (var file = Start())
+            {
+                var names = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsFieldsandNames);
+                Choose(names, "Names", "Price Levels");
+                names.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Name"].Value = "Wholesale trade customers abroad!";
+                Assert.Contains("is longer than 30 characters", Assert.Throws<System.InvalidOperationException>(() => Press(names, "Record")).Message);
+
+                file.Reopen();
+                names = ScreenReachTests.FromScreensMenu(file, UIViewType.CustomListsFieldsandNames);
+                Choose(names, "Names", "Price Levels");
+                Assert.Equal("Level A", names.Controls.OfType<DataGridView>().Single().Rows[0].Cells["Name"].Value);
+            }
+        }
+
         [Fact]
         public void Identifiers_typed_on_a_new_card_are_kept_as_the_cards_letters()
         {

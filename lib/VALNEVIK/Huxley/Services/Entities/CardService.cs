@@ -111,6 +111,13 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>A card stores its identifiers as the letters of its tags, so what reads the letters (the card list, the searches) reads the tags the card was given.</summary>
+        protected override void OnSaving(Card record)
+        {
+            var tags = Database.Table<Tag>();
+            record.Identifiers = string.Concat(record.Tags.Select(id => tags.FirstOrDefault(t => t.Id == id)?.Name).Where(n => n != null).OrderBy(n => n));
+        }
+
         private static bool InPostcodeRange(ICard card, string from, string to)
         {
             if (string.IsNullOrEmpty(from) && string.IsNullOrEmpty(to))

@@ -121,7 +121,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         public object SaveContainerObject(ICardContainer container) => SaveContainer(container);
 
         /// <summary>
-        /// Saves the card (its identifier letters taken from its tags), then under its id its
+        /// Saves the card, then under its id its
         /// registers, its picture (kept, replaced or removed) and its pay category registers
         /// (the old ones cleared first when the pay history is reset); when asked, all the card's
         /// payments become taxable payments to report.
@@ -129,8 +129,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         protected override object SaveContainer(ICardContainer container)
         {
             var card = container.Card;
-            var tags = CreateService<ITagService>().GetAllItems().ToList();
-            ((Card)card).Identifiers = string.Concat(card.Tags.Select(id => tags.FirstOrDefault(t => t.Id == id)?.Name).Where(n => n != null).OrderBy(n => n));
             var cards = CreateService<ICardService>();
             var saved = card.IsNew ? cards.InsertItem(card) : cards.UpdateItem(card);
             SavedCardId = saved.Id;

@@ -145,6 +145,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         /// <summary>The ids of the card's identifier tags.</summary>
         public IList<int> Tags => BusinessObject.Tags;
 
+        /// <summary>The card's identifiers, a letter each, as the card stores them from its tags.</summary>
+        public string Identifiers => BusinessObject.Identifiers;
+
         /// <summary>The business number of a supplier; none for other cards.</summary>
         public string SupplierAbn => BusinessObject.Type == CardType.Supplier ? BusinessObject.Abn : null;
 
@@ -158,6 +161,31 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public IList<UICustomListValue> CustomListValues { get; private set; } = new List<UICustomListValue>();
 
         public ICardPaymentHistory PaymentHistory { get; private set; }
+
+        /// <summary>The card's value of each of its three custom lists (CustomList1Id to 3); none when none is chosen.</summary>
+        public UICustomListValue CustomListValue1
+        {
+            get { return ListValue(BusinessObject.CustomList1Id); }
+            set { BusinessObject.CustomList1Id = value?.Id; OnPropertyChanged(nameof(CustomListValue1)); }
+        }
+
+        public UICustomListValue CustomListValue2
+        {
+            get { return ListValue(BusinessObject.CustomList2Id); }
+            set { BusinessObject.CustomList2Id = value?.Id; OnPropertyChanged(nameof(CustomListValue2)); }
+        }
+
+        public UICustomListValue CustomListValue3
+        {
+            get { return ListValue(BusinessObject.CustomList3Id); }
+            set { BusinessObject.CustomList3Id = value?.Id; OnPropertyChanged(nameof(CustomListValue3)); }
+        }
+
+        private UICustomListValue ListValue(int? id)
+        {
+            ICustomListValue value;
+            return id != null && Context != null && Context.TryGetReferenceObject(id.Value, out value) ? BuildUIObject<ICustomListValue, UICustomListValue>(value) : null;
+        }
 
         public void InjectCustomFields(IEnumerable<string> customFields)
         {

@@ -28,5 +28,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.CustomLists
             get { return BusinessObject.Name; }
             set { BusinessObject.Name = value; OnPropertyChanged(nameof(Name)); }
         }
+
+        /// <summary>A value shows as its name (in a list's column of a card's value).</summary>
+        public override string ToString() => Name;
     }
 }
