@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
@@ -43,6 +45,33 @@ namespace Huxley.Tests
             screen.ViewController.RefreshDataView();
             screen.DataRecord.Account = new UIAccount(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Id == Bank));
             return screen;
+        }
+
+        [Fact]
+        public void Goto_manage_payment_page_hands_the_online_payments_address_to_the_browser()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                // Mono opens an address by running the program of that name on the path first: here one that notes it was opened.
+                var browser = Path.Combine(file.Folder, "browser");
+                var page = browser + "/" + ConfigurationManager.AppSettings["PurplePayHost"];
+                var opened = Path.Combine(file.Folder, "opened");
+                Directory.CreateDirectory(Path.GetDirectoryName(page));
+                File.WriteAllText(page, "#!/bin/sh\necho \"$0\" > '" + opened + "'\n");
+                Process.Start("chmod", "+x '" + page + "'").WaitForExit();
+                var path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
+                try
+                {
+                    ViewJoinTests.Press(ScreenReachTests.FromScreensMenu(file, UIViewType.TabPrepareElectronicPayments), "Goto Manage Payment Page");
+                    ViewJoinTests.WaitFor(() => File.Exists(opened));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+                Assert.Equal(page, File.ReadAllText(opened).Trim());
+            }
         }
 
         [Fact]

@@ -31,10 +31,10 @@ namespace Huxley.Tests
 
         private static string[] Texts(ComboBox choice) => choice.Items.Cast<object>().Select(choice.GetItemText).ToArray();
 
-        /// <summary>Picks the item of that text as the user does (the drop-down's change committed).</summary>
+        /// <summary>Picks the item of that text (or ending with it) as the user does (the drop-down's change committed).</summary>
         private static void Pick(ComboBox choice, string text)
         {
-            choice.SelectedIndex = Array.FindIndex(Texts(choice), t => t.EndsWith(text));
+            choice.SelectedIndex = Array.IndexOf(Texts(choice), text) is int exact && exact >= 0 ? exact : Array.FindIndex(Texts(choice), t => t.EndsWith(text));
             typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(choice, new object[] { EventArgs.Empty });
         }
 
@@ -152,6 +152,78 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(transactions).Count > 0);
                 Press(transactions, "Open");
                 Assert.Equal(2, Application.OpenForms.OfType<GenericView>().Count(v => v.ViewType == UIViewType.JournalTransaction));
+            }
+        }
+
+        /// <summary>A new transaction of that screen, on the account or card (when it has one), with a line of the amount on the account named; a journal's from the Cheque Account to it.</summary>
+        private static void Record(GenericView view, string account, string memo, string amountField, string lineAccount, decimal amount, string card = null)
+        {
+            if (account != null) Pick(Choice(view, "Account"), account);
+            if (card != null) Pick(Choice(view, "Card"), card);
+            ViewFieldsTests.Field(view, null, "Memo").Text = memo;
+            if (amountField != null) ViewFieldsTests.Field(view, null, amountField).Text = amount.ToString();
+            foreach (var (name, credit) in amountField == null && card == null ? new[] { ("Cheque Account", false), (lineAccount, true) } : new[] { (lineAccount, false) })
+            {
+                Press(view, "Add Line");
+                var line = view.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Last(r => !r.IsNewRow);
+                var cell = (DataGridViewComboBoxCell)line.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.HeaderText == "Account");
+                cell.Value = cell.Items.Cast<string>().First(a => a.EndsWith(name));
+                line.Cells["Amount"].Value = amount;
+                if (credit) line.Cells["IsCredit"].Value = true;
+            }
+            Press(view, "Record");
+        }
+
+        [Fact]
+        public void Each_transaction_of_the_kinds_sharing_numbers_opens_itself_from_the_bank_register_find_transactions_and_the_transaction_journal()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                foreach (var (kind, name) in new[] { ("Customer", "Harbour Cafe"), ("Supplier", "Dockside Supplies") })
+                {
+                    Pick(Choice(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind"), kind);
+                    ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = name;
+                    Press(View(file, UIViewType.Card), "Record");
+                }
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Cheque Account", "Rent paid", "Paid Amount", "Rent", 80m);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Cheque Account", "Interest in", "Received Amount", "Interest Income", 30m);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 20m);
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 110m, "Harbour Cafe");
+                NewRecordKindsTests.Click(file, "PurchaseBill");
+                Record(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), null, "Supplies", null, "Rent", 55m, "Dockside Supplies");
+
+                file.Reopen();
+                var screens = new (string Src, UIViewType Screen, string Memo)[] { ("CD", UIViewType.SpendMoney, "Rent paid"), ("CR", UIViewType.ReceiveMoney, "Interest in"), ("GJ", UIViewType.JournalTransaction, "Accrual"), ("SJ", UIViewType.SaleInvoiceView, "Catering"), ("PJ", UIViewType.PurchaseBillView, "Supplies") };
+                void OpenEach(GenericView list, Func<object, string> src, int kinds)
+                {
+                    Assert.Equal(kinds, screens.Count(s => Rows(list).Cast<object>().Any(r => src(r) == s.Src)));
+                    foreach (var screen in screens.Where(s => Rows(list).Cast<object>().Any(r => src(r) == s.Src)))
+                    {
+                        ChooseRow(list, r => src(r) == screen.Src);
+                        Press(list, "Open");
+                        var opened = NewRecordKindsTests.Loaded(file, screen.Screen);
+                        Assert.Equal(screen.Memo, ((IBusinessEventBase)opened.DataRecord.BusinessObject).Memo);
+                        opened.ConfirmOnClose = false;
+                        opened.Close();
+                    }
+                }
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                WaitFor(() => Rows(register).Count == 3);
+                OpenEach(register, r => ((UIBankRegisterSummary)r).IdNumber.Substring(0, 2).Replace("CP", "CD"), 3);
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+                foreach (var screen in screens)
+                {
+                    ViewFieldsTests.Field(find, null, "Memo Payee").Text = screen.Memo;
+                    Press(find, "Search");
+                    WaitFor(() => Rows(find).Count > 0 && Rows(find).Cast<UIFindTransactionDebitCreditSummary>().All(r => r.Src == screen.Src));
+                    OpenEach(find, r => ((UIFindTransactionDebitCreditSummary)r).Src, 1);
+                }
+                var journal = ScreenReachTests.FromScreensMenu(file, UIViewType.TransactionJournal);
+                WaitFor(() => Rows(journal).Count > 0);
+                Pick(Choice(journal, "Journal Sub Type"), "Transactions");
+                WaitFor(() => Rows(journal).Cast<UIFindTransactionDebitCreditSummary>().Select(r => r.Src).Distinct().Count() == 5);
+                OpenEach(journal, r => ((UIFindTransactionDebitCreditSummary)r).Src, 5);
             }
         }
 

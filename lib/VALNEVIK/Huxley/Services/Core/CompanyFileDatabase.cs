@@ -247,10 +247,14 @@ namespace VALNEVIK.Huxley.Services.Core
             return table[0];
         }
 
-        /// <summary>The next free id of a record type: one more than the highest stored.</summary>
+        /// <summary>
+        /// The next free id of a record type: one more than the highest stored. Business events of
+        /// every kind share one run of ids, as src names a transaction by its id alone.
+        /// </summary>
         public int NextId<T>() where T : class
         {
-            var ids = Table<T>().OfType<API.Core.IBusinessObject>().Select(r => r.Id).ToList();
+            var records = typeof(API.Entities.IBusinessEventBase).IsAssignableFrom(typeof(T)) ? FindAll<API.Entities.IBusinessEventBase>() : (IEnumerable<object>)Table<T>();
+            var ids = records.OfType<API.Core.IBusinessObject>().Select(r => r.Id).ToList();
             return ids.Count == 0 ? 1 : ids.Max() + 1;
         }
 
