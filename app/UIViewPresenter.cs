@@ -125,6 +125,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.ChangeSerialNumber, "ActivationAndConfirmation.ChangeSerialNumberController" },
             { UIViewType.ChangeSerialNumberSingleStep, "ActivationAndConfirmation.ChangeSerialNumberSingleStepController" },
             { UIViewType.CheckInCompanyFile, "Sync.CheckInCompanyFileController" },
+            { UIViewType.Cheque_PrintPayCheques, "Banking.PrintingChequesController" },
             { UIViewType.ChooseSchedulePayments, "Sales.ChooseSchedulePaymentsController" },
             { UIViewType.CloseAPayrollYear, "ClosePayrollYear.CloseAPayrollYearController" },
             { UIViewType.CloudRegistration, "Collaboration.CloudRegistrationController" },
@@ -837,6 +838,11 @@ namespace VALNEVIK.Huxley.App
             {
                 // The analysis of a supplier's card is the payables analysis.
                 return CreateView(UIViewType.AgedPayableAnalysis, entityInfo, refreshMethod, context, isDialog);
+            }
+            if (viewType == UIViewType.Generic_Dialog_Properties && entityInfo?.Parameters?.FirstOrDefault() is UIViewType hosted)
+            {
+                // The generic properties dialog holds the screen its first parameter names, on the same parameters (a pay run's Spend Money of its cash pays).
+                return CreateView(hosted, entityInfo, refreshMethod, context, isDialog);
             }
             if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
             {

@@ -134,8 +134,8 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.ProcessPayroll, new[] { UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments } },
         };
 
-        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips, opened by the pay run to add them.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
+        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips and pay cheques, opened by the pay run to add them.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.Cheque_PrintPayCheques, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
 
         /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' and a job's opening balances, a job's budgets, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
@@ -247,8 +247,12 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (controller is UI.Controllers.Banking.PrintingChequesController cheques)
             {
-                // The cheques are printed on the form last used, and listed from the linked cheque account or else the first bank account.
+                // The cheques are printed on the form last used, and listed from the linked cheque account or else the first bank account;
+                // of the kind, dates and account the screen is opened on (a pay run's pay cheques), as the controller's initial values give them.
                 cheques.SetFormTemplate();
+                cheques.PrintChequesFilter.ChequeType = cheques.InitialChequeType;
+                cheques.PrintChequesFilter.FromDate = cheques.InitialSelectedFromDate;
+                cheques.PrintChequesFilter.ToDate = cheques.InitialSelectedToDate;
                 cheques.PrintChequesFilter.AccountId = cheques.PrintChequesFilter.AccountId ?? controller.Context.CreateService<API.Services.Entities.IAccountService>().GetAllItems().FirstOrDefault(a => a.SubType == API.Entities.SubAccountType.Bank && !a.IsHeader)?.Id;
             }
             if (controller is UI.Controllers.CashTransactions.TransactionJournalController journal)
@@ -966,10 +970,15 @@ namespace VALNEVIK.Huxley.App.Views
             grid.AllowUserToDeleteRows = !IsReadOnly && bindingList?.AllowRemove == true;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             TypeInPlace(grid);
-            // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list.
+            // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list
+            // where it makes whole lines: its own AddNewCore, or rows that make what is under them (a calendar's notes). The rows there are
+            // (the super to pay, the employees' pays, a move's lines) are listed only: a row made for them would have nothing under it.
             var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
+            var addNewCore = lines.GetType().GetMethod("AddNewCore", BindingFlags.NonPublic | BindingFlags.Instance)?.DeclaringType;
+            var makesLines = bindingList?.AllowNew == true && (addNewCore?.IsGenericType != true || addNewCore.GetGenericTypeDefinition() != typeof(System.ComponentModel.BindingList<>)
+                || (Activator.CreateInstance(ListBindingHelper.GetListItemType(lines)) as IUIObject)?.BusinessObject != null);
             var addLine = addNewLine != null ? () => addNewLine.Invoke(Controller, new[] { Activator.CreateInstance(addNewLine.GetParameters()[0].ParameterType) })
-                : bindingList?.AllowNew == true ? bindingList.AddNew : (Func<object>)null;
+                : makesLines ? bindingList.AddNew : (Func<object>)null;
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             if (!IsReadOnly && addLine != null)
             {

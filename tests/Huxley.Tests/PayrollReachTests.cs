@@ -80,6 +80,79 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_pay_run_s_cash_pays_are_recorded_on_spend_money_and_its_pay_cheques_listed_for_printing_from_its_payments_step()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var db = PayrollJobsTests.Setup(file);
+                db.Table<Card>().Single(c => c.Id == 2).PaymentMethod = PayMethod.Cash;
+                db.Save();
+                ProcessPayroll(file);
+                var parameters = (UIPayRunParameters)View(file, UIViewType.ProcessPayroll_SelectPayPeriod).DataRecord;
+                parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
+                parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                Press(View(file, UIViewType.ProcessPayroll_SelectPayPeriod), "Record");
+                Press(View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay), "Record");
+                Press(View(file, UIViewType.ProcessPayroll_ProcessPayments), "Launch Spend Money");
+                var spend = View(file, UIViewType.SpendMoney);
+                var account = (ComboBox)ViewFieldsTests.Field(spend, null, "Account");
+                account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(a => a.ToString().EndsWith("Account 1"));
+                var line = spend.Controls.OfType<DataGridView>().Single().Rows[0];
+                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith("Account 2"));
+                Press(spend, "Record");
+
+                file.Reopen();
+                var cash = Database(file).Table<CashPayment>().Single();
+                Assert.Equal(new object[] { 1012m, PayRunTests.Payday, 1012m }, new object[] { cash.PaidAmount, cash.DateOccurred, cash.Lines.Single().Amount });
+                Press(ScreenReachTests.FromScreensMenu(file, UIViewType.ProcessPayroll_ProcessPayments), "Launch Print Paycheques");
+                var cheques = View(file, UIViewType.Cheque_PrintPayCheques);
+                WaitFor(() => Rows(cheques).Count > 0);
+                Assert.Equal(new object[] { "Jo Smith", 900m }, Rows(cheques).Cast<VALNEVIK.Huxley.UI.Model.Facades.Banking.UIPrintingChequesSummary>().SelectMany(c => new object[] { c.Payee, c.Amount }));
+            }
+        }
+
+        [Fact]
+        public void The_pay_run_s_steps_the_super_to_pay_and_an_item_move_list_their_lines_without_add_line()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                GenericView Listed(UIViewType screen, int rows)
+                {
+                    var view = View(file, screen);
+                    if (screen == UIViewType.ProcessPayroll_SelectPayPeriod)
+                    {
+                        var parameters = (UIPayRunParameters)view.DataRecord;
+                        parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
+                        parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                    }
+                    if (screen == UIViewType.PaySuperannuation || screen == UIViewType.PaySuperannuationModal)
+                    {
+                        ((DateTimePicker)ViewFieldsTests.Field(view, null, "Dated From")).Value = PayRunTests.Payday.AddDays(-30);
+                        ((DateTimePicker)ViewFieldsTests.Field(view, null, "Dated To")).Value = PayRunTests.Payday;
+                    }
+                    Assert.Equal(rows, view.Controls.OfType<DataGridView>().Single().Rows.Count);
+                    Assert.DoesNotContain(Buttons(view), b => b.Text == "Add Line");
+                    return view;
+                }
+                ProcessPayroll(file);
+                Press(Listed(UIViewType.ProcessPayroll_SelectPayPeriod, 0), "Record");
+                Press(Listed(UIViewType.ProcessPayroll_SelectEditEmployeesPay, 2), "Record");
+
+                file.Reopen();
+                ProcessPayroll(file);
+                Press(View(file, UIViewType.ProcessPayroll), "Launch Pay Superannuation");
+                Listed(UIViewType.PaySuperannuationModal, 2).Close();
+                Press(Listed(UIViewType.ProcessPayroll_SelectPayPeriod, 0), "Record");
+                Listed(UIViewType.ProcessPayroll_SelectEditEmployeesPay, 2);
+                Buttons(View(file, UIViewType.CommandCentre)).Single(b => b.Name == "PaySuperannuation").PerformClick();
+                Listed(UIViewType.PaySuperannuation, 2);
+                ScreenReachTests.FromScreensMenu(file, UIViewType.MoveItem);
+                Listed(UIViewType.MoveItem, 0);
+            }
+        }
+
+        [Fact]
         public void The_pay_slips_of_a_pay_run_are_printed_from_process_payroll_and_e_mailed_to_the_outbox()
         {
             using (var file = new OpenCompanyFile())

@@ -12,5 +12,8 @@ namespace VALNEVIK.Huxley.Data
         public decimal Amount { get; set; }
         public string Memo { get; set; }
         public bool ChequeAlreadyPrinted { get; set; }
+
+        /// <summary>A pay's cheque, not a spend money payment's.</summary>
+        public bool IsPaycheque { get; set; }
     }
 }

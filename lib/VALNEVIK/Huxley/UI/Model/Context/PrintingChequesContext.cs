@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
@@ -16,7 +17,7 @@ using VALNEVIK.Huxley.Utilities.Eventing;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The cheque printing screens' session: lists the spend money payments drawn on an account
+    /// The cheque printing screens' session: lists the spend money payments and the pays by cheque drawn on an account
     /// whose cheques can be printed, and, once printed, marks the ticked ones printed and keeps
     /// the cheque form chosen.
     /// </summary>
@@ -32,18 +33,22 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IIntCashPaymentEventService Payments => CreateService<IIntCashPaymentEventService>();
 
-        /// <summary>The payments from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
+        /// <summary>The payments and pays by cheque from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
         public IPrintingChequesContainer GetPrintingChequeSummaries(int? accountId, string fromId, string toId, ChequeTypeFilter chequeType, DateTime? fromDate, DateTime? toDate, bool unprintedOnly)
         {
+            bool Asked(string eventId, DateTime date, bool printed) => (string.IsNullOrEmpty(fromId) || string.Compare(eventId, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
+                && (string.IsNullOrEmpty(toId) || string.Compare(eventId, toId, StringComparison.OrdinalIgnoreCase) <= 0)
+                && (fromDate == null || date >= fromDate.Value.Date)
+                && (toDate == null || date <= toDate.Value)
+                && (!unprintedOnly || !printed);
             var payments = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.SpendMoney
-                ? Database.Table<CashPayment>().Where(p => p.AccountId == accountId
-                    && (string.IsNullOrEmpty(fromId) || string.Compare(p.EventId, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
-                    && (string.IsNullOrEmpty(toId) || string.Compare(p.EventId, toId, StringComparison.OrdinalIgnoreCase) <= 0)
-                    && (fromDate == null || p.DateOccurred >= fromDate.Value.Date)
-                    && (toDate == null || p.DateOccurred <= toDate.Value)
-                    && (!unprintedOnly || !p.ChequeAlreadyPrinted))
+                ? Database.Table<CashPayment>().Where(p => p.AccountId == accountId && Asked(p.EventId, p.DateOccurred, p.ChequeAlreadyPrinted))
                     .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
                 : new List<CashPayment>();
+            var pays = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.Paycheque
+                ? Database.Table<EmployeePaymentEvent>().Where(p => p.PaymentMethod == PaymentMethodEmployee.Cheque && p.AccountId == accountId && Asked(p.EventId, p.PaymentDate, p.ChequeAlreadyPrinted))
+                    .OrderBy(p => p.PaymentDate).ThenBy(p => p.EventId).ToList()
+                : new List<EmployeePaymentEvent>();
             var cards = Database.Table<Card>();
             return new PrintingChequesContainer
             {
@@ -56,7 +61,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     Amount = p.PaidAmount,
                     Memo = p.Memo,
                     ChequeAlreadyPrinted = p.ChequeAlreadyPrinted
-                }).ToList(),
+                }).Concat(pays.Select(p => new PrintingChequeSummary
+                {
+                    Id = p.Id,
+                    EventId = p.EventId,
+                    Date = p.PaymentDate,
+                    Payee = cards.FirstOrDefault(c => c.Id == p.EmployeeId)?.Name,
+                    Amount = p.Amount,
+                    Memo = p.Memo,
+                    ChequeAlreadyPrinted = p.ChequeAlreadyPrinted,
+                    IsPaycheque = true
+                })).ToList(),
                 FormName = CreateService<ICompanyDefaultFormContainerService>().GetStoredLastUsedFormsValue(CompanyDefaultFormType.Cheque),
                 DrillDownStateList = payments.ToDictionary(p => p.Id, p => Payments.IsFinanciallyEditable(p))
             };
@@ -81,10 +96,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 throw new HuxleyUIValidationException(args.ValidationResults.Where(r => r.Severity == Severity.Error).ToList());
             }
-            var cheques = (container.PrintingCheques ?? Enumerable.Empty<IPrintingChequeSummary>()).ToList();
-            if (cheques.Any())
+            var cheques = (container.PrintingCheques ?? Enumerable.Empty<IPrintingChequeSummary>()).ToLookup(c => (c as PrintingChequeSummary)?.IsPaycheque == true);
+            if (cheques[false].Any())
             {
-                Payments.UpdateChequeAlreadyPrinted(cheques.Select(c => c.Id).ToArray(), cheques.Select(c => c.EventId).ToArray());
+                Payments.UpdateChequeAlreadyPrinted(cheques[false].Select(c => c.Id).ToArray(), cheques[false].Select(c => c.EventId).ToArray());
+            }
+            var pays = Database.Table<EmployeePaymentEvent>().Where(p => cheques[true].Any(c => c.Id == p.Id)).ToList();
+            pays.ForEach(p => p.ChequeAlreadyPrinted = true);
+            if (pays.Any())
+            {
+                Database.Save();
             }
             if (container.IsSaveFormTemplate && !string.IsNullOrEmpty(container.FormName))
             {

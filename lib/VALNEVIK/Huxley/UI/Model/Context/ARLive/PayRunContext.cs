@@ -26,7 +26,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
 {
     /// <summary>
     /// The pay run screens' session. The pay run in progress is kept in the company file (the
-    /// payroll settings' active pay run), so each step of the pay run reads the same one: starting it
+    /// payroll settings' active pay run), so each step of the pay run reads the same one (its payments step, the one just recorded): starting it
     /// works out each employee's pay of the period, recording it keeps a pay for each employee,
     /// posted to the accounts, and ends the pay run.
     /// </summary>
@@ -90,7 +90,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             parameters.TaxTableRevisionDate = Database.Table<TaxTableData>().FirstOrDefault()?.RevisionDate;
             _container = new PayRunContainer
             {
-                PayRun = active ?? NewPayRun(parameters),
+                PayRun = active ?? LastRecorded() ?? NewPayRun(parameters),
                 PayRunParameters = parameters,
                 HasActivePayrun = active != null && !active.IsSaved,
                 EmployeePaymentTemplates = _templates ?? (_templates = (active?.Templates ?? new List<EmployeePaymentTemplate>()).Select(t => (IEmployeePaymentTemplate)Database.Copy(t)).ToList()),
@@ -157,7 +157,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 payRun.Templates.Add(new EmployeePaymentTemplate
                 {
                     EmployeeId = details.EmployeeId,
-                    PaymentMethod = card?.PayAllocations.Any() == true ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
+                    PaymentMethod = card?.PaymentMethod == PayMethod.Cash ? PaymentMethodEmployee.Cash : card?.PayAllocations.Any() == true ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
                     Lines = lines.Cast<IEmployeePaymentTemplateLineBase>().ToList(),
                 });
             }
@@ -379,6 +379,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
         {
             var id = Database.Table<PayrollSettings>().FirstOrDefault()?.ActivePayRunId;
             return id == null ? null : Database.Table<PayRun>().FirstOrDefault(p => p.Id == id);
+        }
+
+        /// <summary>With no pay run in progress, the pay run whose pays were recorded last (whose payments its last step makes), read from its pays.</summary>
+        private PayRun LastRecorded()
+        {
+            var last = Database.FindAll<EmployeePaymentEvent>().OrderByDescending(p => p.Id).FirstOrDefault();
+            return last == null ? null : new PayRun { Uid = last.PayRunId, PaymentDate = last.PaymentDate, PayPeriodStart = last.PayPeriodStart, PayPeriodEnd = last.PayPeriodEnd };
         }
 
         private static PayRun NewPayRun(IPayRunParameters parameters)
