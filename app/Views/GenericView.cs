@@ -1107,8 +1107,9 @@ namespace VALNEVIK.Huxley.App.Views
                 else if (type.IsEnum)
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-                    // Its values are there before its binding shows the record's.
-                    values.Items.AddRange(KindsOf(type));
+                    // Its values are there before its binding shows the record's; those its controller lists by the record (PAYG's frequencies by the GST reporting) are listed anew as it redraws.
+                    values.Tag = (Action)(() => ListKindsOf(values, type));
+                    ListKindsOf(values, type);
                     ShowKindNames(values);
                     field = values;
                     boundProperty = "SelectedItem";
@@ -1168,6 +1169,7 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);
             }
+            RedrawOnChange(record);
             return panel;
         }
 

@@ -58,7 +58,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.CashTransactions
         private Huxley.API.Entities.Lines.IPurchaseOrderFreightLine ConvertUIFrieghtLineModal(UIPurchaseOrderFreightLine uiPurchaseOrderFreightLine)
         {
             var ppfl = PurchaseOrderService.GetNewFreightLine();
-            ppfl.Amount.Value = uiPurchaseOrderFreightLine.BusinessObject.Amount.Value;
+            ppfl.Amount.Value = uiPurchaseOrderFreightLine.NetAmount;
             ppfl.JobId = uiPurchaseOrderFreightLine.Job == null ? (int?)null : uiPurchaseOrderFreightLine.Job.Id;
             ppfl.Description = uiPurchaseOrderFreightLine.Description;
             ppfl.AccountId = uiPurchaseOrderFreightLine.Account == null ? (int?)null : uiPurchaseOrderFreightLine.Account.Id;
@@ -93,7 +93,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.CashTransactions
                     recvItemLine.LocationId = recvItemLineUI.BusinessObject.LocationId;
                     recvItemLine.AccountId = recvItemLineUI.BusinessObject.AccountId;
                     recvItemLine.JobId = recvItemLineUI.BusinessObject.JobId;
-                    recvItemLine.Amount.Value = recvItemLineUI.BusinessObject.Amount.Value;
+                    // The line's amount before tax, as recording the receipt posts it.
+                    recvItemLine.Amount.Value = recvItemLineUI.NetAmount;
                     recvItemLine.AmountForeign = recvItemLineUI.BusinessObject.AmountForeign;
                     recvItemLine.UnitCount = recvItemLineUI.Quantity;
                     // A zero quantity gives a unit amount of 0 instead of dividing by zero; for

@@ -32,7 +32,7 @@ namespace Huxley.Tests
         private static string[] Texts(ComboBox choice) => choice.Items.Cast<object>().Select(choice.GetItemText).ToArray();
 
         /// <summary>Picks the item of that text as the user does (the drop-down's change committed).</summary>
-        private static void Pick(ComboBox choice, string text)
+        internal static void Pick(ComboBox choice, string text)
         {
             choice.SelectedIndex = Array.FindIndex(Texts(choice), t => t.EndsWith(text));
             typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(choice, new object[] { EventArgs.Empty });

@@ -165,6 +165,56 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_receipt_on_an_order_with_gst_shows_its_totals_as_typed_and_its_recap_is_what_record_posts()
+        {
+            using (var file = WithItems())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                Database(file).Save();
+                FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseBill);
+                var bill = View(file, UIViewType.PurchaseBillView);
+                WaitFor(() => bill.DataRecord != null);
+                var kind = (ComboBox)ViewFieldsTests.Field(bill, null, "Kind");
+                kind.SelectedIndex = kind.Items.Cast<object>().ToList().FindIndex(k => k.ToString() == EnterPurchasesFormType.Order.ToString());
+                var order = View(file, UIViewType.PurchaseOrder);
+                NewRecordKindsTests.Choose(order, "Card", "S1  Dockside Supplies");
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(order, null, "Enter Purchases Layout Type"), "Item");
+                var lines = Grid(order);
+                foreach (var (row, item, units, price) in new[] { (0, "Widget", "30", "0.5"), (1, "Gadget", "4", "8") })
+                {
+                    Press(order, "Add Line");
+                    Choose(lines.Rows[row].Cells["Item"], item);
+                    Choose(lines.Rows[row].Cells["TaxCode"], "Goods and services tax");
+                    Type(lines, row, "UnitCount", units);
+                    Type(lines, row, "UnitAmount", price);
+                }
+                Press(order, "Record");
+                var register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                var rows = Grid(register);
+                WaitFor(() => rows.Rows.Count > 0);
+                rows.CurrentCell = rows.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(register, "Receive Items");
+                var receive = View(file, UIViewType.PurchaseReceiveItemsView);
+                Type(Grid(receive), 0, "ReceiveUnitCount", "30");
+                Type(Grid(receive), 1, "ReceiveUnitCount", "4");
+                var subtotal = ViewFieldsTests.Field(receive, null, "Subtotal");
+                WaitFor(() => subtotal.Text == "47.0");
+                Assert.Equal("4.27", ViewFieldsTests.Field(receive, null, "Tax Total").Text);
+                Press(receive, "Recap");
+                var recap = ((System.Collections.IEnumerable)Grid(View(file, UIViewType.PurchaseOrderReceiveItemRecap)).DataSource).Cast<VALNEVIK.Huxley.UI.Model.Facades.CashTransactions.UIJournalTransactionFlat>().ToList();
+                View(file, UIViewType.PurchaseOrderReceiveItemRecap).Close();
+                Assert.Equal("47.0", subtotal.Text);
+                Press(receive, "Record");
+
+                file.Reopen();
+                var accounts = Database(file).Table<Account>();
+                Assert.Equal(42.73m, recap.Sum(l => l.Debit));
+                Assert.Equal(recap.GroupBy(l => l.AccountId).Select(g => (g.Key, g.Sum(l => l.Debit - l.Credit))).OrderBy(a => a.Key),
+                    accounts.Where(a => a.CurrentBalance != 0).Select(a => (a.Id, a.AccountType == AccountType.Liability ? -a.CurrentBalance : a.CurrentBalance)).OrderBy(a => a.Item1));
+            }
+        }
+
+        [Fact]
         public void An_inventory_adjustment_of_two_lines_is_recorded_against_the_account_chosen_on_each()
         {
             using (var file = WithItems())

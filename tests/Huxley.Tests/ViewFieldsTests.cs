@@ -112,5 +112,60 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "Earlier" }, listed());
             }
         }
+
+        [Fact]
+        public void Fields_that_follow_others_show_what_these_make_them_and_are_recorded_so()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                ((UIContext)file.Context()).Database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                ((UIContext)file.Context()).Database.Save();
+                // A bill's totals as its lines are typed, and after a record refused for want of a supplier.
+                NewRecordKindsTests.Click(file, "PurchaseBill");
+                var bill = NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView);
+                var grid = bill.Controls.OfType<DataGridView>().Single();
+                foreach (var (row, amount) in new[] { (0, "50"), (1, "41.30") })
+                {
+                    ViewJoinTests.Press(bill, "Add Line");
+                    foreach (var (column, text) in new[] { ("Account", "Office Supplies"), ("TaxCode", "Goods and services tax") })
+                    {
+                        grid.Rows[row].Cells[column].Value = ((DataGridViewComboBoxCell)grid.Rows[row].Cells[column]).Items.Cast<string>().First(c => c.EndsWith(text));
+                    }
+                    PurchasesInventoryTests.Type(grid, row, "Amount", amount);
+                }
+                Func<decimal[]> totals = () => new[] { "Subtotal", "Tax Total", "Balance Due" }.Select(label => decimal.Parse(Field(bill, null, label).Text)).ToArray();
+                ViewJoinTests.WaitFor(() => totals()[0] != 0);
+                Assert.Equal(new[] { 91.30m, 8.30m, 91.30m }, totals());
+                ViewJoinTests.Press(bill, "Record");
+                Assert.Equal("Choose a supplier.", alert.Messages.Single());
+                Assert.Equal(new[] { 91.30m, 8.30m, 91.30m }, totals());
+                NewRecordKindsTests.Choose(bill, "Card", "S1  Dockside Supplies");
+                ViewJoinTests.Press(bill, "Record");
+                // An account's type as its sub-type makes it.
+                var account = ScreenReachTests.FromScreensMenu(file, UIViewType.Account);
+                LedgerKindsTests.Pick((ComboBox)Field(account, null, "Sub Type"), "CreditCard");
+                ViewJoinTests.WaitFor(() => Field(account, null, "Account Type").Text == "Liability");
+                Assert.Equal("Liability", Field(account, null, "Account Type").Text);
+                Field(account, null, "Account Number").Text = "2150";
+                Field(account, null, "Account Name").Text = "Store Card";
+                ViewJoinTests.Press(account, "Record");
+                // PAYG instalments offered yearly once no GST is reported.
+                var bas = ScreenReachTests.FromScreensMenu(file, UIViewType.BASInformation);
+                var payg = (ComboBox)Field(bas, null, "PAYGInstallment Rep Freq");
+                Assert.DoesNotContain(VALNEVIK.Huxley.API.Enums.BASPAYGInstallmentRepFreq.Annual, payg.Items.Cast<object>());
+                LedgerKindsTests.Pick((ComboBox)Field(bas, null, "GSTReporting Freq"), "None");
+                ViewJoinTests.WaitFor(() => payg.Items.Count == 3);
+                LedgerKindsTests.Pick(payg, "Annual");
+                ViewJoinTests.Press(bas, "Record");
+
+                file.Reopen();
+                var database = ((UIContext)file.Context()).Database;
+                Assert.Equal((91.30m, 8.30m), (database.Table<PurchaseEvent>().Single().Subtotal, database.Table<PurchaseEvent>().Single().TaxTotal));
+                Assert.Equal((AccountType.Liability, SubAccountType.CreditCard), (database.Table<Account>().Single(a => a.Name == "Store Card").AccountType, database.Table<Account>().Single(a => a.Name == "Store Card").SubType));
+                Assert.Equal(VALNEVIK.Huxley.API.Enums.BASPAYGInstallmentRepFreq.Annual, file.Context().CreateService<VALNEVIK.Huxley.API.Services.Entities.IBASLinkOptionsService>().GetBASLinkOptions().PAYGInstallmentRepFreq);
+            }
+        }
     }
 }
