@@ -554,6 +554,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CardBuyingDetails, "the supplier's card, from the card" },
             { UIViewType.CardJob, "the customer's card whose jobs it lists, from the card" },
             { UIViewType.CardPaymentDetailsCustomer, "the customer's card, from the card" },
+            { UIViewType.CardPaymentDetailsEmployee, "the employee's card, from the card" },
             { UIViewType.CardSellingDetails, "the customer's card, from the card" },
             { UIViewType.CheckInCompanyFile, "the online company file's id, from the file being checked in" },
             { UIViewType.ChooseSchedulePayments, "the kind of schedule chosen, from an online file's invoice" },

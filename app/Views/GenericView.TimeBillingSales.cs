@@ -27,7 +27,7 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>
-        /// The parts of a customer's or supplier's card: a button each on the stored card, opening the part's screen on the card.
+        /// The parts of a customer's, employee's or supplier's card: a button each on the stored card, opening the part's screen on the card.
         /// A part of the card's own record works in the card's session, so what it records is the card, and shows the part of the record
         /// its controller reads (none named: the card, read by the history's controllers as it is); the jobs are a list. A part deletes no card.
         /// </summary>
@@ -38,15 +38,26 @@ namespace VALNEVIK.Huxley.App.Views
             (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false, nameof(UICustomer.PaymentDetails)),
             (CardType.Customer, "History", UIViewType.CustomerHistory, true, false, null),
             (CardType.Customer, "Jobs", UIViewType.CardJob, false, true, null),
+            (CardType.Employee, "Payment Details", UIViewType.CardPaymentDetailsEmployee, true, false, nameof(UIEmployee.PaymentMethod)),
             (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false, nameof(UISupplier.BuyingDetails)),
             (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false, null),
         };
 
-        /// <summary>The part of the record a card's part shows, or the record itself.</summary>
+        /// <summary>The part of the record a card's part shows, or the record itself; a part that names a field of the record (the employee's payment method) shows the record by that field alone.</summary>
         private object CardPartShown(UIViewType viewType)
         {
             var shows = CardParts.FirstOrDefault(p => p.View == viewType).Shows;
-            return shows == null ? DataRecord : DataRecord.GetType().GetProperty(shows).GetValue(DataRecord);
+            var part = shows == null ? DataRecord : DataRecord.GetType().GetProperty(shows).GetValue(DataRecord);
+            _partField = part is IUIObject ? null : shows;
+            return part as IUIObject ?? DataRecord;
+        }
+
+        private string _partField;
+
+        /// <summary>A field or lines of the record other than the field its card's part shows.</summary>
+        private bool IsBesidePartField(object record, System.Reflection.PropertyInfo property)
+        {
+            return _partField != null && record == DataRecord && property.Name != _partField;
         }
 
         /// <summary>Lists that keep the rows they read, read anew before they relist: the card's jobs, once a job is recorded.</summary>
@@ -59,7 +70,7 @@ namespace VALNEVIK.Huxley.App.Views
         private decimal? _pastDue;
 
         /// <summary>
-        /// A card's part opens handed the card's own record as a customer or supplier, so what the part changes the card keeps:
+        /// A card's part opens handed the card's own record as a customer, employee or supplier, so what the part changes the card keeps:
         /// a part of that record shows it, the jobs list lists the card's jobs, and the credit limit and hold start from the
         /// customer's (read with its amount past due, before its record is shown).
         /// </summary>
@@ -93,7 +104,7 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     AddButton(buttons, part.Text, () => Perform(() =>
                     {
-                        var handed = card.Type == CardType.Customer ? (UICard)new UICustomer((ICustomer)card.BusinessObject) : new UISupplier((ISupplier)card.BusinessObject);
+                        var handed = card.Type == CardType.Customer ? (UICard)new UICustomer((ICustomer)card.BusinessObject) : card.Type == CardType.Employee ? new UIEmployee((IEmployee)card.BusinessObject) : new UISupplier((ISupplier)card.BusinessObject);
                         handed.InjectPaymentHistory(card.PaymentHistory);
                         var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
                         ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, null, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);

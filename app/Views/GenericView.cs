@@ -319,6 +319,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
                 AddListsChoice();
                 var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
+                ownLines = ownLines != null && IsBesidePartField(DataRecord, ownLines) ? null : ownLines;
                 lines = lines ?? ownLines?.GetValue(DataRecord);
                 if (lines != null)
                 {
@@ -1098,7 +1099,7 @@ namespace VALNEVIK.Huxley.App.Views
         private TableLayoutPanel CreateFieldTable(object record, int depth)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p)))
+            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p) && !IsBesidePartField(record, p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;

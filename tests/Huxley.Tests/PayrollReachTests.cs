@@ -84,9 +84,17 @@ namespace Huxley.Tests
         {
             using (var file = new OpenCompanyFile())
             {
-                var db = PayrollJobsTests.Setup(file);
-                db.Table<Card>().Single(c => c.Id == 2).PaymentMethod = PayMethod.Cash;
-                db.Save();
+                PayrollJobsTests.Setup(file);
+                // Ann Hour is paid in cash, as chosen on her card's payment details; Jo Smith by cheque.
+                var card = TimeBillingSalesTests.OpenCard(file, "Ann Hour");
+                Press(card, "Payment Details");
+                var details = View(file, UIViewType.CardPaymentDetailsEmployee);
+                var method = (ComboBox)ViewFieldsTests.Field(details, null, "Payment Method");
+                // The part shows the payment method alone (no other field of the card, nor its lines), offered as its controller lists it.
+                Assert.Equal(new[] { "Payment Method" }, ViewFieldsTests.All(details).Where(c => c is Label || c is DataGridView).Select(c => c.Text));
+                Assert.Equal(new[] { "Cheque", "DebitTransfer", "Cash" }, method.Items.Cast<object>().Select(method.GetItemText));
+                LedgerKindsTests.Pick(method, "Cash");
+                Press(details, "Record");
                 ProcessPayroll(file);
                 var parameters = (UIPayRunParameters)View(file, UIViewType.ProcessPayroll_SelectPayPeriod).DataRecord;
                 parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
@@ -102,6 +110,7 @@ namespace Huxley.Tests
                 Press(spend, "Record");
 
                 file.Reopen();
+                Assert.Equal(PayMethod.Cash, Database(file).Table<Card>().Single(c => c.Id == 2).PaymentMethod);
                 var cash = Database(file).Table<CashPayment>().Single();
                 Assert.Equal(new object[] { 1012m, PayRunTests.Payday, 1012m }, new object[] { cash.PaidAmount, cash.DateOccurred, cash.Lines.Single().Amount });
                 Press(ScreenReachTests.FromScreensMenu(file, UIViewType.ProcessPayroll_ProcessPayments), "Launch Print Paycheques");

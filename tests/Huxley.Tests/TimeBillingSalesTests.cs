@@ -246,7 +246,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The card of that name opened from the card list.</summary>
-        private static GenericView OpenCard(OpenCompanyFile file, string name)
+        internal static GenericView OpenCard(OpenCompanyFile file, string name)
         {
             var cards = ScreenReachTests.FromScreensMenu(file, UIViewType.CardList);
             var grid = cards.Controls.OfType<DataGridView>().Single();

@@ -34,7 +34,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         public IDictionary<int, IEmployeePayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
 
-        public PayMethod PaymentMethod => ((IEmployee)BusinessObject).PaymentMethod;
+        public PayMethod PaymentMethod
+        {
+            get { return ((IEmployee)BusinessObject).PaymentMethod; }
+            set { ((IEmployee)BusinessObject).PaymentMethod = value; OnPropertyChanged(nameof(PaymentMethod)); }
+        }
 
         public UIEmployeePayrollDetails PayrollDetails => _payrollDetails ?? (_payrollDetails = BuildUIObject<IEmployeePayrollDetails, UIEmployeePayrollDetails>((BusinessObject as IEmployee)?.PayrollDetails));
     }
