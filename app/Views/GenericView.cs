@@ -1085,11 +1085,14 @@ namespace VALNEVIK.Huxley.App.Views
             return scroller;
         }
 
-        /// <summary>The record's fields; a nested model object (such as a pay's bank account) shows its own fields in a group, two levels down at most.</summary>
-        private TableLayoutPanel CreateFieldTable(object record, int depth)
+        /// <summary>
+        /// The record's fields (or those of the interface it is held as); a nested model object (such as a pay's bank account) shows its own fields in a group, two levels down at most,
+        /// as do criteria held as an interface (the export's journal criteria: the interface's fields).
+        /// </summary>
+        private TableLayoutPanel CreateFieldTable(object record, int depth, Type shown = null)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
+            foreach (var property in (shown == null ? record.GetType().GetProperties() : shown.GetInterfaces().Concat(new[] { shown }).SelectMany(i => i.GetProperties())).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;
@@ -1145,6 +1148,14 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
+                    panel.Controls.Add(group);
+                    panel.SetColumnSpan(group, 2);
+                    continue;
+                }
+                else if (depth < 2 && type.IsInterface && property.GetValue(record) is System.ComponentModel.INotifyPropertyChanged criteria && !(criteria is IUIObject) && CreateFieldTable(criteria, depth + 1, type) is TableLayoutPanel fields && fields.Controls.Count > 0)
+                {
+                    var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
+                    group.Controls.Add(fields);
                     panel.Controls.Add(group);
                     panel.SetColumnSpan(group, 2);
                     continue;

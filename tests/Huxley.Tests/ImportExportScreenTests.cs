@@ -1,6 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.Services.Helpers.ImportExportService;
 using VALNEVIK.Huxley.Data;
@@ -83,6 +87,30 @@ namespace Huxley.Tests
                 var unmatched = ImportCustomers(file, importFile);
                 Assert.Equal(new[] { "Co./Last Name must be matched to a column of the import file." }, unmatched.ValidateImportMappings(out var codes));
                 Assert.Equal(ValidationCodes.MappedPropertiesMustBeSet, codes.Single());
+            }
+        }
+
+        [Fact]
+        public void Send_to_cee_data_writes_the_journals_of_the_period_typed_on_the_screen()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var db = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var bank = db.Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Id;
+                var rent = db.Table<Account>().Single(a => a.Name == "Rent").Id;
+                foreach (var day in new[] { -40, -3, -1 })
+                {
+                    file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, PaidAmount = 10m, DateOccurred = DateTime.Today.AddDays(day), Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 10m } } });
+                }
+                var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportExport);
+                var exported = Path.Combine(file.Folder, "CeeData.xml");
+                ViewFieldsTests.Field(screen, null, "File Name").Text = exported;
+                ((DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "From Date")).Value = DateTime.Today.AddDays(-7);
+                ((DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "To Date")).Value = DateTime.Today;
+                ViewJoinTests.Press(screen, "Send To Cee Data");
+
+                var dates = XDocument.Load(exported).Root.Elements("Transaction").Select(t => t.Attribute("Date").Value).Distinct();
+                Assert.Equal(new[] { -3, -1 }.Select(d => DateTime.Today.AddDays(d).ToString("yyyy-MM-dd")), dates);
             }
         }
     }
