@@ -56,14 +56,14 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>
         /// A list screen whose controller takes its filter from its view (Set…Filter of a filter
         /// object) is given the filter it was opened with, or the one the controller keeps or
-        /// offers, or a new one, before its list is read.
+        /// offers, or a new one, before its list is read; one that reads its list by the Filter it holds (the in tray's links) shows that.
         /// </summary>
         private static object GiveSearchFilter(IController controller, EntityInfo entityInfo)
         {
             var set = SearchFilterSetter(controller);
             if (set == null)
             {
-                return null;
+                return controller.GetType().GetProperty("Filter")?.GetValue(controller);
             }
             var type = set.GetParameters()[0].ParameterType;
             var offered = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == type && p.GetIndexParameters().Length == 0)?.GetValue(controller)
@@ -94,7 +94,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var group = new GroupBox { Text = SplitWords(filter.GetType().Name), AutoSize = true };
                 group.Controls.Add(CreateFieldTable(filter, 1));
                 panel.Controls.Add(group);
-                AddButton(buttons, "Search", () => Perform(() => { SearchFilterSetter(Controller).Invoke(Controller, new[] { filter }); Relist(); }));
+                AddButton(buttons, "Search", () => Perform(() => { SearchFilterSetter(Controller)?.Invoke(Controller, new[] { filter }); Relist(); }));
             }
             var choose = Controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length > 1 && m.GetParameters().All(p => p.ParameterType.IsEnum));
             if (choose != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -36,6 +37,9 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.Setup.UISalesNumbering), nameof(UI.Model.Facades.Setup.UISalesNumbering.Sequences) },
         };
 
+        /// <summary>The in tray's dialogs that list the bills or payments to link the document they are opened on to: Link links it to the row chosen (LinkDocument) and closes.</summary>
+        private static readonly UIViewType[] DocumentLinks = { UIViewType.InTrayLinkToExisting, UIViewType.InTrayLinkToExistingSpendMoney };
+
         /// <summary>The settings the controller reads by its own method; null for a screen without such settings.</summary>
         private static object OwnSetting(IController controller)
         {
@@ -56,6 +60,17 @@ namespace VALNEVIK.Huxley.App.Views
             if (Controller is InTrayController && !IsReadOnly)
             {
                 AddButton(buttons, "Add Documents", () => AskFiles("Documents (*.pdf;*.jpg;*.jpeg;*.png;*.tif;*.tiff)|*.pdf;*.jpg;*.jpeg;*.png;*.tif;*.tiff|All files (*.*)|*.*", true, AddInTrayDocuments));
+            }
+            if (DocumentLinks.Contains(ViewType) && !IsReadOnly)
+            {
+                AddButton(buttons, "Link", () => Perform(() =>
+                {
+                    if (SelectedItem is IUIObject row && (bool)Controller.GetType().GetMethod("LinkDocument").Invoke(Controller, new[] { row.BusinessObject }))
+                    {
+                        Answer(row);
+                        Close();
+                    }
+                }));
             }
             if (Controller is MigrateMyoFileController && DataRecord != null)
             {

@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
         private readonly bool _openedUnchanged;
         private readonly IList _settingsRows;
+        private bool _recorded;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -228,7 +229,7 @@ namespace VALNEVIK.Huxley.App.Views
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.
             var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) && ownRecord.Record != null ? controller.GetType().GetProperty(ownRecord.Record) : null);
-            var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
+            var showsRecord = !ListsOfRecord.Contains(viewType) && !DocumentLinks.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
             foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
@@ -1507,6 +1508,7 @@ namespace VALNEVIK.Huxley.App.Views
                 saveStep(Controller);
             }
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
+            _recorded = true;
             return true;
         }
 
@@ -1730,6 +1732,11 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (disposing)
             {
+                // A transaction that closes unrecorded gives back the in tray document it took as it opened (UnlinkDocument undoes a link made on the screen).
+                if (!_recorded)
+                {
+                    Controller.GetType().GetMethod("UnlinkDocument", Type.EmptyTypes)?.Invoke(Controller, null);
+                }
                 // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
                 (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();

@@ -5,12 +5,15 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.InTray;
 using VALNEVIK.Huxley.UI.Model.Context;
+using VALNEVIK.Huxley.UI.Model.Facades.InTray;
 using Xunit;
 
 namespace Huxley.Tests
@@ -161,6 +164,61 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { (int)NewDocumentState.DocumentType, (int)NewDocumentState.Empty }, inTray.DataListAdditions.Select(d => (int)d.DocumentState));
                 Assert.Empty(inTray.DataList);
                 Assert.False(Directory.Exists(InTrayFolder(file)) && Directory.GetFiles(InTrayFolder(file)).Any());
+            }
+        }
+
+        /// <summary>Chooses the row of the screen's list that matches, once it is listed.</summary>
+        private static void Choose(GenericView view, Func<object, bool> row)
+        {
+            var grid = ViewFieldsTests.All(view).OfType<DataGridView>().First();
+            WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => row(r.DataBoundItem)));
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => row(r.DataBoundItem)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+        }
+
+        [Fact]
+        public void Two_documents_of_the_in_tray_are_linked_one_to_an_existing_payment_and_one_to_an_existing_bill()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 90, Type = CardType.Supplier, Name = "Paper Co" });
+                var bill = new PurchaseEvent { Id = 90, Uid = Guid.NewGuid(), CardId = 90, PurchaseNumber = "00000090", DateOccurred = DateTime.Today, TotalAmount = 80m };
+                database.Table<PurchaseEvent>().Add(bill);
+                database.Save();
+                var payment = LedgerBankingJobsTests.PayRent(file, database.Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Id, 55m);
+                var names = new[] { "Receipt.pdf", "Bill.pdf" }.Select(n => Path.Combine(file.Folder, n)).ToArray();
+                names.ToList().ForEach(n => File.WriteAllBytes(n, new byte[] { 1 }));
+                var inTray = ScreenReachTests.FromScreensMenu(file, UIViewType.InTray);
+                inTray.AddInTrayDocuments(names);
+
+                OnlineSignInAndFilesTests.WhenShown(file, UIViewType.InTrayLinkToExistingSpendMoney, link =>
+                {
+                    ((DateTimePicker)ViewFieldsTests.Field(link, "Link Existing Spend Money Filter", "From Date")).Value = DateTime.Today.AddDays(-6);
+                    ((DateTimePicker)ViewFieldsTests.Field(link, "Link Existing Spend Money Filter", "To Date")).Value = DateTime.Today;
+                    ViewJoinTests.Press(link, "Search");
+                    Choose(link, r => ((UIInTrayPaymentSummary)r).Amount == 55m);
+                    ViewJoinTests.Press(link, "Link");
+                });
+                Choose(inTray, d => ((UIDocument)d).Name == "Receipt.pdf");
+                // A new payment made with the document and closed unrecorded gives it back.
+                ViewJoinTests.Press(inTray, "Create New Spend Money With Attached Document");
+                ViewJoinTests.View(file, UIViewType.AccountPaySpendMoneyOut).Close();
+                ViewJoinTests.Press(inTray, "Link To Existing Spend Money");
+                OnlineSignInAndFilesTests.WhenShown(file, UIViewType.InTrayLinkToExisting, link =>
+                {
+                    Choose(link, r => ((UIInTrayPurchaseSummary)r).Number == "00000090");
+                    ViewJoinTests.Press(link, "Link");
+                });
+                Choose(inTray, d => ((UIDocument)d).Name == "Bill.pdf");
+                ViewJoinTests.Press(inTray, "Link To Existing Business Event");
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var links = database.Table<LinkedDocument>().Where(l => l.BusinessEventUid != null).Select(l => (l.Document.Name, l.BusinessEventUid)).OrderBy(l => l.Name);
+                Assert.Equal(new[] { ("Bill.pdf", bill.Uid.ToString()), ("Receipt.pdf", payment.UID.ToString()) }, links);
+                inTray = ScreenReachTests.FromScreensMenu(file, UIViewType.InTray);
+                ScreenReachTests.Loaded(inTray);
+                Assert.Empty(((InTrayController)inTray.Controller).DataList);
             }
         }
 

@@ -178,7 +178,9 @@ namespace VALNEVIK.Huxley.Services.Entities
                 ReceivedOn = receivedOn,
                 ThumbnailUri = new Uri(Path.Combine(Folder, name)).AbsoluteUri,
                 InTrayData = read,
-                OcrData = read
+                OcrData = read,
+                // A transaction's link to an in tray document names it by this relationship, by which the transaction's screen can give it back.
+                Relationships = { new AttachmentRelationship { Key = "inTrayId", Value = documentId } }
             };
         }
 
