@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
         private readonly bool _openedUnchanged;
         private readonly IList _settingsRows;
+        private bool _recorded;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -228,7 +229,7 @@ namespace VALNEVIK.Huxley.App.Views
             var entityInfo = controller.EntInfo ?? EntityInfo.Empty;
             // A wizard's controller works on its WizardData, the record it shows and records.
             var wizardData = controller.GetType().GetProperty("WizardData") ?? (OwnRecords.TryGetValue(controller.GetType(), out var ownRecord) && ownRecord.Record != null ? controller.GetType().GetProperty(ownRecord.Record) : null);
-            var showsRecord = !ListsOfRecord.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
+            var showsRecord = !ListsOfRecord.Contains(viewType) && !DocumentLinks.Contains(viewType) && (entityInfo.Id != null || entityInfo.Mode != EditMode.None || wizardData != null);
             var filters = showsRecord ? new List<PropertyInfo>() : controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(p => p.PropertyType.IsEnum && p.CanRead && p.GetSetMethod() != null).ToList();
             foreach (var filter in filters.Where(f => Convert.ToInt64(f.GetValue(controller)) == 0))
@@ -1095,11 +1096,14 @@ namespace VALNEVIK.Huxley.App.Views
             return scroller;
         }
 
-        /// <summary>The record's fields; a nested model object (such as a pay's bank account) shows its own fields in a group, two levels down at most.</summary>
-        private TableLayoutPanel CreateFieldTable(object record, int depth)
+        /// <summary>
+        /// The record's fields (or those of the interface it is held as); a nested model object (such as a pay's bank account) shows its own fields in a group, two levels down at most,
+        /// as do criteria held as an interface (the export's journal criteria: the interface's fields).
+        /// </summary>
+        private TableLayoutPanel CreateFieldTable(object record, int depth, Type shown = null)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in record.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p) && !IsBesidePartField(record, p)))
+            foreach (var property in (shown == null ? record.GetType().GetProperties() : shown.GetInterfaces().Concat(new[] { shown }).SelectMany(i => i.GetProperties())).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p) && !IsBesidePartField(record, p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;
@@ -1156,6 +1160,14 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
                     group.Controls.Add(CreateFieldTable(property.GetValue(record), depth + 1));
+                    panel.Controls.Add(group);
+                    panel.SetColumnSpan(group, 2);
+                    continue;
+                }
+                else if (depth < 2 && type.IsInterface && property.GetValue(record) is System.ComponentModel.INotifyPropertyChanged criteria && !(criteria is IUIObject) && CreateFieldTable(criteria, depth + 1, type) is TableLayoutPanel fields && fields.Controls.Count > 0)
+                {
+                    var group = new GroupBox { Text = SplitWords(property.Name), AutoSize = true, Dock = DockStyle.Fill };
+                    group.Controls.Add(fields);
                     panel.Controls.Add(group);
                     panel.SetColumnSpan(group, 2);
                     continue;
@@ -1508,6 +1520,7 @@ namespace VALNEVIK.Huxley.App.Views
                 saveStep(Controller);
             }
             _refreshMethod?.Invoke(new UINotificationArgs(Controller.EntInfo));
+            _recorded = true;
             return true;
         }
 
@@ -1731,6 +1744,11 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (disposing)
             {
+                // A transaction that closes unrecorded gives back the in tray document it took as it opened (UnlinkDocument undoes a link made on the screen).
+                if (!_recorded)
+                {
+                    Controller.GetType().GetMethod("UnlinkDocument", Type.EmptyTypes)?.Invoke(Controller, null);
+                }
                 // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
                 (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();
