@@ -101,9 +101,7 @@ namespace VALNEVIK.Huxley.App.Views
             _searchFilter = filter;
             if (filter != null)
             {
-                var group = new GroupBox { Text = SplitWords(filter.GetType().Name), AutoSize = true };
-                group.Controls.Add(CreateFieldTable(filter, 1));
-                panel.Controls.Add(group);
+                panel.Controls.Add(CreateFieldGroup(filter.GetType().Name, filter));
                 AddButton(buttons, "Search", () => Perform(() => { SearchFilterSetter(Controller).Invoke(Controller, new[] { filter }); Relist(); }));
             }
             var choose = Controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name.StartsWith("Set") && m.Name.EndsWith("Filter") && m.GetParameters().Length > 1 && m.GetParameters().All(p => p.ParameterType.IsEnum));

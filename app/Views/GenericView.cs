@@ -1182,6 +1182,17 @@ namespace VALNEVIK.Huxley.App.Views
             return panel;
         }
 
+        /// <summary>A filter's fields in a group sized by them, placed in its frame (a table docked in a group sized by its content has no width).</summary>
+        private GroupBox CreateFieldGroup(string name, object filter)
+        {
+            var group = new GroupBox { Text = SplitWords(name), AutoSize = true };
+            var fields = CreateFieldTable(filter, 1);
+            fields.Dock = DockStyle.None;
+            fields.Location = group.DisplayRectangle.Location;
+            group.Controls.Add(fields);
+            return group;
+        }
+
         /// <summary>A model object of its own, not a lookup's row or a list: a facade (one held as an interface, such as the preferences' company preferences, by the facade it is), or a value object such as bank details.</summary>
         private bool IsNestedModel(Type type)
         {
@@ -1194,10 +1205,10 @@ namespace VALNEVIK.Huxley.App.Views
             return property.GetSetMethod() == null && typeof(IUIObject).IsAssignableFrom(property.PropertyType);
         }
 
-        /// <summary>An object other than a facade that shows as no more than its type's name (a register row the row's own columns show the figures of).</summary>
+        /// <summary>An object other than a facade that shows as no more than its type's name (a register row the row's own columns show the figures of), or nothing: a collection (a card's tags), one known by an interface alone (its payment history).</summary>
         private static bool ShowsTypeName(Type type)
         {
-            return type.IsClass && type != typeof(string) && !typeof(IUIObject).IsAssignableFrom(type) && type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object);
+            return type != typeof(string) && (typeof(IEnumerable).IsAssignableFrom(type) || !typeof(IUIObject).IsAssignableFrom(type) && (type.IsInterface || type.IsClass && type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object)));
         }
 
         /// <summary>An object with a plain field the user can set (a bool, enum, date, number or text).</summary>
@@ -1358,10 +1369,8 @@ namespace VALNEVIK.Huxley.App.Views
                 var value = (System.ComponentModel.INotifyPropertyChanged)holder.GetValue(Controller);
                 if (HasEditableFields(value))
                 {
-                    var group = new GroupBox { Text = SplitWords(holder.Name), AutoSize = true };
-                    group.Controls.Add(CreateFieldTable(value, 1));
                     value.PropertyChanged += (sender, e) => Perform(changed);
-                    panel.Controls.Add(group);
+                    panel.Controls.Add(CreateFieldGroup(holder.Name, value));
                 }
             }
             foreach (var (record, byKind) in reload ? RecordsByKind() : Enumerable.Empty<(PropertyInfo, MethodInfo)>())
@@ -1694,6 +1703,17 @@ namespace VALNEVIK.Huxley.App.Views
             }
             (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
+        }
+
+        /// <summary>The rows over a list or a record's fields (its filter fields, its settings) take at most half the screen's height and scroll, the grid or fields filling the rest.</summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            foreach (var top in Controls.OfType<FlowLayoutPanel>().Where(p => p.Dock == DockStyle.Top))
+            {
+                top.AutoScroll = true;
+                top.MaximumSize = new System.Drawing.Size(0, ClientSize.Height / 2);
+            }
+            base.OnLayout(levent);
         }
 
         protected override void OnShown(EventArgs e)

@@ -85,6 +85,7 @@ namespace Huxley.Tests
                 var grid = list.Controls.OfType<DataGridView>().Single();
                 WaitFor(() => grid.Rows.Count == 2);
                 Assert.Equal("AB", grid.Rows.Cast<DataGridViewRow>().Single(r => ((UICard)r.DataBoundItem).Name == "Harbour Cafe").Cells["Identifiers"].FormattedValue);
+                Assert.Empty(new[] { "Tags", "CustomFields", "CustomLists", "CustomListValues", "PaymentHistory" }.Where(c => grid.Columns[c].Visible));
                 Press(list, "Advanced Search");
                 var search = View(file, UIViewType.CardAdvanceSearch);
                 ((VALNEVIK.Huxley.UI.Controllers.Cards.CardAdvanceSearchController)ViewFieldsTests.All(search).OfType<PropertyGrid>().Single().SelectedObject).Identifiers = "A";

@@ -203,6 +203,26 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Find_transactions_keeps_room_for_its_rows_under_its_filter_fields_and_opens_the_row_chosen_beyond_the_first()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Cheque Account", "Rent paid", "Paid Amount", "Rent", 80m);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Cheque Account", "Interest in", "Received Amount", "Interest Income", 30m);
+
+                file.Reopen();
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Count == 4);
+                var grid = find.Controls.OfType<DataGridView>().Single();
+                Assert.True(grid.Height > find.ClientSize.Height / 3, "grid " + grid.Height + " of " + find.ClientSize.Height);
+                grid.CurrentCell = grid.Rows[3].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(find, "Open");
+                Assert.Equal("Interest in", ((IBusinessEventBase)NewRecordKindsTests.Loaded(file, UIViewType.ReceiveMoney).DataRecord.BusinessObject).Memo);
+            }
+        }
+
+        [Fact]
         public void Each_transaction_of_the_kinds_sharing_numbers_opens_itself_from_the_bank_register_find_transactions_and_the_transaction_journal()
         {
             using (var file = NewRecordKindsTests.Start())
