@@ -16,7 +16,7 @@ namespace VALNEVIK.Huxley.App.Views
     /// payment date asks the date where the screen was opened on none; a recorded pay of a file
     /// that reports its pays reads its pay run's reporting status and takes the pay run's
     /// declaration; the single touch payroll landing screen launches the payroll reporting portal,
-    /// which registers the file; a super batch awaiting authorisation is authorised on its dialog (sign in,
+    /// which registers the file, or opens the readiness check's list of what to put right; a super batch awaiting authorisation is authorised on its dialog (sign in,
     /// then the code sent); the online sign-in dialog signs in with the name and password typed and answers
     /// the sign-in; a recorded electronic payment is sent to the online payments service, which
     /// answers with the payment's page; the in tray deletes the document chosen by its id; a
@@ -88,6 +88,12 @@ namespace VALNEVIK.Huxley.App.Views
                         RefreshData();
                     }
                 }));
+            }
+            if (Controller is SingleTouchPayrollReadinessCheckController readiness)
+            {
+                // The readiness check lists what to put right as its screen opens, and again by Rerun Check; with nothing left the user is told so and the screen closes.
+                Shown += (sender, e) => Perform(() => { if (readiness.PerformReadinessCheckAndReturnIfFormShouldClose(false)) Close(); });
+                AddButton(buttons, "Rerun Check", () => Perform(() => { if (readiness.PerformReadinessCheckAndReturnIfFormShouldClose(true)) Close(); }));
             }
             if (Controller is UI.Controllers.Payroll.ARLive.PaySuperannuationController super && super.PaymentStatus.IsPendingAuthorisation)
             {

@@ -276,7 +276,9 @@ namespace VALNEVIK.Huxley.App.Views
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
+            // The readiness check lists what to put right.
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
+                : controller is UI.Controllers.Payroll.SingleTouchPayrollReadinessCheckController readiness ? (IList)readiness.ReadinessOutputSummaries
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             list = list ?? (showsRecord ? null : ViewControllerRows(controller));
             // An advanced filters screen edits the filter of the print screen that opened it.
@@ -380,7 +382,8 @@ namespace VALNEVIK.Huxley.App.Views
                 _settingsRows = list;
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type))
+            // Delete deletes a record, or a row of a list of records.
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list))))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }

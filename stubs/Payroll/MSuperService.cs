@@ -106,7 +106,7 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
             return new StatusProjection { BatchPaymentId = batchPaymentId, Status = Find(Read(), batchPaymentId).Status };
         }
 
-        /// <summary>Without a code, sends a new code to the user (kept with the batch); with the code sent, authorises the batch.</summary>
+        /// <summary>Without a code, sends a new code to the user (kept with the batch); with the code sent, authorises the batch; another code is refused (error 40013) and the code sent still holds.</summary>
         public BatchPaymentStatus AuthoriseBatchPayment(Guid batchPaymentId, string authorisationCode)
         {
             var batches = Read();
@@ -117,7 +117,11 @@ namespace VALNEVIK.ARLive.BusinessLayer.Implementation.Services
                 {
                     batch.AuthorisationCode = new Random().Next(100000, 1000000).ToString();
                 }
-                else if (authorisationCode == batch.AuthorisationCode)
+                else if (authorisationCode != batch.AuthorisationCode)
+                {
+                    throw new HuxleyMPoweredServicesException(ExceptionCodes.MSuperInvalidAuthorisationCode);
+                }
+                else
                 {
                     batch.Status = Status(3, "Authorised", true);
                     batch.AuthorisationCode = null;

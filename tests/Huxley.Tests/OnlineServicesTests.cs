@@ -61,25 +61,32 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_file_registered_from_the_stp_landing_screen_lodges_a_pay_run_its_status_read_back_as_lodged_and_its_declaration_recorded_after_reopening()
+        public void A_file_without_an_abn_shown_its_readiness_list_from_the_stp_landing_screen_is_registered_once_put_right_lodges_a_pay_run_and_its_declaration_is_recorded_after_reopening()
         {
             using (var file = new OpenCompanyFile())
             {
                 PaysRecorded(file);
                 OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
                 file.Window.Show();
-                var alert = new PayRunTests.AnsweringAlert();
+                // The not-ready message's first button, Check Payroll Details, answers OK.
+                var alert = new PayRunTests.AnsweringAlert(m => m == VALNEVIK.Huxley.UI.Resources.Languages.SingleTouchPayroll_NotReadyForOnboarding_Message ? DialogResult.OK : DialogResult.Yes);
                 file.Presenter.MessageBoxAlert = alert;
                 OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com", 10);
 
-                // The readiness check stops a file with no ABN; with one, the portal registers the file.
+                // The readiness check stops a file with no ABN and lists it; put right, the check passes and the portal registers the file.
                 var landing = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayrollLanding);
                 Press(landing, "Launch Payroll Reporting Portal");
                 Assert.Equal(VALNEVIK.Huxley.UI.Resources.Languages.SingleTouchPayroll_NotReadyForOnboarding_Message, alert.Messages.Single());
+                var readiness = View(file, UIViewType.SingleTouchPayrollReadinessCheckView);
+                WaitFor(() => Rows(readiness).Count > 0);
+                Assert.Equal("ABN", Rows(readiness).Cast<VALNEVIK.Huxley.UI.Model.Interfaces.IUIStpReadinessSummary>().Single().Kind);
                 var company = ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo);
                 ViewFieldsTests.Field(company, null, "Company Name").Text = "Harbour Traders";
                 ViewFieldsTests.Field(company, null, "ABN").Text = "53 004 085 616";
                 Press(company, "Record");
+                Press(readiness, "Rerun Check");
+                Assert.Equal(VALNEVIK.Huxley.UI.Resources.Languages.SingleTouchPayroll_DataCheck_Success_Message, alert.Messages.Last());
+                Assert.True(readiness.IsDisposed);
                 Press(landing, "Launch Payroll Reporting Portal");
                 Assert.True(new SingleTouchPayrollContext(file.Context()).IsStpRegistered);
                 Assert.Equal("alex@example.com", SingleTouchPayrollReportingServer.Registrations().Single().RegisteredBy);
@@ -90,6 +97,7 @@ namespace Huxley.Tests
                 Assert.Equal(2, SingleTouchPayrollReportingServer.Lodgements().Count);
 
                 file.Reopen();
+                Assert.True(new SingleTouchPayrollContext(file.Context()).IsStpRegistered);
                 var payRunId = Database(file).Table<EmployeePaymentEvent>().First().PayRunId;
                 file.Presenter.ShowUIView(UIViewType.PayEmployees, new EntityInfo(typeof(UIEmployeePaymentEvent), Database(file).Table<EmployeePaymentEvent>().First().Id, EditMode.Read));
                 var cheque = View(file, UIViewType.PayEmployees);
@@ -112,13 +120,14 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_file_signed_up_by_launch_pay_super_settings_sends_a_batch_of_two_employees_super_authorised_with_the_code_sent_and_read_on_manage_payments_after_reopening()
+        public void A_file_signed_up_by_launch_pay_super_settings_sends_a_batch_of_two_employees_super_a_wrong_code_refused_then_authorised_with_the_code_sent_and_read_on_manage_payments_after_reopening()
         {
             using (var file = new OpenCompanyFile())
             {
                 PaysRecorded(file);
                 file.Window.Show();
-                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert();
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
                 var folder = OnlineSignInAndFilesTests.AnswerSignIn("alex@example.com");
 
                 file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, VALNEVIK.Huxley.UI.Controllers.CommandCentre.CommandCentreTabType.Payroll));
@@ -136,19 +145,24 @@ namespace Huxley.Tests
                 grid.Rows.Cast<DataGridViewRow>().ToList().ForEach(r => r.Cells["Checked"].Value = true);
                 Press(view, "Record");
 
-                // Yes to "authorise it now?" opens the payment; its authorisation takes the sign-in, then the code sent.
+                // Yes to "authorise it now?" opens the payment; its authorisation takes the sign-in, then the code sent (a wrong one is refused, the dialog left open).
                 Func<MSuperService.Batch> batch = () => JsonConvert.DeserializeObject<MSuperService.Batch[]>(File.ReadAllText(Path.Combine(folder, "MSuper", "batches.json"))).Single();
                 Assert.Equal(new object[] { 2, "alex@example.com", 1 }, new object[] { batch().Lines.Count, batch().SentBy, batch().Status.Code });
+                var refused = new object[2];
                 OnlineSignInAndFilesTests.WhenShown(file, UIViewType.MSuperAuthorisation, dialog =>
                 {
                     var login = (VALNEVIK.Huxley.UI.Model.Facades.Authorisation.ARLive.UIAuthorisePayment)dialog.DataRecord;
                     login.UserName = "alex@example.com";
                     login.Password = "secret";
                     Press(dialog, "Sign In");
-                    login.AuthorisationCode = batch().AuthorisationCode;
+                    ViewFieldsTests.Field(dialog, null, "Authorisation Code").Text = "000000";
+                    Press(dialog, "Authorise");
+                    refused = new object[] { alert.Messages.Last(), dialog.Visible };
+                    ViewFieldsTests.Field(dialog, null, "Authorisation Code").Text = batch().AuthorisationCode;
                     Press(dialog, "Authorise");
                 });
                 Press(View(file, UIViewType.PaySuperannuation), "Authorise Payment");
+                Assert.Equal(new object[] { VALNEVIK.Huxley.UI.Resources.Languages.Authorisation_InvalidCode_Message, true }, refused);
 
                 file.Reopen();
                 Assert.Equal(3, batch().Status.Code);

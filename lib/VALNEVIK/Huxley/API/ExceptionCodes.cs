@@ -118,5 +118,6 @@ namespace VALNEVIK.Huxley.API
         Huxley_Tramline_UnhandledSystemError,
         TransactionRowNotFound,
         OutlookDialogIsOpen = Snt_OutlookDialogOpen,
+        MSuperInvalidAuthorisationCode = 40013,
     }
 }

@@ -7,7 +7,7 @@ namespace VALNEVIK.Huxley.UI.Utilities
 {
     /// <summary>
     /// Alerts shown in a WinForms message box. A link action is offered as a Yes/No question
-    /// under the message: Yes runs it.
+    /// under the message: Yes runs it. Buttons given texts bear them.
     /// </summary>
     public class MessageBoxAlert : IMessageBoxAlert
     {
@@ -25,7 +25,29 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 }
                 return answer;
             }
-            return MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
+            return new[] { button1Text, button2Text, button3Text }.Any(t => !string.IsNullOrEmpty(t))
+                ? ShowNamedButtons(message, caption, buttons, button1Text, button2Text, button3Text)
+                : MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
+        }
+
+        /// <summary>
+        /// A message whose buttons bear the texts given (those not empty), in order. By its place a button
+        /// answers OK, No or Cancel; the first answers Yes where the buttons are yes, no and cancel, and
+        /// Cancel where it is a learn-more.
+        /// </summary>
+        private static DialogResult ShowNamedButtons(string message, string caption, MessageBoxAlertButtons buttons, params string[] texts)
+        {
+            var answers = new[] { buttons == MessageBoxAlertButtons.YesNoCancel ? DialogResult.Yes : buttons == MessageBoxAlertButtons.LearnMoreCancelClose ? DialogResult.Cancel : DialogResult.OK, DialogResult.No, DialogResult.Cancel };
+            using (var form = new Form { Text = caption, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink })
+            {
+                var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12) };
+                panel.Controls.Add(new Label { Text = message, AutoSize = true, MaximumSize = new System.Drawing.Size(480, 0) });
+                var row = new FlowLayoutPanel { AutoSize = true };
+                row.Controls.AddRange(texts.Select((text, i) => (text, answer: answers[i])).Where(b => !string.IsNullOrEmpty(b.text)).Select(b => new Button { Text = b.text, DialogResult = b.answer, AutoSize = true }).ToArray());
+                panel.Controls.Add(row);
+                form.Controls.Add(panel);
+                return form.ShowDialog();
+            }
         }
 
         /// <summary>A message with a link: opening it runs the link's actions in order.</summary>
