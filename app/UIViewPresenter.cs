@@ -136,6 +136,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.CommentList, "SalesAndPurchases.CommentListController" },
             { UIViewType.CompanyDataAuditor, "Accounts.CompanyDataAuditor.CompanyDataAuditorController" },
             { UIViewType.CompanyFileReadOnlyModeMessage, "ActivationAndConfirmation.CompanyFileReadOnlyModeMessageController" },
+            { UIViewType.CompanyFileUpdating, "Sync.SyncDownOnlineCompanyFileProgressBarController" },
             { UIViewType.CompanyInfo, "Setup.CompanyInfoController" },
             { UIViewType.CompanySetupWizard, "EasySetupAssistants.EasySetupAssistantsCentreController" },
             { UIViewType.ConfirmSuperRegistration, "Payroll.ARLive.ConfirmSuperRegistrationController" },
@@ -491,6 +492,7 @@ namespace VALNEVIK.Huxley.App
         {
             { UIViewType.FileApplication_ActivationWizard, UI.Model.Facades.ActivationAndConfirmation.ActivationOptions.Cancel },
             { UIViewType.FileApplication_ConfirmationWizard, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
+            { UIViewType.CompanyFileUpdating, UI.Controllers.Sync.CheckoutFault.None },
             { UIViewType.DownloadCompanyFile, UI.Controllers.Sync.CheckoutFault.None },
             { UIViewType.UploadFileToCloud, null },
             { UIViewType.ImportBankFeedEducation, null },

@@ -509,6 +509,13 @@ namespace VALNEVIK.Huxley.App.Views
                 download.DownloadCompleted += () => Answer(UI.Controllers.Sync.CheckoutFault.Success);
                 download.DownloadFailed += fault => Answer(fault);
             }
+            if (controller is UI.Controllers.Sync.SyncDownOnlineCompanyFileProgressBarController syncDown)
+            {
+                // The updating dialog of a check-out syncs the local copy down as it shows, and answers how that ended.
+                syncDown.DownloadCompleted += () => Answer(UI.Controllers.Sync.CheckoutFault.Success);
+                syncDown.DownloadFailed += fault => Answer(fault);
+                Shown += (sender, e) => Perform(() => { if (Modal) syncDown.StartSyncing(); });
+            }
             if (controller is UI.Controllers.Payroll.ProcessPayroll.PayEmployeeController pay)
             {
                 foreach (var dialog in PayDialogs)

@@ -9,7 +9,8 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// The library browser: the library to look in, its folders and company files, and Open, which
-    /// answers the chosen company file's name as the dialog's result.
+    /// answers the chosen company file's name as the dialog's result. The online library offers Sign In
+    /// while nobody is signed in online, then lists the files the online service keeps.
     /// </summary>
     public class LibraryBrowserPanel : Panel
     {
@@ -25,12 +26,26 @@ namespace VALNEVIK.Huxley.App.Views
             _items.Columns.Add("Folder", 300);
             var library = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200 };
             library.Items.AddRange(new object[] { SelectedLibrary.MyLocalLibrary, SelectedLibrary.Online });
-            library.SelectedIndexChanged += (s, e) => controller.Model.SelectedLibrary = (SelectedLibrary)library.SelectedItem;
+            var signIn = new Button { Text = "Sign In", AutoSize = true, Visible = false };
+            signIn.Click += (s, e) =>
+            {
+                if (controller.LogIntoCloud())
+                {
+                    signIn.Visible = false;
+                    controller.UpdateLibraryItems();
+                }
+            };
+            library.SelectedIndexChanged += (s, e) =>
+            {
+                controller.Model.SelectedLibrary = (SelectedLibrary)library.SelectedItem;
+                signIn.Visible = controller.Model.SelectedLibrary == SelectedLibrary.Online && !controller.IsLoggedIntoTheCloud;
+            };
             controller.Model.LibraryItemsUpdated += (s, e) => ShowItems();
             _items.ItemActivate += (s, e) => Choose();
             var top = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             top.Controls.Add(new Label { Text = "Library", AutoSize = true, Anchor = AnchorStyles.Left });
             top.Controls.Add(library);
+            top.Controls.Add(signIn);
             var open = new Button { Text = "Open", Dock = DockStyle.Bottom };
             open.Click += (s, e) => Choose();
             Controls.Add(_items);

@@ -151,12 +151,13 @@ namespace VALNEVIK.Huxley.Collaboration.Services
             Store.Change(companyFileId, r => r.Info.CompanyName = companyName);
         }
 
+        /// <summary>Checks the file out to the user signed in; refused while it is checked out to another.</summary>
         public void CheckOutCompanyFile(Guid companyFileId)
         {
             var user = Store.SignedInUser();
             Store.Change(companyFileId, r =>
             {
-                if (r.CheckedOutBy != null)
+                if (r.CheckedOutBy != null && r.CheckedOutBy != user)
                 {
                     throw new FaultException<CompanyFileAlreadyCheckedOutFault>(new CompanyFileAlreadyCheckedOutFault(), "The company file is checked out by " + r.CheckedOutBy + ".");
                 }
@@ -189,7 +190,8 @@ namespace VALNEVIK.Huxley.Collaboration.Services
                 : new CompanyFileDownloadInfo { Status = CompanyFileDownloadStatus.Ready, BlobContainerUri = Store.DataBlob(Guid.Parse(companyFileId)), BlobSharedAccessKey = Store.SessionToken() };
         }
 
-        /// <summary>A new online file of the settings given, whose content the blob store is then sent under the signed-in user's token.</summary>
+        /// <summary>A new online file of the settings given, whose content the blob store is then sent under the signed-in user's token;
+        /// its version is that of the program uploading it, which its files are written at.</summary>
         public CompanyFileUploadInfo BeginUploadCompanyFile(NewCloudCompanyFileSettings settings, Version schemaVersion)
         {
             var user = Store.SignedInUser();
@@ -199,7 +201,7 @@ namespace VALNEVIK.Huxley.Collaboration.Services
                 Owner = user,
                 Info = new CloudFileDisplayInfo
                 {
-                    Id = id, CompanyName = settings.CompanyName, DisplayName = settings.CloudFileDisplayName, Version = schemaVersion.ToString(), ProductLevel = settings.ProductCode,
+                    Id = id, CompanyName = settings.CompanyName, DisplayName = settings.CloudFileDisplayName, Version = typeof(CloudFileClientService).Assembly.GetName().Version.ToString(2), ProductLevel = settings.ProductCode,
                     RegionCode = settings.RegionCode, SerialNumber = settings.SerialNumber, SchemaVersionMajor = schemaVersion.Major, HasAdminRights = true, DataFileGuid = settings.DataFileGuid, LastAccessed = DateTime.Now
                 }
             });

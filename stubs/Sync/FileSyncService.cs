@@ -17,10 +17,11 @@ namespace Huxley.Sync.Client
             return new SyncDetails { CompanyFileId = onlineCompanyFileId, LocalFilePath = syncLinkService.GetLocalFilePathForOnlineFile(onlineCompanyFileId) };
         }
 
-        /// <summary>No sync state is kept of a local copy, so none is answered and a copy checked out again is downloaded afresh.</summary>
+        /// <summary>The local copy the link names, while it is there; none for a file with no copy.</summary>
         public SyncDetails DetermineSyncDetailsFromCompanyFile(VALNEVIK.Huxley.API.Core.ICompanyFile companyFile)
         {
-            return null;
+            var links = new SyncLinkCreationService();
+            return HasLocalSyncCopy(companyFile, links) ? DetermineSyncDetailsFromCompanyFile(companyFile.Id, links) : null;
         }
 
         public Guid UploadFileToBlobStorage(VALNEVIK.Huxley.Collaboration.Interfaces.DataContracts.NewCloudCompanyFileSettings settings, string filePath)
@@ -31,13 +32,15 @@ namespace Huxley.Sync.Client
         public void BeginSync(SyncDetails details, SyncDirection direction, TaskScheduler progressScheduler)
         {
             InProcess = true;
+            // A sync down reports its stages as a sync down does: started, changes downloading, complete.
+            var down = direction == SyncDirection.SyncDown;
             Task.Factory.StartNew(() =>
             {
-                CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(SyncStatus.Determining));
+                CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(down ? SyncStatus.Start : SyncStatus.Determining));
                 try
                 {
                     VALNEVIK.Huxley.Collaboration.Services.OnlineCompanyFileStore.Get(details.CompanyFileId);
-                    CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(direction == SyncDirection.Export ? SyncStatus.Uploading : SyncStatus.Applying));
+                    CloudSyncProviderProgress?.Invoke(this, new CloudSyncProviderProgressEventArgs(direction == SyncDirection.Export ? SyncStatus.Uploading : down ? SyncStatus.DownloadingChanges : SyncStatus.Applying));
                     if (direction == SyncDirection.Export)
                     {
                         VALNEVIK.Huxley.Collaboration.Services.OnlineCompanyFileStore.CheckIn(details.CompanyFileId, details.LocalFilePath);

@@ -29,12 +29,12 @@ namespace Huxley.Tests
 
         /// <summary>
         /// Ends any online session and answers the next online sign-in dialog as a user would: types the
-        /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test.
+        /// name given and presses Sign In (Cancel for no name). Answers the online folder, a fresh one for the test unless one is given.
         /// </summary>
-        public static string AnswerSignIn(string name, int times = 1)
+        public static string AnswerSignIn(string name, int times = 1, string folder = null)
         {
             SignOut();
-            OnlineServerFolder.Path = Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
+            OnlineServerFolder.Path = folder ?? Path.Combine(Path.GetTempPath(), "huxley-online-" + Guid.NewGuid().ToString("N"));
             var timer = Answering = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
@@ -58,7 +58,7 @@ namespace Huxley.Tests
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         /// <summary>Once the dialog of that screen shows, acts on it as the user would (on its view).</summary>
-        public static void WhenShown(OpenCompanyFile file, UIViewType viewType, Action<GenericView> act)
+        public static Timer WhenShown(OpenCompanyFile file, UIViewType viewType, Action<GenericView> act)
         {
             var timer = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
@@ -69,6 +69,7 @@ namespace Huxley.Tests
                 act(view);
             };
             timer.Start();
+            return timer;
         }
 
         /// <summary>Signs in online as the upload does first, then uploads the open file through the upload dialog (its serial number given in the company information first).</summary>
@@ -292,6 +293,72 @@ namespace Huxley.Tests
                 WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
                 FileMenu(file, "Check &Out Company File...");
                 Assert.Equal(other + ".myox", Path.GetFileName(new global::Huxley.Sync.Client.SyncLinkCreationService().GetLocalFilePathForOnlineFile(again.Id)));
+                SignOut();
+            }
+        }
+
+        [Fact]
+        public void The_online_library_signs_in_online_from_the_program_start_and_opens_an_online_file_it_then_lists()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                file.Presenter.MessageBoxAlert = new SetupUsersImportTests.RecordingAlert();
+                file.Window.Show();
+                var online = Upload(file, "Quayside Chandlery");
+                AnswerSignIn("alex@example.com", folder: OnlineServerFolder.Path);
+                file.Reopen();
+                var before = new string[0];
+                WhenShown(file, UIViewType.LibraryBrowser, view =>
+                {
+                    Descendants(view).OfType<ComboBox>().Single().SelectedItem = SelectedLibrary.Online;
+                    var list = Descendants(view).OfType<ListView>().Single();
+                    before = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    ViewJoinTests.Press(view, "Sign In");
+                    ViewJoinTests.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == "Quayside Chandlery"));
+                    list.Items.Cast<ListViewItem>().Single(i => i.Text == "Quayside Chandlery").Selected = true;
+                    ViewJoinTests.Press(view, "Open");
+                });
+                WhenShown(file, UIViewType.Login, login => ViewJoinTests.Press(login, "Sign In"));
+                WhenShown(file, UIViewType.FileApplication_ActivationWizard, wizard => ViewJoinTests.Press(wizard, "Open Read-Only"));
+                FileMenu(file, "&Library...");
+
+                Assert.DoesNotContain("Quayside Chandlery", before);
+                Assert.Equal("alex@example.com", file.Presenter.Application.CloudContext.LoggedInMyUsername);
+                Assert.True(file.Presenter.ActiveCompanyFile.IsOnlineFile);
+                Assert.Equal(online.Id, file.Presenter.ActiveCompanyFile.Id);
+                Assert.Equal("Quayside Chandlery", ((UICompany)ScreenReachTests.FromScreensMenu(file, UIViewType.CompanyInfo).DataRecord).CompanyName);
+                SignOut();
+            }
+        }
+
+        [Fact]
+        public void An_online_file_checked_out_again_syncs_its_one_copy_which_stays_linked_and_checked_out()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert(m => m == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                var copy = CheckOut(file, online.Id);
+                OpenOnline(file, online.Id);
+                // Neither another name for the copy nor a fresh download is asked for.
+                var asked = new System.Collections.Generic.List<UIViewType>();
+                var guards = new[] { UIViewType.DuplicateFileName, UIViewType.DownloadCompanyFile }.Select(t => WhenShown(file, t, view => { asked.Add(t); view.Close(); })).ToList();
+                FileMenu(file, "Check &Out Company File...");
+                guards.ForEach(g => g.Stop());
+
+                file.Reopen();
+                var links = new global::Huxley.Sync.Client.SyncLinkCreationService();
+                Assert.Empty(asked);
+                Assert.Equal(Languages.CSMDIParent_CheckoutCompleted, alert.Messages.Last());
+                Assert.Equal(copy, links.GetLocalFilePathForOnlineFile(online.Id));
+                Assert.True(links.IsCompanyFileCheckedOut(copy));
+                Assert.Equal(new[] { copy }, Directory.GetFiles(Path.GetDirectoryName(copy), "Harbour Cafe*.myox"));
+                using (var local = CompanyFileDatabase.Open(copy))
+                {
+                    Assert.Equal("Harbour Cafe", local.Company.CompanyName);
+                }
                 SignOut();
             }
         }

@@ -7,8 +7,8 @@ using VALNEVIK.Huxley.UI.Model.Facades.Common;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// Checks the open online file out, links it to its local copy in the sync folder (named after
-    /// the file), and syncs through the online file server's client.
+    /// Checks the open online file out, links it to its local copy in the sync folder (the copy its
+    /// link names, else one named after the file), and syncs through the online file server's client.
     /// </summary>
     public class SyncDownOnlineCompanyFileProgressBarContext : UIContext, ISyncDownOnlineCompanyFileProgressBarContext
     {
@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IUICompanyFile CompanyFile => Presenter.ActiveCompanyFile;
 
-        private string LocalFilePath => _syncFiles.EnsureSyncFolderPath(CompanyFile.GetCloudFileDisplayName() + ".myox");
+        private string LocalFilePath => new SyncLinkCreationService(_syncFiles).GetLocalFilePathForOnlineFile(CompanyFile.Id) ?? _syncFiles.EnsureSyncFolderPath(CompanyFile.GetCloudFileDisplayName() + ".myox");
 
         public IFileSyncService GetFileSyncService() => _sync;
 
