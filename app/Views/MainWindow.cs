@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.App.Views
     public class MainWindow : Form
     {
         private const string ProductTitle = "Huxley";
+        private const int ScreensPerMenu = 30;
         private const string FileFilter = "Company files (*.myox)|*.myox|All files (*.*)|*.*";
 
         public static readonly CompanyFileActivationCheckerFactory ActivationCheckerFactory = (licence, presenter, alert, name, service, preferences) => new CompanyFileActivationChecker(licence, presenter, alert, name, service, preferences);
@@ -59,9 +60,10 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add(new ToolStripSeparator());
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");
-            foreach (var viewType in UIViewPresenter.ViewTypes.Where(v => !UIViewPresenter.OpenedFromParent.ContainsKey(v)).OrderBy(v => v.ToString()))
+            // Under Mono a drop-down neither scrolls nor passes the screen's height: the screens, by name, go in submenus of ScreensPerMenu, each named by its first and last.
+            foreach (var part in UIViewPresenter.ViewTypes.Where(v => !UIViewPresenter.OpenedFromParent.ContainsKey(v)).OrderBy(v => v.ToString()).Select((v, i) => new { v, i }).GroupBy(x => x.i / ScreensPerMenu, x => x.v))
             {
-                _screensMenu.DropDownItems.Add(viewType.ToString(), null, (s, e) => Presenter.ShowUIView(viewType, EntityInfo.Empty));
+                _screensMenu.DropDownItems.Add(new ToolStripMenuItem(part.First() + " - " + part.Last(), null, part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty))).ToArray()));
             }
             var windowMenu = new ToolStripMenuItem("&Window");
             menu.Items.AddRange(new ToolStripItem[] { fileMenu, _screensMenu, windowMenu });

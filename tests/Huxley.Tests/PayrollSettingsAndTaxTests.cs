@@ -64,7 +64,7 @@ namespace Huxley.Tests
                 file.Window.Show();
                 var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
                 System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n99999, 0.2342, 93.2\n");
-                file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "LoadTaxTable").PerformClick();
+                ScreenReachTests.ScreensMenuItems(file).Single(i => i.Text == "LoadTaxTable").PerformClick();
                 var load = (LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
                 load.FilePath = path;
                 Buttons(load).Single(b => b.Text == "Load").PerformClick();

@@ -35,10 +35,16 @@ namespace Huxley.Tests
             return file;
         }
 
+        /// <summary>The screens that the main window's Screens menu offers in its submenus.</summary>
+        internal static ToolStripItem[] ScreensMenuItems(OpenCompanyFile file)
+        {
+            return file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).ToArray();
+        }
+
         /// <summary>Opens the screen from the main window's Screens menu, as the user does, and answers its view.</summary>
         internal static GenericView FromScreensMenu(OpenCompanyFile file, UIViewType viewType)
         {
-            file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == viewType.ToString()).PerformClick();
+            ScreensMenuItems(file).Single(i => i.Text == viewType.ToString()).PerformClick();
             return View(file, viewType);
         }
 

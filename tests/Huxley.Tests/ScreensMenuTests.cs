@@ -46,7 +46,10 @@ namespace Huxley.Tests
                     view.ConfirmOnClose = false;
                     view.Close();
                 }
-                Assert.DoesNotContain(file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>(), i => i.Text == "ApplySaleReturn" || i.Text == "EmployeePayrollDetails");
+                Assert.DoesNotContain(ScreenReachTests.ScreensMenuItems(file), i => i.Text == "ApplySaleReturn" || i.Text == "EmployeePayrollDetails");
+                // The menu and each of its submenus fit a screen 768 pixels high: under Mono a drop-down neither scrolls nor passes the screen.
+                var menu = file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens");
+                Assert.All(menu.DropDownItems.OfType<ToolStripMenuItem>().Append(menu), m => Assert.InRange(m.DropDown.PreferredSize.Height, 100, 768));
                 var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
                 var bank = Database(file).Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Name;
                 var expense = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name;

@@ -38,10 +38,8 @@ namespace Huxley.Tests
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 1, InvoiceNumber = "00000001", DateOccurred = DateTime.Today, TotalAmount = 110m });
                 database.Save();
-                var screens = (ToolStripMenuItem)file.Window.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "&Screens");
-                screens.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "PrintInvoices").PerformClick();
 
-                var tabs = Descendant<TabControl>(View(file, UIViewType.PrintInvoices));
+                var tabs = Descendant<TabControl>(ScreenReachTests.FromScreensMenu(file, UIViewType.PrintInvoices));
                 Assert.Equal(new[] { "Print Invoices Printing", "Print Invoices Email" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
                 var printing = Descendant<GenericView>(tabs.TabPages[0]);
                 WaitFor(() => Rows(printing).Count > 0);

@@ -42,7 +42,7 @@ namespace Huxley.Tests
         {
             using (var file = Start())
             {
-                var offered = file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
+                var offered = ScreensMenuItems(file).Select(i => i.Text).ToList();
                 Assert.Empty(offered.Intersect(UIViewPresenter.OpenedFromParent.Keys.Select(v => v.ToString())));
                 Assert.Contains(UIViewType.CreditTerms, UIViewPresenter.OpenedFromParent.Keys);
                 Assert.Contains("RecordJournal", offered);
