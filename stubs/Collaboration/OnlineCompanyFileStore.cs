@@ -135,6 +135,11 @@ namespace VALNEVIK.Huxley.Collaboration.Services
         {
             SignedInUser();
             Get(id);
+            // A copy changed since the online content was last put there keeps its changes.
+            if (File.Exists(localFilePath) && File.GetLastWriteTimeUtc(localFilePath) >= File.GetLastWriteTimeUtc(PathOf(DataBlob(id))))
+            {
+                return;
+            }
             using (var zip = ZipFile.OpenRead(PathOf(DataBlob(id))))
             {
                 zip.Entries.Single().ExtractToFile(localFilePath, true);

@@ -1,7 +1,7 @@
 // Working replacement of the sync client's service that local copies of online company files sync
 // with the online file service through, which can't be had here: a check-in (export) puts the local
 // copy's content online (see OnlineCompanyFileStore) and clears the file's check-out mark; a sync down
-// (import) writes the online content over the local copy; an upload goes to the online file service.
+// (import) writes the online content over the local copy where it is newer than the copy; an upload goes to the online file service.
 using System;
 using System.Threading.Tasks;
 using Huxley.Sync.Client.Providers;

@@ -332,7 +332,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void An_online_file_checked_out_again_syncs_its_one_copy_which_stays_linked_and_checked_out()
+        public void An_online_file_checked_out_again_syncs_its_one_copy_which_stays_linked_and_checked_out_with_its_changes()
         {
             using (var file = new OpenCompanyFile())
             {
@@ -341,6 +341,11 @@ namespace Huxley.Tests
                 file.Window.Show();
                 var online = Upload(file);
                 var copy = CheckOut(file, online.Id);
+                using (var local = CompanyFileDatabase.Open(copy))
+                {
+                    local.Company.CompanyName = "Harbour Cafe Pty";
+                    local.Save();
+                }
                 OpenOnline(file, online.Id);
                 // Neither another name for the copy nor a fresh download is asked for.
                 var asked = new System.Collections.Generic.List<UIViewType>();
@@ -357,7 +362,8 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { copy }, Directory.GetFiles(Path.GetDirectoryName(copy), "Harbour Cafe*.myox"));
                 using (var local = CompanyFileDatabase.Open(copy))
                 {
-                    Assert.Equal("Harbour Cafe", local.Company.CompanyName);
+                    // The copy's own change is kept: nothing newer was put online since it was checked out.
+                    Assert.Equal("Harbour Cafe Pty", local.Company.CompanyName);
                 }
                 SignOut();
             }
