@@ -341,6 +341,7 @@ namespace Huxley.Tests
                 file.Window.Show();
                 var online = Upload(file);
                 var copy = CheckOut(file, online.Id);
+                var copies = Directory.GetFiles(Path.GetDirectoryName(copy), "*.myox");
                 using (var local = CompanyFileDatabase.Open(copy))
                 {
                     local.Company.CompanyName = "Harbour Cafe Pty";
@@ -359,7 +360,7 @@ namespace Huxley.Tests
                 Assert.Equal(Languages.CSMDIParent_CheckoutCompleted, alert.Messages.Last());
                 Assert.Equal(copy, links.GetLocalFilePathForOnlineFile(online.Id));
                 Assert.True(links.IsCompanyFileCheckedOut(copy));
-                Assert.Equal(new[] { copy }, Directory.GetFiles(Path.GetDirectoryName(copy), "Harbour Cafe*.myox"));
+                Assert.Equal(copies, Directory.GetFiles(Path.GetDirectoryName(copy), "*.myox"));
                 using (var local = CompanyFileDatabase.Open(copy))
                 {
                     // The copy's own change is kept: nothing newer was put online since it was checked out.
