@@ -1147,6 +1147,12 @@ namespace VALNEVIK.Huxley.App.Views
                     {
                         picker.ValueChanged += (sender, e) => { if (!Equals(picker.Value, property.GetValue(record))) dateChanged.SetValue(Controller, true); };
                     }
+                    if (type != property.PropertyType)
+                    {
+                        // A date that may be none shows a tick, clear while the record holds none: ticking gives the record the date shown, clearing it none (Mono tells no change of the tick but the click).
+                        picker.ShowCheckBox = true;
+                        picker.MouseUp += (sender, e) => { if (picker.Checked != (property.GetValue(record) != null)) Perform(picker.DataBindings[0].WriteValue); };
+                    }
                     field = picker;
                     boundProperty = "Value";
                 }
@@ -1192,6 +1198,11 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     // A box left empty over a field that holds nothing leaves it nothing (null, which the code reads as not yet given), as a payment number cleared for a new account.
                     field.DataBindings[0].Parse += (sender, e) => { if ("".Equals(e.Value) && property.GetValue(record) == null) e.Value = null; };
+                }
+                if (field is DateTimePicker date && date.ShowCheckBox)
+                {
+                    field.DataBindings[0].Format += (sender, e) => { date.Checked = e.Value != null; e.Value = e.Value ?? date.Value; };
+                    field.DataBindings[0].Parse += (sender, e) => { if (!date.Checked) e.Value = null; };
                 }
                 if (field is ComboBox choice)
                 {

@@ -105,8 +105,12 @@ namespace Huxley.Tests
                 var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportExport);
                 var exported = Path.Combine(file.Folder, "CeeData.xml");
                 ViewFieldsTests.Field(screen, null, "File Name").Text = exported;
-                ((DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "From Date")).Value = DateTime.Today.AddDays(-7);
-                ((DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "To Date")).Value = DateTime.Today;
+                var from = (DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "From Date");
+                var to = (DateTimePicker)ViewFieldsTests.Field(screen, "Journal Criteria", "To Date");
+                Assert.False(from.Checked || to.Checked);
+                ViewFieldsTests.Tick(from);
+                ViewFieldsTests.Tick(to);
+                from.Value = DateTime.Today.AddDays(-7);
                 ViewJoinTests.Press(screen, "Send To Cee Data");
 
                 var dates = XDocument.Load(exported).Root.Elements("Transaction").Select(t => t.Attribute("Date").Value).Distinct();

@@ -140,6 +140,8 @@ namespace Huxley.Tests
 
                 file.Presenter.ShowUIView(UIViewType.FindTransactions, EntityInfo.Empty);
                 var find = View(file, UIViewType.FindTransactions);
+                ViewFieldsTests.Tick((DateTimePicker)Field(find, "From Date"));
+                ViewFieldsTests.Tick((DateTimePicker)Field(find, "To Date"));
                 ((DateTimePicker)Field(find, "From Date")).Value = new DateTime(2026, 3, 1);
                 ((DateTimePicker)Field(find, "To Date")).Value = new DateTime(2026, 3, 31);
                 var account = (ComboBox)Field(find, "Account ID");

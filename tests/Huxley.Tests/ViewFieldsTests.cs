@@ -41,6 +41,15 @@ namespace Huxley.Tests
             return caption.Parent.Controls[caption.Parent.Controls.GetChildIndex(caption) + 1];
         }
 
+        /// <summary>A click on a date field's tick box, where the user clicks it.</summary>
+        internal static void Tick(DateTimePicker picker)
+        {
+            foreach (var name in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(picker, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 6, picker.Height / 2, 0) });
+            }
+        }
+
         private static void Press(OpenCompanyFile file, UIViewType viewType, string text)
         {
             All(View(file, viewType)).OfType<Button>().Single(b => b.Text == text).PerformClick();
