@@ -54,11 +54,11 @@ namespace VALNEVIK.Huxley.App.Views
             return (view, kind == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, null, EditMode.New, kind));
         }
 
-        /// <summary>A drop-down of kinds names each kind as first declared (the later names of its value, such as a supplier's Vendor, are aliases).</summary>
-        private static void ShowKindNames(ComboBox choice)
+        /// <summary>A drop-down of kinds names each kind by the text its controller lists it with (the employee's payment method "Electronic"), else as first declared (the later names of its value, such as a supplier's Vendor, are aliases).</summary>
+        private static void ShowKindNames(ComboBox choice, IDictionary<object, string> texts = null)
         {
             choice.FormattingEnabled = true;
-            choice.Format += (sender, e) => e.Value = e.ListItem is Enum kind ? KindName(kind) : e.Value;
+            choice.Format += (sender, e) => e.Value = e.ListItem is Enum kind ? (texts != null && texts.TryGetValue(kind, out var text) ? text : KindName(kind)) : e.Value;
         }
 
         private static string KindName(Enum kind)
@@ -72,9 +72,15 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private object[] KindsOf(Type type)
         {
-            var listed = Controller.GetType().GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && m.ReturnType == typeof(List<>).MakeGenericType(typeof(KeyValuePair<,>).MakeGenericType(type, typeof(string))));
-            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : (listed?.Invoke(Controller, null) as System.Collections.IEnumerable)?.Cast<object>().Select(k => k.GetType().GetProperty("Key").GetValue(k));
+            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : KindTexts(type)?.Select(k => k.Key);
             return (kinds ?? Enum.GetValues(type).Cast<object>()).Distinct().ToArray();
+        }
+
+        /// <summary>The kinds the controller lists, each with its text; null when it lists none.</summary>
+        private List<KeyValuePair<object, string>> KindTexts(Type type)
+        {
+            var listed = Controller.GetType().GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && m.ReturnType == typeof(List<>).MakeGenericType(typeof(KeyValuePair<,>).MakeGenericType(type, typeof(string))));
+            return (listed?.Invoke(Controller, null) as System.Collections.IEnumerable)?.Cast<object>().Select(k => new KeyValuePair<object, string>(k.GetType().GetProperty("Key").GetValue(k), (string)k.GetType().GetProperty("Value").GetValue(k))).ToList();
         }
 
         /// <summary>An account's type chosen by itself (not through its sub-type) gives the account the sub-type src defaults that type to (GetDefaultSubAccountsType).</summary>

@@ -38,23 +38,22 @@ namespace VALNEVIK.Huxley.App.Views
             (CardType.Customer, "Payment Details", UIViewType.CardPaymentDetailsCustomer, true, false, nameof(UICustomer.PaymentDetails)),
             (CardType.Customer, "History", UIViewType.CustomerHistory, true, false, null),
             (CardType.Customer, "Jobs", UIViewType.CardJob, false, true, null),
-            (CardType.Employee, "Payment Details", UIViewType.CardPaymentDetailsEmployee, true, false, nameof(UIEmployee.PaymentMethod)),
+            (CardType.Employee, "Payment Details", UIViewType.CardPaymentDetailsEmployee, true, false, nameof(UIEmployee.PaymentDetails)),
             (CardType.Supplier, "Buying Details", UIViewType.CardBuyingDetails, true, false, nameof(UISupplier.BuyingDetails)),
             (CardType.Supplier, "History", UIViewType.SupplierHistory, true, false, null),
         };
 
-        /// <summary>The part of the record a card's part shows, or the record itself; a part that names a field of the record (the employee's payment method) shows the record by that field alone.</summary>
+        /// <summary>The part of the record a card's part shows (the employee's payment details: the method and bank accounts), or the record itself.</summary>
         private object CardPartShown(UIViewType viewType)
         {
-            var shows = CardParts.FirstOrDefault(p => p.View == viewType).Shows;
-            var part = shows == null ? DataRecord : DataRecord.GetType().GetProperty(shows).GetValue(DataRecord);
-            _partField = part is IUIObject ? null : shows;
+            _partField = CardParts.FirstOrDefault(p => p.View == viewType).Shows;
+            var part = _partField == null ? DataRecord : DataRecord.GetType().GetProperty(_partField).GetValue(DataRecord);
             return part as IUIObject ?? DataRecord;
         }
 
         private string _partField;
 
-        /// <summary>A field or lines of the record other than the field its card's part shows.</summary>
+        /// <summary>A field or lines of the record beside the part its card's part shows.</summary>
         private bool IsBesidePartField(object record, System.Reflection.PropertyInfo property)
         {
             return _partField != null && record == DataRecord && property.Name != _partField;

@@ -1134,7 +1134,7 @@ namespace VALNEVIK.Huxley.App.Views
                     // Its values are there before its binding shows the record's; those its controller lists by the record (PAYG's frequencies by the GST reporting) are listed anew as it redraws.
                     values.Tag = (Action)(() => ListKindsOf(values, type));
                     ListKindsOf(values, type);
-                    ShowKindNames(values);
+                    ShowKindNames(values, KindTexts(type)?.GroupBy(k => k.Key).ToDictionary(k => k.Key, k => k.First().Value));
                     field = values;
                     boundProperty = "SelectedItem";
                 }

@@ -115,6 +115,7 @@ namespace Huxley.Tests
                 banking.UpdateAllocationParameters(banking.DataRecord.PaymentAllocation1, 40, AllocationType.Percentage);
                 banking.DataRecord.PaymentAllocation1.BankingDetails.AccountNumber = "1234";
                 banking.DataRecord.PaymentAllocation2.BankingDetails.AccountNumber = "5678";
+                banking.DataRecord.PaymentAllocation1.BankingDetails.BankNumber = banking.DataRecord.PaymentAllocation2.BankingDetails.BankNumber = "062-000";
                 Assert.Equal(new[] { 360m, 540m }, banking.GetCalculatedAmounts().Values);
                 Assert.True(banking.PaymentAllocationsIsDirty());
                 banking.SaveChanges(new IUIObject[] { banking.DataRecord });

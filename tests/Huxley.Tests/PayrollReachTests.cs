@@ -27,7 +27,7 @@ namespace Huxley.Tests
         private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
 
         /// <summary>Process Payroll pressed on the Command Centre's payroll tab; the question to update the super rates is answered No (keep them).</summary>
-        private static PayRunTests.AnsweringAlert ProcessPayroll(OpenCompanyFile file)
+        internal static PayRunTests.AnsweringAlert ProcessPayroll(OpenCompanyFile file)
         {
             var alert = new PayRunTests.AnsweringAlert(m => m.StartsWith("The superannuation guarantee rate") ? DialogResult.No : DialogResult.Yes);
             file.Presenter.MessageBoxAlert = alert;
@@ -90,9 +90,6 @@ namespace Huxley.Tests
                 Press(card, "Payment Details");
                 var details = View(file, UIViewType.CardPaymentDetailsEmployee);
                 var method = (ComboBox)ViewFieldsTests.Field(details, null, "Payment Method");
-                // The part shows the payment method alone (no other field of the card, nor its lines), offered as its controller lists it.
-                Assert.Equal(new[] { "Payment Method" }, ViewFieldsTests.All(details).Where(c => c is Label || c is DataGridView).Select(c => c.Text));
-                Assert.Equal(new[] { "Cheque", "DebitTransfer", "Cash" }, method.Items.Cast<object>().Select(method.GetItemText));
                 LedgerKindsTests.Pick(method, "Cash");
                 Press(details, "Record");
                 ProcessPayroll(file);

@@ -109,6 +109,19 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(ICard.CardID), "Another card has this card ID.");
             }
+            // An employee is paid into bank accounts given by a BSB of six digits and an account number.
+            foreach (var details in ((item as IEmployee)?.PayAllocations?.Values ?? Enumerable.Empty<IEmployeePayAllocation>()).Select(a => a.BankingDetails))
+            {
+                var bsb = (details.BankNumber ?? string.Empty).Replace("-", string.Empty);
+                if (bsb.Length != 6 || !bsb.All(char.IsDigit))
+                {
+                    yield return new ValidationResult(Severity.Error, nameof(IBankingDetails.BankNumber), VALNEVIK.Huxley.UI.Resources.Languages.BankingDetails_BsbInvalid);
+                }
+                if (string.IsNullOrWhiteSpace(details.AccountNumber))
+                {
+                    yield return new ValidationResult(Severity.Error, nameof(IBankingDetails.AccountNumber), VALNEVIK.Huxley.UI.Resources.Languages.BankingDetails_AccountNumberRequired);
+                }
+            }
         }
 
         /// <summary>A card stores its identifiers as the letters of its tags, so what reads the letters (the card list, the searches) reads the tags the card was given.</summary>

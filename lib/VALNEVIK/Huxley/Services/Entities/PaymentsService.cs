@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Banking;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
@@ -79,7 +80,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             text.AppendLine(string.Join(",", "H", account.BankCode, account.CompanyTradingName, account.DirectEntryUserId, account.BankNumber, account.BankAccountNumber, bankProcessingDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture)));
             foreach (var line in lines)
             {
-                text.AppendLine(string.Join(",", "D", ElectronicPaymentLines.TypeOf(line), line.LinkedEventId, line.Amount.Value.ToString("0.00", CultureInfo.InvariantCulture), payment.StatementText));
+                // A pay goes on with the bank accounts it is paid into: each one's BSB, number, name and amount.
+                var accounts = ElectronicPaymentLines.TypeOf(line) != ElectronicPaymentTypes.EmployeePayment ? new string[0] : _database.Table<EmployeePaymentEvent>().Where(p => p.Id == line.LinkedEventId).SelectMany(p => p.EmployeePaymentEventAllocations.OrderBy(a => a.Key))
+                    .Select(a => string.Join(",", a.Value.BankingDetails.BankNumber, a.Value.BankingDetails.AccountNumber, a.Value.BankingDetails.AccountName, a.Value.CalculatedAmount.ToString("0.00", CultureInfo.InvariantCulture))).ToArray();
+                text.AppendLine(string.Join(",", new object[] { "D", ElectronicPaymentLines.TypeOf(line), line.LinkedEventId, line.Amount.Value.ToString("0.00", CultureInfo.InvariantCulture), payment.StatementText }.Concat(accounts)));
             }
             text.AppendLine(string.Join(",", "T", lines.Count, lines.Sum(l => l.Amount.Value).ToString("0.00", CultureInfo.InvariantCulture)));
             return Encoding.ASCII.GetBytes(text.ToString());

@@ -34,7 +34,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string Address_Item => "Address";
         public static string Address_Ship_To => " (Ship to)";
         public static string AllocationType_Amount => "Amount";
-        public static string AllocationType_Formula => "Formula";
+        public static string AllocationType_Formula => "Percentage";
         public static string Application_Provider => "Huxley";
         public static string Authenticate_MisMatchingClientCloudVersion => "This version of the program can no longer open online company files. Get the latest version to continue.";
         public static string Authenticate_MisMatchingClientCloudVersion_Title => "Update required";

@@ -10,13 +10,14 @@ namespace VALNEVIK.Huxley.UI.Utilities
     {
         /// <summary>
         /// The display text of an enum value: the Languages text named "Type_Value_Region" for the
-        /// product's region, else "Type_Value", else the value's own name.
+        /// product's region, else "Type_Value", else the value's own name. A value of several names
+        /// (Equity, also owner) is known by the first of them, in their declared order, that has a text, else by its first name.
         /// </summary>
         public static string GetLocalisedText(this Enum value, IUIProductProfile productProfile)
         {
-            var name = value.GetType().Name + "_" + value;
-            var text = typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name);
-            return text != null ? (string)text.GetValue(null) : value.ToString();
+            var names = value.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).Where(f => Equals(f.GetValue(null), value)).Select(f => value.GetType().Name + "_" + f.Name).DefaultIfEmpty(value.GetType().Name + "_" + value).ToList();
+            var text = names.Select(name => typeof(Languages).GetProperty(name + "_" + productProfile?.ComplianceRegion) ?? typeof(Languages).GetProperty(name)).FirstOrDefault(t => t != null);
+            return text != null ? (string)text.GetValue(null) : names[0].Substring(value.GetType().Name.Length + 1);
         }
 
         /// <summary>Each value of the enum type with its display text, in declaration order.</summary>

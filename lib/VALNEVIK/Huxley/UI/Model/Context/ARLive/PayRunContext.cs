@@ -154,11 +154,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                     }
                 }
                 var lines = PayCalculator.Calculate(Database, withHours, payRun);
+                // An employee paid by transfer into the bank accounts the card gives is paid into them in the card's split.
+                var transfer = card?.PaymentMethod == PayMethod.DebitTransfer && card.PayAllocations.Any();
                 payRun.Templates.Add(new EmployeePaymentTemplate
                 {
                     EmployeeId = details.EmployeeId,
-                    PaymentMethod = card?.PaymentMethod == PayMethod.Cash ? PaymentMethodEmployee.Cash : card?.PayAllocations.Any() == true ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
+                    PaymentMethod = card?.PaymentMethod == PayMethod.Cash ? PaymentMethodEmployee.Cash : transfer ? PaymentMethodEmployee.ElectronicPayment : PaymentMethodEmployee.Cheque,
                     Lines = lines.Cast<IEmployeePaymentTemplateLineBase>().ToList(),
+                    EmployeePaymentTemplateAllocations = (transfer ? card.PayAllocations : new Dictionary<int, IEmployeePayAllocation>()).ToDictionary(a => a.Key, a => (IEmployeePaymentTemplateAllocation)new EmployeePaymentTemplateAllocation
+                    {
+                        AllocationAmount = a.Value.AllocationAmount,
+                        AllocationType = a.Value.AllocationType,
+                        BankingDetails = new BankingDetails { BankNumber = a.Value.BankingDetails.BankNumber, AccountNumber = a.Value.BankingDetails.AccountNumber, AccountName = a.Value.BankingDetails.AccountName, ABAAccountNumber = a.Value.BankingDetails.ABAAccountNumber },
+                    }),
                 });
             }
             foreach (var entry in Database.Table<TimesheetEntry>().Where(t => timesheets != null && timesheets.Contains(t)))
@@ -174,11 +182,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
             return new PayRunStartResult { ValidationResults = results };
         }
 
-        /// <summary>Records a pay for each employee's pay given, paid from the payroll cheque account, and ends the pay run once a pay is recorded; nothing is recorded when a pay is refused.</summary>
+        /// <summary>
+        /// Records a pay for each employee's pay given, paid from the payroll cheque account (a pay by transfer into the electronic
+        /// clearing account, where one is linked, with its bank accounts and what each takes), and ends the pay run once a pay is
+        /// recorded; nothing is recorded when a pay is refused.
+        /// </summary>
         public IEnumerable<IValidationResult> ExecutePayRun(IEnumerable<IEmployeePaymentTemplate> templates, DateTime recordedAt, string memo, Guid payRunId, bool isNotAdjustment)
         {
             var payRun = ActivePayRun();
             var accountId = Linked(DefaultAccountSettingType.FlexibleAccountWithNameOption1) ?? Linked(DefaultAccountSettingType.Bank);
+            var clearingId = Linked(DefaultAccountSettingType.Electronic) ?? accountId;
             if (payRun == null || accountId == null)
             {
                 return new[] { new ValidationResult(Severity.Error, "AccountId", payRun == null ? "No pay run is in progress." : "No payroll cheque account is linked.") };
@@ -192,7 +205,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                     var payment = new EmployeePaymentEvent
                     {
                         EmployeeId = template.EmployeeId,
-                        AccountId = accountId.Value,
+                        AccountId = (template.PaymentMethod == PaymentMethodEmployee.ElectronicPayment ? clearingId : accountId).Value,
                         PaymentDate = payRun.PaymentDate,
                         PayPeriodStart = payRun.PayPeriodStart,
                         PayPeriodEnd = payRun.PayPeriodEnd,
@@ -200,6 +213,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                         PaymentMethod = template.PaymentMethod,
                         Memo = string.IsNullOrEmpty(memo) ? "Pay; " + Database.FindById<Card>(template.EmployeeId)?.Name : memo,
                         Lines = template.Lines.Cast<EmployeePayLine>().ToList(),
+                        EmployeePaymentEventAllocations = Split(template.EmployeePaymentTemplateAllocations, PayCalculator.NetPay(template.Lines)),
                     };
                     recorded.Add(service.InsertItem(payment).Id);
                 }
@@ -214,6 +228,20 @@ namespace VALNEVIK.Huxley.UI.Model.Context.ARLive
                 DeletePayRunDocument();
             }
             return Enumerable.Empty<IValidationResult>();
+        }
+
+        /// <summary>The pay's bank accounts in order, each taking its amount, or its percentage of the net pay, of what is left; the last takes the rest.</summary>
+        private static IDictionary<int, IEmployeePaymentEventAllocation> Split(IDictionary<int, IEmployeePaymentTemplateAllocation> allocations, decimal net)
+        {
+            var left = net;
+            var split = new Dictionary<int, IEmployeePaymentEventAllocation>();
+            foreach (var a in allocations.OrderBy(a => a.Key))
+            {
+                var share = a.Key == allocations.Keys.Max() ? left : Math.Min(left, RoundingUtility.Round(a.Value.AllocationType == AllocationType.Percentage ? net / 100 * a.Value.AllocationAmount : a.Value.AllocationAmount, 2));
+                left -= Math.Max(share, 0);
+                split.Add(a.Key, new EmployeePaymentEventAllocation { AllocationAmount = a.Value.AllocationAmount, AllocationType = a.Value.AllocationType, CalculatedAmount = share, BankingDetails = a.Value.BankingDetails });
+            }
+            return split;
         }
 
         /// <summary>Links the payroll categories to the employee's card: each gets a line on the employee's standard pay.</summary>

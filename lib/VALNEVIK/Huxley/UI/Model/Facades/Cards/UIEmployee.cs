@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
     public class UIEmployee : UICard, IUIEntity<IEmployee>
     {
         private UIEmployeePayrollDetails _payrollDetails;
+        private UIEmployeePaymentDetails _paymentDetails;
 
         public UIEmployee()
         {
@@ -30,6 +31,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             base.InjectBusinessObject(businessObject);
             _payrollDetails = null;
+            _paymentDetails = null;
         }
 
         public IDictionary<int, IEmployeePayAllocation> PayAllocations => (BusinessObject as IEmployee)?.PayAllocations;
@@ -39,6 +41,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             get { return ((IEmployee)BusinessObject).PaymentMethod; }
             set { ((IEmployee)BusinessObject).PaymentMethod = value; OnPropertyChanged(nameof(PaymentMethod)); }
         }
+
+        /// <summary>How the employee is paid: the method and the bank accounts the pay goes to.</summary>
+        public UIEmployeePaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<IEmployee, UIEmployeePaymentDetails>(BusinessObject as IEmployee));
 
         public UIEmployeePayrollDetails PayrollDetails => _payrollDetails ?? (_payrollDetails = BuildUIObject<IEmployeePayrollDetails, UIEmployeePayrollDetails>((BusinessObject as IEmployee)?.PayrollDetails));
     }
