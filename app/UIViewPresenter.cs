@@ -36,6 +36,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.AccountList, "Accounts.AccountListController" },
             { UIViewType.AccountOpeningBalances, "Setup.BalancesAccountController" },
             { UIViewType.AccountPaySpendMoneyOut, "Banking.SpendMoneyController" },
+            { UIViewType.AccountPayableInvoice, "Purchases.EnterPurchasesController" },
             { UIViewType.AccountRegisters, "AccountRegisters.AccountRegistersController" },
             { UIViewType.AccountsPayableList, "ToDoList.AccountsPayableListController" },
             { UIViewType.SaleOrdersList, "ToDoList.SaleOrdersListController" },
@@ -548,6 +549,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Screens that open only on what the screen opening them passes, with what each needs and where from; the Screens menu does not offer them.</summary>
         public static readonly IReadOnlyDictionary<UIViewType, string> OpenedFromParent = new Dictionary<UIViewType, string>
         {
+            { UIViewType.AccountPayableInvoice, "the document a new bill is made with, from the In Tray" },
             { UIViewType.AgedPayableAnalysis, "the card's id, from the card it analyses" },
             { UIViewType.BackOrderList, "the action and the back orders, from the sale" },
             { UIViewType.BASLinkFormSelection, "the activity statement forms to choose from, from BAS Link" },

@@ -41,7 +41,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 var added = Directory.GetFiles(Folder).Select(Path.GetFileName).Where(n => !Guid.TryParse(n, out _) && Records.All(r => r.Name != n)).ToList();
                 foreach (var name in added)
                 {
-                    Records.Add(NewRecord(Guid.NewGuid().ToString(), name, name, File.GetLastWriteTime(Path.Combine(Folder, name))));
+                    Records.Add(NewRecord(Guid.NewGuid().ToString(), name, name, File.GetLastWriteTime(Path.Combine(Folder, name)), "Folder"));
                 }
                 if (added.Any())
                 {
@@ -94,7 +94,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     name = Path.GetFileNameWithoutExtension(fileName) + " (" + i + ")" + Path.GetExtension(fileName);
                 }
                 File.Move(uploaded, Path.Combine(Folder, name));
-                var record = NewRecord(key, Path.GetFileName(fileName), name, DateTime.Now);
+                var record = NewRecord(key, Path.GetFileName(fileName), name, DateTime.Now, "Upload");
                 Records.Add(record);
                 _database.Save();
                 return WithStatus(record);
@@ -167,7 +167,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             return record != null && File.Exists(PathOf(record)) ? new Uri(PathOf(record)).AbsoluteUri : null;
         }
 
-        private Document NewRecord(string documentId, string fileName, string name, DateTime receivedOn)
+        /// <summary>A document listed as come by that channel: uploaded through the in tray, or put in its folder by hand.</summary>
+        private Document NewRecord(string documentId, string fileName, string name, DateTime receivedOn, string channel)
         {
             var read = new InTrayDocumentData();
             return new Document
@@ -176,6 +177,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 FileName = fileName,
                 Name = name,
                 ReceivedOn = receivedOn,
+                Channel = channel,
                 ThumbnailUri = new Uri(Path.Combine(Folder, name)).AbsoluteUri,
                 InTrayData = read,
                 OcrData = read,

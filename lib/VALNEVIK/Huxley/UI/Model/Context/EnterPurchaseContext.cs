@@ -271,6 +271,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 container.HasNonInventoriedItem = container.NewReceiveItemLines.Any(l => Database.Table<Item>().FirstOrDefault(i => i.Id == l.ItemId)?.IsInventoried != true);
                 container.ReceiveItemEvent = Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == order.Id);
             }
+            else
+            {
+                // Items received without an order are entered on the item layout, the one with a freight line.
+                container.PurchaseOrder.LayoutType = LayoutType.Item;
+            }
             return Fill(Accounts(container));
         }
 
