@@ -38,7 +38,7 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
-        /// a historical sale's or purchase's terms and a purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer;
+        /// a historical sale's or purchase's terms and a sale's or purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer;
         /// a payment's next number for the account chosen (numbered per account), its statement text for the electronic payments account, its memo from the card.
         /// </summary>
         private static readonly (Type Screen, string[] Fields, string Step)[] FieldSteps =
@@ -47,6 +47,7 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.SalesAndPurchases.HistoricalSaleController), new[] { "Card" }, "SetCardDefaults"),
             (typeof(UI.Controllers.SalesAndPurchases.HistoricalPurchaseController), new[] { "Card" }, "SetCardDefaults"),
             (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
+            (typeof(UI.Controllers.Sales.ISalesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
             (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "AccountChanged"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "SetStatementText"),

@@ -281,10 +281,10 @@ namespace VALNEVIK.Huxley.App.Views
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
             OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
-            // The readiness check lists what to put right.
+            // The readiness check lists what to put right; a recap lists its journal, none when its transaction posts none (a sale order paid nothing today).
             var list = controller is UI.Controllers.Banking.BankRegisterController bankRegister ? bankRegister.ViewController.DataView
                 : controller is UI.Controllers.Payroll.SingleTouchPayrollReadinessCheckController readiness ? (IList)readiness.ReadinessOutputSummaries
-                : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? recap.JournalList?.ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
+                : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? (recap.JournalList ?? new List<UI.Model.Facades.CashTransactions.UIJournalTransactionFlat>()).ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             list = list ?? (showsRecord ? null : ViewControllerRows(controller));
             // An advanced filters screen edits the filter of the print screen that opened it.
             DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
@@ -388,8 +388,8 @@ namespace VALNEVIK.Huxley.App.Views
                 _settingsRows = list;
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
-            // Delete deletes a record, or a row of a list of records.
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list))))
+            // Delete deletes a record, or a row of a list of records that names one.
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -1598,6 +1598,17 @@ namespace VALNEVIK.Huxley.App.Views
             _grid.EndEdit();
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
             return result == null || result.SaveSuccess;
+        }
+
+        /// <summary>
+        /// Whether a list's Delete has a record to delete: its rows carry their record's id (src's CallServiceDelete passes over a row
+        /// without one, such as the Transaction Journal's lines), or the screen deletes a row its own way.
+        /// </summary>
+        private static bool RowsNameRecords(Type controllerType, Type rowType)
+        {
+            var delete = controllerType.GetMethod("CallServiceDelete", BindingFlags.NonPublic | BindingFlags.Instance);
+            return typeof(IUIEntity).IsAssignableFrom(rowType) || rowType.GetProperties().Any(p => p.Name == "Id" && p.PropertyType == typeof(int))
+                || RowDeletes.ContainsKey(controllerType) || delete == null || delete.GetBaseDefinition().DeclaringType != delete.DeclaringType;
         }
 
         /// <summary>

@@ -111,6 +111,7 @@ namespace Huxley.Tests
                 ViewFieldsTests.Tick(from);
                 ViewFieldsTests.Tick(to);
                 from.Value = DateTime.Today.AddDays(-7);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(screen, "Journal Criteria", "Source Journal"), "CashDisbursements");
                 ViewJoinTests.Press(screen, "Send To Cee Data");
 
                 var dates = XDocument.Load(exported).Root.Elements("Transaction").Select(t => t.Attribute("Date").Value).Distinct();

@@ -68,7 +68,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The list's row that answers the condition is made the current one, as a click on it does.</summary>
-        private static void Choose<T>(GenericView list, Func<T, bool> row)
+        internal static void Choose<T>(GenericView list, Func<T, bool> row)
         {
             var grid = list.Controls.OfType<DataGridView>().Single();
             WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => r.DataBoundItem is T item && row(item)));
