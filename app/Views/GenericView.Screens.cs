@@ -114,7 +114,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The rows a field is chosen from: the records its service lists (IdLists), a custom list's values, else its lookup's rows; null for a field chosen from none.</summary>
         private IEnumerable ChoicesFor(PropertyInfo property)
         {
-            return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : CustomListValues(property) ?? (LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType)?.DataList : null);
+            return IdLists.TryGetValue(property.Name, out var list) ? list(Controller.Context) : CustomListValues(property) ?? (LookupRowType(property) is Type rowType ? (IEnumerable)LookupFor(rowType, property)?.DataList : null);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly DataGridView _grid;
         private readonly PropertyGrid _propertyGrid;
         private readonly IMessageBoxAlert _alert;
-        private readonly Dictionary<Type, IBaseLookupController> _lookups = new Dictionary<Type, IBaseLookupController>();
+        private readonly Dictionary<(Type, bool), IBaseLookupController> _lookups = new Dictionary<(Type, bool), IBaseLookupController>();
         private readonly bool _openedUnchanged;
         private readonly IList _settingsRows;
         private bool _recorded;
@@ -423,6 +423,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (list != null)
             {
                 AddListActions(buttons, list, searchFilter);
+                AddRegisterEntry(buttons);
             }
             AddStartUsersDataActions(buttons);
             AddTimeBillingActions(buttons, list);
@@ -1113,7 +1114,7 @@ namespace VALNEVIK.Huxley.App.Views
         private TableLayoutPanel CreateFieldTable(object record, int depth, Type shown = null)
         {
             var panel = new TableLayoutPanel { Dock = DockStyle.Top, ColumnCount = 2, AutoSize = true };
-            foreach (var property in (shown == null ? record.GetType().GetProperties() : shown.GetInterfaces().Concat(new[] { shown }).SelectMany(i => i.GetProperties())).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p) && !IsBesidePartField(record, p)))
+            foreach (var property in (shown == null ? record.GetType().GetProperties() : shown.GetInterfaces().Concat(new[] { shown }).SelectMany(i => i.GetProperties())).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && IsModelProperty(p) && !IsRecordText(record, p) && !IsBesidePartField(record, p) && !IsRegisterAccount(record, p)))
             {
                 var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 Control field;
@@ -1267,9 +1268,11 @@ namespace VALNEVIK.Huxley.App.Views
         /// that type, or whose rows stand for the record the facade shows. Opened as src opens its
         /// lookups (ConstructController), on the screen's context, once for each type.
         /// </summary>
-        private IBaseLookupController LookupFor(Type facadeType)
+        private IBaseLookupController LookupFor(Type facadeType, PropertyInfo of = null)
         {
-            if (!_lookups.TryGetValue(facadeType, out var lookup))
+            // A bank screen's own account is of the bank accounts; a line's account (the bank register entry's) of them all.
+            var bankAccounts = BankAccountScreens.Contains(Controller.GetType()) && of?.Name != "LineAccount";
+            if (!_lookups.TryGetValue((facadeType, bankAccounts), out var lookup))
             {
                 var record = FacadeRecordType(facadeType);
                 var controllerType = LookupControllers.Value.FirstOrDefault(t => LookupArguments(t)[2] == facadeType || LookupArguments(t)[3] == record);
@@ -1284,13 +1287,13 @@ namespace VALNEVIK.Huxley.App.Views
                             : Controller is UI.Controllers.Purchases.IPurchasesControllerBase || Controller is UI.Controllers.Purchases.PayBillController ? UI.API.Enums.CardSearchType.Suppliers : UI.API.Enums.CardSearchType.All;
                         cards.SetFilterType(new UI.Controllers.LookupControls.CardLookupFilter { CardType = kind, CardLookUpType = UI.API.Enums.CardLookupSearchType.Accounts });
                     }
-                    if (controller is AccountLookupController accounts && BankAccountScreens.Contains(Controller.GetType()))
+                    if (controller is AccountLookupController accounts && bankAccounts)
                     {
                         accounts.AccListType = UI.API.Enums.AccountListType.BankAccount;
                     }
                     lookup = (IBaseLookupController)controller;
                 }
-                _lookups[facadeType] = lookup;
+                _lookups[(facadeType, bankAccounts)] = lookup;
             }
             return lookup;
         }
@@ -1427,6 +1430,7 @@ namespace VALNEVIK.Huxley.App.Views
                 choice.SelectedIndexChanged += (sender, e) => Perform(() =>
                 {
                     filter.SetValue(Controller, choice.SelectedItem);
+                    ShowRegisterEntry(true);
                     if (reload && _searchFilter != null)
                     {
                         SearchFilterSetter(Controller).Invoke(Controller, new[] { _searchFilter });

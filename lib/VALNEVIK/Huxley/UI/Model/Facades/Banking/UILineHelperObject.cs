@@ -35,7 +35,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             set { BusinessObject.JobId = value?.Id; OnPropertyChanged(nameof(Job)); }
         }
 
-        public UICardLookup Card => Lookup<ICardLookup, UICardLookup>(BusinessObject.CardId);
+        public UICardLookup Card
+        {
+            get { return Lookup<ICardLookup, UICardLookup>(BusinessObject.CardId); }
+            set { BusinessObject.CardId = value?.Id; OnPropertyChanged(nameof(Card)); }
+        }
 
         public UITaxCodeLookup TaxCode
         {

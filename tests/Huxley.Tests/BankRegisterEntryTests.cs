@@ -1,0 +1,53 @@
+using System.Linq;
+using System.Windows.Forms;
+using VALNEVIK.Huxley.App.Views;
+using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Core;
+using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
+using VALNEVIK.Huxley.UI.Model.Facades.CashTransactions;
+using Xunit;
+using static Huxley.Tests.ViewJoinTests;
+
+namespace Huxley.Tests
+{
+    /// <summary>The bank register's own entry, typed and recorded in the register by clicks on a new file, read back after reopening.</summary>
+    [Collection("Company file")]
+    public class BankRegisterEntryTests
+    {
+        private static ComboBox Choice(GenericView view, string group, string label) => (ComboBox)ViewFieldsTests.Field(view, group, label);
+
+        [Fact]
+        public void A_spend_money_and_a_receive_money_typed_in_the_register_are_recorded_into_its_account_and_a_line_without_an_account_refused()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                ViewFieldsTests.Field(register, "Spend Money", "Event Amount").Text = "44";
+                ViewFieldsTests.Field(register, "Spend Money", "Memo").Text = "Phone bill";
+                LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Telephone and Internet");
+                Press(register, "Record");
+
+                LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "ReceiveMoney");
+                ViewFieldsTests.Field(register, "Receive Money", "Event Amount").Text = "30";
+                Press(register, "Record");
+                Assert.StartsWith("The transaction is out of balance", alert.Messages.Single());
+                LedgerKindsTests.Pick(Choice(register, "Receive Money", "Line Account"), "Interest Income");
+                Press(register, "Recap");
+                var recap = View(file, UIViewType.ReceiveMoneyHelperRecap);
+                Assert.Equal(new[] { 30m, 30m }, Rows(recap).Cast<UIJournalTransactionFlat>().Select(r => r.Debit + r.Credit).ToArray());
+                recap.Close();
+                Press(register, "Record");
+                Assert.Equal(2, Rows(register).Count);
+
+                file.Reopen();
+                register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                var rows = Rows(register).Cast<UIBankRegisterSummary>().Select(r => r.BusinessObject).OrderBy(r => r.Deposit).ToArray();
+                Assert.Equal(new[] { ("Phone bill", 44m, 0m), ((string)null, 0m, 30m) }, rows.Select(r => (r.Memo, r.Withdrawal, r.Deposit)).ToArray());
+                Assert.Equal(-14m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Name == "Cheque Account").CurrentBalance);
+            }
+        }
+    }
+}
