@@ -34,7 +34,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 return;
             }
-            // The entry stands beside the register's filter, in the rows over the list that scroll within half the screen.
+            // The entry stands beside the register's filter, in the rows over the list that scroll within half the screen, wide enough for both.
+            Width = 900;
             _registerEntry = new FlowLayoutPanel { AutoSize = true };
             Controls.OfType<FlowLayoutPanel>().Last(p => p.Dock == DockStyle.Top).Controls.Add(_registerEntry);
             register.BankRegisterFilter.AccountIdChanged += (sender, e) => Perform(() =>
