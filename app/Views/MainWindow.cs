@@ -263,7 +263,7 @@ namespace VALNEVIK.Huxley.App.Views
                     return;
                 }
                 Presenter.RefreshActiveCompanyFile();
-                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = database.FilePath, CompanyFileDisplayName = displayName, LastOpened = DateTime.Now });
+                MRUManager.GetInstance().Add(new CompanyFileInformation { CompanyFileName = fileToOpen, CompanyFileDisplayName = displayName, LastOpened = DateTime.Now });
                 Controller.StartCompanyFileLoader();
             }
             catch (HuxleyApplicationException ex)

@@ -410,7 +410,7 @@ namespace Huxley.Tests
             }
         }
 
-        private static void FileMenu(OpenCompanyFile file, string item)
+        internal static void FileMenu(OpenCompanyFile file, string item)
         {
             file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
         }
