@@ -959,20 +959,29 @@ namespace VALNEVIK.Huxley.App
                 : entityInfo;
         }
 
-        private static UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)
+        /// <summary>The kind of a sale or purchase named by its transaction's id alone (as src opens an order or a quote, whose kind its mapping does not name): the kind stored under that id.</summary>
+        private Type StoredKind(EntityInfo entityInfo)
         {
-            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
-                : typeof(ISaleOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleOrder
-                : typeof(ISaleQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UISaleQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterSalesFormType.SaleQuote
+            return entityInfo?.EntityType ?? (entityInfo?.Id is int id && (entityInfo.Mode == EditMode.UpdateExisting || entityInfo.Mode == EditMode.ReadOnly)
+                ? MainContext.CreateService<Presentation.API.IPresentationService>().GetBaseBusinessEventSummaryById(id)?.BusinessDomainType : null);
+        }
+
+        private UIViewType SaleView(UI.Controllers.Sales.EnterSalesController host, EntityInfo entityInfo)
+        {
+            var type = StoredKind(entityInfo);
+            var kind = type == null ? host.DefaultNewFormType
+                : typeof(ISaleOrder).IsAssignableFrom(type) || typeof(UISaleOrder).IsAssignableFrom(type) ? EnterSalesFormType.SaleOrder
+                : typeof(ISaleQuote).IsAssignableFrom(type) || typeof(UISaleQuote).IsAssignableFrom(type) ? EnterSalesFormType.SaleQuote
                 : EnterSalesFormType.SaleInvoice;
             return kind == EnterSalesFormType.SaleOrder ? UIViewType.SaleOrderView : kind == EnterSalesFormType.SaleQuote ? UIViewType.SaleQuoteView : UIViewType.SaleInvoiceView;
         }
 
-        private static UIViewType PurchaseView(UI.Controllers.Purchases.EnterPurchasesController host, EntityInfo entityInfo)
+        private UIViewType PurchaseView(UI.Controllers.Purchases.EnterPurchasesController host, EntityInfo entityInfo)
         {
-            var kind = entityInfo?.EntityType == null ? host.DefaultNewFormType
-                : typeof(IPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseOrder).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Order
-                : typeof(IPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) || typeof(UIPurchaseQuote).IsAssignableFrom(entityInfo.EntityType) ? EnterPurchasesFormType.Quote
+            var type = StoredKind(entityInfo);
+            var kind = type == null ? host.DefaultNewFormType
+                : typeof(IPurchaseOrder).IsAssignableFrom(type) || typeof(UIPurchaseOrder).IsAssignableFrom(type) ? EnterPurchasesFormType.Order
+                : typeof(IPurchaseQuote).IsAssignableFrom(type) || typeof(UIPurchaseQuote).IsAssignableFrom(type) ? EnterPurchasesFormType.Quote
                 : EnterPurchasesFormType.Bill;
             return kind == EnterPurchasesFormType.ReceiveItem ? UIViewType.PurchaseReceiveItemsView : kind == EnterPurchasesFormType.Order ? UIViewType.PurchaseOrder : kind == EnterPurchasesFormType.Quote ? UIViewType.Purchases_EnterNewQuote : UIViewType.PurchaseBillView;
         }

@@ -426,8 +426,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             AddStartUsersDataActions(buttons);
             AddTimeBillingActions(buttons, list);
-            var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-                .Where(m => !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+            // What a row offers may be declared on a base class of the screen's own folder (the aged analyses' LaunchTransactionForm).
+            var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
+                            && !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
             {
@@ -453,6 +455,12 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
                 }
+            }
+            // Else a method that launches the row's own form (an aged invoice, a pay template) is what a double-click on the row does.
+            var launch = open == null && !RowScreens.ContainsKey(ListBindingHelper.GetListItemType(list) ?? typeof(void)) ? itemMethods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.Name.StartsWith("Launch")) : null;
+            if (launch != null && !isDialog)
+            {
+                _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(launch, SelectedItem));
             }
             if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
             {

@@ -120,8 +120,12 @@ namespace VALNEVIK.Huxley.Services.Entities
                 var preview = typeof(IEventService<>).MakeGenericType(entity).GetMethod("PreviewEvent");
                 foreach (IBusinessEventBase businessEvent in events)
                 {
+                    var sources = SourceLines(businessEvent);
                     foreach (IJournalTransaction line in (IEnumerable)preview.Invoke(service, new object[] { businessEvent }))
                     {
+                        // The event's own line that posts to the account (each posts once, in turn) gives the job and item it carries.
+                        var source = sources.FirstOrDefault(l => Value<int?>(l, "AccountId") == line.AccountId);
+                        sources.Remove(source);
                         lines.Add(new JournalTransaction
                         {
                             BusinessEventId = businessEvent.Id,
@@ -134,8 +138,8 @@ namespace VALNEVIK.Huxley.Services.Entities
                             Date = line.Date,
                             AccountId = line.AccountId,
                             CardId = Value<int?>(businessEvent, "CardId"),
-                            JobId = Value<int?>(businessEvent, "JobId"),
-                            ItemId = Value<int?>(businessEvent, "ItemId"),
+                            JobId = Value<int?>(businessEvent, "JobId") ?? Value<int?>(source, "JobId"),
+                            ItemId = Value<int?>(businessEvent, "ItemId") ?? Value<int?>(source, "ItemId"),
                             CategoryId = Value<int?>(businessEvent, "CategoryId"),
                             PayrollCategoryId = Value<int?>(businessEvent, "PayrollCategoryId"),
                             Memo = line.Memo,
@@ -161,10 +165,16 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .FirstOrDefault(t => typeof(IBusinessEventBase).IsAssignableFrom(t));
         }
 
-        /// <summary>A property of the event's own record, when its kind has one of that name and type.</summary>
+        /// <summary>The event's own lines that post an amount.</summary>
+        private static List<object> SourceLines(object businessEvent)
+        {
+            return (Value<IEnumerable>(businessEvent, "Lines") ?? new object[0]).Cast<object>().Where(l => Value<decimal?>(l, "Amount") != 0).ToList();
+        }
+
+        /// <summary>A property of the event's own record (or line), when its kind has one of that name and type.</summary>
         private static T Value<T>(object record, string name)
         {
-            var value = record.GetType().GetProperty(name)?.GetValue(record);
+            var value = record?.GetType().GetProperty(name)?.GetValue(record);
             return value is T ? (T)value : default(T);
         }
 

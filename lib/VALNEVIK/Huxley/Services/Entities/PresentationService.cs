@@ -122,10 +122,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 return null;
             }
+            var kinds = businessEvent.GetType().GetInterfaces().Where(i => i != typeof(IBusinessEventBase) && typeof(IBusinessEventBase).IsAssignableFrom(i)).ToList();
             return new BaseBusinessEventSummary
             {
                 Id = businessEvent.Id,
-                BusinessDomainType = businessEvent.GetType().GetInterfaces().First(i => i != typeof(IBusinessEventBase) && typeof(IBusinessEventBase).IsAssignableFrom(i)),
+                // Its own kind (an order's ISaleOrder), not one its kind derives from (ISaleBase).
+                BusinessDomainType = kinds.First(i => !kinds.Any(k => k != i && i.IsAssignableFrom(k))),
+                // An order or a quote, which keeps no screen of its own, was made on the sale or purchase screen.
+                CreatedByScreen = businessEvent is ISaleOrder || businessEvent is ISaleQuote ? (int)WindowID.EnterSales : businessEvent is IPurchaseOrder || businessEvent is IPurchaseQuote ? (int)WindowID.EnterPurchases : (int?)null,
                 PrimaryLineType = businessEvent is IAgedTransactionItem item ? (IsCustomer(item.CardId) ? PrimaryBusinessEventLineTypes.SaleInvoice : PrimaryBusinessEventLineTypes.PurchaseBill) : PrimaryBusinessEventLineTypes.None
             };
         }
