@@ -147,9 +147,9 @@ namespace VALNEVIK.Huxley.App.Views
         private void ShowList()
         {
             var list = ViewControllerRows(Controller) ?? ReadProperty(ShownLists.TryGetValue(Controller.GetType(), out var shown) ? shown.List : "DataList");
-            if (list != null && _grid != null && !ReferenceEquals(list, _grid.DataSource))
+            if (list != null && _grid != null && !ReferenceEquals(list, (_grid.DataSource as SharedRows)?.Rows ?? _grid.DataSource))
             {
-                _grid.DataSource = list;
+                _grid.DataSource = list is IList rows ? SharedRows.Of(rows) : list;
             }
             RefreshData();
         }

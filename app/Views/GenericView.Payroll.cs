@@ -213,7 +213,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
 
             /// <summary>The lines as they are when of one model type, else (a list of any model object) shown through their shared properties.</summary>
-            public static IList Of(IList lines) => lines.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && i.GetGenericArguments()[0] == typeof(IUIObject)) ? new MixedLines(lines) : lines;
+            public static IList Of(IList lines) => lines.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>) && i.GetGenericArguments()[0] == typeof(IUIObject)) ? new MixedLines(lines) : SharedRows.Of(lines);
 
             public string GetListName(PropertyDescriptor[] listAccessors) => "";
 

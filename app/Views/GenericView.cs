@@ -135,8 +135,14 @@ namespace VALNEVIK.Huxley.App.Views
             { UIViewType.ProcessPayroll, new[] { UIViewType.ProcessPayroll_SelectPayPeriod, UIViewType.ProcessPayroll_SelectEditEmployeesPay, UIViewType.ProcessPayroll_ProcessPayments } },
         };
 
-        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; and the pay slips and pay cheques, opened by the pay run to add them.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.Cheque_PrintPayCheques, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis };
+        /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; the pay slips and pay cheques, opened by the pay run to add them; and the transaction journal, opened by a screen on its journal.</summary>
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.Cheque_PrintPayCheques, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis, UIViewType.TransactionJournal };
+
+        /// <summary>The kind of event whose transactions the transaction journal lists when opened on a journal.</summary>
+        private static readonly Dictionary<UI.API.Enums.JournalTransactions, API.Enums.BusinessEventOfType> JournalsOpened = new Dictionary<UI.API.Enums.JournalTransactions, API.Enums.BusinessEventOfType>
+        {
+            { UI.API.Enums.JournalTransactions.PaySuperannuation, API.Enums.BusinessEventOfType.PaySuperannuation },
+        };
 
         /// <summary>List screens of the company's settings, one row to a setting, changed in place and recorded together: the linked accounts, the accounts' and a job's opening balances, a job's budgets, the setup assistant's accounts and the identifiers.</summary>
         private static readonly UIViewType[] SettingsLists =
@@ -261,6 +267,9 @@ namespace VALNEVIK.Huxley.App.Views
                 // The journal lists from the first of this month to today, as its filter starts.
                 journal.JournalFilter = new UI.Controllers.CashTransactions.TransactionJournalFilter();
                 journal.LoadDataOnBackgroundWorker = false;
+                // Opened on a journal (Pay Superannuation's Launch Journal), it lists that journal's transactions alone, of every source.
+                var opened = ((UI.Model.Context.TransactionJournalContext)journal.Context).Journal = entityInfo.Parameters?.OfType<UI.API.Enums.JournalTransactions>().Select(j => JournalsOpened.TryGetValue(j, out var kind) ? kind : (API.Enums.BusinessEventOfType?)null).FirstOrDefault();
+                journal.JournalSubType = opened != null ? UI.API.Enums.TransactionJournalSubType.Transactions : journal.JournalSubType;
             }
             if (controller is UI.Controllers.InventoryItems.ItemLocationSummaryController locations)
             {
@@ -927,7 +936,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>A grid of the list, showing the columns of the list items' own model.</summary>
         private DataGridView CreateGrid(IList list)
         {
-            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = list, ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = SharedRows.Of(list), ReadOnly = IsReadOnly, AllowUserToAddRows = false };
             var itemType = ListBindingHelper.GetListItemType(list);
             grid.DataBindingComplete += (sender, e) =>
             {
@@ -1736,7 +1745,7 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 (field.Tag as Action)?.Invoke();
             }
-            (_grid?.DataSource as IUIModelList)?.InvokeListChanged();
+            (((_grid?.DataSource as SharedRows)?.Rows ?? _grid?.DataSource) as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
         }
 

@@ -45,7 +45,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Answers the next online account sign-in dialogs with the name and password typed and Sign In.</summary>
-        private static void AnswerAccountSignIn(string name, int times)
+        internal static void AnswerAccountSignIn(string name, int times)
         {
             var timer = OnlineSignInAndFilesTests.Answering = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>

@@ -69,7 +69,7 @@ namespace Huxley.Tests
         private static readonly DateTime Payday = PayRunTests.Payday;
 
         /// <summary>The payroll file of the pay run tests, its employee in a super fund, with one weekly pay recorded: $120 of super.</summary>
-        private static CompanyFileDatabase PayRecorded(OpenCompanyFile file)
+        internal static CompanyFileDatabase PayRecorded(OpenCompanyFile file)
         {
             var db = PayRunTests.Payroll(file);
             db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Good Super Fund" });

@@ -11,6 +11,7 @@ namespace VALNEVIK.Huxley.API.Enums
         ReceivePayment,
         PayBills,
         PayEmployees,
-        AccountTransfer
+        AccountTransfer,
+        PaySuperannuation
     }
 }

@@ -186,6 +186,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (businessEvent is IReceivePaymentEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.ReceivePayment;
             if (businessEvent is IPayBillEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PayBills;
             if (businessEvent is ITransferMoneyEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.AccountTransfer;
+            if (businessEvent is API.Entities.PayrollAU.IPaySuperannuationEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PaySuperannuation;
             return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.None;
         }
 

@@ -16,8 +16,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
         }
 
+        /// <summary>The journal the screen was opened on (Pay Superannuation's, by its kind of event), whose lines alone it lists; none for every line.</summary>
+        public VALNEVIK.Huxley.API.Enums.BusinessEventOfType? Journal { get; set; }
+
         /// <summary>
-        /// The posted lines of the range. The journal screen asks with OnlyPeriod13 when it wants
+        /// The posted lines of the range (of the journal opened on, if any). The journal screen asks with OnlyPeriod13 when it wants
         /// every line, year-end adjustments included, and narrows them itself.
         /// </summary>
         public TransactionJournalResult GetTransactionsByAccount(int? accountId, DateTime? fromDate, DateTime? toDate, SourceJournalType? journalType, string fromId, string toId, decimal? fromAmount, decimal? toAmount, string memoPayee, Period13Options period13Option)
@@ -25,6 +28,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return new TransactionJournalResult
             {
                 JournalTransactionList = CreateService<IPresentationFindTransactionService>().FindTransactionsByAccount(accountId, fromDate, toDate, journalType, fromId, toId, fromAmount, toAmount, memoPayee, period13Option == Period13Options.OnlyPeriod13 ? Period13Options.IncludeBoth : period13Option)
+                    .Where(l => Journal == null || l.BusinessEventType == Journal).ToList()
             };
         }
 
