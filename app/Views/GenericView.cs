@@ -326,7 +326,7 @@ namespace VALNEVIK.Huxley.App.Views
                 lines = lines ?? ownLines?.GetValue(DataRecord);
                 if (lines != null)
                 {
-                    _grid = CreateLinesGrid((IList)lines);
+                    _grid = LinesFromRows.ContainsKey(controller.GetType()) ? ShowLinesFromRows() : CreateLinesGrid((IList)lines);
                     RebindOnChange(ownLines);
                 }
             }
@@ -942,6 +942,7 @@ namespace VALNEVIK.Huxley.App.Views
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             // A kind reads as it is first named (a supplier, not Vendor).
             grid.CellFormatting += (sender, e) => { if (e.Value is Enum kind) e.Value = KindName(kind); };
+            AddPartColumns(grid, itemType);
             Controls.Add(grid);
             return grid;
         }
@@ -984,7 +985,7 @@ namespace VALNEVIK.Huxley.App.Views
             TypeInPlace(grid);
             // A sale or purchase adds a line its own way (AddNewLine of its first, regular, kind of line); other lines are added through their list
             // where it makes whole lines: its own AddNewCore, or rows that make what is under them (a calendar's notes). The rows there are
-            // (the super to pay, the employees' pays, a move's lines) are listed only: a row made for them would have nothing under it.
+            // (the super to pay, the employees' pays) are listed only: a row made for them would have nothing under it.
             var addNewLine = Controller.GetType().GetMethods().FirstOrDefault(m => m.Name == "AddNewLine" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
             var addNewCore = lines.GetType().GetMethod("AddNewCore", BindingFlags.NonPublic | BindingFlags.Instance)?.DeclaringType;
             var makesLines = bindingList?.AllowNew == true && (addNewCore?.IsGenericType != true || addNewCore.GetGenericTypeDefinition() != typeof(System.ComponentModel.BindingList<>)
@@ -1533,6 +1534,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             // A controller that puts the ticked lines into its record on demand does so before the record is saved.
             Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
+            _makeLines?.Invoke();
             if (!PassesChecks())
             {
                 return false;

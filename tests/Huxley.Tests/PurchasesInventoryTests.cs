@@ -35,7 +35,7 @@ namespace Huxley.Tests
         private static DataGridView Grid(GenericView view) => view.Controls.OfType<DataGridView>().Single();
 
         /// <summary>A new company file with two stock items (Widget, Gadget) held on its Inventory account.</summary>
-        private static OpenCompanyFile WithItems()
+        internal static OpenCompanyFile WithItems()
         {
             var file = LedgerBankingJobsTests.NewFile();
             var inventory = Database(file).Table<Account>().Single(a => a.Name == "Inventory").Id;
@@ -46,7 +46,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Opens the screen from its button on that tab of the Command Centre.</summary>
-        private static GenericView FromCommandCentre(OpenCompanyFile file, CommandCentreTabType tab, UIViewType viewType)
+        internal static GenericView FromCommandCentre(OpenCompanyFile file, CommandCentreTabType tab, UIViewType viewType)
         {
             file.Presenter.ShowUIView(UIViewType.CommandCentre, new EntityInfo(null, null, EditMode.None, tab));
             Buttons(ViewFieldsTests.All(View(file, UIViewType.CommandCentre)).OfType<TabControl>().Single().SelectedTab).Single(b => b.Name == viewType.ToString()).PerformClick();
@@ -67,7 +67,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The cell of a drop-down column is set to the choice that ends with the text, as the user picks it.</summary>
-        private static void Choose(DataGridViewCell cell, string text)
+        internal static void Choose(DataGridViewCell cell, string text)
         {
             cell.Value = ((DataGridViewComboBoxCell)cell).Items.Cast<string>().First(c => c.EndsWith(text));
         }
