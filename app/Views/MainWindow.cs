@@ -250,7 +250,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             try
             {
-                Controller.CheckCanOpenCompanyFile(path, out var fileToOpen);
+                if (!Controller.CheckCanOpenCompanyFile(path, out var fileToOpen))
+                {
+                    return;
+                }
                 var database = CompanyFileDatabase.Open(fileToOpen);
                 var displayName = database.Table<CompanySettings>().FirstOrDefault()?.CompanyName ?? database.FileName;
                 Presenter.SetActiveCompanyFile(database);

@@ -45,17 +45,31 @@ namespace Huxley.Tests
                 }
 
                 // A new start: the main window shows with no file open, so the Welcome screen lists the recent files.
-                using (var start = new OpenCompanyFile())
+                OpenCompanyFile NewStart(string signedInAs)
                 {
+                    var start = new OpenCompanyFile();
                     start.Presenter.MessageBoxAlert = new SetupUsersImportTests.RecordingAlert();
                     start.Presenter.SetActiveCompanyFile(null);
-                    AnswerSignIn("alex@example.com", folder: OnlineServerFolder.Path);
+                    AnswerSignIn(signedInAs, folder: OnlineServerFolder.Path);
                     WhenShown(start, UIViewType.Welcome, welcome =>
                     {
                         var files = Find<ListBox>(welcome);
                         files.SelectedItem = files.Items.Cast<CompanyFileInformation>().First(f => f.CompanyFileDisplayName == "Nordlys");
                         ViewJoinTests.Press(welcome, "Open");
                     });
+                    return start;
+                }
+
+                // The online sign-in cancelled, the file is not opened, and nothing is reported.
+                using (var cancelled = NewStart(null))
+                {
+                    cancelled.Window.Show();
+                    Assert.Null(cancelled.Presenter.ActiveCompanyFile);
+                    Assert.Empty(((SetupUsersImportTests.RecordingAlert)cancelled.Presenter.MessageBoxAlert).Messages);
+                }
+
+                using (var start = NewStart("alex@example.com"))
+                {
                     WhenShown(start, UIViewType.Login, login => ViewJoinTests.Press(login, "Sign In"));
                     // Kept read-only since, the file shows its licensing summary, which the user closes.
                     WhenShown(start, UIViewType.FileApplication_ReadOnlyLicensingSummary, summary => summary.Close());
