@@ -56,7 +56,7 @@ namespace Huxley.Tests
         private static CompanyFileDatabase Database(OpenCompanyFile file) => (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
 
         /// <summary>The new sale or purchase of that screen for card C1, with a line of that amount on the first account of that type; recorded.</summary>
-        private static void Record(OpenCompanyFile file, UIViewType viewType, AccountType accountType, decimal amount)
+        internal static void Record(OpenCompanyFile file, UIViewType viewType, AccountType accountType, decimal amount)
         {
             var view = Loaded(file, viewType);
             Choose(view, "Card", "C1  Harbour Cafe");
@@ -68,7 +68,7 @@ namespace Huxley.Tests
             Press(view, "Record");
         }
 
-        private static OpenCompanyFile WithCard(CardType type)
+        internal static OpenCompanyFile WithCard(CardType type)
         {
             var file = Start();
             Database(file).Table<Card>().Add(new Card { Id = 1, Type = type, CardID = "C1", Name = "Harbour Cafe" });

@@ -29,7 +29,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             {
                 var uiLine = wrap(line);
                 Attach(uiLine);
-                Items.Add(uiLine);
+                // Added as the list adds a line, so a change to it is told (and the totals follow) as for lines added later.
+                base.InsertItem(Count, uiLine);
             }
             RaiseListChangedEvents = true;
         }

@@ -50,8 +50,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                         }
                     };
                     lines.ListChanged += fill;
-                    // A line's change (its units received) changes the receipt's totals, told as those of the lines added are.
-                    itemLines.ListChanged += (sender, e) => { if (e.ListChangedType == ListChangedType.ItemChanged) OnTotalsChanged(); };
                     fill(lines, new ListChangedEventArgs(ListChangedType.Reset, -1));
                 }
                 return _itemLines;
