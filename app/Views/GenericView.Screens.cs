@@ -60,6 +60,12 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Sales.ReceivePaymentController), new[] { "Card" }, "UpdateMemo"),
         };
 
+        /// <summary>The steps a screen's code takes in place of writing a value chosen to its record, given it and true: a purchase's layout, its lines and freight line made anew for it.</summary>
+        private static readonly (Type Screen, string Field, string Step)[] ChoiceSteps =
+        {
+            (typeof(UI.Controllers.Purchases.IPurchasesControllerBase), "EnterPurchasesLayoutType", "SetLayoutType"),
+        };
+
         /// <summary>Texts a screen's controller reads from its record and sets on it, a field each: a card's identifiers (a letter each, set as the letters typed and shown as the card keeps them).</summary>
         private static readonly (Type Screen, string Text, string Read, string Write)[] RecordTexts =
         {

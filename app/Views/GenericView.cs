@@ -1225,8 +1225,9 @@ namespace VALNEVIK.Huxley.App.Views
                 }
                 if (field is ComboBox choice)
                 {
-                    // A drop-down tells its binding of no change of its SelectedItem, so the value the user chooses is written to the record as it is chosen.
-                    choice.SelectionChangeCommitted += (sender, e) => Perform(choice.DataBindings[0].WriteValue);
+                    // A drop-down tells its binding of no change of its SelectedItem, so the value the user chooses is written to the record as it is chosen, or set by the screen's code (ChoiceSteps).
+                    var step = record == DataRecord ? ChoiceSteps.FirstOrDefault(s => s.Screen.IsInstanceOfType(Controller) && s.Field == property.Name).Step : null;
+                    choice.SelectionChangeCommitted += (sender, e) => Perform(step == null ? choice.DataBindings[0].WriteValue : (Action)(() => { Controller.GetType().GetMethod(step).Invoke(Controller, new[] { choice.SelectedItem, true }); RefreshData(); }));
                 }
                 panel.Controls.Add(new Label { Text = SplitWords(property.Name), AutoSize = true, Anchor = AnchorStyles.Left });
                 panel.Controls.Add(field);

@@ -129,7 +129,7 @@ namespace Huxley.Tests
                 Press(inTray, "Create New Bill With Attached Document");
                 var bill = NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView);
                 NewRecordKindsTests.Choose(bill, "Card", "S1  Dockside Supplies");
-                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(bill, null, "Enter Purchases Layout Type"), "Items");
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(bill, null, "Enter Purchases Layout Type"), "Item");
                 var lines = Grid(bill);
                 Press(bill, "Add Line");
                 Choose(lines.Rows[0].Cells["Item"], "Widget");

@@ -12,8 +12,9 @@ namespace VALNEVIK.Huxley.API.Enums
         Hybrid,
         Item,
         ItemInvoice,
-        Items,
-        ItemsInvoice,
+        /// <summary>A bill's and a quote's name for the Item layout of orders, whose freight line they carry too; the values after it keep their numbers.</summary>
+        Items = Item,
+        ItemsInvoice = ItemInvoice + 2,
         Miscellaneous,
         Payment,
         ProductInvoice,

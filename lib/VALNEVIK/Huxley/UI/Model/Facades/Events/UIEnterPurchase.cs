@@ -87,14 +87,14 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             return _freightLine;
         }
 
-        /// <summary>Gives the purchase a freight line, the one it has already or the one given, kept after the other lines.</summary>
+        /// <summary>Gives the purchase a freight line, the one it has already or the one given (else a new one on the linked purchase freight account), kept after the other lines.</summary>
         public void MakeFreightLine(IPurchaseLineBase freightLine = null)
         {
             if (GetFreightLine() != null)
             {
                 return;
             }
-            freightLine = freightLine ?? new VALNEVIK.Huxley.Data.PurchaseLine();
+            freightLine = freightLine ?? new VALNEVIK.Huxley.Data.PurchaseLine { AccountId = Context?.DefaultAccounts.FirstOrDefault(a => a.SettingType == DefaultAccountSettingType.PurchaseFreight)?.AccountId };
             freightLine.LineType = EnterPurchasesLineTypes.Freight;
             Store.Add(freightLine);
             _freightLine = Attach(WrapLine(freightLine));
