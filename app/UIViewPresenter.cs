@@ -215,6 +215,7 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FindTransactionsPayrollCategory, "FindTransactions.FindTransactionsPayrollCategoryController" },
             { UIViewType.FundPrint, "Funds.FundPrintController" },
             { UIViewType.FundPrintAdvancedFilter, "Funds.FundPrintAdvancedFilterController" },
+            { UIViewType.GeneralJournalTransactions, "CashTransactions.TransactionJournalController" },
             { UIViewType.GeneralPayrollInfo, "Setup.PayrollGeneralInfoController" },
             { UIViewType.GeneralPreferences, "Setup.PreferencesController" },
             { UIViewType.GetStatement, "Banking.GetStatementController" },

@@ -11,7 +11,7 @@ namespace VALNEVIK.Huxley.App.Views
     {
         /// <summary>
         /// A binding list whose item type is an interface or base class, so its rows may be of several types (the readiness check's
-        /// employer, employee and payroll category rows): rows of one type show as that type's; rows of several show the properties
+        /// employer, employee and payroll category rows; an employee's pay's wage, tax and entitlement lines): rows of one type show as that type's; rows of several show the properties
         /// their types share, the item type's first, each read on the row's own type. All else is the list's own.
         /// </summary>
         private sealed class SharedRows : IBindingList, ITypedList
@@ -28,7 +28,7 @@ namespace VALNEVIK.Huxley.App.Views
             public static IList Of(IList list)
             {
                 var itemType = list.GetType().GetInterfaces().Concat(new[] { list.GetType() }).Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>)).Select(i => i.GetGenericArguments()[0]).FirstOrDefault();
-                return list is IBindingList rows && itemType != null && (itemType.IsInterface || itemType.IsAbstract) ? new SharedRows(rows, itemType) : list;
+                return list is IBindingList rows && itemType != null && (itemType.IsInterface || itemType.IsAbstract || rows.Cast<object>().Any(r => r != null && r.GetType() != itemType)) ? new SharedRows(rows, itemType) : list;
             }
 
             /// <summary>The list shown.</summary>

@@ -136,11 +136,12 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>List screens opened on the record whose rows they list: a card's aged analysis, a customer's reimbursable expenses or jobs, an item's locations; the pay slips and pay cheques, opened by the pay run to add them; and the transaction journal, opened by a screen on its journal.</summary>
-        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.Cheque_PrintPayCheques, UIViewType.CustomerReimburse, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis, UIViewType.TransactionJournal };
+        private static readonly UIViewType[] ListsOfRecord = { UIViewType.AgedPayableAnalysis, UIViewType.Cheque_PrintPayCheques, UIViewType.CustomerReimburse, UIViewType.GeneralJournalTransactions, UIViewType.ItemLocationSummary, UIViewType.JobReimburse, UIViewType.PayRun_PayslipOptionsView, UIViewType.ReceivableAnalysis, UIViewType.TransactionJournal };
 
         /// <summary>The kind of event whose transactions the transaction journal lists when opened on a journal.</summary>
         private static readonly Dictionary<UI.API.Enums.JournalTransactions, API.Enums.BusinessEventOfType> JournalsOpened = new Dictionary<UI.API.Enums.JournalTransactions, API.Enums.BusinessEventOfType>
         {
+            { UI.API.Enums.JournalTransactions.Payroll, API.Enums.BusinessEventOfType.PayEmployees },
             { UI.API.Enums.JournalTransactions.PaySuperannuation, API.Enums.BusinessEventOfType.PaySuperannuation },
         };
 
@@ -267,7 +268,7 @@ namespace VALNEVIK.Huxley.App.Views
                 // The journal lists from the first of this month to today, as its filter starts.
                 journal.JournalFilter = new UI.Controllers.CashTransactions.TransactionJournalFilter();
                 journal.LoadDataOnBackgroundWorker = false;
-                // Opened on a journal (Pay Superannuation's Launch Journal), it lists that journal's transactions alone, of every source.
+                // Opened on a journal (Pay Superannuation's or an employee's pay's Launch Journal), it lists that journal's transactions alone, of every source.
                 var opened = ((UI.Model.Context.TransactionJournalContext)journal.Context).Journal = entityInfo.Parameters?.OfType<UI.API.Enums.JournalTransactions>().Select(j => JournalsOpened.TryGetValue(j, out var kind) ? kind : (API.Enums.BusinessEventOfType?)null).FirstOrDefault();
                 journal.JournalSubType = opened != null ? UI.API.Enums.TransactionJournalSubType.Transactions : journal.JournalSubType;
             }
@@ -295,6 +296,7 @@ namespace VALNEVIK.Huxley.App.Views
                 : controller is UI.Controllers.Payroll.SingleTouchPayrollReadinessCheckController readiness ? (IList)readiness.ReadinessOutputSummaries
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? (recap.JournalList ?? new List<UI.Model.Facades.CashTransactions.UIJournalTransactionFlat>()).ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             list = list ?? (showsRecord ? null : ViewControllerRows(controller));
+            object offeredLines = null;
             // An advanced filters screen edits the filter of the print screen that opened it.
             DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
@@ -329,6 +331,7 @@ namespace VALNEVIK.Huxley.App.Views
                 Controls.Add(CreateFields(CardPartShown(viewType)));
                 // Lines the controller offers beside its record (such as the unpaid super to pay), or else the record's own lines, show under its fields, edited in place.
                 var lines = controller.GetType().GetProperties().FirstOrDefault(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(IList<>) && typeof(IUIObject).IsAssignableFrom(p.PropertyType.GetGenericArguments()[0]))?.GetValue(controller);
+                offeredLines = lines;
                 AddListsChoice();
                 var ownLines = lines == null ? LinesProperty(DataRecord.GetType()) : null;
                 ownLines = ownLines != null && IsBesidePartField(DataRecord, ownLines) ? null : ownLines;
@@ -466,8 +469,9 @@ namespace VALNEVIK.Huxley.App.Views
                     _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(open, SelectedItem));
                 }
             }
-            // Else a method that launches the row's own form (an aged invoice, a pay template) is what a double-click on the row does.
-            var launch = open == null && !RowScreens.ContainsKey(ListBindingHelper.GetListItemType(list) ?? typeof(void)) ? itemMethods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.Name.StartsWith("Launch")) : null;
+            // Else a method that launches the row's own form (an aged invoice, a pay template; of the lines a record's controller offers, an employee's pay of the pay run) is what a double-click on the row does.
+            var rowType = ListBindingHelper.GetListItemType(list ?? offeredLines);
+            var launch = open == null && !RowScreens.ContainsKey(rowType ?? typeof(void)) ? methods.FirstOrDefault(m => TakesItem(m, rowType) && m.GetParameters().Length == 1 && m.Name.StartsWith("Launch")) : null;
             if (launch != null && !isDialog)
             {
                 _grid.CellDoubleClick += (sender, e) => Perform(() => InvokeWithItem(launch, SelectedItem));

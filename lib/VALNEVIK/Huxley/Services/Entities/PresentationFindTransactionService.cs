@@ -197,6 +197,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (businessEvent is IPayBillEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PayBills;
             if (businessEvent is ITransferMoneyEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.AccountTransfer;
             if (businessEvent is API.Entities.PayrollAU.IPaySuperannuationEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PaySuperannuation;
+            if (businessEvent is API.Entities.PayrollAU.IEmployeePaymentEvent) return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.PayEmployees;
             return VALNEVIK.Huxley.API.Enums.BusinessEventOfType.None;
         }
 
