@@ -755,6 +755,9 @@ namespace VALNEVIK.Huxley.App
             {
                 return;
             }
+            // Closed, a screen gives back the one it was opened from (a receipt its recap), as Windows does; Mono brings forward the first screen opened.
+            var opener = _mainWindow.ActiveMdiChild;
+            view.FormClosed += (sender, e) => { if (opener != null && !opener.IsDisposed && opener.Visible) opener.Activate(); };
             view.MdiParent = _mainWindow;
             try
             {

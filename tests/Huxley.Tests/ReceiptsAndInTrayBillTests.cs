@@ -105,7 +105,10 @@ namespace Huxley.Tests
                     Type(grid, row, "UnitAmount", price);
                     Type(grid, row, "ReceiveUnitCount", units);
                 }
+                // Maximised (its button), the receipt is the screen in front again once its recap is closed, its Record at hand.
+                receive.WindowState = FormWindowState.Maximized;
                 var recap = Recap(file, receive);
+                Assert.Same(receive, file.Window.ActiveMdiChild);
                 Press(receive, "Record");
 
                 file.Reopen();
