@@ -24,9 +24,10 @@ namespace Huxley.Tests
             {
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
                 var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                LedgerKindsTests.Pick(Choice(register, "Spend Money", "Card"), "Dockside Supplies");
                 ViewFieldsTests.Field(register, "Spend Money", "Event Amount").Text = "44";
-                ViewFieldsTests.Field(register, "Spend Money", "Memo").Text = "Phone bill";
                 LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Telephone and Internet");
                 Press(register, "Record");
 
@@ -45,7 +46,7 @@ namespace Huxley.Tests
                 file.Reopen();
                 register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
                 var rows = Rows(register).Cast<UIBankRegisterSummary>().Select(r => r.BusinessObject).OrderBy(r => r.Deposit).ToArray();
-                Assert.Equal(new[] { ("Phone bill", 44m, 0m), ((string)null, 0m, 30m) }, rows.Select(r => (r.Memo, r.Withdrawal, r.Deposit)).ToArray());
+                Assert.Equal(new[] { ("Dockside Supplies", 44m, 0m), ((string)null, 0m, 30m) }, rows.Select(r => (r.Memo, r.Withdrawal, r.Deposit)).ToArray());
                 Assert.Equal(-14m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Name == "Cheque Account").CurrentBalance);
             }
         }

@@ -184,7 +184,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>A new transaction of that screen, on the account or card (when it has one), with a line of the amount on the account named; a journal's from the Cheque Account to it.</summary>
-        private static void Record(GenericView view, string account, string memo, string amountField, string lineAccount, decimal amount, string card = null)
+        internal static void Record(GenericView view, string account, string memo, string amountField, string lineAccount, decimal amount, string card = null)
         {
             if (account != null) Pick(Choice(view, "Account"), account);
             if (card != null) Pick(Choice(view, "Card"), card);

@@ -99,11 +99,8 @@ namespace Huxley.Tests
         {
             using (var file = Start())
             {
-                var db = Database(file);
-                var bank = db.Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Id;
-                var rent = db.Table<Account>().Single(a => a.Name == "Rent").Id;
-                file.Context().CreateService<IIntCashPaymentEventService>().InsertItem(new CashPayment { AccountId = bank, PaidAmount = 10m, DateOccurred = DateTime.Today, Memo = "Rent", Lines = { new CashPaymentLine { AccountId = rent, Amount = 10m } } });
-                file.Context().CreateService<IGeneralAccountingService>().InsertItem(new GeneralJournal { DateOccurred = DateTime.Today, Memo = "Accrual", Lines = { new GeneralJournalLine { AccountId = rent, Amount = 30m }, new GeneralJournalLine { AccountId = bank, Amount = 30m, IsCredit = true } } }, out _);
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Cheque Account", "Rent", "Paid Amount", "Rent", 10m);
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 30m);
                 var screen = ScreenReachTests.FromScreensMenu(file, UIViewType.ImportExport);
                 var exported = Path.Combine(file.Folder, "CeeData.xml");
                 Field(screen, null, "File Name").Text = exported;
@@ -122,10 +119,7 @@ namespace Huxley.Tests
         {
             using (var file = Start())
             {
-                var db = Database(file);
-                var rent = db.Table<Account>().Single(a => a.Name == "Rent").Id;
-                var bank = db.Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Id;
-                file.Context().CreateService<IGeneralAccountingService>().InsertItem(new GeneralJournal { DateOccurred = DateTime.Today, Memo = "Accrual", Lines = { new GeneralJournalLine { AccountId = rent, Amount = 30m }, new GeneralJournalLine { AccountId = bank, Amount = 30m, IsCredit = true } } }, out _);
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 30m);
                 var journal = ScreenReachTests.FromScreensMenu(file, UIViewType.TransactionJournal);
                 WaitFor(() => Rows(journal).Count > 0);
 

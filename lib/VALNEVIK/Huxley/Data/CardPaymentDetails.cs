@@ -5,7 +5,7 @@ namespace VALNEVIK.Huxley.Data
 {
     public class CardPaymentDetails : ICardPaymentDetails, IBankPaymentDetails
     {
-        public IBankingDetails BankDetails { get; set; }
+        public IBankingDetails BankDetails { get; set; } = new BankingDetails();
         public string Email { get; set; }
         public DocumentAction RemittanceMethod { get; set; }
         public string CardName { get; set; }

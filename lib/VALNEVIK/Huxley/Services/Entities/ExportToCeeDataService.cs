@@ -34,7 +34,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var accounts = _database.Table<Account>().ToDictionary(a => a.Id);
             var journals = Journals[(SourceJournal)Enum.Parse(typeof(SourceJournal), collection)];
-            var lines = new PresentationFindTransactionService(_database).PostedLines().Where(j => !j.IsVoid && j.Date >= fromDate.Date && j.Date <= toDate.Date && journals.Contains(j.Src)).OrderBy(j => j.Date).ToList();
+            var lines = new PresentationFindTransactionService(_database).PostedLines().Where(j => !j.IsVoid && j.Date.Date >= fromDate.Date && j.Date.Date <= toDate.Date && journals.Contains(j.Src)).OrderBy(j => j.Date).ToList();
             if (!lines.Any())
             {
                 return string.Empty;
