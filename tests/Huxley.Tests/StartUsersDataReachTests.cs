@@ -21,7 +21,7 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class StartUsersDataReachTests
     {
-        private static IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        internal static IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         [Fact]
         public void A_user_whose_one_role_is_restricted_is_refused_the_sales_purchases_and_payroll_areas_and_the_setup_screens()

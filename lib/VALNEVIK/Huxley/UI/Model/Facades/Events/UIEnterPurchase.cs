@@ -229,7 +229,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public DateTime DateOccurred
         {
             get { return BusinessObject.DateOccurred; }
-            set { BusinessObject.DateOccurred = value; OnPropertyChanged(nameof(DateOccurred)); }
+            set { BusinessObject.DateOccurred = value; KeepDueDate(); OnPropertyChanged(nameof(DateOccurred)); OnPropertyChanged(nameof(DueDate)); }
         }
 
         public string EventId
@@ -357,6 +357,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                     ChargeForLatePayment = terms.ChargeForLatePayment
                 };
                 _creditTerms = null;
+                KeepDueDate();
                 OnPropertyChanged(nameof(CreditTerms));
                 OnPropertyChanged(nameof(DueDate));
             }
@@ -365,6 +366,15 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public DateTime DiscountDate => CreditTerms.DiscountDate(BusinessObject.DateOccurred);
 
         public DateTime DueDate => CreditTerms.DueDate(BusinessObject.DateOccurred);
+
+        /// <summary>The record is kept due on the day its date and terms give, the day shown.</summary>
+        private void KeepDueDate()
+        {
+            if (BusinessObject is Data.Purchase record)
+            {
+                record.DueDate = DueDate;
+            }
+        }
 
         public IUIAmount DiscountAmount => new UIAmount(Math.Round(Amount.Value * CreditTerms.DiscountForEarlyPayment / 100, 2));
 
