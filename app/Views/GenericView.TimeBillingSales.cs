@@ -105,6 +105,8 @@ namespace VALNEVIK.Huxley.App.Views
                     {
                         var handed = card.Type == CardType.Customer ? (UICard)new UICustomer((ICustomer)card.BusinessObject) : card.Type == CardType.Employee ? new UIEmployee((IEmployee)card.BusinessObject) : new UISupplier((ISupplier)card.BusinessObject);
                         handed.InjectPaymentHistory(card.PaymentHistory);
+                        // The part opens on the card as it is, so closing it unchanged asks nothing.
+                        handed.ResetIsDirty();
                         var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
                         ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, null, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
                     }));

@@ -70,6 +70,13 @@ namespace Huxley.Tests
                 Assert.Contains("062-001,12345678,A Hour,1012.00", File.ReadAllLines(bankFile)[1]);
                 Assert.Equal(new[] { 0m, -1012m }, new[] { 7, 6 }.Select(id => database.Table<Account>().Single(a => a.Id == id).CurrentBalance));
                 Assert.Equal(PayMethod.DebitTransfer, database.Table<Card>().Single(c => c.Id == 2).PaymentMethod);
+                // The card's part shows the account kept, and closed unchanged asks nothing.
+                var closing = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = closing;
+                Press(TimeBillingSalesTests.OpenCard(file, "Ann Hour"), "Payment Details");
+                Assert.Equal("062-001", ViewFieldsTests.Field(View(file, UIViewType.CardPaymentDetailsEmployee), "Bank Account1", "Bank Number").Text);
+                View(file, UIViewType.CardPaymentDetailsEmployee).Close();
+                Assert.Empty(closing.Messages);
             }
         }
     }

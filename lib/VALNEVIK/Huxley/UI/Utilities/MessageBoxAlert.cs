@@ -26,18 +26,20 @@ namespace VALNEVIK.Huxley.UI.Utilities
                 return answer;
             }
             return new[] { button1Text, button2Text, button3Text }.Any(t => !string.IsNullOrEmpty(t))
-                ? ShowNamedButtons(message, caption, buttons, button1Text, button2Text, button3Text)
+                ? ShowNamedButtons(message, caption, type, buttons, button1Text, button2Text, button3Text)
                 : MessageBox.Show(message, caption, GetButtons(buttons), GetIcon(type));
         }
 
         /// <summary>
         /// A message whose buttons bear the texts given (those not empty), in order. By its place a button
-        /// answers OK, No or Cancel; the first answers Yes where the buttons are yes, no and cancel, and
-        /// Cancel where it is a learn-more.
+        /// answers OK, No or Cancel; the first answers Yes where the buttons are yes, no (Record of the pay run's question) and cancel,
+        /// but OK on an error's or warning's yes-no (Check Payroll Details, Try again), and Cancel where it is a learn-more.
         /// </summary>
-        private static DialogResult ShowNamedButtons(string message, string caption, MessageBoxAlertButtons buttons, params string[] texts)
+        private static DialogResult ShowNamedButtons(string message, string caption, MessageBoxAlertType type, MessageBoxAlertButtons buttons, params string[] texts)
         {
-            var answers = new[] { buttons == MessageBoxAlertButtons.YesNoCancel ? DialogResult.Yes : buttons == MessageBoxAlertButtons.LearnMoreCancelClose ? DialogResult.Cancel : DialogResult.OK, DialogResult.No, DialogResult.Cancel };
+            var yes = buttons == MessageBoxAlertButtons.YesNoCancel || buttons == MessageBoxAlertButtons.YesNoCancelOr || buttons == MessageBoxAlertButtons.YesCancel
+                || buttons == MessageBoxAlertButtons.YesNo && type != MessageBoxAlertType.Error && type != MessageBoxAlertType.Warning;
+            var answers = new[] { yes ? DialogResult.Yes : buttons == MessageBoxAlertButtons.LearnMoreCancelClose ? DialogResult.Cancel : DialogResult.OK, DialogResult.No, DialogResult.Cancel };
             using (var form = new Form { Text = caption, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink })
             {
                 var panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12) };
