@@ -10,6 +10,8 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
+using VALNEVIK.Huxley.UI.Utilities;
+using VALNEVIK.Huxley.App.Views;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -50,8 +52,20 @@ namespace Huxley.Tests
                 var parameters = (UIPayRunParameters)View(file, UIViewType.ProcessPayroll_SelectPayPeriod).DataRecord;
                 parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
                 parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                // The program's own message box (given to the employees' pay as it opens) asks whether to record the pay; its first button, Record, answers it.
+                file.Presenter.MessageBoxAlert = new MessageBoxAlert();
+                var answer = new Timer { Interval = 20 };
+                answer.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && !(f is GenericView));
+                    if (box == null) return;
+                    answer.Stop();
+                    StartUsersDataReachTests.Descendants(box).OfType<Button>().First().PerformClick();
+                };
+                answer.Start();
                 Press(View(file, UIViewType.ProcessPayroll_SelectPayPeriod), "Record");
                 Press(View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay), "Record");
+                file.Presenter.MessageBoxAlert = alert;
                 Press(View(file, UIViewType.ProcessPayroll_ProcessPayments), "Launch Prepare Electronic Payments");
                 var payments = View(file, UIViewType.ProcessPayment_PrepareElectronicPayments);
                 var grid = payments.Controls.OfType<DataGridView>().Single();
