@@ -57,6 +57,13 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Record", () => Perform(() => { type.GetMethod(methods.Keep).Invoke(Controller, new[] { _propertyGrid.SelectedObject }); Answer(_propertyGrid.SelectedObject); Close(); }));
             }
+            if (Controller is InTrayController)
+            {
+                // The open in tray lists anew what is left unlinked whenever a screen tells of a document taken, linked or given back.
+                Action<InTrayNotificationType, UI.Model.Facades.InTray.InTrayNotification> relist = (type, details) => Perform(Relist);
+                UI.Model.Facades.Common.UIContext.InTrayNotificationFired += relist;
+                Disposed += (sender, e) => UI.Model.Facades.Common.UIContext.InTrayNotificationFired -= relist;
+            }
             if (Controller is InTrayController && !IsReadOnly)
             {
                 AddButton(buttons, "Add Documents", () => AskFiles("Documents (*.pdf;*.jpg;*.jpeg;*.png;*.tif;*.tiff)|*.pdf;*.jpg;*.jpeg;*.png;*.tif;*.tiff|All files (*.*)|*.*", true, AddInTrayDocuments));
@@ -67,6 +74,8 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     if (SelectedItem is IUIObject row && (bool)Controller.GetType().GetMethod("LinkDocument").Invoke(Controller, new[] { row.BusinessObject }))
                     {
+                        // Told as the bill's link tells it (the spend money's tells none), so the in tray drops the document.
+                        UI.Model.Facades.Common.UIContext.FireInTrayNotification(InTrayNotificationType.InTrayUpdateDocumentStatus);
                         Answer(row);
                         Close();
                     }

@@ -168,7 +168,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Chooses the row of the screen's list that matches, once it is listed.</summary>
-        private static void Choose(GenericView view, Func<object, bool> row)
+        internal static void Choose(GenericView view, Func<object, bool> row)
         {
             var grid = ViewFieldsTests.All(view).OfType<DataGridView>().First();
             WaitFor(() => grid.Rows.Cast<DataGridViewRow>().Any(r => row(r.DataBoundItem)));
@@ -202,7 +202,9 @@ namespace Huxley.Tests
                 Choose(inTray, d => ((UIDocument)d).Name == "Receipt.pdf");
                 // A new payment made with the document and closed unrecorded gives it back.
                 ViewJoinTests.Press(inTray, "Create New Spend Money With Attached Document");
+                ScreenReachTests.Loaded(inTray);
                 ViewJoinTests.View(file, UIViewType.AccountPaySpendMoneyOut).Close();
+                Choose(inTray, d => ((UIDocument)d).Name == "Receipt.pdf");
                 ViewJoinTests.Press(inTray, "Link To Existing Spend Money");
                 OnlineSignInAndFilesTests.WhenShown(file, UIViewType.InTrayLinkToExisting, link =>
                 {
