@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.UI.API.Base;
@@ -12,6 +14,12 @@ namespace VALNEVIK.Huxley.App.Views
     /// </summary>
     public partial class GenericView
     {
+        /// <summary>Kinds src's routing names no screen for ("Need to add handle for windowID: Unknown"), opened as src opens them elsewhere: a super payment on Pay Superannuation, as its Authorise Now does.</summary>
+        private static readonly Dictionary<Type, UIViewType> OwnScreens = new Dictionary<Type, UIViewType>
+        {
+            { typeof(API.Entities.PayrollAU.IPaySuperannuationEvent), UIViewType.PaySuperannuation },
+        };
+
         private void AddTransactionOpen(FlowLayoutPanel buttons, IList list, bool isDialog)
         {
             var record = FacadeRecordType(ListBindingHelper.GetListItemType(list));
@@ -23,6 +31,12 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 if ((SelectedItem as IUIObject)?.BusinessObject is object row && record.GetProperty("BusinessEventId").GetValue(row) is int id && id > 0)
                 {
+                    var kind = Controller.Context.CreateService<Presentation.API.IPresentationService>(false).GetBaseBusinessEventSummaryById(id)?.BusinessDomainType;
+                    if (kind != null && OwnScreens.TryGetValue(kind, out var screen))
+                    {
+                        Controller.Context.Presenter.ShowUIView(screen, new EntityInfo(kind, id, EditMode.Edit), args => Perform(Relist));
+                        return;
+                    }
                     Controller.Context.Presenter.ShowUIViewBusinessEvent(Controller.Context, id, args => Perform(Relist));
                 }
             });

@@ -61,6 +61,10 @@ namespace Huxley.Tests
                 Press(View(file, UIViewType.PaySuperannuation), "Launch Journal");
                 var lines = View(file, UIViewType.TransactionJournal).Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>();
                 Assert.Equal(new[] { "PS000001:120:0", "PS000001:0:120" }, lines.Select(l => string.Join(":", new[] { "IdNumber", "Debit", "Credit" }.Select(c => l.Cells[c].FormattedValue))));
+                View(file, UIViewType.PaySuperannuation).Close();
+                Press(View(file, UIViewType.TransactionJournal), "Open");
+                var paid = View(file, UIViewType.PaySuperannuation).Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>();
+                Assert.Equal(new[] { "Jo Smith:True:120" }, paid.Select(l => string.Join(":", new[] { "CardId", "Checked", "Amount" }.Select(c => l.Cells[c].FormattedValue))));
                 OnlineSignInAndFilesTests.SignOut();
             }
         }
