@@ -129,9 +129,16 @@ namespace VALNEVIK.Huxley.App.Views
             var entityInfo = viewType == UIViewType.EmployeeFlareOnboarding ? new EntityInfo(typeof(UICard), cardId, EditMode.Edit)
                 : details == null ? new EntityInfo(EditMode.New) : new EntityInfo(null, details.Id, EditMode.Edit);
             Controller.Context.Presenter.ShowUIView(viewType, entityInfo);
-            if (Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType)?.DataRecord is UIEmployeePayrollDetails created && created.IsNew)
+            var opened = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == viewType);
+            if (opened?.DataRecord is UIEmployeePayrollDetails created && created.IsNew)
             {
                 created.EmployeeId = cardId;
+            }
+            // The details show the card's employee as the card's payroll tab set it (SetNewEmployee).
+            if (opened?.Controller is UI.Controllers.Cards.EmployeePayroll.EmployeePayrollDetailsController screen)
+            {
+                screen.SetNewEmployee((UICard)DataRecord);
+                opened.RefreshData();
             }
         }
 

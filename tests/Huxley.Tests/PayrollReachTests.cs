@@ -252,13 +252,14 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void An_employees_payroll_details_are_entered_from_the_card_with_a_line_of_each_category_chosen_and_reopened()
+        public void An_employees_payroll_details_are_entered_from_the_card_on_its_employee_with_a_line_of_each_category_chosen_and_reopened()
         {
             using (var file = new OpenCompanyFile())
             {
                 WithKim(file, false);
                 Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
                 var details = View(file, UIViewType.EmployeePayrollDetails);
+                Assert.EndsWith("Kim New", ViewFieldsTests.Field(details, null, "Employee").Text);
                 var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
                 record.PayBasis = EmployeePayBasis.Hourly;
                 record.HourlyRate = 25m;
@@ -276,7 +277,7 @@ namespace Huxley.Tests
                 Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
                 Application.DoEvents();
                 var reopened = View(file, UIViewType.EmployeePayrollDetails);
-                Assert.NotNull(reopened);
+                Assert.EndsWith("Kim New", ViewFieldsTests.Field(reopened, null, "Employee").Text);
                 Assert.Equal(3, reopened.Controls.OfType<DataGridView>().Single().Rows.Count);
                 var stored = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3);
                 Assert.Equal(25m, stored.HourlyRate);
