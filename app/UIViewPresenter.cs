@@ -541,10 +541,11 @@ namespace VALNEVIK.Huxley.App
         /// <summary>The company's setup screens, refused to a user whose one role is Restricted (the main window controller's check).</summary>
         private static readonly UIViewType[] RestrictedScreens = { UIViewType.CompanyInfo, UIViewType.ManageRoles, UIViewType.UACUserSelection, UIViewType.UserAccess };
 
-        /// <summary>The helpers a screen takes as its parameters, given when it is opened with none (the lock screen's sign-in, report windows and telemetry tracker).</summary>
+        /// <summary>The helpers a screen takes as its parameters, given when it is opened with none (the lock screen's sign-in, report windows and telemetry tracker; the Command Centre's as the main window gives them).</summary>
         private static readonly Dictionary<UIViewType, Func<IUIContext, object[]>> ScreenHelpers = new Dictionary<UIViewType, Func<IUIContext, object[]>>
         {
             { UIViewType.VALNEVIK_LICENSING_LOCK_SCREEN, c => new object[] { new IdamAuthenticator(IdamClient.Instance, c), new RF.Framework.ReportFactoryWrapper(), new UI.Framework.Utilities.Telemetry.TelemetryTracker(c.CloudContext.HuxleyVersion, c.Config.IsTelemetryEnabled) } },
+            { UIViewType.CommandCentre, c => new object[] { UI.Controllers.CommandCentre.CommandCentreTabType.Accounts, new DateTimeProvider(), new RF.Framework.ReportFactoryWrapper(), new BrowserUtility() } },
         };
 
         /// <summary>Screens that open only on what the screen opening them passes, with what each needs and where from; the Screens menu does not offer them.</summary>

@@ -118,6 +118,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.CommandCentre
             _dateTimeProvider = _dateTimeProvider ?? EntInfo.GetParameter<IDateTimeProvider>(1);
             _reportFactoryWrapper = _reportFactoryWrapper ?? EntInfo.GetParameter<IReportFactoryWrapper>(2);
             _browserUtility = _browserUtility ?? EntInfo.GetParameter<IBrowserUtility>(3);
+            _telemetryTracker = _telemetryTracker ?? _telemetryTrackerProvider(Context.CloudContext.HuxleyVersion, Context.Config.IsTelemetryEnabled);
         }
 
         private EntityInfo CreateEntityInfo(CommandCentreTabType tabType)

@@ -254,7 +254,7 @@ namespace VALNEVIK.Huxley.Services.Core
         public int NextId<T>() where T : class
         {
             var records = typeof(API.Entities.IBusinessEventBase).IsAssignableFrom(typeof(T)) ? FindAll<API.Entities.IBusinessEventBase>() : (IEnumerable<object>)Table<T>();
-            var ids = records.OfType<API.Core.IBusinessObject>().Select(r => r.Id).ToList();
+            var ids = records.Select(r => r is API.Core.IBusinessObject stored ? stored.Id : (int)r.GetType().GetProperty("Id").GetValue(r)).ToList();
             return ids.Count == 0 ? 1 : ids.Max() + 1;
         }
 
