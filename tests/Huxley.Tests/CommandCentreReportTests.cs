@@ -70,5 +70,17 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "PURCHASE 00000001", "SALE 00000001", database.Table<InventoryAdjustment>().Single().EventId }, Rows(register).Cast<UIItemRegisterSummary>().Select(r => r.Reference));
             }
         }
+
+        [Fact]
+        public void The_reorder_report_opens_the_files_page_of_the_online_reports_in_the_browser()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                file.Window.ShowCommandCentre();
+                var context = View(file, UIViewType.CommandCentre).Controller.Context;
+                var page = System.Configuration.ConfigurationManager.AppSettings["ValnevikReportUrl"] + "#/" + context.ComplianceRegion + "/" + context.CompanyLicence.DataFileGuid + "/reorder";
+                Assert.EndsWith(page, ElectronicPaymentsTests.Browsed(file, page, () => Press(View(file, UIViewType.CommandCentre), "Launch Reorder Report")));
+            }
+        }
     }
 }

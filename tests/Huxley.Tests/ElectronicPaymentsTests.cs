@@ -52,26 +52,32 @@ namespace Huxley.Tests
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
-                // Mono opens an address by running the program of that name on the path first: here one that notes it was opened.
-                var browser = Path.Combine(file.Folder, "browser");
-                var page = browser + "/" + ConfigurationManager.AppSettings["PurplePayHost"];
-                var opened = Path.Combine(file.Folder, "opened");
-                Directory.CreateDirectory(Path.GetDirectoryName(page));
-                File.WriteAllText(page, "#!/bin/sh\necho \"$0\" > '" + opened + "'\n");
-                Process.Start("chmod", "+x '" + page + "'").WaitForExit();
-                var path = Environment.GetEnvironmentVariable("PATH");
-                Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
-                try
-                {
-                    ViewJoinTests.Press(ScreenReachTests.FromScreensMenu(file, UIViewType.TabPrepareElectronicPayments), "Goto Manage Payment Page");
-                    ViewJoinTests.WaitFor(() => File.Exists(opened));
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("PATH", path);
-                }
-                Assert.Equal(page, File.ReadAllText(opened).Trim());
+                var page = ConfigurationManager.AppSettings["PurplePayHost"];
+                Assert.EndsWith(page, Browsed(file, page, () => ViewJoinTests.Press(ScreenReachTests.FromScreensMenu(file, UIViewType.TabPrepareElectronicPayments), "Goto Manage Payment Page")));
             }
+        }
+
+        /// <summary>The address the browser was handed while opening: Mono opens an address by running the program of that name on the path first, here one that notes it was opened.</summary>
+        internal static string Browsed(OpenCompanyFile file, string address, Action open)
+        {
+            var browser = Path.Combine(file.Folder, "browser");
+            var page = browser + "/" + address;
+            var opened = Path.Combine(file.Folder, "opened");
+            Directory.CreateDirectory(Path.GetDirectoryName(page));
+            File.WriteAllText(page, "#!/bin/sh\necho \"$0\" > '" + opened + "'\n");
+            Process.Start("chmod", "+x '" + page + "'").WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
+            try
+            {
+                open();
+                ViewJoinTests.WaitFor(() => File.Exists(opened));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            return File.ReadAllText(opened).Trim();
         }
 
         [Fact]
