@@ -14,10 +14,11 @@ namespace VALNEVIK.Huxley.App.Views
     /// </summary>
     public partial class GenericView
     {
-        /// <summary>Kinds src's routing names no screen for ("Need to add handle for windowID: Unknown"), opened as src opens them elsewhere: a super payment on Pay Superannuation, as its Authorise Now does.</summary>
+        /// <summary>Kinds src's routing names no screen for ("Need to add handle for windowID: Unknown"), opened as src opens them elsewhere: a super payment on Pay Superannuation, as its Authorise Now does; a liability payment on Pay Liabilities (its Modify mode is Edit).</summary>
         private static readonly Dictionary<Type, UIViewType> OwnScreens = new Dictionary<Type, UIViewType>
         {
             { typeof(API.Entities.PayrollAU.IPaySuperannuationEvent), UIViewType.PaySuperannuation },
+            { typeof(API.Entities.PayrollAU.IPayLiabilityEvent), UIViewType.PayrollLiabilities },
         };
 
         private void AddTransactionOpen(FlowLayoutPanel buttons, IList list, bool isDialog)

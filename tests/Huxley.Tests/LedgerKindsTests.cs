@@ -128,7 +128,7 @@ namespace Huxley.Tests
             }
         }
 
-        private static void ChooseRow(GenericView list, Func<object, bool> row)
+        internal static void ChooseRow(GenericView list, Func<object, bool> row)
         {
             var grid = list.Controls.OfType<DataGridView>().Single();
             grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => row(r.DataBoundItem)).Cells.Cast<DataGridViewCell>().First(c => c.Visible);

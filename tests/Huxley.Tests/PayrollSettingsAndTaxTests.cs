@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.PayrollCategories;
 using Xunit;
@@ -271,6 +272,14 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(new[] { 115m, 131.1m }, Database(file).Table<PayLiability>().Single().Lines.Select(l => l.Amount).OrderBy(a => a));
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(find, null, "Account ID"), "Account 1");
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(r => r.Credit == 246.1m));
+                LedgerKindsTests.ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).Credit == 246.1m);
+                Press(find, "Open");
+                var paid = ViewFieldsTests.All(View(file, UIViewType.PayrollLiabilities)).OfType<DataGridView>().Single(g => g.DataSource is System.Collections.Generic.IList<UIPayLiabilityInformation>);
+                Assert.Equal(new[] { 115m, 131.1m }, paid.Rows.Cast<DataGridViewRow>().Select(r => ((UIPayLiabilityInformation)r.DataBoundItem).Amount).OrderBy(a => a));
             }
         }
 
