@@ -263,6 +263,11 @@ namespace VALNEVIK.Huxley.App.Views
                 cheques.PrintChequesFilter.ToDate = cheques.InitialSelectedToDate;
                 cheques.PrintChequesFilter.AccountId = cheques.PrintChequesFilter.AccountId ?? controller.Context.CreateService<API.Services.Entities.IAccountService>().GetAllItems().FirstOrDefault(a => a.SubType == API.Entities.SubAccountType.Bank && !a.IsHeader)?.Id;
             }
+            if (controller is UI.Controllers.Banking.PrepareElectronicPaymentsController electronicPayments && entityInfo.Parameters?.Length > 0)
+            {
+                // Opened on a payment type (a pay run's Launch Prepare Electronic Payments), it shows that type, as its initial value gives it.
+                electronicPayments.PaymentTypeSelected = electronicPayments.InitialSelectedPaymentType;
+            }
             if (controller is UI.Controllers.CashTransactions.TransactionJournalController journal)
             {
                 // The journal lists from the first of this month to today, as its filter starts.

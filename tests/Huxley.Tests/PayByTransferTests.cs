@@ -70,6 +70,7 @@ namespace Huxley.Tests
                 var payments = View(file, UIViewType.ProcessPayment_PrepareElectronicPayments);
                 var grid = payments.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { 1012m }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((UIPrepareElectronicPaymentSummary)r.DataBoundItem).Amount));
+                Assert.Equal(VALNEVIK.Huxley.Presentation.API.PresentationEntities.SelectedPaymentType.ElectronicPayment, ((ComboBox)ViewFieldsTests.Field(payments, null, "Payment Type Selected")).SelectedItem);
                 LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(payments, null, "Account"), "Cheque Account");
                 grid.Rows[0].Cells["RemittanceCheckState"].Value = true;
                 var bankFile = Path.Combine(file.Folder, "pays.txt");
