@@ -47,16 +47,25 @@ namespace VALNEVIK.Huxley.App.Views
         private object CardPartShown(UIViewType viewType)
         {
             _partField = CardParts.FirstOrDefault(p => p.View == viewType).Shows;
+            _partKeeps = PartKeeps.TryGetValue(viewType, out var keeps) ? keeps : null;
             var part = _partField == null ? DataRecord : DataRecord.GetType().GetProperty(_partField).GetValue(DataRecord);
             return part as IUIObject ?? DataRecord;
         }
 
         private string _partField;
 
-        /// <summary>A field or lines of the record beside the part its card's part shows.</summary>
+        /// <summary>The fields of a card's part whose record (a new customer's selling details) holds the card's values in these alone: the limit and hold.</summary>
+        private static readonly Dictionary<UIViewType, string[]> PartKeeps = new Dictionary<UIViewType, string[]>
+        {
+            { UIViewType.CustomerCreditAndHold, new[] { nameof(UICustomerSellingDetails.CreditLimit), nameof(UICustomerSellingDetails.IsOnHold) } },
+        };
+
+        private string[] _partKeeps;
+
+        /// <summary>A field or lines of the record beside the part its card's part shows, or beside the fields it keeps.</summary>
         private bool IsBesidePartField(object record, System.Reflection.PropertyInfo property)
         {
-            return _partField != null && record == DataRecord && property.Name != _partField;
+            return record == DataRecord && (_partField != null && property.Name != _partField || _partKeeps != null && !_partKeeps.Contains(property.Name));
         }
 
         /// <summary>Lists that keep the rows they read, read anew before they relist: the card's jobs, once a job is recorded.</summary>

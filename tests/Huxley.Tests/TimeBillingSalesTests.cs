@@ -263,6 +263,8 @@ namespace Huxley.Tests
             {
                 var customer = OpenCard(file, "Harbour Cafe");
                 Press(customer, "Credit Limit and Hold");
+                // The part shows only the limit and hold it takes back, not a new customer's blank tax codes.
+                Assert.DoesNotContain(ViewFieldsTests.All(View(file, UIViewType.CustomerCreditAndHold)).OfType<Label>(), l => l.Text == "Tax Code Id");
                 ViewFieldsTests.Field(View(file, UIViewType.CustomerCreditAndHold), null, "Credit Limit").Text = "5000";
                 Press(View(file, UIViewType.CustomerCreditAndHold), "Record");
                 Press(customer, "Selling Details");

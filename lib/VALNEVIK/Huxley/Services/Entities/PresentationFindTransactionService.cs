@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         }
 
         /// <summary>
-        /// Each stored sale (or purchase, or order) of the match as a row: charged its amount, paid
+        /// Each stored sale (or purchase, or order) of the match as a row with its memo: charged its amount, paid
         /// what no longer stands owing (on an order, the deposits paid on it).
         /// </summary>
         internal IEnumerable<IFindTransactionChargesPayments> ChargesPayments<TEvent>(Func<IAgedTransactionItem, bool> match, DateTime? fromDate, DateTime? toDate, string fromId, string toId, decimal? fromAmount, decimal? toAmount) where TEvent : class
@@ -81,6 +81,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Src = typeof(ISaleEvent).IsAssignableFrom(typeof(TEvent)) || typeof(ISaleOrder).IsAssignableFrom(typeof(TEvent)) ? "SJ" : "PJ",
                     IdNumber = t.Number,
                     Date = t.Date,
+                    Memo = (t as OrderItem)?.Memo,
                     Charge = t.Amount,
                     Payment = t.Amount - t.BalanceDue
                 })
@@ -93,8 +94,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             var sale = record as Sale;
             var purchase = record as Purchase;
             return record as IAgedTransactionItem ?? (sale != null
-                ? new OrderItem { RecordId = sale.Id, CardId = sale.CardId ?? 0, Number = sale.InvoiceNumber, Date = sale.DateOccurred, DueDate = sale.DueDate, Amount = sale.TotalAmount, BalanceDue = sale.BalanceDue }
-                : new OrderItem { RecordId = purchase.Id, CardId = purchase.CardId ?? 0, Number = purchase.PurchaseNumber, Date = purchase.DateOccurred, DueDate = purchase.DueDate, Amount = purchase.TotalAmount, BalanceDue = purchase.BalanceDue });
+                ? new OrderItem { RecordId = sale.Id, CardId = sale.CardId ?? 0, Number = sale.InvoiceNumber, Date = sale.DateOccurred, DueDate = sale.DueDate, Amount = sale.TotalAmount, BalanceDue = sale.BalanceDue, Memo = sale.Memo }
+                : new OrderItem { RecordId = purchase.Id, CardId = purchase.CardId ?? 0, Number = purchase.PurchaseNumber, Date = purchase.DateOccurred, DueDate = purchase.DueDate, Amount = purchase.TotalAmount, BalanceDue = purchase.BalanceDue, Memo = purchase.Memo });
         }
 
         private class OrderItem : IAgedTransactionItem
@@ -106,6 +107,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             public DateTime DueDate { get; set; }
             public decimal Amount { get; set; }
             public decimal BalanceDue { get; set; }
+            public string Memo { get; set; }
         }
 
         /// <summary>The lines every stored business event posts.</summary>
