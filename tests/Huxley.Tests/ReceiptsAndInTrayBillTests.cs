@@ -33,20 +33,20 @@ namespace Huxley.Tests
         private static string Shown(GenericView view, string label) => ViewFieldsTests.Field(view, null, label).Text;
 
         /// <summary>The recap's journal as shown in its grid; the recap closed.</summary>
-        private static System.Collections.Generic.List<UIJournalTransactionFlat> Recap(OpenCompanyFile file, GenericView screen)
+        private static System.Collections.Generic.List<UIJournalTransactionFlat> Recap(OpenCompanyFile file, GenericView screen, UIViewType viewType = UIViewType.PurchaseOrderReceiveItemRecap)
         {
             Press(screen, "Recap");
-            var recap = View(file, UIViewType.PurchaseOrderReceiveItemRecap);
+            var recap = View(file, viewType);
             var journal = ((System.Collections.IEnumerable)Grid(recap).DataSource).Cast<UIJournalTransactionFlat>().ToList();
             recap.Close();
             return journal;
         }
 
-        /// <summary>The journal's amount on each account, against the balances the file holds.</summary>
-        private static void AssertPosted(OpenCompanyFile file, System.Collections.Generic.List<UIJournalTransactionFlat> journal)
+        /// <summary>The journal's amount on each account, against the balances the file holds (beyond those it held before).</summary>
+        private static void AssertPosted(OpenCompanyFile file, System.Collections.Generic.List<UIJournalTransactionFlat> journal, System.Collections.Generic.Dictionary<int, decimal> before = null)
         {
             Assert.Equal(journal.GroupBy(l => l.AccountId).Select(g => (g.Key, g.Sum(l => l.Debit - l.Credit))).Where(a => a.Item2 != 0).OrderBy(a => a.Key),
-                Database(file).Table<Account>().Where(a => a.CurrentBalance != 0).Select(a => (a.Id, a.AccountType == AccountType.Liability ? -a.CurrentBalance : a.CurrentBalance)).OrderBy(a => a.Item1));
+                Database(file).Table<Account>().Select(a => (a.Id, (a.AccountType == AccountType.Liability ? -1 : 1) * (a.CurrentBalance - (before?[a.Id] ?? 0)))).Where(a => a.Item2 != 0).OrderBy(a => a.Item1));
         }
 
         [Fact]
@@ -86,6 +86,23 @@ namespace Huxley.Tests
                 file.Reopen();
                 Assert.Equal(new[] { 40m, 5m }, Database(file).Table<PurchaseOrder>().Single().Lines.Where(l => l.ItemId != null).Select(l => l.Received));
                 Assert.Equal(131.82m, Database(file).Table<Account>().Single(a => a.Name == "Inventory").CurrentBalance);
+
+                // Its bill, the widgets at 2.20: what the receipt took in is cleared, the difference comes off the line's account (no variations account is linked).
+                var before = Database(file).Table<Account>().ToDictionary(a => a.Id, a => a.CurrentBalance);
+                register = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+                rows = Grid(register);
+                WaitFor(() => rows.Rows.Count > 0);
+                rows.CurrentCell = rows.Rows[0].Cells.Cast<DataGridViewCell>().First(c => c.Visible);
+                Press(register, "Convert to Bill");
+                var bill = View(file, UIViewType.PurchaseBillView);
+                Type(Grid(bill), 0, "UnitAmount", "2.2");
+                var recap = Recap(file, bill, UIViewType.PurchaseEventRecap);
+                Press(bill, "Record");
+
+                file.Reopen();
+                Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Name == "Items Received Not Billed").CurrentBalance);
+                Assert.Equal(120.91m, Database(file).Table<Account>().Single(a => a.Name == "Inventory").CurrentBalance);
+                AssertPosted(file, recap, before);
             }
         }
 

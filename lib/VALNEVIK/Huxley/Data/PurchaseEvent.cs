@@ -21,6 +21,8 @@ namespace VALNEVIK.Huxley.Data
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();
         /// <summary>The clearing account the receipt of the order the bill is made from credited; what was received is debited to it.</summary>
         public int? ClearingAccountId { get; set; }
+        /// <summary>That receipt: what each of its lines took in is what the bill clears.</summary>
+        public int? ReceiveItemEventId { get; set; }
         public bool IsOpen => BalanceDue != 0;
         public decimal? CurrencyExchangeRate { get; set; }
         public string ForeignCurrencyCode { get; set; }

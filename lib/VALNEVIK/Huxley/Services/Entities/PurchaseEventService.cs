@@ -264,14 +264,24 @@ namespace VALNEVIK.Huxley.Services.Entities
                 lines.Add(Line(payables.Value, purchase.TotalAmount, true, purchase.Memo));
             }
             var taxCodes = Database.Table<TaxCode>();
+            var receipt = Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.Id == purchase.ReceiveItemEventId);
+            var variations = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.PurchaseVariations)?.AccountId;
             foreach (var line in purchase.Lines.Where(l => l.Amount != 0 && l.AccountId != null))
             {
                 var net = purchase.IsTaxInclusive ? line.Amount - line.TaxAmount : line.Amount;
-                // What the order's receipt took in was debited then; here it clears the account the receipt credited.
-                var cleared = purchase.ClearingAccountId == null ? 0 : ReceiveItemEventService.Share(net, line.Received, Math.Abs(line.Quantity));
-                if (net != cleared)
+                // What the order's receipt took in was debited then; here it clears the account the receipt credited,
+                // and what the bill's price makes of the units received differs by a variation.
+                var share = purchase.ClearingAccountId == null ? 0 : ReceiveItemEventService.Share(net, line.Received, Math.Abs(line.Quantity));
+                var cleared = purchase.ClearingAccountId == null || receipt == null ? share : Taken(receipt, line);
+                var variation = variations ?? line.AccountId.Value;
+                var own = net - share + (variation == line.AccountId ? share - cleared : 0);
+                if (own != 0)
                 {
-                    lines.Add(Line(line.AccountId.Value, net - cleared, false, line.Description ?? purchase.Memo));
+                    lines.Add(Line(line.AccountId.Value, own, false, line.Description ?? purchase.Memo));
+                }
+                if (variation != line.AccountId && share != cleared)
+                {
+                    lines.Add(Line(variation, share - cleared, false, line.Description ?? purchase.Memo));
                 }
                 if (cleared != 0)
                 {
@@ -284,6 +294,16 @@ namespace VALNEVIK.Huxley.Services.Entities
                 }
             }
             return lines;
+        }
+
+        /// <summary>What the receipt took in for the line of the order the bill is made from: the freight, or the value of its units received.</summary>
+        private static decimal Taken(ReceiveItemEvent receipt, PurchaseLine line)
+        {
+            if (line.LineType == EnterPurchasesLineTypes.Freight)
+            {
+                return line.Received == 0 ? 0 : receipt.Freight;
+            }
+            return receipt.Lines.Where(l => l.PurchaseOrderItemLineId == line.Id).Sum(l => l.Amount.Value);
         }
 
         private static GeneralJournalLine Line(int accountId, decimal amount, bool isCredit, string memo)

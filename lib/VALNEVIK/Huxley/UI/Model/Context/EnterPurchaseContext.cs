@@ -148,6 +148,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     _orderBeingConverted = container.ConvertedFromOrder?.Id;
                     container.PurchaseEvent = container.ConvertedFromOrder == null ? null : Convert(Bills.GetNewItem(), container.ConvertedFromOrder);
                     container.ReceiveItemEvent = container.ConvertedFromOrder == null ? null : Database.FindAll<IReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == container.ConvertedFromOrder.Id);
+                    Clears(container.PurchaseEvent, container.ReceiveItemEvent);
                     break;
                 default:
                     container.PurchaseEvent = Bills.GetNewItem();
@@ -681,7 +682,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             if (convertedOrder != null)
             {
                 bill.AllocatedAmount.Value += convertedOrder.AmountPaid;
-                ((PurchaseEvent)bill).ClearingAccountId = Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == convertedOrder.Id)?.AccountId;
+                Clears(bill, Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == convertedOrder.Id));
             }
             bill = bill.IsNew ? Bills.InsertItem(bill) : Bills.UpdateItem(bill);
             _orderBeingConverted = null;
@@ -699,6 +700,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 PayNow(bill, container);
             }
             return bill;
+        }
+
+        /// <summary>The bill made from an order clears what the order's receipt took in, in its recap as when recorded.</summary>
+        private static void Clears(IPurchaseEvent bill, IReceiveItemEvent receipt)
+        {
+            if (bill != null)
+            {
+                ((PurchaseEvent)bill).ClearingAccountId = receipt?.AccountId;
+                ((PurchaseEvent)bill).ReceiveItemEventId = receipt?.Id;
+            }
         }
 
         /// <summary>Records what is paid on the bill as it is recorded: a payment to the supplier out of the bank or electronic payments account.</summary>
