@@ -30,6 +30,12 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(SingleTouchPayrollController), nameof(SingleTouchPayrollController.SendToStp) },
         };
 
+        /// <summary>The screen a readiness list's payroll category row opens, by the category list that keeps its kind.</summary>
+        private static readonly Dictionary<string, UIViewType> ReadinessCategoryScreens = new Dictionary<string, UIViewType>
+        {
+            { "Wages", UIViewType.HourlyWagesPayrollCategory }, { "Deductions", UIViewType.DeductionPayrollCategoryDetail }, { "Taxes", UIViewType.TaxesPayrollCategoryDetail }, { "Superannuation", UIViewType.SuperannuationPayrollCategoryDetail },
+        };
+
         /// <summary>Lists whose controller deletes a row by its own method in place of DeleteItem: the in tray's documents, by their id.</summary>
         private static readonly Dictionary<Type, Action<IController, IUIObject>> RowDeletes = new Dictionary<Type, Action<IController, IUIObject>>
         {
@@ -94,6 +100,18 @@ namespace VALNEVIK.Huxley.App.Views
                 // The readiness check lists what to put right as its screen opens, and again by Rerun Check; with nothing left the user is told so and the screen closes.
                 Shown += (sender, e) => Perform(() => { if (readiness.PerformReadinessCheckAndReturnIfFormShouldClose(false)) Close(); });
                 AddButton(buttons, "Rerun Check", () => Perform(() => { if (readiness.PerformReadinessCheckAndReturnIfFormShouldClose(true)) Close(); }));
+                // A payroll category's row opens the category on its screen (a super category's as its summary gives its kind and basis), where its reporting category is chosen; once recorded, the check runs again.
+                Action openCategory = () =>
+                {
+                    if (SelectedItem is UI.Model.Facades.Payroll.ProcessPayroll.ARLive.UIStpPayrollCategoryReadinessSummary row)
+                    {
+                        var super = row.PayrollCategoryGroupType == "Superannuation" ? readiness.GetUISuperannuationPayrollCategorySummaryById(row.Id.ToString()) : null;
+                        var entityInfo = super == null ? new EntityInfo(null, row.Id, EditMode.Edit) : new EntityInfo(RowKinds[super.Type], row.Id, EditMode.Edit, super.ContributionBasis);
+                        Controller.Context.Presenter.ShowUIView(ReadinessCategoryScreens[row.PayrollCategoryGroupType], entityInfo, args => Perform(() => { if (readiness.PerformReadinessCheckAndReturnIfFormShouldClose(true)) Close(); }));
+                    }
+                };
+                AddButton(buttons, "Open", () => Perform(openCategory));
+                _grid.CellDoubleClick += (sender, e) => Perform(openCategory);
             }
             if (Controller is UI.Controllers.Payroll.ARLive.PaySuperannuationController super && super.PaymentStatus.IsPendingAuthorisation)
             {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using VALNEVIK.ARLive.BusinessLayer.Implementation.Services;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
@@ -37,6 +38,7 @@ namespace Huxley.Tests
             var db = PayrollJobsTests.Setup(file);
             db.Table<SuperannuationFund>().Add(new SuperannuationFund { Id = 1, Description = "Good Super Fund" });
             db.Table<EmployeePayrollDetails>().ToList().ForEach(d => d.SuperannuationFundId = 1);
+            db.FindAll<PayrollCategory>().ToList().ForEach(c => c.StpCategory = c.Type == PayrollCategoryType.Wages ? STPCategory.GrossPayments : c.Type == PayrollCategoryType.Tax ? STPCategory.PaygWithholding : c.Type == PayrollCategoryType.Superannuation ? STPCategory.SuperannuationGuarantee : STPCategory.NotReportable);
             db.Save();
             var payRun = new PayRunContext(file.Context());
             payRun.StartPayRun(PayRunTests.Parameters(VALNEVIK.Huxley.API.Enums.Payroll.EmployeePaymentFrequency.Weekly), null);

@@ -12,10 +12,11 @@ namespace Huxley.Tests
     public class StpRowsAndSuperJournalTests
     {
         [Fact]
-        public void The_readiness_list_shows_an_employees_row_telling_what_to_put_right()
+        public void The_readiness_list_shows_an_employees_row_telling_what_to_put_right_and_a_payroll_categorys_row_gone_once_its_reporting_category_is_chosen()
         {
             using (var file = NewRecordKindsTests.Start())
             {
+                Press(ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo), "Record");
                 NewRecordKindsTests.Click(file, "CardList");
                 NewRecordKindsTests.Choose(View(file, UIViewType.CardList), "Kind", "Employee");
                 Press(View(file, UIViewType.CardList), "New");
@@ -28,6 +29,21 @@ namespace Huxley.Tests
                 WaitFor(() => grid.Rows.Count > 2);
                 var cells = grid.Rows.Cast<DataGridViewRow>().Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Where(c => c.Visible).Select(c => c.FormattedValue))).ToList();
                 Assert.Contains("Kim New: The employee has no payroll details.|The employee has no payroll details.|PayrollDetails", cells);
+                Assert.Contains("PAYG Withholding: The payroll category has no single touch payroll category.|The payroll category has no single touch payroll category.|StpCategory", cells);
+
+                // The category's row opens the category's screen, where its reporting category is chosen.
+                LedgerKindsTests.ChooseRow(readiness, r => ((VALNEVIK.Huxley.UI.Model.Interfaces.IUIStpReadinessSummary)r).Description.StartsWith("PAYG"));
+                Press(readiness, "Open");
+                var tax = View(file, UIViewType.TaxesPayrollCategoryDetail);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(tax, null, "Stp Category"), "PaygWithholding");
+                Press(tax, "Record");
+
+                file.Reopen();
+                readiness = ScreenReachTests.FromScreensMenu(file, UIViewType.SingleTouchPayrollReadinessCheckView);
+                WaitFor(() => Rows(readiness).Count > 2);
+                var kinds = Rows(readiness).Cast<VALNEVIK.Huxley.UI.Model.Interfaces.IUIStpReadinessSummary>().Select(r => r.Description).ToList();
+                Assert.Contains("Base Hourly: The payroll category has no single touch payroll category.", kinds);
+                Assert.DoesNotContain(kinds, d => d.StartsWith("PAYG"));
             }
         }
 

@@ -24,6 +24,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         {
         }
 
+        /// <summary>The kinds of payroll category that single touch payroll reports, by the category list that keeps them: each needs its reporting category chosen.</summary>
+        private static readonly Dictionary<PayrollCategoryType, string> ReportedKinds = new Dictionary<PayrollCategoryType, string>
+        {
+            { PayrollCategoryType.Wages, "Wages" }, { PayrollCategoryType.Deduction, "Deductions" }, { PayrollCategoryType.Tax, "Taxes" },
+            { PayrollCategoryType.SuperannuationExpense, "Superannuation" }, { PayrollCategoryType.SuperannuationDeductionBeforeTax, "Superannuation" }, { PayrollCategoryType.SuperannuationDeductionAfterTax, "Superannuation" },
+        };
+
         public bool IsStpRegistered => CreateService<ICompanyPropertyService>(false).GetProperty(KnownCompanyProperty.StpRegistered)?.Value ?? false;
 
         /// <summary>A successful sign-up for reporting registers the file.</summary>
@@ -56,13 +63,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             SingleTouchPayrollReportingServer.Lodge(authToken, Database.Id, Database.FindAll<IEmployeePaymentEvent>().Where(e => e.PaymentDate.Date == paymentDate.Date).ToList());
         }
 
-        /// <summary>What stops reporting: the company's ABN, loaded tax tables, and payroll details for every employee.</summary>
+        /// <summary>What stops reporting: the company's ABN, loaded tax tables, payroll details for every employee, and a reporting category for every payroll category reported.</summary>
         public IEnumerable<IValidationResult> DoReadinessCheck()
         {
             return DoFilteredReadinessCheck(null);
         }
 
-        /// <summary>The readiness check of the employees the filter names (all without one); the business's own checks always.</summary>
+        /// <summary>The readiness check of the employees and payroll categories the filter names (all without one); the business's own checks always.</summary>
         public IEnumerable<IValidationResult> DoFilteredReadinessCheck(ISingleTouchPayrollReadinessCheckFilter filter)
         {
             var results = new List<IValidationResult>();
@@ -79,6 +86,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             foreach (var employee in employees.Where(c => !detailed.Contains(c.Id)))
             {
                 results.Add(Error("EmployeePayrollDetails", new StpReadinessCheckEmployeeErrorParams { CardId = employee.Id, Name = employee.Name, Error = "The employee has no payroll details.", Kind = "PayrollDetails" }));
+            }
+            var categoryIds = (filter as ARLive.SingleTouchPayrollReadinessCheckFilter)?.PayrollCategoryIds;
+            foreach (var category in Database.FindAll<PayrollCategory>().Where(c => c.StpCategory == STPCategory.None && ReportedKinds.ContainsKey(c.Type) && (categoryIds == null || categoryIds.Contains(c.Id))))
+            {
+                results.Add(Error(nameof(PayrollCategory.StpCategory), new StpReadinessCheckPayrollCategoryErrorParams { Id = category.Id, CategoryName = category.Name, PayrollCategoryGroupType = ReportedKinds[category.Type], Error = "The payroll category has no single touch payroll category.", Kind = "StpCategory" }));
             }
             return results;
         }
