@@ -18,14 +18,26 @@ namespace Huxley.Tests
         private static ComboBox Choice(GenericView view, string group, string label) => (ComboBox)ViewFieldsTests.Field(view, group, label);
 
         [Fact]
-        public void A_spend_money_and_a_receive_money_typed_in_the_register_are_recorded_into_its_account_and_a_line_without_an_account_refused()
+        public void A_purchase_a_sale_dated_a_week_back_a_spend_money_and_a_receive_money_typed_in_the_register_are_recorded_into_its_account_each_on_its_own_number_and_a_line_without_an_account_refused()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
                 FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
                 var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                foreach (var (type, card, account) in new[] { ("Purchase", "Dockside Supplies", "Telephone and Internet"), ("Sale", "Harbour Cafe", "Interest Income") })
+                {
+                    LedgerKindsTests.Pick(Choice(register, null, "Register Type"), type);
+                    LedgerKindsTests.Pick(Choice(register, type, "Card"), card);
+                    LedgerKindsTests.Pick(Choice(register, type, "Line Account"), account);
+                    ViewFieldsTests.Field(register, type, "Event Amount").Text = "66";
+                    var date = (DateTimePicker)ViewFieldsTests.Field(register, type, "Date Occurred");
+                    date.Value = date.Value.AddDays(-7);
+                    Press(register, "Record");
+                }
+                LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "SpendMoney");
                 LedgerKindsTests.Pick(Choice(register, "Spend Money", "Card"), "Dockside Supplies");
                 ViewFieldsTests.Field(register, "Spend Money", "Event Amount").Text = "44";
                 LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Telephone and Internet");
@@ -41,12 +53,14 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { 30m, 30m }, Rows(recap).Cast<UIJournalTransactionFlat>().Select(r => r.Debit + r.Credit).ToArray());
                 recap.Close();
                 Press(register, "Record");
-                Assert.Equal(2, Rows(register).Count);
+                Assert.Equal(4, Rows(register).Count);
 
                 file.Reopen();
                 register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
-                var rows = Rows(register).Cast<UIBankRegisterSummary>().Select(r => r.BusinessObject).OrderBy(r => r.Deposit).ToArray();
-                Assert.Equal(new[] { ("Dockside Supplies", 44m, 0m), ((string)null, 0m, 30m) }, rows.Select(r => (r.Memo, r.Withdrawal, r.Deposit)).ToArray());
+                var rows = Rows(register).Cast<UIBankRegisterSummary>().Select(r => r.BusinessObject).OrderBy(r => r.IdNumber).ToArray();
+                var (today, weekBack) = (System.DateTime.Today, System.DateTime.Today.AddDays(-7));
+                Assert.Equal(new[] { ("CP000001", weekBack, "Purchase; Dockside Supplies", 66m, 0m), ("CP000002", today, "Dockside Supplies", 44m, 0m), ("CR000001", weekBack, "Sale; Harbour Cafe", 0m, 66m), ("CR000002", today, null, 0m, 30m) },
+                    rows.Select(r => (r.IdNumber, r.Date, r.Memo, r.Withdrawal, r.Deposit)).ToArray());
                 Assert.Equal(-14m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Name == "Cheque Account").CurrentBalance);
             }
         }

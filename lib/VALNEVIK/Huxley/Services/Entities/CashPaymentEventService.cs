@@ -71,14 +71,13 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId).Concat(Database.Table<PayBillEvent>().Select(p => p.EventId)));
         }
 
-        /// <summary>The next cheque number of the account: one more than the highest all-digit number paid from it; the next CP number when it has none.</summary>
+        /// <summary>The next cheque number of the account, shared with pay bills: one more than the highest all-digit number paid from it; the next CP number when it has none.</summary>
         public string GetNextEventId(int accountId)
         {
-            var numbers = Records.Where(r => r.AccountId == accountId && !string.IsNullOrEmpty(r.EventId) && r.EventId.All(char.IsDigit) && r.EventId.Length < 10).Select(r => long.Parse(r.EventId)).ToList();
-            return numbers.Any() ? (numbers.Max() + 1).ToString() : GetNextEventId();
+            return new PayBillEventService(Database).GetNextEventId(accountId);
         }
 
         /// <summary>Marks the cheques of those payments (by id or number) as printed.</summary>

@@ -12,7 +12,7 @@ using VALNEVIK.Huxley.UI.Model.Context;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Receive money: a receipt is numbered CR000001 and on when saved without a number, must have
+    /// Receive money: a receipt is numbered CR000001 and on (after customer payments too) when saved without a number, must have
     /// its lines add up to the amount received, and posts a debit of that amount to the account it
     /// was received into and credits to its line accounts (tax to each tax code's collected
     /// account); a change or a deletion takes the old posting off first.
@@ -38,7 +38,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId).Concat(Database.Table<ReceivePaymentEvent>().Select(r => r.EventId)));
         }
 
         public override ICashReceiptEvent InsertItem(ICashReceiptEvent item, out IEnumerable<IValidationResult> results)

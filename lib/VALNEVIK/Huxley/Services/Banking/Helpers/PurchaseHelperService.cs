@@ -32,7 +32,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
         /// <summary>The bill of one tax-inclusive line from the card that the helper object describes, before its payment.</summary>
         public IPurchaseEvent ConvertHelperToEvent(IPurchaseHelperObject helperObject)
         {
-            var bill = new PurchaseEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred, Memo = helperObject.Memo, IsTaxInclusive = true };
+            var bill = new PurchaseEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred.Date, Memo = helperObject.Memo, IsTaxInclusive = true };
             bill.Lines.Add(new PurchaseLine { AccountId = helperObject.LineAccountId, Amount = helperObject.EventAmount, TaxCodeId = helperObject.TaxCodeId, JobId = helperObject.JobId, Description = helperObject.Memo });
             return bill;
         }

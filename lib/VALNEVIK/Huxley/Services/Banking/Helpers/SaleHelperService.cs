@@ -32,7 +32,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
         /// <summary>The sale of one tax-inclusive line to the card that the helper object describes, before its payment.</summary>
         public ISaleEvent ConvertHelperToEvent(ISaleHelperObject helperObject)
         {
-            var sale = new SaleEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred, Memo = helperObject.Memo, CategoryId = helperObject.CategoryId, IsTaxInclusive = true };
+            var sale = new SaleEvent { CardId = helperObject.CardId, DateOccurred = helperObject.DateOccurred.Date, Memo = helperObject.Memo, CategoryId = helperObject.CategoryId, IsTaxInclusive = true };
             sale.Lines.Add(new SaleLine { AccountId = helperObject.LineAccountId, Amount = helperObject.EventAmount, TaxCodeId = helperObject.TaxCodeId, JobId = helperObject.JobId, Description = helperObject.Memo });
             return sale;
         }

@@ -32,7 +32,7 @@ namespace VALNEVIK.Huxley.Services.Banking.Helpers
             var transaction = new CashPayment
             {
                 AccountId = helperObject.EventAccountId,
-                DateOccurred = helperObject.DateOccurred,
+                DateOccurred = helperObject.DateOccurred.Date,
                 Memo = helperObject.Memo,
                 CardId = helperObject.CardId,
                 CategoryId = helperObject.CategoryId,

@@ -148,7 +148,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                         line.Description = container.SalesLineDescription;
                     }
                     saleEvent = CreateService<ISaleEventService>().InsertItem(saleEvent);
-                    var received = new ReceivePaymentEvent { AccountId = container.EventAccountId, CardId = sale.CardId, DateOccurred = sale.DateOccurred, Memo = sale.Memo, EventId = string.IsNullOrEmpty(sale.EventId) ? container.LastEventIdRead : sale.EventId };
+                    var received = new ReceivePaymentEvent { AccountId = container.EventAccountId, CardId = sale.CardId, DateOccurred = saleEvent.DateOccurred, Memo = sale.Memo, EventId = string.IsNullOrEmpty(sale.EventId) ? container.LastEventIdRead : sale.EventId };
                     received.Amount.Value = sale.EventAmount;
                     var toSale = new ReceivePaymentToSaleEventLine { SaleEventId = saleEvent.Id, AccountId = LinkedAccount(DefaultAccountSettingType.AccountsReceivable) };
                     toSale.Amount.Value = sale.EventAmount;
@@ -158,7 +158,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 case IPurchaseHelperObject purchase:
                     var bill = CreateService<IPurchaseHelperService>().ConvertHelperToEvent(purchase);
                     bill = CreateService<IPurchaseEventService>().InsertItem(bill);
-                    var paid = new PayBillEvent { AccountId = container.EventAccountId, CardId = purchase.CardId, DateOccurred = purchase.DateOccurred, Memo = purchase.Memo, EventId = string.IsNullOrEmpty(purchase.EventId) ? container.LastEventIdRead : purchase.EventId, StatementText = container.StatementText };
+                    var paid = new PayBillEvent { AccountId = container.EventAccountId, CardId = purchase.CardId, DateOccurred = bill.DateOccurred, Memo = purchase.Memo, EventId = string.IsNullOrEmpty(purchase.EventId) ? container.LastEventIdRead : purchase.EventId, StatementText = container.StatementText };
                     paid.Amount.Value = purchase.EventAmount;
                     var toBill = new PayBillToPurchaseEventLine { PurchaseEventId = bill.Id, AccountId = LinkedAccount(DefaultAccountSettingType.AccountsPayable) };
                     toBill.Amount.Value = purchase.EventAmount;

@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -8,7 +9,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 
 namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 {
-    /// <summary>A transaction of one line started from another screen: the card, the line's account, its job and tax code.</summary>
+    /// <summary>A transaction of one line started from another screen: its date, the card, the line's account, its job and tax code.</summary>
     public abstract class UILineHelperObject<T> : UIHelperObject<T> where T : class, ILineHelperObject
     {
         protected UILineHelperObject()
@@ -17,6 +18,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
 
         protected UILineHelperObject(T helperObject) : base(helperObject)
         {
+        }
+
+        public DateTime DateOccurred
+        {
+            get { return BusinessObject.DateOccurred; }
+            set { BusinessObject.DateOccurred = value; OnPropertyChanged(nameof(DateOccurred)); }
         }
 
         public UIAccount LineAccount

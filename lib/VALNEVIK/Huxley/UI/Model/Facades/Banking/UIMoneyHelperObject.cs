@@ -1,4 +1,3 @@
-using System;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
@@ -27,12 +26,6 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         {
             get { return BusinessObject.EventAccountId; }
             set { BusinessObject.EventAccountId = value; OnPropertyChanged(nameof(EventAccountId)); }
-        }
-
-        public DateTime DateOccurred
-        {
-            get { return BusinessObject.DateOccurred; }
-            set { BusinessObject.DateOccurred = value; OnPropertyChanged(nameof(DateOccurred)); }
         }
 
         public int LineAccountId => BusinessObject.LineAccountId;
