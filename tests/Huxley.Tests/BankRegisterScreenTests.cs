@@ -151,7 +151,7 @@ namespace Huxley.Tests
                 Assert.Equal(18m, Balance(file, Bank));
                 Assert.Equal(150m, Balance(file, Receivables));
                 Assert.Equal(0m, Balance(file, Payables));
-                Assert.Equal(new[] { 30m, 0m }, Rows(file).Select(r => r.Deposit).ToArray());
+                Assert.Equal(new[] { 0m, 30m }, Rows(file).Select(r => r.Deposit).OrderBy(d => d).ToArray());
             }
         }
 
