@@ -5,13 +5,16 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
+using VALNEVIK.Huxley.App.Views;
 using Xunit;
 using static Huxley.Tests.NewRecordKindsTests;
 using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
-    /// <summary>A sale is kept due on the day its terms give, the day its screen shows, so the Command Centre counts it overdue from then.</summary>
+    /// <summary>A sale, or an order or quote converted, is kept due on the day its terms give, the day its screen shows, so the Command Centre and the To Do List count it overdue from then.</summary>
     [Collection("Company file")]
     public class DueDateTests
     {
@@ -36,6 +39,72 @@ namespace Huxley.Tests
                 WaitFor(() => tiles.All(t => !t.Text.EndsWith("...")));
                 Assert.Contains("Overdue invoices: 1", tiles.Select(t => t.Text));
             }
+        }
+
+        [Fact]
+        public void Orders_and_a_quote_converted_are_kept_due_on_the_day_their_screens_show()
+        {
+            using (var file = WithCard(CardType.Customer))
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "C1", Name = "Harbour Cafe" });
+                database.Save();
+                var back = DateTime.Today.AddDays(-40);
+                // A sale order, a quote and a purchase order, each dated 40 days back, due in 30 days by the cards' terms.
+                foreach (var kind in new[] { (EnterSalesFormType.SaleOrder, UIViewType.SaleOrderView), (EnterSalesFormType.SaleQuote, UIViewType.SaleQuoteView) })
+                {
+                    Click(file, "SaleInvoice");
+                    Choose(Loaded(file, UIViewType.SaleInvoiceView), "Kind", kind.Item1.ToString());
+                    Dated(file, kind.Item2, back, AccountType.Revenue);
+                }
+                Click(file, "PurchaseBill");
+                Choose(Loaded(file, UIViewType.PurchaseBillView), "Kind", EnterPurchasesFormType.Order.ToString());
+                Dated(file, UIViewType.PurchaseOrder, back, AccountType.Expense);
+
+                var shown = new[]
+                {
+                    Converted(file, "SalesRegister", "Orders", back, "Convert to Invoice", UIViewType.SaleInvoiceView),
+                    Converted(file, "SalesRegister", "Quotes", back, "Convert to Order", UIViewType.SaleOrderView),
+                    Converted(file, "PurchaseRegister", "Orders", back, "Convert to Bill", UIViewType.PurchaseBillView),
+                };
+                Assert.All(shown, due => Assert.Equal(back.AddDays(30), due));
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(shown, new[] { database.Table<SaleEvent>().Single().DueDate, database.Table<SaleOrder>().Single().DueDate, database.Table<PurchaseEvent>().Single().DueDate }.Select(d => d.Date));
+                file.Window.ShowCommandCentre();
+                var tiles = StartUsersDataReachTests.Descendants(View(file, UIViewType.CommandCentre)).OfType<Label>().ToList();
+                WaitFor(() => tiles.All(t => !t.Text.EndsWith("...")));
+                Assert.Contains("Overdue invoices: 1", tiles.Select(t => t.Text));
+                // The To Do List's payables list the bill 10 days overdue.
+                Click(file, "ToDoList");
+                var toDo = View(file, UIViewType.ToDoList).Controls.Find("Tabs", true).OfType<TabControl>().Single();
+                toDo.SelectedIndex = 1;
+                Assert.Equal(10, ((UIOpenPurchaseItem)Rows(ViewFieldsTests.All(toDo.SelectedTab).OfType<GenericView>().Single()).Cast<object>().Single()).DaysOverdue);
+            }
+        }
+
+        /// <summary>The new record of that screen dated back, recorded for card C1 with a line.</summary>
+        private static void Dated(OpenCompanyFile file, UIViewType viewType, DateTime date, AccountType accountType)
+        {
+            ((DateTimePicker)ViewFieldsTests.Field(Loaded(file, viewType), null, "Date Occurred")).Value = date;
+            Record(file, viewType, accountType, 100m);
+        }
+
+        /// <summary>The register's one row of that kind from the date, converted by the button and recorded; the due date its screen showed.</summary>
+        private static DateTime Converted(OpenCompanyFile file, string register, string kind, DateTime from, string button, UIViewType viewType)
+        {
+            Click(file, register);
+            var view = View(file, (UIViewType)Enum.Parse(typeof(UIViewType), register));
+            ((DateTimePicker)ViewFieldsTests.Field(view, null, "From Date")).Value = from;
+            Choose(view, "List Type", kind);
+            WaitFor(() => Rows(view).Count > 0);
+            LedgerKindsTests.ChooseRow(view, r => true);
+            Press(view, button);
+            var shown = DateTime.Parse(ViewFieldsTests.Field(Loaded(file, viewType), null, "Due Date").Text).Date;
+            Press(View(file, viewType), "Record");
+            view.Close();
+            return shown;
         }
     }
 }

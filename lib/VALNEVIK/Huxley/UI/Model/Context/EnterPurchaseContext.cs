@@ -20,6 +20,7 @@ using VALNEVIK.Huxley.Services.Entities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Framework.Exception;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.Utilities.Eventing;
 
@@ -720,7 +721,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             payments.InsertItem(payment);
         }
 
-        /// <summary>A new purchase of another kind taking the quote's or order's supplier, terms and lines.</summary>
+        /// <summary>A new purchase of another kind taking the quote's or order's supplier, terms (due on the day they give, as shown) and lines.</summary>
         private T Convert<T>(T purchase, IPurchaseBase from) where T : class, IPurchaseBase
         {
             var target = (Purchase)(object)purchase;
@@ -732,6 +733,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             target.IsTaxInclusive = source.IsTaxInclusive;
             target.LayoutType = source.LayoutType;
             target.CreditTerms = source.CreditTerms;
+            target.DueDate = new UICreditTerms(source.CreditTerms).DueDate(source.DateOccurred);
             target.ForeignCurrencyId = source.ForeignCurrencyId;
             target.CategoryId = source.CategoryId;
             target.ShipToAddress = source.ShipToAddress;

@@ -23,6 +23,7 @@ using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
 using VALNEVIK.Huxley.Utilities.Eventing;
 
@@ -477,7 +478,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        /// <summary>A new sale of another kind taking the quote's or order's customer, terms and lines.</summary>
+        /// <summary>A new sale of another kind taking the quote's or order's customer, terms (due on the day they give, as shown) and lines.</summary>
         private T Convert<T>(T sale, ISaleBase from) where T : class, ISaleBase
         {
             var target = (Sale)(object)sale;
@@ -489,6 +490,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             target.IsTaxInclusive = source.IsTaxInclusive;
             target.LayoutType = source.LayoutType;
             target.CreditTerms = source.CreditTerms;
+            target.DueDate = new UICreditTerms(source.CreditTerms).DueDate(source.DateOccurred);
             target.ForeignCurrencyId = source.ForeignCurrencyId;
             target.CurrencyExchangeRate = source.CurrencyExchangeRate;
             target.CategoryId = source.CategoryId;
