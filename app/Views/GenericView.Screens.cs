@@ -88,6 +88,9 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.Reporting.ReportBatchesController), (null, v => v.SaveReportBatch()) },
         };
 
+        /// <summary>Screens that edit in place the record their opener hands them (its first parameter), as the advanced filters edit their print screen's filter: a sale's or purchase's credit terms.</summary>
+        private static readonly UIViewType[] HandedRecords = { UIViewType.CreditTerms };
+
         /// <summary>A record kept beside the controller's own (OwnRecords) is checked before its save as SaveChanges checks the controller's record: its errors (a name too long) are told and stop it.</summary>
         private bool PassesOwnChecks(string record)
         {

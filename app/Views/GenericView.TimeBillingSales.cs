@@ -54,10 +54,11 @@ namespace VALNEVIK.Huxley.App.Views
 
         private string _partField;
 
-        /// <summary>The fields of a card's part whose record (a new customer's selling details) holds the card's values in these alone: the limit and hold.</summary>
+        /// <summary>The fields of a card's part whose record (a new customer's selling details) holds the card's values in these alone: the limit and hold; the fields of a sale or purchase its terms screen shows: its terms and the dates they give.</summary>
         private static readonly Dictionary<UIViewType, string[]> PartKeeps = new Dictionary<UIViewType, string[]>
         {
             { UIViewType.CustomerCreditAndHold, new[] { nameof(UICustomerSellingDetails.CreditLimit), nameof(UICustomerSellingDetails.IsOnHold) } },
+            { UIViewType.CreditTerms, new[] { nameof(UI.Model.Interfaces.IUISaleTerms.CreditTerms), nameof(UI.Model.Interfaces.IUISaleTerms.DiscountDate), nameof(UI.Model.Interfaces.IUISaleTerms.DueDate), nameof(UI.Model.Interfaces.IUISaleTerms.MonthFinanceCharge) } },
         };
 
         private string[] _partKeeps;

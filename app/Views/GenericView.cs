@@ -302,8 +302,8 @@ namespace VALNEVIK.Huxley.App.Views
                 : controller is UI.Controllers.CashTransactions.IRecapTransactionsController recap && entityInfo.Parameters?.Length > 0 ? (recap.JournalList ?? new List<UI.Model.Facades.CashTransactions.UIJournalTransactionFlat>()).ToList() : showsRecord || controller is ActivationController ? null : (ReadProperty("DataList") ?? ReadProperty("DataView") ?? FirstListProperty()) as IList;
             list = list ?? (showsRecord ? null : ViewControllerRows(controller));
             object offeredLines = null;
-            // An advanced filters screen edits the filter of the print screen that opened it.
-            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
+            // An advanced filters screen edits the filter of the print screen that opened it; the terms screen the sale or purchase that opened it (HandedRecords).
+            DataRecord = list == null ? (AdvancedFilters.ContainsValue(viewType) || HandedRecords.Contains(viewType) ? entityInfo.Parameters?.FirstOrDefault() : wizardData?.GetValue(controller) ?? ReadProperty("DataRecord")) as IUIObject : null;
             if (DataRecord != null)
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
@@ -414,12 +414,12 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Recap", () => Perform(ShowRecap));
             }
-            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList)
+            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList && !HandedRecords.Contains(viewType))
             {
                 // The tax of the record's lines, per tax code; editable while the record is.
                 AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
             }
-            if (DataRecord is UI.Model.Interfaces.IUICreditTerms)
+            if (DataRecord is UI.Model.Interfaces.IUICreditTerms && !HandedRecords.Contains(viewType))
             {
                 // The sale's or purchase's credit terms, changed in place.
                 AddButton(buttons, "Terms", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.CreditTerms, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord))));

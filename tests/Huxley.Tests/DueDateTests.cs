@@ -84,6 +84,47 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void A_sales_and_a_bills_terms_come_from_the_card_and_are_kept_as_typed_on_the_screen_and_through_terms()
+        {
+            using (var file = WithCard(CardType.Customer))
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Supplier, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Single(c => c.Id == 1).SellingDetails.CreditTerms.NumberOfDaysForBalanceDue = 14;
+                database.Table<Card>().Single(c => c.Id == 2).BuyingDetails.CreditTerms.NumberOfDaysForBalanceDue = 14;
+                database.Save();
+                foreach (var (button, viewType, account) in new[] { ("SaleInvoice", UIViewType.SaleInvoiceView, AccountType.Revenue), ("PurchaseBill", UIViewType.PurchaseBillView, AccountType.Expense) })
+                {
+                    Click(file, button);
+                    var screen = Loaded(file, viewType);
+                    Choose(screen, "Card", "C1  Harbour Cafe");
+                    var days = ViewFieldsTests.Field(screen, "Credit Terms", "Number Of Days For Balance Due");
+                    Assert.Equal("14", days.Text);
+                    days.Text = "7";
+                    Press(screen, "Terms");
+                    var terms = View(file, UIViewType.CreditTerms);
+                    Assert.Equal("7", ViewFieldsTests.Field(terms, "Credit Terms", "Number Of Days For Balance Due").Text);
+                    var discount = ViewFieldsTests.Field(terms, "Credit Terms", "Number Of Days For Discount");
+                    // A word for the days is refused: the terms keep their days, and the dates they give.
+                    discount.Text = "five";
+                    Assert.Equal(DateTime.Today.ToShortDateString(), ViewFieldsTests.Field(terms, null, "Discount Date").Text);
+                    discount.Text = "5";
+                    Application.DoEvents();
+                    Assert.Equal(DateTime.Today.AddDays(5).ToShortDateString(), ViewFieldsTests.Field(terms, null, "Discount Date").Text);
+                    Press(terms, "Close");
+                    Record(file, viewType, account, 100m);
+                }
+
+                file.Reopen();
+                database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                foreach (var (stored, due) in new[] { (database.Table<SaleEvent>().Single().CreditTerms, database.Table<SaleEvent>().Single().DueDate), (database.Table<PurchaseEvent>().Single().CreditTerms, database.Table<PurchaseEvent>().Single().DueDate) })
+                {
+                    Assert.Equal((7, 5, DateTime.Today.AddDays(7)), (stored.NumberOfDaysForBalanceDue, stored.NumberOfDaysForDiscount, due.Date));
+                }
+            }
+        }
+
         /// <summary>The new record of that screen dated back, recorded for card C1 with a line.</summary>
         private static void Dated(OpenCompanyFile file, UIViewType viewType, DateTime date, AccountType accountType)
         {

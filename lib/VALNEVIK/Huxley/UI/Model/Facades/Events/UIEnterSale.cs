@@ -360,22 +360,26 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         /// <summary>The sale's terms; setting them takes a copy of the terms given.</summary>
         public UICreditTerms CreditTerms
         {
-            get { return _creditTerms ?? (_creditTerms = new UICreditTerms(BusinessObject.CreditTerms)); }
+            get
+            {
+                if (_creditTerms == null)
+                {
+                    _creditTerms = new UICreditTerms(BusinessObject.CreditTerms);
+                    // Terms typed on the screen or on its Terms screen move the due date with them.
+                    _creditTerms.PropertyChanged += (sender, e) => { KeepDueDate(); OnPropertyChanged(nameof(DueDate)); };
+                }
+                return _creditTerms;
+            }
             set
             {
-                var terms = value?.BusinessObject;
-                BusinessObject.CreditTerms = terms == null ? new Data.CreditTerms() : new Data.CreditTerms
-                {
-                    PaymentType = terms.PaymentType,
-                    NumberOfDaysForBalanceDue = terms.NumberOfDaysForBalanceDue,
-                    NumberOfDaysForDiscount = terms.NumberOfDaysForDiscount,
-                    DiscountForEarlyPayment = terms.DiscountForEarlyPayment,
-                    ChargeForLatePayment = terms.ChargeForLatePayment
-                };
-                _creditTerms = null;
-                KeepDueDate();
+                // The sale keeps its own terms, the ones its fields show, taking the values given.
+                var terms = value?.BusinessObject ?? new Data.CreditTerms();
+                CreditTerms.PaymentType = terms.PaymentType;
+                CreditTerms.NumberOfDaysForBalanceDue = terms.NumberOfDaysForBalanceDue;
+                CreditTerms.NumberOfDaysForDiscount = terms.NumberOfDaysForDiscount;
+                CreditTerms.DiscountForEarlyPayment = terms.DiscountForEarlyPayment;
+                CreditTerms.ChargeForLatePayment = terms.ChargeForLatePayment;
                 OnPropertyChanged(nameof(CreditTerms));
-                OnPropertyChanged(nameof(DueDate));
             }
         }
 
