@@ -406,7 +406,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
             // Delete deletes a record, or a row of a list of records that names one.
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && !SettingsLists.Contains(viewType) && HasDeletingService(controller) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -1631,6 +1631,19 @@ namespace VALNEVIK.Huxley.App.Views
             _grid.EndEdit();
             var result = (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { rows.Cast<IUIObject>().ToList() });
             return result == null || result.SaveSuccess;
+        }
+
+        /// <summary>
+        /// Whether the controller has the service src's delete asks for (CallServiceDelete, through GetDeletingService, fails on none: the
+        /// recurring transactions list's), or deletes its own way. A list of fixed slots edited in place (SettingsLists: the identifiers'
+        /// letters, the accounts or jobs whose opening balances are entered) offers no Delete at all (above).
+        /// </summary>
+        private static bool HasDeletingService(IController controller)
+        {
+            var type = controller.GetType();
+            var delete = type.GetMethod("CallServiceDelete", BindingFlags.NonPublic | BindingFlags.Instance);
+            var service = type.GetMethod("GetDeletingService", BindingFlags.NonPublic | BindingFlags.Instance);
+            return RowDeletes.ContainsKey(type) || delete == null || delete.GetBaseDefinition().DeclaringType != delete.DeclaringType || service == null || service.Invoke(controller, null) != null;
         }
 
         /// <summary>

@@ -115,7 +115,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_transaction_journal_offers_no_delete_for_its_lines_which_name_no_record()
+        public void Delete_is_offered_only_on_lists_whose_own_records_it_deletes()
         {
             using (var file = Start())
             {
@@ -124,7 +124,10 @@ namespace Huxley.Tests
                 WaitFor(() => Rows(journal).Count > 0);
 
                 Assert.DoesNotContain("Delete", Buttons(journal).Select(b => b.Text));
-                Assert.Contains("Delete", Buttons(ScreenReachTests.FromScreensMenu(file, UIViewType.CardList)).Select(b => b.Text));
+                // Nor do the recurring transactions (src gives them no deleting service), the identifiers' fixed letters and the accounts whose opening balances are entered.
+                Assert.DoesNotContain("Delete", Buttons(SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.ToDoList), "Recurring Transactions")).Select(b => b.Text));
+                Assert.All(new[] { UIViewType.Identifier, UIViewType.AccountOpeningBalances }, v => Assert.DoesNotContain("Delete", Buttons(ScreenReachTests.FromScreensMenu(file, v)).Select(b => b.Text)));
+                Assert.All(new[] { UIViewType.CardList, UIViewType.JobList, UIViewType.AccountList, UIViewType.TaxCodeList }, v => Assert.Contains("Delete", Buttons(ScreenReachTests.FromScreensMenu(file, v)).Select(b => b.Text)));
             }
         }
     }

@@ -172,7 +172,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The tab's screen of a screen that holds its screens as tabs (the To Do List, the print screens), that tab chosen.</summary>
-        private static GenericView Tab(GenericView holder, string text)
+        internal static GenericView Tab(GenericView holder, string text)
         {
             var tabs = ViewFieldsTests.All(holder).OfType<TabControl>().Single();
             tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == text);
