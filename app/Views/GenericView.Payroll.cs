@@ -140,6 +140,8 @@ namespace VALNEVIK.Huxley.App.Views
                 screen.SetNewEmployee((UICard)DataRecord);
                 opened.RefreshData();
             }
+            // Opened on the card's employee, the screen is as it was opened: closed unchanged, it asks nothing.
+            opened?.DataRecord?.ResetIsDirty();
         }
 
         /// <summary>

@@ -26,8 +26,8 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.InventoryItems.MoveItemController), (UIViewType.MoveItemSummary, "ConstructEventLines") },
         };
 
-        /// <summary>Makes the record's lines anew from the rows typed in, before it is recorded.</summary>
-        private Action _makeLines;
+        /// <summary>Makes the record's lines anew from the rows typed in, before it is recorded or as it closes: whether they made any.</summary>
+        private Func<bool> _makeLines;
 
         /// <summary>The rows of the screen LinesFromRows names, listed by its controller (on a session of its own) under the record's fields.</summary>
         private DataGridView ShowLinesFromRows()
@@ -40,7 +40,7 @@ namespace VALNEVIK.Huxley.App.Views
             var rows = (IList)controllerType.GetProperty("DataList").GetValue(rowsController);
             var lines = (IList)LinesProperty(DataRecord.GetType()).GetValue(DataRecord);
             var method = Controller.GetType().GetMethod(makeLines);
-            _makeLines = () => { lines.Clear(); method.Invoke(Controller, new object[] { rows }); };
+            _makeLines = () => { lines.Clear(); method.Invoke(Controller, new object[] { rows }); return lines.Count > 0; };
             var grid = CreateGrid(rows);
             grid.Dock = DockStyle.Bottom;
             return grid;

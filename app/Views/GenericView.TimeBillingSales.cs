@@ -74,6 +74,9 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(CardJobController), list => ((CardJobController)list).ResetCardJobs() },
         };
 
+        /// <summary>Whether a card's part handed back what it recorded (the credit limit and hold): the card is changed.</summary>
+        private bool _partHandedBack;
+
         /// <summary>The customer's amount past due, shown on its credit limit and hold screen.</summary>
         private decimal? _pastDue;
 
@@ -117,7 +120,9 @@ namespace VALNEVIK.Huxley.App.Views
                         // The part opens on the card as it is, so closing it unchanged asks nothing.
                         handed.ResetIsDirty();
                         var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
-                        ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, null, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
+                        // A part that records nothing of its own (the credit limit and hold) hands what it records back to the card, which then has it to save.
+                        var handsBack = part.OfRecord || part.IsList ? null : (BeginNotificationRefreshMethod)(args => _partHandedBack = true);
+                        ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, handsBack, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
                     }));
                 }
             }

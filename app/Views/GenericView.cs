@@ -1784,6 +1784,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private void RefreshData()
         {
+            // The fields' bindings write back the values they are shown, which changes nothing (as on opening, OnShown).
+            var unchanged = DataRecord?.IsDirty == false;
             _propertyGrid?.Refresh();
             foreach (Control field in Controls.OfType<Panel>().SelectMany(Descendants))
             {
@@ -1795,6 +1797,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             (((_grid?.DataSource as SharedRows)?.Rows ?? _grid?.DataSource) as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
+            if (unchanged)
+            {
+                DataRecord.ResetIsDirty();
+            }
         }
 
         /// <summary>The rows over a list or a record's fields (its filter fields, its settings) take at most half the screen's height and scroll, the grid or fields filling the rest.</summary>
@@ -1821,8 +1827,8 @@ namespace VALNEVIK.Huxley.App.Views
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
-            // A settings list asks for its rows changed.
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
+            // A settings list asks for its rows changed, a card for what its part handed back, a record whose lines are made from rows typed (a move) for any line they make.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && (_partHandedBack || (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) || _makeLines?.Invoke() == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)

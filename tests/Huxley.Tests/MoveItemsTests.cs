@@ -19,7 +19,7 @@ namespace Huxley.Tests
         {
             using (var file = PurchasesInventoryTests.WithItems())
             {
-                var alert = new SetupUsersImportTests.RecordingAlert();
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.Yes);
                 file.Presenter.MessageBoxAlert = alert;
                 var adjustment = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Inventory, UIViewType.InventoryAdjustment);
                 var lines = Grid(adjustment);
@@ -50,7 +50,9 @@ namespace Huxley.Tests
                 PurchasesInventoryTests.Type(grid, 1, "SHED", "4");
                 PurchasesInventoryTests.Type(grid, 0, "PRIMARY", "1");
                 PurchasesInventoryTests.Type(grid, 0, "FRONT", "2");
-                Press(move, "Record");
+                // Closed with quantities typed, the move asks to be saved (and is).
+                Press(move, "Close");
+                Assert.Equal("Save the changes to this record?", alert.Messages.Last());
 
                 file.Reopen();
                 var summary = Grid(ScreenReachTests.FromScreensMenu(file, UIViewType.MoveItemSummary));

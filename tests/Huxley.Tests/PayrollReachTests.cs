@@ -274,11 +274,17 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(25m, Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3).HourlyRate);
+                var alert = new SetupUsersImportTests.RecordingAlert();
+                file.Presenter.MessageBoxAlert = alert;
                 Press(Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == "Kim New", UIViewType.Card), "Payroll Details");
                 Application.DoEvents();
                 var reopened = View(file, UIViewType.EmployeePayrollDetails);
                 Assert.EndsWith("Kim New", ViewFieldsTests.Field(reopened, null, "Employee").Text);
                 Assert.Equal(3, reopened.Controls.OfType<DataGridView>().Single().Rows.Count);
+                // Opened on the card's employee and closed unchanged, the details ask nothing.
+                Press(reopened, "Close");
+                Assert.True(reopened.IsDisposed);
+                Assert.Empty(alert.Messages);
                 var stored = Database(file).Table<EmployeePayrollDetails>().Single(d => d.EmployeeId == 3);
                 Assert.Equal(25m, stored.HourlyRate);
                 Assert.Equal(new[] { "Base Hourly", "PAYG Withholding", "Superannuation Guarantee" }, stored.StandardPay.Select(l => Database(file).FindAll<PayrollCategory>().Single(c => c.Id == l.PayrollCategoryId).Name));

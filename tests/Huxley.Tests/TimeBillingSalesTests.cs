@@ -261,12 +261,18 @@ namespace Huxley.Tests
         {
             using (var file = NewFile())
             {
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.Yes);
+                file.Presenter.MessageBoxAlert = alert;
                 var customer = OpenCard(file, "Harbour Cafe");
                 Press(customer, "Credit Limit and Hold");
                 // The part shows only the limit and hold it takes back, not a new customer's blank tax codes.
                 Assert.DoesNotContain(ViewFieldsTests.All(View(file, UIViewType.CustomerCreditAndHold)).OfType<Label>(), l => l.Text == "Tax Code Id");
                 ViewFieldsTests.Field(View(file, UIViewType.CustomerCreditAndHold), null, "Credit Limit").Text = "5000";
                 Press(View(file, UIViewType.CustomerCreditAndHold), "Record");
+                // The limit handed back changed the card: closed, it asks to save it (and does).
+                Press(customer, "Close");
+                Assert.Equal("Save the changes to this record?", alert.Messages.Single());
+                customer = OpenCard(file, "Harbour Cafe");
                 Press(customer, "Selling Details");
                 // The part shows the card's selling details, not the whole card, and offers no deleting of the card.
                 Assert.DoesNotContain(ViewFieldsTests.All(View(file, UIViewType.CardSellingDetails)).OfType<Label>(), l => l.Text == "Card ID");
