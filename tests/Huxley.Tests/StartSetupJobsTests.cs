@@ -104,7 +104,9 @@ namespace Huxley.Tests
                 }
 
                 Assert.Contains("This company file is read-only", summary);
-                Assert.Contains("You can view this company file but not change it. To enter transactions, activate the company file: choose Activate from the Help menu.", summary);
+                Assert.Contains("You can view this company file but not change it. To enter transactions, activate the company file: choose Activate from the File menu.", summary);
+                // The menu named has it.
+                Assert.Contains(file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&File").DropDownItems.OfType<ToolStripItem>(), i => i.Text.StartsWith("&Activate"));
                 Assert.Empty(alert.Messages);
                 Assert.True(file.Presenter.MainContext.IsReadOnly);
                 Assert.NotNull(View(file, UIViewType.CommandCentre));

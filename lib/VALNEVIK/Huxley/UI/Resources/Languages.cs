@@ -175,7 +175,7 @@ namespace VALNEVIK.Huxley.UI.Resources
         public static string CommandCentre_EmployeeBenefits_MessageBoxCloseButtonText => "Close";
         public static string CommandCentre_EmployeeBenefits_MessageBoxOkButtonText => "View tasks";
         public static string CommandCentre_EmployeeBenefits_MessageTitle => "Employee benefits";
-        public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the Help menu.";
+        public static string CompanyFile_ReadOnlyModeInformation_Content => "You can view this company file but not change it. To enter transactions, {0} the company file: choose {1} from the File menu.";
         public static string CompanyFile_ReadOnlyModeInformation_Title => "This company file is read-only";
         public static string CompanyFileActivationChecker_ActivateLaterMessage => "You have {0} days left to activate this company file.";
         public static string CompanyFileActivationChecker_FileExpired_And_TransactionLimitReached_IsTutorial => "This tutorial file has expired and has reached its transaction limit. It opens read-only.";
