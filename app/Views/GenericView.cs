@@ -406,7 +406,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddButton(buttons, "Record", () => Perform(() => SaveRows(list)));
             }
             // Delete deletes a record, or a row of a list of records that names one.
-            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
+            if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && !SettingsLists.Contains(viewType) && HasDeletingService(controller) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
             {
                 AddButton(buttons, "Delete", () => Perform(Delete));
             }
@@ -1634,6 +1634,19 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
+        /// Whether the controller has the service src's delete asks for (CallServiceDelete, through GetDeletingService, fails on none: the
+        /// recurring transactions list's), or deletes its own way. A list of fixed slots edited in place (SettingsLists: the identifiers'
+        /// letters, the accounts or jobs whose opening balances are entered) offers no Delete at all (above).
+        /// </summary>
+        private static bool HasDeletingService(IController controller)
+        {
+            var type = controller.GetType();
+            var delete = type.GetMethod("CallServiceDelete", BindingFlags.NonPublic | BindingFlags.Instance);
+            var service = type.GetMethod("GetDeletingService", BindingFlags.NonPublic | BindingFlags.Instance);
+            return RowDeletes.ContainsKey(type) || delete == null || delete.GetBaseDefinition().DeclaringType != delete.DeclaringType || service == null || service.Invoke(controller, null) != null;
+        }
+
+        /// <summary>
         /// Whether a list's Delete has a record to delete: its rows carry their record's id (src's CallServiceDelete passes over a row
         /// without one, such as the Transaction Journal's lines), or the screen deletes a row its own way.
         /// </summary>
@@ -1771,6 +1784,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private void RefreshData()
         {
+            // The fields' bindings write back the values they are shown, which changes nothing (as on opening, OnShown).
+            var unchanged = DataRecord?.IsDirty == false;
             _propertyGrid?.Refresh();
             foreach (Control field in Controls.OfType<Panel>().SelectMany(Descendants))
             {
@@ -1782,6 +1797,10 @@ namespace VALNEVIK.Huxley.App.Views
             }
             (((_grid?.DataSource as SharedRows)?.Rows ?? _grid?.DataSource) as IUIModelList)?.InvokeListChanged();
             _grid?.Refresh();
+            if (unchanged)
+            {
+                DataRecord.ResetIsDirty();
+            }
         }
 
         /// <summary>The rows over a list or a record's fields (its filter fields, its settings) take at most half the screen's height and scroll, the grid or fields filling the rest.</summary>
@@ -1808,8 +1827,8 @@ namespace VALNEVIK.Huxley.App.Views
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
-            // A settings list asks for its rows changed.
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
+            // A settings list asks for its rows changed, a card for what its part handed back, a record whose lines are made from rows typed (a move) for any line they make.
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && (_partHandedBack || (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) || _makeLines?.Invoke() == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
