@@ -81,7 +81,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                     Src = typeof(ISaleEvent).IsAssignableFrom(typeof(TEvent)) || typeof(ISaleOrder).IsAssignableFrom(typeof(TEvent)) ? "SJ" : "PJ",
                     IdNumber = t.Number,
                     Date = t.Date,
-                    Memo = (t as OrderItem)?.Memo,
+                    Memo = (t as OrderItem)?.Memo ?? (t as IBusinessEventBase)?.Memo,
                     Charge = t.Amount,
                     Payment = t.Amount - t.BalanceDue
                 })
