@@ -53,8 +53,7 @@ namespace VALNEVIK.Huxley.App.Views
         {
             if (view.Controller is SalesRegisterController register)
             {
-                // The register lists the sales of this month, as its filter starts.
-                register.SetSearchFilter(new SaleRegisterFilter());
+                // The register lists the sales of this month, as the filter its search fields show starts.
                 register.InvokeUIRefresh();
                 add("Convert to Order", () => Convert(view, register, UIViewType.SaleOrderView));
                 add("Convert to Invoice", () => Convert(view, register, UIViewType.SaleInvoiceView));
