@@ -62,7 +62,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 foreach (var text in PurchaseConversions.Select(c => c.Text).Distinct())
                 {
-                    add(text, () => Convert(view, purchases, text));
+                    add(text, () => Convert(view, purchases, text, alert));
                 }
             }
             foreach (var settlement in Settlements.Where(s => s.Register == view.Controller.GetType()))
@@ -132,12 +132,20 @@ namespace VALNEVIK.Huxley.App.Views
             register.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, sale), args => register.InvokeUIRefresh());
         }
 
-        /// <summary>The quote or order chosen opens as a new order, bill or receipt of items made from it; once that is recorded, the register lists anew.</summary>
-        private static void Convert(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, string text)
+        /// <summary>
+        /// The quote or order chosen opens as a new order, bill or receipt of items made from it; once that is recorded, the register lists anew.
+        /// Items are received only on an order of the item layout with units left to receive (src's HaveItemsToReceive).
+        /// </summary>
+        private static void Convert(GenericView view, UI.Controllers.Purchases.PurchaseBillController purchases, string text, IMessageBoxAlert alert)
         {
             var row = view.SelectedItem as IUIPurchaseRegister;
             foreach (var conversion in PurchaseConversions.Where(c => c.Text == text && c.PurchaseType == row?.PurchaseType))
             {
+                if (conversion.Action == PurchaseRegisterLoadAction.ReceiveOrderItems && (!purchases.IsOrderItemType(row.Id) || purchases.GetOrder(row.Id).BusinessObject.Status == API.Enums.PurchaseOrderStatus.Received))
+                {
+                    alert.Show(MessageBoxAlertType.Information, "The order has no items to receive.", view.Text);
+                    return;
+                }
                 object purchase = row.PurchaseType == "Order" ? purchases.GetOrder(row.Id) : (object)purchases.GetQuote(row.Id);
                 purchases.Context.Presenter.ShowUIView(conversion.View, new EntityInfo(null, null, EditMode.New, conversion.Form, row.Id, null, conversion.Action, purchase), args => purchases.InvokeUIRefresh());
             }

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Controllers.Cards;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
+using VALNEVIK.Huxley.UI.Model.Interfaces;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -117,7 +118,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_purchase_registers_orders_make_an_order_and_a_new_bill_picked_as_received_items_opens_them()
+        public void The_purchase_registers_orders_make_an_order_which_of_the_service_layout_receives_no_items_and_a_new_bill_picked_as_received_items_opens_them()
         {
             using (var file = WithCard(CardType.Supplier))
             {
@@ -131,6 +132,11 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(45m, Database(file).Table<PurchaseOrder>().Single().Lines.Single().Amount);
+                // The order, of the Service layout, has no items to receive: Receive Items opens no receipt.
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseRegister);
+                SalesPurchasesReachTests.Choose<IUIPurchaseRegister>(register, r => r.PurchaseType == "Order");
+                Assert.Equal("The order has no items to receive.", Assert.Throws<InvalidOperationException>(() => Press(register, "Receive Items")).Message);
+                Assert.Null(View(file, UIViewType.PurchaseReceiveItemsView));
             }
         }
 
