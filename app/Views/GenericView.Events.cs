@@ -32,13 +32,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 if ((SelectedItem as IUIObject)?.BusinessObject is object row && record.GetProperty("BusinessEventId").GetValue(row) is int id && id > 0)
                 {
-                    var kind = Controller.Context.CreateService<Presentation.API.IPresentationService>(false).GetBaseBusinessEventSummaryById(id)?.BusinessDomainType;
-                    if (kind != null && OwnScreens.TryGetValue(kind, out var screen))
-                    {
-                        Controller.Context.Presenter.ShowUIView(screen, new EntityInfo(kind, id, EditMode.Edit), args => Perform(Relist));
-                        return;
-                    }
-                    Controller.Context.Presenter.ShowUIViewBusinessEvent(Controller.Context, id, args => Perform(Relist));
+                    OpenTransaction(id);
                 }
             });
             AddButton(buttons, "Open", OpenEvent);
@@ -46,6 +40,18 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _grid.CellDoubleClick += (sender, e) => OpenEvent();
             }
+        }
+
+        /// <summary>The recorded transaction of that id opens on the screen of its kind, as src opens one by its id (on its own screen where src's routing names none); the list lists anew once it is recorded.</summary>
+        private void OpenTransaction(int id)
+        {
+            var kind = Controller.Context.CreateService<Presentation.API.IPresentationService>(false).GetBaseBusinessEventSummaryById(id)?.BusinessDomainType;
+            if (kind != null && OwnScreens.TryGetValue(kind, out var screen))
+            {
+                Controller.Context.Presenter.ShowUIView(screen, new EntityInfo(kind, id, EditMode.Edit), args => Perform(Relist));
+                return;
+            }
+            Controller.Context.Presenter.ShowUIViewBusinessEvent(Controller.Context, id, args => Perform(Relist));
         }
     }
 }

@@ -36,6 +36,9 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.Setup.SupplierBalancesController), UIViewType.HistoricalPurchase },
         };
 
+        /// <summary>The rows of those lists that are no historical sale or purchase: the open orders src lists with them, each opened on its order screen as a recorded transaction is.</summary>
+        private static readonly object[] HistoricalListOrders = { Presentation.API.PresentationEntities.SaleRegisterType.Order, Presentation.API.PresentationEntities.PurchaseRegisterType.Order };
+
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
         /// a historical sale's or purchase's terms and a sale's or purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer;

@@ -483,8 +483,20 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (open == null && list != null && RowScreens.TryGetValue(ListBindingHelper.GetListItemType(list), out var rowScreen))
             {
-                rowScreen = HistoricalLists.TryGetValue(type, out var historical) ? (historical, null) : rowScreen;
-                Action openRow = () => { if (SelectedItem is IUIObject row) OpenRow(rowScreen.View, row, rowScreen.Parameters); };
+                var historicalList = HistoricalLists.TryGetValue(type, out var historical);
+                rowScreen = historicalList ? (historical, null) : rowScreen;
+                Action openRow = () =>
+                {
+                    var row = SelectedItem as IUIObject;
+                    if (row != null && historicalList && HistoricalListOrders.Contains(row.GetType().GetProperty("Type")?.GetValue(row)))
+                    {
+                        OpenTransaction((int)row.GetType().GetProperty("Id").GetValue(row));
+                    }
+                    else if (row != null)
+                    {
+                        OpenRow(rowScreen.View, row, rowScreen.Parameters);
+                    }
+                };
                 AddButton(buttons, "Open", () => Perform(openRow));
                 foreach (var (text, kind) in NewKinds.TryGetValue(ListBindingHelper.GetListItemType(list), out var kinds) ? kinds : new (string, object)[] { (null, null) })
                 {
