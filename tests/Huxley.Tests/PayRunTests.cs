@@ -22,6 +22,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
+using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll.ARLive;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.App;
 using VALNEVIK.Huxley.UI.Utilities;
@@ -391,5 +392,58 @@ namespace Huxley.Tests
                 Assert.True(PayRun(file).HasActivePayRun);
             }
         }
-    }
+    
+        [Fact]
+        public void A_new_file_pays_two_employees_into_the_payroll_accounts_it_links_with_none_linked_by_hand()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                file.Presenter.MessageBoxAlert = new AnsweringAlert();
+                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n99999, 0.2342, 93.2\n");
+                ScreenReachTests.ScreensMenuItems(file).Single(i => i.Text == "LoadTaxTable").PerformClick();
+                var load = (VALNEVIK.Huxley.App.Views.LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
+                load.FilePath = path;
+                ViewJoinTests.Buttons(load).Single(b => b.Text == "Load").PerformClick();
+                load.Close();
+                var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+                ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2026;
+                ViewJoinTests.Press(settings, "Record");
+                foreach (var (name, salary) in new[] { ("Jo Smith", 52000m), ("Ann Hour", 39000m) })
+                {
+                    FindAndAgedOpenTests.NewCard(file, "Employee", name);
+                    ViewJoinTests.Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
+                    var details = ViewJoinTests.View(file, UIViewType.EmployeePayrollDetails);
+                    var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
+                    record.PayBasis = EmployeePayBasis.Salary;
+                    record.AnnualSalary = salary;
+                    var category = (ComboBox)ViewFieldsTests.All(details).Single(c => c.Name == "PayrollCategory");
+                    foreach (var line in new[] { "Base Salary", "PAYG Withholding", "Superannuation Guarantee" })
+                    {
+                        LedgerKindsTests.Pick(category, line);
+                        ViewJoinTests.Press(details, "Add Category Line");
+                    }
+                    ViewJoinTests.Press(details, "Record");
+                    file.Presenter.CloseAllFormsExcept();
+                }
+                var alert = PayrollReachTests.ProcessPayroll(file);
+                var period = ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+                var parameters = (UIPayRunParameters)period.DataRecord;
+                parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
+                parameters.PayPeriodStart = Payday.AddDays(-6);
+                ViewJoinTests.Press(period, "Record");
+                ViewJoinTests.Press(ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay), "Record");
+                Assert.DoesNotContain(alert.Messages, m => m.Contains("linked"));
+
+                file.Reopen();
+                var db = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                decimal Balance(string account) => db.Table<Account>().Single(a => a.Name == account).CurrentBalance;
+                var pays = db.Table<EmployeePaymentEvent>().ToList();
+                Assert.Equal(2, pays.Count);
+                Assert.All(pays, p => Assert.Equal(db.Table<Account>().Single(a => a.Name == "Cheque Account").Id, p.AccountId));
+                Assert.Equal(new[] { 1750m, 201.25m, -pays.Sum(p => p.Amount) }, new[] { "Wages and Salaries", "Superannuation", "Cheque Account" }.Select(Balance));
+                Assert.Equal(1750m - pays.Sum(p => p.Amount) + 201.25m, Balance("Payroll Liabilities"));
+            }
+        }
+}
 }
