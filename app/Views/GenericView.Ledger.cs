@@ -179,8 +179,26 @@ namespace VALNEVIK.Huxley.App.Views
         private DataGridView ShowElectronicPayments(UI.Controllers.Banking.PrepareElectronicPaymentsController payments, UI.Model.Facades.Events.UICashPaymentEvent payment)
         {
             payments.ViewController.UseWorker = false;
+            if (payments.EntInfo?.Parameters?.Length > 1)
+            {
+                // Opened on a date (a pay run's pay date), the payment is dated then, and lists what is waiting up to it.
+                payment.DateOccurred = payments.InitialSelectedDate;
+            }
             payments.ViewController.RefreshDataView();
             var rows = payments.ViewController.DataView;
+            // Another date lists what is waiting up to it; a row ticked before is listed anew, unticked, and its line taken off.
+            payment.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(payment.DateOccurred))
+                {
+                    Perform(() =>
+                    {
+                        payment.Lines.Clear();
+                        payment.PaidAmount = 0;
+                        payments.ViewController.RefreshDataView();
+                    });
+                }
+            };
             rows.ListChanged += (sender, e) =>
             {
                 if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UIPrepareElectronicPaymentSummary.RemittanceCheckState) && rows[e.NewIndex] is UIPrepareElectronicPaymentSummary row && row.RemittanceCheckState == (row.LinkedLine == null))

@@ -50,8 +50,11 @@ namespace Huxley.Tests
 
                 PayrollReachTests.ProcessPayroll(file);
                 var parameters = (UIPayRunParameters)View(file, UIViewType.ProcessPayroll_SelectPayPeriod).DataRecord;
-                parameters.PaymentDate = parameters.PayPeriodEnd = PayRunTests.Payday;
-                parameters.PayPeriodStart = PayRunTests.Payday.AddDays(-6);
+                // The week's pay, paid a week ahead.
+                var ahead = System.DateTime.Today.AddDays(7);
+                parameters.PaymentDate = ahead;
+                parameters.PayPeriodEnd = System.DateTime.Today;
+                parameters.PayPeriodStart = System.DateTime.Today.AddDays(-6);
                 // The program's own message box (given to the employees' pay as it opens) asks whether to record the pay; its first button, Record, answers it.
                 file.Presenter.MessageBoxAlert = new MessageBoxAlert();
                 var answer = new Timer { Interval = 20 };
@@ -70,17 +73,29 @@ namespace Huxley.Tests
                 var payments = View(file, UIViewType.ProcessPayment_PrepareElectronicPayments);
                 var grid = payments.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { 1012m }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((UIPrepareElectronicPaymentSummary)r.DataBoundItem).Amount));
+                // Opened on the pay date, listing up to it: dated today it lists nothing, and the pay again on the pay date.
+                var date = (DateTimePicker)ViewFieldsTests.Field(payments, null, "Date Occurred");
+                Assert.Equal(ahead, date.Value.Date);
+                date.Value = System.DateTime.Today;
+                Assert.Equal(0, grid.Rows.Count);
+                date.Value = ahead;
+                Assert.Equal(1, grid.Rows.Count);
                 Assert.Equal(VALNEVIK.Huxley.Presentation.API.PresentationEntities.SelectedPaymentType.ElectronicPayment, ((ComboBox)ViewFieldsTests.Field(payments, null, "Payment Type Selected")).SelectedItem);
                 LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(payments, null, "Account"), "Cheque Account");
                 grid.Rows[0].Cells["RemittanceCheckState"].Value = true;
                 var bankFile = Path.Combine(file.Folder, "pays.txt");
                 ViewFieldsTests.Field(payments, null, "Bank File").Text = bankFile;
+                grid.Rows[0].Cells["RemittanceCheckState"].Value = false;
+                Press(payments, "Record");
+                Assert.Equal("Select at least one payment to pay.", alert.Messages.Last());
+                grid.Rows[0].Cells["RemittanceCheckState"].Value = true;
                 Press(payments, "Record");
 
                 file.Reopen();
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 var pay = database.Table<EmployeePaymentEvent>().Single(p => p.EmployeeId == 2);
                 Assert.Equal(7, pay.AccountId);
+                Assert.Equal(ahead, database.Table<CashPayment>().Single(p => p.AccountId == 6).DateOccurred.Date);
                 Assert.Equal(pay.Id, database.Table<CashPayment>().Single(p => p.AccountId == 6).Lines.OfType<ICashPaymentEventElectronicPaymentFromEmployeePaymentLine>().Single().EmployeePaymentEventId);
                 Assert.Contains("062-001,12345678,A Hour,1012.00", File.ReadAllLines(bankFile)[1]);
                 Assert.Equal(new[] { 0m, -1012m }, new[] { 7, 6 }.Select(id => database.Table<Account>().Single(a => a.Id == id).CurrentBalance));
