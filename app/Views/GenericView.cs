@@ -966,7 +966,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>A grid of the list, showing the columns of the list items' own model.</summary>
         private DataGridView CreateGrid(IList list)
         {
-            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = SharedRows.Of(list), ReadOnly = IsReadOnly, AllowUserToAddRows = false };
+            var grid = new DataGridView { Dock = DockStyle.Fill, DataSource = SharedRows.Of(list), ReadOnly = IsReadOnly, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
             var itemType = ListBindingHelper.GetListItemType(list);
             grid.DataBindingComplete += (sender, e) =>
             {

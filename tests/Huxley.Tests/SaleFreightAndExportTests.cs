@@ -127,6 +127,8 @@ namespace Huxley.Tests
                 // Nor do the recurring transactions (src gives them no deleting service), the identifiers' fixed letters and the accounts whose opening balances are entered.
                 Assert.DoesNotContain("Delete", Buttons(SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.ToDoList), "Recurring Transactions")).Select(b => b.Text));
                 Assert.All(new[] { UIViewType.Identifier, UIViewType.AccountOpeningBalances }, v => Assert.DoesNotContain("Delete", Buttons(ScreenReachTests.FromScreensMenu(file, v)).Select(b => b.Text)));
+                // Nor does a list's Delete key take a row off the screen (a letter, a card) that nothing deletes.
+                Assert.All(new[] { UIViewType.Identifier, UIViewType.CardList }, v => Assert.False(ScreenReachTests.FromScreensMenu(file, v).Controls.OfType<DataGridView>().Single().AllowUserToDeleteRows));
                 Assert.All(new[] { UIViewType.CardList, UIViewType.JobList, UIViewType.AccountList, UIViewType.TaxCodeList }, v => Assert.Contains("Delete", Buttons(ScreenReachTests.FromScreensMenu(file, v)).Select(b => b.Text)));
             }
         }
