@@ -120,10 +120,12 @@ namespace VALNEVIK.Huxley.App.Views
                     RefreshData();
                     return;
                 }
+                // Closed first, this screen gives the front back to its opener before the new one opens in front of it.
                 var open = NewOfKind(viewType, choice.SelectedItem);
-                Controller.Context.Presenter.ShowUIView(open.View, open.Info, _refreshMethod);
+                var presenter = Controller.Context.Presenter;
                 ConfirmOnClose = false;
                 Close();
+                presenter.ShowUIView(open.View, open.Info, _refreshMethod);
             });
             var panel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             panel.Controls.Add(new Label { Text = "Kind", AutoSize = true, Anchor = AnchorStyles.Left });

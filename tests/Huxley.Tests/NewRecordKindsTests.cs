@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
+using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -106,8 +107,12 @@ namespace Huxley.Tests
                 Click(file, "SaleInvoice");
                 Choose(Loaded(file, UIViewType.SaleInvoiceView), "Kind", EnterSalesFormType.SaleOrder.ToString());
                 Assert.Null(View(file, UIViewType.SaleInvoiceView));
+                Assert.Same(Loaded(file, UIViewType.SaleOrderView), file.Window.ActiveMdiChild);
                 Record(file, UIViewType.SaleOrderView, AccountType.Revenue, 80m);
                 Click(file, "SalesRegister");
+                // The open order is listed owing its total, as on its screen.
+                Choose(View(file, UIViewType.SalesRegister), "List Type", "Orders");
+                SalesPurchasesReachTests.Choose<UISaleRegister>(View(file, UIViewType.SalesRegister), r => r.BalanceDue == 80m);
                 Choose(View(file, UIViewType.SalesRegister), "List Type", "Quotes");
                 Press(View(file, UIViewType.SalesRegister), "New");
                 Assert.Equal(EditMode.New, Loaded(file, UIViewType.SaleQuoteView).Controller.EntInfo.Mode);
@@ -134,7 +139,7 @@ namespace Huxley.Tests
                 Assert.Equal(45m, Database(file).Table<PurchaseOrder>().Single().Lines.Single().Amount);
                 // The order, of the Service layout, has no items to receive: Receive Items opens no receipt.
                 var register = ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseRegister);
-                SalesPurchasesReachTests.Choose<IUIPurchaseRegister>(register, r => r.PurchaseType == "Order");
+                SalesPurchasesReachTests.Choose<UIPurchaseRegister>(register, r => r.PurchaseType == "Order" && r.BalanceDue == 45m);
                 Assert.Equal("The order has no items to receive.", Assert.Throws<InvalidOperationException>(() => Press(register, "Receive Items")).Message);
                 Assert.Null(View(file, UIViewType.PurchaseReceiveItemsView));
             }

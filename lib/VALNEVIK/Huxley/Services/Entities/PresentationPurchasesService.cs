@@ -92,7 +92,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 CardId = purchase.CardId,
                 SupplierName = purchase.CardId != null && names.TryGetValue(purchase.CardId.Value, out name) ? name : null,
                 Amount = purchase.TotalAmount,
-                BalanceDue = type == PurchaseRegisterType.Bill ? purchase.BalanceDue : 0,
+                BalanceDue = type != PurchaseRegisterType.Quote ? purchase.BalanceDue : 0,
                 Memo = purchase.Memo
             };
         }

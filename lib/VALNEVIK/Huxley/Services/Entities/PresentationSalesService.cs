@@ -122,7 +122,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 CustomerName = sale.CardId != null && names.TryGetValue(sale.CardId.Value, out name) ? name : null,
                 CustomerPO = sale.CustomerPO,
                 Amount = sale.TotalAmount,
-                BalanceDue = status == SaleRegisterStatus.OpenInvoice || status == SaleRegisterStatus.ClosedInvoice ? sale.BalanceDue : 0,
+                BalanceDue = status != SaleRegisterStatus.Quote ? sale.BalanceDue : 0,
                 Memo = sale.Memo
             };
         }

@@ -54,7 +54,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 CustomerLinkedAccountBalance = LinkedAccountBalance(DefaultAccountSettingType.AccountsReceivable),
                 Suppliers = cards.Where(c => c.Type == CardType.Supplier).Cast<ICardSummary>().OrderBy(c => c.CardName).ToList(),
                 PurchaseRegisterSummary = CreateService<IPresentationPurchasesService>().GetAllPurchaseRegisterSummary(null, null, DateTime.MaxValue)
-                    .Where(p => historicalPurchases.Contains(p.Id)).Select(Received).ToList(),
+                    .Where(p => p.PurchaseType == PurchaseRegisterType.Bill && historicalPurchases.Contains(p.Id)).Select(Received).ToList(),
                 SupplierLinkedAccountBalance = LinkedAccountBalance(DefaultAccountSettingType.AccountsPayable)
             };
         }

@@ -25,7 +25,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         public string CustomerName => BusinessObject.Name;
 
         public decimal BalanceDue => BusinessObject.Type == CardType.Supplier
-            ? Context?.CreateService<IPresentationPurchasesService>().GetAllPurchaseRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue).Sum(p => p.BalanceDue) ?? 0
+            ? Context?.CreateService<IPresentationPurchasesService>().GetAllPurchaseRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue).Where(p => p.PurchaseType == PurchaseRegisterType.Bill).Sum(p => p.BalanceDue) ?? 0
             : Context?.CreateService<IPresentationSalesService>().GetAllSaleRegisterSummary(BusinessObject.Id, null, DateTime.MaxValue)
                 .Where(s => s.Status == SaleRegisterStatus.OpenInvoice).Sum(s => s.BalanceDue) ?? 0;
     }
