@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
         public int? AccountId
         {
             get { return BusinessObject.AccountId; }
-            set { BusinessObject.AccountId = value; OnPropertyChanged(nameof(AccountId)); OnPropertyChanged(nameof(Account)); }
+            set { if (BusinessObject.AccountId != value) { BusinessObject.AccountId = value; OnPropertyChanged(nameof(AccountId)); OnPropertyChanged(nameof(Account)); } }
         }
 
         /// <summary>The account the cheques are drawn on, read from the file.</summary>
