@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.App.Views
             // Under Mono a drop-down neither scrolls nor passes the screen's height: the screens, by name, go in submenus of ScreensPerMenu, each named by its first and last.
             foreach (var part in UIViewPresenter.ViewTypes.Where(v => !UIViewPresenter.OpenedFromParent.ContainsKey(v)).OrderBy(v => v.ToString()).Select((v, i) => new { v, i }).GroupBy(x => x.i / ScreensPerMenu, x => x.v))
             {
-                _screensMenu.DropDownItems.Add(new ToolStripMenuItem(part.First() + " - " + part.Last(), null, part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty))).ToArray()));
+                _screensMenu.DropDownItems.Add(new ToolStripMenuItem(part.First() + " - " + part.Last(), null, part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty)) { Font = menu.Font }).ToArray()) { Font = menu.Font });
             }
             var windowMenu = new ToolStripMenuItem("&Window");
             menu.Items.AddRange(new ToolStripItem[] { fileMenu, _screensMenu, windowMenu });
