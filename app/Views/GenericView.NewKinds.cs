@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Cards;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
+using VALNEVIK.Huxley.UI.Utilities;
 
 namespace VALNEVIK.Huxley.App.Views
 {
@@ -70,17 +72,35 @@ namespace VALNEVIK.Huxley.App.Views
         /// The kinds a record's kind field offers, each once: a card's, the card types a card is made of; else those its controller lists
         /// (the account's GetAccountTypesList, GetSubAccountsTypeList); else every value.
         /// </summary>
-        private object[] KindsOf(Type type)
+        private object[] KindsOf(Type type, string field = null)
         {
-            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : KindTexts(type)?.Select(k => k.Key);
+            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : KindTexts(type, field)?.Select(k => k.Key);
             return (kinds ?? Enum.GetValues(type).Cast<object>()).Distinct().ToArray();
         }
 
-        /// <summary>The kinds the controller lists, each with its text; null when it lists none.</summary>
-        private List<KeyValuePair<object, string>> KindTexts(Type type)
+        /// <summary>The fields whose kinds their controller lists under the field's name, for the record (a payroll category's Stp Category, src's GetStpCategoryList for its kind; Stp2 Category, GetStp2CategoryList).</summary>
+        private static readonly string[] NamedKindLists = { "StpCategory", "Stp2Category" };
+
+        /// <summary>The kinds held under the program's own type that src names as its own kind of the same value (a credit terms' payment type, as src's TermsPaymentType text).</summary>
+        private static readonly Dictionary<Type, Type> SrcKinds = new Dictionary<Type, Type> { { typeof(PaymentTermsType), typeof(TermsPaymentType) } };
+
+        /// <summary>The kinds the controller lists (for a field of NamedKindLists, its Get{Field}List), each with its text; else src's text of its own kind of the same value; null when it lists none, or none for this record (a super category of no contribution basis).</summary>
+        private List<KeyValuePair<object, string>> KindTexts(Type type, string field = null)
         {
-            var listed = Controller.GetType().GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && m.ReturnType == typeof(List<>).MakeGenericType(typeof(KeyValuePair<,>).MakeGenericType(type, typeof(string))));
-            return (listed?.Invoke(Controller, null) as System.Collections.IEnumerable)?.Cast<object>().Select(k => new KeyValuePair<object, string>(k.GetType().GetProperty("Key").GetValue(k), (string)k.GetType().GetProperty("Value").GetValue(k))).ToList();
+            var pair = typeof(KeyValuePair<,>).MakeGenericType(type, typeof(string));
+            var listed = Controller.GetType().GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && (NamedKindLists.Contains(field) ? m.Name == "Get" + field + "List" && typeof(IEnumerable<>).MakeGenericType(pair).IsAssignableFrom(m.ReturnType) : m.ReturnType == typeof(List<>).MakeGenericType(pair)));
+            if (listed == null && SrcKinds.TryGetValue(type, out var src))
+            {
+                return Enum.GetValues(type).Cast<object>().Select(k => new KeyValuePair<object, string>(k, ((Enum)Enum.ToObject(src, Convert.ToInt32(k))).GetLocalisedText(Controller.Context?.ProductProfile))).ToList();
+            }
+            try
+            {
+                return (listed?.Invoke(Controller, null) as System.Collections.IEnumerable)?.Cast<object>().Select(k => new KeyValuePair<object, string>(k.GetType().GetProperty("Key").GetValue(k), (string)k.GetType().GetProperty("Value").GetValue(k))).ToList();
+            }
+            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is ArgumentException)
+            {
+                return null;
+            }
         }
 
         /// <summary>An account's type chosen by itself (not through its sub-type) gives the account the sub-type src defaults that type to (GetDefaultSubAccountsType).</summary>

@@ -52,9 +52,9 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>The kinds a field offers, listed anew only where they changed; the record's kind shown again among them.</summary>
-        private void ListKindsOf(ComboBox values, Type type)
+        private void ListKindsOf(ComboBox values, Type type, string field = null)
         {
-            var kinds = KindsOf(type);
+            var kinds = KindsOf(type, field);
             if (!kinds.SequenceEqual(values.Items.Cast<object>()))
             {
                 values.Items.Clear();

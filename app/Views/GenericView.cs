@@ -1172,9 +1172,9 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     var values = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
                     // Its values are there before its binding shows the record's; those its controller lists by the record (PAYG's frequencies by the GST reporting) are listed anew as it redraws.
-                    values.Tag = (Action)(() => ListKindsOf(values, type));
-                    ListKindsOf(values, type);
-                    ShowKindNames(values, KindTexts(type)?.GroupBy(k => k.Key).ToDictionary(k => k.Key, k => k.First().Value));
+                    values.Tag = (Action)(() => ListKindsOf(values, type, property.Name));
+                    ListKindsOf(values, type, property.Name);
+                    ShowKindNames(values, KindTexts(type, property.Name)?.GroupBy(k => k.Key).ToDictionary(k => k.Key, k => k.First().Value));
                     field = values;
                     boundProperty = "SelectedItem";
                 }

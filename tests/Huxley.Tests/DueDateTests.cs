@@ -105,6 +105,7 @@ namespace Huxley.Tests
                     Press(screen, "Terms");
                     var terms = View(file, UIViewType.CreditTerms);
                     Assert.Equal("7", ViewFieldsTests.Field(terms, "Credit Terms", "Number Of Days For Balance Due").Text);
+                    Assert.Equal("In a given number of days", ViewFieldsTests.Field(terms, "Credit Terms", "Payment Type").Text);
                     var discount = ViewFieldsTests.Field(terms, "Credit Terms", "Number Of Days For Discount");
                     // A word for the days is refused: the terms keep their days, and the dates they give.
                     discount.Text = "five";

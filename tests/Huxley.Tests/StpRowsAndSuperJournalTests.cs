@@ -35,7 +35,9 @@ namespace Huxley.Tests
                 LedgerKindsTests.ChooseRow(readiness, r => ((VALNEVIK.Huxley.UI.Model.Interfaces.IUIStpReadinessSummary)r).Description.StartsWith("PAYG"));
                 Press(readiness, "Open");
                 var tax = View(file, UIViewType.TaxesPayrollCategoryDetail);
-                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(tax, null, "Stp Category"), "PaygWithholding");
+                var stp = (ComboBox)ViewFieldsTests.Field(tax, null, "Stp Category");
+                Assert.Equal(new[] { "PaygWithholding", "EtpTaxWithholding" }, stp.Items.Cast<object>().Select(stp.GetItemText));
+                LedgerKindsTests.Pick(stp, "PaygWithholding");
                 Press(tax, "Record");
 
                 file.Reopen();
