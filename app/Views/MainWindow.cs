@@ -61,10 +61,17 @@ namespace VALNEVIK.Huxley.App.Views
             fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
             _screensMenu = new ToolStripMenuItem("&Screens");
             // Under Mono a drop-down neither scrolls nor passes the screen's height: the screens, by name, go in submenus of ScreensPerMenu, each named by its first and last.
+            // Each drop-down lays its items out once when filled, not once per item added (under Mono every layout measures each item's text anew).
+            _screensMenu.DropDown.SuspendLayout();
             foreach (var part in UIViewPresenter.ViewTypes.Where(v => !UIViewPresenter.OpenedFromParent.ContainsKey(v)).OrderBy(v => v.ToString()).Select((v, i) => new { v, i }).GroupBy(x => x.i / ScreensPerMenu, x => x.v))
             {
-                _screensMenu.DropDownItems.Add(new ToolStripMenuItem(part.First() + " - " + part.Last(), null, part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty)) { Font = menu.Font }).ToArray()) { Font = menu.Font });
+                var screens = new ToolStripMenuItem(part.First() + " - " + part.Last()) { Font = menu.Font };
+                screens.DropDown.SuspendLayout();
+                screens.DropDownItems.AddRange(part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty)) { Font = menu.Font }).ToArray());
+                screens.DropDown.ResumeLayout();
+                _screensMenu.DropDownItems.Add(screens);
             }
+            _screensMenu.DropDown.ResumeLayout();
             var windowMenu = new ToolStripMenuItem("&Window");
             menu.Items.AddRange(new ToolStripItem[] { fileMenu, _screensMenu, windowMenu });
             menu.MdiWindowListItem = windowMenu;
