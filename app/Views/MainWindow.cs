@@ -43,23 +43,26 @@ namespace VALNEVIK.Huxley.App.Views
             StartPosition = FormStartPosition.CenterScreen;
 
             var menu = new MenuStrip();
-            var fileMenu = new ToolStripMenuItem("&File");
-            fileMenu.DropDownItems.Add("&New Company File...", null, (s, e) => NewCompanyFile());
-            fileMenu.DropDownItems.Add("&Open Company File...", null, (s, e) => OpenCompanyFile());
-            fileMenu.DropDownItems.Add("&Library...", null, (s, e) => OpenFromLibrary());
-            _closeItem = new ToolStripMenuItem("&Close Company File", null, (s, e) => CloseCompanyFile());
+            // Every item carries the menu's font before it is first measured: under Mono an item that has neither measures its text with a new font
+            // of its own each time, which nothing holds during the measure, so the finalizer thread may free it while libgdiplus still reads it.
+            ToolStripMenuItem Item(string text, EventHandler click) => new ToolStripMenuItem(text, null, click) { Font = menu.Font };
+            var fileMenu = new ToolStripMenuItem("&File") { Font = menu.Font };
+            fileMenu.DropDownItems.Add(Item("&New Company File...", (s, e) => NewCompanyFile()));
+            fileMenu.DropDownItems.Add(Item("&Open Company File...", (s, e) => OpenCompanyFile()));
+            fileMenu.DropDownItems.Add(Item("&Library...", (s, e) => OpenFromLibrary()));
+            _closeItem = Item("&Close Company File", (s, e) => CloseCompanyFile());
             fileMenu.DropDownItems.Add(_closeItem);
-            _activateItem = new ToolStripMenuItem("&Activate Company File...", null, (s, e) => Controller.ShowActivationWizard());
+            _activateItem = Item("&Activate Company File...", (s, e) => Controller.ShowActivationWizard());
             fileMenu.DropDownItems.Add(_activateItem);
-            fileMenu.DropDownItems.Add("&Upload Company File...", null, (s, e) => UploadCompanyFile());
-            fileMenu.DropDownItems.Add("Check &Out Company File...", null, (s, e) => CheckOutCompanyFile());
-            fileMenu.DropDownItems.Add("Check &In Company File...", null, (s, e) => CheckInCompanyFile());
+            fileMenu.DropDownItems.Add(Item("&Upload Company File...", (s, e) => UploadCompanyFile()));
+            fileMenu.DropDownItems.Add(Item("Check &Out Company File...", (s, e) => CheckOutCompanyFile()));
+            fileMenu.DropDownItems.Add(Item("Check &In Company File...", (s, e) => CheckInCompanyFile()));
             // Backing up and restoring go online where the file's preferences choose online backups.
-            fileMenu.DropDownItems.Add("&Back Up...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); });
-            fileMenu.DropDownItems.Add("&Restore...", null, (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); });
-            fileMenu.DropDownItems.Add(new ToolStripSeparator());
-            fileMenu.DropDownItems.Add("E&xit", null, (s, e) => Close());
-            _screensMenu = new ToolStripMenuItem("&Screens");
+            fileMenu.DropDownItems.Add(Item("&Back Up...", (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineBackup : UIViewType.BackupRestore, EntityInfo.Empty); }));
+            fileMenu.DropDownItems.Add(Item("&Restore...", (s, e) => { if (CompanyFile != null) Presenter.ShowUIView(Controller.UseOnlineBackupRestore() ? UIViewType.OnlineRestore : UIViewType.Restore, EntityInfo.Empty); }));
+            fileMenu.DropDownItems.Add(new ToolStripSeparator { Font = menu.Font });
+            fileMenu.DropDownItems.Add(Item("E&xit", (s, e) => Close()));
+            _screensMenu = new ToolStripMenuItem("&Screens") { Font = menu.Font };
             // Under Mono a drop-down neither scrolls nor passes the screen's height: the screens, by name, go in submenus of ScreensPerMenu, each named by its first and last.
             // Each drop-down lays its items out once when filled, not once per item added (under Mono every layout measures each item's text anew).
             _screensMenu.DropDown.SuspendLayout();
@@ -67,12 +70,12 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 var screens = new ToolStripMenuItem(part.First() + " - " + part.Last()) { Font = menu.Font };
                 screens.DropDown.SuspendLayout();
-                screens.DropDownItems.AddRange(part.Select(v => new ToolStripMenuItem(v.ToString(), null, (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty)) { Font = menu.Font }).ToArray());
+                screens.DropDownItems.AddRange(part.Select(v => Item(v.ToString(), (s, e) => Presenter.ShowUIView(v, EntityInfo.Empty))).ToArray());
                 screens.DropDown.ResumeLayout();
                 _screensMenu.DropDownItems.Add(screens);
             }
             _screensMenu.DropDown.ResumeLayout();
-            var windowMenu = new ToolStripMenuItem("&Window");
+            var windowMenu = new ToolStripMenuItem("&Window") { Font = menu.Font };
             menu.Items.AddRange(new ToolStripItem[] { fileMenu, _screensMenu, windowMenu });
             menu.MdiWindowListItem = windowMenu;
             MainMenuStrip = menu;
