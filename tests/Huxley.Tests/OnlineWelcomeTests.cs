@@ -40,7 +40,9 @@ namespace Huxley.Tests
                     });
                     WhenShown(file, UIViewType.Login, login => ViewJoinTests.Press(login, "Sign In"));
                     WhenShown(file, UIViewType.FileApplication_ActivationWizard, wizard => ViewJoinTests.Press(wizard, "Open Read-Only"));
+                    var shown = ((SetupUsersImportTests.RecordingAlert)file.Presenter.MessageBoxAlert).Messages.Count;
                     FileMenu(file, "&Library...");
+                    Assert.Empty(((SetupUsersImportTests.RecordingAlert)file.Presenter.MessageBoxAlert).Messages.Skip(shown));
                     Assert.Equal(id, file.Presenter.ActiveCompanyFile.Id);
                 }
 
