@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.Controllers.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.CashTransactions;
 using Xunit;
@@ -62,6 +63,34 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { ("CP000001", weekBack, "Purchase; Dockside Supplies", 66m, 0m), ("CP000002", today, "Dockside Supplies", 44m, 0m), ("CR000001", weekBack, "Sale; Harbour Cafe", 0m, 66m), ("CR000002", today, null, 0m, 30m) },
                     rows.Select(r => (r.IdNumber, r.Date, r.Memo, r.Withdrawal, r.Deposit)).ToArray());
                 Assert.Equal(-14m, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Single(a => a.Name == "Cheque Account").CurrentBalance);
+            }
+        }
+
+        [Fact]
+        public void Spend_money_on_an_account_of_cheques_numbered_by_hand_shows_and_stores_its_next_cheque_number_and_on_an_account_without_any_the_next_CP_number()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "SpendMoney");
+                foreach (var number in new[] { "2001", "" })
+                {
+                    ViewFieldsTests.Field(register, "Spend Money", "Event Id").Text = number;
+                    ViewFieldsTests.Field(register, "Spend Money", "Event Amount").Text = "10";
+                    LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Rent");
+                    Press(register, "Record");
+                }
+                foreach (var account in new[] { "Cheque Account", "Electronic Clearing Account" })
+                {
+                    var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                    LedgerKindsTests.Pick(Choice(spend, null, "Account"), account);
+                    Assert.Equal(account == "Cheque Account" ? "2003" : "CP000001", ((SpendMoneyController)spend.Controller).EventIdRead);
+                    LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
+                    spend.Close();
+                }
+
+                file.Reopen();
+                Assert.Equal(new[] { "2001", "2002", "2003", "CP000001" }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>().Select(p => p.EventId).OrderBy(n => n).ToArray());
             }
         }
     }

@@ -13,10 +13,11 @@ using VALNEVIK.Huxley.UI.Model.Context;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Spend money: a payment is numbered CP000001 and on when saved without a number, must have
-    /// its lines add up to the amount paid, and posts a credit of that amount to the account it
-    /// was paid from and debits to its line accounts (tax to each tax code's paid account); a
-    /// change or a deletion takes the old posting off first.
+    /// Spend money: a payment saved without a number takes its account's next cheque number
+    /// (CP000001 and on while the account has none), must have its lines add up to the amount
+    /// paid, and posts a credit of that amount to the account it was paid from and debits to its
+    /// line accounts (tax to each tax code's paid account); a change or a deletion takes the old
+    /// posting off first.
     /// </summary>
     public class CashPaymentEventService : StoreService<ICashPaymentEvent, CashPayment>, IIntCashPaymentEventService, ICashPaymentService
     {
@@ -104,7 +105,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (string.IsNullOrWhiteSpace(item.EventId))
             {
-                item.EventId = GetNextEventId();
+                item.EventId = item.AccountId.HasValue ? GetNextEventId(item.AccountId.Value) : GetNextEventId();
             }
             item.UID = item.UID ?? Guid.NewGuid();
             item.EffectiveTaxAmount = Tax(item);

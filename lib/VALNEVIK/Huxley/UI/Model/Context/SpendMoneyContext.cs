@@ -221,14 +221,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return Database.Table<LinkedDocument>().Where(l => businessEventUid != null && l.BusinessEventUid == businessEventUid);
         }
 
-        /// <summary>Adds the paying account, its balance and next number, a new line and the number a reversal would get.</summary>
+        /// <summary>Adds the paying account, its balance and next number (none until the account is known), a new line and the number a reversal would get.</summary>
         private SpendMoneyContainer Fill(SpendMoneyContainer container)
         {
             var accountId = container.CashPaymentEvent?.AccountId;
             container.AccountId = accountId;
             container.AccountBalance = accountId.HasValue ? Database.Table<Account>().FirstOrDefault(a => a.Id == accountId.Value)?.CurrentBalance : null;
-            container.NextEventId = accountId.HasValue ? Payments.GetNextEventId(accountId.Value) : Payments.GetNextEventId();
-            container.LastReverseId = Payments.GetNextEventId();
+            container.NextEventId = accountId.HasValue ? Payments.GetNextEventId(accountId.Value) : null;
+            container.LastReverseId = container.NextEventId ?? Payments.GetNextEventId();
             container.NewEventLine = Payments.GetNewLine();
             return container;
         }
