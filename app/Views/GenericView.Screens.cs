@@ -56,6 +56,7 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "SetStatementText"),
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "AccountChanged"),
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "SetStatementText"),
+            (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Account" }, "SetNewEventId"),
             (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateStatementText"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Card" }, "UpdateMemo"),
             (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateMemo"),
@@ -218,8 +219,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {
-                var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes);
-                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, null); RefreshData(); }); };
+                var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes) ?? Controller.GetType().GetMethod(step.Step, new[] { DataRecord.GetType() });
+                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, method.GetParameters().Length == 0 ? null : new[] { DataRecord }); RefreshData(); }); };
             }
         }
     }

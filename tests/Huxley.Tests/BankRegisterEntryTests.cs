@@ -83,8 +83,9 @@ namespace Huxley.Tests
                 foreach (var account in new[] { "Cheque Account", "Electronic Clearing Account" })
                 {
                     var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                    LedgerKindsTests.Pick(Choice(spend, null, "Account"), account == "Cheque Account" ? "Electronic Clearing Account" : "Cheque Account");
                     LedgerKindsTests.Pick(Choice(spend, null, "Account"), account);
-                    Assert.Equal(account == "Cheque Account" ? "2003" : "CP000001", ((SpendMoneyController)spend.Controller).EventIdRead);
+                    Assert.Equal(account == "Cheque Account" ? "2003" : "CP000001", ViewFieldsTests.Field(spend, null, "Event Id").Text);
                     LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
                     spend.Close();
                 }
