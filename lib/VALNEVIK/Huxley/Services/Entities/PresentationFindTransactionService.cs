@@ -139,7 +139,8 @@ namespace VALNEVIK.Huxley.Services.Entities
                             IdNumber = businessEvent.EventId,
                             Date = line.Date,
                             AccountId = line.AccountId,
-                            CardId = Value<int?>(businessEvent, "CardId"),
+                            // A pay keeps its card as EmployeeId.
+                            CardId = Value<int?>(businessEvent, "CardId") ?? Value<int?>(businessEvent, "EmployeeId"),
                             JobId = Value<int?>(businessEvent, "JobId") ?? Value<int?>(source, "JobId"),
                             ItemId = Value<int?>(businessEvent, "ItemId") ?? Value<int?>(source, "ItemId"),
                             CategoryId = Value<int?>(businessEvent, "CategoryId"),
