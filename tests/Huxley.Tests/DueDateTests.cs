@@ -42,7 +42,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Orders_and_a_quote_converted_are_kept_due_on_the_day_their_screens_show()
+        public void Orders_and_quotes_converted_are_kept_due_on_the_day_their_screens_show()
         {
             using (var file = WithCard(CardType.Customer))
             {
@@ -60,6 +60,9 @@ namespace Huxley.Tests
                 Click(file, "PurchaseBill");
                 Choose(Loaded(file, UIViewType.PurchaseBillView), "Kind", EnterPurchasesFormType.Order.ToString());
                 Dated(file, UIViewType.PurchaseOrder, back, AccountType.Expense);
+                Click(file, "PurchaseBill");
+                Choose(Loaded(file, UIViewType.PurchaseBillView), "Kind", EnterPurchasesFormType.Quote.ToString());
+                Dated(file, UIViewType.Purchases_EnterNewQuote, back, AccountType.Expense);
 
                 var shown = new[]
                 {
@@ -68,10 +71,14 @@ namespace Huxley.Tests
                     Converted(file, "PurchaseRegister", "Orders", back, "Convert to Bill", UIViewType.PurchaseBillView),
                 };
                 Assert.All(shown, due => Assert.Equal(back.AddDays(30), due));
+                // A purchase quote made into an order is dated today, and due from today.
+                var quoted = Converted(file, "PurchaseRegister", "Quotes", back, "Convert to Order", UIViewType.PurchaseOrder);
+                Assert.Equal(DateTime.Today.AddDays(30), quoted);
 
                 file.Reopen();
                 database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 Assert.Equal(shown, new[] { database.Table<SaleEvent>().Single().DueDate, database.Table<SaleOrder>().Single().DueDate, database.Table<PurchaseEvent>().Single().DueDate }.Select(d => d.Date));
+                Assert.Equal(quoted, database.Table<PurchaseOrder>().Single(o => o.DateOccurred.Date == DateTime.Today).DueDate.Date);
                 file.Window.ShowCommandCentre();
                 var tiles = StartUsersDataReachTests.Descendants(View(file, UIViewType.CommandCentre)).OfType<Label>().ToList();
                 WaitFor(() => tiles.All(t => !t.Text.EndsWith("...")));

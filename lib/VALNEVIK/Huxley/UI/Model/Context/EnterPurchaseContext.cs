@@ -732,7 +732,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             payments.InsertItem(payment);
         }
 
-        /// <summary>A new purchase of another kind taking the quote's or order's supplier, terms (due on the day they give, as shown) and lines.</summary>
+        /// <summary>A new purchase of another kind taking the quote's or order's supplier, terms (due on the day they give, as shown) and lines; one made from a quote is dated today by its screen, so due from today.</summary>
         private T Convert<T>(T purchase, IPurchaseBase from) where T : class, IPurchaseBase
         {
             var target = (Purchase)(object)purchase;
@@ -744,7 +744,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             target.IsTaxInclusive = source.IsTaxInclusive;
             target.LayoutType = source.LayoutType;
             target.CreditTerms = source.CreditTerms;
-            target.DueDate = new UICreditTerms(source.CreditTerms).DueDate(source.DateOccurred);
+            target.DueDate = new UICreditTerms(source.CreditTerms).DueDate(from is IPurchaseQuote ? DateTime.Today : source.DateOccurred);
             target.ForeignCurrencyId = source.ForeignCurrencyId;
             target.CategoryId = source.CategoryId;
             target.ShipToAddress = source.ShipToAddress;
