@@ -130,7 +130,7 @@ namespace VALNEVIK.Huxley.App.Views
             if (Controller is CustomerCreditAndHoldController credit && DataRecord is UICustomerSellingDetails limits && credit.CustomerParameter != null)
             {
                 Controls.Add(new Label { Text = "Currently Past Due: " + _pastDue, Dock = DockStyle.Top, AutoSize = true });
-                // Recorded, the limit and hold go back to the customer, which its card keeps when recorded.
+                // Recorded (or saved as it closes), the limit and hold go back to the customer, which its card keeps when recorded.
                 FormClosed += (sender, e) =>
                 {
                     if (DialogResult == DialogResult.OK)

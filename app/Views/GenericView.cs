@@ -1851,6 +1851,11 @@ namespace VALNEVIK.Huxley.App.Views
                 {
                     e.Cancel = true;
                     Perform(() => e.Cancel = !(DataRecord != null ? InvokeSave() : InvokeSaveRows(_settingsRows)));
+                    // Saved, the screen ends as Record ends it, so what waits on its record (a part handing back to its card) takes it.
+                    if (!e.Cancel)
+                    {
+                        DialogResult = DialogResult.OK;
+                    }
                 }
             }
             base.OnFormClosing(e);

@@ -306,6 +306,30 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_credit_limit_and_hold_saved_as_their_part_closes_are_kept_on_the_card_and_dropped_when_not_saved()
+        {
+            using (var file = NewFile())
+            {
+                // Typed, the part is closed and then the card, each answered Yes; then typed again, the part's answer No.
+                foreach (var (answer, limit, onHold) in new[] { (DialogResult.Yes, "1500", true), (DialogResult.No, "900", false) })
+                {
+                    file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => answer);
+                    var customer = OpenCard(file, "Harbour Cafe");
+                    Press(customer, "Credit Limit and Hold");
+                    var part = View(file, UIViewType.CustomerCreditAndHold);
+                    ViewFieldsTests.Field(part, null, "Credit Limit").Text = limit;
+                    ((CheckBox)ViewFieldsTests.Field(part, null, "Is On Hold")).Checked = onHold;
+                    Press(part, "Close");
+                    Press(customer, "Close");
+                }
+                file.Reopen();
+
+                var details = Database(file).Table<Card>().Single(c => c.Id == Customer).SellingDetails;
+                Assert.Equal((1500m, true), (details.CreditLimit, details.IsOnHold));
+            }
+        }
+
+        [Fact]
         public void The_sales_registers_list_type_lists_its_own_kind_as_soon_as_chosen_and_returns_only_the_open_credits()
         {
             using (var file = NewFile())
