@@ -146,7 +146,7 @@ namespace Huxley.Tests
                     account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith(name));
                 }
                 var record = (UIPayBillEvent)payment.DataRecord;
-                Assert.Equal("", ViewFieldsTests.Field(payment, null, "Event Id").Text);
+                Assert.Equal("CP000001", ViewFieldsTests.Field(payment, null, "Event Id").Text);
                 Assert.StartsWith("Payment", record.StatementText);
                 ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "125";
                 Type(payment.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", "45");
