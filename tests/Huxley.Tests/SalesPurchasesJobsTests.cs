@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
@@ -344,6 +345,84 @@ namespace Huxley.Tests
 
                 Assert.Equal(0m, Database(file).Table<PurchaseEvent>().Single(b => b.Id == debit).BalanceDue);
                 Assert.Equal(25m, Database(file).Table<Account>().Single(a => a.Id == Bank).CurrentBalance);
+            }
+        }
+
+        /// <summary>On Enter Purchases, a purchase of that kind for Dockside Supplies of one line of that amount on Office Supplies, paid today that much; recorded.</summary>
+        private static void Purchase(OpenCompanyFile file, EnterPurchasesFormType kind, UIViewType viewType, string amount, string paidToday = null)
+        {
+            NewRecordKindsTests.Click(file, "PurchaseBill");
+            NewRecordKindsTests.Choose(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), "Kind", kind.ToString());
+            var purchase = NewRecordKindsTests.Loaded(file, viewType);
+            FindAndAgedOpenTests.Pick(purchase, "Card", "Dockside Supplies");
+            Press(purchase, "Add Line");
+            PurchasesInventoryTests.Choose(PurchasesInventoryTests.Grid(purchase).Rows[0].Cells["Account"], "Office Supplies");
+            PurchasesInventoryTests.Type(PurchasesInventoryTests.Grid(purchase), 0, "Amount", amount);
+            if (paidToday != null)
+            {
+                ViewFieldsTests.Field(purchase, null, "Paid Today").Text = paidToday;
+            }
+            Press(purchase, "Record");
+        }
+
+        /// <summary>After reopening, the balances of the accounts of those names; the ledger's debit balances add up to its credit balances.</summary>
+        private static decimal[] Balances(OpenCompanyFile file, params string[] names)
+        {
+            file.Reopen();
+            var accounts = Database(file).Table<Account>().Where(a => !a.IsHeader).ToList();
+            Assert.Equal(0m, accounts.Sum(a => new[] { AccountType.Asset, AccountType.CostOfSales, AccountType.Expense, AccountType.OtherExpense }.Contains(a.AccountType) ? a.CurrentBalance : -a.CurrentBalance));
+            return names.Select(n => accounts.Single(a => a.Name == n).CurrentBalance).ToArray();
+        }
+
+        /// <summary>The Command Centre's purchases register, on the row of the purchase of that kind, with that button pressed.</summary>
+        private static void FromRegister(OpenCompanyFile file, string purchaseType, string button)
+        {
+            var register = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PurchaseRegister);
+            SalesPurchasesReachTests.Choose<IUIPurchaseRegister>(register, r => r.PurchaseType == purchaseType);
+            Press(register, button);
+        }
+
+        [Fact]
+        public void A_purchase_orders_deposit_is_on_deposits_paid_and_the_bill_made_from_the_order_takes_it_from_there_paying_nothing_more()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495", "150");
+                Assert.Equal(new[] { -150m, 150m, 0m }, Balances(file, "Cheque Account", "Deposits Paid", "Trade Creditors"));
+
+                FromRegister(file, "Order", "Convert to Bill");
+                Press(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), "Record");
+                Assert.Equal(new[] { -150m, 0m, 345m }, Balances(file, "Cheque Account", "Deposits Paid", "Trade Creditors"));
+                var bill = Database(file).Table<PurchaseEvent>().Single();
+                Assert.Equal((150m, 345m), (bill.AmountPaid, bill.BalanceDue));
+            }
+        }
+
+        [Fact]
+        public void A_supplier_debit_applied_to_a_purchase_order_is_on_deposits_paid_once_refused_over_the_debit_and_the_bill_made_from_the_order_pays_nothing_more()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "-44");
+                Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495");
+                FromRegister(file, "Bill", "Apply to Purchase");
+                var apply = View(file, UIViewType.ApplyPurchaseReturn);
+                var grid = PurchasesInventoryTests.Grid(apply);
+                grid.Rows[0].Cells["AppliedAmount"].Value = 45m;
+                Assert.Throws<InvalidOperationException>(() => Press(apply, "Record"));
+                Assert.Equal(new[] { 0m, -44m }, Balances(file, "Deposits Paid", "Trade Creditors"));
+                Assert.Empty(Database(file).Table<SettlePurchaseReturn>());
+
+                FromRegister(file, "Bill", "Apply to Purchase");
+                PurchasesInventoryTests.Grid(View(file, UIViewType.ApplyPurchaseReturn)).Rows[0].Cells["AppliedAmount"].Value = 44m;
+                Press(View(file, UIViewType.ApplyPurchaseReturn), "Record");
+                Assert.Equal(new[] { 44m, 0m }, Balances(file, "Deposits Paid", "Trade Creditors"));
+
+                FromRegister(file, "Order", "Convert to Bill");
+                Press(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), "Record");
+                Assert.Equal(new[] { 0m, 0m, 451m }, Balances(file, "Cheque Account", "Deposits Paid", "Trade Creditors"));
             }
         }
 

@@ -14,8 +14,9 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// <summary>
     /// A supplier's debit (a return or a discount, a bill with a negative balance) applied to
     /// their bills and orders. Saving one adds each line to what has been paid on its bill or
-    /// order and takes the total off the debit's bill, so both balances due come down while the
-    /// supplier's balance stays as it was. A change or a deletion undoes the old settlement first.
+    /// order and takes the total off the debit's bill, so both balances due come down; orders'
+    /// lines move the amount from payables to deposits paid. A change or a deletion undoes the
+    /// old settlement first.
     /// </summary>
     public class SettlePurchaseReturnEventService : StoreService<ISettlePurchaseReturnEvent, SettlePurchaseReturn>, IIntSettlePurchaseReturnEventService
     {
@@ -53,7 +54,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public IEnumerable<IJournalTransaction> PreviewEvent(ISettlePurchaseReturnEvent businessEvent)
         {
-            return CashEventRules.Preview(new List<IGeneralAccountingEventLine>(), businessEvent.DateOccurred, businessEvent.Memo, "PJ");
+            return CashEventRules.Preview(Postings(businessEvent), businessEvent.DateOccurred, businessEvent.Memo, "PJ");
         }
 
         public ISettlePurchaseReturnEvent GetReversal(ISettlePurchaseReturnEvent businessEvent)
@@ -140,6 +141,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         private void Apply(ISettlePurchaseReturnEvent settlement, int sign)
         {
+            JournalRules.Post(Database, Postings(settlement), sign, settlement.DateOccurred);
             var bills = Database.Table<PurchaseEvent>();
             var orders = Database.Table<PurchaseOrder>();
             foreach (var line in settlement.Lines)
@@ -157,6 +159,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 debit.AmountPaid -= sign * settlement.Lines.Sum(l => l.Amount.Value);
             }
+        }
+
+        /// <summary>Debit applied to an order leaves payables for the order's deposits paid; debit applied to bills stays in payables.</summary>
+        private static IList<IGeneralAccountingEventLine> Postings(ISettlePurchaseReturnEvent settlement)
+        {
+            var postings = new List<IGeneralAccountingEventLine>();
+            foreach (var line in settlement.Lines.Where(l => l.AccountId.HasValue && l.AccountId != settlement.AccountId && settlement.AccountId.HasValue && l.Amount.Value != 0))
+            {
+                postings.Add(new GeneralJournalLine { AccountId = settlement.AccountId.Value, Amount = line.Amount.Value, IsCredit = true, Memo = settlement.Memo });
+                postings.Add(new GeneralJournalLine { AccountId = line.AccountId.Value, Amount = line.Amount.Value, IsCredit = false, Memo = settlement.Memo });
+            }
+            return postings;
         }
     }
 }

@@ -662,8 +662,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         /// <summary>
         /// Records the bill (or its template); a converted quote is deleted when the preferences
-        /// say so, a converted order is taken off the file with its deposits carried onto the
-        /// bill, and what is paid now is a payment of the bill.
+        /// say so, a converted order is taken off the file, and what is paid now is a payment of
+        /// the bill (for a converted order, its deposits moved off the deposits paid account).
         /// </summary>
         private IPurchaseBase Record(PurchaseBillContainer container)
         {
@@ -682,7 +682,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var convertedOrder = bill.IsNew && convertedOrderId.HasValue ? Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == convertedOrderId.Value) : null;
             if (convertedOrder != null)
             {
-                bill.AllocatedAmount.Value += convertedOrder.AmountPaid;
                 Clears(bill, Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == convertedOrder.Id));
             }
             bill = bill.IsNew ? Bills.InsertItem(bill) : Bills.UpdateItem(bill);
@@ -698,7 +697,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
             if (container.PaidToday != 0)
             {
-                PayNow(bill, container);
+                PayNow(bill, container, convertedOrder != null);
             }
             return bill;
         }
@@ -713,15 +712,20 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        /// <summary>Records what is paid on the bill as it is recorded: a payment to the supplier out of the bank or electronic payments account.</summary>
-        private void PayNow(IPurchaseEvent bill, IPurchaseBillContainer container)
+        /// <summary>
+        /// Records what is paid on the bill as it is recorded: a payment to the supplier out of the
+        /// bank or electronic payments account, or for a bill made from an order a transfer of its
+        /// deposits out of the deposits paid account, under a miscellaneous number.
+        /// </summary>
+        private void PayNow(IPurchaseEvent bill, IPurchaseBillContainer container, bool fromDeposits)
         {
             var payments = CreateService<IIntPayBillEventService>();
             var payment = payments.GetNewItem();
             payment.CardId = bill.CardId;
             payment.DateOccurred = bill.DateOccurred;
-            payment.AccountId = container.IsBankAccount ? container.BankAccountId : container.ElectronicPaymentsAccountId;
-            payment.Memo = "Payment; " + bill.EventId;
+            payment.AccountId = fromDeposits ? DefaultAccounts.First(a => a.SettingType == DefaultAccountSettingType.DepositsPaidTransferAccount).AccountId : container.IsBankAccount ? container.BankAccountId : container.ElectronicPaymentsAccountId;
+            payment.EventId = fromDeposits ? Bills.GetNextMiscEventId() : null;
+            payment.Memo = fromDeposits ? "Transfer from deposits" : "Payment; " + bill.EventId;
             payment.StatementText = container.SpendMoneyAutoStatementText;
             payment.Amount.Value = container.PaidToday;
             var line = payments.GetNewEventLine();
