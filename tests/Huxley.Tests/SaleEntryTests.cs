@@ -28,9 +28,9 @@ namespace Huxley.Tests
     [Collection("Company file")]
     public class SaleEntryTests
     {
-        private const int Receivables = 1, Income = 2, Bank = 3, Undeposited = 4, GstCollected = 5, Freight = 6, Customer = 1, Gst = 1, Widget = 1;
+        private const int Receivables = 1, Income = 2, Bank = 3, Undeposited = 4, GstCollected = 5, Freight = 6, Deposits = 7, Customer = 1, Gst = 1, Widget = 1;
 
-        /// <summary>Receivables, income, bank, undeposited funds, GST collected and freight accounts, linked; GST at 10%; a customer.</summary>
+        /// <summary>Receivables, income, bank, undeposited funds, GST collected, freight and customer deposits accounts, linked; GST at 10%; a customer.</summary>
         internal static CompanyFileDatabase Setup(OpenCompanyFile file)
         {
             file.Presenter.MessageBoxAlert = new FailingAlert();
@@ -41,11 +41,13 @@ namespace Huxley.Tests
             database.Table<Account>().Add(new Account { Id = Undeposited, AccountType = AccountType.Asset, AccountNumber = "1210", Name = "Undeposited Funds" });
             database.Table<Account>().Add(new Account { Id = GstCollected, AccountType = AccountType.Liability, AccountNumber = "2310", Name = "GST Collected" });
             database.Table<Account>().Add(new Account { Id = Freight, AccountType = AccountType.Revenue, AccountNumber = "4200", Name = "Freight Collected" });
+            database.Table<Account>().Add(new Account { Id = Deposits, AccountType = AccountType.Liability, AccountNumber = "2600", Name = "Customer Deposits" });
             database.Table<TaxCode>().Add(new TaxCode { Id = Gst, Code = "GST", Rate = 10, CollectedAccountId = GstCollected });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = Receivables });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.BankAccount, AccountId = Bank });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.UndepositedFunds, AccountId = Undeposited });
             database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.Freight, AccountId = Freight });
+            database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.CollectedDeposits, AccountId = Deposits });
             database.Table<Card>().Add(new Card { Id = Customer, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
             database.Table<Item>().Add(new Item { Id = Widget, ItemNumber = "W1", ItemName = "Widget", IsSold = true, IsInventory = true, IncomeAccountId = Income, SoldItem = new SoldItem { BaseSellingPrice = 50m, SellTaxCodeId = Gst } });
             database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = Widget, Date = DateTime.Today, Reference = "OPEN", Quantity = 10, Amount = 200m });

@@ -37,7 +37,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>A new line of that amount on Service Income taxed GST.</summary>
-        private static void AddLine(GenericView sale, decimal amount)
+        internal static void AddLine(GenericView sale, decimal amount)
         {
             Press(sale, "Add Line");
             var grid = sale.Controls.OfType<DataGridView>().Single();

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
@@ -105,6 +106,85 @@ namespace Huxley.Tests
                 var sales = Database(file).Table<SaleEvent>();
                 Assert.Equal(new[] { 20m, 0m, 0m }, new[] { invoice, applied, refunded }.Select(id => sales.Single(s => s.Id == id).BalanceDue));
                 Assert.Equal(-20m, Database(file).Table<Account>().Single(a => a.AccountNumber == "1110" && a.AccountType == AccountType.Asset).CurrentBalance);
+            }
+        }
+
+        /// <summary>A new sale (or of that kind) for the customer, of a line of that amount on Service Income taxed GST, with that much paid today; recorded.</summary>
+        private static void Sell(OpenCompanyFile file, string kind, decimal amount, string paidToday)
+        {
+            FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SaleInvoice);
+            if (kind != null)
+            {
+                NewRecordKindsTests.Choose(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Kind", kind);
+            }
+            var sale = NewRecordKindsTests.Loaded(file, kind == null ? UIViewType.SaleInvoiceView : UIViewType.SaleOrderView);
+            NewRecordKindsTests.Choose(sale, "Card", "C1  Harbour Cafe");
+            SaleFreightAndExportTests.AddLine(sale, amount);
+            ViewFieldsTests.Field(sale, null, "Paid Today").Text = paidToday;
+            Press(sale, "Record");
+        }
+
+        /// <summary>The open order made an invoice from the sales register and recorded; the file reopened.</summary>
+        private static void ConvertOrder(OpenCompanyFile file)
+        {
+            var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+            NewRecordKindsTests.Choose(register, "List Type", "Orders");
+            Choose<IUISalesRegister>(register, r => r.SaleType == "Order");
+            Press(register, "Convert to Invoice");
+            Press(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Record");
+            file.Reopen();
+        }
+
+        /// <summary>Customer Deposits', Trade Debtors' and the Electronic Clearing Account's balances, once the debit balances are seen to total the credit balances.</summary>
+        private static (decimal, decimal, decimal) Balances(OpenCompanyFile file)
+        {
+            var accounts = Database(file).Table<Account>();
+            var debit = accounts.ToLookup(a => new[] { AccountType.Asset, AccountType.CostOfSales, AccountType.Expense, AccountType.OtherExpense }.Contains(a.AccountType));
+            Assert.Equal(debit[true].Sum(a => a.CurrentBalance), debit[false].Sum(a => a.CurrentBalance));
+            Func<AccountType, string, decimal> balance = (type, number) => accounts.Single(a => a.AccountType == type && a.AccountNumber == number).CurrentBalance;
+            return (balance(AccountType.Liability, "1600"), balance(AccountType.Asset, "1200"), balance(AccountType.Asset, "1180"));
+        }
+
+        [Fact]
+        public void A_sale_orders_deposit_is_held_on_customer_deposits_and_moved_onto_the_invoice_the_order_becomes()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, "Order", 704m, "250");
+                file.Reopen();
+                Assert.Equal((250m, 0m, 250m), Balances(file));
+
+                ConvertOrder(file);
+                Assert.Equal(524.40m, Database(file).Table<SaleEvent>().Single().BalanceDue);
+                Assert.Equal((0m, 524.40m, 250m), Balances(file));
+            }
+        }
+
+        [Fact]
+        public void A_customer_credit_applied_to_a_sale_order_is_held_on_customer_deposits_and_not_paid_again_on_its_invoice()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, null, -55m, "");
+                Sell(file, "Order", 100m, "");
+                var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+                Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice");
+                Press(register, "Apply to Sale");
+                var apply = View(file, UIViewType.ApplySaleReturn);
+                var order = Rows(apply).Cast<IUISettleSaleReturnEventLine>().ToList().FindIndex(l => l.LineType == SaleRegisterType.Order);
+                // More than the credit of 60.50 is refused, and nothing is kept.
+                Type(apply.Controls.OfType<DataGridView>().Single(), order, "AppliedAmount", "70");
+                Assert.Equal("More is applied than the credit of 60.50.", Assert.Throws<InvalidOperationException>(() => Press(apply, "Record")).Message);
+                Assert.Empty(Database(file).Table<SettleSaleReturn>());
+                Type(apply.Controls.OfType<DataGridView>().Single(), order, "AppliedAmount", "55");
+                Press(apply, "Record");
+                file.Reopen();
+                Assert.Equal(55m, Database(file).Table<SaleOrder>().Single().AmountPaid);
+                Assert.Equal((55m, -5.50m, 0m), Balances(file));
+
+                ConvertOrder(file);
+                Assert.Equal(55m, Database(file).Table<SaleEvent>().Single(s => s.TotalAmount > 0).BalanceDue);
+                Assert.Equal((0m, 49.50m, 0m), Balances(file));
             }
         }
 

@@ -363,14 +363,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             // What the invoice converts is known from when it was started; the screen's reset parameters describe the next new one.
             var started = invoice.IsNew ? _container as SaleEventContainer : null;
             var convertedOrder = started?.ConvertedSaleOrder == null ? null : Database.Table<SaleOrder>().FirstOrDefault(o => o.Id == started.ConvertedSaleOrder.Id);
-            if (invoice.IsNew && convertedOrder != null)
-            {
-                // The deposits paid on the order are paid on the invoice it becomes.
-                invoice.AllocatedAmount.Value += convertedOrder.AmountPaid;
-            }
             invoice = invoice.IsNew ? Invoices.InsertItem(invoice) : Invoices.UpdateItem(invoice);
             if (convertedOrder != null)
             {
+                // The deposits paid on the order move from the deposits account onto the invoice it becomes (src: a payment from the invoice payment clearing account, "Transfer from deposits").
+                ReceivePayment(invoice, convertedOrder.AmountPaid, LinkedAccountId(DefaultAccountSettingType.InvoicePaymentClearingAccount), null, new ReceivePaymentToSaleEventLine { SaleEventId = invoice.Id }, "Transfer from deposits");
                 Database.Table<SaleOrder>().Remove(convertedOrder);
                 Database.Save();
             }
@@ -406,8 +403,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        /// <summary>Records money received with the sale, into the account given, applied to the sale through the line given.</summary>
-        private void ReceivePayment(ISaleBase sale, decimal amount, int? accountId, IPaymentDetails paymentDetails, IReceivePaymentEventLineBase line)
+        /// <summary>Records money received with the sale, into the account given, applied to the sale through the line given: an invoice's off its receivables, an order's held on the deposits collected account.</summary>
+        private void ReceivePayment(ISaleBase sale, decimal amount, int? accountId, IPaymentDetails paymentDetails, IReceivePaymentEventLineBase line, string memo = null)
         {
             if (amount == 0)
             {
@@ -418,10 +415,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             payment.CardId = sale.CardId;
             payment.DateOccurred = sale.DateOccurred;
             payment.AccountId = accountId;
-            payment.Memo = "Payment; " + sale.EventId;
+            payment.Memo = memo ?? "Payment; " + sale.EventId;
             payment.PaymentBankingDetails = paymentDetails;
             payment.Amount.Value = amount;
-            line.AccountId = (sale as ISaleEvent)?.AccountId ?? LinkedAccountId(DefaultAccountSettingType.AccountsReceivable);
+            line.AccountId = sale is ISaleEvent ? ((ISaleEvent)sale).AccountId ?? LinkedAccountId(DefaultAccountSettingType.AccountsReceivable) : LinkedAccountId(DefaultAccountSettingType.CollectedDeposits);
             line.Amount.Value = amount;
             payment.Lines.Add(line);
             payments.InsertItem(payment);
