@@ -90,7 +90,7 @@ namespace Huxley.Tests
                 Press(order, "Recap");
 
                 var journal = Rows(View(file, UIViewType.SaleOrderRecap)).Cast<UIJournalTransactionFlat>();
-                Assert.Equal(new[] { ("Electronic Clearing Account", 100m, 0m), ("Trade Debtors", 0m, 100m) }, journal.Select(l => (l.AccountName.Substring(l.AccountName.IndexOf(' ') + 1), l.Debit, l.Credit)));
+                Assert.Equal(new[] { ("Electronic Clearing Account", 100m, 0m), ("Customer Deposits", 0m, 100m) }, journal.Select(l => (l.AccountName.Substring(l.AccountName.IndexOf(' ') + 1), l.Debit, l.Credit)));
             }
         }
 

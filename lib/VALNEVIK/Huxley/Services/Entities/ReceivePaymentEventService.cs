@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
@@ -130,7 +131,9 @@ namespace VALNEVIK.Huxley.Services.Entities
                 // A payment built without its amount (the one a sale or purchase screen takes today) pays what its lines apply.
                 postings.Add(new GeneralJournalLine { AccountId = payment.AccountId.Value, Amount = payment.Amount.Value != 0 ? payment.Amount.Value : payment.Lines.Sum(l => l.Amount.Value), IsCredit = false, Memo = payment.Memo });
             }
-            postings.AddRange(payment.Lines.Where(l => l.AccountId.HasValue && l.Amount.Value != 0).Select(l => new GeneralJournalLine { AccountId = l.AccountId.Value, Amount = l.Amount.Value, IsCredit = true, Memo = payment.Memo }));
+            // A line to an order is held on the deposits collected account the file links (the order screen's own payment names receivables).
+            var deposits = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.CollectedDeposits)?.AccountId;
+            postings.AddRange(payment.Lines.Where(l => l.AccountId.HasValue && l.Amount.Value != 0).Select(l => new GeneralJournalLine { AccountId = l is IReceivePaymentToSaleOrderLine && deposits.HasValue ? deposits.Value : l.AccountId.Value, Amount = l.Amount.Value, IsCredit = true, Memo = payment.Memo }));
             return postings;
         }
     }
