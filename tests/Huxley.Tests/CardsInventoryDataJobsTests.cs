@@ -216,7 +216,16 @@ namespace Huxley.Tests
             settings.ImportLogFileName = path + ".log";
             Press(screen, "Auto Match Import Mappings");
             Press(screen, "Import File Async");
-            WaitFor(() => System.IO.File.Exists(settings.ImportLogFileName) && ((ImportExportController)screen.Controller).Model.IsImporting == false);
+            // The import's task ends after it writes the log.
+            var done = false;
+            Exception failure = null;
+            ((ImportExportController)screen.Controller).OnImportCompleted(() => done = true, e => { failure = e; return true; });
+            for (var i = 0; i < 12 && !done; i++)
+            {
+                WaitFor(() => done);
+            }
+            Assert.True(done);
+            Assert.Null(failure);
             screen.ConfirmOnClose = false;
             screen.Close();
             return System.IO.File.ReadAllText(settings.ImportLogFileName);
