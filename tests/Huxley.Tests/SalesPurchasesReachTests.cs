@@ -109,6 +109,53 @@ namespace Huxley.Tests
             }
         }
 
+        /// <summary>The customer's credit chosen in the sales register and that button pressed; the screen it opens given that amount (in the field, or the invoice's line) and recorded; answers the Event Id it showed.</summary>
+        private static string FromCredit(OpenCompanyFile file, string button, UIViewType viewType, string amount)
+        {
+            var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+            Choose<IUISalesRegister>(register, r => r.Id == Database(file).Table<SaleEvent>().Single(s => s.TotalAmount < 0).Id && r.SaleType == "Invoice");
+            Press(register, button);
+            var screen = NewRecordKindsTests.Loaded(file, viewType);
+            if (viewType == UIViewType.ApplySaleReturn)
+            {
+                Type(screen.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", amount);
+            }
+            else
+            {
+                ViewFieldsTests.Field(screen, null, "Refund Amount").Text = amount;
+            }
+            var shown = ViewFieldsTests.Field(screen, null, "Event Id").Text;
+            Press(screen, "Record");
+            return shown;
+        }
+
+        [Fact]
+        public void A_customer_credit_applied_to_a_sale_twice_is_stored_with_the_receipt_numbers_shown()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, null, -40m, "");
+                Sell(file, null, 100m, "");
+                var shown = new[] { FromCredit(file, "Apply to Sale", UIViewType.ApplySaleReturn, "20"), FromCredit(file, "Apply to Sale", UIViewType.ApplySaleReturn, "10") };
+                file.Reopen();
+                Assert.Equal(new[] { "CR000001", "CR000002" }, shown);
+                Assert.Equal(shown, Database(file).Table<SettleSaleReturn>().Select(s => s.EventId));
+            }
+        }
+
+        [Fact]
+        public void A_customer_credit_refunded_twice_is_stored_with_the_cheque_numbers_shown()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, null, -40m, "");
+                var shown = new[] { FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "24"), FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "20") };
+                file.Reopen();
+                Assert.Equal(new[] { "CP000001", "CP000002" }, shown);
+                Assert.Equal(shown, Database(file).Table<PayRefund>().Select(r => r.EventId));
+            }
+        }
+
         /// <summary>A new sale (or of that kind) for the customer, of a line of that amount on Service Income taxed GST, with that much paid today; recorded.</summary>
         private static void Sell(OpenCompanyFile file, string kind, decimal amount, string paidToday)
         {

@@ -19,7 +19,6 @@ namespace VALNEVIK.Huxley.Services.Entities
     /// </summary>
     public class CashReceiptEventService : StoreService<ICashReceiptEvent, CashReceipt>, IIntCashReceiptEventService, ICashReceiptService
     {
-        private const string Prefix = "CR";
         private CashReceipt _replaced;
 
         public CashReceiptEventService(CompanyFileDatabase database) : base(database)
@@ -38,7 +37,7 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId).Concat(Database.Table<ReceivePaymentEvent>().Select(r => r.EventId)));
+            return new ReceivePaymentEventService(Database).GetNextEventId();
         }
 
         public override ICashReceiptEvent InsertItem(ICashReceiptEvent item, out IEnumerable<IValidationResult> results)

@@ -30,18 +30,24 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PayRefund { DateOccurred = DateTime.Today };
         }
 
+        public override IPayRefundEvent InsertItem(IPayRefundEvent item, out IEnumerable<IValidationResult> results)
+        {
+            if (string.IsNullOrWhiteSpace(item.EventId))
+            {
+                item.EventId = item.IsReversal || !item.AccountId.HasValue ? GetNextReversalEventId() : GetNextEventId(item.AccountId.Value);
+            }
+            return base.InsertItem(item, out results);
+        }
+
         public IPayRefundEventLine GetNewLine()
         {
             return new PayRefundLine();
         }
 
-        /// <summary>The next cheque number of the account: one more than the highest all-digit number of refunds and payments from it; else the next CR number.</summary>
+        /// <summary>The next cheque number of the account, shared with pay bills and spend money.</summary>
         public string GetNextEventId(int accountId)
         {
-            var numbers = Records.Where(r => r.AccountId == accountId).Select(r => r.EventId)
-                .Concat(Database.Table<CashPayment>().Where(p => p.AccountId == accountId).Select(p => p.EventId))
-                .Where(e => !string.IsNullOrEmpty(e) && e.All(char.IsDigit) && e.Length < 10).Select(long.Parse).ToList();
-            return numbers.Any() ? (numbers.Max() + 1).ToString() : CashEventRules.NextNumber("CR", Records.Select(r => r.EventId));
+            return new PayBillEventService(Database).GetNextEventId(accountId);
         }
 
         public string GetNextReversalEventId()
@@ -77,6 +83,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var reversal = (PayRefund)Database.Copy(businessEvent);
             reversal.Id = 0;
+            reversal.EventId = null;
             reversal.DateOccurred = DateTime.Today;
             reversal.IsReversal = true;
             foreach (var line in reversal.Lines)

@@ -44,9 +44,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new CardPaymentDetails();
         }
 
+        /// <summary>The next receipt number, after those of customer payments, receipts, refunds received and credits applied to sales.</summary>
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber("CR", Records.Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)));
+            return CashEventRules.NextNumber("CR", Records.Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)).Concat(Database.Table<ReceiveRefund>().Select(r => r.EventId)).Concat(Database.Table<SettleSaleReturn>().Select(r => r.EventId)));
         }
 
         public override IReceivePaymentEvent InsertItem(IReceivePaymentEvent item, out IEnumerable<IValidationResult> results)

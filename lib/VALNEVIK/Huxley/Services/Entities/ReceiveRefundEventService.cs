@@ -34,10 +34,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new ReceiveRefundLine();
         }
 
-        /// <summary>The next receipt number, after those of receipts, customer payments and refunds.</summary>
+        /// <summary>The next receipt number, shared with customer payments.</summary>
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber("CR", Records.Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)).Concat(Database.Table<ReceivePaymentEvent>().Select(r => r.EventId)));
+            return new ReceivePaymentEventService(Database).GetNextEventId();
         }
 
         public override IReceiveRefundEvent InsertItem(IReceiveRefundEvent item, out IEnumerable<IValidationResult> results)

@@ -38,13 +38,18 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new SettleSaleReturnToSaleOrderLine();
         }
 
+        /// <summary>The next receipt number, shared with customer payments.</summary>
         public string GetNextEventId()
         {
-            return CashEventRules.NextNumber("CR", Database.Table<ReceivePaymentEvent>().Select(r => r.EventId).Concat(Database.Table<CashReceipt>().Select(r => r.EventId)));
+            return new ReceivePaymentEventService(Database).GetNextEventId();
         }
 
         public override ISettleSaleReturnEvent InsertItem(ISettleSaleReturnEvent item, out IEnumerable<IValidationResult> results)
         {
+            if (string.IsNullOrWhiteSpace(item.EventId))
+            {
+                item.EventId = GetNextEventId();
+            }
             item.Amount.Value = item.Lines.Sum(l => l.Amount.Value);
             return base.InsertItem(item, out results);
         }
@@ -59,6 +64,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             var reversal = (SettleSaleReturn)Database.Copy(businessEvent);
             reversal.Id = 0;
+            reversal.EventId = null;
             reversal.DateOccurred = DateTime.Today;
             foreach (var line in reversal.Lines)
             {
