@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Sales.ISalesControllerBase), new[] { "Card" }, "SetDefaultValuesForCard"),
             (typeof(UI.Controllers.Banking.ReceiveMoneyController), new[] { "Card" }, "SetDefaultAccountOnCardChanged"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "AccountChanged"),
+            (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "SetNewEventId"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Account" }, "SetStatementText"),
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "AccountChanged"),
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "SetStatementText"),

@@ -216,28 +216,32 @@ namespace Huxley.Tests
             {
                 Bill(file, 80m);
                 Bill(file, 45m);
-                var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
-                WaitFor(() => payment.DataRecord != null);
-                ((ComboBox)ViewFieldsTests.Field(payment, null, "Card")).SelectedIndex = 0;
-                var account = (ComboBox)ViewFieldsTests.Field(payment, null, "Account");
-                foreach (var name in new[] { "Cheque Account", "Electronic Clearing Account" })
+                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(spend, null, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(spend, null, "Event Id").Text = "004410";
+                LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
+                foreach (var (accounts, paid, number) in new[] { (new[] { "Cheque Account", "Electronic Clearing Account" }, 45m, "CP000001"), (new[] { "Electronic Clearing Account", "Cheque Account" }, 80m, "4411") })
                 {
-                    ViewFieldsTests.Field(payment, null, "Event Id").Text = "900";
-                    account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith(name));
+                    var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
+                    WaitFor(() => payment.DataRecord != null);
+                    ((ComboBox)ViewFieldsTests.Field(payment, null, "Card")).SelectedIndex = 0;
+                    var account = (ComboBox)ViewFieldsTests.Field(payment, null, "Account");
+                    foreach (var name in accounts)
+                    {
+                        ViewFieldsTests.Field(payment, null, "Event Id").Text = "900";
+                        account.SelectedIndex = account.Items.Cast<object>().ToList().FindIndex(c => c.ToString().EndsWith(name));
+                    }
+                    Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
+                    ViewFieldsTests.Field(payment, null, "Amount Paid").Text = paid.ToString();
+                    Type(payment.Controls.OfType<DataGridView>().Single(), Rows(payment).Cast<IUIPayBillEventLine>().Select(l => l.TotalOwed).ToList().IndexOf(paid), "AppliedAmount", paid.ToString());
+                    Press(payment, "Record");
+                    payment.Close();
                 }
-                var record = (UIPayBillEvent)payment.DataRecord;
-                Assert.Equal("CP000001", ViewFieldsTests.Field(payment, null, "Event Id").Text);
-                Assert.StartsWith("Payment", record.StatementText);
-                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "125";
-                Type(payment.Controls.OfType<DataGridView>().Single(), 0, "AppliedAmount", "45");
-                Type(payment.Controls.OfType<DataGridView>().Single(), 1, "AppliedAmount", "80");
-                Press(payment, "Record");
                 file.Reopen();
-                var stored = Database(file).Table<PayBillEvent>().Single();
-                Assert.Equal("CP000001", stored.EventId);
-                Assert.Equal("Payment CP000001", stored.StatementText);
+                Assert.Equal(new[] { ("4411", ""), ("CP000001", "Payment CP000001") }, Database(file).Table<PayBillEvent>().Select(p => (p.EventId, p.StatementText ?? "")).OrderBy(p => p).ToArray());
             }
         }
+
         [Fact]
         public void Receive_payment_takes_its_memo_from_the_customer_chosen()
         {
