@@ -94,5 +94,45 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "2001", "2002", "2003", "CP000001" }, ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<CashPayment>().Select(p => p.EventId).OrderBy(n => n).ToArray());
             }
         }
+
+        [Fact]
+        public void A_spend_money_number_is_checked_in_its_own_account_one_another_account_holds_stored_and_one_a_spend_money_or_a_supplier_payment_of_the_account_holds_refused()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "Purchase");
+                LedgerKindsTests.Pick(Choice(register, "Purchase", "Card"), "Dockside Supplies");
+                LedgerKindsTests.Pick(Choice(register, "Purchase", "Line Account"), "Telephone and Internet");
+                ViewFieldsTests.Field(register, "Purchase", "Event Amount").Text = "66";
+                Press(register, "Record");
+                LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "SpendMoney");
+                foreach (var number in new[] { "3050", "CP000001", "3050" })
+                {
+                    ViewFieldsTests.Field(register, "Spend Money", "Event Id").Text = number;
+                    ViewFieldsTests.Field(register, "Spend Money", "Event Amount").Text = "10";
+                    LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Rent");
+                    Press(register, "Record");
+                }
+                Assert.Equal(new[] { "This number is already used.", "This number is already used." }, alert.Messages);
+                foreach (var typed in new[] { "3049", null })
+                {
+                    var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                    LedgerKindsTests.Pick(Choice(spend, null, "Account"), "Cash on Hand");
+                    if (typed != null) ViewFieldsTests.Field(spend, null, "Event Id").Text = typed;
+                    Assert.Equal(typed ?? "3050", ViewFieldsTests.Field(spend, null, "Event Id").Text);
+                    LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
+                    spend.Close();
+                }
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { "Cash on Hand 3049", "Cash on Hand 3050", "Cheque Account 3050" }, database.Table<CashPayment>().Select(p => database.Table<Account>().Single(a => a.Id == p.AccountId).Name + " " + p.EventId).OrderBy(p => p).ToArray());
+                Assert.Equal("CP000001", database.Table<PayBillEvent>().Single().EventId);
+            }
+        }
     }
 }
