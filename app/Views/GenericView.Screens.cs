@@ -113,6 +113,23 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.SendToAccountant.SendToAccountantController), c => ((UI.Controllers.SendToAccountant.SendToAccountantController)c).SaveSessionSetting() },
         };
 
+        /// <summary>Screens whose controller keeps changes of its own, not in a record, told of and saved by its own methods (the save its button runs): the budgets' figures typed.</summary>
+        private static readonly Dictionary<Type, (Func<IController, bool> Changed, Action<IController> Save)> OwnChanges = new Dictionary<Type, (Func<IController, bool>, Action<IController>)>
+        {
+            { typeof(UI.Controllers.Budgets.AccountBudgetController), (c => ((UI.Controllers.Budgets.AccountBudgetController)c).IsGridDirty(), c => ((UI.Controllers.Budgets.AccountBudgetController)c).SaveBudget()) },
+        };
+
+        /// <summary>The changes a screen keeps of its own: its panel's (a user or role not saved), or its controller's (OwnChanges); null for none.</summary>
+        private (Func<bool> Changed, Func<bool> Save, Action Drop)? OwnChangesKept()
+        {
+            var panel = Descendants(this).OfType<IKeepsChanges>().FirstOrDefault();
+            if (panel != null)
+            {
+                return (() => panel.IsChanged, panel.SaveChanges, panel.DropChanges);
+            }
+            return OwnChanges.TryGetValue(Controller.GetType(), out var own) ? (() => own.Changed(Controller), () => { own.Save(Controller); return true; }, () => { }) : ((Func<bool>, Func<bool>, Action)?)null;
+        }
+
         /// <summary>The search a list opens on its filter (a property of that name on both): the card list's Advanced Search, given the list's settings and, once searched, giving back its own.</summary>
         private static readonly Dictionary<Type, (UIViewType View, string Filter)> Searches = new Dictionary<Type, (UIViewType, string)>
         {

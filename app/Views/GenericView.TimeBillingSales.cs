@@ -78,6 +78,9 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>Whether a card's part handed back what it recorded (the credit limit and hold): the card is changed.</summary>
         private bool _partHandedBack;
 
+        /// <summary>What the card's parts of its record show, changed in place: the card is changed while one is, until a part records the card.</summary>
+        private readonly List<IUIObject> _partsShown = new List<IUIObject>();
+
         /// <summary>The customer's amount past due, shown on its credit limit and hold screen.</summary>
         private decimal? _pastDue;
 
@@ -121,8 +124,13 @@ namespace VALNEVIK.Huxley.App.Views
                         // The part opens on the card as it is, so closing it unchanged asks nothing.
                         handed.ResetIsDirty();
                         var entityInfo = part.IsList ? new EntityInfo(null, null, EditMode.None, handed) : new EntityInfo(null, card.Id, EditMode.Edit, handed);
-                        // A part that records nothing of its own (the credit limit and hold) hands what it records back to the card, which then has it to save.
-                        var handsBack = part.OfRecord || part.IsList ? null : (BeginNotificationRefreshMethod)(args => _partHandedBack = true);
+                        // A part that records nothing of its own (the credit limit and hold) hands what it records back to the card, which then has it to save;
+                        // a part of the card's record changes the card in place, until a part records the card.
+                        if (part.Shows != null)
+                        {
+                            _partsShown.Add((IUIObject)handed.GetType().GetProperty(part.Shows).GetValue(handed));
+                        }
+                        var handsBack = part.IsList ? null : (BeginNotificationRefreshMethod)(args => { if (part.OfRecord) _partsShown.Clear(); else _partHandedBack = true; });
                         ((UIViewPresenter)Controller.Context.Presenter).ShowUIView(part.View, entityInfo, handsBack, part.OfRecord ? UIContextFactory.ForController(Controller.Context, UIViewPresenter.GetControllerType(part.View)) : null);
                     }));
                 }

@@ -1837,16 +1837,19 @@ namespace VALNEVIK.Huxley.App.Views
             base.OnShown(e);
             if (_openedUnchanged)
             {
-                // The fields' bindings write back the values they were shown as the screen opens, which changes nothing.
+                // The fields' bindings write back the values they were shown as the screen opens (a card's part's too), which changes nothing.
                 DataRecord.ResetIsDirty();
+                ((IUIObject)CardPartShown(ViewType)).ResetIsDirty();
             }
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A screen that edits its opener's record in place (payment details, terms) has no save of its own to ask for.
-            // A settings list asks for its rows changed, a card for what its part handed back, a record whose lines are made from rows typed (a move) for any line they make.
-            if (ConfirmOnClose && DialogResult != DialogResult.OK && (_partHandedBack || (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) || _makeLines?.Invoke() == true) && !IsReadOnly && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null)
+            // A settings list asks for its rows changed, a card for what its part handed back or changed in place unrecorded, a record whose lines are made from rows typed (a move) for any line they make;
+            // a screen that keeps changes of its own (OwnChangesKept) for those, saved and dropped its own way.
+            var own = OwnChangesKept();
+            if (ConfirmOnClose && DialogResult != DialogResult.OK && !IsReadOnly && (own?.Changed() ?? (_partHandedBack || _partsShown.Any(p => p.IsDirty) || (DataRecord?.IsDirty ?? _settingsRows?.OfType<IUIObject>().Any(r => r.IsDirty) == true) || _makeLines?.Invoke() == true) && Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }) != null))
             {
                 var answer = _alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", Text, MessageBoxAlertButtons.YesNoCancel);
                 if (answer == DialogResult.Cancel)
@@ -1856,12 +1859,16 @@ namespace VALNEVIK.Huxley.App.Views
                 else if (answer == DialogResult.Yes)
                 {
                     e.Cancel = true;
-                    Perform(() => e.Cancel = !(DataRecord != null ? InvokeSave() : InvokeSaveRows(_settingsRows)));
+                    Perform(() => e.Cancel = !(own?.Save() ?? (DataRecord != null ? InvokeSave() : InvokeSaveRows(_settingsRows))));
                     // Saved, the screen ends as Record ends it, so what waits on its record (a part handing back to its card) takes it.
                     if (!e.Cancel)
                     {
                         DialogResult = DialogResult.OK;
                     }
+                }
+                else
+                {
+                    own?.Drop();
                 }
             }
             base.OnFormClosing(e);

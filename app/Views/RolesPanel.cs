@@ -7,14 +7,19 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// Manage roles: the file's roles, and the details of the one chosen; Copy Role adds a role
-    /// named after the chosen one, Delete Role takes a role users made away.
+    /// named after the chosen one, Delete Role takes a role users made away; the chosen role's changes unsaved are its details' (IsDirty), dropped by AbandonSelectedRoleChanges.
     /// </summary>
-    public class RolesPanel : Panel
+    public class RolesPanel : Panel, IKeepsChanges
     {
+        private readonly ManageRolesController _manage;
+        private readonly ManageRoleDetailsController _details;
+
         public RolesPanel(ManageRolesController manage, IMessageBoxAlert alert)
         {
             Dock = DockStyle.Fill;
             var details = new ManageRoleDetailsController(alert);
+            _details = details;
+            _manage = manage;
             details.InitializeController(UIContextFactory.ForController(manage.Context, typeof(ManageRoleDetailsController)), manage.EntInfo);
             Disposed += (s, e) => details.Dispose();
             var roles = new ListBox { Dock = DockStyle.Left, Width = 180, Name = "Roles", DisplayMember = "Role", DataSource = manage.Model.Roles };
@@ -41,5 +46,11 @@ namespace VALNEVIK.Huxley.App.Views
             Controls.Add(buttons);
             panel.ShowRole(manage.Model.SelectedRole);
         }
+
+        public bool IsChanged => _details.IsDirty;
+
+        public bool SaveChanges() => _details.Save();
+
+        public void DropChanges() => _manage.AbandonSelectedRoleChanges();
     }
 }

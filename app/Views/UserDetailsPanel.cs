@@ -11,9 +11,9 @@ namespace VALNEVIK.Huxley.App.Views
     /// <summary>
     /// A user's details: user ID (for a new user), password, whether inactive, and the roles
     /// ticked; Save keeps a new user or the changes to one, once the controller finds the user ID
-    /// valid and an active user has a role.
+    /// valid and an active user has a role. What is typed or ticked is unsaved (the controller's IsDirty) until Save clears it.
     /// </summary>
-    public class UserDetailsPanel : Panel
+    public class UserDetailsPanel : Panel, IKeepsChanges
     {
         private readonly UACUserDetailsController _details;
         private readonly IMessageBoxAlert _alert;
@@ -29,7 +29,11 @@ namespace VALNEVIK.Huxley.App.Views
             _details = details;
             _alert = alert;
             Dock = DockStyle.Fill;
-            _roles.ItemCheck += (s, e) => _roleList[e.Index].Checked = e.NewValue == CheckState.Checked;
+            EventHandler changed = (s, e) => _details.IsDirty = true;
+            _roles.ItemCheck += (s, e) => { _roleList[e.Index].Checked = e.NewValue == CheckState.Checked; changed(s, e); };
+            _userName.TextChanged += changed;
+            _password.TextChanged += changed;
+            _inactive.CheckedChanged += changed;
             var fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoSize = true };
             fields.Controls.Add(new Label { Text = "User ID", AutoSize = true });
             fields.Controls.Add(_userName);
@@ -68,6 +72,15 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 _roles.Items.Add(role, role.Checked);
             }
+            _details.IsDirty = false;
+        }
+
+        public bool IsChanged => _details.IsDirty;
+
+        public bool SaveChanges() => Save(_userName.Text.Trim());
+
+        public void DropChanges()
+        {
         }
 
         private bool Save(string name)

@@ -175,6 +175,45 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Budget_figures_typed_ask_to_be_saved_as_account_budget_closes_and_are_kept_by_yes_dropped_by_no_and_saved_by_save_budget_without_asking()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var answers = new System.Collections.Generic.Queue<DialogResult>(new[] { DialogResult.Cancel, DialogResult.Yes, DialogResult.No });
+                var alert = new PayRunTests.AnsweringAlert(m => answers.Dequeue());
+                file.Presenter.MessageBoxAlert = alert;
+                Func<GenericView> open = () =>
+                {
+                    var view = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountBudget);
+                    LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(view, null, "type"), "ProfitAndLoss");
+                    return view;
+                };
+                Func<GenericView, string, DataGridViewRow> row = (view, name) => view.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Budgets.UIAccountBudget)r.DataBoundItem).AccountName == name);
+                Action<GenericView, string, string, string> type = (view, name, period, amount) => PurchasesInventoryTests.Type(view.Controls.OfType<DataGridView>().Single(), row(view, name).Index, period, amount);
+                // Closed with figures typed, Cancel keeps the screen open and Yes saves them; typed again, No drops them; Save Budget keeps them and closing asks nothing.
+                var budget = open();
+                type(budget, "Rent", "Period3", "777");
+                type(budget, "Electricity", "Period5", "120");
+                Press(budget, "Close");
+                Assert.False(budget.IsDisposed);
+                Press(budget, "Close");
+                budget = open();
+                type(budget, "Rent", "Period3", "1");
+                Press(budget, "Close");
+                budget = open();
+                type(budget, "Insurance", "Period1", "60");
+                Press(budget, "Save Budget");
+                Press(budget, "Close");
+                Assert.True(budget.IsDisposed);
+                Assert.Equal(Enumerable.Repeat("Save the changes to this record?", 3), alert.Messages);
+
+                file.Reopen();
+                budget = open();
+                Assert.Equal(new[] { 777m, 120m, 60m }, new[] { ("Rent", "Period3"), ("Electricity", "Period5"), ("Insurance", "Period1") }.Select(f => (decimal)row(budget, f.Item1).Cells[f.Item2].Value));
+            }
+        }
+
+        [Fact]
         public void A_job_s_budget_from_its_job_screen_and_its_opening_balance_for_the_job_chosen_are_kept()
         {
             using (var file = LedgerBankingJobsTests.NewFile())

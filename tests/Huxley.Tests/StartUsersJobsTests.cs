@@ -127,6 +127,43 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_role_copied_and_a_user_made_unsaved_ask_to_be_saved_as_their_screens_close_yes_keeping_them_no_dropping_them()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var answers = new Queue<DialogResult>(new[] { DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.Yes });
+                var alert = new PayRunTests.AnsweringAlert(m => m == "Save the changes to this record?" ? answers.Dequeue() : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var access = ScreenReachTests.FromScreensMenu(file, UIViewType.UserAccess);
+                // A role copied and named is closed unsaved: No drops it, and Yes keeps the next.
+                foreach (var name in new[] { "Lager", "Kasse" })
+                {
+                    Press(access, "Manage Roles");
+                    var manage = View(file, UIViewType.ManageRoles);
+                    Press(manage, "Copy Role");
+                    Find<TextBox>(manage, "RoleName").Text = name;
+                    manage.Close();
+                    Assert.True(manage.IsDisposed);
+                }
+                // A new user closed unsaved: Yes is refused for want of a role, Cancel stays, and once given one Yes keeps the user.
+                Press(access, "New User");
+                Find<TextBox>(access, "UserId").Text = "Ola";
+                access.Close();
+                Assert.Equal("An active user needs at least one role.", alert.Messages.Last());
+                Tick(Find<CheckedListBox>(access, "Roles"), "Kasse");
+                access.Close();
+                Assert.False(access.IsDisposed);
+                access.Close();
+                Assert.True(access.IsDisposed && answers.Count == 0);
+
+                file.Reopen();
+                var roles = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Role>();
+                Assert.DoesNotContain(roles, r => r.Name == "Lager");
+                Assert.Equal(new[] { roles.Single(r => r.Name == "Kasse").Id }, file.Context().CreateService<IUserService>().GetUser("Ola").RoleIds);
+            }
+        }
+
+        [Fact]
         public void A_password_is_changed_from_the_sign_in_screen_only_with_the_current_one_and_signed_in_with_at_once()
         {
             using (var file = new OpenCompanyFile())

@@ -306,6 +306,64 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Selling_buying_and_payment_details_changed_and_closed_unrecorded_make_their_card_ask_on_closing_yes_keeping_them_no_dropping_them()
+        {
+            using (var file = NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 3, Type = CardType.Employee, CardID = "E1", Name = "Ann Hour", IsIndividual = true });
+                Database(file).Save();
+                var answers = new System.Collections.Generic.Queue<DialogResult>(new[] { DialogResult.Cancel, DialogResult.Yes, DialogResult.No, DialogResult.Yes });
+                var alert = new PayRunTests.AnsweringAlert(m => answers.Dequeue());
+                file.Presenter.MessageBoxAlert = alert;
+                // Each part is closed unrecorded, then its card: the customer's answered Cancel (it stays open) then Yes, the supplier's No, the employee's Yes.
+                foreach (var (name, parts) in new[]
+                {
+                    ("Harbour Cafe", new[] { ("Selling Details", UIViewType.CardSellingDetails, new[] { ("Memo", "Side door only") }), ("Payment Details", UIViewType.CardPaymentDetailsCustomer, new[] { ("Notes", "Cheque on delivery") }) }),
+                    ("Dockside Supplies", new[] { ("Buying Details", UIViewType.CardBuyingDetails, new[] { ("Memo", "Net 30") }) }),
+                    ("Ann Hour", new[] { ("Payment Details", UIViewType.CardPaymentDetailsEmployee, new[] { ("Bank Number", "062-001"), ("Account Number", "12345678") }) }),
+                })
+                {
+                    var card = OpenCard(file, name);
+                    foreach (var (button, viewType, fields) in parts)
+                    {
+                        Press(card, button);
+                        var part = View(file, viewType);
+                        var employee = viewType == UIViewType.CardPaymentDetailsEmployee;
+                        if (employee)
+                        {
+                            LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(part, null, "Payment Method"), "Electronic");
+                        }
+                        foreach (var (field, text) in fields)
+                        {
+                            ViewFieldsTests.Field(part, employee ? "Bank Account1" : null, field).Text = text;
+                        }
+                        Press(part, "Close");
+                    }
+                    Press(card, "Close");
+                    if (name == "Harbour Cafe")
+                    {
+                        Assert.False(card.IsDisposed);
+                        Press(card, "Close");
+                    }
+                    Assert.True(card.IsDisposed);
+                }
+                // A part opened and closed unchanged leaves its card unchanged.
+                var supplier = OpenCard(file, "Dockside Supplies");
+                Press(supplier, "Buying Details");
+                Press(View(file, UIViewType.CardBuyingDetails), "Close");
+                Press(supplier, "Close");
+                Assert.Equal(Enumerable.Repeat("Save the changes to this record?", 4), alert.Messages);
+                file.Reopen();
+
+                var cards = Database(file).Table<Card>();
+                Assert.Equal(("Side door only", "Cheque on delivery"), (cards.Single(c => c.Id == Customer).SellingDetails.Memo, cards.Single(c => c.Id == Customer).PaymentDetails.Notes));
+                Assert.Null(cards.Single(c => c.Id == Supplier).BuyingDetails.Memo);
+                var account = cards.Single(c => c.Id == 3).PayAllocations[1].BankingDetails;
+                Assert.Equal((PayMethod.DebitTransfer, "062-001", "12345678"), (cards.Single(c => c.Id == 3).PaymentMethod, account.BankNumber, account.AccountNumber));
+            }
+        }
+
+        [Fact]
         public void A_credit_limit_and_hold_saved_as_their_part_closes_are_kept_on_the_card_and_dropped_when_not_saved()
         {
             using (var file = NewFile())

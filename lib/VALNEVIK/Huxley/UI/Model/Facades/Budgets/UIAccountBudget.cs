@@ -144,7 +144,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Budgets
             OnPropertyChanged(nameof(Total), true);
         }
 
-        /// <summary>The months whose amounts were changed, as budgets to store.</summary>
+        /// <summary>The months whose amounts were changed, as budgets to store, no longer changed once taken.</summary>
         public IEnumerable<IAccountBudget> GetDirtyAccountBudgets()
         {
             for (var period = 1; period <= Periods; period++)
@@ -153,6 +153,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Budgets
                 {
                     continue;
                 }
+                _changed[period - 1] = false;
                 int year, month;
                 MonthOf(period, out year, out month);
                 yield return new Data.AccountBudget { AccountId = Id, Year = year, Month = month, Amount = _amounts[period - 1] };

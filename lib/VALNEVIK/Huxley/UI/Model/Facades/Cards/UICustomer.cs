@@ -7,6 +7,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
     public class UICustomer : UICard, IUIEntity<ICustomer>
     {
         private UICustomerSellingDetails _sellingDetails;
+        private UIPaymentDetails _paymentDetails;
 
         public UICustomer()
         {
@@ -18,7 +19,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
 
         ICustomer IUIObject<ICustomer>.BusinessObject => (ICustomer)BusinessObject;
 
-        public UIPaymentDetails PaymentDetails => BuildUIObject<VALNEVIK.Huxley.API.ValueObjects.IPaymentDetails, UIPaymentDetails>((BusinessObject as ICustomer)?.PaymentDetails);
+        public UIPaymentDetails PaymentDetails => _paymentDetails ?? (_paymentDetails = BuildUIObject<VALNEVIK.Huxley.API.ValueObjects.IPaymentDetails, UIPaymentDetails>((BusinessObject as ICustomer)?.PaymentDetails));
 
         void IUIObject<ICustomer>.InjectBusinessObject(ICustomer businessObject)
         {
@@ -29,6 +30,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
         {
             base.InjectBusinessObject(businessObject);
             _sellingDetails = null;
+            _paymentDetails = null;
         }
 
         public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>((BusinessObject as ICustomer)?.SellingDetails));
