@@ -393,46 +393,86 @@ namespace Huxley.Tests
             }
         }
     
+        /// <summary>On a file made by New Company File: the tax table loaded, the payroll year 2026, and those employees on salary with base salary, tax and super.</summary>
+        private static void Employees(OpenCompanyFile file, params (string, decimal)[] employees)
+        {
+            file.Presenter.MessageBoxAlert = new AnsweringAlert();
+            var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
+            System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n99999, 0.2342, 93.2\n");
+            ScreenReachTests.ScreensMenuItems(file).Single(i => i.Text == "LoadTaxTable").PerformClick();
+            var load = (VALNEVIK.Huxley.App.Views.LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
+            load.FilePath = path;
+            ViewJoinTests.Buttons(load).Single(b => b.Text == "Load").PerformClick();
+            load.Close();
+            var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
+            ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2026;
+            ViewJoinTests.Press(settings, "Record");
+            foreach (var (name, salary) in employees)
+            {
+                FindAndAgedOpenTests.NewCard(file, "Employee", name);
+                ViewJoinTests.Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
+                var details = ViewJoinTests.View(file, UIViewType.EmployeePayrollDetails);
+                var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
+                record.PayBasis = EmployeePayBasis.Salary;
+                record.AnnualSalary = salary;
+                var category = (ComboBox)ViewFieldsTests.All(details).Single(c => c.Name == "PayrollCategory");
+                foreach (var line in new[] { "Base Salary", "PAYG Withholding", "Superannuation Guarantee" })
+                {
+                    LedgerKindsTests.Pick(category, line);
+                    ViewJoinTests.Press(details, "Add Category Line");
+                }
+                ViewJoinTests.Press(details, "Record");
+                file.Presenter.CloseAllFormsExcept();
+            }
+        }
+
+        /// <summary>Process Payroll run on the week to the payday and its pays recorded.</summary>
+        private static AnsweringAlert PayWeek(OpenCompanyFile file)
+        {
+            var alert = PayrollReachTests.ProcessPayroll(file);
+            var period = ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
+            var parameters = (UIPayRunParameters)period.DataRecord;
+            parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
+            parameters.PayPeriodStart = Payday.AddDays(-6);
+            ViewJoinTests.Press(period, "Record");
+            ViewJoinTests.Press(ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay), "Record");
+            return alert;
+        }
+
+        [Fact]
+        public void A_pay_and_a_liability_payment_from_an_account_of_cheques_numbered_by_hand_are_given_its_next_cheque_numbers_the_liability_s_as_its_screen_shows()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(spend, null, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(spend, null, "Event Id").Text = "004410";
+                LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
+                Employees(file, ("Jo Smith", 52000m));
+                PayWeek(file);
+                var liabilities = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
+                var payment = (UIPayLiabilityEvent)liabilities.DataRecord;
+                ViewFieldsTests.All(liabilities).OfType<ComboBox>().Single(c => c.DataSource is object[] kinds && kinds.FirstOrDefault() is PayLiabilityType).SelectedItem = PayLiabilityType.Tax;
+                payment.FromDate = Payday.AddDays(-30);
+                payment.ToDate = payment.DateOccurred = Payday;
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Account"), "Cheque Account");
+                var shown = ViewFieldsTests.Field(liabilities, null, "Event Id").Text;
+                ViewJoinTests.Press(liabilities, "Record");
+
+                file.Reopen();
+                var db = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal("4412", shown);
+                Assert.Equal(new[] { "4411", shown }, new[] { db.Table<EmployeePaymentEvent>().Single().EventId, db.Table<PayLiability>().Single().EventId });
+            }
+        }
+
         [Fact]
         public void A_new_file_pays_two_employees_into_the_payroll_accounts_it_links_with_none_linked_by_hand()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
-                file.Presenter.MessageBoxAlert = new AnsweringAlert();
-                var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
-                System.IO.File.WriteAllText(path, "[Header]\nRevisionDate=2024-07-01\n[Scale] Tax Free Threshold\n361, 0, 0\n99999, 0.2342, 93.2\n");
-                ScreenReachTests.ScreensMenuItems(file).Single(i => i.Text == "LoadTaxTable").PerformClick();
-                var load = (VALNEVIK.Huxley.App.Views.LoadTaxTablesView)file.Presenter.GetOpenFormOfType(UIViewType.LoadTaxTable);
-                load.FilePath = path;
-                ViewJoinTests.Buttons(load).Single(b => b.Text == "Load").PerformClick();
-                load.Close();
-                var settings = ScreenReachTests.FromScreensMenu(file, UIViewType.GeneralPayrollInfo);
-                ((UIPayrollSettings)settings.DataRecord).CurrentYear = 2026;
-                ViewJoinTests.Press(settings, "Record");
-                foreach (var (name, salary) in new[] { ("Jo Smith", 52000m), ("Ann Hour", 39000m) })
-                {
-                    FindAndAgedOpenTests.NewCard(file, "Employee", name);
-                    ViewJoinTests.Press(PayrollReachTests.Open(file, UIViewType.CardList, r => ((VALNEVIK.Huxley.UI.Model.Facades.Cards.UICard)r).Name == name, UIViewType.Card), "Payroll Details");
-                    var details = ViewJoinTests.View(file, UIViewType.EmployeePayrollDetails);
-                    var record = (VALNEVIK.Huxley.UI.Model.Facades.Cards.EmployeePayroll.UIEmployeePayrollDetails)details.DataRecord;
-                    record.PayBasis = EmployeePayBasis.Salary;
-                    record.AnnualSalary = salary;
-                    var category = (ComboBox)ViewFieldsTests.All(details).Single(c => c.Name == "PayrollCategory");
-                    foreach (var line in new[] { "Base Salary", "PAYG Withholding", "Superannuation Guarantee" })
-                    {
-                        LedgerKindsTests.Pick(category, line);
-                        ViewJoinTests.Press(details, "Add Category Line");
-                    }
-                    ViewJoinTests.Press(details, "Record");
-                    file.Presenter.CloseAllFormsExcept();
-                }
-                var alert = PayrollReachTests.ProcessPayroll(file);
-                var period = ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
-                var parameters = (UIPayRunParameters)period.DataRecord;
-                parameters.PaymentDate = parameters.PayPeriodEnd = Payday;
-                parameters.PayPeriodStart = Payday.AddDays(-6);
-                ViewJoinTests.Press(period, "Record");
-                ViewJoinTests.Press(ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectEditEmployeesPay), "Record");
+                Employees(file, ("Jo Smith", 52000m), ("Ann Hour", 39000m));
+                var alert = PayWeek(file);
                 Assert.DoesNotContain(alert.Messages, m => m.Contains("linked"));
 
                 file.Reopen();

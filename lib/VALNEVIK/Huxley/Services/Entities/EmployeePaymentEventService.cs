@@ -13,11 +13,12 @@ using VALNEVIK.Huxley.Services.PayrollAU;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Recorded pays: numbered PAY000001 and on, paying the net pay from the account; wages are
-    /// debited to their categories' accounts (the payroll expense account otherwise), tax and
-    /// deductions credited to their payable accounts, employer superannuation and expenses debited
-    /// to an expense and credited to a payable account. Each line adds to the employee's register
-    /// of its category for the month (hours, for an entitlement).
+    /// Recorded pays: numbered with the next cheque number of the account paid from (PAY000001 and on
+    /// while it has none), paying the net pay from the account; wages are debited to their categories'
+    /// accounts (the payroll expense account otherwise), tax and deductions credited to their payable
+    /// accounts, employer superannuation and expenses debited to an expense and credited to a payable
+    /// account. Each line adds to the employee's register of its category for the month (hours, for an
+    /// entitlement).
     /// </summary>
     public class EmployeePaymentEventService : StoreService<IEmployeePaymentEvent, EmployeePaymentEvent>, IIntEmployeePaymentEventService
     {
@@ -35,7 +36,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             payment.Uid = payment.Uid == Guid.Empty ? Guid.NewGuid() : payment.Uid;
             if (string.IsNullOrWhiteSpace(payment.EventId))
             {
-                payment.EventId = CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
+                payment.EventId = payment.IsReversal ? GetNextReversalEventId() : GetNextEventId(payment.AccountId);
             }
             return base.InsertItem(item, out results);
         }
@@ -50,11 +51,29 @@ namespace VALNEVIK.Huxley.Services.Entities
             return CashEventRules.NextNumber(Prefix, Records.Select(r => r.EventId));
         }
 
-        /// <summary>The next cheque number of the account: one more than the highest all-digit number paid from it; the next PAY number when it has none.</summary>
+        /// <summary>The next cheque number of the account, shared with liability payments, pay bills, spend money and refunds; the next PAY number when it has none.</summary>
         public string GetNextEventId(int accountId)
         {
-            var numbers = Records.Where(r => r.AccountId == accountId && !string.IsNullOrEmpty(r.EventId) && r.EventId.All(char.IsDigit) && r.EventId.Length < 10).Select(r => long.Parse(r.EventId)).ToList();
-            return numbers.Any() ? (numbers.Max() + 1).ToString() : GetNextReversalEventId();
+            return NextCheque(Database, accountId) ?? GetNextReversalEventId();
+        }
+
+        /// <summary>One more than the highest all-digit number paid out of the account by pays, liability payments, pay bills, spend money or refunds; null when there is none.</summary>
+        internal static string NextCheque(CompanyFileDatabase database, int accountId)
+        {
+            var next = new PayBillEventService(database).GetNextEventId(accountId);
+            var paid = database.Table<EmployeePaymentEvent>().Where(r => r.AccountId == accountId).Select(r => r.EventId)
+                .Concat(database.Table<PayLiability>().Where(r => r.AccountId == accountId).Select(r => r.EventId))
+                .Where(IsCheque).Select(long.Parse).ToList();
+            if (IsCheque(next) && paid.All(n => n < long.Parse(next)))
+            {
+                return next;
+            }
+            return paid.Any() ? (paid.Max() + 1).ToString() : null;
+        }
+
+        private static bool IsCheque(string eventId)
+        {
+            return !string.IsNullOrEmpty(eventId) && eventId.Length < 10 && eventId.All(char.IsDigit);
         }
 
         /// <summary>Marks the cheques of those pays (by id or number) as printed.</summary>

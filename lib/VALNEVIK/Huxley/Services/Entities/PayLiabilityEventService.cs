@@ -13,11 +13,11 @@ using VALNEVIK.Huxley.Services.PayrollAU;
 namespace VALNEVIK.Huxley.Services.Entities
 {
     /// <summary>
-    /// Payments of payroll liabilities, numbered PL000001 and on: each line pays what a category
-    /// accrued on recorded pays (for superannuation, one employee's), debiting the category's
-    /// payable account, and the total is credited to the account paid from. What a pay accrued can
-    /// be paid once only: the liabilities listed are those of recorded pays that no payment has
-    /// paid yet.
+    /// Payments of payroll liabilities, numbered with the next cheque number of the account paid from
+    /// (PL000001 and on while it has none): each line pays what a category accrued on recorded pays
+    /// (for superannuation, one employee's), debiting the category's payable account, and the total is
+    /// credited to the account paid from. What a pay accrued can be paid once only: the liabilities
+    /// listed are those of recorded pays that no payment has paid yet.
     /// </summary>
     public class PayLiabilityEventService : StoreService<IPayLiabilityEvent, PayLiability>, IIntPayLiabilityEventService
     {
@@ -33,10 +33,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PayLiability { DateOccurred = DateTime.Today };
         }
 
+        /// <summary>The next cheque number of the account, shared with pays, pay bills, spend money and refunds; the next PL number when it has none.</summary>
         public string GetNextEventId(int accountId)
         {
-            var numbers = Records.Where(r => r.AccountId == accountId && !string.IsNullOrEmpty(r.EventId) && r.EventId.All(char.IsDigit) && r.EventId.Length < 10).Select(r => long.Parse(r.EventId)).ToList();
-            return numbers.Any() ? (numbers.Max() + 1).ToString() : GetNextReversalEventId();
+            return EmployeePaymentEventService.NextCheque(Database, accountId) ?? GetNextReversalEventId();
         }
 
         public string GetNextReversalEventId()
@@ -105,7 +105,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (string.IsNullOrWhiteSpace(item.EventId))
             {
-                item.EventId = GetNextReversalEventId();
+                item.EventId = item.AccountId.HasValue ? GetNextEventId(item.AccountId.Value) : GetNextReversalEventId();
             }
             return base.InsertItem(item, out results);
         }
