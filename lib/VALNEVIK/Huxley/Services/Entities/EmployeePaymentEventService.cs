@@ -57,23 +57,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return NextCheque(Database, accountId) ?? GetNextReversalEventId();
         }
 
-        /// <summary>One more than the highest all-digit number paid out of the account by pays, liability payments, pay bills, spend money or refunds; null when there is none.</summary>
+        /// <summary>One more than the highest all-digit number paid out of the account (Pay Bill's count, pays and liability payments among it); null when there is none.</summary>
         internal static string NextCheque(CompanyFileDatabase database, int accountId)
         {
             var next = new PayBillEventService(database).GetNextEventId(accountId);
-            var paid = database.Table<EmployeePaymentEvent>().Where(r => r.AccountId == accountId).Select(r => r.EventId)
-                .Concat(database.Table<PayLiability>().Where(r => r.AccountId == accountId).Select(r => r.EventId))
-                .Where(IsCheque).Select(long.Parse).ToList();
-            if (IsCheque(next) && paid.All(n => n < long.Parse(next)))
-            {
-                return next;
-            }
-            return paid.Any() ? (paid.Max() + 1).ToString() : null;
-        }
-
-        private static bool IsCheque(string eventId)
-        {
-            return !string.IsNullOrEmpty(eventId) && eventId.Length < 10 && eventId.All(char.IsDigit);
+            return next.All(char.IsDigit) ? next : null;
         }
 
         /// <summary>Marks the cheques of those pays (by id or number) as printed.</summary>

@@ -38,12 +38,14 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PayBillToPurchaseOrderLine();
         }
 
-        /// <summary>One more than the highest all-digit number paid out of the account (by pay bills, spend money or refunds); the next CP number when there is none.</summary>
+        /// <summary>One more than the highest all-digit number paid out of the account (by pay bills, spend money, refunds, pays or liability payments); the next CP number when there is none.</summary>
         public string GetNextEventId(int accountId)
         {
             var paid = Records.Where(r => r.AccountId == accountId).Select(r => r.EventId)
                 .Concat(Database.Table<CashPayment>().Where(p => p.AccountId == accountId).Select(p => p.EventId))
-                .Concat(Database.Table<PayRefund>().Where(p => p.AccountId == accountId).Select(p => p.EventId));
+                .Concat(Database.Table<PayRefund>().Where(p => p.AccountId == accountId).Select(p => p.EventId))
+                .Concat(Database.Table<EmployeePaymentEvent>().Where(p => p.AccountId == accountId).Select(p => p.EventId))
+                .Concat(Database.Table<PayLiability>().Where(p => p.AccountId == accountId).Select(p => p.EventId));
             var numbers = paid.Where(e => !string.IsNullOrEmpty(e) && e.Length < 10 && e.All(char.IsDigit)).Select(long.Parse).ToList();
             return numbers.Any() ? (numbers.Max() + 1).ToString() : CashEventRules.NextNumber("CP", Records.Select(r => r.EventId).Concat(Database.Table<CashPayment>().Select(p => p.EventId)).Concat(Database.Table<PayRefund>().Select(p => p.EventId)));
         }
