@@ -935,10 +935,24 @@ namespace VALNEVIK.Huxley.App
                 controller.Dispose();
                 return null;
             }
+            Keep(view);
+            return view;
+        }
+
+        private void Keep(Form view)
+        {
             _views.Add(view);
             view.FormClosed += (sender, e) => _views.Remove(view);
             view.Disposed += (sender, e) => _views.Remove(view);
-            return view;
+        }
+
+        /// <summary>A view made anew on the controller of an open screen (a transaction turned into its reversal) is shown where that screen was, in its place.</summary>
+        public void ShowInPlaceOf(Form replaced, Form view)
+        {
+            Keep(view);
+            view.MdiParent = replaced.MdiParent;
+            replaced.Close();
+            view.Show();
         }
 
         /// <summary>A controller that tells the user things through alerts of its own tells them through the program's.</summary>

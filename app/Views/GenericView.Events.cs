@@ -10,7 +10,8 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// A list of recorded transactions (the bank register, Find Transactions, the transaction journal): a row opens its
-    /// transaction by its business event id, as src opens one (ShowUIViewBusinessEvent), on the screen of its kind.
+    /// transaction by its business event id, as src opens one (ShowUIViewBusinessEvent), on the screen of its kind; a transaction's screen
+    /// shows it read-only once it can't be changed, and offers its reversal.
     /// </summary>
     public partial class GenericView
     {
@@ -52,6 +53,37 @@ namespace VALNEVIK.Huxley.App.Views
                 return;
             }
             Controller.Context.Presenter.ShowUIViewBusinessEvent(Controller.Context, id, args => Perform(Relist));
+        }
+
+        /// <summary>
+        /// A recorded transaction that its controller says can't be changed (its TransactionsCantBeChanged, or, where it has none, its CanReverse)
+        /// opens read-only, as a file open read-only does.
+        /// </summary>
+        private bool IsLocked()
+        {
+            return IsRecordedTransaction() && (ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse")) is true;
+        }
+
+        private bool IsRecordedTransaction() => DataRecord?.BusinessObject is API.Entities.IBusinessEventBase recorded && !recorded.IsNew;
+
+        /// <summary>
+        /// A recorded transaction that may be reversed (its controller's CanReverse, or, where it has none, its TransactionsCantBeChanged) offers
+        /// Reverse Transaction: src's LoadReversal turns its controller to the reversal, a new transaction, which a view of its own shows
+        /// in place of this one, to be recorded as any new one.
+        /// </summary>
+        private void AddReversal(FlowLayoutPanel buttons)
+        {
+            var loadReversal = Controller.GetType().GetMethod("LoadReversal", Type.EmptyTypes);
+            if (loadReversal != null && IsRecordedTransaction() && (ReadProperty("CanReverse") ?? ReadProperty("TransactionsCantBeChanged")) is true)
+            {
+                AddButton(buttons, "Reverse Transaction", () => Perform(() =>
+                {
+                    loadReversal.Invoke(Controller, null);
+                    _handedOn = true;
+                    ConfirmOnClose = false;
+                    ((UIViewPresenter)Controller.Context.Presenter).ShowInPlaceOf(this, new GenericView(ViewType, Controller, _refreshMethod, false, _alert));
+                }));
+            }
         }
     }
 }

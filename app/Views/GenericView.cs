@@ -33,7 +33,9 @@ namespace VALNEVIK.Huxley.App.Views
         private readonly Dictionary<(Type, bool), IBaseLookupController> _lookups = new Dictionary<(Type, bool), IBaseLookupController>();
         private readonly bool _openedUnchanged;
         private readonly IList _settingsRows;
+        private readonly bool _locked;
         private bool _recorded;
+        private bool _handedOn;
 
         /// <summary>The lookup controllers of the program, each offering the rows of one kind of record.</summary>
         private static readonly Lazy<List<Type>> LookupControllers = new Lazy<List<Type>>(() => typeof(IBaseLookupController).Assembly.GetTypes()
@@ -308,6 +310,7 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 // The view hands the record it shows back to its controller, which runs its load or create hooks on it.
                 controller.GetType().GetMethod("InvokeInjectDataRecord", new[] { typeof(IUIObject) })?.Invoke(controller, new object[] { DataRecord });
+                _locked = IsLocked();
             }
             if (controller is UI.Controllers.Payroll.ProcessPayroll.ARLive.ISelectEditEmployeesPayController employeesPay)
             {
@@ -695,6 +698,7 @@ namespace VALNEVIK.Huxley.App.Views
             AddLedgerButtons(buttons);
             JoinControllerHooks();
             AddScreenJoins(buttons);
+            AddReversal(buttons);
             JoinAccountType();
             Controls.Add(buttons);
             _openedUnchanged = DataRecord?.IsDirty == false;
@@ -955,7 +959,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>False once the presenter asked screens to close without asking to save.</summary>
         public bool ConfirmOnClose { get; set; } = true;
 
-        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly;
+        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly || _locked;
 
         /// <summary>A property of the screen's own model, not of the model base classes (context, dirty state and the like).</summary>
         private static bool IsModelProperty(PropertyInfo property)
@@ -1869,7 +1873,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            // A view that handed its controller on (to the view of its reversal) leaves the controller to that view.
+            if (disposing && !_handedOn)
             {
                 // A transaction that closes unrecorded gives back the in tray document it took as it opened (UnlinkDocument undoes a link made on the screen).
                 if (!_recorded)
@@ -1879,6 +1884,9 @@ namespace VALNEVIK.Huxley.App.Views
                 // A controller that listens while its view is open (OnViewClosing) stops when the view goes.
                 (Controller.GetType().GetMethod("OnViewClosing", Type.EmptyTypes) ?? Controller.GetType().GetMethod("ViewClosing", Type.EmptyTypes))?.Invoke(Controller, null);
                 Controller.Dispose();
+            }
+            if (disposing)
+            {
                 foreach (var lookup in _lookups.Values.OfType<IDisposable>())
                 {
                     lookup.Dispose();

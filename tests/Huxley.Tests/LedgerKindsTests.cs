@@ -202,6 +202,64 @@ namespace Huxley.Tests
             Press(view, "Record");
         }
 
+        /// <summary>Changeable Transactions ticked or not on Screens > Preferences, and recorded.</summary>
+        private static void Changeable(OpenCompanyFile file, bool changeable)
+        {
+            var preferences = ScreenReachTests.FromScreensMenu(file, UIViewType.Preferences);
+            ((CheckBox)ViewFieldsTests.Field(preferences, null, "Changeable Transactions")).Checked = changeable;
+            Press(preferences, "Record");
+        }
+
+        /// <summary>The transaction of that memo, found in Find Transactions and opened on its screen.</summary>
+        private static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen)
+        {
+            var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+            ViewFieldsTests.Field(find, null, "Memo Payee").Text = memo;
+            Press(find, "Search");
+            WaitFor(() => Rows(find).Count > 0);
+            Press(find, "Open");
+            return NewRecordKindsTests.Loaded(file, screen);
+        }
+
+        private static decimal[] Balances(OpenCompanyFile file) => Database(file).Table<Account>().OrderBy(a => a.Id).Select(a => a.CurrentBalance).ToArray();
+
+        /// <summary>The ledger's debit balances less its credit balances.</summary>
+        private static decimal Unbalanced(OpenCompanyFile file) => Database(file).Table<Account>().Where(a => !a.IsHeader)
+            .Sum(a => new[] { AccountType.Asset, AccountType.CostOfSales, AccountType.Expense, AccountType.OtherExpense }.Contains(a.AccountType) ? a.CurrentBalance : -a.CurrentBalance);
+
+        [Fact]
+        public void A_journal_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_is_recorded_as_a_new_journal()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var before = Balances(file);
+                Changeable(file, false);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 900m);
+
+                file.Reopen();
+                var journal = Found(file, "Accrual", UIViewType.JournalTransaction);
+                Assert.DoesNotContain(Buttons(journal), b => b.Text == "Record" || b.Text == "Delete");
+                var lines = journal.Controls.OfType<DataGridView>().Single();
+                Assert.True(lines.ReadOnly && !ViewFieldsTests.Field(journal, null, "Memo").Enabled);
+                lines.Rows[0].Cells["Amount"].Value = 950m;
+                journal.Close();
+                Press(Found(file, "Accrual", UIViewType.JournalTransaction), "Reverse Transaction");
+                var reversal = View(file, UIViewType.JournalTransaction);
+                Assert.Equal("GJ000002", ViewFieldsTests.Field(reversal, null, "Event Id").Text);
+                Assert.StartsWith("Reversal of GJ000001 dated ", ViewFieldsTests.Field(reversal, null, "Memo").Text);
+                Press(reversal, "Record");
+
+                file.Reopen();
+                var journals = Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).ToList();
+                Assert.Equal(new[] { "GJ000001", "GJ000002" }, journals.Select(j => j.EventId));
+                Assert.Equal(new[] { (900m, false), (900m, true) }, journals[0].Lines.Select(l => (l.Amount, l.IsCredit)));
+                Assert.Equal(new[] { (900m, true), (900m, false) }, journals[1].Lines.Select(l => (l.Amount, l.IsCredit)));
+                Assert.Equal(DateTime.Today, journals[1].DateOccurred.Date);
+                Assert.Equal(before, Balances(file));
+                Assert.Equal(0m, Unbalanced(file));
+            }
+        }
+
         [Fact]
         public void Find_transactions_keeps_room_for_its_rows_under_its_filter_fields_and_opens_the_row_chosen_beyond_the_first()
         {
