@@ -216,7 +216,8 @@ namespace Huxley.Tests
             var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
             ViewFieldsTests.Field(find, null, "Memo Payee").Text = memo;
             Press(find, "Search");
-            WaitFor(() => Rows(find).Count > 0);
+            WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(r => r.Memo == memo));
+            ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).Memo == memo);
             Press(find, "Open");
             return NewRecordKindsTests.Loaded(file, screen);
         }
@@ -228,35 +229,56 @@ namespace Huxley.Tests
             .Sum(a => new[] { AccountType.Asset, AccountType.CostOfSales, AccountType.Expense, AccountType.OtherExpense }.Contains(a.AccountType) ? a.CurrentBalance : -a.CurrentBalance);
 
         [Fact]
-        public void A_journal_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_is_recorded_as_a_new_journal()
+        public void A_journal_and_a_spend_money_recorded_while_transactions_can_t_be_changed_open_read_only_and_are_reversed_by_new_ones_and_changed_in_place_once_they_can()
         {
             using (var file = NewRecordKindsTests.Start())
             {
                 var before = Balances(file);
                 Changeable(file, false);
                 Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 900m);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Cheque Account", "Rent paid", "Paid Amount", "Rent", 900m);
 
                 file.Reopen();
-                var journal = Found(file, "Accrual", UIViewType.JournalTransaction);
-                Assert.DoesNotContain(Buttons(journal), b => b.Text == "Record" || b.Text == "Delete");
-                var lines = journal.Controls.OfType<DataGridView>().Single();
-                Assert.True(lines.ReadOnly && !ViewFieldsTests.Field(journal, null, "Memo").Enabled);
-                lines.Rows[0].Cells["Amount"].Value = 950m;
-                journal.Close();
-                Press(Found(file, "Accrual", UIViewType.JournalTransaction), "Reverse Transaction");
-                var reversal = View(file, UIViewType.JournalTransaction);
-                Assert.Equal("GJ000002", ViewFieldsTests.Field(reversal, null, "Event Id").Text);
-                Assert.StartsWith("Reversal of GJ000001 dated ", ViewFieldsTests.Field(reversal, null, "Memo").Text);
-                Press(reversal, "Record");
+                foreach (var (memo, screen, number, amount) in new[] { ("Accrual", UIViewType.JournalTransaction, "GJ000002", null), ("Rent paid", UIViewType.SpendMoney, "CP000002", "-900") })
+                {
+                    var opened = Found(file, memo, screen);
+                    Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+                    var lines = opened.Controls.OfType<DataGridView>().Single();
+                    Assert.True(lines.ReadOnly && !ViewFieldsTests.Field(opened, null, "Memo").Enabled);
+                    lines.Rows[0].Cells["Amount"].Value = 950m;
+                    opened.Close();
+                    Press(Found(file, memo, screen), "Reverse Transaction");
+                    var reversal = View(file, screen);
+                    Assert.Equal(number, ViewFieldsTests.Field(reversal, null, "Event Id").Text);
+                    Assert.StartsWith("Reversal of ", ViewFieldsTests.Field(reversal, null, "Memo").Text);
+                    Assert.Equal(amount, amount == null ? null : ViewFieldsTests.Field(reversal, null, "Paid Amount").Text);
+                    Press(reversal, "Record");
+                }
 
                 file.Reopen();
                 var journals = Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).ToList();
                 Assert.Equal(new[] { "GJ000001", "GJ000002" }, journals.Select(j => j.EventId));
                 Assert.Equal(new[] { (900m, false), (900m, true) }, journals[0].Lines.Select(l => (l.Amount, l.IsCredit)));
                 Assert.Equal(new[] { (900m, true), (900m, false) }, journals[1].Lines.Select(l => (l.Amount, l.IsCredit)));
-                Assert.Equal(DateTime.Today, journals[1].DateOccurred.Date);
+                var payments = Database(file).Table<CashPayment>().OrderBy(p => p.Id).ToList();
+                Assert.Equal(new[] { ("CP000001", 900m, 900m), ("CP000002", -900m, -900m) }, payments.Select(p => (p.EventId, p.PaidAmount, p.Lines.OfType<VALNEVIK.Huxley.API.Entities.Lines.ICashPaymentEventLine>().Single().Amount)));
+                Assert.Equal(new[] { DateTime.Today, DateTime.Today }, new[] { journals[1].DateOccurred.Date, payments[1].DateOccurred.Date });
+                Assert.StartsWith("Reversal of GJ000001 dated ", journals[1].Memo);
                 Assert.Equal(before, Balances(file));
                 Assert.Equal(0m, Unbalanced(file));
+
+                // Ticked again, a recorded journal is changed in place.
+                Changeable(file, true);
+                var journal = Found(file, "Accrual", UIViewType.JournalTransaction);
+                Assert.DoesNotContain(Buttons(journal), b => b.Text == "Reverse Transaction");
+                foreach (DataGridViewRow line in journal.Controls.OfType<DataGridView>().Single().Rows)
+                {
+                    line.Cells["Amount"].Value = 950m;
+                }
+                Press(journal, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { ("GJ000001", 950m), ("GJ000001", 950m), ("GJ000002", 900m), ("GJ000002", 900m) }, Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).SelectMany(j => j.Lines.Select(l => (j.EventId, l.Amount))));
             }
         }
 
