@@ -202,6 +202,86 @@ namespace Huxley.Tests
             Press(view, "Record");
         }
 
+        /// <summary>Changeable Transactions ticked or not on Screens > Preferences, and recorded.</summary>
+        private static void Changeable(OpenCompanyFile file, bool changeable)
+        {
+            var preferences = ScreenReachTests.FromScreensMenu(file, UIViewType.Preferences);
+            ((CheckBox)ViewFieldsTests.Field(preferences, null, "Changeable Transactions")).Checked = changeable;
+            Press(preferences, "Record");
+        }
+
+        /// <summary>The transaction of that memo, found in Find Transactions and opened on its screen.</summary>
+        private static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen)
+        {
+            var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+            ViewFieldsTests.Field(find, null, "Memo Payee").Text = memo;
+            Press(find, "Search");
+            WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(r => r.Memo == memo));
+            ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).Memo == memo);
+            Press(find, "Open");
+            return NewRecordKindsTests.Loaded(file, screen);
+        }
+
+        private static decimal[] Balances(OpenCompanyFile file) => Database(file).Table<Account>().OrderBy(a => a.Id).Select(a => a.CurrentBalance).ToArray();
+
+        /// <summary>The ledger's debit balances less its credit balances.</summary>
+        private static decimal Unbalanced(OpenCompanyFile file) => Database(file).Table<Account>().Where(a => !a.IsHeader)
+            .Sum(a => new[] { AccountType.Asset, AccountType.CostOfSales, AccountType.Expense, AccountType.OtherExpense }.Contains(a.AccountType) ? a.CurrentBalance : -a.CurrentBalance);
+
+        [Fact]
+        public void A_journal_and_a_spend_money_recorded_while_transactions_can_t_be_changed_open_read_only_and_are_reversed_by_new_ones_and_changed_in_place_once_they_can()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var before = Balances(file);
+                Changeable(file, false);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal), null, "Accrual", null, "Rent", 900m);
+                Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Cheque Account", "Rent paid", "Paid Amount", "Rent", 900m);
+
+                file.Reopen();
+                foreach (var (memo, screen, number, amount) in new[] { ("Accrual", UIViewType.JournalTransaction, "GJ000002", null), ("Rent paid", UIViewType.SpendMoney, "CP000002", "-900") })
+                {
+                    var opened = Found(file, memo, screen);
+                    Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+                    var lines = opened.Controls.OfType<DataGridView>().Single();
+                    Assert.True(lines.ReadOnly && !ViewFieldsTests.Field(opened, null, "Memo").Enabled);
+                    lines.Rows[0].Cells["Amount"].Value = 950m;
+                    opened.Close();
+                    Press(Found(file, memo, screen), "Reverse Transaction");
+                    var reversal = View(file, screen);
+                    Assert.Equal(number, ViewFieldsTests.Field(reversal, null, "Event Id").Text);
+                    Assert.StartsWith("Reversal of ", ViewFieldsTests.Field(reversal, null, "Memo").Text);
+                    Assert.Equal(amount, amount == null ? null : ViewFieldsTests.Field(reversal, null, "Paid Amount").Text);
+                    Press(reversal, "Record");
+                }
+
+                file.Reopen();
+                var journals = Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).ToList();
+                Assert.Equal(new[] { "GJ000001", "GJ000002" }, journals.Select(j => j.EventId));
+                Assert.Equal(new[] { (900m, false), (900m, true) }, journals[0].Lines.Select(l => (l.Amount, l.IsCredit)));
+                Assert.Equal(new[] { (900m, true), (900m, false) }, journals[1].Lines.Select(l => (l.Amount, l.IsCredit)));
+                var payments = Database(file).Table<CashPayment>().OrderBy(p => p.Id).ToList();
+                Assert.Equal(new[] { ("CP000001", 900m, 900m), ("CP000002", -900m, -900m) }, payments.Select(p => (p.EventId, p.PaidAmount, p.Lines.OfType<VALNEVIK.Huxley.API.Entities.Lines.ICashPaymentEventLine>().Single().Amount)));
+                Assert.Equal(new[] { DateTime.Today, DateTime.Today }, new[] { journals[1].DateOccurred.Date, payments[1].DateOccurred.Date });
+                Assert.StartsWith("Reversal of GJ000001 dated ", journals[1].Memo);
+                Assert.Equal(before, Balances(file));
+                Assert.Equal(0m, Unbalanced(file));
+
+                // Ticked again, a recorded journal is changed in place.
+                Changeable(file, true);
+                var journal = Found(file, "Accrual", UIViewType.JournalTransaction);
+                Assert.DoesNotContain(Buttons(journal), b => b.Text == "Reverse Transaction");
+                foreach (DataGridViewRow line in journal.Controls.OfType<DataGridView>().Single().Rows)
+                {
+                    line.Cells["Amount"].Value = 950m;
+                }
+                Press(journal, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { ("GJ000001", 950m), ("GJ000001", 950m), ("GJ000002", 900m), ("GJ000002", 900m) }, Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).SelectMany(j => j.Lines.Select(l => (j.EventId, l.Amount))));
+            }
+        }
+
         [Fact]
         public void Find_transactions_keeps_room_for_its_rows_under_its_filter_fields_and_opens_the_row_chosen_beyond_the_first()
         {
