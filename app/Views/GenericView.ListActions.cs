@@ -127,6 +127,11 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The list read again from the controller (which may have made a new one) and shown.</summary>
         private void Relist()
         {
+            // A list closed meanwhile (Find Transactions closed before the transaction it opened is recorded) has nothing to show.
+            if (IsDisposed)
+            {
+                return;
+            }
             var view = (Controller as UI.Controllers.Base.BaseController)?.ViewController;
             if (ReadAnew.TryGetValue(Controller.GetType(), out var readAnew))
             {

@@ -275,6 +275,7 @@ namespace Huxley.Tests
                 {
                     line.Cells["Amount"].Value = 950m;
                 }
+                View(file, UIViewType.FindTransactions).Close();
                 Press(journal, "Record");
 
                 file.Reopen();
