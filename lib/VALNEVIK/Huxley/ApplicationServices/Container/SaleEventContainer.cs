@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public ISaleEventResetParameters ResetParameters { get; set; }
         public ISaleOrder ConvertedSaleOrder { get; set; }
         public ISaleQuote ConvertedSaleQuote { get; set; }
+        public ISaleEvent ReversedSaleEvent { get; set; }
         public ISaleOrder SaleOrdersByBackOrder { get; set; }
         public bool IsFinancialEditable { get; set; }
         public bool IsInEditTemplateMode { get; set; }

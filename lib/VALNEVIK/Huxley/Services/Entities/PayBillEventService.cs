@@ -56,7 +56,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (string.IsNullOrWhiteSpace(item.EventId))
             {
-                item.EventId = item.AccountId.HasValue ? GetNextEventId(item.AccountId.Value) : GetNextReversalEventId();
+                item.EventId = item.AccountId.HasValue && item.Amount.Value >= 0 ? GetNextEventId(item.AccountId.Value) : GetNextReversalEventId();
             }
             item.UID = item.UID ?? Guid.NewGuid();
             return base.InsertItem(item, out results);

@@ -34,7 +34,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// converted from a quote or an order, from a recurring schedule or its template) with what
     /// the screen needs, and records the one the screen puts in the container: the sale itself
     /// (an invoice posts), a deposit or payment taken with it, a back order of the items not
-    /// shipped, the activity slips it bills, and the quote or order it converts.
+    /// shipped, the activity slips it bills, the quote or order it converts, and the sale it reverses.
     /// </summary>
     public class EnterSaleContext : UIContext, IEnterSaleContext
     {
@@ -89,6 +89,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 IsSaleEventReconciled = !inReversalMode && sale.PostedLines.Any(l => l.IsReconciled),
                 SaleEvent = inReversalMode ? Invoices.GetReversal(invoice) : invoice,
+                ReversedSaleEvent = inReversalMode ? invoice : null,
                 IsFinancialEditable = inReversalMode || Invoices.IsFinanciallyEditable(invoice)
             };
             container.SaleOrdersByBackOrder = Orders.GetSaleOrdersByBackOrderSaleEventId(saleEventId);
@@ -364,6 +365,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var started = invoice.IsNew ? _container as SaleEventContainer : null;
             var convertedOrder = started?.ConvertedSaleOrder == null ? null : Database.Table<SaleOrder>().FirstOrDefault(o => o.Id == started.ConvertedSaleOrder.Id);
             invoice = invoice.IsNew ? Invoices.InsertItem(invoice) : Invoices.UpdateItem(invoice);
+            if (started?.ReversedSaleEvent != null)
+            {
+                ApplyReversal(invoice, started.ReversedSaleEvent.Id);
+            }
             if (convertedOrder != null)
             {
                 // The deposits paid on the order move from the deposits account onto the invoice it becomes (src: a payment from the invoice payment clearing account, "Transfer from deposits").
@@ -422,6 +427,27 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             line.Amount.Value = amount;
             payment.Lines.Add(line);
             payments.InsertItem(payment);
+        }
+
+        /// <summary>A reversal's credit is applied to the sale it reverses, up to what is still owed on it, so both are closed.</summary>
+        private void ApplyReversal(ISaleEvent reversal, int reversedId)
+        {
+            var owed = Database.Table<SaleEvent>().First(s => s.Id == reversedId).BalanceDue;
+            var amount = Math.Min(-Database.Table<SaleEvent>().First(s => s.Id == reversal.Id).BalanceDue, owed);
+            if (amount <= 0)
+            {
+                return;
+            }
+            var settlements = CreateService<IIntSettleSaleReturnEventService>();
+            var settlement = settlements.GetNewItem(reversal);
+            settlement.Memo = reversal.Memo;
+            settlement.DateOccurred = reversal.DateOccurred;
+            var line = settlements.GetNewSaleEventLine();
+            line.SaleEventId = reversedId;
+            line.AccountId = reversal.AccountId;
+            line.Amount.Value = amount;
+            settlement.Lines.Add(line);
+            settlements.InsertItem(settlement);
         }
 
         /// <summary>The units of items not shipped go on a new order for the customer, pending until they can be shipped.</summary>
