@@ -67,14 +67,14 @@ namespace VALNEVIK.Huxley.App.Views
         private bool IsRecordedTransaction() => DataRecord?.BusinessObject is API.Entities.IBusinessEventBase recorded && !recorded.IsNew;
 
         /// <summary>
-        /// A recorded transaction that may be reversed (its controller's CanReverse, or, where it has none, its TransactionsCantBeChanged) offers
-        /// Reverse Transaction: src's LoadReversal turns its controller to the reversal, a new transaction, which a view of its own shows
-        /// in place of this one, to be recorded as any new one.
+        /// A recorded transaction that may be reversed (its controller's CanReverse, or, where it has none, its TransactionsCantBeChanged), and is
+        /// no payment of a converted order's deposit (its IsConvertedPayment, where it has one), offers Reverse Transaction: src's LoadReversal
+        /// turns its controller to the reversal, a new transaction, which a view of its own shows in place of this one, to be recorded as any new one.
         /// </summary>
         private void AddReversal(FlowLayoutPanel buttons)
         {
             var loadReversal = Controller.GetType().GetMethod("LoadReversal", Type.EmptyTypes);
-            if (loadReversal != null && IsRecordedTransaction() && (ReadProperty("CanReverse") ?? ReadProperty("TransactionsCantBeChanged")) is true)
+            if (loadReversal != null && IsRecordedTransaction() && (ReadProperty("CanReverse") ?? ReadProperty("TransactionsCantBeChanged")) is true && !(ReadProperty("IsConvertedPayment") is true))
             {
                 AddButton(buttons, "Reverse Transaction", () => Perform(() =>
                 {

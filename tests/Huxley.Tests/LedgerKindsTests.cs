@@ -203,7 +203,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Changeable Transactions ticked or not on Screens > Preferences, and recorded.</summary>
-        private static void Changeable(OpenCompanyFile file, bool changeable)
+        internal static void Changeable(OpenCompanyFile file, bool changeable)
         {
             var preferences = ScreenReachTests.FromScreensMenu(file, UIViewType.Preferences);
             ((CheckBox)ViewFieldsTests.Field(preferences, null, "Changeable Transactions")).Checked = changeable;
@@ -211,7 +211,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The transaction of that memo, found in Find Transactions and opened on its screen.</summary>
-        private static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen)
+        internal static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen)
         {
             var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
             ViewFieldsTests.Field(find, null, "Memo Payee").Text = memo;

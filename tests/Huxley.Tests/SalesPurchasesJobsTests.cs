@@ -426,6 +426,83 @@ namespace Huxley.Tests
             }
         }
 
+        /// <summary>The recorded transaction of that memo opened from Find Transactions: read-only, its amount changed where it shows and closed; opened again and reversed, the reversal's number, memo and amount as shown, recorded.</summary>
+        private static (string Number, string Memo, string Amount) Reverse(OpenCompanyFile file, string memo, UIViewType screen, string amountField)
+        {
+            var opened = LedgerKindsTests.Found(file, memo, screen);
+            Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+            var lines = PurchasesInventoryTests.Grid(opened);
+            Assert.True(lines.ReadOnly && !ViewFieldsTests.Field(opened, null, "Memo").Enabled);
+            lines.Rows[0].Cells[amountField == null ? "Amount" : "AppliedAmount"].Value = 150m;
+            opened.Close();
+            Press(LedgerKindsTests.Found(file, memo, screen), "Reverse Transaction");
+            var reversal = View(file, screen);
+            var shown = (ViewFieldsTests.Field(reversal, null, "Event Id").Text, ViewFieldsTests.Field(reversal, null, "Memo").Text, amountField == null ? null : ViewFieldsTests.Field(reversal, null, amountField).Text);
+            Press(reversal, "Record");
+            return shown;
+        }
+
+        [Fact]
+        public void A_bill_payment_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_owes_the_bill_again()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "495");
+                var before = Balances(file, "Cheque Account", "Trade Creditors", "Office Supplies");
+                var payment = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
+                FindAndAgedOpenTests.Pick(payment, "Card", "Dockside Supplies");
+                ViewFieldsTests.Field(payment, null, "Amount Paid").Text = "200";
+                PurchasesInventoryTests.Type(PurchasesInventoryTests.Grid(payment), 0, "AppliedAmount", "200");
+                Press(payment, "Record");
+                Assert.Equal(new[] { -200m, 295m, 495m }, Balances(file, "Cheque Account", "Trade Creditors", "Office Supplies"));
+
+                Assert.Equal(("CD000001", "Reversal of CP000001; Dockside Supplies", "-200"), Reverse(file, "Payment; Dockside Supplies", UIViewType.PayBill, "Amount Paid"));
+                Assert.Equal(before, Balances(file, "Cheque Account", "Trade Creditors", "Office Supplies"));
+                var payments = Database(file).Table<PayBillEvent>().OrderBy(p => p.Id).ToList();
+                Assert.Equal(new[] { ("CP000001", 200m, 200m), ("CD000001", -200m, -200m) }, payments.Select(p => (p.EventId, p.Amount.Value, p.Lines.Single().Amount.Value)));
+                Assert.Equal(495m, Database(file).Table<PurchaseEvent>().Single().BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void A_sale_invoice_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_closes_it()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                LedgerKindsTests.Changeable(file, false);
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 110m, "Harbour Cafe");
+                Assert.Equal(new[] { 110m, 110m }, Balances(file, "Trade Debtors", "Service Income"));
+
+                Assert.Equal(("00000002", "Reversal of sale 00000001", null), Reverse(file, "Catering", UIViewType.SaleInvoiceView, null));
+                Assert.Equal(new[] { 0m, 0m }, Balances(file, "Trade Debtors", "Service Income"));
+                var sales = Database(file).Table<SaleEvent>().OrderBy(s => s.Id).ToList();
+                Assert.Equal(new[] { ("00000001", 110m, 0m), ("00000002", -110m, 0m) }, sales.Select(s => (s.EventId, s.TotalAmount, s.BalanceDue)));
+                Assert.Equal(-110m, sales[1].Lines.Single().Amount);
+            }
+        }
+
+        [Fact]
+        public void The_deposit_payment_of_a_purchase_order_made_a_bill_offers_no_reversal()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495", "150");
+                FromRegister(file, "Order", "Convert to Bill");
+                Press(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), "Record");
+                file.Reopen();
+
+                var deposit = LedgerKindsTests.Found(file, "Deposit; 00000001", UIViewType.PayBill);
+                Assert.Equal("CP000001", ViewFieldsTests.Field(deposit, null, "Event Id").Text);
+                Assert.DoesNotContain(Buttons(deposit), b => b.Text == "Reverse Transaction" || b.Text == "Record");
+            }
+        }
+
         [Fact]
         public void A_purchase_order_to_be_e_mailed_is_sent_from_the_purchases_e_mail_screen_into_the_outbox()
         {
