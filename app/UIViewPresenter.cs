@@ -858,6 +858,11 @@ namespace VALNEVIK.Huxley.App
                 // The generic properties dialog holds the screen its first parameter names, on the same parameters (a pay run's Spend Money of its cash pays).
                 return CreateView(hosted, entityInfo, refreshMethod, context, isDialog);
             }
+            if (viewType == UIViewType.TabPrepareElectronicPayments && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
+            {
+                // A recorded electronic payment opens to view, as its controller reads one (CanReverse).
+                entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, EditMode.View, entityInfo.Parameters);
+            }
             if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
             {
                 // A recorded electronic payment opens on the screen that records them (the screen its controller records it as created by).

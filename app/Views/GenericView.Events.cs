@@ -56,25 +56,28 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// A recorded transaction that its controller says can't be changed (its TransactionsCantBeChanged, or, where it has none, its CanReverse)
-        /// opens read-only, as a file open read-only does.
+        /// A recorded transaction that its controller says can't be changed (its TransactionsCantBeChanged, or, where it has none, its CanReverse,
+        /// else its ChangeableTransactions false) opens read-only, as a file open read-only does.
         /// </summary>
         private bool IsLocked()
         {
-            return IsRecordedTransaction() && (ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse")) is true;
+            return IsRecordedTransaction() && (ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse") ?? Unchangeable()) is true;
         }
+
+        private bool? Unchangeable() => !(ReadProperty("ChangeableTransactions") as bool?);
 
         private bool IsRecordedTransaction() => DataRecord?.BusinessObject is API.Entities.IBusinessEventBase recorded && !recorded.IsNew;
 
         /// <summary>
-        /// A recorded transaction that may be reversed (its controller's CanReverse, or, where it has none, its TransactionsCantBeChanged), and is
+        /// A recorded transaction that may be reversed (its controller's CanReverse, or, where it has none, its TransactionsCantBeChanged, else its
+        /// ChangeableTransactions false), and is
         /// no payment of a converted order's deposit (its IsConvertedPayment, where it has one), offers Reverse Transaction: src's LoadReversal
         /// turns its controller to the reversal, a new transaction, which a view of its own shows in place of this one, to be recorded as any new one.
         /// </summary>
         private void AddReversal(FlowLayoutPanel buttons)
         {
             var loadReversal = Controller.GetType().GetMethod("LoadReversal", Type.EmptyTypes);
-            if (loadReversal != null && IsRecordedTransaction() && (ReadProperty("CanReverse") ?? ReadProperty("TransactionsCantBeChanged")) is true && !(ReadProperty("IsConvertedPayment") is true))
+            if (loadReversal != null && IsRecordedTransaction() && (ReadProperty("CanReverse") ?? ReadProperty("TransactionsCantBeChanged") ?? Unchangeable()) is true && !(ReadProperty("IsConvertedPayment") is true))
             {
                 AddButton(buttons, "Reverse Transaction", () => Perform(() =>
                 {

@@ -224,5 +224,35 @@ namespace Huxley.Tests
                 Assert.Equal(receipt.Id, lines[1].BusinessEventId);
             }
         }
+
+        [Fact]
+        public void An_electronic_payment_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_puts_the_money_back()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                LedgerKindsTests.Changeable(file, false);
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => DialogResult.Yes);
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney), "Electronic Clearing Account", "Rent", "Paid Amount", "Rent", 60m);
+                var before = Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList();
+                var payments = ScreenReachTests.FromScreensMenu(file, UIViewType.TabPrepareElectronicPayments);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(payments, null, "Account"), "Cheque Account");
+                payments.Controls.OfType<DataGridView>().Single().Rows[0].Cells["RemittanceCheckState"].Value = true;
+                ViewFieldsTests.Field(payments, null, "Memo").Text = "Sent";
+                Press(payments, "Record");
+                file.Reopen();
+
+                var opened = LedgerKindsTests.Found(file, "Sent", UIViewType.TabPrepareElectronicPayments);
+                Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+                Assert.False(ViewFieldsTests.Field(opened, null, "Memo").Enabled);
+                Press(opened, "Reverse Transaction");
+                var reversal = View(file, UIViewType.TabPrepareElectronicPayments);
+                Assert.Equal(("EP000002", "Reversal of EP000001 dated ", "-60"), (ViewFieldsTests.Field(reversal, null, "Event Id").Text, ViewFieldsTests.Field(reversal, null, "Memo").Text.Substring(0, 27), ViewFieldsTests.Field(reversal, null, "Paid Amount").Text));
+                Press(reversal, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { ("EP000001", 60m), ("EP000002", -60m) }, Database(file).Table<CashPayment>().Where(p => p.EventId.StartsWith("EP")).Select(p => (p.EventId, p.PaidAmount)));
+                Assert.Equal(before, Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList());
+            }
+        }
     }
 }
