@@ -426,8 +426,8 @@ namespace Huxley.Tests
             }
         }
 
-        /// <summary>The recorded transaction of that memo opened from Find Transactions: read-only, its amount changed where it shows and closed; opened again and reversed, the reversal's number, memo and amount as shown, recorded.</summary>
-        private static (string Number, string Memo, string Amount) Reverse(OpenCompanyFile file, string memo, UIViewType screen, string amountField)
+        /// <summary>The recorded transaction of that memo opened from Find Transactions: read-only, its amount changed where it shows and closed; opened again and reversed, the reversal's number, memo, amount and first line's amount as shown, recorded.</summary>
+        private static (string Number, string Memo, string Amount, decimal Line) Reverse(OpenCompanyFile file, string memo, UIViewType screen, string amountField)
         {
             var opened = LedgerKindsTests.Found(file, memo, screen);
             Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
@@ -437,7 +437,8 @@ namespace Huxley.Tests
             opened.Close();
             Press(LedgerKindsTests.Found(file, memo, screen), "Reverse Transaction");
             var reversal = View(file, screen);
-            var shown = (ViewFieldsTests.Field(reversal, null, "Event Id").Text, ViewFieldsTests.Field(reversal, null, "Memo").Text, amountField == null ? null : ViewFieldsTests.Field(reversal, null, amountField).Text);
+            var shown = (ViewFieldsTests.Field(reversal, null, "Event Id").Text, ViewFieldsTests.Field(reversal, null, "Memo").Text, amountField == null ? null : ViewFieldsTests.Field(reversal, null, amountField).Text,
+                Convert.ToDecimal(PurchasesInventoryTests.Grid(reversal).Rows[0].Cells[amountField == null ? "Amount" : "AppliedAmount"].Value));
             Press(reversal, "Record");
             return shown;
         }
@@ -458,7 +459,7 @@ namespace Huxley.Tests
                 Press(payment, "Record");
                 Assert.Equal(new[] { -200m, 295m, 495m }, Balances(file, "Cheque Account", "Trade Creditors", "Office Supplies"));
 
-                Assert.Equal(("CD000001", "Reversal of CP000001; Dockside Supplies", "-200"), Reverse(file, "Payment; Dockside Supplies", UIViewType.PayBill, "Amount Paid"));
+                Assert.Equal(("CD000001", "Reversal of CP000001; Dockside Supplies", "-200", -200m), Reverse(file, "Payment; Dockside Supplies", UIViewType.PayBill, "Amount Paid"));
                 Assert.Equal(before, Balances(file, "Cheque Account", "Trade Creditors", "Office Supplies"));
                 var payments = Database(file).Table<PayBillEvent>().OrderBy(p => p.Id).ToList();
                 Assert.Equal(new[] { ("CP000001", 200m, 200m), ("CD000001", -200m, -200m) }, payments.Select(p => (p.EventId, p.Amount.Value, p.Lines.Single().Amount.Value)));
@@ -477,11 +478,49 @@ namespace Huxley.Tests
                 LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 110m, "Harbour Cafe");
                 Assert.Equal(new[] { 110m, 110m }, Balances(file, "Trade Debtors", "Service Income"));
 
-                Assert.Equal(("00000002", "Reversal of sale 00000001", null), Reverse(file, "Catering", UIViewType.SaleInvoiceView, null));
+                Assert.Equal(("00000002", "Reversal of sale 00000001", (string)null, -110m), Reverse(file, "Catering", UIViewType.SaleInvoiceView, null));
                 Assert.Equal(new[] { 0m, 0m }, Balances(file, "Trade Debtors", "Service Income"));
                 var sales = Database(file).Table<SaleEvent>().OrderBy(s => s.Id).ToList();
                 Assert.Equal(new[] { ("00000001", 110m, 0m), ("00000002", -110m, 0m) }, sales.Select(s => (s.EventId, s.TotalAmount, s.BalanceDue)));
                 Assert.Equal(-110m, sales[1].Lines.Single().Amount);
+            }
+        }
+
+        [Fact]
+        public void A_purchase_bill_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_closes_it()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "495");
+                Assert.Equal(new[] { 495m, 495m }, Balances(file, "Trade Creditors", "Office Supplies"));
+
+                Assert.Equal(("00000002", "Reversal of 00000001; Dockside Supplies", (string)null, -495m), Reverse(file, "Purchase; Dockside Supplies", UIViewType.PurchaseBillView, null));
+                Assert.Equal(new[] { 0m, 0m }, Balances(file, "Trade Creditors", "Office Supplies"));
+                var bills = Database(file).Table<PurchaseEvent>().OrderBy(b => b.Id).ToList();
+                Assert.Equal(new[] { ("00000001", 495m, 0m), ("00000002", -495m, 0m) }, bills.Select(b => (b.EventId, b.TotalAmount, b.BalanceDue)));
+            }
+        }
+
+        [Fact]
+        public void A_supplier_debit_applied_to_an_order_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_shows_and_takes_off_what_was_applied()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "-44");
+                Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495");
+                FromRegister(file, "Bill", "Apply to Purchase");
+                PurchasesInventoryTests.Grid(View(file, UIViewType.ApplyPurchaseReturn)).Rows[0].Cells["AppliedAmount"].Value = 44m;
+                Press(View(file, UIViewType.ApplyPurchaseReturn), "Record");
+                Assert.Equal(new[] { 44m, 0m }, Balances(file, "Deposits Paid", "Trade Creditors"));
+
+                Assert.Equal(("DS000002", "Reversal of DS000001; Dockside Supplies", "-44", -44m), Reverse(file, "Dockside Supplies: Debit from 00000001", UIViewType.ApplyPurchaseReturn, "Debit Amount"));
+                Assert.Equal(new[] { 0m, -44m }, Balances(file, "Deposits Paid", "Trade Creditors"));
+                Assert.Equal(new[] { ("DS000001", 44m), ("DS000002", -44m) }, Database(file).Table<SettlePurchaseReturn>().OrderBy(s => s.Id).Select(s => (s.EventId, s.Lines.Single().Amount.Value)));
+                Assert.Equal(-44m, Database(file).Table<PurchaseEvent>().Single().BalanceDue);
             }
         }
 

@@ -26,6 +26,7 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container
         public ICardLookup CreateFromCard { get; set; }
         public IPurchaseOrder ConvertedFromOrder { get; set; }
         public IPurchaseQuote ConvertedFromQuote { get; set; }
+        public IPurchaseEvent ReversedPurchaseEvent { get; set; }
         public IReceiveItemEvent ReceiveItemEvent { get; set; }
         public ComplianceRegion ComplianceRegion { get; set; }
         public int BankAccountId { get; set; }

@@ -162,7 +162,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             }).ToList();
         }
 
-        /// <summary>A debit of the same lines dated today, not yet saved.</summary>
+        /// <summary>A debit of the same lines dated today, not yet saved, its memo left to the screen.</summary>
         public IPurchaseEvent GetReversal(IPurchaseEvent businessEvent)
         {
             var reversal = (PurchaseEvent)Database.Copy(businessEvent);
@@ -173,7 +173,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.AmountPaid = 0;
             reversal.DateOccurred = DateTime.Today;
             reversal.DueDate = DateTime.Today;
-            reversal.Memo = "Reversal: " + businessEvent.EventId;
+            reversal.Memo = null;
             reversal.IsReversal = true;
             foreach (var line in reversal.Lines)
             {

@@ -63,6 +63,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.Id = 0;
             reversal.EventId = null;
             reversal.DateOccurred = DateTime.Today;
+            reversal.Amount.Value = -reversal.Amount.Value;
             foreach (var line in reversal.Lines)
             {
                 line.Amount.Value = -line.Amount.Value;

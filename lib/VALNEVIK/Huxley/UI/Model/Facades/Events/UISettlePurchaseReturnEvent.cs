@@ -165,7 +165,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             {
                 return new List<IUISettlePurchaseReturnEventLine>();
             }
-            if (!IsNew)
+            if (!IsNew || IsReversal)
             {
                 return BusinessObject.Lines.Select(l => (IUISettlePurchaseReturnEventLine)new UISettlePurchaseReturnAppliedLine(l, Context)).ToList();
             }
