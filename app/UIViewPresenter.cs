@@ -505,6 +505,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
+        /// <summary>The screens whose controller reads a recorded transaction (its CanReverse) only when opened in another mode than for editing: that mode.</summary>
+        private static readonly Dictionary<UIViewType, EditMode> RecordedModes = new Dictionary<UIViewType, EditMode>
+        {
+            { UIViewType.TabPrepareElectronicPayments, EditMode.View },
+            { UIViewType.PayEmployees, EditMode.Read },
+        };
+
         /// <summary>The dialogs that only ask a question: what each asks, and what it answers for Yes and for No.</summary>
         private static readonly Dictionary<UIViewType, (string Text, DialogResult Yes, DialogResult No)> Questions = new Dictionary<UIViewType, (string, DialogResult, DialogResult)>
         {
@@ -858,10 +865,10 @@ namespace VALNEVIK.Huxley.App
                 // The generic properties dialog holds the screen its first parameter names, on the same parameters (a pay run's Spend Money of its cash pays).
                 return CreateView(hosted, entityInfo, refreshMethod, context, isDialog);
             }
-            if (viewType == UIViewType.TabPrepareElectronicPayments && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
+            if (RecordedModes.TryGetValue(viewType, out var recordedMode) && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
             {
-                // A recorded electronic payment opens to view, as its controller reads one (CanReverse).
-                entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, EditMode.View, entityInfo.Parameters);
+                // A recorded transaction opens in the mode its controller reads one in (CanReverse).
+                entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, recordedMode, entityInfo.Parameters);
             }
             if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
             {

@@ -467,6 +467,35 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_pay_recorded_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_takes_its_postings_off()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                Employees(file, ("Jo Smith", 52000m));
+                var before = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Account>().Select(a => a.CurrentBalance).ToList();
+                PayWeek(file);
+                LedgerKindsTests.Changeable(file, false);
+                file.Reopen();
+
+                var opened = LedgerKindsTests.Found(file, "Pay; Jo Smith", UIViewType.PayEmployees);
+                Assert.DoesNotContain(ViewJoinTests.Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+                Assert.False(ViewFieldsTests.Field(opened, null, "Memo").Enabled);
+                ViewJoinTests.Press(opened, "Reverse Transaction");
+                var reversal = ViewJoinTests.View(file, UIViewType.PayEmployees);
+                var shown = ViewFieldsTests.Field(reversal, null, "Event Id").Text;
+                Assert.Equal("-530", ViewFieldsTests.Field(reversal, null, "Amount").Text);
+                ViewJoinTests.Press(reversal, "Record");
+
+                file.Reopen();
+                var db = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                var pays = db.Table<EmployeePaymentEvent>().ToList();
+                Assert.Equal(new[] { ("PAY000001", 530m, false), (shown, -530m, true) }, pays.Select(p => (p.EventId, p.Amount, p.IsReversal)));
+                Assert.Equal(pays[0].Lines.Select(l => -l.Amount), pays[1].Lines.Select(l => l.Amount));
+                Assert.Equal(before, db.Table<Account>().Select(a => a.CurrentBalance).ToList());
+            }
+        }
+
+        [Fact]
         public void A_new_file_pays_two_employees_into_the_payroll_accounts_it_links_with_none_linked_by_hand()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
