@@ -517,6 +517,13 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.FlareInformSetDefaultSuperFundModal, "The business has no default superannuation fund. Choose one in the payroll settings, so that an employee who names no fund while onboarding is paid into it." },
         };
 
+        /// <summary>Screens that open a recorded transaction in the mode their controller reads one in: an electronic payment (CanReverse) and a bank deposit (ReadOnlyPrepareBankDeposit, CanReverse) to view.</summary>
+        private static readonly Dictionary<UIViewType, EditMode> RecordedModes = new Dictionary<UIViewType, EditMode>
+        {
+            { UIViewType.TabPrepareElectronicPayments, EditMode.View },
+            { UIViewType.BankDeposit, EditMode.View },
+        };
+
         /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
         private static readonly UIViewType[] NewRecordScreens =
         {
@@ -858,10 +865,9 @@ namespace VALNEVIK.Huxley.App
                 // The generic properties dialog holds the screen its first parameter names, on the same parameters (a pay run's Spend Money of its cash pays).
                 return CreateView(hosted, entityInfo, refreshMethod, context, isDialog);
             }
-            if (viewType == UIViewType.TabPrepareElectronicPayments && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
+            if (RecordedModes.TryGetValue(viewType, out var recordedMode) && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
             {
-                // A recorded electronic payment opens to view, as its controller reads one (CanReverse).
-                entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, EditMode.View, entityInfo.Parameters);
+                entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, recordedMode, entityInfo.Parameters);
             }
             if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
             {

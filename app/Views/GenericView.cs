@@ -662,7 +662,7 @@ namespace VALNEVIK.Huxley.App.Views
                 // The account's history tab: its registers.
                 AddButton(buttons, "History", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.AccountRegisters, new EntityInfo(null, controller.EntInfo.Id, EditMode.Edit))));
             }
-            if (controller is UI.Controllers.Banking.PrepareBankDepositController deposit && DataRecord is UI.Model.Facades.Events.UICashReceiptEvent receipt && !IsReadOnly)
+            if (controller is UI.Controllers.Banking.PrepareBankDepositController deposit && DataRecord is UI.Model.Facades.Events.UICashReceiptEvent receipt && (!IsReadOnly || deposit.ReadOnlyPrepareBankDeposit != null))
             {
                 _grid = ShowDeposits(deposit, receipt);
             }
@@ -756,33 +756,38 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>
         /// The undeposited payments, listed under the deposit (in place of its lines and their buttons) to be ticked: a row ticked goes into the
         /// deposit as the controller puts in a row ticked before, a row unticked leaves it, and the deposit's amount is the total ticked.
+        /// A recorded deposit, opened to view, and its reversal list the payments it deposited, as the controller shows them (ReadOnlyPrepareBankDeposit).
         /// </summary>
         private DataGridView ShowDeposits(UI.Controllers.Banking.PrepareBankDepositController deposit, UI.Model.Facades.Events.UICashReceiptEvent receipt)
         {
+            var recorded = deposit.ReadOnlyPrepareBankDeposit?.SelectedLineItems;
             deposit.ViewController.UseWorker = false;
-            var rows = deposit.ViewController.DataView;
-            rows.ListChanged += (sender, e) =>
+            var rows = recorded == null ? deposit.ViewController.DataView : null;
+            if (rows != null)
             {
-                if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UI.Model.Facades.Banking.UIPrepareBankDepositSummary.DepositCheckState) && rows[e.NewIndex] is UI.Model.Facades.Banking.UIPrepareBankDepositSummary row)
+                rows.ListChanged += (sender, e) =>
                 {
-                    Perform(() =>
+                    if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged && e.PropertyDescriptor?.Name == nameof(UI.Model.Facades.Banking.UIPrepareBankDepositSummary.DepositCheckState) && rows[e.NewIndex] is UI.Model.Facades.Banking.UIPrepareBankDepositSummary row)
                     {
-                        if (row.DepositCheckState)
+                        Perform(() =>
                         {
-                            receipt.Lines.Add(row.LinkedCashReceiptLine);
-                        }
-                        else
-                        {
-                            receipt.Lines.Remove(row.LinkedCashReceiptLine);
-                        }
-                        receipt.ReceivedAmount = rows.Cast<UI.Model.Facades.Banking.UIPrepareBankDepositSummary>().Where(r => r.DepositCheckState).Sum(r => r.Amount);
-                        RefreshData();
-                    });
-                }
-            };
+                            if (row.DepositCheckState)
+                            {
+                                receipt.Lines.Add(row.LinkedCashReceiptLine);
+                            }
+                            else
+                            {
+                                receipt.Lines.Remove(row.LinkedCashReceiptLine);
+                            }
+                            receipt.ReceivedAmount = rows.Cast<UI.Model.Facades.Banking.UIPrepareBankDepositSummary>().Where(r => r.DepositCheckState).Sum(r => r.Amount);
+                            RefreshData();
+                        });
+                    }
+                };
+            }
             Controls.Remove(_grid);
             Controls.Remove(Controls.OfType<FlowLayoutPanel>().FirstOrDefault(p => p.Controls.OfType<Button>().Any(b => b.Text == "Add Line")));
-            var grid = CreateGrid(rows);
+            var grid = CreateGrid(recorded ?? (IList)rows);
             grid.Dock = DockStyle.Bottom;
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             return grid;

@@ -254,5 +254,40 @@ namespace Huxley.Tests
                 Assert.Equal(before, Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList());
             }
         }
+
+        [Fact]
+        public void A_bank_deposit_recorded_while_transactions_can_t_be_changed_opens_read_only_on_its_screen_and_its_reversal_relists_the_receipt()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                LedgerKindsTests.Changeable(file, false);
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 30m);
+                var before = Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList();
+                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
+                deposit.Controls.OfType<DataGridView>().First().Rows[0].Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
+                Press(deposit, "Record");
+                file.Reopen();
+
+                var opened = LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit);
+                Assert.DoesNotContain(Buttons(opened), b => b.Text == "Record" || b.Text == "Delete");
+                Assert.Equal(new[] { ("Takings", 30m) }, opened.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => ((string)r.Cells["Memo"].Value, (decimal)r.Cells["Amount"].Value)));
+                Press(opened, "Reverse Transaction");
+                var reversal = View(file, UIViewType.BankDeposit);
+                Assert.Equal(("CR000003", "Reversal of CR000002 dated ", "-30"), (ViewFieldsTests.Field(reversal, null, "Event Id").Text, ViewFieldsTests.Field(reversal, null, "Memo").Text.Substring(0, 27), ViewFieldsTests.Field(reversal, null, "Received Amount").Text));
+                Press(reversal, "Record");
+
+                file.Reopen();
+                Assert.Equal(new[] { ("CR000002", 30m), ("CR000003", -30m) }, Database(file).Table<CashReceipt>().Where(r => r.Lines.Any(l => l is VALNEVIK.Huxley.API.Entities.Lines.ICashReceiptEventBankDepositLine)).Select(r => (r.EventId, r.ReceivedAmount)));
+                Assert.Equal(before, Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList());
+                Assert.Equal(new[] { 30m }, Rows(ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit)).Cast<UIPrepareBankDepositSummary>().Select(r => r.Amount));
+
+                // Ticked again, a recorded deposit may be changed and is not reversed.
+                LedgerKindsTests.Changeable(file, true);
+                var changeable = LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit);
+                Assert.Contains(Buttons(changeable), b => b.Text == "Record");
+                Assert.DoesNotContain(Buttons(changeable), b => b.Text == "Reverse Transaction");
+            }
+        }
     }
 }

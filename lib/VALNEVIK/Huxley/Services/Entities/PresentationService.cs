@@ -130,7 +130,9 @@ namespace VALNEVIK.Huxley.Services.Entities
                 BusinessDomainType = kinds.First(i => !kinds.Any(k => k != i && i.IsAssignableFrom(k))),
                 // An order or a quote, which keeps no screen of its own, was made on the sale or purchase screen.
                 CreatedByScreen = businessEvent is ISaleOrder || businessEvent is ISaleQuote ? (int)WindowID.EnterSales : businessEvent is IPurchaseOrder || businessEvent is IPurchaseQuote ? (int)WindowID.EnterPurchases : (int?)null,
-                PrimaryLineType = businessEvent is IAgedTransactionItem item ? (IsCustomer(item.CardId) ? PrimaryBusinessEventLineTypes.SaleInvoice : PrimaryBusinessEventLineTypes.PurchaseBill) : PrimaryBusinessEventLineTypes.None,
+                // A receipt taking money in from undeposited funds is a bank deposit.
+                PrimaryLineType = businessEvent is IAgedTransactionItem item ? (IsCustomer(item.CardId) ? PrimaryBusinessEventLineTypes.SaleInvoice : PrimaryBusinessEventLineTypes.PurchaseBill)
+                    : (businessEvent as ICashReceiptEvent)?.Lines.Any(l => l is API.Entities.Lines.ICashReceiptEventBankDepositLine) == true ? PrimaryBusinessEventLineTypes.BankDeposit : PrimaryBusinessEventLineTypes.None,
                 // A receipt of items opens on its purchase order, whose id src reads first from OtherInfo.
                 OtherInfo = businessEvent is IReceiveItemEvent receipt ? new object[] { receipt.PurchaseOrderId } : null
             };
