@@ -505,11 +505,12 @@ namespace VALNEVIK.Huxley.App
             { UIViewType.UserConfirmation, UI.Model.Facades.ActivationAndConfirmation.ConfirmationOptions.Cancel },
         };
 
-        /// <summary>The screens whose controller reads a recorded transaction (its CanReverse) only when opened in another mode than for editing: that mode.</summary>
+        /// <summary>The screens whose controller reads a recorded transaction (its CanReverse, a deposit's ReadOnlyPrepareBankDeposit) only when opened in another mode than for editing: that mode.</summary>
         private static readonly Dictionary<UIViewType, EditMode> RecordedModes = new Dictionary<UIViewType, EditMode>
         {
             { UIViewType.TabPrepareElectronicPayments, EditMode.View },
             { UIViewType.PayEmployees, EditMode.Read },
+            { UIViewType.BankDeposit, EditMode.View },
         };
 
         /// <summary>The dialogs that only ask a question: what each asks, and what it answers for Yes and for No.</summary>
@@ -867,7 +868,7 @@ namespace VALNEVIK.Huxley.App
             }
             if (RecordedModes.TryGetValue(viewType, out var recordedMode) && entityInfo?.Id is int recordedId && entityInfo.Mode == EditMode.Edit)
             {
-                // A recorded transaction opens in the mode its controller reads one in (CanReverse).
+                // A recorded transaction opens in the mode its controller reads one in (CanReverse, a deposit's ReadOnlyPrepareBankDeposit).
                 entityInfo = new EntityInfo(entityInfo.EntityType, recordedId, recordedMode, entityInfo.Parameters);
             }
             if (viewType == UIViewType.SpendMoney && entityInfo?.Id is int paymentId && MainContext.CreateService<API.Services.Accounting.IIntCashPaymentEventService>().GetItemById(paymentId)?.Lines.Any(l => l is API.Entities.Lines.ICashPaymentEventElectronicPaymentLine) == true)
