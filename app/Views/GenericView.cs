@@ -1248,9 +1248,9 @@ namespace VALNEVIK.Huxley.App.Views
                     // A box left empty over a field that holds nothing leaves it nothing (null, which the code reads as not yet given), as a payment number cleared for a new account.
                     field.DataBindings[0].Parse += (sender, e) => { if ("".Equals(e.Value) && property.GetValue(record) == null) e.Value = null; };
                 }
-                if (record == DataRecord && property.Name == "EventId" && Controller.GetType().GetProperty("EventIdRead") is PropertyInfo predicted)
+                if (record == DataRecord && (property.Name == "EventId" || property.Name == "Reference" || property.Name == "InventoryJournalNo") && Controller.GetType().GetProperty("EventIdRead") is PropertyInfo predicted)
                 {
-                    // A record without a number shows the one its screen predicts (the account's next), which the file gives it on saving unless another is typed.
+                    // A record without a number (its EventId, a transfer's Reference, an inventory journal's InventoryJournalNo) shows the one its screen predicts (the account's next), which the file gives it on saving unless another is typed.
                     field.DataBindings[0].Format += (sender, e) => { if (e.Value == null) e.Value = predicted.GetValue(Controller); };
                     field.DataBindings[0].Parse += (sender, e) => { if (Equals(e.Value, predicted.GetValue(Controller)) && property.GetValue(record) == null) e.Value = null; };
                 }

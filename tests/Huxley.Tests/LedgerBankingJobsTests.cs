@@ -295,5 +295,32 @@ namespace Huxley.Tests
                 Assert.Equal(before, Database(file).Table<Account>().Select(a => a.CurrentBalance).ToList());
             }
         }
+
+        [Fact]
+        public void A_transfer_shows_before_record_and_on_its_reversal_the_number_then_stored()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                LedgerKindsTests.Changeable(file, false);
+                var transfer = ScreenReachTests.FromScreensMenu(file, UIViewType.TransferMoney);
+                Assert.Equal("TM000001", ViewFieldsTests.Field(transfer, null, "Reference").Text);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(transfer, null, "Account From"), "Cheque Account");
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(transfer, null, "Account To"), "Cash on Hand");
+                ViewFieldsTests.Field(transfer, null, "Amount").Text = "40";
+                ViewFieldsTests.Field(transfer, null, "Memo").Text = "Float";
+                Press(transfer, "Record");
+                file.Reopen();
+
+                Press(LedgerKindsTests.Found(file, "Float", UIViewType.TransferMoney), "Reverse Transaction");
+                var reversal = View(file, UIViewType.TransferMoney);
+                Assert.Equal("TM000002", ViewFieldsTests.Field(reversal, null, "Reference").Text);
+                Press(reversal, "Record");
+
+                file.Reopen();
+                var transfers = Database(file).Table<TransferMoney>().OrderBy(t => t.Id).ToList();
+                Assert.Equal(new[] { "TM000001", "TM000002" }, transfers.Select(t => t.EventId));
+                Assert.StartsWith("Reversal of TM000001", transfers[1].Memo);
+            }
+        }
     }
 }

@@ -241,6 +241,49 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void An_adjustment_and_a_build_show_before_record_and_on_their_reversal_the_inventory_journal_number_then_stored()
+        {
+            using (var file = WithItems())
+            {
+                LedgerKindsTests.Changeable(file, false);
+                var adjustment = FromCommandCentre(file, CommandCentreTabType.Inventory, UIViewType.InventoryAdjustment);
+                Assert.Equal("IJ000001", ViewFieldsTests.Field(adjustment, null, "Inventory Journal No").Text);
+                ViewFieldsTests.Field(adjustment, null, "Memo").Text = "Count";
+                Press(adjustment, "Add Line");
+                Choose(Grid(adjustment).Rows[0].Cells["ItemId"], "Widget");
+                Type(Grid(adjustment), 0, "UnitCount", "5");
+                Type(Grid(adjustment), 0, "UnitCost", "2");
+                Choose(Grid(adjustment).Rows[0].Cells["AccountId"], "Subcontractors");
+                Press(adjustment, "Record");
+                var build = FromCommandCentre(file, CommandCentreTabType.Inventory, UIViewType.BuildAssemblies);
+                Assert.Equal("IJ000002", ViewFieldsTests.Field(build, null, "Inventory Journal No").Text);
+                ViewFieldsTests.Field(build, null, "Memo").Text = "Kit";
+                foreach (var (row, item, units, cost) in new[] { (0, "Widget", "-2", "2"), (1, "Gadget", "1", "4") })
+                {
+                    Press(build, "Add Line");
+                    Choose(Grid(build).Rows[row].Cells["ItemId"], item);
+                    Type(Grid(build), row, "UnitCount", units);
+                    Type(Grid(build), row, "UnitCost", cost);
+                }
+                Press(build, "Record");
+                file.Reopen();
+
+                foreach (var (memo, screen, number) in new[] { ("Kit", UIViewType.BuildAssemblies, "IJ000003"), ("Count", UIViewType.InventoryAdjustment, "IJ000004") })
+                {
+                    Press(LedgerKindsTests.Found(file, memo, screen), "Reverse Transaction");
+                    var reversal = View(file, screen);
+                    Assert.Equal(number, ViewFieldsTests.Field(reversal, null, "Inventory Journal No").Text);
+                    Press(reversal, "Record");
+                }
+
+                file.Reopen();
+                Assert.Equal(new[] { "IJ000001", "IJ000004" }, Database(file).Table<InventoryAdjustment>().OrderBy(a => a.Id).Select(a => a.EventId));
+                Assert.Equal(new[] { "IJ000002", "IJ000003" }, Database(file).Table<BuildItem>().OrderBy(b => b.Id).Select(b => b.EventId));
+                Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Name == "Inventory").CurrentBalance);
+            }
+        }
+
+        [Fact]
         public void The_in_tray_tile_counts_the_documents_added_to_the_in_tray()
         {
             using (var file = Start())
