@@ -7,7 +7,8 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// Manage roles: the file's roles, and the details of the one chosen; Copy Role adds a role
-    /// named after the chosen one, Delete Role takes a role users made away; the chosen role's changes unsaved are its details' (IsDirty), dropped by AbandonSelectedRoleChanges.
+    /// named after the chosen one, Delete Role takes a role users made away; the chosen role's changes unsaved are its details' (IsDirty), dropped by AbandonSelectedRoleChanges
+    /// (a copy unsaved leaves the list) and AbandonEntitlementChanges, and asked about before another role is chosen or copied.
     /// </summary>
     public class RolesPanel : Panel, IKeepsChanges
     {
@@ -26,12 +27,29 @@ namespace VALNEVIK.Huxley.App.Views
             var panel = new RoleDetailsPanel(details, alert, () => roles.Refresh());
             roles.SelectedIndexChanged += (s, e) =>
             {
-                manage.Model.SelectedRole = roles.SelectedItem as UIUACUserRole;
-                panel.ShowRole(manage.Model.SelectedRole);
+                // The role shown, if still listed, is left only once its changes are saved or dropped; kept, it is chosen again.
+                var shown = details.Model.SelectedRole;
+                var chosen = roles.SelectedItem as UIUACUserRole;
+                if (chosen == shown)
+                {
+                    return;
+                }
+                manage.Model.SelectedRole = shown;
+                if (manage.Model.Roles.Contains(shown) && !ScreenPanels.Leaves(this, alert, "Manage Roles"))
+                {
+                    roles.SelectedItem = shown;
+                    return;
+                }
+                manage.Model.SelectedRole = chosen;
+                panel.ShowRole(chosen);
             };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             ScreenPanels.AddButton(buttons, "Copy Role", () =>
             {
+                if (!ScreenPanels.Leaves(this, alert, "Manage Roles"))
+                {
+                    return;
+                }
                 manage.CreateCopyOfSelectedRole();
                 roles.SelectedItem = manage.Model.SelectedRole;
             });
@@ -51,6 +69,10 @@ namespace VALNEVIK.Huxley.App.Views
 
         public bool SaveChanges() => _details.Save();
 
-        public void DropChanges() => _manage.AbandonSelectedRoleChanges();
+        public void DropChanges()
+        {
+            _manage.AbandonSelectedRoleChanges();
+            _details.AbandonEntitlementChanges();
+        }
     }
 }

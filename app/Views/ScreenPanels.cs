@@ -83,6 +83,29 @@ namespace VALNEVIK.Huxley.App.Views
             return button;
         }
 
+        /// <summary>
+        /// Whether a panel may leave the user or role it shows for another: with changes unsaved it asks as its screen does closing,
+        /// Yes saving them (not leaving if refused), No dropping them, Cancel staying.
+        /// </summary>
+        public static bool Leaves(IKeepsChanges panel, IMessageBoxAlert alert, string title)
+        {
+            if (!panel.IsChanged)
+            {
+                return true;
+            }
+            var answer = alert.Show(MessageBoxAlertType.Question, "Save the changes to this record?", title, MessageBoxAlertButtons.YesNoCancel);
+            var leaves = answer == DialogResult.No;
+            if (answer == DialogResult.Yes)
+            {
+                Perform(alert, title, () => leaves = panel.SaveChanges());
+            }
+            else if (leaves)
+            {
+                panel.DropChanges();
+            }
+            return leaves;
+        }
+
         /// <summary>Runs an action of the panel; what the file refuses is told to the user.</summary>
         public static void Perform(IMessageBoxAlert alert, string title, Action action)
         {

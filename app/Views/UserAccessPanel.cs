@@ -9,7 +9,8 @@ namespace VALNEVIK.Huxley.App.Views
 {
     /// <summary>
     /// User access: the file's users, and the details of the one chosen (a new one after New
-    /// User); Delete User takes the chosen one away, and Manage Roles opens the roles screen.
+    /// User); Delete User takes the chosen one away, and Manage Roles opens the roles screen. Another user
+    /// chosen with the changes to the one shown unsaved asks to save them first (ScreenPanels.Leaves).
     /// </summary>
     public class UserAccessPanel : Panel
     {
@@ -25,8 +26,25 @@ namespace VALNEVIK.Huxley.App.Views
             var details = new UserDetailsPanel(_details, alert, ShowUsers);
             _list.SelectedIndexChanged += (s, e) =>
             {
-                users.SelectedUser = _list.SelectedItem as UIUACUser;
+                var chosen = _list.SelectedItem as UIUACUser;
+                // The user shown is chosen again as the list is made anew, or kept when leaving it is cancelled or its save refused.
+                if (chosen?.UserName == users.SelectedUser?.UserName)
+                {
+                    return;
+                }
+                var newLeft = users.SelectedUserIsNew && details.IsChanged;
+                if (!ScreenPanels.Leaves(details, alert, "User Access"))
+                {
+                    _list.SelectedItem = _list.Items.Cast<UIUACUser>().First(u => u.UserName == users.SelectedUser.UserName);
+                    return;
+                }
+                users.SelectedUser = chosen;
                 ScreenPanels.Perform(alert, "User Access", () => details.ShowUser(users.SelectedUser?.UserName));
+                // A new user saved is listed by its name, and one dropped leaves the list.
+                if (newLeft)
+                {
+                    ShowUsers(chosen?.UserName);
+                }
             };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             ScreenPanels.AddButton(buttons, "New User", () =>
@@ -42,6 +60,7 @@ namespace VALNEVIK.Huxley.App.Views
                 if (users.SelectedUser != null && !users.SelectedUserIsNew && alert.Show(MessageBoxAlertType.Question, "Delete this user?", "User Access", MessageBoxAlertButtons.YesNo) == DialogResult.Yes)
                 {
                     users.DeleteExistingUser();
+                    details.DropChanges();
                 }
                 ShowUsers(null);
             }));

@@ -79,9 +79,7 @@ namespace VALNEVIK.Huxley.App.Views
 
         public bool SaveChanges() => Save(_userName.Text.Trim());
 
-        public void DropChanges()
-        {
-        }
+        public void DropChanges() => _details.IsDirty = false;
 
         private bool Save(string name)
         {

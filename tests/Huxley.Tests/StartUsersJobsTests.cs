@@ -127,11 +127,12 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_role_copied_and_a_user_made_unsaved_ask_to_be_saved_as_their_screens_close_yes_keeping_them_no_dropping_them()
+        public void A_role_copied_and_a_user_made_unsaved_ask_to_be_saved_as_their_screens_close_or_another_is_chosen_yes_keeping_them_no_dropping_them()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
-                var answers = new Queue<DialogResult>(new[] { DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.Yes });
+                var answers = new Queue<DialogResult>(new[] { DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.Yes,
+                    DialogResult.Cancel, DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.No });
                 var alert = new PayRunTests.AnsweringAlert(m => m == "Save the changes to this record?" ? answers.Dequeue() : DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
                 var access = ScreenReachTests.FromScreensMenu(file, UIViewType.UserAccess);
@@ -154,12 +155,45 @@ namespace Huxley.Tests
                 access.Close();
                 Assert.False(access.IsDisposed);
                 access.Close();
+                Assert.True(access.IsDisposed);
+
+                // Another role chosen with a copy unsaved: Cancel stays on it, No drops it from the list; Kasse's entitlement ticked, Yes keeps it.
+                Action<ListBox, string> choose = (list, name) => list.SelectedItem = list.Items.Cast<object>().First(i => list.GetItemText(i) == name);
+                access = ScreenReachTests.FromScreensMenu(file, UIViewType.UserAccess);
+                Press(access, "Manage Roles");
+                var roleScreen = View(file, UIViewType.ManageRoles);
+                var roleList = Find<ListBox>(roleScreen, "Roles");
+                Press(roleScreen, "Copy Role");
+                Find<TextBox>(roleScreen, "RoleName").Text = "Hylle";
+                choose(roleList, "Kasse");
+                Assert.Equal("Hylle", roleList.GetItemText(roleList.SelectedItem));
+                choose(roleList, "Kasse");
+                Assert.DoesNotContain("Hylle", roleList.Items.Cast<object>().Select(roleList.GetItemText));
+                Find<ComboBox>(roleScreen, "EntitlementGroup").SelectedItem = EntitlementGroup.Cards;
+                Tick(Find<CheckedListBox>(roleScreen, "Entitlements"), SystemEntitlementId.AllCardMaintenance.GetLocalisedText());
+                choose(roleList, "Accounting");
+                roleScreen.Close();
+                // Another user chosen with a new user unsaved: Yes keeps Siri; Restricted ticked on Ola: Cancel stays on Ola, No drops it.
+                Press(access, "New User");
+                Find<TextBox>(access, "UserId").Text = "Siri";
+                Tick(Find<CheckedListBox>(access, "Roles"), "Kasse");
+                var userList = Find<ListBox>(access, "Users");
+                choose(userList, "Ola");
+                Tick(Find<CheckedListBox>(access, "Roles"), "Restricted");
+                choose(userList, "Administrator");
+                Assert.Equal("Ola", userList.GetItemText(userList.SelectedItem));
+                choose(userList, "Administrator");
+                access.Close();
                 Assert.True(access.IsDisposed && answers.Count == 0);
 
                 file.Reopen();
                 var roles = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Role>();
-                Assert.DoesNotContain(roles, r => r.Name == "Lager");
-                Assert.Equal(new[] { roles.Single(r => r.Name == "Kasse").Id }, file.Context().CreateService<IUserService>().GetUser("Ola").RoleIds);
+                Assert.DoesNotContain(roles, r => r.Name == "Lager" || r.Name == "Hylle");
+                var kasse = roles.Single(r => r.Name == "Kasse").Id;
+                var userService = file.Context().CreateService<IUserService>();
+                Assert.Equal(new[] { kasse }, userService.GetUser("Ola").RoleIds);
+                Assert.Equal(new[] { kasse }, userService.GetUser("Siri").RoleIds);
+                Assert.Contains(file.Context().CreateService<IRoleService>().GetEntitlementsForRole(kasse), en => en.SystemEntitlement == SystemEntitlementId.AllCardMaintenance);
             }
         }
 
