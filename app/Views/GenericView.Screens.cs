@@ -42,7 +42,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>
         /// The steps a screen's code takes when a field of its record changes, as its view ran them: the pay period's timesheets listed anew for its dates,
         /// a historical sale's or purchase's terms and a sale's or purchase's tax codes and memo taken from the card chosen, a receipt's account from its customer;
-        /// a payment's next number for the account chosen (numbered per account), its statement text for the electronic payments account, its memo from the card.
+        /// a payment's next number for the account chosen (numbered per account; a refund's not forced, so only another account renumbers it), its statement text for the electronic payments account, its memo from the card.
         /// </summary>
         private static readonly (Type Screen, string[] Fields, string Step)[] FieldSteps =
         {
@@ -58,6 +58,7 @@ namespace VALNEVIK.Huxley.App.Views
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "AccountChanged"),
             (typeof(UI.Controllers.Payroll.PayLiabilitiesController), new[] { "Account" }, "SetStatementText"),
             (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Account" }, "SetNewEventId"),
+            (typeof(UI.Controllers.Sales.PayRefundController), new[] { "Account" }, "SetNewEventId"),
             (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateStatementText"),
             (typeof(UI.Controllers.Purchases.PayBillController), new[] { "Card" }, "UpdateMemo"),
             (typeof(UI.Controllers.Banking.SpendMoneyController), new[] { "Card" }, "UpdateMemo"),
@@ -237,8 +238,8 @@ namespace VALNEVIK.Huxley.App.Views
             }
             foreach (var step in FieldSteps.Where(s => s.Screen.IsInstanceOfType(Controller) && DataRecord is INotifyPropertyChanged))
             {
-                var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes) ?? Controller.GetType().GetMethod(step.Step, new[] { DataRecord.GetType() });
-                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, method.GetParameters().Length == 0 ? null : new[] { DataRecord }); RefreshData(); }); };
+                var method = Controller.GetType().GetMethod(step.Step, Type.EmptyTypes) ?? Controller.GetType().GetMethod(step.Step, new[] { DataRecord.GetType() }) ?? Controller.GetType().GetMethod(step.Step, new[] { DataRecord.GetType(), typeof(bool) });
+                ((INotifyPropertyChanged)DataRecord).PropertyChanged += (sender, e) => { if (step.Fields.Contains(e.PropertyName)) Perform(() => { method.Invoke(Controller, new object[] { DataRecord, false }.Take(method.GetParameters().Length).ToArray()); RefreshData(); }); };
             }
         }
     }

@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.CommandCentre;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
+using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Facades.ToDoList;
 using VALNEVIK.Huxley.UI.Model.Interfaces;
@@ -110,7 +111,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>The customer's credit chosen in the sales register and that button pressed; the screen it opens given that amount (in the field, or the invoice's line) and recorded; answers the Event Id it showed.</summary>
-        private static string FromCredit(OpenCompanyFile file, string button, UIViewType viewType, string amount)
+        private static string FromCredit(OpenCompanyFile file, string button, UIViewType viewType, string amount, string account = null)
         {
             var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
             Choose<IUISalesRegister>(register, r => r.Id == Database(file).Table<SaleEvent>().Single(s => s.TotalAmount < 0).Id && r.SaleType == "Invoice");
@@ -123,6 +124,10 @@ namespace Huxley.Tests
             else
             {
                 ViewFieldsTests.Field(screen, null, "Refund Amount").Text = amount;
+            }
+            if (account != null)
+            {
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(screen, null, "Account"), account);
             }
             var shown = ViewFieldsTests.Field(screen, null, "Event Id").Text;
             Press(screen, "Record");
@@ -144,14 +149,20 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_customer_credit_refunded_twice_is_stored_with_the_cheque_numbers_shown()
+        public void A_customer_credit_refunded_three_times_the_last_from_another_account_is_stored_with_the_cheque_numbers_shown()
         {
             using (var file = NewFile())
             {
-                Sell(file, null, -40m, "");
-                var shown = new[] { FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "24"), FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "20") };
+                Sell(file, null, -50m, "");
+                var shown = new[] { FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "24"), FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "20"), null };
+                // A cheque 4410 on the Cheque Account, where the refund opens showing 4411, numbers it no more once the Electronic Clearing Account is chosen.
+                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(spend, null, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(spend, null, "Event Id").Text = "4410";
+                LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
+                shown[2] = FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "11", "Electronic Clearing Account");
                 file.Reopen();
-                Assert.Equal(new[] { "CP000001", "CP000002" }, shown);
+                Assert.Equal(new[] { "CP000001", "CP000002", "CP000003" }, shown);
                 Assert.Equal(shown, Database(file).Table<PayRefund>().Select(r => r.EventId));
             }
         }
@@ -257,7 +268,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Pay_bill_numbers_a_payment_anew_for_another_account_and_fills_the_statement_text_of_the_electronic_payments_account()
+        public void Pay_bill_numbers_a_payment_new_or_recorded_anew_for_another_account_refuses_a_spend_moneys_number_of_the_account_and_fills_the_statement_text_of_the_electronic_payments_account()
         {
             using (var file = NewFile())
             {
@@ -267,7 +278,8 @@ namespace Huxley.Tests
                 LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(spend, null, "Account"), "Cheque Account");
                 ViewFieldsTests.Field(spend, null, "Event Id").Text = "004410";
                 LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 20m);
-                foreach (var (accounts, paid, number) in new[] { (new[] { "Cheque Account", "Electronic Clearing Account" }, 45m, "CP000001"), (new[] { "Electronic Clearing Account", "Cheque Account" }, 80m, "4411") })
+                // The second, on the Cheque Account, is refused the spend money's number there.
+                foreach (var (accounts, paid, number, held) in new[] { (new[] { "Cheque Account", "Electronic Clearing Account" }, 45m, "CP000001", null), (new[] { "Electronic Clearing Account", "Cheque Account" }, 80m, "4411", "004410") })
                 {
                     var payment = FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
                     WaitFor(() => payment.DataRecord != null);
@@ -281,11 +293,27 @@ namespace Huxley.Tests
                     Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
                     ViewFieldsTests.Field(payment, null, "Amount Paid").Text = paid.ToString();
                     Type(payment.Controls.OfType<DataGridView>().Single(), Rows(payment).Cast<IUIPayBillEventLine>().Select(l => l.TotalOwed).ToList().IndexOf(paid), "AppliedAmount", paid.ToString());
+                    if (held != null)
+                    {
+                        ViewFieldsTests.Field(payment, null, "Event Id").Text = held;
+                        Assert.Equal("This number is already used.", Assert.Throws<InvalidOperationException>(() => Press(payment, "Record")).Message);
+                        ViewFieldsTests.Field(payment, null, "Event Id").Text = number;
+                    }
                     Press(payment, "Record");
                     payment.Close();
                 }
+                // The recorded payment 4411, opened from Find Transactions and moved to the electronic payments account, stores the number it shows there.
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
+                Press(find, "Search");
+                WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(r => r.IdNumber == "4411"));
+                LedgerKindsTests.ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).IdNumber == "4411");
+                Press(find, "Open");
+                var moved = NewRecordKindsTests.Loaded(file, UIViewType.PayBill);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(moved, null, "Account"), "Electronic Clearing Account");
+                Assert.Equal("CP000002", ViewFieldsTests.Field(moved, null, "Event Id").Text);
+                Press(moved, "Record");
                 file.Reopen();
-                Assert.Equal(new[] { ("4411", ""), ("CP000001", "Payment CP000001") }, Database(file).Table<PayBillEvent>().Select(p => (p.EventId, p.StatementText ?? "")).OrderBy(p => p).ToArray());
+                Assert.Equal(new[] { ("CP000001", "Payment CP000001"), ("CP000002", "Payment CP000002") }, Database(file).Table<PayBillEvent>().Select(p => (p.EventId, p.StatementText ?? "")).OrderBy(p => p).ToArray());
             }
         }
 

@@ -57,12 +57,24 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         public override IPayBillEvent InsertItem(IPayBillEvent item, out IEnumerable<IValidationResult> results)
         {
+            Number(item);
+            item.UID = item.UID ?? Guid.NewGuid();
+            return base.InsertItem(item, out results);
+        }
+
+        /// <summary>A recorded payment moved to another account has its number cleared for that account's next (src's AccountChanged), which it is given as a new one is.</summary>
+        public override IPayBillEvent UpdateItem(IPayBillEvent item, out IEnumerable<IValidationResult> results)
+        {
+            Number(item);
+            return base.UpdateItem(item, out results);
+        }
+
+        private void Number(IPayBillEvent item)
+        {
             if (string.IsNullOrWhiteSpace(item.EventId))
             {
                 item.EventId = item.AccountId.HasValue && item.Amount.Value >= 0 ? GetNextEventId(item.AccountId.Value) : GetNextReversalEventId();
             }
-            item.UID = item.UID ?? Guid.NewGuid();
-            return base.InsertItem(item, out results);
         }
 
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
@@ -94,7 +106,8 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, "CardId", "Choose a supplier.");
             }
-            var numbers = Records.Where(r => r.AccountId == item.AccountId).Select(r => new KeyValuePair<int, string>(r.Id, r.EventId));
+            var numbers = Records.Where(r => r.AccountId == item.AccountId).Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))
+                .Concat(Database.Table<CashPayment>().Where(p => p.AccountId == item.AccountId).Select(p => new KeyValuePair<int, string>(-1, p.EventId)));
             foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, numbers))
             {
                 yield return result;
