@@ -163,7 +163,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         protected override IEnumerable<IValidationResult> Validate(ICashPaymentEvent item)
         {
             var numbers = Records.Where(r => r.AccountId == item.AccountId).Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))
-                .Concat(Database.Table<PayBillEvent>().Where(p => p.AccountId == item.AccountId).Select(p => new KeyValuePair<int, string>(p.Id, p.EventId)));
+                .Concat(Database.Table<PayBillEvent>().Where(p => p.AccountId == item.AccountId).Select(p => new KeyValuePair<int, string>(-1, p.EventId)));
             return CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Lines(item), item.IsTaxInclusive, item.PaidAmount, numbers).ToList();
         }
 
