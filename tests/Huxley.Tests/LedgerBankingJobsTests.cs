@@ -256,6 +256,41 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_bank_deposit_of_a_receipt_and_a_customer_payment_with_no_payment_method_opens_from_find_transactions_and_the_bank_register_listing_both()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 120m, "Harbour Cafe");
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 33m);
+                var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
+                FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
+                FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
+                ViewFieldsTests.Field(payment, null, "Amount Received").Text = "120";
+                Press(payment, "Record");
+                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
+                foreach (DataGridViewRow row in deposit.Controls.OfType<DataGridView>().First().Rows)
+                {
+                    row.Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+                }
+                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
+                Press(deposit, "Record");
+                file.Reopen();
+
+                // The lines are read as they paint, the payment method of each among them.
+                string[] Listed(GenericView opened) => opened.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PaymentMethodText"].Value + " " + r.Cells["Amount"].Value).ToArray();
+                Assert.Equal(new[] { " 33", " 120" }, Listed(LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit)));
+                View(file, UIViewType.BankDeposit).Close();
+                var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
+                WaitFor(() => Rows(register).Cast<VALNEVIK.Huxley.UI.Model.Facades.CashTransactions.UIBankRegisterSummary>().Any(r => r.IdNumber == "CR000003"));
+                LedgerKindsTests.ChooseRow(register, r => ((VALNEVIK.Huxley.UI.Model.Facades.CashTransactions.UIBankRegisterSummary)r).IdNumber == "CR000003");
+                Press(register, "Open");
+                Assert.Equal(new[] { " 33", " 120" }, Listed(NewRecordKindsTests.Loaded(file, UIViewType.BankDeposit)));
+            }
+        }
+
+        [Fact]
         public void A_bank_deposit_recorded_while_transactions_can_t_be_changed_opens_read_only_on_its_screen_and_its_reversal_relists_the_receipt()
         {
             using (var file = NewRecordKindsTests.Start())

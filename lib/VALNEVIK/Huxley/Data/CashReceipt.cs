@@ -22,7 +22,7 @@ namespace VALNEVIK.Huxley.Data
         public decimal? ReceivedAmountForeign { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public decimal? CurrencyExchangeRate { get; set; }
-        public IPaymentDetails PaymentBankingDetails { get; set; } = new CardPaymentDetails();
+        public IPaymentDetails PaymentBankingDetails { get; set; }
         public DocumentAction ReceiptStatus { get; set; }
         public Guid? UID { get; set; }
         public IList<ICashReceiptEventLineBase> Lines { get; set; } = new List<ICashReceiptEventLineBase>();

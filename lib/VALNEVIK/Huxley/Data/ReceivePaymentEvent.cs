@@ -24,7 +24,7 @@ namespace VALNEVIK.Huxley.Data
         public int? ForeignCurrencyId { get; set; }
         public string ForeignCurrencyCode { get; set; }
         public decimal? CurrencyExchangeRate { get; set; }
-        public IPaymentDetails PaymentBankingDetails { get; set; } = new CardPaymentDetails();
+        public IPaymentDetails PaymentBankingDetails { get; set; }
         public DocumentAction ReceiptStatus { get; set; }
         public Guid? TransactionUID { get; set; }
         public IList<IReceivePaymentEventLineBase> Lines { get; set; } = new List<IReceivePaymentEventLineBase>();

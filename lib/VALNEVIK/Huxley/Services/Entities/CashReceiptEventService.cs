@@ -5,6 +5,7 @@ using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.Model.Context;
@@ -117,6 +118,11 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         protected override void OnSaving(CashReceipt record)
         {
+            // Banking details with no payment method chosen and no notes are none: not saved with the receipt, as a customer payment's are not.
+            if (record.PaymentBankingDetails is ICardPaymentDetails details && details.PaymentMethodId == 0 && string.IsNullOrEmpty(details.Notes))
+            {
+                record.PaymentBankingDetails = null;
+            }
             if (_replaced != null)
             {
                 JournalRules.Post(Database, Postings(_replaced), -1, _replaced.DateOccurred);

@@ -151,7 +151,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         /// <summary>How the money was paid: the method and its details.</summary>
         public UIPaymentDetails PaymentDetails
         {
-            get { return BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject.PaymentBankingDetails); }
+            get { return BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject.PaymentBankingDetails ?? (BusinessObject.PaymentBankingDetails = new Data.CardPaymentDetails())); }
             set { BusinessObject.PaymentBankingDetails = value?.BusinessObject; OnPropertyChanged(nameof(PaymentDetails)); }
         }
 
@@ -164,10 +164,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
             set
             {
-                if (BusinessObject.PaymentBankingDetails != null)
-                {
-                    BusinessObject.PaymentBankingDetails.PaymentMethodId = value?.Id ?? 0;
-                }
+                PaymentDetails.BusinessObject.PaymentMethodId = value?.Id ?? 0;
                 OnPropertyChanged(nameof(PaymentMethod));
             }
         }

@@ -149,7 +149,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 
         public UIPaymentDetails PaymentDetails
         {
-            get { return BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject.PaymentBankingDetails); }
+            get { return BuildUIObject<IPaymentDetails, UIPaymentDetails>(BusinessObject.PaymentBankingDetails ?? (BusinessObject.PaymentBankingDetails = new Data.CardPaymentDetails())); }
             set { BusinessObject.PaymentBankingDetails = value?.BusinessObject; OnPropertyChanged(nameof(PaymentDetails)); }
         }
 
