@@ -48,6 +48,25 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_customers_payment_method_and_notes_recorded_on_its_cards_payment_details_are_kept_and_the_part_opens_again()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                ViewJoinTests.Press(TimeBillingSalesTests.OpenCard(file, "Harbour Cafe"), "Payment Details");
+                var details = ViewJoinTests.View(file, UIViewType.CardPaymentDetailsCustomer);
+                FindAndAgedOpenTests.Pick(details, "Payment Method", "Direct Transfer");
+                ViewFieldsTests.Field(details, null, "Notes").Text = "Pays on Fridays";
+                ViewJoinTests.Press(details, "Record");
+                file.Reopen();
+
+                ViewJoinTests.Press(TimeBillingSalesTests.OpenCard(file, "Harbour Cafe"), "Payment Details");
+                var reopened = ViewJoinTests.View(file, UIViewType.CardPaymentDetailsCustomer);
+                Assert.Equal(("Direct Transfer", "Pays on Fridays"), (ViewFieldsTests.Field(reopened, null, "Payment Method").Text, ViewFieldsTests.Field(reopened, null, "Notes").Text));
+            }
+        }
+
+        [Fact]
         public void Combining_cards_moves_the_secondary_cards_history_to_the_primary_and_refuses_cards_of_different_kinds()
         {
             using (var file = new OpenCompanyFile())

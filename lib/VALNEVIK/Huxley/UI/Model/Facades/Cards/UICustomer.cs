@@ -33,6 +33,13 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Cards
             _paymentDetails = null;
         }
 
+        /// <summary>The context goes to the payment details kept too, which read the payment methods through it.</summary>
+        public override void SetContext(IUIContext context)
+        {
+            base.SetContext(context);
+            _paymentDetails?.SetContext(context);
+        }
+
         public UICustomerSellingDetails SellingDetails => _sellingDetails ?? (_sellingDetails = BuildUIObject<ICustomerSellingDetails, UICustomerSellingDetails>((BusinessObject as ICustomer)?.SellingDetails));
     }
 }
