@@ -210,14 +210,15 @@ namespace Huxley.Tests
             Press(preferences, "Record");
         }
 
-        /// <summary>The transaction of that memo, found in Find Transactions and opened on its screen.</summary>
-        internal static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen)
+        /// <summary>The transaction of that memo (and source journal, if given), found in Find Transactions and opened on its screen.</summary>
+        internal static GenericView Found(OpenCompanyFile file, string memo, UIViewType screen, string src = null)
         {
             var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactions);
             ViewFieldsTests.Field(find, null, "Memo Payee").Text = memo;
             Press(find, "Search");
-            WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(r => r.Memo == memo));
-            ChooseRow(find, r => ((UIFindTransactionDebitCreditSummary)r).Memo == memo);
+            Func<UIFindTransactionDebitCreditSummary, bool> row = r => r.Memo == memo && (src == null || r.Src == src);
+            WaitFor(() => Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Any(row));
+            ChooseRow(find, r => row((UIFindTransactionDebitCreditSummary)r));
             Press(find, "Open");
             return NewRecordKindsTests.Loaded(file, screen);
         }
@@ -280,6 +281,38 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(new[] { ("GJ000001", 950m), ("GJ000001", 950m), ("GJ000002", 900m), ("GJ000002", 900m) }, Database(file).Table<GeneralJournal>().OrderBy(j => j.Id).SelectMany(j => j.Lines.Select(l => (j.EventId, l.Amount))));
+            }
+        }
+
+        [Fact]
+        public void A_journal_with_a_gst_line_reversed_takes_its_tax_back_off_gst_paid_leaving_gst_collected_as_it_was()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                var before = Balances(file);
+                Changeable(file, false);
+                var journal = ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal);
+                ViewFieldsTests.Field(journal, null, "Memo").Text = "Supplies";
+                ((CheckBox)ViewFieldsTests.Field(journal, null, "Is Tax Inclusive")).Checked = true;
+                foreach (var (account, code, credit) in new[] { ("Office Supplies", "GST", false), ("Cheque Account", "N-T", true) })
+                {
+                    Press(journal, "Add Line");
+                    var line = journal.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Last(r => !r.IsNewRow);
+                    PurchasesInventoryTests.Choose(line.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.HeaderText == "Account"), account);
+                    var tax = (DataGridViewComboBoxCell)line.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.HeaderText == "Tax Code");
+                    tax.Value = tax.Items.Cast<string>().First(t => t.StartsWith(code));
+                    line.Cells["Amount"].Value = 440m;
+                    line.Cells["IsCredit"].Value = credit;
+                }
+                Press(journal, "Record");
+                file.Reopen();
+                Assert.Equal(-40m, Database(file).Table<Account>().Single(a => a.Name == "GST Paid").CurrentBalance);
+
+                Press(Found(file, "Supplies", UIViewType.JournalTransaction), "Reverse Transaction");
+                Press(View(file, UIViewType.JournalTransaction), "Record");
+                file.Reopen();
+                Assert.Equal(2, Database(file).Table<GeneralJournal>().Count());
+                Assert.Equal(before, Balances(file));
             }
         }
 

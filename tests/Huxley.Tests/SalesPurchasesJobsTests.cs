@@ -525,20 +525,37 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_deposit_payment_of_a_purchase_order_made_a_bill_offers_no_reversal()
+        public void The_deposit_payments_of_a_purchase_order_and_a_sale_order_made_a_bill_and_an_invoice_and_their_transfers_from_deposits_offer_no_reversal()
         {
             using (var file = NewRecordKindsTests.Start())
             {
                 FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
                 LedgerKindsTests.Changeable(file, false);
                 Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495", "150");
                 FromRegister(file, "Order", "Convert to Bill");
                 Press(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseBillView), "Record");
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                NewRecordKindsTests.Choose(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Kind", EnterSalesFormType.SaleOrder.ToString());
+                var order = NewRecordKindsTests.Loaded(file, UIViewType.SaleOrderView);
+                FindAndAgedOpenTests.Pick(order, "Card", "Harbour Cafe");
+                SaleFreightAndExportTests.AddLine(order, 500m);
+                ViewFieldsTests.Field(order, null, "Paid Today").Text = "150";
+                Press(order, "Record");
+                var register = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+                NewRecordKindsTests.Choose(register, "List Type", "Orders");
+                SalesPurchasesReachTests.Choose<IUISalesRegister>(register, r => r.SaleType == "Order");
+                Press(register, "Convert to Invoice");
+                Press(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Record");
                 file.Reopen();
 
-                var deposit = LedgerKindsTests.Found(file, "Deposit; 00000001", UIViewType.PayBill);
-                Assert.Equal("CP000001", ViewFieldsTests.Field(deposit, null, "Event Id").Text);
-                Assert.DoesNotContain(Buttons(deposit), b => b.Text == "Reverse Transaction" || b.Text == "Record");
+                foreach (var (memo, src, screen, number) in new[] { ("Deposit; 00000001", "CD", UIViewType.PayBill, "CP000001"), ("Transfer from deposits", "CD", UIViewType.PayBill, "00000002"), ("Payment; 00000001", "CR", UIViewType.ReceivePayment, "CR000001"), ("Transfer from deposits", "CR", UIViewType.ReceivePayment, "CR000002") })
+                {
+                    var payment = LedgerKindsTests.Found(file, memo, screen, src);
+                    Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
+                    Assert.DoesNotContain(Buttons(payment), b => b.Text == "Reverse Transaction" || b.Text == "Record");
+                    payment.Close();
+                }
             }
         }
 

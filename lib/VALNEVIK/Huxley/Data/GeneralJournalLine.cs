@@ -11,5 +11,6 @@ namespace VALNEVIK.Huxley.Data
         public bool IsReconciled { get; set; }
         public int? TaxCodeId { get; set; }
         public decimal? TaxAmount { get; set; }
+        public bool? IsCollected { get; set; }
     }
 }

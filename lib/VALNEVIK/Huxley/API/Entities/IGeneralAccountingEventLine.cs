@@ -10,5 +10,7 @@ namespace VALNEVIK.Huxley.API.Entities
         int? TaxCodeId { get; set; }
         /// <summary>The line's tax when set by hand; worked out from the tax code's rate when null.</summary>
         decimal? TaxAmount { get; set; }
+        /// <summary>Whether the line's tax is collected rather than paid: a reversal's line keeps its original's; by the line's side when null.</summary>
+        bool? IsCollected { get; set; }
     }
 }

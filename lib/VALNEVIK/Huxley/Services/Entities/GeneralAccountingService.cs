@@ -132,7 +132,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 yield return new ValidationResult(Severity.Error, nameof(IGeneralAccountingEvent.DateOccurred), "The date falls in a locked period.");
             }
             var taxCodes = Database.Table<TaxCode>();
-            if (item.Lines.Any(l => taxCodes.Any(t => t.Id == l.TaxCodeId && t.Rate != 0 && (l.IsCredit ? t.CollectedAccountId : t.PaidAccountId) == null)))
+            if (item.Lines.Any(l => taxCodes.Any(t => t.Id == l.TaxCodeId && t.Rate != 0 && ((l.IsCollected ?? l.IsCredit) ? t.CollectedAccountId : t.PaidAccountId) == null)))
             {
                 yield return new ValidationResult(Severity.Error, "Lines", "A line's tax code has no account for the tax it collects or pays.");
             }

@@ -43,16 +43,16 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        /// <summary>Plain stored lines made from any lines.</summary>
+        /// <summary>Plain stored lines made from any lines; reversed, each on the other side, its tax still collected or paid as before.</summary>
         public static IList<IGeneralAccountingEventLine> Copy(IEnumerable<IGeneralAccountingEventLine> lines, bool reverse = false)
         {
-            return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo, TaxCodeId = l.TaxCodeId, TaxAmount = l.TaxAmount }).ToList();
+            return lines.Select(l => (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = l.AccountId, Amount = l.Amount, IsCredit = l.IsCredit != reverse, Memo = l.Memo, TaxCodeId = l.TaxCodeId, TaxAmount = l.TaxAmount, IsCollected = reverse ? l.IsCollected ?? l.IsCredit : l.IsCollected }).ToList();
         }
 
         /// <summary>
         /// The lines as posted: the tax of a line with a tax code (its own, or else at the code's rate)
-        /// goes on the same side to the code's account for tax collected (a credit) or paid (a
-        /// debit), taken out of the line's amount when amounts include tax.
+        /// goes on the same side to the code's account for tax collected (a credit, or a reversed
+        /// one) or paid (a debit, or a reversed one), taken out of the line's amount when amounts include tax.
         /// </summary>
         public static IList<IGeneralAccountingEventLine> WithTax(CompanyFileDatabase database, IEnumerable<IGeneralAccountingEventLine> lines, bool isTaxInclusive)
         {
@@ -60,7 +60,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             foreach (var line in lines)
             {
                 var taxCode = database.Table<TaxCode>().FirstOrDefault(t => t.Id == line.TaxCodeId);
-                var taxAccountId = line.IsCredit ? taxCode?.CollectedAccountId : taxCode?.PaidAccountId;
+                var taxAccountId = (line.IsCollected ?? line.IsCredit) ? taxCode?.CollectedAccountId : taxCode?.PaidAccountId;
                 var tax = taxAccountId.HasValue ? line.TaxAmount ?? CashEventRules.Tax(database, line.TaxCodeId, line.Amount, isTaxInclusive) : 0;
                 postings.Add(new GeneralJournalLine { AccountId = line.AccountId, Amount = isTaxInclusive ? line.Amount - tax : line.Amount, IsCredit = line.IsCredit, Memo = line.Memo, TaxCodeId = line.TaxCodeId });
                 if (tax != 0)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
@@ -83,9 +84,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return reversal;
         }
 
+        /// <summary>A payment to an order no longer kept (made a bill), or the transfer of such an order's deposits onto its bill (paid out of the deposits paid account).</summary>
         public bool IsLinkedToConvertedDeposit(IPayBillEvent payment)
         {
-            return payment.Lines.OfType<IPayBillToPurchaseOrderLine>().Any(l => !Database.Table<PurchaseOrder>().Any(o => o.Id == l.PurchaseOrderId));
+            var deposits = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.DepositsPaidTransferAccount)?.AccountId;
+            return payment.AccountId.HasValue && payment.AccountId == deposits || payment.Lines.OfType<IPayBillToPurchaseOrderLine>().Any(l => !Database.Table<PurchaseOrder>().Any(o => o.Id == l.PurchaseOrderId));
         }
 
         protected override IEnumerable<IValidationResult> Validate(IPayBillEvent item)

@@ -77,9 +77,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             return reversal;
         }
 
+        /// <summary>A payment to an order no longer kept (made an invoice), or the transfer of such an order's deposits onto its invoice (received into the deposits account).</summary>
         public bool IsLinkedToConvertedDeposit(IReceivePaymentEvent payment)
         {
-            return payment.Lines.OfType<IReceivePaymentToSaleOrderLine>().Any(l => !Database.Table<SaleOrder>().Any(o => o.Id == l.SaleOrderId));
+            var deposits = Database.Table<DefaultAccount>().FirstOrDefault(d => d.SettingType == DefaultAccountSettingType.InvoicePaymentClearingAccount)?.AccountId;
+            return payment.AccountId.HasValue && payment.AccountId == deposits || payment.Lines.OfType<IReceivePaymentToSaleOrderLine>().Any(l => !Database.Table<SaleOrder>().Any(o => o.Id == l.SaleOrderId));
         }
 
         public IEnumerable<IMerchantFeePayment> GetCashPaymentEventsByPaymentIds(IEnumerable<int> paymentIds)

@@ -72,8 +72,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
         }
 
-        /// <summary>The tax of a credit line is collected, that of a debit line paid, as the journal posts it.</summary>
-        public bool IsCollected => IsCredit;
+        /// <summary>The tax of a credit line is collected, that of a debit line paid, as the journal posts it; a reversal's line as its original's.</summary>
+        public bool IsCollected => BusinessObject.IsCollected ?? IsCredit;
 
         /// <summary>Whether the amount includes its tax, as the journal of the line says.</summary>
         public bool IsTaxInclusive
