@@ -504,6 +504,56 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void An_invoice_and_a_bill_reversed_from_the_customer_and_supplier_balances_close_with_their_reversals()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 693m, "Harbour Cafe");
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "374");
+                foreach (var (balances, screen) in new[] { (UIViewType.CustomerBalances, UIViewType.HistoricalSale), (UIViewType.SupplierBalances, UIViewType.HistoricalPurchase) })
+                {
+                    var list = ScreenReachTests.FromScreensMenu(file, balances);
+                    WaitFor(() => Rows(list).Count > 0);
+                    LedgerKindsTests.ChooseRow(list, r => true);
+                    Press(list, "Open");
+                    Press(NewRecordKindsTests.Loaded(file, screen), "Reverse Transaction");
+                    Press(View(file, screen), "Record");
+                    list.Close();
+                }
+
+                Assert.Equal(new[] { 0m, 0m }, Balances(file, "Trade Debtors", "Trade Creditors"));
+                Assert.Equal(new[] { (693m, 0m), (-693m, 0m) }, Database(file).Table<SaleEvent>().OrderBy(s => s.Id).Select(s => (s.TotalAmount, s.BalanceDue)));
+                Assert.Equal(new[] { (374m, 0m), (-374m, 0m) }, Database(file).Table<PurchaseEvent>().OrderBy(b => b.Id).Select(b => (b.TotalAmount, b.BalanceDue)));
+            }
+        }
+
+        [Fact]
+        public void A_customer_credit_and_a_supplier_debit_reversed_close_with_their_reversals_and_a_reversal_reversed_owes_what_it_posts()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                LedgerKindsTests.Changeable(file, false);
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", -693m, "Harbour Cafe");
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "-374");
+                Reverse(file, "Catering", UIViewType.SaleInvoiceView, null);
+                Reverse(file, "Reversal of sale 00000001", UIViewType.SaleInvoiceView, null);
+                Reverse(file, "Purchase; Dockside Supplies", UIViewType.PurchaseBillView, null);
+                Reverse(file, "Reversal of 00000001; Dockside Supplies", UIViewType.PurchaseBillView, null);
+
+                Assert.Equal(new[] { -693m, -374m }, Balances(file, "Trade Debtors", "Trade Creditors"));
+                Assert.Equal(new[] { (-693m, 0m), (693m, 0m), (-693m, -693m) }, Database(file).Table<SaleEvent>().OrderBy(s => s.Id).Select(s => (s.TotalAmount, s.BalanceDue)));
+                Assert.Equal(new[] { (-374m, 0m), (374m, 0m), (-374m, -374m) }, Database(file).Table<PurchaseEvent>().OrderBy(b => b.Id).Select(b => (b.TotalAmount, b.BalanceDue)));
+            }
+        }
+
+        [Fact]
         public void A_supplier_debit_applied_to_an_order_while_transactions_can_t_be_changed_opens_read_only_and_its_reversal_shows_and_takes_off_what_was_applied()
         {
             using (var file = NewRecordKindsTests.Start())

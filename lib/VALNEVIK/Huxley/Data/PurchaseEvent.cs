@@ -16,6 +16,9 @@ namespace VALNEVIK.Huxley.Data
     {
         public bool IsHistorical { get; set; }
         public bool IsReversal { get; set; }
+        /// <summary>The purchase this reversal reverses, while it is entered; recorded, the two are settled against each other.</summary>
+        [JsonIgnore]
+        public int? ReversedId { get; set; }
         public bool IsForeignPurchase => ForeignCurrencyId.HasValue;
         public bool TaxablePaymentsReporting { get; set; }
         public List<GeneralJournalLine> PostedLines { get; set; } = new List<GeneralJournalLine>();

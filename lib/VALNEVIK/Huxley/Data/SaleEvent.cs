@@ -15,6 +15,9 @@ namespace VALNEVIK.Huxley.Data
     public class SaleEvent : Sale, ISaleEvent, IAgedTransactionItem, IInvoiceLookup, IEntityUidSupport
     {
         public bool IsHistorical { get; set; }
+        /// <summary>The sale this reversal reverses, while it is entered; recorded, the two are settled against each other.</summary>
+        [JsonIgnore]
+        public int? ReversedId { get; set; }
         public bool CanApplySurcharge { get; set; } = true;
         public int? OnlinePaymentMethod { get; set; }
         public bool CanApplyBPay { get; set; }

@@ -130,7 +130,34 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             PurchaseRules.Prepare(Database, (PurchaseEvent)item, Records);
             ((PurchaseEvent)item).EventId = ((PurchaseEvent)item).PurchaseNumber;
-            return base.InsertItem(item, out results);
+            var saved = base.InsertItem(item, out results);
+            if (((PurchaseEvent)item).ReversedId.HasValue)
+            {
+                ApplyReversal(saved.Id, ((PurchaseEvent)item).ReversedId.Value);
+            }
+            return saved;
+        }
+
+        /// <summary>A reversal and the purchase it reverses are settled against each other, up to what is still owed, so both are closed: the reversal's debit applied to the bill, or a debit reversed applied to its reversal.</summary>
+        private void ApplyReversal(int reversalId, int reversedId)
+        {
+            var reversal = Records.First(b => b.Id == reversalId);
+            var bills = new[] { reversal, Records.First(b => b.Id == reversedId) }.OrderBy(b => b.BalanceDue).ToList();
+            var amount = Math.Min(-bills[0].BalanceDue, bills[1].BalanceDue);
+            if (amount <= 0)
+            {
+                return;
+            }
+            var settlements = new SettlePurchaseReturnEventService(Database);
+            var settlement = settlements.GetNewItem(bills[0]);
+            settlement.Memo = reversal.Memo;
+            settlement.DateOccurred = reversal.DateOccurred;
+            var line = settlements.GetNewPurchaseEventLine();
+            line.PurchaseEventId = bills[1].Id;
+            line.AccountId = bills[0].AccountId;
+            line.Amount.Value = amount;
+            settlement.Lines.Add(line);
+            settlements.InsertItem(settlement);
         }
 
         public override IPurchaseEvent UpdateItem(IPurchaseEvent item, out IEnumerable<IValidationResult> results)
@@ -175,6 +202,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.DueDate = DateTime.Today;
             reversal.Memo = null;
             reversal.IsReversal = true;
+            reversal.ReversedId = businessEvent.Id;
             foreach (var line in reversal.Lines)
             {
                 line.Quantity = -line.Quantity;

@@ -96,7 +96,34 @@ namespace VALNEVIK.Huxley.Services.Entities
                 ((SaleEvent)item).CreatedByScreen = Convert.ToInt32(screen.Value);
             }
             ((SaleEvent)item).EventId = ((SaleEvent)item).InvoiceNumber;
-            return base.InsertItem(item, out results);
+            var saved = base.InsertItem(item, out results);
+            if (((SaleEvent)item).ReversedId.HasValue)
+            {
+                ApplyReversal(saved.Id, ((SaleEvent)item).ReversedId.Value);
+            }
+            return saved;
+        }
+
+        /// <summary>A reversal and the sale it reverses are settled against each other, up to what is still owed, so both are closed: the reversal's credit applied to the sale, or a credit reversed applied to its reversal.</summary>
+        private void ApplyReversal(int reversalId, int reversedId)
+        {
+            var reversal = Records.First(s => s.Id == reversalId);
+            var sales = new[] { reversal, Records.First(s => s.Id == reversedId) }.OrderBy(s => s.BalanceDue).ToList();
+            var amount = Math.Min(-sales[0].BalanceDue, sales[1].BalanceDue);
+            if (amount <= 0)
+            {
+                return;
+            }
+            var settlements = new SettleSaleReturnEventService(Database);
+            var settlement = settlements.GetNewItem(sales[0]);
+            settlement.Memo = reversal.Memo;
+            settlement.DateOccurred = reversal.DateOccurred;
+            var line = settlements.GetNewSaleEventLine();
+            line.SaleEventId = sales[1].Id;
+            line.AccountId = sales[0].AccountId;
+            line.Amount.Value = amount;
+            settlement.Lines.Add(line);
+            settlements.InsertItem(settlement);
         }
 
         public override ISaleEvent UpdateItem(ISaleEvent item, out IEnumerable<IValidationResult> results)
@@ -150,6 +177,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             reversal.DateOccurred = DateTime.Today;
             reversal.DueDate = DateTime.Today;
             reversal.Memo = "Reversal: " + businessEvent.EventId;
+            reversal.ReversedId = businessEvent.Id;
             foreach (var line in reversal.Lines)
             {
                 line.Quantity = -line.Quantity;

@@ -681,17 +681,12 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             // The order the bill is made from: named by how the bill was started, or carried on the bill's screen.
             var convertedOrderId = parameters?.PurchaseBillLoadAction == PurchaseBillLoadAction.LoadFromOrder ? parameters.ReferenceId : container.ConvertedFromOrder?.Id ?? _orderBeingConverted;
             var convertedOrder = bill.IsNew && convertedOrderId.HasValue ? Database.Table<PurchaseOrder>().FirstOrDefault(o => o.Id == convertedOrderId.Value) : null;
-            var reversed = bill.IsNew ? (_container as PurchaseBillContainer)?.ReversedPurchaseEvent : null;
             if (convertedOrder != null)
             {
                 Clears(bill, Database.Table<ReceiveItemEvent>().FirstOrDefault(r => r.PurchaseOrderId == convertedOrder.Id));
             }
             bill = bill.IsNew ? Bills.InsertItem(bill) : Bills.UpdateItem(bill);
             _orderBeingConverted = null;
-            if (reversed != null)
-            {
-                ApplyReversal(bill, reversed.Id);
-            }
             if (convertedOrder != null)
             {
                 Database.Table<PurchaseOrder>().Remove(convertedOrder);
@@ -706,27 +701,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 PayNow(bill, container, convertedOrder != null);
             }
             return bill;
-        }
-
-        /// <summary>A reversal's debit is applied to the bill it reverses, up to what is still owed on it, so both are closed.</summary>
-        private void ApplyReversal(IPurchaseEvent reversal, int reversedId)
-        {
-            var owed = Database.Table<PurchaseEvent>().First(b => b.Id == reversedId).BalanceDue;
-            var amount = Math.Min(-Database.Table<PurchaseEvent>().First(b => b.Id == reversal.Id).BalanceDue, owed);
-            if (amount <= 0)
-            {
-                return;
-            }
-            var settlements = CreateService<IIntSettlePurchaseReturnEventService>();
-            var settlement = settlements.GetNewItem(reversal);
-            settlement.Memo = reversal.Memo;
-            settlement.DateOccurred = reversal.DateOccurred;
-            var line = settlements.GetNewPurchaseEventLine();
-            line.PurchaseEventId = reversedId;
-            line.AccountId = reversal.AccountId;
-            line.Amount.Value = amount;
-            settlement.Lines.Add(line);
-            settlements.InsertItem(settlement);
         }
 
         /// <summary>The bill made from an order clears what the order's receipt took in, in its recap as when recorded.</summary>

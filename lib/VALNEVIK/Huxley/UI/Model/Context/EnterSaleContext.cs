@@ -365,10 +365,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             var started = invoice.IsNew ? _container as SaleEventContainer : null;
             var convertedOrder = started?.ConvertedSaleOrder == null ? null : Database.Table<SaleOrder>().FirstOrDefault(o => o.Id == started.ConvertedSaleOrder.Id);
             invoice = invoice.IsNew ? Invoices.InsertItem(invoice) : Invoices.UpdateItem(invoice);
-            if (started?.ReversedSaleEvent != null)
-            {
-                ApplyReversal(invoice, started.ReversedSaleEvent.Id);
-            }
             if (convertedOrder != null)
             {
                 // The deposits paid on the order move from the deposits account onto the invoice it becomes (src: a payment from the invoice payment clearing account, "Transfer from deposits").
@@ -427,27 +423,6 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             line.Amount.Value = amount;
             payment.Lines.Add(line);
             payments.InsertItem(payment);
-        }
-
-        /// <summary>A reversal's credit is applied to the sale it reverses, up to what is still owed on it, so both are closed.</summary>
-        private void ApplyReversal(ISaleEvent reversal, int reversedId)
-        {
-            var owed = Database.Table<SaleEvent>().First(s => s.Id == reversedId).BalanceDue;
-            var amount = Math.Min(-Database.Table<SaleEvent>().First(s => s.Id == reversal.Id).BalanceDue, owed);
-            if (amount <= 0)
-            {
-                return;
-            }
-            var settlements = CreateService<IIntSettleSaleReturnEventService>();
-            var settlement = settlements.GetNewItem(reversal);
-            settlement.Memo = reversal.Memo;
-            settlement.DateOccurred = reversal.DateOccurred;
-            var line = settlements.GetNewSaleEventLine();
-            line.SaleEventId = reversedId;
-            line.AccountId = reversal.AccountId;
-            line.Amount.Value = amount;
-            settlement.Lines.Add(line);
-            settlements.InsertItem(settlement);
         }
 
         /// <summary>The units of items not shipped go on a new order for the customer, pending until they can be shipped.</summary>
