@@ -61,7 +61,7 @@ namespace VALNEVIK.Huxley.App.Views
                 AddCategoryLine(details, record);
                 AddButton(buttons, "Termination Details", () => Perform(() => ShowTerminationDetails(record)));
             }
-            if (Controller is UI.Controllers.Payroll.PayLiabilitiesController liabilities && DataRecord is UI.Model.Facades.Payroll.UIPayLiabilityEvent payment && !IsReadOnly)
+            if (Controller is UI.Controllers.Payroll.PayLiabilitiesController liabilities && DataRecord is UI.Model.Facades.Payroll.UIPayLiabilityEvent payment)
             {
                 ShowLiabilities(liabilities, payment);
             }

@@ -19,6 +19,7 @@ using VALNEVIK.Huxley.UI.Controllers.Payroll;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll.ProcessPayroll;
 using VALNEVIK.Huxley.UI.Model.Facades.Payroll;
+using VALNEVIK.Huxley.UI.Model.Facades.FindTransactions;
 using VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive;
 using VALNEVIK.Huxley.UI.Model.Context.ARLive;
 using VALNEVIK.Huxley.UI.Model.Facades.Common;
@@ -512,6 +513,55 @@ namespace Huxley.Tests
                 Assert.All(pays, p => Assert.Equal(db.Table<Account>().Single(a => a.Name == "Cheque Account").Id, p.AccountId));
                 Assert.Equal(new[] { 1750m, 201.25m, -pays.Sum(p => p.Amount) }, new[] { "Wages and Salaries", "Superannuation", "Cheque Account" }.Select(Balance));
                 Assert.Equal(1750m - pays.Sum(p => p.Amount) + 201.25m, Balance("Payroll Liabilities"));
+            }
+        }
+
+        [Fact]
+        public void Pays_are_found_on_the_payroll_tab_by_their_category_and_by_its_employee()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                Employees(file, ("Jo Smith", 52000m), ("Ann Hour", 39000m));
+                PayWeek(file);
+
+                file.Reopen();
+                var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory);
+                FindAndAgedOpenTests.Pick(find, "Payroll Category ID", "Base Salary");
+                ViewJoinTests.Press(find, "Search");
+                ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(find).Count > 0);
+                (string, decimal)[] Found() => ViewJoinTests.Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Select(r => (r.Memo, r.Debit)).OrderBy(r => r.Debit).ToArray();
+                Assert.Equal(new[] { ("Base Salary", 750m), ("Base Salary", 1000m) }, Found());
+                FindAndAgedOpenTests.Pick(find, "Employee ID", "Ann Hour");
+                ViewJoinTests.Press(find, "Search");
+                ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(find).Count == 1);
+                Assert.Equal(new[] { ("Base Salary", 750m) }, Found());
+            }
+        }
+
+        [Fact]
+        public void A_liability_payment_opened_while_transactions_can_t_be_changed_lists_the_liabilities_it_paid()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                Employees(file, ("Jo Smith", 52000m));
+                PayWeek(file);
+                var liabilities = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
+                var payment = (UIPayLiabilityEvent)liabilities.DataRecord;
+                ViewFieldsTests.All(liabilities).OfType<ComboBox>().Single(c => c.DataSource is object[] kinds && kinds.FirstOrDefault() is PayLiabilityType).SelectedItem = PayLiabilityType.Tax;
+                payment.FromDate = Payday.AddDays(-30);
+                payment.ToDate = payment.DateOccurred = Payday;
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Account"), "Cheque Account");
+                ViewFieldsTests.Field(liabilities, null, "Memo").Text = "PAYG paid";
+                ViewJoinTests.Press(liabilities, "Record");
+                LedgerKindsTests.Changeable(file, false);
+
+                file.Reopen();
+                var opened = LedgerKindsTests.Found(file, "PAYG paid", UIViewType.PayrollLiabilities);
+                Assert.DoesNotContain(ViewJoinTests.Buttons(opened), b => b.Text == "Record");
+                var paid = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PayLiability>().Single().Lines.Single().Amount;
+                var rows = opened.Controls.OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).Select(r => r.DataBoundItem).OfType<UIPayLiabilityInformation>();
+                Assert.Equal(new[] { ("PAYG Withholding", paid) }, rows.Select(r => (r.PayrollCategoryName, r.Amount)));
+                Assert.NotEqual(0m, paid);
             }
         }
 }

@@ -99,6 +99,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 Src = src,
                 Date = date,
                 Memo = p.Memo ?? memo,
+                PayrollCategoryId = (p as PayrollPosting)?.PayrollCategoryId,
                 Debit = p.IsCredit == p.Amount < 0 ? Math.Abs(p.Amount) : 0,
                 Credit = p.IsCredit != p.Amount < 0 ? Math.Abs(p.Amount) : 0
             }).ToList();

@@ -192,7 +192,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        /// <summary>The journal of a pay; a line whose account cannot be found has account 0 and the category's name as memo.</summary>
+        /// <summary>The journal of a pay, each line of a category naming it; a line whose account cannot be found has account 0 and the category's name as memo.</summary>
         public IList<IGeneralAccountingEventLine> Postings(EmployeePaymentEvent payment)
         {
             var postings = new List<IGeneralAccountingEventLine>();
@@ -202,25 +202,25 @@ namespace VALNEVIK.Huxley.Services.Entities
                 var name = category?.Name;
                 if (PayCalculator.IsWages(line.Type))
                 {
-                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name));
+                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name, line.PayrollCategoryId));
                 }
                 else if (PayCalculator.IsWithheld(line.Type))
                 {
-                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name));
+                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name, line.PayrollCategoryId));
                 }
                 else if (line.Type == PayrollCategoryType.Superannuation || line.Type == PayrollCategoryType.Expense)
                 {
-                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name));
-                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name));
+                    postings.Add(Line(PayrollAccounts.Expense(Database, category, line.Type), line.Amount, false, name, line.PayrollCategoryId));
+                    postings.Add(Line(PayrollAccounts.Payable(Database, category, line.Type), line.Amount, true, name, line.PayrollCategoryId));
                 }
             }
-            postings.Add(Line(payment.AccountId, payment.Amount, true, payment.Memo));
+            postings.Add(Line(payment.AccountId, payment.Amount, true, payment.Memo, null));
             return postings.Where(p => p.Amount != 0).ToList();
         }
 
-        private static IGeneralAccountingEventLine Line(int? accountId, decimal amount, bool isCredit, string memo)
+        private static IGeneralAccountingEventLine Line(int? accountId, decimal amount, bool isCredit, string memo, int? payrollCategoryId)
         {
-            return new GeneralJournalLine { AccountId = accountId ?? 0, Amount = amount, IsCredit = isCredit, Memo = memo };
+            return new PayrollPosting { AccountId = accountId ?? 0, Amount = amount, IsCredit = isCredit, Memo = memo, PayrollCategoryId = payrollCategoryId };
         }
     }
 }

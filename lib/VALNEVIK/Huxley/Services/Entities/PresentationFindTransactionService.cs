@@ -144,7 +144,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                             JobId = Value<int?>(businessEvent, "JobId") ?? Value<int?>(source, "JobId"),
                             ItemId = Value<int?>(businessEvent, "ItemId") ?? Value<int?>(source, "ItemId"),
                             CategoryId = Value<int?>(businessEvent, "CategoryId"),
-                            PayrollCategoryId = Value<int?>(businessEvent, "PayrollCategoryId"),
+                            PayrollCategoryId = Value<int?>(businessEvent, "PayrollCategoryId") ?? Value<int?>(line, "PayrollCategoryId"),
                             Memo = line.Memo,
                             Payee = Value<string>(businessEvent, "Payee"),
                             Debit = line.Debit,
