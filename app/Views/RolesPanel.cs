@@ -25,23 +25,29 @@ namespace VALNEVIK.Huxley.App.Views
             Disposed += (s, e) => details.Dispose();
             var roles = new ListBox { Dock = DockStyle.Left, Width = 180, Name = "Roles", DisplayMember = "Role", DataSource = manage.Model.Roles };
             var panel = new RoleDetailsPanel(details, alert, () => roles.Refresh());
+            var asking = false;
             roles.SelectedIndexChanged += (s, e) =>
             {
                 // The role shown, if still listed, is left only once its changes are saved or dropped; kept, it is chosen again.
+                // The list's stir while a copy asked about is saved or dropped (its selection cleared) is no new choice: it asks nothing more, and the role chosen stays chosen.
                 var shown = details.Model.SelectedRole;
                 var chosen = roles.SelectedItem as UIUACUserRole;
-                if (chosen == shown)
+                if (chosen == shown || asking)
                 {
                     return;
                 }
                 manage.Model.SelectedRole = shown;
-                if (manage.Model.Roles.Contains(shown) && !ScreenPanels.Leaves(this, alert, "Manage Roles"))
+                asking = true;
+                var stays = manage.Model.Roles.Contains(shown) && !ScreenPanels.Leaves(this, alert, "Manage Roles");
+                asking = false;
+                if (stays)
                 {
                     roles.SelectedItem = shown;
                     return;
                 }
                 manage.Model.SelectedRole = chosen;
                 panel.ShowRole(chosen);
+                roles.SelectedItem = chosen;
             };
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
             ScreenPanels.AddButton(buttons, "Copy Role", () =>

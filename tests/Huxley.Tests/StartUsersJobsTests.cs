@@ -132,7 +132,7 @@ namespace Huxley.Tests
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 var answers = new Queue<DialogResult>(new[] { DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.Yes,
-                    DialogResult.Cancel, DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.No });
+                    DialogResult.Cancel, DialogResult.No, DialogResult.Yes, DialogResult.Yes, DialogResult.Yes, DialogResult.Cancel, DialogResult.No });
                 var alert = new PayRunTests.AnsweringAlert(m => m == "Save the changes to this record?" ? answers.Dequeue() : DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
                 var access = ScreenReachTests.FromScreensMenu(file, UIViewType.UserAccess);
@@ -169,6 +169,11 @@ namespace Huxley.Tests
                 Assert.Equal("Hylle", roleList.GetItemText(roleList.SelectedItem));
                 choose(roleList, "Kasse");
                 Assert.DoesNotContain("Hylle", roleList.Items.Cast<object>().Select(roleList.GetItemText));
+                // A copy named Disk, then Kasse chosen: Yes keeps it, asked once.
+                Press(roleScreen, "Copy Role");
+                Find<TextBox>(roleScreen, "RoleName").Text = "Disk";
+                choose(roleList, "Kasse");
+                Assert.Equal("Kasse", roleList.GetItemText(roleList.SelectedItem));
                 Find<ComboBox>(roleScreen, "EntitlementGroup").SelectedItem = EntitlementGroup.Cards;
                 Tick(Find<CheckedListBox>(roleScreen, "Entitlements"), SystemEntitlementId.AllCardMaintenance.GetLocalisedText());
                 choose(roleList, "Accounting");
@@ -189,6 +194,7 @@ namespace Huxley.Tests
                 file.Reopen();
                 var roles = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<Role>();
                 Assert.DoesNotContain(roles, r => r.Name == "Lager" || r.Name == "Hylle");
+                Assert.Contains(roles, r => r.Name == "Disk");
                 var kasse = roles.Single(r => r.Name == "Kasse").Id;
                 var userService = file.Context().CreateService<IUserService>();
                 Assert.Equal(new[] { kasse }, userService.GetUser("Ola").RoleIds);
