@@ -113,8 +113,19 @@ namespace VALNEVIK.Huxley.App.Views
                 grid.DataSource = liabilities.PayLiabilityInformation ?? new List<UI.Model.Facades.Payroll.UIPayLiabilityInformation>();
                 showTotal();
             });
+            if (payment.IsNew)
+            {
+                // A new payment's dates are those shown, as its screen sets them opening (no change of the user's): the dates last recorded, or the first of the month to today.
+                var unchanged = !payment.IsDirty;
+                liabilities.InitialiseFromDate();
+                liabilities.InitialiseToDate();
+                if (unchanged)
+                {
+                    payment.ResetIsDirty();
+                }
+            }
             payment.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(payment.FromDate) || e.PropertyName == nameof(payment.ToDate)) filter(); };
-            foreach (var kind in Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<ComboBox>()).Where(c => c.DataSource is PayLiabilityType[]))
+            foreach (var kind in Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<ComboBox>()).Where(c => c.DataSource is object[] kinds && kinds.FirstOrDefault() is PayLiabilityType))
             {
                 kind.SelectedIndexChanged += (sender, e) => filter();
             }

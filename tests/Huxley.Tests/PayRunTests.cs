@@ -543,15 +543,17 @@ namespace Huxley.Tests
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
+                IEnumerable<UIPayLiabilityInformation> Rows(Control view) => view.Controls.OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).Select(r => r.DataBoundItem).OfType<UIPayLiabilityInformation>();
                 Employees(file, ("Jo Smith", 52000m));
                 PayWeek(file);
                 var liabilities = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
-                var payment = (UIPayLiabilityEvent)liabilities.DataRecord;
-                ViewFieldsTests.All(liabilities).OfType<ComboBox>().Single(c => c.DataSource is object[] kinds && kinds.FirstOrDefault() is PayLiabilityType).SelectedItem = PayLiabilityType.Tax;
-                payment.FromDate = Payday.AddDays(-30);
-                payment.ToDate = payment.DateOccurred = Payday;
+                ViewFieldsTests.Field(liabilities, null, "From Date").Text = Payday.AddDays(-30).ToShortDateString();
+                ViewFieldsTests.Field(liabilities, null, "Date Occurred").Text = Payday.ToShortDateString();
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Last Selected Liability Type"), "Tax");
                 LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Account"), "Cheque Account");
                 ViewFieldsTests.Field(liabilities, null, "Memo").Text = "PAYG paid";
+                var listed = Rows(liabilities).Select(r => (r.PayrollCategoryName, r.Amount)).ToList();
+                Assert.Equal(new[] { "PAYG Withholding" }, listed.Select(r => r.PayrollCategoryName));
                 ViewJoinTests.Press(liabilities, "Record");
                 LedgerKindsTests.Changeable(file, false);
 
@@ -559,8 +561,8 @@ namespace Huxley.Tests
                 var opened = LedgerKindsTests.Found(file, "PAYG paid", UIViewType.PayrollLiabilities);
                 Assert.DoesNotContain(ViewJoinTests.Buttons(opened), b => b.Text == "Record");
                 var paid = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PayLiability>().Single().Lines.Single().Amount;
-                var rows = opened.Controls.OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).Select(r => r.DataBoundItem).OfType<UIPayLiabilityInformation>();
-                Assert.Equal(new[] { ("PAYG Withholding", paid) }, rows.Select(r => (r.PayrollCategoryName, r.Amount)));
+                Assert.Equal(new[] { ("PAYG Withholding", paid) }, listed);
+                Assert.Equal(new[] { ("PAYG Withholding", paid) }, Rows(opened).Select(r => (r.PayrollCategoryName, r.Amount)));
                 Assert.NotEqual(0m, paid);
             }
         }
