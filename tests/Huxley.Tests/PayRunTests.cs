@@ -555,6 +555,10 @@ namespace Huxley.Tests
                 var listed = Rows(liabilities).Select(r => (r.PayrollCategoryName, r.Amount)).ToList();
                 Assert.Equal(new[] { "PAYG Withholding" }, listed.Select(r => r.PayrollCategoryName));
                 ViewJoinTests.Press(liabilities, "Record");
+                // The next payment opens on the kind last chosen in the file's session, kept by the screen before.
+                var next = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
+                Assert.Equal("Tax", ViewFieldsTests.Field(next, null, "Last Selected Liability Type").Text);
+                next.Close();
                 LedgerKindsTests.Changeable(file, false);
 
                 file.Reopen();

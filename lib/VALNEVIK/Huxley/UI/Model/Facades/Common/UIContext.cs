@@ -56,6 +56,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
             .Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(new[] { typeof(CompanyFileDatabase) }) != null)
             .ToArray());
 
+        /// <summary>The one store of each company file's session, which every screen over the file shares.</summary>
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<CompanyFileDatabase, SessionStore> Sessions = new System.Runtime.CompilerServices.ConditionalWeakTable<CompanyFileDatabase, SessionStore>();
+
         private readonly Dictionary<Type, object> _services;
         private readonly Dictionary<Type, List<IUIBusinessRuleDescriptor>> _objectRules = new Dictionary<Type, List<IUIBusinessRuleDescriptor>>();
         private int _trackingSuspended;
@@ -64,7 +67,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Common
         {
             Database = database;
             Presenter = presenter;
-            SessionStore = new SessionStore(database);
+            SessionStore = database == null ? new SessionStore() : Sessions.GetValue(database, d => new SessionStore(d));
             Validation = new ObjectValidation();
             _services = new Dictionary<Type, object>();
             if (database != null)
