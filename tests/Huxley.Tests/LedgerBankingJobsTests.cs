@@ -263,7 +263,12 @@ namespace Huxley.Tests
                 FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
                 NewRecordKindsTests.Click(file, "SaleInvoice");
                 LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 120m, "Harbour Cafe");
-                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 33m);
+                var money = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                Press(money, "Payment Details");
+                var details = View(file, UIViewType.PaymentDetails);
+                ViewFieldsTests.Field(details, null, "Notes").Text = "Till 2";
+                details.Close();
+                LedgerKindsTests.Record(money, "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 33m);
                 var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
                 FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
                 FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
@@ -280,6 +285,7 @@ namespace Huxley.Tests
 
                 // The lines are read as they paint, the payment method of each among them.
                 string[] Listed(GenericView opened) => opened.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PaymentMethodText"].Value + " " + r.Cells["Amount"].Value).ToArray();
+                Assert.Equal("Till 2", Database(file).Table<CashReceipt>().Single(r => r.Memo == "Takings").PaymentBankingDetails.Notes);
                 Assert.Equal(new[] { " 33", " 120" }, Listed(LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit)));
                 View(file, UIViewType.BankDeposit).Close();
                 var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);

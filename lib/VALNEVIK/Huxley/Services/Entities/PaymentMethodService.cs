@@ -16,6 +16,12 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
         }
 
+        /// <summary>The stored method of that id; id 0, details' method when none is chosen, is a method with no description.</summary>
+        public override IPaymentMethod GetItemById(int id)
+        {
+            return id == 0 ? GetNewItem() : base.GetItemById(id);
+        }
+
         public IPaymentMethod GetPaymentMethodByDescription(string description)
         {
             return GetAllItems().FirstOrDefault(m => string.Equals(m.Description, description, StringComparison.CurrentCultureIgnoreCase));
