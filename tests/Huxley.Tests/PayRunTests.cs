@@ -395,7 +395,7 @@ namespace Huxley.Tests
         }
     
         /// <summary>On a file made by New Company File: the tax table loaded, the payroll year 2026, and those employees on salary with base salary, tax and super.</summary>
-        private static void Employees(OpenCompanyFile file, params (string, decimal)[] employees)
+        internal static void Employees(OpenCompanyFile file, params (string, decimal)[] employees)
         {
             file.Presenter.MessageBoxAlert = new AnsweringAlert();
             var path = System.IO.Path.Combine(file.Folder, "taxtables.txt");
@@ -428,7 +428,7 @@ namespace Huxley.Tests
         }
 
         /// <summary>Process Payroll run on the week to the payday and its pays recorded.</summary>
-        private static AnsweringAlert PayWeek(OpenCompanyFile file)
+        internal static AnsweringAlert PayWeek(OpenCompanyFile file)
         {
             var alert = PayrollReachTests.ProcessPayroll(file);
             var period = ViewJoinTests.View(file, UIViewType.ProcessPayroll_SelectPayPeriod);
@@ -516,13 +516,25 @@ namespace Huxley.Tests
             }
         }
 
+        /// <summary>Pay Liabilities opened on the tax withheld up to the payday, paid on it from the Cheque Account.</summary>
+        private static VALNEVIK.Huxley.App.Views.GenericView TaxToPay(OpenCompanyFile file)
+        {
+            var liabilities = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
+            ViewFieldsTests.Field(liabilities, null, "From Date").Text = Payday.AddDays(-30).ToShortDateString();
+            ViewFieldsTests.Field(liabilities, null, "Date Occurred").Text = Payday.ToShortDateString();
+            LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Last Selected Liability Type"), "Tax");
+            LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Account"), "Cheque Account");
+            return liabilities;
+        }
+
         [Fact]
-        public void Pays_are_found_on_the_payroll_tab_by_their_category_and_by_its_employee()
+        public void Pays_and_the_payment_of_their_tax_are_found_on_the_payroll_tab_by_their_category_and_by_its_employee()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 Employees(file, ("Jo Smith", 52000m), ("Ann Hour", 39000m));
                 PayWeek(file);
+                ViewJoinTests.Press(TaxToPay(file), "Record");
 
                 file.Reopen();
                 var find = ScreenReachTests.FromScreensMenu(file, UIViewType.FindTransactionsPayrollCategory);
@@ -531,6 +543,12 @@ namespace Huxley.Tests
                 ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(find).Count > 0);
                 (string, decimal)[] Found() => ViewJoinTests.Rows(find).Cast<UIFindTransactionDebitCreditSummary>().Select(r => (r.Memo, r.Debit)).OrderBy(r => r.Debit).ToArray();
                 Assert.Equal(new[] { ("Base Salary", 750m), ("Base Salary", 1000m) }, Found());
+                FindAndAgedOpenTests.Pick(find, "Payroll Category ID", "PAYG Withholding");
+                ViewJoinTests.Press(find, "Search");
+                ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(find).Count == 3);
+                var paid = ((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Table<PayLiability>().Single().Lines.Single().Amount;
+                Assert.Equal(new[] { ("PAYG Withholding", 0m), ("PAYG Withholding", 0m), ("PAYG Withholding", paid) }, Found());
+                FindAndAgedOpenTests.Pick(find, "Payroll Category ID", "Base Salary");
                 FindAndAgedOpenTests.Pick(find, "Employee ID", "Ann Hour");
                 ViewJoinTests.Press(find, "Search");
                 ViewJoinTests.WaitFor(() => ViewJoinTests.Rows(find).Count == 1);
@@ -546,11 +564,7 @@ namespace Huxley.Tests
                 IEnumerable<UIPayLiabilityInformation> Rows(Control view) => view.Controls.OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()).Select(r => r.DataBoundItem).OfType<UIPayLiabilityInformation>();
                 Employees(file, ("Jo Smith", 52000m));
                 PayWeek(file);
-                var liabilities = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollLiabilities);
-                ViewFieldsTests.Field(liabilities, null, "From Date").Text = Payday.AddDays(-30).ToShortDateString();
-                ViewFieldsTests.Field(liabilities, null, "Date Occurred").Text = Payday.ToShortDateString();
-                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Last Selected Liability Type"), "Tax");
-                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(liabilities, null, "Account"), "Cheque Account");
+                var liabilities = TaxToPay(file);
                 ViewFieldsTests.Field(liabilities, null, "Memo").Text = "PAYG paid";
                 var listed = Rows(liabilities).Select(r => (r.PayrollCategoryName, r.Amount)).ToList();
                 Assert.Equal(new[] { "PAYG Withholding" }, listed.Select(r => r.PayrollCategoryName));

@@ -193,7 +193,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             var postings = payment.Lines.Select(l =>
             {
                 var category = Database.FindById<PayrollCategory>(l.PayrollCategoryId);
-                return (IGeneralAccountingEventLine)new GeneralJournalLine { AccountId = PayrollAccounts.Payable(Database, category, category?.Type ?? PayrollCategoryType.Deduction) ?? 0, Amount = l.Amount, IsCredit = false, Memo = category?.Name };
+                return (IGeneralAccountingEventLine)new PayrollPosting { AccountId = PayrollAccounts.Payable(Database, category, category?.Type ?? PayrollCategoryType.Deduction) ?? 0, Amount = l.Amount, IsCredit = false, Memo = category?.Name, PayrollCategoryId = l.PayrollCategoryId };
             }).ToList();
             postings.Add(new GeneralJournalLine { AccountId = payment.AccountId ?? 0, Amount = payment.Lines.Sum(l => l.Amount), IsCredit = true, Memo = payment.Memo });
             return postings.Where(p => p.Amount != 0).ToList();

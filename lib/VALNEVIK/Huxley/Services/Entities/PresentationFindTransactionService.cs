@@ -208,8 +208,9 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (businessEvent is ISaleEvent) return "SJ";
             if (businessEvent is IPurchaseEvent) return "PJ";
-            if (businessEvent is ICashPaymentEvent || businessEvent is IPayBillEvent) return "CD";
-            if (businessEvent is ICashReceiptEvent || businessEvent is IReceivePaymentEvent) return "CR";
+            if (businessEvent is ICashPaymentEvent || businessEvent is IPayBillEvent || businessEvent is API.Entities.Events.IPayRefundEvent || businessEvent is API.Entities.PayrollAU.IEmployeePaymentEvent
+                || businessEvent is API.Entities.PayrollAU.IPaySuperannuationEvent || businessEvent is API.Entities.PayrollAU.IPayLiabilityEvent) return "CD";
+            if (businessEvent is ICashReceiptEvent || businessEvent is IReceivePaymentEvent || businessEvent is IReceiveRefundEvent || businessEvent is ITransferMoneyEvent) return "CR";
             return "GJ";
         }
 
