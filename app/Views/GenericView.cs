@@ -452,7 +452,8 @@ namespace VALNEVIK.Huxley.App.Views
                 .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
                             && !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
-            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose"))
+            // A read-only screen offers no applying of outstanding amounts (Pay Bill's and Receive Payment's), as it offers no Record.
+            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose" && !(IsReadOnly && m.Name == "AutoApplyOutstandingAmounts")))
             {
                 AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (HasDateParameter(method)) method.Invoke(controller, null); RefreshData(); }));
             }

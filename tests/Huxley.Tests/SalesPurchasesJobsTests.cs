@@ -603,7 +603,7 @@ namespace Huxley.Tests
                 {
                     var payment = LedgerKindsTests.Found(file, memo, screen, src);
                     Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
-                    Assert.DoesNotContain(Buttons(payment), b => b.Text == "Reverse Transaction" || b.Text == "Record");
+                    Assert.DoesNotContain(Buttons(payment), b => b.Text == "Reverse Transaction" || b.Text == "Record" || b.Text == "Auto Apply Outstanding Amounts");
                     payment.Close();
                 }
             }
