@@ -57,11 +57,12 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// A recorded transaction that its controller says can't be changed (its TransactionsCantBeChanged, or, where it has none, its CanReverse,
-        /// else its ChangeableTransactions false) opens read-only, as a file open read-only does.
+        /// else its ChangeableTransactions false), or that is a payment of a converted order's deposit or its transfer from deposits (its IsConvertedPayment),
+        /// opens read-only, as a file open read-only does.
         /// </summary>
         private bool IsLocked()
         {
-            return IsRecordedTransaction() && (ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse") ?? Unchangeable()) is true;
+            return IsRecordedTransaction() && ((ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse") ?? Unchangeable()) is true || ReadProperty("IsConvertedPayment") is true);
         }
 
         private bool? Unchangeable() => !(ReadProperty("ChangeableTransactions") as bool?);

@@ -575,7 +575,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_deposit_payments_of_a_purchase_order_and_a_sale_order_made_a_bill_and_an_invoice_and_their_transfers_from_deposits_offer_no_reversal()
+        public void The_deposit_payments_of_a_purchase_order_and_a_sale_order_made_a_bill_and_an_invoice_and_their_transfers_from_deposits_offer_no_reversal_nor_change_nor_delete_even_while_transactions_can_be_changed()
         {
             using (var file = NewRecordKindsTests.Start())
             {
@@ -599,13 +599,18 @@ namespace Huxley.Tests
                 Press(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Record");
                 file.Reopen();
 
-                foreach (var (memo, src, screen, number) in new[] { ("Deposit; 00000001", "CD", UIViewType.PayBill, "CP000001"), ("Transfer from deposits", "CD", UIViewType.PayBill, "00000002"), ("Payment; 00000001", "CR", UIViewType.ReceivePayment, "CR000001"), ("Transfer from deposits", "CR", UIViewType.ReceivePayment, "CR000002") })
+                foreach (var changeable in new[] { false, true })
                 {
-                    var payment = LedgerKindsTests.Found(file, memo, screen, src);
-                    Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
-                    Assert.DoesNotContain(Buttons(payment), b => b.Text == "Reverse Transaction" || b.Text == "Record" || b.Text == "Auto Apply Outstanding Amounts");
-                    payment.Close();
+                    LedgerKindsTests.Changeable(file, changeable);
+                    foreach (var (memo, src, screen, number) in new[] { ("Deposit; 00000001", "CD", UIViewType.PayBill, "CP000001"), ("Transfer from deposits", "CD", UIViewType.PayBill, "00000002"), ("Payment; 00000001", "CR", UIViewType.ReceivePayment, "CR000001"), ("Transfer from deposits", "CR", UIViewType.ReceivePayment, "CR000002") })
+                    {
+                        var payment = LedgerKindsTests.Found(file, memo, screen, src);
+                        Assert.Equal(number, ViewFieldsTests.Field(payment, null, "Event Id").Text);
+                        Assert.DoesNotContain(Buttons(payment), b => b.Text == "Reverse Transaction" || b.Text == "Record" || b.Text == "Delete" || b.Text == "Auto Apply Outstanding Amounts");
+                        payment.Close();
+                    }
                 }
+                Assert.Equal(new[] { 345m, 400m }, new[] { Database(file).Table<PurchaseEvent>().Single().BalanceDue, Database(file).Table<SaleEvent>().Single().BalanceDue });
             }
         }
 
