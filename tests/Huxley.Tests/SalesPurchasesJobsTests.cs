@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Services.Accounting;
 using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
@@ -234,21 +235,35 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_statement_is_e_mailed_from_the_statements_e_mail_screen_into_the_outbox_of_a_local_file()
+        public void The_statements_of_the_customers_owing_are_e_mailed_from_the_print_statements_e_mail_tab_into_the_outbox_of_a_local_file()
         {
             using (var file = new OpenCompanyFile())
             {
                 SaleEntryTests.Setup(file);
                 EmailedAt(file, "accounts@harbourcafe.example");
+                Database(file).Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C2", Name = "Quay Bakery", Addresses = { [1] = new Address { Email = "orders@quaybakery.example" } } });
+                Database(file).Save();
                 file.Window.Show();
                 Press(NewSale(file, UIViewType.SaleInvoiceView, 70m, 30m), "Record");
+                var sales = file.Context().CreateService<ISaleEventService>();
+                var owed = (SaleEvent)sales.GetNewItem();
+                owed.CardId = 2;
+                owed.Lines.Add(new SaleLine { Description = "Bread", Amount = 40m, AccountId = Income });
+                sales.InsertItem(owed, out _);
 
-                file.Presenter.ShowUIView(UIViewType.PrintStatementsEmail, EntityInfo.Empty);
-                var email = View(file, UIViewType.PrintStatementsEmail);
-
-                var sent = Assert.Single(SendTicked(file, email, 1, null));
-                Assert.Contains("accounts@harbourcafe.example", sent);
-                Assert.Contains("Please find your statement attached.", sent);
+                // Neither tab keeps the kind of its copy of the other's filter (none) for the other to start on: the e-mail tab
+                // lists the customers owing, and the screen opened again starts its print tab on brief statements.
+                var print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintStatements);
+                WaitFor(() => Rows(SalesPurchasesReachTests.Tab(print, "Print Statements Email")).Count == 2);
+                print.Close();
+                print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintStatements);
+                var printing = (PrintStatementsPrintingController)SalesPurchasesReachTests.Tab(print, "Print Statements Printing").Controller;
+                Assert.Equal(StatementTypeFilter.Brief, printing.PrintStatementsFilter.StatementType);
+                var sent = SendTicked(file, SalesPurchasesReachTests.Tab(print, "Print Statements Email"), 2, null);
+                Assert.Equal(2, sent.Length);
+                Assert.Contains(sent, m => m.Contains("accounts@harbourcafe.example"));
+                Assert.Contains(sent, m => m.Contains("orders@quaybakery.example"));
+                Assert.All(sent, m => Assert.Contains("Please find your statement attached.", m));
             }
         }
 

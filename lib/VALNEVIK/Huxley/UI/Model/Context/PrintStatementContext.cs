@@ -31,11 +31,13 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         public IPrintStatementContainer GetPrintEmailStatement(IStatementSummaryFilter printFilter, IStatementSummaryFilter emailFilter)
         {
-            if (printFilter.StatementType != null)
+            // Each tab passes the other's filter as a fresh one of no type (None); the kind kept for
+            // that tab, in the store the screens share, is left as it was.
+            if (printFilter.StatementType > StatementTypeFilter.None)
             {
                 SessionStore.SetInt(StoreKeys.PrintStatementsType, (int)printFilter.StatementType.Value);
             }
-            if (emailFilter?.StatementType != null)
+            if (emailFilter?.StatementType > StatementTypeFilter.None)
             {
                 SessionStore.SetInt(StoreKeys.PrintEmailStatementsType, (int)emailFilter.StatementType.Value);
             }
