@@ -96,13 +96,14 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_spend_money_number_is_checked_in_its_own_account_one_another_account_holds_stored_and_one_a_spend_money_or_a_supplier_payment_of_the_account_holds_refused()
+        public void A_spend_money_number_is_checked_in_its_own_account_one_another_account_holds_stored_and_one_a_spend_money_or_a_supplier_payment_of_the_account_holds_refused_and_a_purchase_or_sale_refused_for_its_number_stores_no_bill_or_invoice()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 var alert = new PayRunTests.AnsweringAlert();
                 file.Presenter.MessageBoxAlert = alert;
                 FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
                 var register = ScreenReachTests.FromScreensMenu(file, UIViewType.BankRegister);
                 LedgerKindsTests.Pick(Choice(register, null, "Register Type"), "Purchase");
                 LedgerKindsTests.Pick(Choice(register, "Purchase", "Card"), "Dockside Supplies");
@@ -117,7 +118,17 @@ namespace Huxley.Tests
                     LedgerKindsTests.Pick(Choice(register, "Spend Money", "Line Account"), "Rent");
                     Press(register, "Record");
                 }
-                Assert.Equal(new[] { "This number is already used.", "This number is already used." }, alert.Messages);
+                // A purchase or sale whose payment's number is used is refused whole: its bill or invoice is not stored either.
+                foreach (var (type, card, account, number) in new[] { ("Purchase", "Dockside Supplies", "Rent", "3050"), ("Purchase", "Dockside Supplies", "Rent", "3051"), ("Sale", "Harbour Cafe", "Interest Income", "77"), ("Sale", "Harbour Cafe", "Interest Income", "77"), ("Sale", "Harbour Cafe", "Interest Income", "78") })
+                {
+                    LedgerKindsTests.Pick(Choice(register, null, "Register Type"), type);
+                    LedgerKindsTests.Pick(Choice(register, type, "Card"), card);
+                    LedgerKindsTests.Pick(Choice(register, type, "Line Account"), account);
+                    ViewFieldsTests.Field(register, type, "Event Id").Text = number;
+                    ViewFieldsTests.Field(register, type, "Event Amount").Text = "12";
+                    Press(register, "Record");
+                }
+                Assert.Equal(Enumerable.Repeat("This number is already used.", 4), alert.Messages);
                 foreach (var typed in new[] { "3049", null })
                 {
                     var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
@@ -131,7 +142,11 @@ namespace Huxley.Tests
                 file.Reopen();
                 var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
                 Assert.Equal(new[] { "Cash on Hand 3049", "Cash on Hand 3050", "Cheque Account 3050" }, database.Table<CashPayment>().Select(p => database.Table<Account>().Single(a => a.Id == p.AccountId).Name + " " + p.EventId).OrderBy(p => p).ToArray());
-                Assert.Equal("CP000001", database.Table<PayBillEvent>().Single().EventId);
+                Assert.Equal(new[] { "3051", "CP000001" }, database.Table<PayBillEvent>().Select(p => p.EventId).OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { "77", "78" }, database.Table<ReceivePaymentEvent>().Select(p => p.EventId).OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { (12m, 0m), (66m, 0m) }, database.Table<PurchaseEvent>().Select(b => (b.TotalAmount, b.BalanceDue)).OrderBy(b => b).ToArray());
+                Assert.Equal(new[] { (12m, 0m), (12m, 0m) }, database.Table<SaleEvent>().Select(b => (b.TotalAmount, b.BalanceDue)).ToArray());
+                Assert.Equal(new[] { 0m, 0m }, database.Table<Account>().Where(a => a.Name == "Trade Creditors" || a.Name == "Trade Debtors").Select(a => a.CurrentBalance).ToArray());
             }
         }
     }

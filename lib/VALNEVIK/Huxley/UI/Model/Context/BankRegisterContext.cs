@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Accounting;
+using VALNEVIK.Huxley.API.Services.Core;
 using VALNEVIK.Huxley.API.Services.EventTemplates;
 using VALNEVIK.Huxley.ApplicationServices.Banking.Helpers;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
@@ -147,26 +149,42 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     {
                         line.Description = container.SalesLineDescription;
                     }
-                    saleEvent = CreateService<ISaleEventService>().InsertItem(saleEvent);
                     var received = new ReceivePaymentEvent { AccountId = container.EventAccountId, CardId = sale.CardId, DateOccurred = saleEvent.DateOccurred, Memo = sale.Memo, EventId = string.IsNullOrEmpty(sale.EventId) ? container.LastEventIdRead : sale.EventId };
                     received.Amount.Value = sale.EventAmount;
-                    var toSale = new ReceivePaymentToSaleEventLine { SaleEventId = saleEvent.Id, AccountId = LinkedAccount(DefaultAccountSettingType.AccountsReceivable) };
+                    var toSale = new ReceivePaymentToSaleEventLine { AccountId = LinkedAccount(DefaultAccountSettingType.AccountsReceivable) };
                     toSale.Amount.Value = sale.EventAmount;
                     received.Lines.Add(toSale);
-                    CreateService<IIntReceivePaymentEventService>().InsertItem(received);
+                    var receipts = CreateService<IIntReceivePaymentEventService>();
+                    Check(receipts, received);
+                    saleEvent = CreateService<ISaleEventService>().InsertItem(saleEvent);
+                    toSale.SaleEventId = saleEvent.Id;
+                    receipts.InsertItem(received);
                     return saleEvent;
                 case IPurchaseHelperObject purchase:
                     var bill = CreateService<IPurchaseHelperService>().ConvertHelperToEvent(purchase);
-                    bill = CreateService<IPurchaseEventService>().InsertItem(bill);
                     var paid = new PayBillEvent { AccountId = container.EventAccountId, CardId = purchase.CardId, DateOccurred = bill.DateOccurred, Memo = purchase.Memo, EventId = string.IsNullOrEmpty(purchase.EventId) ? container.LastEventIdRead : purchase.EventId, StatementText = container.StatementText };
                     paid.Amount.Value = purchase.EventAmount;
-                    var toBill = new PayBillToPurchaseEventLine { PurchaseEventId = bill.Id, AccountId = LinkedAccount(DefaultAccountSettingType.AccountsPayable) };
+                    var toBill = new PayBillToPurchaseEventLine { AccountId = LinkedAccount(DefaultAccountSettingType.AccountsPayable) };
                     toBill.Amount.Value = purchase.EventAmount;
                     paid.Lines.Add(toBill);
-                    CreateService<IIntPayBillEventService>().InsertItem(paid);
+                    var payments = CreateService<IIntPayBillEventService>();
+                    Check(payments, paid);
+                    bill = CreateService<IPurchaseEventService>().InsertItem(bill);
+                    toBill.PurchaseEventId = bill.Id;
+                    payments.InsertItem(paid);
                     return bill;
             }
             return null;
+        }
+
+        /// <summary>A sale's or purchase's payment refused (its number used, ...) stops the entry before its invoice or bill is stored: src saves the two as one.</summary>
+        private static void Check(object payments, object payment)
+        {
+            var errors = ((IValidator)payments).Validate(payment, null).Where(r => r.Severity == Severity.Error).ToList();
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
+            }
         }
 
         private int? LinkedAccount(DefaultAccountSettingType settingType)
