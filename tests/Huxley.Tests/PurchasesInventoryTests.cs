@@ -241,7 +241,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void An_adjustment_and_a_build_show_before_record_and_on_their_reversal_the_inventory_journal_number_then_stored()
+        public void An_adjustment_and_a_build_show_before_record_and_on_their_reversal_the_inventory_journal_number_then_stored_and_refuse_each_others_number()
         {
             using (var file = WithItems())
             {
@@ -268,13 +268,21 @@ namespace Huxley.Tests
                 Press(build, "Record");
                 file.Reopen();
 
-                foreach (var (memo, screen, number) in new[] { ("Kit", UIViewType.BuildAssemblies, "IJ000003"), ("Count", UIViewType.InventoryAdjustment, "IJ000004") })
+                // Adjustments and builds share the run: the build's reversal typed with the adjustment's number, and the adjustment's with the build's, are refused once.
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                foreach (var (memo, screen, number, held) in new[] { ("Kit", UIViewType.BuildAssemblies, "IJ000003", "IJ000001"), ("Count", UIViewType.InventoryAdjustment, "IJ000004", "IJ000002") })
                 {
                     Press(LedgerKindsTests.Found(file, memo, screen), "Reverse Transaction");
                     var reversal = View(file, screen);
-                    Assert.Equal(number, ViewFieldsTests.Field(reversal, null, "Inventory Journal No").Text);
+                    var field = ViewFieldsTests.Field(reversal, null, "Inventory Journal No");
+                    Assert.Equal(number, field.Text);
+                    field.Text = held;
+                    Press(reversal, "Record");
+                    field.Text = number;
                     Press(reversal, "Record");
                 }
+                Assert.Equal(new[] { "This inventory journal number is already used.", "This inventory journal number is already used." }, alert.Messages);
 
                 file.Reopen();
                 Assert.Equal(new[] { "IJ000001", "IJ000004" }, Database(file).Table<InventoryAdjustment>().OrderBy(a => a.Id).Select(a => a.EventId));

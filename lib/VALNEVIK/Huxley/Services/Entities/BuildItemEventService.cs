@@ -90,7 +90,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(IBuildItemEvent.DateOccurred), "A date is required.");
             }
-            if (!string.IsNullOrWhiteSpace(item.EventId) && Records.Any(r => r.Id != item.Id && r.EventId == item.EventId))
+            if (InventoryJournalNumbers.IsUsed(Database, item.EventId, typeof(BuildItem), item.Id))
             {
                 yield return new ValidationResult(Severity.Error, nameof(IBuildItemEvent.EventId), "This inventory journal number is already used.");
             }

@@ -102,7 +102,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(IInventoryAdjustmentEvent.DateOccurred), "A date is required.");
             }
-            if (!string.IsNullOrWhiteSpace(item.EventId) && Records.Any(r => r.Id != item.Id && r.EventId == item.EventId))
+            if (InventoryJournalNumbers.IsUsed(Database, item.EventId, typeof(InventoryAdjustment), item.Id))
             {
                 yield return new ValidationResult(Severity.Error, nameof(IInventoryAdjustmentEvent.EventId), "This inventory journal number is already used.");
             }

@@ -91,6 +91,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             {
                 yield return new ValidationResult(Severity.Error, nameof(IInventoryMoveEvent.Lines), "Each line needs a stored location.");
             }
+            if (InventoryJournalNumbers.IsUsed(Database, item.EventId, typeof(InventoryMove), item.Id))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(IInventoryMoveEvent.EventId), "This inventory journal number is already used.");
+            }
             if (!IsFinanciallyEditable(item))
             {
                 yield return new ValidationResult(Severity.Error, nameof(IInventoryMoveEvent.InventoryDateOccurred), "The date falls in a locked period.");
