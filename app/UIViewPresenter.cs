@@ -528,7 +528,7 @@ namespace VALNEVIK.Huxley.App
         /// <summary>Record screens that open on a new record when nothing is chosen (the Screens menu, the Command Centre).</summary>
         private static readonly UIViewType[] NewRecordScreens =
         {
-            UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineCards, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
+            UIViewType.Account, UIViewType.BuildAssemblies, UIViewType.CombineAccounts, UIViewType.CombineCards, UIViewType.CombineTaxCodes, UIViewType.Currency, UIViewType.ImportExport, UIViewType.Job, UIViewType.Location, UIViewType.MigrateMyoFile, UIViewType.MoveItem, UIViewType.TaxCode,
             UIViewType.ActivitySlip, UIViewType.BankDeposit, UIViewType.PayrollLiabilities, UIViewType.PurchaseOrder, UIViewType.PurchaseReceiveItemsView, UIViewType.Purchases_EnterNewQuote, UIViewType.SaleOrderView, UIViewType.SaleQuoteView, UIViewType.TabPrepareElectronicPayments,
             UIViewType.AccountPaySpendMoneyOut, UIViewType.Activity, UIViewType.Card, UIViewType.Comment, UIViewType.DeductionPayrollCategoryDetail, UIViewType.EmploymentClassification, UIViewType.EntitlementDetail,
             UIViewType.ExpensePayrollCategoryDetail, UIViewType.HourlyWagesPayrollCategory, UIViewType.InventoryAdjustment, UIViewType.InventoryItem, UIViewType.JournalTransaction, UIViewType.PayBill, UIViewType.PaySuperannuation, UIViewType.PaymentMethod,

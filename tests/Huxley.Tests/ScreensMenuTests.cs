@@ -34,6 +34,23 @@ namespace Huxley.Tests
             choice.SelectedItem = choice.Items[choice.SelectedIndex];
         }
 
+        /// <summary>A spend money of that amount from the first bank account, on a line of that account (and tax code, if given), recorded from the Screens menu.</summary>
+        private static void Spend(OpenCompanyFile file, string account, decimal amount, string taxCode = null)
+        {
+            var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+            Choose(spend, "Account", Database(file).Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Name);
+            ViewFieldsTests.Field(spend, null, "Paid Amount").Text = amount.ToString();
+            Press(spend, "Add Line");
+            var line = spend.Controls.OfType<DataGridView>().Single().Rows[0];
+            line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(account));
+            line.Cells["Amount"].Value = amount;
+            if (taxCode != null)
+            {
+                line.Cells["TaxCode"].Value = ((DataGridViewComboBoxCell)line.Cells["TaxCode"]).Items.Cast<string>().First(t => t.StartsWith(taxCode + " "));
+            }
+            Press(spend, "Record");
+        }
+
         [Fact]
         public void Record_screens_of_the_screens_menu_open_on_a_new_record_and_a_spend_money_and_a_card_are_recorded_from_there()
         {
@@ -50,16 +67,7 @@ namespace Huxley.Tests
                 // The menu and each of its submenus fit a screen 768 pixels high: under Mono a drop-down neither scrolls nor passes the screen.
                 var menu = file.Window.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(m => m.Text == "&Screens");
                 Assert.All(menu.DropDownItems.OfType<ToolStripMenuItem>().Append(menu), m => Assert.InRange(m.DropDown.PreferredSize.Height, 100, 768));
-                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
-                var bank = Database(file).Table<Account>().First(a => a.SubType == SubAccountType.Bank && !a.IsHeader).Name;
-                var expense = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name;
-                Choose(spend, "Account", bank);
-                ViewFieldsTests.Field(spend, null, "Paid Amount").Text = "80";
-                Press(spend, "Add Line");
-                var line = spend.Controls.OfType<DataGridView>().Single().Rows[0];
-                line.Cells["Account"].Value = ((DataGridViewComboBoxCell)line.Cells["Account"]).Items.Cast<string>().First(a => a.EndsWith(expense));
-                line.Cells["Amount"].Value = 80m;
-                Press(spend, "Record");
+                Spend(file, Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name, 80m);
                 var card = ScreenReachTests.FromScreensMenu(file, UIViewType.Card);
                 ViewFieldsTests.Field(card, null, "Name").Text = "Harbour Cafe";
                 Press(card, "Record");
@@ -195,6 +203,50 @@ namespace Huxley.Tests
                 var invoice = Database(file).Table<SaleEvent>().Single();
                 Assert.True(invoice.IsHistorical);
                 Assert.Equal(80m, invoice.BalanceDue);
+            }
+        }
+
+        [Fact]
+        public void Combine_accounts_refuses_an_empty_choice_and_moves_the_second_accounts_payment_and_balance_to_the_first()
+        {
+            using (var file = Start())
+            {
+                var expenses = Database(file).Table<Account>().Where(a => a.AccountType == AccountType.Expense && !a.IsHeader).Take(2).ToList();
+                Spend(file, expenses[1].Name, 80m);
+                var balance = expenses.Sum(e => Database(file).Table<Account>().Single(a => a.Id == e.Id).CurrentBalance);
+                var combine = ScreenReachTests.FromScreensMenu(file, UIViewType.CombineAccounts);
+                Choose(combine, "Primary Account", expenses[0].Name);
+                Assert.Contains("Choose the account to combine", Assert.Throws<System.InvalidOperationException>(() => Press(combine, "Record")).Message);
+                Choose(combine, "Secondary Account", expenses[1].Name);
+                Press(combine, "Record");
+
+                file.Reopen();
+                Assert.DoesNotContain(Database(file).Table<Account>(), a => a.Id == expenses[1].Id);
+                Assert.Equal(balance, Database(file).Table<Account>().Single(a => a.Id == expenses[0].Id).CurrentBalance);
+                Assert.Equal(expenses[0].Id, Database(file).Table<CashPayment>().Single().Lines.Single().AccountId);
+            }
+        }
+
+        [Fact]
+        public void Combine_tax_codes_refuses_an_empty_choice_and_moves_the_second_codes_payment_line_to_the_first()
+        {
+            using (var file = Start())
+            {
+                var code = ScreenReachTests.FromScreensMenu(file, UIViewType.TaxCode);
+                ViewFieldsTests.Field(code, null, "Code").Text = "NT2";
+                ViewFieldsTests.Field(code, null, "Description").Text = "Not taxed";
+                Press(code, "Record");
+                Spend(file, Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name, 80m, "N-T");
+                var combine = ScreenReachTests.FromScreensMenu(file, UIViewType.CombineTaxCodes);
+                Choose(combine, "Secondary Tax Code", "No tax");
+                Assert.Contains("Choose the tax code to keep", Assert.Throws<System.InvalidOperationException>(() => Press(combine, "Record")).Message);
+                Choose(combine, "Primary Tax Code", "Not taxed");
+                Press(combine, "Record");
+
+                file.Reopen();
+                var kept = Database(file).Table<TaxCode>().Single(t => t.Code == "NT2").Id;
+                Assert.DoesNotContain(Database(file).Table<TaxCode>(), t => t.Code == "N-T");
+                Assert.Equal(kept, ((CashPaymentLine)Database(file).Table<CashPayment>().Single().Lines.Single()).TaxCodeId);
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
@@ -10,9 +11,10 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Combine
 {
     /// <summary>
-    /// Merges a secondary account into a primary one of the same type: the secondary's balances,
-    /// monthly registers, journal lines, transfers, tax code and linked account uses and bank feed
-    /// go to the primary, and the secondary is deleted.
+    /// Merges a secondary account into a primary one of the same type: the secondary's balances and
+    /// monthly registers, and every stored record's reference to it (the lines of every transaction,
+    /// transfers, tax codes, linked accounts, items, cards, payroll categories, bank feed, ...) go to
+    /// the primary, and the secondary is deleted.
     /// </summary>
     public class CombineAccountsService : ICombineAccountsService
     {
@@ -42,20 +44,6 @@ namespace VALNEVIK.Huxley.Services.Combine
             var secondary = accounts.First(a => a.Id == accountPair.SecondaryAccount.Id);
             primary.OpeningBalance += secondary.OpeningBalance;
             primary.CurrentBalance += secondary.CurrentBalance;
-            foreach (var line in _database.Table<GeneralJournal>().SelectMany(j => j.Lines).Concat(_database.Table<GeneralJournalTemplate>().SelectMany(t => t.Lines)).Where(l => l.AccountId == secondary.Id))
-            {
-                line.AccountId = primary.Id;
-            }
-            foreach (var transfer in _database.Table<TransferMoney>())
-            {
-                transfer.AccountFromId = transfer.AccountFromId == secondary.Id ? primary.Id : transfer.AccountFromId;
-                transfer.AccountToId = transfer.AccountToId == secondary.Id ? primary.Id : transfer.AccountToId;
-            }
-            foreach (var template in _database.Table<TransferMoneyEventTemplate>().Select(t => t.Event).OfType<TransferMoney>())
-            {
-                template.AccountFromId = template.AccountFromId == secondary.Id ? primary.Id : template.AccountFromId;
-                template.AccountToId = template.AccountToId == secondary.Id ? primary.Id : template.AccountToId;
-            }
             var registers = _database.Table<AccountRegister>();
             foreach (var register in registers.Where(r => r.AccountId == secondary.Id).ToList())
             {
@@ -69,19 +57,7 @@ namespace VALNEVIK.Huxley.Services.Combine
                 kept.Adjustment += register.Adjustment;
                 registers.Remove(register);
             }
-            foreach (var taxCode in _database.Table<TaxCode>())
-            {
-                taxCode.CollectedAccountId = taxCode.CollectedAccountId == secondary.Id ? primary.Id : taxCode.CollectedAccountId;
-                taxCode.PaidAccountId = taxCode.PaidAccountId == secondary.Id ? primary.Id : taxCode.PaidAccountId;
-            }
-            foreach (var link in _database.Table<DefaultAccount>().Where(d => d.AccountId == secondary.Id))
-            {
-                link.AccountId = primary.Id;
-            }
-            foreach (var feed in _database.Table<BankFeedAccount>().Where(f => f.AccountId == secondary.Id))
-            {
-                feed.AccountId = primary.Id;
-            }
+            StoredReferences.Move(_database, new Regex("Acc(oun)?t(From|To)?Id$"), secondary.Id, primary.Id);
             accounts.Remove(secondary);
             _database.Save();
             return new AccountPair { PrimaryAccount = _database.Copy(primary) };

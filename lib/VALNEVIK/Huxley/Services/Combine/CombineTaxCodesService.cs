@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
@@ -10,7 +11,7 @@ using VALNEVIK.Huxley.UI.Framework.TaxCodeHelper;
 
 namespace VALNEVIK.Huxley.Services.Combine
 {
-    /// <summary>Merges a secondary tax code into a primary one of the same type: accounts using it take the primary, and it is deleted.</summary>
+    /// <summary>Merges a secondary tax code into a primary one of the same type: every stored record using it (accounts, cards, items, the lines of every transaction, the file's default codes, ...) takes the primary, and it is deleted.</summary>
     public class CombineTaxCodesService : ICombineTaxCodesService
     {
         private readonly CompanyFileDatabase _database;
@@ -35,10 +36,7 @@ namespace VALNEVIK.Huxley.Services.Combine
             var taxCodes = _database.Table<TaxCode>();
             var primary = taxCodes.First(t => t.Id == taxCodePair.PrimaryTaxCode.Id);
             var secondary = taxCodes.First(t => t.Id == taxCodePair.SecondaryTaxCode.Id);
-            foreach (var account in _database.Table<Account>().Where(a => a.TaxCodeId == secondary.Id))
-            {
-                account.TaxCodeId = primary.Id;
-            }
+            StoredReferences.Move(_database, new Regex("TaxCodeId$"), secondary.Id, primary.Id);
             taxCodes.Remove(secondary);
             _database.Save();
             return new TaxCodePair { PrimaryTaxCode = _database.Copy(primary) };
