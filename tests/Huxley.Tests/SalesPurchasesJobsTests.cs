@@ -426,6 +426,44 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Supplier_refunds_received_into_undeposited_funds_are_banked_by_a_bank_deposit_showing_their_method_and_listed_again_when_it_is_reversed()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                var preferences = ScreenReachTests.FromScreensMenu(file, UIViewType.Preferences);
+                ((CheckBox)ViewFieldsTests.Field(preferences, null, "Group Undeposited Funds")).Checked = true;
+                Press(preferences, "Record");
+                Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "-37");
+                FromRegister(file, "Bill", "Receive Refund");
+                ViewFieldsTests.Field(View(file, UIViewType.RefundFromSupplier), null, "Received Amount").Text = "25";
+                Press(View(file, UIViewType.RefundFromSupplier), "Record");
+                FromRegister(file, "Bill", "Receive Refund");
+                var refund = View(file, UIViewType.RefundFromSupplier);
+                Assert.Equal(("1-1210  Undeposited Funds", "12"), (ViewFieldsTests.Field(refund, null, "Account").Text, ViewFieldsTests.Field(refund, null, "Received Amount").Text));
+                FindAndAgedOpenTests.Pick(refund, "Payment Method", "Cheque");
+                Press(refund, "Record");
+                Assert.Equal(new[] { 37m }, Balances(file, "Undeposited Funds"));
+
+                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
+                foreach (DataGridViewRow row in PurchasesInventoryTests.Grid(deposit).Rows)
+                {
+                    row.Cells["DepositCheckState"].Value = true;
+                }
+                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Refunds banked";
+                Press(deposit, "Record");
+                Assert.Equal(new[] { 0m, 37m }, Balances(file, "Undeposited Funds", "Cheque Account"));
+                LedgerKindsTests.Changeable(file, false);
+                var recorded = LedgerKindsTests.Found(file, "Refunds banked", UIViewType.BankDeposit);
+                Assert.Equal(new[] { " 25", "Cheque 12" }, PurchasesInventoryTests.Grid(recorded).Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PaymentMethodText"].Value + " " + r.Cells["Amount"].Value));
+                Press(recorded, "Reverse Transaction");
+                Press(View(file, UIViewType.BankDeposit), "Record");
+                Assert.Equal(new[] { 37m, 0m }, Balances(file, "Undeposited Funds", "Cheque Account"));
+                Assert.Equal(new[] { "25 ", "12 Cheque" }, Rows(ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit)).Cast<VALNEVIK.Huxley.UI.Model.Facades.Banking.UIPrepareBankDepositSummary>().Select(r => r.Amount + " " + r.PaymentMethod));
+            }
+        }
+
         /// <summary>The recorded transaction of that memo opened from Find Transactions: read-only, its amount changed where it shows and closed; opened again and reversed, the reversal's number, memo, amount and first line's amount as shown, recorded.</summary>
         private static (string Number, string Memo, string Amount, decimal Line) Reverse(OpenCompanyFile file, string memo, UIViewType screen, string amountField)
         {

@@ -1,4 +1,5 @@
 using System;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 
 namespace VALNEVIK.Huxley.Data
@@ -6,7 +7,7 @@ namespace VALNEVIK.Huxley.Data
     public class PrepareBankDepositSummary : IPrepareBankDepositSummary
     {
         public int BusinessEventId { get; set; }
-        public bool IsCustomerPayment { get; set; }
+        public ICashReceiptEventBankDepositLine DepositLine { get; set; }
         public DateTime DateOccurred { get; set; }
         public string EventId { get; set; }
         public string Memo { get; set; }

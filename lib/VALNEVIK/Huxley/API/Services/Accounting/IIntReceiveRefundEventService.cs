@@ -4,7 +4,7 @@ using VALNEVIK.Huxley.API.Services.Core;
 
 namespace VALNEVIK.Huxley.API.Services.Accounting
 {
-    public interface IIntReceiveRefundEventService : IEventService<IReceiveRefundEvent>, IDeletingService, IValidator
+    public interface IIntReceiveRefundEventService : IEventService<IReceiveRefundEvent>, IReceiveRefundEventService, IDeletingService, IValidator
     {
         string GetNextEventId();
         IReceiveRefundForPurchaseEventLine GetNewEventLine();

@@ -1,6 +1,4 @@
 using System;
-using VALNEVIK.Huxley.API.Entities.Lines;
-using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -40,9 +38,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             {
                 if (_linkedCashReceiptLine == null)
                 {
-                    var line = BusinessObject.IsCustomerPayment
-                        ? (ICashReceiptEventLineBase)new CashReceiptBankDepositFromReceivePaymentLine { ReceivePaymentEventId = BusinessObject.BusinessEventId, AccountId = BusinessObject.UndepositedFundsAccountId, Amount = BusinessObject.Amount }
-                        : new CashReceiptBankDepositFromCashReceiptLine { CashReceiptEventId = BusinessObject.BusinessEventId, AccountId = BusinessObject.UndepositedFundsAccountId, Amount = BusinessObject.Amount };
+                    var line = BusinessObject.DepositLine;
+                    line.AccountId = BusinessObject.UndepositedFundsAccountId;
+                    line.Amount = BusinessObject.Amount;
                     _linkedCashReceiptLine = new UICashReceiptEventBankDepositLine(line);
                     _linkedCashReceiptLine.SetContext(Context);
                 }
