@@ -338,6 +338,53 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_receipt_and_a_customer_payment_in_a_recorded_bank_deposit_open_locked_and_change_again_once_the_deposit_is_deleted()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 16m, "Harbour Cafe");
+                LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 27m);
+                var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
+                FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
+                FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
+                ViewFieldsTests.Field(payment, null, "Amount Received").Text = "16";
+                ViewFieldsTests.Field(payment, null, "Memo").Text = "Catering paid";
+                Press(payment, "Record");
+                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
+                foreach (DataGridViewRow row in deposit.Controls.OfType<DataGridView>().First().Rows)
+                {
+                    row.Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+                }
+                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
+                Press(deposit, "Record");
+                file.Reopen();
+
+                foreach (var (memo, screen) in new[] { ("Takings", UIViewType.ReceiveMoney), ("Catering paid", UIViewType.ReceivePayment) })
+                {
+                    var locked = LedgerKindsTests.Found(file, memo, screen);
+                    Assert.DoesNotContain(Buttons(locked), b => b.Text == "Record" || b.Text == "Delete");
+                    Assert.False(ViewFieldsTests.Field(locked, null, "Memo").Enabled);
+                    locked.Close();
+                }
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.Abort);
+                Press(LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit), "Delete");
+                file.Reopen();
+
+                // Its deposit deleted, the receipt is deleted and the payment changed.
+                Press(LedgerKindsTests.Found(file, "Takings", UIViewType.ReceiveMoney), "Delete");
+                var changed = LedgerKindsTests.Found(file, "Catering paid", UIViewType.ReceivePayment);
+                ViewFieldsTests.Field(changed, null, "Memo").Text = "Catering paid in full";
+                Press(changed, "Record");
+                file.Reopen();
+                Assert.Empty(Database(file).Table<CashReceipt>());
+                Assert.Equal("Catering paid in full", Database(file).Table<ReceivePaymentEvent>().Single().Memo);
+                Assert.Equal(16m, Database(file).Table<Account>().Single(a => a.Name == "Undeposited Funds").CurrentBalance);
+            }
+        }
+
+        [Fact]
         public void A_transfer_shows_before_record_and_on_its_reversal_the_number_then_stored()
         {
             using (var file = NewRecordKindsTests.Start())

@@ -23,6 +23,15 @@ namespace VALNEVIK.Huxley.Services.Entities
                 : new CashReceiptBankDepositFromCashReceiptLine { AccountId = line.AccountId, JobId = line.JobId, Amount = -line.Amount, CashReceiptEventId = line.OriginalEventId };
         }
 
+        /// <summary>A receipt (or customer payment) of that id that a recorded bank deposit took in and no reversal of it gave back.</summary>
+        public static bool IsDeposited(CompanyFileDatabase database, int id, bool isCustomerPayment)
+        {
+            var lines = database.Table<CashReceipt>().SelectMany(r => r.Lines);
+            return (isCustomerPayment
+                ? lines.OfType<ICashReceiptEventBankDepositFromReceivePaymentLine>().Where(l => l.ReceivePaymentEventId == id).Sum(l => l.Amount)
+                : lines.OfType<ICashReceiptEventBankDepositFromCashReceiptLine>().Where(l => l.CashReceiptEventId == id).Sum(l => l.Amount)) != 0;
+        }
+
         /// <summary>The money waiting to be deposited, dated up to the date, received by one of the payment methods (any when none are named), oldest first.</summary>
         public static IList<IPrepareBankDepositSummary> Undeposited(CompanyFileDatabase database, DateTime endOfDay, string[] paymentMethods)
         {

@@ -93,9 +93,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             };
         }
 
+        /// <summary>Not in a locked period, nor taken in by a recorded bank deposit.</summary>
         public bool IsFinanciallyEditable(ICashReceiptEvent businessEvent)
         {
-            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
+            return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred) && !BankDepositLines.IsDeposited(Database, businessEvent.Id, false);
         }
 
         public bool IsFinanciallyDeletable(ICashReceiptEvent businessEvent)
@@ -112,7 +113,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             if (!IsFinanciallyEditable(item))
             {
-                yield return new ValidationResult(Severity.Error, nameof(ICashReceiptEvent.DateOccurred), "A transaction in a locked period cannot be deleted.");
+                yield return new ValidationResult(Severity.Error, nameof(ICashReceiptEvent.DateOccurred), "A transaction in a locked period or a recorded bank deposit cannot be deleted.");
             }
         }
 

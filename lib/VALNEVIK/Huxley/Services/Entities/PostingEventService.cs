@@ -50,7 +50,7 @@ namespace VALNEVIK.Huxley.Services.Entities
             return PreviewEvent(businessEvent);
         }
 
-        public bool IsFinanciallyEditable(TEntity businessEvent)
+        public virtual bool IsFinanciallyEditable(TEntity businessEvent)
         {
             return CashEventRules.IsFinanciallyEditable(Database, businessEvent.DateOccurred);
         }

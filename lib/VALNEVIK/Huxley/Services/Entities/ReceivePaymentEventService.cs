@@ -77,6 +77,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return reversal;
         }
 
+        /// <summary>Not in a locked period, nor taken in by a recorded bank deposit.</summary>
+        public override bool IsFinanciallyEditable(IReceivePaymentEvent businessEvent)
+        {
+            return base.IsFinanciallyEditable(businessEvent) && !BankDepositLines.IsDeposited(Database, businessEvent.Id, true);
+        }
+
         /// <summary>A payment to an order no longer kept (made an invoice), or the transfer of such an order's deposits onto its invoice (received into the deposits account).</summary>
         public bool IsLinkedToConvertedDeposit(IReceivePaymentEvent payment)
         {
