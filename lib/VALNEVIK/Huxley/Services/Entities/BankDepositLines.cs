@@ -25,6 +25,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             return negated;
         }
 
+        /// <summary>A transaction of that id that a recorded bank deposit took in and no reversal of it gave back.</summary>
+        public static bool IsDeposited(CompanyFileDatabase database, int id)
+        {
+            return Deposited(database)[id].Sum() != 0;
+        }
+
         /// <summary>The money waiting to be deposited, dated up to the date, received by one of the payment methods (any when none are named), oldest first.</summary>
         public static IList<IPrepareBankDepositSummary> Undeposited(CompanyFileDatabase database, DateTime endOfDay, string[] paymentMethods)
         {
@@ -34,7 +40,7 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return new List<IPrepareBankDepositSummary>();
             }
             // Transactions of every kind share one run of ids, so a deposit line's transaction is known by its id alone.
-            var deposited = database.Table<CashReceipt>().SelectMany(r => r.Lines).OfType<ICashReceiptEventBankDepositLine>().ToLookup(l => l.OriginalEventId, l => l.Amount);
+            var deposited = Deposited(database);
             var methods = database.Table<PaymentMethod>();
             Func<int, string> method = id => methods.FirstOrDefault(m => m.Id == id)?.Description ?? string.Empty;
             var receipts = database.Table<CashReceipt>().Where(r => r.AccountId == accountId)
@@ -47,6 +53,11 @@ namespace VALNEVIK.Huxley.Services.Entities
                 .Where(s => !deposited[s.BusinessEventId].Sum().Equals(s.Amount) && s.DateOccurred <= endOfDay && s.Amount != 0 && (paymentMethods.Length == 0 || paymentMethods.Contains(s.PaymentMethod)))
                 .OrderBy(s => s.DateOccurred).ThenBy(s => s.EventId)
                 .Select(s => (IPrepareBankDepositSummary)s).ToList();
+        }
+
+        private static ILookup<int, decimal> Deposited(CompanyFileDatabase database)
+        {
+            return database.Table<CashReceipt>().SelectMany(r => r.Lines).OfType<ICashReceiptEventBankDepositLine>().ToLookup(l => l.OriginalEventId, l => l.Amount);
         }
     }
 }
