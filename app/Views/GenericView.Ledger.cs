@@ -80,16 +80,26 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>The figure over a shown list, worked out anew as its rows change.</summary>
+        /// <summary>
+        /// The figure over a shown list, or else the total the controller works out of its list (a money figure of its own named …Total, such as the tax
+        /// information's tax total), worked out anew as its rows change.
+        /// </summary>
         private void AddListFigure(DataGridView grid)
         {
-            if (ShownLists.TryGetValue(Controller.GetType(), out var shown))
+            var name = ShownLists.TryGetValue(Controller.GetType(), out var shown) ? shown.Figure
+                : Controller.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).FirstOrDefault(p => p.PropertyType == typeof(decimal) && p.Name.EndsWith("Total") && p.GetIndexParameters().Length == 0)?.Name;
+            if (name != null)
             {
                 var figure = new Label { Dock = DockStyle.Top, AutoSize = true };
-                Action show = () => figure.Text = SplitWords(shown.Figure) + ": " + ReadProperty(shown.Figure);
+                Action show = () => figure.Text = SplitWords(name) + ": " + ReadProperty(name);
                 grid.DataSourceChanged += (sender, e) => Perform(show);
                 grid.CellValueChanged += (sender, e) => Perform(show);
                 Controls.Add(figure);
+                if (shown.Figure == null)
+                {
+                    // A total is of the list shown as it opens; a shown list's figure waits for its list to load.
+                    Perform(show);
+                }
             }
         }
 
@@ -111,7 +121,6 @@ namespace VALNEVIK.Huxley.App.Views
             var grid = CreateGrid(rows);
             TypeInPlace(grid);
             AddChoiceColumns(grid, rowType);
-            AddListFigure(grid);
             return grid;
         }
 

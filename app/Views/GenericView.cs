@@ -329,6 +329,12 @@ namespace VALNEVIK.Huxley.App.Views
             if (list != null)
             {
                 _grid = SettingsLists.Contains(viewType) ? CreateSettingsGrid(list) : CreateGrid(list);
+                AddListFigure(_grid);
+                if (ReadProperty("IsDisplayOnly") is false)
+                {
+                    // A list its controller says may be changed (the tax information of a transaction that may) is typed in, though a plain list.
+                    TypeInPlace(_grid);
+                }
                 if (isDialog)
                 {
                     _grid.CellDoubleClick += (sender, e) => ChooseItem();
@@ -419,8 +425,7 @@ namespace VALNEVIK.Huxley.App.Views
             }
             if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList && !HandedRecords.Contains(viewType))
             {
-                // The tax of the record's lines, per tax code; editable while the record is.
-                AddButton(buttons, "Tax", () => Perform(() => controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.Edit, DataRecord, IsReadOnly))));
+                AddButton(buttons, "Tax", () => Perform(ShowTax));
             }
             if (DataRecord is UI.Model.Interfaces.IUICreditTerms && !HandedRecords.Contains(viewType))
             {
@@ -452,10 +457,11 @@ namespace VALNEVIK.Huxley.App.Views
                 .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
                             && !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
-            // A read-only screen offers no applying of outstanding amounts (Pay Bill's and Receive Payment's), as it offers no Record.
-            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose" && !(IsReadOnly && m.Name == "AutoApplyOutstandingAmounts")))
+            // A read-only screen offers no applying of outstanding amounts (Pay Bill's and Receive Payment's), as it offers no Record, nor working its tax out again.
+            // A list screen shows its list as it is after the action (the tax information's rows worked out again).
+            foreach (var method in methods.Where(m => m.GetParameters().Length == 0 && m.Name != "Dispose" && !(IsReadOnly && (m.Name == "AutoApplyOutstandingAmounts" || m.Name == "Recalculate"))))
             {
-                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (HasDateParameter(method)) method.Invoke(controller, null); RefreshData(); }));
+                AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (HasDateParameter(method)) method.Invoke(controller, null); if (list != null) ShowList(); else RefreshData(); }));
             }
             var itemMethods = list == null ? new List<MethodInfo>() : methods.Where(m => TakesItem(m, ListBindingHelper.GetListItemType(list))).ToList();
             var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length >= 2);
@@ -830,6 +836,20 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
+        /// The tax of the record's lines, listed per tax code with its total. A journal's tax, changed there while the journal may be, is spread over its lines
+        /// as that screen closes (ApplyNewTaxRates), to be recorded with it; other transactions work their tax out at the codes' rates as they are recorded, so show it only.
+        /// </summary>
+        private void ShowTax()
+        {
+            Controller.Context.Presenter.ShowUIView(UIViewType.TaxInformation, new EntityInfo(DataRecord.GetType(), null, EditMode.None, DataRecord, IsReadOnly || !(DataRecord is UI.Model.Facades.Accounts.UIGeneralAccountingEvent)));
+            var view = Application.OpenForms.OfType<GenericView>().LastOrDefault(v => v.ViewType == UIViewType.TaxInformation);
+            if (view?.Controller is UI.Controllers.Banking.TaxInformationController tax)
+            {
+                view.FormClosing += (sender, e) => Perform(() => { tax.ApplyNewTaxRates(); if (!IsDisposed) RefreshData(); });
+            }
+        }
+
+        /// <summary>
         /// The sale's customer reimburses the expenses spent on its jobs: those ticked on the reimburse screen
         /// become lines of the sale, and are kept as reimbursed, when that screen closes. While none of the
         /// customer's jobs tracks reimbursements, the jobs to track are chosen first.
@@ -965,7 +985,8 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>False once the presenter asked screens to close without asking to save.</summary>
         public bool ConfirmOnClose { get; set; } = true;
 
-        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly || _locked;
+        /// <summary>A screen of a file open read-only, of a locked record, or opened display only (the tax information of a transaction that can't change) changes nothing.</summary>
+        private bool IsReadOnly => Controller.Context == null || Controller.Context.IsReadOnly || _locked || ReadProperty("IsDisplayOnly") is true;
 
         /// <summary>A property of the screen's own model, not of the model base classes (context, dirty state and the like).</summary>
         private static bool IsModelProperty(PropertyInfo property)

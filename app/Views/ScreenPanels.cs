@@ -36,10 +36,11 @@ namespace VALNEVIK.Huxley.App.Views
             typeof(UI.Controllers.Collaboration.CloudRegistrationController), typeof(UI.Controllers.Help.AboutPremierController), typeof(UI.Controllers.DatabaseSelection.DatabaseSelectionController),
         };
 
-        /// <summary>Methods a screen's view calls for itself (those whose names begin so), or its save calls (the payroll settings'), offered by no button; a migration's steps are led by its Migrate.</summary>
+        /// <summary>Methods a screen's view calls for itself (those whose names begin so; the tax information's changed tax applied as it closes), or its save calls (the payroll settings'), offered by no button; a migration's steps are led by its Migrate.</summary>
         private static readonly string[] ViewsOwnMethods = { "OnViewClosing", "ViewClosing", "InvokeUIRefresh", "SaveUserRecord", "DeleteUserRecord", "StopTimerIfNecessary", "RedirectToResetPasswordSite", "CancelPendingLogin",
             "UpdateDataRecordWithParameters", "CheckFeatureSwitches", "ResetDataObject", "RefreshContainer", "HandleSecureInvoicingMessageBox", "InitPurgeTransaction", "DoPreMigrateSteps", "SendFairWorkInfoSetting", "InsertPayrollSettingsAndSystemPayrollCategories",
-            "ResetEventId", "RefreshAccountBalance", "RetreiveSelectedRowsFromCompanyPropertyService", "ShowT2pOnboardingMessageBox", "ShowSecureInvoicingMessageBox" };
+            "ResetEventId", "RefreshAccountBalance", "RetreiveSelectedRowsFromCompanyPropertyService", "ShowT2pOnboardingMessageBox", "ShowSecureInvoicingMessageBox",
+            "ApplyNewTaxRates", "ProcessNewTaxRates" };
 
         /// <summary>
         /// Steps a screen's code takes for itself (as it opens, when a field changes, on save), by the words their names begin or end with: its resets,

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using VALNEVIK.Huxley.App.Views;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Data;
 using VALNEVIK.Huxley.Services.Core;
@@ -83,6 +84,64 @@ namespace Huxley.Tests
                 Assert.False(info.IsDisplayOnly);
                 Assert.Equal(300m, Stored(file, Sales).CurrentBalance);
                 Assert.Equal(30m, Stored(file, Collected).CurrentBalance);
+            }
+        }
+
+        /// <summary>The Tax screen of the screen's record, opened by its Tax button: its rows' code, amount taxed and tax, and the total over them.</summary>
+        private static (string Rows, string Total, DataGridView Grid) Tax(OpenCompanyFile file, GenericView screen)
+        {
+            ViewJoinTests.Press(screen, "Tax");
+            var tax = ViewJoinTests.View(file, UIViewType.TaxInformation);
+            var grid = tax.Controls.OfType<DataGridView>().Single();
+            return (string.Join("; ", grid.Rows.Cast<DataGridViewRow>().Select(r => string.Join(" ", new[] { "Code", "TaxableAmount", "TaxAmount" }.Select(c => r.Cells[c].FormattedValue)))), tax.Controls.OfType<Label>().Single().Text, grid);
+        }
+
+        /// <summary>A line added on the screen's grid: its account, amount and tax code chosen or typed as a user does.</summary>
+        private static void Line(GenericView screen, string account, string amount, string taxCode, string accountColumn = "Account", string taxCodeColumn = "TaxCode")
+        {
+            ViewJoinTests.Press(screen, "Add Line");
+            var grid = screen.Controls.OfType<DataGridView>().Single();
+            var row = grid.Rows.Count - 1;
+            foreach (var (column, text) in new[] { (accountColumn, account), (taxCodeColumn, taxCode) })
+            {
+                grid.Rows[row].Cells[column].Value = ((DataGridViewComboBoxCell)grid.Rows[row].Cells[column]).Items.Cast<string>().First(c => c.EndsWith(text));
+            }
+            PurchasesInventoryTests.Type(grid, row, "Amount", amount);
+        }
+
+        [Fact]
+        public void The_tax_button_lists_the_tax_by_code_with_its_total_and_a_tax_typed_on_a_new_journal_is_posted()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                NewRecordKindsTests.Click(file, "RecordJournal");
+                var journal = NewRecordKindsTests.Loaded(file, UIViewType.RecordJournal);
+                ((CheckBox)ViewFieldsTests.Field(journal, null, "Is Tax Inclusive")).Checked = true;
+                Line(journal, "Office Supplies", "440", "Goods and services tax", "AccountId", "TaxCodeId");
+                Line(journal, "Cheque Account", "440", "No tax", "AccountId", "TaxCodeId");
+                journal.Controls.OfType<DataGridView>().Single().Rows[1].Cells["IsCredit"].Value = true;
+                var (rows, total, grid) = Tax(file, journal);
+                Assert.Equal(("GST 400 40; N-T 440 0", "Tax Total: 40"), (rows, total));
+                // The tax typed is spread over the lines of its code as the screen closes, and recorded with the journal.
+                PurchasesInventoryTests.Type(grid, 0, "TaxAmount", "41");
+                Assert.Equal("Tax Total: 41", ViewJoinTests.View(file, UIViewType.TaxInformation).Controls.OfType<Label>().Single().Text);
+                ViewJoinTests.View(file, UIViewType.TaxInformation).Close();
+                ViewJoinTests.Press(journal, "Record");
+
+                // A spend money's and a sale's tax are shown alike, and only: they are worked out at the codes' rates as they are recorded.
+                foreach (var screen in new[] { ("SpendMoney", UIViewType.SpendMoney, "Office Supplies"), ("SaleInvoice", UIViewType.SaleInvoiceView, "Sales") })
+                {
+                    NewRecordKindsTests.Click(file, screen.Item1);
+                    var transaction = NewRecordKindsTests.Loaded(file, screen.Item2);
+                    Line(transaction, screen.Item3, "110", "Goods and services tax");
+                    (rows, total, grid) = Tax(file, transaction);
+                    Assert.Equal(("GST 110 11", "Tax Total: 11", true), (rows, total, grid.ReadOnly));
+                    ViewJoinTests.View(file, UIViewType.TaxInformation).Close();
+                }
+
+                file.Reopen();
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                Assert.Equal(new[] { 399m, -41m, -440m }, new[] { "Office Supplies", "GST Paid", "Cheque Account" }.Select(n => database.Table<Account>().Single(a => a.Name == n).CurrentBalance));
             }
         }
 

@@ -31,6 +31,8 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Banking
             }
         }
 
+        /// <summary>Whether the tax was changed; no column of the screen's rows.</summary>
+        [System.ComponentModel.Browsable(false)]
         public bool IsDirty { get; set; }
 
         public void ZeroOutTaxAmount()

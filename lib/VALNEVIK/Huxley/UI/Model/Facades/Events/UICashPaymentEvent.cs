@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
@@ -8,6 +9,7 @@ using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Category;
@@ -16,7 +18,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
     /// <summary>A spend money transaction: the account the money is paid from, who was paid, and the lines it is allocated over.</summary>
-    public class UICashPaymentEvent : UIEntity<ICashPaymentEvent>, IUIForeignCurrencyTransaction, UIBusinessEvent
+    public class UICashPaymentEvent : UIEntity<ICashPaymentEvent>, IUIForeignCurrencyTransaction, UIBusinessEvent, IUITaxInformationList
     {
         private UICashPaymentEventLineList _lines;
         private string _foreignCurrencyCode;
@@ -256,6 +258,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 return _lines;
             }
         }
+
+        /// <summary>The lines, each taxed under its tax code, as the tax information screen lists them.</summary>
+        public IEnumerable<IUITaxInfomationListItem> GetListItems() => Lines;
 
         private TUI Lookup<TLookup, TUI>(int? id) where TLookup : class, ILookupKey where TUI : UIObject<TLookup>
         {

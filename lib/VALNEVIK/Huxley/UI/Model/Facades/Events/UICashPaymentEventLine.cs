@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
 using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
@@ -10,7 +12,7 @@ using VALNEVIK.Huxley.UI.Model.Facades.TaxCodes;
 namespace VALNEVIK.Huxley.UI.Model.Facades.Events
 {
     /// <summary>A receive money line: the account the money is allocated to, the amount, tax code and memo.</summary>
-    public class UICashPaymentEventLine : UIObject<ICashPaymentEventLineBase>
+    public class UICashPaymentEventLine : UIObject<ICashPaymentEventLineBase>, IUITaxInfomationListItem
     {
         private UICashPaymentEvent _parent;
 
@@ -138,6 +140,34 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
                 var inclusive = _parent == null || _parent.IsTaxInclusive;
                 return System.Math.Round(inclusive ? Amount * taxCode.Rate / (100 + taxCode.Rate) : Amount * taxCode.Rate / 100, 2);
             }
+        }
+
+        /// <summary>The line's tax under its tax code, as the tax information screen lists it; none without a code.</summary>
+        IEnumerable<UITaxTransactionComponent> IUITaxInfomationListItem.TaxComponents
+        {
+            get
+            {
+                ITaxCode taxCode;
+                return Line?.TaxCodeId != null && Context != null && Context.TryGetReferenceObject(Line.TaxCodeId.Value, out taxCode)
+                    ? new[] { new UITaxTransactionComponent(BuildUIObject<ITaxCode, UITaxCode>(taxCode), TaxAmount, ((IUITaxInfomationListItem)this).TaxableAmount) } : null;
+            }
+        }
+
+        decimal IUITaxInfomationListItem.TaxableAmount => _parent == null || _parent.IsTaxInclusive ? Amount - TaxAmount : Amount;
+
+        /// <summary>
+        /// A spend money line keeps no tax of its own: its tax is its code's rate's, as the payment's service works it out recording it (so its tax information
+        /// is shown only); worked out again, the payment's tax is its lines' anew.
+        /// </summary>
+        void IUITaxInfomationListItem.CalculateTaxAmount()
+        {
+            OnPropertyChanged(nameof(TaxAmount));
+            _parent?.OnLinesChanged();
+        }
+
+        void IUITaxInfomationListItem.CalculateTaxableAmount()
+        {
+            ((IUITaxInfomationListItem)this).CalculateTaxAmount();
         }
     }
 }

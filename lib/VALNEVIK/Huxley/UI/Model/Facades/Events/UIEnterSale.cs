@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
@@ -21,7 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// freight, whether prices include tax, its terms and totals. The subtotal is the lines'
     /// amounts and the freight; the total adds the tax when prices are before tax.
     /// </summary>
-    public abstract class UIEnterSale<TSale, TLine> : UIEntity<TSale>, IUIEnterSales, IUISaleTerms
+    public abstract class UIEnterSale<TSale, TLine> : UIEntity<TSale>, IUIEnterSales, IUISaleTerms, IUITaxInformationList
         where TSale : class, ISaleBase
         where TLine : UIEnterSalesLine
     {
@@ -88,6 +89,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public IEnumerable<IUIEnterSalesLineBase> GetLines()
         {
             return Lines;
+        }
+
+        /// <summary>The lines and the freight, each taxed under its tax code, as the tax information screen lists them.</summary>
+        public IEnumerable<IUITaxInfomationListItem> GetListItems()
+        {
+            return Lines.Concat(new[] { (TLine)GetFreightLine() }).Where(l => l != null);
         }
 
         public IUIEnterSalesLineBase GetFreightLine()

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
@@ -6,6 +8,7 @@ using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
@@ -22,10 +25,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// out of the amount when the line is tax inclusive and on top of it otherwise. Changing
     /// whether the line is tax inclusive keeps the amount before tax and recalculates the rest.
     /// </summary>
-    public abstract class UIEnterSalesLine : UIObject<ISaleLineBase>, IUIEnterSalesLineBase
+    public abstract class UIEnterSalesLine : UIObject<ISaleLineBase>, IUIEnterSalesLineBase, IUITaxInfomationListItem
     {
         private bool _isTaxExclusive = true;
         private UIActivity _activity;
+        private UITaxTransactionComponent[] _taxComponents;
 
         protected UIEnterSalesLine(ISaleLineBase line) : base(line)
         {
@@ -314,6 +318,28 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         private void CalculateTax()
         {
             BusinessObject.TaxAmount = Tax(BusinessObject.Amount, !_isTaxExclusive);
+            _taxComponents = null;
+        }
+
+        /// <summary>The line's tax under its tax code, as the tax information screen lists it; none without a code.</summary>
+        IEnumerable<UITaxTransactionComponent> IUITaxInfomationListItem.TaxComponents => TaxCode == null ? null : _taxComponents ?? (_taxComponents = new[] { new UITaxTransactionComponent(TaxCode, TaxAmount, NetAmount) });
+
+        decimal IUITaxInfomationListItem.TaxableAmount => TaxCode == null ? 0 : NetAmount;
+
+        void IUITaxInfomationListItem.CalculateTaxAmount()
+        {
+            CalculateTax();
+            OnPropertyChanged(nameof(TaxAmount));
+        }
+
+        /// <summary>Keeps the tax of the line's component (the sale's service works the tax out again at the codes' rates recording it, so its tax information is shown only).</summary>
+        void IUITaxInfomationListItem.CalculateTaxableAmount()
+        {
+            if (_taxComponents != null)
+            {
+                BusinessObject.TaxAmount = _taxComponents.Sum(c => c.Amount);
+                OnPropertyChanged(nameof(TaxAmount));
+            }
         }
 
         private decimal Tax(decimal amount, bool inclusive)
