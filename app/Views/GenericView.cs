@@ -423,7 +423,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 AddButton(buttons, "Recap", () => Perform(ShowRecap));
             }
-            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList && !HandedRecords.Contains(viewType))
+            // An electronic payment's lines are the payments it pays, taxed under no code: it offers no Tax.
+            if (DataRecord is UI.Model.Facades.Banking.IUITaxInformationList && !HandedRecords.Contains(viewType) && !(controller is UI.Controllers.Banking.PrepareElectronicPaymentsController))
             {
                 AddButton(buttons, "Tax", () => Perform(ShowTax));
             }
