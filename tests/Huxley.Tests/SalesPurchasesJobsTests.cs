@@ -442,7 +442,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Supplier_refunds_received_into_undeposited_funds_are_banked_by_a_bank_deposit_showing_their_method_and_listed_again_when_it_is_reversed()
+        public void Supplier_refunds_received_into_undeposited_funds_are_banked_by_a_bank_deposit_showing_their_method_locked_while_banked_and_listed_again_when_it_is_reversed()
         {
             using (var file = NewRecordKindsTests.Start())
             {
@@ -453,6 +453,7 @@ namespace Huxley.Tests
                 Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, "-37");
                 FromRegister(file, "Bill", "Receive Refund");
                 ViewFieldsTests.Field(View(file, UIViewType.RefundFromSupplier), null, "Received Amount").Text = "25";
+                ViewFieldsTests.Field(View(file, UIViewType.RefundFromSupplier), null, "Memo").Text = "Refund of 25";
                 Press(View(file, UIViewType.RefundFromSupplier), "Record");
                 FromRegister(file, "Bill", "Receive Refund");
                 var refund = View(file, UIViewType.RefundFromSupplier);
@@ -469,6 +470,10 @@ namespace Huxley.Tests
                 ViewFieldsTests.Field(deposit, null, "Memo").Text = "Refunds banked";
                 Press(deposit, "Record");
                 Assert.Equal(new[] { 0m, 37m }, Balances(file, "Undeposited Funds", "Cheque Account"));
+                // Banked, a refund opens locked as a banked receipt does.
+                var banked = LedgerKindsTests.Found(file, "Refund of 25", UIViewType.RefundFromSupplier);
+                Assert.DoesNotContain(Buttons(banked), b => b.Text == "Record" || b.Text == "Delete");
+                banked.Close();
                 LedgerKindsTests.Changeable(file, false);
                 var recorded = LedgerKindsTests.Found(file, "Refunds banked", UIViewType.BankDeposit);
                 Assert.Equal(new[] { " 25", "Cheque 12" }, PurchasesInventoryTests.Grid(recorded).Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PaymentMethodText"].Value + " " + r.Cells["Amount"].Value));

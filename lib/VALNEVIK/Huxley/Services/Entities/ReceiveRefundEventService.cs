@@ -87,6 +87,12 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
+        /// <summary>Not in a locked period, nor taken in by a recorded bank deposit (as a receipt taken in by one).</summary>
+        public override bool IsFinanciallyEditable(IReceiveRefundEvent businessEvent)
+        {
+            return base.IsFinanciallyEditable(businessEvent) && !BankDepositLines.IsDeposited(Database, businessEvent.Id);
+        }
+
         protected override string JournalSource => "CR";
 
         protected override void Settle(IReceiveRefundEvent refund, int sign)
