@@ -338,7 +338,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_receipt_and_a_customer_payment_in_a_recorded_bank_deposit_open_locked_and_change_again_once_the_deposit_is_deleted()
+        public void A_receipt_and_a_customer_payment_in_a_recorded_bank_deposit_open_locked_unreversed_and_change_again_once_the_deposit_is_deleted()
         {
             using (var file = NewRecordKindsTests.Start())
             {
@@ -361,14 +361,19 @@ namespace Huxley.Tests
                 Press(deposit, "Record");
                 file.Reopen();
 
+                var alert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
                 foreach (var (memo, screen) in new[] { ("Takings", UIViewType.ReceiveMoney), ("Catering paid", UIViewType.ReceivePayment) })
                 {
                     var locked = LedgerKindsTests.Found(file, memo, screen);
                     Assert.DoesNotContain(Buttons(locked), b => b.Text == "Record" || b.Text == "Delete");
                     Assert.False(ViewFieldsTests.Field(locked, null, "Memo").Enabled);
+                    // Nor reversed, which would take out of Undeposited Funds what the deposit took from them.
+                    Press(locked, "Reverse Transaction");
                     locked.Close();
                 }
-                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.Abort);
+                Assert.Equal(2, alert.Messages.Count(m => m == "This transaction is in a recorded bank deposit: delete or reverse the deposit first."));
+                Assert.Equal(0m, Database(file).Table<Account>().Single(a => a.Name == "Undeposited Funds").CurrentBalance);
                 Press(LedgerKindsTests.Found(file, "Banked", UIViewType.BankDeposit), "Delete");
                 file.Reopen();
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.Data;
@@ -29,6 +31,15 @@ namespace VALNEVIK.Huxley.Services.Entities
         public static bool IsDeposited(CompanyFileDatabase database, int id)
         {
             return Deposited(database)[id].Sum() != 0;
+        }
+
+        /// <summary>A transaction a recorded bank deposit took in is not reversed: its reversal would take out of the undeposited funds what the deposit took from them.</summary>
+        public static void RefuseDeposited(CompanyFileDatabase database, int id)
+        {
+            if (IsDeposited(database, id))
+            {
+                throw new HuxleyValidationException(new[] { new ValidationResult(Severity.Error, "Id", "This transaction is in a recorded bank deposit: delete or reverse the deposit first.") });
+            }
         }
 
         /// <summary>The money waiting to be deposited, dated up to the date, received by one of the payment methods (any when none are named), oldest first.</summary>

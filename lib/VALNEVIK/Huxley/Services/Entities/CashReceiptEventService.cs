@@ -72,6 +72,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>A new, unsaved receipt that undoes the given one: the amount received and every line amount negated.</summary>
         public ICashReceiptEvent GetReversal(ICashReceiptEvent businessEvent)
         {
+            BankDepositLines.RefuseDeposited(Database, businessEvent.Id);
             return new CashReceipt
             {
                 DateOccurred = DateTime.Today,

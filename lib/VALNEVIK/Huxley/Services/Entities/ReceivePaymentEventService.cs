@@ -62,6 +62,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>A new, unsaved payment that undoes the given one: the amount and every line negated.</summary>
         public IReceivePaymentEvent GetReversal(IReceivePaymentEvent businessEvent)
         {
+            BankDepositLines.RefuseDeposited(Database, businessEvent.Id);
             var reversal = (ReceivePaymentEvent)Database.Copy(businessEvent);
             reversal.Id = 0;
             reversal.EventId = null;

@@ -52,6 +52,7 @@ namespace VALNEVIK.Huxley.Services.Entities
         /// <summary>A new, unsaved refund that undoes the given one: every line amount negated.</summary>
         public IReceiveRefundEvent GetReversal(IReceiveRefundEvent businessEvent)
         {
+            BankDepositLines.RefuseDeposited(Database, businessEvent.Id);
             var reversal = (ReceiveRefund)Database.Copy(businessEvent);
             reversal.Id = 0;
             reversal.EventId = null;
