@@ -269,19 +269,7 @@ namespace Huxley.Tests
                 ViewFieldsTests.Field(details, null, "Notes").Text = "Till 2";
                 details.Close();
                 LedgerKindsTests.Record(money, "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 33m);
-                var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
-                FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
-                FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
-                ViewFieldsTests.Field(payment, null, "Amount Received").Text = "120";
-                Press(payment, "Record");
-                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
-                foreach (DataGridViewRow row in deposit.Controls.OfType<DataGridView>().First().Rows)
-                {
-                    row.Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
-                }
-                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
-                Press(deposit, "Record");
-                file.Reopen();
+                PayAndBank(file, "120", null);
 
                 // The lines are read as they paint, the payment method of each among them.
                 string[] Listed(GenericView opened) => opened.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Select(r => r.Cells["PaymentMethodText"].Value + " " + r.Cells["Amount"].Value).ToArray();
@@ -337,6 +325,28 @@ namespace Huxley.Tests
             }
         }
 
+        /// <summary>Harbour Cafe's payment of the amount into Undeposited Funds, banked with all that waits there by a deposit of memo Banked; the file reopened.</summary>
+        private static void PayAndBank(OpenCompanyFile file, string amount, string memo)
+        {
+            var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
+            FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
+            FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
+            ViewFieldsTests.Field(payment, null, "Amount Received").Text = amount;
+            if (memo != null)
+            {
+                ViewFieldsTests.Field(payment, null, "Memo").Text = memo;
+            }
+            Press(payment, "Record");
+            var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
+            foreach (DataGridViewRow row in deposit.Controls.OfType<DataGridView>().First().Rows)
+            {
+                row.Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
+            }
+            ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
+            Press(deposit, "Record");
+            file.Reopen();
+        }
+
         [Fact]
         public void A_receipt_and_a_customer_payment_in_a_recorded_bank_deposit_open_locked_unreversed_and_change_again_once_the_deposit_is_deleted()
         {
@@ -346,20 +356,7 @@ namespace Huxley.Tests
                 NewRecordKindsTests.Click(file, "SaleInvoice");
                 LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 16m, "Harbour Cafe");
                 LedgerKindsTests.Record(ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney), "Undeposited Funds", "Takings", "Received Amount", "Interest Income", 27m);
-                var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
-                FindAndAgedOpenTests.Pick(payment, "Account", "Undeposited Funds");
-                FindAndAgedOpenTests.Pick(payment, "Card", "Harbour Cafe");
-                ViewFieldsTests.Field(payment, null, "Amount Received").Text = "16";
-                ViewFieldsTests.Field(payment, null, "Memo").Text = "Catering paid";
-                Press(payment, "Record");
-                var deposit = ScreenReachTests.FromScreensMenu(file, UIViewType.BankDeposit);
-                foreach (DataGridViewRow row in deposit.Controls.OfType<DataGridView>().First().Rows)
-                {
-                    row.Cells[nameof(UIPrepareBankDepositSummary.DepositCheckState)].Value = true;
-                }
-                ViewFieldsTests.Field(deposit, null, "Memo").Text = "Banked";
-                Press(deposit, "Record");
-                file.Reopen();
+                PayAndBank(file, "16", "Catering paid");
 
                 var alert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
                 file.Presenter.MessageBoxAlert = alert;
