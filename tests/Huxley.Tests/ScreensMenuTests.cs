@@ -207,20 +207,42 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Combine_accounts_refuses_an_empty_choice_and_moves_the_second_accounts_payment_and_balance_to_the_first()
+        public void Combine_accounts_refuses_an_empty_choice_and_moves_the_second_accounts_payment_balance_and_budget_to_the_first_which_keeps_a_budget_typed_after()
         {
             using (var file = Start())
             {
                 var expenses = Database(file).Table<Account>().Where(a => a.AccountType == AccountType.Expense && !a.IsHeader).Take(2).ToList();
                 Spend(file, expenses[1].Name, 80m);
+                System.Func<GenericView> openBudget = () =>
+                {
+                    var view = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountBudget);
+                    LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(view, null, "type"), "ProfitAndLoss");
+                    return view;
+                };
+                System.Func<GenericView, Account, DataGridViewCell> month = (view, account) => view.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>()
+                    .Single(r => ((VALNEVIK.Huxley.UI.Model.Facades.Budgets.UIAccountBudget)r.DataBoundItem).AccountName == account.Name).Cells["Period1"];
+                System.Action<GenericView, (Account, string)[]> budget = (view, amounts) =>
+                {
+                    foreach (var (account, amount) in amounts)
+                    {
+                        PurchasesInventoryTests.Type(view.Controls.OfType<DataGridView>().Single(), month(view, account).RowIndex, "Period1", amount);
+                    }
+                    Press(view, "Save Budget");
+                    Press(view, "Close");
+                };
+                budget(openBudget(), new[] { (expenses[0], "100"), (expenses[1], "40") });
                 var balance = expenses.Sum(e => Database(file).Table<Account>().Single(a => a.Id == e.Id).CurrentBalance);
                 var combine = ScreenReachTests.FromScreensMenu(file, UIViewType.CombineAccounts);
                 Choose(combine, "Primary Account", expenses[0].Name);
                 Assert.Contains("Choose the account to combine", Assert.Throws<System.InvalidOperationException>(() => Press(combine, "Record")).Message);
                 Choose(combine, "Secondary Account", expenses[1].Name);
                 Press(combine, "Record");
+                var combined = openBudget();
+                Assert.Equal(140m, (decimal)month(combined, expenses[0]).Value);
+                budget(combined, new[] { (expenses[0], "150") });
 
                 file.Reopen();
+                Assert.Equal(150m, (decimal)month(openBudget(), expenses[0]).Value);
                 Assert.DoesNotContain(Database(file).Table<Account>(), a => a.Id == expenses[1].Id);
                 Assert.Equal(balance, Database(file).Table<Account>().Single(a => a.Id == expenses[0].Id).CurrentBalance);
                 Assert.Equal(expenses[0].Id, Database(file).Table<CashPayment>().Single().Lines.Single().AccountId);

@@ -11,8 +11,9 @@ using VALNEVIK.Huxley.Services.Core;
 namespace VALNEVIK.Huxley.Services.Combine
 {
     /// <summary>
-    /// Merges a secondary account into a primary one of the same type: the secondary's balances and
-    /// monthly registers, and every stored record's reference to it (the lines of every transaction,
+    /// Merges a secondary account into a primary one of the same type: the secondary's balances, monthly
+    /// registers and budgets (added into the primary's of the same month or job), and every stored record's
+    /// reference to it (the lines of every transaction,
     /// transfers, tax codes, linked accounts, items, cards, payroll categories, bank feed, ...) go to
     /// the primary, and the secondary is deleted.
     /// </summary>
@@ -56,6 +57,26 @@ namespace VALNEVIK.Huxley.Services.Combine
                 kept.Activity += register.Activity;
                 kept.Adjustment += register.Adjustment;
                 registers.Remove(register);
+            }
+            var budgets = _database.Table<AccountBudget>();
+            foreach (var budget in budgets.Where(b => b.AccountId == secondary.Id).ToList())
+            {
+                var kept = budgets.FirstOrDefault(b => b.AccountId == primary.Id && b.Year == budget.Year && b.Month == budget.Month);
+                if (kept != null)
+                {
+                    kept.Amount += budget.Amount;
+                    budgets.Remove(budget);
+                }
+            }
+            var jobBudgets = _database.Table<JobBudget>();
+            foreach (var budget in jobBudgets.Where(b => b.AccountId == secondary.Id).ToList())
+            {
+                var kept = jobBudgets.FirstOrDefault(b => b.AccountId == primary.Id && b.JobId == budget.JobId);
+                if (kept != null)
+                {
+                    kept.Budget += budget.Budget;
+                    jobBudgets.Remove(budget);
+                }
             }
             StoredReferences.Move(_database, new Regex("Acc(oun)?t(From|To)?Id$"), secondary.Id, primary.Id);
             accounts.Remove(secondary);
