@@ -247,6 +247,26 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Delete_item_on_the_sales_register_refuses_an_invoice_with_a_payment_applied_and_deletes_an_unpaid_one()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, null, 150m, "50");
+                var before = Balances(file);
+                Sell(file, null, 80m, "");
+                var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+                var paid = Database(file).Table<SaleEvent>().Single(s => s.AmountPaid == 50m).Id;
+                Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id == paid);
+                Assert.Equal("A sale with payments applied cannot be deleted.", Assert.Throws<InvalidOperationException>(() => Press(register, "Delete Item")).Message);
+                Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id != paid);
+                Press(register, "Delete Item");
+                file.Reopen();
+                Assert.Equal(paid, Database(file).Table<SaleEvent>().Single(s => s.AmountPaid == 50m).Id);
+                Assert.Equal(before, Balances(file));
+            }
+        }
+
+        [Fact]
         public void Two_bills_are_paid_on_pay_bill_by_the_amounts_typed_in_its_lines()
         {
             using (var file = NewFile())

@@ -83,12 +83,18 @@ namespace VALNEVIK.Huxley.Services.Core
             return Database.Copy(stored);
         }
 
+        /// <summary>Deletes past the record's warnings (asked about already, or not asked), never past its errors.</summary>
         public void DeleteItem(int id)
         {
             var index = IndexOf(id);
             if (index < 0)
             {
                 return;
+            }
+            var errors = ValidateDelete(Records[index]).Where(r => r.Severity == Severity.Error).ToList();
+            if (errors.Any())
+            {
+                throw new HuxleyValidationException(errors);
             }
             OnDeleting(Records[index]);
             Records.RemoveAt(index);

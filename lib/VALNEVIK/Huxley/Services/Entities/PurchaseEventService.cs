@@ -270,11 +270,6 @@ namespace VALNEVIK.Huxley.Services.Entities
 
         protected override void OnDeleting(PurchaseEvent record)
         {
-            var errors = ValidateDelete(record).Where(r => r.Severity == Severity.Error).ToList();
-            if (errors.Any())
-            {
-                throw new HuxleyValidationException(errors);
-            }
             Post(record, -1);
         }
 
