@@ -673,6 +673,50 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_sale_order_and_a_purchase_order_holding_a_deposit_are_refused_delete_on_their_screens_and_an_order_with_none_is_deleted()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                Purchase(file, EnterPurchasesFormType.Order, UIViewType.PurchaseOrder, "495", "150");
+                foreach (var paidToday in new[] { "60", "0" })
+                {
+                    NewRecordKindsTests.Click(file, "SaleInvoice");
+                    NewRecordKindsTests.Choose(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), "Kind", EnterSalesFormType.SaleOrder.ToString());
+                    var order = NewRecordKindsTests.Loaded(file, UIViewType.SaleOrderView);
+                    FindAndAgedOpenTests.Pick(order, "Card", "Harbour Cafe");
+                    SaleFreightAndExportTests.AddLine(order, 200m);
+                    ViewFieldsTests.Field(order, null, "Paid Today").Text = paidToday;
+                    Press(order, "Record");
+                }
+                file.Reopen();
+
+                var alert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var register = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
+                NewRecordKindsTests.Choose(register, "List Type", "Orders");
+                foreach (var id in Database(file).Table<SaleOrder>().OrderByDescending(o => o.AmountPaid).Select(o => o.Id).ToList())
+                {
+                    SalesPurchasesReachTests.Choose<IUISalesRegister>(register, r => r.Id == id);
+                    Press(register, "Open");
+                    var order = NewRecordKindsTests.Loaded(file, UIViewType.SaleOrderView);
+                    Press(order, "Delete");
+                    order.Close();
+                }
+                View(file, UIViewType.CommandCentre).Close();
+                FromRegister(file, "Order", "Open");
+                Press(NewRecordKindsTests.Loaded(file, UIViewType.PurchaseOrder), "Delete");
+                const string Refused = "An order holding a deposit cannot be deleted.";
+                Assert.Equal(new[] { "Delete this record?", Refused, "Delete this record?", "Delete this record?", Refused }, alert.Messages);
+                file.Reopen();
+                Assert.Equal(150m, Database(file).Table<PurchaseOrder>().Single().AmountPaid);
+                Assert.Equal((220m, 60m), Database(file).Table<SaleOrder>().Select(o => (o.TotalAmount, o.AmountPaid)).Single());
+                Assert.Equal(new[] { 150m, 60m }, new[] { Database(file).Table<Account>().Single(a => a.Name == "Deposits Paid").CurrentBalance, Database(file).Table<Account>().Single(a => a.Name == "Customer Deposits").CurrentBalance });
+            }
+        }
+
+        [Fact]
         public void A_purchase_order_to_be_e_mailed_is_sent_from_the_purchases_e_mail_screen_into_the_outbox()
         {
             using (var file = new OpenCompanyFile())

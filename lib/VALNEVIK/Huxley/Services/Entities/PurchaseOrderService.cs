@@ -132,5 +132,13 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return PurchaseRules.Check(Database, (PurchaseOrder)item, Records);
         }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(IPurchaseOrder item)
+        {
+            if (((PurchaseOrder)item).AmountPaid != 0)
+            {
+                yield return new ValidationResult(Severity.Error, "AmountPaid", "An order holding a deposit cannot be deleted.");
+            }
+        }
     }
 }

@@ -108,5 +108,13 @@ namespace VALNEVIK.Huxley.Services.Entities
         {
             return SaleRules.Check(Database, (SaleOrder)item, Records);
         }
+
+        protected override IEnumerable<IValidationResult> ValidateDelete(ISaleOrder item)
+        {
+            if (((SaleOrder)item).AmountPaid != 0)
+            {
+                yield return new ValidationResult(Severity.Error, "AmountPaid", "An order holding a deposit cannot be deleted.");
+            }
+        }
     }
 }
