@@ -128,14 +128,15 @@ namespace Huxley.Tests
                 ViewJoinTests.View(file, UIViewType.TaxInformation).Close();
                 ViewJoinTests.Press(journal, "Record");
 
-                // A spend money's and a sale's tax are shown alike, and only: they are worked out at the codes' rates as they are recorded.
-                foreach (var screen in new[] { ("SpendMoney", UIViewType.SpendMoney, "Office Supplies"), ("SaleInvoice", UIViewType.SaleInvoiceView, "Sales") })
+                // A spend money's, a sale's and a bill's tax (its prices including tax) are shown alike, and only: they are worked out at the codes' rates as they are recorded.
+                foreach (var screen in new[] { ("SpendMoney", UIViewType.SpendMoney, "Office Supplies", "GST 110 11", "11"), ("SaleInvoice", UIViewType.SaleInvoiceView, "Sales", "GST 110 11", "11"), ("PurchaseBill", UIViewType.PurchaseBillView, "Office Supplies", "GST 100 10", "10") })
                 {
                     NewRecordKindsTests.Click(file, screen.Item1);
                     var transaction = NewRecordKindsTests.Loaded(file, screen.Item2);
                     Line(transaction, screen.Item3, "110", "Goods and services tax");
+                    Line(transaction, screen.Item3, "50", "No tax");
                     (rows, total, grid) = Tax(file, transaction);
-                    Assert.Equal(("GST 110 11", "Tax Total: 11", true), (rows, total, grid.ReadOnly));
+                    Assert.Equal((screen.Item4 + "; N-T 50 0", "Tax Total: " + screen.Item5, true), (rows, total, grid.ReadOnly));
                     ViewJoinTests.View(file, UIViewType.TaxInformation).Close();
                 }
 

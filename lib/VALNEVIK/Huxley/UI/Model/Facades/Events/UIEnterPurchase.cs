@@ -8,6 +8,7 @@ using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Enums;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases;
@@ -21,7 +22,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// lines and freight, whether prices include tax, its terms and totals. The subtotal is the
     /// lines' amounts and the freight; the total adds the tax when prices are before tax.
     /// </summary>
-    public abstract class UIEnterPurchase<TPurchase, TLine> : UIEntity<TPurchase>, IUIEnterPurchases, IUIPurchaseTerms
+    public abstract class UIEnterPurchase<TPurchase, TLine> : UIEntity<TPurchase>, IUIEnterPurchases, IUIPurchaseTerms, IUITaxInformationList
         where TPurchase : class, IPurchaseBase
         where TLine : UIEnterPurchasesLine
     {
@@ -72,6 +73,12 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
         public IEnumerable<IUIEnterPurchasesLineBase> GetLines()
         {
             return Lines;
+        }
+
+        /// <summary>The lines and the freight, each taxed under its tax code, as the tax information screen lists them.</summary>
+        public IEnumerable<IUITaxInfomationListItem> GetListItems()
+        {
+            return Lines.Concat(new[] { (TLine)GetFreightLine() }).Where(l => l != null);
         }
 
         public IUIEnterPurchasesLineBase GetFreightLine()
@@ -322,7 +329,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set
             {
                 BusinessObject.IsTaxInclusive = value;
-                foreach (var line in Lines.Concat(new[] { (TLine)GetFreightLine() }).Where(l => l != null))
+                foreach (TLine line in GetListItems())
                 {
                     line.IsTaxExclusive = !value;
                 }

@@ -19,7 +19,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// amount when the purchase is tax inclusive and on top of it otherwise. Changing whether the
     /// line is tax inclusive keeps the amount before tax and recalculates the rest.
     /// </summary>
-    public abstract class UIEnterPurchasesLine : UIObject<IPurchaseLineBase>, IUIEnterPurchasesLineBase
+    public abstract class UIEnterPurchasesLine : UIEnterLine<IPurchaseLineBase>, IUIEnterPurchasesLineBase
     {
         private bool _isTaxExclusive = true;
 
@@ -130,10 +130,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set { BusinessObject.AmountForeign = value; OnPropertyChanged(nameof(AmountForeign)); }
         }
 
-        public decimal TaxAmount => BusinessObject.TaxAmount;
+        public override decimal TaxAmount => BusinessObject.TaxAmount;
 
-        /// <summary>The amount before tax.</summary>
-        public decimal NetAmount => _isTaxExclusive ? Amount : Amount - TaxAmount;
+        public override decimal NetAmount => _isTaxExclusive ? Amount : Amount - TaxAmount;
 
         public bool IsTaxExclusive
         {
@@ -284,16 +283,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
         }
 
-        private void CalculateTax()
-        {
-            BusinessObject.TaxAmount = Tax(BusinessObject.Amount, !_isTaxExclusive);
-        }
+        protected override UITaxCode LineTaxCode => TaxCodeRecord;
 
-        private decimal Tax(decimal amount, bool inclusive)
-        {
-            var rate = TaxCodeRecord?.BusinessObject.Rate ?? 0;
-            return Math.Round(inclusive ? amount * rate / (100 + rate) : amount * rate / 100, 2);
-        }
+        protected override decimal TaxAtRate => Tax(BusinessObject.Amount, !_isTaxExclusive);
+
+        protected override void KeepTax(decimal tax) => BusinessObject.TaxAmount = tax;
 
         private TUI Lookup<T, TUI>(int? id) where T : class, VALNEVIK.Huxley.API.Core.IBusinessObject where TUI : UIObject<T>
         {

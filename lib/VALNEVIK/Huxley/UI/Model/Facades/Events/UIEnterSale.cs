@@ -327,7 +327,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set
             {
                 BusinessObject.IsTaxInclusive = value;
-                foreach (var line in Lines.Concat(new[] { (TLine)GetFreightLine() }).Where(l => l != null))
+                foreach (TLine line in GetListItems())
                 {
                     line.IsTaxExclusive = !value;
                 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Entities.TimeBilling;
@@ -8,7 +6,6 @@ using VALNEVIK.Huxley.API.Enum.Common;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
-using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.InventoryItems;
 using VALNEVIK.Huxley.UI.Model.Facades.Jobs;
@@ -25,11 +22,10 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
     /// out of the amount when the line is tax inclusive and on top of it otherwise. Changing
     /// whether the line is tax inclusive keeps the amount before tax and recalculates the rest.
     /// </summary>
-    public abstract class UIEnterSalesLine : UIObject<ISaleLineBase>, IUIEnterSalesLineBase, IUITaxInfomationListItem
+    public abstract class UIEnterSalesLine : UIEnterLine<ISaleLineBase>, IUIEnterSalesLineBase
     {
         private bool _isTaxExclusive = true;
         private UIActivity _activity;
-        private UITaxTransactionComponent[] _taxComponents;
 
         protected UIEnterSalesLine(ISaleLineBase line) : base(line)
         {
@@ -125,10 +121,9 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             set { BusinessObject.AmountForeign = value; OnPropertyChanged(nameof(AmountForeign)); }
         }
 
-        public decimal TaxAmount => BusinessObject.TaxAmount;
+        public override decimal TaxAmount => BusinessObject.TaxAmount;
 
-        /// <summary>The amount before tax.</summary>
-        public decimal NetAmount => _isTaxExclusive ? Amount : Amount - TaxAmount;
+        public override decimal NetAmount => _isTaxExclusive ? Amount : Amount - TaxAmount;
 
         public bool IsTaxExclusive
         {
@@ -315,38 +310,11 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.Events
             }
         }
 
-        private void CalculateTax()
-        {
-            BusinessObject.TaxAmount = Tax(BusinessObject.Amount, !_isTaxExclusive);
-            _taxComponents = null;
-        }
+        protected override UITaxCode LineTaxCode => TaxCode;
 
-        /// <summary>The line's tax under its tax code, as the tax information screen lists it; none without a code.</summary>
-        IEnumerable<UITaxTransactionComponent> IUITaxInfomationListItem.TaxComponents => TaxCode == null ? null : _taxComponents ?? (_taxComponents = new[] { new UITaxTransactionComponent(TaxCode, TaxAmount, NetAmount) });
+        protected override decimal TaxAtRate => Tax(BusinessObject.Amount, !_isTaxExclusive);
 
-        decimal IUITaxInfomationListItem.TaxableAmount => TaxCode == null ? 0 : NetAmount;
-
-        void IUITaxInfomationListItem.CalculateTaxAmount()
-        {
-            CalculateTax();
-            OnPropertyChanged(nameof(TaxAmount));
-        }
-
-        /// <summary>Keeps the tax of the line's component (the sale's service works the tax out again at the codes' rates recording it, so its tax information is shown only).</summary>
-        void IUITaxInfomationListItem.CalculateTaxableAmount()
-        {
-            if (_taxComponents != null)
-            {
-                BusinessObject.TaxAmount = _taxComponents.Sum(c => c.Amount);
-                OnPropertyChanged(nameof(TaxAmount));
-            }
-        }
-
-        private decimal Tax(decimal amount, bool inclusive)
-        {
-            var rate = TaxCode?.BusinessObject.Rate ?? 0;
-            return Math.Round(inclusive ? amount * rate / (100 + rate) : amount * rate / 100, 2);
-        }
+        protected override void KeepTax(decimal tax) => BusinessObject.TaxAmount = tax;
 
         private TUI Lookup<T, TUI>(int? id) where T : class, VALNEVIK.Huxley.API.Core.IBusinessObject where TUI : UIObject<T>
         {
