@@ -92,6 +92,9 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintStatementsFilter), UIViewType.PrintStatementsAdvancedFilters },
         };
 
+        /// <summary>The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs.</summary>
+        private static readonly Type[] FiltersWithForm = { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), typeof(UI.Controllers.Sales.PrintStatementsEmailController) };
+
         /// <summary>The schedule screen that saves each transaction screen's record as recurring, and the entity it schedules.</summary>
         private static readonly Dictionary<Type, (UIViewType View, Type Entity)> Schedules = new Dictionary<Type, (UIViewType, Type)>
         {
@@ -1753,12 +1756,30 @@ namespace VALNEVIK.Huxley.App.Views
             return view;
         }
 
-        /// <summary>The print screen's filter is edited on its advanced filters screen and taken back through the controller's UpdateFilter.</summary>
+        /// <summary>
+        /// The print screen's filter is edited on its advanced filters screen (one that carries its form, with the form of its kind);
+        /// Record takes it back through the controller's UpdateFilter (the form chosen for the kind recorded first); closed without Record, the filter takes back what it held (its own UpdateFilter).
+        /// </summary>
         private void ShowAdvancedFilters(PropertyInfo property)
         {
             var filter = property.GetValue(Controller);
             var update = Controller.GetType().GetMethod("UpdateFilter", new[] { property.PropertyType });
-            ShowAndTakeBack(AdvancedFilters[property.PropertyType], new EntityInfo(property.PropertyType, null, EditMode.Edit, filter), () => update?.Invoke(Controller, new[] { filter }));
+            var copy = property.PropertyType.GetMethod("UpdateFilter", new[] { property.PropertyType });
+            Action chooseForm = () => { if (FiltersWithForm.Contains(Controller.GetType())) SalesPurchasesJobs.ChooseForm(Controller); };
+            chooseForm();
+            var kept = copy == null ? null : Activator.CreateInstance(property.PropertyType);
+            copy?.Invoke(kept, new[] { filter });
+            GenericView view = null;
+            view = ShowAndTakeBack(AdvancedFilters[property.PropertyType], new EntityInfo(property.PropertyType, null, EditMode.Edit, filter), () =>
+            {
+                if (view.DialogResult != DialogResult.OK)
+                {
+                    copy?.Invoke(filter, new[] { kept });
+                    return;
+                }
+                chooseForm();
+                update?.Invoke(Controller, new[] { filter });
+            });
         }
 
         /// <summary>The record on screen becomes a recurring transaction on its schedule screen, once it is valid as a template.</summary>

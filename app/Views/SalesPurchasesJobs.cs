@@ -91,8 +91,17 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        /// <summary>The steps an e-mail screen takes to choose its form, in order: the purchases', advices' and statements' kind of form, then the form; the invoices' both at once.</summary>
+        /// <summary>The steps a print or e-mail screen takes to choose its form, in order: the purchases', advices' and statements' kind of form, then the form; the invoices' both at once.</summary>
         private static readonly string[] FormSteps = { "ResetFormTemplateType", "SetDefaultFormForType", "SetFormTemplate", "SetPrintStatementsFilter", "SetPrintParametersFilter" };
+
+        /// <summary>A screen that chooses the form for the kind of documents it lists (the last used, or the first) does so, as its view did: the kind's forms, then the form.</summary>
+        internal static void ChooseForm(IController controller)
+        {
+            foreach (var step in FormSteps)
+            {
+                controller.GetType().GetMethod(step, Type.EmptyTypes)?.Invoke(controller, null);
+            }
+        }
 
         /// <summary>
         /// The rows ticked are e-mailed: an online file through the online notification service
@@ -101,11 +110,7 @@ namespace VALNEVIK.Huxley.App.Views
         /// </summary>
         private static void SendEmails(IController controller, MethodInfo sendLocal)
         {
-            // A screen that chooses the form for the kind of documents it lists (the last used, or the first) does so before sending, as its view did: the kind's forms, then the form.
-            foreach (var step in FormSteps)
-            {
-                controller.GetType().GetMethod(step, Type.EmptyTypes)?.Invoke(controller, null);
-            }
+            ChooseForm(controller);
             var sendOnline = controller.GetType().GetMethod("SendEmails", Type.EmptyTypes) ?? controller.GetType().GetMethod("SendOnlineEmails", Type.EmptyTypes);
             // A screen that takes its form from the filter (the pay slips: the form last used) has it chosen first, as its view did.
             controller.GetType().GetMethod("SetFilterParameter", Type.EmptyTypes)?.Invoke(controller, null);

@@ -203,6 +203,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
             _backGroundWorker.RunWorkerCompleted -= _worker_RunWorkerCompleted;
             _backGroundWorker.Dispose();
             _backGroundWorker = null;
+
+            // A load superseded by a newer request (DoWork never stops for the cancel, so it
+            // completes with its old rows) restarts on a new worker once this one is gone.
+            if (_runOnCompleted)
+            {
+                _runOnCompleted = false;
+                Worker.RunWorkerAsync();
+            }
         }
 
         private bool _runOnCompleted;
@@ -238,13 +246,6 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
                         _dataList.InvokeListChanged();
                         OnAfterDataListLoaded(_dataList);
                     }
-                    else if (_runOnCompleted)
-                    {
-                        // A cancelled load that was superseded by a newer request restarts the
-                        // worker here.
-                        _runOnCompleted = false;
-                        Worker.RunWorkerAsync();
-                    }                                
                 }
                 
             }

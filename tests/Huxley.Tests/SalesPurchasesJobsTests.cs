@@ -267,6 +267,59 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Print_statements_advanced_filters_record_a_card_and_kind_on_either_tab_and_closed_unrecorded_leave_the_tab_as_it_was()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.No);
+                file.Presenter.MessageBoxAlert = alert;
+                var sales = file.Context().CreateService<ISaleEventService>();
+                foreach (var (id, name) in new[] { (1, "Harbour Cafe"), (2, "Quay Bakery") })
+                {
+                    Database(file).Table<Card>().Add(new Card { Id = id, Type = CardType.Customer, CardID = "C" + id, Name = name, Addresses = { [1] = new Address { Email = "accounts@c" + id + ".example" } } });
+                    var owed = (SaleEvent)sales.GetNewItem();
+                    owed.CardId = id;
+                    owed.DateOccurred = DateTime.Today.AddDays(-60);
+                    owed.DueDate = DateTime.Today.AddDays(-30);
+                    owed.Lines.Add(new SaleLine { Description = "Bread", Amount = 40m, AccountId = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Income && !a.IsHeader).Id });
+                    sales.InsertItem(owed, out _);
+                }
+
+                var print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintStatements);
+                foreach (var (text, kind) in new[] { ("Print Statements Printing", "OverDue"), ("Print Statements Email", "Customers") })
+                {
+                    var tab = SalesPurchasesReachTests.Tab(print, text);
+                    WaitFor(() => Rows(tab).Count == 2);
+                    Press(tab, "Advanced Filters");
+                    var filters = View(file, UIViewType.PrintStatementsAdvancedFilters);
+                    FindAndAgedOpenTests.Pick(filters, "Statement Type", kind);
+                    NewRecordKindsTests.Choose(filters, "Card", "C1  Harbour Cafe");
+                    Press(filters, "Record");
+                    Func<string, bool> lists = name => Rows(tab).Count == 1 && ((dynamic)Rows(tab)[0]).Payee == name;
+                    WaitFor(() => lists("Harbour Cafe"));
+                    // Another card chosen, then closed with No to saving it: the tab lists what was recorded.
+                    Press(tab, "Advanced Filters");
+                    filters = View(file, UIViewType.PrintStatementsAdvancedFilters);
+                    NewRecordKindsTests.Choose(filters, "Card", "C2  Quay Bakery");
+                    WaitFor(() => lists("Quay Bakery"));
+                    filters.Close();
+                    WaitFor(() => lists("Harbour Cafe"));
+                    Assert.True(lists("Harbour Cafe") && !tab.IsDisposed);
+                }
+                var printing = SalesPurchasesReachTests.Tab(print, "Print Statements Printing");
+                ((dynamic)Rows(printing)[0]).Checked = true;
+                Press(printing, "Print");
+
+                var sent = SendTicked(file, SalesPurchasesReachTests.Tab(print, "Print Statements Email"), 1, null);
+                Assert.Contains("accounts@c1.example", Assert.Single(sent));
+                var printed = Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                Assert.StartsWith("Plain PrintOverDueStatements", Path.GetFileName(printed));
+                Assert.Contains("Record 1", File.ReadAllText(printed));
+                Assert.Equal(new[] { "Save the changes to this record?", "Save the changes to this record?" }, alert.Messages);
+            }
+        }
+
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
         internal static void PurchasesSetup(OpenCompanyFile file)
         {
