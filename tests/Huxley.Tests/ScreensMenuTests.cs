@@ -207,7 +207,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Combine_accounts_refuses_an_empty_choice_and_moves_the_second_accounts_payment_balance_and_budget_to_the_first_which_keeps_a_budget_typed_after()
+        public void Combine_accounts_refuses_an_empty_choice_and_moves_the_second_accounts_payment_balance_budget_and_job_opening_balance_to_the_first_which_keeps_a_budget_typed_after()
         {
             using (var file = Start())
             {
@@ -231,6 +231,24 @@ namespace Huxley.Tests
                     Press(view, "Close");
                 };
                 budget(openBudget(), new[] { (expenses[0], "100"), (expenses[1], "40") });
+                var job = ScreenReachTests.FromScreensMenu(file, UIViewType.Job);
+                ViewFieldsTests.Field(job, null, "Identifier").Text = "KILN7";
+                ViewFieldsTests.Field(job, null, "Name").Text = "Kiln";
+                Press(job, "Record");
+                System.Func<DataGridView> openBalances = () =>
+                {
+                    var view = ScreenReachTests.FromScreensMenu(file, UIViewType.JobBalances);
+                    LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(view, null, "Current Job"), "Kiln");
+                    WaitFor(() => Rows(view).Count > 0);
+                    return view.Controls.OfType<DataGridView>().Single();
+                };
+                System.Func<DataGridView, Account, DataGridViewCell> jobBalance = (grid, account) => grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["AccountName"].Value == account.Name).Cells["OpeningBalance"];
+                var balances = openBalances();
+                foreach (var (account, amount) in new[] { (expenses[0], "100"), (expenses[1], "40") })
+                {
+                    PurchasesInventoryTests.Type(balances, jobBalance(balances, account).RowIndex, "OpeningBalance", amount);
+                }
+                Press((GenericView)balances.FindForm(), "Record");
                 var balance = expenses.Sum(e => Database(file).Table<Account>().Single(a => a.Id == e.Id).CurrentBalance);
                 var combine = ScreenReachTests.FromScreensMenu(file, UIViewType.CombineAccounts);
                 Choose(combine, "Primary Account", expenses[0].Name);
@@ -243,6 +261,7 @@ namespace Huxley.Tests
 
                 file.Reopen();
                 Assert.Equal(150m, (decimal)month(openBudget(), expenses[0]).Value);
+                Assert.Equal(140m, (decimal)jobBalance(openBalances(), expenses[0]).Value);
                 Assert.DoesNotContain(Database(file).Table<Account>(), a => a.Id == expenses[1].Id);
                 Assert.Equal(balance, Database(file).Table<Account>().Single(a => a.Id == expenses[0].Id).CurrentBalance);
                 Assert.Equal(expenses[0].Id, Database(file).Table<CashPayment>().Single().Lines.Single().AccountId);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -12,7 +13,7 @@ namespace VALNEVIK.Huxley.Services.Combine
 {
     /// <summary>
     /// Merges a secondary account into a primary one of the same type: the secondary's balances, monthly
-    /// registers and budgets (added into the primary's of the same month or job), and every stored record's
+    /// registers, budgets and job opening balances (added into the primary's of the same month or job), and every stored record's
     /// reference to it (the lines of every transaction,
     /// transfers, tax codes, linked accounts, items, cards, payroll categories, bank feed, ...) go to
     /// the primary, and the secondary is deleted.
@@ -58,30 +59,28 @@ namespace VALNEVIK.Huxley.Services.Combine
                 kept.Adjustment += register.Adjustment;
                 registers.Remove(register);
             }
-            var budgets = _database.Table<AccountBudget>();
-            foreach (var budget in budgets.Where(b => b.AccountId == secondary.Id).ToList())
-            {
-                var kept = budgets.FirstOrDefault(b => b.AccountId == primary.Id && b.Year == budget.Year && b.Month == budget.Month);
-                if (kept != null)
-                {
-                    kept.Amount += budget.Amount;
-                    budgets.Remove(budget);
-                }
-            }
-            var jobBudgets = _database.Table<JobBudget>();
-            foreach (var budget in jobBudgets.Where(b => b.AccountId == secondary.Id).ToList())
-            {
-                var kept = jobBudgets.FirstOrDefault(b => b.AccountId == primary.Id && b.JobId == budget.JobId);
-                if (kept != null)
-                {
-                    kept.Budget += budget.Budget;
-                    jobBudgets.Remove(budget);
-                }
-            }
+            AddInto<AccountBudget>(primary.Id, secondary.Id, b => b.AccountId, b => (b.Year, b.Month), (kept, b) => kept.Amount += b.Amount);
+            AddInto<JobBudget>(primary.Id, secondary.Id, b => b.AccountId, b => b.JobId, (kept, b) => kept.Budget += b.Budget);
+            AddInto<JobBalance>(primary.Id, secondary.Id, b => b.AccountId, b => b.JobId, (kept, b) => kept.OpeningBalance += b.OpeningBalance);
             StoredReferences.Move(_database, new Regex("Acc(oun)?t(From|To)?Id$"), secondary.Id, primary.Id);
             accounts.Remove(secondary);
             _database.Save();
             return new AccountPair { PrimaryAccount = _database.Copy(primary) };
+        }
+
+        /// <summary>The secondary's rows added into the primary's of the same month or job and removed; one the primary has none of is left for the references' move.</summary>
+        private void AddInto<T>(int primaryId, int secondaryId, Func<T, int> account, Func<T, object> key, Action<T, T> add) where T : class
+        {
+            var rows = _database.Table<T>();
+            foreach (var row in rows.Where(r => account(r) == secondaryId).ToList())
+            {
+                var kept = rows.FirstOrDefault(r => account(r) == primaryId && Equals(key(r), key(row)));
+                if (kept != null)
+                {
+                    add(kept, row);
+                    rows.Remove(row);
+                }
+            }
         }
 
         public IEnumerable<IValidationResult> Validate(object businessObject, IEnumerable<string> propertyNames)
