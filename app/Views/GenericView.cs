@@ -95,6 +95,18 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs.</summary>
         private static readonly Type[] FiltersWithForm = { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), typeof(UI.Controllers.Sales.PrintStatementsEmailController) };
 
+        /// <summary>
+        /// The advanced filters screens whose controller gives the filter the form of the kind it asks for (the last used, or the first), chosen anew
+        /// as their views did once the kind was chosen (src's ResetFormTemplateType): done as the filter is recorded, which src refuses for a kind it has no form for.
+        /// </summary>
+        private static readonly Dictionary<Type, Action<IController>> KindForms = new Dictionary<Type, Action<IController>>
+        {
+            { typeof(UI.Controllers.Banking.PrintAdvicesAdvancedFiltersController), c => ((UI.Controllers.Banking.PrintAdvicesAdvancedFiltersController)c).ResetFormTemplateType() },
+            { typeof(UI.Controllers.Banking.PrintAdvicesPrintAdvancedFiltersController), c => ((UI.Controllers.Banking.PrintAdvicesPrintAdvancedFiltersController)c).ResetFormTemplateType() },
+            { typeof(UI.Controllers.Sales.PrintInvoicesAdvancedFiltersController), c => ((UI.Controllers.Sales.PrintInvoicesAdvancedFiltersController)c).ResetFormTemplateType(true) },
+            { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesAdvancedFiltersController), c => ((UI.Controllers.SalesAndPurchases.PrintPurchasesAdvancedFiltersController)c).ResetFormTemplateType(RF.API.FormTemplates.FormSubCategories.None) },
+        };
+
         /// <summary>The schedule screen that saves each transaction screen's record as recurring, and the entity it schedules.</summary>
         private static readonly Dictionary<Type, (UIViewType View, Type Entity)> Schedules = new Dictionary<Type, (UIViewType, Type)>
         {
@@ -1616,6 +1628,10 @@ namespace VALNEVIK.Huxley.App.Views
 
         private bool InvokeSave()
         {
+            if (KindForms.TryGetValue(Controller.GetType(), out var kindForm))
+            {
+                kindForm(Controller);
+            }
             // A controller that puts the ticked lines into its record on demand does so before the record is saved.
             Controller.GetType().GetMethod("UpdateCheckedLines", Type.EmptyTypes)?.Invoke(Controller, null);
             _makeLines?.Invoke();

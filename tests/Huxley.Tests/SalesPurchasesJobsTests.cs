@@ -320,6 +320,56 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Print_purchases_advices_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                StartUsersJobsTests.SignIn(file, "Administrator", "");
+                var database = Database(file);
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Flour Mill" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 1, PurchaseNumber = "O1", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Print });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 2, CardId = 1, PurchaseNumber = "O2", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Email, Lines = { new PurchaseLine { Id = 1, ItemId = Widget, Description = "Flour", Amount = 20m } } });
+                database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 1, CardId = 1, PurchaseNumber = "B1", DateOccurred = DateTime.Today, TotalAmount = 40m, DocumentAction = DocumentAction.Print });
+                database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 2, CardId = 1, PurchaseNumber = "B2", DateOccurred = DateTime.Today, TotalAmount = 30m, DocumentAction = DocumentAction.Email });
+                database.Table<CashPayment>().Add(new CashPayment { Id = 1, CardId = 1, EventId = "P1", DateOccurred = DateTime.Today, PaidAmount = 5m, RemittanceStatus = DocumentAction.Print });
+                database.Table<CashPayment>().Add(new CashPayment { Id = 2, CardId = 1, EventId = "P2", DateOccurred = DateTime.Today, PaidAmount = 6m, RemittanceStatus = DocumentAction.Email });
+                database.Table<SaleQuote>().Add(new SaleQuote { Id = 1, CardId = 2, InvoiceNumber = "Q1", DateOccurred = DateTime.Today });
+                database.Table<SaleQuote>().Add(new SaleQuote { Id = 2, CardId = 2, InvoiceNumber = "Q2", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 2, InvoiceNumber = "I1", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
+                database.Save();
+
+                // Each tab lists by its own kind; its advanced filters record a kind of theirs, with its form, and the tab lists by it.
+                var tabs = new[]
+                {
+                    (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Bill", "O1", "B1", "Bill"),
+                    (UIViewType.PrintPurchases, "Print Purchases Email", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Item", "B2 O2", "O2", "DefaultPurchaseQO"),
+                    (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "PaymentAdviceSupplier"),
+                    (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "PrintChequeRemittanceAdvice"),
+                    (UIViewType.PrintInvoices, "Print Invoices Printing", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "", "Q1", "Quotes"),
+                    (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "I1", "Q2", "Quotes"),
+                };
+                foreach (var (screen, text, filtersView, field, kind, before, after, _) in tabs)
+                {
+                    var tab = SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, screen), text);
+                    Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperties().First(p => p.Name.EndsWith("Number")).GetValue(r)));
+                    WaitFor(() => listed() == before);
+                    Assert.Equal(before, listed());
+                    Press(tab, "Advanced Filters");
+                    FindAndAgedOpenTests.Pick(View(file, filtersView), field, kind);
+                    Press(View(file, filtersView), "Record");
+                    WaitFor(() => listed() == after);
+                    Assert.Equal(after, listed());
+                }
+                file.Reopen();
+                StartUsersJobsTests.SignIn(file, "Administrator", "");
+
+                var properties = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Core.IUserPropertyService>();
+                Assert.All(tabs, t => Assert.Equal("Plain " + t.Item8, ((IUserPropertyString)properties.GetPropertyByName(t.Item8)).Value));
+            }
+        }
+
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
         internal static void PurchasesSetup(OpenCompanyFile file)
         {
