@@ -68,13 +68,16 @@ namespace VALNEVIK.Huxley.App.Views
             return kind.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => Equals(f.GetValue(null), kind))?.Name ?? kind.ToString();
         }
 
+        /// <summary>The kinds its opener takes, which alone a filter screen offers (a statements tab's, given by the tab as it opens its advanced filters).</summary>
+        private object[] _offeredKinds;
+
         /// <summary>
-        /// The kinds a record's kind field offers, each once: a card's, the card types a card is made of; else those its controller lists
+        /// The kinds a record's kind field offers, each once: a card's, the card types a card is made of; those its opener takes; else those its controller lists
         /// (the account's GetAccountTypesList, GetSubAccountsTypeList); else every value.
         /// </summary>
         private object[] KindsOf(Type type, string field = null)
         {
-            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : KindTexts(type, field)?.Select(k => k.Key);
+            var kinds = type == typeof(CardType) ? RecordKinds[UIViewType.Card] : _offeredKinds?[0].GetType() == type ? _offeredKinds : KindTexts(type, field)?.Select(k => k.Key);
             return (kinds ?? Enum.GetValues(type).Cast<object>()).Distinct().ToArray();
         }
 

@@ -92,8 +92,15 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Model.Facades.SalesAndPurchases.UIPrintStatementsFilter), UIViewType.PrintStatementsAdvancedFilters },
         };
 
-        /// <summary>The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs.</summary>
-        private static readonly Type[] FiltersWithForm = { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), typeof(UI.Controllers.Sales.PrintStatementsEmailController) };
+        /// <summary>
+        /// The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs;
+        /// and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
+        /// </summary>
+        private static readonly Dictionary<Type, object[]> FiltersWithForm = new Dictionary<Type, object[]>
+        {
+            { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), new object[] { StatementTypeFilter.Brief, StatementTypeFilter.OverDue } },
+            { typeof(UI.Controllers.Sales.PrintStatementsEmailController), new object[] { StatementTypeFilter.Customers, StatementTypeFilter.Suppliers } },
+        };
 
         /// <summary>
         /// The advanced filters screens whose controller gives the filter the form of the kind it asks for (the last used, or the first), chosen anew
@@ -1781,7 +1788,7 @@ namespace VALNEVIK.Huxley.App.Views
             var filter = property.GetValue(Controller);
             var update = Controller.GetType().GetMethod("UpdateFilter", new[] { property.PropertyType });
             var copy = property.PropertyType.GetMethod("UpdateFilter", new[] { property.PropertyType });
-            Action chooseForm = () => { if (FiltersWithForm.Contains(Controller.GetType())) SalesPurchasesJobs.ChooseForm(Controller); };
+            Action chooseForm = () => { if (FiltersWithForm.ContainsKey(Controller.GetType())) SalesPurchasesJobs.ChooseForm(Controller); };
             chooseForm();
             var kept = copy == null ? null : Activator.CreateInstance(property.PropertyType);
             copy?.Invoke(kept, new[] { filter });
@@ -1796,6 +1803,11 @@ namespace VALNEVIK.Huxley.App.Views
                 chooseForm();
                 update?.Invoke(Controller, new[] { filter });
             });
+            if (view != null && FiltersWithForm.TryGetValue(Controller.GetType(), out var kinds))
+            {
+                view._offeredKinds = kinds;
+                view.RefreshData();
+            }
         }
 
         /// <summary>The record on screen becomes a recurring transaction on its schedule screen, once it is valid as a template.</summary>

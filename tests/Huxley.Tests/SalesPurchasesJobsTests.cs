@@ -287,12 +287,14 @@ namespace Huxley.Tests
                 }
 
                 var print = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintStatements);
-                foreach (var (text, kind) in new[] { ("Print Statements Printing", "OverDue"), ("Print Statements Email", "Customers") })
+                foreach (var (text, kind, offered) in new[] { ("Print Statements Printing", "OverDue", "Brief OverDue"), ("Print Statements Email", "Customers", "Customers Suppliers") })
                 {
                     var tab = SalesPurchasesReachTests.Tab(print, text);
                     WaitFor(() => Rows(tab).Count == 2);
                     Press(tab, "Advanced Filters");
                     var filters = View(file, UIViewType.PrintStatementsAdvancedFilters);
+                    // Only the kinds the tab has a form for are offered.
+                    Assert.Equal(offered, string.Join(" ", ((ComboBox)ViewFieldsTests.Field(filters, null, "Statement Type")).Items.Cast<object>()));
                     FindAndAgedOpenTests.Pick(filters, "Statement Type", kind);
                     NewRecordKindsTests.Choose(filters, "Card", "C1  Harbour Cafe");
                     Press(filters, "Record");
