@@ -65,6 +65,12 @@ namespace VALNEVIK.Huxley.App.Views
             return IsRecordedTransaction() && ((ReadProperty("TransactionsCantBeChanged") ?? ReadProperty("CanReverse") ?? Unchangeable()) is true || ReadProperty("IsConvertedPayment") is true);
         }
 
+        /// <summary>
+        /// A register's row that is a recorded transaction (a sale: src's register tells its rows by their SaleType, and orders and quotes are none), while its
+        /// controller says transactions can't be changed (its TransactionsCantBeChanged), offers no Delete Item, as the sale's own screen opens read-only.
+        /// </summary>
+        private bool IsLockedRow(object row) => ReadProperty("TransactionsCantBeChanged") is true && (row as UI.Model.Interfaces.IUISalesRegister)?.SaleType == "Invoice";
+
         private bool? Unchangeable() => !(ReadProperty("ChangeableTransactions") as bool?);
 
         private bool IsRecordedTransaction() => DataRecord?.BusinessObject is API.Entities.IBusinessEventBase recorded && !recorded.IsNew;

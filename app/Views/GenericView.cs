@@ -483,7 +483,11 @@ namespace VALNEVIK.Huxley.App.Views
             var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length >= 2);
             foreach (var method in itemMethods.Where(m => m.Name != open?.Name))
             {
-                AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
+                var button = AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
+                if (method.Name == "DeleteItem")
+                {
+                    _grid.CurrentCellChanged += (sender, e) => button.Enabled = !IsLockedRow(SelectedItem);
+                }
             }
             if (open != null)
             {
@@ -1592,11 +1596,12 @@ namespace VALNEVIK.Huxley.App.Views
             }
         }
 
-        private static void AddButton(FlowLayoutPanel panel, string text, Action action)
+        private static Button AddButton(FlowLayoutPanel panel, string text, Action action)
         {
             var button = new Button { Text = text, AutoSize = true };
             button.Click += (sender, e) => action();
             panel.Controls.Add(button);
+            return button;
         }
 
         private void Perform(Action action)

@@ -247,21 +247,33 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Delete_item_on_the_sales_register_refuses_an_invoice_with_a_payment_applied_and_deletes_an_unpaid_one()
+        public void Delete_item_on_the_sales_register_refuses_an_invoice_with_a_payment_applied_and_deletes_an_unpaid_one_but_none_while_transactions_cant_be_changed()
         {
             using (var file = NewFile())
             {
                 Sell(file, null, 150m, "50");
+                Sell(file, null, 60m, "");
                 var before = Balances(file);
                 Sell(file, null, 80m, "");
+                Sell(file, "Order", 30m, "");
                 var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
                 var paid = Database(file).Table<SaleEvent>().Single(s => s.AmountPaid == 50m).Id;
                 Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id == paid);
                 Assert.Equal("A sale with payments applied cannot be deleted.", Assert.Throws<InvalidOperationException>(() => Press(register, "Delete Item")).Message);
+                Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id == Database(file).Table<SaleEvent>().Max(s => s.Id));
+                Press(register, "Delete Item");
+                register.Close();
+                // Unticked, an invoice offers no Delete Item, as its own screen offers no Delete; an order is no transaction and is deleted.
+                LedgerKindsTests.Changeable(file, false);
+                register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
                 Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id != paid);
                 Press(register, "Delete Item");
+                NewRecordKindsTests.Choose(register, "List Type", "Orders");
+                Choose<IUISalesRegister>(register, r => r.SaleType == "Order");
+                Press(register, "Delete Item");
                 file.Reopen();
-                Assert.Equal(paid, Database(file).Table<SaleEvent>().Single(s => s.AmountPaid == 50m).Id);
+                Assert.Equal(2, Database(file).Table<SaleEvent>().Count());
+                Assert.Empty(Database(file).Table<SaleOrder>());
                 Assert.Equal(before, Balances(file));
             }
         }
