@@ -124,7 +124,10 @@ namespace VALNEVIK.Huxley.App.Views
         /// <summary>The filter the Search button gives the controller; a list type chosen gives it again, as the list learns its type with it (the registers).</summary>
         private object _searchFilter;
 
-        /// <summary>The list read again from the controller (which may have made a new one) and shown.</summary>
+        /// <summary>
+        /// The list read again from the controller (which may have made a new one) and shown; a controller with its own refresh
+        /// (the sales and purchases registers' InvokeUIRefresh, which lets go the rows their context keeps) reads anew by it.
+        /// </summary>
         private void Relist()
         {
             // A list closed meanwhile (Find Transactions closed before the transaction it opened is recorded) has nothing to show.
@@ -137,7 +140,12 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 readAnew(Controller);
             }
-            if (view != null)
+            var refresh = Controller.GetType().GetMethod("InvokeUIRefresh", Type.EmptyTypes);
+            if (refresh != null)
+            {
+                refresh.Invoke(Controller, null);
+            }
+            else if (view != null)
             {
                 view.RefreshDataView();
             }

@@ -100,7 +100,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void A_new_sale_picked_as_an_order_is_recorded_as_one_and_the_registers_quotes_make_a_quote()
+        public void A_new_sale_picked_as_an_order_is_recorded_as_one_the_registers_new_order_listed_on_it_and_its_quotes_make_a_quote()
         {
             using (var file = WithCard(CardType.Customer))
             {
@@ -113,12 +113,18 @@ namespace Huxley.Tests
                 // The open order is listed owing its total, as on its screen.
                 Choose(View(file, UIViewType.SalesRegister), "List Type", "Orders");
                 SalesPurchasesReachTests.Choose<UISaleRegister>(View(file, UIViewType.SalesRegister), r => r.BalanceDue == 80m);
+                // An order recorded from its New is listed on the register still open, as on Search's list.
+                Press(View(file, UIViewType.SalesRegister), "New");
+                Record(file, UIViewType.SaleOrderView, AccountType.Revenue, 30m);
+                SalesPurchasesReachTests.Choose<UISaleRegister>(View(file, UIViewType.SalesRegister), r => r.BalanceDue == 30m);
+                Press(View(file, UIViewType.SalesRegister), "Search");
+                SalesPurchasesReachTests.Choose<UISaleRegister>(View(file, UIViewType.SalesRegister), r => r.BalanceDue == 30m);
                 Choose(View(file, UIViewType.SalesRegister), "List Type", "Quotes");
                 Press(View(file, UIViewType.SalesRegister), "New");
                 Assert.Equal(EditMode.New, Loaded(file, UIViewType.SaleQuoteView).Controller.EntInfo.Mode);
 
                 file.Reopen();
-                Assert.Equal(80m, Database(file).Table<SaleOrder>().Single().Lines.Single().Amount);
+                Assert.Equal(new[] { 80m, 30m }, Database(file).Table<SaleOrder>().Select(o => o.Lines.Single().Amount));
             }
         }
 
