@@ -66,10 +66,11 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// A register's row that is a recorded transaction (a sale: src's register tells its rows by their SaleType, and orders and quotes are none), while its
-        /// controller says transactions can't be changed (its TransactionsCantBeChanged), offers no Delete Item, as the sale's own screen opens read-only.
+        /// A register's row that is a recorded transaction (a sale or a purchase: src's registers tell their rows by their SaleType or PurchaseType, and orders and
+        /// quotes are none), while its controller says transactions can't be changed (its TransactionsCantBeChanged), offers no Delete Item, as the transaction's
+        /// own screen opens read-only.
         /// </summary>
-        private bool IsLockedRow(object row) => ReadProperty("TransactionsCantBeChanged") is true && (row as UI.Model.Interfaces.IUISalesRegister)?.SaleType == "Invoice";
+        private bool IsLockedRow(object row) => ReadProperty("TransactionsCantBeChanged") is true && ((row as UI.Model.Interfaces.IUISalesRegister)?.SaleType == "Invoice" || (row as UI.Model.Interfaces.IUIPurchaseRegister)?.PurchaseType == "Bill");
 
         private bool? Unchangeable() => !(ReadProperty("ChangeableTransactions") as bool?);
 

@@ -478,7 +478,7 @@ namespace VALNEVIK.Huxley.App.Views
             // What a row offers may be declared on a base class of the screen's own folder (the aged analyses' LaunchTransactionForm).
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
-                            && !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+                            && !m.IsSpecialName && (m.ReturnType == typeof(void) || m.Name == "DeleteItem")).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             // A read-only screen offers no applying of outstanding amounts (Pay Bill's and Receive Payment's), as it offers no Record, nor working its tax out again.
             // A list screen shows its list as it is after the action (the tax information's rows worked out again).
@@ -1591,7 +1591,11 @@ namespace VALNEVIK.Huxley.App.Views
             BeginNotificationRefreshMethod refresh = args => Perform(Relist);
             var kindType = method.GetParameters().Length == 3 ? method.GetParameters()[1].ParameterType : null;
             kind = item == null || kindType == null ? kind : item.GetType().GetProperties().First(p => p.PropertyType == kindType).GetValue(item);
-            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh });
+            // A delete that answers with a validation code (the purchases register's) shows the code's message; FormattingFail is no error.
+            if (method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh }) is int code && code != API.Core.Validation.ValidationCodes.FormattingFail)
+            {
+                _alert.Show(MessageBoxAlertType.Error, code.GetLocalisedText(Controller.Context?.ProductProfile), Text);
+            }
             RefreshData();
         }
 

@@ -247,7 +247,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Delete_item_on_the_sales_register_refuses_an_invoice_with_a_payment_applied_and_deletes_an_unpaid_one_but_none_while_transactions_cant_be_changed()
+        public void Delete_item_on_the_sales_and_purchases_registers_refuses_a_transaction_with_a_payment_applied_and_deletes_an_unpaid_one_but_none_while_transactions_cant_be_changed()
         {
             using (var file = NewFile())
             {
@@ -263,6 +263,14 @@ namespace Huxley.Tests
                 Choose<IUISalesRegister>(register, r => r.SaleType == "Invoice" && r.Id == Database(file).Table<SaleEvent>().Max(s => s.Id));
                 Press(register, "Delete Item");
                 register.Close();
+                var bills = new[] { Bill(file, 40m), Bill(file, 25m), Bill(file, 15m) };
+                Database(file).Table<PurchaseEvent>().Single(b => b.Id == bills[0]).AmountPaid = 10m;
+                var purchases = ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseRegister);
+                Choose<IUIPurchaseRegister>(purchases, r => r.Id == bills[0]);
+                Press(purchases, "Delete Item");
+                Choose<IUIPurchaseRegister>(purchases, r => r.Id == bills[1]);
+                Press(purchases, "Delete Item");
+                purchases.Close();
                 // Unticked, an invoice offers no Delete Item, as its own screen offers no Delete; an order is no transaction and is deleted.
                 LedgerKindsTests.Changeable(file, false);
                 register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
@@ -271,7 +279,11 @@ namespace Huxley.Tests
                 NewRecordKindsTests.Choose(register, "List Type", "Orders");
                 Choose<IUISalesRegister>(register, r => r.SaleType == "Order");
                 Press(register, "Delete Item");
+                purchases = ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseRegister);
+                Choose<IUIPurchaseRegister>(purchases, r => r.Id == bills[2]);
+                Press(purchases, "Delete Item");
                 file.Reopen();
+                Assert.Equal(new[] { bills[0], bills[2] }, Database(file).Table<PurchaseEvent>().Select(b => b.Id));
                 Assert.Equal(2, Database(file).Table<SaleEvent>().Count());
                 Assert.Empty(Database(file).Table<SaleOrder>());
                 Assert.Equal(before, Balances(file));
