@@ -476,6 +476,7 @@ namespace VALNEVIK.Huxley.App.Views
             AddStartUsersDataActions(buttons);
             AddTimeBillingActions(buttons, list);
             // What a row offers may be declared on a base class of the screen's own folder (the aged analyses' LaunchTransactionForm).
+            // A row's Delete Item may answer a validation code (the purchases register's); a delete refused deletes nothing, and the list is shown again.
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
                             && !m.IsSpecialName && (m.ReturnType == typeof(void) || m.Name == "DeleteItem")).OrderByDescending(m => m.Name).ToList();
@@ -1591,11 +1592,7 @@ namespace VALNEVIK.Huxley.App.Views
             BeginNotificationRefreshMethod refresh = args => Perform(Relist);
             var kindType = method.GetParameters().Length == 3 ? method.GetParameters()[1].ParameterType : null;
             kind = item == null || kindType == null ? kind : item.GetType().GetProperties().First(p => p.PropertyType == kindType).GetValue(item);
-            // A delete that answers with a validation code (the purchases register's) shows the code's message; FormattingFail is no error.
-            if (method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh }) is int code && code != API.Core.Validation.ValidationCodes.FormattingFail)
-            {
-                _alert.Show(MessageBoxAlertType.Error, code.GetLocalisedText(Controller.Context?.ProductProfile), Text);
-            }
+            method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh });
             RefreshData();
         }
 
