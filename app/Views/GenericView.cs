@@ -476,9 +476,10 @@ namespace VALNEVIK.Huxley.App.Views
             AddStartUsersDataActions(buttons);
             AddTimeBillingActions(buttons, list);
             // What a row offers may be declared on a base class of the screen's own folder (the aged analyses' LaunchTransactionForm).
+            // A row's Delete Item may answer a validation code (the purchases register's); a delete refused deletes nothing, and the list is shown again.
             var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => (m.DeclaringType == type || m.DeclaringType.Namespace == type.Namespace && list != null && TakesItem(m, ListBindingHelper.GetListItemType(list)))
-                            && !m.IsSpecialName && m.ReturnType == typeof(void)).OrderByDescending(m => m.Name).ToList();
+                            && !m.IsSpecialName && (m.ReturnType == typeof(void) || m.Name == "DeleteItem")).OrderByDescending(m => m.Name).ToList();
             methods.RemoveAll(m => ScreenPanels.IsNoButton(controller, m));
             // A read-only screen offers no applying of outstanding amounts (Pay Bill's and Receive Payment's), as it offers no Record, nor working its tax out again.
             // A list screen shows its list as it is after the action (the tax information's rows worked out again).
