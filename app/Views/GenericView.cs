@@ -1593,7 +1593,15 @@ namespace VALNEVIK.Huxley.App.Views
             var kindType = method.GetParameters().Length == 3 ? method.GetParameters()[1].ParameterType : null;
             kind = item == null || kindType == null ? kind : item.GetType().GetProperties().First(p => p.PropertyType == kindType).GetValue(item);
             method.Invoke(Controller, method.GetParameters().Length == 1 ? new[] { item } : kindType == null ? new[] { item, refresh } : new[] { item, kind, refresh });
-            RefreshData();
+            // A delete that answers a code (the purchases register's) leaves the relisting to its view.
+            if (method.ReturnType == typeof(int))
+            {
+                Relist();
+            }
+            else
+            {
+                RefreshData();
+            }
         }
 
         private void ChooseItem()

@@ -270,6 +270,8 @@ namespace Huxley.Tests
                 Press(purchases, "Delete Item");
                 Choose<IUIPurchaseRegister>(purchases, r => r.Id == bills[1]);
                 Press(purchases, "Delete Item");
+                WaitFor(() => Rows(purchases).Cast<IUIPurchaseRegister>().All(r => r.Id != bills[1]));
+                Assert.Equal(new[] { bills[0], bills[2] }, Rows(purchases).Cast<IUIPurchaseRegister>().Select(r => r.Id).OrderBy(i => i));
                 purchases.Close();
                 // Unticked, an invoice offers no Delete Item, as its own screen offers no Delete; an order is no transaction and is deleted.
                 LedgerKindsTests.Changeable(file, false);
