@@ -262,7 +262,7 @@ namespace VALNEVIK.Huxley.App.Views
             { "AmountReceived", "AutoApplyPaymentsOnInvoice" },
         };
 
-        /// <summary>What the screen's own view did beside its buttons: hand field changes to the controller, answer the result the controller closes with.</summary>
+        /// <summary>What the screen's own view did beside its buttons: hand field changes to the controller, answer the result the controller closes with, ask a delete's warnings.</summary>
         private void JoinControllerHooks()
         {
             foreach (var action in FieldActions)
@@ -275,6 +275,11 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             }
             AnswerWhatTheControllerCloses();
+            // A delete that raises warnings (an item used in transactions) asks them: Yes deletes, No keeps the record (Perform shows no error for it).
+            var deleteWarnings = Controller.GetType().GetEvent("OnDeleteWarningsNotification");
+            DeleteWarningDelegate ask = args => args.Proceed = _alert.Show(MessageBoxAlertType.Question, string.Join(Environment.NewLine, args.Warnings.Select(w => w.Message)), Text, MessageBoxAlertButtons.YesNo) == DialogResult.Yes;
+            deleteWarnings?.AddEventHandler(Controller, ask);
+            FormClosed += (sender, e) => deleteWarnings?.RemoveEventHandler(Controller, ask);
         }
 
         /// <summary>

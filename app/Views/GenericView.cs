@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.Presentation.API.PresentationEntities;
 using VALNEVIK.Huxley.UI.API.Base;
+using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Framework.Exception;
 using VALNEVIK.Huxley.UI.Controllers.ActivationAndConfirmation;
 using VALNEVIK.Huxley.UI.Controllers.LookupControls;
@@ -491,7 +492,8 @@ namespace VALNEVIK.Huxley.App.Views
             var open = itemMethods.FirstOrDefault(m => m.GetParameters().Length >= 2);
             foreach (var method in itemMethods.Where(m => m.Name != open?.Name))
             {
-                var button = AddButton(buttons, SplitWords(method.Name), () => Perform(() => InvokeWithItem(method, SelectedItem)));
+                // With no row chosen (an empty list) a row's action has nothing to act on and does nothing.
+                var button = AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (SelectedItem != null) InvokeWithItem(method, SelectedItem); }));
                 if (method.Name == "DeleteItem")
                 {
                     _grid.CurrentCellChanged += (sender, e) => button.Enabled = !IsLockedRow(SelectedItem);
@@ -1629,6 +1631,11 @@ namespace VALNEVIK.Huxley.App.Views
             catch (Exception ex)
             {
                 var error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                // A delete the user declined on its warnings is no error: the record and the screen stay.
+                if (error is HuxleyUIException cancel && (cancel.Code == UIExceptionCode.DeleteCanceledByUser || cancel.Code == UIExceptionCode.DeleteCancelledByUser || cancel.Code == UIExceptionCode.DeletionCancelled))
+                {
+                    return;
+                }
                 if (!Controller.HandlePerformActionException(error))
                 {
                     _alert.Show(MessageBoxAlertType.Error, error.Message, Text);

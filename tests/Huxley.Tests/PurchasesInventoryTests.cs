@@ -241,6 +241,32 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void An_item_used_in_an_adjustment_asks_its_warning_on_delete_and_is_kept_with_its_screen_open_on_no_and_deleted_on_yes()
+        {
+            using (var file = WithItems())
+            {
+                var adjustment = FromCommandCentre(file, CommandCentreTabType.Inventory, UIViewType.InventoryAdjustment);
+                Press(adjustment, "Add Line");
+                Choose(Grid(adjustment).Rows[0].Cells["ItemId"], "Widget");
+                Type(Grid(adjustment), 0, "UnitCount", "5");
+                Type(Grid(adjustment), 0, "UnitCost", "2");
+                Choose(Grid(adjustment).Rows[0].Cells["AccountId"], "Subcontractors");
+                Press(adjustment, "Record");
+                foreach (var answer in new[] { DialogResult.No, DialogResult.Yes })
+                {
+                    var alert = new PayRunTests.AnsweringAlert(m => m.StartsWith("This item") ? answer : DialogResult.Yes);
+                    file.Presenter.MessageBoxAlert = alert;
+                    var item = PayrollReachTests.Open(file, UIViewType.ItemList, r => ((VALNEVIK.Huxley.UI.Model.Facades.InventoryItems.UIItemSummary)r).ItemNumber == "W1", UIViewType.InventoryItem);
+                    Press(item, "Delete");
+                    Assert.Equal(new[] { "Delete this record?", "This item has been used in transactions. Delete it anyway?" }, alert.Messages);
+                    Assert.Equal(answer == DialogResult.No, item.Visible);
+                    file.Reopen();
+                    Assert.Equal(answer == DialogResult.No, Database(file).Table<Item>().Any(i => i.ItemNumber == "W1"));
+                }
+            }
+        }
+
+        [Fact]
         public void An_adjustment_and_a_build_show_before_record_and_on_their_reversal_the_inventory_journal_number_then_stored_and_refuse_each_others_number()
         {
             using (var file = WithItems())

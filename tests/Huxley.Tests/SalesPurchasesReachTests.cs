@@ -293,6 +293,20 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Delete_item_on_an_empty_sales_or_purchases_register_does_nothing_and_leaves_it_open()
+        {
+            using (var file = NewFile())
+            {
+                foreach (var register in new[] { FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister), ScreenReachTests.FromScreensMenu(file, UIViewType.PurchaseRegister) })
+                {
+                    Press(register, "Delete Item");
+                    Assert.True(register.Visible);
+                    Assert.Empty(Rows(register));
+                }
+            }
+        }
+
+        [Fact]
         public void Two_bills_are_paid_on_pay_bill_by_the_amounts_typed_in_its_lines()
         {
             using (var file = NewFile())
