@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.Services.Core;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.API.Enums;
 using VALNEVIK.Huxley.UI.Controllers.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using Xunit;
 using static Huxley.Tests.ViewJoinTests;
 
@@ -288,6 +289,45 @@ namespace Huxley.Tests
                 var kept = Database(file).Table<TaxCode>().Single(t => t.Code == "NT2").Id;
                 Assert.DoesNotContain(Database(file).Table<TaxCode>(), t => t.Code == "N-T");
                 Assert.Equal(kept, ((CashPaymentLine)Database(file).Table<CashPayment>().Single().Lines.Single()).TaxCodeId);
+            }
+        }
+
+        [Fact]
+        public void A_customer_with_invoices_and_a_tax_code_on_a_spend_moneys_line_are_refused_delete_from_list_and_screen_and_unused_ones_are_deleted()
+        {
+            using (var file = Start())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Harbour Cafe");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Idle Traders");
+                foreach (var amount in new[] { 100m, 200m })
+                {
+                    var sale = ScreenReachTests.FromScreensMenu(file, UIViewType.SaleInvoiceView);
+                    FindAndAgedOpenTests.Pick(sale, "Card", "Harbour Cafe");
+                    SaleFreightAndExportTests.AddLine(sale, amount);
+                    Press(sale, "Record");
+                }
+                var code = ScreenReachTests.FromScreensMenu(file, UIViewType.TaxCode);
+                ViewFieldsTests.Field(code, null, "Code").Text = "NT2";
+                Press(code, "Record");
+                Spend(file, Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Name, 80m, "N-T");
+                var alert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                string Name(object row) => row is UICard card ? card.Name : ((ITaxCode)((IUIObject)row).BusinessObject).Code;
+                foreach (var (list, screen, used, unused) in new[] { (UIViewType.CardList, UIViewType.Card, "Harbour Cafe", "Idle Traders"), (UIViewType.TaxCodeList, UIViewType.TaxCode, "N-T", "NT2") })
+                {
+                    var rows = ScreenReachTests.FromScreensMenu(file, list);
+                    InTrayTests.Choose(rows, r => Name(r) == used);
+                    Press(rows, "Delete");
+                    Press(rows, "Open");
+                    Press(View(file, screen), "Delete");
+                    InTrayTests.Choose(rows, r => Name(r) == unused);
+                    Press(rows, "Delete");
+                }
+                const string Asked = "Delete this record?", UsedCard = "A card used in transactions cannot be deleted.", UsedCode = "A tax code used in transactions cannot be deleted.";
+                Assert.Equal(new[] { Asked, UsedCard, Asked, UsedCard, Asked, Asked, UsedCode, Asked, UsedCode, Asked }, alert.Messages);
+                file.Reopen();
+                Assert.Equal("Harbour Cafe", Database(file).Table<Card>().Single().Name);
+                Assert.Equal(new[] { "GST", "N-T" }, Database(file).Table<TaxCode>().Select(t => t.Code).OrderBy(c => c));
             }
         }
     }

@@ -1,5 +1,8 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.Services.Core;
@@ -9,7 +12,7 @@ namespace VALNEVIK.Huxley.Services.Combine
     /// <summary>
     /// The references of every stored record (its stored fields, of its lines and other parts too) to a record combined away: each id field of
     /// the names given (an account's AccountId, ExpenseAccountId, AccountFromId, SellAcctId, ...; a tax code's TaxCodeId,
-    /// FreightTaxCodeId, ...) that holds its id is given the kept record's.
+    /// FreightTaxCodeId, ...) that holds its id is given the kept record's. The same fields tell whether records name a record that is to be deleted.
     /// </summary>
     public static class StoredReferences
     {
@@ -17,11 +20,22 @@ namespace VALNEVIK.Huxley.Services.Combine
         {
             foreach (var record in database.FindAll<object>())
             {
-                Move(record, names, from, to);
+                Find(record, names, from, (value, property) => property.SetValue(value, to));
             }
         }
 
-        private static void Move(object value, Regex names, int from, int to)
+        /// <summary>Whether any of the records, or their lines and other parts, holds the id in an id field of the names given.</summary>
+        public static bool Name(IEnumerable<object> records, Regex names, int id)
+        {
+            var named = false;
+            foreach (var record in records)
+            {
+                Find(record, names, id, (value, property) => named = true);
+            }
+            return named;
+        }
+
+        private static void Find(object value, Regex names, int id, Action<object, PropertyInfo> found)
         {
             if (value == null || value is string || value is byte[])
             {
@@ -31,7 +45,7 @@ namespace VALNEVIK.Huxley.Services.Combine
             {
                 foreach (var item in items)
                 {
-                    Move(item, names, from, to);
+                    Find(item, names, id, found);
                 }
                 return;
             }
@@ -43,14 +57,14 @@ namespace VALNEVIK.Huxley.Services.Combine
             {
                 if ((property.PropertyType == typeof(int) || property.PropertyType == typeof(int?)) && names.IsMatch(property.Name))
                 {
-                    if (Equals(property.GetValue(value), from))
+                    if (Equals(property.GetValue(value), id))
                     {
-                        property.SetValue(value, to);
+                        found(value, property);
                     }
                 }
                 else if (!property.PropertyType.IsValueType)
                 {
-                    Move(property.GetValue(value), names, from, to);
+                    Find(property.GetValue(value), names, id, found);
                 }
             }
         }

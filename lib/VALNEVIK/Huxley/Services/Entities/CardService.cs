@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Combine;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
@@ -121,6 +123,15 @@ namespace VALNEVIK.Huxley.Services.Entities
                 {
                     yield return new ValidationResult(Severity.Error, nameof(IBankingDetails.AccountNumber), VALNEVIK.Huxley.UI.Resources.Languages.BankingDetails_AccountNumberRequired);
                 }
+            }
+        }
+
+        /// <summary>A card that stored transactions name (a sale's or purchase's card, a payment's payee, a pay's employee, on the record or its lines) cannot be deleted.</summary>
+        protected override IEnumerable<IValidationResult> ValidateDelete(ICard item)
+        {
+            if (StoredReferences.Name(Database.FindAll<IBusinessEventBase>(), new Regex("^(CardId|EmployeeId)$"), item.Id))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ICard.Name), "A card used in transactions cannot be deleted.");
             }
         }
 

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Services.Entities;
 using VALNEVIK.Huxley.Data;
+using VALNEVIK.Huxley.Services.Combine;
 using VALNEVIK.Huxley.Services.Core;
 
 namespace VALNEVIK.Huxley.Services.Entities
@@ -36,6 +38,15 @@ namespace VALNEVIK.Huxley.Services.Entities
             if (item.PaidAccountId.HasValue && accounts.All(a => a.Id != item.PaidAccountId))
             {
                 yield return new ValidationResult(Severity.Error, nameof(ITaxCode.PaidAccountId), "The account for tax paid does not exist.");
+            }
+        }
+
+        /// <summary>A tax code that stored transactions name (on their lines, as their freight's code, ...) cannot be deleted.</summary>
+        protected override IEnumerable<IValidationResult> ValidateDelete(ITaxCode item)
+        {
+            if (StoredReferences.Name(Database.FindAll<IBusinessEventBase>(), new Regex("TaxCodeId$"), item.Id))
+            {
+                yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "A tax code used in transactions cannot be deleted.");
             }
         }
     }
