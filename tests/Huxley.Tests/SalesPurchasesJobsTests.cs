@@ -323,6 +323,29 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Print_statements_e_mail_tab_recorded_for_suppliers_lists_a_supplier_owed_and_e_mails_its_statement()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                Database(file).Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies", Addresses = { [1] = new Address { Email = "accounts@dockside.example" } } });
+                var bills = file.Context().CreateService<IIntPurchaseEventService>();
+                var bill = (PurchaseEvent)bills.GetNewItem();
+                bill.CardId = 1;
+                bill.Lines.Add(new PurchaseLine { Description = "Freight in", Amount = 75m, AccountId = Database(file).Table<Account>().First(a => a.AccountType == AccountType.Expense && !a.IsHeader).Id });
+                bills.InsertItem(bill);
+
+                var email = SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.PrintStatements), "Print Statements Email");
+                Press(email, "Advanced Filters");
+                var filters = View(file, UIViewType.PrintStatementsAdvancedFilters);
+                FindAndAgedOpenTests.Pick(filters, "Statement Type", "Suppliers");
+                Press(filters, "Record");
+                WaitFor(() => Rows(email).Count == 1);
+                Assert.Equal(("Dockside Supplies", 75m), ((string)((dynamic)Rows(email)[0]).Payee, (decimal)((dynamic)Rows(email)[0]).BalanceDue));
+                Assert.Contains("accounts@dockside.example", Assert.Single(SendTicked(file, email, 1, null)));
+            }
+        }
+
+        [Fact]
         public void Print_purchases_advices_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it()
         {
             using (var file = LedgerBankingJobsTests.NewFile())

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Presentation.PresentationEntities;
 using VALNEVIK.Huxley.ApplicationServices.Container;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Data;
@@ -17,7 +18,8 @@ namespace VALNEVIK.Huxley.UI.Model.Context
     /// <summary>
     /// The session of the statements screens. Customers are listed with what they owe at the
     /// statement date (a brief statement lists every customer owing; an overdue one those with
-    /// invoices past due); saving prints the ticked customers' statements on the chosen form and
+    /// invoices past due), and on the e-mail tab the customers owing or the suppliers owed on
+    /// bills; saving prints the ticked customers' statements on the chosen form and
     /// keeps the statement layout chosen as the user's.
     /// </summary>
     public class PrintStatementContext : ContainerProcessContext<IPrintStatementContainer>, IPrintStatementContext
@@ -51,7 +53,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 CustomList = Container.CustomList,
                 CurrentUserPropertyList = Container.CurrentUserPropertyList,
                 PrintStatementList = printFilter.StatementType == null ? new List<IPrintStatementsSummary>() : Statements(printFilter).ToList(),
-                EmailStatementList = emailFilter?.StatementType != StatementTypeFilter.Customers ? new List<IPrintStatementsEmailSummary>() : EmailStatements(emailFilter).ToList()
+                EmailStatementList = emailFilter?.StatementType >= StatementTypeFilter.Customers ? EmailStatements(emailFilter).ToList() : new List<IPrintStatementsEmailSummary>()
             };
         }
 
@@ -66,13 +68,14 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             };
         }
 
-        private IEnumerable<IPrintStatementsSummary> Statements(IStatementSummaryFilter filter)
+        /// <summary>The cards of that type owing or owed at the statement date: customers on their sales, suppliers on their bills.</summary>
+        private IEnumerable<IPrintStatementsSummary> Statements(IStatementSummaryFilter filter, CardType type = CardType.Customer)
         {
             var date = filter.ToDate.Date;
-            var sales = Database.Table<SaleEvent>().Where(s => s.CardId != null && s.DateOccurred.Date <= date && s.BalanceDue != 0).ToList();
-            foreach (var card in Database.Table<Card>().Where(c => c.Type == CardType.Customer && (filter.CardId == null || c.Id == filter.CardId)))
+            var events = (type == CardType.Supplier ? Database.Table<PurchaseEvent>().Cast<IAgedTransactionItem>() : Database.Table<SaleEvent>()).Where(e => e.Date.Date <= date && e.BalanceDue != 0).ToList();
+            foreach (var card in Database.Table<Card>().Where(c => c.Type == type && (filter.CardId == null || c.Id == filter.CardId)))
             {
-                var owing = sales.Where(s => s.CardId == card.Id).ToList();
+                var owing = events.Where(e => e.CardId == card.Id).ToList();
                 var summary = new PrintStatementsSummary
                 {
                     Id = card.Id,
@@ -87,11 +90,11 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
-        /// <summary>Customers owing at the statement date, with their addresses and the text last e-mailed to them.</summary>
+        /// <summary>Customers owing (or suppliers owed) at the statement date, with their addresses and the text last e-mailed to them.</summary>
         private IEnumerable<IPrintStatementsEmailSummary> EmailStatements(IStatementSummaryFilter filter)
         {
             var texts = Database.Table<CardStatementEmail>();
-            foreach (var statement in Statements(new StatementSummaryFilter { StatementType = StatementTypeFilter.Brief, CardId = filter.CardId, ToDate = filter.ToDate }))
+            foreach (var statement in Statements(new StatementSummaryFilter { StatementType = StatementTypeFilter.Brief, CardId = filter.CardId, ToDate = filter.ToDate }, filter.StatementType == StatementTypeFilter.Suppliers ? CardType.Supplier : CardType.Customer))
             {
                 var card = Database.Table<Card>().First(c => c.Id == statement.Id);
                 var text = texts.FirstOrDefault(t => t.CardId == card.Id);
