@@ -93,18 +93,28 @@ namespace VALNEVIK.Huxley.App.Views
         };
 
         /// <summary>
-        /// The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs;
-        /// and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
+        /// The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs,
+        /// the invoices' tabs and the purchases' e-mail tab; and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
         /// </summary>
         private static readonly Dictionary<Type, object[]> FiltersWithForm = new Dictionary<Type, object[]>
         {
             { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), new object[] { StatementTypeFilter.Brief, StatementTypeFilter.OverDue } },
             { typeof(UI.Controllers.Sales.PrintStatementsEmailController), new object[] { StatementTypeFilter.Customers, StatementTypeFilter.Suppliers } },
+            {
+                typeof(UI.Controllers.Sales.PrintInvoicesPrintingController), new object[]
+                {
+                    SalesTypesDetailed.Invoice, SalesTypesDetailed.Order, SalesTypesDetailed.CashSale, SalesTypesDetailed.Quote, SalesTypesDetailed.ItemLabel, SalesTypesDetailed.OrderLabel, SalesTypesDetailed.CashSaleLabel,
+                    SalesTypesDetailed.QuoteLabel, SalesTypesDetailed.InvoicePackingSlip, SalesTypesDetailed.InvoiceOrderPackingSlip, SalesTypesDetailed.CashSalePackingSlip,
+                }
+            },
+            { typeof(UI.Controllers.Sales.PrintInvoicesEmailController), new object[] { SalesTypesDetailed.ServiceInvoice, SalesTypesDetailed.TimeBillingInvoice, SalesTypesDetailed.ProductInvoice, SalesTypesDetailed.ProductOrder } },
+            { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesEmailController), new object[] { PurchaseType.Item, PurchaseType.Service, PurchaseType.Both } },
         };
 
         /// <summary>
         /// The advanced filters screens whose controller gives the filter the form of the kind it asks for (the last used, or the first), chosen anew
         /// as their views did once the kind was chosen (src's ResetFormTemplateType): done as the filter is recorded, which src refuses for a kind it has no form for.
+        /// Opened by a tab that chooses the form itself (FiltersWithForm), the screen is recorded by the tab alone: its own form and save know other kinds than the tab's.
         /// </summary>
         private static readonly Dictionary<Type, Action<IController>> KindForms = new Dictionary<Type, Action<IController>>
         {
@@ -1649,7 +1659,8 @@ namespace VALNEVIK.Huxley.App.Views
 
         private bool InvokeSave()
         {
-            if (KindForms.TryGetValue(Controller.GetType(), out var kindForm))
+            var byTab = _offeredKinds != null && KindForms.ContainsKey(Controller.GetType());
+            if (!byTab && KindForms.TryGetValue(Controller.GetType(), out var kindForm))
             {
                 kindForm(Controller);
             }
@@ -1659,6 +1670,10 @@ namespace VALNEVIK.Huxley.App.Views
             if (!PassesChecks())
             {
                 return false;
+            }
+            if (byTab)
+            {
+                return true;
             }
             var result = OwnRecords.TryGetValue(Controller.GetType(), out var own) ? new SaveResult { SaveSuccess = PassesOwnChecks(own.Record) && own.Save(this) }
                 : (SaveResult)Controller.GetType().GetMethod("SaveChanges", new[] { typeof(IEnumerable<IUIObject>) }).Invoke(Controller, new object[] { new[] { DataRecord } });

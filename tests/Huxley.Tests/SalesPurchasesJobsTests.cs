@@ -323,14 +323,14 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Print_purchases_advices_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it()
+        public void Print_purchases_advices_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it_and_is_e_mailed()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
                 StartUsersJobsTests.SignIn(file, "Administrator", "");
                 var database = Database(file);
                 database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Supplier, CardID = "S1", Name = "Flour Mill" });
-                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe", Addresses = { [1] = new Address { Email = "accounts@harbourcafe.example" } } });
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 1, PurchaseNumber = "O1", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Print });
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 2, CardId = 1, PurchaseNumber = "O2", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Email, Lines = { new PurchaseLine { Id = 1, ItemId = Widget, Description = "Flour", Amount = 20m } } });
                 database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 1, CardId = 1, PurchaseNumber = "B1", DateOccurred = DateTime.Today, TotalAmount = 40m, DocumentAction = DocumentAction.Print });
@@ -340,35 +340,50 @@ namespace Huxley.Tests
                 database.Table<SaleQuote>().Add(new SaleQuote { Id = 1, CardId = 2, InvoiceNumber = "Q1", DateOccurred = DateTime.Today });
                 database.Table<SaleQuote>().Add(new SaleQuote { Id = 2, CardId = 2, InvoiceNumber = "Q2", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 2, InvoiceNumber = "I1", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 2, InvoiceNumber = "I2", DateOccurred = DateTime.Today });
                 database.Save();
 
-                // Each tab lists by its own kind; its advanced filters record a kind of theirs, with its form, and the tab lists by it.
+                // Each tab lists by its own kind; its advanced filters (those of a tab with forms of its own, only its kinds) record a kind of theirs, with its form, and the tab lists by it.
+                var printKinds = "Invoice Order CashSale Quote ItemLabel OrderLabel CashSaleLabel QuoteLabel InvoicePackingSlip InvoiceOrderPackingSlip CashSalePackingSlip";
                 var tabs = new[]
                 {
-                    (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Bill", "O1", "B1", "Bill"),
-                    (UIViewType.PrintPurchases, "Print Purchases Email", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Item", "B2 O2", "O2", "DefaultPurchaseQO"),
-                    (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "PaymentAdviceSupplier"),
-                    (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "PrintChequeRemittanceAdvice"),
-                    (UIViewType.PrintInvoices, "Print Invoices Printing", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "", "Q1", "Quotes"),
-                    (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "I1", "Q2", "Quotes"),
+                    (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Bill", "O1", "B1", "Plain Bill", (string)null),
+                    (UIViewType.PrintPurchases, "Print Purchases Email", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Service", "B2 O2", "B2", "Plain PurchaseServicePrint", "Item Service Both"),
+                    (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "Plain PaymentAdviceSupplier", null),
+                    (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "Plain PrintChequeRemittanceAdvice", null),
+                    (UIViewType.PrintInvoices, "Print Invoices Printing", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "I2", "Q1", "Plain QuoteType1", printKinds),
+                    (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "ServiceInvoice", "I1", "I1", "Plain ServiceInvoice", "ServiceInvoice TimeBillingInvoice ProductInvoice ProductOrder"),
                 };
-                foreach (var (screen, text, filtersView, field, kind, before, after, _) in tabs)
+                GenericView tab = null;
+                Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperties().First(p => p.Name.EndsWith("Number")).GetValue(r)));
+                foreach (var (screen, text, filtersView, field, kind, before, after, _, offered) in tabs)
                 {
-                    var tab = SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, screen), text);
-                    Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperties().First(p => p.Name.EndsWith("Number")).GetValue(r)));
+                    tab = SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, screen), text);
                     WaitFor(() => listed() == before);
                     Assert.Equal(before, listed());
                     Press(tab, "Advanced Filters");
+                    if (offered != null)
+                    {
+                        Assert.Equal(offered, string.Join(" ", ((ComboBox)ViewFieldsTests.Field(View(file, filtersView), null, field)).Items.Cast<object>()));
+                    }
                     FindAndAgedOpenTests.Pick(View(file, filtersView), field, kind);
                     Press(View(file, filtersView), "Record");
                     WaitFor(() => listed() == after);
                     Assert.Equal(after, listed());
                 }
-                file.Reopen();
-                StartUsersJobsTests.SignIn(file, "Administrator", "");
+                // The print tab records Invoice with the service layout and lists the service invoice waiting to be printed.
+                tab = SalesPurchasesReachTests.Tab(View(file, UIViewType.PrintInvoices), "Print Invoices Printing");
+                Press(tab, "Advanced Filters");
+                FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintInvoicesAdvancedFilters), "Sales Types Detailed", "Invoice");
+                FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintInvoicesAdvancedFilters), "Sale Type", "ServiceSales");
+                Press(View(file, UIViewType.PrintInvoicesAdvancedFilters), "Record");
+                WaitFor(() => listed() == "I2");
+                Assert.Equal("I2", listed());
+                Assert.Contains("accounts@harbourcafe.example", Assert.Single(SendTicked(file, SalesPurchasesReachTests.Tab(View(file, UIViewType.PrintInvoices), "Print Invoices Email"), 1, null)));
 
-                var properties = file.Context().CreateService<VALNEVIK.Huxley.API.Services.Core.IUserPropertyService>();
-                Assert.All(tabs, t => Assert.Equal("Plain " + t.Item8, ((IUserPropertyString)properties.GetPropertyByName(t.Item8)).Value));
+                // Each form is kept: the dialog's as the user's for its kind, the tab's as its kind's last used.
+                var kept = Database(file).Table<UserPropertyString>().Select(p => p.Value).Concat(Database(file).Table<LastUsedForm>().Select(f => f.FormName)).ToList();
+                Assert.All(tabs, t => Assert.Contains(t.Item8, kept));
             }
         }
 

@@ -25,6 +25,7 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
 
         private SalesTypesDetailed _salesTypesDetailed;
         private SaleType _saleType;
+        private bool _kindSet;
         private DateTime _fromDate = DateTime.Today.AddMonths(-1);
         private DateTime _toDate = DateTime.Today;
         private UIFormTemplateDefinition _selectedTemplateDefinition;
@@ -40,20 +41,23 @@ namespace VALNEVIK.Huxley.UI.Model.Facades.SalesAndPurchases
         public SalesTypesDetailed SalesTypesDetailed
         {
             get => _salesTypesDetailed;
-            set { _salesTypesDetailed = value; OnPropertyChanged(nameof(SalesTypesDetailed)); }
+            set { _salesTypesDetailed = value; _kindSet = true; OnPropertyChanged(nameof(SalesTypesDetailed)); }
         }
 
         public InvoiceType InvoiceType => SalesTypesDetailed.ToString().EndsWith("Label") ? InvoiceType.Label
             : SalesTypesDetailed.ToString().EndsWith("PackingSlip") ? InvoiceType.PackingSlip : InvoiceType.Invoice;
 
-        /// <summary>The layout of the sales e-mailed; choosing one e-mails the invoices of that layout (the kind its forms are chosen for).</summary>
+        /// <summary>
+        /// The layout of the sales e-mailed; choosing one e-mails the invoices of that layout (the kind its forms are chosen for),
+        /// where the filter has no kind yet or one to e-mail: a kind to print (the print tab's) is kept.
+        /// </summary>
         public SaleType SaleType
         {
             get => _saleType;
             set
             {
                 _saleType = value;
-                if (InvoiceKinds.TryGetValue(value, out var kind))
+                if (InvoiceKinds.TryGetValue(value, out var kind) && (!_kindSet || InvoiceKinds.ContainsValue(SalesTypesDetailed)))
                 {
                     SalesTypesDetailed = kind;
                 }
