@@ -95,7 +95,7 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs,
-        /// the invoices' tabs and the purchases' e-mail tab; and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
+        /// the invoices' and purchases' tabs; and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
         /// </summary>
         private static readonly Dictionary<Type, object[]> FiltersWithForm = new Dictionary<Type, object[]>
         {
@@ -109,6 +109,7 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             },
             { typeof(UI.Controllers.Sales.PrintInvoicesEmailController), new object[] { SalesTypesDetailed.ServiceInvoice, SalesTypesDetailed.TimeBillingInvoice, SalesTypesDetailed.ProductInvoice, SalesTypesDetailed.ProductOrder } },
+            { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesPrintingController), new object[] { PurchaseType.OrderToBeBilled, PurchaseType.OrderToBeDelivered, PurchaseType.OrderBehind } },
             { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesEmailController), new object[] { PurchaseType.Item, PurchaseType.Service, PurchaseType.Both } },
         };
 

@@ -356,7 +356,7 @@ namespace Huxley.Tests
                 database.Table<Card>().Add(new Card { Id = 2, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe", Addresses = { [1] = new Address { Email = "accounts@harbourcafe.example" } } });
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 1, CardId = 1, PurchaseNumber = "O1", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Print });
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 2, CardId = 1, PurchaseNumber = "O2", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Email, Lines = { new PurchaseLine { Id = 1, ItemId = Widget, Description = "Flour", Amount = 20m } } });
-                database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 1, CardId = 1, PurchaseNumber = "B1", DateOccurred = DateTime.Today, TotalAmount = 40m, DocumentAction = DocumentAction.Print });
+                database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 3, CardId = 1, PurchaseNumber = "O3", DateOccurred = DateTime.Today, DueDate = DateTime.Today.AddDays(-1), DocumentAction = DocumentAction.Print });
                 database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 2, CardId = 1, PurchaseNumber = "B2", DateOccurred = DateTime.Today, TotalAmount = 30m, DocumentAction = DocumentAction.Email });
                 database.Table<CashPayment>().Add(new CashPayment { Id = 1, CardId = 1, EventId = "P1", DateOccurred = DateTime.Today, PaidAmount = 5m, RemittanceStatus = DocumentAction.Print });
                 database.Table<CashPayment>().Add(new CashPayment { Id = 2, CardId = 1, EventId = "P2", DateOccurred = DateTime.Today, PaidAmount = 6m, RemittanceStatus = DocumentAction.Email });
@@ -370,7 +370,7 @@ namespace Huxley.Tests
                 var printKinds = "Invoice Order CashSale Quote ItemLabel OrderLabel CashSaleLabel QuoteLabel InvoicePackingSlip InvoiceOrderPackingSlip CashSalePackingSlip";
                 var tabs = new[]
                 {
-                    (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Bill", "O1", "B1", "Plain Bill", (string)null),
+                    (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "OrderBehind", "O1 O3", "O3", "Plain OrderBehind", "OrderToBeBilled OrderToBeDelivered OrderBehind"),
                     (UIViewType.PrintPurchases, "Print Purchases Email", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Service", "B2 O2", "B2", "Plain PurchaseServicePrint", "Item Service Both"),
                     (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "Plain PaymentAdviceSupplier", null),
                     (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "Plain PrintChequeRemittanceAdvice", null),
@@ -394,7 +394,21 @@ namespace Huxley.Tests
                     WaitFor(() => listed() == after);
                     Assert.Equal(after, listed());
                 }
-                // The print tab records Invoice with the service layout and lists the service invoice waiting to be printed.
+                // The purchases' print tab records each of its kinds of order and lists by it, and prints on the kind's form.
+                tab = SalesPurchasesReachTests.Tab(View(file, UIViewType.PrintPurchases), "Print Purchases Printing");
+                foreach (var (kind, orders) in new[] { ("OrderToBeDelivered", "O1"), ("OrderToBeBilled", "O1 O3") })
+                {
+                    Press(tab, "Advanced Filters");
+                    FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintPurchasesAdvancedFilters), "Purchase Type", kind);
+                    Press(View(file, UIViewType.PrintPurchasesAdvancedFilters), "Record");
+                    WaitFor(() => listed() == orders);
+                    Assert.Equal(orders, listed());
+                }
+                Rows(tab).Cast<UIPrintPurchasesSummary>().First().Checked = true;
+                Press(tab, "Print");
+                Assert.False(tab.IsDisposed);
+                Assert.Contains("Plain OrderToBeBilled", File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"))));
+                // The invoices' print tab records Invoice with the service layout and lists the service invoice waiting to be printed.
                 tab = SalesPurchasesReachTests.Tab(View(file, UIViewType.PrintInvoices), "Print Invoices Printing");
                 Press(tab, "Advanced Filters");
                 FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintInvoicesAdvancedFilters), "Sales Types Detailed", "Invoice");
