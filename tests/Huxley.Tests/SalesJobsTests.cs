@@ -141,8 +141,8 @@ namespace Huxley.Tests
                 using (var invoices = new PrintInvoicesEmailController { LoadDataOnBackgroundWorker = false })
                 {
                     invoices.InitializeController(new PrintInvoicesEmailContext(file.Context()), EntityInfo.Empty);
-                    invoices.CompanyDefaultFormClientService.SetStoredLastUsedFormsValue(CompanyDefaultFormType.ProductInvoice, "Plain ProductInvoice");
-                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ProductInvoice;
+                    invoices.CompanyDefaultFormClientService.SetStoredLastUsedFormsValue(CompanyDefaultFormType.ServiceInvoice, "Plain ServiceInvoice");
+                    invoices.PrintStatementsFilter.SalesTypesDetailed = SalesTypesDetailed.ServiceInvoice;
                     invoices.SetPrintParametersFilter();
                     UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, invoices.Context.CompanyLicence.DataFileGuid.ToString());
                     for (var i = 0; i < 500 && !(invoices.DataList != null && invoices.DataList.Any()); i++)
@@ -154,7 +154,7 @@ namespace Huxley.Tests
                     Assert.Equal(emailed.Id, row.Id);
                     Assert.Equal("accounts@harbourcafe.example", row.GridEmailAddress);
                     Assert.Equal("Invoice " + emailed.InvoiceNumber + "; Your invoice", row.Subject);
-                    Assert.Equal("Plain ProductInvoice", invoices.PrintStatementsFilter.SelectedTemplateDefinition.FormTemplateName);
+                    Assert.Equal("Plain ServiceInvoice", invoices.PrintStatementsFilter.SelectedTemplateDefinition.FormTemplateName);
                     row.Checked = true;
                     Assert.True(invoices.SendEmailsOld(new NotificationHelper(invoices.Context)));
                 }

@@ -364,6 +364,7 @@ namespace Huxley.Tests
                 database.Table<SaleQuote>().Add(new SaleQuote { Id = 2, CardId = 2, InvoiceNumber = "Q2", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 2, InvoiceNumber = "I1", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 2, CardId = 2, InvoiceNumber = "I2", DateOccurred = DateTime.Today });
+                database.Table<SaleEvent>().Add(new SaleEvent { Id = 3, CardId = 2, InvoiceNumber = "I3", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email, LayoutType = LayoutType.Item });
                 database.Save();
 
                 // Each tab lists by its own kind; its advanced filters (those of a tab with forms of its own, only its kinds) record a kind of theirs, with its form, and the tab lists by it.
@@ -375,7 +376,7 @@ namespace Huxley.Tests
                     (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "Plain PaymentAdviceSupplier", null),
                     (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "Plain PrintChequeRemittanceAdvice", null),
                     (UIViewType.PrintInvoices, "Print Invoices Printing", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "I2", "Q1", "Plain QuoteType1", printKinds),
-                    (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "ServiceInvoice", "I1", "I1", "Plain ServiceInvoice", "ServiceInvoice TimeBillingInvoice ProductInvoice ProductOrder"),
+                    (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "ServiceInvoice", "I3", "I1", "Plain ServiceInvoice", "ServiceInvoice TimeBillingInvoice ProductInvoice ProductOrder"),
                 };
                 GenericView tab = null;
                 Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperties().First(p => p.Name.EndsWith("Number")).GetValue(r)));

@@ -155,11 +155,19 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 });
         }
 
-        /// <summary>The sales of the kind to be e-mailed, dated in the period, with their customer's card addresses.</summary>
+        /// <summary>The layout of the sales each e-mail kind sends, on that kind's form.</summary>
+        private static readonly Dictionary<SalesTypesDetailed, LayoutType> EmailLayouts = new Dictionary<SalesTypesDetailed, LayoutType>
+        {
+            { SalesTypesDetailed.ServiceInvoice, LayoutType.Service }, { SalesTypesDetailed.TimeBillingInvoice, LayoutType.TimeBilling },
+            { SalesTypesDetailed.ProductInvoice, LayoutType.Item }, { SalesTypesDetailed.ProductOrder, LayoutType.Item },
+        };
+
+        /// <summary>The sales of the kind (of its layout, where it names one) to be e-mailed, dated in the period, with their customer's card addresses.</summary>
         private IEnumerable<IPrintInvoicesEmailSummary> ToEmail(IInvoiceSummaryFilter filter)
         {
             var sales = Sales(filter.SalesTypesDetailed.Value, out var source);
-            foreach (var sale in sales.Where(s => s.InvoiceDelivery == DocumentAction.Email && s.CardId != null && s.DateOccurred.Date >= filter.FromDate.Date && s.DateOccurred.Date <= filter.ToDate.Date).OrderBy(s => s.DateOccurred).ThenBy(s => s.InvoiceNumber).ToList())
+            var layout = EmailLayouts.TryGetValue(filter.SalesTypesDetailed.Value, out var named) ? named : (LayoutType?)null;
+            foreach (var sale in sales.Where(s => s.InvoiceDelivery == DocumentAction.Email && s.CardId != null && (layout == null || s.LayoutType == layout) && s.DateOccurred.Date >= filter.FromDate.Date && s.DateOccurred.Date <= filter.ToDate.Date).OrderBy(s => s.DateOccurred).ThenBy(s => s.InvoiceNumber).ToList())
             {
                 var card = Database.Table<Card>().First(c => c.Id == sale.CardId);
                 Func<int, string> email = location => card.Addresses.TryGetValue(location, out var address) ? address?.Email : null;
