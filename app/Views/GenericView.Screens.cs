@@ -21,10 +21,11 @@ namespace VALNEVIK.Huxley.App.Views
             { "ProviderCardId", typeof(API.Entities.ICard) }, { "EmployeeID", typeof(API.Entities.ICard) }, { "InvoiceID", typeof(API.Entities.ISaleEvent) }, { "BillID", typeof(API.Entities.IPurchaseEvent) },
         };
 
-        /// <summary>The records an id field chooses that no lookup lists, from their service, each shown as the sale or purchase it is (by its number): Find Transactions' employee (the employees' cards), sale order and purchase order.</summary>
+        /// <summary>The records an id field (or a field by its name) chooses that no lookup lists, from their service, each shown as the sale or purchase it is (by its number): Find Transactions' employee and a sale's Sales Person (the employees' cards), sale order and purchase order.</summary>
         private static readonly Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>> IdLists = new Dictionary<string, Func<IUIContext, IEnumerable<IUIObject>>>
         {
-            { "EmployeeID", c => c.CreateService<Presentation.API.IPresentationLookupService>().GetAllEmployeeLookups().Select(e => new UI.Model.Facades.Base.UIObject<Presentation.API.PresentationEntities.ICardLookup>(e)) },
+            { "EmployeeID", c => c.CreateService<Presentation.API.IPresentationLookupService>().GetAllEmployeeLookups().Select(e => new UI.Model.Facades.Cards.UICardLookup(e)) },
+            { "SalesPerson", c => IdLists["EmployeeID"](c) },
             { "SaleOrderID", c => c.CreateService<API.Services.Accounting.ISaleOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.ISaleBase>(o)) },
             { "PurchaseOrderID", c => c.CreateService<API.Services.OrderQuote.IPurchaseOrderService>().GetAllItems().Select(o => new UI.Model.Facades.Base.UIObject<API.Entities.IPurchaseBase>(o)) },
         };

@@ -19,7 +19,7 @@ using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
-    /// <summary>Freight on a sale, a sale order's recap, Send To Cee Data's source journal and the Transaction Journal's Delete, by clicks on a file made by New Company File.</summary>
+    /// <summary>Freight on a sale, a sale's sales person, a sale order's recap, Send To Cee Data's source journal and the Transaction Journal's Delete, by clicks on a file made by New Company File.</summary>
     [Collection("Company file")]
     public class SaleFreightAndExportTests
     {
@@ -69,6 +69,33 @@ namespace Huxley.Tests
                 Press(View(file, UIViewType.SalesRegister), "Open");
                 var reopened = Loaded(file, UIViewType.SaleInvoiceView);
                 Assert.Equal(new[] { "242", "22", "242" }, new[] { "Amount Proxy", "Tax Total", "Balance Due" }.Select(n => Field(reopened, null, n).Text));
+            }
+        }
+
+        [Fact]
+        public void A_sales_person_is_chosen_from_the_employees_and_shown_on_the_invoice_reopened()
+        {
+            using (var file = WithCustomer())
+            {
+                FindAndAgedOpenTests.NewCard(file, "Employee", "Ada Lane");
+                Click(file, "SaleInvoice");
+                var sale = Loaded(file, UIViewType.SaleInvoiceView);
+                Choose(sale, "Card", "Harbour Cafe");
+                string[] Offered(string label) => ((ComboBox)Field(sale, null, label)).Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                Assert.Equal(new[] { "Harbour Cafe" }, Offered("Card"));
+                Assert.Equal(new[] { "Ada Lane" }, Offered("Sales Person"));
+                Choose(sale, "Sales Person", "Ada Lane");
+                AddLine(sale, 200m);
+                Press(sale, "Record");
+
+                file.Reopen();
+                var stored = Database(file).Table<SaleEvent>().Single();
+                Assert.Equal(Database(file).Table<Card>().Single(c => c.Type == CardType.Employee).Id, stored.SalesPersonId);
+                file.Presenter.ShowUIView(UIViewType.CommandCentre, EntityInfo.Empty);
+                Click(file, "SalesRegister");
+                SalesPurchasesReachTests.Choose<IUISalesRegister>(View(file, UIViewType.SalesRegister), r => r.Id == stored.Id);
+                Press(View(file, UIViewType.SalesRegister), "Open");
+                Assert.Equal("Ada Lane", Field(Loaded(file, UIViewType.SaleInvoiceView), null, "Sales Person").Text);
             }
         }
 
