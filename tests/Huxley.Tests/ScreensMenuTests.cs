@@ -330,5 +330,41 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "GST", "N-T" }, Database(file).Table<TaxCode>().Select(t => t.Code).OrderBy(c => c));
             }
         }
+
+        [Fact]
+        public void A_tax_code_on_a_journal_saved_as_recurring_is_refused_delete_and_kept_after_reopening()
+        {
+            using (var file = Start())
+            {
+                var code = ScreenReachTests.FromScreensMenu(file, UIViewType.TaxCode);
+                ViewFieldsTests.Field(code, null, "Code").Text = "RCL";
+                Press(code, "Record");
+                var journal = ScreenReachTests.FromScreensMenu(file, UIViewType.RecordJournal);
+                ViewFieldsTests.Field(journal, null, "Memo").Text = "Rent";
+                foreach (var (account, credit) in new[] { ("Rent", false), ("Cheque Account", true) })
+                {
+                    Press(journal, "Add Line");
+                    var line = journal.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().Last(r => !r.IsNewRow);
+                    PurchasesInventoryTests.Choose(line.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.HeaderText == "Account"), account);
+                    var tax = (DataGridViewComboBoxCell)line.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.HeaderText == "Tax Code");
+                    tax.Value = tax.Items.Cast<string>().First(t => t.StartsWith(credit ? "N-T" : "RCL"));
+                    line.Cells["Amount"].Value = 100m;
+                    line.Cells["IsCredit"].Value = credit;
+                }
+                Press(journal, "Save as Recurring");
+                var schedule = View(file, UIViewType.RecurringTransactionScheduleGeneralAccountingEvent);
+                ViewFieldsTests.Field(schedule, null, "Name").Text = "Rent";
+                Press(schedule, "Record");
+                var alert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var rows = ScreenReachTests.FromScreensMenu(file, UIViewType.TaxCodeList);
+                InTrayTests.Choose(rows, r => ((ITaxCode)((IUIObject)r).BusinessObject).Code == "RCL");
+                Press(rows, "Delete");
+                Assert.Equal(new[] { "Delete this record?", "A tax code used in transactions cannot be deleted." }, alert.Messages);
+                file.Reopen();
+                Assert.Single(Database(file).Table<GeneralJournalTemplate>());
+                Assert.Contains(Database(file).Table<TaxCode>(), t => t.Code == "RCL");
+            }
+        }
     }
 }

@@ -41,10 +41,11 @@ namespace VALNEVIK.Huxley.Services.Entities
             }
         }
 
-        /// <summary>A tax code that stored transactions name (on their lines, as their freight's code, ...) cannot be deleted.</summary>
+        /// <summary>A tax code that stored transactions or recurring templates name (on their lines, as their freight's code, ...) cannot be deleted,
+        /// as a template records its code again on each transaction it makes.</summary>
         protected override IEnumerable<IValidationResult> ValidateDelete(ITaxCode item)
         {
-            if (StoredReferences.Name(Database.FindAll<IBusinessEventBase>(), new Regex("TaxCodeId$"), item.Id))
+            if (StoredReferences.Name(Database.FindAll<IBusinessEventBase>().Concat<object>(Database.FindAll<IBusinessEventTemplate>()), new Regex("TaxCodeId$"), item.Id))
             {
                 yield return new ValidationResult(Severity.Error, nameof(ITaxCode.Code), "A tax code used in transactions cannot be deleted.");
             }
