@@ -95,10 +95,12 @@ namespace VALNEVIK.Huxley.App.Views
 
         /// <summary>
         /// The print screens whose filter carries the form of its kind, given as the kind is set, which their UpdateFilter keeps as the kind's last used: the statements' tabs,
-        /// the invoices' and purchases' tabs; and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
+        /// the invoices', purchases' and advices' tabs; and the kinds each has a form for, which alone its advanced filters offer (src's ResetFormTemplateType and SetDefaultFormForType refuse any other).
         /// </summary>
         private static readonly Dictionary<Type, object[]> FiltersWithForm = new Dictionary<Type, object[]>
         {
+            { typeof(UI.Controllers.Banking.PrintAdvicesPrintingController), new object[] { PaymentTypeFilter.All, PaymentTypeFilter.Cheque, PaymentTypeFilter.EFT } },
+            { typeof(UI.Controllers.Banking.PrintAdvicesEmailController), new object[] { PaymentTypeFilter.All, PaymentTypeFilter.Cheque, PaymentTypeFilter.Bpay } },
             { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), new object[] { StatementTypeFilter.Brief, StatementTypeFilter.OverDue } },
             { typeof(UI.Controllers.Sales.PrintStatementsEmailController), new object[] { StatementTypeFilter.Customers, StatementTypeFilter.Suppliers } },
             {

@@ -346,7 +346,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void Print_purchases_advices_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it_and_is_e_mailed()
+        public void Print_purchases_and_invoices_advanced_filters_record_a_kind_they_have_a_form_for_on_either_tab_and_the_list_follows_it_and_is_e_mailed()
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
@@ -358,8 +358,6 @@ namespace Huxley.Tests
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 2, CardId = 1, PurchaseNumber = "O2", DateOccurred = DateTime.Today, DueDate = DateTime.Today, DocumentAction = DocumentAction.Email, Lines = { new PurchaseLine { Id = 1, ItemId = Widget, Description = "Flour", Amount = 20m } } });
                 database.Table<PurchaseOrder>().Add(new PurchaseOrder { Id = 3, CardId = 1, PurchaseNumber = "O3", DateOccurred = DateTime.Today, DueDate = DateTime.Today.AddDays(-1), DocumentAction = DocumentAction.Print });
                 database.Table<PurchaseEvent>().Add(new PurchaseEvent { Id = 2, CardId = 1, PurchaseNumber = "B2", DateOccurred = DateTime.Today, TotalAmount = 30m, DocumentAction = DocumentAction.Email });
-                database.Table<CashPayment>().Add(new CashPayment { Id = 1, CardId = 1, EventId = "P1", DateOccurred = DateTime.Today, PaidAmount = 5m, RemittanceStatus = DocumentAction.Print });
-                database.Table<CashPayment>().Add(new CashPayment { Id = 2, CardId = 1, EventId = "P2", DateOccurred = DateTime.Today, PaidAmount = 6m, RemittanceStatus = DocumentAction.Email });
                 database.Table<SaleQuote>().Add(new SaleQuote { Id = 1, CardId = 2, InvoiceNumber = "Q1", DateOccurred = DateTime.Today });
                 database.Table<SaleQuote>().Add(new SaleQuote { Id = 2, CardId = 2, InvoiceNumber = "Q2", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
                 database.Table<SaleEvent>().Add(new SaleEvent { Id = 1, CardId = 2, InvoiceNumber = "I1", DateOccurred = DateTime.Today, InvoiceDelivery = DocumentAction.Email });
@@ -373,8 +371,6 @@ namespace Huxley.Tests
                 {
                     (UIViewType.PrintPurchases, "Print Purchases Printing", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "OrderBehind", "O1 O3", "O3", "Plain OrderBehind", "OrderToBeBilled OrderToBeDelivered OrderBehind"),
                     (UIViewType.PrintPurchases, "Print Purchases Email", UIViewType.PrintPurchasesAdvancedFilters, "Purchase Type", "Service", "B2 O2", "B2", "Plain PurchaseServicePrint", "Item Service Both"),
-                    (UIViewType.PrintAdvices, "Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "Payment Type", "Supplier", "P1", "", "Plain PaymentAdviceSupplier", null),
-                    (UIViewType.PrintAdvices, "Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "Payment Type", "Cheque", "", "P2", "Plain PrintChequeRemittanceAdvice", null),
                     (UIViewType.PrintInvoices, "Print Invoices Printing", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "Quote", "I2", "Q1", "Plain QuoteType1", printKinds),
                     (UIViewType.PrintInvoices, "Print Invoices Email", UIViewType.PrintInvoicesAdvancedFilters, "Sales Types Detailed", "ServiceInvoice", "I3", "I1", "Plain ServiceInvoice", "ServiceInvoice TimeBillingInvoice ProductInvoice ProductOrder"),
                 };
@@ -422,6 +418,55 @@ namespace Huxley.Tests
                 // Each form is kept: the dialog's as the user's for its kind, the tab's as its kind's last used.
                 var kept = Database(file).Table<UserPropertyString>().Select(p => p.Value).Concat(Database(file).Table<LastUsedForm>().Select(f => f.FormName)).ToList();
                 Assert.All(tabs, t => Assert.Contains(t.Item8, kept));
+            }
+        }
+
+        [Fact]
+        public void Print_remittance_advices_tabs_offer_the_kinds_they_have_a_form_for_and_print_and_e_mail_the_spend_money_marked_for_each()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Supplier");
+                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = "Flour Mill";
+                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = "accounts@flourmill.example";
+                Press(View(file, UIViewType.Card), "Record");
+                foreach (var (amount, delivery) in new[] { (19m, "To be printed"), (29m, "To be emailed") })
+                {
+                    var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                    FindAndAgedOpenTests.Pick(spend, "Account", "Cheque Account");
+                    FindAndAgedOpenTests.Pick(spend, "Card", "Flour Mill");
+                    FindAndAgedOpenTests.Pick(spend, "Remittance Status", delivery);
+                    LedgerKindsTests.Record(spend, null, "Flour", "Paid Amount", "Rent", amount);
+                }
+                file.Reopen();
+
+                // Each tab's advanced filters offer the kinds it has a form for; each recorded lists the payment of its kind waiting (none is electronic).
+                var advices = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintAdvices);
+                GenericView tab = null;
+                Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperty("Amount").GetValue(r)));
+                foreach (var (text, filters, offered, amount) in new[] { ("Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "All Cheque EFT", "19"), ("Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "All Cheque BPay", "29") })
+                {
+                    tab = SalesPurchasesReachTests.Tab(advices, text);
+                    foreach (var kind in new[] { offered.Split(' ')[2], "All", "Cheque" })
+                    {
+                        Press(tab, "Advanced Filters");
+                        Assert.Equal(offered, string.Join(" ", ((ComboBox)ViewFieldsTests.Field(View(file, filters), null, "Payment Type")).Items.Cast<object>()));
+                        FindAndAgedOpenTests.Pick(View(file, filters), "Payment Type", kind);
+                        Press(View(file, filters), "Record");
+                        var expected = kind == "All" || kind == "Cheque" ? amount : "";
+                        WaitFor(() => listed() == expected);
+                        Assert.Equal(expected, listed());
+                    }
+                }
+                var printing = SalesPurchasesReachTests.Tab(advices, "Print Advices Printing");
+                ((dynamic)Rows(printing)[0]).Checked = true;
+                Press(printing, "Print");
+                Assert.Contains("accounts@flourmill.example", Assert.Single(SendTicked(file, SalesPurchasesReachTests.Tab(advices, "Print Advices Email"), 1, null)));
+                Assert.Contains("Plain PrintChequeRemittanceAdvice", Path.GetFileName(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"))));
+                Assert.All(Database(file).Table<CashPayment>(), p => Assert.Equal(DocumentAction.None, p.RemittanceStatus));
+                // Each tab kept the cheque form it chose as that kind's last used.
+                Func<CompanyDefaultFormType, string> kept = type => Database(file).Table<LastUsedForm>().Single(f => f.FormType == type).FormName;
+                Assert.Equal(("Plain PrintChequeRemittanceAdvice", "Plain PaymentCheque"), (kept(CompanyDefaultFormType.ReceivablesPrintRemittanceAdviceCheque), kept(CompanyDefaultFormType.SupplierPaymentChequePrinting)));
             }
         }
 
