@@ -66,11 +66,21 @@ namespace VALNEVIK.Huxley.App.Views
         }
 
         /// <summary>
-        /// A register's row that is a recorded transaction (a sale or a purchase: src's registers tell their rows by their SaleType or PurchaseType, and orders and
-        /// quotes are none), while its controller says transactions can't be changed (its TransactionsCantBeChanged), offers no Delete Item, as the transaction's
-        /// own screen opens read-only.
+        /// A list's row that is a recorded transaction (a register's sale or purchase: src's registers tell their rows by their SaleType or PurchaseType, and orders
+        /// and quotes are none; a sale on the Sale Invoice List), while its controller says transactions can't be changed (its TransactionsCantBeChanged), offers
+        /// no Delete Item or Delete, as the transaction's own screen opens read-only.
         /// </summary>
-        private bool IsLockedRow(object row) => ReadProperty("TransactionsCantBeChanged") is true && ((row as UI.Model.Interfaces.IUISalesRegister)?.SaleType == "Invoice" || (row as UI.Model.Interfaces.IUIPurchaseRegister)?.PurchaseType == "Bill");
+        private bool IsLockedRow(object row) => ReadProperty("TransactionsCantBeChanged") is true && ((row as UI.Model.Interfaces.IUISalesRegister)?.SaleType == "Invoice"
+            || (row as UI.Model.Interfaces.IUIPurchaseRegister)?.PurchaseType == "Bill" || (row as IUIObject)?.BusinessObject is API.Entities.ISaleEvent);
+
+        /// <summary>A list's delete (its Delete, a register's Delete Item) is offered on the row chosen unless that row is locked.</summary>
+        private void LockOnRow(Button delete, IList list)
+        {
+            if (list != null)
+            {
+                _grid.CurrentCellChanged += (sender, e) => delete.Enabled = !IsLockedRow(SelectedItem);
+            }
+        }
 
         private bool? Unchangeable() => !(ReadProperty("ChangeableTransactions") as bool?);
 

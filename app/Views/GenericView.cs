@@ -451,7 +451,7 @@ namespace VALNEVIK.Huxley.App.Views
             // Delete deletes a record, or a row of a list of records that names one.
             if (type.GetMethod("DeleteItem", new[] { typeof(IUIObject) }) != null && !IsReadOnly && !Steps.ContainsKey(viewType) && !CardParts.Any(p => p.View == viewType) && !OwnRecords.ContainsKey(type) && !SettingsLists.Contains(viewType) && HasDeletingService(controller) && (list == null || typeof(IUIObject).IsAssignableFrom(ListBindingHelper.GetListItemType(list)) && RowsNameRecords(type, ListBindingHelper.GetListItemType(list))))
             {
-                AddButton(buttons, "Delete", () => Perform(Delete));
+                LockOnRow(AddButton(buttons, "Delete", () => Perform(Delete)), list);
             }
             if (Recaps.ContainsKey(type) || controller is UI.Controllers.Banking.BankRegisterController)
             {
@@ -507,7 +507,7 @@ namespace VALNEVIK.Huxley.App.Views
                 var button = AddButton(buttons, SplitWords(method.Name), () => Perform(() => { if (SelectedItem != null) InvokeWithItem(method, SelectedItem); }));
                 if (method.Name == "DeleteItem")
                 {
-                    _grid.CurrentCellChanged += (sender, e) => button.Enabled = !IsLockedRow(SelectedItem);
+                    LockOnRow(button, list);
                 }
             }
             if (open != null)

@@ -293,6 +293,31 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Delete_on_the_sale_invoice_list_is_not_offered_on_an_invoice_while_transactions_cant_be_changed_and_deletes_it_once_they_can()
+        {
+            using (var file = NewFile())
+            {
+                decimal[] Ledger() => Database(file).Table<Account>().Select(a => a.CurrentBalance).ToArray();
+                var empty = Ledger();
+                Sell(file, null, 150m, "");
+                file.Reopen();
+                var sold = Ledger();
+                Assert.NotEqual(empty, sold);
+                file.Presenter.MessageBoxAlert = new PayRunTests.AnsweringAlert(m => m == "Delete this record?" ? DialogResult.Yes : DialogResult.OK);
+                foreach (var changeable in new[] { false, true })
+                {
+                    LedgerKindsTests.Changeable(file, changeable);
+                    var list = ScreenReachTests.FromScreensMenu(file, UIViewType.SaleInvoiceList);
+                    Choose<IUIObject>(list, r => r.BusinessObject is ISaleEvent);
+                    Press(list, "Delete");
+                    file.Reopen();
+                    Assert.Equal(changeable ? 0 : 1, Database(file).Table<SaleEvent>().Count());
+                    Assert.Equal(changeable ? empty : sold, Ledger());
+                }
+            }
+        }
+
+        [Fact]
         public void Delete_item_on_an_empty_sales_or_purchases_register_does_nothing_and_leaves_it_open()
         {
             using (var file = NewFile())
