@@ -332,6 +332,11 @@ namespace VALNEVIK.Huxley.App.Views
             }
             // A print screen lists by the filter it makes on first reading it, as its filter fields did before its list.
             var advancedFilters = controller.GetType().GetProperties().Where(p => !AdvancedFilters.ContainsValue(viewType) && AdvancedFilters.ContainsKey(p.PropertyType) && p.GetValue(controller) != null).ToList();
+            // One whose filter carries the form of its kind (FiltersWithForm) has that form chosen first, as Advanced Filters and Send E-mail choose it: its session prints on the form the list is read with.
+            if (FiltersWithForm.ContainsKey(controller.GetType()))
+            {
+                SalesPurchasesJobs.ChooseForm(controller);
+            }
             OpenOnCard(viewType, controller, entityInfo);
             var searchFilter = showsRecord ? null : GiveSearchFilter(controller, entityInfo);
             // The readiness check lists what to put right; a recap lists its journal, none when its transaction posts none (a sale order paid nothing today).

@@ -122,6 +122,8 @@ namespace VALNEVIK.Huxley.App.Views
             {
                 sendLocal.Invoke(controller, new object[] { new NotificationHelper(controller.Context) });
             }
+            // What was sent is no longer waiting: the tab lists anew, as a print tab does after Print.
+            controller.GetType().GetMethod("ResetData", new[] { typeof(bool) })?.Invoke(controller, new object[] { true });
         }
 
         /// <summary>The quote or order chosen opens as a new order or invoice made from it; once that is recorded, the register lists anew.</summary>

@@ -62,8 +62,8 @@ namespace Huxley.Tests
             Database(file).Save();
         }
 
-        /// <summary>Once the e-mail screen lists that many rows, each is ticked with that message and sent; answers what the outbox holds after reopening.</summary>
-        private static string[] SendTicked(OpenCompanyFile file, GenericView email, int count, string message)
+        /// <summary>Once the e-mail screen lists that many rows, each is ticked with that message and sent (the screen then listing so many, where given); answers what the outbox holds after reopening.</summary>
+        private static string[] SendTicked(OpenCompanyFile file, GenericView email, int count, string message, int? listedAfter = null)
         {
             WaitFor(() => Rows(email).Count == count);
             foreach (dynamic row in Rows(email))
@@ -75,6 +75,7 @@ namespace Huxley.Tests
             // The "e-mails sent" message is turned off for this file, as the user may, so no message box waits.
             UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, email.Controller.Context.CompanyLicence.DataFileGuid.ToString());
             Press(email, "Send E-mail");
+            Assert.True(listedAfter == null || Rows(email).Count == listedAfter);
             file.Reopen();
             return Directory.GetFiles(Path.Combine(file.Folder, "Company Outbox"), "*.eml").Select(File.ReadAllText).ToArray();
         }
@@ -430,7 +431,7 @@ namespace Huxley.Tests
                 ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = "Flour Mill";
                 ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = "accounts@flourmill.example";
                 Press(View(file, UIViewType.Card), "Record");
-                foreach (var (amount, delivery) in new[] { (19m, "To be printed"), (29m, "To be emailed") })
+                foreach (var (amount, delivery) in new[] { (19m, "To be printed"), (29m, "To be emailed"), (39m, "To be printed") })
                 {
                     var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
                     FindAndAgedOpenTests.Pick(spend, "Account", "Cheque Account");
@@ -442,9 +443,14 @@ namespace Huxley.Tests
 
                 // Each tab's advanced filters offer the kinds it has a form for; each recorded lists the payment of its kind waiting (none is electronic).
                 var advices = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintAdvices);
+                // Printed before Advanced Filters, the 19 goes on the form of the kind the print tab opens on, Cheque.
+                var printing = SalesPurchasesReachTests.Tab(advices, "Print Advices Printing");
+                WaitFor(() => Rows(printing).Count == 2);
+                ((dynamic)Rows(printing)[0]).Checked = true;
+                Press(printing, "Print");
                 GenericView tab = null;
                 Func<string> listed = () => string.Join(" ", Rows(tab).Cast<object>().Select(r => r.GetType().GetProperty("Amount").GetValue(r)));
-                foreach (var (text, filters, offered, amount) in new[] { ("Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "All Cheque EFT", "19"), ("Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "All Cheque BPay", "29") })
+                foreach (var (text, filters, offered, amount) in new[] { ("Print Advices Printing", UIViewType.PrintAdvicesPrintAdvancedFilters, "All Cheque EFT", "39"), ("Print Advices Email", UIViewType.PrintAdvicesAdvancedFilters, "All Cheque BPay", "29") })
                 {
                     tab = SalesPurchasesReachTests.Tab(advices, text);
                     foreach (var kind in new[] { offered.Split(' ')[2], "All", "Cheque" })
@@ -458,11 +464,12 @@ namespace Huxley.Tests
                         Assert.Equal(expected, listed());
                     }
                 }
-                var printing = SalesPurchasesReachTests.Tab(advices, "Print Advices Printing");
+                printing = SalesPurchasesReachTests.Tab(advices, "Print Advices Printing");
                 ((dynamic)Rows(printing)[0]).Checked = true;
                 Press(printing, "Print");
-                Assert.Contains("accounts@flourmill.example", Assert.Single(SendTicked(file, SalesPurchasesReachTests.Tab(advices, "Print Advices Email"), 1, null)));
-                Assert.Contains("Plain PrintChequeRemittanceAdvice", Path.GetFileName(Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"))));
+                // The e-mail tab lists anew once sent: the 29 is no longer waiting.
+                Assert.Contains("accounts@flourmill.example", Assert.Single(SendTicked(file, SalesPurchasesReachTests.Tab(advices, "Print Advices Email"), 1, null, 0)));
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf").Count(f => Path.GetFileName(f).StartsWith("Plain PrintChequeRemittanceAdvice")));
                 Assert.All(Database(file).Table<CashPayment>(), p => Assert.Equal(DocumentAction.None, p.RemittanceStatus));
                 // Each tab kept the cheque form it chose as that kind's last used.
                 Func<CompanyDefaultFormType, string> kept = type => Database(file).Table<LastUsedForm>().Single(f => f.FormType == type).FormName;
