@@ -33,6 +33,7 @@ namespace VALNEVIK.Huxley.App.Views
             { typeof(UI.Controllers.Sales.PrintStatementsPrintingController), "Print" },
             { typeof(UI.Controllers.SalesAndPurchases.PrintPurchasesPrintingController), "Print" },
             { typeof(UI.Controllers.InventoryItems.SetItemPricesListController), "Save" },
+            { typeof(UI.Controllers.ToDoList.RecurringSalesListController), "Record" },
             { typeof(UI.Controllers.ToDoList.RecurringTransactionsListController), "Record" },
         };
 

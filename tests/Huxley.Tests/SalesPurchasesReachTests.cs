@@ -445,6 +445,42 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void A_sale_saved_as_recurring_and_due_is_recorded_ticked_from_the_to_do_lists_recurring_sales_on_the_date_asked()
+        {
+            using (var file = NewFile())
+            {
+                FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SaleInvoice);
+                var sale = NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView);
+                NewRecordKindsTests.Choose(sale, "Card", "C1  Harbour Cafe");
+                SaleFreightAndExportTests.AddLine(sale, 80m);
+                Press(sale, "Save as Recurring");
+                var schedule = View(file, UIViewType.RecurringTransactionScheduleSaleEvent);
+                ViewFieldsTests.Field(schedule, null, "Name").Text = "Monthly catering";
+                ((DateTimePicker)ViewFieldsTests.Field(schedule, null, "Next Due Date")).Value = DateTime.Today.AddDays(-3);
+                Press(schedule, "Record");
+                file.Reopen();
+
+                var recurring = Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.ToDoList), "Recurring Sales");
+                WaitFor(() => Rows(recurring).Count == 1);
+                // Nothing ticked: nothing is recorded, and the sale is still due.
+                AnswerDate(DateTime.Today.AddDays(-1));
+                Press(recurring, "Record");
+                file.Reopen();
+                Assert.Empty(Database(file).Table<SaleEvent>());
+
+                recurring = Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.ToDoList), "Recurring Sales");
+                WaitFor(() => Rows(recurring).Count == 1);
+                ((UIRecurringScheduleItem)Rows(recurring)[0]).Checked = true;
+                AnswerDate(DateTime.Today.AddDays(-1));
+                Press(recurring, "Record");
+                file.Reopen();
+
+                var recorded = Database(file).Table<SaleEvent>().Single();
+                Assert.Equal((DateTime.Today.AddDays(-1), 88m), (recorded.DateOccurred, recorded.TotalAmount));
+            }
+        }
+
         /// <summary>The transaction date screen, once it opens, is answered with that date.</summary>
         internal static void AnswerDate(DateTime date)
         {
