@@ -40,6 +40,7 @@ namespace VALNEVIK.Huxley.App
                 case UIViewType.Purchases_EnterNewQuote: return new EnterPurchaseContext(session) { FormType = UI.API.Enums.EnterPurchasesFormType.Quote };
                 case UIViewType.PrintPurchasesEmail: return new PrintPurchasesEmailContext(session);
                 case UIViewType.PrintPurchasesPrinting: return new PrintPurchasesContext(session);
+                case UIViewType.PrintReceiptsEmail: return new PrintReceiptContext(session) { IsPrintReceiptContext = false };
                 case UIViewType.PrintPurchasesAdvancedFilters: return new PrintPurchasesContext(session);
                 case UIViewType.PrintInvoicesAdvancedFilters: return new PrintInvoicesContext(session);
                 case UIViewType.PostLoginContext: return new PostLoginContext(session);

@@ -477,6 +477,44 @@ namespace Huxley.Tests
             }
         }
 
+        /// <summary>A new customer card of that name, e-mailed at that address, recorded.</summary>
+        private static void NewCustomer(OpenCompanyFile file, string name, string email)
+        {
+            FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Customer");
+            ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = name;
+            ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = email;
+            Press(View(file, UIViewType.Card), "Record");
+        }
+
+        [Fact]
+        public void Print_receipts_e_mail_tab_marks_the_receipts_it_sent_and_lists_anew_so_none_is_sent_twice()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                NewCustomer(file, "Dockside Deli", "accounts@docksidedeli.example");
+                foreach (var amount in new[] { 40m, 25m })
+                {
+                    var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                    FindAndAgedOpenTests.Pick(receipt, "Receipt Status", "To be emailed");
+                    LedgerKindsTests.Record(receipt, "Cheque Account", "Takings", "Received Amount", "Interest Income", amount, "Dockside Deli");
+                }
+                file.Reopen();
+
+                // The 40 ticked and sent is no longer listed; then all ticked and sent, the 25 alone goes.
+                var email = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintReceiptsEmail);
+                WaitFor(() => Rows(email).Count == 2);
+                Rows(email).Cast<UIPrintReceiptsEmailSummary>().Single(r => r.Amount == 40m).Checked = true;
+                UserSettingsStorageHelper.SetShowMessageSetting(MessageOptionType.EmailPrintPreview, email.Controller.Context.CompanyLicence.DataFileGuid.ToString());
+                Press(email, "Send E-mail");
+                WaitFor(() => Rows(email).Count == 1);
+                Assert.Equal(25m, Rows(email).Cast<UIPrintReceiptsEmailSummary>().Single().Amount);
+                var sent = SendTicked(file, email, 1, null, 0);
+                // Each receipt was e-mailed once.
+                Assert.Equal(new[] { 1, 1 }, new[] { "CR000001", "CR000002" }.Select(number => sent.Count(e => e.Contains(number))));
+                Assert.All(Database(file).Table<CashReceipt>(), r => Assert.Equal(DocumentAction.None, r.ReceiptStatus));
+            }
+        }
+
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
         internal static void PurchasesSetup(OpenCompanyFile file)
         {
