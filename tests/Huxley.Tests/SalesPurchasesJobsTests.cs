@@ -487,6 +487,46 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void Print_receipts_tabs_print_and_e_mail_the_receive_payment_payments_marked_for_each_beside_the_receive_money_receipts()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                NewCustomer(file, "Dockside Deli", "accounts@docksidedeli.example");
+                NewRecordKindsTests.Click(file, "SaleInvoice");
+                LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 65m, "Dockside Deli");
+                foreach (var (amount, status) in new[] { ("40", "To be printed"), ("25", "To be emailed") })
+                {
+                    var payment = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceivePayment);
+                    FindAndAgedOpenTests.Pick(payment, "Account", "Cheque Account");
+                    FindAndAgedOpenTests.Pick(payment, "Card", "Dockside Deli");
+                    FindAndAgedOpenTests.Pick(payment, "Receipt Status", status);
+                    ViewFieldsTests.Field(payment, null, "Amount Received").Text = amount;
+                    Press(payment, "Record");
+                }
+                var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
+                FindAndAgedOpenTests.Pick(receipt, "Receipt Status", "To be printed");
+                LedgerKindsTests.Record(receipt, "Cheque Account", "Takings", "Received Amount", "Interest Income", 15m, "Dockside Deli");
+                file.Reopen();
+                Assert.Equal(2, Database(file).Table<ReceivePaymentEvent>().Count(p => p.ReceiptStatus != DocumentAction.None));
+
+                // The print tab lists the payment to be printed beside the receipt, and prints both.
+                var printing = SalesPurchasesReachTests.Tab(ScreenReachTests.FromScreensMenu(file, UIViewType.PrintReceipts), "Print Receipts Printing");
+                WaitFor(() => Rows(printing).Count == 2);
+                Assert.Equal(new[] { 15m, 40m }, Rows(printing).Cast<UIPrintReceiptsSummary>().Select(r => r.Amount).OrderBy(a => a));
+                foreach (dynamic row in Rows(printing))
+                {
+                    row.Checked = true;
+                }
+                Press(printing, "Print");
+                // The e-mail tab lists the payment to be e-mailed, and sends it.
+                Assert.Contains("accounts@docksidedeli.example", Assert.Single(SendTicked(file, ScreenReachTests.FromScreensMenu(file, UIViewType.PrintReceiptsEmail), 1, null, 0)));
+                Assert.Single(Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf"));
+                Assert.All(Database(file).Table<ReceivePaymentEvent>(), p => Assert.Equal(DocumentAction.None, p.ReceiptStatus));
+                Assert.Equal(DocumentAction.None, Database(file).Table<CashReceipt>().Single().ReceiptStatus);
+            }
+        }
+
+        [Fact]
         public void Print_receipts_e_mail_tab_marks_the_receipts_it_sent_and_lists_anew_so_none_is_sent_twice()
         {
             using (var file = NewRecordKindsTests.Start())

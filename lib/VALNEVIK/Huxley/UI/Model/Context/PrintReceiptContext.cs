@@ -15,9 +15,9 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The session of the receipt printing and e-mailing screens: the money received that is marked
-    /// to be printed or e-mailed, dated in the period asked for. Printing or e-mailing the ticked
-    /// receipts marks them done.
+    /// The session of the receipt printing and e-mailing screens: the money received (Receive Money's
+    /// receipts and Receive Payment's payments) that is marked to be printed or e-mailed, dated in the
+    /// period asked for. Printing or e-mailing the ticked receipts marks them done.
     /// </summary>
     public class PrintReceiptContext : ContainerProcessContext<IPrintReceiptContainer>
     {
@@ -46,7 +46,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             return new PrintReceiptContainer
             {
                 EmailSummaryList = EmailSummaries(emailFilter, names).ToList(),
-                PrintSummaryList = Database.Table<CashReceipt>()
+                PrintSummaryList = Receipts()
                     .Where(r => r.ReceiptStatus == DocumentAction.Print && r.DateOccurred.Date >= printFilter.FromDate.Date && r.DateOccurred.Date <= printFilter.ToDate.Date)
                     .OrderBy(r => r.DateOccurred)
                     .Select(r => (IPrintReceiptsSummary)new PrintReceiptsSummary
@@ -63,7 +63,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         private IEnumerable<IPrintReceiptsEmailSummary> EmailSummaries(IReceiptSummaryFilter filter, IDictionary<int, string> names)
         {
             var methods = Database.Table<PaymentMethod>();
-            foreach (var receipt in Database.Table<CashReceipt>().Where(r => r.ReceiptStatus == DocumentAction.Email && r.CardId != null && r.DateOccurred.Date >= filter.FromDate.Date && r.DateOccurred.Date <= filter.ToDate.Date))
+            foreach (var receipt in Receipts().Where(r => r.ReceiptStatus == DocumentAction.Email && r.CardId != null && r.DateOccurred.Date >= filter.FromDate.Date && r.DateOccurred.Date <= filter.ToDate.Date))
             {
                 var card = Database.Table<Card>().First(c => c.Id == receipt.CardId);
                 var method = methods.FirstOrDefault(m => m.Id == receipt.PaymentBankingDetails?.PaymentMethodId)?.MethodType;
@@ -86,16 +86,32 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             }
         }
 
+        /// <summary>The Receive Money receipts, and each Receive Payment payment read as one.</summary>
+        private IEnumerable<CashReceipt> Receipts()
+        {
+            return Database.Table<CashReceipt>().Concat(Database.Table<ReceivePaymentEvent>().Select(p => new CashReceipt { Id = p.Id, EventId = p.EventId, DateOccurred = p.DateOccurred, CardId = p.CardId, ReceivedAmount = p.Amount.Value, PaymentBankingDetails = p.PaymentBankingDetails, ReceiptStatus = p.ReceiptStatus, UID = p.TransactionUID }));
+        }
+
+        /// <summary>The receipts and payments of those ids are no longer waiting to be printed or e-mailed.</summary>
+        private void MarkDone(ICollection<int> ids)
+        {
+            foreach (var receipt in Database.Table<CashReceipt>().Where(r => ids.Contains(r.Id)))
+            {
+                receipt.ReceiptStatus = DocumentAction.None;
+            }
+            foreach (var payment in Database.Table<ReceivePaymentEvent>().Where(p => ids.Contains(p.Id)))
+            {
+                payment.ReceiptStatus = DocumentAction.None;
+            }
+            Database.Save();
+        }
+
         protected override object SaveContainer(IPrintReceiptContainer container)
         {
             if (container.CurrentDocumentAction == DocumentAction.Send)
             {
                 var sent = container.EmailSummaryList.Select(s => s.Id).ToList();
-                foreach (var receipt in Database.Table<CashReceipt>().Where(r => sent.Contains(r.Id)))
-                {
-                    receipt.ReceiptStatus = DocumentAction.None;
-                }
-                Database.Save();
+                MarkDone(sent);
                 container.EmailSummaryList = new List<IPrintReceiptsEmailSummary>();
                 return sent;
             }
@@ -104,11 +120,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 var form = new FormTemplateDefinition { FormTemplateName = _formTemplateName ?? "Receipt" };
                 Printer.Print(Database.FilePath, form, printed.Select(s => new FormPrintingParams(s.Id)).ToList());
-                foreach (var receipt in Database.Table<CashReceipt>().Where(r => printed.Any(p => p.Id == r.Id)))
-                {
-                    receipt.ReceiptStatus = DocumentAction.None;
-                }
-                Database.Save();
+                MarkDone(printed.Select(p => p.Id).ToList());
             }
             container.PrintSummaryList = new List<IPrintReceiptsSummary>();
             return printed;
