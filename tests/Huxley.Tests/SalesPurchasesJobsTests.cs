@@ -477,6 +477,70 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void Bills_paid_from_the_cheque_account_are_printed_on_print_cheques_and_their_advices_printed_and_e_mailed_on_print_remittance_advices()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Supplier");
+                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = "Dockside Supplies";
+                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = "accounts@dockside.example";
+                Press(View(file, UIViewType.Card), "Record");
+                var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                FindAndAgedOpenTests.Pick(spend, "Account", "Cheque Account");
+                LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 18.20m);
+                foreach (var (amount, delivery) in new[] { ("55", "To be printed"), ("26", "To be emailed") })
+                {
+                    Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, amount);
+                    var payment = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
+                    FindAndAgedOpenTests.Pick(payment, "Card", "Dockside Supplies");
+                    FindAndAgedOpenTests.Pick(payment, "Account", "Cheque Account");
+                    FindAndAgedOpenTests.Pick(payment, "Remittance Status", delivery);
+                    ViewFieldsTests.Field(payment, null, "Amount Paid").Text = amount;
+                    PurchasesInventoryTests.Type(PurchasesInventoryTests.Grid(payment), 0, "AppliedAmount", amount);
+                    Press(payment, "Record");
+                    payment.Close();
+                }
+                file.Reopen();
+
+                // Print Cheques lists the bill payments beside the spend money under All, and alone under PayBills; the 55 is printed.
+                Func<GenericView, string> listed = list => string.Join(" ", Rows(list).Cast<object>().Select(r => ((decimal)r.GetType().GetProperty("Amount").GetValue(r)).ToString("0.##")));
+                Action<GenericView, string> lists = (list, amounts) =>
+                {
+                    WaitFor(() => listed(list) == amounts);
+                    Assert.Equal(amounts, listed(list));
+                };
+                var cheques = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintingCheques);
+                lists(cheques, "18.2 55 26");
+                Press(cheques, "Advanced Filters");
+                FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintingChequesAdvancedFilters), "Cheque Type", "PayBills");
+                Press(View(file, UIViewType.PrintingChequesAdvancedFilters), "Record");
+                lists(cheques, "55 26");
+                ((dynamic)Rows(cheques)[0]).Checked = true;
+                Press(cheques, "Print");
+
+                // The print tab, opened on Cheque, lists the 55 and prints it on the cheque advice form; the e-mail tab lists the 26 under All and BPay, which it opens on, and sends it.
+                var advices = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintAdvices);
+                var printing = SalesPurchasesReachTests.Tab(advices, "Print Advices Printing");
+                lists(printing, "55");
+                ((dynamic)Rows(printing)[0]).Checked = true;
+                Press(printing, "Print");
+                var email = SalesPurchasesReachTests.Tab(advices, "Print Advices Email");
+                lists(email, "26");
+                foreach (var kind in new[] { "All", "BPay" })
+                {
+                    Press(email, "Advanced Filters");
+                    FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintAdvicesAdvancedFilters), "Payment Type", kind);
+                    Press(View(file, UIViewType.PrintAdvicesAdvancedFilters), "Record");
+                    lists(email, "26");
+                }
+                Assert.Contains("accounts@dockside.example", Assert.Single(SendTicked(file, email, 1, null, 0)));
+                Assert.Equal(new[] { "Cheques", "PrintChequeRemittanceAdvice" }, Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf").Select(f => Path.GetFileName(f).Split(' ')[1]).OrderBy(f => f));
+                var paid = Database(file).Table<PayBillEvent>().OrderBy(p => p.Amount.Value).ToList();
+                Assert.Equal(new[] { (26m, false, DocumentAction.None), (55m, true, DocumentAction.None) }, paid.Select(p => (p.Amount.Value, p.ChequeAlreadyPrinted, p.RemittanceStatus)));
+            }
+        }
+
         /// <summary>The purchases accounts, with the bank account paid from linked as a new company file links it.</summary>
         internal static void PurchasesSetup(OpenCompanyFile file)
         {

@@ -15,10 +15,11 @@ using VALNEVIK.Huxley.UI.Utilities;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The session of the remittance advice screens: money spent that is marked to have its advice
-    /// printed or e-mailed, of the kind asked for (a payment out of an account that makes bank
-    /// files is electronic, any other a cheque). Printing or sending the ticked advices marks them
-    /// done. This is the e-mail tab's session; the printing tab's is PrintAdvicesPrintingContext.
+    /// The session of the remittance advice screens: money spent and bills paid that are marked to
+    /// have their advice printed or e-mailed, of the kind asked for (a payment out of an account that
+    /// makes bank files is electronic, any other a cheque; on the e-mail tab a bill payment is BPay).
+    /// Printing or sending the ticked advices marks them done. This is the e-mail tab's session; the
+    /// printing tab's is PrintAdvicesPrintingContext.
     /// </summary>
     public class PrintAdvicesEmailContext : ContainerProcessContext<IPrintAdvicesEmailContainer>, IPrintAdvicesEmailContext
     {
@@ -61,15 +62,23 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             };
         }
 
-        /// <summary>Money spent marked for the advice to be delivered so, of the kind asked for, oldest first.</summary>
+        /// <summary>
+        /// Money spent and bills paid marked for the advice to be delivered so, of the kind asked for, oldest first; a bill
+        /// payment is read into the shape of money spent. Bill payments are the e-mail tab's BPay (src's IsCurrentSelectionPayBill);
+        /// on the printing tab they are of the kind their account makes them, as money spent is.
+        /// </summary>
         private IEnumerable<CashPayment> Payments(DocumentAction action, PaymentTypeFilter paymentType)
         {
             var electronic = Database.Table<Account>().Where(a => a.CreateBankFile).Select(a => (int?)a.Id).ToList();
+            bool OfKind(int? accountId) => paymentType == PaymentTypeFilter.All
+                                           || paymentType == PaymentTypeFilter.Cheque && !electronic.Contains(accountId)
+                                           || paymentType == PaymentTypeFilter.EFT && electronic.Contains(accountId);
+            var bills = Database.Table<PayBillEvent>()
+                .Where(p => p.RemittanceStatus == action && (action == DocumentAction.Email ? paymentType == PaymentTypeFilter.All || paymentType == PaymentTypeFilter.BPay : OfKind(p.AccountId)))
+                .Select(p => new CashPayment { Id = p.Id, EventId = p.EventId, DateOccurred = p.DateOccurred, AccountId = p.AccountId, CardId = p.CardId, PaidAmount = p.Amount.Value, UID = p.UID });
             return Database.Table<CashPayment>()
-                .Where(p => p.RemittanceStatus == action
-                            && (paymentType == PaymentTypeFilter.All
-                                || paymentType == PaymentTypeFilter.Cheque && !electronic.Contains(p.AccountId)
-                                || paymentType == PaymentTypeFilter.EFT && electronic.Contains(p.AccountId)))
+                .Where(p => p.RemittanceStatus == action && OfKind(p.AccountId))
+                .Concat(bills)
                 .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId);
         }
 
@@ -109,6 +118,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
             {
                 payment.RemittanceStatus = DocumentAction.None;
             }
+            Database.Table<PayBillEvent>().Where(p => done.Contains(p.Id)).ToList().ForEach(p => p.RemittanceStatus = DocumentAction.None);
             Database.Save();
             container.PrintAdvicesEmail = new List<IPrintAdvicesEmailSummary>();
             container.PrintAdvicesSummary = new List<IPrintAdvicesSummary>();

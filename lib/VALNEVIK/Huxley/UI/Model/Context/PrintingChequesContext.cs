@@ -17,7 +17,7 @@ using VALNEVIK.Huxley.Utilities.Eventing;
 namespace VALNEVIK.Huxley.UI.Model.Context
 {
     /// <summary>
-    /// The cheque printing screens' session: lists the spend money payments and the pays by cheque drawn on an account
+    /// The cheque printing screens' session: lists the spend money payments, the bill payments and the pays by cheque drawn on an account
     /// whose cheques can be printed, and, once printed, marks the ticked ones printed and keeps
     /// the cheque form chosen.
     /// </summary>
@@ -33,7 +33,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private IIntCashPaymentEventService Payments => CreateService<IIntCashPaymentEventService>();
 
-        /// <summary>The payments and pays by cheque from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
+        /// <summary>The payments, bill payments and pays by cheque from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
         public IPrintingChequesContainer GetPrintingChequeSummaries(int? accountId, string fromId, string toId, ChequeTypeFilter chequeType, DateTime? fromDate, DateTime? toDate, bool unprintedOnly)
         {
             bool Asked(string eventId, DateTime date, bool printed) => (string.IsNullOrEmpty(fromId) || string.Compare(eventId, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
@@ -45,6 +45,10 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 ? Database.Table<CashPayment>().Where(p => p.AccountId == accountId && Asked(p.EventId, p.DateOccurred, p.ChequeAlreadyPrinted))
                     .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
                 : new List<CashPayment>();
+            var bills = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.PayBills
+                ? Database.Table<PayBillEvent>().Where(p => p.AccountId == accountId && Asked(p.EventId, p.DateOccurred, p.ChequeAlreadyPrinted))
+                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
+                : new List<PayBillEvent>();
             var pays = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.Paycheque
                 ? Database.Table<EmployeePaymentEvent>().Where(p => p.PaymentMethod == PaymentMethodEmployee.Cheque && p.AccountId == accountId && Asked(p.EventId, p.PaymentDate, p.ChequeAlreadyPrinted))
                     .OrderBy(p => p.PaymentDate).ThenBy(p => p.EventId).ToList()
@@ -61,7 +65,16 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     Amount = p.PaidAmount,
                     Memo = p.Memo,
                     ChequeAlreadyPrinted = p.ChequeAlreadyPrinted
-                }).Concat(pays.Select(p => new PrintingChequeSummary
+                }).Concat(bills.Select(p => new PrintingChequeSummary
+                {
+                    Id = p.Id,
+                    EventId = p.EventId,
+                    Date = p.DateOccurred,
+                    Payee = PayeeOf(cards.FirstOrDefault(c => c.Id == p.CardId)) ?? p.Memo,
+                    Amount = p.Amount.Value,
+                    Memo = p.Memo,
+                    ChequeAlreadyPrinted = p.ChequeAlreadyPrinted
+                })).Concat(pays.Select(p => new PrintingChequeSummary
                 {
                     Id = p.Id,
                     EventId = p.EventId,
@@ -97,13 +110,17 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                 throw new HuxleyUIValidationException(args.ValidationResults.Where(r => r.Severity == Severity.Error).ToList());
             }
             var cheques = (container.PrintingCheques ?? Enumerable.Empty<IPrintingChequeSummary>()).ToLookup(c => (c as PrintingChequeSummary)?.IsPaycheque == true);
-            if (cheques[false].Any())
+            // Business events share one run of ids, so a bill payment's id names it alone.
+            var bills = Database.Table<PayBillEvent>().Where(p => cheques[false].Any(c => c.Id == p.Id)).ToList();
+            var spent = cheques[false].Where(c => bills.All(p => p.Id != c.Id)).ToList();
+            if (spent.Any())
             {
-                Payments.UpdateChequeAlreadyPrinted(cheques[false].Select(c => c.Id).ToArray(), cheques[false].Select(c => c.EventId).ToArray());
+                Payments.UpdateChequeAlreadyPrinted(spent.Select(c => c.Id).ToArray(), spent.Select(c => c.EventId).ToArray());
             }
             var pays = Database.Table<EmployeePaymentEvent>().Where(p => cheques[true].Any(c => c.Id == p.Id)).ToList();
             pays.ForEach(p => p.ChequeAlreadyPrinted = true);
-            if (pays.Any())
+            bills.ForEach(p => p.ChequeAlreadyPrinted = true);
+            if (pays.Any() || bills.Any())
             {
                 Database.Save();
             }
