@@ -1058,8 +1058,12 @@ namespace VALNEVIK.Huxley.App.Views
                 }
             };
             grid.CurrentCellDirtyStateChanged += (sender, e) => grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            // A kind reads as it is first named (a supplier, not Vendor).
-            grid.CellFormatting += (sender, e) => { if (e.Value is Enum kind) e.Value = KindName(kind); };
+            // A kind reads as it is first named (a supplier, not Vendor); a record a lookup offers (an invoice's customer, a payment's account) as its drop-down shows it.
+            grid.CellFormatting += (sender, e) =>
+            {
+                if (e.Value is Enum kind) e.Value = KindName(kind);
+                else if (e.Value is IUIObject row) e.Value = new Choice((LookupFor(row.GetType())?.DataList as IEnumerable)?.Cast<IUIObject>().FirstOrDefault(r => r.GetIdentity() == row.GetIdentity()) ?? row).ToString();
+            };
             AddPartColumns(grid, itemType);
             Controls.Add(grid);
             return grid;
