@@ -453,6 +453,7 @@ namespace Huxley.Tests
                 FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SaleInvoice);
                 var sale = NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView);
                 NewRecordKindsTests.Choose(sale, "Card", "C1  Harbour Cafe");
+                ((DateTimePicker)ViewFieldsTests.Field(sale, null, "Date Occurred")).Value = DateTime.Today.AddDays(-60);
                 SaleFreightAndExportTests.AddLine(sale, 80m);
                 Press(sale, "Save as Recurring");
                 var schedule = View(file, UIViewType.RecurringTransactionScheduleSaleEvent);
@@ -476,8 +477,9 @@ namespace Huxley.Tests
                 Press(recurring, "Record");
                 file.Reopen();
 
+                // Entered 60 days before, it falls due by its terms (30 days) from the date it is recorded on.
                 var recorded = Database(file).Table<SaleEvent>().Single();
-                Assert.Equal((DateTime.Today.AddDays(-1), 88m), (recorded.DateOccurred, recorded.TotalAmount));
+                Assert.Equal((DateTime.Today.AddDays(-1), DateTime.Today.AddDays(29), 88m), (recorded.DateOccurred, recorded.DueDate, recorded.TotalAmount));
             }
         }
 

@@ -203,6 +203,9 @@ namespace VALNEVIK.Huxley.Services.Entities
                 return null;
             }
             businessEvent.GetType().GetProperty("DateOccurred")?.SetValue(businessEvent, date);
+            // A sale or purchase falls due by its terms from the date it is recorded on, as its screen dates it.
+            if (businessEvent is Sale sale) sale.DueDate = new UI.Model.Facades.Cards.UICreditTerms(sale.CreditTerms).DueDate(date);
+            if (businessEvent is Purchase purchase) purchase.DueDate = new UI.Model.Facades.Cards.UICreditTerms(purchase.CreditTerms).DueDate(date);
             validationResults = (service as IValidator)?.Validate(businessEvent, null).ToList() ?? new List<IValidationResult>();
             if (stopOnWarnings && validationResults.Any(r => r.Severity == Severity.Warning))
             {
