@@ -567,13 +567,14 @@ namespace Huxley.Tests
                 var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
                 FindAndAgedOpenTests.Pick(spend, "Account", "Cheque Account");
                 LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 18.20m);
-                foreach (var (amount, delivery) in new[] { ("55", "To be printed"), ("26", "To be emailed") })
+                foreach (var (amount, delivery, number) in new[] { ("55", "To be printed", "9"), ("26", "To be emailed", "10") })
                 {
                     Purchase(file, EnterPurchasesFormType.Bill, UIViewType.PurchaseBillView, amount);
                     var payment = PurchasesInventoryTests.FromCommandCentre(file, CommandCentreTabType.Purchases, UIViewType.PayBill);
                     FindAndAgedOpenTests.Pick(payment, "Card", "Dockside Supplies");
                     FindAndAgedOpenTests.Pick(payment, "Account", "Cheque Account");
                     FindAndAgedOpenTests.Pick(payment, "Remittance Status", delivery);
+                    ViewFieldsTests.Field(payment, null, "Event Id").Text = number;
                     ViewFieldsTests.Field(payment, null, "Amount Paid").Text = amount;
                     PurchasesInventoryTests.Type(PurchasesInventoryTests.Grid(payment), 0, "AppliedAmount", amount);
                     Press(payment, "Record");
@@ -581,7 +582,8 @@ namespace Huxley.Tests
                 }
                 file.Reopen();
 
-                // Print Cheques lists the bill payments beside the spend money under All, and alone under PayBills; the 55 is printed.
+                // Print Cheques lists the bill payments beside the spend money under All, and alone under PayBills with their numbers
+                // in the range 8 to 10 and the supplier as payee; the 55 is printed.
                 Func<GenericView, string> listed = list => string.Join(" ", Rows(list).Cast<object>().Select(r => ((decimal)r.GetType().GetProperty("Amount").GetValue(r)).ToString("0.##")));
                 Action<GenericView, string> lists = (list, amounts) =>
                 {
@@ -592,8 +594,11 @@ namespace Huxley.Tests
                 lists(cheques, "18.2 55 26");
                 Press(cheques, "Advanced Filters");
                 FindAndAgedOpenTests.Pick(View(file, UIViewType.PrintingChequesAdvancedFilters), "Cheque Type", "PayBills");
+                ViewFieldsTests.Field(View(file, UIViewType.PrintingChequesAdvancedFilters), null, "Cheque From Id").Text = "8";
+                ViewFieldsTests.Field(View(file, UIViewType.PrintingChequesAdvancedFilters), null, "Cheque To Id").Text = "10";
                 Press(View(file, UIViewType.PrintingChequesAdvancedFilters), "Record");
                 lists(cheques, "55 26");
+                Assert.All(Rows(cheques).Cast<object>(), r => Assert.Equal("Dockside Supplies", r.GetType().GetProperty("Payee").GetValue(r)));
                 ((dynamic)Rows(cheques)[0]).Checked = true;
                 Press(cheques, "Print");
 

@@ -36,22 +36,25 @@ namespace VALNEVIK.Huxley.UI.Model.Context
         /// <summary>The payments, bill payments and pays by cheque from the account with a number and date in the ranges, of the kind asked for, unprinted ones only when asked; oldest first.</summary>
         public IPrintingChequesContainer GetPrintingChequeSummaries(int? accountId, string fromId, string toId, ChequeTypeFilter chequeType, DateTime? fromDate, DateTime? toDate, bool unprintedOnly)
         {
-            bool Asked(string eventId, DateTime date, bool printed) => (string.IsNullOrEmpty(fromId) || string.Compare(eventId, fromId, StringComparison.OrdinalIgnoreCase) >= 0)
-                && (string.IsNullOrEmpty(toId) || string.Compare(eventId, toId, StringComparison.OrdinalIgnoreCase) <= 0)
+            // Numbers are ranged and ordered by their value (9 comes before 10), other numbers by their text.
+            int Order(string eventId, string bound) => long.TryParse(eventId, out var number) && long.TryParse(bound, out var limit) ? number.CompareTo(limit) : string.Compare(eventId, bound, StringComparison.OrdinalIgnoreCase);
+            var byNumber = Comparer<string>.Create(Order);
+            bool Asked(string eventId, DateTime date, bool printed) => (string.IsNullOrEmpty(fromId) || Order(eventId, fromId) >= 0)
+                && (string.IsNullOrEmpty(toId) || Order(eventId, toId) <= 0)
                 && (fromDate == null || date >= fromDate.Value.Date)
                 && (toDate == null || date <= toDate.Value)
                 && (!unprintedOnly || !printed);
             var payments = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.SpendMoney
                 ? Database.Table<CashPayment>().Where(p => p.AccountId == accountId && Asked(p.EventId, p.DateOccurred, p.ChequeAlreadyPrinted))
-                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
+                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId, byNumber).ToList()
                 : new List<CashPayment>();
             var bills = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.PayBills
                 ? Database.Table<PayBillEvent>().Where(p => p.AccountId == accountId && Asked(p.EventId, p.DateOccurred, p.ChequeAlreadyPrinted))
-                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId).ToList()
+                    .OrderBy(p => p.DateOccurred).ThenBy(p => p.EventId, byNumber).ToList()
                 : new List<PayBillEvent>();
             var pays = chequeType == ChequeTypeFilter.All || chequeType == ChequeTypeFilter.Paycheque
                 ? Database.Table<EmployeePaymentEvent>().Where(p => p.PaymentMethod == PaymentMethodEmployee.Cheque && p.AccountId == accountId && Asked(p.EventId, p.PaymentDate, p.ChequeAlreadyPrinted))
-                    .OrderBy(p => p.PaymentDate).ThenBy(p => p.EventId).ToList()
+                    .OrderBy(p => p.PaymentDate).ThenBy(p => p.EventId, byNumber).ToList()
                 : new List<EmployeePaymentEvent>();
             var cards = Database.Table<Card>();
             return new PrintingChequesContainer
@@ -92,7 +95,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private static string PayeeOf(Card card)
         {
-            return card == null ? null : card.IsIndividual ? (card.Name2 + " " + card.Name).Trim() : card.CompanyName;
+            return card == null ? null : card.IsIndividual ? (card.Name2 + " " + card.Name).Trim() : card.CompanyName ?? card.Name;
         }
 
         public void ResetContainer()
