@@ -15,8 +15,12 @@ namespace Huxley.Tests
     /// </summary>
     public sealed class OpenCompanyFile : IDisposable
     {
+        private readonly System.Threading.SynchronizationContext _testContext = System.Threading.SynchronizationContext.Current;
+
+        /// <summary>Work the screens start in the background reports back through the window's message loop, as in the program.</summary>
         public OpenCompanyFile()
         {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
             Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "huxley-" + Guid.NewGuid().ToString("N"));
             Path = System.IO.Path.Combine(Folder, "Company.hux");
             Window = new MainWindow();
@@ -58,6 +62,7 @@ namespace Huxley.Tests
             Presenter.SetActiveCompanyFile(null);
             Window.Dispose();
             Directory.Delete(Folder, true);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(_testContext);
         }
     }
 }
