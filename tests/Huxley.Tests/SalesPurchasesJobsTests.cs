@@ -427,10 +427,7 @@ namespace Huxley.Tests
         {
             using (var file = LedgerBankingJobsTests.NewFile())
             {
-                FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Supplier");
-                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = "Flour Mill";
-                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = "accounts@flourmill.example";
-                Press(View(file, UIViewType.Card), "Record");
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Flour Mill", "accounts@flourmill.example");
                 foreach (var (amount, delivery) in new[] { (19m, "To be printed"), (29m, "To be emailed"), (39m, "To be printed") })
                 {
                     var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
@@ -477,21 +474,12 @@ namespace Huxley.Tests
             }
         }
 
-        /// <summary>A new customer card of that name, e-mailed at that address, recorded.</summary>
-        private static void NewCustomer(OpenCompanyFile file, string name, string email)
-        {
-            FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Customer");
-            ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = name;
-            ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = email;
-            Press(View(file, UIViewType.Card), "Record");
-        }
-
         [Fact]
         public void Print_receipts_tabs_print_and_e_mail_the_receive_payment_payments_marked_for_each_beside_the_receive_money_receipts()
         {
             using (var file = NewRecordKindsTests.Start())
             {
-                NewCustomer(file, "Dockside Deli", "accounts@docksidedeli.example");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Dockside Deli", "accounts@docksidedeli.example");
                 NewRecordKindsTests.Click(file, "SaleInvoice");
                 LedgerKindsTests.Record(NewRecordKindsTests.Loaded(file, UIViewType.SaleInvoiceView), null, "Catering", null, "Service Income", 65m, "Dockside Deli");
                 foreach (var (amount, status) in new[] { ("40", "To be printed"), ("25", "To be emailed") })
@@ -531,7 +519,7 @@ namespace Huxley.Tests
         {
             using (var file = NewRecordKindsTests.Start())
             {
-                NewCustomer(file, "Dockside Deli", "accounts@docksidedeli.example");
+                FindAndAgedOpenTests.NewCard(file, "Customer", "Dockside Deli", "accounts@docksidedeli.example");
                 foreach (var amount in new[] { 40m, 25m })
                 {
                     var receipt = ScreenReachTests.FromScreensMenu(file, UIViewType.ReceiveMoney);
@@ -560,10 +548,7 @@ namespace Huxley.Tests
         {
             using (var file = NewRecordKindsTests.Start())
             {
-                FindAndAgedOpenTests.Pick(ScreenReachTests.FromScreensMenu(file, UIViewType.Card), "Kind", "Supplier");
-                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Name").Text = "Dockside Supplies";
-                ViewFieldsTests.Field(View(file, UIViewType.Card), null, "Email").Text = "accounts@dockside.example";
-                Press(View(file, UIViewType.Card), "Record");
+                FindAndAgedOpenTests.NewCard(file, "Supplier", "Dockside Supplies", "accounts@dockside.example");
                 var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
                 FindAndAgedOpenTests.Pick(spend, "Account", "Cheque Account");
                 LedgerKindsTests.Record(spend, null, "Rent", "Paid Amount", "Rent", 18.20m);
