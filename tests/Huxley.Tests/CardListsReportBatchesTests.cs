@@ -102,6 +102,22 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void The_card_list_shows_a_customers_custom_list_value_once()
+        {
+            using (var file = Start())
+            {
+                AddListValue(file, CustomListType.Customer, 0, "Valley farm");
+                RecordCustomer(file, "Harbour Cafe", "", "Valley farm");
+
+                file.Reopen();
+                var grid = ScreenReachTests.FromScreensMenu(file, UIViewType.CardList).Controls.OfType<DataGridView>().Single();
+                WaitFor(() => grid.Rows.Count == 1);
+                Assert.True(grid.Columns["CustomListValue1"].Visible);
+                Assert.Equal("Valley farm", grid.Rows[0].Cells["CustomListValue1"].FormattedValue);
+            }
+        }
+
+        [Fact]
         public void A_price_level_name_longer_than_thirty_letters_is_refused_with_the_length_message()
         {
             using (var file = Start())
