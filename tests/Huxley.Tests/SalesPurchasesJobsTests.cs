@@ -17,6 +17,7 @@ using VALNEVIK.Huxley.UI.Controllers.Purchases;
 using VALNEVIK.Huxley.UI.Controllers.Sales;
 using VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases;
 using VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using VALNEVIK.Huxley.UI.Model.Facades.Banking;
 using VALNEVIK.Huxley.UI.Model.Facades.Base;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
@@ -606,6 +607,46 @@ namespace Huxley.Tests
                 Assert.Equal(new[] { "Cheques", "PrintChequeRemittanceAdvice" }, Directory.GetFiles(Path.Combine(file.Folder, "Company Printed"), "*.pdf").Select(f => Path.GetFileName(f).Split(' ')[1]).OrderBy(f => f));
                 var paid = Database(file).Table<PayBillEvent>().OrderBy(p => p.Amount.Value).ToList();
                 Assert.Equal(new[] { (26m, false, DocumentAction.None), (55m, true, DocumentAction.None) }, paid.Select(p => (p.Amount.Value, p.ChequeAlreadyPrinted, p.RemittanceStatus)));
+            }
+        }
+
+        [Fact]
+        public void A_cheque_printed_or_marked_printed_marks_its_own_payment_alone_not_another_account_s_of_the_same_number()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                // Spend Money no. 700 from three accounts, each with its account as memo.
+                foreach (var (account, amount) in new[] { ("Cheque Account", 11m), ("Cash on Hand", 22m), ("Electronic Clearing Account", 33m) })
+                {
+                    var spend = ScreenReachTests.FromScreensMenu(file, UIViewType.SpendMoney);
+                    FindAndAgedOpenTests.Pick(spend, "Account", account);
+                    ViewFieldsTests.Field(spend, null, "Event Id").Text = "700";
+                    LedgerKindsTests.Record(spend, null, account, "Paid Amount", "Rent", amount);
+                }
+                file.Reopen();
+
+                // Mark As Printed on the Cash on Hand's 700, opened from Find Transactions.
+                var cash = LedgerKindsTests.Found(file, "Cash on Hand", UIViewType.SpendMoney);
+                Press(cash, "Mark As Printed");
+                cash.Close();
+
+                // Print Cheques, opened on the Cheque Account, lists its 700 alone, unprinted; ticked and printed; the Electronic Clearing Account's is still listed unprinted.
+                var cheques = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintingCheques);
+                WaitFor(() => Rows(cheques).Count > 0);
+                Assert.Equal(new[] { 11m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
+                Rows(cheques).Cast<UIPrintingChequesSummary>().Single().Checked = true;
+                Press(cheques, "Print");
+                cheques.Close();
+                file.Reopen();
+                cheques = ScreenReachTests.FromScreensMenu(file, UIViewType.PrintingCheques);
+                Press(cheques, "Advanced Filters");
+                var filters = View(file, UIViewType.PrintingChequesAdvancedFilters);
+                FindAndAgedOpenTests.Pick(filters, "Account Id", "Electronic Clearing Account");
+                Assert.True(((CheckBox)ViewFieldsTests.Field(filters, null, "Select Unprinted Only")).Checked);
+                Press(filters, "Record");
+                WaitFor(() => Rows(cheques).Count > 0);
+                Assert.Equal(new[] { 33m }, Rows(cheques).Cast<UIPrintingChequesSummary>().Select(c => c.Amount));
+                Assert.Equal(new[] { (11m, true), (22m, true), (33m, false) }, Database(file).Table<CashPayment>().OrderBy(p => p.PaidAmount).Select(p => (p.PaidAmount, p.ChequeAlreadyPrinted)));
             }
         }
 

@@ -81,10 +81,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return new PayBillEventService(Database).GetNextEventId(accountId);
         }
 
-        /// <summary>Marks the cheques of those payments (by id or number) as printed.</summary>
+        /// <summary>Marks the cheques of the payments of those ids as printed; each number given is its payment's, which another account's cheque may share, so it marks nothing of itself.</summary>
         public void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds)
         {
-            foreach (var record in Records.Where(r => ids.Contains(r.Id) || eventIds.Contains(r.EventId)))
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
             {
                 record.ChequeAlreadyPrinted = true;
             }

@@ -55,9 +55,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return CashEventRules.NextNumber("REV", Records.Select(r => r.EventId));
         }
 
+        /// <summary>Marks the cheques of the refunds of those ids as printed; each number given is its refund's, which another account's cheque may share, so it marks nothing of itself.</summary>
         public void UpdateChequeAlreadyPrinted(int[] ids, string[] eventIds)
         {
-            foreach (var record in Records.Where(r => ids.Contains(r.Id) || eventIds.Contains(r.EventId)))
+            foreach (var record in Records.Where(r => ids.Contains(r.Id)))
             {
                 record.ChequeAlreadyPrinted = true;
             }
