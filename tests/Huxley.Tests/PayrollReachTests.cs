@@ -118,6 +118,27 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void A_pay_cheque_names_the_employee_by_first_and_last_name_on_print_paycheques_and_print_cheques()
+        {
+            using (var file = LedgerBankingJobsTests.NewFile())
+            {
+                PayRunTests.Employees(file, ("Strand", 52000m));
+                var card = TimeBillingSalesTests.OpenCard(file, "Strand");
+                ViewFieldsTests.Field(card, null, "Name2").Text = "Liv";
+                Press(card, "Record");
+                PayRunTests.PayWeek(file);
+
+                file.Reopen();
+                Press(ScreenReachTests.FromScreensMenu(file, UIViewType.ProcessPayroll_ProcessPayments), "Launch Print Paycheques");
+                foreach (var cheques in new[] { View(file, UIViewType.Cheque_PrintPayCheques), ScreenReachTests.FromScreensMenu(file, UIViewType.PrintingCheques) })
+                {
+                    WaitFor(() => Rows(cheques).Count > 0);
+                    Assert.Equal(new[] { "Liv Strand" }, Rows(cheques).Cast<VALNEVIK.Huxley.UI.Model.Facades.Banking.UIPrintingChequesSummary>().Select(c => c.Payee));
+                }
+            }
+        }
+
+        [Fact]
         public void The_pay_run_s_steps_the_super_to_pay_and_an_item_move_list_their_lines_without_add_line()
         {
             using (var file = new OpenCompanyFile())

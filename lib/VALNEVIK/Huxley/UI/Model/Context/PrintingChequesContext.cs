@@ -82,7 +82,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
                     Id = p.Id,
                     EventId = p.EventId,
                     Date = p.PaymentDate,
-                    Payee = cards.FirstOrDefault(c => c.Id == p.EmployeeId)?.Name,
+                    Payee = PayeeOf(cards.FirstOrDefault(c => c.Id == p.EmployeeId)),
                     Amount = p.Amount,
                     Memo = p.Memo,
                     ChequeAlreadyPrinted = p.ChequeAlreadyPrinted,
