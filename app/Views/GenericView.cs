@@ -1493,7 +1493,7 @@ namespace VALNEVIK.Huxley.App.Views
             return value;
         }
 
-        /// <summary>A row of a drop-down, shown by the first two texts of its record (such as number and name); two that are one text (a custom list value's name and value) show once.</summary>
+        /// <summary>A row of a drop-down, shown as its facade says where it says (a custom list value by its name), else by the first two texts of its record (such as number and name).</summary>
         private sealed class Choice
         {
             public Choice(IUIObject row)
@@ -1505,9 +1505,13 @@ namespace VALNEVIK.Huxley.App.Views
 
             public override string ToString()
             {
+                if (Row.GetType().GetMethod(nameof(ToString), Type.EmptyTypes).DeclaringType != typeof(object))
+                {
+                    return Row.ToString();
+                }
                 var texts = FacadeRecordType(Row.GetType()).GetProperties().Where(p => p.PropertyType == typeof(string)).OrderBy(p => p.Name == "Identifier" || p.Name == "Code" ? 0 : 1)
                     .Select(p => p.GetValue(Row.BusinessObject) as string).Where(t => !string.IsNullOrEmpty(t));
-                return string.Join("  ", texts.Take(2).Distinct());
+                return string.Join("  ", texts.Take(2));
             }
         }
 

@@ -95,7 +95,7 @@ namespace VALNEVIK.Huxley.UI.Model.Context
 
         private static string PayeeOf(Card card)
         {
-            return card == null ? null : card.IsIndividual ? (card.Name2 + " " + card.Name).Trim() : card.CompanyName ?? card.Name;
+            return card == null ? null : card.IsIndividual ? (card.Name2 + " " + card.Name).Trim() : string.IsNullOrEmpty(card.CompanyName) ? card.Name : card.CompanyName;
         }
 
         public void ResetContainer()
