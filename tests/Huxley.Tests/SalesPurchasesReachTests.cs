@@ -110,8 +110,8 @@ namespace Huxley.Tests
             }
         }
 
-        /// <summary>The customer's credit chosen in the sales register and that button pressed; the screen it opens given that amount (in the field, or the invoice's line) and recorded; answers the Event Id it showed.</summary>
-        private static string FromCredit(OpenCompanyFile file, string button, UIViewType viewType, string amount, string account = null)
+        /// <summary>The customer's credit chosen in the sales register and that button pressed; the screen it opens given that amount (in the field, or the invoice's line), that account and number where given, and recorded; answers the Event Id it showed.</summary>
+        private static string FromCredit(OpenCompanyFile file, string button, UIViewType viewType, string amount, string account = null, string number = null)
         {
             var register = FromCommandCentre(file, CommandCentreTabType.Sales, UIViewType.SalesRegister);
             Choose<IUISalesRegister>(register, r => r.Id == Database(file).Table<SaleEvent>().Single(s => s.TotalAmount < 0).Id && r.SaleType == "Invoice");
@@ -128,6 +128,10 @@ namespace Huxley.Tests
             if (account != null)
             {
                 LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(screen, null, "Account"), account);
+            }
+            if (number != null)
+            {
+                ViewFieldsTests.Field(screen, null, "Event Id").Text = number;
             }
             var shown = ViewFieldsTests.Field(screen, null, "Event Id").Text;
             Press(screen, "Record");
@@ -164,6 +168,23 @@ namespace Huxley.Tests
                 file.Reopen();
                 Assert.Equal(new[] { "CP000001", "CP000002", "CP000003" }, shown);
                 Assert.Equal(shown, Database(file).Table<PayRefund>().Select(r => r.EventId));
+            }
+        }
+
+        [Fact]
+        public void A_customer_refund_takes_a_number_that_another_accounts_refund_holds_and_is_refused_one_that_its_own_account_holds()
+        {
+            using (var file = NewFile())
+            {
+                Sell(file, null, -50m, "");
+                FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "10", null, "880");
+                FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "10", "Electronic Clearing Account", "881");
+                var proposed = FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "10", "Cheque Account");
+                FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "10", "Electronic Clearing Account", "880");
+                Assert.Equal("This number is already used.", Assert.Throws<InvalidOperationException>(() => FromCredit(file, "Pay Refund", UIViewType.RefundToCustomer, "10", "Electronic Clearing Account", "881")).Message);
+                file.Reopen();
+                Assert.Equal("881", proposed);
+                Assert.Equal(new[] { "880", "881", "881", "880" }, Database(file).Table<PayRefund>().Select(r => r.EventId));
             }
         }
 

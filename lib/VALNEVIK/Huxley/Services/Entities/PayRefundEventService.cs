@@ -95,10 +95,10 @@ namespace VALNEVIK.Huxley.Services.Entities
             return reversal;
         }
 
-        /// <summary>A bank account and a date outside the locked period; a refund never pays out more than the credit left on its sale.</summary>
+        /// <summary>A bank account, a date outside the locked period and a number no other refund of that account holds; a refund never pays out more than the credit left on its sale.</summary>
         protected override IEnumerable<IValidationResult> Validate(IPayRefundEvent item)
         {
-            foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, Records.Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))))
+            foreach (var result in CashEventRules.Check(Database, item.Id, item.EventId, item.DateOccurred, item.AccountId, Enumerable.Empty<CashEventLine>(), true, 0, Records.Where(r => r.AccountId == item.AccountId).Select(r => new KeyValuePair<int, string>(r.Id, r.EventId))))
             {
                 yield return result;
             }
