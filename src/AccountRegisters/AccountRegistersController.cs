@@ -110,8 +110,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.AccountRegisters
             var accountId = EntInfo.Mode == EditMode.Edit ? (int)EntInfo.Id : 0;
             var lastFiscalMonth = Context.AccountingProperties.LastFiscalMonth;
 
-            // Returns null when there is no container, and the lookup below would then throw.
-            var storages = CreateStorages();
+            // Returns null when there is no container, in which case an empty set is used.
+            var storages = CreateStorages() ?? new Dictionary<IUIAccountRegisterStorage, int>();
 
             while (beforeContainer.CompareTo(startOfRollingWindow) >= 0 && beforeContainer.CompareTo(endOfRollingWindow) <= 0)
             {
@@ -213,8 +213,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.AccountRegisters
             var startOfPeriod = endOfPeriod.AddYears(-1).AddDays(1);
 
             // Existing period 13 entries are skipped so an earlier year-end total is not counted
-            // again. Null entries would throw here on t.GetType().
-            var period = registers.Where(t => t.GetType() != typeof(UIAccountRegisterPeriod13Storage) && IsWithinDateRange(startOfPeriod, endOfPeriod, t.Year, (int)t.Month, 1));
+            // again. Null entries are skipped.
+            var period = registers.Where(t => t != null && t.GetType() != typeof(UIAccountRegisterPeriod13Storage) && IsWithinDateRange(startOfPeriod, endOfPeriod, t.Year, (int)t.Month, 1));
 
             decimal activity = period.Where(t => t.BusinessObject != null).Sum(t => t.BusinessObject.Register13Period.Activity.Value);
             decimal adjustment = period.Where(t => t.BusinessObject != null).Sum(t => t.BusinessObject.Register13Period.Adjustment.Value);
