@@ -277,10 +277,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
         {
             SubAccountType subAccountType = SubAccountType.OtherAsset;
 
-            if (this.EntInfo.Parameters != null)
+            if (this.EntInfo.Parameters != null && this.EntInfo.Parameters.Length > 0)
             {
-                // This indexes Parameters[0] without checking the count, so a non-null array must
-                // hold at least one element.
+                // Parameters[0] is read only when the array holds at least one element.
                 if (this.EntInfo.Parameters[0] is SubAccountType)
                 {
                     subAccountType = (SubAccountType)this.EntInfo.Parameters[0];
