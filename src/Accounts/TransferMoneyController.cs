@@ -244,8 +244,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
             if (selectedAccountTo.HasValue)
             {
                 var accountTo = GetAccountLookup(selectedAccountTo.Value);
-                ((UIObject)accountTo).SetContext(Context);
-                dataRecord.AccountTo = accountTo;
+                if (accountTo != null)
+                {
+                    ((UIObject)accountTo).SetContext(Context);
+                    dataRecord.AccountTo = accountTo;
+                }
             }
         }
 
@@ -259,8 +262,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
             if (selectedAccountFrom.HasValue)
             {
                 var accountFrom = GetAccountLookup(selectedAccountFrom.Value);
-                ((UIObject)accountFrom).SetContext(Context);
-                dataRecord.AccountFrom = accountFrom;
+                if (accountFrom != null)
+                {
+                    ((UIObject)accountFrom).SetContext(Context);
+                    dataRecord.AccountFrom = accountFrom;
+                }
             }
         }
 
