@@ -288,8 +288,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
                             null,
                             Languages.MessageBoxAlert_Cancel);
 
-            // The buttons are Yes and Cancel, but only a No result counts as a cancel here.
-            if (dialogResult == DialogResult.No)
+            // The buttons are Yes and Cancel, and a Cancel result counts as a cancel here.
+            if (dialogResult == DialogResult.Cancel)
             {
                 IsCancelled = true;
                 return;
