@@ -41,6 +41,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
 
 			// Online files always count as syncable. Local files need local access, a licence data
 			// file guid, and a location in the sync folder with sync enabled.
+			if (activeCompanyFile == null)
+			{
+				return false;
+			}
+
 			if (activeCompanyFile.IsOnlineFile)
 			{
 				return true;
