@@ -254,7 +254,7 @@ public class AttachmentsController : BaseControllerBusinessObject<IAttachmentSer
         }
 
         // A null SourceFileContent is encoded as an empty string rather than throwing.
-        orchestrator.UploadFileAsync(fileName, Convert.ToBase64String(sourceFileContent), new AttachmentRelationship
+        orchestrator.UploadFileAsync(fileName, Convert.ToBase64String(sourceFileContent ?? Array.Empty<byte>()), new AttachmentRelationship
         {
             Key = EntInfo.GetParameter<string>((int)QueryParameter.Relationship),
             Value = EntInfo.GetParameter<string>((int)QueryParameter.Identity)
