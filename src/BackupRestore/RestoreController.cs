@@ -150,18 +150,20 @@ public class RestoreController : BaseControllerBusinessObject<
         catch (Exception ex)
         {
             _logger.ErrorException(string.Format("Company File: restore failed. RestoreType={0}, DurationMs={1}", restoreType, stopwatch.ElapsedMilliseconds), ex);
-            // On failure the handlers attached above are not removed before rethrowing.
+            // On failure the handlers attached above are removed in the finally block after rethrowing.
             throw;
         }
-
-        if (percentComplete != null)
+        finally
         {
-            RestoreManager.PercentComplete -= percentComplete;
-        }
+            if (percentComplete != null)
+            {
+                RestoreManager.PercentComplete -= percentComplete;
+            }
 
-        if (Context.IsOnline && Context.LoggedIntoCloud)
-        {
-            RestoreManager.RestoreCompleted -= CloudRestoreManager_RestoreCompleted;
+            if (Context.IsOnline && Context.LoggedIntoCloud)
+            {
+                RestoreManager.RestoreCompleted -= CloudRestoreManager_RestoreCompleted;
+            }
         }
     }
 
