@@ -480,12 +480,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
                 if (accountLookupController != null)
                 {
                     // If no electronic-payments default account is configured, this is null, and
-                    // reading AccountId on it throws.
+                    // no account is excluded by it.
                     var electronicAccountId = GetElectronicDefaultAccount();
+                    var electronicAccountSettingId = electronicAccountId?.AccountId;
 
                     // The remembered account is reused only when it is not the electronic-payments
                     // clearing account itself. Otherwise a default lookup is done below.
-                    if (LastUsedAccountId != null && LastUsedAccountId != electronicAccountId.AccountId)
+                    if (LastUsedAccountId != null && LastUsedAccountId != electronicAccountSettingId)
                     {
                         account = this.GetAccountByID(LastUsedAccountId.Value);
                     }
@@ -495,8 +496,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
                         // This prefers an active cheque account and falls back to an active credit
                         // account. Both searches exclude the electronic-payments default account.
                         // If neither is found, Account stays null.
-                        account = accountLookupController.GetDefaultAccount(accountLookup => accountLookup.IsInactiveAccount == false && accountLookup.IsCheckingAccount == true && accountLookup.Id != electronicAccountId.AccountId)
-                            ?? accountLookupController.GetDefaultAccount(accountLookup => accountLookup.IsInactiveAccount == false && accountLookup.IsCredit == true && accountLookup.Id != electronicAccountId.AccountId);
+                        account = accountLookupController.GetDefaultAccount(accountLookup => accountLookup.IsInactiveAccount == false && accountLookup.IsCheckingAccount == true && accountLookup.Id != electronicAccountSettingId)
+                            ?? accountLookupController.GetDefaultAccount(accountLookup => accountLookup.IsInactiveAccount == false && accountLookup.IsCredit == true && accountLookup.Id != electronicAccountSettingId);
 
                     }   
                 }
