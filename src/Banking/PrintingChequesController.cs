@@ -115,13 +115,14 @@ public class PrintingChequesController : BaseControllerBusinessObject<IPresentat
     public void UpdateFilter(UIPrintChequesFilter filter)
     {
         PrintChequesFilter.UpdateFilter(filter);
-        // The last used form is stored before the comparison, so a null selected form after the
-        // update throws here.
-        LastUsedForm = PrintChequesFilter.SelectedFormforCheque.FormTemplateName;
+        // The last used form is stored before the comparison, when a form is selected after the
+        // update.
+        if (PrintChequesFilter.SelectedFormforCheque != null)
+            LastUsedForm = PrintChequesFilter.SelectedFormforCheque.FormTemplateName;
 
-        // Reference comparison: if the update left a different form object than the one passed in,
+        // Reference comparison: if the update left no form, or a different form object than the one passed in,
         // the selection is resolved again from the stored name.
-        if (PrintChequesFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
+        if (PrintChequesFilter.SelectedFormforCheque == null || PrintChequesFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
         {
             SetFormTemplate();
         }
