@@ -658,16 +658,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
         {
             if (Context != null)
             {
-                // The container is reloaded only when the account differs from the loaded one and
-                // the date differs too. A different account on the same date reuses the current
-                // container list.
+                // The container is reloaded whenever the account differs from the loaded one,
+                // whatever the date. The same account reuses the current container list.
                 if (accountId != Account.Id)
                 {
-                    DateTime newSelectedDate = statementDate.GetValueOrDefault().Date;
-                    DateTime listDate = Context.GetContainerObject().BankStatementDate.GetValueOrDefault().Date;
-
-                    if (newSelectedDate != listDate)
-                        ResetContainer(accountId, statementDate.SetTimeForDateToFilter());
+                    ResetContainer(accountId, statementDate.SetTimeForDateToFilter());
                 }
 
                 return Context.GetContainerObject().ReconcileAccountSummaryList ?? new List<IReconcileTransactionJournalLineSummary>();
