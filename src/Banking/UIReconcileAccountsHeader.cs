@@ -44,8 +44,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
         {
             get
             {
-                // Unlike AccountName, this does not guard against a null account.
-                return _context.UserPreferences.SearchAccountsByName ? AccountName : _account.PaddedAccountNumber.Trim();
+                // Like AccountName, this gives an empty string when there is no account.
+                return _context.UserPreferences.SearchAccountsByName || _account == null ? AccountName : _account.PaddedAccountNumber.Trim();
             }
         }
 
