@@ -107,7 +107,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
         {
             base.OnResetData(repopulateOnly);
 
-            if (_dataRecord != null)
+            if (_dataRecord != null && _controllerCreatedDataRecord)
             {
                 _dataRecord.Cleanup();
             }
@@ -423,6 +423,16 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
 
         public void InvokeInjectDataRecord(IUIObject dataRecord)
         {
+            if (!ReferenceEquals(_dataRecord, dataRecord))
+            {
+                if (_controllerCreatedDataRecord && _dataRecord != null)
+                {
+                    _dataRecord.Cleanup();
+                }
+
+                _controllerCreatedDataRecord = false;
+            }
+
             InjectDataRecord(dataRecord);
             OnAfterInjectDataRecord();
         }
