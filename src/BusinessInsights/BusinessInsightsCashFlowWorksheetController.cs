@@ -61,7 +61,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.BusinessInsights
             {
                 // Union removes duplicate entries, and the worksheet rows given replace the
                 // movement rows.
-                list= balanceList.Union(value);
+                list= balanceList.Union(value).OrderBy(s => s.DueDate);
             }
         }
 
