@@ -157,6 +157,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 				if (!AddressList.ContainsKey(addressIndex))
 				{
 					EmailCard.InjectNewAddressBO(addressIndex, ObjectService.GetNewAddress());
+					_addressList = null;
 				}
 
 				EmailCard.GetCardAddressByIndex(addressIndex).Email = emailAddress;
