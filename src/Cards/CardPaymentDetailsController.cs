@@ -42,10 +42,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 				return;
 			}
 
-			// For Email or None remittance, any edit to the email is dropped and the loaded value
+			// For None remittance, any edit to the email is dropped and the loaded value
 			// is put back.
-			if (DataRecord.PaymentDetails.RemittanceMethod == UIDocumentAction.Email
-				|| DataRecord.PaymentDetails.RemittanceMethod == UIDocumentAction.None)
+			if (DataRecord.PaymentDetails.RemittanceMethod == UIDocumentAction.None)
 			{
 				DataRecord.PaymentDetails.Email = _originalEmail;
 			}
