@@ -89,13 +89,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 				if (newCard != null)
 				{
 					// Transfer register data to new card entity
-					ObjectService.SetCardOnNewItems(newCard.Id, this.CardRegisters.Where(l => l.Storage.BusinessObject.IsNew).Select(@base => @base.Storage.BusinessObject).ToList())
-						.ForEach(
-								register => this.CardRegisters.Where(l => l.Storage.BusinessObject.IsNew).ForEach(
-										@base =>
-										{
-											@base.Storage.InjectBusinessObject(register);
-										}));
+					var newRegisters = this.CardRegisters.Where(l => l.Storage.BusinessObject.IsNew).ToList();
+					var savedRegisters = ObjectService.SetCardOnNewItems(newCard.Id, newRegisters.Select(@base => @base.Storage.BusinessObject).ToList()).ToList();
+					for (int i = 0; i < newRegisters.Count && i < savedRegisters.Count; i++)
+					{
+						newRegisters[i].Storage.InjectBusinessObject(savedRegisters[i]);
+					}
 				}
 			}
 		}
