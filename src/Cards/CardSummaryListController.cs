@@ -254,19 +254,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
                 list = list.Where(x => x.Tags != null && x.Tags.Any(t => t == _cardAdvanceFilterSettings.Identifiers));
             }
 
-            // The three custom-list filters always read the Customer values, whatever the card
-            // type. The per-type values copied into _customlist1..3 are not read by this method.
-            if (_cardAdvanceFilterSettings.CustomerCustomListValue1Id != null)
+            // The three custom-list filters read the per-type values copied into _customlist1..3.
+            if (_customlist1 != null)
             {
-                list = list.Where(x => x.CustomList1.HasValue && x.CustomList1.Value == _cardAdvanceFilterSettings.CustomerCustomListValue1Id.Value);
+                list = list.Where(x => x.CustomList1.HasValue && x.CustomList1.Value == _customlist1.Value);
             }
-            if (_cardAdvanceFilterSettings.CustomerCustomListValue2Id != null)
+            if (_customlist2 != null)
             {
-                list = list.Where(x => x.CustomList2.HasValue && x.CustomList2.Value == _cardAdvanceFilterSettings.CustomerCustomListValue2Id.Value);
+                list = list.Where(x => x.CustomList2.HasValue && x.CustomList2.Value == _customlist2.Value);
             }
-            if (_cardAdvanceFilterSettings.CustomerCustomListValue3Id != null)
+            if (_customlist3 != null)
             {
-                list = list.Where(x => x.CustomList3.HasValue && x.CustomList3.Value == _cardAdvanceFilterSettings.CustomerCustomListValue3Id.Value);
+                list = list.Where(x => x.CustomList3.HasValue && x.CustomList3.Value == _customlist3.Value);
             }
 
             // The last filter - the Active status
