@@ -241,7 +241,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
             {
                 return ListFilter != null && ListFilter.Card != null
                     && CardService != null
-                    && CardService.GetItemById(ListFilter.Card.Id) == null;
+                    && CardService.GetItemById(ListFilter.Card.Id) != null;
             }
         }
 
