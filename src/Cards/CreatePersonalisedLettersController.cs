@@ -83,15 +83,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 			get
 			{
 				// Built on first read, with Customer as the default card type; the handler is
-				// attached before the stored filter is fetched.
+				// attached after the stored filter is fetched.
 				if (_searchCriteriaFilter == null)
 				{
 					_searchCriteriaFilter = new UICreatePersonalisedLettersFilter {CardType = CardSearchType.Customer};
-					_searchCriteriaFilter.UIPropertyChanged += SearchCriteriaFilter_PropertyChanged;
 
 					// The session store may hand back a different instance holding the saved
 					// criteria, which replaces the default just built.
 					_searchCriteriaFilter = this.SessionStore.GetUpdatedIUIObject(StoreKeys.FilterCriteria, _searchCriteriaFilter);
+					_searchCriteriaFilter.UIPropertyChanged += SearchCriteriaFilter_PropertyChanged;
 					_searchCriteriaFilter.SetContext(Context);
 				}
 				return _searchCriteriaFilter;
@@ -100,10 +100,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 			{
 				if (_searchCriteriaFilter != value)
 				{
-					// The handler is only attached when no filter existed before; replacing one
-					// filter with another leaves the new one without it, and the old one keeps its
-					// handler.
-					if (_searchCriteriaFilter == null && value != null)
+					// The handler is moved from the old filter to the new one.
+					if (_searchCriteriaFilter != null)
+					{
+						_searchCriteriaFilter.UIPropertyChanged -= SearchCriteriaFilter_PropertyChanged;
+					}
+					if (value != null)
 					{
 						value.UIPropertyChanged += SearchCriteriaFilter_PropertyChanged;
 					}
