@@ -47,12 +47,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 
 		protected override void OnAfterDataRecordLoaded(UICustomerSellingDetails dataRecord)
 		{
-			// Only the field set by an earlier read of CustomerParameter is checked, so the limit
-			// and hold values are copied only once that property has been read.
-			if (_customerParameter != null)
+			// CustomerParameter is read here, so the limit and hold values are copied whenever
+			// a customer was passed as the first screen parameter.
+			if (CustomerParameter != null)
 			{
-				dataRecord.CreditLimit = _customerParameter.SellingDetails.CreditLimit;
-				dataRecord.IsOnHold = _customerParameter.SellingDetails.IsOnHold;
+				dataRecord.CreditLimit = CustomerParameter.SellingDetails.CreditLimit;
+				dataRecord.IsOnHold = CustomerParameter.SellingDetails.IsOnHold;
 			}
 		}
 
