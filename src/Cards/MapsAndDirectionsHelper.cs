@@ -71,7 +71,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
                 ((address1 == null) && (address2 == null)) ||
                 ((address1 == null) && (AddressIsEmpty(address2))) ||
                 ((address2 == null) && (AddressIsEmpty(address1))) ||
-                (AddressIsEmpty(address1) && AddressIsEmpty(address2));
+                ((address1 != null) && (address2 != null) && AddressIsEmpty(address1) && AddressIsEmpty(address2));
         }
 
         /// <summary>
