@@ -40,8 +40,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
 		protected override void OnAfterDataRecordLoaded(UIPaymentDetails dataRecord)
 		{
 			// The branch runs only while the field is still null; inside it the property read
-			// fills the field, so the copy happens once at most.
-			if (_supplierParameter == null)
+			// fills the field, so the copy happens once at most. Without a supplier nothing is copied.
+			if (_supplierParameter == null && SupplierParameter != null)
 			{
 				dataRecord.PaymentMethod = SupplierParameter.RefundDetails.PaymentMethod;
 				dataRecord.Notes = SupplierParameter.RefundDetails.Notes;
