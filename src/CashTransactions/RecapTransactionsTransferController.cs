@@ -37,9 +37,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.CashTransactions
         {
             get
             {
-                // Indexes Parameters[0] directly, unlike CurrentEvent; an empty parameter list
-                // throws here.
-                var currentEvent = EntInfo.Parameters[0] as IUIBaseTransferEvent;
+                // Reads Parameters[0] when present; an empty parameter list gives no transfer
+                // event.
+                var currentEvent = EntInfo.Parameters.Any() ? EntInfo.Parameters[0] as IUIBaseTransferEvent : null;
 
                 // No foreign currency, or no transfer event, falls back to local, giving Default
                 // display.
