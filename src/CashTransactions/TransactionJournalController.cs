@@ -123,7 +123,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.CashTransactions
                     sourceJournalType = SourceJournalType.CustomerReceipt;
                     break;
                 case TransactionJournalSubType.DisbursementsCashBasis:
-                    sourceJournalType = SourceJournalType.CustomerReceipt;
+                    sourceJournalType = SourceJournalType.SupplierPayment;
                     break;
                 case TransactionJournalSubType.DisbursementsAccrualBasis:
                     sourceJournalType = SourceJournalType.SupplierPayment;
