@@ -52,7 +52,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.ClosePayrollYear
 		{
 			get
 			{
-				return this.WizardData.BusinessObject.ActivePayRunId.HasValue;
+				return this.WizardData != null
+					&& this.WizardData.BusinessObject.ActivePayRunId.HasValue;
 			}
 		}
 
@@ -136,7 +137,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.ClosePayrollYear
 		protected override object SaveChangesPerformSave(object objectToSave)
 		{
 			// Only the chosen new year is passed; the passed object is ignored and success is
-			// always reported.
+			// reported whenever wizard data exists.
+			if (this.WizardData == null)
+			{
+				return false;
+			}
+
 			this.Context.CloseAPayrollYear(this.WizardData.NewYear);
 
 			return true;
