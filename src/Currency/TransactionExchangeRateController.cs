@@ -136,6 +136,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Currency
 		/// </summary>
 		public void UpdateCurrencyRate()
 		{
+			if (this.TransactionExchangeRate.CurrencyLookup == null)
+			{
+				return;
+			}
+
 			// Don't save a local currency record
 			var currencyModel = this.TransactionExchangeRate.CurrencyLookup.GetUIEntityFromLookup() as UICurrency;
 
