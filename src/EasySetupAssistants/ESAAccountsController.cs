@@ -169,8 +169,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
                 }
                 catch (Exception e)
                 {
-                    // Only validation failures are rethrown as UI validation exceptions; any other
-                    // exception ends here and the delete call returns normally.
+                    // Validation failures are rethrown as UI validation exceptions and UI exceptions
+                    // such as the abort are rethrown as is; any other exception ends here and the
+                    // delete call returns normally.
+                    if (e is HuxleyUIException)
+                        throw;
                     var validationException = e as HuxleyValidationException;
                     if (validationException != null)
                     {
