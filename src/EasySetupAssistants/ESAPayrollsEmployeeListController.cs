@@ -63,6 +63,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
                         var forceContinue = false;
                         throw new HuxleyUIValidationException(ProcessValidationException(exception, out forceContinue));
                     }
+                    throw;
                 }
             }
         }
