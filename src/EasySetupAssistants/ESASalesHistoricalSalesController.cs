@@ -88,6 +88,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
                         bool fromSave;
                         throw new HuxleyUIValidationException(ProcessValidationException(hve, out fromSave));
                     }
+                    throw;
                 }
             }
         }
