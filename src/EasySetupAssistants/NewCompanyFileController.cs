@@ -333,10 +333,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
 
         public void CheckOnlineEntitlementsForSerialNumber()
         {
-            // The previous worker is disposed but not cancelled, and its handlers are not detached
-            // here.
+            // The previous worker is disposed but not cancelled. Its handlers are detached here so
+            // its completion cannot act on the new worker.
             if (_backgroundThread != null)
             {
+                _backgroundThread.DoWork -= backgroundThread_DoWork;
+                _backgroundThread.RunWorkerCompleted -= backgroundThread_RunWorkerCompleted;
                 _backgroundThread.Dispose();
             }
 
