@@ -5,13 +5,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.EmailAssistant
     public static class StringExtension
     {
         /// <summary>
-        /// Null is returned unchanged rather than replaced; only a non-null empty string takes the
-        /// replacement.
+        /// A null or empty string is replaced with the given value.
         /// </summary>
         public static string SetIfEmpty(this string originalString, string toBeReplacedWith)
         {
             if (originalString == null)
-                return null;
+                return toBeReplacedWith;
 
             if (originalString.IsEmpty())
                 originalString = toBeReplacedWith;
