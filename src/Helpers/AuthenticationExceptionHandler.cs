@@ -134,10 +134,18 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
             {
                 // This must follow IsAccountLocked, which parsed the fault reason into _document.
                 // It throws InvalidDataException if the expected lock nodes are absent.
-                var timeout = GetTimeoutDuration();
-                var message = string.Format(Languages.CloudSignIn_UserAccountLocked, timeout);
-                Logger.Error(message);
-                _messageBoxAlert.Show(MessageBoxAlertType.Error, message);
+                try
+                {
+                    var timeout = GetTimeoutDuration();
+                    var message = string.Format(Languages.CloudSignIn_UserAccountLocked, timeout);
+                    Logger.Error(message);
+                    _messageBoxAlert.Show(MessageBoxAlertType.Error, message);
+                }
+                catch (System.IO.InvalidDataException dataException)
+                {
+                    // The generic sign-in message below is still shown.
+                    Logger.ErrorException("The fault reason does not describe a locked account", dataException);
+                }
             }
 
             // This test runs after the messages above, so a single fault can produce both a
