@@ -298,8 +298,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         private static bool NoInternetConnection(Exception error)
         {
             // Matches EndpointNotFoundException and any CommunicationException, including a
-            // FaultException.
-            return (error is EndpointNotFoundException || error is CommunicationException);
+            // FaultException, except a company file creation timeout.
+            return (error is EndpointNotFoundException || error is CommunicationException) && !IsCreateCompanyFileTimeout(error);
         }
 
         private static bool IsCreateCompanyFileTimeout(Exception error)
