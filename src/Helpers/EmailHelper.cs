@@ -239,9 +239,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
                     // The local path builds the PDF in the temp folder under the given name.
                     fullPdfFileName = GetTempFilename(pdfFileName);
                     // On success attachements is replaced with the PDF first, then any extra
-                    // attachments; on failure it is left as it was and the mail goes out without
-                    // the PDF.
-                    GeneratePdfForm(fullPdfFileName, formTemplateDefinition, formPrintingParams, ref attachements);
+                    // attachments; on failure the user is told and no mail is sent.
+                    if (!GeneratePdfForm(fullPdfFileName, formTemplateDefinition, formPrintingParams, ref attachements))
+                    {
+                        MessageBoxAlert.Show(MessageBoxAlertType.Information,
+                            "The document PDF could not be created, so the email was not sent.",
+                            "Email error");
+                        return false;
+                    }
                     return EmailProvider.SendMessage(to, subject, body, resourceType, documentNumber, attachements);
                 }
                 catch (FileNotFoundException)
