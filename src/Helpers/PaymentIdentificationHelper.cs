@@ -66,8 +66,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
                     return false;
             }
 
-            // Payment identification plays no part once online payments is enabled
-            return registrationStatus != OnlinePaymentsRegistrationStatus.Enabled;
+            // Payment identification applies once online payments is enabled
+            return true;
         }
 
         #endregion
