@@ -140,9 +140,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
                     // 100-character message against a 95 budget cuts 5 characters from the name.
                     var charactersNumberToTrim = smsMessage.Length - contentWithoutInvoiceLinkMaxLength;
 
-                    // If the overflow is larger than the name, this index goes negative and
-                    // Substring throws ArgumentOutOfRangeException.
+                    // If the overflow is larger than the name, the content is built without the
+                    // recipient name instead.
                     var trimmedUntil = toName.Length - charactersNumberToTrim;
+                    if (trimmedUntil < 0)
+                    {
+                        return BuildSMSContentWithoutToName(fromName, formattedAmount, isPartPayment, hasOverdueInstallment, contentWithoutInvoiceLinkMaxLength);
+                    }
 
                     // Trim after cutting can make the name shorter than computed, so the message
                     // may end up a little under the budget.
