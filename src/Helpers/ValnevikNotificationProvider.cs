@@ -227,9 +227,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
         private static void HandleServiceValidationResults(IEnumerable<IValidationResult> validationResults, bool includingSms)
         {
-            // A list input is used unfiltered, with every severity. Only a non-list sequence is
-            // filtered to Error severity.
-            var warningsAndErrors = validationResults as IList<IValidationResult> ?? validationResults
+            // Every input is filtered to Error severity.
+            var warningsAndErrors = validationResults
                 .Where(x => x.Severity == Severity.Error)
                 .ToList();
             // The checks run in a fixed order, and the first match decides the exception. For
