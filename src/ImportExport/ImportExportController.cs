@@ -1826,8 +1826,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                         break;
                 }
 
-                // Import was successful
-                tracker.Status = ImportStatus.Completed;
+                // Import finished, or stopped early because it was cancelled
+                tracker.Status = tracker.CancellationToken.IsCancellationRequested
+                    ? ImportStatus.Cancelled
+                    : ImportStatus.Completed;
             }
             catch (HuxleyApplicationException ex)
             {
