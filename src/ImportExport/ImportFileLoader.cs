@@ -43,6 +43,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     fs.Flush();
                     fs.Dispose();
 
+                    t.GetAwaiter().GetResult();
+
                     return data;
                 }, TaskContinuationOptions.ExecuteSynchronously);
         }
