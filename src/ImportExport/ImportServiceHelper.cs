@@ -132,6 +132,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
 							{
 								//Something wrong in the initial row read, such as incorrect number of columns
 								dataRecord.ImportResults.Add(new ImportResult(hive.ValidationResults, null));
+								passTextValidation = false;
 							}
 							catch (HuxleyApplicationException ex)
 							{
