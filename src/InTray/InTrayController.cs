@@ -521,16 +521,19 @@ namespace VALNEVIK.Huxley.UI.Controllers.InTray
 
         private void OnDocumentOcrComplete(IDocument document)
         {
-            // SingleOrDefault throws if two rows share a name.
-            var uiDoc = DataList.SingleOrDefault(a => a.Name == document.Name);
+            // Rows sharing a name are told apart by document id.
+            var uiDoc = DataList.FirstOrDefault(a => a.Name == document.Name && a.BusinessObject.DocumentId == document.DocumentId);
             if (uiDoc != null)
             {
                 // The refreshed object arrives without an image, so the existing thumbnail is
                 // carried over before injecting it.
                 document.SourceImage = uiDoc.BusinessObject.SourceImage;
                 uiDoc.InjectBusinessObject(document);
-                // Recognition is finished, so the thumbnail is redrawn without cogs.
-                uiDoc.DisplayThumbnailImage = DrawCogsOnImage(document.SourceImage, false);
+                // Recognition is finished, so the thumbnail is redrawn without cogs, from the
+                // row's own image when the document has none yet.
+                var image = document.SourceImage ?? uiDoc.SourceImage;
+                if (image != null)
+                    uiDoc.DisplayThumbnailImage = DrawCogsOnImage(image, false);
             }
 
             if (DataList.All(a => InTrayDocumentsDataRefresher.IsDocumentOcrComplete(a.BusinessObject)))
