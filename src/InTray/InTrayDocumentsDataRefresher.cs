@@ -63,7 +63,16 @@ namespace VALNEVIK.Huxley.UI.Controllers.InTray
 
             // Only documents that have now completed are returned. Ones still pending are dropped
             // from this pass.
-            return current.Where(IsDocumentOcrComplete).ToList();
+            var completed = current.Where(IsDocumentOcrComplete).ToList();
+            for (var i = 0; i < _documents.Count; i++)
+            {
+                var updated = completed.FirstOrDefault(d => Equals(d.DocumentId, _documents[i].DocumentId));
+                if (updated != null)
+                {
+                    _documents[i] = updated;
+                }
+            }
+            return completed;
         }
 
         /// <summary>
