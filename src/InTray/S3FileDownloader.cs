@@ -102,7 +102,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.InTray
         /// <param name="fileNameWithExtension">This is the name of file that we want to store</param>
         private string LoadAttachment(string documentId, string documentServiceName ,string fileNameWithExtension)
         {
-            var f = Path.Combine(_getTempPathFunc(), Path.GetFileName(fileNameWithExtension));
+            var f = Path.Combine(_getTempPathFunc(), Path.GetFileName(documentId), Path.GetFileName(fileNameWithExtension));
             return LoadFileData(documentId, documentServiceName, f, true);
         }
 
