@@ -642,9 +642,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
 
         private void setIndividual(IExContactItem contact, ICard card)
         {
-            // Only a null company name means individual; an empty string still marks the card as a
-            // company.
-            card.IsIndividual = contact.CompanyName == null ? true : false;
+            // A null or empty company name means individual.
+            card.IsIndividual = string.IsNullOrEmpty(contact.CompanyName) ? true : false;
         }
 
         /// <summary>
@@ -679,7 +678,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
 
         /// <summary>
         /// Each of the three custom field slots (index 0, 1, 2) is filled only when its user
-        /// setting exists under the expected name. The slot's current value names which contact
+        /// setting exists under the expected name. The user setting's value names which contact
         /// field to read.
         /// </summary>
         private void SetcustomFields(IExContactItem contactItem, IIntCard card, Boolean ignoreBlankFields)
@@ -695,9 +694,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                 // if found then get mapped outlook property value and update card custom field
                 if (_cardFieldValue != null)
                 {
-                    fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
-                    // The slot's value is overwritten with contact data, so the field name stored
-                    // in it is replaced by that data after this runs.
+                    fieldText = GetCardCustomFieldValue(contactItem, _userSetting1.Value);
+                    // The slot's value is overwritten with the mapped contact data.
                     _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
@@ -708,7 +706,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                 _cardFieldValue = (from x in card.CustomFieldValues where x.Index == 1 select x).FirstOrDefault();
                 if (_cardFieldValue != null)
                 {
-                    fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
+                    fieldText = GetCardCustomFieldValue(contactItem, _userSetting2.Value);
                     _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
@@ -719,7 +717,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
                 _cardFieldValue = (from x in card.CustomFieldValues where x.Index == 2 select x).FirstOrDefault();
                 if (_cardFieldValue != null)
                 {
-                    fieldText = GetCardCustomFieldValue(contactItem, _cardFieldValue.Value);
+                    fieldText = GetCardCustomFieldValue(contactItem, _userSetting3.Value);
                     _cardFieldValue.Value = ignoreBlankFields ? IgnoreBlankField(_cardFieldValue.Value, fieldText) : fieldText;
                 }
             }
@@ -898,9 +896,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
         public ICard GetCardForContact(IExContactItem contact)
         {
             // Lookup order is record id, then identifier (skipped when User1 is the default id),
-            // then a name search. Convert.ToInt32 gives 0 for null but throws for non-numeric
-            // text.
-            ICard card = this._cardService.GetItemById(Convert.ToInt32(contact.CustomerID));
+            // then a name search. A null or non-numeric record id is looked up as 0.
+            int recordId;
+            if (!int.TryParse(contact.CustomerID, out recordId))
+                recordId = 0;
+            ICard card = this._cardService.GetItemById(recordId);
 
             if (card == null && contact.User1 != Languages.DEFAULT_CARD_ID)
                 card = this._cardService.GetCardByIdentifier(contact.User1);
