@@ -64,6 +64,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Integration.OutlookSync
         /// </summary>
         private void saveProperty(IUserProperty iUserProperty)
         {
+            if (iUserProperty == null)
+                return;
             if (iUserProperty.IsNew)
                 _userPropertyService.InsertProperty(iUserProperty);
             else
