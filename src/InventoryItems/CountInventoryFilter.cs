@@ -23,6 +23,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
         /// </summary>
         public UIItemLookup ItemObject { get { return _itemObject; } set { _itemObject = value; if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("ItemObject")); } } }
         public UILocationLookup LocationObject { get { return _locationObject; } set { _locationObject = value; if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("LocationObject")); } } }
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
     }   
 }
