@@ -194,6 +194,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
                             else
                                 filter.FromDate = new DateTime(dateTo.Year, dateTo.Month, 1);
                         }
+                        else
+                            filter.FromDate = new DateTime(dateTo.Year, dateTo.Month, 1);
                     }
                 }
             }
