@@ -159,8 +159,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
                                 break;
                             case PricingCalcMethod.PercentMargin:
                                 // Margin is a share of the selling price: base 60 at 40% gives 60
-                                // / 0.6 = 100.
-                                if (calcSellPrice <= 0.0M) // low limit
+                                // / 0.6 = 100. A margin of 100% has no finite price, so the item is skipped.
+                                if (calcSellPrice <= 0.0M || (decimal)(parameter.PercentMarginValue) == percentToDecimal) // low limit
                                     continue; // Base Value must be greater than zero
                                 else
                                     finalCalcPrice = (decimal)(calcSellPrice / (1- ((decimal)(parameter.PercentMarginValue)/percentToDecimal)) );
