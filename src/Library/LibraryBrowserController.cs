@@ -1455,7 +1455,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                 // against "1.5" compares "0" with "5" as strings.
                 if (numberVersionNode1 == 0 || numberVersionNode2 == 0)
                 {
-                    return Comparer.Default.Compare(versionNodeStrArray1[i], versionNodeStrArray2[i]);
+                    int textComparison = Comparer.Default.Compare(versionNodeStrArray1[i], versionNodeStrArray2[i]);
+                    if (textComparison != 0)
+                    {
+                        return textComparison;
+                    }
+                    continue;
                 }
 
                 if (numberVersionNode1 != numberVersionNode2)
