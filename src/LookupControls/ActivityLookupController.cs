@@ -45,15 +45,16 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
 			// Filters are exclusive and checked in this order, so chargeable beats active-only and
 			// active-only beats hourly; chargeable and hourly also require IsActive.
-			if (_filterType.IsChargeableOnly)
+			var filterType = _filterType ?? new ActivityLookupFilter();
+			if (filterType.IsChargeableOnly)
 			{
 				dataList = dataList.Where(a => a.IsActive && a.Chargeable);
 			}
-			else if (_filterType.IsActiveOnly)
+			else if (filterType.IsActiveOnly)
 			{
 				dataList = dataList.Where(a => a.IsActive);
 			}
-			else if (_filterType.IsHourly)
+			else if (filterType.IsHourly)
 			{
 				dataList = dataList.Where(a => a.IsActive && a.IsHourly == ActivityUnit.Hourly);
 			}
@@ -198,7 +199,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
 		internal override IProcessNewLookupProvider GetProcessNewLookupProvider(object targetRecord, string targetProperty)
 		{
-			return new ProcessNewActivityLookupProvider(Context, targetRecord, targetProperty, _filterType);
+			return new ProcessNewActivityLookupProvider(Context, targetRecord, targetProperty, _filterType ?? new ActivityLookupFilter());
 		}
 	}
 } 
