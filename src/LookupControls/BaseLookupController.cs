@@ -104,6 +104,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         {
             // Dropping subscribers on cleanup keeps them from being called after disposal.
             SelectedItemRefreshed = null;
+            if (IsInitialised)
+                Context.OnCacheRefreshEvent -= OnCacheRefreshEvent;
             base.Cleanup();
         }
     }
