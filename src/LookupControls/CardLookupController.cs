@@ -276,9 +276,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 						ICardLookup entity = card.BusinessObject;
 						if (entity == null)
 						{
-							// Iteration stops at the first card with no business object, so any
-							// cards after it are left out.
-							break;
+							// A card with no business object is skipped, and iteration moves on
+							// to the next card.
+							continue;
 						}
 						var employeePayRollDetails = GetEmployeePayrollDetailsById(entity.Id);
 						if (entity.IsVisible && employeePayRollDetails != null)
