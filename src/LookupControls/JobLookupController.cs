@@ -50,7 +50,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
       var cacheAvailable = Context.TryGetLookupData(out returnComboItems);
       
       // A job type with no case here leaves the cached list, or null, unfiltered.
-      switch (_filterType.JobType)
+      switch (_filterType?.JobType ?? UIEnums.JobType.Unknown)
       {
         case UIEnums.JobType.Unknown:
           if (!cacheAvailable)
@@ -70,7 +70,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
       }
 
       // Apply filtering based on _filterType
-      if (_filterType.IsActiveOnly)
+      if (_filterType?.IsActiveOnly == true)
       {
         // The active filter reads IsVisible, while GetActiveList reads IsActive. This filter is
         // applied after the header filter.
@@ -184,7 +184,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         
         // The new job follows the current filter. When only headers are listed, the new job is
         // made a header so it appears in the list.
-        if (_filterType.JobType == UIEnums.JobType.HeaderOny)
+        if (_filterType?.JobType == UIEnums.JobType.HeaderOny)
         {
           newJob.IsHeader = true;
         }
