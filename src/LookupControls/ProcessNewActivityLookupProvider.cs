@@ -34,7 +34,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         {
             get
             {
-                // Returns null for an unknown or hidden activity, and for an activity measured in
+                // Returns null for an unknown or hidden activity, and for an activity not measured in
                 // hours when the filter is set to hourly.
                 return (identifier =>
                 {
@@ -46,7 +46,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
                         return null;
                     }
 
-                    if (_filter.IsHourly && activity.ActivityUnitType == ActivityUnit.Hours)
+                    if (_filter.IsHourly && activity.ActivityUnitType != ActivityUnit.Hours)
                     {
                         return null;
                     }
