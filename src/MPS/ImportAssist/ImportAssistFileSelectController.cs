@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Data;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Text.RegularExpressions;
@@ -172,7 +173,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
                                              select new UIImportAssistLog
                                              {
                                                  Filename = (String)iaLogElement.Element("Filename"),
-                                                 ProcessedDate = Convert.ToDateTime(iaLogElement.Element("ProcessedDate").Value),
+                                                 ProcessedDate = DateTime.ParseExact(iaLogElement.Element("ProcessedDate").Value, new[] { "MM/dd/yyyy", "MM'/'dd'/'yyyy" }, CultureInfo.CurrentCulture, DateTimeStyles.None),
                                                  NumberofPaymentsReceived = (int)Convert.ToInt16(iaLogElement.Element("NumofPaymentsReceived").Value)
                                              });
                         }
