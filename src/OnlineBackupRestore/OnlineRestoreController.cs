@@ -149,6 +149,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore
                 _messageBoxAlert.Show(MessageBoxAlertType.Error, Languages.OnlineRestore_Timeout, Languages.OnlineRestore_Timeout_Title, MessageBoxAlertButtons.OkOnly);
                 return BackupRestoreResult.TimedOut;
             }
+            catch (OperationCanceledException)
+            {
+                _logger.Information("Company File: online restore aborted. Reason=UserCancelledProgress, Result=Cancelled");
+                return BackupRestoreResult.Cancelled;
+            }
             catch (Exception ex)
             {
                 // Known service faults get their own message; any other exception falls back to
@@ -350,12 +355,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore
                 _progress = 0;
                 // Reset because the same controller instance can be reused for a later restore.
                 _cancelRequested = false;
+                _newCompanyFileId = null;
                 Report(percentHandler, 0);
 
                 // close the current company file
                 var closeResult = Presenter.ActiveCompanyFile.Close(false);
                 // If the file cannot be closed the restore is never started and the method returns
-                // without throwing, so the caller still shows success.
+                // without throwing; no new file id is set, so PerformOnlineRestore reports a failure.
                 if (!closeResult)
                 {
                     _logger.Warning("CloseCompanyFile returned false. Aborting restore.");
@@ -444,6 +450,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.OnlineBackupRestore
             // The progress control returns the exception if the operation failed.
             if (result is Exception)
                 throw result as Exception;
+            if (_cancelRequested && _newCompanyFileId == null)
+                throw new OperationCanceledException("Online restore was cancelled by the user.");
+            if (_newCompanyFileId == null)
+                throw new InvalidOperationException("Online restore did not complete.");
 
             _messageBoxAlert.Show(MessageBoxAlertType.Info, Languages.Restore_CloudCompanyFileRestoreSuccess_Text, Languages.Restore_CloudCompanyFileRestoreSuccess_Title, MessageBoxAlertButtons.OkOnly);
 
