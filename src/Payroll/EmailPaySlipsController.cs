@@ -344,11 +344,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
             {
                 EmailSentItems.Clear();
 
-                // Unlike GetTemplate, this does not check FormTemplateDefinition for null before
-                // reading BusinessObject, and its fallback is the StandardInvoice type rather than
-                // PaySlip.
-                FormTemplateDefinition template = PrintEmailPaySlipsFilter.FormTemplateDefinition.BusinessObject ??
-                                                  new FormTemplateDefinition(FormTemplateType.StandardInvoice);
+                // Uses the same template choice as the batch path, falling back to the PaySlip
+                // type when none is chosen.
+                FormTemplateDefinition template = GetTemplate();
 
                 // ToList takes a snapshot first, because unchecking items inside the loop changes
                 // the Checked condition being filtered on.
