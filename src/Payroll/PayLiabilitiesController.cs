@@ -631,10 +631,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
         public void AccountChanged()
         {
             // The event id is reset and account properties are reloaded only on the first call or
-            // when the account actually changes. If Account is null on the first call, the
-            // dereference below throws.
-            if (!_currentAccountId.HasValue
-                || (DataRecord.Account != null && DataRecord.Account.Id != _currentAccountId))
+            // when the account actually changes. Nothing is done while Account is null.
+            if (DataRecord.Account != null
+                && (!_currentAccountId.HasValue || DataRecord.Account.Id != _currentAccountId))
             {
                 // Only new records drop their event id so it can be renumbered for the new
                 // account. Saved records keep theirs.
