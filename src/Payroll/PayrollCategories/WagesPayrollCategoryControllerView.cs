@@ -80,10 +80,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.PayrollCategories
 
             if (_parentController.IsArlPayrollFinalPayLSLEnabled)
             {
-                // FirstOrDefault gives null when no summary has this description. The null is
-                // still added, so the result can contain a null entry.
+                // FirstOrDefault gives null when no summary has this description. Nothing is
+                // added in that case.
                 var voluntaryUnusedLongServiceLeaveFinalPayCategory = payrollCategories.FirstOrDefault(p => p.Description == "FP: Unused LSL - ULT");
-                finalPayPayrollCategories.Add(voluntaryUnusedLongServiceLeaveFinalPayCategory);
+                if (voluntaryUnusedLongServiceLeaveFinalPayCategory != null)
+                    finalPayPayrollCategories.Add(voluntaryUnusedLongServiceLeaveFinalPayCategory);
             }
 
             return finalPayPayrollCategories;
