@@ -69,8 +69,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
         public static bool IsPayrollSetupComplete(PayrollSetupStatus status, IMessageBoxAlert messageBoxAlert,
             bool checkGeneralPayrollInfo = true)
         {
-            // A missing tax table is checked first and returns on its own, so the payment method
-            // and pay run checks are skipped in that case.
+            // A missing tax table is checked first; the payment method and pay run checks still
+            // run once the tax table loads.
             if (status.HasFlag(PayrollSetupStatus.NoTaxTable))
             {
                 ITaxTableService taxTableService = _context.CreateService<ITaxTableService>();
@@ -81,9 +81,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
                 // locally.
                 if (TryLoadTaxTableDataForDate(taxTableService, now, true, out retrieveTableException))
                 {
-                    // A successful load counts as complete setup straight away, even if payment
-                    // method or pay run flags are also set.
-                    return true;
+                    // A successful load clears the tax table flag, and the payment method and pay
+                    // run checks still run.
+                    return IsPayrollSetupComplete(status & ~PayrollSetupStatus.NoTaxTable, messageBoxAlert, checkGeneralPayrollInfo);
                 }
 
                 HuxleyServiceException huxException = retrieveTableException as HuxleyServiceException;
@@ -95,7 +95,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll
                     {
                         if (TryLoadTaxTableDataForDate(taxTableService, now, false, out retrieveTableException))
                         {
-                            return true;
+                            return IsPayrollSetupComplete(status & ~PayrollSetupStatus.NoTaxTable, messageBoxAlert, checkGeneralPayrollInfo);
                         }
                     }
                     else if (huxException.ExceptionCode == ExceptionCodes.CompanyNotEntitledForTaxTables)
