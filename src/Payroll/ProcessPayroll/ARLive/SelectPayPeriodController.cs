@@ -290,12 +290,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 
             // The handlers are detached so the disposed worker keeps no reference to this
             // controller.
-            if (TimesheetsBackgroundWorker == null) return;
+            var worker = sender as BackgroundWorker;
+            if (worker == null) return;
 
-            TimesheetsBackgroundWorker.DoWork -= TimesheetsDoWork;
-            TimesheetsBackgroundWorker.RunWorkerCompleted -= TimesheetsRunWorkerCompleted;
-            TimesheetsBackgroundWorker.Dispose();
-            TimesheetsBackgroundWorker = null;
+            worker.DoWork -= TimesheetsDoWork;
+            worker.RunWorkerCompleted -= TimesheetsRunWorkerCompleted;
+            worker.Dispose();
+            if (TimesheetsBackgroundWorker == worker) TimesheetsBackgroundWorker = null;
         }
 
         public void ReloadTimesheetSummariesBasedOnEmployeeSelection()
