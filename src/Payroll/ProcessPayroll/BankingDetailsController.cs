@@ -321,9 +321,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll
 
             card.PaymentMethod = PayMethod.SplitOrManual;
 
-            // All three slots are processed whatever the current count, so each of
-            // DataRecord.PaymentAllocation1 to 3 must be non-null here; an empty one removes that
-            // key from the employee.
+            // All three slots are processed whatever the current count; a null or empty one
+            // removes that key from the employee.
             UpdatePaymentAllocation(cardService, Allocation1Key, card.PayAllocations, DataRecord.PaymentAllocation1);
             UpdatePaymentAllocation(cardService, Allocation2Key, card.PayAllocations, DataRecord.PaymentAllocation2);
             UpdatePaymentAllocation(cardService, Allocation3Key, card.PayAllocations, DataRecord.PaymentAllocation3);
@@ -483,7 +482,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll
         {
             // An allocation the user never filled in removes any matching entry on the employee
             // rather than saving blanks.
-            if (employeePaymentEventAllocation.IsEmpty)
+            if (employeePaymentEventAllocation == null || employeePaymentEventAllocation.IsEmpty)
             {
                 cardPaymentAllocations.Remove(allocationKey);
                 return;
