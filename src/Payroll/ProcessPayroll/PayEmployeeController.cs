@@ -736,7 +736,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll
 
         #endregion
 
-        public bool IsStpPhase2 { get; }
+        public bool IsStpPhase2 { get { return _isStpPhase2; } }
 
         public IEnumerable<IValidationResult> DeclareStpPayRun(string declarerName, string userRole)
         {
