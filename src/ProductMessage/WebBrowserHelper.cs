@@ -17,11 +17,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.ProductMessage
             const string entryDelimiter = "&";
 
             var index = queryString.IndexOf("?", StringComparison.InvariantCulture);
-            // Text from the first "?" onward is dropped, so "a=1?x" keeps only "a=1"; a "?" at
-            // position 0 is left in place.
-            if (index > 0)
+            // Text up to and including the first "?" is dropped, so "page?a=1" keeps only "a=1".
+            if (index >= 0)
             {
-                queryString = queryString.Substring(0, index);
+                queryString = queryString.Substring(index + 1);
             }
 
             var entries = queryString.Split(entryDelimiter.ToCharArray());
