@@ -318,12 +318,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
         {
             DataRecord.SuppressUIPropertyChanged = true;
             // Property change events are suppressed while prefilling and turned back on at the
-            // end; an early return leaves them suppressed.
+            // end, including on an early return.
             System.Threading.Thread.Sleep(1000);
 
             // Prefill runs once per record; later calls return false without changing anything.
             if (HasPreFilledData || InTrayDocument == null || InTrayDocument.OcrData == null)
             {
+                DataRecord.SuppressUIPropertyChanged = false;
                 return false;
             }
 
@@ -480,9 +481,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                 itemLine.IsPrefillFromAPI = this.InTrayDocument.OcrData.IsFromAPI;
                 itemLine.IsInTrayDataFillLine = true;
 
-                // The supplier is assumed to be set here; unlike the financial branch there is no
-                // null check before reading buying details.
-                if (!this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
+                // Without a selected supplier no tax code is taken from buying details.
+                if (this.SelectedCard == null || !this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
                 {
                     return;
                 }
@@ -603,7 +603,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                         itemLine.HasPreFillTaxCode = true;
                     }
                 }
-                else if (this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
+                else if (this.SelectedCard != null && this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
                 {
                     itemLine.TaxCode = this.SelectedCard.BuyingDetails.TaxCode;
                 }
@@ -649,7 +649,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                         }
                     }
                 }
-                else if (this.SelectedCard.BuyingDetails.ExpenseAccountId.HasValue)
+                else if (this.SelectedCard != null && this.SelectedCard.BuyingDetails.ExpenseAccountId.HasValue)
                 {
                     financialLine.Account = this.SelectedCard.BuyingDetails.ExpenseAccount;
                 }
@@ -673,7 +673,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                         financialLine.HasPreFillTaxCode = true;
                     }
                 }
-                else if (this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
+                else if (this.SelectedCard != null && this.SelectedCard.BuyingDetails.UseSupplierTaxCode)
                 {
                     financialLine.TaxCode = this.SelectedCard.BuyingDetails.TaxCode;
                 }
