@@ -255,7 +255,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                 }
 
                 // A null result never reaches the callback.
-                if (e.Result != null)
+                if (e.Error == null && e.Result != null)
                 {
                     callback.Invoke(e.Result as IPayBillOnlineData);
                 }
