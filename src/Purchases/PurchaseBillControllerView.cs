@@ -113,8 +113,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                     if (_listType == PurchaseRegisterTypes.Bills || _listType == PurchaseRegisterTypes.BillsPaid || _listType == PurchaseRegisterTypes.Refunds)
                     {
                         // This flag and context are read by CheckIfRefreshNeeded on the worker.
-                        // They are not cleared here, so a later manual refresh may still see the
-                        // last accepted notification.
+                        // The flag is cleared there once read, so a later manual refresh is not
+                        // treated as this notification.
                         _isNotificationRefresh = true;
                         _notificationContext = businessObjectChangeNotificationContext;
                     }
@@ -169,6 +169,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
             {
                 return true;
             }
+
+            _isNotificationRefresh = false;
 
             // check if the notified type has changed and which list we are in
             var notificationListType = PurchaseRegisterType.Bill;
