@@ -1129,9 +1129,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             get
             {
                 var selectedCard = SelectedCard;
-                // Throws NullReferenceException when no card is selected, because SelectedCard is
+                // Reports false when no card is selected, because SelectedCard is
                 // then null.
-                return selectedCard.IsExistingSalesQuoteOrders;
+                return selectedCard != null && selectedCard.IsExistingSalesQuoteOrders;
             }
         }
 
