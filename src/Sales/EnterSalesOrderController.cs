@@ -55,9 +55,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
         /// </summary>
         private bool _alreadyConverted;
         /// <summary>
-        /// The default deposit accounts are read from the container only while _bankAccountId is
-        /// still 0. They are then reused for every later record on this controller, including the
-        /// choice between bank and undeposited funds.
+        /// The default deposit accounts are read from the container on the first new record (a
+        /// loaded order caches only their ids). They are then reused for every later record on
+        /// this controller, including the choice between bank and undeposited funds.
         /// </summary>
         private int _bankAccountId;
         private int _undepositedFundsAccountId;
@@ -397,7 +397,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                 dataRecord.PaymentDetails = uiPaymentDetails;
             }
 
-            if (_bankAccountId == 0)
+            if (_bankAccountName == "")
             {
                 _bankAccountId = container.BankAccount.Id;
                 var bankDefaultAccount = new UIAccountLookup(container.BankAccount);
@@ -551,6 +551,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 
             // A loaded order shows its own event id rather than the next free number.
             _lastEventIdRead = dataRecord.EventId;
+
+            if (_bankAccountId == 0 && container.BankAccount != null && container.UndepositedFundsAccount != null)
+            {
+                _bankAccountId = container.BankAccount.Id;
+                _undepositedFundsAccountId = container.UndepositedFundsAccount.Id;
+            }
 
             ICardLookup cardLookup;
             if (SelectedCard != null)
@@ -981,7 +987,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             receivePaymentEvent.DateOccurred = saleOrder.DateOccurred;
             var defaultAccounts = Context.DefaultAccounts;
             // The deposit account follows the record's bank/undeposited choice, using the account
-            // ids cached when the record was created.
+            // ids cached when the record was created or loaded.
             receivePaymentEvent.AccountId = DataRecord.IsBankAccount ? _bankAccountId : _undepositedFundsAccountId;
             receivePaymentEvent.CardId = saleOrder.CardId;
             receivePaymentEvent.CategoryId = saleOrder.CategoryId;
