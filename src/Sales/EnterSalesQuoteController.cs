@@ -309,7 +309,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             {
                 var customerSellingDetails = SelectedCard.SellingDetails;
 
-                if (IsFreightLineRequired())
+                if (IsFreightLineRequired() && customerSellingDetails != null)
                 {
                     CheckAndDefaultFreightTaxCode(customerSellingDetails.FreightTaxCodeId, dataRecord);
                 }
