@@ -216,7 +216,7 @@ public class PrintInvoicesAdvancedFiltersController : BaseControllerBusinessObje
 		SalesTypesDetailed[] array = (SalesTypesDetailed[])Enum.GetValues(typeof(SalesTypesDetailed));
 		foreach (SalesTypesDetailed saleTypesDetailed in array)
 		{
-			if (ProductCode != ProductCode.BasicPlus || !base.DataRecord.BaseAccountProductSalesTypeExclusionList.Contains(saleTypesDetailed) || (ProductCode == ProductCode.Basic && base.DataRecord.BaseBasicProductSalesTypeExclusionList.Contains(saleTypesDetailed)))
+			if ((ProductCode != ProductCode.BasicPlus || !base.DataRecord.BaseAccountProductSalesTypeExclusionList.Contains(saleTypesDetailed)) && (ProductCode != ProductCode.Basic || !base.DataRecord.BaseBasicProductSalesTypeExclusionList.Contains(saleTypesDetailed)))
 			{
 				list.Add(new KeyValuePair<SalesTypesDetailed, string>(saleTypesDetailed, saleTypesDetailed.GetLocalisedText(base.ProductProfile)));
 			}
