@@ -106,7 +106,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 			PrintReceiptsFilter.UpdateFilter(filter);
 			// The chosen form is stored before the comparison, so the cache lookup below reads the
 			// newly saved name.
-			LastUsedForm = PrintReceiptsFilter.SelectedFormforReceipt.FormTemplateName;
+			if (PrintReceiptsFilter.SelectedFormforReceipt != null)
+				LastUsedForm = PrintReceiptsFilter.SelectedFormforReceipt.FormTemplateName;
 
 			if (PrintReceiptsFilter.SelectedFormforReceipt != filter.SelectedFormforReceipt)
 			{
