@@ -478,7 +478,7 @@ public class ReceivePaymentController :
 
     public void SetFirstLoadCompleted()
     {
-        _firstLoad = true;
+        _firstLoad = false;
     }
 
     public bool IsCloseAfterSaveNeeded => IsCalledFrom(CallingForm.MatchTransactions) || CalledFromBankRegister || _isCloseAfterSave;
