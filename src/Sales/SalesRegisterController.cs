@@ -80,7 +80,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                 // Before the data view has loaded there is nothing to refresh, so only the type is
                 // stored.
                 if (ViewController.IsDataViewLoaded)
+                {
+                    ViewController.SetSearchFilter(_filter, _searchType);
                     InvokeUIRefresh();
+                }
             }
         }
 
