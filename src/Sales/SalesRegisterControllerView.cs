@@ -192,7 +192,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                 e.Result = new List<ISaleRegisterSummary>();
                 return;
             }
-            if (CheckIfRefreshNeeded() == false)
+            var refreshNeeded = CheckIfRefreshNeeded();
+            _isNotificationRefresh = false;
+            _notificationContext = null;
+            if (refreshNeeded == false)
             {
                 e.Cancel = true;
                 return;
