@@ -41,14 +41,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.SalesAndPurchases
             // Only invoices with a positive balance due are kept; fully paid or credit balances
             // are left out.
             using (var controller = this.ConstructController<InvoiceLookupController>())
-                return controller.DataList.Where(a => a.BalanceDue > 0);
+                return controller.DataList.Where(a => a.BalanceDue > 0).ToList();
         }
         //method used to get details of Supplier Bill list from BillLookupController class
         private IEnumerable<UIBillLookup> GetSupplierBillList()
         {
             // Only bills with a positive balance due are kept.
             using (var controller = this.ConstructController<BillLookupController>())
-                return controller.DataList.Where(a => a.BalanceDue > 0);
+                return controller.DataList.Where(a => a.BalanceDue > 0).ToList();
         }
 
         #endregion
