@@ -103,6 +103,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Setup
             }
             else
             {
+                this.TryAddStateToDictionary(StateAndTerritory.NationalEmployee, container.NewStatePayrollTax);
+                this._statePayrollDictionary[StateAndTerritory.NationalEmployee].ConstructTaxablePayrollCategories(
+                    container.AllowableTaxablePayrollCategories,
+                    container.NewPayrollCategoryRef);
                 this.SetPayrollState(StateAndTerritory.NationalEmployee);
             }
 
