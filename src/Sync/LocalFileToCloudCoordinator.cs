@@ -42,6 +42,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
         private readonly TimeSpan _cloudDatabaseCreationFromUploadPollFrequency;
 
         private TaskScheduler _uiContext;
+        private int _uiThreadId;
         private Task _uploadTask;
 
         public event EventHandler<LocalToCloudArgs> UploadProgressChanged;
@@ -181,12 +182,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
 
                     RaiseProgressEvent(Languages.Sync_Message_Provisioning_Complete);
 
-                    //deleting the file needs to occur after the file is converted into a cloud/sync file and information is recorded
-                    _syncFileOperations.FileSystem.TryDeleteFile(absoluteLibraryPath);
-
                     // First throws if the listing does not yet include the new id; the failure
                     // then goes through the fault path.
                     var cloudFile = _collabService.ListCompanyFiles().First(p => p.Id == companyFileId);
+
+                    //deleting the file needs to occur after the file is converted into a cloud/sync file and information is recorded
+                    _syncFileOperations.FileSystem.TryDeleteFile(absoluteLibraryPath);
 
                     //remove entry from most recently used files list
                     _mruManager.Remove(fileInfo);
@@ -199,6 +200,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
                 // Captured before starting the task, so events raised from the worker thread are
                 // posted back to this context.
                 _uiContext = TaskScheduler.FromCurrentSynchronizationContext();
+                _uiThreadId = Thread.CurrentThread.ManagedThreadId;
                 // The continuation runs only on fault; steps that already returned early raised
                 // their own failure event, so it is not raised twice.
                 _uploadTask = Task.Factory.StartNew(provisionWork).ContinueWith(t =>
@@ -337,6 +339,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
 
             if (_uploadTask != null)
             {
+                // On the UI thread the upload may itself be waiting for this thread, so an
+                // unfinished upload is not waited on here.
+                if (_uiContext != null && Thread.CurrentThread.ManagedThreadId == _uiThreadId && !_uploadTask.IsCompleted) return;
                 try
                 {
                     // Blocks disposal until the upload finishes; exceptions are swallowed because
