@@ -136,6 +136,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
             // failure; a second one falls through to the normal error path.
             if (!_retrying && e.Exception is global::Huxley.Sync.ValnevikSyncException)
             {
+                _syncService.CloudSyncProviderProgress -= HandleCloudSyncProviderProgress;
                 ReprovisionAndRetrySync();
             }
             else
@@ -156,11 +157,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
             _retrying = true;
             Model.StatusMessage = "Reprovisioning...";
 
-            // set underlying breadcrumb status to undo so we can re-provision
-            var cloudFileClient = Context.Presenter.ActiveCompanyFile.Application.CreateCollabService<ICloudFileClientService>();
-            cloudFileClient.UndoCheckOutCompanyFile(Context.Presenter.ActiveCompanyFile.Id);
-
             try {
+                // set underlying breadcrumb status to undo so we can re-provision
+                var cloudFileClient = Context.Presenter.ActiveCompanyFile.Application.CreateCollabService<ICloudFileClientService>();
+                cloudFileClient.UndoCheckOutCompanyFile(Context.Presenter.ActiveCompanyFile.Id);
+
                 action = new Action(() =>
                 {
                     // A null coordinator means there is no active company file, so the action
@@ -177,10 +178,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sync
                 // before StartSyncing.
                 await Task.Run(action);                
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // on a failed retry not much better we can really do here
+                // on a failed retry report the failure through the normal error path
                 _retrying = false;
+                HandleCloudSyncProviderProgress(global::Huxley.Sync.Client.Providers.SyncStatus.Error, ex);
                 return;
             }
 
