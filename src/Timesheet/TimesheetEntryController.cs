@@ -407,9 +407,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.Timesheet
 
         private int GetPayrollCategoryId(UIPayrollCategoriesLookup payrollcategory)
         {
-            // Unlike the other Id helpers, this one expects a non-null lookup and only checks the
-            // wrapped business object.
-            return payrollcategory.BusinessObject == null ? 0 : payrollcategory.Id;
+            // Unlike the other Id helpers, this one returns 0 rather than null when there is no
+            // category.
+            return payrollcategory == null || payrollcategory.BusinessObject == null ? 0 : payrollcategory.Id;
         }
 
         private int? GetJobId(UIJob job)
