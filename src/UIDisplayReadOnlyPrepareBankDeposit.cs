@@ -73,9 +73,9 @@ namespace VALNEVIK.Huxley.UI.Controllers
         {
             get
             {
-                // This reads the cached field, not the Account property, so it returns null until
-                // Account has been read at least once.
-                return _account == null ? (decimal?)null : _account.CurrentBalance.Value;
+                // This reads the Account property, so the account is loaded on first use and null
+                // is returned only when the deposit has no account.
+                return Account == null ? (decimal?)null : Account.CurrentBalance.Value;
             }
         }
 
