@@ -53,6 +53,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
         private readonly TimeSpan _cloudDatabaseCreationFromUploadPollFrequency;
 
         private TaskScheduler _uiContext;
+        private int _uiThreadId;
         private Task _uploadTask;
 
         public event EventHandler<LocalToCloudArgs> UploadProgressChanged;
@@ -145,6 +146,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
                 // This must be called on the UI thread. FromCurrentSynchronizationContext throws
                 // InvalidOperationException when the caller has no synchronization context.
                 _uiContext = TaskScheduler.FromCurrentSynchronizationContext();
+                _uiThreadId = Thread.CurrentThread.ManagedThreadId;
                 _uploadTask = Task.Factory
                     .StartNew(() =>
                     {
@@ -214,7 +216,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
 
                         // A timeout here is not caught locally. In the asynchronous branch it
                         // reaches the OnlyOnFaulted continuation; in the synchronous branch it
-                        // propagates to the caller without raising UploadFailed.
+                        // is caught and reported through UploadFailed.
                         WaitForCloudDatabaseCreationFromUploadToComplete(companyFileId);
 
                         try
@@ -324,7 +326,17 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
                     return;
                 }
 
-                WaitForCloudDatabaseCreationFromUploadToComplete(companyFileId);
+                try
+                {
+                    WaitForCloudDatabaseCreationFromUploadToComplete(companyFileId);
+                }
+                catch (TimeoutException ex)
+                {
+                    Log.ErrorException("Failed to complete upload of the file.", ex);
+                    RaiseProgressEvent("Provisioning of the file failed");
+                    RaiseUploadFailed(libraryFileName, absoluteLocalPath, ex);
+                    return;
+                }
 
                 try
                 {
@@ -502,7 +514,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
 
         /// <summary>
         /// Waits for an upload that is still running before disposing the task, so disposal can
-        /// block until the upload, including its database poll, has finished.
+        /// block until the upload, including its database poll, has finished; on the UI thread an
+        /// unfinished upload is left to run.
         /// </summary>
         private void Dispose(bool disposing)
         {
@@ -512,6 +525,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Upload
             }
 
             if (_uploadTask == null)
+            {
+                return;
+            }
+
+            // On the UI thread the upload may itself be waiting for this thread (Close), so an
+            // unfinished upload is not waited on here.
+            if (_uiContext != null && Thread.CurrentThread.ManagedThreadId == _uiThreadId && !_uploadTask.IsCompleted)
             {
                 return;
             }
