@@ -265,6 +265,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Users.UAC
 
                 // reload entitlements. Nice to have for new item, but essential for existing item where some may have been dropped
                 LoadEntitlements();
+                ApplyCheckboxReadOnly(!Model.AllowChangeEntitlements);
                 // Raised only after a successful save. A validation failure returns false before
                 // this point.
                 OnRolesChanged();
