@@ -79,6 +79,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Users.UAC
             if (Model.SelectedRole.IsNew)
             {
                 Model.Roles.Remove(Model.SelectedRole);
+                Model.SelectedRole = Model.Roles.FirstOrDefault();
             }
             else
             {
