@@ -362,11 +362,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Utils.BusinessEvents
 					case WindowID.ManageTransferAccountTransactionPurge:
 						uiViewType = UIViewType.InformationDialog;
 						break;
-					// An unmapped screen shows a message but does not stop the method, so the view
-					// still opens with UIViewType.NONE.
+					// An unmapped screen shows a message and stops the method, so no view opens
+					// with UIViewType.NONE.
 					default:
 						MessageBox.Show(String.Format("Need to add handle for windowID: {0}, this screen might still need to be implemented.", screenId));
-						break;
+						return null;
 				}
 				// Only the modal path returns the dialog's result. The modeless path and the
 				// no-company-file path both return null.
