@@ -177,6 +177,18 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void The_transaction_exchange_rate_screen_with_no_currency_updates_no_rate()
+        {
+            using (var file = Start())
+            {
+                // The failing alert throws on an error message, so the update is done without one.
+                var rate = FromScreensMenu(file, UIViewType.TransactionExchangeRate);
+                Press(rate, "Update Currency Rate");
+                Assert.False(rate.IsDisposed);
+            }
+        }
+
+        [Fact]
         public void The_layout_chosen_on_a_purchase_quote_is_the_quotes_layout()
         {
             using (var file = Start())
