@@ -57,13 +57,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Cards
                         PrintNumber = 1
                     };
 
-                    // The handler is attached before the stored values are applied. If
-                    // GetUpdatedIUIObject returns a different instance, that instance carries no
-                    // handler from here.
-                    _searchCriteriaFilter.UIPropertyChanged += SearchCriteriaFilter_PropertyChanged;
-
                     // Call GetUpdatedIUIObject<>() <-- to update the filter to stored values
                     _searchCriteriaFilter = SessionStore.GetUpdatedIUIObject(StoreKeys.PrintMailingLabelsFilter, _searchCriteriaFilter);
+                    // The handler goes on the filter the store hands back.
+                    _searchCriteriaFilter.UIPropertyChanged += SearchCriteriaFilter_PropertyChanged;
                     _searchCriteriaFilter.SetContext(Context);
                     // If no template matches the stored last used name, the first mailing label
                     // template is used. With no templates at all, lastUsedForm is null.
