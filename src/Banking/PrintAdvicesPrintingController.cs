@@ -52,11 +52,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
                 if (_printAdvicesFilter == null)
                 {
                     _printAdvicesFilter = new UIPrintAdvicesFilter();
-                    // The handler is attached before the session lookup. If that lookup returns a
-                    // different instance, the handler stays on the discarded one, and the payment
+                    // The handler goes on the filter the session lookup hands back, and the payment
                     // type set below comes from EntInfo, falling back to cheque.
-                    _printAdvicesFilter.UIPropertyChanged += Filter_PropertyChanged;
                     _printAdvicesFilter = SessionStore.GetUpdatedIUIObject<UIPrintAdvicesFilter>(StoreKeys.PrintAdvicesFilter, _printAdvicesFilter);
+                    _printAdvicesFilter.UIPropertyChanged += Filter_PropertyChanged;
                     _printAdvicesFilter.PaymentType = GetPaymentType(EntInfo, PaymentTypeFilter.Cheque);
                 }
                 return _printAdvicesFilter;
