@@ -118,15 +118,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
                 if (_printAdvicesFilter == null)
                 {
                     _printAdvicesFilter = new UIPrintAdvicesEmailFilter();
-                    // The handler is attached before the session values are copied in. If
-                    // GetUpdatedIUIObject returns the same instance, any restored value that
-                    // raises UIPropertyChanged will call ResetData.
-                    _printAdvicesFilter.UIPropertyChanged += Filter_PropertyChanged;
-
                     // The filter is restored from the session store, so choices made earlier in
-                    // the session come back when the screen reopens.
+                    // the session come back when the screen reopens; the handler goes on the
+                    // filter the store hands back.
                     _printAdvicesFilter = SessionStore.GetUpdatedIUIObject<UIPrintAdvicesEmailFilter>(
                                 StoreKeys.UIPrintAdvicesEmailFilter, _printAdvicesFilter);
+                    _printAdvicesFilter.UIPropertyChanged += Filter_PropertyChanged;
                     // The Bpay argument is passed to GetPaymentType as the fallback payment type,
                     // and the result overwrites whatever type the session store restored.
                     _printAdvicesFilter.PaymentType = GetPaymentType(EntInfo, PaymentTypeFilter.Bpay);
