@@ -76,8 +76,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.EmailAssistant
 
             var companySettings = companySendEmailProfileContainer.CompanyPreferences.DefaultSendEmailProfile;
 
-            // SetIfEmpty keeps null as null, so only an empty FromName or ReplyToEmail falls back
-            // to the company name or email; a null value stays null.
+            // A null or empty FromName or ReplyToEmail falls back to the company name or email.
             companySettings.FromName = companySettings.FromName.SetIfEmpty(Context.Company.CompanyName);
             companySettings.ReplyToEmail = companySettings.ReplyToEmail.SetIfEmpty(Context.Company.Email);
 
