@@ -423,9 +423,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
                 // Generate the pdf file
                 var fullPdfFileName = GetTempFilename(pdfFileName);
-                // The bool result is ignored. If generation fails, attachments keep only the
-                // caller's extras and the email is still sent without the form.
-                GeneratePdfForm(fullPdfFileName, formTemplateDefinition, formPrintingParams, ref attachments);
+                // If generation fails, the user is told and no email is sent.
+                if (!GeneratePdfForm(fullPdfFileName, formTemplateDefinition, formPrintingParams, ref attachments))
+                {
+                    MessageBoxAlert.Show(MessageBoxAlertType.Warning, "The document PDF could not be created, so the email was not sent.", "Email error", null);
+                    return false;
+                }
 
                 // These are tracked before the local send, so they are recorded even when the user
                 // later cancels at the contact-email prompt.
