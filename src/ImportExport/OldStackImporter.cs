@@ -87,7 +87,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
                     }
 
                     sr.Close();
-                    Tracker.Status = ImportStatus.Completed;
+                    Tracker.Status = Tracker.CancellationToken.IsCancellationRequested
+                        ? ImportStatus.Cancelled
+                        : ImportStatus.Completed;
                 }
             }
             catch (IOException ioException)
