@@ -8,16 +8,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.Update
     public class WebBrowserHelper
     {
         /// <summary>
-        /// Only the text before the first '?' is kept, so a string like "a=1?x" becomes "a=1"; a
-        /// leading '?' is left in place.
+        /// Text up to and including the first '?' is dropped, so "page?a=1" keeps only "a=1".
         /// </summary>
         public static Dictionary<string, string> ParseQueryString(string queryString)
         {
-            // Get rid of anything after '?'.
+            // Get rid of anything up to '?'.
             int index = queryString.IndexOf("?", StringComparison.InvariantCulture);
-            if (index > 0)
+            if (index >= 0)
             {
-                queryString = queryString.Substring(0, index);
+                queryString = queryString.Substring(index + 1);
             }
 
             var splitStrings = queryString.Split('&');
