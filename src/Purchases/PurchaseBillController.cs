@@ -95,6 +95,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
                     _searchType = value;
                     if (ViewController.IsDataViewLoaded)
                     {
+                        ViewController.SetSearchFilter(_filter, _searchType);
                         InvokeUIRefresh();
                     }
                 }
