@@ -248,6 +248,32 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void The_previous_week_is_copied_beside_a_line_added_with_no_category_yet()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                PayrollJobsTests.Setup(file);
+                var alert = new PayRunTests.AnsweringAlert(m => DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                var week = ScreenReachTests.FromScreensMenu(file, UIViewType.PayrollTimesheet);
+                var grid = ViewFieldsTests.All(week).OfType<DataGridView>().Single();
+                var monday = (DateTimePicker)ViewFieldsTests.All(week).Single(c => c.Name == "Week");
+                ((ComboBox)ViewFieldsTests.All(week).Single(c => c.Name == "Employee")).SelectedIndex = 1;
+                monday.Value = PayRunTests.Payday.AddDays(-4);
+                Press(week, "Add Line");
+                grid.Rows[0].Cells["PayrollCategory"].Value = "Base Hourly";
+                grid.Rows[0].Cells["Day1"].Value = 8m;
+                Press(week, "Record");
+                monday.Value = PayRunTests.Payday.AddDays(3);
+                Press(week, "Add Line");
+                Press(week, "Copy From Previous");
+
+                Assert.Empty(alert.Messages);
+                Assert.Contains(grid.Rows.Cast<DataGridViewRow>(), r => 8m.Equals(r.Cells["Day1"].Value));
+            }
+        }
+
         /// <summary>The payroll setup, and Kim (card 3), an employee with no payroll details yet, or with none on standard pay.</summary>
         private static CompanyFileDatabase WithKim(OpenCompanyFile file, bool details)
         {
