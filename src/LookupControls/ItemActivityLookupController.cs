@@ -62,10 +62,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
             // In activities-only mode, Chargeable must equal IsChargeableOnly, so false lists only
             // non-chargeable activities rather than all. Otherwise only chargeable items of any
             // type remain.
-            if (_filterType.IsActivitiesOnly)
+            var filterType = _filterType ?? new ItemActivityLookupFilter();
+            if (filterType.IsActivitiesOnly)
             {
                 IsActivitySelected = true;
-                lookups = lookups.Where(a => a.TimeBillingType == TimeBillingSaleType.Activity && a.Chargeable == _filterType.IsChargeableOnly);
+                lookups = lookups.Where(a => a.TimeBillingType == TimeBillingSaleType.Activity && a.Chargeable == filterType.IsChargeableOnly);
             }
             else
             {
@@ -160,7 +161,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
             try
             {
-                if (_filterType.IsActivitiesOnly)
+                if (IsActivitiesOnly)
                 {
                     item = easyAddActivityService.GetNewItem(number, name);
                     item = easyAddActivityService.Insert(item);
