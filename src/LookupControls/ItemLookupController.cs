@@ -91,7 +91,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
       }
 
       // The filters stack in order: type, then active-only, then exclusion.
-      switch (_filterType.ItemType)
+      var filterType = _filterType ?? new ItemLookupFilter();
+      switch (filterType.ItemType)
       {
         case ItemType.Inventoried:
           dataList = dataList.Where(r => r.IsInventoried).ToList();
@@ -108,15 +109,15 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
           break;
       }
 
-      if (_filterType.IsActiveOnly)
+      if (filterType.IsActiveOnly)
       {
         dataList = dataList.Where(l => !l.IsInactive).ToList();
       }
 
-      if (_filterType.ItemToExcludeFromList != 0)
+      if (filterType.ItemToExcludeFromList != 0)
       {
         // when we try to cancel the edit/add new, it tries to select the previously selected and refreshes the list
-        dataList = dataList.Where(l => l.Id != _filterType.ItemToExcludeFromList).ToList();
+        dataList = dataList.Where(l => l.Id != filterType.ItemToExcludeFromList).ToList();
       }
 
       // The sort key follows the user preference: item name when searching by name, otherwise item
