@@ -133,6 +133,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
 
             // The filter object is refreshed from the controller's properties on every load, so
             // any values set through SetFilterType are overwritten here.
+            if (_filterType == null)
+                _filterType = new PayrollCategoryLookupFilter();
             _filterType.PayrollCategoryType = _categorySearchType;
             _filterType.PayrollCategoryLookupListType = _payrollCategoryLookupSearchType;
 
