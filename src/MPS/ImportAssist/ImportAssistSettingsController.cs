@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -137,7 +138,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.MPS.ImportAssist
                 paymentStatements.AddRange(logFile.Descendants("File").Select(iaLogElement => new UIImportAssistLog
                 {
                     Filename = (String)iaLogElement.Element("Filename"),
-                    ProcessedDate = Convert.ToDateTime(iaLogElement.Element("ProcessedDate").Value)
+                    ProcessedDate = DateTime.ParseExact(iaLogElement.Element("ProcessedDate").Value, new[] { "MM/dd/yyyy", "MM'/'dd'/'yyyy" }, CultureInfo.CurrentCulture, DateTimeStyles.None)
                 }));
             }
             catch (Exception ex)
