@@ -1735,11 +1735,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Purchases
 
         /// <summary>
         /// On the first call, or when the account changes, the event id is cleared because
-        /// numbering is kept per account. Assumes an account is set on the first call.
+        /// numbering is kept per account. Nothing is done while no account is set.
         /// </summary>
         public void AccountChanged()
         {
-            if (!_currentAccountId.HasValue || (DataRecord.Account != null && DataRecord.Account.Id != _currentAccountId))
+            if (DataRecord.Account != null && (!_currentAccountId.HasValue || DataRecord.Account.Id != _currentAccountId))
             {
                 DataRecord.EventId = null;
                 _lastEventIdRead = null;
