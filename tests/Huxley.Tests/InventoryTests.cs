@@ -172,6 +172,27 @@ namespace Huxley.Tests
             }
         }
 
+        [Fact]
+        public void A_margin_of_a_hundred_percent_leaves_the_selling_prices_as_they_were()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Item>().Add(new Item { Id = 1, ItemNumber = "A1", ItemName = "Stocked", IsSold = true, SoldItem = new SoldItem { BaseSellingPrice = 70 } });
+                database.Table<ItemMovement>().Add(new ItemMovement { Id = 1, ItemId = 1, Date = DateTime.Today, Quantity = 10, Amount = 600 });
+                database.Save();
+
+                using (var prices = Screen<SetItemPricesListController>(file, new EntityInfo()))
+                {
+                    var rows = prices.DataList;
+                    WaitFor(() => rows.Count == 1);
+                    prices.Context.SessionStore.SetObject(StoreKeys.ItemPricingShortcut, new UIItemPricingShortcut { ApplyMethod = PricingApplyMethod.All, CalcMethod = PricingCalcMethod.PercentMargin, PercentMarginValue = 100 });
+                    prices.ApplyPricingShortcuts();
+                    Assert.Equal(70m, rows.Single().CurrentPrice);
+                }
+            }
+        }
+
         private static void WaitFor(Func<bool> done)
         {
             for (var i = 0; i < 500 && !done(); i++)
