@@ -236,12 +236,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 		{
 		    PrintStatementsFilter.UpdateFilter(filter);
 		    // The form name is stored under the statement type of the updated filter, so the
-		    // update must come first. This throws if no form is selected.
-		    LastUsedForm = PrintStatementsFilter.SelectedFormforCheque.FormTemplateName;
+		    // update must come first; only when a form is selected.
+		    if (PrintStatementsFilter.SelectedFormforCheque != null)
+		        LastUsedForm = PrintStatementsFilter.SelectedFormforCheque.FormTemplateName;
 
-			// Reference comparison; a different instance re-runs selection against the stored
-			// name.
-			if (PrintStatementsFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
+			// Reference comparison; no form, or a different instance, re-runs selection against the
+			// stored name.
+			if (PrintStatementsFilter.SelectedFormforCheque == null || PrintStatementsFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
 			{
 				SetPrintStatementsFilter();
 			}
