@@ -453,11 +453,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
             // LastUsedForm is keyed by the statement type, so it reads the type after it has been
             // copied from the incoming filter.
             PrintStatementsFilter.UpdateFilter(filter);
-            //stores last used
-            LastUsedForm = PrintStatementsFilter.SelectedFormforCheque.FormTemplateName;
-            // This is a reference comparison. A different form object causes the stored form to be
-            // selected again.
-            if (PrintStatementsFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
+            //stores last used, when a form is selected
+            if (PrintStatementsFilter.SelectedFormforCheque != null)
+                LastUsedForm = PrintStatementsFilter.SelectedFormforCheque.FormTemplateName;
+            // This is a reference comparison. No form, or a different form object, causes the
+            // stored form to be selected again.
+            if (PrintStatementsFilter.SelectedFormforCheque == null || PrintStatementsFilter.SelectedFormforCheque != filter.SelectedFormforCheque)
                 SetPrintStatementsFilter();
         }
 
