@@ -238,6 +238,30 @@ namespace Huxley.Tests
                 SignOut();
             }
         }
+        [Fact]
+        public void Cancel_at_the_check_out_question_leaves_the_online_file_not_checked_out()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var alert = new PayRunTests.AnsweringAlert(m => m == Languages.CheckoutCompanyFileCoordinator_CheckoutMsg || m == Languages.CSMDIParent_CheckoutCompleted ? DialogResult.Cancel : DialogResult.OK);
+                file.Presenter.MessageBoxAlert = alert;
+                file.Window.Show();
+                var online = Upload(file);
+                OpenOnline(file, online.Id);
+                var earlier = new global::Huxley.Sync.Client.SyncFileOperations().EnsureSyncFolderPath(((CompanyFileDatabase)file.Presenter.ActiveCompanyFile).Company.CompanyName + ".myox");
+                File.Delete(earlier);
+                new global::Huxley.Sync.Client.SyncLinkCreationService().RemoveSyncLinkEntry(Guid.Empty, earlier);
+                // Were the cancel ignored, the download would start as the user starts it.
+                var download = WhenShown(file, UIViewType.DownloadCompanyFile, view => ViewJoinTests.Press(view, "Start Company File Download"));
+                FileMenu(file, "Check &Out Company File...");
+                download.Stop();
+
+                Assert.Equal(Languages.CheckoutCompanyFileCoordinator_CheckoutMsg, alert.Messages.Last());
+                Assert.False(new CloudFileClientService().GetCheckOutDetails(online.Id).IsCheckedOut);
+                Assert.False(File.Exists(earlier));
+                SignOut();
+            }
+        }
             [Fact]
         public void A_sale_recorded_in_the_copy_checked_out_is_online_once_checked_in_behind_the_subscription_check()
         {
