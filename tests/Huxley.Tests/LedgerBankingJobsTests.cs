@@ -412,5 +412,32 @@ namespace Huxley.Tests
                 Assert.StartsWith("Reversal of TM000001", transfers[1].Memo);
             }
         }
+
+        [Fact]
+        public void Transfer_money_opens_anew_once_the_account_last_transferred_to_is_deleted()
+        {
+            using (var file = NewRecordKindsTests.Start())
+            {
+                LedgerKindsTests.Changeable(file, true);
+                var alert = new PayRunTests.AnsweringAlert();
+                file.Presenter.MessageBoxAlert = alert;
+                var transfer = ScreenReachTests.FromScreensMenu(file, UIViewType.TransferMoney);
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(transfer, null, "Account From"), "Cheque Account");
+                LedgerKindsTests.Pick((ComboBox)ViewFieldsTests.Field(transfer, null, "Account To"), "Cash on Hand");
+                ViewFieldsTests.Field(transfer, null, "Amount").Text = "40";
+                ViewFieldsTests.Field(transfer, null, "Memo").Text = "Float";
+                Press(transfer, "Record");
+                Press(LedgerKindsTests.Found(file, "Float", UIViewType.TransferMoney), "Delete");
+                var accounts = ScreenReachTests.FromScreensMenu(file, UIViewType.AccountList);
+                WaitFor(() => Rows(accounts).Count > 0);
+                Choose(accounts, Rows(accounts).Cast<UIAccountSummary>().ToList().FindIndex(a => a.AccountName == "Cash on Hand"));
+                Press(accounts, "Open");
+                Press(View(file, UIViewType.Account), "Delete");
+
+                var again = ScreenReachTests.FromScreensMenu(file, UIViewType.TransferMoney);
+                Assert.EndsWith("Cheque Account", ViewFieldsTests.Field(again, null, "Account From").Text);
+                Assert.Equal(new[] { "Delete this record?", "Delete this record?" }, alert.Messages);
+            }
+        }
     }
 }
