@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Huxley.Tests
 {
-    public class Issue10HelpersTests
+    public class MapsAndDirectionsHelperTests
     {
         [Fact]
         public void MapsHelperJoinsTheAddressIntoTheMapSiteAddress()
