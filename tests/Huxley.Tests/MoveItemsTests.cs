@@ -8,7 +8,7 @@ using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
-    /// <summary>Items' stock moved between locations (issue 57) on the move items screen, from the program's start on a new company file, read back after reopening.</summary>
+    /// <summary>Items' stock moved between locations on the move items screen, from the program's start on a new company file, read back after reopening.</summary>
     [Collection("Company file")]
     public class MoveItemsTests
     {

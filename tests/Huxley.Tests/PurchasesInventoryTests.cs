@@ -16,7 +16,7 @@ using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
-    /// <summary>Purchases and inventory jobs (issue 36) run from the program's screens and buttons on a new company file, read back after reopening.</summary>
+    /// <summary>Purchases and inventory jobs run from the program's screens and buttons on a new company file, read back after reopening.</summary>
     [Collection("Company file")]
     public class PurchasesInventoryTests
     {

@@ -16,7 +16,7 @@ using static Huxley.Tests.ViewJoinTests;
 
 namespace Huxley.Tests
 {
-    /// <summary>Receipts of items, on an order and without one, and a bill made from an In Tray document (issue 57), by clicks on a new company file, read back after reopening.</summary>
+    /// <summary>Receipts of items, on an order and without one, and a bill made from an In Tray document, by clicks on a new company file, read back after reopening.</summary>
     [Collection("Company file")]
     public class ReceiptsAndInTrayBillTests
     {
