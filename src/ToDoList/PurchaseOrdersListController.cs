@@ -16,7 +16,7 @@ using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using System.Transactions;
 using VALNEVIK.Huxley.UI.Model.Facades.Cards;
-using Entieties = VALNEVIK.Huxley.API.Entities;
+using Entities = VALNEVIK.Huxley.API.Entities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
 {
@@ -85,10 +85,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.ToDoList
         {
             var recordToCreateFrom = Context.CreateService<ICardService>(false).GetItemById(cardId);
 
-            if (recordToCreateFrom == null || recordToCreateFrom.Type != Entieties.CardType.Supplier)
+            if (recordToCreateFrom == null || recordToCreateFrom.Type != Entities.CardType.Supplier)
                 return null;
 
-            var supplier = ConstructUIModel<Entieties.ISupplier, UISupplier>(recordToCreateFrom as Entieties.ISupplier);
+            var supplier = ConstructUIModel<Entities.ISupplier, UISupplier>(recordToCreateFrom as Entities.ISupplier);
             SetupUIModel(supplier);
             return supplier;
         }
