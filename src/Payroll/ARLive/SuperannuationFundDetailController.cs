@@ -26,7 +26,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive
     using VALNEVIK.Huxley.Utilities.ARLive.ABN;
     using VALNEVIK.Huxley.Utilities.OAuth;
     using VALNEVIK.Huxley.Utilities.Reflection;
-    using h = VALNEVIK.Huxley.UI.Resources.Languages;
+    using Languages = VALNEVIK.Huxley.UI.Resources.Languages;
 
     /// <summary>
     /// Detail screen controller for one superannuation fund: fills APRA fund details from the
@@ -290,8 +290,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ARLive
             get
             {
                 return this.DataRecord.FundType == SuperannuationFundType.SelfManaged && this.DataRecord.IsPaySuperFund
-                           ? h.SuperannuationFundDetail_LiveSuperInstruction_Readonly
-                           : h.SuperannuationFundDetail_LiveSuperInstruction_Default;
+                           ? Languages.SuperannuationFundDetail_LiveSuperInstruction_Readonly
+                           : Languages.SuperannuationFundDetail_LiveSuperInstruction_Default;
             }
         }
 
