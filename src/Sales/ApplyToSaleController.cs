@@ -20,7 +20,6 @@ using VALNEVIK.Huxley.UI.Model.Facades.Category;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
-using IDiscountService = VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {
@@ -31,7 +30,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 	public class ApplyToSaleController : BaseControllerEvent<IIntSettleSaleReturnEventService, ISettleSaleReturnEvent, UIEntityList<UISettleSaleReturnEvent, ISettleSaleReturnEvent>, UISettleSaleReturnEvent>
 	{
 		private ISaleEvent _linkedSale;
-		private IDiscountService _saleService;
+		private ISaleEventService _saleService;
 		private int? _tradeDebitorsId;
 		private int? _depositsCollectedAccountId;
 		private int? _discountGivenAccountId;
@@ -109,11 +108,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 			}
 		}
 
-		private IDiscountService SaleService
+		private ISaleEventService SaleService
 		{
 			get
 			{
-				return _saleService ?? (_saleService = Context.CreateService<IDiscountService>(false));
+				return _saleService ?? (_saleService = Context.CreateService<ISaleEventService>(false));
 			}
 		}
 
