@@ -2285,7 +2285,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Application
         /// </summary>
         public CloudFileDisplayInfo GetCloudFileDisplayInfo(string companyFileName)
         {
-            var id = new Guid(companyFileName.Substring("CLOUD:".Length));
+            var id = new Guid(companyFileName.Substring(CompanyFileConstants.CloudFilePrefix.Length));
             try
             {
                 return _uiApplication.CreateCollabService<ICloudFileClientService>().ListCompanyFiles().First(p => p.Id == id);

@@ -83,7 +83,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         {
             // Assumes the "CLOUD:" prefix; a shorter name throws ArgumentOutOfRangeException and a
             // bad id throws FormatException.
-            return Guid.Parse(fileName.Substring("CLOUD:".Length));
+            return Guid.Parse(fileName.Substring(CompanyFileConstants.CloudFilePrefix.Length));
         }
 
         Guid IOnlineCompanyFileHelper.ExtractCompanyFileId(string fileName)

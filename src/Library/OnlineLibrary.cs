@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.UI.Framework.Utilities;
 using VALNEVIK.Huxley.UI.Model.Facades.Library;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.Utilities.Context;
 using VALNEVIK.Huxley.VersionIndependent.Utilities;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Library
@@ -110,7 +111,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                 Type = LibraryItemType.File,
                 LastAccessed = cloudFileInfo.LastAccessed,
                 ProductCode = cloudFileInfo.ProductLevel,
-                CloudPath = string.Format("{0}{1}", "CLOUD:", cloudFileInfo.Id),
+                CloudPath = string.Format("{0}{1}", CompanyFileConstants.CloudFilePrefix, cloudFileInfo.Id),
                 CloudSchemaVersionMajor = cloudFileInfo.SchemaVersionMajor,
                 ParentPath = syncLinkFile != null ? syncFolder : null,
                 Path = syncLinkFile != null ? System.IO.Path.GetFileName(syncLinkFile.LocalFilePath) : cloudFileInfo.Id.ToString(),

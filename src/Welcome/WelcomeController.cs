@@ -137,7 +137,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Welcome
                 Guid companyFileId;
                 // Whatever follows the "CLOUD:" prefix must parse as a Guid, otherwise the Guid
                 // constructor throws.
-                companyFileId = new Guid(companyFileInfo.CompanyFileName.Substring("CLOUD:".Length));
+                companyFileId = new Guid(companyFileInfo.CompanyFileName.Substring(CompanyFileConstants.CloudFilePrefix.Length));
                 // Makes a service call that lists every company file each time this runs; an
                 // unknown id counts as not read-only.
                 CloudFileDisplayInfo currentCloudFile = Context.CreateCollabService<ICloudFileClientService>().ListCompanyFiles().FirstOrDefault(p => p.Id == companyFileId);

@@ -209,7 +209,7 @@ namespace VALNEVIK.Huxley.Services.Core
             if (VALNEVIK.Huxley.Utilities.Context.CompanyFileConstants.IsCloudFile(path))
             {
                 // The online service's copy is worked on where the service keeps it.
-                var id = Guid.Parse(path.Substring("CLOUD:".Length));
+                var id = Guid.Parse(path.Substring(VALNEVIK.Huxley.Utilities.Context.CompanyFileConstants.CloudFilePrefix.Length));
                 var working = Collaboration.Services.OnlineCompanyFileStore.OpenOnline(id);
                 return new CompanyFileDatabase(working, JObject.Parse(File.ReadAllText(working))) { OnlineId = id };
             }
