@@ -248,7 +248,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		dataRecord.DebitAmountForeign = LinkedPurchaseDebitAmountForeign();
 		// This is the part of the debit still left to hand out. It is in foreign units for a
 		// foreign payment and local units otherwise, and it only ever decreases.
-		decimal num = (dataRecord.IsForeignPayment ? dataRecord.DebitAmountForeign : dataRecord.DebitAmount);
+		decimal remainingDebit = (dataRecord.IsForeignPayment ? dataRecord.DebitAmountForeign : dataRecord.DebitAmount);
 		// Lines are walked by date, oldest first. With ApplyPaymentsToOldestBill on, this means
 		// the earliest bills take the debit before later ones do.
 		foreach (UISettlePurchaseReturnEventLineInput item in dataRecord.Lines.OfType<UISettlePurchaseReturnEventLineInput>().OrderBy((UISettlePurchaseReturnEventLineInput l) => l.Date))
@@ -257,22 +257,22 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			{
 				item.InjectParentEvent(dataRecord);
 				ISettlePurchaseReturnToPurchaseEventLine newPurchaseEventLine = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseEventLine();
-				if (ApplyPaymentsToOldestBill && num > decimal.Zero)
+				if (ApplyPaymentsToOldestBill && remainingDebit > decimal.Zero)
 				{
-					decimal num2 = (dataRecord.IsForeignPayment ? item.TotalOwedForeign : item.TotalOwed);
+					decimal amountOwed = (dataRecord.IsForeignPayment ? item.TotalOwedForeign : item.TotalOwed);
 					// Each bill gets the smaller of what it owes and what is left. For example,
 					// with 40 left and bills owing 25 then 30, the first gets 25 and the second
 					// gets 15, after which nothing remains.
-					decimal num3 = ((num2 < num) ? num2 : num);
+					decimal amountApplied = ((amountOwed < remainingDebit) ? amountOwed : remainingDebit);
 					if (dataRecord.IsForeignPayment)
 					{
-						item.AppliedAmountForeign = num3;
+						item.AppliedAmountForeign = amountApplied;
 					}
 					else
 					{
-						item.AppliedAmount = num3;
+						item.AppliedAmount = amountApplied;
 					}
-					num -= num3;
+					remainingDebit -= amountApplied;
 				}
 				newPurchaseEventLine.PurchaseEventId = item.PurchaseId;
 				newPurchaseEventLine.AccountId = GetTradeCreditorsAccountId();
