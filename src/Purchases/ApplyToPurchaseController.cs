@@ -235,7 +235,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		dataRecord.ForeignCurrencyId = linkedPurchase.ForeignCurrencyId;
 		dataRecord.ForeignCurrencyCode = linkedPurchase.ForeignCurrencyCode;
 		dataRecord.CurrencyExchangeRate = linkedPurchase.CurrencyExchangeRate;
-		dataRecord.FinanceChargeLine = ((containerObject != null) ? containerObject.FinanceChargeLine : null) ?? ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseEventLine();
+		dataRecord.FinanceChargeLine = ((containerObject != null) ? containerObject.FinanceChargeLine : null) ?? base.ObjectService.GetNewPurchaseEventLine();
 		// The finance-charge line posts to trade creditors. Its zero purchase id marks it until
 		// the charge purchase exists.
 		dataRecord.FinanceChargeLine.AccountId = GetTradeCreditorsAccountId();
@@ -256,7 +256,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			if (item.LineType == PurchaseRegisterType.PurchaseInvoice)
 			{
 				item.InjectParentEvent(dataRecord);
-				ISettlePurchaseReturnToPurchaseEventLine newPurchaseEventLine = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseEventLine();
+				ISettlePurchaseReturnToPurchaseEventLine newPurchaseEventLine = base.ObjectService.GetNewPurchaseEventLine();
 				if (ApplyPaymentsToOldestBill && remainingDebit > decimal.Zero)
 				{
 					decimal amountOwed = (dataRecord.IsForeignPayment ? item.TotalOwedForeign : item.TotalOwed);
@@ -281,7 +281,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			if (item.LineType == PurchaseRegisterType.PurchaseOrder)
 			{
 				item.InjectParentEvent(dataRecord);
-				ISettlePurchaseReturnToPurchaseOrderLine newPurchaseOrderLine = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseOrderLine();
+				ISettlePurchaseReturnToPurchaseOrderLine newPurchaseOrderLine = base.ObjectService.GetNewPurchaseOrderLine();
 				newPurchaseOrderLine.PurchaseOrderId = item.PurchaseId;
 				newPurchaseOrderLine.AccountId = GetDepositsPaidAccountId();
 				item.InjectNewPurchaseLine(newPurchaseOrderLine);
@@ -301,7 +301,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			{
 				throw new HuxleyUIException(UIExceptionCode.NoObjectLoaded);
 			}
-			return ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewItem(LinkedPurchase);
+			return base.ObjectService.GetNewItem(LinkedPurchase);
 		}
 		return containerContext.SettleEvent;
 	}
@@ -648,7 +648,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			}
 			else if (DataRecord.Account != null)
 			{
-				_lastEventIdRead = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNextEventId();
+				_lastEventIdRead = base.ObjectService.GetNextEventId();
 			}
 			return _lastEventIdRead;
 		}
@@ -662,7 +662,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			return;
 		}
 		IApplyToPurchaseContainer containerObject = Context.GetContainerObject();
-		_lastEventIdRead = ((containerObject != null) ? containerObject.NextEventId : ((ISettlePurchaseReturnEventService)base.ObjectService).GetNextEventId());
+		_lastEventIdRead = ((containerObject != null) ? containerObject.NextEventId : base.ObjectService.GetNextEventId());
 	}
 
 	public int SavedId => _savedId;
