@@ -191,28 +191,28 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			// single row is still added on load so the screen has one to bind.
 			if (clonedData.ApplyToAllAccounts)
 			{
-				for (int num = clonedData.BankFeedRuleAccounts.Count - 1; num >= 0; num--)
+				for (int index = clonedData.BankFeedRuleAccounts.Count - 1; index >= 0; index--)
 				{
-					clonedData.BankFeedRuleAccounts.RemoveAt(num);
+					clonedData.BankFeedRuleAccounts.RemoveAt(index);
 				}
 			}
 			// Walks backwards so RemoveAt does not shift the unvisited indexes. Blank conditions
 			// are dropped, but the Count > 1 check means the last remaining condition is kept even
 			// if blank, so a rule never saves with zero conditions.
-			for (int num2 = clonedData.BankFeedRuleConditions.Count - 1; num2 > -1; num2--)
+			for (int index = clonedData.BankFeedRuleConditions.Count - 1; index > -1; index--)
 			{
-				if (string.IsNullOrWhiteSpace(clonedData.BankFeedRuleConditions[num2].CriteriaValue) && clonedData.BankFeedRuleConditions.Count > 1)
+				if (string.IsNullOrWhiteSpace(clonedData.BankFeedRuleConditions[index].CriteriaValue) && clonedData.BankFeedRuleConditions.Count > 1)
 				{
-					clonedData.BankFeedRuleConditions.RemoveAt(num2);
+					clonedData.BankFeedRuleConditions.RemoveAt(index);
 				}
 			}
 			// Same backward sweep for allocation lines with AccountId 0; one line always survives,
 			// so the summary branch below can index [0] safely when the list started non-empty.
-			for (int num3 = clonedData.BankFeedRuleAllocations.Count - 1; num3 > -1; num3--)
+			for (int index = clonedData.BankFeedRuleAllocations.Count - 1; index > -1; index--)
 			{
-				if (clonedData.BankFeedRuleAllocations[num3].AccountId == 0 && clonedData.BankFeedRuleAllocations.Count > 1)
+				if (clonedData.BankFeedRuleAllocations[index].AccountId == 0 && clonedData.BankFeedRuleAllocations.Count > 1)
 				{
-					clonedData.BankFeedRuleAllocations.RemoveAt(num3);
+					clonedData.BankFeedRuleAllocations.RemoveAt(index);
 				}
 			}
 			// A summary rule for a spend or receive type is reduced to one full allocation: the
@@ -227,10 +227,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 				clonedData.CardId = null;
 				if (clonedData.BankFeedRuleAllocations.Count > 1)
 				{
-					// Stops at index 1 (num4 > 0), so the first allocation is the one kept.
-					for (int num4 = clonedData.BankFeedRuleAllocations.Count - 1; num4 > 0; num4--)
+					// Stops at index 1 (index > 0), so the first allocation is the one kept.
+					for (int index = clonedData.BankFeedRuleAllocations.Count - 1; index > 0; index--)
 					{
-						clonedData.BankFeedRuleAllocations.RemoveAt(num4);
+						clonedData.BankFeedRuleAllocations.RemoveAt(index);
 					}
 				}
 				// Assumes at least one allocation exists; an empty list here throws. GetNewItem
@@ -243,10 +243,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			}
 			// Renumbers lines 1, 2, 3... in list order after the removals, so three surviving
 			// lines from original numbers 1, 4 and 7 become 1, 2 and 3.
-			int num5 = 1;
-			foreach (IBankFeedRuleAllocation bankFeedRuleAllocation2 in clonedData.BankFeedRuleAllocations)
+			int lineNumber = 1;
+			foreach (IBankFeedRuleAllocation allocation in clonedData.BankFeedRuleAllocations)
 			{
-				bankFeedRuleAllocation2.LineNumber = num5++;
+				allocation.LineNumber = lineNumber++;
 			}
 			return clonedData;
 		}
