@@ -331,7 +331,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	protected override void SaveChangesPrePerformSave(IUIObject uiObjectToSave, object extractedObject)
 	{
 		base.SaveChangesPrePerformSave(uiObjectToSave, extractedObject);
-		IPurchaseEvent val = null;
+		IPurchaseEvent financeChargePurchase = null;
 		if (!(uiObjectToSave is UISettlePurchaseReturnEvent uISettlePurchaseReturnEvent))
 		{
 			return;
@@ -344,34 +344,34 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		// CreateFinanceChargeEvent repeats the same test.
 		if (uISettlePurchaseReturnEvent.IsNew && uISettlePurchaseReturnEvent.FinanceCharge != decimal.Zero)
 		{
-			val = CreateFinanceChargeEvent();
+			financeChargePurchase = CreateFinanceChargeEvent();
 		}
-		IEnumerable<UIApplyPurchaseDiscountHelper> enumerable = CreateDiscounts();
-		if (val != null)
+		IEnumerable<UIApplyPurchaseDiscountHelper> discounts = CreateDiscounts();
+		if (financeChargePurchase != null)
 		{
 			// This resets the marker so the finance-charge line can be found by its zero id below.
 			DataRecord.FinanceChargeLine.PurchaseEventId = 0;
-			int id = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(val).Id;
+			int id = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(financeChargePurchase).Id;
 			// The finance-charge line is the one left with PurchaseEventId 0, as set on creation
 			// and again just above. Once the charge purchase is inserted, that line is pointed at
 			// the new id. First throws if no line still holds 0.
 			settlePurchaseReturnEvent.Lines.OfType<ISettlePurchaseReturnToPurchaseEventLine>().First((ISettlePurchaseReturnToPurchaseEventLine x) => x.PurchaseEventId == 0).PurchaseEventId = id;
 		}
-		if (enumerable == null || !enumerable.Any())
+		if (discounts == null || !discounts.Any())
 		{
 			return;
 		}
-		foreach (UIApplyPurchaseDiscountHelper item in enumerable)
+		foreach (UIApplyPurchaseDiscountHelper item in discounts)
 		{
 			// Each discount purchase is inserted before its settlement, because the settlement is
 			// built from the inserted purchase. It is only queued for printing when the insert
 			// returned an object.
-			IPurchaseEvent val2 = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(item.GetDiscount());
-			if (val2 != null)
+			IPurchaseEvent discountPurchase = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(item.GetDiscount());
+			if (discountPurchase != null)
 			{
-				SetSavedInfo(val2);
+				SetSavedInfo(discountPurchase);
 			}
-			((IBusinessObjectService<ISettlePurchaseReturnEvent>)ObjectService).InsertItem(item.GetSettledDiscount(val2));
+			((IBusinessObjectService<ISettlePurchaseReturnEvent>)ObjectService).InsertItem(item.GetSettledDiscount(discountPurchase));
 		}
 	}
 
@@ -550,24 +550,24 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		string cardName = DataRecord.CardEntity.CardName;
 		IList<UIApplyPurchaseDiscountHelper> list = new List<UIApplyPurchaseDiscountHelper>();
 		// Only lines flagged as needing a discount produce one. A line of any other type leaves
-		// val null and is skipped.
+		// discount null and is skipped.
 		foreach (IUISourcePurchaseObjectDiscountLine item in DataRecord.Lines.OfType<IUISourcePurchaseObjectDiscountLine>().Where((IUISourcePurchaseObjectDiscountLine x) => x.DiscountRequired))
 		{
-			IPurchaseEvent val = null;
+			IPurchaseEvent discount = null;
 			string invoiceNumber = "";
 			if (item.LineType == PurchaseRegisterType.PurchaseInvoice)
 			{
 				IPurchaseEvent businessObject = ((UIPurchaseEvent)(object)item.PurchaseObject).BusinessObject;
-				val = PurchaseService.GetNewDiscount(businessObject, item.DiscountTaken);
+				discount = PurchaseService.GetNewDiscount(businessObject, item.DiscountTaken);
 				invoiceNumber = businessObject.EventId;
 			}
 			if (item.LineType == PurchaseRegisterType.PurchaseOrder)
 			{
-				IPurchaseOrder businessObject2 = ((UIPurchaseOrder)(object)item.PurchaseObject).BusinessObject;
-				val = PurchaseService.GetNewDiscount(businessObject2, item.DiscountTaken);
-				invoiceNumber = businessObject2.EventId;
+				IPurchaseOrder purchaseOrder = ((UIPurchaseOrder)(object)item.PurchaseObject).BusinessObject;
+				discount = PurchaseService.GetNewDiscount(purchaseOrder, item.DiscountTaken);
+				invoiceNumber = purchaseOrder.EventId;
 			}
-			if (val == null)
+			if (discount == null)
 			{
 				continue;
 			}
@@ -577,14 +577,14 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			{
 				invoiceNumber = Languages.Enum_Transactions_AutoIncrement;
 			}
-			val.Memo = $"{cardName}: Discounts on {invoiceNumber}";
-			val.DateOccurred = DataRecord.DateOccurred.Date;
-			val.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(27));
-			val.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
-			UIApplyPurchaseDiscountHelper uIApplyPurchaseDiscountHelper = new UIApplyPurchaseDiscountHelper(val, item.PurchaseObject.Id, item.LineType == PurchaseRegisterType.PurchaseOrder);
-			((UIObject)uIApplyPurchaseDiscountHelper).SetContext(Context);
-			uIApplyPurchaseDiscountHelper.InitHelper(DataRecord.Card.CardName);
-			list.Add(uIApplyPurchaseDiscountHelper);
+			discount.Memo = $"{cardName}: Discounts on {invoiceNumber}";
+			discount.DateOccurred = DataRecord.DateOccurred.Date;
+			discount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(27));
+			discount.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
+			UIApplyPurchaseDiscountHelper discountHelper = new UIApplyPurchaseDiscountHelper(discount, item.PurchaseObject.Id, item.LineType == PurchaseRegisterType.PurchaseOrder);
+			((UIObject)discountHelper).SetContext(Context);
+			discountHelper.InitHelper(DataRecord.Card.CardName);
+			list.Add(discountHelper);
 		}
 		return list;
 	}
@@ -686,11 +686,11 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 
 	public bool IsForeignCurrency(string currencyCode)
 	{
-		string currencyCode2 = base.Context.CompanySettings.LocalCurrencyFormat.CurrencyCode;
+		string localCurrencyCode = base.Context.CompanySettings.LocalCurrencyFormat.CurrencyCode;
 		// A blank code counts as local. Otherwise the comparison is ordinal and case-sensitive.
 		if (!string.IsNullOrWhiteSpace(currencyCode))
 		{
-			return !string.Equals(currencyCode, currencyCode2);
+			return !string.Equals(currencyCode, localCurrencyCode);
 		}
 		return false;
 	}
