@@ -404,7 +404,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 				financeChargeSaleEvent.CategoryId = DataRecord.BusinessObject.CategoryId;
 				financeChargeSaleEvent.CardId = DataRecord.Card.Id;
 				// Uses the same screen marker and tax-inclusive flag as the discount events.
-				financeChargeSaleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+				financeChargeSaleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
                 financeChargeSaleEvent.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 
 				ISaleEventLine newLine = SaleService.GetNewLine();
@@ -451,7 +451,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 						{
 							newDiscount.Memo = String.Format("{0}: Discounts on {1}", cardName, eventId);
 						newDiscount.DateOccurred = DataRecord.DateOccurred.Date;
-						newDiscount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+						newDiscount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
 						newDiscount.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 						var helper = new UIApplySaleDiscountHelper(newDiscount, line.SaleObject.Id, line.LineType == SaleRegisterType.Order);
 						helper.SetContext(Context);
