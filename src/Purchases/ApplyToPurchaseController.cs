@@ -160,20 +160,20 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		// FirstOrDefault lets this answer false when the setting is missing, where
 		// GetDiscountTakenAccountId would throw.
-		IUIDefaultAccount uIDefaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.DiscountsReceived);
-		if (uIDefaultAccount != null)
+		IUIDefaultAccount defaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.DiscountsReceived);
+		if (defaultAccount != null)
 		{
-			return uIDefaultAccount.AccountId.HasValue;
+			return defaultAccount.AccountId.HasValue;
 		}
 		return false;
 	}
 
 	public bool IsFinanceChargesLinkedAccountSet()
 	{
-		IUIDefaultAccount uIDefaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.FinanceChargesReceived);
-		if (uIDefaultAccount != null)
+		IUIDefaultAccount defaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.FinanceChargesReceived);
+		if (defaultAccount != null)
 		{
-			return uIDefaultAccount.AccountId.HasValue;
+			return defaultAccount.AccountId.HasValue;
 		}
 		return false;
 	}
@@ -332,7 +332,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		base.SaveChangesPrePerformSave(uiObjectToSave, extractedObject);
 		IPurchaseEvent financeChargePurchase = null;
-		if (!(uiObjectToSave is UISettlePurchaseReturnEvent uISettlePurchaseReturnEvent))
+		if (!(uiObjectToSave is UISettlePurchaseReturnEvent uiSettlement))
 		{
 			return;
 		}
@@ -342,7 +342,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		}
 		// A finance charge is only raised when the record is new and the charge is non-zero.
 		// CreateFinanceChargeEvent repeats the same test.
-		if (uISettlePurchaseReturnEvent.IsNew && uISettlePurchaseReturnEvent.FinanceCharge != decimal.Zero)
+		if (uiSettlement.IsNew && uiSettlement.FinanceCharge != decimal.Zero)
 		{
 			financeChargePurchase = CreateFinanceChargeEvent();
 		}
