@@ -52,8 +52,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			// row to bind.
 			if (bankFeedRuleAccounts.Count == 0)
 			{
-				BankFeedRuleAccountEntity item = new BankFeedRuleAccountEntity();
-				bankFeedRuleAccounts.Add(item);
+				BankFeedRuleAccountEntity ruleAccount = new BankFeedRuleAccountEntity();
+				bankFeedRuleAccounts.Add(ruleAccount);
 			}
 			// Rules loaded from storage may lack some of the five default conditions because blank
 			// ones are dropped on save. Each missing one is added back so the screen always has
@@ -104,13 +104,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineDescription, BankFeedRuleCriteriaMatch.StringStartsWith, string.Empty));
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineDescription, BankFeedRuleCriteriaMatch.StringContains, string.Empty));
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineAmount, BankFeedRuleCriteriaMatch.NotUsed, string.Empty));
-			BankFeedRuleAccountEntity item = new BankFeedRuleAccountEntity();
-			bankFeedRuleEntity.BankFeedRuleAccounts.Add(item);
+			BankFeedRuleAccountEntity ruleAccount = new BankFeedRuleAccountEntity();
+			bankFeedRuleEntity.BankFeedRuleAccounts.Add(ruleAccount);
 			// Invoice and bill rules start with no allocation line. Other types get one line at
 			// 100 percent, tax inclusive, with no tax code.
 			if (RuleType != BankFeedRuleType.Invoices_QuotesAndOrders && RuleType != BankFeedRuleType.Bills_PurchasesAndOrders)
 			{
-				BankFeedRuleAllocationEntity item2 = new BankFeedRuleAllocationEntity
+				BankFeedRuleAllocationEntity allocation = new BankFeedRuleAllocationEntity
 				{
 					AllocationType = BankFeedRuleAllocationType.AccountName_AccountCode,
 					AllocationValue = 100m,
@@ -118,7 +118,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 					LineNumber = 1,
 					TaxInclusive = true
 				};
-				bankFeedRuleEntity.BankFeedRuleAllocations.Add(item2);
+				bankFeedRuleEntity.BankFeedRuleAllocations.Add(allocation);
 			}
 			return bankFeedRuleEntity;
 		}
@@ -388,26 +388,26 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 				{
 					throw new HuxleyApplicationException(ExceptionCodes.BankFeedRuleTypeUnknown, "BankFeedRuleType is unknown.", Array.Empty<object>());
 				}
-				// text stays null for any type not listed, which string.Format renders as empty.
-				string text = null;
+				// ruleTypeName stays null for any type not listed, which string.Format renders as empty.
+				string ruleTypeName = null;
 				switch (RuleType.Value)
 				{
 				case BankFeedRuleType.SpendMoney_Miscellaneous:
-					text = Languages.Enum_BankFeedRuleType_SpendMoney;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_SpendMoney;
 					break;
 				case BankFeedRuleType.ReceiveMoney_Miscellaneous:
-					text = Languages.Enum_BankFeedRuleType_ReceiveMoney;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_ReceiveMoney;
 					break;
 				case BankFeedRuleType.Invoices_QuotesAndOrders:
-					text = Languages.Enum_BankFeedRuleType_Invoice;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_Invoice;
 					break;
 				case BankFeedRuleType.Bills_PurchasesAndOrders:
-					text = Languages.Enum_BankFeedRuleType_Bill;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_Bill;
 					break;
 				}
 				// The caption format takes the localised rule type name as argument {0}, with
 				// different text for new and existing records.
-				return string.Format(DataRecord.IsNew ? Languages.BankFeedsTransactionRuleDetail_New_Caption : Languages.BankFeedsTransactionRuleDetail_Edit_Caption, text);
+				return string.Format(DataRecord.IsNew ? Languages.BankFeedsTransactionRuleDetail_New_Caption : Languages.BankFeedsTransactionRuleDetail_Edit_Caption, ruleTypeName);
 			}
 		}
 
