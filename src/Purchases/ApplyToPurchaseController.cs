@@ -120,7 +120,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)CompanyPreferences != null && base.IsDataRecordLoaded)
+			if (CompanyPreferences != null && base.IsDataRecordLoaded)
 			{
 				if (CompanyPreferences.ChangeableTransactions)
 				{
@@ -136,7 +136,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)UserPreferences != null)
+			if (UserPreferences != null)
 			{
 				return UserPreferences.ShowSupplierInvoiceNumberInPayments;
 			}
@@ -148,7 +148,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)UserPreferences != null)
+			if (UserPreferences != null)
 			{
 				return UserPreferences.ApplyPaymentsToOldestBill;
 			}
@@ -557,13 +557,13 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			string invoiceNumber = "";
 			if (item.LineType == PurchaseRegisterType.PurchaseInvoice)
 			{
-				IPurchaseEvent businessObject = ((UIPurchaseEvent)(object)item.PurchaseObject).BusinessObject;
+				IPurchaseEvent businessObject = ((UIPurchaseEvent)item.PurchaseObject).BusinessObject;
 				discount = PurchaseService.GetNewDiscount(businessObject, item.DiscountTaken);
 				invoiceNumber = businessObject.EventId;
 			}
 			if (item.LineType == PurchaseRegisterType.PurchaseOrder)
 			{
-				IPurchaseOrder purchaseOrder = ((UIPurchaseOrder)(object)item.PurchaseObject).BusinessObject;
+				IPurchaseOrder purchaseOrder = ((UIPurchaseOrder)item.PurchaseObject).BusinessObject;
 				discount = PurchaseService.GetNewDiscount(purchaseOrder, item.DiscountTaken);
 				invoiceNumber = purchaseOrder.EventId;
 			}
@@ -642,7 +642,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 				return _lastEventIdRead;
 			}
 			IApplyToPurchaseContainer containerObject = Context.GetContainerObject();
-			if ((object)containerObject != null)
+			if (containerObject != null)
 			{
 				_lastEventIdRead = containerObject.NextEventId;
 			}
