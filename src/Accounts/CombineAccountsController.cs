@@ -2,6 +2,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Services.Combine;
 using VALNEVIK.Huxley.API.Services.Entities;
+using VALNEVIK.Huxley.Services.Combine;
 using VALNEVIK.Huxley.UI.API;
 using VALNEVIK.Huxley.UI.API.Base;
 using VALNEVIK.Huxley.UI.Controllers.Base;
@@ -89,14 +90,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts
         {
             // Validation code 4824 is raised against PrimaryAccount but is shown against
             // SecondaryAccount. The search only moves a 4824 result reported on PrimaryAccount.
-            var shouldMove = uiResults.FirstOrDefault(s => s.SecondaryCode == 4824 &&
+            var shouldMove = uiResults.FirstOrDefault(s => s.SecondaryCode == CombineAccountsService.SameAccountCode &&
                                                            s.PropertyName == nameof(UIAccountPair.PrimaryAccount));
             if (shouldMove != null)
             {
                 var list = new List<IUIValidationResult>();
                 // Every 4824 result is dropped, whatever property it names. The moved result is
                 // then added last, after the remaining results.
-                list.AddRange(uiResults.Where(s => s.SecondaryCode != 4824));
+                list.AddRange(uiResults.Where(s => s.SecondaryCode != CombineAccountsService.SameAccountCode));
                 
                 var newItem = new UIValidationResult(DataRecord,nameof(UIAccountPair.SecondaryAccount), shouldMove);
                 list.Add(newItem);
