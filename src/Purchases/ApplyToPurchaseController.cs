@@ -120,7 +120,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)CompanyPreferences != null && base.IsDataRecordLoaded)
+			if (CompanyPreferences != null && base.IsDataRecordLoaded)
 			{
 				if (CompanyPreferences.ChangeableTransactions)
 				{
@@ -136,7 +136,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)UserPreferences != null)
+			if (UserPreferences != null)
 			{
 				return UserPreferences.ShowSupplierInvoiceNumberInPayments;
 			}
@@ -148,7 +148,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		get
 		{
-			if ((object)UserPreferences != null)
+			if (UserPreferences != null)
 			{
 				return UserPreferences.ApplyPaymentsToOldestBill;
 			}
@@ -160,20 +160,20 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	{
 		// FirstOrDefault lets this answer false when the setting is missing, where
 		// GetDiscountTakenAccountId would throw.
-		IUIDefaultAccount uIDefaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.DiscountsReceived);
-		if (uIDefaultAccount != null)
+		IUIDefaultAccount defaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.DiscountsReceived);
+		if (defaultAccount != null)
 		{
-			return uIDefaultAccount.AccountId.HasValue;
+			return defaultAccount.AccountId.HasValue;
 		}
 		return false;
 	}
 
 	public bool IsFinanceChargesLinkedAccountSet()
 	{
-		IUIDefaultAccount uIDefaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.FinanceChargesReceived);
-		if (uIDefaultAccount != null)
+		IUIDefaultAccount defaultAccount = base.Context.DefaultAccounts.FirstOrDefault((IUIDefaultAccount x) => x.SettingType == DefaultAccountSettingType.FinanceChargesReceived);
+		if (defaultAccount != null)
 		{
-			return uIDefaultAccount.AccountId.HasValue;
+			return defaultAccount.AccountId.HasValue;
 		}
 		return false;
 	}
@@ -235,7 +235,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		dataRecord.ForeignCurrencyId = linkedPurchase.ForeignCurrencyId;
 		dataRecord.ForeignCurrencyCode = linkedPurchase.ForeignCurrencyCode;
 		dataRecord.CurrencyExchangeRate = linkedPurchase.CurrencyExchangeRate;
-		dataRecord.FinanceChargeLine = ((containerObject != null) ? containerObject.FinanceChargeLine : null) ?? ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseEventLine();
+		dataRecord.FinanceChargeLine = ((containerObject != null) ? containerObject.FinanceChargeLine : null) ?? base.ObjectService.GetNewPurchaseEventLine();
 		// The finance-charge line posts to trade creditors. Its zero purchase id marks it until
 		// the charge purchase exists.
 		dataRecord.FinanceChargeLine.AccountId = GetTradeCreditorsAccountId();
@@ -248,7 +248,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		dataRecord.DebitAmountForeign = LinkedPurchaseDebitAmountForeign();
 		// This is the part of the debit still left to hand out. It is in foreign units for a
 		// foreign payment and local units otherwise, and it only ever decreases.
-		decimal num = (dataRecord.IsForeignPayment ? dataRecord.DebitAmountForeign : dataRecord.DebitAmount);
+		decimal remainingDebit = (dataRecord.IsForeignPayment ? dataRecord.DebitAmountForeign : dataRecord.DebitAmount);
 		// Lines are walked by date, oldest first. With ApplyPaymentsToOldestBill on, this means
 		// the earliest bills take the debit before later ones do.
 		foreach (UISettlePurchaseReturnEventLineInput item in dataRecord.Lines.OfType<UISettlePurchaseReturnEventLineInput>().OrderBy((UISettlePurchaseReturnEventLineInput l) => l.Date))
@@ -256,23 +256,23 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			if (item.LineType == PurchaseRegisterType.PurchaseInvoice)
 			{
 				item.InjectParentEvent(dataRecord);
-				ISettlePurchaseReturnToPurchaseEventLine newPurchaseEventLine = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseEventLine();
-				if (ApplyPaymentsToOldestBill && num > decimal.Zero)
+				ISettlePurchaseReturnToPurchaseEventLine newPurchaseEventLine = base.ObjectService.GetNewPurchaseEventLine();
+				if (ApplyPaymentsToOldestBill && remainingDebit > decimal.Zero)
 				{
-					decimal num2 = (dataRecord.IsForeignPayment ? item.TotalOwedForeign : item.TotalOwed);
+					decimal amountOwed = (dataRecord.IsForeignPayment ? item.TotalOwedForeign : item.TotalOwed);
 					// Each bill gets the smaller of what it owes and what is left. For example,
 					// with 40 left and bills owing 25 then 30, the first gets 25 and the second
 					// gets 15, after which nothing remains.
-					decimal num3 = ((num2 < num) ? num2 : num);
+					decimal amountApplied = ((amountOwed < remainingDebit) ? amountOwed : remainingDebit);
 					if (dataRecord.IsForeignPayment)
 					{
-						item.AppliedAmountForeign = num3;
+						item.AppliedAmountForeign = amountApplied;
 					}
 					else
 					{
-						item.AppliedAmount = num3;
+						item.AppliedAmount = amountApplied;
 					}
-					num -= num3;
+					remainingDebit -= amountApplied;
 				}
 				newPurchaseEventLine.PurchaseEventId = item.PurchaseId;
 				newPurchaseEventLine.AccountId = GetTradeCreditorsAccountId();
@@ -281,7 +281,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			if (item.LineType == PurchaseRegisterType.PurchaseOrder)
 			{
 				item.InjectParentEvent(dataRecord);
-				ISettlePurchaseReturnToPurchaseOrderLine newPurchaseOrderLine = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewPurchaseOrderLine();
+				ISettlePurchaseReturnToPurchaseOrderLine newPurchaseOrderLine = base.ObjectService.GetNewPurchaseOrderLine();
 				newPurchaseOrderLine.PurchaseOrderId = item.PurchaseId;
 				newPurchaseOrderLine.AccountId = GetDepositsPaidAccountId();
 				item.InjectNewPurchaseLine(newPurchaseOrderLine);
@@ -301,7 +301,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			{
 				throw new HuxleyUIException(UIExceptionCode.NoObjectLoaded);
 			}
-			return ((ISettlePurchaseReturnEventService)base.ObjectService).GetNewItem(LinkedPurchase);
+			return base.ObjectService.GetNewItem(LinkedPurchase);
 		}
 		return containerContext.SettleEvent;
 	}
@@ -331,8 +331,8 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 	protected override void SaveChangesPrePerformSave(IUIObject uiObjectToSave, object extractedObject)
 	{
 		base.SaveChangesPrePerformSave(uiObjectToSave, extractedObject);
-		IPurchaseEvent val = null;
-		if (!(uiObjectToSave is UISettlePurchaseReturnEvent uISettlePurchaseReturnEvent))
+		IPurchaseEvent financeChargePurchase = null;
+		if (!(uiObjectToSave is UISettlePurchaseReturnEvent uiSettlement))
 		{
 			return;
 		}
@@ -342,36 +342,36 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		}
 		// A finance charge is only raised when the record is new and the charge is non-zero.
 		// CreateFinanceChargeEvent repeats the same test.
-		if (uISettlePurchaseReturnEvent.IsNew && uISettlePurchaseReturnEvent.FinanceCharge != decimal.Zero)
+		if (uiSettlement.IsNew && uiSettlement.FinanceCharge != decimal.Zero)
 		{
-			val = CreateFinanceChargeEvent();
+			financeChargePurchase = CreateFinanceChargeEvent();
 		}
-		IEnumerable<UIApplyPurchaseDiscountHelper> enumerable = CreateDiscounts();
-		if (val != null)
+		IEnumerable<UIApplyPurchaseDiscountHelper> discounts = CreateDiscounts();
+		if (financeChargePurchase != null)
 		{
 			// This resets the marker so the finance-charge line can be found by its zero id below.
 			DataRecord.FinanceChargeLine.PurchaseEventId = 0;
-			int id = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(val).Id;
+			int id = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(financeChargePurchase).Id;
 			// The finance-charge line is the one left with PurchaseEventId 0, as set on creation
 			// and again just above. Once the charge purchase is inserted, that line is pointed at
 			// the new id. First throws if no line still holds 0.
 			settlePurchaseReturnEvent.Lines.OfType<ISettlePurchaseReturnToPurchaseEventLine>().First((ISettlePurchaseReturnToPurchaseEventLine x) => x.PurchaseEventId == 0).PurchaseEventId = id;
 		}
-		if (enumerable == null || !enumerable.Any())
+		if (discounts == null || !discounts.Any())
 		{
 			return;
 		}
-		foreach (UIApplyPurchaseDiscountHelper item in enumerable)
+		foreach (UIApplyPurchaseDiscountHelper item in discounts)
 		{
 			// Each discount purchase is inserted before its settlement, because the settlement is
 			// built from the inserted purchase. It is only queued for printing when the insert
 			// returned an object.
-			IPurchaseEvent val2 = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(item.GetDiscount());
-			if (val2 != null)
+			IPurchaseEvent discountPurchase = ((IBusinessObjectService<IPurchaseEvent>)PurchaseService).InsertItem(item.GetDiscount());
+			if (discountPurchase != null)
 			{
-				SetSavedInfo(val2);
+				SetSavedInfo(discountPurchase);
 			}
-			((IBusinessObjectService<ISettlePurchaseReturnEvent>)ObjectService).InsertItem(item.GetSettledDiscount(val2));
+			((IBusinessObjectService<ISettlePurchaseReturnEvent>)ObjectService).InsertItem(item.GetSettledDiscount(discountPurchase));
 		}
 	}
 
@@ -550,24 +550,24 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 		string cardName = DataRecord.CardEntity.CardName;
 		IList<UIApplyPurchaseDiscountHelper> list = new List<UIApplyPurchaseDiscountHelper>();
 		// Only lines flagged as needing a discount produce one. A line of any other type leaves
-		// val null and is skipped.
+		// discount null and is skipped.
 		foreach (IUISourcePurchaseObjectDiscountLine item in DataRecord.Lines.OfType<IUISourcePurchaseObjectDiscountLine>().Where((IUISourcePurchaseObjectDiscountLine x) => x.DiscountRequired))
 		{
-			IPurchaseEvent val = null;
+			IPurchaseEvent discount = null;
 			string invoiceNumber = "";
 			if (item.LineType == PurchaseRegisterType.PurchaseInvoice)
 			{
-				IPurchaseEvent businessObject = ((UIPurchaseEvent)(object)item.PurchaseObject).BusinessObject;
-				val = PurchaseService.GetNewDiscount(businessObject, item.DiscountTaken);
+				IPurchaseEvent businessObject = ((UIPurchaseEvent)item.PurchaseObject).BusinessObject;
+				discount = PurchaseService.GetNewDiscount(businessObject, item.DiscountTaken);
 				invoiceNumber = businessObject.EventId;
 			}
 			if (item.LineType == PurchaseRegisterType.PurchaseOrder)
 			{
-				IPurchaseOrder businessObject2 = ((UIPurchaseOrder)(object)item.PurchaseObject).BusinessObject;
-				val = PurchaseService.GetNewDiscount(businessObject2, item.DiscountTaken);
-				invoiceNumber = businessObject2.EventId;
+				IPurchaseOrder purchaseOrder = ((UIPurchaseOrder)item.PurchaseObject).BusinessObject;
+				discount = PurchaseService.GetNewDiscount(purchaseOrder, item.DiscountTaken);
+				invoiceNumber = purchaseOrder.EventId;
 			}
-			if (val == null)
+			if (discount == null)
 			{
 				continue;
 			}
@@ -577,14 +577,14 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			{
 				invoiceNumber = Languages.Enum_Transactions_AutoIncrement;
 			}
-			val.Memo = $"{cardName}: Discounts on {invoiceNumber}";
-			val.DateOccurred = DataRecord.DateOccurred.Date;
-			val.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(27));
-			val.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
-			UIApplyPurchaseDiscountHelper uIApplyPurchaseDiscountHelper = new UIApplyPurchaseDiscountHelper(val, item.PurchaseObject.Id, item.LineType == PurchaseRegisterType.PurchaseOrder);
-			((UIObject)uIApplyPurchaseDiscountHelper).SetContext(Context);
-			uIApplyPurchaseDiscountHelper.InitHelper(DataRecord.Card.CardName);
-			list.Add(uIApplyPurchaseDiscountHelper);
+			discount.Memo = $"{cardName}: Discounts on {invoiceNumber}";
+			discount.DateOccurred = DataRecord.DateOccurred.Date;
+			discount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(27));
+			discount.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
+			UIApplyPurchaseDiscountHelper discountHelper = new UIApplyPurchaseDiscountHelper(discount, item.PurchaseObject.Id, item.LineType == PurchaseRegisterType.PurchaseOrder);
+			((UIObject)discountHelper).SetContext(Context);
+			discountHelper.InitHelper(DataRecord.Card.CardName);
+			list.Add(discountHelper);
 		}
 		return list;
 	}
@@ -642,13 +642,13 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 				return _lastEventIdRead;
 			}
 			IApplyToPurchaseContainer containerObject = Context.GetContainerObject();
-			if ((object)containerObject != null)
+			if (containerObject != null)
 			{
 				_lastEventIdRead = containerObject.NextEventId;
 			}
 			else if (DataRecord.Account != null)
 			{
-				_lastEventIdRead = ((ISettlePurchaseReturnEventService)base.ObjectService).GetNextEventId();
+				_lastEventIdRead = base.ObjectService.GetNextEventId();
 			}
 			return _lastEventIdRead;
 		}
@@ -662,7 +662,7 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 			return;
 		}
 		IApplyToPurchaseContainer containerObject = Context.GetContainerObject();
-		_lastEventIdRead = ((containerObject != null) ? containerObject.NextEventId : ((ISettlePurchaseReturnEventService)base.ObjectService).GetNextEventId());
+		_lastEventIdRead = ((containerObject != null) ? containerObject.NextEventId : base.ObjectService.GetNextEventId());
 	}
 
 	public int SavedId => _savedId;
@@ -686,11 +686,11 @@ public class ApplyToPurchaseController : BaseControllerEvent<IIntSettlePurchaseR
 
 	public bool IsForeignCurrency(string currencyCode)
 	{
-		string currencyCode2 = base.Context.CompanySettings.LocalCurrencyFormat.CurrencyCode;
+		string localCurrencyCode = base.Context.CompanySettings.LocalCurrencyFormat.CurrencyCode;
 		// A blank code counts as local. Otherwise the comparison is ordinal and case-sensitive.
 		if (!string.IsNullOrWhiteSpace(currencyCode))
 		{
-			return !string.Equals(currencyCode, currencyCode2);
+			return !string.Equals(currencyCode, localCurrencyCode);
 		}
 		return false;
 	}

@@ -20,7 +20,6 @@ using VALNEVIK.Huxley.UI.Model.Facades.Category;
 using VALNEVIK.Huxley.UI.Model.Facades.Events;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.Utilities;
-using IDiscountService = VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService;
 
 namespace VALNEVIK.Huxley.UI.Controllers.Sales
 {
@@ -31,7 +30,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 	public class ApplyToSaleController : BaseControllerEvent<IIntSettleSaleReturnEventService, ISettleSaleReturnEvent, UIEntityList<UISettleSaleReturnEvent, ISettleSaleReturnEvent>, UISettleSaleReturnEvent>
 	{
 		private ISaleEvent _linkedSale;
-		private IDiscountService _saleService;
+		private ISaleEventService _saleService;
 		private int? _tradeDebitorsId;
 		private int? _depositsCollectedAccountId;
 		private int? _discountGivenAccountId;
@@ -109,11 +108,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 			}
 		}
 
-		private IDiscountService SaleService
+		private ISaleEventService SaleService
 		{
 			get
 			{
-				return _saleService ?? (_saleService = Context.CreateService<IDiscountService>(false));
+				return _saleService ?? (_saleService = Context.CreateService<ISaleEventService>(false));
 			}
 		}
 
@@ -405,7 +404,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 				financeChargeSaleEvent.CategoryId = DataRecord.BusinessObject.CategoryId;
 				financeChargeSaleEvent.CardId = DataRecord.Card.Id;
 				// Uses the same screen marker and tax-inclusive flag as the discount events.
-				financeChargeSaleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+				financeChargeSaleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
                 financeChargeSaleEvent.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 
 				ISaleEventLine newLine = SaleService.GetNewLine();
@@ -452,7 +451,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
 						{
 							newDiscount.Memo = String.Format("{0}: Discounts on {1}", cardName, eventId);
 						newDiscount.DateOccurred = DataRecord.DateOccurred.Date;
-						newDiscount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+						newDiscount.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
 						newDiscount.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 						var helper = new UIApplySaleDiscountHelper(newDiscount, line.SaleObject.Id, line.LineType == SaleRegisterType.Order);
 						helper.SetContext(Context);

@@ -52,8 +52,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			// row to bind.
 			if (bankFeedRuleAccounts.Count == 0)
 			{
-				BankFeedRuleAccountEntity item = new BankFeedRuleAccountEntity();
-				bankFeedRuleAccounts.Add(item);
+				BankFeedRuleAccountEntity ruleAccount = new BankFeedRuleAccountEntity();
+				bankFeedRuleAccounts.Add(ruleAccount);
 			}
 			// Rules loaded from storage may lack some of the five default conditions because blank
 			// ones are dropped on save. Each missing one is added back so the screen always has
@@ -104,13 +104,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineDescription, BankFeedRuleCriteriaMatch.StringStartsWith, string.Empty));
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineDescription, BankFeedRuleCriteriaMatch.StringContains, string.Empty));
 			bankFeedRuleEntity.BankFeedRuleConditions.Add(GetNewCondition(BankFeedRuleCriteriaField.StatementLineAmount, BankFeedRuleCriteriaMatch.NotUsed, string.Empty));
-			BankFeedRuleAccountEntity item = new BankFeedRuleAccountEntity();
-			bankFeedRuleEntity.BankFeedRuleAccounts.Add(item);
+			BankFeedRuleAccountEntity ruleAccount = new BankFeedRuleAccountEntity();
+			bankFeedRuleEntity.BankFeedRuleAccounts.Add(ruleAccount);
 			// Invoice and bill rules start with no allocation line. Other types get one line at
 			// 100 percent, tax inclusive, with no tax code.
 			if (RuleType != BankFeedRuleType.Invoices_QuotesAndOrders && RuleType != BankFeedRuleType.Bills_PurchasesAndOrders)
 			{
-				BankFeedRuleAllocationEntity item2 = new BankFeedRuleAllocationEntity
+				BankFeedRuleAllocationEntity allocation = new BankFeedRuleAllocationEntity
 				{
 					AllocationType = BankFeedRuleAllocationType.AccountName_AccountCode,
 					AllocationValue = 100m,
@@ -118,7 +118,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 					LineNumber = 1,
 					TaxInclusive = true
 				};
-				bankFeedRuleEntity.BankFeedRuleAllocations.Add(item2);
+				bankFeedRuleEntity.BankFeedRuleAllocations.Add(allocation);
 			}
 			return bankFeedRuleEntity;
 		}
@@ -191,28 +191,28 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			// single row is still added on load so the screen has one to bind.
 			if (clonedData.ApplyToAllAccounts)
 			{
-				for (int num = clonedData.BankFeedRuleAccounts.Count - 1; num >= 0; num--)
+				for (int index = clonedData.BankFeedRuleAccounts.Count - 1; index >= 0; index--)
 				{
-					clonedData.BankFeedRuleAccounts.RemoveAt(num);
+					clonedData.BankFeedRuleAccounts.RemoveAt(index);
 				}
 			}
 			// Walks backwards so RemoveAt does not shift the unvisited indexes. Blank conditions
 			// are dropped, but the Count > 1 check means the last remaining condition is kept even
 			// if blank, so a rule never saves with zero conditions.
-			for (int num2 = clonedData.BankFeedRuleConditions.Count - 1; num2 > -1; num2--)
+			for (int index = clonedData.BankFeedRuleConditions.Count - 1; index > -1; index--)
 			{
-				if (string.IsNullOrWhiteSpace(clonedData.BankFeedRuleConditions[num2].CriteriaValue) && clonedData.BankFeedRuleConditions.Count > 1)
+				if (string.IsNullOrWhiteSpace(clonedData.BankFeedRuleConditions[index].CriteriaValue) && clonedData.BankFeedRuleConditions.Count > 1)
 				{
-					clonedData.BankFeedRuleConditions.RemoveAt(num2);
+					clonedData.BankFeedRuleConditions.RemoveAt(index);
 				}
 			}
 			// Same backward sweep for allocation lines with AccountId 0; one line always survives,
 			// so the summary branch below can index [0] safely when the list started non-empty.
-			for (int num3 = clonedData.BankFeedRuleAllocations.Count - 1; num3 > -1; num3--)
+			for (int index = clonedData.BankFeedRuleAllocations.Count - 1; index > -1; index--)
 			{
-				if (clonedData.BankFeedRuleAllocations[num3].AccountId == 0 && clonedData.BankFeedRuleAllocations.Count > 1)
+				if (clonedData.BankFeedRuleAllocations[index].AccountId == 0 && clonedData.BankFeedRuleAllocations.Count > 1)
 				{
-					clonedData.BankFeedRuleAllocations.RemoveAt(num3);
+					clonedData.BankFeedRuleAllocations.RemoveAt(index);
 				}
 			}
 			// A summary rule for a spend or receive type is reduced to one full allocation: the
@@ -227,10 +227,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 				clonedData.CardId = null;
 				if (clonedData.BankFeedRuleAllocations.Count > 1)
 				{
-					// Stops at index 1 (num4 > 0), so the first allocation is the one kept.
-					for (int num4 = clonedData.BankFeedRuleAllocations.Count - 1; num4 > 0; num4--)
+					// Stops at index 1 (index > 0), so the first allocation is the one kept.
+					for (int index = clonedData.BankFeedRuleAllocations.Count - 1; index > 0; index--)
 					{
-						clonedData.BankFeedRuleAllocations.RemoveAt(num4);
+						clonedData.BankFeedRuleAllocations.RemoveAt(index);
 					}
 				}
 				// Assumes at least one allocation exists; an empty list here throws. GetNewItem
@@ -243,10 +243,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 			}
 			// Renumbers lines 1, 2, 3... in list order after the removals, so three surviving
 			// lines from original numbers 1, 4 and 7 become 1, 2 and 3.
-			int num5 = 1;
-			foreach (IBankFeedRuleAllocation bankFeedRuleAllocation2 in clonedData.BankFeedRuleAllocations)
+			int lineNumber = 1;
+			foreach (IBankFeedRuleAllocation allocation in clonedData.BankFeedRuleAllocations)
 			{
-				bankFeedRuleAllocation2.LineNumber = num5++;
+				allocation.LineNumber = lineNumber++;
 			}
 			return clonedData;
 		}
@@ -388,26 +388,26 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 				{
 					throw new HuxleyApplicationException(ExceptionCodes.BankFeedRuleTypeUnknown, "BankFeedRuleType is unknown.", Array.Empty<object>());
 				}
-				// text stays null for any type not listed, which string.Format renders as empty.
-				string text = null;
+				// ruleTypeName stays null for any type not listed, which string.Format renders as empty.
+				string ruleTypeName = null;
 				switch (RuleType.Value)
 				{
 				case BankFeedRuleType.SpendMoney_Miscellaneous:
-					text = Languages.Enum_BankFeedRuleType_SpendMoney;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_SpendMoney;
 					break;
 				case BankFeedRuleType.ReceiveMoney_Miscellaneous:
-					text = Languages.Enum_BankFeedRuleType_ReceiveMoney;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_ReceiveMoney;
 					break;
 				case BankFeedRuleType.Invoices_QuotesAndOrders:
-					text = Languages.Enum_BankFeedRuleType_Invoice;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_Invoice;
 					break;
 				case BankFeedRuleType.Bills_PurchasesAndOrders:
-					text = Languages.Enum_BankFeedRuleType_Bill;
+					ruleTypeName = Languages.Enum_BankFeedRuleType_Bill;
 					break;
 				}
 				// The caption format takes the localised rule type name as argument {0}, with
 				// different text for new and existing records.
-				return string.Format(DataRecord.IsNew ? Languages.BankFeedsTransactionRuleDetail_New_Caption : Languages.BankFeedsTransactionRuleDetail_Edit_Caption, text);
+				return string.Format(DataRecord.IsNew ? Languages.BankFeedsTransactionRuleDetail_New_Caption : Languages.BankFeedsTransactionRuleDetail_Edit_Caption, ruleTypeName);
 			}
 		}
 
