@@ -861,7 +861,7 @@ public class ReceivePaymentController :
                     // second, and returns 0. 150 against 100 and 30 returns 20 as unapplied.
                     if (line.TotalDueForeign.GetValueOrDefault() > totalAppliedAmount)
                     {
-                        line.AppliedAmountForeign = totalAppliedAmount == (decimal)0 ? 0 : totalAppliedAmount;
+                        line.AppliedAmountForeign = totalAppliedAmount == 0 ? 0 : totalAppliedAmount;
                         totalAppliedAmount = 0;
                     }
                     else
@@ -877,7 +877,7 @@ public class ReceivePaymentController :
                 {
                     if (line.TotalDue.GetValueOrDefault() > totalAppliedAmount)
                     {
-                        line.AppliedAmount = totalAppliedAmount == (decimal)0 ? 0 : totalAppliedAmount;
+                        line.AppliedAmount = totalAppliedAmount == 0 ? 0 : totalAppliedAmount;
                         totalAppliedAmount = 0;
                     }
                     else
@@ -984,7 +984,7 @@ public class ReceivePaymentController :
             }
 
             saleEvent.CardId = DataRecord.Card.Id;
-            saleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+            saleEvent.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
             saleEvent.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 
             ISaleEventLine saleEventLine = _newSaleEventLine ?? SaleService.GetNewLine();
@@ -1074,7 +1074,7 @@ public class ReceivePaymentController :
             {
                 discountEventObject.Memo = string.Format("{0}: Discounts on {1}", cardName, saleId);
                 discountEventObject.DateOccurred = DataRecord.DateOccurred.Date;
-                discountEventObject.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject(26));
+                discountEventObject.Properties.Add(EventPropertyKeys.CreatedByScreen, new PropertyObject((int)CreatedByScreen.SaleDiscount));
                 discountEventObject.Properties.Add(EventPropertyKeys.IsTaxInclusiveOnScreen, new PropertyObject(true));
 
                 UIApplySaleDiscountHelper discount = new UIApplySaleDiscountHelper(discountEventObject, line.SaleObject.Id, line.LineType == SaleRegisterType.SaleOrder);
