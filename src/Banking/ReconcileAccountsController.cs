@@ -784,8 +784,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
 
             // Both totals stay 0 when there are no lines or no statement date. In that case the
             // calculated balance equals the container's ReconcileTotal.
-            decimal? checkedItems = (decimal) 0.0;
-            decimal? unCheckedItems = (decimal) 0.0;
+            decimal? checkedItems = 0m;
+            decimal? unCheckedItems = 0m;
 
             _reconcileAccountHeader.LastReconciledDate = GetLastReconciledDate(_reconcileAccountHeader.Account);
 
@@ -816,8 +816,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking
                 }
                 else
                 {
-                    unCheckedItems = (decimal)0.0;
-                    checkedItems = (decimal)0.0;
+                    unCheckedItems = 0m;
+                    checkedItems = 0m;
                 }
             }
 

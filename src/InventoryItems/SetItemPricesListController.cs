@@ -121,7 +121,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.InventoryItems
                     // Zero is replaced by a small positive value so the logarithm below is
                     // defined.
                     if (pricingVal == 0 )
-                        pricingVal = (decimal)0.0001M;
+                        pricingVal = 0.0001M;
                     // roundTo is the next power of ten above the ending value; e.g. 0.99 gives
                     // log10 about -0.004, truncated to 0, plus 1, so roundTo is 10.
                     roundTo = (decimal)Math.Pow(10, (int)((Math.Log10((double)pricingVal))+1));
