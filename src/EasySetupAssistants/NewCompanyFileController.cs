@@ -23,8 +23,8 @@ using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.FileSystem;
 using VALNEVIK.Huxley.VersionIndependent.Utilities;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
-using A = VALNEVIK.Huxley.UI.Model.Facades.Accounts;
-using C = VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry;
+using AccountFacades = VALNEVIK.Huxley.UI.Model.Facades.Accounts;
+using Telemetry = VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry;
 
 namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
 {
@@ -37,7 +37,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
         private ICloudCompanyFileService _cloudCompanyFileService;
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
         private Dictionary<ProductCode, string> _productList;
-        private C.ITelemetryTracker _telemetryTracker;
+        private Telemetry.ITelemetryTracker _telemetryTracker;
         private IFileSystem _fileSystem;
         // variable to track setupAssitant model
         private static INewCompanyFileSettings _createdCompanyFile;
@@ -50,9 +50,9 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
         /// <summary>
         /// This property will cache and return an <see cref="VALNEVIK.Huxley.UI.Framework.Utilities.Telemetry.TelemetryTracker" />
         /// </summary>
-        public C.ITelemetryTracker TelemetryTracker
+        public Telemetry.ITelemetryTracker TelemetryTracker
         {
-            get { return _telemetryTracker ?? (_telemetryTracker = new C.TelemetryTracker(Context.CloudContext.HuxleyVersion, Context.Config.IsTelemetryEnabled)); }
+            get { return _telemetryTracker ?? (_telemetryTracker = new Telemetry.TelemetryTracker(Context.CloudContext.HuxleyVersion, Context.Config.IsTelemetryEnabled)); }
         }
 
         public string TrackAuthenticationEventType
@@ -228,10 +228,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.EasySetupAssistants
             return industryTypes;
         }
 
-        public A.UIAccountList GetAccountList()
+        public AccountFacades.UIAccountList GetAccountList()
         {
             var accounts = ObjectService.GetAccountsList(DataRecord.BusinessObject);
-            return accounts == null ? null : new A.UIAccountList(accounts);
+            return accounts == null ? null : new AccountFacades.UIAccountList(accounts);
         }
 
         public IEnumerable<IAccount> GetBusinessObjectAccountList()
