@@ -199,8 +199,8 @@ public class PrintInvoicesAdvancedFiltersController : BaseControllerBusinessObje
 	public object GetSaleTypeList()
 	{
 		List<KeyValuePair<SaleType, string>> list = new List<KeyValuePair<SaleType, string>>();
-		SaleType[] array = (SaleType[])Enum.GetValues(typeof(SaleType));
-		foreach (SaleType saleType in array)
+		SaleType[] saleTypes = (SaleType[])Enum.GetValues(typeof(SaleType));
+		foreach (SaleType saleType in saleTypes)
 		{
 			if ((ProductCode != ProductCode.Basic && ProductCode != ProductCode.BasicPlus) || saleType != SaleType.Arinvoice)
 			{
@@ -213,8 +213,8 @@ public class PrintInvoicesAdvancedFiltersController : BaseControllerBusinessObje
 	public object GetSaleTypeDetailedList()
 	{
 		List<KeyValuePair<SalesTypesDetailed, string>> list = new List<KeyValuePair<SalesTypesDetailed, string>>();
-		SalesTypesDetailed[] array = (SalesTypesDetailed[])Enum.GetValues(typeof(SalesTypesDetailed));
-		foreach (SalesTypesDetailed saleTypesDetailed in array)
+		SalesTypesDetailed[] detailedSaleTypes = (SalesTypesDetailed[])Enum.GetValues(typeof(SalesTypesDetailed));
+		foreach (SalesTypesDetailed saleTypesDetailed in detailedSaleTypes)
 		{
 			if ((ProductCode != ProductCode.BasicPlus || !base.DataRecord.BaseAccountProductSalesTypeExclusionList.Contains(saleTypesDetailed)) && (ProductCode != ProductCode.Basic || !base.DataRecord.BaseBasicProductSalesTypeExclusionList.Contains(saleTypesDetailed)))
 			{
@@ -253,12 +253,12 @@ public class PrintInvoicesAdvancedFiltersController : BaseControllerBusinessObje
 		}
 		// The matching property is cast, not checked, so a property with this name that is not a
 		// string property throws InvalidCastException.
-		IUserPropertyString obj = (IUserPropertyString)printInvoicesContainer.CurrentUserPropertyList.FirstOrDefault((IUserProperty up) => up.Name.CompareTo(name) == 0);
-		if (obj == null)
+		IUserPropertyString userProperty = (IUserPropertyString)printInvoicesContainer.CurrentUserPropertyList.FirstOrDefault((IUserProperty up) => up.Name.CompareTo(name) == 0);
+		if (userProperty == null)
 		{
 			return null;
 		}
-		return obj.Value;
+		return userProperty.Value;
 	}
 
 	/// <summary>
