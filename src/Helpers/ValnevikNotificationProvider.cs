@@ -228,24 +228,24 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
         private static void HandleServiceValidationResults(IEnumerable<IValidationResult> validationResults, bool includingSms)
         {
             // Every input is filtered to Error severity.
-            var warningsAndErrors = validationResults
+            var errors = validationResults
                 .Where(x => x.Severity == Severity.Error)
                 .ToList();
             // The checks run in a fixed order, and the first match decides the exception. For
             // example, a missing subject is reported even when a rate limit was also hit.
-            if(warningsAndErrors.Any(x => x.PropertyName == "Subject"))
+            if(errors.Any(x => x.PropertyName == "Subject"))
             {
                 throw new HuxleyServiceException(ExceptionCodes.ContainerSubjectValueNotProvided);
             }
 
-            if(warningsAndErrors.Any(x => x.PropertyName == "ToEmail"))
+            if(errors.Any(x => x.PropertyName == "ToEmail"))
             {
                 throw new HuxleyServiceException(ExceptionCodes.ContainerSendToValueNotProvided);
             }
 
             // FromName counts here only when the failing business object's runtime type name
             // equals the string "IEmailMessage".
-            if (warningsAndErrors.Any(x => x.PropertyName == "FromEmail" || 
+            if (errors.Any(x => x.PropertyName == "FromEmail" || 
                                            (x.PropertyName == "FromName" && x.BusinessObject.GetType().Name == nameof(IEmailMessage))))
             {
                 throw new HuxleyServiceException(ExceptionCodes.ContainerReplyFromValueNotProvided);
@@ -253,22 +253,22 @@ namespace VALNEVIK.Huxley.UI.Controllers.Helpers
 
             // The general rate limit is checked before the individual, company and product-key
             // limits. Those three choose an SMS-specific code when the batch includes SMS.
-            if (warningsAndErrors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingRestrictionError))
+            if (errors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingRestrictionError))
             {
                 throw new HuxleyServiceException(ExceptionCodes.NotificationRateLimitError);
             }
 
-            if (warningsAndErrors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingIndividualRestrictionError))
+            if (errors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingIndividualRestrictionError))
             {
                 throw new HuxleyServiceException(includingSms ? ExceptionCodes.EmailAndSmsRateLimitIndividualError : ExceptionCodes.NotificationRateLimitIndividualError);
             }
 
-            if (warningsAndErrors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingCompanyRestrictionError))
+            if (errors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingCompanyRestrictionError))
             {
                 throw new HuxleyServiceException(includingSms ? ExceptionCodes.EmailAndSmsRateLimitCompanyError : ExceptionCodes.NotificationRateLimitCompanyError);
             }
 
-            if (warningsAndErrors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingProductKeyRestrictionError))
+            if (errors.Any(l => l.Code == ValidationCodeValues.EmailRateLimitingProductKeyRestrictionError))
             {
                 throw new HuxleyServiceException(includingSms ? ExceptionCodes.EmailAndSmsRateLimitProductKeyError : ExceptionCodes.NotificationRateLimitProductKeyError);
             }
