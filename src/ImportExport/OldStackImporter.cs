@@ -36,12 +36,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.ImportExport
         {
             Tracker.Status = ImportStatus.Preparing;
 
-            // The total is a raw line count, so a header line or a record spanning several lines
-            // makes it differ from the number of results reported.
-            Tracker.UpdateTotalCounts(ImportRecordCountingStatus.LineCount, GetTotalRecordCount(settings));
-
             try
             {
+                // The total is a raw line count, so a header line or a record spanning several lines
+                // makes it differ from the number of results reported.
+                Tracker.UpdateTotalCounts(ImportRecordCountingStatus.LineCount, GetTotalRecordCount(settings));
+
                 using (var sr = new FileStream(settings.ImportFileName, FileMode.Open, FileAccess.Read))
                 {
                     using (var recordsToImport = this.OpenImportData(settings, sr))
