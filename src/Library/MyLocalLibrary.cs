@@ -20,8 +20,8 @@ using VALNEVIK.Huxley.UI.API.Enums;
 namespace VALNEVIK.Huxley.UI.Controllers.Library
 {
     /// <summary>
-    /// Library that lists company files and folders on this computer, caching the whole listing
-    /// under one fixed key in the shared cache.
+    /// Library that lists company files and folders on this computer, caching each listing in the
+    /// shared cache under a key of its screen mode and folder.
     /// </summary>
     internal class MyLocalLibrary : Library
     {
@@ -247,9 +247,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
         #region ILibrary Members
 
         /// <summary>
-        /// Only a LocalLibraryContext is accepted. Because the cache key does not depend on the
-        /// folder path or screen mode, a cached listing is returned for any request until
-        /// RefreshCache forces it to be rebuilt.
+        /// Only a LocalLibraryContext is accepted. The cached listing of the same folder path and
+        /// screen mode is returned until RefreshCache forces it to be rebuilt.
         /// </summary>
         public override IList<UILibraryItem> GetLibraryItems(ILibraryContext libraryContext)
         {
@@ -270,13 +269,14 @@ namespace VALNEVIK.Huxley.UI.Controllers.Library
                 throw new NotSupportedException();
             }
 
-            if (context.RefreshCache || !LibraryItemsCache.TryGetValue(CacheKey, out resultList))
+            var cacheKey = string.Format("{0}{1}:{2}", CacheKey, context.ScreenMode, context.FolderPath);
+            if (context.RefreshCache || !LibraryItemsCache.TryGetValue(cacheKey, out resultList))
             {
                 resultList = CreateLibraryContent(context);
 
                 // Overwrites any entry another caller added in the meantime with this freshly
                 // built list.
-                LibraryItemsCache.AddOrUpdate(CacheKey, resultList, (k, v) =>
+                LibraryItemsCache.AddOrUpdate(cacheKey, resultList, (k, v) =>
                 {
                     return resultList;
                 });
