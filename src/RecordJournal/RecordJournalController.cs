@@ -30,6 +30,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DateUtility = VALNEVIK.Huxley.Utilities.DateUtility;
+using VALNEVIK.Huxley.Utilities.ARLive.SmartBills;
 using VALNEVIK.ARLive.Dynamic;
 
 namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
@@ -213,7 +214,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecordJournal
                     var thumbnailUri = container.LinkedDocument?.Document?.ThumbnailUri
                                        ?? Context.GetDocumentMetadata(InTrayDocument.DocumentId)?.ThumbnailUri;
 
-                    return thumbnailUri == null ? null : Resources.Resources.Spinner_WhiteBackground;
+                    return thumbnailUri == null ? null : new SmartBillsHelper().GetImageThumbnails(new List<string> { thumbnailUri })[thumbnailUri];
                 }
                 catch (Exception)
                 {
