@@ -76,12 +76,12 @@ namespace VALNEVIK.Huxley.UI.Controllers.BusinessInsights
                 foreach (IBusinessInsightsCashFlowWorksheetSummary summary in list)
                 {
                     // The first row keeps its own CashAvailable as the opening balance. Each later
-                    // row subtracts its Amount from the previous balance; for example, opening
-                    // 100, in 30, out 10 gives Amount 20 and CashAvailable 80.
+                    // row adds its Amount to the previous balance; for example, opening
+                    // 100, in 30, out 10 gives Amount 20 and CashAvailable 120.
                     if (i > 0)
                     {
                         summary.Amount = (summary.MoneyIn.HasValue ? summary.MoneyIn : 0) - (summary.MoneyOut.HasValue ? summary.MoneyOut : 0);
-                        summary.CashAvailable = pastCashAvailable - (summary.Amount.HasValue ? summary.Amount.Value : 0);
+                        summary.CashAvailable = pastCashAvailable + (summary.Amount.HasValue ? summary.Amount.Value : 0);
                     }
 
                     // A null CashAvailable is carried forward as 0.

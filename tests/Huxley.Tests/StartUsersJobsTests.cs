@@ -351,5 +351,40 @@ namespace Huxley.Tests
                 Assert.Equal(130m, incomeExpenses.Expenses.Sum(m => m.Amount));
             }
         }
+
+        [Fact]
+        public void The_cash_flow_worksheet_adds_money_in_to_the_cash_available_and_takes_money_out_from_it()
+        {
+            using (var file = new OpenCompanyFile())
+            {
+                var database = (CompanyFileDatabase)file.Presenter.ActiveCompanyFile;
+                database.Table<Account>().Add(new Account { Id = 2, AccountType = AccountType.Asset, AccountNumber = "1200", Name = "Trade Debtors" });
+                database.Table<Account>().Add(new Account { Id = 3, AccountType = AccountType.Liability, AccountNumber = "2200", Name = "Trade Creditors" });
+                database.Table<Account>().Add(new Account { Id = 4, AccountType = AccountType.Revenue, AccountNumber = "4100", Name = "Sales" });
+                database.Table<Account>().Add(new Account { Id = 5, AccountType = AccountType.Expense, AccountNumber = "6100", Name = "Rent" });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsReceivable, AccountId = 2 });
+                database.Table<DefaultAccount>().Add(new DefaultAccount { SettingType = DefaultAccountSettingType.AccountsPayable, AccountId = 3 });
+                database.Table<Card>().Add(new Card { Id = 1, Type = CardType.Customer, CardID = "C1", Name = "Harbour Cafe" });
+                database.Table<Card>().Add(new Card { Id = 3, Type = CardType.Supplier, CardID = "S1", Name = "Dockside Supplies" });
+                database.Save();
+                var session = file.Context();
+                var sale = (SaleEvent)session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService>().GetNewItem();
+                sale.CardId = 1;
+                sale.DateOccurred = DateTime.Today.AddDays(-60);
+                sale.Lines.Add(new SaleLine { Description = "Catering", Amount = 100m, AccountId = 4 });
+                session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.ISaleEventService>().InsertItem(sale, out _);
+                var bill = (PurchaseEvent)session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntPurchaseEventService>().GetNewItem();
+                bill.CardId = 3;
+                bill.DateOccurred = DateTime.Today.AddDays(-60);
+                bill.Lines.Add(new PurchaseLine { Description = "Rent", Amount = 30m, AccountId = 5 });
+                session.CreateService<VALNEVIK.Huxley.API.Services.Accounting.IIntPurchaseEventService>().InsertItem(bill, out _);
+                file.Reopen();
+                file.Window.Show();
+
+                file.Presenter.ShowUIView(UIViewType.BusinessInsightsCashFlowWorksheet, EntityInfo.Empty);
+                var worksheet = (VALNEVIK.Huxley.UI.Controllers.BusinessInsights.BusinessInsightsCashFlowWorksheetController)View(file, UIViewType.BusinessInsightsCashFlowWorksheet).Controller;
+                Assert.Equal(new decimal?[] { 0m, 100m, 70m }, worksheet.CashNeedsView.Select(r => r.CashAvailable));
+            }
+        }
     }
 }
