@@ -988,7 +988,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
 
         #region Job Selection
 
-        private void ProcessJobAllocationOnAmountChanged(UIEmployeePaymentTemplateFinancialLine line)
+        private void ProcessJobAllocationOnAmountChanged(UIEmployeePaymentTemplateFinancialLine line, Dictionary<UIEmployeePaymentTemplateFinancialLine, decimal> originalAmounts)
         {
             // A No answer skips the check of the other lines; None (zero or one allocation) and
             // Yes both go on to it.
@@ -1002,7 +1002,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                 var problematicAmounts
                     = DataRecord.PaymentTemplateLines.OfType<UIEmployeePaymentTemplateFinancialLine>()
                     .Where(t => t != line)
-                    .Where(t => t.JobAllocationList.Any() && t.Amount == t.JobAllocationList.Sum(ja => ja.Amount.Value)).Select(t => new { Line = t, OriginalAmount = t.Amount, OriginalJobAllocation = (decimal)t.JobAllocationList.Sum(ja => ja.Amount.Value) })
+                    .Where(t => t.JobAllocationList.Any() && originalAmounts[t] == t.JobAllocationList.Sum(ja => ja.Amount.Value)).Select(t => new { Line = t, OriginalAmount = originalAmounts[t], OriginalJobAllocation = (decimal)t.JobAllocationList.Sum(ja => ja.Amount.Value) })
                     .Where(t => t.Line.Amount != t.OriginalAmount && t.Line.Amount != t.Line.JobAllocationList.Sum(ja => ja.Amount.Value) && t.OriginalJobAllocation == t.Line.JobAllocationList.Sum(ja => ja.Amount.Value))
                     .ToArray();
 
@@ -1165,10 +1165,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                     var line = financialLineBase.BusinessObject;
                     if (line != null)
                     {
+                        var originalAmounts = DataRecord.PaymentTemplateLines.OfType<UIEmployeePaymentTemplateFinancialLine>().ToDictionary(t => t, t => t.Amount);
                         Context.RecalculateHours(_payRun, _referenceData, _employeePaymentTemplate, line);
                         RaiseHasPerformedRecalculation();
 
-                        ProcessJobAllocationOnAmountChanged(financialLineBase);
+                        ProcessJobAllocationOnAmountChanged(financialLineBase, originalAmounts);
                     }
 
                     financialLineBase.PerformHoursRecalculation = false;
@@ -1189,10 +1190,11 @@ namespace VALNEVIK.Huxley.UI.Controllers.Payroll.ProcessPayroll.ARLive
                     var line = financialLineBase.BusinessObject;
                     if (line != null)
                     {
+                        var originalAmounts = DataRecord.PaymentTemplateLines.OfType<UIEmployeePaymentTemplateFinancialLine>().ToDictionary(t => t, t => t.Amount);
                         Context.RecalculateAmount(_payRun, _referenceData, _employeePaymentTemplate, line);
                         RaiseHasPerformedRecalculation();
 
-                        ProcessJobAllocationOnAmountChanged(financialLineBase);
+                        ProcessJobAllocationOnAmountChanged(financialLineBase, originalAmounts);
                     }
 
                     financialLineBase.PerformAmountRecalculation = false;
