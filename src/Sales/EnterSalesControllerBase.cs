@@ -55,6 +55,7 @@ using VALNEVIK.Huxley.UI.Model.Interfaces;
 using VALNEVIK.Huxley.UI.Resources;
 using VALNEVIK.Huxley.UI.Utilities;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.Huxley.Utilities.ARLive.SmartBills;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 using Newtonsoft.Json;
 
@@ -2276,10 +2277,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Sales
                         return null;
                     }
 
-                    // The result is the spinner resource, not an image built from the uri. A
-                    // non-null uri only decides whether the continuation replaces the image and
-                    // notifies.
-                    return Resources.Resources.Spinner_WhiteBackground;
+                    return new SmartBillsHelper().GetImageThumbnails(new List<string> { uri })[uri];
 
 
                 }
