@@ -62,7 +62,7 @@ namespace Huxley.Tests
 
                 Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.ARReconciliation));
                 Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.TaxAmountVarianceSales));
-                Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.POSOutlet));
+                Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.TaxReconciliationExceptions));
                 Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.FutureDatedTransactions));
                 Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.JobExceptionsInvoice));
 
@@ -72,7 +72,8 @@ namespace Huxley.Tests
                 db.Table<SaleEvent>().Add(new SaleEvent { Id = 2, InvoiceNumber = "00000002", DateOccurred = today.AddDays(3) });
                 Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.ARReconciliation));
                 Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.TaxAmountVarianceSales));
-                Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.POSOutlet));
+                Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.TaxReconciliationExceptions));
+                Assert.True(Review(auditor, CompanyDataAuditorReviewOptions.POSOutlet));
                 Assert.False(Review(auditor, CompanyDataAuditorReviewOptions.FutureDatedTransactions));
 
                 var parameters = new VALNEVIK.Huxley.RF.API.Core.ViewModels.RFDataParameterCollection();

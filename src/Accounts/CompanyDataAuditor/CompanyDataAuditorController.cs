@@ -351,10 +351,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.Accounts.CompanyDataAuditor
           exceptionsExist = this.PresentationCompanyDataAuditorReportsService.TaxCodeExceptionsInvoiceExist(fromDate, toDate);
           break;
         case CompanyDataAuditorReviewOptions.TaxReconciliationExceptions:
-          exceptionsExist = this.PresentationCompanyDataAuditorReportsService.TaxCodeExceptionsCashExist(fromDate, toDate);
+          exceptionsExist = this.PresentationCompanyDataAuditorReportsService.TaxCodeReconciliationExceptionsExist(fromDate, toDate);
           break;
         case CompanyDataAuditorReviewOptions.POSOutlet:
-          exceptionsExist = this.PresentationCompanyDataAuditorReportsService.TaxCodeReconciliationExceptionsExist(fromDate, toDate);
+          exceptionsExist = this.PresentationCompanyDataAuditorReportsService.TaxCodeExceptionsCashExist(fromDate, toDate);
           break;
       }
 
