@@ -126,6 +126,29 @@ namespace Huxley.Tests
         }
 
         [Fact]
+        public void The_bank_feed_rule_list_leaves_out_a_rule_made_inactive()
+        {
+            using (var file = Start())
+            {
+                var list = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeedsTransactionRuleList);
+                ScreenReachTests.Loaded(list);
+                foreach (var name in new[] { "Takings", "Old Takings" })
+                {
+                    Press(list, "New Receive Money");
+                    var rule = View(file, UIViewType.BankFeedRule);
+                    ((UIBankFeedRule)rule.DataRecord).Name = name;
+                    ((CheckBox)ViewFieldsTests.Field(rule, null, "Is Active")).Checked = name == "Takings";
+                    Press(rule, "Record");
+                }
+
+                file.Reopen();
+                list = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeedsTransactionRuleList);
+                ScreenReachTests.Loaded(list);
+                Assert.Equal(new[] { "Takings" }, Rows(list).Cast<UIBankFeedRule>().Select(r => r.Name));
+            }
+        }
+
+        [Fact]
         public void The_bank_feed_rule_list_adds_a_rule_of_the_kind_chosen_and_changes_it()
         {
             using (var file = Start())

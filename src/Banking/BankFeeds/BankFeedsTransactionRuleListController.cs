@@ -37,9 +37,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
 
         protected override IEnumerable<IBankFeedRule> GetDataObjectList()
         {
-            // Rules are always sorted by name. ShowInactive is not applied here, so the list holds
-            // every rule in the container.
-            return Context.GetContainerObject().BankFeedRules.OrderBy(a => a.Name);
+            // Rules are always sorted by name. Inactive rules are left out unless ShowInactive is set.
+            return Context.GetContainerObject().BankFeedRules.Where(a => _showInactive || a.IsActive).OrderBy(a => a.Name);
         }
 
         #region Close Method
@@ -72,7 +71,7 @@ namespace VALNEVIK.Huxley.UI.Controllers.Banking.BankFeeds
         /// </summary>
         public void RefreshGridWithActiveStatus()
         {
-            // Reloads the whole list from the container, sorted by name.
+            // Reloads the list from the container, sorted by name.
             DataList.ReloadItems(GetDataObjectList());
         }
 
