@@ -34,13 +34,13 @@ namespace VALNEVIK.Huxley.UI.Controllers.RecurringTransactions
             return list;
         }
 
-        public List<KeyValuePair<AlertOptions, string>> GetAlertOptionsList()
+        public List<KeyValuePair<RecurringScheduleAlertOptions, string>> GetAlertOptionsList()
         {
             _ = ComplianceRegion;
-            List<KeyValuePair<AlertOptions, string>> list = new List<KeyValuePair<AlertOptions, string>>();
-            foreach (object val in Enum.GetValues(typeof(AlertOptions)))
+            List<KeyValuePair<RecurringScheduleAlertOptions, string>> list = new List<KeyValuePair<RecurringScheduleAlertOptions, string>>();
+            foreach (object val in Enum.GetValues(typeof(RecurringScheduleAlertOptions)))
             {
-                list.Add(new KeyValuePair<AlertOptions, string>((AlertOptions)val, ((Enum)val).GetLocalisedText(ProductProfile)));
+                list.Add(new KeyValuePair<RecurringScheduleAlertOptions, string>((RecurringScheduleAlertOptions)val, ((Enum)val).GetLocalisedText(ProductProfile)));
             }
             return list;
         }

@@ -1,9 +1,0 @@
-namespace VALNEVIK.Huxley.API.Entities
-{
-    /// <summary>What happens when a recurring transaction falls due.</summary>
-    public enum AlertOptions
-    {
-        RemindUserToRecordTheTransaction,
-        AutomaticallyRecordThisTransaction
-    }
-}
