@@ -1554,6 +1554,15 @@ namespace VALNEVIK.Huxley.App.Views
                 panel.Controls.AddRange(new Control[] { new Label { Text = SplitWords(record.Name), AutoSize = true, Anchor = AnchorStyles.Left }, kinds, records });
             }
             AddRecordChoice(panel);
+            // A list that leaves its inactive records out (cards, items, categories, activities, bank feed rules) shows them again when asked, as src's RefreshGridWithActiveStatus applies ShowInactive.
+            var refreshActive = reload ? Controller.GetType().GetMethod("RefreshGridWithActiveStatus", Type.EmptyTypes) : null;
+            var showInactive = Controller.GetType().GetProperty("ShowInactive");
+            if (refreshActive != null && showInactive != null)
+            {
+                var box = new CheckBox { Text = "Show Inactive", AutoSize = true, Checked = (bool)showInactive.GetValue(Controller) };
+                box.CheckedChanged += (sender, e) => Perform(() => { showInactive.SetValue(Controller, box.Checked); refreshActive.Invoke(Controller, null); RefreshData(); });
+                panel.Controls.Add(box);
+            }
             foreach (var filter in filters)
             {
                 var choice = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 200, DataSource = Enum.GetValues(filter.PropertyType).Cast<object>().Distinct().ToArray() };

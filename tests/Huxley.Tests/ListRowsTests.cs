@@ -126,7 +126,7 @@ namespace Huxley.Tests
         }
 
         [Fact]
-        public void The_bank_feed_rule_list_leaves_out_a_rule_made_inactive()
+        public void The_bank_feed_rule_list_leaves_out_a_rule_made_inactive_until_inactive_rules_are_shown()
         {
             using (var file = Start())
             {
@@ -145,6 +145,9 @@ namespace Huxley.Tests
                 list = ScreenReachTests.FromScreensMenu(file, UIViewType.BankFeedsTransactionRuleList);
                 ScreenReachTests.Loaded(list);
                 Assert.Equal(new[] { "Takings" }, Rows(list).Cast<UIBankFeedRule>().Select(r => r.Name));
+                // Show Inactive lists it again, to be opened and made active.
+                ViewFieldsTests.All(list).OfType<CheckBox>().First(c => c.Text == "Show Inactive").Checked = true;
+                Assert.Equal(new[] { "Old Takings", "Takings" }, Rows(list).Cast<UIBankFeedRule>().Select(r => r.Name));
             }
         }
 
