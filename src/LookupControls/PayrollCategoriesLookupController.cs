@@ -111,6 +111,10 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
             if (!ReferenceEquals(_filterType, filterType))
             {
                 _filterType = filterType;
+                // The filter's search types become the controller's, which each load writes back
+                // into the filter; a null filter keeps the controller's.
+                _categorySearchType = filterType?.PayrollCategoryType ?? _categorySearchType;
+                _payrollCategoryLookupSearchType = filterType?.PayrollCategoryLookupListType ?? _payrollCategoryLookupSearchType;
                 // Marks the list as needing a rebuild before the reset.
                 _isDataListDirty = true;
                 ResetData();
@@ -131,8 +135,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.LookupControls
         {
             IEnumerable<IPayrollCategoriesLookup> category = null;
 
-            // The filter object is refreshed from the controller's properties on every load, so
-            // any values set through SetFilterType are overwritten here.
+            // The filter object is refreshed from the controller's properties on every load;
+            // SetFilterType has already taken a given filter's values into them.
             if (_filterType == null)
                 _filterType = new PayrollCategoryLookupFilter();
             _filterType.PayrollCategoryType = _categorySearchType;
