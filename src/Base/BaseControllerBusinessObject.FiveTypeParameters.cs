@@ -622,15 +622,17 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
             catch (HuxleyUIValidationException validationException)
             {
                 // The exception is rethrown when no listener took the results or when an Error was
-                // raised. Otherwise the save fails quietly with a null result.
+                // raised. Otherwise the save fails quietly with a failed result.
                 if (ProcessActionValidationResults(validationException.ValidationResults))
                 {
                     throw;
                 }
+                return new SaveResult { SaveSuccess = false };
             }
             catch (HuxleyValidationException exception)
             {
                 HandleValidationException(exception);
+                return new SaveResult { SaveSuccess = false };
             }
             finally
             {
@@ -647,7 +649,8 @@ namespace VALNEVIK.Huxley.UI.Controllers.Base
                 return null;
             }
 
-            SaveResult saveResult = null;
+            // A validation failure that a listener handles below leaves the failed result.
+            SaveResult saveResult = new SaveResult { SaveSuccess = false };
             SetupWarningHandler();
             try
             {
